@@ -1,0 +1,71 @@
+using Vulcan;
+using VulcanRTFuncs;
+using Npgsql;
+using Vulcan.Rdd;
+using VulcanRT;
+using Library;
+using Language;
+
+namespace Torvoza.Galtenix.Classes
+{
+  [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+  public class AdditionOrderOccurrence : OrderOccurrence
+  {
+
+		public virtual int AgreementId {
+			set { nAgreementId = value; }
+		}
+
+    public override bool Save() {
+      SQLQuery oQuery;
+      if (lNew) {
+        // The occurrence id comes from the sequence before the INSERT, so the row carries it
+        // explicitly.
+        oQuery = new SQLQuery(oProject.Connection, "SELECT nextval(?)", new __Array { "purchase_occurrence_occurrence_id_seq" });
+        if (!oQuery.Success) {
+          oQuery.Close();
+          return false;
+        }
+
+        nID = (int)oQuery.FieldGet(1);
+
+				// A new offered article is saved first so that oa.ID refers to a stored row when
+				// the occurrence is inserted.
+				var oa = (OfferedArticle)oItem;
+				// Save OA before inserting new occurrence:
+				if (oa.IsNew) {
+					oa.Save();
+				}
+
+				// Of these parameters, only owner is passed as text.
+				oQuery = new SQLQuery(oProject.Connection, "INSERT INTO addition_order_occurrence(occurrence_id, order_id, agreement_id, tender_id, quantity, room_id, offered_article_id, owner) VALUES (?,?,?,?,?,?,?,?)",
+					new __Array { nID, nOrderId, nAgreementId, oa.TenderId, nQuantity, nRoomId, oa.ID, cOwner },
+					new __Array { false, false, false, false, false, false, false, true });
+
+        lNew = false;
+				lHasChanged = false;
+
+      } else if (lDeleted) {
+        // This removes only this single occurrence. Other occurrences of the same article in the
+        // order stay.
+        oQuery = new SQLQuery(oProject.Connection, "DELETE FROM addition_order_occurrence WHERE occurrence_id=? ", new __Array { nID });
+      } else if (lHasChanged) {
+        // only changes in this table are changes in quantity etc
+        oQuery = new SQLQuery(oProject.Connection, "UPDATE addition_order_occurrence SET room_id=?, quantity=?, owner=? WHERE occurrence_id=?", new __Array { nRoomId, nQuantity, cOwner, nID }, new __Array { false, false, true, false });
+        lHasChanged = false;
+      } else {
+        return true;
+      }
+
+      // The query is closed before the result is returned, so no query stays open on either
+      // outcome.
+      var success = oQuery.Success;
+      oQuery.Close();
+      return success;
+    }
+
+		public virtual int OrderId {
+			set { nOrderId = value; }
+		}
+	}
+}

@@ -1,0 +1,60 @@
+using Vulcan.Internal;
+
+namespace Torvoza.Galtenix.Classes
+{
+	[System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+	public class LogRecordManagerSimpleTdbStandardComponent : LogRecordManagerSimpleLogs
+	{
+		/// <summary>
+		/// Null when the project has no window cache. Otherwise it holds the spec flags, then the
+		/// component flags, then the comp_and_sys flags.
+		/// </summary>
+		public override Vulcan.__Array DynFlagsForLog
+		{
+			get
+			{
+				Vulcan.__Array result;
+				WindowCache tidaWindowCache = this.oProject.TidaWindowCache;
+				if (VulcanRTFuncs.Functions.Empty(tidaWindowCache))
+				{
+					result = null;
+				}
+				else
+				{
+					Vulcan.__Array aRes = tidaWindowCache.GetFlagsFromPlacement("spec");
+					global::Library.Functions.AAppend(aRes, tidaWindowCache.GetFlagsFromPlacement("component"));
+					global::Library.Functions.AAppend(aRes, tidaWindowCache.GetFlagsFromPlacement("comp_and_sys"));
+					result = aRes;
+				}
+				return result;
+			}
+		}
+
+		/// <summary>
+		/// Filters on c.id. A false return means the object was not a standard component and
+		/// nothing was added.
+		/// </summary>
+		public override bool LimitToObject(object oLimitToObject, SearchViewWindowResult oRestriction, bool lRestrictionAdded)
+		{
+			bool result;
+			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oLimitToObject, "TDBSTANDARDCOMPONENT"))
+			{
+				TdbStandardComponent TdbStandardComponent = (TdbStandardComponent)oLimitToObject;
+				SearchViewWindowResult SearchViewWindowResult = oRestriction;
+				string cType = "AND";
+				string cExpr = "c.id=?";
+				Vulcan.__Usual[] aParams = new Vulcan.__Usual[]
+				{
+					((DBRecord)TdbStandardComponent).ID
+				};
+				SearchViewWindowResult.AddWhereCondition(cType, cExpr, new Vulcan.__Array(aParams), Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME"), Torvoza.Galtenix.Language.Language.GetLang("LANG_SEARCH_EQUALS"), TdbStandardComponent.Name);
+				result = true;
+			}
+			else
+			{
+				result = false;
+			}
+			return result;
+		}
+	}
+}

@@ -1,0 +1,18 @@
+namespace Torvoza.Galtenix.Classes
+{
+    using global::Vulcan.VO;
+    using global::System.Runtime.InteropServices;
+    [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+    public abstract class MsgLoggerShowsMessagesBase : MsgLoggerBase
+    {
+        public MsgLoggerShowsMessagesBase() : 
+                base()
+        {
+        }
+        /// <summary>
+        /// Subclasses display the collected messages under the given owner, caption and general
+        /// text.
+        /// </summary>
+        public abstract void ShowMessages(Window oOwner, string cCaption, string cGeneralMessage);
+    }
+}

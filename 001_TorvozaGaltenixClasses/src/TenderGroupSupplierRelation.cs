@@ -1,0 +1,86 @@
+using Vulcan;
+using VulcanRTFuncs;
+
+namespace Torvoza.Galtenix.Classes
+{
+	/// <summary>
+	/// Links one supplier to one tender group, with an optional contact, as a row in
+	/// supplier_tendergroup_map keyed by supplier and tender group.
+	/// </summary>
+	public class TenderGroupSupplierRelation : DBRecord
+	{
+		protected TenderGroup       oTenderGroup;
+		protected SupplierContact   oContact;
+		protected Supplier          oSupplier;
+        /// <summary>
+        /// Always returns false; relations are built from the supplier's tender group query
+        /// instead.
+        /// </summary>
+        public override bool Load(SQLQuery oQuery)
+		{
+			bool lSuccess = false;
+			return lSuccess;
+		}
+		public virtual SupplierContact Contact
+		{
+			get
+			{
+				return oContact;
+			}
+			set
+			{
+				if ((!(oContact == value)))
+				{
+					oContact = value;
+					lHasChanged = true;
+				}
+			}
+		}
+		public virtual Supplier Supplier
+		{
+			get
+			{
+				return oSupplier;
+			}
+		}
+		public override bool Save()
+		{
+			SQLQuery oQuery;
+			if (lNew)
+			{
+				// With no contact, 0 is stored in supplier_contact.
+				oQuery = new SQLQuery(this.oProject.Connection,  "INSERT INTO supplier_tendergroup_map (supplier_id, tender_group_id, supplier_contact) VALUES (?,?,?)", new __Array(oSupplier.ID, oTenderGroup.ID, (VulcanRTFuncs.Functions.Empty(oContact) ? 0 : oContact.ID)), new __Array(false, false, true));
+			}
+			else if (lDeleted)
+			{
+				oQuery = new SQLQuery(this.oProject.Connection,  "DELETE FROM supplier_tendergroup_map WHERE supplier_id=? AND tender_group_id=?", new __Array(oSupplier.ID, oTenderGroup.ID), false);
+			}
+			else if (lHasChanged)
+			{
+				oQuery = new SQLQuery(this.oProject.Connection,  "UPDATE supplier_tendergroup_map SET supplier_contact=? WHERE supplier_id=? AND tender_group_id=?", new __Array((VulcanRTFuncs.Functions.Empty(oContact) ? 0 : oContact.ID), oSupplier.ID, oTenderGroup.ID), new __Array(true, false, false));
+			}
+			else
+			{
+				return true;
+			}
+			if (oQuery.Success)
+			{
+				lNew = false;
+				lDeleted = false;
+				lHasChanged = false;
+				return true;
+			}
+			else
+			{
+				return false;
+			}
+		}
+		public virtual TenderGroup TenderGroup
+		{
+			get
+			{
+				return oTenderGroup;
+			}
+		}
+	}
+}

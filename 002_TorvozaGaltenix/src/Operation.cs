@@ -1,0 +1,8 @@
+namespace Torvoza.Galtenix {
+    /// <summary>
+    /// Kind of change in a difference between two sequences.
+    /// </summary>
+    public enum Operation {
+        DELETE, INSERT, EQUAL
+    }
+}

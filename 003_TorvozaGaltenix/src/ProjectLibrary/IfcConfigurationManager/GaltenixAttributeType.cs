@@ -1,0 +1,8 @@
+namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
+{
+    public enum GaltenixAttributeType
+    {
+        CORE = 0,
+        Measurment = 1,
+    }
+}

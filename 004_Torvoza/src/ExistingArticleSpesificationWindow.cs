@@ -1,0 +1,43 @@
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Language;
+
+public class ExistingArticleSpesificationWindow : DynamicTabWindow
+{
+	protected ExistingEquipmentDetailDialog oExistingEquipmentDetailDialog;
+
+	/// <summary>
+	/// This metod is called when the user wants to close the window
+	/// </summary>
+	/// <param name="a"> The event </param>
+	[Vulcan.Internal.ClipperCallingConvention(new string[] { "oEvent" })]
+	public override Vulcan.__Usual Close(params Vulcan.__Usual[] a)
+	{
+		Vulcan.__Usual result, oEvent = default(Vulcan.__Usual);
+		// The event is optional; with no arguments base.Close receives an empty value.
+		if (a != null && a.Length > 0) oEvent = a[0];
+		// The detail dialog is told the specification window is closing before base.Close runs, so
+		// it can update its status while this window still exists.
+		if (oExistingEquipmentDetailDialog != null)
+		{
+			oExistingEquipmentDetailDialog.LoadExistingArticleSpecStatus(false);
+		}
+		result = base.Close(oEvent);
+		return result;
+	}
+
+	/// <summary>
+	/// This metod is called to load an item
+	/// </summary>
+	/// <param name="oItem"> The item to load </param>
+	/// <param name="lSavingFirst"> Save the current item first </param>
+	/// <param name="lForceReload"> Force reload even if the item is the same </param>
+	public override bool Load(Torvoza.Galtenix.Classes.DBItem oItem, bool lSavingFirst, bool lForceReload)
+	{
+		bool result;
+		result = base.Load(oItem, lSavingFirst, lForceReload);
+		// Element marking is switched on after every load, including one the base refused, so a
+		// reload never leaves it off.
+		oTabDialog.MarkElements = true;
+		return result;
+	}
+}

@@ -1,0 +1,50 @@
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Language;
+
+public class ExistingArticleSpesificationWindowWrapper : ResizableDialog
+{
+	protected ExistingArticleSpesificationWindow oWin;
+
+	/// <summary>
+	/// Metod called when window is closed
+	/// </summary>
+	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
+	public override Vulcan.__Usual Cancel(params Vulcan.__Usual[] a)
+	{
+		// Closing without OK ends the dialog with 0 and saves nothing.
+		EndDialog(0);
+		return Vulcan.__Usual._NIL;
+	}
+
+	/// <summary>
+	/// Metod called when user presses OK
+	/// </summary>
+	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
+	public override Vulcan.__Usual OK(params Vulcan.__Usual[] a)
+	{
+		// Saving happens before EndDialog so the result 1 always follows a completed save call.
+		oWin.Save();
+		EndDialog(1);
+		return Vulcan.__Usual._NIL;
+	}
+
+	/// <summary>
+	/// Load an item into the window
+	/// </summary>
+	/// <param name="oItem"> The item to load </param>
+	/// <param name="lSavingFirst"> Save the current item first </param>
+	/// <param name="lForceReload"> Force reload even if the item is the same </param>
+	public override bool Load(Torvoza.Galtenix.Classes.DBItem oItem, bool lSavingFirst, bool lForceReload)
+	{
+		bool result;
+		ExistingArticle oWinItem = (ExistingArticle) oItem;
+		// The caption reads "existing equipment: name - model (article number - article name)";
+		// the model part and its dash are left out when the model is empty. This needs an article
+		// to be set, or it fails before the window is loaded.
+		Caption = Torvoza.Galtenix.Language.Language.GetLang("LANG_EXISTING_EQUIPMENT") + ": " + oWinItem.Name +
+			(!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oWinItem.Model) ? " - " + oWinItem.Model : "") + " (" + oWinItem.Article.ArticleNumber +
+			" - " + oWinItem.Article.Name + ")";
+		result = oWin.Load(oItem, lSavingFirst, lForceReload);
+		return result;
+	}
+}

@@ -1,0 +1,73 @@
+using System.Windows.Forms;
+using Vulcan;
+using Vulcan.VO;
+using Vulcan.Internal;
+using VulcanRTFuncs;
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Language;
+
+public class OfferedArticleDetailBaseWindow : DBItemDetailWindow
+{
+	// Fields
+	protected GUIElement oAlternativeTo;
+	public DBRecordListWindowCommon oListWindow;
+
+
+	// Methods
+	public override bool Load(DBRecord oItem, bool lForceReload)
+	{
+		base.Load(oItem, lForceReload);
+		OfferedArticle oOA = (OfferedArticle)oItem;
+		// The alternative-to field is editable only when the article already has an
+		// AlternativeToId.
+		oAlternativeTo.Control.ReadOnly = !(!Functions.Empty(oOA.AlternativeToId));
+		return true;
+	}
+	[ClipperCallingConvention(new string[] { "sEvent", "oItem" })]
+	public override __Usual Notify(params __Usual[] _args)
+	{
+		__Usual xRet;
+		__Usual sEvent = (_args != null && _args.Length >= 1) ? _args[0] : __Usual._NIL;
+		__Usual oItem = (_args != null && _args.Length >= 2) ? _args[1] : __Usual._NIL;
+		// On UPDATE the container is saved first so price recalculation works on the entered
+		// values, then reloaded to show the results.
+		if (sEvent == new __Symbol("UPDATE"))
+		{
+			oContainer.Save();
+			// Prices are recalculated only when the changed item is a price correction.
+			if (!Functions.Empty(oItem) && Functions.IsInstanceOf(__Usual.ToObject(oItem), "PRICECORRECTION"))
+			{
+				OfferedArticle OfferedArticle = (OfferedArticle)this.oItem;
+				OfferedArticle.UpdatePrices();
+			}
+			oContainer.Load();
+			if (!(Functions.Empty(oListWindow) || Functions.Empty(this.oItem)))
+			{
+				oListWindow._UpdateItem(this.oItem, new __Symbol("NOFOCUS"));
+			}
+			// Reloading sets field values, which marks the window changed; resetting it stops a
+			// false unsaved-changes prompt.
+			lHasChanged = false;
+		}
+		xRet = __Usual._NIL;
+		return xRet;
+	}
+
+	[ClipperCallingConvention(new string[] { })]
+	public override bool Save(params __Usual[] _args)
+	{
+		bool retVal;
+		// UPDATE is raised only after a successful base save, so failed saves never refresh the
+		// list.
+		if (base.Save())
+		{
+			this.Notify(new __Symbol("UPDATE"));
+			retVal = true;
+		}
+		else
+		{
+			retVal = false;
+		}
+		return retVal;
+	}
+}

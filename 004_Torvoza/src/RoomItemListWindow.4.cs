@@ -1,0 +1,10 @@
+using System.Windows.Forms;
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Classes.Database.SQL;
+using Torvoza.Galtenix.Language;
+using Vulcan;
+using VulcanRTFuncs;
+
+public partial class RoomItemListWindow : RoomListAndTabWindow
+{
+}

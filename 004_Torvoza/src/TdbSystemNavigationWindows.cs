@@ -1,0 +1,557 @@
+using Vulcan;
+using Vulcan.VO;
+using Vulcan.Internal;
+using System.Windows.Forms;
+using static Vulcan.Internal.CompilerServices;
+using static VulcanVOWin32APILibrary.Functions;
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Language;
+public class TdbSystemNavigationWindows : DialogWindow
+{
+	protected MyTabControl oTC;
+
+	protected Project oProject;
+
+	protected TdbSystemTreeWindow oSystemTreeWindow;
+
+	protected TdbFolderTreeWindow oFolderTreeWindow;
+
+	protected TdbNavigateStandardComponentWindow oStandardComponentWindow;
+
+	protected TdbViewWindow oTdbViewWindow;
+
+	public override void AddLevelItem(TdbLevelItem oLevelItem)
+	{
+		if (oLevelItem is TdbSystem)
+		{
+			oSystemTreeWindow.AddLevelItem(oLevelItem);
+		}
+	}
+
+	public override void AddSearchLevelToSysTree(string cSearch)
+	{
+		// The search node is added only while the system tree tab is selected and the tree window
+		// exists.
+		if (oTC.SelectedTabPage != oSystemTreeWindow || !(!oSystemTreeWindow.Empty()))
+		{
+			return;
+		}
+		if (oSystemTreeWindow.TreeView.Empty())
+		{
+			return;
+		}
+		TreeViewItem oTVI = (TreeViewItem)oSystemTreeWindow.TreeView.GetSelectedItem();
+		// If the search node is already selected, only its text changes, so the tree is not
+		// rebuilt for every search.
+		if (!oTVI.Empty() && oTVI.NameSym == new __Symbol("SEARCH"))
+		{
+			oTVI.TextValue = Language.GetLang("LANG_SEARCH") + (cSearch.Empty() ? "" : " - '" + cSearch + "'");
+			oSystemTreeWindow.TreeView.SetItemAttributes(oTVI);
+			return;
+		}
+		oTVI = new TreeViewItem();
+		oTVI.Bold = true;
+		oTVI.NameSym = new __Symbol("SEARCH");
+		oTVI.Value = new SearchLevelItem(0, "Search", oProject);
+		oTVI.TextValue = Language.GetLang("LANG_SEARCH") + (cSearch.Empty() ? "" : " - '" + cSearch + "'");
+		oTVI.StateImageIndex = 3;
+		// Any older search node is removed first, so no more than one node named SEARCH stays
+		// under ROOT.
+		oSystemTreeWindow.TreeView.DeleteItem(new __Symbol("SEARCH"));
+		oSystemTreeWindow.TreeView.AddItem(new __Symbol("ROOT"), oTVI);
+		oSystemTreeWindow.TreeView.SelectItem(new __Symbol("SEARCH"));
+		oSystemTreeWindow.TreeView.EnsureVisible(new __Symbol("SEARCH"));
+	}
+
+	public override TdbSystemClassification GetSystemClassification(string sLevelItemId)
+	{
+		if (oSystemTreeWindow.Empty())
+		{
+			return null;
+		}
+		// Returns null when the tree window is empty or has no node with this id.
+		TreeViewItem oTVI = (TreeViewItem)oSystemTreeWindow.TreeView.GetItemAttributes(sLevelItemId.String2Symbol());
+		if (oTVI.Empty())
+		{
+			return null;
+		}
+		return (TdbSystemClassification)oTVI.Value;
+	}
+
+	public override void RefreshSystemTree()
+	{
+		if (!(oTC.SelectedTabPage != oSystemTreeWindow || !(!oSystemTreeWindow.Empty())))
+		{
+			oSystemTreeWindow.SetFilter("");
+		}
+	}
+
+	[ClipperCallingConvention(new string[] { })]
+	public override void AddSystem(params dynamic[] a)
+	{
+		if (oTC.CurrentPage != oSystemTreeWindow)
+		{
+			Library.Functions.DebugOutput("ERROR: only allowd for system tree");
+			return;
+		}
+		LevelItem oLI = (LevelItem)oSystemTreeWindow.GetSelectedValue();
+		if (oLI.Empty())
+		{
+			Library.Functions.DebugOutput("ERROR: empty levelitem - not adding system");
+			return;
+		}
+		// With a system selected, the new system is made its sibling under the same parent.
+		if (oLI is TdbSystem)
+		{
+			oLI = oLI.Parent;
+		}
+		TdbSystem lpSystem = (TdbSystem)oLI.Factory.CreateChild(oLI, oProject, 2);
+		// An empty result from CreateChild means nothing was made, and the tree is left as it is.
+		if (lpSystem.Empty())
+		{
+			return;
+		}
+		oLI.AppendChild(lpSystem);
+		oSystemTreeWindow.AddLevelItem(lpSystem);
+	}
+
+	public override void BuildTreeViews()
+	{
+		oSystemTreeWindow.BuildTreeView();
+	}
+
+	[ClipperCallingConvention(new string[] { "oCNE" })]
+	public override dynamic TabSelect(params dynamic[] a)
+	{
+		object result = default(object);
+		dynamic oCNE = null;
+		if (a != null && a.Length > 0)
+		{
+			oCNE = a[0];
+		}
+		// The base handler runs first, so SelectedTabPage already shows the new tab when the view
+		// is told.
+		base.TabSelect((object)oCNE);
+		if (oTC.SelectedTabPage == oSystemTreeWindow)
+		{
+			oTdbViewWindow.Notify(new __Symbol("NAVIGATIONTABCHANGED"), new __Symbol("SYSTEMTREE"));
+		}
+		else if (oTC.SelectedTabPage == oStandardComponentWindow)
+		{
+			oTdbViewWindow.Notify(new __Symbol("NAVIGATIONTABCHANGED"), new __Symbol("STANDARDCOMPONENTS"));
+			// Classifications in use are reloaded on every switch to this tab.
+			oStandardComponentWindow.LoadClassificationsInUse();
+		}
+		else if (oTC.SelectedTabPage == oFolderTreeWindow)
+		{
+			oTdbViewWindow.Notify(new __Symbol("NAVIGATIONTABCHANGED"), new __Symbol("FOLDERTREE"));
+		}
+		result = nil;
+		return result;
+	}
+
+	[ClipperCallingConvention(new string[] { })]
+	public override void EndDragDrop(params dynamic[] a)
+	{
+		oSystemTreeWindow.TreeView.SelectItem(new dynamic[3] { nil, new __Symbol("DROPHIGHLIGHT"), false });
+	}
+
+	public override void DeleteLevelItem(TdbLevelItem oLevelItem)
+	{
+		oSystemTreeWindow.TreeView.DeleteItem(oLevelItem.StrId.String2Symbol());
+	}
+
+	public override void LevelItemChanged(LevelItem oLI, TreeViewItem oOldTVI, TreeViewItem oNewTVI)
+	{
+		Owner.Send(new __Symbol("LEVELITEMCHANGED"), oLI, oOldTVI, oNewTVI);
+	}
+
+	[ClipperCallingConvention(new string[] { "oMouseEvent", "aObjects" })]
+	public override dynamic MouseButtonUp(params dynamic[] a)
+	{
+		object result = default(object);
+		dynamic oMouseEvent = null;
+		dynamic aObjects = null;
+		if (a != null && a.Length > 0)
+		{
+			oMouseEvent = a[0];
+			if (a.Length > 1)
+			{
+				aObjects = a[1];
+			}
+		}
+		string cMsg = "";
+		base.MouseButtonUp((object)oMouseEvent);
+		if (oTC.CurrentPage != oSystemTreeWindow)
+		{
+			result = nil;
+		}
+		else if (((object)aObjects).Empty())
+		{
+			result = nil;
+		}
+		else
+		{
+			dynamic nX = oMouseEvent.Position.X;
+			// The drop position is shifted up 60 pixels before the hit test so it lines up with
+			// the tree view; MouseDrag uses the same offset, so both must change together.
+			dynamic nY = oMouseEvent.Position.Y - 60;
+			TreeViewItem oTVI;
+			if (!(oTVI = (TreeViewItem)oSystemTreeWindow.TreeView.GetItemAtPosition(new Point(nX, nY))).Empty())
+			{
+				oSystemTreeWindow.TreeView.SelectItem(nil, new __Symbol("DROPHIGHLIGHT"), false);
+				uint nLen;
+				// Nothing is moved unless at least one object was dropped and the target node
+				// holds a LevelItem; an empty drop list or a non-level node just ends the drag.
+				if ((nLen = ((object)aObjects).ALen()) == 0 || !(oTVI.Value is LevelItem))
+				{
+					result = nil;
+				}
+				else
+				{
+					TdbLevelItem oLevelItem = (TdbLevelItem)oTVI.Value;
+					// A node without a parent is a root node, and only a system classification may
+					// be dropped there; the type check looks only at the first object, and the
+					// loop below ensures the others share its class.
+					if (oTVI.Parent.Empty() && !(aObjects[0] is TdbSystemClassification))
+					{
+						Library.Functions.InformationBox(Language.GetLang("LANG_ERROR"), Language.GetLang("LANG_ONLY_CLASSIFICATION_CAN_BE_MOVED_TO_ROOT"), this);
+						result = nil;
+					}
+					else
+					{
+						DBRecord oObj = aObjects[0];
+						// Dropping an item onto itself, dropping the search node, or dropping an
+						// item onto its own parent or one of its descendants is ignored without a
+						// message.
+						if (oObj == oLevelItem)
+						{
+							result = nil;
+						}
+						else if (oObj is SearchLevelItem)
+						{
+							result = nil;
+						}
+						else if (oObj is LevelItem && (((LevelItem)oObj).Parent == oLevelItem || oLevelItem._IsAnyParent((LevelItem)oObj)))
+						{
+							result = nil;
+						}
+						else if (!(oObj is TdbSystem && oLevelItem is TdbSystem))
+						{
+							TdbSystemClassification oTmp;
+							// A classification that has children but none of them systems holds
+							// further classifications, so it refuses the drop.
+							if (!(oLevelItem is TdbSystemClassification && (oTmp = (TdbSystemClassification)oLevelItem).HasChildren && !oTmp.HasSystemChildren))
+							{
+								if (nLen > 1)
+								{
+									uint j = 2u;
+									// Each object is compared with the one before it, so one pass
+									// proves the whole list shares a single class; a mismatch
+									// aborts before the confirmation box.
+									while (j <= nLen)
+									{
+										if (((object)aObjects[j - 2]).ClassName() != ((object)aObjects[j - 1]).ClassName())
+										{
+											Library.Functions.InformationBox(Language.GetLang("LANG_ERROR"), Language.GetLang("LANG_CAN_ONLY_MOVE_SAME_TYPE_OF_OBJECTS"), this);
+											return nil;
+										}
+										j++;
+									}
+								}
+								cMsg = Language.GetLang("LANG_CONFIRM_MOVE_1") + "\r\n";
+								// The list is 1-based for the message and the array 0-based, hence
+								// i - 1; for two objects the text has two indented "number - name"
+								// lines, then the target line.
+								for (uint i = 1u; i <= nLen; i++)
+								{
+									cMsg += (i > 1 ? "\r\n" : "") + "    " + aObjects[i - 1].Number + " - " + aObjects[i - 1].Name;
+								}
+								cMsg += "\r\n" + Language.GetLang("LANG_CONFIRM_MOVE_2") + "\r\n" + "    " + oLevelItem.Number + " - " + oLevelItem.Name;
+								if (!Library.Functions.YesNoBox(Language.GetLang("LANG_CONFIRM_CONTINUE"), cMsg, this))
+								{
+									result = nil;
+								}
+								else
+								{
+									ProgressBarDialog oPB = new ProgressBarDialog(this);
+									// The range runs from 0 to the number of objects and Position
+									// is set to i before each move, so the bar stands at nLen once
+									// the last item starts.
+									oPB.Range = new Range(0, nLen);
+									oPB.Caption = Language.GetLang("LANG_MOVING");
+									oPB.Show(3);
+									for (uint i = 1u; i <= nLen; i++)
+									{
+										DBRecord oObj2 = aObjects[i - 1];
+										oPB.Position = i;
+										oPB.AppendProgress(oObj2.Name);
+										// On the first failed move the loop stops; items already
+										// moved stay moved and the rest are left in place.
+										if (!oLevelItem.MoveTo(oObj2))
+										{
+											Library.Functions.InformationBox(Language.GetLang("LANG_ERROR"), Language.GetLang("LANG_UNABLE_TO_MOVE_ITEM"), this);
+											break;
+										}
+										if (oObj2 is LevelItem)
+										{
+											TdbLevelItem lpLevelItem = (TdbLevelItem)oObj2;
+											TreeViewItem oNewTVI;
+											if (!(oNewTVI = (TreeViewItem)oSystemTreeWindow.TreeView.GetItemAttributes(lpLevelItem.StrId.String2Symbol())).Empty())
+											{
+												// When the target node's first child is a
+												// DummyLevelItem, its children have not been loaded
+												// yet, so the moved node is only removed and appears
+												// once the target is expanded; otherwise it is moved
+												// under the target.
+												if (!oTVI.FirstChild.Empty() && oTVI.FirstChild.Value is DummyLevelItem)
+												{
+													oSystemTreeWindow.TreeView.DeleteItem(oNewTVI);
+												}
+												else
+												{
+													Library.Functions.TreeView_MoveItem(oSystemTreeWindow.TreeView, (__Symbol)oTVI.NameSym, oNewTVI);
+												}
+											}
+											UpdateItem(lpLevelItem);
+										}
+									}
+									// The dialog is closed even after a failed move, because break
+									// only leaves the loop.
+									oPB.EndDialog(1);
+									oSystemTreeWindow.TreeView.SelectItem(oTVI);
+									result = nil;
+								}
+							}
+							else
+							{
+								result = nil;
+							}
+						}
+						else
+						{
+							result = nil;
+						}
+					}
+				}
+			}
+			else
+			{
+				result = nil;
+			}
+		}
+		return result;
+	}
+
+	[ClipperCallingConvention(new string[] { "oMouseEvent", "aObjects" })]
+	public override unsafe dynamic MouseDrag(params dynamic[] a)
+	{
+		object result = default(object);
+		dynamic oMouseEvent = null;
+		dynamic aObjects = null;
+		if (a != null && a.Length > 0)
+		{
+			oMouseEvent = a[0];
+			if (a.Length > 1)
+			{
+				aObjects = a[1];
+			}
+		}
+		base.MouseDrag((object)oMouseEvent);
+		if (oTC.CurrentPage != oSystemTreeWindow)
+		{
+			// Outside the system tree, dragging never gets a drop target; the cursor is reset to
+			// the constant used for refused spots.
+			SetCursor(LoadCursor(null, (__Psz)(void*)32648u));
+			result = nil;
+		}
+		else if (((object)aObjects).Empty())
+		{
+			result = nil;
+		}
+		else
+		{
+			dynamic nX = oMouseEvent.Position.X;
+			// Must stay equal to the offset in MouseButtonUp, or the highlighted node will not be
+			// the one that receives the drop.
+			dynamic nY = oMouseEvent.Position.Y - 60;
+			TreeViewItem oTVI;
+			if ((oTVI = (TreeViewItem)oSystemTreeWindow.TreeView.GetItemAtPosition(new Point(nX, nY))) != null)
+			{
+				oSystemTreeWindow.TreeView.EnsureVisible(oTVI.NameSym);
+				oSystemTreeWindow.TreeView.SelectItem(oTVI.NameSym, new __Symbol("DROPHIGHLIGHT"));
+			}
+			else
+			{
+				SetCursor(LoadCursor(null, (__Psz)(void*)32648u));
+				return nil;
+			}
+			uint nLen;
+			__Symbol oDragType;
+			switch ((nLen = ((object)aObjects).ALen()))
+			{
+				case 0u:
+					{
+						SetCursor(LoadCursor(null, (__Psz)(void*)32648u));
+						result = nil;
+						break;
+					}
+				default:
+					{
+						// The drag type is the class name of the first object; a mixed selection
+						// shows the refused cursor, just as MouseButtonUp later rejects it.
+						oDragType = (__Symbol)((object)aObjects[0]).ClassName();
+						for (uint i = 2u; i <= nLen; i++)
+						{
+							if (((object)aObjects[i - 1]).ClassName() != (string)oDragType)
+							{
+								SetCursor(LoadCursor(null, (__Psz)(void*)32648u));
+								return nil;
+							}
+						}
+						// The 32512 cursor marks an allowed drop and 32648 everything else, so
+						// only the cases that break early show it.
+						if (oTVI.Value is TdbSystemClassification)
+						{
+							if (oDragType == new __Symbol("TDBSYSTEM"))
+							{
+								TdbSystemClassification lpSysClass = (TdbSystemClassification)oTVI.Value;
+								// Systems may go only under a classification that is empty or
+								// already holds systems.
+								if (!lpSysClass.HasChildren || lpSysClass.HasSystemChildren)
+								{
+									SetCursor(LoadCursor(null, (__Psz)(void*)32512u));
+									result = nil;
+									break;
+								}
+							}
+							else if (oDragType == new __Symbol("TDBSYSTEMCLASSIFICATION") && !(((TdbSystemClassification)oTVI.Value).FirstChild is TdbSystem))
+							{
+								SetCursor(LoadCursor(null, (__Psz)(void*)32512u));
+								result = nil;
+								break;
+							}
+						}
+						else if (oTVI.Value is TdbSystem)
+						{
+							if (oDragType == new __Symbol("TDBCOMPONENT"))
+							{
+								SetCursor(LoadCursor(null, (__Psz)(void*)32512u));
+								result = nil;
+								break;
+							}
+						}
+						else if (oTVI.Value is TdbSystemTopItem && oDragType == new __Symbol("TDBSYSTEMCLASSIFICATION"))
+						{
+							SetCursor(LoadCursor(null, (__Psz)(void*)32512u));
+							result = nil;
+							break;
+						}
+						SetCursor(LoadCursor(null, (__Psz)(void*)32648u));
+						result = nil;
+						break;
+					}
+			}
+		}
+		return result;
+	}
+
+	[ClipperCallingConvention(new string[] { "oControl", "lNext" })]
+	public override dynamic OnTabKey(params dynamic[] a)
+	{
+		object result = default(object);
+		dynamic lNext = null;
+		if (a != null && a.Length > 1)
+		{
+			lNext = a[1];
+		}
+		oTdbViewWindow.OnTabKey(this, lNext);
+		result = nil;
+		return result;
+	}
+
+	[ClipperCallingConvention(new string[] { })]
+	public override void RemoveSearchLevelFromSysTree(params dynamic[] a)
+	{
+		if (!oSystemTreeWindow.Empty() && !oSystemTreeWindow.TreeView.Empty())
+		{
+			oSystemTreeWindow.TreeView.DeleteItem(new __Symbol("SEARCH"));
+		}
+	}
+
+	public override bool SelectLevelItem(LevelItem oLevelItem)
+	{
+		if (oLevelItem.Empty())
+		{
+			Library.Functions.DebugOutput("ERROR: empty list item. Not selecting");
+			return false;
+		}
+		__Symbol nNameSym;
+		__Symbol nParentSym;
+		LevelItemTreeWindow oTVW;
+		if (oTC.CurrentPage == oFolderTreeWindow && oLevelItem is TdbFolder)
+		{
+			nNameSym = oLevelItem.StrId.String2Symbol();
+			nParentSym = oLevelItem.ParentStrId.String2Symbol();
+			oTVW = oFolderTreeWindow;
+		}
+		else
+		{
+			// Anything other than a folder in the folder tab is shown in the system tree, after
+			// the user agrees to switch tabs; the view is told directly because SelectTab may not
+			// reach TabSelect.
+			if (oTC.CurrentPage != oSystemTreeWindow)
+			{
+				if (!Library.Functions.YesNoBox(Language.GetLang("LANG_CHOOSE_SYSTEM_TREE"), Language.GetLang("LANG_CHOOSE_SYSTEM_TREE_DESC"), this))
+				{
+					return false;
+				}
+				oTC.SelectTab(new __Symbol("SYSTEMTREE"));
+				oTdbViewWindow.Notify(new __Symbol("NAVIGATIONTABCHANGED"), new __Symbol("SYSTEMTREE"));
+				oTVW = oSystemTreeWindow;
+			}
+			else
+			{
+				oTVW = oSystemTreeWindow;
+			}
+			nNameSym = oLevelItem.StrId.String2Symbol();
+			nParentSym = oLevelItem.ParentStrId.String2Symbol();
+		}
+		// The parent is expanded first so the node exists and can be scrolled into view and
+		// selected.
+		oTVW.TreeView.Expand(nParentSym);
+		oTVW.TreeView.EnsureVisible(nNameSym);
+		oTVW.TreeView.SelectItem(nNameSym);
+		// True only if the tree has a node for the item after selecting.
+		return !((object)oTVW.TreeView.GetItemAttributes(nNameSym)).Empty();
+	}
+
+	public override bool SelectStandardComponent(TdbStandardComponent oStdComp)
+	{
+		if (oStdComp.Empty())
+		{
+			Library.Functions.DebugOutput("ERROR: Empty component - not selecting");
+			return false;
+		}
+		oTC.SelectTab(new __Symbol("STANDARDCOMPONENTS"));
+		oTdbViewWindow.Notify(new __Symbol("NAVIGATIONTABCHANGED"), new __Symbol("STANDARDCOMPONENTS"));
+		return true;
+	}
+
+	public override TdbViewWindow TdbViewWindow
+	{
+		set
+		{
+			oTdbViewWindow = value;
+			((TdbTreeWindow)oSystemTreeWindow).TdbViewWindow = value;
+		}
+	}
+
+	public override void UpdateItem(TdbLevelItem oLevelItem)
+	{
+		if (oLevelItem is TdbSystem)
+		{
+			oSystemTreeWindow.UpdateTreeViewItem((TreeViewItem)oSystemTreeWindow.TreeView.GetItemAttributes(oLevelItem.StrId.String2Symbol()));
+		}
+	}
+}

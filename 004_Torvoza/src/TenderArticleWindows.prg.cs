@@ -1,0 +1,85 @@
+using System.Runtime.InteropServices;
+using Vulcan;
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Language;
+using Vulcan.VO;
+using Library;
+using System.Data.SqlTypes;
+using Functions = VulcanRTFuncs.Functions;
+
+[StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+	public class TenderArticleViewWindow : NextPrevSplitWindow
+	{
+		#region  Protected  Fields
+		
+		protected PurchaseTabWindow oTabWindow;
+		
+		#endregion
+		#region  Public  Methods
+		public override void EnableAccelerators(params __Usual[] args)
+		{
+			Accelerator = new _Accelerator(9);
+		}
+		/// <summary>
+		/// Gives the tab window a chance to save pending changes first, then loads either a tender
+		/// article or an offered article's tender article.
+		/// </summary>
+		public override bool FillDataSavingFirst(__Usual xin)
+		{
+			bool result = default(bool);
+			// The QueryClose result is ignored, so the load below happens even if the user
+			// declines to save.
+			oTabWindow.QueryClose(__Usual._NIL);
+			if (Functions.IsInstanceOfUsual(xin, "TENDERARTICLE"))
+			{
+				result = oTabWindow.Load(xin, false);
+			}
+			else if (Functions.IsInstanceOfUsual(xin, "OFFEREDARTICLE"))
+			{
+				result = oTabWindow.Load(Functions.IVarGet(__Usual.ToObject(xin), "TenderArticle"), false);
+			}
+			else {
+				Library.Functions.DebugOutput("No propert class sent");
+			}
+			DisableEnableToolBarItems();
+			return result;
+		}
+		public override void OpenPlannedArticle(params __Usual[] args)
+		{
+			ArticleManager manager = (ArticleManager)oProject.ArticleManager;
+			TenderArticle tenderArticle = (TenderArticle)oTabWindow.Item;
+			manager.OpenArticle(tenderArticle.PlannedArticle, ListWindow);
+		}
+		/// <summary>
+		/// Items 1123 and 1124 move to the next or previous tab, after the base class has handled
+		/// the event.
+		/// </summary>
+		public override __Usual MenuCommand(params __Usual[] args)
+		{
+			__Usual oEvent = (args?.Length > 0) ? args[0] : default(__Usual);
+			base.MenuCommand(oEvent);
+			if (Functions.IVarGet(__Usual.ToObject(oEvent), "ItemId") == (__Usual)1123)
+			{
+				oTabWindow.SelectNextTab(true);
+			}
+			else if (Functions.IVarGet(__Usual.ToObject(oEvent), "ItemId") == (__Usual)1124)
+			{
+				oTabWindow.SelectNextTab(false);
+			}
+			return __Usual._NIL;
+		}
+		public override void OpenTenderArticleSpesification(params __Usual[] args)
+		{
+			ArticleManager manager = (ArticleManager)oProject.ArticleManager;
+			TenderArticle tenderArticle = (TenderArticle)oTabWindow.Item;
+			manager.OpenTenderArticleSpesification(tenderArticle, ListWindow);
+		}
+		public override __Usual QueryClose(params __Usual[] args)
+		{
+			__Usual result, oEvent = (args?.Length > 0) ? args[0] : default(__Usual);
+			result = oTabWindow.QueryClose(oEvent);
+			return result;
+		}
+
+        #endregion
+    }

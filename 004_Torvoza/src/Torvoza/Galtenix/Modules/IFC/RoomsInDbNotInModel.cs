@@ -1,0 +1,29 @@
+using System.Runtime.InteropServices;
+using Vulcan.VO;
+using Torvoza.Galtenix.Classes;
+using Library;
+using VulcanRTFuncs;
+using Vulcan.VO.ViewWindows;
+using Vulcan;
+using Vulcan.Internal;
+using Torvoza.Galtenix.ProjectLibrary.IFC;
+using Torvoza.Galtenix.Modules.RoomImport;
+
+namespace Torvoza.Galtenix.Modules.IFC {
+    [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+    public class RoomsInDbNotInModel : IfcCompareLevelItem
+    {
+        /// <summary>
+        /// The list is read fresh on every get, so each access builds a new reader and queries the
+        /// project again.
+        /// </summary>
+        public override __Array Items
+        {
+            get
+            {
+                IfcRoomReader oReader = new IfcRoomReader(oProject);
+                return oReader.GetRoomsWithNoSpaces();
+            }
+        }
+    }
+}

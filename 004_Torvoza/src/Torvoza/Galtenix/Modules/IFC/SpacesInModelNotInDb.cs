@@ -1,0 +1,30 @@
+using System.Runtime.InteropServices;
+using Vulcan.VO;
+using Torvoza.Galtenix.Classes;
+using Library;
+using VulcanRTFuncs;
+using Vulcan.VO.ViewWindows;
+using Vulcan;
+using Vulcan.Internal;
+using Torvoza.Galtenix.ProjectLibrary.IFC;
+using Torvoza.Galtenix.Modules.RoomImport;
+
+namespace Torvoza.Galtenix.Modules.IFC
+{
+    [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+    public class SpacesInModelNotInDb : IfcCompareLevelItem
+    {
+        /// <summary>
+        /// Each get builds a new reader and queries again, so callers should keep the result rather
+        /// than reading it twice.
+        /// </summary>
+        public override __Array Items
+        {
+            get
+            {
+                IfcRoomReader oReader = new IfcRoomReader(this.oProject);
+                return oReader.GetSpacesWithNoRooms();
+            }
+        }
+    }
+}

@@ -1,0 +1,156 @@
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+
+using VulcanRTFuncs;
+
+using Library;
+
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Language;
+using Torvoza.Galtenix.Functions;
+using Torvoza.Galtenix.Constants;
+using Torvoza.Galtenix.ProjectHierarchy;
+
+namespace Torvoza.Galtenix
+{
+    /// <summary>
+    /// Base dialog for new purchase occurrences; AddQuantityElements, Ok and Offer only report an
+    /// error here and are expected to be overridden.
+    /// </summary>
+    public class NewPurchaseOccurrenceDialog : DialogWindow
+    {
+        protected Project oProject;
+        protected int nRoomId;
+        protected SingleLineEdit oRoomFuncNoSLE;
+        
+        protected LevelItem oItem;
+        protected GUIElementDBItemContainer oOAContainer;
+        protected GUIElementNumeric oGEQuantity;
+        protected GUIElementComboBox oGEOwner;
+        
+        protected PurchaseOccurrence oNewOccurrence;
+
+        /// <summary>
+        /// The base version draws no quantity elements at all, so a subclass that does not override
+        /// it shows none.
+        /// </summary>
+        public override void AddQuantityElements(DynamicGUIDrawer oDrawer)
+        {
+            Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), "NewPurchaseOccurrenceDialog:AddQuantityElements() must be overwritten", this); 
+        }
+
+        [ClipperCallingConventionAttribute(new string[] { })]
+        public override void Cancel(params __Usual[] a)
+        {
+            this.EndDialog(__Usual.ToObject(0));
+            return;
+        }
+
+        [ClipperCallingConventionAttribute(new string[] { })]
+        public override void ChooseRoom(params __Usual[] a)
+        {
+            RoomChooseDialog oDlg = new RoomChooseDialog(this, this.oProject, false);
+            this.Pointer = new Pointer(__Usual.ToObject(6));
+            oDlg.Show(__Usual.ToObject(3));
+            this.Pointer = new Pointer(__Usual.ToObject(5));
+            if (oDlg.Result == __Usual.ToObject(1))
+            {
+                Room oRoom = (Room) oDlg.ChoosenItem;
+                if (!VulcanRTFuncs.Functions.Empty(__Usual.ToObject(oRoom)))
+                {
+                    this.nRoomId = ((DBRecord) oRoom).ID;
+                    this.oRoomFuncNoSLE.TextValue = __Usual.ToObject(((AbstractRoom) oRoom).RoomFunctionNumber);
+                }
+            }
+            this.Pointer = new Pointer(__Usual.ToObject(6));
+        }
+
+        [ClipperCallingConventionAttribute(new string[] { })]
+        public override void ChooseOfferedArticle(params __Usual[] a)
+        {
+            OfferedArticleChooseDialog oDlg = new OfferedArticleChooseDialog(__Usual.ToObject(this), __Usual.ToObject(this.oProject), __Usual.ToObject(this.Offer));
+            oDlg.Show(__Usual.ToObject(3));
+            if (oDlg.Result == __Usual.ToObject(1))
+            {
+                OfferedArticle oOA = (OfferedArticle) oDlg.ChoosenOfferedArticle;
+                if (!VulcanRTFuncs.Functions.Empty(__Usual.ToObject(oOA)))
+                {
+                    this.oOAContainer.Item = (DBRecord) oOA;
+                }
+            }
+        }
+
+        [ClipperCallingConventionAttribute(new string[] { })]
+        public override void Ok(params __Usual[] a)
+        {
+            Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), "NewPurchaseOccurrenceDialog:Ok() must be overwritten", this);
+            // Closes with result 0 so that a caller never treats the base Ok as a successful
+            // entry.
+            this.EndDialog(__Usual.ToObject(0));
+            return;
+        }
+
+        public override Offer Offer
+        {
+            get
+            {
+                Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), "NewPurchaseOccurrenceDialog:Offer must be overwritten", this);
+                // Returns null after the error box; callers such as NewOfferedArticle pass this
+                // null on.
+                Offer oOffer = null;
+                return oOffer;
+            }
+        }
+
+        [ClipperCallingConventionAttribute(new string[] { })]
+        public override void NewOfferedArticle(params __Usual[] a)
+        {
+            // The new record starts with ID 0 and no article; the article is set later in
+            // NewOfferedArticleDialog.
+            OfferedArticle oOfferedArticle = new OfferedArticle(0, this.oProject, this.Offer, (Article) null);
+
+            NewOfferedArticleDialog oNOfferedArticleDialog = new NewOfferedArticleDialog(__Usual.ToObject(this), __Usual.ToObject(this.oProject),  __Usual.ToObject(oOfferedArticle));
+            oNOfferedArticleDialog.Show(__Usual.ToObject(3));
+            if (oNOfferedArticleDialog.Result == __Usual.ToObject(1))
+            {
+                // The new offered article is kept only on OK; on cancel it is dropped and the
+                // current selection stays.
+                this.oOAContainer.Item = (DBRecord) oOfferedArticle;
+            }
+        }
+
+        public override PurchaseOccurrence Occurrence
+        {
+            get
+            {
+                // Nothing in this class assigns oNewOccurrence, so it stays null unless a subclass
+                // fills it.
+                PurchaseOccurrence oNewOcc = this.oNewOccurrence;
+                return oNewOcc;
+            }
+        }
+
+        [ClipperCallingConventionAttribute(new string[] { })]
+        public override bool ValidateData(params __Usual[] a)
+        {
+            bool lRetVal;
+            // A room ID of 0 counts as empty, so 0 can never be a valid room here.
+            if (VulcanRTFuncs.Functions.Empty(__Usual.ToObject(this.nRoomId)))
+            {
+                Library.Functions.InformationBox(Language.Language.GetLang("LANG_ERROR"), Language.Language.GetLang("LANG_YOU_MUST_CHOOSE_A_ROOM"), this);
+                lRetVal = false;
+            }
+            else if (VulcanRTFuncs.Functions.Empty(__Usual.ToObject(this.oOAContainer.Item)))
+            {
+                Library.Functions.InformationBox(Language.Language.GetLang("LANG_ERROR"), Language.Language.GetLang("LANG_YOU_MUST_CHOOSE_AN_OFFERED_ARTICLE_OR_NEW"), this);
+                lRetVal = false;
+            }
+            else
+            {
+                lRetVal = true;
+            }
+            return lRetVal;
+        }
+    }
+}

@@ -1,0 +1,45 @@
+#pragma warning disable 1591
+
+namespace Torvoza.Galtenix
+{
+    using System.Runtime.CompilerServices;
+
+    using Vulcan;
+    using Vulcan.Internal;
+
+    using Torvoza.Galtenix.Classes;
+    using Torvoza.Galtenix.Language;
+
+    /// <summary>
+    /// Selector whose chosen list row is returned as room, article and quantity.
+    /// </summary>
+    public class OccurrenceSelectorDialog : ListSelectorDialog 
+    {
+    
+        #region Methods
+    
+            /// <summary>
+            /// Returns {room, article, quantity} converted to numbers from the row's columns, or an
+            /// empty array when no row is selected, so callers should check the length before
+            /// indexing.
+            /// </summary>
+            [ClipperCallingConvention(new string[] { })]
+            public override Vulcan.__Array GetSelectedOccurrence( params __Usual[] a ) {
+                Vulcan.__Array result;
+                Vulcan.VO.ListViewItem oThis = this.GetSelectedItem;
+                if (!((VulcanRTFuncs.Functions.Empty(oThis))))
+                {
+                    result = new __Array(new __Usual[] { VulcanRTFuncs.Functions.Val((string)oThis.GetText(new __Symbol("ROOM_ID"))),
+                        VulcanRTFuncs.Functions.Val((string)oThis.GetText(new __Symbol("ARTICLE_ID"))),
+                        VulcanRTFuncs.Functions.Val((string)oThis.GetText(new __Symbol("QUANTITY_ID"))) });
+                }
+                else
+                {
+                    result = new __Array(new __Usual[0]);
+                }
+                return result;
+            }
+        #endregion
+    }
+}
+#pragma warning restore 1591

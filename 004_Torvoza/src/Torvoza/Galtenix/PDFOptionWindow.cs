@@ -1,0 +1,474 @@
+#pragma warning disable 1591
+
+namespace Torvoza.Galtenix
+{
+    using System;
+    using System.Runtime.InteropServices;
+    using Vulcan;
+    using Vulcan.VO;
+    using Vulcan.Internal;
+    using System.Drawing.Printing;
+    using Torvoza.Galtenix.Classes;
+
+    [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+    public class PDFOptionWindow : ReportViewOptionWindow
+    {
+        private const uint ElementAlignment = 4224u;
+        private const uint CheckBoxAlignment = 20608u;
+
+        protected __Array aMoreOptionsControls;
+        protected CheckBox oCB;
+        protected DialogWindow oDialogToCloseAfterGenerate;
+        protected SplitButtonController oSB;
+        private GUIElementComboBox oFormatGUIElement;
+
+        [ClipperCallingConvention(new string[] { })]
+        public override string GetDefaultPaperSize(params __Usual[] args)
+        {
+            // Paper size comes from the system's default printer settings. Any exception, such as
+            // when no printer is installed, falls back to "A4". The returned value is the
+            // PaperKind enum name, which need not be one of the combo box entries.
+            PrintDocument d = new PrintDocument();
+            try
+            {
+                if (d.DefaultPageSettings == null)
+                {
+                    return "A4";
+                }
+                return d.DefaultPageSettings.PaperSize.Kind.ToString();
+            }
+            catch (Exception)
+            {
+            }
+            return "A4";
+        }
+
+        public override DialogWindow DialogToCloseAfterGenerate
+        {
+            set
+            {
+                oDialogToCloseAfterGenerate = value;
+            }
+        }
+
+        public override void AddOptions(Project oProject, bool lShowOption)
+        {
+            DynamicGUIDrawer oDrawer;
+            GUIElement oTempBox;
+            GUIElement oTempLabel;
+            FieldCache oFieldCache;
+            GUIElement oTempLabel2;
+            GUIElement oTempComboBox;
+            GUIElement oTempLabel3;
+            DrawerProperties oDrawerProperties = new DrawerProperties();
+            oDrawerProperties.DrawBorder = true;
+            oDrawerProperties.BorderLabel = Language.Language.GetLang("LANG_MORE_OPTIONS");
+
+            // Actual elements
+
+            oDrawer = new DynamicGUIDrawer();
+
+            int SpaceBetweenCheckBoxAndFirstLine = 106;
+
+            //
+            // Title
+            //
+            oTempLabel = new GUIElementFixedText((__Usual)Language.Language.GetLang("LANG_USERDEFINED_TITLE"));
+            oTempLabel.OwnerAlignment = (__Usual)ElementAlignment;
+
+            oTempBox = new GUIElementText();
+            oTempBox.OwnerAlignment = (__Usual)ElementAlignment;
+            oFieldCache = new FieldCache();
+            oFieldCache.Label = "report-title";
+            oTempBox.FieldCache = oFieldCache;
+
+            // Each Add call creates one row. The label and its field are shown or hidden together.
+            oDrawer.Add((__Usual)new __Array(new __Usual[] { (__Usual)(object)oTempLabel, (__Usual)(object)oTempBox }));
+
+            //
+            // Sub-title
+            //
+
+            oTempLabel = new GUIElementFixedText((__Usual)Language.Language.GetLang("LANG_USERDEFINED_SUBTITLE"));
+            oTempLabel.OwnerAlignment = (__Usual)ElementAlignment;
+
+            oTempBox = new GUIElementText();
+            oTempBox.OwnerAlignment = (__Usual)ElementAlignment;
+            oFieldCache = new FieldCache();
+            oFieldCache.Label = "report-subtitle";
+            oTempBox.FieldCache = oFieldCache;
+
+            oDrawer.Add((__Usual)new __Array(new __Usual[] { (__Usual)(object)oTempLabel, (__Usual)(object)oTempBox }));
+
+            //
+            // Paper size
+            //
+
+            oTempLabel = new GUIElementFixedText((__Usual)Language.Language.GetLang("LANG_PAPER_SIZE"));
+            oTempLabel.OwnerAlignment = (__Usual)ElementAlignment;
+
+            // Default paper size for the dialog, from the system printer when available.
+            oTempComboBox = new GUIElementComboBox(
+                (__Usual)new __Array(new __Usual[] { (__Usual)"A3", (__Usual)"A4", (__Usual)"Ledger", (__Usual)"Letter", (__Usual)"Tabloid" }),
+                (__Usual)4);
+            oTempComboBox.DefaultVal = (__Usual)GetDefaultPaperSize();
+            oTempComboBox.OwnerAlignment = (__Usual)ElementAlignment;
+            oFieldCache = new FieldCache();
+            oFieldCache.Label = "paper-size";
+            oTempComboBox.FieldCache = oFieldCache;
+
+            oDrawer.Add((__Usual)new __Array(new __Usual[] { (__Usual)(object)oTempLabel, (__Usual)(object)oTempComboBox }));
+
+            //
+            // Output format
+            //
+
+            __Array aFormats = new __Array(new __Usual[] {
+                (__Usual)new __Array(new __Usual[] { (__Usual)"PDF", (__Usual)"application/pdf" }),
+                (__Usual)new __Array(new __Usual[] { (__Usual)Language.Language.GetLang("LANG_RTF_FORMAT"), (__Usual)"application/rtf" }),
+                (__Usual)new __Array(new __Usual[] { (__Usual)"XML", (__Usual)"text/xml" }),
+                (__Usual)new __Array(new __Usual[] { (__Usual)Language.Language.GetLang("LANG_PDF_BATCH"), (__Usual)"PDF-batch" }) });
+
+            // The extra formats are offered only when the custom-rendering-server preference is
+            // on.
+            if (oProject.AppData.GetPreferenceValueAsLogic("custom-rendering-server"))
+            {
+                aFormats.Add(new __Array(new __Usual[] { (__Usual)new __Array(new __Usual[] { (__Usual)"DOCX", (__Usual)"docx" }) }));
+                aFormats.Add(new __Array(new __Usual[] { (__Usual)new __Array(new __Usual[] { (__Usual)"HTML", (__Usual)"html" }) }));
+                aFormats.Add(new __Array(new __Usual[] { (__Usual)new __Array(new __Usual[] { (__Usual)"PPTX", (__Usual)"pptx" }) }));
+                aFormats.Add(new __Array(new __Usual[] { (__Usual)new __Array(new __Usual[] { (__Usual)"WordML", (__Usual)"wordml" }) }));
+            }
+
+            oTempLabel = new GUIElementFixedText((__Usual)"Format");
+            oTempLabel.OwnerAlignment = (__Usual)ElementAlignment;
+
+            // Each format entry pairs a display text with the stored value, and "application/pdf"
+            // is the preselected value.
+            oTempComboBox = new GUIElementComboBox((__Usual)aFormats, (__Usual)4);
+            oTempComboBox.DefaultVal = (__Usual)"application/pdf";
+            oTempComboBox.OwnerAlignment = (__Usual)ElementAlignment;
+            oFieldCache = new FieldCache();
+            oFieldCache.Label = "output-format";
+            oTempComboBox.FieldCache = oFieldCache;
+
+            oDrawer.Add((__Usual)new __Array(new __Usual[] { (__Usual)(object)oTempLabel, (__Usual)(object)oTempComboBox }));
+            // A reference to the format combo box is kept after oTempComboBox is reused for later
+            // rows.
+            oFormatGUIElement = (GUIElementComboBox)oTempComboBox;
+
+            //
+            // Landscape
+            //
+
+            oTempLabel = new GUIElementFixedText((__Usual)Language.Language.GetLang("LANG_LANDSCAPE"));
+            oTempLabel.OwnerAlignment = (__Usual)ElementAlignment;
+
+            oTempBox = new GUIElementLogical();
+            oTempBox.OwnerAlignment = (__Usual)ElementAlignment;
+            oFieldCache = new FieldCache();
+            oFieldCache.Label = "landscape";
+            // Type "l" marks the stored value as logical, matching the GUIElementLogical checkbox.
+            oFieldCache.Type = "l";
+            oTempBox.FieldCache = oFieldCache;
+
+            oTempLabel3 = new GUIElementFixedText((__Usual)Language.Language.GetLang("LANG_FRONTPAGE"));
+            oTempLabel3.OwnerAlignment = (__Usual)ElementAlignment;
+
+            oTempLabel2 = new GUIElementLogical();
+            oTempLabel2.OwnerAlignment = (__Usual)ElementAlignment;
+            oFieldCache = new FieldCache();
+            oFieldCache.Label = "frontpage";
+            oFieldCache.Type = "l";
+            oTempLabel2.FieldCache = oFieldCache;
+
+            // Landscape and front page share one row of four elements. ShowOptions handles rows of
+            // any length.
+            oDrawer.Add((__Usual)new __Array(new __Usual[] { (__Usual)(object)oTempLabel, (__Usual)(object)oTempBox, (__Usual)(object)oTempLabel3, (__Usual)(object)oTempLabel2 }));
+
+            //
+            // Hide selection option
+            //
+
+            oTempLabel = new GUIElementFixedText((__Usual)Language.Language.GetLang("LANG_HIDE_SELECTION"));
+            oTempLabel.OwnerAlignment = (__Usual)ElementAlignment;
+
+            oTempBox = new GUIElementLogical();
+            oTempBox.OwnerAlignment = (__Usual)ElementAlignment;
+            oFieldCache = new FieldCache();
+            oFieldCache.Label = "no-selection";
+            oFieldCache.Type = "l";
+            oTempBox.FieldCache = oFieldCache;
+
+            oDrawer.Add((__Usual)new __Array(new __Usual[] { (__Usual)(object)oTempLabel, (__Usual)(object)oTempBox }));
+
+            // The options block starts below the canvas area, 10 pixels plus a 106 pixel gap
+            // lower. For example, a canvas bottom of 200 puts the first row at y = 316.
+            __Usual nTop = global::VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "bottom") + (__Usual)10 + (__Usual)SpaceBetweenCheckBoxAndFirstLine;
+            oDrawer.Draw((__Usual)(object)this, (__Usual)(object)new Point((__Usual)10, nTop));
+            // ShowOptions walks these rows later, so this field must be set before the checkbox
+            // state is applied.
+            aMoreOptionsControls = oDrawer.GUIElements;
+
+            // The base collection may already hold elements. Merging keeps them and adds the
+            // option rows, so both sets are handled as one collection.
+            if (oGUIElementCollection != null)
+            {
+                oGUIElementCollection = new GUIElementCollection(global::Library.Functions.ArrayMerge(oGUIElementCollection.GUIElements, aMoreOptionsControls));
+            }
+            else
+            {
+                oGUIElementCollection = new GUIElementCollection(aMoreOptionsControls);
+            }
+
+            // The checkbox sits left of the button strip, 140 pixels per button plus one more
+            // slot. For example, a width of 800 with 3 buttons gives x = 800 - 560 = 240. The
+            // multiplication is checked, so an overflow throws instead of wrapping.
+            Point oCBPosition = new Point(
+                global::VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.Size), "Width") - (__Usual)checked(140u * (global::VulcanRTFuncs.Functions.ALen(aButtons) + 1u)),
+                (__Usual)10);
+            oCB = new CheckBox((__Usual)(object)this, (__Usual)(-1), (__Usual)(object)oCBPosition, (__Usual)(object)new Dimension((__Usual)80, (__Usual)20), (__Usual)Language.Language.GetLang("LANG_MORE_OPTIONS"));
+            oCB.OwnerAlignment = (__Usual)CheckBoxAlignment;
+            oCB.Show();
+            // Setting Checked in code does not go through ButtonClick. ShowOptions is therefore
+            // called directly so visibility matches the initial state.
+            oCB.Checked = (__Usual)lShowOption;
+
+            ShowOptions(lShowOption);
+        }
+
+        public override void Edit()
+        {
+            oReportViewWindow.EditReport(oCurrentReport);
+        }
+
+        [ClipperCallingConvention(new string[] { })]
+        public override void Choose(params __Usual[] args)
+        {
+            JrxmlReportManager oReport = (JrxmlReportManager)oProject.ReportManager;
+            oReport.RunReport(oCurrentReport.ID, this);
+            // The report runs first. Only then, and only when a dialog was registered through
+            // DialogToCloseAfterGenerate, is that dialog ended with result 1.
+            if (!global::VulcanRTFuncs.Functions.Empty((__Usual)(object)oDialogToCloseAfterGenerate))
+            {
+                oDialogToCloseAfterGenerate.EndDialog((__Usual)1);
+            }
+        }
+
+        [ClipperCallingConvention(new string[] { "oControlEvent" })]
+        public override __Usual ButtonClick(params __Usual[] args)
+        {
+            __Usual oControlEvent = default(__Usual);
+            if (args != null && args.Length > 0)
+            {
+                oControlEvent = args[0];
+            }
+
+            // The base class handles its own buttons first. The code below reacts only to the
+            // "more options" checkbox.
+            base.ButtonClick(oControlEvent);
+
+            // The event's control is checked for emptiness before it is compared with oCB, so
+            // events without a control are ignored.
+            if (!global::VulcanRTFuncs.Functions.Empty(global::VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oControlEvent), "Control"))
+                && global::VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oControlEvent), "Control") == (__Usual)(object)oCB)
+            {
+                if ((bool)oCB.Checked)
+                {
+                    ShowOptions(true);
+                }
+                else
+                {
+                    ShowOptions(false);
+                }
+
+                if (!global::VulcanRTFuncs.Functions.Empty((__Usual)(object)oReportViewWindow))
+                {
+                    // The chosen visibility is passed back to the report view window, when one is
+                    // set, so later dialogs open in the same state.
+                    oReportViewWindow.ShowOption = (bool)oCB.Checked;
+                }
+            }
+
+            return __Usual._NIL;
+        }
+
+        [ClipperCallingConvention(new string[] { })]
+        public override void ChooseArticleSpesefication(params __Usual[] args)
+        {
+            ArticleReportSearchViewWindow oSearchWindow;
+
+            SearchViewWindowResult oTempResult;
+            string cWherePartAsText = "";
+
+            oSearchWindow = new ArticleReportSearchViewWindow((__Usual)(object)this, (__Usual)(object)oProject);
+            oSearchWindow.Show((__Usual)3);
+
+            // A result other than 1 leaves the previously stored filter unchanged.
+            if (oSearchWindow.Result == (__Usual)1)
+            {
+                oTempResult = oSearchWindow.SearchBuilderResult;
+
+                if (!global::VulcanRTFuncs.Functions.Empty((__Usual)(object)oTempResult))
+                {
+                    cWherePartAsText = oTempResult.WherePartAsText;
+                    // Any "&" inside the where clause is escaped as %26. The only unescaped "&" is
+                    // then the separator appended below, which starts the selection-text
+                    // parameter.
+                    cWherePartAsText = cWherePartAsText.Replace("&", "%26");
+                    cWherePartAsText += "&art-spec-spec-selection-text=" + oTempResult.WhereConditionDescription;
+
+                    // The stored result is labelled with the search name. An empty name falls back
+                    // to the LANG_SET text.
+                    this.SetMethodResult(new __Symbol("CHOOSEARTICLESPESEFICATION"), !global::VulcanRTFuncs.Functions.Empty((__Usual)oTempResult.Name) ? oTempResult.Name : Language.Language.GetLang("LANG_SET"), cWherePartAsText);
+                }
+            }
+        }
+
+        [ClipperCallingConvention(new string[] { })]
+        public override void ShowDropDownButtonMenu(params __Usual[] args)
+        {
+            oSB.ShowDropDownButtonMenu();
+        }
+
+        [ClipperCallingConvention(new string[] { })]
+        public override void ChooseRFPSpesefication(params __Usual[] args)
+        {
+            RfpReportSearchViewWindow oSearchWindow;
+
+            SearchViewWindowResult oTempResult;
+            string cWherePartAsText = "";
+
+            oSearchWindow = new RfpReportSearchViewWindow((__Usual)(object)this, (__Usual)(object)oProject);
+            oSearchWindow.Show((__Usual)3);
+
+            if (oSearchWindow.Result == (__Usual)1)
+            {
+                oTempResult = oSearchWindow.SearchBuilderResult;
+
+                if (!global::VulcanRTFuncs.Functions.Empty((__Usual)(object)oTempResult))
+                {
+                    cWherePartAsText = oTempResult.WherePartAsText;
+                    // Same escaping as the article filter, so the appended rds parameter stays
+                    // separable.
+                    cWherePartAsText = cWherePartAsText.Replace("&", "%26");
+                    cWherePartAsText += "&rds-spec-selection-text=" + oTempResult.WhereConditionDescription;
+
+                    this.SetMethodResult(new __Symbol("CHOOSERFPSPESEFICATION"), !global::VulcanRTFuncs.Functions.Empty((__Usual)oTempResult.Name) ? oTempResult.Name : Language.Language.GetLang("LANG_SET"), cWherePartAsText);
+                }
+            }
+        }
+
+        [ClipperCallingConvention(new string[] { })]
+        public override void ChooseRoomSurfaceTreatmentSpesefication(params __Usual[] args)
+        {
+            RoomSurfaceTreatmentReportSearchViewWindow oSearchWindow;
+            SearchViewWindowResult oTempResult;
+            string cWherePartAsText = "";
+            // Users whose surface-treatment rights value is above 3 get no search window, and the
+            // method returns without setting a result.
+            if (oProject.User.RoomSurfaceTreatmentRights > 3)
+            {
+                return;
+            }
+            oSearchWindow = new RoomSurfaceTreatmentReportSearchViewWindow((__Usual)(object)this, (__Usual)(object)oProject);
+            oSearchWindow.Show((__Usual)3);
+
+            if (oSearchWindow.Result == (__Usual)1)
+            {
+                oTempResult = oSearchWindow.SearchBuilderResult;
+
+                if (!global::VulcanRTFuncs.Functions.Empty((__Usual)(object)oTempResult))
+                {
+                    cWherePartAsText = oTempResult.WherePartAsText;
+                    cWherePartAsText = cWherePartAsText.Replace("&", "%26");
+                    // Same escaping rule, with the covering-spec parameter appended.
+                    cWherePartAsText += "&covering-spec-selection-text=" + oTempResult.WhereConditionDescription;
+
+                    this.SetMethodResult(new __Symbol("CHOOSEROOMSURFACETREATMENTSPESEFICATION"), !global::VulcanRTFuncs.Functions.Empty((__Usual)oTempResult.Name) ? oTempResult.Name : Language.Language.GetLang("LANG_SET"), cWherePartAsText);
+                }
+            }
+        }
+
+        public override void SaveDesignFile()
+        {
+            // The pointer is switched while the save dialog is open and set back afterwards.
+            this.Pointer = (__Usual)(object)new Pointer((__Usual)5);
+
+            SaveAsDialog oSaveAsDlg;
+            oSaveAsDlg = new SaveAsDialog((__Usual)(object)this, (__Usual)"*.xfd");
+            // A cancelled dialog or an empty file name skips saving. The pointer is still
+            // restored.
+            if ((bool)oSaveAsDlg.Show() && !global::VulcanRTFuncs.Functions.Empty(oSaveAsDlg.FileName))
+            {
+                oCurrentReport.SaveDesignFile((string)oSaveAsDlg.FileName);
+            }
+
+            this.Pointer = (__Usual)(object)new Pointer((__Usual)6);
+
+            return;
+        }
+
+        public override void SaveXslFile()
+        {
+            this.Pointer = (__Usual)(object)new Pointer((__Usual)5);
+
+            SaveAsDialog oSaveAsDlg;
+            oSaveAsDlg = new SaveAsDialog((__Usual)(object)this, (__Usual)"*.xsl");
+            // A cancelled dialog or an empty file name skips writing the stylesheet.
+            if ((bool)oSaveAsDlg.Show() && !global::VulcanRTFuncs.Functions.Empty(oSaveAsDlg.FileName))
+            {
+                oCurrentReport.SaveXslFile((string)oSaveAsDlg.FileName);
+            }
+
+            this.Pointer = (__Usual)(object)new Pointer((__Usual)6);
+
+            return;
+        }
+
+        public override void New()
+        {
+            // Opens the editor on a new report derived from the current one, so the current report
+            // is not modified here.
+            oReportViewWindow.EditReport(oCurrentReport.NewBasedOnThis());
+        }
+
+        public override void Delete()
+        {
+            oReportViewWindow.DeleteReport(oCurrentReport);
+        }
+
+        public override void ShowOptions(bool lShow)
+        {
+            // Returns without doing anything when AddOptions has not yet built the controls, so
+            // this is safe to call early.
+            if (global::VulcanRTFuncs.Functions.Empty((__Usual)aMoreOptionsControls))
+            {
+                return;
+            }
+
+            uint i, j;
+            GUIElement oTempControl;
+
+            uint nRows = global::VulcanRTFuncs.Functions.ALen(aMoreOptionsControls);
+            // Loops are 1-based to match ALen, while __GetElement is 0-based, hence the i - 1 and
+            // j - 1. Each row is itself an array, holding two or four elements.
+            for (i = 1; i <= nRows; i++)
+            {
+                uint nColumns = global::VulcanRTFuncs.Functions.ALen((__Array)aMoreOptionsControls.__GetElement((int)i - 1));
+                for (j = 1; j <= nColumns; j++)
+                {
+                    oTempControl = (GUIElement)__Usual.ToObject(aMoreOptionsControls.__GetElement(new int[] { (int)i - 1, (int)j - 1 }));
+                    if (lShow)
+                    {
+                        oTempControl.Show();
+                    }
+                    else
+                    {
+                        oTempControl.Hide();
+                    }
+                }
+            }
+        }
+    }
+}
+#pragma warning restore 1591

@@ -1,0 +1,35 @@
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+
+using VulcanRTFuncs;
+
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Language;
+
+namespace Torvoza.Galtenix
+{
+    public class RfpZoneDataWindow : FlatFlagWindow
+    {
+        /// <summary>
+        /// A base load that fails returns false before the read-only rule is applied.
+        /// </summary>
+        public override bool Load(DBItem oItem, bool lSavingFirst)
+        {
+            bool lRetVal;
+            if (!base.Load(oItem, lSavingFirst))
+            {
+                lRetVal = false;
+            }
+            else
+            {
+                // Users with RoomRights above 2 get a read-only view; this is the same limit that
+                // hides the save button on the top window.
+                if (this.oProject.User.RoomRights > 2)
+                    this.SetReadOnly(true);
+                lRetVal = true;
+            }
+            return lRetVal;
+        }
+    }
+}

@@ -1,0 +1,71 @@
+using System;
+using System.Runtime.InteropServices;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using Vulcan.Windows;
+using Torvoza.Galtenix.Classes;
+
+[StructLayout(LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
+public class _ToolbarWithIcons : _DropDownToolBar
+{
+	/// <summary>
+	/// nAID carries the 1024 offset, and the action is looked up at nAID - 1024. The label and
+	/// tooltip come from that action.
+	/// </summary>
+	public override int AppendItemAID(int nAID, global::Vulcan.VO.ResourceID oIconResourceId, _Menu oRegisterWithMenu)
+	{
+		Torvoza.Galtenix.Classes.Action oAction = this.oProject.Action(nAID - 1024);
+		int RetVal = AppendItemParams((global::Vulcan.__Symbol) oAction.HyperLabel.NameSym, VulcanRTFuncs.Functions.AsString(oAction.HyperLabel.HelpContext), oAction.TipText, oIconResourceId, oAction.Permission, oAction.PermissionGroup, nAID, oRegisterWithMenu);
+		return RetVal;
+	}
+	/// <summary>
+	/// Same as the overload above, but the toolbar text is replaced by cCustomText.
+	/// </summary>
+	public override int AppendItemAID(int nAID, string cCustomText, global::Vulcan.VO.ResourceID oIconResourceId, _Menu oRegisterWithMenu)
+	{
+		Torvoza.Galtenix.Classes.Action oAction = this.oProject.Action(nAID - 1024);
+		int RetVal = AppendItemParams((global::Vulcan.__Symbol) oAction.HyperLabel.NameSym, cCustomText, oAction.TipText, oIconResourceId, oAction.Permission, oAction.PermissionGroup, nAID, oRegisterWithMenu);
+		return RetVal;
+	}
+	/// <summary>
+	/// Returns the item ID used, or 0 when permission is denied or appending fails. An ID of 0 asks
+	/// for a fresh one from _NextMenuId.
+	/// </summary>
+	public override int AppendItemParams(global::Vulcan.__Symbol symAction, string cToolbarText, string cToolTipText, global::Vulcan.VO.ResourceID oIconResource, int nPermission, int nPermissionGroup, int nMenuItemID, _Menu oMenuToRegisterWith)
+	{
+		if (!this._PermissionAddItem(nPermissionGroup, nPermission))
+		{
+			return 0;
+		}
+		if (VulcanRTFuncs.Functions.Empty(nMenuItemID))
+		{
+			nMenuItemID = this._NextMenuId;
+		}
+		// Each call adds a new 16x16 icon to the image list, even when appending is then denied by
+		// the base class.
+		int nBitmapIndex = (int) (this.oImageList.Add(new __Usual[] { new Vulcan.VO.Icon(oIconResource, Vulcan.__Usual._NIL, 0x10, 0x10) }));
+		if (!this.AppendItem(nBitmapIndex, nMenuItemID, Vulcan.__Usual._NIL, Vulcan.__Usual._NIL, cToolbarText, Vulcan.__Usual._NIL, Vulcan.__Usual._NIL, 0x10u))
+		{
+			return 0;
+		}
+		base.AddTipText(nBitmapIndex, nMenuItemID, cToolTipText);
+		// Menu registration is optional, and a NIL menu skips it.
+		if (!VulcanRTFuncs.Functions.Empty(oMenuToRegisterWith))
+		{
+			Vulcan.VO.HyperLabel oHL;
+			oHL = new Vulcan.VO.HyperLabel(symAction, cToolbarText, cToolbarText, "");
+			oMenuToRegisterWith.RegisterItem(nMenuItemID, oHL);
+		}
+		return nMenuItemID;
+	}
+	/// <summary>
+	/// Appending item 0 produces a separator through the numeric path of AppendItem.
+	/// </summary>
+	[ClipperCallingConvention(new string[] { })]
+	public override void AppendSeperator(params Vulcan.__Usual[] a)
+	{
+		this.AppendItem(new __Usual[] { 0 });
+	}
+	protected global::Vulcan.VO.ImageList oImageList;
+}

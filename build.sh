@@ -1,0 +1,21 @@
+#!/usr/bin/env bash
+# Builds the whole solution and runs the tests under Mono (WinForms under Xvfb).
+# Usage: bash build.sh            (needs dotnet, mono, xvfb-run; PostgreSQL for the database tests)
+set -euo pipefail
+cd "$(dirname "$0")"
+export MONO_IOMAP=all
+dotnet build Galtenix.sln -nologo -clp:ErrorsOnly -v:q
+runner=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+rm -f tests/bin/results.xml
+set +e
+xvfb-run -a mono "$runner" tests/bin/Galtenix.Tests.dll -noappdomain -xml tests/bin/results.xml "$@"
+rc=$?
+set -e
+if [ -f tests/bin/results.xml ]; then
+  python3 - <<'PY'
+import xml.etree.ElementTree as ET
+a = ET.parse("tests/bin/results.xml").getroot().find("assembly")
+print(f"tests: {int(a.get('passed'))} passed, {int(a.get('failed')) + int(a.get('errors', 0))} failed, {int(a.get('skipped'))} skipped")
+PY
+fi
+exit $rc

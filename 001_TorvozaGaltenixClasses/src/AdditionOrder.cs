@@ -1,9 +1,7 @@
 using Vulcan;
 using Npgsql;
-using Vulcan.Rdd;
 using VulcanRT;
 using Library;
-using Language;
 
 namespace Torvoza.Galtenix.Classes {
   [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]

@@ -1,10 +1,8 @@
 using Vulcan;
 using VulcanRTFuncs;
 using Npgsql;
-using Vulcan.Rdd;
 using VulcanRT;
 using Library;
-using Language;
 
 namespace Torvoza.Galtenix.Classes
 {

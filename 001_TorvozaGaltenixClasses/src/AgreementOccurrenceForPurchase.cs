@@ -1,9 +1,4 @@
-using Vulcan.IO;
 using Vulcan;
-using Vulcan.Data;
-using Vulcan.Graphics;
-using Vulcan.NET;
-using Vulcan.NET.Extensions;
 
 namespace Torvoza.Galtenix.Classes
 {

@@ -1,10 +1,5 @@
 using System.Linq;
-using Vulcan.IO;
 using Vulcan;
-using Vulcan.Data;
-using Vulcan.Graphics;
-using Vulcan.NET;
-using Vulcan.NET.Extensions;
 
 namespace Torvoza.Galtenix.Classes
 {

@@ -1,10 +1,4 @@
 using Vulcan;
-using Vulcan.Data;
-using Vulcan.Data.SqlClient;
-using Vulcan.IO;
-using Vulcan.NET;
-using Vulcan.WinForms;
-using VDNETCompilerTypeHelpers;
 
 using Torvoza.Galtenix.Language;
 
@@ -57,9 +51,9 @@ namespace Torvoza.Galtenix.Classes
             this.lContainsElementType = true;
         }
         
-        public override Vulcan.NET.WindowCache GetCache(AppData oAppData)
+        public override WindowCache GetCache(AppData oAppData)
         {
-            Vulcan.NET.WindowCache oWindowCache = default(Vulcan.NET.WindowCache);
+            WindowCache oWindowCache = default(WindowCache);
             return oWindowCache;
         }
         

@@ -1,10 +1,4 @@
 using Vulcan;
-using Vulcan.Data;
-using Vulcan.Data.SqlClient;
-using Vulcan.IO;
-using Vulcan.NET;
-using Vulcan.WinForms;
-using VDNETCompilerTypeHelpers;
 
 
 namespace Torvoza.Galtenix.Classes

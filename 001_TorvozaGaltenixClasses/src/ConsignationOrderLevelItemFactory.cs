@@ -3,9 +3,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.ServiceModel;
 using Vulcan;
-using Vulcan.Data;
-using Vulcan.Windows.Forms;
-using _Fab.Classes;
 using Library;
 #pragma warning disable BANG1026 // Prefer cheaper .Is check
 

@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 using Vulcan;
 using Library;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.Forms;
 
 namespace Torvoza.Galtenix.Classes
 {

@@ -1,7 +1,6 @@
 using Vulcan;
 using VulcanRTFuncs;
 using Npgsql;
-using Vulcan.Rdd;
 using VulcanRT;
 namespace Torvoza.Galtenix.Classes {
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]

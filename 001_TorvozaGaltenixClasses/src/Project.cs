@@ -9,7 +9,6 @@ namespace Torvoza.Galtenix.Classes
 	using Vulcan;
 	using Vulcan.VO;
     using Library;
-    using Language;
     using static VulcanRTFuncs.Functions;
 
 

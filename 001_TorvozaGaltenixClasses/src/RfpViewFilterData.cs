@@ -1,6 +1,5 @@
 namespace Torvoza.Galtenix.Classes
 {
-	using Language;
 	using Vulcan;
 	using Vulcan.VO;
 

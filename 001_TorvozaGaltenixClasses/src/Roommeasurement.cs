@@ -1,5 +1,4 @@
 using Vulcan;
-using Vulcan.Win32;
 using Vulcan.VO;
 using VulcanRTFuncs;
 

@@ -1,10 +1,6 @@
 using Vulcan;
 using VulcanRTFuncs;
-using CsLibrary;
-using Vulcan.XPorter;
-using Torvoza.Galtenix.Communications;
 using Vulcan.VO;
-using Tools;
 
 namespace Torvoza.Galtenix.Classes
 {

@@ -3,7 +3,6 @@ namespace Torvoza.Galtenix.Classes
     using System;
     using System.Windows.Forms;
     using System.Runtime.InteropServices;
-    using VulcanRT.Generics;
 
     using VulcanRT;
 

@@ -2,15 +2,8 @@ using System;
 using Vulcan;
 using Vulcan.Internal;
 using VulcanRTFuncs;
-using Vulcan.XPorter;
 using Library;
-using Vulcan.IO;
-using Vulcan.Network.Http;
-using Vulcan.Network.Sql;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.Communications;
-using Vulcan.Windows.Forms;
-using Vulcan.Network.Dba;
 
 namespace Torvoza.Galtenix.Classes
 {

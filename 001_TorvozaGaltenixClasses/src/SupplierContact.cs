@@ -1,13 +1,6 @@
 using Vulcan;
 using Library;
-using Vulcan.XPorter;
-using Vulcan.IO;
-using Vulcan.Network.Http;
-using Vulcan.Network.Sql;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.Communications;
-using Vulcan.Windows.Forms;
-using Vulcan.Network.Dba;
 using System.Data.Odbc;
 
 namespace Torvoza.Galtenix.Classes

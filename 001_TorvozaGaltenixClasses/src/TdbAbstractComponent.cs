@@ -2,7 +2,6 @@ using System;
 using Vulcan;
 using VulcanRTFuncs;
 using Library;
-using CsLibrary;
 using VulcanVOSystemClasses;
 using VulcanRT;
 

@@ -1,7 +1,6 @@
 namespace Torvoza.Galtenix.Classes
 {
     using System.Runtime.InteropServices;
-    using VulcanRT.Generics;
 
     using VulcanRT;
 

@@ -2,23 +2,12 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 using Vulcan;
-using Vulcan.Data;
-using Vulcan.XPorter;
-using Vulcan.Windows.Forms;
 
 using System.Security.Permissions;
-using Vulcan.Walkthrough;
-using Vulcan.Data.Expressions;
 using Vulcan.VO;
 using System.ServiceModel;
-using Torvoza.Classes;
 using Torvoza.Galtenix.Language;
-using Torvoza.Emdx.Base;
-using Torvoza.Indice.Tdb;
-using Torvoza.Emdx.Tdb;
 using System.Windows.Forms;
-using Torvoza.HmsXConv.Core.Base;
-using Torvoza.Indice.Tdb.Base;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 

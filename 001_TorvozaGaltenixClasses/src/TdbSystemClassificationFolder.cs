@@ -1,7 +1,6 @@
 using Vulcan;
 using VulcanRTFuncs;
 using Library;
-using CsLibrary;
 using VulcanVOSystemClasses;
 using VulcanRT;
 

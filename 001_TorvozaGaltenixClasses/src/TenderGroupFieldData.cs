@@ -2,7 +2,6 @@ namespace Torvoza.Galtenix.Classes
 {
     using System.Windows.Forms;
     using System.Runtime.InteropServices;
-    using VulcanRT.Generics;
 
     using VulcanRT;
 

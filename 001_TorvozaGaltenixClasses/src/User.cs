@@ -1,6 +1,5 @@
 using System;
 using Vulcan;
-using CsLibrary;
 using Library;
 using Npgsql;
 using Torvoza.Galtenix.Library;

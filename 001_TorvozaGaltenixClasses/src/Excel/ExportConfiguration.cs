@@ -10,8 +10,6 @@ using global::System.Xml.Linq;
 using global::Vulcan;
 using global::Vulcan.Internal;
 using global::Vulcan.VO;
-using global::Vulcan.VO.PrivateEnums;
-using global::Vulcan.Windows.Forms;
 
 
 namespace Torvoza.Galtenix.Classes.Excel

@@ -568,7 +568,7 @@ namespace Library
             bool ListViewItemEvent_SelectionChanged;
             unsafe
             {
-                Vulcan.VO._winNM_LISTVIEW* pLV = oEvent.lParam;
+                Vulcan.VO._winNM_LISTVIEW* pLV = (Vulcan.VO._winNM_LISTVIEW*)oEvent.lParam;
                 // Bit 2 of the list view item state is tested in the old and the new state. The
                 // result is true only when that bit differs, so other state changes return false.
                 bool lChanged = (((pLV->uOldState & 2u) != (pLV->uNewState & 2u)) == true);

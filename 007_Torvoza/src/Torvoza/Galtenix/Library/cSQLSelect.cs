@@ -47,7 +47,7 @@ namespace Torvoza.Galtenix.Library
             {
                 throw new ApplicationException("DataTable has no more rows");
             }
-            FieldGet = oTable.Rows[nPos][nCol - 1];
+            FieldGet = new __Usual(oTable.Rows[nPos][nCol - 1]);
             return FieldGet;
         }
 
@@ -219,7 +219,7 @@ namespace Torvoza.Galtenix.Library
             }
             // Lookup by column name goes through DataRow's name indexer. An unknown name throws
             // from the DataRow.
-            FieldGetByName = oTable.Rows[nPos][cName];
+            FieldGetByName = new __Usual(oTable.Rows[nPos][cName]);
             return FieldGetByName;
         }
 

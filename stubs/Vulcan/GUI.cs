@@ -1,0 +1,505 @@
+// Stand-in for the Vulcan VO GUI class library (VulcanVOGUIClasses; outside library no registry
+// serves): thin wrappers over System.Windows.Forms so the VO windows and controls really open
+// (Mono + Xvfb). Only the members the project calls. Event methods of the owner are called by
+// the HyperLabel name of a button (e.g. #OK calls Owner:OK()), as VO does.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using SWF = System.Windows.Forms;
+using SD = System.Drawing;
+using Vulcan.Internal;
+
+namespace Vulcan.VO
+{
+    /// <summary>Root of the VO classes.</summary>
+    public abstract class VObject
+    {
+        public virtual __Usual Destroy() { return __Usual._NIL; }
+    }
+
+    public class Point : VObject
+    {
+        public __Usual X { get; set; }
+        public __Usual Y { get; set; }
+        [ClipperCallingConvention(new string[] { "nX", "nY" })]
+        public Point(params __Usual[] a)
+        {
+            X = a.Length > 0 && !a[0].IsNil ? a[0] : 0;
+            Y = a.Length > 1 && !a[1].IsNil ? a[1] : 0;
+        }
+    }
+
+    public class Dimension : VObject
+    {
+        public __Usual Width { get; set; }
+        public __Usual Height { get; set; }
+        [ClipperCallingConvention(new string[] { "nWidth", "nHeight" })]
+        public Dimension(params __Usual[] a)
+        {
+            Width = a.Length > 0 && !a[0].IsNil ? a[0] : 0;
+            Height = a.Length > 1 && !a[1].IsNil ? a[1] : 0;
+        }
+    }
+
+    public class BoundingBox : VObject
+    {
+        public Point Origin { get; set; }
+        public Dimension Extent { get; set; }
+        [ClipperCallingConvention(new string[] { "oPoint", "oDimension" })]
+        public BoundingBox(params __Usual[] a)
+        {
+            Origin = a.Length > 0 && !a[0].IsNil ? (Point)__Usual.ToObject(a[0]) : new Point(0, 0);
+            Extent = a.Length > 1 && !a[1].IsNil ? (Dimension)__Usual.ToObject(a[1]) : new Dimension(0, 0);
+        }
+        public int Width { get { return (int)Extent.Width; } }
+        public int Height { get { return (int)Extent.Height; } }
+        public int Left { get { return (int)Origin.X; } }
+        public int Bottom { get { return (int)Origin.Y; } }
+        public int Right { get { return Left + Width; } }
+        public int Top { get { return Bottom + Height; } }
+    }
+
+    public class Color : VObject
+    {
+        public SD.Color Value { get; private set; }
+        [ClipperCallingConvention(new string[] { "nRed", "nGreen", "nBlue" })]
+        public Color(params __Usual[] a)
+        {
+            Value = a.Length >= 3 ? SD.Color.FromArgb((int)a[0] & 255, (int)a[1] & 255, (int)a[2] & 255)
+                : a.Length == 1 ? SD.ColorTranslator.FromWin32((int)a[0]) : SD.Color.Black;
+        }
+        public uint ColorRef { get { return (uint)SD.ColorTranslator.ToWin32(Value); } }
+    }
+
+    public class Brush : VObject
+    {
+        public SD.Color Color { get; private set; }
+        [ClipperCallingConvention(new string[] { "oColor" })]
+        public Brush(params __Usual[] a)
+        {
+            object c = a.Length > 0 ? __Usual.ToObject(a[0]) : null;
+            Color = c is Color ? ((Color)c).Value : SD.SystemColors.Control;
+        }
+    }
+
+    public class HyperLabel : VObject
+    {
+        public __Symbol NameSym { get; private set; }
+        public string Caption { get; set; }
+        public string Description { get; set; }
+        [ClipperCallingConvention(new string[] { "symName", "cCaption", "cDescription", "cHelpContext" })]
+        public HyperLabel(params __Usual[] a)
+        {
+            NameSym = a.Length > 0 ? (__Symbol)a[0] : default(__Symbol);
+            Caption = a.Length > 1 && !a[1].IsNil ? (string)a[1] : NameSym.ToString();
+            Description = a.Length > 2 && !a[2].IsNil ? (string)a[2] : "";
+        }
+    }
+
+    /// <summary>A Windows message as VO hands it to event methods.</summary>
+    public class Event : VObject
+    {
+        public IntPtr hWnd { get; set; }
+        public uint uMsg { get; set; }
+        public uint wParam { get; set; }
+        public IntPtr lParam { get; set; }
+        public __Usual oWindow { get; set; }
+        [ClipperCallingConvention(new string[] { "hWnd", "uMsg", "wParam", "lParam", "oWindow" })]
+        public Event(params __Usual[] a)
+        {
+            if (a.Length > 0) hWnd = (IntPtr)a[0];
+            if (a.Length > 1) uMsg = (uint)a[1];
+            if (a.Length > 2) wParam = (uint)a[2];
+            if (a.Length > 3) lParam = (IntPtr)a[3];
+            if (a.Length > 4) oWindow = a[4];
+        }
+        public virtual __Usual KeyCode { get { return wParam; } }
+    }
+
+    /// <summary>Common part of windows and controls: the WinForms control under them.</summary>
+    public abstract class GuiObject : VObject
+    {
+        internal SWF.Control __Surface;
+        /// <summary>The WinForms control (or form) under this VO object.</summary>
+        public SWF.Control Surface { get { return __Surface; } }
+        private static readonly Dictionary<SWF.Control, GuiObject> _owners = new Dictionary<SWF.Control, GuiObject>();
+        protected void Attach(SWF.Control c) { __Surface = c; lock (_owners) _owners[c] = this; }
+        internal static GuiObject FromSurface(SWF.Control c)
+        {
+            GuiObject g;
+            lock (_owners) return c != null && _owners.TryGetValue(c, out g) ? g : null;
+        }
+        internal static GuiObject FromHandle(IntPtr h)
+        {
+            SWF.Control c = SWF.Control.FromHandle(h);
+            return FromSurface(c);
+        }
+        public virtual unsafe void* Handle() { return __Surface.Handle.ToPointer(); }
+        public virtual unsafe void* Handle(__Usual nType) { return Handle(); }
+        public virtual __Usual Show(params __Usual[] a) { __Surface.Show(); return __Usual._NIL; }
+        public virtual __Usual Hide() { __Surface.Hide(); return __Usual._NIL; }
+        public virtual __Usual Enable() { __Surface.Enabled = true; return __Usual._NIL; }
+        public virtual __Usual Disable() { __Surface.Enabled = false; return __Usual._NIL; }
+        public virtual bool IsVisible() { return __Surface.Visible; }
+        public virtual bool IsEnabled() { return __Surface.Enabled; }
+        public virtual __Usual SetFocus() { __Surface.Focus(); return __Usual._NIL; }
+        public virtual string Caption { get { return __Surface.Text; } set { __Surface.Text = value ?? ""; } }
+
+        // Win32 style bits the code tests: WS_DISABLED, WS_SYSMENU; the others are kept as given.
+        protected uint _style;
+        public virtual __Usual SetStyle(__Usual kStyle, __Usual lEnable)
+        {
+            uint s = (uint)kStyle;
+            bool on = lEnable.IsNil || (bool)lEnable;
+            _style = on ? _style | s : _style & ~s;
+            if ((s & 0x08000000u) != 0) __Surface.Enabled = !on;
+            SWF.Form f = __Surface as SWF.Form;
+            if (f != null && (s & 0x00080000u) != 0) f.ControlBox = on;
+            return __Usual._NIL;
+        }
+        public virtual bool HasStyle(__Usual kStyle) { return (GetStyle() & (uint)kStyle) == (uint)kStyle; }
+        internal virtual uint GetStyle()
+        {
+            uint s = _style & ~0x08000000u;
+            if (!__Surface.Enabled) s |= 0x08000000u;
+            SWF.Form f = __Surface as SWF.Form;
+            if (f != null) { if (f.ControlBox) s |= 0x00080000u; else s &= ~0x00080000u; }
+            return s;
+        }
+
+        // VO coordinates count from the bottom of the owner's canvas.
+        internal static SD.Point ToSurface(SWF.Control parent, Point p, int height)
+        {
+            int ph = parent == null ? 0 : parent.ClientSize.Height;
+            int y = (int)p.Y;
+            return new SD.Point((int)p.X, parent == null ? y : Math.Max(0, ph - y - height));
+        }
+    }
+
+    public class Window : GuiObject
+    {
+        protected SWF.Form oForm;
+        public __Usual Owner { get; protected set; }
+        protected readonly List<GuiObject> _children = new List<GuiObject>();
+
+        [ClipperCallingConvention(new string[] { "oOwner" })]
+        public Window(params __Usual[] a)
+        {
+            Owner = a.Length > 0 ? a[0] : __Usual._NIL;
+            oForm = CreateForm();
+            oForm.FormClosed += (s, e) => Close(new Event());
+            Attach(oForm);
+            Window w = __Usual.ToObject(Owner) as Window;
+            if (w != null) oForm.Owner = w.oForm;
+        }
+        protected virtual SWF.Form CreateForm() { return new SWF.Form { ClientSize = new SD.Size(600, 400) }; }
+        public SWF.Form Form { get { return oForm; } }
+
+        internal void AddChild(GuiObject c)
+        {
+            _children.Add(c);
+            oForm.Controls.Add(c.__Surface);
+        }
+        internal SWF.Control Canvas { get { return oForm; } }
+
+        public virtual __Usual GetAllChildren() { return new __Array(_children.Select(c => (__Usual)c)); }
+        public virtual BoundingBox CanvasArea
+        {
+            get { return new BoundingBox(new Point(0, 0), new Dimension(oForm.ClientSize.Width, oForm.ClientSize.Height)); }
+        }
+        public virtual BoundingBox WindowArea
+        {
+            get { return new BoundingBox(Origin, Size); }
+        }
+        public virtual Dimension Size
+        {
+            get { return new Dimension(oForm.Width, oForm.Height); }
+            set { oForm.Size = new SD.Size((int)value.Width, (int)value.Height); }
+        }
+        public virtual Point Origin
+        {
+            get
+            {
+                int sh = SWF.Screen.PrimaryScreen == null ? 0 : SWF.Screen.PrimaryScreen.Bounds.Height;
+                return new Point(oForm.Left, sh - oForm.Bottom);
+            }
+            set
+            {
+                int sh = SWF.Screen.PrimaryScreen == null ? 0 : SWF.Screen.PrimaryScreen.Bounds.Height;
+                oForm.StartPosition = SWF.FormStartPosition.Manual;
+                oForm.Location = new SD.Point((int)value.X, sh - (int)value.Y - oForm.Height);
+            }
+        }
+        public override __Usual Show(params __Usual[] a) { oForm.Show(); return __Usual._NIL; }
+        public virtual __Usual EndWindow(params __Usual[] a) { oForm.Close(); return __Usual._NIL; }
+        public virtual __Usual Close(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual Notify(params __Usual[] a) { return __Usual._NIL; }
+
+        /// <summary>A button click: calls the owner's method named like the button's HyperLabel.</summary>
+        internal virtual void Dispatch(Control oControl)
+        {
+            if (oControl.HyperLabel == null) return;
+            string name = oControl.HyperLabel.NameSym.ToString();
+            if (VulcanRTFuncs.Functions.IsMethod(this, name)) VulcanRTFuncs.Functions.__InternalSend(this, name);
+            else if (name == "ENDWINDOW" || name == "CANCEL") EndWindow();
+        }
+    }
+
+    public class DialogWindow : Window
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "xResourceID", "lModal" })]
+        public DialogWindow(params __Usual[] a) : base(a)
+        {
+            oForm.FormBorderStyle = SWF.FormBorderStyle.FixedDialog;
+            oForm.ControlBox = true;
+        }
+        public virtual __Usual ShowModal(params __Usual[] a) { return (int)oForm.ShowDialog(); }
+        public override __Usual Show(params __Usual[] a)
+        {
+            // VO: a dialog shown with SHOWCENTERED/modal blocks until it closes
+            oForm.ShowDialog();
+            return __Usual._NIL;
+        }
+        public virtual __Usual EndDialog(params __Usual[] a) { oForm.Close(); return __Usual._NIL; }
+    }
+
+    public class Control : GuiObject
+    {
+        public __Usual Owner { get; protected set; }
+        public uint ControlID { get; protected set; }
+        private HyperLabel _hl;
+        public __Usual OwnerAlignment { get; set; }
+        public __Usual Value { get { return TextValue; } set { TextValue = (string)value ?? ""; } }
+        public virtual string TextValue { get { return __Surface.Text; } set { __Surface.Text = value ?? ""; } }
+        public virtual string CurrentText { get { return __Surface.Text; } set { __Surface.Text = value ?? ""; } }
+
+        [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "cText", "kStyle" })]
+        public Control(params __Usual[] a)
+        {
+            Owner = a.Length > 0 ? a[0] : __Usual._NIL;
+            ControlID = a.Length > 1 && !a[1].IsNil && a[1].IsNumeric ? (uint)a[1] : 0xFFFFFFFFu;
+            Attach(CreateSurface());
+            Window w = __Usual.ToObject(Owner) as Window;
+            Dimension d = a.Length > 3 && !a[3].IsNil ? (Dimension)__Usual.ToObject(a[3]) : new Dimension(80, 20);
+            __Surface.Size = new SD.Size((int)d.Width, (int)d.Height);
+            if (a.Length > 2 && !a[2].IsNil)
+                __Surface.Location = ToSurface(w == null ? null : w.Canvas, (Point)__Usual.ToObject(a[2]), (int)d.Height);
+            if (a.Length > 4 && a[4].UsualType == __Usual.STRING) __Surface.Text = (string)a[4];
+            if (a.Length > 5 && !a[5].IsNil) _style = (uint)a[5];
+            if (w != null) w.AddChild(this);
+        }
+        protected virtual SWF.Control CreateSurface() { return new SWF.Control(); }
+        public virtual HyperLabel HyperLabel
+        {
+            get { return _hl; }
+            set { _hl = value; if (value != null && !string.IsNullOrEmpty(value.Caption)) __Surface.Text = value.Caption; }
+        }
+        public virtual __Symbol NameSym { get { return _hl == null ? default(__Symbol) : _hl.NameSym; } }
+    }
+
+    public class PushButton : Control
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "cText", "kStyle" })]
+        public PushButton(params __Usual[] a) : base(a)
+        {
+            SWF.Button b = (SWF.Button)__Surface;
+            b.Click += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.Dispatch(this); };
+            // BS_DEFPUSHBUTTON (style bit 1) makes it the owner's default button
+            Window o = __Usual.ToObject(Owner) as Window;
+            if ((_style & 1u) != 0 && o != null) o.Form.AcceptButton = b;
+        }
+        protected override SWF.Control CreateSurface() { return new SWF.Button(); }
+        public override __Usual SetStyle(__Usual kStyle, __Usual lEnable)
+        {
+            base.SetStyle(kStyle, lEnable);
+            Window o = __Usual.ToObject(Owner) as Window;
+            if (((uint)kStyle & 1u) != 0 && o != null)
+            {
+                bool on = lEnable.IsNil || (bool)lEnable;
+                if (on) o.Form.AcceptButton = (SWF.Button)__Surface;
+                else if (o.Form.AcceptButton == __Surface) o.Form.AcceptButton = null;
+            }
+            return __Usual._NIL;
+        }
+    }
+
+    /// <summary>Message box: TYPE holds the Win32 MB_ flags; Show returns the Win32 button id (IDOK 1, IDCANCEL 2, IDYES 6, IDNO 7).</summary>
+    public class TextBox : VObject
+    {
+        public __Usual Owner { get; protected set; }
+        public string Caption { get; set; }
+        public string Message { get; set; }
+        public __Usual TYPE { get; set; }
+        [ClipperCallingConvention(new string[] { "oOwner", "cCaption", "cText", "nType" })]
+        public TextBox(params __Usual[] a)
+        {
+            Owner = a.Length > 0 ? a[0] : __Usual._NIL;
+            Caption = a.Length > 1 && !a[1].IsNil ? AsText(a[1]) : "";
+            Message = a.Length > 2 && !a[2].IsNil ? AsText(a[2]) : "";
+            TYPE = a.Length > 3 && !a[3].IsNil ? a[3] : (__Usual)DefaultType;
+        }
+        private static string AsText(__Usual u) { return u.UsualType == __Usual.STRING ? (string)u : VulcanRTFuncs.Functions.AsString(u); }
+        protected virtual uint DefaultType { get { return 0; } }
+        public virtual __Usual Show(params __Usual[] a)
+        {
+            uint t = (uint)TYPE;
+            SWF.MessageBoxButtons buttons = (SWF.MessageBoxButtons)(t & 0x0F);
+            SWF.MessageBoxIcon icon = (SWF.MessageBoxIcon)(t & 0xF0);
+            if (VulcanVOGUIClasses.Functions.SuppressDialogs)
+                return VulcanVOGUIClasses.Functions.DialogAnswer;
+            Window w = __Usual.ToObject(Owner) as Window;
+            SWF.DialogResult r = w != null ? SWF.MessageBox.Show(w.Form, Message, Caption, buttons, icon)
+                : SWF.MessageBox.Show(Message, Caption, buttons, icon);
+            return (int)r;
+        }
+    }
+    public class InfoBox : TextBox
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "cCaption", "cText" })]
+        public InfoBox(params __Usual[] a) : base(a) { }
+        protected override uint DefaultType { get { return 0x40; } }
+    }
+    public class WarningBox : TextBox
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "cCaption", "cText" })]
+        public WarningBox(params __Usual[] a) : base(a) { }
+        protected override uint DefaultType { get { return 0x30; } }
+    }
+    public class ErrorBox : TextBox
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "cText" })]
+        public ErrorBox(params __Usual[] a) : base(a.Length >= 2 ? new __Usual[] { a[0], "Error", a[1] } : a) { }
+        protected override uint DefaultType { get { return 0x10; } }
+    }
+
+    public class TreeViewItem : VObject
+    {
+        internal readonly SWF.TreeNode Node;
+        [ClipperCallingConvention(new string[] { "symName", "cText", "nImage", "nSelImage", "lBold", "lDrophilited", "lExpanded", "lSelected" })]
+        public TreeViewItem(params __Usual[] a)
+        {
+            Node = new SWF.TreeNode { Tag = this };
+            if (a.Length > 0 && !a[0].IsNil) NameSym = (__Symbol)a[0];
+            if (a.Length > 1 && !a[1].IsNil) TextValue = (string)a[1];
+        }
+        public __Symbol NameSym { get { return (__Symbol)Node.Name; } set { Node.Name = value.ToString(); } }
+        public string TextValue { get { return Node.Text; } set { Node.Text = value ?? ""; } }
+        public __Usual Value { get; set; }
+        private static __Usual ItemOf(SWF.TreeNode n) { return n == null ? __Usual._NIL : (__Usual)(TreeViewItem)n.Tag; }
+        public __Usual FirstChild { get { return ItemOf(Node.FirstNode); } }
+        public __Usual NextSibling { get { return ItemOf(Node.NextNode); } }
+        public __Usual PreviousSibling { get { return ItemOf(Node.PrevNode); } }
+        public __Usual Parent { get { return ItemOf(Node.Parent); } }
+        public bool Checked { get { return Node.Checked; } set { Node.Checked = value; } }
+    }
+
+    public class TreeView : Control
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
+        public TreeView(params __Usual[] a) : base(a) { }
+        protected override SWF.Control CreateSurface() { return new SWF.TreeView(); }
+        internal SWF.TreeView Tree { get { return (SWF.TreeView)__Surface; } }
+
+        private SWF.TreeNode Find(__Usual u)
+        {
+            object o = __Usual.ToObject(u);
+            if (o is TreeViewItem) return ((TreeViewItem)o).Node;
+            if (o == null) return null;
+            string name = o.ToString();
+            SWF.TreeNode[] found = Tree.Nodes.Find(name, true);
+            return found.Length > 0 ? found[0] : null;
+        }
+        /// <summary>Adds oItem under the item named symParent (#Root or NIL: at the top).</summary>
+        public virtual bool AddItem(__Usual symParent, __Usual oItem)
+        {
+            TreeViewItem item = (TreeViewItem)__Usual.ToObject(oItem);
+            SWF.TreeNode parent = symParent.IsNil || string.Equals(symParent.ToString(), "ROOT", StringComparison.OrdinalIgnoreCase) ? null : Find(symParent);
+            if (item.Node.TreeView != null) item.Node.Remove();
+            (parent == null ? Tree.Nodes : parent.Nodes).Add(item.Node);
+            return true;
+        }
+        public virtual bool DeleteItem(__Usual uItem)
+        {
+            SWF.TreeNode n = Find(uItem);
+            if (n == null) return false;
+            n.Remove();
+            return true;
+        }
+        public virtual __Usual GetRootItem() { return Tree.Nodes.Count == 0 ? __Usual._NIL : (__Usual)(TreeViewItem)Tree.Nodes[0].Tag; }
+        public virtual __Usual GetItemAttributes(__Usual uItem) { SWF.TreeNode n = Find(uItem); return n == null ? __Usual._NIL : (__Usual)(TreeViewItem)n.Tag; }
+        public virtual __Usual GetSelectedItem() { return Tree.SelectedNode == null ? __Usual._NIL : (__Usual)(TreeViewItem)Tree.SelectedNode.Tag; }
+        public virtual bool SelectItem(__Usual uItem, __Usual symCode = default(__Usual))
+        {
+            SWF.TreeNode n = Find(uItem);
+            if (n == null) return false;
+            Tree.SelectedNode = n;
+            return true;
+        }
+        public virtual bool DeleteAll() { Tree.Nodes.Clear(); return true; }
+    }
+
+    public class ListViewColumn : VObject
+    {
+        public __Symbol NameSym { get; set; }
+        public string Caption { get; set; }
+        public __Usual Width { get; set; }
+        public uint Alignment { get; set; }
+        /// <summary>The column's values, one per item, in item order.</summary>
+        public __Array __ValueList = new __Array();
+        [ClipperCallingConvention(new string[] { "nWidth", "xColumnID", "kAlignment" })]
+        public ListViewColumn(params __Usual[] a)
+        {
+            Width = a.Length > 0 && !a[0].IsNil ? a[0] : 16;
+            if (a.Length > 1 && !a[1].IsNil)
+            {
+                object id = __Usual.ToObject(a[1]);
+                if (id is HyperLabel) { NameSym = ((HyperLabel)id).NameSym; Caption = ((HyperLabel)id).Caption; }
+                else { NameSym = (__Symbol)a[1]; Caption = NameSym.ToString(); }
+            }
+            if (a.Length > 2 && !a[2].IsNil) Alignment = (uint)a[2];
+        }
+    }
+
+    public class ListView : Control
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
+        public ListView(params __Usual[] a) : base(a)
+        {
+            ((SWF.ListView)__Surface).View = SWF.View.Details;
+        }
+        protected override SWF.Control CreateSurface() { return new SWF.ListView(); }
+        public virtual __Usual SortRule(params __Usual[] a) { return __Usual.Compare(a[0], a[1]); }
+    }
+}
+
+namespace VulcanVOGUIClasses
+{
+    public sealed class Functions
+    {
+        private Functions() { }
+        /// <summary>When set (tests, batch runs) message boxes do not open and answer DialogAnswer.</summary>
+        public static bool SuppressDialogs;
+        public static int DialogAnswer = 1;
+        private static bool _init;
+
+        /// <summary>Init routine of the GUI library: enables the WinForms visual styles once.</summary>
+        public static void __n9f7b49565799606c48825301()
+        {
+            if (_init) return;
+            _init = true;
+            try { System.Windows.Forms.Application.EnableVisualStyles(); } catch (InvalidOperationException) { }
+        }
+        /// <summary>Second init routine, run after all libraries: sets up the function pointers.</summary>
+        public static void __nb48c829099b42095ad405f29() { __InitFunctionPointer(); }
+        public static void __InitFunctionPointer() { }
+
+        public static unsafe Vulcan.VO.VObject __WCGetControlByHandle(int hWnd)
+        {
+            return Vulcan.VO.GuiObject.FromHandle(new IntPtr(hWnd));
+        }
+        public static unsafe Vulcan.VO.VObject __WCGetControlByHandle(void* hWnd)
+        {
+            return Vulcan.VO.GuiObject.FromHandle(new IntPtr(hWnd));
+        }
+    }
+}

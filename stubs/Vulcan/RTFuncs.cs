@@ -155,7 +155,12 @@ namespace VulcanRTFuncs
         }
         private static string NameOf(__Usual name) { return (string)name; }
 
-        internal static __Usual ToUsual(object o) { return new __Usual(o); }
+        internal static unsafe __Usual ToUsual(object o)
+        {
+            // a PTR result of a late-bound call comes back boxed as Reflection.Pointer
+            if (o is Pointer) return new IntPtr(Pointer.Unbox(o));
+            return new __Usual(o);
+        }
         internal static object FromUsual(__Usual u, Type t)
         {
             if (t == typeof(__Usual)) return u;

@@ -1,0 +1,83 @@
+using System;
+using Vulcan;
+using Xunit;
+
+namespace Galtenix.Tests
+{
+    /// <summary>
+    /// Library (007) helpers over the Vulcan runtime stand-in: the VO rules the project rests on.
+    /// </summary>
+    public class LibraryTests
+    {
+        [Fact]
+        public void SplitStringUsesOneBasedPositionsAndKeepsEmptyPieces()
+        {
+            // VO positions count from 1: At3 searches from uPointer, SubStr cuts from it.
+            __Array a = Library.Functions.SplitString("a; b;;c", ";");
+            Assert.Equal(4u, VulcanRTFuncs.Functions.ALen(a));
+            Assert.Equal(new[] { "a", "b", "", "c" }, Library.Functions.VoArray2StringArray(a));
+            Assert.Equal(2u, VulcanRTFuncs.Functions.AScan(a, "b"));
+            Assert.Equal(0u, VulcanRTFuncs.Functions.AScan(a, "x"));
+            Library.Functions.ARemove(a, 1);
+            Assert.Equal("b", (string)a.__GetElement(0));
+        }
+
+        [Fact]
+        public void EmptyCountsNilBlankZeroAndFalse()
+        {
+            Assert.Equal("", Library.Functions.FromUsualToDBString(__Usual._NIL));
+            Assert.Equal("", Library.Functions.FromUsualToDBString("   "));
+            Assert.Equal("", Library.Functions.FromUsualToDBString(0));
+            Assert.Equal("", Library.Functions.FromUsualToDBString(false));
+            Assert.Equal("x", Library.Functions.FromUsualToDBString(" x "));
+            Assert.Equal("", Library.Functions.FromDBToString(__Usual._NIL));
+            Assert.Null(Library.Functions.ToVoArray(new string[0]));
+        }
+
+        [Fact]
+        public void NumbersFollowTheSeparatorsSet()
+        {
+            uint oldDec = VulcanRTFuncs.Functions.SetDecimalSep(',');
+            uint oldThousand = VulcanRTFuncs.Functions.SetThousandSep('.');
+            try
+            {
+                Assert.Equal(12.5, Library.Functions.FromDBToDouble("12,5"));
+                Assert.Equal(" 1.234.567,89", VulcanRTFuncs.Functions.Transform(1234567.891, "99,999,999.99"));
+                Assert.Equal("3,25", VulcanRTFuncs.Functions.NTrim(new __VOFloat(3.25, 0, 2)));
+                // decimals from the database go through double
+                Assert.Equal(7.5, (double)Library.Functions.FromDBToFloat(new __Usual(7.5m)));
+            }
+            finally
+            {
+                VulcanRTFuncs.Functions.SetDecimalSep(oldDec);
+                VulcanRTFuncs.Functions.SetThousandSep(oldThousand);
+            }
+        }
+
+        [Fact]
+        public void DefaultButtonMovesThroughLateBoundCalls()
+        {
+            // AScan with a code block, IVarGet of ControlID and Send of SetStyle find the button
+            // with id 2 among the dialog's children and make it the default one.
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var oDialog = new Vulcan.VO.DialogWindow(__Usual._NIL);
+            var oButtons = new Torvoza.Galtenix.Library.OKCancelButtonDrawer(oDialog, 20608, 400, 9);
+            var aChildren = (__Array)oDialog.GetAllChildren();
+            Assert.Equal(2u, VulcanRTFuncs.Functions.ALen(aChildren));
+            Library.Functions.DialogWindow_ChangeDefaultPB(oDialog, 2);
+            var oCancel = (Vulcan.VO.Control)__Usual.ToObject(aChildren.__GetElement(1));
+            Assert.Same(oCancel.Surface, oDialog.Form.AcceptButton);
+            Assert.Equal(300, oCancel.Surface.Left);
+        }
+
+        [Fact]
+        public void YesNoBoxAnswersFromTheBoxResult()
+        {
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+            Assert.True(Library.Functions.YesNoBox("c", "t", null));
+            VulcanVOGUIClasses.Functions.DialogAnswer = 7;
+            Assert.False(Library.Functions.YesNoBox("c", "t", null));
+        }
+    }
+}

@@ -1,7 +1,6 @@
 using System;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Settings;
 using Torvoza.Galtenix.Language;
 
 namespace Torvoza.Galtenix.Classes

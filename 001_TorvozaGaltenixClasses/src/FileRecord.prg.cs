@@ -51,6 +51,36 @@ namespace Torvoza.Galtenix.Classes
 		protected int nOverlayIconIndex;
 
 		/// <summary>
+		/// Clipper form: nId (0 for a file not yet stored), oItem the item the file belongs to,
+		/// oProject, and lReadOnly.
+		/// </summary>
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "oItem", "oProject", "lReadOnly" })]
+		public FileRecord(params __Usual[] args) : this(args.Length > 0 ? args[0] : __Usual._NIL, args.Length > 1 ? (DBItem)__Usual.ToObject(args[1]) : null, args.Length > 2 ? (Project)__Usual.ToObject(args[2]) : null, args.Length > 3 ? args[3] : __Usual._NIL)
+		{
+		}
+
+		public FileRecord(__Usual nId, DBItem oItem, Project oProject) : this(nId, oItem, oProject, __Usual._NIL)
+		{
+		}
+
+		public FileRecord(__Usual nId, DBItem oItem, Project oProject, __Usual lReadOnly) : base(nId.IsNil ? 0 : FromDBToInt(nId), oProject)
+		{
+			this.oItem = oItem;
+			this.lReadOnly = FromDBToLogic(lReadOnly);
+			aFilesMapItemAttribs = new __Array();
+			aFilesMapIds = new __Array();
+			this._InitTables();
+		}
+
+		/// <summary>
+		/// Sets the file table, the files map table and the map's item columns and values of the
+		/// kind of item the file belongs to.
+		/// </summary>
+		protected virtual void _InitTables()
+		{
+		}
+
+		/// <summary>
 		/// Delete an item from the FilesMap Table, to remove the link between a file and an object
 		/// </summary>
 		public virtual bool _DeleteInFileMap(int nFileId)

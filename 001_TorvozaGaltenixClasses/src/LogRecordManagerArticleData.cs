@@ -25,7 +25,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				// Edit rights come from the article permission, not from the room permission used
 				// by the room logs.
-				o_log_record.Editable = this.oProject.User.HasPermission(PermissionEntryType.EARTICLE, Functions.ePerm_EditOrCreate);
+				o_log_record.Editable = this.oProject.User.HasPermission(PermissionEntryType.EARTICLE, global::Classes.Functions.ePerm_EditOrCreate);
 				VulcanRTFuncs.Functions.AAdd(aRes, o_log_record);
 			}
 		}

@@ -22,7 +22,7 @@ namespace Torvoza.Galtenix.Classes
 			var o_log_record = new LogRecordRoom((int)((cSQLSelect)oQuery).FieldGetByName("log_id"), oProject, this.cLogTable, cLogName);
 			if (o_log_record.Load(oQuery))
 			{
-				o_log_record.Editable = this.oProject.User.HasPermission(PermissionEntryType.EEQUIPMENTINROOM, Functions.ePerm_EditOrCreate);
+				o_log_record.Editable = this.oProject.User.HasPermission(PermissionEntryType.EEQUIPMENTINROOM, global::Classes.Functions.ePerm_EditOrCreate);
 				VulcanRTFuncs.Functions.AAdd(aRes, o_log_record);
 			}
 		}

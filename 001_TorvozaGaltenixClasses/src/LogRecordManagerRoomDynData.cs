@@ -27,11 +27,11 @@ namespace Torvoza.Galtenix.Classes
 				// RFP Mengen haben eine eigene Berechtigung, alle anderen Raumdaten die des Raums
 				if (cLogViewSubType == "ENUM_LOG_VIEW_SUB_TYPE_RFP")
 				{
-					o_log_record.Editable = this.oProject.User.HasPermission(PermissionEntryType.EROOM_RFP, Functions.ePerm_EditOrCreate);
+					o_log_record.Editable = this.oProject.User.HasPermission(PermissionEntryType.EROOM_RFP, global::Classes.Functions.ePerm_EditOrCreate);
 				}
 				else
 				{
-					o_log_record.Editable = this.oProject.User.HasPermission(PermissionEntryType.EROOM, Functions.ePerm_EditOrCreate);
+					o_log_record.Editable = this.oProject.User.HasPermission(PermissionEntryType.EROOM, global::Classes.Functions.ePerm_EditOrCreate);
 				}
 				VulcanRTFuncs.Functions.AAdd(aRes, o_log_record);
 			}

@@ -20,7 +20,7 @@ namespace Torvoza.Galtenix.Classes
 			var o_log_record = new LogRecordRoom((int)((cSQLSelect)oQuery).FieldGetByName("log_id"), oProject, "log_room", cLogName);
 			if (o_log_record.Load(oQuery))
 			{
-				o_log_record.Editable = this.oProject.User.HasPermission(PermissionEntryType.EROOM, Functions.ePerm_EditOrCreate);
+				o_log_record.Editable = this.oProject.User.HasPermission(PermissionEntryType.EROOM, global::Classes.Functions.ePerm_EditOrCreate);
 				VulcanRTFuncs.Functions.AAdd(aRes, o_log_record);
 			}
 		}
@@ -100,7 +100,7 @@ namespace Torvoza.Galtenix.Classes
 			var o_log_record = new LogRecordRoom((int)((cSQLSelect)oQuery).FieldGetByName("log_id"), oProject, "log_room", cLogName);
 			if (o_log_record.Load(oQuery))
 			{
-				o_log_record.Editable = this.oProject.User.HasPermission(PermissionEntryType.EROOM, Functions.ePerm_EditOrCreate);
+				o_log_record.Editable = this.oProject.User.HasPermission(PermissionEntryType.EROOM, global::Classes.Functions.ePerm_EditOrCreate);
 				VulcanRTFuncs.Functions.AAdd(aRes, o_log_record);
 			}
 		}

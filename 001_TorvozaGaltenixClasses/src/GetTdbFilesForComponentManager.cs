@@ -5,6 +5,10 @@ using Torvoza.Galtenix.Classes;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class GetTdbFilesForComponentManager : GetTdbFilesForItemManager
 {
+	public GetTdbFilesForComponentManager(DBItem oContainingItem, Project oProject) : base(oContainingItem, oProject)
+	{
+	}
+
 	/// <summary>
 	/// Reads rows from the current position to EOF, appending one file object per row to aRet.
 	/// </summary>

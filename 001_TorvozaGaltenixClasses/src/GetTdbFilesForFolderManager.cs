@@ -5,6 +5,10 @@ using Torvoza.Galtenix.Classes;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class GetTdbFilesForFolderManager : GetTdbFilesForItemManager
 {
+	public GetTdbFilesForFolderManager(DBItem oContainingItem, Project oProject) : base(oContainingItem, oProject)
+	{
+	}
+
 	/// <summary>
 	/// Same as the component variant but with no read-only or overlay handling.
 	/// </summary>

@@ -1,0 +1,83 @@
+using System.Runtime.InteropServices;
+using Vulcan;
+
+namespace Torvoza.Galtenix.Classes
+{
+    /// <summary>
+    /// A node of the room function structure: the project's top item or a room level. Both keep
+    /// function program pictures and element notes, stored per group element of the function
+    /// program's GUI.
+    /// </summary>
+    [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+    public abstract class AbstractRoomLevel : LevelItem
+    {
+        public AbstractRoomLevel(int nId, string cName, Project oProject) : base(nId, cName, oProject)
+        {
+        }
+
+        /// <summary>The pictures of the node that are not placed on a group element.</summary>
+        public override __Array Images
+        {
+            get
+            {
+                return this.GetImages(false, null);
+            }
+        }
+
+        /// <summary>The pictures of the node that are placed on a group element.</summary>
+        public virtual __Array ImagesAssignedToGroupElements
+        {
+            get
+            {
+                return this.GetImages(true, null);
+            }
+        }
+
+        /// <summary>The pictures placed on the given group element.</summary>
+        public virtual __Array GetImagesForGroupElement(GroupElementCache oGroupElementCache)
+        {
+            return this.GetImages(true, oGroupElementCache);
+        }
+
+        /// <summary>
+        /// The node's pictures: placed on a group element or not, and when oLimitToGroupElementCache
+        /// is given only those on that element. Null when the query fails.
+        /// </summary>
+        protected abstract __Array GetImages(bool lAssignedToGroupElement, GroupElementCache oLimitToGroupElementCache);
+
+        /// <summary>All element notes of the node, or null when the query fails.</summary>
+        public abstract __Array GetAllFunctionProgramElementNotes();
+
+        /// <summary>A new, unsaved element note of the node for the given group element.</summary>
+        public abstract FunctionProgramElementNote NewFunctionProgramElementNote(GroupElementCache oNoteForGEC);
+
+        /// <summary>
+        /// The select of a node's pictures from cImageTable, whose rows of this node cWhere picks
+        /// with the values already in aParams. It gives id, time, full_name (the uploader's name),
+        /// note, position, flag_no, group_no and group_element_no; a picture not placed on a group
+        /// element has no flag_no. A group element to limit to adds its three numbers to aParams.
+        /// </summary>
+        protected virtual string GetImagesQuery(string cImageTable, string cWhere, __Array aParams, bool lAssignedToGroupElement, GroupElementCache oLimitToGroupElementCache)
+        {
+            string cSQL = "SELECT i.id, i.time, trim(COALESCE(u.first_name, '') || ' ' || COALESCE(u.last_name, '')) AS full_name, "
+                + "i.note, i.position, i.flag_no, i.group_no, i.group_element_no FROM " + cImageTable + " i "
+                + "LEFT JOIN users u ON (i.username=u.username) WHERE " + cWhere;
+            if (!lAssignedToGroupElement)
+            {
+                cSQL += " AND i.flag_no IS NULL";
+            }
+            else if (oLimitToGroupElementCache == null)
+            {
+                cSQL += " AND i.flag_no IS NOT NULL";
+            }
+            else
+            {
+                cSQL += " AND i.flag_no=? AND i.group_no=? AND i.group_element_no=?";
+                VulcanRTFuncs.Functions.AAdd(aParams, oLimitToGroupElementCache.Group.Flag.FlagNo);
+                VulcanRTFuncs.Functions.AAdd(aParams, oLimitToGroupElementCache.Group.GroupNo);
+                VulcanRTFuncs.Functions.AAdd(aParams, oLimitToGroupElementCache.GroupElementNo);
+            }
+            return cSQL + " ORDER BY i.position, i.id";
+        }
+    }
+}

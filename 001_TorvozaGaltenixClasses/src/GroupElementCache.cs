@@ -7,6 +7,9 @@ using System.Runtime.InteropServices;
 namespace Torvoza.Galtenix.Classes {
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class GroupElementCache : WindowCacheObject {
+        [Vulcan.Internal.ClipperCallingConventionAttribute(new string[0])]
+        public GroupElementCache(params __Usual[] args) : base(args) {
+        }
         protected string cGroupElementNo;
         protected string cHelpText;
         protected string cTemplate;

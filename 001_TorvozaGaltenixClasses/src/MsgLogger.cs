@@ -1,4 +1,5 @@
 using System;
+using Vulcan;
 using Vulcan.VO;
 using VulcanRTFuncs;
 

@@ -6,6 +6,12 @@ using System.Runtime.InteropServices;
 namespace Torvoza.Galtenix.Classes {
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class WindowCache : WindowCacheObject {
+        /// <summary>An empty cache of the window type cType (kept in the label), drawn with tabs when lDrawTabs.</summary>
+        public WindowCache(string cType, bool lDrawTabs) : base(new __Usual[0]) {
+        	this.cLabel = cType;
+        	this.lDrawTabs = lDrawTabs;
+        	this.aFlags = new __Array();
+        }
         public virtual Vulcan.__Array Flags {
         	get {
         		 __Array aReturn = aFlags;

@@ -14,7 +14,7 @@ namespace Vulcan.VO
     /// <summary>Root of the VO classes.</summary>
     public abstract class VObject
     {
-        public virtual __Usual Destroy() { return __Usual._NIL; }
+        public virtual __Usual Destroy(params __Usual[] a) { return __Usual._NIL; }
     }
 
     public class Point : VObject
@@ -187,7 +187,9 @@ namespace Vulcan.VO
         {
             Owner = a.Length > 0 ? a[0] : __Usual._NIL;
             oForm = CreateForm();
+            oForm.FormClosing += (s, e) => { if (e.CloseReason == SWF.CloseReason.UserClosing && !(bool)QueryClose(new Event())) e.Cancel = true; };
             oForm.FormClosed += (s, e) => Close(new Event());
+            oForm.Resize += (s, e) => Resize(new ResizeEvent { Size = new Dimension(oForm.ClientSize.Width, oForm.ClientSize.Height) });
             Attach(oForm);
             Window w = __Usual.ToObject(Owner) as Window;
             if (w != null) oForm.Owner = w.oForm;
@@ -235,8 +237,67 @@ namespace Vulcan.VO
         public virtual __Usual Close(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual Notify(params __Usual[] a) { return __Usual._NIL; }
 
+        // VO event methods: the WinForms events of the window and its controls call them.
+        public virtual __Usual QueryClose(params __Usual[] a) { return true; }
+        public virtual __Usual Resize(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual MenuCommand(params __Usual[] a)
+        {
+            // VO dispatches a menu command to the owner window's method of the item's name
+            MenuCommandEvent e = a.Length > 0 ? __Usual.ToObject(a[0]) as MenuCommandEvent : null;
+            if (e != null && e.NameSym.ToString().Length > 0 && VulcanRTFuncs.Functions.IsMethod(this, e.NameSym.ToString()))
+                return VulcanRTFuncs.Functions.__InternalSend(this, e.NameSym.ToString());
+            return __Usual._NIL;
+        }
+        public virtual __Usual ButtonClick(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual EditChange(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual ListBoxSelect(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual TabSelect(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual ListViewItemChanged(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual ListViewMouseButtonDoubleClick(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual ListViewColumnClick(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual TreeViewSelectionChanged(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual TreeViewMouseButtonDoubleClick(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual Activate(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual FocusChange(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual EditFocusChange(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual MouseDrag(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual MouseButtonDown(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual ListViewItemDrag(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual KeyDown(params __Usual[] a) { return __Usual._NIL; }
+        /// <summary>Low-level message hook of VO; the WinForms loop handles messages, so the result is the default 0.</summary>
+        public virtual __Usual Dispatch(params __Usual[] a) { return 0; }
+
+        private Pointer _pointer;
+        public virtual Pointer Pointer
+        {
+            get { return _pointer; }
+            set { _pointer = value; oForm.Cursor = value == null ? SWF.Cursors.Default : value.Cursor; SWF.Cursor.Current = oForm.Cursor; }
+        }
+        private Menu _menu;
+        public virtual Menu Menu
+        {
+            get { return _menu; }
+            set
+            {
+                _menu = value;
+                if (oForm.MainMenuStrip != null) { oForm.Controls.Remove(oForm.MainMenuStrip); oForm.MainMenuStrip = null; }
+                if (value != null) { value.Owner = this; SWF.MenuStrip ms = value.ToMenuStrip(); oForm.MainMenuStrip = ms; oForm.Controls.Add(ms); }
+            }
+        }
+        private ContextMenu _contextMenu;
+        public virtual ContextMenu ContextMenu
+        {
+            get { return _contextMenu; }
+            set { _contextMenu = value; if (value != null && value.Owner.IsNil) value.Owner = this; }
+        }
+        private Icon _icon;
+        public virtual Icon Icon { get { return _icon; } set { _icon = value; if (value != null) oForm.Icon = value.Value; } }
+        private ToolBar _toolBar;
+        public virtual ToolBar ToolBar { get { return _toolBar; } set { _toolBar = value; } }
+        public virtual string Caption_ { get { return oForm.Text; } }
+
         /// <summary>A button click: calls the owner's method named like the button's HyperLabel.</summary>
-        internal virtual void Dispatch(Control oControl)
+        internal virtual void __ButtonDispatch(Control oControl)
         {
             if (oControl.HyperLabel == null) return;
             string name = oControl.HyperLabel.NameSym.ToString();
@@ -287,8 +348,14 @@ namespace Vulcan.VO
             if (a.Length > 4 && a[4].UsualType == __Usual.STRING) __Surface.Text = (string)a[4];
             if (a.Length > 5 && !a[5].IsNil) _style = (uint)a[5];
             if (w != null) w.AddChild(this);
+            __Surface.GotFocus += (s, e) => FocusChange(new Event { wParam = 1 });
+            __Surface.LostFocus += (s, e) => FocusChange(new Event { wParam = 0 });
         }
         protected virtual SWF.Control CreateSurface() { return new SWF.Control(); }
+        // VO control event methods; focus changes of the WinForms control call FocusChange
+        public virtual __Usual FocusChange(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual KeyDown(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual Dispatch(params __Usual[] a) { return 0; }
         public virtual HyperLabel HyperLabel
         {
             get { return _hl; }
@@ -303,7 +370,7 @@ namespace Vulcan.VO
         public PushButton(params __Usual[] a) : base(a)
         {
             SWF.Button b = (SWF.Button)__Surface;
-            b.Click += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.Dispatch(this); };
+            b.Click += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.__ButtonDispatch(this); };
             // BS_DEFPUSHBUTTON (style bit 1) makes it the owner's default button
             Window o = __Usual.ToObject(Owner) as Window;
             if ((_style & 1u) != 0 && o != null) o.Form.AcceptButton = b;
@@ -396,7 +463,16 @@ namespace Vulcan.VO
     public class TreeView : Control
     {
         [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
-        public TreeView(params __Usual[] a) : base(a) { }
+        public TreeView(params __Usual[] a) : base(a)
+        {
+            Tree.AfterSelect += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.TreeViewSelectionChanged(new TreeViewSelectionEvent { Control = this, NewTreeViewItem = e.Node == null ? __Usual._NIL : (__Usual)(TreeViewItem)e.Node.Tag }); };
+            Tree.NodeMouseDoubleClick += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.TreeViewMouseButtonDoubleClick(new ControlNotifyEvent { Control = this }); };
+        }
+        public virtual bool Expand(__Usual uItem) { SWF.TreeNode n = Find(uItem); if (n != null) n.Expand(); return n != null; }
+        public virtual bool Collapse(__Usual uItem) { SWF.TreeNode n = Find(uItem); if (n != null) n.Collapse(); return n != null; }
+        public virtual __Usual GetParentItem(__Usual uItem) { SWF.TreeNode n = Find(uItem); return n == null || n.Parent == null ? __Usual._NIL : (__Usual)(TreeViewItem)n.Parent.Tag; }
+        public virtual bool EnsureVisible(__Usual uItem) { SWF.TreeNode n = Find(uItem); if (n != null) n.EnsureVisible(); return n != null; }
+        public virtual bool SetItemAttributes(__Usual oItem) { return true; }
         protected override SWF.Control CreateSurface() { return new SWF.TreeView(); }
         internal SWF.TreeView Tree { get { return (SWF.TreeView)__Surface; } }
 
@@ -460,12 +536,16 @@ namespace Vulcan.VO
         }
     }
 
-    public class ListView : Control
+    public partial class ListView : Control
     {
         [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
         public ListView(params __Usual[] a) : base(a)
         {
-            ((SWF.ListView)__Surface).View = SWF.View.Details;
+            List.View = SWF.View.Details;
+            List.FullRowSelect = true;
+            List.ItemSelectionChanged += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListViewItemChanged(new ListViewItemEvent { Control = this, ListViewItem = e.Item == null ? __Usual._NIL : (__Usual)(e.Item.Tag as ListViewItem) }); };
+            List.DoubleClick += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListViewMouseButtonDoubleClick(new ListViewItemEvent { Control = this, ListViewItem = GetSelectedItem() }); };
+            List.ColumnClick += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListViewColumnClick(new ControlNotifyEvent { Control = this, wParam = (uint)e.Column }); };
         }
         protected override SWF.Control CreateSurface() { return new SWF.ListView(); }
         public virtual __Usual SortRule(params __Usual[] a) { return __Usual.Compare(a[0], a[1]); }
@@ -492,6 +572,18 @@ namespace VulcanVOGUIClasses
         /// <summary>Second init routine, run after all libraries: sets up the function pointers.</summary>
         public static void __nb48c829099b42095ad405f29() { __InitFunctionPointer(); }
         public static void __InitFunctionPointer() { }
+
+        public const int EXECNORMAL = 0, EXECWHILEEVENT = 1;
+        /// <summary>EXECWHILEEVENT (1) handles the waiting events and returns; otherwise the message loop runs until the application ends.</summary>
+        public static Vulcan.__Usual ApplicationExec(Vulcan.__Usual nMode)
+        {
+            if (!nMode.IsNil && (int)nMode == EXECWHILEEVENT)
+                System.Windows.Forms.Application.DoEvents();
+            else
+                System.Windows.Forms.Application.Run();
+            return Vulcan.__Usual._NIL;
+        }
+        public static Vulcan.VO.App GetAppObject() { return Vulcan.VO.App.Current; }
 
         public static unsafe Vulcan.VO.VObject __WCGetControlByHandle(int hWnd)
         {

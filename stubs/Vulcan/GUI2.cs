@@ -1,0 +1,693 @@
+// Stand-in for the Vulcan VO GUI class library (VulcanVOGUIClasses; outside library no registry
+// serves), second part: application, shell/child/data windows, the other controls, menus, tool
+// and status bars, images, file dialogs, pointers, events. Thin wrappers over WinForms.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using SWF = System.Windows.Forms;
+using SD = System.Drawing;
+using Vulcan.Internal;
+
+namespace Vulcan.VO
+{
+    public enum PointerType { IBeam = 1, Cross = 2, UpArrow = 3, Icon = 4, HourGlass = 5, Arrow = 6, SizeAll = 7, Hand = 8 }
+
+    /// <summary>Mouse pointer: a PointerType or a Win32 cursor id.</summary>
+    public class Pointer : VObject
+    {
+        public SWF.Cursor Cursor { get; private set; }
+        [ClipperCallingConvention(new string[] { "xResourceID" })]
+        public Pointer(params __Usual[] a)
+        {
+            int n = a.Length > 0 && a[0].IsNumeric ? (int)a[0] : (a.Length > 0 && __Usual.ToObject(a[0]) is PointerType ? (int)(PointerType)__Usual.ToObject(a[0]) : 6);
+            switch (n)
+            {
+                case 1: Cursor = SWF.Cursors.IBeam; break;
+                case 2: Cursor = SWF.Cursors.Cross; break;
+                case 3: Cursor = SWF.Cursors.UpArrow; break;
+                case 5: Cursor = SWF.Cursors.WaitCursor; break;
+                case 7: Cursor = SWF.Cursors.SizeAll; break;
+                case 8: Cursor = SWF.Cursors.Hand; break;
+                default: Cursor = SWF.Cursors.Default; break;
+            }
+        }
+        public Pointer(PointerType t) : this((__Usual)(int)t) { }
+    }
+
+    /// <summary>A resource id (number or name) as the VO resource classes give it.</summary>
+    public class ResourceID : VObject
+    {
+        public __Usual ID { get; protected set; }
+        [ClipperCallingConvention(new string[] { "xID", "xResourceFile" })]
+        public ResourceID(params __Usual[] a) { ID = a.Length > 0 ? a[0] : __Usual._NIL; }
+    }
+
+    public class Icon : VObject
+    {
+        public SD.Icon Value { get; protected set; }
+        [ClipperCallingConvention(new string[] { "xResourceID", "kLoadOption", "iWidth", "iHeight" })]
+        public Icon(params __Usual[] a)
+        {
+            object o = a.Length > 0 ? __Usual.ToObject(a[0]) : null;
+            if (o is string && File.Exists((string)o)) Value = new SD.Icon((string)o);
+            else if (o is SD.Icon) Value = (SD.Icon)o;
+            else Value = SD.SystemIcons.Application;
+        }
+    }
+
+    public class Bitmap : VObject
+    {
+        public SD.Image Value { get; protected set; }
+        [ClipperCallingConvention(new string[] { "xResourceID", "kLoadOption", "iWidth", "iHeight" })]
+        public Bitmap(params __Usual[] a)
+        {
+            object o = a.Length > 0 ? __Usual.ToObject(a[0]) : null;
+            int w = a.Length > 2 && a[2].IsNumeric ? (int)a[2] : 16, h = a.Length > 3 && a[3].IsNumeric ? (int)a[3] : 16;
+            if (o is string && File.Exists((string)o)) Value = SD.Image.FromFile((string)o);
+            else if (o is SD.Image) Value = (SD.Image)o;
+            else Value = new SD.Bitmap(w, h);
+        }
+    }
+
+    public class ImageList : VObject
+    {
+        public SWF.ImageList Value { get; private set; }
+        [ClipperCallingConvention(new string[] { "nImages", "oDimension", "oImage", "wColor", "nGrow" })]
+        public ImageList(params __Usual[] a)
+        {
+            Value = new SWF.ImageList();
+            if (a.Length > 1 && __Usual.ToObject(a[1]) is Dimension)
+            {
+                Dimension d = (Dimension)__Usual.ToObject(a[1]);
+                Value.ImageSize = new SD.Size((int)d.Width, (int)d.Height);
+            }
+            if (a.Length > 2 && !a[2].IsNil) Add(a[2]);
+        }
+        /// <summary>Adds an icon or bitmap; returns its position from 1.</summary>
+        public virtual int Add(__Usual oImage)
+        {
+            object o = __Usual.ToObject(oImage);
+            if (o is Icon) Value.Images.Add(((Icon)o).Value);
+            else if (o is Bitmap) Value.Images.Add(((Bitmap)o).Value);
+            else return 0;
+            return Value.Images.Count;
+        }
+        public virtual int ImageCount { get { return Value.Images.Count; } }
+    }
+
+    public class Range : VObject
+    {
+        public __Usual Min { get; set; }
+        public __Usual Max { get; set; }
+        [ClipperCallingConvention(new string[] { "nMin", "nMax" })]
+        public Range(params __Usual[] a)
+        {
+            Min = a.Length > 0 && !a[0].IsNil ? a[0] : 0;
+            Max = a.Length > 1 && !a[1].IsNil ? a[1] : 0;
+        }
+    }
+
+    public class Font : VObject
+    {
+        public SD.Font Value { get; private set; }
+        [ClipperCallingConvention(new string[] { "kFontFamily", "nPointSize", "sFaceName" })]
+        public Font(params __Usual[] a)
+        {
+            float size = a.Length > 1 && a[1].IsNumeric ? (float)(double)a[1] : 8.25f;
+            string face = a.Length > 2 && a[2].UsualType == __Usual.STRING ? (string)a[2] : SD.SystemFonts.DefaultFont.Name;
+            Value = new SD.Font(face, size);
+        }
+    }
+
+    /// <summary>A file name with its parts; Find tells whether the file exists.</summary>
+    public class FileSpec : VObject
+    {
+        public string FullPath { get; set; }
+        [ClipperCallingConvention(new string[] { "cFullPath" })]
+        public FileSpec(params __Usual[] a) { FullPath = a.Length > 0 && !a[0].IsNil ? (string)a[0] : ""; }
+        public virtual bool Find() { return File.Exists(FullPath); }
+        public string FileName { get { return Path.GetFileNameWithoutExtension(FullPath); } }
+        public string Extension { get { return Path.GetExtension(FullPath); } }
+        public string Path_ { get { return Path.GetDirectoryName(FullPath); } }
+        public virtual bool Delete() { if (!Find()) return false; File.Delete(FullPath); return true; }
+        public virtual __Usual Copy(__Usual cTarget)
+        {
+            File.Copy(FullPath, (string)cTarget, true);
+            return new FileSpec(cTarget);
+        }
+    }
+
+    // ---- events ----
+    public class ControlEvent : Event
+    {
+        public ControlEvent(params __Usual[] a) : base(a) { }
+        public __Usual Control { get; set; }
+        public __Symbol NameSym { get { Control c = __Usual.ToObject(Control) as Control; return c == null ? default(__Symbol) : c.NameSym; } }
+    }
+    public class ControlNotifyEvent : ControlEvent { public ControlNotifyEvent(params __Usual[] a) : base(a) { } }
+    public class ListViewItemEvent : ControlNotifyEvent
+    {
+        public ListViewItemEvent(params __Usual[] a) : base(a) { }
+        public __Usual ListViewItem { get; set; }
+    }
+    public class TreeViewSelectionEvent : ControlNotifyEvent
+    {
+        public TreeViewSelectionEvent(params __Usual[] a) : base(a) { }
+        public __Usual NewTreeViewItem { get; set; }
+        public __Usual OldTreeViewItem { get; set; }
+    }
+    public class ResizeEvent : Event
+    {
+        public ResizeEvent(params __Usual[] a) : base(a) { }
+        public Dimension Size { get; set; }
+        public int Width { get { return (int)Size.Width; } }
+        public int Height { get { return (int)Size.Height; } }
+    }
+    public class MouseEvent : Event
+    {
+        public MouseEvent(params __Usual[] a) : base(a) { }
+        public Point Position { get; set; }
+        public int ButtonID { get; set; }
+    }
+    public class MenuCommandEvent : Event
+    {
+        public MenuCommandEvent(params __Usual[] a) : base(a) { }
+        public int ItemID { get; set; }
+        public __Symbol NameSym { get; set; }
+        public __Usual Menu { get; set; }
+    }
+
+    // ---- application and windows ----
+    public class App : VObject
+    {
+        internal static App Current;
+        [ClipperCallingConvention(new string[] { })]
+        public App(params __Usual[] a) { Current = this; }
+        public virtual __Usual Start(params __Usual[] a) { return __Usual._NIL; }
+        /// <summary>Runs the message loop until the main window closes or Quit is called.</summary>
+        public virtual __Usual Exec(params __Usual[] a) { return VulcanVOGUIClasses.Functions.ApplicationExec(a.Length > 0 ? a[0] : __Usual._NIL); }
+        public virtual __Usual Quit(params __Usual[] a) { SWF.Application.Exit(); return __Usual._NIL; }
+    }
+
+    public class AppWindow : Window
+    {
+        [ClipperCallingConvention(new string[] { "oOwner" })]
+        public AppWindow(params __Usual[] a) : base(a) { }
+        private StatusBar _status;
+        public virtual StatusBar StatusBar
+        {
+            get { return _status; }
+            set { _status = value; if (value != null && value.Surface.Parent != oForm) oForm.Controls.Add(value.Surface); }
+        }
+        public virtual __Usual EnableStatusBar(__Usual lEnable = default(__Usual))
+        {
+            if (_status == null) StatusBar = new StatusBar(this);
+            _status.Surface.Visible = lEnable.IsNil || (bool)lEnable;
+            return _status;
+        }
+    }
+
+    /// <summary>MDI frame window of the application.</summary>
+    public class ShellWindow : AppWindow
+    {
+        [ClipperCallingConvention(new string[] { "oOwner" })]
+        public ShellWindow(params __Usual[] a) : base(a)
+        {
+            oForm.IsMdiContainer = true;
+            oForm.WindowState = SWF.FormWindowState.Maximized;
+            // the application ends with its shell window
+            oForm.FormClosed += (s, e) => SWF.Application.ExitThread();
+        }
+        public virtual __Usual GetActiveChild()
+        {
+            SWF.Form f = oForm.ActiveMdiChild;
+            return f == null ? __Usual._NIL : (__Usual)(VObject)FromSurface(f);
+        }
+    }
+
+    /// <summary>MDI child of a ShellWindow (a top-level window otherwise).</summary>
+    public class ChildAppWindow : AppWindow
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "lManaged" })]
+        public ChildAppWindow(params __Usual[] a) : base(a)
+        {
+            ShellWindow s = __Usual.ToObject(Owner) as ShellWindow;
+            if (s != null) { oForm.Owner = null; oForm.MdiParent = s.Form; }
+        }
+    }
+
+    public class DataWindow : ChildAppWindow
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "oSource", "nResourceID", "nFlags" })]
+        public DataWindow(params __Usual[] a) : base(a) { }
+    }
+
+    // ---- controls ----
+    public class FixedText : Control
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "cText" })]
+        public FixedText(params __Usual[] a) : base(a) { }
+        protected override SWF.Control CreateSurface() { return new SWF.Label(); }
+    }
+
+    public class GroupBox : Control
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "cText" })]
+        public GroupBox(params __Usual[] a) : base(a) { }
+        protected override SWF.Control CreateSurface() { return new SWF.GroupBox(); }
+    }
+
+    public class Edit : Control
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
+        public Edit(params __Usual[] a) : base(a)
+        {
+            __Surface.TextChanged += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.EditChange(new ControlNotifyEvent { Control = this }); };
+        }
+        protected override SWF.Control CreateSurface() { return new SWF.TextBox(); }
+        public virtual bool ReadOnly { get { return ((SWF.TextBoxBase)__Surface).ReadOnly; } set { ((SWF.TextBoxBase)__Surface).ReadOnly = value; } }
+        public virtual void SelectAll() { ((SWF.TextBoxBase)__Surface).SelectAll(); }
+    }
+
+    public class SingleLineEdit : Edit
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
+        public SingleLineEdit(params __Usual[] a) : base(a) { }
+    }
+
+    public class MultiLineEdit : Edit
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
+        public MultiLineEdit(params __Usual[] a) : base(a) { ((SWF.TextBox)__Surface).Multiline = true; ((SWF.TextBox)__Surface).ScrollBars = SWF.ScrollBars.Vertical; }
+    }
+
+    public class Button : Control
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "cText", "kStyle" })]
+        public Button(params __Usual[] a) : base(a) { }
+    }
+
+    public class CheckBox : Control
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "cText", "kStyle" })]
+        public CheckBox(params __Usual[] a) : base(a)
+        {
+            ((SWF.CheckBox)__Surface).CheckedChanged += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ButtonClick(new ControlEvent { Control = this }); };
+        }
+        protected override SWF.Control CreateSurface() { return new SWF.CheckBox(); }
+        public virtual bool Checked { get { return ((SWF.CheckBox)__Surface).Checked; } set { ((SWF.CheckBox)__Surface).Checked = value; } }
+        public new __Usual Value { get { return Checked; } set { Checked = (bool)value; } }
+    }
+
+    public class RadioButton : Control
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "cText", "kStyle" })]
+        public RadioButton(params __Usual[] a) : base(a) { }
+        protected override SWF.Control CreateSurface() { return new SWF.RadioButton(); }
+        public virtual bool Pressed { get { return ((SWF.RadioButton)__Surface).Checked; } set { ((SWF.RadioButton)__Surface).Checked = value; } }
+    }
+
+    /// <summary>List of display texts with a value each; positions count from 1.</summary>
+    public class ListBox : Control
+    {
+        protected readonly List<__Usual> _values = new List<__Usual>();
+        [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
+        public ListBox(params __Usual[] a) : base(a)
+        {
+            Hook();
+        }
+        protected virtual void Hook()
+        {
+            EventHandler h = (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListBoxSelect(new ControlEvent { Control = this }); };
+            if (__Surface is SWF.ComboBox) ((SWF.ComboBox)__Surface).SelectedIndexChanged += h;
+            else ((SWF.ListBox)__Surface).SelectedIndexChanged += h;
+        }
+        protected override SWF.Control CreateSurface() { return new SWF.ListBox(); }
+        protected virtual System.Collections.IList Items { get { return ((SWF.ListBox)__Surface).Items; } }
+        protected virtual int Index { get { return ((SWF.ListControl)__Surface).SelectedIndex; } set { ((SWF.ListControl)__Surface).SelectedIndex = value; } }
+        /// <summary>Adds cItem with uValue (default the text) at nPos (default the end); returns the position.</summary>
+        public virtual int AddItem(__Usual cItem, __Usual nPos = default(__Usual), __Usual uValue = default(__Usual))
+        {
+            string text = cItem.UsualType == __Usual.STRING ? (string)cItem : VulcanRTFuncs.Functions.AsString(cItem);
+            int i = nPos.IsNil || (int)nPos <= 0 || (int)nPos > Items.Count ? Items.Count : (int)nPos - 1;
+            Items.Insert(i, text);
+            _values.Insert(i, uValue.IsNil ? cItem : uValue);
+            return i + 1;
+        }
+        /// <summary>Fills from an array of texts or of {text, value} pairs.</summary>
+        public virtual void FillUsing(__Usual aContents)
+        {
+            DeleteAll();
+            foreach (__Usual u in (__Array)aContents)
+            {
+                if (u.UsualType == __Usual.ARRAY) { __Array p = (__Array)u; AddItem(p[0], __Usual._NIL, p.Length > 1 ? p[1] : p[0]); }
+                else AddItem(u);
+            }
+        }
+        public virtual void DeleteAll() { Items.Clear(); _values.Clear(); }
+        public virtual bool DeleteItem(__Usual nPos) { int i = (int)nPos - 1; if (i < 0 || i >= Items.Count) return false; Items.RemoveAt(i); _values.RemoveAt(i); return true; }
+        public virtual int ItemCount { get { return Items.Count; } }
+        public virtual int CurrentItemNo { get { return Index + 1; } set { Index = value - 1; } }
+        public virtual string CurrentItem { get { return Index < 0 ? "" : Items[Index].ToString(); } }
+        public virtual string GetItem(__Usual nPos) { int i = (int)nPos - 1; return i < 0 || i >= Items.Count ? "" : Items[i].ToString(); }
+        public new __Usual Value
+        {
+            get { return Index < 0 ? __Usual._NIL : _values[Index]; }
+            set { int i = _values.FindIndex(v => v == value); Index = i; }
+        }
+        public virtual bool SelectItem(__Usual nPos) { int i = (int)nPos - 1; if (i < 0 || i >= Items.Count) return false; Index = i; return true; }
+        public virtual int FindItem(__Usual cText) { int i = Items.IndexOf((string)cText); return i + 1; }
+    }
+
+    public class ComboBox : ListBox
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
+        public ComboBox(params __Usual[] a) : base(a) { }
+        protected override SWF.Control CreateSurface() { return new SWF.ComboBox { DropDownStyle = SWF.ComboBoxStyle.DropDownList }; }
+        protected override System.Collections.IList Items { get { return ((SWF.ComboBox)__Surface).Items; } }
+        public override string CurrentText { get { return __Surface.Text; } set { __Surface.Text = value ?? ""; } }
+    }
+
+    public class ComboBoxEx : ComboBox
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
+        public ComboBoxEx(params __Usual[] a) : base(a) { }
+    }
+
+    public class DateTimePicker : Control
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
+        public DateTimePicker(params __Usual[] a) : base(a) { }
+        protected override SWF.Control CreateSurface() { return new SWF.DateTimePicker(); }
+        public virtual DateTime SelectedDate { get { return ((SWF.DateTimePicker)__Surface).Value; } set { ((SWF.DateTimePicker)__Surface).Value = value; } }
+        public new __Usual Value { get { return new __VODate(SelectedDate); } set { SelectedDate = (DateTime)value; } }
+    }
+
+    public class ListViewItem : VObject
+    {
+        internal readonly SWF.ListViewItem Item = new SWF.ListViewItem();
+        internal ListView Owner;
+        private readonly Dictionary<string, __Usual> _values = new Dictionary<string, __Usual>(StringComparer.OrdinalIgnoreCase);
+        [ClipperCallingConvention(new string[] { })]
+        public ListViewItem(params __Usual[] a) { Item.Tag = this; }
+        private int Col(__Usual symCol) { return Owner == null || symCol.IsNil ? 0 : Math.Max(0, Owner.ColumnIndex((string)symCol)); }
+        /// <summary>Text of the column named symCol (first column without a name).</summary>
+        public virtual void SetText(__Usual cText, __Usual symCol = default(__Usual))
+        {
+            string key = symCol.IsNil ? "" : (string)symCol;
+            int i = Col(symCol);
+            while (Item.SubItems.Count <= i) Item.SubItems.Add("");
+            Item.SubItems[i].Text = (string)cText ?? "";
+            if (!_texts.ContainsKey(key) || true) _texts[key] = (string)cText ?? "";
+        }
+        private readonly Dictionary<string, string> _texts = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        public virtual string GetText(__Usual symCol = default(__Usual))
+        {
+            string t; return _texts.TryGetValue(symCol.IsNil ? "" : (string)symCol, out t) ? t : "";
+        }
+        public virtual void SetValue(__Usual uValue, __Usual symCol = default(__Usual)) { _values[symCol.IsNil ? "" : (string)symCol] = uValue; }
+        public virtual __Usual GetValue(__Usual symCol = default(__Usual)) { __Usual u; return _values.TryGetValue(symCol.IsNil ? "" : (string)symCol, out u) ? u : __Usual._NIL; }
+        public __Usual Value { get { return GetValue(); } set { SetValue(value); } }
+        public int ImageIndex { get { return Item.ImageIndex + 1; } set { Item.ImageIndex = value - 1; } }
+        public int ItemIndex { get { return Item.Index + 1; } }
+        public bool Selected { get { return Item.Selected; } set { Item.Selected = value; } }
+        public bool Checked { get { return Item.Checked; } set { Item.Checked = value; } }
+    }
+
+    public partial class ListView
+    {
+        private readonly List<ListViewColumn> _columns = new List<ListViewColumn>();
+        internal SWF.ListView List { get { return (SWF.ListView)__Surface; } }
+        internal int ColumnIndex(string name) { return _columns.FindIndex(c => string.Equals(c.NameSym.ToString(), name, StringComparison.OrdinalIgnoreCase)); }
+        public virtual bool AddColumn(__Usual oColumn)
+        {
+            ListViewColumn c = (ListViewColumn)__Usual.ToObject(oColumn);
+            _columns.Add(c);
+            List.Columns.Add(c.Caption ?? "", (int)c.Width * 8, c.Alignment == 1 ? SWF.HorizontalAlignment.Right : c.Alignment == 2 ? SWF.HorizontalAlignment.Center : SWF.HorizontalAlignment.Left);
+            return true;
+        }
+        public virtual int ColumnCount { get { return _columns.Count; } }
+        public virtual __Usual GetColumn(__Usual xColumn)
+        {
+            int i = xColumn.IsNumeric ? (int)xColumn - 1 : ColumnIndex((string)xColumn);
+            return i < 0 || i >= _columns.Count ? __Usual._NIL : (__Usual)_columns[i];
+        }
+        public virtual bool DeleteAllColumns() { _columns.Clear(); List.Columns.Clear(); return true; }
+        /// <summary>Adds the item at the end; returns its position from 1.</summary>
+        public virtual int AddItem(__Usual oItem)
+        {
+            ListViewItem it = (ListViewItem)__Usual.ToObject(oItem);
+            it.Owner = this;
+            foreach (ListViewColumn c in _columns) c.__ValueList.Add(it.GetValue(c.NameSym.ToString()));
+            List.Items.Add(it.Item);
+            it.Item.Tag = List.Items.Count;
+            return List.Items.Count;
+        }
+        public virtual bool DeleteAll() { List.Items.Clear(); foreach (ListViewColumn c in _columns) c.__ValueList = new __Array(); return true; }
+        public virtual int ItemCount { get { return List.Items.Count; } }
+        public virtual int SelectedCount { get { return List.SelectedItems.Count; } }
+        private static __Usual VoItem(SWF.ListViewItem i) { ListViewItem it = null; foreach (ListViewItem x in ItemsOf(i)) it = x; return it == null ? __Usual._NIL : (__Usual)it; }
+        private static IEnumerable<ListViewItem> ItemsOf(SWF.ListViewItem i) { if (i != null && i.Tag is ListViewItem) yield return (ListViewItem)i.Tag; }
+        public virtual __Usual GetSelectedItem() { return List.SelectedItems.Count == 0 ? __Usual._NIL : VoItem(List.SelectedItems[0]); }
+        public virtual bool EnsureVisible(__Usual nItem) { int i = (int)nItem - 1; if (i < 0 || i >= List.Items.Count) return false; List.Items[i].EnsureVisible(); return true; }
+        public virtual void SelectAll() { foreach (SWF.ListViewItem i in List.Items) i.Selected = true; }
+        public ImageList SmallImageList { get; set; }
+    }
+
+    public class TabControl : Control
+    {
+        private readonly List<KeyValuePair<string, __Usual>> _pages = new List<KeyValuePair<string, __Usual>>();
+        [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
+        public TabControl(params __Usual[] a) : base(a)
+        {
+            Tabs.SelectedIndexChanged += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.TabSelect(new ControlNotifyEvent { Control = this }); };
+        }
+        protected override SWF.Control CreateSurface() { return new SWF.TabControl(); }
+        internal SWF.TabControl Tabs { get { return (SWF.TabControl)__Surface; } }
+        /// <summary>Adds a tab named symTabName with its page (a window whose form goes into the tab).</summary>
+        public virtual bool AppendTab(__Usual symTabName, __Usual cCaption, __Usual oPage = default(__Usual), __Usual nImage = default(__Usual))
+        {
+            return InsertTab(_pages.Count + 1, symTabName, cCaption, oPage);
+        }
+        public virtual bool InsertTab(__Usual nPos, __Usual symTabName, __Usual cCaption, __Usual oPage = default(__Usual), __Usual nImage = default(__Usual))
+        {
+            int i = Math.Max(0, Math.Min(_pages.Count, (int)nPos - 1));
+            SWF.TabPage tp = new SWF.TabPage((string)cCaption ?? "") { Name = (string)symTabName };
+            Window w = __Usual.ToObject(oPage) as Window;
+            if (w != null) { w.Form.TopLevel = false; w.Form.FormBorderStyle = SWF.FormBorderStyle.None; w.Form.Dock = SWF.DockStyle.Fill; tp.Controls.Add(w.Form); w.Form.Show(); }
+            Tabs.TabPages.Insert(i, tp);
+            _pages.Insert(i, new KeyValuePair<string, __Usual>(((string)symTabName ?? "").ToUpperInvariant(), oPage));
+            return true;
+        }
+        private int IndexOf(__Usual symTab) { string n = ((string)symTab ?? "").ToUpperInvariant(); return _pages.FindIndex(p => p.Key == n); }
+        public virtual bool SelectTab(__Usual symTab) { int i = IndexOf(symTab); if (i < 0) return false; Tabs.SelectedIndex = i; return true; }
+        public virtual bool DeleteTab(__Usual symTab) { int i = IndexOf(symTab); if (i < 0) return false; Tabs.TabPages.RemoveAt(i); _pages.RemoveAt(i); return true; }
+        public virtual __Usual GetTabPage(__Usual symTab) { int i = IndexOf(symTab); return i < 0 ? __Usual._NIL : _pages[i].Value; }
+        public virtual __Symbol SelectedTab { get { int i = Tabs.SelectedIndex; return i < 0 ? default(__Symbol) : new __Symbol(_pages[i].Key); } }
+        public virtual __Usual SelectedTabPage { get { int i = Tabs.SelectedIndex; return i < 0 ? __Usual._NIL : _pages[i].Value; } }
+        public virtual __Usual CurrentPage { get { return SelectedTabPage; } }
+        public virtual int TabCount { get { return _pages.Count; } }
+        public virtual __Symbol GetTabPageSymName(__Usual nPos) { int i = (int)nPos - 1; return i < 0 || i >= _pages.Count ? default(__Symbol) : new __Symbol(_pages[i].Key); }
+    }
+
+    // ---- menus, tool and status bars ----
+    /// <summary>Menu of items with numeric ids; a click calls the owner window's MenuCommand.</summary>
+    public class Menu : VObject
+    {
+        protected readonly SWF.ToolStripDropDownMenu oDrop = new SWF.ToolStripDropDownMenu();
+        protected readonly Dictionary<int, SWF.ToolStripMenuItem> _items = new Dictionary<int, SWF.ToolStripMenuItem>();
+        public __Usual Owner { get; set; }
+        [ClipperCallingConvention(new string[] { "xResourceID" })]
+        public Menu(params __Usual[] a) { }
+        public SWF.ToolStripItemCollection Items { get { return oDrop.Items; } }
+        /// <summary>Appends an item (nItemID, cText) or a sub menu (oMenu, cText); returns true.</summary>
+        public virtual bool AppendItem(__Usual xNewItem, __Usual xNewItemDef = default(__Usual))
+        {
+            object o = __Usual.ToObject(xNewItem);
+            string text = xNewItemDef.IsNil ? "" : (__Usual.ToObject(xNewItemDef) is HyperLabel ? ((HyperLabel)__Usual.ToObject(xNewItemDef)).Caption : (string)xNewItemDef);
+            SWF.ToolStripMenuItem mi = new SWF.ToolStripMenuItem(text);
+            if (o is Menu)
+            {
+                Menu sub = (Menu)o;
+                foreach (SWF.ToolStripItem x in sub.oDrop.Items.Cast<SWF.ToolStripItem>().ToArray()) mi.DropDownItems.Add(x);
+                foreach (var kv in sub._items) _items[kv.Key] = kv.Value;
+            }
+            else if (xNewItem.IsNumeric)
+            {
+                int id = (int)xNewItem;
+                if (id == -1 && text.Length == 0) { oDrop.Items.Add(new SWF.ToolStripSeparator()); return true; }
+                _items[id] = mi;
+                mi.Click += (s, e) => Command(id);
+            }
+            oDrop.Items.Add(mi);
+            return true;
+        }
+        protected virtual void Command(int nItemID)
+        {
+            Window w = __Usual.ToObject(Owner) as Window;
+            if (w != null) w.MenuCommand(new MenuCommandEvent { ItemID = nItemID, Menu = this });
+        }
+        public virtual bool AppendSeperator() { oDrop.Items.Add(new SWF.ToolStripSeparator()); return true; }
+        private SWF.ToolStripMenuItem Item(__Usual nItemID) { SWF.ToolStripMenuItem mi; return nItemID.IsNumeric && _items.TryGetValue((int)nItemID, out mi) ? mi : null; }
+        public virtual bool EnableItem(__Usual nItemID) { var mi = Item(nItemID); if (mi != null) mi.Enabled = true; return mi != null; }
+        public virtual bool DisableItem(__Usual nItemID) { var mi = Item(nItemID); if (mi != null) mi.Enabled = false; return mi != null; }
+        public virtual bool CheckItem(__Usual nItemID) { var mi = Item(nItemID); if (mi != null) mi.Checked = true; return mi != null; }
+        public virtual bool UncheckItem(__Usual nItemID) { var mi = Item(nItemID); if (mi != null) mi.Checked = false; return mi != null; }
+        public virtual bool DeleteItem(__Usual nItemID)
+        {
+            var mi = Item(nItemID);
+            if (mi == null) return false;
+            if (mi.Owner != null) mi.Owner.Items.Remove(mi);
+            _items.Remove((int)nItemID);
+            return true;
+        }
+        /// <summary>Sets the item that draws bold as the default command.</summary>
+        public virtual bool SetDefault(__Usual nItemID)
+        {
+            var mi = Item(nItemID);
+            if (mi == null) return false;
+            mi.Font = new SD.Font(mi.Font, SD.FontStyle.Bold);
+            return true;
+        }
+        public virtual bool IsEnabled(__Usual nItemID) { var mi = Item(nItemID); return mi != null && mi.Enabled; }
+        public virtual bool IsChecked(__Usual nItemID) { var mi = Item(nItemID); return mi != null && mi.Checked; }
+        public virtual void ClearMenu() { oDrop.Items.Clear(); _items.Clear(); }
+        public virtual unsafe void* Handle() { return oDrop.Handle.ToPointer(); }
+        internal SWF.MenuStrip ToMenuStrip()
+        {
+            SWF.MenuStrip ms = new SWF.MenuStrip();
+            foreach (SWF.ToolStripItem x in oDrop.Items.Cast<SWF.ToolStripItem>().ToArray()) ms.Items.Add(x);
+            return ms;
+        }
+    }
+
+    public class ContextMenu : Menu
+    {
+        [ClipperCallingConvention(new string[] { "xResourceID" })]
+        public ContextMenu(params __Usual[] a) : base(a) { }
+        /// <summary>Opens the menu at the mouse position over oOwner.</summary>
+        public virtual bool ShowAsPopup(__Usual oOwner = default(__Usual))
+        {
+            if (!oOwner.IsNil) Owner = oOwner;
+            GuiObject g = __Usual.ToObject(Owner) as GuiObject;
+            if (g == null) return false;
+            oDrop.Show(g.Surface, g.Surface.PointToClient(SWF.Control.MousePosition));
+            return true;
+        }
+    }
+
+    public class ToolBar : Control
+    {
+        private readonly Dictionary<int, SWF.ToolStripButton> _buttons = new Dictionary<int, SWF.ToolStripButton>();
+        [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
+        public ToolBar(params __Usual[] a) : base(a) { __Surface.Dock = SWF.DockStyle.Top; }
+        protected override SWF.Control CreateSurface() { return new SWF.ToolStrip(); }
+        internal SWF.ToolStrip Strip { get { return (SWF.ToolStrip)__Surface; } }
+        /// <summary>AppendItem(nButtonID, nMenuItemID, oBmp, nPosition, cTitle, ...): adds a button; a
+        /// click sends its menu item id to the owner's MenuCommand. Button id 0 (or -1) is a separator.</summary>
+        [ClipperCallingConvention(new string[] { "nButtonID", "nMenuItemID", "oBmp", "nPosition", "cTitle", "nBeforeID", "nBmpIndex", "kStyle" })]
+        public virtual __Usual AppendItem(params __Usual[] a)
+        {
+            __Usual nButtonID = a.Length > 0 ? a[0] : __Usual._NIL, nMenuItemID = a.Length > 1 ? a[1] : __Usual._NIL;
+            __Usual oBmp = a.Length > 2 ? a[2] : __Usual._NIL, cTitle = a.Length > 4 ? a[4] : __Usual._NIL;
+            int id = nButtonID.IsNumeric ? (int)nButtonID : -1;
+            if ((id == -1 || id == 0) && nMenuItemID.IsNil) { Strip.Items.Add(new SWF.ToolStripSeparator()); return true; }
+            int cmd = nMenuItemID.IsNumeric ? (int)nMenuItemID : id;
+            SWF.ToolStripButton b = new SWF.ToolStripButton(cTitle.UsualType == __Usual.STRING ? (string)cTitle : "");
+            object bmp = __Usual.ToObject(oBmp);
+            if (bmp is Bitmap) b.Image = ((Bitmap)bmp).Value;
+            b.Click += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.MenuCommand(new MenuCommandEvent { ItemID = cmd }); };
+            _buttons[cmd] = b;
+            Strip.Items.Add(b);
+            return true;
+        }
+        /// <summary>Drop-down menu of a button; none by default.</summary>
+        public virtual __Usual __GetButtonDropDownMenu(params __Usual[] a) { return __Usual._NIL; }
+        private SWF.ToolStripButton Btn(__Usual id) { SWF.ToolStripButton b; return id.IsNumeric && _buttons.TryGetValue((int)id, out b) ? b : null; }
+        public virtual bool EnableItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Enabled = true; return b != null; }
+        public virtual bool DisableItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Enabled = false; return b != null; }
+        public virtual bool DeleteItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b == null) return false; Strip.Items.Remove(b); _buttons.Remove((int)nMenuItemID); return true; }
+    }
+
+    public class StatusBar : Control
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
+        public StatusBar(params __Usual[] a) : base(a) { __Surface.Dock = SWF.DockStyle.Bottom; }
+        protected override SWF.Control CreateSurface() { SWF.StatusStrip s = new SWF.StatusStrip(); s.Items.Add(new SWF.ToolStripStatusLabel()); return s; }
+        public virtual void SetText(__Usual cText, __Usual nPane = default(__Usual)) { ((SWF.StatusStrip)__Surface).Items[0].Text = (string)cText ?? ""; }
+        public virtual void SetMessage(__Usual cText, __Usual nMode = default(__Usual)) { SetText(cText); }
+    }
+
+    // ---- file dialogs ----
+    /// <summary>Open/save dialog; Show returns true when a file was chosen, FileName holds it.</summary>
+    public abstract class StandardFileDialog : VObject
+    {
+        protected readonly SWF.FileDialog oDialog;
+        public __Usual Owner { get; protected set; }
+        protected StandardFileDialog(SWF.FileDialog d, __Usual[] a)
+        {
+            oDialog = d;
+            Owner = a.Length > 0 ? a[0] : __Usual._NIL;
+            string init = a.Length > 1 && a[1].UsualType == __Usual.STRING ? (string)a[1] : "";
+            if (init.StartsWith("*")) SetFilter(init, init); else if (init.Length > 0) oDialog.FileName = init;
+        }
+        public virtual __Usual FileName { get { return oDialog.FileName; } set { oDialog.FileName = (string)value; } }
+        public virtual string Caption { get { return oDialog.Title; } set { oDialog.Title = value; } }
+        public virtual string InitialDirectory { get { return oDialog.InitialDirectory; } set { oDialog.InitialDirectory = value; } }
+        /// <summary>Filters as VO gives them: one pattern or arrays of patterns and descriptions.</summary>
+        public virtual void SetFilter(__Usual uFilter, __Usual uDesc = default(__Usual), __Usual nIndex = default(__Usual))
+        {
+            List<string> f = uFilter.UsualType == __Usual.ARRAY ? ((__Array)uFilter).Select(u => (string)u).ToList() : new List<string> { (string)uFilter };
+            List<string> d = uDesc.UsualType == __Usual.ARRAY ? ((__Array)uDesc).Select(u => (string)u).ToList() : new List<string> { uDesc.IsNil ? f[0] : (string)uDesc };
+            oDialog.Filter = string.Join("|", f.Select((x, i) => (i < d.Count ? d[i] : x) + "|" + x));
+            if (nIndex.IsNumeric) oDialog.FilterIndex = (int)nIndex;
+        }
+        public virtual bool Show()
+        {
+            Window w = __Usual.ToObject(Owner) as Window;
+            return (w != null ? oDialog.ShowDialog(w.Form) : oDialog.ShowDialog()) == SWF.DialogResult.OK;
+        }
+    }
+    public class SaveAsDialog : StandardFileDialog
+    {
+        [ClipperCallingConvention(new string[] { "oOwnWnd", "cInitPath" })]
+        public SaveAsDialog(params __Usual[] a) : base(new SWF.SaveFileDialog(), a) { }
+    }
+    public class OpenDialog : StandardFileDialog
+    {
+        [ClipperCallingConvention(new string[] { "oOwnWnd", "cInitPath" })]
+        public OpenDialog(params __Usual[] a) : base(new SWF.OpenFileDialog(), a) { }
+    }
+}
+
+namespace Vulcan.Windows.Forms
+{
+    /// <summary>
+    /// VO application whose message loop is the WinForms one: every key-down message is first
+    /// handed to BeforeDispatch(hWnd, uMsg, wParam, lParam); false there swallows it.
+    /// </summary>
+    public class VOWinFormApp : Vulcan.VO.App, SWF.IMessageFilter
+    {
+        public const int WM_KEYDOWN = 256;
+        [ClipperCallingConvention(new string[] { })]
+        public VOWinFormApp(params __Usual[] a) : base(a) { }
+
+        [ClipperCallingConvention(new string[] { "hWnd", "uMsg", "wParam", "lParam" })]
+        public virtual __Usual BeforeDispatch(params __Usual[] args) { return true; }
+
+        public bool PreFilterMessage(ref SWF.Message m)
+        {
+            if (m.Msg != WM_KEYDOWN) return false;
+            __Usual r = BeforeDispatch(m.HWnd, (uint)m.Msg, (uint)m.WParam.ToInt64(), (int)m.LParam.ToInt64());
+            return !(bool)r;
+        }
+
+        public override __Usual Exec(params __Usual[] a)
+        {
+            SWF.Application.AddMessageFilter(this);
+            try { return base.Exec(a); }
+            finally { SWF.Application.RemoveMessageFilter(this); }
+        }
+    }
+}

@@ -16,7 +16,7 @@ namespace VulcanRT
     [System.AttributeUsage(System.AttributeTargets.Method | System.AttributeTargets.Constructor)]
     public sealed class ClipperCallingConventionAttribute : System.Attribute
     {
-        public ClipperCallingConventionAttribute(string[] parameterNames) { ParameterNames = parameterNames; }
+        public ClipperCallingConventionAttribute(params string[] parameterNames) { ParameterNames = parameterNames; }
         public string[] ParameterNames { get; private set; }
     }
 }

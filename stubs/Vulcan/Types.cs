@@ -195,7 +195,7 @@ namespace Vulcan.Internal
     [AttributeUsage(AttributeTargets.Method | AttributeTargets.Constructor)]
     public sealed class ClipperCallingConventionAttribute : Attribute
     {
-        public ClipperCallingConventionAttribute(string[] parameterNames) { ParameterNames = parameterNames; }
+        public ClipperCallingConventionAttribute(params string[] parameterNames) { ParameterNames = parameterNames; }
         public string[] ParameterNames { get; private set; }
     }
 

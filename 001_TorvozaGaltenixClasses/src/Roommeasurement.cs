@@ -12,6 +12,14 @@ namespace Torvoza.Galtenix.Classes
   {
     protected Room oRoom;
     protected __VOFloat nValue;
+    /// <summary>The measurement of type nId (its name cName) of oRoom, with the stored value.</summary>
+    public Roommeasurement(int nId, string cName, __VOFloat nValue, Room oRoom) : base(nId, oRoom.Project)
+    {
+      this.cName = cName;
+      this.nValue = nValue;
+      this.oRoom = oRoom;
+      this.lEditable = true;
+    }
     public override bool Load(SQLQuery oQuery)
     {
       return false;
@@ -93,6 +101,10 @@ namespace Torvoza.Galtenix.Classes
   #region SQM
   public class RoommeasurementSqm : Roommeasurement
   {
+    /// <summary>The room's named programmed area cName.</summary>
+    public RoommeasurementSqm(__Usual cName, Room oRoom) : base(0, Functions.AsString(cName), oRoom.GetSqm(Functions.AsString(cName)), oRoom)
+    {
+    }
     public override string Name
     {
       get

@@ -34,6 +34,25 @@ namespace Torvoza.Galtenix.Classes {
 		protected int nIncludeOptionOrg;
 
 		/// <summary>
+		/// A column headed cName showing the item's variable uVar (a name or symbol) of type
+		/// nVarType, with the extra part uVarExtra and parameter uParam; the width and include
+		/// option given are kept as the defaults RestoreDefaultSettings goes back to.
+		/// </summary>
+		public DBRecordListColumn(string cName, __Usual uVar, int nVarType, __Usual uVarExtra, __Usual uParam, int nWidth,
+		                          string cType, int nIncludeOption, int nPermissionGroup) : base(cName) {
+			this.cVar = Functions.AsString(uVar);
+			this.nVarType = nVarType;
+			this.cVarExtra = uVarExtra.IsNil ? "" : Functions.AsString(uVarExtra);
+			this.uParam = uParam;
+			this.nWidth = nWidth;
+			this.nWidthOrg = nWidth;
+			this.cType = cType;
+			this.nIncludeOption = nIncludeOption;
+			this.nIncludeOptionOrg = nIncludeOption;
+			this.nPermissionGroup = nPermissionGroup;
+		}
+
+		/// <summary>
 		/// Unique symbol for the column: variable, extra suffix and parameter joined by
 		/// underscores; for example "Area", "Net" and 2 give "Area_Net_2".
 		/// </summary>

@@ -126,10 +126,11 @@ namespace Torvoza.Galtenix.Classes
     /// <summary>
     /// A search attribute on one column or expression of the item's tables: cAttribute is compared,
     /// and cTableAndJoin (with aJoinParams) is the join that brings it in, as a left join when
-    /// lLeftJoin.
+    /// lLeftJoin. By itself it compares text, or picks one of aValueOptions when given; the
+    /// subclasses compare numbers, dates and logicals.
     /// </summary>
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-    public abstract class AbstractSimpleSearchAttribute : AbstractSearchAttribute
+    public class AbstractSimpleSearchAttribute : AbstractSearchAttribute
     {
         protected string cTableAndJoin = "";
         protected bool lLeftJoin;
@@ -141,6 +142,17 @@ namespace Torvoza.Galtenix.Classes
             this.cTableAndJoin = cTableAndJoin ?? "";
             this.lLeftJoin = lLeftJoin;
             this.aJoinParams = aJoinParams;
+            this.oOperatorClass = new OperatorClassText(new __Usual[0]);
+        }
+
+        public AbstractSimpleSearchAttribute(Project oProject, string cName, string cAttribute, string cTableAndJoin, bool lLeftJoin, __Array aJoinParams, __Array aValueOptions)
+            : this(oProject, cName, cAttribute, cTableAndJoin, lLeftJoin, aJoinParams)
+        {
+            if (aValueOptions != null)
+            {
+                this.oOperatorClass = new OperatorClassSelection(new __Usual[0]);
+                this.aValueOptions = aValueOptions;
+            }
         }
 
         public override string GetFromJoinClause(__Array aParams)

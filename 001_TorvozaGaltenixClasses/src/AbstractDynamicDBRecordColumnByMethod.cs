@@ -17,6 +17,25 @@ namespace Torvoza.Galtenix.Classes
 		protected __Array aJoinParams;
 
 		/// <summary>
+		/// A column of the dynamic data field oField whose value the list gets by calling
+		/// sMethodName with the field on each row's item. The query part that reads the value is
+		/// the LEFT JOIN cJoin, in which "{0}" is the column's table alias (cTablePrefix followed by
+		/// the field's id) and four "?" take the field's flag, group, element and field numbers.
+		/// </summary>
+		public AbstractDynamicDBRecordColumnByMethod(FieldCache oField, string cTablePrefix, string cJoin, __Symbol sMethodName)
+			: base(oField.FieldGroupName, sMethodName, 2, __Usual._NIL, new __Usual((object)oField), DynamicDataColumnParts.Width(oField),
+			       DynamicDataColumnParts.Type(oField), 4, 0) {
+			this.oField = oField;
+			this.cTablePrefix = cTablePrefix;
+			this.cAttributeID = oField.FlagNo + oField.GroupNo + oField.GroupElementNo + oField.FieldNo;
+			string cAlias = cTablePrefix + this.cAttributeID;
+			this.cSelectDataAttribute = DynamicDataColumnParts.DataColumn(oField, cAlias);
+			this.cGetDataAttribute = cAlias + "data";
+			this.cTableAndJoin = string.Format(cJoin ?? "", cAlias);
+			this.aJoinParams = new __Array(new __Usual[] { oField.FlagNo, oField.GroupNo, oField.GroupElementNo, oField.FieldNo });
+		}
+
+		/// <summary>
 		/// Collects the select and join parts of every included by-method column; other columns and
 		/// excluded ones add nothing.
 		/// </summary>

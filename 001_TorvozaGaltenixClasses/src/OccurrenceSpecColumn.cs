@@ -6,6 +6,14 @@ namespace Torvoza.Galtenix.Classes
 	public partial class OccurrenceSpecColumn : AbstractDynamicDBRecordColumnByMethod
 	{
 		/// <summary>
+		/// A column of the article's own (type) data field oField beside an occurrence: joined on
+		/// the occurrence's article (ps.article_id) and read with GETDYNDATA.
+		/// </summary>
+		public OccurrenceSpecColumn(FieldCache oField)
+			: base(oField, "os", "article_data {0} ON (ps.article_id={0}.article_id AND {0}.flag_no=? AND {0}.group_no=? AND {0}.group_element_no=? AND {0}.field_no=?)", new __Symbol("GETDYNDATA")) {
+		}
+
+		/// <summary>
 		/// Builds one OccurrenceSpecColumn for every non-GUI field in the cache, walking flags,
 		/// groups, elements and fields in order.
 		/// </summary>

@@ -206,7 +206,7 @@ namespace Torvoza.Galtenix.Graph.Model {
 		public string Label {
 			get {
 				if(Inverse) {
-					return Language.GetLang("LANG_NOT") + " " + _definition.Name.ToLower();
+					return Language.Language.GetLang("LANG_NOT") + " " + _definition.Name.ToLower();
 				}
 				return _definition.Name;
 			}

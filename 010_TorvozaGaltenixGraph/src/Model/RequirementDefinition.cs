@@ -148,8 +148,8 @@ namespace Torvoza.Galtenix.Graph.Model {
 			// Built-in rows are translated: type "X" is looked up as LANG_REQUIREMENTTYPE_X, and
 			// name "Y" as LANG_Y.
 			if(!UserDefined) {
-				_type = Language.GetLang("LANG_REQUIREMENTTYPE_" + query.FieldGetStringByName("type"));
-				cName = Language.GetLang("LANG_" + query.FieldGetStringByName("name"));
+				_type = Language.Language.GetLang("LANG_REQUIREMENTTYPE_" + query.FieldGetStringByName("type"));
+				cName = Language.Language.GetLang("LANG_" + query.FieldGetStringByName("name"));
 			} else {
 				_type = query.FieldGetStringByName("type");
 				cName = query.FieldGetStringByName("name");

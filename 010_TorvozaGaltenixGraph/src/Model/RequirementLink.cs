@@ -16,12 +16,12 @@ namespace Torvoza.Galtenix.Graph.Model {
 		private Requirement _requirement;
 		private PropertyChangedEventHandler _requirementChangedEventHandler;
 
-		public RequirementLink(Diagram d)
+		public RequirementLink(MindFusion.Diagramming.Wpf.Diagram d)
 			: base(d) {
 			SetDefaults();
 		}
 
-		public RequirementLink(Diagram d, DiagramNode fromNode, DiagramNode toNode)
+		public RequirementLink(MindFusion.Diagramming.Wpf.Diagram d, DiagramNode fromNode, DiagramNode toNode)
 			: base(d, fromNode, toNode) {
 			SetDefaults();
 		}

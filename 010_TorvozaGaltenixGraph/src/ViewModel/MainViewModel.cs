@@ -571,7 +571,7 @@ namespace Torvoza.Galtenix.Graph.ViewModel
         {
             SQLQuery query = null;
             string queryText = "SELECT id, name, description, level_id, scale, project_id FROM diagram";
-            if (_editorContext.ContextType == EditorContext.ContextTypes.Level)
+            if (_editorContext.ContextType == EditorContext.ContextTypes.Function)
             {
                 RoomLevel level = (RoomLevel)_editorContext.CurrentObject;
                 queryText += " WHERE level_id=? ORDER BY name";
@@ -1822,7 +1822,7 @@ namespace Torvoza.Galtenix.Graph.ViewModel
             // LinkCreating cancels the link when no type is selected, so this lookup is not null
             // in normal flow.
             RequirementDefinition definition = _definitions.FirstOrDefault(d => d.Type == SelectedDefinitionType);
-            if (FindMatchingRequirement(definition, link.Origin, link.Destination))
+            if (FindMatchingRequirement(definition, (NodeBase)link.Origin, (NodeBase)link.Destination))
             {
                 // The duplicate link is removed while _documentIsValid is false, so LinkDeleted
                 // does not offer to delete the existing requirement that caused the rejection.
@@ -1836,7 +1836,7 @@ namespace Torvoza.Galtenix.Graph.ViewModel
             // Also checked with origin and destination swapped, so a requirement of the same
             // definition type from B to A blocks a new link from A to B; a pair of nodes holds at
             // most one requirement per type, whatever its direction.
-            if (FindMatchingRequirement(definition, link.Destination, link.Origin))
+            if (FindMatchingRequirement(definition, (NodeBase)link.Destination, (NodeBase)link.Origin))
             {
                 _documentIsValid = false;
                 _diagram.Links.Remove(link);
@@ -1953,16 +1953,16 @@ namespace Torvoza.Galtenix.Graph.ViewModel
             RequirementDefinition definition = requirement.Definition;
             // A drag that ends on the same endpoints is allowed before the duplicate checks run;
             // otherwise the link would count as a duplicate of its own requirement.
-            if (HasRequirementNoChanges(requirement, e.Origin, e.Destination))
+            if (HasRequirementNoChanges(requirement, (NodeBase)e.Origin, (NodeBase)e.Destination))
             {
                 return;
             }
-            if (FindMatchingRequirement(definition, e.Origin, e.Destination))
+            if (FindMatchingRequirement(definition, (NodeBase)e.Origin, (NodeBase)e.Destination))
             {
                 e.CancelDrag();
                 return;
             }
-            if (FindMatchingRequirement(definition, e.Destination, e.Origin))
+            if (FindMatchingRequirement(definition, (NodeBase)e.Destination, (NodeBase)e.Origin))
             {
                 e.CancelDrag();
                 return;

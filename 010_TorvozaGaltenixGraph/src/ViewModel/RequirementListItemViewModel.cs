@@ -4,7 +4,7 @@ using System.Windows;
 
 namespace Torvoza.Galtenix.Graph.ViewModel
 {
-    class RequirementListItemViewModel : MVVM.ViewModelBase
+    class RequirementListItemViewModel : Torvoza.MVVM.ViewModelBase
     {
         #region Member
         private readonly Requirement _requirement;

@@ -337,12 +337,33 @@ namespace Torvoza.Galtenix.Classes
             return net == 0 ? 0 : Math.Round(gross / net, 2);
         }
 
+        // The function planner's properties panel (RoomLevelPropertiesViewModel) shows the
+        // programmed values as GrossArea, GrossNetFactor and NetArea and the planner values as
+        // ProgrammedGrossArea, ProgrammedGrossNetFactor and ProgrammedNetArea, and listens for
+        // these names; each change is raised under its own name and under the panel's name.
+        private static readonly Dictionary<string, string> PanelNames = new Dictionary<string, string>
+        {
+            { "ProgrammedGrossArea", "GrossArea" },
+            { "ProgrammedGrossNetFactor", "GrossNetFactor" },
+            { "ProgrammedNetArea", "NetArea" },
+            { "FunctionPlannerGrossArea", "ProgrammedGrossArea" },
+            { "FunctionPlannerGrossNetFactor", "ProgrammedGrossNetFactor" },
+            { "FunctionPlannerNetArea", "ProgrammedNetArea" },
+            { "LockFunctionPlannerGrossArea", "LockProgrammedGrossArea" },
+            { "LockFunctionPlannerGrossNetFactor", "LockProgrammedGrossNetFactor" }
+        };
+
         private void OnPropertyChanged(string propertyName)
         {
             PropertyChangedEventHandler handler = PropertyChanged;
             if (handler != null)
             {
                 handler(this, new PropertyChangedEventArgs(propertyName));
+                string panelName;
+                if (PanelNames.TryGetValue(propertyName, out panelName))
+                {
+                    handler(this, new PropertyChangedEventArgs(panelName));
+                }
             }
         }
     }

@@ -1,0 +1,388 @@
+// Stand-in for the EDM model server client (edmiNET, no registry serves it): the model store part.
+// Each model is a folder of IFC (STEP, ISO-10303-21) files, one file per segment; this file parses
+// the DATA section and answers instance, attribute, reference and aggregate queries from it, with
+// attribute names from a small IFC2x3 schema table (Ifc2x3Schema.txt).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+
+namespace edmiNET
+{
+    /// <summary>Entity of the IFC2x3 table: supertype, own explicit attributes, own inverse attributes.</summary>
+    internal class SchemaEntity
+    {
+        public string Name;
+        public string Super;
+        public List<string> Attributes = new List<string>();
+        public List<Tuple<string, string, string>> Inverses = new List<Tuple<string, string, string>>();
+    }
+
+    internal static class Ifc2x3Schema
+    {
+        private static Dictionary<string, SchemaEntity> entities;
+
+        private static Dictionary<string, SchemaEntity> Entities
+        {
+            get
+            {
+                if (entities == null)
+                {
+                    var map = new Dictionary<string, SchemaEntity>(StringComparer.OrdinalIgnoreCase);
+                    using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("edmiNET.Ifc2x3Schema.txt"))
+                    using (var reader = new StreamReader(stream))
+                    {
+                        string line;
+                        while ((line = reader.ReadLine()) != null)
+                        {
+                            if (line.Length == 0 || line[0] == '#') continue;
+                            var parts = line.Split(':');
+                            var e = new SchemaEntity { Name = parts[0], Super = parts[1] };
+                            e.Attributes.AddRange(parts[2].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+                            foreach (var inv in parts[3].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                            {
+                                var kv = inv.Split('=');
+                                var src = kv[1].Split('.');
+                                e.Inverses.Add(Tuple.Create(kv[0], src[0], src[1]));
+                            }
+                            map[e.Name] = e;
+                        }
+                    }
+                    entities = map;
+                }
+                return entities;
+            }
+        }
+
+        public static SchemaEntity Find(string name)
+        {
+            SchemaEntity e;
+            return name != null && Entities.TryGetValue(name, out e) ? e : null;
+        }
+
+        /// <summary>The entity and its supertypes, top first.</summary>
+        public static List<SchemaEntity> Chain(string name)
+        {
+            var chain = new List<SchemaEntity>();
+            for (var e = Find(name); e != null; e = Find(e.Super))
+                chain.Insert(0, e);
+            return chain;
+        }
+
+        public static List<string> ExplicitAttributes(string name)
+        {
+            return Chain(name).SelectMany(e => e.Attributes).ToList();
+        }
+
+        public static bool IsSubtypeOf(string name, string super)
+        {
+            return Chain(name).Any(e => string.Equals(e.Name, super, StringComparison.OrdinalIgnoreCase));
+        }
+
+        public static string ProperName(string name)
+        {
+            var e = Find(name);
+            return e != null ? e.Name : name;
+        }
+    }
+
+    /// <summary>A STEP value: a string, enumeration, number, reference, list, typed value or unset.</summary>
+    internal class StepValue
+    {
+        public char Kind; // 'S' string, 'E' enum, 'I' integer, 'R' real, '#' reference, 'L' list, '$' unset, '*' derived
+        public string Text;
+        public long Integer;
+        public decimal Real;
+        public List<StepValue> Items;
+        public string TypeName; // IFCLABEL('x') keeps IFCLABEL here, the value in the other fields
+    }
+
+    internal class StepInstance
+    {
+        public int Id;
+        public string Type;
+        public List<StepValue> Values;
+        public int Segment;
+    }
+
+    /// <summary>The parsed contents of one model folder, with ids across all its segment files.</summary>
+    internal class StepModel
+    {
+        public const int SegmentIdStep = 10000000;
+        public const int FirstAggregateId = 1000000000;
+
+        public readonly Dictionary<int, StepInstance> Instances = new Dictionary<int, StepInstance>();
+        public readonly Dictionary<int, List<StepValue>> Aggregates = new Dictionary<int, List<StepValue>>();
+        private readonly Dictionary<string, int> inverseAggregates = new Dictionary<string, int>();
+        private int nextAggregate = FirstAggregateId;
+
+        private static readonly Dictionary<string, Tuple<string, StepModel>> cache = new Dictionary<string, Tuple<string, StepModel>>();
+
+        /// <summary>Segment files of a model folder in the order they were stored.</summary>
+        public static List<string> SegmentFiles(string folder)
+        {
+            if (!Directory.Exists(folder)) return new List<string>();
+            return Directory.GetFiles(folder, "*.ifc").OrderBy(f => File.GetCreationTimeUtc(f)).ThenBy(f => f, StringComparer.Ordinal).ToList();
+        }
+
+        /// <summary>Parses the folder again when a segment file was added, removed or changed.</summary>
+        public static StepModel Load(string folder)
+        {
+            var files = SegmentFiles(folder);
+            var stamp = string.Join("|", files.Select(f => f + "@" + File.GetLastWriteTimeUtc(f).Ticks));
+            lock (cache)
+            {
+                Tuple<string, StepModel> hit;
+                if (cache.TryGetValue(folder, out hit) && hit.Item1 == stamp)
+                    return hit.Item2;
+                var model = new StepModel();
+                for (int i = 0; i < files.Count; i++)
+                    model.Parse(File.ReadAllText(files[i], Encoding.GetEncoding("ISO-8859-1")), i);
+                model.NumberAggregates();
+                cache[folder] = Tuple.Create(stamp, model);
+                return model;
+            }
+        }
+
+        private void Parse(string text, int segment)
+        {
+            int data = text.IndexOf("DATA;", StringComparison.OrdinalIgnoreCase);
+            if (data < 0) throw new FormatException("No DATA section");
+            int pos = data + 5;
+            while (true)
+            {
+                SkipSpace(text, ref pos);
+                if (pos >= text.Length || string.Compare(text, pos, "ENDSEC", 0, 6, StringComparison.OrdinalIgnoreCase) == 0)
+                    break;
+                if (text[pos] != '#') throw new FormatException("Instance expected at " + pos);
+                pos++;
+                int id = (int)ReadInteger(text, ref pos);
+                SkipSpace(text, ref pos);
+                Expect(text, ref pos, '=');
+                SkipSpace(text, ref pos);
+                string type = ReadKeyword(text, ref pos);
+                SkipSpace(text, ref pos);
+                var values = ReadList(text, ref pos, segment);
+                SkipSpace(text, ref pos);
+                Expect(text, ref pos, ';');
+                int globalId = segment * SegmentIdStep + id;
+                Instances[globalId] = new StepInstance { Id = globalId, Type = Ifc2x3Schema.ProperName(type), Values = values, Segment = segment };
+            }
+        }
+
+        private static void SkipSpace(string t, ref int p)
+        {
+            while (p < t.Length)
+            {
+                if (char.IsWhiteSpace(t[p])) p++;
+                else if (t[p] == '/' && p + 1 < t.Length && t[p + 1] == '*')
+                {
+                    int end = t.IndexOf("*/", p + 2, StringComparison.Ordinal);
+                    p = end < 0 ? t.Length : end + 2;
+                }
+                else break;
+            }
+        }
+
+        private static void Expect(string t, ref int p, char c)
+        {
+            if (p >= t.Length || t[p] != c) throw new FormatException("'" + c + "' expected at " + p);
+            p++;
+        }
+
+        private static long ReadInteger(string t, ref int p)
+        {
+            int start = p;
+            while (p < t.Length && char.IsDigit(t[p])) p++;
+            return long.Parse(t.Substring(start, p - start), CultureInfo.InvariantCulture);
+        }
+
+        private static string ReadKeyword(string t, ref int p)
+        {
+            int start = p;
+            while (p < t.Length && (char.IsLetterOrDigit(t[p]) || t[p] == '_')) p++;
+            return t.Substring(start, p - start);
+        }
+
+        private List<StepValue> ReadList(string t, ref int p, int segment)
+        {
+            var list = new List<StepValue>();
+            Expect(t, ref p, '(');
+            SkipSpace(t, ref p);
+            if (t[p] == ')') { p++; return list; }
+            while (true)
+            {
+                SkipSpace(t, ref p);
+                list.Add(ReadValue(t, ref p, segment));
+                SkipSpace(t, ref p);
+                if (t[p] == ',') { p++; continue; }
+                Expect(t, ref p, ')');
+                return list;
+            }
+        }
+
+        private StepValue ReadValue(string t, ref int p, int segment)
+        {
+            char c = t[p];
+            if (c == '$') { p++; return new StepValue { Kind = '$' }; }
+            if (c == '*') { p++; return new StepValue { Kind = '*' }; }
+            if (c == '#') { p++; return new StepValue { Kind = '#', Integer = segment * SegmentIdStep + ReadInteger(t, ref p) }; }
+            if (c == '(') return new StepValue { Kind = 'L', Items = ReadList(t, ref p, segment) };
+            if (c == '.')
+            {
+                int end = t.IndexOf('.', p + 1);
+                var e = t.Substring(p + 1, end - p - 1);
+                p = end + 1;
+                return new StepValue { Kind = 'E', Text = e };
+            }
+            if (c == '\'')
+            {
+                var sb = new StringBuilder();
+                p++;
+                while (true)
+                {
+                    if (t[p] == '\'')
+                    {
+                        if (p + 1 < t.Length && t[p + 1] == '\'') { sb.Append('\''); p += 2; continue; }
+                        p++;
+                        break;
+                    }
+                    sb.Append(t[p++]);
+                }
+                return new StepValue { Kind = 'S', Text = DecodeString(sb.ToString()) };
+            }
+            if (c == '"')
+            {
+                int end = t.IndexOf('"', p + 1);
+                var hex = t.Substring(p + 1, end - p - 1);
+                p = end + 1;
+                return new StepValue { Kind = 'S', Text = hex };
+            }
+            if (char.IsLetter(c))
+            {
+                var name = ReadKeyword(t, ref p);
+                SkipSpace(t, ref p);
+                var inner = ReadList(t, ref p, segment);
+                var v = inner.Count > 0 ? inner[0] : new StepValue { Kind = '$' };
+                v.TypeName = name;
+                return v;
+            }
+            // number
+            int start = p;
+            if (c == '-' || c == '+') p++;
+            while (p < t.Length && (char.IsDigit(t[p]) || t[p] == '.' || t[p] == 'E' || t[p] == 'e' || ((t[p] == '-' || t[p] == '+') && (t[p - 1] == 'E' || t[p - 1] == 'e')))) p++;
+            var num = t.Substring(start, p - start);
+            if (num.IndexOf('.') >= 0 || num.IndexOfAny(new[] { 'E', 'e' }) >= 0)
+                return new StepValue { Kind = 'R', Real = (decimal)double.Parse(num, NumberStyles.Float, CultureInfo.InvariantCulture) };
+            return new StepValue { Kind = 'I', Integer = long.Parse(num, CultureInfo.InvariantCulture) };
+        }
+
+        /// <summary>Decodes the \X2\ (UCS-2) and \X\ (ISO-8859-1) escapes of STEP strings.</summary>
+        private static string DecodeString(string s)
+        {
+            if (s.IndexOf('\\') < 0) return s;
+            var sb = new StringBuilder();
+            for (int i = 0; i < s.Length; i++)
+            {
+                if (string.CompareOrdinal(s, i, "\\X2\\", 0, 4) == 0)
+                {
+                    int end = s.IndexOf("\\X0\\", i + 4, StringComparison.Ordinal);
+                    for (int k = i + 4; k + 4 <= end; k += 4)
+                        sb.Append((char)Convert.ToInt32(s.Substring(k, 4), 16));
+                    i = end + 3;
+                }
+                else if (string.CompareOrdinal(s, i, "\\X\\", 0, 3) == 0 && i + 5 <= s.Length)
+                {
+                    sb.Append((char)Convert.ToInt32(s.Substring(i + 3, 2), 16));
+                    i += 4;
+                }
+                else if (string.CompareOrdinal(s, i, "\\\\", 0, 2) == 0)
+                {
+                    sb.Append('\\');
+                    i++;
+                }
+                else sb.Append(s[i]);
+            }
+            return sb.ToString();
+        }
+
+        /// <summary>Every list value gets an aggregate id of its own, as the server gives them.</summary>
+        private void NumberAggregates()
+        {
+            foreach (var inst in Instances.Values.OrderBy(i => i.Id))
+                foreach (var v in inst.Values)
+                    NumberAggregate(v);
+        }
+
+        private void NumberAggregate(StepValue v)
+        {
+            if (v.Kind != 'L') return;
+            v.Integer = nextAggregate++;
+            Aggregates[(int)v.Integer] = v.Items;
+            foreach (var item in v.Items) NumberAggregate(item);
+        }
+
+        /// <summary>The value of an explicit attribute, or null when the entity lacks it.</summary>
+        public StepValue Attribute(StepInstance inst, string name)
+        {
+            var attrs = Ifc2x3Schema.ExplicitAttributes(inst.Type);
+            int i = attrs.FindIndex(a => string.Equals(a, name, StringComparison.OrdinalIgnoreCase));
+            if (i < 0 || i >= inst.Values.Count) return null;
+            return inst.Values[i];
+        }
+
+        /// <summary>
+        /// The inverse aggregate of an instance: all instances of the source entity whose source
+        /// attribute refers to it, directly or in a list. Null when there are none.
+        /// </summary>
+        public StepValue Inverse(StepInstance inst, Tuple<string, string, string> inverse)
+        {
+            var key = inst.Id + "." + inverse.Item1;
+            int aggId;
+            if (!inverseAggregates.TryGetValue(key, out aggId))
+            {
+                var members = Instances.Values
+                    .Where(o => Ifc2x3Schema.IsSubtypeOf(o.Type, inverse.Item2))
+                    .Where(o => Refers(Attribute(o, inverse.Item3), inst.Id))
+                    .OrderBy(o => o.Id)
+                    .Select(o => new StepValue { Kind = '#', Integer = o.Id })
+                    .ToList();
+                aggId = 0;
+                if (members.Count > 0)
+                {
+                    aggId = nextAggregate++;
+                    Aggregates[aggId] = members;
+                }
+                inverseAggregates[key] = aggId;
+            }
+            return aggId == 0 ? new StepValue { Kind = '$' } : new StepValue { Kind = 'L', Integer = aggId, Items = Aggregates[aggId] };
+        }
+
+        private static bool Refers(StepValue v, int id)
+        {
+            if (v == null) return false;
+            if (v.Kind == '#') return v.Integer == id;
+            if (v.Kind == 'L') return v.Items.Any(i => Refers(i, id));
+            return false;
+        }
+
+        /// <summary>Explicit attributes then inverse attributes of an entity, in schema order.</summary>
+        public static List<string> AllAttributes(string type)
+        {
+            var chain = Ifc2x3Schema.Chain(type);
+            return chain.SelectMany(e => e.Attributes).Concat(chain.SelectMany(e => e.Inverses.Select(i => i.Item1))).ToList();
+        }
+
+        /// <summary>The value of an explicit or inverse attribute, or null when the entity lacks it.</summary>
+        public StepValue AnyAttribute(StepInstance inst, string name)
+        {
+            var v = Attribute(inst, name);
+            if (v != null) return v;
+            var inv = Ifc2x3Schema.Chain(inst.Type).SelectMany(e => e.Inverses).FirstOrDefault(i => string.Equals(i.Item1, name, StringComparison.OrdinalIgnoreCase));
+            return inv == null ? null : Inverse(inst, inv);
+        }
+    }
+}

@@ -1,5 +1,6 @@
 using Torvoza.Edm.MdSchema;
 using System;
+using System.Data;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;

@@ -1,0 +1,12 @@
+namespace Torvoza.Edm.IfcClasses
+{
+	/// <summary>
+	/// IFC2x3 enumeration; members are named as the server returns the enum text.
+	/// </summary>
+	public enum IfcBooleanOperator
+	{
+		UNION,
+		INTERSECTION,
+		DIFFERENCE
+	}
+}

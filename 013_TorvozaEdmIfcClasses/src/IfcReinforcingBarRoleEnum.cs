@@ -1,0 +1,18 @@
+namespace Torvoza.Edm.IfcClasses
+{
+	/// <summary>
+	/// IFC2x3 enumeration; members are named as the server returns the enum text.
+	/// </summary>
+	public enum IfcReinforcingBarRoleEnum
+	{
+		MAIN,
+		SHEAR,
+		LIGATURE,
+		STUD,
+		PUNCHING,
+		EDGE,
+		RING,
+		USERDEFINED,
+		NOTDEFINED
+	}
+}

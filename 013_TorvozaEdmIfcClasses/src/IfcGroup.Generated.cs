@@ -7,15 +7,15 @@ namespace Torvoza.Edm.IfcClasses
 
 	public class IfcGroup : IfcObject
 	{
-		private EdmAggregate<IfcRelAssignsToGroup> invAggIsGroupedBy;
-		public EdmAggregate<IfcRelAssignsToGroup> IsGroupedBy { get { return this.invAggIsGroupedBy == null ? null : ObjectStore.Get<EdmAggregate<IfcRelAssignsToGroup>>(this.invAggIsGroupedBy); } }
+		private IfcRelAssignsToGroup refIsGroupedBy;
+		public IfcRelAssignsToGroup IsGroupedBy { get { return this.refIsGroupedBy == null ? null : ObjectStore.Get<IfcRelAssignsToGroup>(this.refIsGroupedBy); } }
 
 		protected override void LoadValues(global::System.Data.DataRow row)
 		{
 			base.LoadValues(row); // load values of supertype first
 
 			if (row["IsGroupedBy"] != DBNull.Value)
-				this.invAggIsGroupedBy = ObjectStore.Get<EdmAggregate<IfcRelAssignsToGroup>>((int)row["IsGroupedBy"], false);
+				this.refIsGroupedBy = ObjectStore.Get<IfcRelAssignsToGroup>((int)row["IsGroupedBy"], false);
 		}
 	}
 }

@@ -19,6 +19,7 @@ namespace edmiNET
         public string Super;
         public List<string> Attributes = new List<string>();
         public List<Tuple<string, string, string>> Inverses = new List<Tuple<string, string, string>>();
+        public HashSet<string> SingleInverses = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
     }
 
     internal static class Ifc2x3Schema
@@ -45,6 +46,11 @@ namespace edmiNET
                             foreach (var inv in parts[3].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                             {
                                 var kv = inv.Split('=');
+                                if (kv[1].StartsWith("1"))
+                                {
+                                    e.SingleInverses.Add(kv[0]);
+                                    kv[1] = kv[1].Substring(1);
+                                }
                                 var src = kv[1].Split('.');
                                 e.Inverses.Add(Tuple.Create(kv[0], src[0], src[1]));
                             }
@@ -358,7 +364,11 @@ namespace edmiNET
                 }
                 inverseAggregates[key] = aggId;
             }
-            return aggId == 0 ? new StepValue { Kind = '$' } : new StepValue { Kind = 'L', Integer = aggId, Items = Aggregates[aggId] };
+            if (aggId == 0) return new StepValue { Kind = '$' };
+            // A single-valued inverse (INVERSE x : Entity FOR attr) gives the one referring instance.
+            if (Ifc2x3Schema.Chain(inst.Type).Any(e => e.SingleInverses.Contains(inverse.Item1)))
+                return Aggregates[aggId][0];
+            return new StepValue { Kind = 'L', Integer = aggId, Items = Aggregates[aggId] };
         }
 
         private static bool Refers(StepValue v, int id)

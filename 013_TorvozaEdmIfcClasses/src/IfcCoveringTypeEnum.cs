@@ -1,0 +1,20 @@
+namespace Torvoza.Edm.IfcClasses
+{
+	/// <summary>
+	/// IFC2x3 enumeration; members are named as the server returns the enum text.
+	/// </summary>
+	public enum IfcCoveringTypeEnum
+	{
+		CEILING,
+		FLOORING,
+		CLADDING,
+		ROOFING,
+		INSULATION,
+		MEMBRANE,
+		SLEEVING,
+		WRAPPING,
+		SKIRTINGBOARD,
+		USERDEFINED,
+		NOTDEFINED
+	}
+}

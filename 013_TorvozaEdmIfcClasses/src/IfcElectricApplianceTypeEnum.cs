@@ -1,0 +1,35 @@
+namespace Torvoza.Edm.IfcClasses
+{
+	/// <summary>
+	/// IFC2x3 enumeration; members are named as the server returns the enum text.
+	/// </summary>
+	public enum IfcElectricApplianceTypeEnum
+	{
+		COMPUTER,
+		DIRECTWATERHEATER,
+		DISHWASHER,
+		ELECTRICCOOKER,
+		ELECTRICHEATER,
+		FACSIMILE,
+		FREESTANDINGFAN,
+		FREEZER,
+		FRIDGE_FREEZER,
+		HANDDRYER,
+		INDIRECTWATERHEATER,
+		MICROWAVE,
+		PHOTOCOPIER,
+		PRINTER,
+		REFRIGERATOR,
+		RADIANTHEATER,
+		SCANNER,
+		TELEPHONE,
+		TUMBLEDRYER,
+		TV,
+		VENDINGMACHINE,
+		WASHINGMACHINE,
+		WATERHEATER,
+		WATERCOOLER,
+		USERDEFINED,
+		NOTDEFINED
+	}
+}

@@ -1,0 +1,16 @@
+namespace Torvoza.Edm.IfcClasses
+{
+	/// <summary>
+	/// IFC2x3 enumeration; members are named as the server returns the enum text.
+	/// </summary>
+	public enum IfcFilterTypeEnum
+	{
+		AIRPARTICLEFILTER,
+		ODORFILTER,
+		OILFILTER,
+		STRAINER,
+		WATERFILTER,
+		USERDEFINED,
+		NOTDEFINED
+	}
+}

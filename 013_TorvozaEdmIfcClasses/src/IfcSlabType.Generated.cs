@@ -1,0 +1,22 @@
+using System;
+using System.Data;
+
+namespace Torvoza.Edm.IfcClasses
+{
+	// supertypes: IfcBuildingElementType
+
+	public class IfcSlabType : IfcBuildingElementType
+	{
+		public IfcSlabTypeEnum PredefinedType { get; private set; }
+
+		protected override void LoadValues(global::System.Data.DataRow row)
+		{
+			base.LoadValues(row); // load values of supertype first
+
+			var valuePredefinedType = row.Field<string>("PredefinedType");
+			// An empty or unknown enum text keeps the default value.
+			if (!string.IsNullOrEmpty(valuePredefinedType) && Enum.IsDefined(typeof(IfcSlabTypeEnum), valuePredefinedType))
+				this.PredefinedType = (IfcSlabTypeEnum)Enum.Parse(typeof(IfcSlabTypeEnum), valuePredefinedType);
+		}
+	}
+}

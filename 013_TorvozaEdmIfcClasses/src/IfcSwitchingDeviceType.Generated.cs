@@ -1,0 +1,17 @@
+using System;
+using System.Data;
+
+namespace Torvoza.Edm.IfcClasses
+{
+	// supertypes: IfcFlowControllerType
+
+	public class IfcSwitchingDeviceType : IfcFlowControllerType
+	{
+		protected override void LoadValues(global::System.Data.DataRow row)
+		{
+			base.LoadValues(row); // load values of supertype first
+
+
+		}
+	}
+}

@@ -1,0 +1,14 @@
+namespace Torvoza.Edm.IfcClasses
+{
+	/// <summary>
+	/// IFC2x3 enumeration; members are named as the server returns the enum text.
+	/// </summary>
+	public enum IfcTransportElementTypeEnum
+	{
+		ELEVATOR,
+		ESCALATOR,
+		MOVINGWALKWAY,
+		USERDEFINED,
+		NOTDEFINED
+	}
+}

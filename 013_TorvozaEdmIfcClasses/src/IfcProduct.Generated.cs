@@ -10,7 +10,7 @@ namespace Torvoza.Edm.IfcClasses
 		private EdmUnknown refObjectPlacement;
 		public IEdmInstance ObjectPlacement { get { return this.refObjectPlacement == null ? null : ObjectStore.Get<IEdmInstance>(this.refObjectPlacement); } }
 
-		private IfcProductRepresentation refRepresentation;
+		private EdmUnknown refRepresentation;
 		public IfcProductRepresentation Representation { get { return this.refRepresentation == null ? null : ObjectStore.Get<IfcProductRepresentation>(this.refRepresentation); } }
 
 		protected override void LoadValues(global::System.Data.DataRow row)
@@ -20,8 +20,9 @@ namespace Torvoza.Edm.IfcClasses
 			// The referenced type is only known once the reference is resolved.
 			if (row["ObjectPlacement"] != DBNull.Value)
 				this.refObjectPlacement = new EdmUnknown((int)row["ObjectPlacement"]) { ObjectStore = ObjectStore };
+			// The referenced type is only known once the reference is resolved.
 			if (row["Representation"] != DBNull.Value)
-				this.refRepresentation = ObjectStore.Get<IfcProductRepresentation>((int)row["Representation"], false);
+				this.refRepresentation = new EdmUnknown((int)row["Representation"]) { ObjectStore = ObjectStore };
 		}
 	}
 }

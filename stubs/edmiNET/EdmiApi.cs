@@ -37,13 +37,19 @@ namespace edmiNET
 {
     using edmiNET.EDMIVBLib;
 
-    /// <summary>Value of one cell; the field named after the cell type holds it.</summary>
+    /// <summary>
+    /// Value of one cell; the field named after the cell type holds it. Boolean and logical values
+    /// are numbers, FALSE 0 and TRUE 2 (callers test "== 2"); an unknown logical comes as an unset cell.
+    /// </summary>
     public class CellValue
     {
+        public const int False = 0;
+        public const int True = 2;
+
         public int intVal;
         public decimal realVal;
-        public bool boolVal;
-        public bool logicalVal;
+        public int boolVal;
+        public int logicalVal;
         public string stringVal;
         public string enumVal;
         public int instVal;
@@ -63,8 +69,8 @@ namespace edmiNET
                 {
                     case tagSdaiPrimitiveType.eSdaiINTEGER: return Value.intVal.ToString(CultureInfo.InvariantCulture);
                     case tagSdaiPrimitiveType.eSdaiREAL: return Value.realVal.ToString(CultureInfo.InvariantCulture);
-                    case tagSdaiPrimitiveType.eSdaiBOOLEAN: return Value.boolVal ? "T" : "F";
-                    case tagSdaiPrimitiveType.eSdaiLOGICAL: return Value.logicalVal ? "T" : "F";
+                    case tagSdaiPrimitiveType.eSdaiBOOLEAN: return Value.boolVal == CellValue.True ? "T" : "F";
+                    case tagSdaiPrimitiveType.eSdaiLOGICAL: return Value.logicalVal == CellValue.True ? "T" : "F";
                     case tagSdaiPrimitiveType.eSdaiSTRING: return Value.stringVal;
                     case tagSdaiPrimitiveType.eSdaiENUM: return Value.enumVal;
                     case tagSdaiPrimitiveType.eSdaiINST: return Value.instVal.ToString(CultureInfo.InvariantCulture);
@@ -102,8 +108,12 @@ namespace edmiNET
                 case '#': v.instVal = (int)s.Integer; return new Cell { Type = tagSdaiPrimitiveType.eSdaiINST, Value = v };
                 case 'L': v.aggrVal = (int)s.Integer; return new Cell { Type = tagSdaiPrimitiveType.eSdaiAGGR, Value = v };
                 case 'E':
-                    if (s.Text == "T" || s.Text == "F") { v.boolVal = v.logicalVal = s.Text == "T"; return new Cell { Type = tagSdaiPrimitiveType.eSdaiBOOLEAN, Value = v }; }
-                    if (s.Text == "U") return new Cell { Type = tagSdaiPrimitiveType.eSdaiLOGICAL, Value = v };
+                    if (s.Text == "T" || s.Text == "F")
+                    {
+                        v.boolVal = v.logicalVal = s.Text == "T" ? CellValue.True : CellValue.False;
+                        return new Cell { Type = tagSdaiPrimitiveType.eSdaiBOOLEAN, Value = v };
+                    }
+                    if (s.Text == "U") return Unset();
                     v.enumVal = s.Text;
                     return new Cell { Type = tagSdaiPrimitiveType.eSdaiENUM, Value = v };
                 default: return Unset();

@@ -23,7 +23,7 @@ namespace Torvoza.Edm.IfcClasses
 			this.SteelGrade = (IfcLabel)row.Field<string>("SteelGrade");
 			this.EffectiveDepth = (IfcLengthMeasure)row.Field<decimal?>("EffectiveDepth");
 			this.NominalBarDiameter = (IfcPositiveLengthMeasure)row.Field<decimal?>("NominalBarDiameter");
-			this.BarCount = (IfcCountMeasure)row.Field<int?>("BarCount");
+			this.BarCount = (IfcCountMeasure)row.Field<decimal?>("BarCount");
 		}
 	}
 }

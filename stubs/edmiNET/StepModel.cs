@@ -282,7 +282,12 @@ namespace edmiNET
             while (p < t.Length && (char.IsDigit(t[p]) || t[p] == '.' || t[p] == 'E' || t[p] == 'e' || ((t[p] == '-' || t[p] == '+') && (t[p - 1] == 'E' || t[p - 1] == 'e')))) p++;
             var num = t.Substring(start, p - start);
             if (num.IndexOf('.') >= 0 || num.IndexOfAny(new[] { 'E', 'e' }) >= 0)
-                return new StepValue { Kind = 'R', Real = (decimal)double.Parse(num, NumberStyles.Float, CultureInfo.InvariantCulture) };
+            {
+                // Reals beyond the decimal range (rare in IFC) are held at the range's ends.
+                double d = double.Parse(num, NumberStyles.Float, CultureInfo.InvariantCulture);
+                decimal real = d >= (double)decimal.MaxValue ? decimal.MaxValue : d <= (double)decimal.MinValue ? decimal.MinValue : (decimal)d;
+                return new StepValue { Kind = 'R', Real = real };
+            }
             return new StepValue { Kind = 'I', Integer = long.Parse(num, CultureInfo.InvariantCulture) };
         }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using AnotherJiraRestClient;
 using AnotherJiraRestClient.JiraModel;
-using edmiNET;
 using Npgsql;
 using ProductionStackTrace;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Torvoza.Galtenix.Classes.Item;
-using PGK.Extensions;
 
 namespace Torvoza.Galtenix.Classes
 {

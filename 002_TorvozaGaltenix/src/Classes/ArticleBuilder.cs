@@ -1,6 +1,5 @@
 using Torvoza.Galtenix.Classes.Item;
 using Npgsql;
-using PGK.Extensions;
 using System.Collections.Generic;
 using System.Data;
 

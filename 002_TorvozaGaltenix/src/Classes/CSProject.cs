@@ -1,5 +1,6 @@
 using System;
 using Npgsql;
+using Torvoza.Galtenix.Classes.Item;
 using Microsoft.Win32;
 
 namespace Torvoza.Galtenix.Classes

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Npgsql;
+using Torvoza.Galtenix.Classes.Item;
 
 namespace Torvoza.Galtenix.Classes
 {

@@ -1,7 +1,6 @@
 using Torvoza.Galtenix.Classes.Attribute;
 using Torvoza.Galtenix.Classes.Item;
 using System.Collections.Generic;
-using str = PGK.Extensions.StringExtensions;
 
 namespace Torvoza.Galtenix.Classes
 {

@@ -22,5 +22,11 @@ namespace Torvoza.Galtenix.Classes
             JoinParameters.Add("project_id", projectNo);
         }
 
+        public override System.Collections.Generic.List<Item.DbAttributeDefinition> GetKeyAttributeDefinitions()
+        {
+            // Read-only, so never written back through the external value path.
+            throw new System.NotSupportedException("RDS attributes are read-only");
+        }
+
     }
 }

@@ -1,4 +1,3 @@
-using Torvoza.Galtenix.Properties;
 
 namespace Torvoza.Galtenix.Fileservice
 {

@@ -82,7 +82,7 @@ namespace Torvoza.Galtenix.Classes.Item
                                     string queryWhere,
                                     DbFilter filter,
                                     DbAttributeDefinition orderByAttrib,
-                                    NpgsqlParameter[] extraParams)
+                                    params NpgsqlParameter[] extraParams)
             where TDbItem : DbItem, new()
         {
             if (listToPopulate == null)

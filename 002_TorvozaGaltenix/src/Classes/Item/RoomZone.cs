@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Torvoza.Galtenix.Classes.Visitor;
 using Npgsql;
 
 namespace Torvoza.Galtenix.Classes.Item

@@ -1,5 +1,4 @@
 using System.Windows;
-using Torvoza.Galtenix.Classes.Visitor;
 
 namespace Torvoza.Galtenix.Classes.Item
 {

@@ -1,0 +1,52 @@
+using System;
+using Npgsql;
+
+namespace Torvoza.Galtenix.Library
+{
+    /// <summary>
+    /// The program's database connection (PostgreSQL). ConnectAllParams opens it; a failure is kept
+    /// in Error.
+    /// </summary>
+    // ReSharper disable once InconsistentNaming
+    public class cSQLConnection
+    {
+        public NpgsqlConnection Connection { get; private set; }
+
+        public Exception Error { get; private set; }
+
+        /// <summary>
+        /// Opens a connection to the database on the server (host or host:port) as the user.
+        /// Returns false and sets Error when it cannot be opened.
+        /// </summary>
+        public bool ConnectAllParams(string applicationName, string userName, string password, string server, string database)
+        {
+            var builder = new NpgsqlConnectionStringBuilder
+            {
+                Username = userName,
+                Password = password,
+                Database = database,
+                ApplicationName = applicationName
+            };
+            string[] hostPort = server.Split(':');
+            builder.Host = hostPort[0];
+            if (hostPort.Length > 1)
+            {
+                builder.Port = int.Parse(hostPort[1]);
+            }
+
+            try
+            {
+                var connection = new NpgsqlConnection(builder.ConnectionString);
+                connection.Open();
+                Connection = connection;
+                Error = null;
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Error = ex;
+                return false;
+            }
+        }
+    }
+}

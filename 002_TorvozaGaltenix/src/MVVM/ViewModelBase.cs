@@ -1,0 +1,51 @@
+using System;
+using System.ComponentModel;
+using System.Windows;
+
+namespace Torvoza.MVVM
+{
+    /// <summary>
+    /// Base of view models: property change notification and a close request the view listens to.
+    /// </summary>
+    public abstract class ViewModelBase : INotifyPropertyChanged
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>Raised by Close; the window showing this view model closes itself on it.</summary>
+        public event EventHandler RequestClose;
+
+        protected virtual void OnPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        public virtual void Close()
+        {
+            RequestClose?.Invoke(this, EventArgs.Empty);
+        }
+    }
+
+    /// <summary>
+    /// View model that owns its view; the view gets this as DataContext.
+    /// </summary>
+    public abstract class ViewModelBase<TView> : ViewModelBase where TView : class
+    {
+        protected ViewModelBase(TView view)
+        {
+            View = view;
+            if (view is FrameworkElement element)
+            {
+                element.DataContext = this;
+            }
+        }
+
+        public TView View { get; private set; }
+
+        /// <summary>A window view is closed; other views just get the close request.</summary>
+        public override void Close()
+        {
+            base.Close();
+            (View as Window)?.Close();
+        }
+    }
+}

@@ -1,0 +1,33 @@
+// Stand-in for PGK.Extensions (outside library, not served by a registry): the extension methods
+// the project calls. Like the library, the classes live in the global namespace.
+using System;
+using System.Collections.Generic;
+
+public static class StringExtensions
+{
+    /// <summary>string.Format with the string as the format.</summary>
+    public static string FormatWith(this string format, params object[] args)
+    {
+        return string.Format(format, args);
+    }
+}
+
+public static class EnumerableExtensions
+{
+    /// <summary>Skips null elements.</summary>
+    public static IEnumerable<T> IgnoreNulls<T>(this IEnumerable<T> source)
+    {
+        foreach (T item in source)
+        {
+            if (item != null)
+                yield return item;
+        }
+    }
+
+    /// <summary>Runs the action on every element.</summary>
+    public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
+    {
+        foreach (T item in source)
+            action(item);
+    }
+}

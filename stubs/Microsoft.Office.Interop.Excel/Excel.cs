@@ -242,7 +242,7 @@ namespace Microsoft.Office.Interop.Excel
             }
         }
 
-        /// <summary>The rectangle from A1 to the last used cell (Excel's UsedRange starts at the first used cell).</summary>
+        /// <summary>The rectangle from the first to the last used cell.</summary>
         public Range UsedRange
         {
             get
@@ -289,14 +289,21 @@ namespace Microsoft.Office.Interop.Excel
 
         public int Column { get { return XlRange.FirstColumn().ColumnNumber(); } }
 
-        public Range Rows { get { return this; } }
+        /// <summary>0: the range counts cells, 1: it stands for its rows, 2: for its columns.</summary>
+        private int countMode;
 
-        public Range Columns { get { return this; } }
+        public Range Rows { get { return new Range(sheet, XlRange) { countMode = 1 }; } }
 
-        /// <summary>Rows.Count / Columns.Count: the range is its own rows and columns collection, so Count is cells.</summary>
-        public int Count { get { return XlRange.RowCount() * XlRange.ColumnCount(); } }
+        public Range Columns { get { return new Range(sheet, XlRange) { countMode = 2 }; } }
 
-        internal int RowCount { get { return XlRange.RowCount(); } }
+        /// <summary>Cells, or rows of Rows, or columns of Columns.</summary>
+        public int Count
+        {
+            get
+            {
+                return countMode == 1 ? XlRange.RowCount() : countMode == 2 ? XlRange.ColumnCount() : XlRange.RowCount() * XlRange.ColumnCount();
+            }
+        }
 
         public Font Font { get { return new Font(XlRange.Style.Font); } }
 

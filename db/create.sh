@@ -1,0 +1,31 @@
+#!/usr/bin/env bash
+# Creates the galtenix database on localhost from schema.sql, functions.sql and seed.sql.
+# Idempotent: the login role is created once (its password reset), the database is dropped and
+# made again. Run as root (psql runs as the postgres OS user) or as a user that may run psql as
+# a superuser. Honours PGPORT.
+set -euo pipefail
+cd "$(dirname "$0")"
+export PGPORT="${PGPORT:-5432}"
+if [ "$(id -u)" = 0 ]; then
+  PSQL=(runuser -u postgres -- psql -X -q -v ON_ERROR_STOP=1 -p "$PGPORT")
+else
+  PSQL=(psql -X -q -v ON_ERROR_STOP=1 -p "$PGPORT")
+fi
+"${PSQL[@]}" -d postgres >/dev/null <<'SQL'
+SET client_min_messages = warning;
+DO $$
+BEGIN
+  IF NOT EXISTS (SELECT 1 FROM pg_roles WHERE rolname = 'galtenix_admin') THEN
+    CREATE ROLE galtenix_admin LOGIN CREATEROLE CREATEDB PASSWORD 'galtenix';
+  ELSE
+    ALTER ROLE galtenix_admin LOGIN CREATEROLE CREATEDB PASSWORD 'galtenix';
+  END IF;
+END $$;
+SELECT pg_terminate_backend(pid) FROM pg_stat_activity WHERE datname = 'galtenix' AND pid <> pg_backend_pid();
+DROP DATABASE IF EXISTS galtenix;
+CREATE DATABASE galtenix OWNER galtenix_admin;
+SQL
+for f in schema.sql functions.sql seed.sql; do
+  "${PSQL[@]}" -d galtenix -c "SET ROLE galtenix_admin" -f "$f" >/dev/null
+done
+echo "database galtenix created on localhost:$PGPORT"

@@ -1,0 +1,1080 @@
+-- PL/pgSQL functions the programs call (SELECT fn(...), SELECT * FROM fn(...), stored procedures).
+-- Codes shared by the rooms: rfp_type, room_surface_treatment_type and room_equipment_type.type
+-- are 0 = not created, 1 = unique, 2 = from standard room (follows it), 3 = derived (standard room
+-- data with the room's own changes), 4 = copied from a standard room (then unique).
+
+-- ---------------------------------------------------------------- users and rights
+CREATE FUNCTION _current_user() RETURNS text LANGUAGE sql STABLE AS $$ SELECT session_user::text $$;
+
+-- Changes the password of the logged-in role (User.ChangePassword calls it as a stored procedure).
+CREATE FUNCTION change_pw(pw text) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  IF pw IS NULL OR length(pw) = 0 THEN
+    RAISE EXCEPTION 'empty password';
+  END IF;
+  EXECUTE format('ALTER ROLE %I PASSWORD %L', session_user, pw);
+  UPDATE users SET password_changed = now() WHERE username = session_user;
+  RETURN true;
+END $$;
+
+CREATE FUNCTION _is_user_admin() RETURNS boolean LANGUAGE sql STABLE AS $$
+  SELECT COALESCE((SELECT rolsuper OR rolcreaterole FROM pg_roles WHERE rolname = session_user), false)
+$$;
+
+-- A project is visible to a user admin, and to a user in table users who is mapped to it in
+-- user_project_map (a project with no mapped users is open to every user of the database).
+CREATE FUNCTION can_see_this_project(p_project integer) RETURNS boolean LANGUAGE sql STABLE AS $$
+  SELECT EXISTS (SELECT 1 FROM project WHERE id = p_project)
+     AND (_is_user_admin()
+          OR (EXISTS (SELECT 1 FROM users WHERE username = session_user)
+              AND (EXISTS (SELECT 1 FROM user_project_map WHERE project_id = p_project AND username = session_user)
+                   OR NOT EXISTS (SELECT 1 FROM user_project_map WHERE project_id = p_project))))
+$$;
+
+-- Rights values: 1 = edit, 2/3 = read, 4 = none. Access to a flag of dynamic data follows the
+-- user's rights for that part, and for articles the flags the user is mapped to.
+CREATE FUNCTION can_access_this_rfp_flag(p_flag integer) RETURNS boolean LANGUAGE sql STABLE AS $$
+  SELECT _is_user_admin() OR COALESCE((SELECT room_rights < 4 FROM users WHERE username = session_user), false)
+$$;
+CREATE FUNCTION can_access_this_room_surface_treatment_flag(p_flag integer) RETURNS boolean LANGUAGE sql STABLE AS $$
+  SELECT _is_user_admin() OR COALESCE((SELECT room_surface_treatment_rights < 4 FROM users WHERE username = session_user), false)
+$$;
+CREATE FUNCTION can_access_this_article_flag(p_flag integer) RETURNS boolean LANGUAGE sql STABLE AS $$
+  SELECT _is_user_admin()
+      OR EXISTS (SELECT 1 FROM user_article_flag_map WHERE username = session_user AND flag_no = p_flag)
+      OR (NOT EXISTS (SELECT 1 FROM user_article_flag_map WHERE username = session_user)
+          AND COALESCE((SELECT equipment_rights < 4 FROM users WHERE username = session_user), false))
+$$;
+CREATE FUNCTION can_user_edit_in_tdb_contract(p_contract integer, p_project integer) RETURNS boolean LANGUAGE sql STABLE AS $$
+  SELECT _is_user_admin()
+      OR COALESCE((SELECT tdb_rights = 1 FROM users WHERE username = session_user), false)
+      OR EXISTS (SELECT 1 FROM tdb_contract c WHERE c.no = p_contract AND c.project_id = p_project AND c.responsible = session_user)
+$$;
+
+CREATE FUNCTION get_preference(p_name text) RETURNS text LANGUAGE sql STABLE AS $$
+  SELECT COALESCE((SELECT value FROM user_preference WHERE username = session_user AND key = p_name ORDER BY id DESC LIMIT 1),
+                  (SELECT value::text FROM preferences WHERE name = p_name LIMIT 1))
+$$;
+
+-- ---------------------------------------------------------------- trees and numbers
+CREATE FUNCTION room_level_depth(p_level integer) RETURNS integer LANGUAGE sql STABLE AS $$
+  WITH RECURSIVE up(id, parent, d) AS (
+    SELECT id, parent, 1 FROM room_function_structure WHERE id = p_level
+    UNION ALL SELECT f.id, f.parent, up.d + 1 FROM room_function_structure f JOIN up ON f.id = up.parent)
+  SELECT max(d) FROM up
+$$;
+CREATE FUNCTION full_room_level_no(p_level integer) RETURNS text LANGUAGE sql STABLE AS $$
+  WITH RECURSIVE up(id, parent, no, d) AS (
+    SELECT id, parent, no, 0 FROM room_function_structure WHERE id = p_level
+    UNION ALL SELECT f.id, f.parent, f.no, up.d + 1 FROM room_function_structure f JOIN up ON f.id = up.parent)
+  SELECT string_agg(no::text, '.' ORDER BY d DESC) FROM up
+$$;
+-- true when p_above is p_level or one of its parents
+CREATE FUNCTION levels_above_room(p_level integer, p_above integer) RETURNS boolean LANGUAGE sql STABLE AS $$
+  WITH RECURSIVE up(id, parent) AS (
+    SELECT id, parent FROM room_function_structure WHERE id = p_level
+    UNION ALL SELECT f.id, f.parent FROM room_function_structure f JOIN up ON f.id = up.parent)
+  SELECT EXISTS (SELECT 1 FROM up WHERE id = p_above)
+$$;
+CREATE FUNCTION get_room_below_level(p_level integer) RETURNS SETOF integer LANGUAGE sql STABLE AS $$
+  WITH RECURSIVE down(id) AS (
+    SELECT p_level UNION ALL SELECT f.id FROM room_function_structure f JOIN down ON f.parent = down.id)
+  SELECT r.id FROM room r JOIN down ON r.level = down.id WHERE r.deleted IS NOT TRUE
+$$;
+
+CREATE FUNCTION article_level_depth(p_level integer) RETURNS integer LANGUAGE sql STABLE AS $$
+  WITH RECURSIVE up(level_id, parent, d) AS (
+    SELECT level_id, parent, 1 FROM article_func_structure WHERE level_id = p_level
+    UNION ALL SELECT f.level_id, f.parent, up.d + 1 FROM article_func_structure f JOIN up ON f.level_id = up.parent)
+  SELECT max(d) FROM up
+$$;
+-- true when p_child lies below p_parent
+CREATE FUNCTION article_level_is_child(p_parent integer, p_child integer) RETURNS boolean LANGUAGE sql STABLE AS $$
+  WITH RECURSIVE up(level_id, parent) AS (
+    SELECT level_id, parent FROM article_func_structure WHERE level_id = p_child
+    UNION ALL SELECT f.level_id, f.parent FROM article_func_structure f JOIN up ON f.level_id = up.parent)
+  SELECT EXISTS (SELECT 1 FROM up WHERE parent = p_parent)
+$$;
+-- true when level p_above is the level of article p_article or above it
+CREATE FUNCTION levels_above_article(p_article integer, p_above integer) RETURNS boolean LANGUAGE sql STABLE AS $$
+  WITH RECURSIVE up(level_id, parent) AS (
+    SELECT level_id, parent FROM article_func_structure WHERE level_id = (SELECT level_id FROM article WHERE article_id = p_article)
+    UNION ALL SELECT f.level_id, f.parent FROM article_func_structure f JOIN up ON f.level_id = up.parent)
+  SELECT EXISTS (SELECT 1 FROM up WHERE level_id = p_above)
+$$;
+CREATE FUNCTION get_article_below_level(p_level integer) RETURNS SETOF integer LANGUAGE sql STABLE AS $$
+  WITH RECURSIVE down(level_id) AS (
+    SELECT p_level UNION ALL SELECT f.level_id FROM article_func_structure f JOIN down ON f.parent = down.level_id)
+  SELECT a.article_id FROM article a JOIN down ON a.level_id = down.level_id
+$$;
+
+CREATE FUNCTION tender_structure_level_depth(p_level integer) RETURNS integer LANGUAGE sql STABLE AS $$
+  WITH RECURSIVE up(level_id, parent, d) AS (
+    SELECT level_id, parent, 1 FROM article_tender_structure WHERE level_id = p_level
+    UNION ALL SELECT f.level_id, f.parent, up.d + 1 FROM article_tender_structure f JOIN up ON f.level_id = up.parent)
+  SELECT max(d) FROM up
+$$;
+CREATE FUNCTION tendergroup_no(p_level integer) RETURNS text LANGUAGE sql STABLE AS $$
+  WITH RECURSIVE up(level_id, parent, no, d) AS (
+    SELECT level_id, parent, no, 0 FROM article_tender_structure WHERE level_id = p_level
+    UNION ALL SELECT f.level_id, f.parent, f.no, up.d + 1 FROM article_tender_structure f JOIN up ON f.level_id = up.parent)
+  SELECT string_agg(no::text, '.' ORDER BY d DESC) FROM up
+$$;
+CREATE FUNCTION tendergroup_name(p_level integer) RETURNS text LANGUAGE sql STABLE AS $$
+  SELECT tendergroup_no(level_id) || ' ' || COALESCE(name, '') FROM article_tender_structure WHERE level_id = p_level
+$$;
+-- The tender group (type 'T') a tender structure level belongs to: the level itself or the
+-- nearest parent of type 'T'.
+CREATE FUNCTION tendergroup_id(p_level integer, p_type text, p_parent integer) RETURNS integer LANGUAGE sql STABLE AS $$
+  WITH RECURSIVE up(level_id, parent, type, d) AS (
+    SELECT p_level, p_parent, p_type, 0
+    UNION ALL SELECT f.level_id, f.parent, f.type, up.d + 1 FROM article_tender_structure f JOIN up ON f.level_id = up.parent)
+  SELECT COALESCE((SELECT level_id FROM up WHERE type = 'T' ORDER BY d LIMIT 1), p_level)
+$$;
+CREATE FUNCTION articles_below_tender_group(p_level integer) RETURNS SETOF integer LANGUAGE sql STABLE AS $$
+  WITH RECURSIVE down(level_id) AS (
+    SELECT p_level UNION ALL SELECT f.level_id FROM article_tender_structure f JOIN down ON f.parent = down.level_id)
+  SELECT a.article_id FROM article a JOIN down ON a.tender_id = down.level_id
+$$;
+
+CREATE FUNCTION create_tender_no(p_parent integer) RETURNS text LANGUAGE sql AS $$
+  SELECT COALESCE((SELECT tender_no FROM tender WHERE tender_id = p_parent) || '.', '')
+         || (SELECT count(*) + 1 FROM tender WHERE parent IS NOT DISTINCT FROM p_parent)::text
+$$;
+CREATE FUNCTION create_agreement_no(p_tender integer) RETURNS text LANGUAGE sql AS $$
+  SELECT COALESCE((SELECT tender_no FROM tender WHERE tender_id = p_tender), '') || '-'
+         || (SELECT count(*) + 1 FROM agreement WHERE tender_id = p_tender)::text
+$$;
+CREATE FUNCTION create_order_no(p_agreement integer) RETURNS text LANGUAGE sql AS $$
+  SELECT COALESCE((SELECT no FROM agreement WHERE agreement_id = p_agreement LIMIT 1), '') || '-'
+         || (SELECT count(*) + 1 FROM tender_order WHERE agreement_id = p_agreement)::text
+$$;
+CREATE FUNCTION next_offer_no(p_tender integer) RETURNS integer LANGUAGE sql AS $$
+  SELECT COALESCE(max(no), 0) + 1 FROM offer WHERE tender_id = p_tender
+$$;
+
+-- ---------------------------------------------------------------- field names
+CREATE FUNCTION _fieldgroup_name(p_prefix text, p_flag integer, p_group integer, p_element integer, p_field integer) RETURNS text
+LANGUAGE plpgsql STABLE AS $$
+DECLARE g text; e text; f text;
+BEGIN
+  EXECUTE format('SELECT name FROM %I WHERE flag_no=$1 AND group_no=$2', p_prefix || '_group') INTO g USING p_flag, p_group;
+  EXECUTE format('SELECT group_element_label FROM %I WHERE flag_no=$1 AND group_no=$2 AND group_element_no=$3', p_prefix || '_group_element')
+    INTO e USING p_flag, p_group, p_element;
+  EXECUTE format('SELECT COALESCE(field_label, description) FROM %I WHERE flag_no=$1 AND group_no=$2 AND group_element_no=$3 AND field_no=$4', p_prefix || '_field')
+    INTO f USING p_flag, p_group, p_element, p_field;
+  RETURN concat_ws(' - ', NULLIF(trim(g), ''), NULLIF(trim(e), ''), NULLIF(trim(f), ''));
+END $$;
+CREATE FUNCTION _field_name(p_prefix text, p_flag integer, p_group integer, p_element integer, p_field integer) RETURNS text
+LANGUAGE plpgsql STABLE AS $$
+DECLARE fl text;
+BEGIN
+  EXECUTE format('SELECT name FROM %I WHERE flag_no=$1', p_prefix || '_flag') INTO fl USING p_flag;
+  RETURN concat_ws(' - ', fl, _fieldgroup_name(p_prefix, p_flag, p_group, p_element, p_field));
+END $$;
+CREATE FUNCTION get_rfp_fieldgroup_name(integer, integer, integer, integer) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _fieldgroup_name('rfp', $1, $2, $3, $4) $$;
+CREATE FUNCTION get_article_fieldgroup_name(integer, integer, integer, integer) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _fieldgroup_name('article', $1, $2, $3, $4) $$;
+CREATE FUNCTION get_fp_fieldgroup_name(integer, integer, integer, integer) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _fieldgroup_name('function_program', $1, $2, $3, $4) $$;
+CREATE FUNCTION get_rfp_field_name(integer, integer, integer, integer) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _field_name('rfp', $1, $2, $3, $4) $$;
+CREATE FUNCTION get_article_field_name(integer, integer, integer, integer) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _field_name('article', $1, $2, $3, $4) $$;
+
+-- ---------------------------------------------------------------- room data types
+CREATE FUNCTION _type_text(p_type integer) RETURNS text LANGUAGE sql IMMUTABLE AS $$
+  SELECT CASE p_type WHEN 0 THEN 'Not created' WHEN 1 THEN 'Unique' WHEN 2 THEN 'Standard room'
+                     WHEN 3 THEN 'Derived' WHEN 4 THEN 'Unique' END
+$$;
+CREATE FUNCTION room_rfp_type(p_room integer) RETURNS text LANGUAGE sql STABLE AS $$
+  SELECT _type_text(rfp_type) || COALESCE(' (' || (SELECT name FROM standard_room s WHERE s.id = r.rfp_standard_room) || ')', '')
+  FROM room r WHERE id = p_room
+$$;
+CREATE FUNCTION room_surface_treatment_type(p_room integer) RETURNS text LANGUAGE sql STABLE AS $$
+  SELECT _type_text(room_surface_treatment_type)
+         || COALESCE(' (' || (SELECT name FROM standard_room s WHERE s.id = r.room_surface_treatment_standard_room) || ')', '')
+  FROM room r WHERE id = p_room
+$$;
+CREATE FUNCTION room_equipment_type(p_room integer, p_list integer) RETURNS text LANGUAGE sql STABLE AS $$
+  SELECT _type_text(t.type) || COALESCE(' (' || (SELECT name FROM standard_room s WHERE s.id = t.standard_room_id) || ')', '')
+  FROM room_equipment_type t WHERE room_id = p_room AND equipment_list_type_id = p_list
+$$;
+
+-- RFP (room requirements) -------------------------------------------------------------
+CREATE FUNCTION _set_rfp_type(p_room integer, p_type integer, p_std integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  UPDATE room SET rfp_type = p_type, rfp_standard_room = p_std, rfp_created = now(), rfp_created_by = session_user
+  WHERE id = p_room;
+  RETURN FOUND;
+END $$;
+CREATE FUNCTION create_unique_rfp(p_room integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  -- a room that followed a standard room keeps the values it showed as its own
+  IF (SELECT rfp_type FROM room WHERE id = p_room) IN (2, 3) THEN
+    INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
+    SELECT p_room, s.flag_no, s.group_no, s.group_element_no, s.field_no, s.numeric_data, s.logical_data, s.text_data
+    FROM rfp_data_std_room s JOIN room r ON s.room = r.rfp_standard_room AND r.id = p_room
+    WHERE NOT EXISTS (SELECT 1 FROM rfp_data_room d WHERE d.room = p_room AND (d.flag_no, d.group_no, d.group_element_no, d.field_no)
+                                                        = (s.flag_no, s.group_no, s.group_element_no, s.field_no));
+  END IF;
+  RETURN _set_rfp_type(p_room, 1, NULL);
+END $$;
+CREATE FUNCTION create_inherited_rfp(p_room integer, p_std integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM rfp_data_room WHERE room = p_room;
+  RETURN _set_rfp_type(p_room, 2, p_std);
+END $$;
+CREATE FUNCTION create_dependent_rfp(p_room integer, p_std integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM rfp_data_room WHERE room = p_room;
+  RETURN _set_rfp_type(p_room, 3, p_std);
+END $$;
+CREATE FUNCTION create_copied_rfp(p_room integer, p_std integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM rfp_data_room WHERE room = p_room;
+  INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
+  SELECT p_room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data
+  FROM rfp_data_std_room WHERE room = p_std;
+  RETURN _set_rfp_type(p_room, 4, p_std);
+END $$;
+-- the room gets the same kind of requirements as p_from (and its data when unique)
+CREATE FUNCTION create_rfp_same_as_room(p_room integer, p_from integer) RETURNS boolean LANGUAGE plpgsql AS $$
+DECLARE t integer; s integer;
+BEGIN
+  SELECT rfp_type, rfp_standard_room INTO t, s FROM room WHERE id = p_from;
+  DELETE FROM rfp_data_room WHERE room = p_room;
+  INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
+  SELECT p_room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data
+  FROM rfp_data_room WHERE room = p_from;
+  RETURN _set_rfp_type(p_room, COALESCE(t, 0), s);
+END $$;
+CREATE FUNCTION delete_rfp(p_room integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM rfp_data_room WHERE room = p_room;
+  UPDATE room SET rfp_type = 0, rfp_standard_room = NULL WHERE id = p_room;
+  RETURN FOUND;
+END $$;
+-- copies the requirements of room p_from to room p_to (both rooms)
+CREATE FUNCTION copy_rfp(p_from integer, p_to integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  RETURN create_rfp_same_as_room(p_to, p_from);
+END $$;
+-- copies one field; p_kind 'S' from a standard room, 'U' from a room
+CREATE FUNCTION copy_rfp_field(p_from integer, p_to integer, p_kind text, p_flag integer, p_group integer, p_element integer, p_field integer)
+RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM rfp_data_room WHERE room = p_to AND flag_no = p_flag AND group_no = p_group AND group_element_no = p_element AND field_no = p_field;
+  IF p_kind = 'S' THEN
+    INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
+    SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data FROM rfp_data_std_room
+    WHERE room = p_from AND flag_no = p_flag AND group_no = p_group AND group_element_no = p_element AND field_no = p_field;
+  ELSE
+    INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
+    SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data FROM get_rfp2(p_from)
+    WHERE flag_no = p_flag AND group_no = p_group AND group_element_no = p_element AND field_no = p_field;
+  END IF;
+  RETURN true;
+END $$;
+-- the requirements a room shows: its own rows, else (types 2 and 3) its standard room's rows
+CREATE FUNCTION get_rfp2(p_room integer)
+RETURNS TABLE (room integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+               numeric_data numeric, logical_data boolean, text_data text, table_name text)
+LANGUAGE sql STABLE AS $$
+  SELECT d.room, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, 'rfp_data_room'
+  FROM rfp_data_room d WHERE d.room = p_room
+  UNION ALL
+  SELECT p_room, s.flag_no, s.group_no, s.group_element_no, s.field_no, s.numeric_data, s.logical_data, s.text_data, 'rfp_data_std_room'
+  FROM room r JOIN rfp_data_std_room s ON s.room = r.rfp_standard_room
+  WHERE r.id = p_room AND r.rfp_type IN (2, 3)
+    AND NOT EXISTS (SELECT 1 FROM rfp_data_room d WHERE d.room = p_room AND d.flag_no = s.flag_no AND d.group_no = s.group_no
+                    AND d.group_element_no = s.group_element_no AND d.field_no = s.field_no)
+$$;
+-- the values as they were at p_time, from the room's log (newest entry before p_time per field)
+CREATE FUNCTION get_rfp2(p_room integer, p_time timestamp)
+RETURNS TABLE (room integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+               numeric_data numeric, logical_data boolean, text_data text, table_name text)
+LANGUAGE sql STABLE AS $$
+  SELECT DISTINCT ON (l.flag_no, l.group_no, l.group_element_no, l.field_no)
+         l.room, l.flag_no, l.group_no, l.group_element_no, l.field_no, l.numeric_data, l.logical_data, l.text_data, 'log_rfp_data_room'
+  FROM log_rfp_data_room l WHERE l.room = p_room AND l.time <= p_time
+  ORDER BY l.flag_no, l.group_no, l.group_element_no, l.field_no, l.time DESC
+$$;
+CREATE FUNCTION get_rfp_room_log(p_room integer) RETURNS TABLE (username text, "time" timestamp) LANGUAGE sql STABLE AS $$
+  SELECT username, time FROM log_rfp_data_room WHERE room = p_room
+  UNION ALL
+  SELECT l.username, l.time FROM log_rfp_data_std_room l JOIN room r ON r.rfp_standard_room = l.room
+  WHERE r.id = p_room AND r.rfp_type IN (2, 3)
+$$;
+
+-- Surface treatment (finishes) -----------------------------------------------------------
+CREATE FUNCTION _set_rst_type(p_room integer, p_type integer, p_std integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  UPDATE room SET room_surface_treatment_type = p_type, room_surface_treatment_standard_room = p_std,
+                  room_surface_treatment_created = now(), room_surface_treatment_created_by = session_user
+  WHERE id = p_room;
+  RETURN FOUND;
+END $$;
+CREATE FUNCTION create_unique_room_surface_treatment(p_room integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  IF (SELECT room_surface_treatment_type FROM room WHERE id = p_room) IN (2, 3) THEN
+    INSERT INTO room_surface_treatment_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
+    SELECT p_room, s.flag_no, s.group_no, s.group_element_no, s.field_no, s.numeric_data, s.logical_data, s.text_data
+    FROM room_surface_treatment_data_std_room s JOIN room r ON s.room = r.room_surface_treatment_standard_room AND r.id = p_room
+    WHERE NOT EXISTS (SELECT 1 FROM room_surface_treatment_data_room d WHERE d.room = p_room AND (d.flag_no, d.group_no, d.group_element_no, d.field_no)
+                                                        = (s.flag_no, s.group_no, s.group_element_no, s.field_no));
+  END IF;
+  RETURN _set_rst_type(p_room, 1, NULL);
+END $$;
+CREATE FUNCTION create_inherited_room_surface_treatment(p_room integer, p_std integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM room_surface_treatment_data_room WHERE room = p_room;
+  RETURN _set_rst_type(p_room, 2, p_std);
+END $$;
+CREATE FUNCTION create_dependent_room_surface_treatment(p_room integer, p_std integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM room_surface_treatment_data_room WHERE room = p_room;
+  RETURN _set_rst_type(p_room, 3, p_std);
+END $$;
+CREATE FUNCTION create_copied_room_surface_treatment(p_room integer, p_std integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM room_surface_treatment_data_room WHERE room = p_room;
+  INSERT INTO room_surface_treatment_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
+  SELECT p_room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data
+  FROM room_surface_treatment_data_std_room WHERE room = p_std;
+  RETURN _set_rst_type(p_room, 4, p_std);
+END $$;
+CREATE FUNCTION delete_room_surface_treatment(p_room integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM room_surface_treatment_data_room WHERE room = p_room;
+  UPDATE room SET room_surface_treatment_type = 0, room_surface_treatment_standard_room = NULL WHERE id = p_room;
+  RETURN FOUND;
+END $$;
+CREATE FUNCTION copy_room_surface_treatment(p_from integer, p_to integer) RETURNS boolean LANGUAGE plpgsql AS $$
+DECLARE t integer; s integer;
+BEGIN
+  SELECT room_surface_treatment_type, room_surface_treatment_standard_room INTO t, s FROM room WHERE id = p_from;
+  DELETE FROM room_surface_treatment_data_room WHERE room = p_to;
+  INSERT INTO room_surface_treatment_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
+  SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data
+  FROM room_surface_treatment_data_room WHERE room = p_from;
+  RETURN _set_rst_type(p_to, COALESCE(t, 0), s);
+END $$;
+CREATE FUNCTION get_room_surface_treatment(p_room integer)
+RETURNS TABLE (room integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+               numeric_data numeric, logical_data boolean, text_data text, table_name text)
+LANGUAGE sql STABLE AS $$
+  SELECT d.room, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, 'room_surface_treatment_data_room'
+  FROM room_surface_treatment_data_room d WHERE d.room = p_room
+  UNION ALL
+  SELECT p_room, s.flag_no, s.group_no, s.group_element_no, s.field_no, s.numeric_data, s.logical_data, s.text_data, 'room_surface_treatment_data_std_room'
+  FROM room r JOIN room_surface_treatment_data_std_room s ON s.room = r.room_surface_treatment_standard_room
+  WHERE r.id = p_room AND r.room_surface_treatment_type IN (2, 3)
+    AND NOT EXISTS (SELECT 1 FROM room_surface_treatment_data_room d WHERE d.room = p_room AND d.flag_no = s.flag_no AND d.group_no = s.group_no
+                    AND d.group_element_no = s.group_element_no AND d.field_no = s.field_no)
+$$;
+CREATE FUNCTION get_room_surface_treatment(p_room integer, p_time timestamp)
+RETURNS TABLE (room integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+               numeric_data numeric, logical_data boolean, text_data text, table_name text)
+LANGUAGE sql STABLE AS $$
+  SELECT DISTINCT ON (l.flag_no, l.group_no, l.group_element_no, l.field_no)
+         l.room, l.flag_no, l.group_no, l.group_element_no, l.field_no, l.numeric_data, l.logical_data, l.text_data, 'log_room_surface_treatment_data_room'
+  FROM log_room_surface_treatment_data_room l WHERE l.room = p_room AND l.time <= p_time
+  ORDER BY l.flag_no, l.group_no, l.group_element_no, l.field_no, l.time DESC
+$$;
+CREATE FUNCTION get_room_surface_treatment_room_log(p_room integer) RETURNS TABLE (username text, "time" timestamp) LANGUAGE sql STABLE AS $$
+  SELECT username, time FROM log_room_surface_treatment_data_room WHERE room = p_room
+  UNION ALL
+  SELECT l.username, l.time FROM log_room_surface_treatment_data_std_room l JOIN room r ON r.room_surface_treatment_standard_room = l.room
+  WHERE r.id = p_room AND r.room_surface_treatment_type IN (2, 3)
+$$;
+
+-- Equipment lists --------------------------------------------------------------------------
+CREATE FUNCTION _set_equipment_type(p_room integer, p_list integer, p_type integer, p_std integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  UPDATE room_equipment_type SET type = p_type, standard_room_id = p_std
+  WHERE room_id = p_room AND equipment_list_type_id = p_list;
+  IF NOT FOUND THEN
+    INSERT INTO room_equipment_type (room_id, equipment_list_type_id, type, standard_room_id, created, created_by)
+    VALUES (p_room, p_list, p_type, p_std, now(), session_user);
+  END IF;
+  UPDATE room SET equipment_created = now(), equipment_created_by = session_user WHERE id = p_room;
+  RETURN true;
+END $$;
+CREATE FUNCTION create_unique_equipment(p_room integer, p_list integer) RETURNS boolean LANGUAGE plpgsql AS $$
+DECLARE std integer; t integer;
+BEGIN
+  SELECT standard_room_id, type INTO std, t FROM room_equipment_type WHERE room_id = p_room AND equipment_list_type_id = p_list;
+  IF t IN (2, 3) AND std IS NOT NULL THEN
+    INSERT INTO article_room_quantity (room_id, article_id, quantity, comment, owner, priority, equipment_list_type_id)
+    SELECT p_room, s.article_id, s.quantity, s.comment, s.owner, s.priority, p_list
+    FROM article_std_room_quantity s WHERE s.room_id = std AND s.equipment_list_type_id = p_list
+      AND NOT EXISTS (SELECT 1 FROM article_room_quantity q WHERE q.room_id = p_room AND q.equipment_list_type_id = p_list AND q.article_id = s.article_id);
+  END IF;
+  RETURN _set_equipment_type(p_room, p_list, 1, NULL);
+END $$;
+CREATE FUNCTION create_inherited_equipment(p_room integer, p_std integer, p_list integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM article_room_quantity WHERE room_id = p_room AND equipment_list_type_id = p_list;
+  RETURN _set_equipment_type(p_room, p_list, 2, p_std);
+END $$;
+CREATE FUNCTION create_dependent_equipment(p_room integer, p_std integer, p_list integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM article_room_quantity WHERE room_id = p_room AND equipment_list_type_id = p_list;
+  RETURN _set_equipment_type(p_room, p_list, 3, p_std);
+END $$;
+CREATE FUNCTION delete_equipment(p_room integer, p_list integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM article_room_quantity WHERE room_id = p_room AND equipment_list_type_id = p_list;
+  DELETE FROM room_equipment_type WHERE room_id = p_room AND equipment_list_type_id = p_list;
+  RETURN true;
+END $$;
+-- copies the equipment list p_list of room p_from into room p_to (replacing it)
+CREATE FUNCTION copy_equipment(p_from integer, p_to integer, p_list integer) RETURNS boolean LANGUAGE plpgsql AS $$
+DECLARE t integer; s integer;
+BEGIN
+  SELECT type, standard_room_id INTO t, s FROM room_equipment_type WHERE room_id = p_from AND equipment_list_type_id = p_list;
+  DELETE FROM article_room_quantity WHERE room_id = p_to AND equipment_list_type_id = p_list;
+  INSERT INTO article_room_quantity (room_id, article_id, quantity, existing_quantity, comment, owner, priority, equipment_list_type_id)
+  SELECT p_to, article_id, quantity, existing_quantity, comment, owner, priority, p_list
+  FROM article_room_quantity WHERE room_id = p_from AND equipment_list_type_id = p_list;
+  RETURN _set_equipment_type(p_to, p_list, COALESCE(t, 1), s);
+END $$;
+-- splits an occurrence row with quantity n into n rows of quantity 1
+CREATE FUNCTION split_article_occurrences(p_quantity_id integer) RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE q article_room_quantity%ROWTYPE; i integer;
+BEGIN
+  SELECT * INTO q FROM article_room_quantity WHERE quantity_id = p_quantity_id;
+  IF NOT FOUND OR q.quantity IS NULL OR q.quantity <= 1 THEN RETURN 0; END IF;
+  FOR i IN 2 .. q.quantity LOOP
+    INSERT INTO article_room_quantity (room_id, article_id, quantity, existing_quantity, comment, owner, priority, equipment_list_type_id)
+    VALUES (q.room_id, q.article_id, 1, 0, q.comment, q.owner, q.priority, q.equipment_list_type_id);
+  END LOOP;
+  UPDATE article_room_quantity SET quantity = 1 WHERE quantity_id = p_quantity_id;
+  RETURN q.quantity - 1;
+END $$;
+-- a new occurrence with p_qty taken from the given one; returns the new quantity_id
+CREATE FUNCTION copy_article_occurrence(p_qid integer, p_qty integer, p_exist_qty numeric) RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE n integer;
+BEGIN
+  INSERT INTO article_room_quantity (room_id, article_id, quantity, existing_quantity, comment, owner, priority, equipment_list_type_id)
+  SELECT room_id, article_id, p_qty, p_exist_qty, comment, owner, priority, equipment_list_type_id
+  FROM article_room_quantity WHERE quantity_id = p_qid RETURNING quantity_id INTO n;
+  UPDATE article_room_quantity SET quantity = GREATEST(quantity - p_qty, 0),
+         existing_quantity = GREATEST(COALESCE(existing_quantity, 0) - COALESCE(p_exist_qty, 0), 0)
+  WHERE quantity_id = p_qid;
+  RETURN n;
+END $$;
+
+-- the equipment rows of rooms/standard rooms. p_mode: 'room' (rooms of project p_id),
+-- 'article-only-room' / 'article-only-stdroom' / 'all-only-stdroom' (article p_id)
+CREATE FUNCTION article_occurence(p_mode text, p_id integer)
+RETURNS TABLE (quantity_id integer, room_id integer, article_id integer, quantity numeric, existing_quantity numeric,
+               equipment_list_type_id integer, owner integer, priority integer, comment text, project_id integer,
+               room_func_no text, name text, standard boolean)
+LANGUAGE sql STABLE AS $$
+  SELECT q.quantity_id, q.room_id, q.article_id, q.quantity::numeric, q.existing_quantity, q.equipment_list_type_id, q.owner, q.priority, q.comment,
+         f.project_id, r.room_func_no, r.name, false
+  FROM article_room_quantity q JOIN room r ON r.id = q.room_id JOIN room_function_structure f ON f.id = r.level
+  WHERE r.deleted IS NOT TRUE AND p_mode IN ('room', 'article-only-room')
+    AND ((p_mode = 'room' AND f.project_id = p_id) OR (p_mode = 'article-only-room' AND q.article_id = p_id))
+  UNION ALL
+  SELECT q.id, q.room_id, q.article_id, q.quantity::numeric, NULL, q.equipment_list_type_id, q.owner, q.priority, q.comment,
+         s.project_id, s.room_func_no, s.name, true
+  FROM article_std_room_quantity q JOIN standard_room s ON s.id = q.room_id
+  WHERE (p_mode = 'article-only-stdroom' AND q.article_id = p_id) OR p_mode = 'all-only-stdroom'
+$$;
+
+-- the purchase view of the equipment: one row per occurrence with what is tendered, agreed,
+-- ordered and received. p_mode names what p_id is: 'room', 'room-with-moved', 'tender',
+-- 'tender-group', 'agreement', 'order', 'article-only-room', 'all-only-room'; p_project limits
+-- to a project.
+CREATE FUNCTION purchase_occurrence(p_mode text, p_id integer, p_project integer, p_list integer DEFAULT NULL)
+RETURNS TABLE (id integer, quantity_id integer, occurrence_id integer, room_id integer, article_id integer, equipment_list_type_id integer,
+               gross_quantity numeric, net_quantity numeric, existing_quantity numeric, planned_priority integer, owner integer,
+               tender_id integer, tender_quantity numeric, tender_quantity_option numeric,
+               agreement_id integer, agreement_quantity numeric, agreement_quantity_option numeric, offered_article_id integer,
+               addition_order_quantity numeric, ordered_quantity numeric, order_count bigint, consignation_count bigint,
+               individual_count bigint, received_quantity numeric,
+               planned_room integer, was_planned_room integer, agreement_room integer, ordered_room integer, addition_order_room integer)
+LANGUAGE sql STABLE AS $$
+  SELECT q.quantity_id, q.quantity_id, q.quantity_id, q.room_id, q.article_id, q.equipment_list_type_id,
+         q.quantity::numeric, (COALESCE(q.quantity, 0) - COALESCE(q.existing_quantity, 0))::numeric, q.existing_quantity,
+         q.priority, q.owner,
+         t.tender_id, t.quantity::numeric, t.quantity_option::numeric,
+         ag.agreement_id, ag.quantity::numeric, ag.quantity_option::numeric, ag.offered_article_id,
+         (SELECT sum(quantity) FROM addition_order_occurrence x WHERE x.occurrence_id = q.quantity_id)::numeric,
+         (SELECT sum(quantity) FROM order_occurrence x WHERE x.occurrence_id = q.quantity_id)::numeric,
+         (SELECT count(*) FROM order_occurrence x WHERE x.occurrence_id = q.quantity_id),
+         (SELECT count(*) FROM consignation_equipment x WHERE x.occurrence_id = q.quantity_id),
+         (SELECT count(*) FROM article_individual x WHERE x.occurrence_id = q.quantity_id),
+         (SELECT count(*) FROM consignation_equipment x WHERE x.occurrence_id = q.quantity_id AND x.received IS TRUE)::numeric,
+         q.room_id, q.moved_from_room, ag.room_id,
+         (SELECT max(x.room_id) FROM order_occurrence x WHERE x.occurrence_id = q.quantity_id),
+         (SELECT max(x.room_id) FROM addition_order_occurrence x WHERE x.occurrence_id = q.quantity_id)
+  FROM article_room_quantity q
+  JOIN room r ON r.id = q.room_id
+  JOIN room_function_structure f ON f.id = r.level
+  JOIN article a ON a.article_id = q.article_id
+  LEFT JOIN tender_occurrence t ON t.occurrence_id = q.quantity_id
+  LEFT JOIN agreement_occurrence ag ON ag.occurrence_id = q.quantity_id
+  WHERE (p_project IS NULL OR f.project_id = p_project)
+    AND (p_list IS NULL OR q.equipment_list_type_id = p_list)
+    AND (r.deleted IS NOT TRUE OR p_mode = 'room-with-moved')
+    AND CASE p_mode
+          WHEN 'room' THEN q.room_id = p_id
+          WHEN 'room-with-moved' THEN q.room_id = p_id OR q.moved_from_room = p_id
+          WHEN 'tender' THEN t.tender_id = p_id
+          WHEN 'tender-group' THEN a.tender_id IN (SELECT level_id FROM article_tender_structure s WHERE s.level_id = p_id
+                                                  OR EXISTS (SELECT 1 FROM articles_below_tender_group(p_id) b(aid) WHERE b.aid = a.article_id))
+          WHEN 'agreement' THEN ag.agreement_id = p_id
+          WHEN 'order' THEN EXISTS (SELECT 1 FROM order_occurrence o WHERE o.occurrence_id = q.quantity_id AND o.order_id = p_id)
+          WHEN 'article-only-room' THEN q.article_id = p_id
+          WHEN 'all-only-room' THEN true
+          ELSE false END
+$$;
+-- equipment of tender p_tender's articles not yet put in a tender
+CREATE FUNCTION get_occurrences_to_purchase(p_tender integer)
+RETURNS TABLE (quantity_id integer, room_id integer, article_id integer, quantity numeric, quantity_option numeric, owner integer)
+LANGUAGE sql STABLE AS $$
+  SELECT q.quantity_id, q.room_id, q.article_id, (COALESCE(q.quantity, 0) - COALESCE(q.existing_quantity, 0))::numeric, 0::numeric, q.owner
+  FROM article_room_quantity q JOIN article a USING (article_id) JOIN room r ON r.id = q.room_id
+  JOIN room_function_structure f ON f.id = r.level JOIN tender t ON t.tender_id = p_tender AND t.project_id = f.project_id
+  WHERE r.deleted IS NOT TRUE
+    AND a.tender_id IN (SELECT level_id FROM article_tender_structure WHERE level_id = t.tender_structure_id
+                        UNION SELECT level_id FROM article_tender_structure WHERE tendergroup_id(level_id, type, parent) = t.tender_structure_id)
+    AND NOT EXISTS (SELECT 1 FROM tender_occurrence o WHERE o.occurrence_id = q.quantity_id)
+$$;
+-- puts an occurrence (p_qid, room p_room, article p_article) into tender p_tender
+CREATE FUNCTION move_to_tender(p_qid integer, p_room integer, p_article integer, p_tender integer, p_quantity numeric,
+                               p_quantity_option numeric, p_owner integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM tender_occurrence WHERE occurrence_id = p_qid;
+  INSERT INTO tender_occurrence (occurrence_id, tender_id, quantity, quantity_option, owner)
+  VALUES (p_qid, p_tender, p_quantity, p_quantity_option, p_owner);
+  INSERT INTO tender_article (tender_id, article_id)
+  SELECT p_tender, p_article WHERE NOT EXISTS (SELECT 1 FROM tender_article WHERE tender_id = p_tender AND article_id = p_article);
+  RETURN true;
+END $$;
+CREATE FUNCTION remove_individuals_for_occurrence(p_occurrence integer) RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE n integer;
+BEGIN
+  DELETE FROM article_individual WHERE occurrence_id = p_occurrence;
+  GET DIAGNOSTICS n = ROW_COUNT;
+  RETURN n;
+END $$;
+CREATE FUNCTION _create_individuals(p_oa integer, p_tender integer, p_where text, p_ids integer[]) RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE r record; i integer; n integer := 0;
+BEGIN
+  FOR r IN EXECUTE format('SELECT occurrence_id, quantity, owner FROM %s WHERE offered_article_id = $1 AND tender_id = $2 AND %s', split_part(p_where, '|', 1), split_part(p_where, '|', 2))
+           USING p_oa, p_tender, p_ids LOOP
+    FOR i IN 1 .. COALESCE(r.quantity, 0)::integer - (SELECT count(*) FROM article_individual WHERE occurrence_id = r.occurrence_id)::integer LOOP
+      INSERT INTO article_individual (occurrence_id, tender_id, owner, no) VALUES (r.occurrence_id, p_tender, r.owner, i);
+      n := n + 1;
+    END LOOP;
+  END LOOP;
+  RETURN n;
+END $$;
+CREATE FUNCTION create_agreement_individuals(p_oa integer, p_agreement integer, p_tender integer) RETURNS integer LANGUAGE sql AS $$
+  SELECT _create_individuals(p_oa, p_tender, 'agreement_occurrence|agreement_id = ($3)[1]', ARRAY[p_agreement])
+$$;
+CREATE FUNCTION create_order_individuals(p_oa integer, p_order integer, p_agreement integer, p_tender integer) RETURNS integer LANGUAGE sql AS $$
+  SELECT _create_individuals(p_oa, p_tender, 'order_occurrence|order_id = ($3)[1] AND agreement_id = ($3)[2]', ARRAY[p_order, p_agreement])
+$$;
+CREATE FUNCTION create_addition_order_individuals(p_oa integer, p_order integer, p_agreement integer, p_tender integer) RETURNS integer LANGUAGE sql AS $$
+  SELECT _create_individuals(p_oa, p_tender, 'addition_order_occurrence|order_id = ($3)[1] AND agreement_id = ($3)[2]', ARRAY[p_order, p_agreement])
+$$;
+CREATE FUNCTION update_order_status(p_type integer, p_option integer, p_tender integer, p_agreement integer, p_order integer)
+RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM consignation_order_status_value WHERE type = p_type AND tender_id = p_tender AND agreement_id = p_agreement AND order_id = p_order;
+  INSERT INTO consignation_order_status_value (type, option, tender_id, agreement_id, order_id, changed, changed_by)
+  VALUES (p_type, p_option, p_tender, p_agreement, p_order, now(), session_user);
+  RETURN true;
+END $$;
+
+-- Offers and evaluation -----------------------------------------------------------------------
+CREATE FUNCTION value_to_base_currency(p_value numeric, p_currency text) RETURNS numeric LANGUAGE sql STABLE AS $$
+  SELECT p_value * COALESCE((SELECT rate FROM currency WHERE name = p_currency), 1)
+$$;
+CREATE FUNCTION offered_article_price_correction(p_oa integer) RETURNS numeric LANGUAGE sql STABLE AS $$
+  SELECT COALESCE(sum(value_to_base_currency(value, currency)), 0) FROM price_correction WHERE offered_article_id = p_oa
+$$;
+-- weighted sum of the evaluation matrix for an offered article
+CREATE FUNCTION evaluation_sum(p_oa integer) RETURNS numeric LANGUAGE sql STABLE AS $$
+  SELECT sum(e.value * COALESCE(c.weight, 1))
+  FROM evaluation_matrix e JOIN offered_article oa ON oa.offered_article_id = e.offered_article
+  LEFT JOIN tender_article_evaluation_matrix_criteria c ON c.tender_id = e.tender_id AND c.article_id = e.article_id AND c.criteria = e.criteria
+  WHERE e.offered_article = p_oa
+$$;
+-- price plus the lifetime costs discounted with the project's interest rate (preference 'interest_rate', percent)
+CREATE FUNCTION present_value(p_oa integer) RETURNS numeric LANGUAGE sql STABLE AS $$
+  SELECT value_to_base_currency(oa.price, oa.currency) + offered_article_price_correction(p_oa)
+         + COALESCE((SELECT sum(l.price / power(1 + COALESCE(NULLIF(get_preference('interest_rate'), '')::numeric, 0) / 100, l.year))
+                     FROM article_lifetime_cost l WHERE l.offered_article_id = p_oa), 0)
+  FROM offered_article oa WHERE oa.offered_article_id = p_oa
+$$;
+-- one lifetime cost row per category and year
+CREATE FUNCTION generate_lifetimecost(p_oa integer, p_years integer) RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE n integer;
+BEGIN
+  INSERT INTO article_lifetime_cost (offered_article_id, type, year, price)
+  SELECT p_oa, c.no, y, 0 FROM lifetimecost_category c, generate_series(1, p_years) y
+  WHERE NOT EXISTS (SELECT 1 FROM article_lifetime_cost l WHERE l.offered_article_id = p_oa AND l.type = c.no AND l.year = y);
+  DELETE FROM article_lifetime_cost WHERE offered_article_id = p_oa AND year > p_years;
+  GET DIAGNOSTICS n = ROW_COUNT;
+  RETURN n;
+END $$;
+-- copies the criteria of tender article (p_from_article, p_from_tender) to (p_to_article, p_to_tender)
+CREATE FUNCTION copy_evaluation_matrix(p_from_article integer, p_from_tender integer, p_to_article integer, p_to_tender integer)
+RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM tender_article_evaluation_matrix_criteria WHERE article_id = p_to_article AND tender_id = p_to_tender;
+  INSERT INTO tender_article_evaluation_matrix_criteria (article_id, tender_id, criteria, weight)
+  SELECT p_to_article, p_to_tender, criteria, weight FROM tender_article_evaluation_matrix_criteria
+  WHERE article_id = p_from_article AND tender_id = p_from_tender;
+  RETURN true;
+END $$;
+-- the standard criteria (tender_id and article_id NULL) for a tender article
+CREATE FUNCTION copy_standard_evaluation_matrix(p_article integer, p_tender integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM tender_article_evaluation_matrix_criteria WHERE article_id = p_article AND tender_id = p_tender;
+  INSERT INTO tender_article_evaluation_matrix_criteria (article_id, tender_id, criteria, weight)
+  SELECT p_article, p_tender, criteria, weight FROM tender_article_evaluation_matrix_criteria WHERE article_id IS NULL AND tender_id IS NULL;
+  RETURN true;
+END $$;
+
+-- Articles --------------------------------------------------------------------------------------
+CREATE FUNCTION get_original_article_id(p_quantity_id integer) RETURNS integer LANGUAGE sql STABLE AS $$
+  SELECT article_id FROM article_room_quantity WHERE quantity_id = p_quantity_id
+$$;
+-- a copy of the article with its data and sub-articles; returns the new article_id
+CREATE FUNCTION copy_article(p_article integer) RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE n integer; r article%ROWTYPE;
+BEGIN
+  SELECT * INTO r FROM article WHERE article_id = p_article;
+  IF NOT FOUND THEN RETURN NULL; END IF;
+  r.article_id := nextval('article_article_id_seq');
+  r.name := r.name || ' (copy)';
+  INSERT INTO article SELECT r.*;
+  n := r.article_id;
+  PERFORM copy_article_spec(p_article, n);
+  PERFORM copy_subarticle(p_article, n);
+  RETURN n;
+END $$;
+CREATE FUNCTION copy_article_spec(p_from integer, p_to integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM article_data WHERE article_id = p_to;
+  INSERT INTO article_data (article_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
+  SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data FROM article_data WHERE article_id = p_from;
+  RETURN true;
+END $$;
+CREATE FUNCTION copy_subarticle(p_from integer, p_to integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM article_sub_article WHERE parent_id = p_to;
+  INSERT INTO article_sub_article (parent_id, sub_id, article_id, quantity, quantity_calculate, article_permission)
+  SELECT p_to, sub_id, article_id, quantity, quantity_calculate, article_permission FROM article_sub_article WHERE parent_id = p_from;
+  RETURN true;
+END $$;
+-- moves all use of article p_from to article p_to and deletes p_from
+CREATE FUNCTION combine_article(p_from integer, p_to integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  IF p_from = p_to THEN RETURN false; END IF;
+  UPDATE article_room_quantity SET article_id = p_to WHERE article_id = p_from;
+  UPDATE article_std_room_quantity SET article_id = p_to WHERE article_id = p_from;
+  UPDATE article_sub_article SET sub_id = p_to WHERE sub_id = p_from;
+  UPDATE article_existing_equipment SET article_id = p_to WHERE article_id = p_from;
+  DELETE FROM article_data WHERE article_id = p_from;
+  DELETE FROM article_sub_article WHERE parent_id = p_from;
+  DELETE FROM article WHERE article_id = p_from;
+  RETURN true;
+END $$;
+-- removes the data an instance article keeps over its parent for one field
+CREATE FUNCTION delete_overwritten_article_data(p_article integer, p_flag integer, p_group integer, p_element integer, p_field integer)
+RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM article_data WHERE article_id = p_article AND flag_no = p_flag AND group_no = p_group
+                             AND group_element_no = p_element AND field_no = p_field;
+  RETURN FOUND;
+END $$;
+CREATE FUNCTION get_existing_article_data(p_id integer)
+RETURNS TABLE (existing_article_id integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+               numeric_data numeric, logical_data boolean, text_data text) LANGUAGE sql STABLE AS $$
+  SELECT existing_article_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data
+  FROM existing_article_data WHERE existing_article_id = p_id
+  UNION ALL
+  SELECT p_id, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data
+  FROM article_existing_equipment e JOIN article_data d ON d.article_id = e.article_id
+  WHERE e.id = p_id AND NOT EXISTS (SELECT 1 FROM existing_article_data x WHERE x.existing_article_id = p_id
+        AND (x.flag_no, x.group_no, x.group_element_no, x.field_no) = (d.flag_no, d.group_no, d.group_element_no, d.field_no))
+$$;
+-- the offered article's own data over the article's data
+CREATE FUNCTION get_offered_article_data2(p_oa integer)
+RETURNS TABLE (offered_article_id integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+               numeric_data numeric, logical_data boolean, text_data text) LANGUAGE sql STABLE AS $$
+  SELECT d.offered_article_id, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data
+  FROM offered_article_data d WHERE d.offered_article_id = p_oa
+  UNION ALL
+  SELECT p_oa, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data
+  FROM offered_article oa JOIN article_data d ON d.article_id = oa.article_id
+  WHERE oa.offered_article_id = p_oa AND NOT EXISTS (SELECT 1 FROM offered_article_data x WHERE x.offered_article_id = p_oa
+        AND (x.flag_no, x.group_no, x.group_element_no, x.field_no) = (d.flag_no, d.group_no, d.group_element_no, d.field_no))
+$$;
+-- only the fields the supplier fills in
+CREATE FUNCTION get_offered_article_data(p_oa integer)
+RETURNS TABLE (offered_article_id integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+               numeric_data numeric, logical_data boolean, text_data text) LANGUAGE sql STABLE AS $$
+  SELECT * FROM get_offered_article_data2(p_oa) g
+  WHERE EXISTS (SELECT 1 FROM offered_article_limited l WHERE l.flag_no = g.flag_no AND l.group_no = g.group_no
+                AND l.group_element_no = g.group_element_no AND l.field_no = g.field_no)
+$$;
+CREATE FUNCTION get_tender_article_data(p_article integer, p_tender integer)
+RETURNS TABLE (article_id integer, tender_id integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+               numeric_data numeric, logical_data boolean, text_data text) LANGUAGE sql STABLE AS $$
+  SELECT p_article, p_tender, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data
+  FROM article_data d WHERE d.article_id = p_article
+$$;
+
+-- Rooms and levels --------------------------------------------------------------------------------
+-- marks the room expired (the programs never delete rooms); p_reason goes in the room log
+CREATE FUNCTION delete_room(p_room integer, p_reason text) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  UPDATE room SET deleted = true WHERE id = p_room AND deleted IS NOT TRUE;
+  IF NOT FOUND THEN RETURN false; END IF;
+  INSERT INTO log_room (room, time, username, action, note) VALUES (p_room, now(), session_user, 'deleted', p_reason);
+  RETURN true;
+END $$;
+-- a copy of room p_room in level p_level; with p_mark the original is marked expired with p_text
+CREATE FUNCTION copy_room(p_room integer, p_level integer, p_mark boolean, p_text text) RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE r room%ROWTYPE; n integer; l record;
+BEGIN
+  SELECT * INTO r FROM room WHERE id = p_room;
+  IF NOT FOUND THEN RETURN NULL; END IF;
+  r.id := nextval('room_id_seq'); r.level := COALESCE(p_level, r.level); r.created := now(); r.created_by := session_user; r.deleted := false;
+  INSERT INTO room SELECT r.*;
+  n := r.id;
+  INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
+  SELECT n, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data FROM rfp_data_room WHERE room = p_room;
+  INSERT INTO room_surface_treatment_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
+  SELECT n, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data FROM room_surface_treatment_data_room WHERE room = p_room;
+  FOR l IN SELECT equipment_list_type_id FROM room_equipment_type WHERE room_id = p_room LOOP
+    PERFORM copy_equipment(p_room, n, l.equipment_list_type_id);
+  END LOOP;
+  IF p_mark THEN PERFORM delete_room(p_room, p_text); END IF;
+  RETURN n;
+END $$;
+-- a new room made from standard room p_std
+CREATE FUNCTION copy_standard_room(p_std integer) RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE n integer;
+BEGIN
+  INSERT INTO standard_room (name, description, room_func_no, room_note, programmed_sqm, template_type, equipment_list_type_id, project_id)
+  SELECT name || ' (copy)', description, room_func_no, room_note, programmed_sqm, template_type, equipment_list_type_id, project_id
+  FROM standard_room WHERE id = p_std RETURNING id INTO n;
+  INSERT INTO rfp_data_std_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
+  SELECT n, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data FROM rfp_data_std_room WHERE room = p_std;
+  INSERT INTO room_surface_treatment_data_std_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
+  SELECT n, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data FROM room_surface_treatment_data_std_room WHERE room = p_std;
+  INSERT INTO article_std_room_quantity (room_id, article_id, quantity, comment, owner, priority, equipment_list_type_id)
+  SELECT n, article_id, quantity, comment, owner, priority, equipment_list_type_id FROM article_std_room_quantity WHERE room_id = p_std;
+  RETURN n;
+END $$;
+-- copies level p_level (with its sub-levels, not the rooms) under p_parent in project p_project
+CREATE FUNCTION copy_room_level(p_level integer, p_parent integer, p_project integer, p_name text) RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE n integer; c record;
+BEGIN
+  INSERT INTO room_function_structure (parent, project_id, no, name, color, gross_net_factor)
+  SELECT p_parent, p_project, no, COALESCE(p_name, name), color, gross_net_factor FROM room_function_structure WHERE id = p_level
+  RETURNING id INTO n;
+  FOR c IN SELECT id, name FROM room_function_structure WHERE parent = p_level ORDER BY no LOOP
+    PERFORM copy_room_level(c.id, n, p_project, c.name);
+  END LOOP;
+  RETURN n;
+END $$;
+CREATE FUNCTION delete_room_level(p_level integer) RETURNS boolean LANGUAGE plpgsql AS $$
+DECLARE c integer;
+BEGIN
+  FOR c IN SELECT id FROM room_function_structure WHERE parent = p_level LOOP
+    PERFORM delete_room_level(c);
+  END LOOP;
+  UPDATE room SET deleted = true WHERE level = p_level;
+  DELETE FROM room_function_structure_tree_helper WHERE child_id = p_level OR parent_id = p_level;
+  DELETE FROM room_function_structure WHERE id = p_level;
+  RETURN FOUND;
+END $$;
+-- the rooms in zone p_zone of zone type p_zone_type: mapped directly, or through the standard
+-- room their requirements follow (rfp_type 2 or 3)
+CREATE FUNCTION rooms_in_zone(p_zone_type text, p_zone text, p_project integer DEFAULT NULL) RETURNS SETOF integer LANGUAGE sql STABLE AS $$
+  SELECT r.id FROM room r JOIN room_function_structure f ON f.id = r.level
+  WHERE (p_project IS NULL OR f.project_id = p_project) AND r.deleted IS NOT TRUE
+    AND (EXISTS (SELECT 1 FROM zone_room_map m WHERE m.room = r.id AND m.zone_type = p_zone_type AND m.zone = p_zone)
+         OR (r.rfp_type IN (2, 3) AND EXISTS (SELECT 1 FROM zone_std_room_map m WHERE m.room = r.rfp_standard_room
+                                             AND m.zone_type = p_zone_type AND m.zone = p_zone)))
+$$;
+CREATE FUNCTION zone_type_sums(p_zone_type text, p_project integer)
+RETURNS TABLE (zone text, sum_aqtual numeric, sum_programmed numeric, sum_programmed_gross numeric, no_rooms integer, no_std_rooms integer)
+LANGUAGE sql STABLE AS $$
+  SELECT z.name,
+         COALESCE(sum(r.actual_sqm), 0), COALESCE(sum(r.programmed_sqm), 0),
+         COALESCE(sum(r.programmed_sqm * COALESCE(f.gross_net_factor, 1)), 0),
+         count(r.id)::integer,
+         (SELECT count(*) FROM zone_std_room_map m WHERE m.zone_type = p_zone_type AND m.zone = z.name)::integer
+  FROM zone z
+  LEFT JOIN room r ON r.id IN (SELECT rooms_in_zone(p_zone_type, z.name, p_project))
+  LEFT JOIN room_function_structure f ON f.id = r.level
+  WHERE z.zone_type = p_zone_type
+  GROUP BY z.name
+$$;
+
+-- Integrity rules between requirements and equipment -----------------------------------------
+-- a rule compares a requirement field (rfp_*) with the sum of an article field (article_*) over
+-- the room's equipment; count_down: each article counts down the required number.
+CREATE FUNCTION _rule_check(p_rule integer, p_room integer)
+RETURNS TABLE (room_id integer, rule_id integer, required numeric, present numeric, ok boolean) LANGUAGE sql STABLE AS $$
+  SELECT p_room, c.id, rq.numeric_data,
+         COALESCE((SELECT sum(q.quantity * COALESCE(ad.numeric_data, CASE WHEN ad.logical_data THEN 1 ELSE 0 END))
+                   FROM article_room_quantity q JOIN article_data ad ON ad.article_id = q.article_id
+                   WHERE q.room_id = p_room AND ad.flag_no = c.article_flag_no AND ad.group_no = c.article_group_no
+                     AND ad.group_element_no = c.article_group_element_no AND ad.field_no = c.article_field_no), 0),
+         NULL::boolean
+  FROM rfp_article_constraint c
+  LEFT JOIN get_rfp2(p_room) rq ON rq.flag_no = c.rfp_flag_no AND rq.group_no = c.rfp_group_no
+       AND rq.group_element_no = c.rfp_group_element_no AND rq.field_no = c.rfp_field_no
+  WHERE c.id = p_rule
+$$;
+CREATE FUNCTION _rule_ok(p_operator text, p_required numeric, p_present numeric) RETURNS boolean LANGUAGE sql IMMUTABLE AS $$
+  SELECT CASE COALESCE(p_operator, '>=')
+           WHEN '=' THEN COALESCE(p_required, 0) = p_present
+           WHEN '<=' THEN p_present <= COALESCE(p_required, 0)
+           WHEN '<' THEN p_present < COALESCE(p_required, 0)
+           WHEN '>' THEN p_present > COALESCE(p_required, 0)
+           ELSE p_present >= COALESCE(p_required, 0) END
+$$;
+-- rooms below level p_level that break rule p_rule (p_reverse: the rooms that keep it)
+CREATE FUNCTION check_rule_in_level(p_level integer, p_rule integer, p_reverse boolean)
+RETURNS TABLE (room_id integer, rule_id integer, required numeric, present numeric) LANGUAGE sql STABLE AS $$
+  SELECT x.room_id, x.rule_id, x.required, x.present
+  FROM get_room_below_level(p_level) r(id), LATERAL _rule_check(p_rule, r.id) x, rfp_article_constraint c
+  WHERE c.id = p_rule AND _rule_ok(c.operator, x.required, x.present) = COALESCE(p_reverse, false)
+$$;
+-- every rule checked for room p_room, one row per rule and article of the rule's field
+CREATE FUNCTION check_rules_in_room2(p_room integer)
+RETURNS TABLE (rule_id integer, article_id integer, required numeric, present numeric, ok boolean, severity integer) LANGUAGE sql STABLE AS $$
+  SELECT c.id, q.article_id, x.required, x.present, _rule_ok(c.operator, x.required, x.present), c.severity
+  FROM rfp_article_constraint c, LATERAL _rule_check(c.id, p_room) x
+  LEFT JOIN LATERAL (SELECT DISTINCT q.article_id FROM article_room_quantity q JOIN article_data ad USING (article_id)
+                     WHERE q.room_id = p_room AND ad.flag_no = c.article_flag_no AND ad.group_no = c.article_group_no
+                       AND ad.group_element_no = c.article_group_element_no AND ad.field_no = c.article_field_no) q ON true
+$$;
+
+-- Flat temporary tables for the Excel export ------------------------------------------------------
+-- creates temp table p_table with a key column id and one column per field of p_field_table,
+-- named p_prefix||flag_no||group_no||group_element_no||field_no (as DynExcelSearchAttribute
+-- names them); p_keys 1 adds table_name, 2 adds quantity_id (occurrence rows)
+CREATE FUNCTION create_flat_temp_table(p_table text, p_field_table text, p_prefix text, p_keys integer DEFAULT 0, p_extra text DEFAULT NULL)
+RETURNS boolean LANGUAGE plpgsql AS $$
+DECLARE cols text;
+BEGIN
+  EXECUTE format('SELECT string_agg(quote_ident(%L || flag_no || group_no || group_element_no || field_no) || '' '' ||
+                   CASE type WHEN ''N'' THEN ''numeric'' WHEN ''L'' THEN ''boolean'' ELSE ''text'' END, '', '' ORDER BY flag_no, group_no, group_element_no, field_no)
+                  FROM %I WHERE is_gui IS NOT TRUE', p_prefix, p_field_table) INTO cols;
+  EXECUTE format('DROP TABLE IF EXISTS %I', p_table);
+  EXECUTE format('CREATE TEMP TABLE %I (id integer%s%s%s%s)', p_table,
+                 CASE WHEN p_keys = 1 THEN ', table_name text' ELSE '' END,
+                 CASE WHEN p_keys = 2 THEN ', article_id integer, quantity_id integer' ELSE '' END,
+                 CASE WHEN p_extra IS NOT NULL THEN ', ' || p_extra ELSE '' END,
+                 COALESCE(', ' || cols, ''));
+  RETURN true;
+END $$;
+-- fills one row of a flat table from the data rows given by p_query (columns flag_no, group_no,
+-- group_element_no, field_no, numeric_data, logical_data, text_data)
+CREATE FUNCTION _fill_flat(p_table text, p_prefix text, p_id integer, p_query text, p_extra_cols text DEFAULT '', p_extra_vals text DEFAULT '')
+RETURNS boolean LANGUAGE plpgsql AS $$
+DECLARE d record; cols text := 'id' || p_extra_cols; vals text := quote_nullable(p_id) || p_extra_vals;
+BEGIN
+  FOR d IN EXECUTE p_query LOOP
+    cols := cols || ', ' || quote_ident(p_prefix || d.flag_no || d.group_no || d.group_element_no || d.field_no);
+    vals := vals || ', ' || quote_nullable(COALESCE(d.numeric_data::text, d.logical_data::text, d.text_data));
+  END LOOP;
+  EXECUTE format('INSERT INTO %I (%s) VALUES (%s)', p_table, cols, vals);
+  RETURN true;
+EXCEPTION WHEN undefined_column THEN
+  RETURN false;
+END $$;
+CREATE FUNCTION fill_flat_offered_article_temp_table(p_oa integer, p_table text, p_all boolean) RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE o integer; n integer := 0;
+BEGIN
+  FOR o IN SELECT offered_article_id FROM offered_article WHERE (p_oa IS NULL AND p_all) OR offered_article_id = p_oa LOOP
+    IF _fill_flat(p_table, 'a', o, format('SELECT * FROM get_offered_article_data2(%s)', o)) THEN n := n + 1; END IF;
+  END LOOP;
+  RETURN n;
+END $$;
+CREATE FUNCTION fill_flat_article_room_quantity_temp_table(p_room integer, p_article integer, p_qid integer, p_table text, p_dummy boolean)
+RETURNS boolean LANGUAGE sql AS $$
+  SELECT _fill_flat(p_table, 'i', p_room, format('SELECT * FROM article_room_quantity_data WHERE quantity_id = %s', p_qid),
+                    ', article_id, quantity_id', format(', %s, %s', p_article, p_qid))
+$$;
+CREATE FUNCTION fill_flat_article_temp_table(p_article integer, p_table text) RETURNS boolean LANGUAGE sql AS $$
+  SELECT _fill_flat(p_table, 'a', p_article, format('SELECT * FROM article_data WHERE article_id = %s', p_article))
+$$;
+CREATE FUNCTION fill_flat_existing_article_temp_table(p_id integer, p_table text) RETURNS boolean LANGUAGE sql AS $$
+  SELECT _fill_flat(p_table, 'a', p_id, format('SELECT * FROM get_existing_article_data(%s)', p_id))
+$$;
+CREATE FUNCTION fill_flat_rfp_temp_table(p_room integer, p_table text) RETURNS boolean LANGUAGE sql AS $$
+  SELECT _fill_flat(p_table, 'f', p_room, format('SELECT * FROM get_rfp2(%s)', p_room))
+$$;
+CREATE FUNCTION fill_flat_room_surface_treatment_temp_table(p_room integer, p_table text) RETURNS boolean LANGUAGE sql AS $$
+  SELECT _fill_flat(p_table, 'f', p_room, format('SELECT * FROM get_room_surface_treatment(%s)', p_room))
+$$;
+CREATE FUNCTION fill_flat_function_program_function_structure_temp_table(p_level integer, p_table text) RETURNS boolean LANGUAGE sql AS $$
+  SELECT _fill_flat(p_table, 'f', p_level, format('SELECT * FROM function_program_data_function_structure WHERE level_id = %s', p_level))
+$$;
+CREATE FUNCTION fill_flat_tida_temp_table(p_id integer, p_relation text, p_table text) RETURNS boolean LANGUAGE sql AS $$
+  SELECT _fill_flat(p_table, 'f', p_id,
+                    CASE WHEN p_relation = 'tdb_data_system' THEN format('SELECT * FROM tdb_data_system WHERE system_id = %s', p_id)
+                         ELSE format('SELECT * FROM tdb_component_data(%s)', p_id) END,
+                    ', table_name', ', ' || quote_literal(p_relation))
+$$;
+-- the columns the offered-article list of a tender shows: one per article field in use
+CREATE FUNCTION get_flat_offered_articles_for_tender_columns(p_tender integer, p_filter text)
+RETURNS TABLE (db_name text, name text, data_type text, col_width integer) LANGUAGE sql STABLE AS $$
+  SELECT * FROM (VALUES ('offered_article_id', 'Id', 'integer', 8), ('article_id', 'Article', 'integer', 8),
+                        ('article_func_no', 'No', 'text', 12), ('article_name', 'Name', 'text', 30),
+                        ('supplier_name', 'Supplier', 'text', 20), ('price', 'Price', 'numeric', 12)) v
+  UNION ALL
+  SELECT 'a' || f.flag_no || f.group_no || f.group_element_no || f.field_no, COALESCE(f.field_label, f.description),
+         CASE f.type WHEN 'N' THEN 'numeric' WHEN 'L' THEN 'boolean' ELSE 'text' END, 12
+  FROM article_field f
+  WHERE f.is_gui IS NOT TRUE AND (p_filter IS NULL OR p_filter = '' OR f.description ILIKE '%' || p_filter || '%')
+    AND EXISTS (SELECT 1 FROM offered_article oa JOIN article_data d USING (article_id)
+                WHERE oa.tender_id = p_tender AND (d.flag_no, d.group_no, d.group_element_no, d.field_no) = (f.flag_no, f.group_no, f.group_element_no, f.field_no))
+$$;
+-- the rows for those columns; the caller gives the column list (AS (...))
+CREATE FUNCTION get_flat_offered_articles_for_tender(p_tender integer, p_filter text) RETURNS SETOF record LANGUAGE plpgsql AS $$
+DECLARE cols text; sel text;
+BEGIN
+  SELECT string_agg(CASE WHEN db_name IN ('offered_article_id', 'article_id', 'article_func_no', 'article_name', 'supplier_name', 'price') THEN NULL
+                    ELSE format('(SELECT COALESCE(d.numeric_data::text, d.logical_data::text, d.text_data) FROM get_offered_article_data2(oa.offered_article_id) d WHERE ''a'' || d.flag_no || d.group_no || d.group_element_no || d.field_no = %L)::%s', db_name, data_type) END,
+                    ', ')
+    INTO cols FROM get_flat_offered_articles_for_tender_columns(p_tender, p_filter);
+  sel := 'SELECT oa.offered_article_id, oa.article_id, a.article_func_no, COALESCE(oa.article_name, a.name), s.name::text, oa.price'
+         || COALESCE(', ' || cols, '')
+         || ' FROM offered_article oa JOIN article a USING (article_id) LEFT JOIN supplier s USING (supplier_id) WHERE oa.tender_id = $1 ORDER BY a.article_func_no';
+  RETURN QUERY EXECUTE sel USING p_tender;
+END $$;
+
+-- TIDA (Tdb) ---------------------------------------------------------------------------------------
+-- a component's data: its own rows, else (not unique) its standard component's rows
+CREATE FUNCTION tdb_component_data(p_component integer)
+RETURNS TABLE (component_id integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+               numeric_data numeric, logical_data boolean, text_data text) LANGUAGE sql STABLE AS $$
+  SELECT d.component_id, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data
+  FROM tdb_data_component d WHERE d.component_id = p_component
+  UNION ALL
+  SELECT p_component, s.flag_no, s.group_no, s.group_element_no, s.field_no, s.numeric_data, s.logical_data, s.text_data
+  FROM tdb_component c JOIN tdb_data_standard_component s ON s.standard_component_id = c.standard_component_id
+  WHERE c.id = p_component AND c.is_unique IS NOT TRUE
+    AND NOT EXISTS (SELECT 1 FROM tdb_data_component d WHERE d.component_id = p_component AND (d.flag_no, d.group_no, d.group_element_no, d.field_no)
+                    = (s.flag_no, s.group_no, s.group_element_no, s.field_no))
+$$;
+-- the component follows standard component p_std
+CREATE FUNCTION tdb_make_standard(p_component integer, p_std integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM tdb_data_component WHERE component_id = p_component;
+  UPDATE tdb_component SET standard_component_id = p_std, is_unique = false WHERE id = p_component;
+  RETURN FOUND;
+END $$;
+-- the component gets its own data; p_keep_data keeps the standard component's values as its own
+CREATE FUNCTION tdb_make_unique(p_component integer, p_keep_data boolean) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  IF p_keep_data THEN
+    INSERT INTO tdb_data_component (component_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
+    SELECT p_component, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data
+    FROM tdb_component_data(p_component) WHERE component_id = p_component
+      AND NOT EXISTS (SELECT 1 FROM tdb_data_component d WHERE d.component_id = p_component AND (d.flag_no, d.group_no, d.group_element_no, d.field_no)
+                      = (tdb_component_data.flag_no, tdb_component_data.group_no, tdb_component_data.group_element_no, tdb_component_data.field_no));
+  ELSE
+    DELETE FROM tdb_data_component WHERE component_id = p_component;
+  END IF;
+  UPDATE tdb_component SET is_unique = true, standard_component_id = NULL WHERE id = p_component;
+  RETURN FOUND;
+END $$;
+CREATE FUNCTION tdb_copy_component_spesification(p_from integer, p_to integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM tdb_data_component WHERE component_id = p_to;
+  INSERT INTO tdb_data_component (component_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
+  SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data FROM tdb_component_data(p_from);
+  RETURN true;
+END $$;
+CREATE FUNCTION tdb_copy_component_spesification_field(p_from integer, p_to integer, p_flag integer, p_group integer, p_element integer, p_field integer)
+RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM tdb_data_component WHERE component_id = p_to AND flag_no = p_flag AND group_no = p_group AND group_element_no = p_element AND field_no = p_field;
+  INSERT INTO tdb_data_component (component_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
+  SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data FROM tdb_component_data(p_from)
+  WHERE flag_no = p_flag AND group_no = p_group AND group_element_no = p_element AND field_no = p_field;
+  RETURN true;
+END $$;
+CREATE FUNCTION tdb_copy_standard_component_spesification(p_from integer, p_to integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM tdb_data_standard_component WHERE standard_component_id = p_to;
+  INSERT INTO tdb_data_standard_component (standard_component_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
+  SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data
+  FROM tdb_data_standard_component WHERE standard_component_id = p_from;
+  RETURN true;
+END $$;
+CREATE FUNCTION tdb_copy_system_spesification(p_from integer, p_to integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM tdb_data_system WHERE system_id = p_to;
+  INSERT INTO tdb_data_system (system_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
+  SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data FROM tdb_data_system WHERE system_id = p_from;
+  RETURN true;
+END $$;
+-- copies component p_from's fields (number, names, data, maintenance) onto the new component p_to
+CREATE FUNCTION tdb_copy_component(p_from integer, p_to integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  UPDATE tdb_component t SET name = f.name, description = f.description, classification = f.classification,
+         standard_component_id = f.standard_component_id, is_unique = f.is_unique, manufacturer = f.manufacturer,
+         supplier = f.supplier, product_name = f.product_name, system = COALESCE(t.system, f.system)
+  FROM tdb_component f WHERE f.id = p_from AND t.id = p_to;
+  PERFORM tdb_copy_component_spesification(p_from, p_to);
+  INSERT INTO tdb_maintenance_component (component_id, maintenance_id)
+  SELECT p_to, maintenance_id FROM tdb_maintenance_component WHERE component_id = p_from;
+  RETURN true;
+END $$;
+-- moves system p_system under system p_parent (NULL: top) in project p_project
+CREATE FUNCTION move_system(p_system integer, p_parent integer, p_project integer) RETURNS boolean LANGUAGE plpgsql AS $$
+BEGIN
+  UPDATE tdb_system SET parent = p_parent, project_id = COALESCE(p_project, project_id) WHERE id = p_system;
+  RETURN FOUND;
+END $$;
+-- the names of what uses maintenance routine p_id (systems and components)
+CREATE FUNCTION tdb_get_maintenance_used(p_id integer) RETURNS SETOF text LANGUAGE sql STABLE AS $$
+  SELECT s.system_number || ' ' || COALESCE(s.name, '') FROM tdb_maintenance_system m JOIN tdb_system s ON s.id = m.system_id WHERE m.maintenance_id = p_id
+  UNION ALL
+  SELECT c.component_number || ' ' || COALESCE(c.name, '') FROM tdb_maintenance_component m JOIN tdb_component c ON c.id = m.component_id WHERE m.maintenance_id = p_id
+$$;
+CREATE FUNCTION tdb_get_max_system_classification_depth() RETURNS integer LANGUAGE sql STABLE AS $$
+  WITH RECURSIVE t(id, d) AS (SELECT id, 1 FROM tdb_system_classification WHERE parent IS NULL
+                              UNION ALL SELECT c.id, t.d + 1 FROM tdb_system_classification c JOIN t ON c.parent = t.id)
+  SELECT COALESCE(max(d), 0) FROM t
+$$;
+-- the file records (file map rows) of systems and components in project p_project, in folder
+-- p_folder; p_kind 'allFiles' or 'system'/'component'; p_contract / p_classification limit them
+CREATE FUNCTION tdb_get_file_records_from_meta(p_project integer, p_kind text, p_filter text, p_folder integer, p_contract integer, p_classification integer)
+RETURNS TABLE (item_id integer, fileid integer, relation text) LANGUAGE sql STABLE AS $$
+  SELECT s.id, m.fileid, 'tdb_system'::text FROM tdb_system s JOIN tdb_system_file_map m ON m.system_id = s.id
+  WHERE s.project_id = p_project AND p_kind IN ('allFiles', 'system') AND (p_folder IS NULL OR m.folder_id = p_folder)
+    AND (p_contract IS NULL OR s.contract_no = p_contract) AND (p_classification IS NULL OR s.classification_id = p_classification)
+  UNION ALL
+  SELECT c.id, m.fileid, 'tdb_component'::text FROM tdb_component c JOIN tdb_component_file_map m ON m.component_id = c.id
+  WHERE c.project_id = p_project AND p_kind IN ('allFiles', 'component') AND (p_folder IS NULL OR m.folder_id = p_folder)
+    AND (p_contract IS NULL OR c.contract_no = p_contract)
+$$;
+CREATE FUNCTION tdb_system_file_count(p_project integer, p_folder integer) RETURNS TABLE (item_id integer, file_count bigint) LANGUAGE sql STABLE AS $$
+  SELECT m.system_id, count(*) FROM tdb_system_file_map m JOIN tdb_system s ON s.id = m.system_id
+  WHERE (p_project IS NULL OR s.project_id = p_project) AND (p_folder IS NULL OR m.folder_id = p_folder)
+  GROUP BY m.system_id
+$$;
+
+-- IFC ------------------------------------------------------------------------------------------------
+-- converts a stored number by the field's data type (data_type.factor) for the IFC writer
+CREATE TYPE ifc_value AS ("retValue" numeric);
+CREATE FUNCTION get_ifc_value(p_value numeric, p_data_type integer) RETURNS ifc_value LANGUAGE sql STABLE AS $$
+  SELECT ROW(p_value * COALESCE((SELECT factor FROM data_type WHERE id = p_data_type), 1))::ifc_value
+$$;

@@ -45,7 +45,7 @@ CREATE FUNCTION can_access_this_article_flag(p_flag integer) RETURNS boolean LAN
       OR (NOT EXISTS (SELECT 1 FROM user_article_flag_map WHERE username = session_user)
           AND COALESCE((SELECT equipment_rights < 4 FROM users WHERE username = session_user), false))
 $$;
-CREATE FUNCTION can_user_edit_in_tdb_contract(p_contract integer, p_project integer) RETURNS boolean LANGUAGE sql STABLE AS $$
+CREATE FUNCTION can_user_edit_in_tdb_contract(p_contract text, p_project integer) RETURNS boolean LANGUAGE sql STABLE AS $$
   SELECT _is_user_admin()
       OR COALESCE((SELECT tdb_rights = 1 FROM users WHERE username = session_user), false)
       OR EXISTS (SELECT 1 FROM tdb_contract c WHERE c.no = p_contract AND c.project_id = p_project AND c.responsible = session_user)
@@ -76,7 +76,8 @@ CREATE FUNCTION levels_above_room(p_level integer, p_above integer) RETURNS bool
     UNION ALL SELECT f.id, f.parent FROM room_function_structure f JOIN up ON f.id = up.parent)
   SELECT EXISTS (SELECT 1 FROM up WHERE id = p_above)
 $$;
-CREATE FUNCTION get_room_below_level(p_level integer) RETURNS SETOF integer LANGUAGE sql STABLE AS $$
+-- returns record: the callers name the column (get_room_below_level(?) rid(rid int4))
+CREATE FUNCTION get_room_below_level(p_level integer) RETURNS SETOF record LANGUAGE sql STABLE AS $$
   WITH RECURSIVE down(id) AS (
     SELECT p_level UNION ALL SELECT f.id FROM room_function_structure f JOIN down ON f.parent = down.id)
   SELECT r.id FROM room r JOIN down ON r.level = down.id WHERE r.deleted IS NOT TRUE
@@ -102,7 +103,7 @@ CREATE FUNCTION levels_above_article(p_article integer, p_above integer) RETURNS
     UNION ALL SELECT f.level_id, f.parent FROM article_func_structure f JOIN up ON f.level_id = up.parent)
   SELECT EXISTS (SELECT 1 FROM up WHERE level_id = p_above)
 $$;
-CREATE FUNCTION get_article_below_level(p_level integer) RETURNS SETOF integer LANGUAGE sql STABLE AS $$
+CREATE FUNCTION get_article_below_level(p_level integer) RETURNS SETOF record LANGUAGE sql STABLE AS $$
   WITH RECURSIVE down(level_id) AS (
     SELECT p_level UNION ALL SELECT f.level_id FROM article_func_structure f JOIN down ON f.parent = down.level_id)
   SELECT a.article_id FROM article a JOIN down ON a.level_id = down.level_id
@@ -131,7 +132,7 @@ CREATE FUNCTION tendergroup_id(p_level integer, p_type text, p_parent integer) R
     UNION ALL SELECT f.level_id, f.parent, f.type, up.d + 1 FROM article_tender_structure f JOIN up ON f.level_id = up.parent)
   SELECT COALESCE((SELECT level_id FROM up WHERE type = 'T' ORDER BY d LIMIT 1), p_level)
 $$;
-CREATE FUNCTION articles_below_tender_group(p_level integer) RETURNS SETOF integer LANGUAGE sql STABLE AS $$
+CREATE FUNCTION articles_below_tender_group(p_level integer) RETURNS SETOF record LANGUAGE sql STABLE AS $$
   WITH RECURSIVE down(level_id) AS (
     SELECT p_level UNION ALL SELECT f.level_id FROM article_tender_structure f JOIN down ON f.parent = down.level_id)
   SELECT a.article_id FROM article a JOIN down ON a.tender_id = down.level_id
@@ -158,7 +159,7 @@ CREATE FUNCTION _fieldgroup_name(p_prefix text, p_flag integer, p_group integer,
 LANGUAGE plpgsql STABLE AS $$
 DECLARE g text; e text; f text;
 BEGIN
-  EXECUTE format('SELECT name FROM %I WHERE flag_no=$1 AND group_no=$2', p_prefix || '_group') INTO g USING p_flag, p_group;
+  EXECUTE format('SELECT group_label FROM %I WHERE flag_no=$1 AND group_no=$2', p_prefix || '_group') INTO g USING p_flag, p_group;
   EXECUTE format('SELECT group_element_label FROM %I WHERE flag_no=$1 AND group_no=$2 AND group_element_no=$3', p_prefix || '_group_element')
     INTO e USING p_flag, p_group, p_element;
   EXECUTE format('SELECT COALESCE(field_label, description) FROM %I WHERE flag_no=$1 AND group_no=$2 AND group_element_no=$3 AND field_no=$4', p_prefix || '_field')
@@ -467,16 +468,16 @@ END $$;
 CREATE FUNCTION article_occurence(p_mode text, p_id integer)
 RETURNS TABLE (quantity_id integer, room_id integer, article_id integer, quantity numeric, existing_quantity numeric,
                equipment_list_type_id integer, owner integer, priority integer, comment text, project_id integer,
-               room_func_no text, name text, standard boolean)
+               room_func_no text, name text, standard boolean, gross numeric, article_name text)
 LANGUAGE sql STABLE AS $$
   SELECT q.quantity_id, q.room_id, q.article_id, q.quantity::numeric, q.existing_quantity, q.equipment_list_type_id, q.owner, q.priority, q.comment,
-         f.project_id, r.room_func_no, r.name, false
+         f.project_id, r.room_func_no, r.name, false, q.quantity::numeric, (SELECT a.name FROM article a WHERE a.article_id = q.article_id)
   FROM article_room_quantity q JOIN room r ON r.id = q.room_id JOIN room_function_structure f ON f.id = r.level
   WHERE r.deleted IS NOT TRUE AND p_mode IN ('room', 'article-only-room')
     AND ((p_mode = 'room' AND f.project_id = p_id) OR (p_mode = 'article-only-room' AND q.article_id = p_id))
   UNION ALL
   SELECT q.id, q.room_id, q.article_id, q.quantity::numeric, NULL, q.equipment_list_type_id, q.owner, q.priority, q.comment,
-         s.project_id, s.room_func_no, s.name, true
+         s.project_id, s.room_func_no, s.name, true, q.quantity::numeric, (SELECT a.name FROM article a WHERE a.article_id = q.article_id)
   FROM article_std_room_quantity q JOIN standard_room s ON s.id = q.room_id
   WHERE (p_mode = 'article-only-stdroom' AND q.article_id = p_id) OR p_mode = 'all-only-stdroom'
 $$;
@@ -491,7 +492,7 @@ RETURNS TABLE (id integer, quantity_id integer, occurrence_id integer, room_id i
                tender_id integer, tender_quantity numeric, tender_quantity_option numeric,
                agreement_id integer, agreement_quantity numeric, agreement_quantity_option numeric, offered_article_id integer,
                addition_order_quantity numeric, ordered_quantity numeric, order_count bigint, consignation_count bigint,
-               individual_count bigint, received_quantity numeric,
+               individual_count bigint, received_quantity numeric, planned_net_price numeric, planned_quantity_net numeric,
                planned_room integer, was_planned_room integer, agreement_room integer, ordered_room integer, addition_order_room integer)
 LANGUAGE sql STABLE AS $$
   SELECT q.quantity_id, q.quantity_id, q.quantity_id, q.room_id, q.article_id, q.equipment_list_type_id,
@@ -505,6 +506,8 @@ LANGUAGE sql STABLE AS $$
          (SELECT count(*) FROM consignation_equipment x WHERE x.occurrence_id = q.quantity_id),
          (SELECT count(*) FROM article_individual x WHERE x.occurrence_id = q.quantity_id),
          (SELECT count(*) FROM consignation_equipment x WHERE x.occurrence_id = q.quantity_id AND x.received IS TRUE)::numeric,
+         (COALESCE(q.quantity, 0) - COALESCE(q.existing_quantity, 0)) * a.price,
+         (COALESCE(q.quantity, 0) - COALESCE(q.existing_quantity, 0))::numeric,
          q.room_id, q.moved_from_room, ag.room_id,
          (SELECT max(x.room_id) FROM order_occurrence x WHERE x.occurrence_id = q.quantity_id),
          (SELECT max(x.room_id) FROM addition_order_occurrence x WHERE x.occurrence_id = q.quantity_id)
@@ -522,13 +525,17 @@ LANGUAGE sql STABLE AS $$
           WHEN 'room-with-moved' THEN q.room_id = p_id OR q.moved_from_room = p_id
           WHEN 'tender' THEN t.tender_id = p_id
           WHEN 'tender-group' THEN a.tender_id IN (SELECT level_id FROM article_tender_structure s WHERE s.level_id = p_id
-                                                  OR EXISTS (SELECT 1 FROM articles_below_tender_group(p_id) b(aid) WHERE b.aid = a.article_id))
+                                                  OR EXISTS (SELECT 1 FROM articles_below_tender_group(p_id) b(aid integer) WHERE b.aid = a.article_id))
           WHEN 'agreement' THEN ag.agreement_id = p_id
           WHEN 'order' THEN EXISTS (SELECT 1 FROM order_occurrence o WHERE o.occurrence_id = q.quantity_id AND o.order_id = p_id)
           WHEN 'article-only-room' THEN q.article_id = p_id
           WHEN 'all-only-room' THEN true
           ELSE false END
 $$;
+-- every room occurrence in the purchase view, with the tender it is in as article_tender_id
+CREATE VIEW purchase_occurrence AS
+  SELECT p.*, p.tender_id AS article_tender_id FROM purchase_occurrence('all-only-room', NULL, NULL) p;
+
 -- equipment of tender p_tender's articles not yet put in a tender
 CREATE FUNCTION get_occurrences_to_purchase(p_tender integer)
 RETURNS TABLE (quantity_id integer, room_id integer, article_id integer, quantity numeric, quantity_option numeric, owner integer)
@@ -615,8 +622,8 @@ CREATE FUNCTION generate_lifetimecost(p_oa integer, p_years integer) RETURNS int
 DECLARE n integer;
 BEGIN
   INSERT INTO article_lifetime_cost (offered_article_id, type, year, price)
-  SELECT p_oa, c.no, y, 0 FROM lifetimecost_category c, generate_series(1, p_years) y
-  WHERE NOT EXISTS (SELECT 1 FROM article_lifetime_cost l WHERE l.offered_article_id = p_oa AND l.type = c.no AND l.year = y);
+  SELECT p_oa, c.name, y, 0 FROM lifetimecost_category c, generate_series(1, p_years) y
+  WHERE NOT EXISTS (SELECT 1 FROM article_lifetime_cost l WHERE l.offered_article_id = p_oa AND l.type = c.name AND l.year = y);
   DELETE FROM article_lifetime_cost WHERE offered_article_id = p_oa AND year > p_years;
   GET DIAGNOSTICS n = ROW_COUNT;
   RETURN n;
@@ -849,7 +856,7 @@ $$;
 CREATE FUNCTION check_rule_in_level(p_level integer, p_rule integer, p_reverse boolean)
 RETURNS TABLE (room_id integer, rule_id integer, required numeric, present numeric) LANGUAGE sql STABLE AS $$
   SELECT x.room_id, x.rule_id, x.required, x.present
-  FROM get_room_below_level(p_level) r(id), LATERAL _rule_check(p_rule, r.id) x, rfp_article_constraint c
+  FROM get_room_below_level(p_level) r(id integer), LATERAL _rule_check(p_rule, r.id) x, rfp_article_constraint c
   WHERE c.id = p_rule AND _rule_ok(c.operator, x.required, x.present) = COALESCE(p_reverse, false)
 $$;
 -- every rule checked for room p_room, one row per rule and article of the rule's field
@@ -1056,7 +1063,7 @@ CREATE FUNCTION tdb_get_max_system_classification_depth() RETURNS integer LANGUA
 $$;
 -- the file records (file map rows) of systems and components in project p_project, in folder
 -- p_folder; p_kind 'allFiles' or 'system'/'component'; p_contract / p_classification limit them
-CREATE FUNCTION tdb_get_file_records_from_meta(p_project integer, p_kind text, p_filter text, p_folder integer, p_contract integer, p_classification integer)
+CREATE FUNCTION tdb_get_file_records_from_meta(p_project integer, p_kind text, p_filter text, p_folder integer, p_contract text, p_classification integer)
 RETURNS TABLE (item_id integer, fileid integer, relation text) LANGUAGE sql STABLE AS $$
   SELECT s.id, m.fileid, 'tdb_system'::text FROM tdb_system s JOIN tdb_system_file_map m ON m.system_id = s.id
   WHERE s.project_id = p_project AND p_kind IN ('allFiles', 'system') AND (p_folder IS NULL OR m.folder_id = p_folder)

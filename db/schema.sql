@@ -54,14 +54,8 @@ CREATE TABLE agreement_file (
 );
 
 CREATE TABLE agreement_file_map (
-    id serial PRIMARY KEY,
-    article_id integer,
-    component_id integer,
-    fileid integer,
-    name text,
-    organization_no text,
-    supplier_id integer,
-    system_id integer
+    agreement_id integer,
+    fileid integer
 );
 
 CREATE TABLE agreement_occurrence (
@@ -79,16 +73,12 @@ CREATE TABLE agreement_occurrence (
 CREATE TABLE article (
     article_id serial PRIMARY KEY,
     article_func_no text,
-    article_name text,
-    bim_id integer,
-    bip text,
+    bim_id text,
+    bip boolean NOT NULL DEFAULT false,
     budget_group text,
     child_number integer,
-    gross text,
-    gross_quantity numeric,
     level_id integer,
     name text,
-    net_quantity numeric,
     nkkn_group text,
     no integer,
     ns3420_code text,
@@ -102,7 +92,6 @@ CREATE TABLE article (
     price_date timestamp,
     price_reference numeric,
     responsibility text,
-    room_func_no text,
     spesification_note text,
     tender_id integer,
     to_be_drawn boolean NOT NULL DEFAULT false
@@ -173,18 +162,18 @@ CREATE TABLE article_existing_equipment_status (
 
 CREATE TABLE article_field (
     calculate_field text,
-    calculate_func text,
+    calculate_func oid,
     data_enum text,
     data_type integer,
     default_char text,
     default_logic text,
     default_num text,
     description text,
-    disabled_by text,
+    disabled_by text[],
     field_label text,
     field_label_show text,
     field_no integer,
-    field_position text,
+    field_position integer,
     flag_no integer,
     group_element_no integer,
     group_no integer,
@@ -211,20 +200,13 @@ CREATE TABLE article_file (
 );
 
 CREATE TABLE article_file_map (
-    id serial PRIMARY KEY,
     article_id integer,
-    component_id integer,
-    fileid integer,
-    name text,
-    organization_no text,
-    supplier_id integer,
-    system_id integer
+    fileid integer
 );
 
 CREATE TABLE article_flag (
-    id serial PRIMARY KEY,
     flag_no integer,
-    flag_position text,
+    flag_position integer,
     name text,
     placement text
 );
@@ -245,19 +227,19 @@ CREATE TABLE article_func_structure_name (
 );
 
 CREATE TABLE article_group (
-    id serial PRIMARY KEY,
     flag_no integer,
     group_label text,
     group_no integer,
-    name text
+    pos_column integer,
+    pos_row integer
 );
 
 CREATE TABLE article_group_element (
-    id serial PRIMARY KEY,
     element_type text,
     flag_no integer,
     group_element_label text,
     group_element_no integer,
+    group_element_position integer,
     group_no integer,
     room_surface_treatment_type text
 );
@@ -288,7 +270,7 @@ CREATE TABLE article_lifetime_cost (
     id serial PRIMARY KEY,
     offered_article_id integer,
     price numeric,
-    type integer,
+    type text,
     year integer
 );
 
@@ -411,19 +393,15 @@ CREATE TABLE change_list (
 
 CREATE TABLE consignation_equipment (
     id serial PRIMARY KEY,
-    agreement_id integer,
     comment text,
     followup text,
     followup_by text,
     followup_deadline timestamp,
     individual_id integer,
-    o text,
     occurrence_id integer,
-    order_id integer,
     quantity integer,
     received boolean NOT NULL DEFAULT false,
-    status text,
-    tender_id integer
+    status text
 );
 
 CREATE TABLE consignation_equipment_status_option (
@@ -487,8 +465,7 @@ CREATE TABLE diagram (
 CREATE TABLE equipment_list_type (
     id serial PRIMARY KEY,
     name text,
-    room_func_no text,
-    room_id integer
+    position integer
 );
 
 CREATE TABLE equipment_list_type_responsibility_map (
@@ -546,14 +523,8 @@ CREATE TABLE existing_article_file (
 );
 
 CREATE TABLE existing_article_file_map (
-    id serial PRIMARY KEY,
-    article_id integer,
-    component_id integer,
-    fileid integer,
-    name text,
-    organization_no text,
-    supplier_id integer,
-    system_id integer
+    equipment_id integer,
+    fileid integer
 );
 
 CREATE TABLE existing_article_image (
@@ -601,18 +572,18 @@ CREATE INDEX ON function_program_data_project (flag_no, group_no, group_element_
 
 CREATE TABLE function_program_field (
     calculate_field text,
-    calculate_func text,
+    calculate_func oid,
     data_enum text,
     data_type integer,
     default_char text,
     default_logic text,
     default_num text,
     description text,
-    disabled_by text,
+    disabled_by text[],
     field_label text,
     field_label_show text,
     field_no integer,
-    field_position text,
+    field_position integer,
     flag_no integer,
     group_element_no integer,
     group_no integer,
@@ -632,9 +603,8 @@ CREATE TABLE function_program_field (
 CREATE INDEX ON function_program_field (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE function_program_flag (
-    id serial PRIMARY KEY,
     flag_no integer,
-    flag_position text,
+    flag_position integer,
     name text,
     placement text
 );
@@ -650,19 +620,19 @@ CREATE TABLE function_program_function_structure_element_note (
 );
 
 CREATE TABLE function_program_group (
-    id serial PRIMARY KEY,
     flag_no integer,
     group_label text,
     group_no integer,
-    name text
+    pos_column integer,
+    pos_row integer
 );
 
 CREATE TABLE function_program_group_element (
-    id serial PRIMARY KEY,
     element_type text,
     flag_no integer,
     group_element_label text,
     group_element_no integer,
+    group_element_position integer,
     group_no integer,
     room_surface_treatment_type text
 );
@@ -711,6 +681,7 @@ CREATE TABLE log_article_std_room_quantity (
     new_value text,
     note text,
     old_value text,
+    room_id integer,
     time timestamp DEFAULT now(),
     username text DEFAULT session_user
 );
@@ -850,6 +821,7 @@ CREATE TABLE log_standard_room (
     new_value text,
     note text,
     old_value text,
+    room integer,
     time timestamp DEFAULT now(),
     username text DEFAULT session_user
 );
@@ -887,12 +859,12 @@ CREATE TABLE offer (
     last_changed timestamp,
     last_changed_by text DEFAULT session_user,
     no integer,
-    offer_approved text,
+    offer_approved boolean NOT NULL DEFAULT false,
     offer_approved_comment text,
     opening_comment text,
     opening_sum numeric,
     recived timestamp,
-    supplier_approved text,
+    supplier_approved boolean NOT NULL DEFAULT false,
     supplier_approved_comment text,
     supplier_contact_id integer,
     supplier_id integer,
@@ -907,7 +879,8 @@ CREATE TABLE offer_data (
     group_no integer,
     logical_data boolean NOT NULL DEFAULT false,
     numeric_data numeric,
-    offer_id integer,
+    supplier_id integer,
+    tender_id integer,
     text_data text
 );
 CREATE INDEX ON offer_data (flag_no, group_no, group_element_no, field_no);
@@ -920,51 +893,29 @@ CREATE TABLE offer_file (
 );
 
 CREATE TABLE offer_file_map (
-    id serial PRIMARY KEY,
-    article_id integer,
-    component_id integer,
     fileid integer,
-    name text,
-    organization_no text,
     supplier_id integer,
-    system_id integer
+    tender_id integer
 );
 
 CREATE TABLE offered_article (
     offered_article_id serial PRIMARY KEY,
-    a text,
-    addition_order_quantity numeric,
-    agreement_article_id integer,
-    agreement_id integer,
-    agreement_quantity numeric,
     alternative_no integer,
-    alternative_to text,
-    article text,
+    alternative_to integer,
     article_id integer,
     article_model text,
     article_name text,
-    article_no integer,
-    base text,
+    article_no text,
     comment text,
     currency text,
     evaluation text,
     fabricate text,
-    net_quantity numeric,
     oa_status text,
-    ordered_quantity numeric,
     owner integer,
-    part_of text,
-    planned_net_price numeric,
-    planned_priority text,
+    part_of integer,
     price numeric,
-    received_quantity numeric,
     supplier_id integer,
-    ta text,
-    tender_article text,
-    tender_article_id integer,
-    tender_id integer,
-    tender_quantity numeric,
-    tender_quantity_option numeric
+    tender_id integer
 );
 
 CREATE TABLE offered_article_data (
@@ -988,14 +939,8 @@ CREATE TABLE offered_article_file (
 );
 
 CREATE TABLE offered_article_file_map (
-    id serial PRIMARY KEY,
-    article_id integer,
-    component_id integer,
     fileid integer,
-    name text,
-    organization_no text,
-    supplier_id integer,
-    system_id integer
+    offered_article_id integer
 );
 
 CREATE TABLE offered_article_limited (
@@ -1043,14 +988,8 @@ CREATE TABLE order_file (
 );
 
 CREATE TABLE order_file_map (
-    id serial PRIMARY KEY,
-    article_id integer,
-    component_id integer,
     fileid integer,
-    name text,
-    organization_no text,
-    supplier_id integer,
-    system_id integer
+    order_id integer
 );
 
 CREATE TABLE order_occurrence (
@@ -1096,30 +1035,24 @@ CREATE TABLE project_file (
 );
 
 CREATE TABLE project_file_map (
-    id serial PRIMARY KEY,
-    article_id integer,
-    component_id integer,
     fileid integer,
-    name text,
-    organization_no text,
-    supplier_id integer,
-    system_id integer
+    project_id integer
 );
 
 CREATE TABLE purchase_field (
     calculate_field text,
-    calculate_func text,
+    calculate_func oid,
     data_enum text,
     data_type integer,
     default_char text,
     default_logic text,
     default_num text,
     description text,
-    disabled_by text,
+    disabled_by text[],
     field_label text,
     field_label_show text,
     field_no integer,
-    field_position text,
+    field_position integer,
     flag_no integer,
     group_element_no integer,
     group_no integer,
@@ -1139,34 +1072,33 @@ CREATE TABLE purchase_field (
 CREATE INDEX ON purchase_field (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE purchase_flag (
-    id serial PRIMARY KEY,
     flag_no integer,
-    flag_position text,
+    flag_position integer,
     name text,
     placement text
 );
 
 CREATE TABLE purchase_group (
-    id serial PRIMARY KEY,
     flag_no integer,
     group_label text,
     group_no integer,
-    name text
+    pos_column integer,
+    pos_row integer
 );
 
 CREATE TABLE purchase_group_element (
-    id serial PRIMARY KEY,
     element_type text,
     flag_no integer,
     group_element_label text,
     group_element_no integer,
+    group_element_position integer,
     group_no integer,
     room_surface_treatment_type text
 );
 
 CREATE TABLE report (
     report_id serial PRIMARY KEY,
-    built_in text,
+    built_in boolean NOT NULL DEFAULT false,
     created_by text DEFAULT session_user,
     "current_user" text,
     description text,
@@ -1185,18 +1117,18 @@ CREATE TABLE report (
 
 CREATE TABLE report_field (
     calculate_field text,
-    calculate_func text,
+    calculate_func oid,
     data_enum text,
     data_type integer,
     default_char text,
     default_logic text,
     default_num text,
     description text,
-    disabled_by text,
+    disabled_by text[],
     field_label text,
     field_label_show text,
     field_no integer,
-    field_position text,
+    field_position integer,
     flag_no integer,
     group_element_no integer,
     group_no integer,
@@ -1216,34 +1148,33 @@ CREATE TABLE report_field (
 CREATE INDEX ON report_field (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE report_flag (
-    id serial PRIMARY KEY,
     flag_no integer,
-    flag_position text,
+    flag_position integer,
     name text,
     placement text
 );
 
 CREATE TABLE report_group (
-    id serial PRIMARY KEY,
     flag_no integer,
     group_label text,
     group_no integer,
-    name text
+    pos_column integer,
+    pos_row integer
 );
 
 CREATE TABLE report_group_element (
-    id serial PRIMARY KEY,
     element_type text,
     flag_no integer,
     group_element_label text,
     group_element_no integer,
+    group_element_position integer,
     group_no integer,
     room_surface_treatment_type text
 );
 
 CREATE TABLE report_level (
     level_id serial PRIMARY KEY,
-    built_in text,
+    built_in boolean NOT NULL DEFAULT false,
     description text,
     name text,
     parent integer
@@ -1350,18 +1281,18 @@ CREATE INDEX ON rfp_data_zone (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE rfp_field (
     calculate_field text,
-    calculate_func text,
+    calculate_func oid,
     data_enum text,
     data_type integer,
     default_char text,
     default_logic text,
     default_num text,
     description text,
-    disabled_by text,
+    disabled_by text[],
     field_label text,
     field_label_show text,
     field_no integer,
-    field_position text,
+    field_position integer,
     flag_no integer,
     group_element_no integer,
     group_no integer,
@@ -1381,27 +1312,26 @@ CREATE TABLE rfp_field (
 CREATE INDEX ON rfp_field (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE rfp_flag (
-    id serial PRIMARY KEY,
     flag_no integer,
-    flag_position text,
+    flag_position integer,
     name text,
     placement text
 );
 
 CREATE TABLE rfp_group (
-    id serial PRIMARY KEY,
     flag_no integer,
     group_label text,
     group_no integer,
-    name text
+    pos_column integer,
+    pos_row integer
 );
 
 CREATE TABLE rfp_group_element (
-    id serial PRIMARY KEY,
     element_type text,
     flag_no integer,
     group_element_label text,
     group_element_no integer,
+    group_element_position integer,
     group_no integer,
     room_surface_treatment_type text
 );
@@ -1418,14 +1348,13 @@ CREATE TABLE rfp_zone_view (
     flag_no integer,
     group_element_no integer,
     group_no integer,
-    type integer
+    type text
 );
 
 CREATE TABLE room (
     id serial PRIMARY KEY,
     actual_sqm numeric,
     arcitect_no text,
-    consignation_count text,
     created timestamp,
     created_by text DEFAULT session_user,
     deleted boolean NOT NULL DEFAULT false,
@@ -1435,15 +1364,9 @@ CREATE TABLE room (
     equipment_created timestamp,
     equipment_created_by text,
     level integer,
-    log text,
-    log_room text,
     name text,
     no integer,
-    occurrence_id integer,
-    order_count text,
-    ordered_quantity numeric,
     programmed_sqm numeric,
-    received_quantity numeric,
     rfp_created timestamp,
     rfp_created_by text,
     rfp_standard_room integer,
@@ -1454,8 +1377,6 @@ CREATE TABLE room (
     room_surface_treatment_created_by text,
     room_surface_treatment_standard_room integer,
     room_surface_treatment_type integer NOT NULL DEFAULT 0,
-    tender_quantity numeric,
-    tender_quantity_option numeric,
     treatment_circumference numeric,
     treatment_height numeric,
     user_room_no text,
@@ -1472,7 +1393,8 @@ CREATE TABLE room_description (
 
 CREATE TABLE room_description_field (
     id serial PRIMARY KEY,
-    name text
+    name text,
+    position integer
 );
 
 CREATE TABLE room_drawing_name (
@@ -1500,14 +1422,8 @@ CREATE TABLE room_file (
 );
 
 CREATE TABLE room_file_map (
-    id serial PRIMARY KEY,
-    article_id integer,
-    component_id integer,
     fileid integer,
-    name text,
-    organization_no text,
-    supplier_id integer,
-    system_id integer
+    room_id integer
 );
 
 CREATE TABLE room_function_structure (
@@ -1533,14 +1449,8 @@ CREATE TABLE room_function_structure_file (
 );
 
 CREATE TABLE room_function_structure_file_map (
-    id serial PRIMARY KEY,
-    article_id integer,
-    component_id integer,
     fileid integer,
-    name text,
-    organization_no text,
-    supplier_id integer,
-    system_id integer
+    level_id integer
 );
 
 CREATE TABLE room_function_structure_name (
@@ -1559,19 +1469,23 @@ CREATE TABLE room_function_structure_tree_helper (
 
 CREATE TABLE room_image (
     id serial PRIMARY KEY,
-    room_id integer
+    note text,
+    position integer,
+    room_id integer,
+    time timestamp DEFAULT now(),
+    username text DEFAULT session_user
 );
 
 CREATE TABLE room_measurement (
-    id serial PRIMARY KEY,
     room_id integer,
     type integer,
-    value integer
+    value numeric
 );
 
 CREATE TABLE room_measurement_type (
     id serial PRIMARY KEY,
     name text,
+    position integer,
     read_only boolean NOT NULL DEFAULT false
 );
 
@@ -1621,18 +1535,18 @@ CREATE INDEX ON room_surface_treatment_data_std_room (flag_no, group_no, group_e
 
 CREATE TABLE room_surface_treatment_field (
     calculate_field text,
-    calculate_func text,
+    calculate_func oid,
     data_enum text,
     data_type integer,
     default_char text,
     default_logic text,
     default_num text,
     description text,
-    disabled_by text,
+    disabled_by text[],
     field_label text,
     field_label_show text,
     field_no integer,
-    field_position text,
+    field_position integer,
     flag_no integer,
     group_element_no integer,
     group_no integer,
@@ -1652,27 +1566,26 @@ CREATE TABLE room_surface_treatment_field (
 CREATE INDEX ON room_surface_treatment_field (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE room_surface_treatment_flag (
-    id serial PRIMARY KEY,
     flag_no integer,
-    flag_position text,
+    flag_position integer,
     name text,
     placement text
 );
 
 CREATE TABLE room_surface_treatment_group (
-    id serial PRIMARY KEY,
     flag_no integer,
     group_label text,
     group_no integer,
-    name text
+    pos_column integer,
+    pos_row integer
 );
 
 CREATE TABLE room_surface_treatment_group_element (
-    id serial PRIMARY KEY,
     element_type text,
     flag_no integer,
     group_element_label text,
     group_element_no integer,
+    group_element_position integer,
     group_no integer,
     room_surface_treatment_type text
 );
@@ -1702,6 +1615,7 @@ CREATE TABLE standard_room (
 CREATE TABLE standard_room_description_field (
     id serial PRIMARY KEY,
     name text,
+    position integer,
     read_only boolean NOT NULL DEFAULT false
 );
 
@@ -1713,18 +1627,17 @@ CREATE TABLE standard_room_file (
 );
 
 CREATE TABLE standard_room_file_map (
-    id serial PRIMARY KEY,
-    article_id integer,
-    component_id integer,
     fileid integer,
-    name text,
-    organization_no text,
-    supplier_id integer,
-    system_id integer
+    room_id integer
 );
 
 CREATE TABLE standard_room_image (
-    id serial PRIMARY KEY
+    id serial PRIMARY KEY,
+    note text,
+    position integer,
+    room_id integer,
+    time timestamp DEFAULT now(),
+    username text DEFAULT session_user
 );
 
 CREATE TABLE supplier (
@@ -1769,7 +1682,7 @@ CREATE TABLE tdb_component (
     alternative_no integer,
     classification text,
     component_number text,
-    contract_no integer,
+    contract_no text,
     description text,
     is_unique boolean NOT NULL DEFAULT false,
     location_description text,
@@ -1803,14 +1716,9 @@ CREATE TABLE tdb_component_classification (
 
 CREATE TABLE tdb_component_file_map (
     id serial PRIMARY KEY,
-    article_id integer,
     component_id integer,
     fileid integer,
-    folder_id integer,
-    name text,
-    organization_no text,
-    supplier_id integer,
-    system_id integer
+    folder_id integer
 );
 
 CREATE TABLE tdb_component_import_instances (
@@ -1832,16 +1740,24 @@ CREATE TABLE tdb_component_log (
     username text DEFAULT session_user
 );
 
+CREATE TABLE tdb_component_relation (
+    id serial PRIMARY KEY,
+    related_component integer,
+    relating_component integer
+);
+
 CREATE TABLE tdb_component_system_relation (
     id serial PRIMARY KEY,
     component integer,
+    related_system integer,
+    relating_component integer,
     system integer
 );
 
 CREATE TABLE tdb_contract (
     id serial PRIMARY KEY,
     name text,
-    no integer,
+    no text,
     project_id integer,
     responsible text
 );
@@ -1887,18 +1803,18 @@ CREATE INDEX ON tdb_data_system (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE tdb_field (
     calculate_field text,
-    calculate_func text,
+    calculate_func oid,
     data_enum text,
     data_type integer,
     default_char text,
     default_logic text,
     default_num text,
     description text,
-    disabled_by text,
+    disabled_by text[],
     field_label text,
     field_label_show text,
     field_no integer,
-    field_position text,
+    field_position integer,
     flag_no integer,
     group_element_no integer,
     group_no integer,
@@ -1919,7 +1835,7 @@ CREATE INDEX ON tdb_field (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE tdb_file_folder (
     id serial PRIMARY KEY,
-    component_folder text,
+    component_folder boolean NOT NULL DEFAULT false,
     folder_id integer,
     name text,
     parent_folder text,
@@ -1928,27 +1844,26 @@ CREATE TABLE tdb_file_folder (
 );
 
 CREATE TABLE tdb_flag (
-    id serial PRIMARY KEY,
     flag_no integer,
-    flag_position text,
+    flag_position integer,
     name text,
     placement text
 );
 
 CREATE TABLE tdb_group (
-    id serial PRIMARY KEY,
     flag_no integer,
     group_label text,
     group_no integer,
-    name text
+    pos_column integer,
+    pos_row integer
 );
 
 CREATE TABLE tdb_group_element (
-    id serial PRIMARY KEY,
     element_type text,
     flag_no integer,
     group_element_label text,
     group_element_no integer,
+    group_element_position integer,
     group_no integer,
     room_surface_treatment_type text
 );
@@ -1992,24 +1907,22 @@ CREATE TABLE tdb_standard_component (
 CREATE TABLE tdb_standard_component_classification (
     id serial PRIMARY KEY,
     classification text,
-    standard_component text
+    standard_component integer
 );
 
 CREATE TABLE tdb_standard_component_file_map (
     id serial PRIMARY KEY,
-    article_id integer,
     component_id integer,
     fileid integer,
     name text,
     organization_no text,
-    supplier_id integer,
-    system_id integer
+    supplier_id integer
 );
 
 CREATE TABLE tdb_system (
     id serial PRIMARY KEY,
     classification_id integer,
-    contract_no integer,
+    contract_no text,
     description text,
     guid text,
     location text,
@@ -2042,25 +1955,21 @@ CREATE TABLE tdb_system_classification (
 CREATE TABLE tdb_system_component_classification_suggestion (
     id serial PRIMARY KEY,
     component_classification text,
+    component_name text,
     system_classification text
 );
 
 CREATE TABLE tdb_system_file_map (
     id serial PRIMARY KEY,
-    article_id integer,
-    component_id integer,
     fileid integer,
     folder_id integer,
-    name text,
-    organization_no text,
-    supplier_id integer,
     system_id integer
 );
 
 CREATE TABLE tdb_system_relation (
     id serial PRIMARY KEY,
     related_system integer,
-    system integer
+    relating_system integer
 );
 
 CREATE TABLE tdb_user_view_type (
@@ -2148,14 +2057,8 @@ CREATE TABLE tender_file (
 );
 
 CREATE TABLE tender_file_map (
-    id serial PRIMARY KEY,
-    article_id integer,
-    component_id integer,
     fileid integer,
-    name text,
-    organization_no text,
-    supplier_id integer,
-    system_id integer
+    tender_id integer
 );
 
 CREATE TABLE tender_group_data (
@@ -2234,14 +2137,8 @@ CREATE TABLE tendergroup_file (
 );
 
 CREATE TABLE tendergroup_file_map (
-    id serial PRIMARY KEY,
-    article_id integer,
-    component_id integer,
     fileid integer,
-    name text,
-    organization_no text,
-    supplier_id integer,
-    system_id integer
+    tendergroup_id integer
 );
 
 CREATE TABLE tendergroup_user_map (
@@ -2285,7 +2182,7 @@ CREATE TABLE user_project_map (
 );
 
 CREATE TABLE users (
-    id serial PRIMARY KEY,
+    username text PRIMARY KEY,
     administrator_rights integer,
     condition_rights integer,
     consignation_rights integer,
@@ -2295,13 +2192,11 @@ CREATE TABLE users (
     its_rights integer,
     last_name text,
     modelstore_rights integer,
-    note text,
     password_changed timestamp,
     room_rights integer,
     room_surface_treatment_rights integer,
     tdb_rights integer,
     tender_rights integer,
-    username text,
     UNIQUE (username)
 );
 

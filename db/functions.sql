@@ -467,7 +467,7 @@ END $$;
 -- 'article-only-room' / 'article-only-stdroom' / 'all-only-stdroom' (article p_id)
 CREATE FUNCTION article_occurence(p_mode text, p_id integer)
 RETURNS TABLE (quantity_id integer, room_id integer, article_id integer, quantity numeric, existing_quantity numeric,
-               equipment_list_type_id integer, owner integer, priority integer, comment text, project_id integer,
+               equipment_list_type_id integer, owner text, priority text, comment text, project_id integer,
                room_func_no text, name text, standard boolean, gross numeric, article_name text)
 LANGUAGE sql STABLE AS $$
   SELECT q.quantity_id, q.room_id, q.article_id, q.quantity::numeric, q.existing_quantity, q.equipment_list_type_id, q.owner, q.priority, q.comment,
@@ -488,7 +488,7 @@ $$;
 -- to a project.
 CREATE FUNCTION purchase_occurrence(p_mode text, p_id integer, p_project integer, p_list integer DEFAULT NULL)
 RETURNS TABLE (id integer, quantity_id integer, occurrence_id integer, room_id integer, article_id integer, equipment_list_type_id integer,
-               gross_quantity numeric, net_quantity numeric, existing_quantity numeric, planned_priority integer, owner integer,
+               gross_quantity numeric, net_quantity numeric, existing_quantity numeric, planned_priority text, owner text,
                tender_id integer, tender_quantity numeric, tender_quantity_option numeric,
                agreement_id integer, agreement_quantity numeric, agreement_quantity_option numeric, offered_article_id integer,
                addition_order_quantity numeric, ordered_quantity numeric, order_count bigint, consignation_count bigint,
@@ -538,7 +538,7 @@ CREATE VIEW purchase_occurrence AS
 
 -- equipment of tender p_tender's articles not yet put in a tender
 CREATE FUNCTION get_occurrences_to_purchase(p_tender integer)
-RETURNS TABLE (quantity_id integer, room_id integer, article_id integer, quantity numeric, quantity_option numeric, owner integer)
+RETURNS TABLE (quantity_id integer, room_id integer, article_id integer, quantity numeric, quantity_option numeric, owner text)
 LANGUAGE sql STABLE AS $$
   SELECT q.quantity_id, q.room_id, q.article_id, (COALESCE(q.quantity, 0) - COALESCE(q.existing_quantity, 0))::numeric, 0::numeric, q.owner
   FROM article_room_quantity q JOIN article a USING (article_id) JOIN room r ON r.id = q.room_id
@@ -550,7 +550,7 @@ LANGUAGE sql STABLE AS $$
 $$;
 -- puts an occurrence (p_qid, room p_room, article p_article) into tender p_tender
 CREATE FUNCTION move_to_tender(p_qid integer, p_room integer, p_article integer, p_tender integer, p_quantity numeric,
-                               p_quantity_option numeric, p_owner integer) RETURNS boolean LANGUAGE plpgsql AS $$
+                               p_quantity_option numeric, p_owner text) RETURNS boolean LANGUAGE plpgsql AS $$
 BEGIN
   DELETE FROM tender_occurrence WHERE occurrence_id = p_qid;
   INSERT INTO tender_occurrence (occurrence_id, tender_id, quantity, quantity_option, owner)
@@ -1085,3 +1085,38 @@ CREATE TYPE ifc_value AS ("retValue" numeric);
 CREATE FUNCTION get_ifc_value(p_value numeric, p_data_type integer) RETURNS ifc_value LANGUAGE sql STABLE AS $$
   SELECT ROW(p_value * COALESCE((SELECT factor FROM data_type WHERE id = p_data_type), 1))::ifc_value
 $$;
+
+-- The VO client passes some room ids as strings (AsString(nID)) and history times as strings;
+-- these overloads take text and call the integer/timestamp versions.
+DO $$
+DECLARE f record; args text; callargs text; i integer; n integer; ret text; body text;
+BEGIN
+  FOR f IN SELECT p.oid, p.proname, p.proargtypes::oid[] AS t, p.proretset, pg_get_function_result(p.oid) AS res
+           FROM pg_proc p JOIN pg_namespace s ON s.oid = p.pronamespace
+           WHERE s.nspname = 'public'
+             AND p.proname IN ('create_copied_rfp', 'create_copied_room_surface_treatment', 'create_dependent_equipment',
+                               'create_dependent_rfp', 'create_dependent_room_surface_treatment', 'create_inherited_equipment',
+                               'create_inherited_rfp', 'create_inherited_room_surface_treatment', 'create_unique_equipment',
+                               'create_unique_rfp', 'create_unique_room_surface_treatment', 'delete_room', 'get_rfp_room_log',
+                               'get_room_surface_treatment_room_log', 'get_rfp2', 'get_room_surface_treatment')
+  LOOP
+    n := array_lower(f.t, 1) - 1;  -- oidvector arrays start at 0
+    args := ''; callargs := '';
+    FOR i IN array_lower(f.t, 1) .. array_upper(f.t, 1) LOOP
+      IF i - n > 1 THEN args := args || ', '; callargs := callargs || ', '; END IF;
+      IF f.t[i] IN ('integer'::regtype, 'timestamp'::regtype) THEN
+        args := args || 'text';
+        callargs := callargs || format('$%s::%s', i - n, f.t[i]::regtype);
+      ELSE
+        args := args || format_type(f.t[i], NULL);
+        callargs := callargs || format('$%s', i - n);
+      END IF;
+    END LOOP;
+    IF f.proretset THEN
+      body := format('SELECT * FROM %I(%s)', f.proname, callargs);
+    ELSE
+      body := format('SELECT %I(%s)', f.proname, callargs);
+    END IF;
+    EXECUTE format('CREATE FUNCTION %I(%s) RETURNS %s LANGUAGE sql AS %L', f.proname, args, f.res, body);
+  END LOOP;
+END $$;

@@ -4,7 +4,7 @@ CREATE TABLE addition_order_occurrence (
     occurrence_id integer,
     offered_article_id integer,
     order_id integer,
-    owner integer,
+    owner text,
     quantity numeric,
     room_id integer,
     tender_id integer
@@ -63,7 +63,7 @@ CREATE TABLE agreement_occurrence (
     agreement_id integer,
     occurrence_id integer,
     offered_article_id integer,
-    owner integer,
+    owner text,
     quantity numeric,
     quantity_option numeric,
     room_id integer,
@@ -261,7 +261,7 @@ CREATE TABLE article_individual (
     no integer,
     note text,
     occurrence_id integer,
-    owner integer,
+    owner text,
     serial_no integer,
     tender_id integer
 );
@@ -281,12 +281,13 @@ CREATE TABLE article_responsibility (
 );
 
 CREATE TABLE article_room_owner (
-    id serial PRIMARY KEY
+    id serial PRIMARY KEY,
+    owner text
 );
 
 CREATE TABLE article_room_priority (
     id serial PRIMARY KEY,
-    priority integer
+    priority text
 );
 
 CREATE TABLE article_room_quantity (
@@ -296,8 +297,8 @@ CREATE TABLE article_room_quantity (
     equipment_list_type_id integer,
     existing_quantity integer,
     moved_from_room integer,
-    owner integer,
-    priority integer,
+    owner text,
+    priority text,
     quantity integer,
     room_id integer
 );
@@ -336,8 +337,8 @@ CREATE TABLE article_std_room_quantity (
     article_id integer,
     comment text,
     equipment_list_type_id integer,
-    owner integer,
-    priority integer,
+    owner text,
+    priority text,
     quantity integer,
     quantity_id integer,
     room_id integer
@@ -839,8 +840,8 @@ CREATE TABLE occurrence (
     article_id integer,
     comment text,
     existing_quantity numeric,
-    owner integer,
-    priority integer,
+    owner text,
+    priority text,
     quantity integer,
     quantity_id integer,
     room_id integer
@@ -911,7 +912,7 @@ CREATE TABLE offered_article (
     evaluation text,
     fabricate text,
     oa_status text,
-    owner integer,
+    owner text,
     part_of integer,
     price numeric,
     supplier_id integer,
@@ -997,7 +998,7 @@ CREATE TABLE order_occurrence (
     agreement_id integer,
     occurrence_id integer,
     order_id integer,
-    owner integer,
+    owner text,
     quantity numeric,
     room_id integer,
     tender_id integer
@@ -1490,8 +1491,7 @@ CREATE TABLE room_measurement_type (
 );
 
 CREATE TABLE room_name (
-    id serial PRIMARY KEY,
-    name text
+    name text PRIMARY KEY
 );
 
 CREATE TABLE room_name_description (
@@ -2077,7 +2077,7 @@ CREATE INDEX ON tender_group_data (flag_no, group_no, group_element_no, field_no
 CREATE TABLE tender_occurrence (
     id serial PRIMARY KEY,
     occurrence_id integer,
-    owner integer,
+    owner text,
     quantity numeric,
     quantity_option numeric,
     room_id integer,
@@ -2117,7 +2117,7 @@ CREATE TABLE tender_order_log (
 
 CREATE TABLE tender_priority (
     id serial PRIMARY KEY,
-    priority integer,
+    priority text,
     tender_id integer,
     type integer
 );
@@ -2163,7 +2163,9 @@ CREATE TABLE user_article_responsibility_map (
 CREATE TABLE user_log (
     id serial PRIMARY KEY,
     client text,
-    project_id integer
+    project_id integer,
+    time timestamp DEFAULT now(),
+    username text DEFAULT session_user
 );
 
 CREATE TABLE user_preference (

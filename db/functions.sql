@@ -56,6 +56,21 @@ CREATE FUNCTION get_preference(p_name text) RETURNS text LANGUAGE sql STABLE AS 
                   (SELECT value::text FROM preferences WHERE name = p_name LIMIT 1))
 $$;
 
+-- ---------------------------------------------------------------- views
+-- areas per room level, summed over the level and all levels below it
+CREATE VIEW level_sqm_sum AS
+  WITH RECURSIVE below(top, id) AS (
+    SELECT id, id FROM room_function_structure
+    UNION ALL SELECT b.top, f.id FROM room_function_structure f JOIN below b ON f.parent = b.id)
+  SELECT l.id, l.project_id, l.parent, l.no, l.name, l.gross_area, l.net_area,
+         COALESCE((SELECT sum(r.actual_sqm) FROM room r JOIN below b ON r.level = b.id WHERE b.top = l.id AND r.deleted IS NOT TRUE), 0) AS sum_aqtual,
+         COALESCE((SELECT sum(r.programmed_sqm) FROM room r JOIN below b ON r.level = b.id WHERE b.top = l.id AND r.deleted IS NOT TRUE), 0) AS sum_programmed,
+         COALESCE((SELECT sum(f.designed_gross_area) FROM room_function_structure f JOIN below b ON f.id = b.id WHERE b.top = l.id), 0) AS sum_designed_gross_area,
+         COALESCE((SELECT sum(f.gross_area) FROM room_function_structure f JOIN below b ON f.id = b.id WHERE b.top = l.id), 0) AS sum_gross_area,
+         COALESCE((SELECT sum(f.net_area) FROM room_function_structure f JOIN below b ON f.id = b.id WHERE b.top = l.id), 0) AS sum_net_area,
+         (SELECT count(*) FROM room r JOIN below b ON r.level = b.id WHERE b.top = l.id AND r.deleted IS NOT TRUE)::integer AS no_rooms
+  FROM room_function_structure l;
+
 -- ---------------------------------------------------------------- trees and numbers
 CREATE FUNCTION room_level_depth(p_level integer) RETURNS integer LANGUAGE sql STABLE AS $$
   WITH RECURSIVE up(id, parent, d) AS (

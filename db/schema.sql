@@ -247,9 +247,10 @@ CREATE TABLE article_group_element (
 CREATE TABLE article_image (
     id serial PRIMARY KEY,
     article_id integer,
-    first_name text,
-    last_name text,
+    image bytea,
     note text,
+    position integer,
+    time timestamp DEFAULT now(),
     username text DEFAULT session_user
 );
 
@@ -282,11 +283,13 @@ CREATE TABLE article_responsibility (
 
 CREATE TABLE article_room_owner (
     id serial PRIMARY KEY,
+    name text,
     owner text
 );
 
 CREATE TABLE article_room_priority (
     id serial PRIMARY KEY,
+    description text,
     priority text
 );
 
@@ -414,6 +417,7 @@ CREATE TABLE consignation_equipment_status_option (
 CREATE TABLE consignation_order_status_option (
     id serial PRIMARY KEY,
     position integer,
+    status text,
     type integer
 );
 
@@ -438,6 +442,7 @@ CREATE TABLE consignation_order_status_value (
 CREATE TABLE currency (
     id serial PRIMARY KEY,
     name text,
+    note text,
     rate numeric
 );
 
@@ -466,7 +471,8 @@ CREATE TABLE diagram (
 CREATE TABLE equipment_list_type (
     id serial PRIMARY KEY,
     name text,
-    position integer
+    position integer,
+    responsibility text
 );
 
 CREATE TABLE equipment_list_type_responsibility_map (
@@ -483,6 +489,12 @@ CREATE TABLE evaluation_matrix (
     offered_article integer,
     tender_id integer,
     value numeric
+);
+
+CREATE TABLE evaluation_matrix_criteria (
+    id serial PRIMARY KEY,
+    criteria text,
+    weight numeric
 );
 
 CREATE TABLE excel_export_configuration (
@@ -538,11 +550,60 @@ CREATE TABLE existing_article_image (
     username text DEFAULT session_user
 );
 
+CREATE TABLE export (
+    id serial PRIMARY KEY,
+    description text,
+    flag_no integer,
+    name text,
+    type integer,
+    uri text
+);
+
 CREATE TABLE external_app_configuration (
     id serial PRIMARY KEY,
+    available_to_users boolean NOT NULL DEFAULT false,
     config_type text,
     configtype text,
-    is_default boolean NOT NULL DEFAULT false
+    is_default boolean NOT NULL DEFAULT false,
+    name text
+);
+
+CREATE TABLE external_app_configuration_article_element (
+    id serial PRIMARY KEY,
+    configuration integer,
+    direction integer,
+    external_attribute_id text,
+    external_attribute_label text,
+    field_no integer,
+    flag_no integer,
+    galtenix_attribute_id text,
+    galtenix_attribute_label text,
+    group_element_no integer,
+    group_no integer
+);
+
+CREATE TABLE external_app_configuration_element (
+    id serial PRIMARY KEY,
+    configuration integer,
+    direction integer,
+    external_attribute_id text,
+    external_attribute_label text,
+    galtenix_attribute_id text,
+    galtenix_attribute_label text
+);
+
+CREATE TABLE external_app_configuration_rfp_element (
+    id serial PRIMARY KEY,
+    configuration integer,
+    direction integer,
+    external_attribute_id text,
+    external_attribute_label text,
+    field_no integer,
+    flag_no integer,
+    galtenix_attribute_id text,
+    galtenix_attribute_label text,
+    group_element_no integer,
+    group_no integer
 );
 
 CREATE TABLE function_program_data_function_structure (
@@ -620,6 +681,16 @@ CREATE TABLE function_program_function_structure_element_note (
     position integer
 );
 
+CREATE TABLE function_program_function_structure_image (
+    id serial PRIMARY KEY,
+    image bytea,
+    level_id integer,
+    note text,
+    position integer,
+    time timestamp DEFAULT now(),
+    username text DEFAULT session_user
+);
+
 CREATE TABLE function_program_group (
     flag_no integer,
     group_label text,
@@ -646,13 +717,14 @@ CREATE TABLE function_program_project_element_note (
     project_no integer
 );
 
-CREATE TABLE level_sqm_sum (
-    gross_sqm numeric,
-    id integer,
-    name text,
-    net_sqm numeric,
-    no integer,
-    project_id integer
+CREATE TABLE function_program_project_image (
+    id serial PRIMARY KEY,
+    image bytea,
+    note text,
+    position integer,
+    project_no integer,
+    time timestamp DEFAULT now(),
+    username text DEFAULT session_user
 );
 
 CREATE TABLE lifetimecost_category (
@@ -1395,7 +1467,8 @@ CREATE TABLE room_description (
 CREATE TABLE room_description_field (
     id serial PRIMARY KEY,
     name text,
-    position integer
+    position integer,
+    read_only boolean NOT NULL DEFAULT false
 );
 
 CREATE TABLE room_drawing_name (
@@ -1470,6 +1543,7 @@ CREATE TABLE room_function_structure_tree_helper (
 
 CREATE TABLE room_image (
     id serial PRIMARY KEY,
+    image bytea,
     note text,
     position integer,
     room_id integer,
@@ -1595,7 +1669,8 @@ CREATE TABLE schedule (
 );
 
 CREATE TABLE sqm_name (
-    id serial PRIMARY KEY
+    id serial PRIMARY KEY,
+    name text
 );
 
 CREATE TABLE standard_room (
@@ -1633,6 +1708,7 @@ CREATE TABLE standard_room_file_map (
 
 CREATE TABLE standard_room_image (
     id serial PRIMARY KEY,
+    image bytea,
     note text,
     position integer,
     room_id integer,
@@ -1711,7 +1787,13 @@ CREATE TABLE tdb_component_classification (
     classification text,
     examples text,
     name text,
-    synonyms text
+    synonyms text,
+    view_type text
+);
+
+CREATE TABLE tdb_component_classification_view_type (
+    id serial PRIMARY KEY,
+    type integer
 );
 
 CREATE TABLE tdb_component_file_map (
@@ -1801,6 +1883,11 @@ CREATE TABLE tdb_data_system (
 );
 CREATE INDEX ON tdb_data_system (flag_no, group_no, group_element_no, field_no);
 
+CREATE TABLE tdb_element_status (
+    id serial PRIMARY KEY,
+    status text
+);
+
 CREATE TABLE tdb_field (
     calculate_field text,
     calculate_func oid,
@@ -1834,11 +1921,10 @@ CREATE TABLE tdb_field (
 CREATE INDEX ON tdb_field (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE tdb_file_folder (
-    id serial PRIMARY KEY,
+    folder_id serial PRIMARY KEY,
     component_folder boolean NOT NULL DEFAULT false,
-    folder_id integer,
     name text,
-    parent_folder text,
+    parent_folder integer,
     position integer,
     project_id integer
 );
@@ -1868,6 +1954,35 @@ CREATE TABLE tdb_group_element (
     room_surface_treatment_type text
 );
 
+CREATE TABLE tdb_ifc_import_component_attribute_configuration (
+    id serial PRIMARY KEY,
+    field_no integer,
+    flag_no integer,
+    group_element_no integer,
+    group_no integer,
+    ifc_attribute text,
+    tdb_attribute text,
+    type integer
+);
+
+CREATE TABLE tdb_ifc_import_component_configuration (
+    id serial PRIMARY KEY,
+    ifc_classes text
+);
+
+CREATE TABLE tdb_ifc_import_configuration (
+    id serial PRIMARY KEY,
+    domain text,
+    name text
+);
+
+CREATE TABLE tdb_location (
+    id serial PRIMARY KEY,
+    description text,
+    name text,
+    no integer
+);
+
 CREATE TABLE tdb_maintenance (
     id serial PRIMARY KEY,
     cost numeric,
@@ -1892,6 +2007,11 @@ CREATE TABLE tdb_maintenance_system (
     id serial PRIMARY KEY,
     maintenance_id integer,
     system_id integer
+);
+
+CREATE TABLE tdb_relation_role (
+    id serial PRIMARY KEY,
+    role text
 );
 
 CREATE TABLE tdb_standard_component (
@@ -1949,7 +2069,8 @@ CREATE TABLE tdb_system_classification (
     description text,
     name text,
     parent integer,
-    system_number text
+    system_number text,
+    view_type text
 );
 
 CREATE TABLE tdb_system_component_classification_suggestion (

@@ -224,8 +224,8 @@ CREATE FUNCTION create_unique_rfp(p_room integer) RETURNS boolean LANGUAGE plpgs
 BEGIN
   -- a room that followed a standard room keeps the values it showed as its own
   IF (SELECT rfp_type FROM room WHERE id = p_room) IN (2, 3) THEN
-    INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
-    SELECT p_room, s.flag_no, s.group_no, s.group_element_no, s.field_no, s.numeric_data, s.logical_data, s.text_data
+    INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
+    SELECT p_room, s.flag_no, s.group_no, s.group_element_no, s.field_no, s.numeric_data, s.logical_data, s.text_data, s.html_data
     FROM rfp_data_std_room s JOIN room r ON s.room = r.rfp_standard_room AND r.id = p_room
     WHERE NOT EXISTS (SELECT 1 FROM rfp_data_room d WHERE d.room = p_room AND (d.flag_no, d.group_no, d.group_element_no, d.field_no)
                                                         = (s.flag_no, s.group_no, s.group_element_no, s.field_no));
@@ -245,8 +245,8 @@ END $$;
 CREATE FUNCTION create_copied_rfp(p_room integer, p_std integer) RETURNS boolean LANGUAGE plpgsql AS $$
 BEGIN
   DELETE FROM rfp_data_room WHERE room = p_room;
-  INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
-  SELECT p_room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data
+  INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
+  SELECT p_room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data
   FROM rfp_data_std_room WHERE room = p_std;
   RETURN _set_rfp_type(p_room, 4, p_std);
 END $$;
@@ -256,8 +256,8 @@ DECLARE t integer; s integer;
 BEGIN
   SELECT rfp_type, rfp_standard_room INTO t, s FROM room WHERE id = p_from;
   DELETE FROM rfp_data_room WHERE room = p_room;
-  INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
-  SELECT p_room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data
+  INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
+  SELECT p_room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data
   FROM rfp_data_room WHERE room = p_from;
   RETURN _set_rfp_type(p_room, COALESCE(t, 0), s);
 END $$;
@@ -278,12 +278,12 @@ RETURNS boolean LANGUAGE plpgsql AS $$
 BEGIN
   DELETE FROM rfp_data_room WHERE room = p_to AND flag_no = p_flag AND group_no = p_group AND group_element_no = p_element AND field_no = p_field;
   IF p_kind = 'S' THEN
-    INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
-    SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data FROM rfp_data_std_room
+    INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
+    SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data FROM rfp_data_std_room
     WHERE room = p_from AND flag_no = p_flag AND group_no = p_group AND group_element_no = p_element AND field_no = p_field;
   ELSE
-    INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
-    SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data FROM get_rfp2(p_from)
+    INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
+    SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data FROM get_rfp2(p_from)
     WHERE flag_no = p_flag AND group_no = p_group AND group_element_no = p_element AND field_no = p_field;
   END IF;
   RETURN true;
@@ -291,12 +291,12 @@ END $$;
 -- the requirements a room shows: its own rows, else (types 2 and 3) its standard room's rows
 CREATE FUNCTION get_rfp2(p_room integer)
 RETURNS TABLE (room integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
-               numeric_data numeric, logical_data boolean, text_data text, table_name text)
+               numeric_data numeric, logical_data boolean, text_data text, html_data text, table_name text)
 LANGUAGE sql STABLE AS $$
-  SELECT d.room, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, 'rfp_data_room'
+  SELECT d.room, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data, 'rfp_data_room'
   FROM rfp_data_room d WHERE d.room = p_room
   UNION ALL
-  SELECT p_room, s.flag_no, s.group_no, s.group_element_no, s.field_no, s.numeric_data, s.logical_data, s.text_data, 'rfp_data_std_room'
+  SELECT p_room, s.flag_no, s.group_no, s.group_element_no, s.field_no, s.numeric_data, s.logical_data, s.text_data, s.html_data, 'rfp_data_std_room'
   FROM room r JOIN rfp_data_std_room s ON s.room = r.rfp_standard_room
   WHERE r.id = p_room AND r.rfp_type IN (2, 3)
     AND NOT EXISTS (SELECT 1 FROM rfp_data_room d WHERE d.room = p_room AND d.flag_no = s.flag_no AND d.group_no = s.group_no
@@ -305,10 +305,10 @@ $$;
 -- the values as they were at p_time, from the room's log (newest entry before p_time per field)
 CREATE FUNCTION get_rfp2(p_room integer, p_time timestamp)
 RETURNS TABLE (room integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
-               numeric_data numeric, logical_data boolean, text_data text, table_name text)
+               numeric_data numeric, logical_data boolean, text_data text, html_data text, table_name text)
 LANGUAGE sql STABLE AS $$
   SELECT DISTINCT ON (l.flag_no, l.group_no, l.group_element_no, l.field_no)
-         l.room, l.flag_no, l.group_no, l.group_element_no, l.field_no, l.numeric_data, l.logical_data, l.text_data, 'log_rfp_data_room'
+         l.room, l.flag_no, l.group_no, l.group_element_no, l.field_no, l.numeric_data, l.logical_data, l.text_data, l.html_data, 'log_rfp_data_room'
   FROM log_rfp_data_room l WHERE l.room = p_room AND l.time <= p_time
   ORDER BY l.flag_no, l.group_no, l.group_element_no, l.field_no, l.time DESC
 $$;
@@ -330,8 +330,8 @@ END $$;
 CREATE FUNCTION create_unique_room_surface_treatment(p_room integer) RETURNS boolean LANGUAGE plpgsql AS $$
 BEGIN
   IF (SELECT room_surface_treatment_type FROM room WHERE id = p_room) IN (2, 3) THEN
-    INSERT INTO room_surface_treatment_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
-    SELECT p_room, s.flag_no, s.group_no, s.group_element_no, s.field_no, s.numeric_data, s.logical_data, s.text_data
+    INSERT INTO room_surface_treatment_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
+    SELECT p_room, s.flag_no, s.group_no, s.group_element_no, s.field_no, s.numeric_data, s.logical_data, s.text_data, s.html_data
     FROM room_surface_treatment_data_std_room s JOIN room r ON s.room = r.room_surface_treatment_standard_room AND r.id = p_room
     WHERE NOT EXISTS (SELECT 1 FROM room_surface_treatment_data_room d WHERE d.room = p_room AND (d.flag_no, d.group_no, d.group_element_no, d.field_no)
                                                         = (s.flag_no, s.group_no, s.group_element_no, s.field_no));
@@ -351,8 +351,8 @@ END $$;
 CREATE FUNCTION create_copied_room_surface_treatment(p_room integer, p_std integer) RETURNS boolean LANGUAGE plpgsql AS $$
 BEGIN
   DELETE FROM room_surface_treatment_data_room WHERE room = p_room;
-  INSERT INTO room_surface_treatment_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
-  SELECT p_room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data
+  INSERT INTO room_surface_treatment_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
+  SELECT p_room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data
   FROM room_surface_treatment_data_std_room WHERE room = p_std;
   RETURN _set_rst_type(p_room, 4, p_std);
 END $$;
@@ -367,19 +367,19 @@ DECLARE t integer; s integer;
 BEGIN
   SELECT room_surface_treatment_type, room_surface_treatment_standard_room INTO t, s FROM room WHERE id = p_from;
   DELETE FROM room_surface_treatment_data_room WHERE room = p_to;
-  INSERT INTO room_surface_treatment_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
-  SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data
+  INSERT INTO room_surface_treatment_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
+  SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data
   FROM room_surface_treatment_data_room WHERE room = p_from;
   RETURN _set_rst_type(p_to, COALESCE(t, 0), s);
 END $$;
 CREATE FUNCTION get_room_surface_treatment(p_room integer)
 RETURNS TABLE (room integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
-               numeric_data numeric, logical_data boolean, text_data text, table_name text)
+               numeric_data numeric, logical_data boolean, text_data text, html_data text, table_name text)
 LANGUAGE sql STABLE AS $$
-  SELECT d.room, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, 'room_surface_treatment_data_room'
+  SELECT d.room, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data, 'room_surface_treatment_data_room'
   FROM room_surface_treatment_data_room d WHERE d.room = p_room
   UNION ALL
-  SELECT p_room, s.flag_no, s.group_no, s.group_element_no, s.field_no, s.numeric_data, s.logical_data, s.text_data, 'room_surface_treatment_data_std_room'
+  SELECT p_room, s.flag_no, s.group_no, s.group_element_no, s.field_no, s.numeric_data, s.logical_data, s.text_data, s.html_data, 'room_surface_treatment_data_std_room'
   FROM room r JOIN room_surface_treatment_data_std_room s ON s.room = r.room_surface_treatment_standard_room
   WHERE r.id = p_room AND r.room_surface_treatment_type IN (2, 3)
     AND NOT EXISTS (SELECT 1 FROM room_surface_treatment_data_room d WHERE d.room = p_room AND d.flag_no = s.flag_no AND d.group_no = s.group_no
@@ -387,10 +387,10 @@ LANGUAGE sql STABLE AS $$
 $$;
 CREATE FUNCTION get_room_surface_treatment(p_room integer, p_time timestamp)
 RETURNS TABLE (room integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
-               numeric_data numeric, logical_data boolean, text_data text, table_name text)
+               numeric_data numeric, logical_data boolean, text_data text, html_data text, table_name text)
 LANGUAGE sql STABLE AS $$
   SELECT DISTINCT ON (l.flag_no, l.group_no, l.group_element_no, l.field_no)
-         l.room, l.flag_no, l.group_no, l.group_element_no, l.field_no, l.numeric_data, l.logical_data, l.text_data, 'log_room_surface_treatment_data_room'
+         l.room, l.flag_no, l.group_no, l.group_element_no, l.field_no, l.numeric_data, l.logical_data, l.text_data, l.html_data, 'log_room_surface_treatment_data_room'
   FROM log_room_surface_treatment_data_room l WHERE l.room = p_room AND l.time <= p_time
   ORDER BY l.flag_no, l.group_no, l.group_element_no, l.field_no, l.time DESC
 $$;
@@ -508,7 +508,10 @@ RETURNS TABLE (id integer, quantity_id integer, occurrence_id integer, room_id i
                agreement_id integer, agreement_quantity numeric, agreement_quantity_option numeric, offered_article_id integer,
                addition_order_quantity numeric, ordered_quantity numeric, order_count bigint, consignation_count bigint,
                individual_count bigint, received_quantity numeric, planned_net_price numeric, planned_quantity_net numeric,
-               planned_room integer, was_planned_room integer, agreement_room integer, ordered_room integer, addition_order_room integer)
+               planned_room integer, was_planned_room integer, agreement_room integer, ordered_room integer, addition_order_room integer,
+               table_name text, sub_article_parent_id integer, original_article_id integer, parent_occurrence_id integer,
+               in_procurement boolean, has_existing boolean, planned_comment text, planned_no_subarticle integer,
+               real_existing_quantity numeric, planned_quantity_gross numeric, was_planned_quantity numeric)
 LANGUAGE sql STABLE AS $$
   SELECT q.quantity_id, q.quantity_id, q.quantity_id, q.room_id, q.article_id, q.equipment_list_type_id,
          q.quantity::numeric, (COALESCE(q.quantity, 0) - COALESCE(q.existing_quantity, 0))::numeric, q.existing_quantity,
@@ -525,7 +528,12 @@ LANGUAGE sql STABLE AS $$
          (COALESCE(q.quantity, 0) - COALESCE(q.existing_quantity, 0))::numeric,
          q.room_id, q.moved_from_room, ag.room_id,
          (SELECT max(x.room_id) FROM order_occurrence x WHERE x.occurrence_id = q.quantity_id),
-         (SELECT max(x.room_id) FROM addition_order_occurrence x WHERE x.occurrence_id = q.quantity_id)
+         (SELECT max(x.room_id) FROM addition_order_occurrence x WHERE x.occurrence_id = q.quantity_id),
+         'article_room_quantity'::text, q.sub_article_parent_id, q.original_article_id, q.parent_occurrence_id,
+         t.tender_id IS NOT NULL, COALESCE(q.existing_quantity, 0) > 0, q.comment,
+         (SELECT count(*) FROM article_sub_article s WHERE s.parent_id = q.article_id)::integer,
+         q.existing_quantity, q.quantity::numeric,
+         CASE WHEN q.moved_from_room IS NOT NULL THEN q.quantity::numeric END
   FROM article_room_quantity q
   JOIN room r ON r.id = q.room_id
   JOIN room_function_structure f ON f.id = r.level
@@ -683,8 +691,8 @@ END $$;
 CREATE FUNCTION copy_article_spec(p_from integer, p_to integer) RETURNS boolean LANGUAGE plpgsql AS $$
 BEGIN
   DELETE FROM article_data WHERE article_id = p_to;
-  INSERT INTO article_data (article_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
-  SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data FROM article_data WHERE article_id = p_from;
+  INSERT INTO article_data (article_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
+  SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data FROM article_data WHERE article_id = p_from;
   RETURN true;
 END $$;
 CREATE FUNCTION copy_subarticle(p_from integer, p_to integer) RETURNS boolean LANGUAGE plpgsql AS $$
@@ -717,11 +725,11 @@ BEGIN
 END $$;
 CREATE FUNCTION get_existing_article_data(p_id integer)
 RETURNS TABLE (existing_article_id integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
-               numeric_data numeric, logical_data boolean, text_data text) LANGUAGE sql STABLE AS $$
-  SELECT existing_article_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data
+               numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
+  SELECT existing_article_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data
   FROM existing_article_data WHERE existing_article_id = p_id
   UNION ALL
-  SELECT p_id, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data
+  SELECT p_id, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data
   FROM article_existing_equipment e JOIN article_data d ON d.article_id = e.article_id
   WHERE e.id = p_id AND NOT EXISTS (SELECT 1 FROM existing_article_data x WHERE x.existing_article_id = p_id
         AND (x.flag_no, x.group_no, x.group_element_no, x.field_no) = (d.flag_no, d.group_no, d.group_element_no, d.field_no))
@@ -729,11 +737,11 @@ $$;
 -- the offered article's own data over the article's data
 CREATE FUNCTION get_offered_article_data2(p_oa integer)
 RETURNS TABLE (offered_article_id integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
-               numeric_data numeric, logical_data boolean, text_data text) LANGUAGE sql STABLE AS $$
-  SELECT d.offered_article_id, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data
+               numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
+  SELECT d.offered_article_id, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data
   FROM offered_article_data d WHERE d.offered_article_id = p_oa
   UNION ALL
-  SELECT p_oa, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data
+  SELECT p_oa, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data
   FROM offered_article oa JOIN article_data d ON d.article_id = oa.article_id
   WHERE oa.offered_article_id = p_oa AND NOT EXISTS (SELECT 1 FROM offered_article_data x WHERE x.offered_article_id = p_oa
         AND (x.flag_no, x.group_no, x.group_element_no, x.field_no) = (d.flag_no, d.group_no, d.group_element_no, d.field_no))
@@ -741,15 +749,15 @@ $$;
 -- only the fields the supplier fills in
 CREATE FUNCTION get_offered_article_data(p_oa integer)
 RETURNS TABLE (offered_article_id integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
-               numeric_data numeric, logical_data boolean, text_data text) LANGUAGE sql STABLE AS $$
+               numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
   SELECT * FROM get_offered_article_data2(p_oa) g
   WHERE EXISTS (SELECT 1 FROM offered_article_limited l WHERE l.flag_no = g.flag_no AND l.group_no = g.group_no
                 AND l.group_element_no = g.group_element_no AND l.field_no = g.field_no)
 $$;
 CREATE FUNCTION get_tender_article_data(p_article integer, p_tender integer)
 RETURNS TABLE (article_id integer, tender_id integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
-               numeric_data numeric, logical_data boolean, text_data text) LANGUAGE sql STABLE AS $$
-  SELECT p_article, p_tender, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data
+               numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
+  SELECT p_article, p_tender, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data
   FROM article_data d WHERE d.article_id = p_article
 $$;
 
@@ -771,10 +779,10 @@ BEGIN
   r.id := nextval('room_id_seq'); r.level := COALESCE(p_level, r.level); r.created := now(); r.created_by := session_user; r.deleted := false;
   INSERT INTO room SELECT r.*;
   n := r.id;
-  INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
-  SELECT n, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data FROM rfp_data_room WHERE room = p_room;
-  INSERT INTO room_surface_treatment_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
-  SELECT n, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data FROM room_surface_treatment_data_room WHERE room = p_room;
+  INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
+  SELECT n, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data FROM rfp_data_room WHERE room = p_room;
+  INSERT INTO room_surface_treatment_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
+  SELECT n, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data FROM room_surface_treatment_data_room WHERE room = p_room;
   FOR l IN SELECT equipment_list_type_id FROM room_equipment_type WHERE room_id = p_room LOOP
     PERFORM copy_equipment(p_room, n, l.equipment_list_type_id);
   END LOOP;
@@ -788,10 +796,10 @@ BEGIN
   INSERT INTO standard_room (name, description, room_func_no, room_note, programmed_sqm, template_type, equipment_list_type_id, project_id)
   SELECT name || ' (copy)', description, room_func_no, room_note, programmed_sqm, template_type, equipment_list_type_id, project_id
   FROM standard_room WHERE id = p_std RETURNING id INTO n;
-  INSERT INTO rfp_data_std_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
-  SELECT n, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data FROM rfp_data_std_room WHERE room = p_std;
-  INSERT INTO room_surface_treatment_data_std_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
-  SELECT n, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data FROM room_surface_treatment_data_std_room WHERE room = p_std;
+  INSERT INTO rfp_data_std_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
+  SELECT n, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data FROM rfp_data_std_room WHERE room = p_std;
+  INSERT INTO room_surface_treatment_data_std_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
+  SELECT n, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data FROM room_surface_treatment_data_std_room WHERE room = p_std;
   INSERT INTO article_std_room_quantity (room_id, article_id, quantity, comment, owner, priority, equipment_list_type_id)
   SELECT n, article_id, quantity, comment, owner, priority, equipment_list_type_id FROM article_std_room_quantity WHERE room_id = p_std;
   RETURN n;
@@ -904,7 +912,7 @@ BEGIN
   RETURN true;
 END $$;
 -- fills one row of a flat table from the data rows given by p_query (columns flag_no, group_no,
--- group_element_no, field_no, numeric_data, logical_data, text_data)
+-- group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
 CREATE FUNCTION _fill_flat(p_table text, p_prefix text, p_id integer, p_query text, p_extra_cols text DEFAULT '', p_extra_vals text DEFAULT '')
 RETURNS boolean LANGUAGE plpgsql AS $$
 DECLARE d record; cols text := 'id' || p_extra_cols; vals text := quote_nullable(p_id) || p_extra_vals;
@@ -984,11 +992,11 @@ END $$;
 -- a component's data: its own rows, else (not unique) its standard component's rows
 CREATE FUNCTION tdb_component_data(p_component integer)
 RETURNS TABLE (component_id integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
-               numeric_data numeric, logical_data boolean, text_data text) LANGUAGE sql STABLE AS $$
-  SELECT d.component_id, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data
+               numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
+  SELECT d.component_id, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data
   FROM tdb_data_component d WHERE d.component_id = p_component
   UNION ALL
-  SELECT p_component, s.flag_no, s.group_no, s.group_element_no, s.field_no, s.numeric_data, s.logical_data, s.text_data
+  SELECT p_component, s.flag_no, s.group_no, s.group_element_no, s.field_no, s.numeric_data, s.logical_data, s.text_data, s.html_data
   FROM tdb_component c JOIN tdb_data_standard_component s ON s.standard_component_id = c.standard_component_id
   WHERE c.id = p_component AND c.is_unique IS NOT TRUE
     AND NOT EXISTS (SELECT 1 FROM tdb_data_component d WHERE d.component_id = p_component AND (d.flag_no, d.group_no, d.group_element_no, d.field_no)
@@ -1005,8 +1013,8 @@ END $$;
 CREATE FUNCTION tdb_make_unique(p_component integer, p_keep_data boolean) RETURNS boolean LANGUAGE plpgsql AS $$
 BEGIN
   IF p_keep_data THEN
-    INSERT INTO tdb_data_component (component_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
-    SELECT p_component, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data
+    INSERT INTO tdb_data_component (component_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
+    SELECT p_component, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data
     FROM tdb_component_data(p_component) WHERE component_id = p_component
       AND NOT EXISTS (SELECT 1 FROM tdb_data_component d WHERE d.component_id = p_component AND (d.flag_no, d.group_no, d.group_element_no, d.field_no)
                       = (tdb_component_data.flag_no, tdb_component_data.group_no, tdb_component_data.group_element_no, tdb_component_data.field_no));
@@ -1019,32 +1027,32 @@ END $$;
 CREATE FUNCTION tdb_copy_component_spesification(p_from integer, p_to integer) RETURNS boolean LANGUAGE plpgsql AS $$
 BEGIN
   DELETE FROM tdb_data_component WHERE component_id = p_to;
-  INSERT INTO tdb_data_component (component_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
-  SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data FROM tdb_component_data(p_from);
+  INSERT INTO tdb_data_component (component_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
+  SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data FROM tdb_component_data(p_from);
   RETURN true;
 END $$;
 CREATE FUNCTION tdb_copy_component_spesification_field(p_from integer, p_to integer, p_flag integer, p_group integer, p_element integer, p_field integer)
 RETURNS boolean LANGUAGE plpgsql AS $$
 BEGIN
   DELETE FROM tdb_data_component WHERE component_id = p_to AND flag_no = p_flag AND group_no = p_group AND group_element_no = p_element AND field_no = p_field;
-  INSERT INTO tdb_data_component (component_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
-  SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data FROM tdb_component_data(p_from)
+  INSERT INTO tdb_data_component (component_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
+  SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data FROM tdb_component_data(p_from)
   WHERE flag_no = p_flag AND group_no = p_group AND group_element_no = p_element AND field_no = p_field;
   RETURN true;
 END $$;
 CREATE FUNCTION tdb_copy_standard_component_spesification(p_from integer, p_to integer) RETURNS boolean LANGUAGE plpgsql AS $$
 BEGIN
   DELETE FROM tdb_data_standard_component WHERE standard_component_id = p_to;
-  INSERT INTO tdb_data_standard_component (standard_component_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
-  SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data
+  INSERT INTO tdb_data_standard_component (standard_component_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
+  SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data
   FROM tdb_data_standard_component WHERE standard_component_id = p_from;
   RETURN true;
 END $$;
 CREATE FUNCTION tdb_copy_system_spesification(p_from integer, p_to integer) RETURNS boolean LANGUAGE plpgsql AS $$
 BEGIN
   DELETE FROM tdb_data_system WHERE system_id = p_to;
-  INSERT INTO tdb_data_system (system_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data)
-  SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data FROM tdb_data_system WHERE system_id = p_from;
+  INSERT INTO tdb_data_system (system_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
+  SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data FROM tdb_data_system WHERE system_id = p_from;
   RETURN true;
 END $$;
 -- copies component p_from's fields (number, names, data, maintenance) onto the new component p_to

@@ -39,6 +39,7 @@ CREATE TABLE agreement_data (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     logical_data boolean NOT NULL DEFAULT false,
     numeric_data numeric,
     tender_id integer,
@@ -48,7 +49,12 @@ CREATE INDEX ON agreement_data (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE agreement_file (
     fileid serial PRIMARY KEY,
+    compressed_size bigint,
+    description text,
     document_name text,
+    document_type text,
+    revision text,
+    size bigint,
     uploaded timestamp,
     uploaded_by text
 );
@@ -112,6 +118,7 @@ CREATE TABLE article_data (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     logical_data boolean NOT NULL DEFAULT false,
     numeric_data numeric,
     text_data text
@@ -194,7 +201,12 @@ CREATE INDEX ON article_field (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE article_file (
     fileid serial PRIMARY KEY,
+    compressed_size bigint,
+    description text,
     document_name text,
+    document_type text,
+    revision text,
+    size bigint,
     uploaded timestamp,
     uploaded_by text
 );
@@ -300,10 +312,13 @@ CREATE TABLE article_room_quantity (
     equipment_list_type_id integer,
     existing_quantity integer,
     moved_from_room integer,
+    original_article_id integer,
     owner text,
+    parent_occurrence_id integer,
     priority text,
     quantity integer,
-    room_id integer
+    room_id integer,
+    sub_article_parent_id integer
 );
 
 CREATE TABLE article_room_quantity_data (
@@ -314,6 +329,7 @@ CREATE TABLE article_room_quantity_data (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     logical_data boolean NOT NULL DEFAULT false,
     numeric_data numeric,
     quantity_id integer,
@@ -521,6 +537,7 @@ CREATE TABLE existing_article_data (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     lang_yes text,
     logical_data boolean NOT NULL DEFAULT false,
     numeric_data numeric,
@@ -530,7 +547,12 @@ CREATE INDEX ON existing_article_data (flag_no, group_no, group_element_no, fiel
 
 CREATE TABLE existing_article_file (
     fileid serial PRIMARY KEY,
+    compressed_size bigint,
+    description text,
     document_name text,
+    document_type text,
+    revision text,
+    size bigint,
     uploaded timestamp,
     uploaded_by text
 );
@@ -612,6 +634,7 @@ CREATE TABLE function_program_data_function_structure (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     level_id integer,
     logical_data boolean NOT NULL DEFAULT false,
     numeric_data numeric,
@@ -625,6 +648,7 @@ CREATE TABLE function_program_data_project (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     logical_data boolean NOT NULL DEFAULT false,
     numeric_data numeric,
     project_no integer,
@@ -781,6 +805,7 @@ CREATE TABLE log_occurrence_data (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     logical_data boolean NOT NULL DEFAULT false,
     new_value text,
     note text,
@@ -802,6 +827,7 @@ CREATE TABLE log_rfp_data_room (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     logical_data boolean NOT NULL DEFAULT false,
     new_value text,
     note text,
@@ -822,6 +848,7 @@ CREATE TABLE log_rfp_data_std_room (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     logical_data boolean NOT NULL DEFAULT false,
     new_value text,
     note text,
@@ -855,6 +882,7 @@ CREATE TABLE log_room_surface_treatment_data_room (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     logical_data boolean NOT NULL DEFAULT false,
     new_value text,
     note text,
@@ -875,6 +903,7 @@ CREATE TABLE log_room_surface_treatment_data_std_room (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     logical_data boolean NOT NULL DEFAULT false,
     new_value text,
     note text,
@@ -950,6 +979,7 @@ CREATE TABLE offer_data (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     logical_data boolean NOT NULL DEFAULT false,
     numeric_data numeric,
     supplier_id integer,
@@ -960,7 +990,12 @@ CREATE INDEX ON offer_data (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE offer_file (
     fileid serial PRIMARY KEY,
+    compressed_size bigint,
+    description text,
     document_name text,
+    document_type text,
+    revision text,
+    size bigint,
     uploaded timestamp,
     uploaded_by text
 );
@@ -997,6 +1032,7 @@ CREATE TABLE offered_article_data (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     logical_data boolean NOT NULL DEFAULT false,
     numeric_data numeric,
     offered_article_id integer,
@@ -1006,7 +1042,12 @@ CREATE INDEX ON offered_article_data (flag_no, group_no, group_element_no, field
 
 CREATE TABLE offered_article_file (
     fileid serial PRIMARY KEY,
+    compressed_size bigint,
+    description text,
     document_name text,
+    document_type text,
+    revision text,
+    size bigint,
     uploaded timestamp,
     uploaded_by text
 );
@@ -1025,6 +1066,7 @@ CREATE TABLE offered_article_limited (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     logical_data boolean NOT NULL DEFAULT false,
     numeric_data numeric,
     offered_article_id integer,
@@ -1045,6 +1087,7 @@ CREATE TABLE order_data (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     logical_data boolean NOT NULL DEFAULT false,
     numeric_data numeric,
     order_id integer,
@@ -1055,7 +1098,12 @@ CREATE INDEX ON order_data (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE order_file (
     fileid serial PRIMARY KEY,
+    compressed_size bigint,
+    description text,
     document_name text,
+    document_type text,
+    revision text,
+    size bigint,
     uploaded timestamp,
     uploaded_by text
 );
@@ -1102,7 +1150,12 @@ CREATE TABLE project (
 
 CREATE TABLE project_file (
     fileid serial PRIMARY KEY,
+    compressed_size bigint,
+    description text,
     document_name text,
+    document_type text,
+    revision text,
+    size bigint,
     uploaded timestamp,
     uploaded_by text
 );
@@ -1279,6 +1332,7 @@ CREATE TABLE requirement_definition (
     stroke_dash_style text,
     stroke_thickness numeric,
     type integer,
+    user_defined boolean NOT NULL DEFAULT false,
     weight integer
 );
 
@@ -1316,6 +1370,7 @@ CREATE TABLE rfp_data_room (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     logical_data boolean NOT NULL DEFAULT false,
     numeric_data numeric,
     rfp_zone_view text,
@@ -1330,6 +1385,7 @@ CREATE TABLE rfp_data_std_room (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     logical_data boolean NOT NULL DEFAULT false,
     numeric_data numeric,
     rfp_zone_view text,
@@ -1344,6 +1400,7 @@ CREATE TABLE rfp_data_zone (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     logical_data boolean NOT NULL DEFAULT false,
     numeric_data numeric,
     text_data text,
@@ -1490,7 +1547,12 @@ CREATE TABLE room_equipment_type (
 
 CREATE TABLE room_file (
     fileid serial PRIMARY KEY,
+    compressed_size bigint,
+    description text,
     document_name text,
+    document_type text,
+    revision text,
+    size bigint,
     uploaded timestamp,
     uploaded_by text
 );
@@ -1511,13 +1573,20 @@ CREATE TABLE room_function_structure (
     net_area numeric,
     no integer,
     parent integer,
+    programmed_gross_area numeric,
+    programmed_net_area numeric,
     project_id integer,
     temp text
 );
 
 CREATE TABLE room_function_structure_file (
     fileid serial PRIMARY KEY,
+    compressed_size bigint,
+    description text,
     document_name text,
+    document_type text,
+    revision text,
+    size bigint,
     uploaded timestamp,
     uploaded_by text
 );
@@ -1587,6 +1656,7 @@ CREATE TABLE room_surface_treatment_data_room (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     logical_data boolean NOT NULL DEFAULT false,
     numeric_data numeric,
     room integer,
@@ -1600,6 +1670,7 @@ CREATE TABLE room_surface_treatment_data_std_room (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     logical_data boolean NOT NULL DEFAULT false,
     numeric_data numeric,
     room integer,
@@ -1696,7 +1767,12 @@ CREATE TABLE standard_room_description_field (
 
 CREATE TABLE standard_room_file (
     fileid serial PRIMARY KEY,
+    compressed_size bigint,
+    description text,
     document_name text,
+    document_type text,
+    revision text,
+    size bigint,
     uploaded timestamp,
     uploaded_by text
 );
@@ -1851,6 +1927,7 @@ CREATE TABLE tdb_data_component (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     logical_data boolean NOT NULL DEFAULT false,
     numeric_data numeric,
     text_data text
@@ -1863,6 +1940,7 @@ CREATE TABLE tdb_data_standard_component (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     logical_data boolean NOT NULL DEFAULT false,
     numeric_data numeric,
     standard_component_id integer,
@@ -1876,6 +1954,7 @@ CREATE TABLE tdb_data_system (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     logical_data boolean NOT NULL DEFAULT false,
     numeric_data numeric,
     system_id integer,
@@ -2163,6 +2242,7 @@ CREATE TABLE tender_data (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     logical_data boolean NOT NULL DEFAULT false,
     numeric_data numeric,
     tender_id integer,
@@ -2172,7 +2252,12 @@ CREATE INDEX ON tender_data (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE tender_file (
     fileid serial PRIMARY KEY,
+    compressed_size bigint,
+    description text,
     document_name text,
+    document_type text,
+    revision text,
+    size bigint,
     uploaded timestamp,
     uploaded_by text
 );
@@ -2188,6 +2273,7 @@ CREATE TABLE tender_group_data (
     flag_no integer,
     group_element_no integer,
     group_no integer,
+    html_data text,
     logical_data boolean NOT NULL DEFAULT false,
     numeric_data numeric,
     tender_group_id integer,
@@ -2252,7 +2338,12 @@ CREATE TABLE tender_sendt_to (
 
 CREATE TABLE tendergroup_file (
     fileid serial PRIMARY KEY,
+    compressed_size bigint,
+    description text,
     document_name text,
+    document_type text,
+    revision text,
+    size bigint,
     uploaded timestamp,
     uploaded_by text
 );

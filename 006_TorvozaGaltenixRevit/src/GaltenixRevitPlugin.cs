@@ -3,7 +3,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.DB.Events;
-using Autodesk.Revit.DB.IFC;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Events;
@@ -33,8 +32,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Autodesk.Revit.ApplicationServices;
-using Autodesk.Revit.DB.Electrical;
-using Autodesk.Revit.ExtensibleStorage;
 using Torvoza.Galtenix.Revit.ExternalCommands;
 using Autodesk.Revit.DB.Structure;
 

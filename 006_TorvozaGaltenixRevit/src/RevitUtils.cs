@@ -5,7 +5,6 @@ using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ViewModel;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
-using Autodesk.Revit.DB.ExternalService;
 using Autodesk.Revit.Exceptions;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
@@ -17,6 +16,7 @@ using System.Linq;
 
 namespace Torvoza.Galtenix.Revit
 {
+	using View = Autodesk.Revit.DB.View;
 	public static partial class RevitUtils
 	{
 		public static Phase GetCurrentPhase(Document doc)

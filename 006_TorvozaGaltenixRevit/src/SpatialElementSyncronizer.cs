@@ -20,6 +20,7 @@ using System.Windows;
 
 namespace Torvoza.Galtenix.Revit
 {
+    using View = Autodesk.Revit.DB.View;
     internal class SpatialElementSyncronizer
     {
         private class ViewImageExport

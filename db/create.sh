@@ -4,7 +4,8 @@
 # made again. Run as root (psql runs as the postgres OS user) or as a user that may run psql as
 # a superuser. Honours PGPORT.
 set -euo pipefail
-cd "$(dirname "$0")"
+here="$(cd "$(dirname "$0")" && pwd)"
+cd /   # psql runs as postgres, which may not enter the checkout; files go in on stdin
 export PGPORT="${PGPORT:-5432}"
 if [ "$(id -u)" = 0 ]; then
   PSQL=(runuser -u postgres -- psql -X -q -v ON_ERROR_STOP=1 -p "$PGPORT")
@@ -26,6 +27,6 @@ DROP DATABASE IF EXISTS galtenix;
 CREATE DATABASE galtenix OWNER galtenix_admin;
 SQL
 for f in schema.sql functions.sql seed.sql; do
-  "${PSQL[@]}" -d galtenix -c "SET ROLE galtenix_admin" -f "$f" >/dev/null
+  "${PSQL[@]}" -d galtenix -c "SET ROLE galtenix_admin" -f - >/dev/null < "$here/$f"
 done
 echo "database galtenix created on localhost:$PGPORT"

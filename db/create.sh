@@ -15,6 +15,10 @@ fi
 SET client_min_messages = warning;
 DO $$
 BEGIN
+  -- the group every program user is in; it gets all rights on the database objects
+  IF NOT EXISTS (SELECT 1 FROM pg_roles WHERE rolname = 'galtenix_users') THEN
+    CREATE ROLE galtenix_users NOLOGIN;
+  END IF;
   IF NOT EXISTS (SELECT 1 FROM pg_roles WHERE rolname = 'galtenix_admin') THEN
     CREATE ROLE galtenix_admin LOGIN CREATEROLE CREATEDB PASSWORD 'galtenix';
   ELSE
@@ -28,4 +32,11 @@ SQL
 for f in schema.sql functions.sql seed.sql; do
   "${PSQL[@]}" -d galtenix -c "SET ROLE galtenix_admin" -f "$f" >/dev/null
 done
+"${PSQL[@]}" -d galtenix <<'SQL'
+SET client_min_messages = warning;
+GRANT galtenix_users TO galtenix_admin;
+GRANT ALL ON ALL TABLES IN SCHEMA public TO galtenix_users;
+GRANT ALL ON ALL SEQUENCES IN SCHEMA public TO galtenix_users;
+GRANT EXECUTE ON ALL FUNCTIONS IN SCHEMA public TO galtenix_users;
+SQL
 echo "database galtenix created on localhost:$PGPORT"

@@ -893,72 +893,92 @@ RETURNS TABLE (rule_id integer, article_id integer, required numeric, present nu
 $$;
 
 -- Flat temporary tables for the Excel export ------------------------------------------------------
--- creates temp table p_table with a key column id and one column per field of p_field_table,
--- named p_prefix||flag_no||group_no||group_element_no||field_no (as DynExcelSearchAttribute
--- names them); p_keys 1 adds table_name, 2 adds quantity_id (occurrence rows)
-CREATE FUNCTION create_flat_temp_table(p_table text, p_field_table text, p_prefix text, p_keys integer DEFAULT 0, p_extra text DEFAULT NULL)
+-- creates temp table p_table with key column id and one column per field of p_field_table
+-- (joined as "field" with p_join, e.g. to keep only instance fields), named
+-- p_prefix||flag_no||group_no||group_element_no||field_no as DynExcelSearchAttribute names them.
+-- p_keys: 1 adds from_table_name (rows of several data tables), 2 adds id2 (offered article),
+-- 3 adds id2 and id3 (room, article, occurrence).
+CREATE FUNCTION create_flat_temp_table(p_table text, p_field_table text, p_prefix text, p_keys integer DEFAULT 0, p_join text DEFAULT '')
 RETURNS boolean LANGUAGE plpgsql AS $$
 DECLARE cols text;
 BEGIN
-  EXECUTE format('SELECT string_agg(quote_ident(%L || flag_no || group_no || group_element_no || field_no) || '' '' ||
-                   CASE type WHEN ''N'' THEN ''numeric'' WHEN ''L'' THEN ''boolean'' ELSE ''text'' END, '', '' ORDER BY flag_no, group_no, group_element_no, field_no)
-                  FROM %I WHERE is_gui IS NOT TRUE', p_prefix, p_field_table) INTO cols;
-  EXECUTE format('DROP TABLE IF EXISTS %I', p_table);
-  EXECUTE format('CREATE TEMP TABLE %I (id integer%s%s%s%s)', p_table,
-                 CASE WHEN p_keys = 1 THEN ', table_name text' ELSE '' END,
-                 CASE WHEN p_keys = 2 THEN ', article_id integer, quantity_id integer' ELSE '' END,
-                 CASE WHEN p_extra IS NOT NULL THEN ', ' || p_extra ELSE '' END,
+  EXECUTE format('SELECT string_agg(quote_ident(%L || field.flag_no || field.group_no || field.group_element_no || field.field_no) || '' '' ||
+                   CASE field.type WHEN ''N'' THEN ''numeric'' WHEN ''L'' THEN ''boolean'' ELSE ''text'' END, '', ''
+                   ORDER BY field.flag_no, field.group_no, field.group_element_no, field.field_no)
+                  FROM %I field %s WHERE field.is_gui IS NOT TRUE', p_prefix, p_field_table, COALESCE(p_join, '')) INTO cols;
+  IF to_regclass(quote_ident(p_table)) IS NOT NULL THEN EXECUTE format('DROP TABLE %I', p_table); END IF;
+  EXECUTE format('CREATE TEMP TABLE %I (id text%s%s%s)', p_table,
+                 CASE WHEN p_keys = 1 THEN ', from_table_name text' ELSE '' END,
+                 CASE WHEN p_keys IN (2, 3) THEN ', id2 integer' ELSE '' END || CASE WHEN p_keys = 3 THEN ', id3 integer' ELSE '' END,
                  COALESCE(', ' || cols, ''));
   RETURN true;
 END $$;
--- fills one row of a flat table from the data rows given by p_query (columns flag_no, group_no,
--- group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
-CREATE FUNCTION _fill_flat(p_table text, p_prefix text, p_id integer, p_query text, p_extra_cols text DEFAULT '', p_extra_vals text DEFAULT '')
-RETURNS boolean LANGUAGE plpgsql AS $$
-DECLARE d record; cols text := 'id' || p_extra_cols; vals text := quote_nullable(p_id) || p_extra_vals;
+-- adds one row to a flat table from the data rows p_query gives (flag_no, group_no,
+-- group_element_no, field_no, numeric_data, logical_data, text_data, html_data); fields without a
+-- column in the table are left out
+CREATE FUNCTION _fill_flat(p_table text, p_prefix text, p_keys text[], p_values text[], p_query text) RETURNS boolean LANGUAGE plpgsql AS $$
+DECLARE d record; c text; cols text; vals text;
 BEGIN
+  SELECT string_agg(quote_ident(k), ', '), string_agg(quote_nullable(v), ', ') INTO cols, vals
+  FROM unnest(p_keys, p_values) AS u(k, v);
   FOR d IN EXECUTE p_query LOOP
-    cols := cols || ', ' || quote_ident(p_prefix || d.flag_no || d.group_no || d.group_element_no || d.field_no);
-    vals := vals || ', ' || quote_nullable(COALESCE(d.numeric_data::text, d.logical_data::text, d.text_data));
+    c := p_prefix || d.flag_no || d.group_no || d.group_element_no || d.field_no;
+    IF EXISTS (SELECT 1 FROM pg_attribute WHERE attrelid = p_table::regclass AND attname = c AND NOT attisdropped) THEN
+      cols := cols || ', ' || quote_ident(c);
+      vals := vals || ', ' || quote_nullable(COALESCE(d.numeric_data::text, d.logical_data::text, d.html_data, d.text_data));
+    END IF;
   END LOOP;
   EXECUTE format('INSERT INTO %I (%s) VALUES (%s)', p_table, cols, vals);
   RETURN true;
-EXCEPTION WHEN undefined_column THEN
-  RETURN false;
 END $$;
-CREATE FUNCTION fill_flat_offered_article_temp_table(p_oa integer, p_table text, p_all boolean) RETURNS integer LANGUAGE plpgsql AS $$
-DECLARE o integer; n integer := 0;
+-- the fill functions take the item id, the flat table and p_all: with p_all and no id every item
+-- with data is added
+CREATE FUNCTION fill_flat_article_temp_table(p_article integer, p_table text, p_all boolean) RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE a integer; n integer := 0;
 BEGIN
-  FOR o IN SELECT offered_article_id FROM offered_article WHERE (p_oa IS NULL AND p_all) OR offered_article_id = p_oa LOOP
-    IF _fill_flat(p_table, 'a', o, format('SELECT * FROM get_offered_article_data2(%s)', o)) THEN n := n + 1; END IF;
+  FOR a IN SELECT DISTINCT article_id FROM article_data WHERE (p_article IS NULL AND p_all) OR article_id = p_article
+           UNION SELECT p_article WHERE p_article IS NOT NULL LOOP
+    PERFORM _fill_flat(p_table, 'a', ARRAY['id'], ARRAY[a::text], format('SELECT * FROM article_data WHERE article_id = %s', a));
+    n := n + 1;
   END LOOP;
   RETURN n;
 END $$;
-CREATE FUNCTION fill_flat_article_room_quantity_temp_table(p_room integer, p_article integer, p_qid integer, p_table text, p_dummy boolean)
+-- rows keyed id = article, id2 = offered article
+CREATE FUNCTION fill_flat_offered_article_temp_table(p_oa integer, p_table text, p_all boolean) RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE o record; n integer := 0;
+BEGIN
+  FOR o IN SELECT offered_article_id, article_id FROM offered_article WHERE (p_oa IS NULL AND p_all) OR offered_article_id = p_oa LOOP
+    PERFORM _fill_flat(p_table, 'a', ARRAY['id', 'id2'], ARRAY[o.article_id::text, o.offered_article_id::text],
+                       format('SELECT * FROM get_offered_article_data2(%s)', o.offered_article_id));
+    n := n + 1;
+  END LOOP;
+  RETURN n;
+END $$;
+CREATE FUNCTION fill_flat_existing_article_temp_table(p_id integer, p_table text, p_all boolean) RETURNS boolean LANGUAGE sql AS $$
+  SELECT _fill_flat(p_table, 'a', ARRAY['id'], ARRAY[p_id::text], format('SELECT * FROM get_existing_article_data(%s)', p_id))
+$$;
+CREATE FUNCTION fill_flat_rfp_temp_table(p_room integer, p_table text, p_all boolean) RETURNS boolean LANGUAGE sql AS $$
+  SELECT _fill_flat(p_table, 'f', ARRAY['id'], ARRAY[p_room::text], format('SELECT * FROM get_rfp2(%s)', p_room))
+$$;
+CREATE FUNCTION fill_flat_room_surface_treatment_temp_table(p_room integer, p_table text, p_all boolean) RETURNS boolean LANGUAGE sql AS $$
+  SELECT _fill_flat(p_table, 'f', ARRAY['id'], ARRAY[p_room::text], format('SELECT * FROM get_room_surface_treatment(%s)', p_room))
+$$;
+CREATE FUNCTION fill_flat_function_program_function_structure_temp_table(p_level integer, p_table text, p_all boolean) RETURNS boolean LANGUAGE sql AS $$
+  SELECT _fill_flat(p_table, 'f', ARRAY['id'], ARRAY[p_level::text],
+                    format('SELECT * FROM function_program_data_function_structure WHERE level_id = %s', p_level))
+$$;
+-- p_relation names the data table of the row: tdb_data_system or tdb_data_component
+CREATE FUNCTION fill_flat_tida_temp_table(p_id integer, p_relation text, p_table text, p_all boolean) RETURNS boolean LANGUAGE sql AS $$
+  SELECT CASE WHEN p_id IS NULL THEN false ELSE
+    _fill_flat(p_table, 'f', ARRAY['id', 'from_table_name'], ARRAY[p_id::text, p_relation],
+               CASE WHEN p_relation = 'tdb_data_system' THEN format('SELECT * FROM tdb_data_system WHERE system_id = %s', p_id)
+                    ELSE format('SELECT * FROM tdb_component_data(%s)', p_id) END) END
+$$;
+-- rows keyed id = room, id2 = article, id3 = occurrence
+CREATE FUNCTION fill_flat_article_room_quantity_temp_table(p_room integer, p_article integer, p_qid integer, p_table text, p_all boolean)
 RETURNS boolean LANGUAGE sql AS $$
-  SELECT _fill_flat(p_table, 'i', p_room, format('SELECT * FROM article_room_quantity_data WHERE quantity_id = %s', p_qid),
-                    ', article_id, quantity_id', format(', %s, %s', p_article, p_qid))
-$$;
-CREATE FUNCTION fill_flat_article_temp_table(p_article integer, p_table text) RETURNS boolean LANGUAGE sql AS $$
-  SELECT _fill_flat(p_table, 'a', p_article, format('SELECT * FROM article_data WHERE article_id = %s', p_article))
-$$;
-CREATE FUNCTION fill_flat_existing_article_temp_table(p_id integer, p_table text) RETURNS boolean LANGUAGE sql AS $$
-  SELECT _fill_flat(p_table, 'a', p_id, format('SELECT * FROM get_existing_article_data(%s)', p_id))
-$$;
-CREATE FUNCTION fill_flat_rfp_temp_table(p_room integer, p_table text) RETURNS boolean LANGUAGE sql AS $$
-  SELECT _fill_flat(p_table, 'f', p_room, format('SELECT * FROM get_rfp2(%s)', p_room))
-$$;
-CREATE FUNCTION fill_flat_room_surface_treatment_temp_table(p_room integer, p_table text) RETURNS boolean LANGUAGE sql AS $$
-  SELECT _fill_flat(p_table, 'f', p_room, format('SELECT * FROM get_room_surface_treatment(%s)', p_room))
-$$;
-CREATE FUNCTION fill_flat_function_program_function_structure_temp_table(p_level integer, p_table text) RETURNS boolean LANGUAGE sql AS $$
-  SELECT _fill_flat(p_table, 'f', p_level, format('SELECT * FROM function_program_data_function_structure WHERE level_id = %s', p_level))
-$$;
-CREATE FUNCTION fill_flat_tida_temp_table(p_id integer, p_relation text, p_table text) RETURNS boolean LANGUAGE sql AS $$
-  SELECT _fill_flat(p_table, 'f', p_id,
-                    CASE WHEN p_relation = 'tdb_data_system' THEN format('SELECT * FROM tdb_data_system WHERE system_id = %s', p_id)
-                         ELSE format('SELECT * FROM tdb_component_data(%s)', p_id) END,
-                    ', table_name', ', ' || quote_literal(p_relation))
+  SELECT _fill_flat(p_table, 'i', ARRAY['id', 'id2', 'id3'], ARRAY[p_room::text, p_article::text, p_qid::text],
+                    format('SELECT * FROM article_room_quantity_data WHERE quantity_id = %s', p_qid))
 $$;
 -- the columns the offered-article list of a tender shows: one per article field in use
 CREATE FUNCTION get_flat_offered_articles_for_tender_columns(p_tender integer, p_filter text)
@@ -1095,6 +1115,11 @@ RETURNS TABLE (item_id integer, fileid integer, relation text) LANGUAGE sql STAB
   SELECT c.id, m.fileid, 'tdb_component'::text FROM tdb_component c JOIN tdb_component_file_map m ON m.component_id = c.id
   WHERE c.project_id = p_project AND p_kind IN ('allFiles', 'component') AND (p_folder IS NULL OR m.folder_id = p_folder)
     AND (p_contract IS NULL OR c.contract_no = p_contract)
+$$;
+CREATE FUNCTION tdb_component_file_count(p_project integer, p_folder integer) RETURNS TABLE (item_id integer, file_count bigint) LANGUAGE sql STABLE AS $$
+  SELECT m.component_id, count(*) FROM tdb_component_file_map m JOIN tdb_component c ON c.id = m.component_id
+  WHERE (p_project IS NULL OR c.project_id = p_project) AND (p_folder IS NULL OR m.folder_id = p_folder)
+  GROUP BY m.component_id
 $$;
 CREATE FUNCTION tdb_system_file_count(p_project integer, p_folder integer) RETURNS TABLE (item_id integer, file_count bigint) LANGUAGE sql STABLE AS $$
   SELECT m.system_id, count(*) FROM tdb_system_file_map m JOIN tdb_system s ON s.id = m.system_id

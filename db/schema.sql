@@ -17,7 +17,7 @@ CREATE TABLE agreement (
     direct_purchase text,
     last_changed timestamp,
     last_changed_by text DEFAULT session_user,
-    locked boolean NOT NULL DEFAULT false,
+    locked boolean DEFAULT false,
     name text,
     no text,
     sum_option numeric,
@@ -40,7 +40,7 @@ CREATE TABLE agreement_data (
     group_element_no integer,
     group_no integer,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     tender_id integer,
     text_data text
@@ -80,7 +80,7 @@ CREATE TABLE article (
     article_id serial PRIMARY KEY,
     article_func_no text,
     bim_id text,
-    bip boolean NOT NULL DEFAULT false,
+    bip boolean DEFAULT false,
     budget_group text,
     child_number integer,
     level_id integer,
@@ -100,7 +100,7 @@ CREATE TABLE article (
     responsibility text,
     spesification_note text,
     tender_id integer,
-    to_be_drawn boolean NOT NULL DEFAULT false
+    to_be_drawn boolean DEFAULT false
 );
 
 CREATE TABLE article_children (
@@ -119,7 +119,7 @@ CREATE TABLE article_data (
     group_element_no integer,
     group_no integer,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     text_data text
 );
@@ -191,9 +191,9 @@ CREATE TABLE article_field (
     height numeric,
     ifc_property_name text,
     ifc_propertyset_name text,
-    is_gui boolean NOT NULL DEFAULT false,
+    is_gui boolean DEFAULT false,
     owner_alignment text,
-    read_only boolean NOT NULL DEFAULT false,
+    read_only boolean DEFAULT false,
     type text,
     width numeric
 );
@@ -330,7 +330,7 @@ CREATE TABLE article_room_quantity_data (
     group_element_no integer,
     group_no integer,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     quantity_id integer,
     r text,
@@ -420,7 +420,7 @@ CREATE TABLE consignation_equipment (
     individual_id integer,
     occurrence_id integer,
     quantity integer,
-    received boolean NOT NULL DEFAULT false,
+    received boolean DEFAULT false,
     status text
 );
 
@@ -522,9 +522,9 @@ CREATE TABLE excel_export_configuration (
     description text,
     filter text,
     name text,
-    shared boolean NOT NULL DEFAULT false,
+    shared boolean DEFAULT false,
     sheet_no integer,
-    skip_writing_column_headers boolean NOT NULL DEFAULT false,
+    skip_writing_column_headers boolean DEFAULT false,
     template_file text,
     template_file_name text,
     type integer
@@ -539,7 +539,7 @@ CREATE TABLE existing_article_data (
     group_no integer,
     html_data text,
     lang_yes text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     text_data text
 );
@@ -583,10 +583,10 @@ CREATE TABLE export (
 
 CREATE TABLE external_app_configuration (
     id serial PRIMARY KEY,
-    available_to_users boolean NOT NULL DEFAULT false,
+    available_to_users boolean DEFAULT false,
     config_type text,
     configtype text,
-    is_default boolean NOT NULL DEFAULT false,
+    is_default boolean DEFAULT false,
     name text
 );
 
@@ -636,7 +636,7 @@ CREATE TABLE function_program_data_function_structure (
     group_no integer,
     html_data text,
     level_id integer,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     text_data text
 );
@@ -649,7 +649,7 @@ CREATE TABLE function_program_data_project (
     group_element_no integer,
     group_no integer,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     project_no integer,
     text_data text
@@ -680,9 +680,9 @@ CREATE TABLE function_program_field (
     height numeric,
     ifc_property_name text,
     ifc_propertyset_name text,
-    is_gui boolean NOT NULL DEFAULT false,
+    is_gui boolean DEFAULT false,
     owner_alignment text,
-    read_only boolean NOT NULL DEFAULT false,
+    read_only boolean DEFAULT false,
     type text,
     width numeric
 );
@@ -806,7 +806,7 @@ CREATE TABLE log_occurrence_data (
     group_element_no integer,
     group_no integer,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     new_value text,
     note text,
     numeric_data numeric,
@@ -828,7 +828,7 @@ CREATE TABLE log_rfp_data_room (
     group_element_no integer,
     group_no integer,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     new_value text,
     note text,
     numeric_data numeric,
@@ -849,7 +849,7 @@ CREATE TABLE log_rfp_data_std_room (
     group_element_no integer,
     group_no integer,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     new_value text,
     note text,
     numeric_data numeric,
@@ -883,7 +883,7 @@ CREATE TABLE log_room_surface_treatment_data_room (
     group_element_no integer,
     group_no integer,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     new_value text,
     note text,
     numeric_data numeric,
@@ -904,7 +904,7 @@ CREATE TABLE log_room_surface_treatment_data_std_room (
     group_element_no integer,
     group_no integer,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     new_value text,
     note text,
     numeric_data numeric,
@@ -961,12 +961,12 @@ CREATE TABLE offer (
     last_changed timestamp,
     last_changed_by text DEFAULT session_user,
     no integer,
-    offer_approved boolean NOT NULL DEFAULT false,
+    offer_approved boolean DEFAULT false,
     offer_approved_comment text,
     opening_comment text,
     opening_sum numeric,
     recived timestamp,
-    supplier_approved boolean NOT NULL DEFAULT false,
+    supplier_approved boolean DEFAULT false,
     supplier_approved_comment text,
     supplier_contact_id integer,
     supplier_id integer,
@@ -980,7 +980,7 @@ CREATE TABLE offer_data (
     group_element_no integer,
     group_no integer,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     supplier_id integer,
     tender_id integer,
@@ -1033,7 +1033,7 @@ CREATE TABLE offered_article_data (
     group_element_no integer,
     group_no integer,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     offered_article_id integer,
     text_data text
@@ -1067,7 +1067,7 @@ CREATE TABLE offered_article_limited (
     group_element_no integer,
     group_no integer,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     offered_article_id integer,
     supplier_id integer,
@@ -1088,7 +1088,7 @@ CREATE TABLE order_data (
     group_element_no integer,
     group_no integer,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     order_id integer,
     tender_id integer,
@@ -1189,9 +1189,9 @@ CREATE TABLE purchase_field (
     height numeric,
     ifc_property_name text,
     ifc_propertyset_name text,
-    is_gui boolean NOT NULL DEFAULT false,
+    is_gui boolean DEFAULT false,
     owner_alignment text,
-    read_only boolean NOT NULL DEFAULT false,
+    read_only boolean DEFAULT false,
     type text,
     width numeric
 );
@@ -1224,7 +1224,7 @@ CREATE TABLE purchase_group_element (
 
 CREATE TABLE report (
     report_id serial PRIMARY KEY,
-    built_in boolean NOT NULL DEFAULT false,
+    built_in boolean DEFAULT false,
     created_by text DEFAULT session_user,
     "current_user" text,
     description text,
@@ -1234,7 +1234,7 @@ CREATE TABLE report (
     module text,
     name text,
     parent integer,
-    shared boolean NOT NULL DEFAULT false,
+    shared boolean DEFAULT false,
     static_choices text,
     xsl_path text,
     xsl_template text,
@@ -1265,9 +1265,9 @@ CREATE TABLE report_field (
     height numeric,
     ifc_property_name text,
     ifc_propertyset_name text,
-    is_gui boolean NOT NULL DEFAULT false,
+    is_gui boolean DEFAULT false,
     owner_alignment text,
-    read_only boolean NOT NULL DEFAULT false,
+    read_only boolean DEFAULT false,
     type text,
     width numeric
 );
@@ -1300,7 +1300,7 @@ CREATE TABLE report_group_element (
 
 CREATE TABLE report_level (
     level_id serial PRIMARY KEY,
-    built_in boolean NOT NULL DEFAULT false,
+    built_in boolean DEFAULT false,
     description text,
     name text,
     parent integer
@@ -1323,7 +1323,7 @@ CREATE TABLE report_saved (
 
 CREATE TABLE requirement_definition (
     id serial PRIMARY KEY,
-    can_invert boolean NOT NULL DEFAULT false,
+    can_invert boolean DEFAULT false,
     inverse_stroke_color text,
     inverse_stroke_dash_style text,
     inverse_stroke_thickness numeric,
@@ -1332,7 +1332,7 @@ CREATE TABLE requirement_definition (
     stroke_dash_style text,
     stroke_thickness numeric,
     type integer,
-    user_defined boolean NOT NULL DEFAULT false,
+    user_defined boolean DEFAULT false,
     weight integer
 );
 
@@ -1342,7 +1342,7 @@ CREATE TABLE requirement_relation (
     description text,
     from_level integer,
     from_room integer,
-    inverse boolean NOT NULL DEFAULT false,
+    inverse boolean DEFAULT false,
     to_level integer,
     to_room integer,
     unit text,
@@ -1355,7 +1355,7 @@ CREATE TABLE rfp_article_constraint (
     article_flag_no integer,
     article_group_element_no integer,
     article_group_no integer,
-    count_down boolean NOT NULL DEFAULT false,
+    count_down boolean DEFAULT false,
     operator text,
     rfp_field_no integer,
     rfp_flag_no integer,
@@ -1371,7 +1371,7 @@ CREATE TABLE rfp_data_room (
     group_element_no integer,
     group_no integer,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     rfp_zone_view text,
     room integer,
@@ -1386,7 +1386,7 @@ CREATE TABLE rfp_data_std_room (
     group_element_no integer,
     group_no integer,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     rfp_zone_view text,
     room integer,
@@ -1401,7 +1401,7 @@ CREATE TABLE rfp_data_zone (
     group_element_no integer,
     group_no integer,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     text_data text,
     zone integer,
@@ -1433,9 +1433,9 @@ CREATE TABLE rfp_field (
     height numeric,
     ifc_property_name text,
     ifc_propertyset_name text,
-    is_gui boolean NOT NULL DEFAULT false,
+    is_gui boolean DEFAULT false,
     owner_alignment text,
-    read_only boolean NOT NULL DEFAULT false,
+    read_only boolean DEFAULT false,
     type text,
     width numeric
 );
@@ -1468,9 +1468,9 @@ CREATE TABLE rfp_group_element (
 
 CREATE TABLE rfp_view_type (
     id serial PRIMARY KEY,
-    default_type boolean NOT NULL DEFAULT false,
+    default_type boolean DEFAULT false,
     type integer,
-    user_view boolean NOT NULL DEFAULT false
+    user_view boolean DEFAULT false
 );
 
 CREATE TABLE rfp_zone_view (
@@ -1525,7 +1525,7 @@ CREATE TABLE room_description_field (
     id serial PRIMARY KEY,
     name text,
     position integer,
-    read_only boolean NOT NULL DEFAULT false
+    read_only boolean DEFAULT false
 );
 
 CREATE TABLE room_drawing_name (
@@ -1630,7 +1630,7 @@ CREATE TABLE room_measurement_type (
     id serial PRIMARY KEY,
     name text,
     position integer,
-    read_only boolean NOT NULL DEFAULT false
+    read_only boolean DEFAULT false
 );
 
 CREATE TABLE room_name (
@@ -1657,7 +1657,7 @@ CREATE TABLE room_surface_treatment_data_room (
     group_element_no integer,
     group_no integer,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     room integer,
     text_data text
@@ -1671,7 +1671,7 @@ CREATE TABLE room_surface_treatment_data_std_room (
     group_element_no integer,
     group_no integer,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     room integer,
     text_data text
@@ -1702,9 +1702,9 @@ CREATE TABLE room_surface_treatment_field (
     height numeric,
     ifc_property_name text,
     ifc_propertyset_name text,
-    is_gui boolean NOT NULL DEFAULT false,
+    is_gui boolean DEFAULT false,
     owner_alignment text,
-    read_only boolean NOT NULL DEFAULT false,
+    read_only boolean DEFAULT false,
     type text,
     width numeric
 );
@@ -1762,7 +1762,7 @@ CREATE TABLE standard_room_description_field (
     id serial PRIMARY KEY,
     name text,
     position integer,
-    read_only boolean NOT NULL DEFAULT false
+    read_only boolean DEFAULT false
 );
 
 CREATE TABLE standard_room_file (
@@ -1836,7 +1836,7 @@ CREATE TABLE tdb_component (
     component_number text,
     contract_no text,
     description text,
-    is_unique boolean NOT NULL DEFAULT false,
+    is_unique boolean DEFAULT false,
     location_description text,
     manufacturer integer,
     name text,
@@ -1928,7 +1928,7 @@ CREATE TABLE tdb_data_component (
     group_element_no integer,
     group_no integer,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     text_data text
 );
@@ -1941,7 +1941,7 @@ CREATE TABLE tdb_data_standard_component (
     group_element_no integer,
     group_no integer,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     standard_component_id integer,
     text_data text
@@ -1955,7 +1955,7 @@ CREATE TABLE tdb_data_system (
     group_element_no integer,
     group_no integer,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     system_id integer,
     text_data text
@@ -1991,9 +1991,9 @@ CREATE TABLE tdb_field (
     height numeric,
     ifc_property_name text,
     ifc_propertyset_name text,
-    is_gui boolean NOT NULL DEFAULT false,
+    is_gui boolean DEFAULT false,
     owner_alignment text,
-    read_only boolean NOT NULL DEFAULT false,
+    read_only boolean DEFAULT false,
     type text,
     width numeric
 );
@@ -2001,7 +2001,7 @@ CREATE INDEX ON tdb_field (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE tdb_file_folder (
     folder_id serial PRIMARY KEY,
-    component_folder boolean NOT NULL DEFAULT false,
+    component_folder boolean DEFAULT false,
     name text,
     parent_folder integer,
     position integer,
@@ -2184,7 +2184,7 @@ CREATE TABLE tender (
     conclusion text,
     last_changed timestamp,
     last_changed_by text DEFAULT session_user,
-    locked boolean NOT NULL DEFAULT false,
+    locked boolean DEFAULT false,
     name text,
     note text,
     parent integer,
@@ -2243,7 +2243,7 @@ CREATE TABLE tender_data (
     group_element_no integer,
     group_no integer,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     tender_id integer,
     text_data text
@@ -2274,7 +2274,7 @@ CREATE TABLE tender_group_data (
     group_element_no integer,
     group_no integer,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     tender_group_id integer,
     text_data text
@@ -2299,7 +2299,7 @@ CREATE TABLE tender_order (
     delivery_date timestamp,
     last_changed timestamp,
     last_changed_by text DEFAULT session_user,
-    locked boolean NOT NULL DEFAULT false,
+    locked boolean DEFAULT false,
     name text,
     no text,
     received_date timestamp,

@@ -1168,3 +1168,81 @@ BEGIN
     EXECUTE format('CREATE FUNCTION %I(%s) RETURNS %s LANGUAGE sql AS %L', f.proname, args, f.res, body);
   END LOOP;
 END $$;
+
+-- ---------------------------------------------------------------- logs and versions
+-- The programs only read the log tables; these triggers write them. Arguments: the log table,
+-- then "logcolumn=rowcolumn" pairs naming the key columns to copy. Rows of dynamic data tables
+-- (with field_no) log the field and its values; other tables log one row per changed column.
+CREATE FUNCTION _log_change() RETURNS trigger LANGUAGE plpgsql AS $$
+DECLARE
+  o jsonb := CASE WHEN TG_OP <> 'INSERT' THEN to_jsonb(OLD) END;
+  n jsonb := CASE WHEN TG_OP <> 'DELETE' THEN to_jsonb(NEW) END;
+  r jsonb := COALESCE(n, o);
+  cols text := 'time, username, action'; vals text := 'now(), session_user, ' || quote_literal(lower(TG_OP));
+  i integer; k text;
+BEGIN
+  FOR i IN 1 .. TG_NARGS - 1 LOOP
+    cols := cols || ', ' || quote_ident(split_part(TG_ARGV[i], '=', 1));
+    vals := vals || ', ' || quote_nullable(r ->> split_part(TG_ARGV[i], '=', 2));
+  END LOOP;
+  IF r ? 'field_no' THEN
+    EXECUTE format('INSERT INTO %I (%s, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data, old_value, new_value) VALUES (%s, %s, %s, %s, %s, %s, %s, %s, %s, %s, %s)',
+                   TG_ARGV[0], cols, vals, quote_nullable(r->>'flag_no'), quote_nullable(r->>'group_no'), quote_nullable(r->>'group_element_no'),
+                   quote_nullable(r->>'field_no'), quote_nullable(n->>'numeric_data'), quote_nullable(n->>'logical_data'),
+                   quote_nullable(n->>'text_data'), quote_nullable(n->>'html_data'),
+                   quote_nullable(COALESCE(o->>'numeric_data', o->>'logical_data', o->>'html_data', o->>'text_data')),
+                   quote_nullable(COALESCE(n->>'numeric_data', n->>'logical_data', n->>'html_data', n->>'text_data')));
+  ELSIF TG_OP = 'UPDATE' THEN
+    FOR k IN SELECT key FROM jsonb_each(n) WHERE n -> key IS DISTINCT FROM o -> key LOOP
+      EXECUTE format('INSERT INTO %I (%s, field, old_value, new_value) VALUES (%s, %L, %L, %L)', TG_ARGV[0], cols, vals, k, o ->> k, n ->> k);
+    END LOOP;
+  ELSE
+    EXECUTE format('INSERT INTO %I (%s) VALUES (%s)', TG_ARGV[0], cols, vals);
+  END IF;
+  RETURN NULL;
+END $$;
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON room FOR EACH ROW EXECUTE FUNCTION _log_change('log_room', 'room=id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON standard_room FOR EACH ROW EXECUTE FUNCTION _log_change('log_standard_room', 'room=id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON article FOR EACH ROW EXECUTE FUNCTION _log_change('log_article', 'article_id=article_id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON article_existing_equipment FOR EACH ROW EXECUTE FUNCTION _log_change('log_existing_article', 'existing_article=id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON tdb_component FOR EACH ROW EXECUTE FUNCTION _log_change('tdb_component_log', 'component_id=id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON tdb_standard_component FOR EACH ROW EXECUTE FUNCTION _log_change('tdb_standard_component_log', 'standard_component_id=id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON tender_order FOR EACH ROW
+  EXECUTE FUNCTION _log_change('tender_order_log', 'order_id=order_id', 'agreement_id=agreement_id', 'tender_id=tender_id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON article_room_quantity FOR EACH ROW
+  EXECUTE FUNCTION _log_change('log_article_room_quantity_actions', 'room_id=room_id', 'article_id=article_id', 'equipment_list_type_id=equipment_list_type_id', 'quantity_id=quantity_id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON article_std_room_quantity FOR EACH ROW
+  EXECUTE FUNCTION _log_change('log_article_std_room_quantity', 'room_id=room_id', 'article_id=article_id', 'equipment_list_type_id=equipment_list_type_id', 'quantity_id=id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON rfp_data_room FOR EACH ROW EXECUTE FUNCTION _log_change('log_rfp_data_room', 'room=room');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON rfp_data_std_room FOR EACH ROW EXECUTE FUNCTION _log_change('log_rfp_data_std_room', 'room=room');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON room_surface_treatment_data_room FOR EACH ROW
+  EXECUTE FUNCTION _log_change('log_room_surface_treatment_data_room', 'room=room');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON room_surface_treatment_data_std_room FOR EACH ROW
+  EXECUTE FUNCTION _log_change('log_room_surface_treatment_data_std_room', 'room=room');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON article_room_quantity_data FOR EACH ROW
+  EXECUTE FUNCTION _log_change('log_occurrence_data', 'occurrence_id=quantity_id');
+
+-- Each saved occurrence row gets a version from now to 'infinity'; the version before it is
+-- closed. Argument: the version table.
+CREATE FUNCTION _new_version() RETURNS trigger LANGUAGE plpgsql AS $$
+DECLARE r jsonb := CASE WHEN TG_OP = 'DELETE' THEN to_jsonb(OLD) ELSE to_jsonb(NEW) END;
+        qid text := COALESCE(r ->> 'quantity_id', r ->> 'id');
+BEGIN
+  EXECUTE format('UPDATE %I SET version_end = now() WHERE quantity_id = $1::integer AND version_end = ''infinity''', TG_ARGV[0]) USING qid;
+  IF TG_OP <> 'DELETE' THEN
+    EXECUTE format('INSERT INTO %I (quantity_id, room_id, article_id, equipment_list_type_id, quantity, existing_quantity, comment, owner, priority, username, version_start, version_end)
+                    VALUES ($1::integer, $2::integer, $3::integer, $4::integer, $5::numeric, $6::numeric, $7, $8, $9, session_user, now(), ''infinity'')', TG_ARGV[0])
+      USING qid, r->>'room_id', r->>'article_id', r->>'equipment_list_type_id', r->>'quantity', r->>'existing_quantity', r->>'comment', r->>'owner', r->>'priority';
+  END IF;
+  RETURN NULL;
+END $$;
+CREATE TRIGGER new_version AFTER INSERT OR UPDATE OR DELETE ON article_room_quantity FOR EACH ROW EXECUTE FUNCTION _new_version('article_room_quantity_version');
+CREATE TRIGGER new_version AFTER INSERT OR UPDATE OR DELETE ON article_std_room_quantity FOR EACH ROW EXECUTE FUNCTION _new_version('article_std_room_quantity_version');
+CREATE FUNCTION _new_occurrence_version() RETURNS trigger LANGUAGE plpgsql AS $$
+DECLARE q integer := CASE WHEN TG_OP = 'DELETE' THEN OLD.quantity_id ELSE NEW.quantity_id END;
+BEGIN
+  UPDATE occurrence_version SET version_end = now() WHERE occurrence_id = q AND version_end = 'infinity';
+  INSERT INTO occurrence_version (occurrence_id, username, version_start, version_end) VALUES (q, session_user, now(), 'infinity');
+  RETURN NULL;
+END $$;
+CREATE TRIGGER new_version AFTER INSERT OR UPDATE OR DELETE ON article_room_quantity_data FOR EACH ROW EXECUTE FUNCTION _new_occurrence_version();

@@ -342,8 +342,12 @@ CREATE INDEX ON article_room_quantity_data (flag_no, group_no, group_element_no,
 CREATE TABLE article_room_quantity_version (
     id serial PRIMARY KEY,
     article_id integer,
-    av text,
+    comment text,
     equipment_list_type_id integer,
+    existing_quantity numeric,
+    owner text,
+    priority text,
+    quantity numeric,
     quantity_id integer,
     room_id integer,
     username text DEFAULT session_user,
@@ -366,12 +370,17 @@ CREATE TABLE article_std_room_quantity (
 CREATE TABLE article_std_room_quantity_version (
     id serial PRIMARY KEY,
     article_id integer,
+    comment text,
     equipment_list_type_id integer,
+    existing_quantity numeric,
+    owner text,
+    priority text,
+    quantity numeric,
     quantity_id integer,
     room_id integer,
     username text DEFAULT session_user,
-    version_end text,
-    version_start text
+    version_end timestamp,
+    version_start timestamp
 );
 
 CREATE TABLE article_sub_article (
@@ -770,14 +779,33 @@ CREATE TABLE log_article (
     username text DEFAULT session_user
 );
 
-CREATE TABLE log_article_std_room_quantity (
+CREATE TABLE log_article_room_quantity_actions (
     id serial PRIMARY KEY,
     action text,
+    article_id integer,
     change_list integer,
+    equipment_list_type_id integer,
     field text,
     new_value text,
     note text,
     old_value text,
+    quantity_id integer,
+    room_id integer,
+    time timestamp DEFAULT now(),
+    username text DEFAULT session_user
+);
+
+CREATE TABLE log_article_std_room_quantity (
+    id serial PRIMARY KEY,
+    action text,
+    article_id integer,
+    change_list integer,
+    equipment_list_type_id integer,
+    field text,
+    new_value text,
+    note text,
+    old_value text,
+    quantity_id integer,
     room_id integer,
     time timestamp DEFAULT now(),
     username text DEFAULT session_user
@@ -951,6 +979,7 @@ CREATE TABLE occurrence (
 CREATE TABLE occurrence_version (
     id serial PRIMARY KEY,
     occurrence_id integer,
+    username text DEFAULT session_user,
     version_end timestamp,
     version_start timestamp
 );
@@ -2116,6 +2145,19 @@ CREATE TABLE tdb_standard_component_file_map (
     name text,
     organization_no text,
     supplier_id integer
+);
+
+CREATE TABLE tdb_standard_component_log (
+    id serial PRIMARY KEY,
+    action text,
+    change_list integer,
+    field text,
+    new_value text,
+    note text,
+    old_value text,
+    standard_component_id integer,
+    time timestamp DEFAULT now(),
+    username text DEFAULT session_user
 );
 
 CREATE TABLE tdb_system (

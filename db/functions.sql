@@ -1129,7 +1129,7 @@ $$;
 
 -- IFC ------------------------------------------------------------------------------------------------
 -- converts a stored number by the field's data type (data_type.factor) for the IFC writer
-CREATE TYPE ifc_value AS ("retValue" numeric);
+CREATE TYPE ifc_value AS (retvalue numeric);
 CREATE FUNCTION get_ifc_value(p_value numeric, p_data_type integer) RETURNS ifc_value LANGUAGE sql STABLE AS $$
   SELECT ROW(p_value * COALESCE((SELECT factor FROM data_type WHERE id = p_data_type), 1))::ifc_value
 $$;

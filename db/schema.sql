@@ -1255,6 +1255,7 @@ CREATE TABLE purchase_group_element (
 CREATE TABLE report (
     report_id serial PRIMARY KEY,
     built_in boolean DEFAULT false,
+    created_at timestamp,
     created_by text DEFAULT session_user,
     "current_user" text,
     description text,

@@ -33,13 +33,13 @@ $$;
 
 -- Rights values: 1 = edit, 2/3 = read, 4 = none. Access to a flag of dynamic data follows the
 -- user's rights for that part, and for articles the flags the user is mapped to.
-CREATE FUNCTION can_access_this_rfp_flag(p_flag integer) RETURNS boolean LANGUAGE sql STABLE AS $$
+CREATE FUNCTION can_access_this_rfp_flag(p_flag text) RETURNS boolean LANGUAGE sql STABLE AS $$
   SELECT _is_user_admin() OR COALESCE((SELECT room_rights < 4 FROM users WHERE username = session_user), false)
 $$;
-CREATE FUNCTION can_access_this_room_surface_treatment_flag(p_flag integer) RETURNS boolean LANGUAGE sql STABLE AS $$
+CREATE FUNCTION can_access_this_room_surface_treatment_flag(p_flag text) RETURNS boolean LANGUAGE sql STABLE AS $$
   SELECT _is_user_admin() OR COALESCE((SELECT room_surface_treatment_rights < 4 FROM users WHERE username = session_user), false)
 $$;
-CREATE FUNCTION can_access_this_article_flag(p_flag integer) RETURNS boolean LANGUAGE sql STABLE AS $$
+CREATE FUNCTION can_access_this_article_flag(p_flag text) RETURNS boolean LANGUAGE sql STABLE AS $$
   SELECT _is_user_admin()
       OR EXISTS (SELECT 1 FROM user_article_flag_map WHERE username = session_user AND flag_no = p_flag)
       OR (NOT EXISTS (SELECT 1 FROM user_article_flag_map WHERE username = session_user)
@@ -170,7 +170,7 @@ CREATE FUNCTION next_offer_no(p_tender integer) RETURNS integer LANGUAGE sql AS 
 $$;
 
 -- ---------------------------------------------------------------- field names
-CREATE FUNCTION _fieldgroup_name(p_prefix text, p_flag integer, p_group integer, p_element integer, p_field integer) RETURNS text
+CREATE FUNCTION _fieldgroup_name(p_prefix text, p_flag text, p_group text, p_element text, p_field text) RETURNS text
 LANGUAGE plpgsql STABLE AS $$
 DECLARE g text; e text; f text;
 BEGIN
@@ -181,18 +181,18 @@ BEGIN
     INTO f USING p_flag, p_group, p_element, p_field;
   RETURN concat_ws(' - ', NULLIF(trim(g), ''), NULLIF(trim(e), ''), NULLIF(trim(f), ''));
 END $$;
-CREATE FUNCTION _field_name(p_prefix text, p_flag integer, p_group integer, p_element integer, p_field integer) RETURNS text
+CREATE FUNCTION _field_name(p_prefix text, p_flag text, p_group text, p_element text, p_field text) RETURNS text
 LANGUAGE plpgsql STABLE AS $$
 DECLARE fl text;
 BEGIN
   EXECUTE format('SELECT name FROM %I WHERE flag_no=$1', p_prefix || '_flag') INTO fl USING p_flag;
   RETURN concat_ws(' - ', fl, _fieldgroup_name(p_prefix, p_flag, p_group, p_element, p_field));
 END $$;
-CREATE FUNCTION get_rfp_fieldgroup_name(integer, integer, integer, integer) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _fieldgroup_name('rfp', $1, $2, $3, $4) $$;
-CREATE FUNCTION get_article_fieldgroup_name(integer, integer, integer, integer) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _fieldgroup_name('article', $1, $2, $3, $4) $$;
-CREATE FUNCTION get_fp_fieldgroup_name(integer, integer, integer, integer) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _fieldgroup_name('function_program', $1, $2, $3, $4) $$;
-CREATE FUNCTION get_rfp_field_name(integer, integer, integer, integer) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _field_name('rfp', $1, $2, $3, $4) $$;
-CREATE FUNCTION get_article_field_name(integer, integer, integer, integer) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _field_name('article', $1, $2, $3, $4) $$;
+CREATE FUNCTION get_rfp_fieldgroup_name(text, text, text, text) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _fieldgroup_name('rfp', $1, $2, $3, $4) $$;
+CREATE FUNCTION get_article_fieldgroup_name(text, text, text, text) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _fieldgroup_name('article', $1, $2, $3, $4) $$;
+CREATE FUNCTION get_fp_fieldgroup_name(text, text, text, text) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _fieldgroup_name('function_program', $1, $2, $3, $4) $$;
+CREATE FUNCTION get_rfp_field_name(text, text, text, text) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _field_name('rfp', $1, $2, $3, $4) $$;
+CREATE FUNCTION get_article_field_name(text, text, text, text) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _field_name('article', $1, $2, $3, $4) $$;
 
 -- ---------------------------------------------------------------- room data types
 CREATE FUNCTION _type_text(p_type integer) RETURNS text LANGUAGE sql IMMUTABLE AS $$
@@ -273,7 +273,7 @@ BEGIN
   RETURN create_rfp_same_as_room(p_to, p_from);
 END $$;
 -- copies one field; p_kind 'S' from a standard room, 'U' from a room
-CREATE FUNCTION copy_rfp_field(p_from integer, p_to integer, p_kind text, p_flag integer, p_group integer, p_element integer, p_field integer)
+CREATE FUNCTION copy_rfp_field(p_from integer, p_to integer, p_kind text, p_flag text, p_group text, p_element text, p_field text)
 RETURNS boolean LANGUAGE plpgsql AS $$
 BEGIN
   DELETE FROM rfp_data_room WHERE room = p_to AND flag_no = p_flag AND group_no = p_group AND group_element_no = p_element AND field_no = p_field;
@@ -290,7 +290,7 @@ BEGIN
 END $$;
 -- the requirements a room shows: its own rows, else (types 2 and 3) its standard room's rows
 CREATE FUNCTION get_rfp2(p_room integer)
-RETURNS TABLE (room integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+RETURNS TABLE (room integer, flag_no text, group_no text, group_element_no text, field_no text,
                numeric_data numeric, logical_data boolean, text_data text, html_data text, table_name text)
 LANGUAGE sql STABLE AS $$
   SELECT d.room, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data, 'rfp_data_room'
@@ -304,7 +304,7 @@ LANGUAGE sql STABLE AS $$
 $$;
 -- the values as they were at p_time, from the room's log (newest entry before p_time per field)
 CREATE FUNCTION get_rfp2(p_room integer, p_time timestamp)
-RETURNS TABLE (room integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+RETURNS TABLE (room integer, flag_no text, group_no text, group_element_no text, field_no text,
                numeric_data numeric, logical_data boolean, text_data text, html_data text, table_name text)
 LANGUAGE sql STABLE AS $$
   SELECT DISTINCT ON (l.flag_no, l.group_no, l.group_element_no, l.field_no)
@@ -373,7 +373,7 @@ BEGIN
   RETURN _set_rst_type(p_to, COALESCE(t, 0), s);
 END $$;
 CREATE FUNCTION get_room_surface_treatment(p_room integer)
-RETURNS TABLE (room integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+RETURNS TABLE (room integer, flag_no text, group_no text, group_element_no text, field_no text,
                numeric_data numeric, logical_data boolean, text_data text, html_data text, table_name text)
 LANGUAGE sql STABLE AS $$
   SELECT d.room, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data, 'room_surface_treatment_data_room'
@@ -386,7 +386,7 @@ LANGUAGE sql STABLE AS $$
                     AND d.group_element_no = s.group_element_no AND d.field_no = s.field_no)
 $$;
 CREATE FUNCTION get_room_surface_treatment(p_room integer, p_time timestamp)
-RETURNS TABLE (room integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+RETURNS TABLE (room integer, flag_no text, group_no text, group_element_no text, field_no text,
                numeric_data numeric, logical_data boolean, text_data text, html_data text, table_name text)
 LANGUAGE sql STABLE AS $$
   SELECT DISTINCT ON (l.flag_no, l.group_no, l.group_element_no, l.field_no)
@@ -716,7 +716,7 @@ BEGIN
   RETURN true;
 END $$;
 -- removes the data an instance article keeps over its parent for one field
-CREATE FUNCTION delete_overwritten_article_data(p_article integer, p_flag integer, p_group integer, p_element integer, p_field integer)
+CREATE FUNCTION delete_overwritten_article_data(p_article integer, p_flag text, p_group text, p_element text, p_field text)
 RETURNS boolean LANGUAGE plpgsql AS $$
 BEGIN
   DELETE FROM article_data WHERE article_id = p_article AND flag_no = p_flag AND group_no = p_group
@@ -724,7 +724,7 @@ BEGIN
   RETURN FOUND;
 END $$;
 CREATE FUNCTION get_existing_article_data(p_id integer)
-RETURNS TABLE (existing_article_id integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+RETURNS TABLE (existing_article_id integer, flag_no text, group_no text, group_element_no text, field_no text,
                numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
   SELECT existing_article_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data
   FROM existing_article_data WHERE existing_article_id = p_id
@@ -736,7 +736,7 @@ RETURNS TABLE (existing_article_id integer, flag_no integer, group_no integer, g
 $$;
 -- the offered article's own data over the article's data
 CREATE FUNCTION get_offered_article_data2(p_oa integer)
-RETURNS TABLE (offered_article_id integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+RETURNS TABLE (offered_article_id integer, flag_no text, group_no text, group_element_no text, field_no text,
                numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
   SELECT d.offered_article_id, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data
   FROM offered_article_data d WHERE d.offered_article_id = p_oa
@@ -748,14 +748,14 @@ RETURNS TABLE (offered_article_id integer, flag_no integer, group_no integer, gr
 $$;
 -- only the fields the supplier fills in
 CREATE FUNCTION get_offered_article_data(p_oa integer)
-RETURNS TABLE (offered_article_id integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+RETURNS TABLE (offered_article_id integer, flag_no text, group_no text, group_element_no text, field_no text,
                numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
   SELECT * FROM get_offered_article_data2(p_oa) g
   WHERE EXISTS (SELECT 1 FROM offered_article_limited l WHERE l.flag_no = g.flag_no AND l.group_no = g.group_no
                 AND l.group_element_no = g.group_element_no AND l.field_no = g.field_no)
 $$;
 CREATE FUNCTION get_tender_article_data(p_article integer, p_tender integer)
-RETURNS TABLE (article_id integer, tender_id integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+RETURNS TABLE (article_id integer, tender_id integer, flag_no text, group_no text, group_element_no text, field_no text,
                numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
   SELECT p_article, p_tender, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data
   FROM article_data d WHERE d.article_id = p_article
@@ -1011,7 +1011,7 @@ END $$;
 -- TIDA (Tdb) ---------------------------------------------------------------------------------------
 -- a component's data: its own rows, else (not unique) its standard component's rows
 CREATE FUNCTION tdb_component_data(p_component integer)
-RETURNS TABLE (component_id integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+RETURNS TABLE (component_id integer, flag_no text, group_no text, group_element_no text, field_no text,
                numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
   SELECT d.component_id, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data
   FROM tdb_data_component d WHERE d.component_id = p_component
@@ -1051,7 +1051,7 @@ BEGIN
   SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data FROM tdb_component_data(p_from);
   RETURN true;
 END $$;
-CREATE FUNCTION tdb_copy_component_spesification_field(p_from integer, p_to integer, p_flag integer, p_group integer, p_element integer, p_field integer)
+CREATE FUNCTION tdb_copy_component_spesification_field(p_from integer, p_to integer, p_flag text, p_group text, p_element text, p_field text)
 RETURNS boolean LANGUAGE plpgsql AS $$
 BEGIN
   DELETE FROM tdb_data_component WHERE component_id = p_to AND flag_no = p_flag AND group_no = p_group AND group_element_no = p_element AND field_no = p_field;
@@ -1246,3 +1246,11 @@ BEGIN
   RETURN NULL;
 END $$;
 CREATE TRIGGER new_version AFTER INSERT OR UPDATE OR DELETE ON article_room_quantity_data FOR EACH ROW EXECUTE FUNCTION _new_occurrence_version();
+
+-- DELETE FROM purchase_occurrence takes occurrences out of their tender again.
+CREATE FUNCTION _purchase_occurrence_delete() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM tender_occurrence WHERE occurrence_id = OLD.occurrence_id AND tender_id IS NOT DISTINCT FROM OLD.article_tender_id;
+  RETURN OLD;
+END $$;
+CREATE TRIGGER purchase_occurrence_delete INSTEAD OF DELETE ON purchase_occurrence FOR EACH ROW EXECUTE FUNCTION _purchase_occurrence_delete();

@@ -35,10 +35,10 @@ CREATE TABLE agreement_article (
 CREATE TABLE agreement_data (
     agreement_id integer,
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     logical_data boolean,
     numeric_data numeric,
@@ -114,10 +114,10 @@ CREATE TABLE article_children (
 CREATE TABLE article_data (
     article_id integer,
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     logical_data boolean,
     numeric_data numeric,
@@ -179,11 +179,11 @@ CREATE TABLE article_field (
     disabled_by text[],
     field_label text,
     field_label_show text,
-    field_no integer,
+    field_no text,
     field_position integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     gui_char text,
     gui_logic text,
     gui_num text,
@@ -217,7 +217,7 @@ CREATE TABLE article_file_map (
 );
 
 CREATE TABLE article_flag (
-    flag_no integer,
+    flag_no text,
     flag_position integer,
     name text,
     placement text
@@ -239,20 +239,20 @@ CREATE TABLE article_func_structure_name (
 );
 
 CREATE TABLE article_group (
-    flag_no integer,
+    flag_no text,
     group_label text,
-    group_no integer,
+    group_no text,
     pos_column integer,
     pos_row integer
 );
 
 CREATE TABLE article_group_element (
     element_type text,
-    flag_no integer,
+    flag_no text,
     group_element_label text,
-    group_element_no integer,
+    group_element_no text,
     group_element_position integer,
-    group_no integer,
+    group_no text,
     room_surface_treatment_type text
 );
 
@@ -325,10 +325,10 @@ CREATE TABLE article_room_quantity_data (
     a text,
     article_id integer,
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     logical_data boolean,
     numeric_data numeric,
@@ -542,10 +542,10 @@ CREATE TABLE excel_export_configuration (
 CREATE TABLE existing_article_data (
     date_data timestamp,
     existing_article_id integer,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     lang_yes text,
     logical_data boolean,
@@ -605,12 +605,12 @@ CREATE TABLE external_app_configuration_article_element (
     direction integer,
     external_attribute_id text,
     external_attribute_label text,
-    field_no integer,
-    flag_no integer,
+    field_no text,
+    flag_no text,
     galtenix_attribute_id text,
     galtenix_attribute_label text,
-    group_element_no integer,
-    group_no integer
+    group_element_no text,
+    group_no text
 );
 
 CREATE TABLE external_app_configuration_element (
@@ -629,20 +629,20 @@ CREATE TABLE external_app_configuration_rfp_element (
     direction integer,
     external_attribute_id text,
     external_attribute_label text,
-    field_no integer,
-    flag_no integer,
+    field_no text,
+    flag_no text,
     galtenix_attribute_id text,
     galtenix_attribute_label text,
-    group_element_no integer,
-    group_no integer
+    group_element_no text,
+    group_no text
 );
 
 CREATE TABLE function_program_data_function_structure (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     level_id integer,
     logical_data boolean,
@@ -653,10 +653,10 @@ CREATE INDEX ON function_program_data_function_structure (flag_no, group_no, gro
 
 CREATE TABLE function_program_data_project (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     logical_data boolean,
     numeric_data numeric,
@@ -677,11 +677,11 @@ CREATE TABLE function_program_field (
     disabled_by text[],
     field_label text,
     field_label_show text,
-    field_no integer,
+    field_no text,
     field_position integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     gui_char text,
     gui_logic text,
     gui_num text,
@@ -698,7 +698,7 @@ CREATE TABLE function_program_field (
 CREATE INDEX ON function_program_field (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE function_program_flag (
-    flag_no integer,
+    flag_no text,
     flag_position integer,
     name text,
     placement text
@@ -706,9 +706,9 @@ CREATE TABLE function_program_flag (
 
 CREATE TABLE function_program_function_structure_element_note (
     id serial PRIMARY KEY,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     level_id integer,
     note text,
     position integer
@@ -725,28 +725,28 @@ CREATE TABLE function_program_function_structure_image (
 );
 
 CREATE TABLE function_program_group (
-    flag_no integer,
+    flag_no text,
     group_label text,
-    group_no integer,
+    group_no text,
     pos_column integer,
     pos_row integer
 );
 
 CREATE TABLE function_program_group_element (
     element_type text,
-    flag_no integer,
+    flag_no text,
     group_element_label text,
-    group_element_no integer,
+    group_element_no text,
     group_element_position integer,
-    group_no integer,
+    group_no text,
     room_surface_treatment_type text
 );
 
 CREATE TABLE function_program_project_element_note (
     id serial PRIMARY KEY,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     project_no integer
 );
 
@@ -829,10 +829,10 @@ CREATE TABLE log_occurrence_data (
     action text,
     change_list integer,
     field text,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     logical_data boolean,
     new_value text,
@@ -851,10 +851,10 @@ CREATE TABLE log_rfp_data_room (
     action text,
     change_list integer,
     field text,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     logical_data boolean,
     new_value text,
@@ -872,10 +872,10 @@ CREATE TABLE log_rfp_data_std_room (
     action text,
     change_list integer,
     field text,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     logical_data boolean,
     new_value text,
@@ -906,10 +906,10 @@ CREATE TABLE log_room_surface_treatment_data_room (
     action text,
     change_list integer,
     field text,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     logical_data boolean,
     new_value text,
@@ -927,10 +927,10 @@ CREATE TABLE log_room_surface_treatment_data_std_room (
     action text,
     change_list integer,
     field text,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     logical_data boolean,
     new_value text,
@@ -1004,10 +1004,10 @@ CREATE TABLE offer (
 
 CREATE TABLE offer_data (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     logical_data boolean,
     numeric_data numeric,
@@ -1057,10 +1057,10 @@ CREATE TABLE offered_article (
 
 CREATE TABLE offered_article_data (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     logical_data boolean,
     numeric_data numeric,
@@ -1091,10 +1091,10 @@ CREATE TABLE offered_article_limited (
     article_name text,
     article_no integer,
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     logical_data boolean,
     numeric_data numeric,
@@ -1112,10 +1112,10 @@ CREATE TABLE offered_article_status (
 CREATE TABLE order_data (
     agreement_id integer,
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     logical_data boolean,
     numeric_data numeric,
@@ -1207,11 +1207,11 @@ CREATE TABLE purchase_field (
     disabled_by text[],
     field_label text,
     field_label_show text,
-    field_no integer,
+    field_no text,
     field_position integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     gui_char text,
     gui_logic text,
     gui_num text,
@@ -1228,27 +1228,27 @@ CREATE TABLE purchase_field (
 CREATE INDEX ON purchase_field (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE purchase_flag (
-    flag_no integer,
+    flag_no text,
     flag_position integer,
     name text,
     placement text
 );
 
 CREATE TABLE purchase_group (
-    flag_no integer,
+    flag_no text,
     group_label text,
-    group_no integer,
+    group_no text,
     pos_column integer,
     pos_row integer
 );
 
 CREATE TABLE purchase_group_element (
     element_type text,
-    flag_no integer,
+    flag_no text,
     group_element_label text,
-    group_element_no integer,
+    group_element_no text,
     group_element_position integer,
-    group_no integer,
+    group_no text,
     room_surface_treatment_type text
 );
 
@@ -1284,11 +1284,11 @@ CREATE TABLE report_field (
     disabled_by text[],
     field_label text,
     field_label_show text,
-    field_no integer,
+    field_no text,
     field_position integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     gui_char text,
     gui_logic text,
     gui_num text,
@@ -1305,27 +1305,27 @@ CREATE TABLE report_field (
 CREATE INDEX ON report_field (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE report_flag (
-    flag_no integer,
+    flag_no text,
     flag_position integer,
     name text,
     placement text
 );
 
 CREATE TABLE report_group (
-    flag_no integer,
+    flag_no text,
     group_label text,
-    group_no integer,
+    group_no text,
     pos_column integer,
     pos_row integer
 );
 
 CREATE TABLE report_group_element (
     element_type text,
-    flag_no integer,
+    flag_no text,
     group_element_label text,
-    group_element_no integer,
+    group_element_no text,
     group_element_position integer,
-    group_no integer,
+    group_no text,
     room_surface_treatment_type text
 );
 
@@ -1382,25 +1382,25 @@ CREATE TABLE requirement_relation (
 
 CREATE TABLE rfp_article_constraint (
     id serial PRIMARY KEY,
-    article_field_no integer,
-    article_flag_no integer,
-    article_group_element_no integer,
-    article_group_no integer,
+    article_field_no text,
+    article_flag_no text,
+    article_group_element_no text,
+    article_group_no text,
     count_down boolean DEFAULT false,
     operator text,
-    rfp_field_no integer,
-    rfp_flag_no integer,
-    rfp_group_element_no integer,
-    rfp_group_no integer,
+    rfp_field_no text,
+    rfp_flag_no text,
+    rfp_group_element_no text,
+    rfp_group_no text,
     severity integer
 );
 
 CREATE TABLE rfp_data_room (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     logical_data boolean,
     numeric_data numeric,
@@ -1412,10 +1412,10 @@ CREATE INDEX ON rfp_data_room (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE rfp_data_std_room (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     logical_data boolean,
     numeric_data numeric,
@@ -1427,10 +1427,10 @@ CREATE INDEX ON rfp_data_std_room (flag_no, group_no, group_element_no, field_no
 
 CREATE TABLE rfp_data_zone (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     logical_data boolean,
     numeric_data numeric,
@@ -1452,11 +1452,11 @@ CREATE TABLE rfp_field (
     disabled_by text[],
     field_label text,
     field_label_show text,
-    field_no integer,
+    field_no text,
     field_position integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     gui_char text,
     gui_logic text,
     gui_num text,
@@ -1473,27 +1473,27 @@ CREATE TABLE rfp_field (
 CREATE INDEX ON rfp_field (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE rfp_flag (
-    flag_no integer,
+    flag_no text,
     flag_position integer,
     name text,
     placement text
 );
 
 CREATE TABLE rfp_group (
-    flag_no integer,
+    flag_no text,
     group_label text,
-    group_no integer,
+    group_no text,
     pos_column integer,
     pos_row integer
 );
 
 CREATE TABLE rfp_group_element (
     element_type text,
-    flag_no integer,
+    flag_no text,
     group_element_label text,
-    group_element_no integer,
+    group_element_no text,
     group_element_position integer,
-    group_no integer,
+    group_no text,
     room_surface_treatment_type text
 );
 
@@ -1506,9 +1506,9 @@ CREATE TABLE rfp_view_type (
 
 CREATE TABLE rfp_zone_view (
     id serial PRIMARY KEY,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     type text
 );
 
@@ -1683,10 +1683,10 @@ CREATE TABLE room_sqm (
 
 CREATE TABLE room_surface_treatment_data_room (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     logical_data boolean,
     numeric_data numeric,
@@ -1697,10 +1697,10 @@ CREATE INDEX ON room_surface_treatment_data_room (flag_no, group_no, group_eleme
 
 CREATE TABLE room_surface_treatment_data_std_room (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     logical_data boolean,
     numeric_data numeric,
@@ -1721,11 +1721,11 @@ CREATE TABLE room_surface_treatment_field (
     disabled_by text[],
     field_label text,
     field_label_show text,
-    field_no integer,
+    field_no text,
     field_position integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     gui_char text,
     gui_logic text,
     gui_num text,
@@ -1742,27 +1742,27 @@ CREATE TABLE room_surface_treatment_field (
 CREATE INDEX ON room_surface_treatment_field (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE room_surface_treatment_flag (
-    flag_no integer,
+    flag_no text,
     flag_position integer,
     name text,
     placement text
 );
 
 CREATE TABLE room_surface_treatment_group (
-    flag_no integer,
+    flag_no text,
     group_label text,
-    group_no integer,
+    group_no text,
     pos_column integer,
     pos_row integer
 );
 
 CREATE TABLE room_surface_treatment_group_element (
     element_type text,
-    flag_no integer,
+    flag_no text,
     group_element_label text,
-    group_element_no integer,
+    group_element_no text,
     group_element_position integer,
-    group_no integer,
+    group_no text,
     room_surface_treatment_type text
 );
 
@@ -1849,13 +1849,13 @@ CREATE TABLE supplier_contact (
     note text,
     phone_cell text,
     phone_work text,
-    position integer,
+    position text,
     supplier_id integer
 );
 
 CREATE TABLE supplier_tendergroup_map (
     id serial PRIMARY KEY,
-    supplier_contact text,
+    supplier_contact integer,
     supplier_id integer,
     tender_group_id integer
 );
@@ -1954,10 +1954,10 @@ CREATE TABLE tdb_contract (
 CREATE TABLE tdb_data_component (
     component_id integer,
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     logical_data boolean,
     numeric_data numeric,
@@ -1967,10 +1967,10 @@ CREATE INDEX ON tdb_data_component (flag_no, group_no, group_element_no, field_n
 
 CREATE TABLE tdb_data_standard_component (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     logical_data boolean,
     numeric_data numeric,
@@ -1981,10 +1981,10 @@ CREATE INDEX ON tdb_data_standard_component (flag_no, group_no, group_element_no
 
 CREATE TABLE tdb_data_system (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     logical_data boolean,
     numeric_data numeric,
@@ -2010,11 +2010,11 @@ CREATE TABLE tdb_field (
     disabled_by text[],
     field_label text,
     field_label_show text,
-    field_no integer,
+    field_no text,
     field_position integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     gui_char text,
     gui_logic text,
     gui_num text,
@@ -2040,36 +2040,36 @@ CREATE TABLE tdb_file_folder (
 );
 
 CREATE TABLE tdb_flag (
-    flag_no integer,
+    flag_no text,
     flag_position integer,
     name text,
     placement text
 );
 
 CREATE TABLE tdb_group (
-    flag_no integer,
+    flag_no text,
     group_label text,
-    group_no integer,
+    group_no text,
     pos_column integer,
     pos_row integer
 );
 
 CREATE TABLE tdb_group_element (
     element_type text,
-    flag_no integer,
+    flag_no text,
     group_element_label text,
-    group_element_no integer,
+    group_element_no text,
     group_element_position integer,
-    group_no integer,
+    group_no text,
     room_surface_treatment_type text
 );
 
 CREATE TABLE tdb_ifc_import_component_attribute_configuration (
     id serial PRIMARY KEY,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     ifc_attribute text,
     tdb_attribute text,
     type integer
@@ -2282,10 +2282,10 @@ CREATE TABLE tender_article_evaluation_matrix_criteria (
 
 CREATE TABLE tender_data (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     logical_data boolean,
     numeric_data numeric,
@@ -2313,10 +2313,10 @@ CREATE TABLE tender_file_map (
 
 CREATE TABLE tender_group_data (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     logical_data boolean,
     numeric_data numeric,
@@ -2405,7 +2405,7 @@ CREATE TABLE tendergroup_user_map (
 
 CREATE TABLE user_article_flag_map (
     id serial PRIMARY KEY,
-    flag_no integer,
+    flag_no text,
     username text DEFAULT session_user
 );
 

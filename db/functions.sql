@@ -65,6 +65,9 @@ CREATE VIEW level_sqm_sum AS
   SELECT l.id, l.project_id, l.parent, l.no, l.name, l.gross_area, l.net_area,
          COALESCE((SELECT sum(r.actual_sqm) FROM room r JOIN below b ON r.level = b.id WHERE b.top = l.id AND r.deleted IS NOT TRUE), 0) AS sum_aqtual,
          COALESCE((SELECT sum(r.programmed_sqm) FROM room r JOIN below b ON r.level = b.id WHERE b.top = l.id AND r.deleted IS NOT TRUE), 0) AS sum_programmed,
+         COALESCE((SELECT sum(r.programmed_sqm) FROM room r JOIN below b ON r.level = b.id WHERE b.top = l.id AND r.deleted IS NOT TRUE), 0) AS programmed_net_area,
+         COALESCE((SELECT sum(r.programmed_sqm * COALESCE(f.gross_net_factor, 1)) FROM room r JOIN below b ON r.level = b.id
+                   JOIN room_function_structure f ON f.id = r.level WHERE b.top = l.id AND r.deleted IS NOT TRUE), 0) AS programmed_gross_area,
          COALESCE((SELECT sum(f.designed_gross_area) FROM room_function_structure f JOIN below b ON f.id = b.id WHERE b.top = l.id), 0) AS sum_designed_gross_area,
          COALESCE((SELECT sum(f.gross_area) FROM room_function_structure f JOIN below b ON f.id = b.id WHERE b.top = l.id), 0) AS sum_gross_area,
          COALESCE((SELECT sum(f.net_area) FROM room_function_structure f JOIN below b ON f.id = b.id WHERE b.top = l.id), 0) AS sum_net_area,
@@ -83,6 +86,9 @@ CREATE FUNCTION full_room_level_no(p_level integer) RETURNS text LANGUAGE sql ST
     SELECT id, parent, no, 0 FROM room_function_structure WHERE id = p_level
     UNION ALL SELECT f.id, f.parent, f.no, up.d + 1 FROM room_function_structure f JOIN up ON f.id = up.parent)
   SELECT string_agg(no::text, '.' ORDER BY d DESC) FROM up
+$$;
+CREATE FUNCTION full_room_level_no_and_name(p_level integer) RETURNS text LANGUAGE sql STABLE AS $$
+  SELECT full_room_level_no(id) || ' ' || COALESCE(name, '') FROM room_function_structure WHERE id = p_level
 $$;
 -- true when p_above is p_level or one of its parents
 CREATE FUNCTION levels_above_room(p_level integer, p_above integer) RETURNS boolean LANGUAGE sql STABLE AS $$
@@ -103,6 +109,12 @@ CREATE FUNCTION article_level_depth(p_level integer) RETURNS integer LANGUAGE sq
     SELECT level_id, parent, 1 FROM article_func_structure WHERE level_id = p_level
     UNION ALL SELECT f.level_id, f.parent, up.d + 1 FROM article_func_structure f JOIN up ON f.level_id = up.parent)
   SELECT max(d) FROM up
+$$;
+CREATE FUNCTION full_article_level_no(p_level integer) RETURNS text LANGUAGE sql STABLE AS $$
+  WITH RECURSIVE up(level_id, parent, no, d) AS (
+    SELECT level_id, parent, no, 0 FROM article_func_structure WHERE level_id = p_level
+    UNION ALL SELECT f.level_id, f.parent, f.no, up.d + 1 FROM article_func_structure f JOIN up ON f.level_id = up.parent)
+  SELECT string_agg(no::text, '.' ORDER BY d DESC) FROM up
 $$;
 -- true when p_child lies below p_parent
 CREATE FUNCTION article_level_is_child(p_parent integer, p_child integer) RETURNS boolean LANGUAGE sql STABLE AS $$

@@ -1604,8 +1604,6 @@ CREATE TABLE room_function_structure (
     net_area numeric,
     no integer,
     parent integer,
-    programmed_gross_area numeric,
-    programmed_net_area numeric,
     project_id integer,
     temp text
 );

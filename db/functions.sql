@@ -1266,3 +1266,44 @@ BEGIN
   RETURN OLD;
 END $$;
 CREATE TRIGGER purchase_occurrence_delete INSTEAD OF DELETE ON purchase_occurrence FOR EACH ROW EXECUTE FUNCTION _purchase_occurrence_delete();
+
+-- ---------------------------------------------------------------- one field over many items
+-- the value of one article field for every article that has it (joined USING (article_id))
+CREATE FUNCTION get_all_article_data(p_flag text, p_group text, p_element text, p_field text)
+RETURNS TABLE (article_id integer, numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
+  SELECT d.article_id, d.numeric_data, d.logical_data, d.text_data, d.html_data FROM article_data d
+  WHERE d.flag_no = p_flag AND d.group_no = p_group AND d.group_element_no = p_element AND d.field_no = p_field
+$$;
+-- the value of one requirement field for every room of project p_project, as the rooms show it
+CREATE FUNCTION get_all_rfp_data_in_project(p_flag text, p_group text, p_element text, p_field text, p_project integer)
+RETURNS TABLE (room integer, numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
+  SELECT r.id, d.numeric_data, d.logical_data, d.text_data, d.html_data
+  FROM room r JOIN room_function_structure f ON f.id = r.level, LATERAL get_rfp2(r.id) d
+  WHERE f.project_id = p_project AND d.flag_no = p_flag AND d.group_no = p_group AND d.group_element_no = p_element AND d.field_no = p_field
+$$;
+-- the value of one requirement field for every standard room
+CREATE FUNCTION get_all_rfp_std_data(p_flag text, p_group text, p_element text, p_field text)
+RETURNS TABLE (room integer, numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
+  SELECT d.room, d.numeric_data, d.logical_data, d.text_data, d.html_data FROM rfp_data_std_room d
+  WHERE d.flag_no = p_flag AND d.group_no = p_group AND d.group_element_no = p_element AND d.field_no = p_field
+$$;
+
+-- ---------------------------------------------------------------- units
+-- factor of an SI prefix ('k' = 1000, 'm' = 0.001, ...); no prefix = 1
+CREATE FUNCTION _si_factor(p_prefix text) RETURNS numeric LANGUAGE sql IMMUTABLE AS $$
+  SELECT CASE COALESCE(p_prefix, '') WHEN 'G' THEN 1e9 WHEN 'M' THEN 1e6 WHEN 'k' THEN 1e3 WHEN 'h' THEN 1e2 WHEN 'da' THEN 1e1
+                                     WHEN 'd' THEN 1e-1 WHEN 'c' THEN 1e-2 WHEN 'm' THEN 1e-3 WHEN 'u' THEN 1e-6 ELSE 1 END
+$$;
+-- a value given in unit (p_unit_type, p_unit_name, p_unit_prefix) stored in the unit of data type
+-- p_data_type: only the prefix can differ, a value of another unit is refused
+CREATE FUNCTION convert_to_data_type(p_value numeric, p_unit_type text, p_unit_name text, p_unit_prefix text, p_data_type integer)
+RETURNS numeric LANGUAGE plpgsql STABLE AS $$
+DECLARE t data_type%ROWTYPE;
+BEGIN
+  SELECT * INTO t FROM data_type WHERE id = p_data_type;
+  IF NOT FOUND OR t.unit_name IS NULL THEN RETURN p_value; END IF;
+  IF p_unit_name IS DISTINCT FROM t.unit_name THEN
+    RAISE EXCEPTION 'unit % cannot be stored as %', p_unit_name, t.unit_name;
+  END IF;
+  RETURN p_value * _si_factor(p_unit_prefix) / _si_factor(t.unit_prefix);
+END $$;

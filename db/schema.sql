@@ -479,7 +479,10 @@ CREATE TABLE data_type (
     ifc_si_unit_name text,
     ifc_unit_enum text,
     ifc_value_type text,
-    symbol text
+    symbol text,
+    unit_name text,
+    unit_prefix text,
+    unit_type text
 );
 
 CREATE TABLE diagram (

@@ -17,7 +17,7 @@ CREATE TABLE agreement (
     direct_purchase text,
     last_changed timestamp,
     last_changed_by text DEFAULT session_user,
-    locked boolean NOT NULL DEFAULT false,
+    locked boolean DEFAULT false,
     name text,
     no text,
     sum_option numeric,
@@ -35,12 +35,12 @@ CREATE TABLE agreement_article (
 CREATE TABLE agreement_data (
     agreement_id integer,
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     tender_id integer,
     text_data text
@@ -80,7 +80,7 @@ CREATE TABLE article (
     article_id serial PRIMARY KEY,
     article_func_no text,
     bim_id text,
-    bip boolean NOT NULL DEFAULT false,
+    bip boolean DEFAULT false,
     budget_group text,
     child_number integer,
     level_id integer,
@@ -94,13 +94,13 @@ CREATE TABLE article (
     ns3420_text text,
     parent_id integer,
     price numeric,
-    price_comment numeric,
+    price_comment text,
     price_date timestamp,
-    price_reference numeric,
+    price_reference text,
     responsibility text,
     spesification_note text,
     tender_id integer,
-    to_be_drawn boolean NOT NULL DEFAULT false
+    to_be_drawn boolean DEFAULT false
 );
 
 CREATE TABLE article_children (
@@ -114,12 +114,12 @@ CREATE TABLE article_children (
 CREATE TABLE article_data (
     article_id integer,
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     text_data text
 );
@@ -179,11 +179,11 @@ CREATE TABLE article_field (
     disabled_by text[],
     field_label text,
     field_label_show text,
-    field_no integer,
+    field_no text,
     field_position integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     gui_char text,
     gui_logic text,
     gui_num text,
@@ -191,9 +191,9 @@ CREATE TABLE article_field (
     height numeric,
     ifc_property_name text,
     ifc_propertyset_name text,
-    is_gui boolean NOT NULL DEFAULT false,
+    is_gui boolean DEFAULT false,
     owner_alignment text,
-    read_only boolean NOT NULL DEFAULT false,
+    read_only boolean DEFAULT false,
     type text,
     width numeric
 );
@@ -217,7 +217,7 @@ CREATE TABLE article_file_map (
 );
 
 CREATE TABLE article_flag (
-    flag_no integer,
+    flag_no text,
     flag_position integer,
     name text,
     placement text
@@ -239,20 +239,20 @@ CREATE TABLE article_func_structure_name (
 );
 
 CREATE TABLE article_group (
-    flag_no integer,
+    flag_no text,
     group_label text,
-    group_no integer,
+    group_no text,
     pos_column integer,
     pos_row integer
 );
 
 CREATE TABLE article_group_element (
     element_type text,
-    flag_no integer,
+    flag_no text,
     group_element_label text,
-    group_element_no integer,
+    group_element_no text,
     group_element_position integer,
-    group_no integer,
+    group_no text,
     room_surface_treatment_type text
 );
 
@@ -325,12 +325,12 @@ CREATE TABLE article_room_quantity_data (
     a text,
     article_id integer,
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     quantity_id integer,
     r text,
@@ -342,8 +342,12 @@ CREATE INDEX ON article_room_quantity_data (flag_no, group_no, group_element_no,
 CREATE TABLE article_room_quantity_version (
     id serial PRIMARY KEY,
     article_id integer,
-    av text,
+    comment text,
     equipment_list_type_id integer,
+    existing_quantity numeric,
+    owner text,
+    priority text,
+    quantity numeric,
     quantity_id integer,
     room_id integer,
     username text DEFAULT session_user,
@@ -366,12 +370,17 @@ CREATE TABLE article_std_room_quantity (
 CREATE TABLE article_std_room_quantity_version (
     id serial PRIMARY KEY,
     article_id integer,
+    comment text,
     equipment_list_type_id integer,
+    existing_quantity numeric,
+    owner text,
+    priority text,
+    quantity numeric,
     quantity_id integer,
     room_id integer,
     username text DEFAULT session_user,
-    version_end text,
-    version_start text
+    version_end timestamp,
+    version_start timestamp
 );
 
 CREATE TABLE article_sub_article (
@@ -420,7 +429,7 @@ CREATE TABLE consignation_equipment (
     individual_id integer,
     occurrence_id integer,
     quantity integer,
-    received boolean NOT NULL DEFAULT false,
+    received boolean DEFAULT false,
     status text
 );
 
@@ -470,7 +479,10 @@ CREATE TABLE data_type (
     ifc_si_unit_name text,
     ifc_unit_enum text,
     ifc_value_type text,
-    symbol text
+    symbol text,
+    unit_name text,
+    unit_prefix text,
+    unit_type text
 );
 
 CREATE TABLE diagram (
@@ -522,9 +534,9 @@ CREATE TABLE excel_export_configuration (
     description text,
     filter text,
     name text,
-    shared boolean NOT NULL DEFAULT false,
+    shared boolean DEFAULT false,
     sheet_no integer,
-    skip_writing_column_headers boolean NOT NULL DEFAULT false,
+    skip_writing_column_headers boolean DEFAULT false,
     template_file text,
     template_file_name text,
     type integer
@@ -533,13 +545,13 @@ CREATE TABLE excel_export_configuration (
 CREATE TABLE existing_article_data (
     date_data timestamp,
     existing_article_id integer,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     lang_yes text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     text_data text
 );
@@ -583,10 +595,10 @@ CREATE TABLE export (
 
 CREATE TABLE external_app_configuration (
     id serial PRIMARY KEY,
-    available_to_users boolean NOT NULL DEFAULT false,
+    available_to_users boolean DEFAULT false,
     config_type text,
     configtype text,
-    is_default boolean NOT NULL DEFAULT false,
+    is_default boolean DEFAULT false,
     name text
 );
 
@@ -596,12 +608,12 @@ CREATE TABLE external_app_configuration_article_element (
     direction integer,
     external_attribute_id text,
     external_attribute_label text,
-    field_no integer,
-    flag_no integer,
+    field_no text,
+    flag_no text,
     galtenix_attribute_id text,
     galtenix_attribute_label text,
-    group_element_no integer,
-    group_no integer
+    group_element_no text,
+    group_no text
 );
 
 CREATE TABLE external_app_configuration_element (
@@ -620,23 +632,23 @@ CREATE TABLE external_app_configuration_rfp_element (
     direction integer,
     external_attribute_id text,
     external_attribute_label text,
-    field_no integer,
-    flag_no integer,
+    field_no text,
+    flag_no text,
     galtenix_attribute_id text,
     galtenix_attribute_label text,
-    group_element_no integer,
-    group_no integer
+    group_element_no text,
+    group_no text
 );
 
 CREATE TABLE function_program_data_function_structure (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
     level_id integer,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     text_data text
 );
@@ -644,12 +656,12 @@ CREATE INDEX ON function_program_data_function_structure (flag_no, group_no, gro
 
 CREATE TABLE function_program_data_project (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     project_no integer,
     text_data text
@@ -668,11 +680,11 @@ CREATE TABLE function_program_field (
     disabled_by text[],
     field_label text,
     field_label_show text,
-    field_no integer,
+    field_no text,
     field_position integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     gui_char text,
     gui_logic text,
     gui_num text,
@@ -680,16 +692,16 @@ CREATE TABLE function_program_field (
     height numeric,
     ifc_property_name text,
     ifc_propertyset_name text,
-    is_gui boolean NOT NULL DEFAULT false,
+    is_gui boolean DEFAULT false,
     owner_alignment text,
-    read_only boolean NOT NULL DEFAULT false,
+    read_only boolean DEFAULT false,
     type text,
     width numeric
 );
 CREATE INDEX ON function_program_field (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE function_program_flag (
-    flag_no integer,
+    flag_no text,
     flag_position integer,
     name text,
     placement text
@@ -697,9 +709,9 @@ CREATE TABLE function_program_flag (
 
 CREATE TABLE function_program_function_structure_element_note (
     id serial PRIMARY KEY,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     level_id integer,
     note text,
     position integer
@@ -716,28 +728,28 @@ CREATE TABLE function_program_function_structure_image (
 );
 
 CREATE TABLE function_program_group (
-    flag_no integer,
+    flag_no text,
     group_label text,
-    group_no integer,
+    group_no text,
     pos_column integer,
     pos_row integer
 );
 
 CREATE TABLE function_program_group_element (
     element_type text,
-    flag_no integer,
+    flag_no text,
     group_element_label text,
-    group_element_no integer,
+    group_element_no text,
     group_element_position integer,
-    group_no integer,
+    group_no text,
     room_surface_treatment_type text
 );
 
 CREATE TABLE function_program_project_element_note (
     id serial PRIMARY KEY,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     project_no integer
 );
 
@@ -770,14 +782,33 @@ CREATE TABLE log_article (
     username text DEFAULT session_user
 );
 
-CREATE TABLE log_article_std_room_quantity (
+CREATE TABLE log_article_room_quantity_actions (
     id serial PRIMARY KEY,
     action text,
+    article_id integer,
     change_list integer,
+    equipment_list_type_id integer,
     field text,
     new_value text,
     note text,
     old_value text,
+    quantity_id integer,
+    room_id integer,
+    time timestamp DEFAULT now(),
+    username text DEFAULT session_user
+);
+
+CREATE TABLE log_article_std_room_quantity (
+    id serial PRIMARY KEY,
+    action text,
+    article_id integer,
+    change_list integer,
+    equipment_list_type_id integer,
+    field text,
+    new_value text,
+    note text,
+    old_value text,
+    quantity_id integer,
     room_id integer,
     time timestamp DEFAULT now(),
     username text DEFAULT session_user
@@ -801,12 +832,12 @@ CREATE TABLE log_occurrence_data (
     action text,
     change_list integer,
     field text,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     new_value text,
     note text,
     numeric_data numeric,
@@ -823,12 +854,12 @@ CREATE TABLE log_rfp_data_room (
     action text,
     change_list integer,
     field text,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     new_value text,
     note text,
     numeric_data numeric,
@@ -844,12 +875,12 @@ CREATE TABLE log_rfp_data_std_room (
     action text,
     change_list integer,
     field text,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     new_value text,
     note text,
     numeric_data numeric,
@@ -878,12 +909,12 @@ CREATE TABLE log_room_surface_treatment_data_room (
     action text,
     change_list integer,
     field text,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     new_value text,
     note text,
     numeric_data numeric,
@@ -899,12 +930,12 @@ CREATE TABLE log_room_surface_treatment_data_std_room (
     action text,
     change_list integer,
     field text,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     new_value text,
     note text,
     numeric_data numeric,
@@ -951,6 +982,7 @@ CREATE TABLE occurrence (
 CREATE TABLE occurrence_version (
     id serial PRIMARY KEY,
     occurrence_id integer,
+    username text DEFAULT session_user,
     version_end timestamp,
     version_start timestamp
 );
@@ -961,12 +993,12 @@ CREATE TABLE offer (
     last_changed timestamp,
     last_changed_by text DEFAULT session_user,
     no integer,
-    offer_approved boolean NOT NULL DEFAULT false,
+    offer_approved boolean DEFAULT false,
     offer_approved_comment text,
     opening_comment text,
     opening_sum numeric,
     recived timestamp,
-    supplier_approved boolean NOT NULL DEFAULT false,
+    supplier_approved boolean DEFAULT false,
     supplier_approved_comment text,
     supplier_contact_id integer,
     supplier_id integer,
@@ -975,12 +1007,12 @@ CREATE TABLE offer (
 
 CREATE TABLE offer_data (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     supplier_id integer,
     tender_id integer,
@@ -1028,12 +1060,12 @@ CREATE TABLE offered_article (
 
 CREATE TABLE offered_article_data (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     offered_article_id integer,
     text_data text
@@ -1062,12 +1094,12 @@ CREATE TABLE offered_article_limited (
     article_name text,
     article_no integer,
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     offered_article_id integer,
     supplier_id integer,
@@ -1083,12 +1115,12 @@ CREATE TABLE offered_article_status (
 CREATE TABLE order_data (
     agreement_id integer,
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     order_id integer,
     tender_id integer,
@@ -1117,6 +1149,7 @@ CREATE TABLE order_occurrence (
     id serial PRIMARY KEY,
     agreement_id integer,
     occurrence_id integer,
+    offered_article_id integer,
     order_id integer,
     owner text,
     quantity numeric,
@@ -1177,11 +1210,11 @@ CREATE TABLE purchase_field (
     disabled_by text[],
     field_label text,
     field_label_show text,
-    field_no integer,
+    field_no text,
     field_position integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     gui_char text,
     gui_logic text,
     gui_num text,
@@ -1189,42 +1222,43 @@ CREATE TABLE purchase_field (
     height numeric,
     ifc_property_name text,
     ifc_propertyset_name text,
-    is_gui boolean NOT NULL DEFAULT false,
+    is_gui boolean DEFAULT false,
     owner_alignment text,
-    read_only boolean NOT NULL DEFAULT false,
+    read_only boolean DEFAULT false,
     type text,
     width numeric
 );
 CREATE INDEX ON purchase_field (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE purchase_flag (
-    flag_no integer,
+    flag_no text,
     flag_position integer,
     name text,
     placement text
 );
 
 CREATE TABLE purchase_group (
-    flag_no integer,
+    flag_no text,
     group_label text,
-    group_no integer,
+    group_no text,
     pos_column integer,
     pos_row integer
 );
 
 CREATE TABLE purchase_group_element (
     element_type text,
-    flag_no integer,
+    flag_no text,
     group_element_label text,
-    group_element_no integer,
+    group_element_no text,
     group_element_position integer,
-    group_no integer,
+    group_no text,
     room_surface_treatment_type text
 );
 
 CREATE TABLE report (
     report_id serial PRIMARY KEY,
-    built_in boolean NOT NULL DEFAULT false,
+    built_in boolean DEFAULT false,
+    created_at timestamp,
     created_by text DEFAULT session_user,
     "current_user" text,
     description text,
@@ -1234,7 +1268,7 @@ CREATE TABLE report (
     module text,
     name text,
     parent integer,
-    shared boolean NOT NULL DEFAULT false,
+    shared boolean DEFAULT false,
     static_choices text,
     xsl_path text,
     xsl_template text,
@@ -1253,11 +1287,11 @@ CREATE TABLE report_field (
     disabled_by text[],
     field_label text,
     field_label_show text,
-    field_no integer,
+    field_no text,
     field_position integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     gui_char text,
     gui_logic text,
     gui_num text,
@@ -1265,42 +1299,42 @@ CREATE TABLE report_field (
     height numeric,
     ifc_property_name text,
     ifc_propertyset_name text,
-    is_gui boolean NOT NULL DEFAULT false,
+    is_gui boolean DEFAULT false,
     owner_alignment text,
-    read_only boolean NOT NULL DEFAULT false,
+    read_only boolean DEFAULT false,
     type text,
     width numeric
 );
 CREATE INDEX ON report_field (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE report_flag (
-    flag_no integer,
+    flag_no text,
     flag_position integer,
     name text,
     placement text
 );
 
 CREATE TABLE report_group (
-    flag_no integer,
+    flag_no text,
     group_label text,
-    group_no integer,
+    group_no text,
     pos_column integer,
     pos_row integer
 );
 
 CREATE TABLE report_group_element (
     element_type text,
-    flag_no integer,
+    flag_no text,
     group_element_label text,
-    group_element_no integer,
+    group_element_no text,
     group_element_position integer,
-    group_no integer,
+    group_no text,
     room_surface_treatment_type text
 );
 
 CREATE TABLE report_level (
     level_id serial PRIMARY KEY,
-    built_in boolean NOT NULL DEFAULT false,
+    built_in boolean DEFAULT false,
     description text,
     name text,
     parent integer
@@ -1323,7 +1357,7 @@ CREATE TABLE report_saved (
 
 CREATE TABLE requirement_definition (
     id serial PRIMARY KEY,
-    can_invert boolean NOT NULL DEFAULT false,
+    can_invert boolean DEFAULT false,
     inverse_stroke_color text,
     inverse_stroke_dash_style text,
     inverse_stroke_thickness numeric,
@@ -1332,7 +1366,7 @@ CREATE TABLE requirement_definition (
     stroke_dash_style text,
     stroke_thickness numeric,
     type integer,
-    user_defined boolean NOT NULL DEFAULT false,
+    user_defined boolean DEFAULT false,
     weight integer
 );
 
@@ -1342,7 +1376,7 @@ CREATE TABLE requirement_relation (
     description text,
     from_level integer,
     from_room integer,
-    inverse boolean NOT NULL DEFAULT false,
+    inverse boolean DEFAULT false,
     to_level integer,
     to_room integer,
     unit text,
@@ -1351,27 +1385,27 @@ CREATE TABLE requirement_relation (
 
 CREATE TABLE rfp_article_constraint (
     id serial PRIMARY KEY,
-    article_field_no integer,
-    article_flag_no integer,
-    article_group_element_no integer,
-    article_group_no integer,
-    count_down boolean NOT NULL DEFAULT false,
+    article_field_no text,
+    article_flag_no text,
+    article_group_element_no text,
+    article_group_no text,
+    count_down boolean DEFAULT false,
     operator text,
-    rfp_field_no integer,
-    rfp_flag_no integer,
-    rfp_group_element_no integer,
-    rfp_group_no integer,
+    rfp_field_no text,
+    rfp_flag_no text,
+    rfp_group_element_no text,
+    rfp_group_no text,
     severity integer
 );
 
 CREATE TABLE rfp_data_room (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     rfp_zone_view text,
     room integer,
@@ -1381,12 +1415,12 @@ CREATE INDEX ON rfp_data_room (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE rfp_data_std_room (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     rfp_zone_view text,
     room integer,
@@ -1396,12 +1430,12 @@ CREATE INDEX ON rfp_data_std_room (flag_no, group_no, group_element_no, field_no
 
 CREATE TABLE rfp_data_zone (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     text_data text,
     zone integer,
@@ -1421,11 +1455,11 @@ CREATE TABLE rfp_field (
     disabled_by text[],
     field_label text,
     field_label_show text,
-    field_no integer,
+    field_no text,
     field_position integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     gui_char text,
     gui_logic text,
     gui_num text,
@@ -1433,51 +1467,51 @@ CREATE TABLE rfp_field (
     height numeric,
     ifc_property_name text,
     ifc_propertyset_name text,
-    is_gui boolean NOT NULL DEFAULT false,
+    is_gui boolean DEFAULT false,
     owner_alignment text,
-    read_only boolean NOT NULL DEFAULT false,
+    read_only boolean DEFAULT false,
     type text,
     width numeric
 );
 CREATE INDEX ON rfp_field (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE rfp_flag (
-    flag_no integer,
+    flag_no text,
     flag_position integer,
     name text,
     placement text
 );
 
 CREATE TABLE rfp_group (
-    flag_no integer,
+    flag_no text,
     group_label text,
-    group_no integer,
+    group_no text,
     pos_column integer,
     pos_row integer
 );
 
 CREATE TABLE rfp_group_element (
     element_type text,
-    flag_no integer,
+    flag_no text,
     group_element_label text,
-    group_element_no integer,
+    group_element_no text,
     group_element_position integer,
-    group_no integer,
+    group_no text,
     room_surface_treatment_type text
 );
 
 CREATE TABLE rfp_view_type (
     id serial PRIMARY KEY,
-    default_type boolean NOT NULL DEFAULT false,
+    default_type boolean DEFAULT false,
     type integer,
-    user_view boolean NOT NULL DEFAULT false
+    user_view boolean DEFAULT false
 );
 
 CREATE TABLE rfp_zone_view (
     id serial PRIMARY KEY,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     type text
 );
 
@@ -1525,7 +1559,7 @@ CREATE TABLE room_description_field (
     id serial PRIMARY KEY,
     name text,
     position integer,
-    read_only boolean NOT NULL DEFAULT false
+    read_only boolean DEFAULT false
 );
 
 CREATE TABLE room_drawing_name (
@@ -1573,8 +1607,6 @@ CREATE TABLE room_function_structure (
     net_area numeric,
     no integer,
     parent integer,
-    programmed_gross_area numeric,
-    programmed_net_area numeric,
     project_id integer,
     temp text
 );
@@ -1630,7 +1662,7 @@ CREATE TABLE room_measurement_type (
     id serial PRIMARY KEY,
     name text,
     position integer,
-    read_only boolean NOT NULL DEFAULT false
+    read_only boolean DEFAULT false
 );
 
 CREATE TABLE room_name (
@@ -1652,12 +1684,12 @@ CREATE TABLE room_sqm (
 
 CREATE TABLE room_surface_treatment_data_room (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     room integer,
     text_data text
@@ -1666,12 +1698,12 @@ CREATE INDEX ON room_surface_treatment_data_room (flag_no, group_no, group_eleme
 
 CREATE TABLE room_surface_treatment_data_std_room (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     room integer,
     text_data text
@@ -1690,11 +1722,11 @@ CREATE TABLE room_surface_treatment_field (
     disabled_by text[],
     field_label text,
     field_label_show text,
-    field_no integer,
+    field_no text,
     field_position integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     gui_char text,
     gui_logic text,
     gui_num text,
@@ -1702,36 +1734,36 @@ CREATE TABLE room_surface_treatment_field (
     height numeric,
     ifc_property_name text,
     ifc_propertyset_name text,
-    is_gui boolean NOT NULL DEFAULT false,
+    is_gui boolean DEFAULT false,
     owner_alignment text,
-    read_only boolean NOT NULL DEFAULT false,
+    read_only boolean DEFAULT false,
     type text,
     width numeric
 );
 CREATE INDEX ON room_surface_treatment_field (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE room_surface_treatment_flag (
-    flag_no integer,
+    flag_no text,
     flag_position integer,
     name text,
     placement text
 );
 
 CREATE TABLE room_surface_treatment_group (
-    flag_no integer,
+    flag_no text,
     group_label text,
-    group_no integer,
+    group_no text,
     pos_column integer,
     pos_row integer
 );
 
 CREATE TABLE room_surface_treatment_group_element (
     element_type text,
-    flag_no integer,
+    flag_no text,
     group_element_label text,
-    group_element_no integer,
+    group_element_no text,
     group_element_position integer,
-    group_no integer,
+    group_no text,
     room_surface_treatment_type text
 );
 
@@ -1762,7 +1794,7 @@ CREATE TABLE standard_room_description_field (
     id serial PRIMARY KEY,
     name text,
     position integer,
-    read_only boolean NOT NULL DEFAULT false
+    read_only boolean DEFAULT false
 );
 
 CREATE TABLE standard_room_file (
@@ -1818,13 +1850,13 @@ CREATE TABLE supplier_contact (
     note text,
     phone_cell text,
     phone_work text,
-    position integer,
+    position text,
     supplier_id integer
 );
 
 CREATE TABLE supplier_tendergroup_map (
     id serial PRIMARY KEY,
-    supplier_contact text,
+    supplier_contact integer,
     supplier_id integer,
     tender_group_id integer
 );
@@ -1836,7 +1868,7 @@ CREATE TABLE tdb_component (
     component_number text,
     contract_no text,
     description text,
-    is_unique boolean NOT NULL DEFAULT false,
+    is_unique boolean DEFAULT false,
     location_description text,
     manufacturer integer,
     name text,
@@ -1923,12 +1955,12 @@ CREATE TABLE tdb_contract (
 CREATE TABLE tdb_data_component (
     component_id integer,
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     text_data text
 );
@@ -1936,12 +1968,12 @@ CREATE INDEX ON tdb_data_component (flag_no, group_no, group_element_no, field_n
 
 CREATE TABLE tdb_data_standard_component (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     standard_component_id integer,
     text_data text
@@ -1950,12 +1982,12 @@ CREATE INDEX ON tdb_data_standard_component (flag_no, group_no, group_element_no
 
 CREATE TABLE tdb_data_system (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     system_id integer,
     text_data text
@@ -1979,11 +2011,11 @@ CREATE TABLE tdb_field (
     disabled_by text[],
     field_label text,
     field_label_show text,
-    field_no integer,
+    field_no text,
     field_position integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     gui_char text,
     gui_logic text,
     gui_num text,
@@ -1991,9 +2023,9 @@ CREATE TABLE tdb_field (
     height numeric,
     ifc_property_name text,
     ifc_propertyset_name text,
-    is_gui boolean NOT NULL DEFAULT false,
+    is_gui boolean DEFAULT false,
     owner_alignment text,
-    read_only boolean NOT NULL DEFAULT false,
+    read_only boolean DEFAULT false,
     type text,
     width numeric
 );
@@ -2001,7 +2033,7 @@ CREATE INDEX ON tdb_field (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE tdb_file_folder (
     folder_id serial PRIMARY KEY,
-    component_folder boolean NOT NULL DEFAULT false,
+    component_folder boolean DEFAULT false,
     name text,
     parent_folder integer,
     position integer,
@@ -2009,36 +2041,36 @@ CREATE TABLE tdb_file_folder (
 );
 
 CREATE TABLE tdb_flag (
-    flag_no integer,
+    flag_no text,
     flag_position integer,
     name text,
     placement text
 );
 
 CREATE TABLE tdb_group (
-    flag_no integer,
+    flag_no text,
     group_label text,
-    group_no integer,
+    group_no text,
     pos_column integer,
     pos_row integer
 );
 
 CREATE TABLE tdb_group_element (
     element_type text,
-    flag_no integer,
+    flag_no text,
     group_element_label text,
-    group_element_no integer,
+    group_element_no text,
     group_element_position integer,
-    group_no integer,
+    group_no text,
     room_surface_treatment_type text
 );
 
 CREATE TABLE tdb_ifc_import_component_attribute_configuration (
     id serial PRIMARY KEY,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     ifc_attribute text,
     tdb_attribute text,
     type integer
@@ -2118,6 +2150,19 @@ CREATE TABLE tdb_standard_component_file_map (
     supplier_id integer
 );
 
+CREATE TABLE tdb_standard_component_log (
+    id serial PRIMARY KEY,
+    action text,
+    change_list integer,
+    field text,
+    new_value text,
+    note text,
+    old_value text,
+    standard_component_id integer,
+    time timestamp DEFAULT now(),
+    username text DEFAULT session_user
+);
+
 CREATE TABLE tdb_system (
     id serial PRIMARY KEY,
     classification_id integer,
@@ -2184,7 +2229,7 @@ CREATE TABLE tender (
     conclusion text,
     last_changed timestamp,
     last_changed_by text DEFAULT session_user,
-    locked boolean NOT NULL DEFAULT false,
+    locked boolean DEFAULT false,
     name text,
     note text,
     parent integer,
@@ -2238,12 +2283,12 @@ CREATE TABLE tender_article_evaluation_matrix_criteria (
 
 CREATE TABLE tender_data (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     tender_id integer,
     text_data text
@@ -2269,12 +2314,12 @@ CREATE TABLE tender_file_map (
 
 CREATE TABLE tender_group_data (
     date_data timestamp,
-    field_no integer,
-    flag_no integer,
-    group_element_no integer,
-    group_no integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     html_data text,
-    logical_data boolean NOT NULL DEFAULT false,
+    logical_data boolean,
     numeric_data numeric,
     tender_group_id integer,
     text_data text
@@ -2299,7 +2344,7 @@ CREATE TABLE tender_order (
     delivery_date timestamp,
     last_changed timestamp,
     last_changed_by text DEFAULT session_user,
-    locked boolean NOT NULL DEFAULT false,
+    locked boolean DEFAULT false,
     name text,
     no text,
     received_date timestamp,
@@ -2361,7 +2406,7 @@ CREATE TABLE tendergroup_user_map (
 
 CREATE TABLE user_article_flag_map (
     id serial PRIMARY KEY,
-    flag_no integer,
+    flag_no text,
     username text DEFAULT session_user
 );
 

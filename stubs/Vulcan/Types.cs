@@ -164,8 +164,15 @@ namespace Vulcan
         public override string ToString() { return _p == IntPtr.Zero || IsResourceId ? "" : Marshal.PtrToStringAnsi(_p); }
     }
 
+    /// <summary>What a code block offers: evaluation and its parameter count.</summary>
+    public interface ICodeblock
+    {
+        __Usual Eval(params __Usual[] args);
+        int PCount();
+    }
+
     /// <summary>Compiled code block; subclasses implement Eval.</summary>
-    public abstract class Codeblock
+    public abstract class Codeblock : ICodeblock
     {
         private readonly int _pcount;
         protected Codeblock(int pcount) { _pcount = pcount; }
@@ -233,5 +240,11 @@ namespace Vulcan.Runtime
     {
         public static System.Reflection.Module AppModule { get; set; }
         public static bool CompilerOptionVO11 { get; set; }
+    }
+
+    /// <summary>Compiles macro text to a code block; SetMacroCompiler names the implementing class.</summary>
+    public interface IMacroCompiler
+    {
+        ICodeblock Compile(string cMacro, bool lOldStyle, System.Reflection.Module module, ref bool lIsBlock);
     }
 }

@@ -237,6 +237,49 @@ namespace Vulcan.VO
         }
     }
 
+    /// <summary>Window divided into panes (numbered from 1), stacked top to bottom; each pane holds a
+    /// client window whose form fills it.</summary>
+    public class SplitWindow : ChildAppWindow
+    {
+        private readonly SWF.TableLayoutPanel oPanes = new SWF.TableLayoutPanel { Dock = SWF.DockStyle.Fill, ColumnCount = 1 };
+        private readonly List<__Usual> _clients = new List<__Usual>();
+        [ClipperCallingConvention(new string[] { "oOwner", "lHorizontalDrag", "lVerticalDrag", "kAlignment" })]
+        public SplitWindow(params __Usual[] a) : base(a) { oForm.Controls.Add(oPanes); }
+        private SWF.Panel Pane(int n)
+        {
+            while (_clients.Count < n)
+            {
+                _clients.Add(__Usual._NIL);
+                oPanes.RowCount = _clients.Count;
+                oPanes.RowStyles.Add(new SWF.RowStyle(SWF.SizeType.Percent, 100));
+                oPanes.Controls.Add(new SWF.Panel { Dock = SWF.DockStyle.Fill, Margin = SWF.Padding.Empty }, 0, _clients.Count - 1);
+            }
+            return (SWF.Panel)oPanes.GetControlFromPosition(0, n - 1);
+        }
+        public virtual bool SetPaneClient(__Usual oWindow, __Usual nPane)
+        {
+            int n = (int)nPane;
+            SWF.Panel p = Pane(n);
+            p.Controls.Clear();
+            _clients[n - 1] = oWindow;
+            Window w = __Usual.ToObject(oWindow) as Window;
+            if (w != null) { w.Form.TopLevel = false; w.Form.FormBorderStyle = SWF.FormBorderStyle.None; w.Form.Dock = SWF.DockStyle.Fill; p.Controls.Add(w.Form); w.Form.Show(); }
+            return true;
+        }
+        public virtual __Usual GetPaneClient(__Usual nPane) { int n = (int)nPane; return n < 1 || n > _clients.Count ? __Usual._NIL : _clients[n - 1]; }
+        /// <summary>SetPaneSize(oDimension, nPane): fixed height of the pane.</summary>
+        public virtual bool SetPaneSize(params __Usual[] a)
+        {
+            Dimension d = (Dimension)__Usual.ToObject(a[0]);
+            int n = a.Length > 1 ? (int)a[1] : 1;
+            Pane(n);
+            oPanes.RowStyles[n - 1] = new SWF.RowStyle(SWF.SizeType.Absolute, (int)d.Height);
+            return true;
+        }
+        public virtual bool HidePane(__Usual nPane) { Pane((int)nPane).Visible = false; return true; }
+        public virtual bool ShowPane(__Usual nPane) { Pane((int)nPane).Visible = true; return true; }
+    }
+
     public class DataWindow : ChildAppWindow
     {
         [ClipperCallingConvention(new string[] { "oOwner", "oSource", "nResourceID", "nFlags" })]
@@ -452,6 +495,7 @@ namespace Vulcan.VO
         public virtual __Usual GetSelectedItem() { return List.SelectedItems.Count == 0 ? __Usual._NIL : VoItem(List.SelectedItems[0]); }
         public virtual bool EnsureVisible(__Usual nItem) { int i = (int)nItem - 1; if (i < 0 || i >= List.Items.Count) return false; List.Items[i].EnsureVisible(); return true; }
         public virtual void SelectAll() { foreach (SWF.ListViewItem i in List.Items) i.Selected = true; }
+        public virtual void DeselectAll() { foreach (SWF.ListViewItem i in List.Items) i.Selected = false; }
         public ImageList SmallImageList { get; set; }
     }
 

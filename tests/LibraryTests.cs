@@ -79,5 +79,46 @@ namespace Galtenix.Tests
             VulcanVOGUIClasses.Functions.DialogAnswer = 7;
             Assert.False(Library.Functions.YesNoBox("c", "t", null));
         }
+
+        private static Torvoza.Galtenix.Library.cSQLConnection Connect(out bool lConnected, string cPassword = null)
+        {
+            var oCs = new Npgsql.NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable("GALTENIX_TEST_DB")
+                ?? "Host=localhost;Port=5432;Database=galtenix;Username=galtenix_admin;Password=galtenix");
+            var oConnection = new Torvoza.Galtenix.Library.cSQLConnection();
+            lConnected = oConnection.ConnectAllParams("rofus", oCs.Username, cPassword ?? oCs.Password, oCs.Host + ":" + oCs.Port, oCs.Database);
+            return oConnection;
+        }
+
+        [Fact]
+        public void SelectBindsQuestionMarksAndReadsByName()
+        {
+            // cSQLSelect turns each ? into a parameter taken from the VO array, in order.
+            var oConnection = Connect(out bool lConnected);
+            using (oConnection.Connection)
+            {
+                Assert.True(lConnected);
+                var oSelect = new Torvoza.Galtenix.Library.cSQLSelect(oConnection);
+                Assert.True(oSelect.Execute("SELECT username, 1 AS one FROM users WHERE username = ? AND ? = 2",
+                    new __Array("galtenix_admin", 2)));
+                Assert.Equal(1, oSelect.RowCount);
+                Assert.Equal("galtenix_admin", oSelect.FieldGetStringByName("username"));
+                Assert.Equal(1, oSelect.FieldGetInt(2));
+                oSelect.Skip(1);
+                Assert.True(oSelect.EOF);
+                Assert.Throws<ApplicationException>(() => oSelect.FieldGet(1));
+                // a failing statement returns false and keeps the driver's error
+                Assert.False(oSelect.Execute("SELECT no_such_column FROM users", new __Array()));
+                Assert.NotNull(oSelect.Error);
+            }
+        }
+
+        [Fact]
+        public void WrongPasswordGivesTheDriversMessage()
+        {
+            // 014's login picks its message by this text of the error.
+            var oConnection = Connect(out bool lConnected, "wrong-password");
+            Assert.False(lConnected);
+            Assert.True(VulcanRTFuncs.Functions.At("password authentication failed", oConnection.Error.Message) > 0);
+        }
     }
 }

@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
+using Npgsql;
+using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Xunit;
 
@@ -7,6 +10,81 @@ namespace Galtenix.Tests
 {
     public class Part002Tests
     {
+        private static readonly NpgsqlConnectionStringBuilder TestDb = new NpgsqlConnectionStringBuilder(
+            Environment.GetEnvironmentVariable("GALTENIX_TEST_DB") ?? "Host=localhost;Port=5432;Database=galtenix;Username=galtenix_admin;Password=galtenix");
+
+        /// <summary>Project 1 joined the way the login does: connection, app data, user, project.</summary>
+        private static CSProject OpenProject()
+        {
+            var connection = new cSQLConnection();
+            Assert.True(connection.ConnectAllParams("tests", TestDb.Username, TestDb.Password, TestDb.Host + ":" + TestDb.Port, TestDb.Database), connection.Error?.Message);
+            var user = new CSUser(TestDb.Username, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, "", "", "", TestDb.Password);
+            var project = new CSProject(user, "", "1", "Project 1", new CsAppData(connection, TestDb.Host, TestDb.Database));
+            CSProject.CurrentInstance = project;
+            return project;
+        }
+
+        private static object Scalar(CSProject project, string sql, params NpgsqlParameter[] parameters)
+        {
+            using (var cmd = new NpgsqlCommand(sql, project.RawConnection))
+            {
+                cmd.Parameters.AddRange(parameters);
+                return cmd.ExecuteScalar();
+            }
+        }
+
+        [Fact]
+        public void ConnectionWithWrongPasswordFailsWithError()
+        {
+            var connection = new cSQLConnection();
+            Assert.False(connection.ConnectAllParams("tests", TestDb.Username, TestDb.Password + "-wrong", TestDb.Host + ":" + TestDb.Port, TestDb.Database));
+            Assert.NotNull(connection.Error);
+            Assert.Null(connection.Connection);
+        }
+
+        [Fact]
+        public void DefaultPriorityFallsBackToLowestPriorityInTable()
+        {
+            CSProject project = OpenProject();
+            Assert.Null(project.GetPreferenceValue("default-priority"));
+            string unique = "p" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Scalar(project, "INSERT INTO article_room_priority (priority) VALUES (:p)", new NpgsqlParameter("p", unique));
+            try
+            {
+                string lowest = Scalar(project, "SELECT priority FROM article_room_priority ORDER BY priority LIMIT 1").ToString().Trim();
+                Assert.Equal(lowest, project.GetDefaultPriority());
+            }
+            finally
+            {
+                Scalar(project, "DELETE FROM article_room_priority WHERE priority = :p", new NpgsqlParameter("p", unique));
+            }
+        }
+
+        [Fact]
+        public void ItemGroupLoadsThroughBuilderAndSavesChange()
+        {
+            // C11: an item group (article level) loaded through its builder, renamed and saved.
+            CSProject project = OpenProject();
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            int levelId = (int)Scalar(project, "INSERT INTO article_func_structure (name, no) VALUES (:n, 99) RETURNING level_id", new NpgsqlParameter("n", "level " + unique));
+            try
+            {
+                var levels = new ArticleLevelBuilder();
+                var attributes = new[] { ArticleLevelTableRow.Attribute.level_id, ArticleLevelTableRow.Attribute.name }.Select(levels.GetAttributeDefinition);
+                ArticleLevel level = levels.GetItem(levelId, attributes);
+                Assert.Equal("level " + unique, level.GetAttribute(ArticleLevelTableRow.Attribute.name).StrValue);
+
+                level.SetValue(ArticleLevelTableRow.Attribute.name, "renamed " + unique);
+                Assert.True(level.Save());
+                Assert.Equal("renamed " + unique, Scalar(project, "SELECT name FROM article_func_structure WHERE level_id = :id", new NpgsqlParameter("id", levelId)));
+                Assert.Null(levels.GetItem(-1, attributes));
+            }
+            finally
+            {
+                Scalar(project, "DELETE FROM article_func_structure WHERE level_id = :id", new NpgsqlParameter("id", levelId));
+            }
+        }
+
         [Fact]
         public void ExcelHelperWritesHeaderAndDataAndReadsThemBack()
         {

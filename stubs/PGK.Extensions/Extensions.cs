@@ -10,6 +10,12 @@ public static class StringExtensions
     {
         return string.Format(format, args);
     }
+
+    /// <summary>The string followed by the values.</summary>
+    public static string ConcatWith(this string value, params string[] values)
+    {
+        return string.Concat(value, string.Concat(values));
+    }
 }
 
 public static class EnumerableExtensions
@@ -20,6 +26,17 @@ public static class EnumerableExtensions
         foreach (T item in source)
         {
             if (item != null)
+                yield return item;
+        }
+    }
+
+    /// <summary>Elements with distinct keys, the first of each key, in order.</summary>
+    public static IEnumerable<T> Distinct<T, TKey>(this IEnumerable<T> source, Func<T, TKey> keySelector)
+    {
+        var seen = new HashSet<TKey>();
+        foreach (T item in source)
+        {
+            if (seen.Add(keySelector(item)))
                 yield return item;
         }
     }

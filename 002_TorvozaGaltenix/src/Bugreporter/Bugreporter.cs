@@ -5,6 +5,7 @@ using AnotherJiraRestClient;
 using AnotherJiraRestClient.JiraModel;
 using Npgsql;
 using ProductionStackTrace;
+using Version = AnotherJiraRestClient.JiraModel.Version;
 
 namespace Torvoza.Galtenix.Bugreporter
 {
@@ -118,14 +119,14 @@ namespace Torvoza.Galtenix.Bugreporter
         {
             StringWriter exClone = new StringWriter();
             exClone.WriteLine("{0}:", npge.GetType().FullName);
-            foreach (NpgsqlError err in npge.Errors)
+            if (npge is PostgresException err)
             {
-                AppendString(exClone, "{0}", err.Message);
+                AppendString(exClone, "{0}", err.MessageText);
                 AppendString(exClone, "Severity: {0}", err.Severity);
-                AppendString(exClone, "Code: {0}", err.Code);
-                AppendString(exClone, "Detail: {0}", err.Detail);
-                AppendString(exClone, "ErrorSql: {0}", err.ErrorSql);
-                AppendString(exClone, "Hint: {0}", err.Hint);
+                AppendString(exClone, "Code: {0}", err.SqlState);
+                AppendString(exClone, "Detail: {0}", err.Detail ?? string.Empty);
+                AppendString(exClone, "ErrorSql: {0}", err.Statement?.SQL ?? string.Empty);
+                AppendString(exClone, "Hint: {0}", err.Hint ?? string.Empty);
             }
             exClone.Write(ExceptionReporting.GetExceptionReport(npge));
             return exClone.ToString();

@@ -35,7 +35,7 @@ namespace Torvoza.Galtenix.View
                 {
                     var toolTip = new ToolTip
                     {
-                        Content = Language.Language.GetLang("LANG_WARNING_CAPSLOCK"),
+                        Content = global::Torvoza.Galtenix.Language.Language.GetLang("LANG_WARNING_CAPSLOCK"),
                         Placement = System.Windows.Controls.Primitives.PlacementMode.Bottom,
                         PlacementTarget = passwordTB,
                         Background = Brushes.LightYellow

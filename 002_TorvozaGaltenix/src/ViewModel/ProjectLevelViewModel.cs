@@ -1,3 +1,4 @@
+using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.MVVM;
 

@@ -1,3 +1,4 @@
+using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 
 namespace Torvoza.Galtenix.ViewModel
@@ -5,7 +6,7 @@ namespace Torvoza.Galtenix.ViewModel
     /// <summary>
     /// Tree item for one room level, showing its combined level number and name.
     /// </summary>
-    public class RoomLevelViewModel : MVVM.TreeViewItemViewModel
+    public class RoomLevelViewModel : Torvoza.MVVM.TreeViewItemViewModel
     {
         private readonly RoomLevel level;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
-using Torvoza.Galtenix.Classes.Registry;
+using static Torvoza.Galtenix.Classes.Registry;
 using Npgsql;
 
 namespace Torvoza.Galtenix.Addins.Classes

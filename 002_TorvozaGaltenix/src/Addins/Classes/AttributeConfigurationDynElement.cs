@@ -1,8 +1,6 @@
 using System.Windows;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
-using Telerik.Windows.Controls;
-using Telerik.Windows.Documents.FormatProviders.Html;
 
 namespace Torvoza.Galtenix.Addins.Classes
 {

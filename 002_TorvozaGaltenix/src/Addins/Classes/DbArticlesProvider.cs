@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 
 namespace Torvoza.Galtenix.Addins.Classes

@@ -1,4 +1,3 @@
-using Addins.Classes;
 using System.Collections.Generic;
 using Torvoza.Galtenix.Classes;
 

@@ -1,4 +1,3 @@
-using Addins.Classes;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 

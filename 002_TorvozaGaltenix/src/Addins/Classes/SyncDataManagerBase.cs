@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Extensions;
 using Torvoza.Galtenix.Classes.Item;
 using System.Windows;
 

@@ -18,7 +18,11 @@ namespace Torvoza.Galtenix.Addins.Classes
         InvalidKeyExternal,
         DuplicateExternal,
         DuplicateGaltenix,
-        ExternalKeyParamNotDefined
+        ExternalKeyParamNotDefined,
+        EmptyKeyParamReadOnlyGaltenix,
+        EmptyKeyParamMutableGaltenix,
+        EmptyKeyParamReadOnlyExternal,
+        EmptyKeyParamMutableExternal
     }
 
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Torvoza.Galtenix.Addins.Pages.SyncPages;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Torvoza.Galtenix.Addins.Classes;
+using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model {

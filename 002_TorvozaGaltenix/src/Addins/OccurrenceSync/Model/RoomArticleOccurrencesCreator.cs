@@ -1,5 +1,4 @@
 using Torvoza.Galtenix.Classes.Item;
-using Torvoza.Galtenix.Classes.Item.Interface;
 using System;
 using System.Collections.Generic;
 using System.Linq;

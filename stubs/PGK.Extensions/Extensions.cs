@@ -48,3 +48,21 @@ public static class EnumerableExtensions
             action(item);
     }
 }
+
+public static class CollectionExtensions
+{
+    /// <summary>Adds the values not yet in the collection; returns how many were added.</summary>
+    public static int AddRangeUnique<T>(this ICollection<T> collection, IEnumerable<T> values)
+    {
+        int count = 0;
+        foreach (T value in values)
+        {
+            if (!collection.Contains(value))
+            {
+                collection.Add(value);
+                count++;
+            }
+        }
+        return count;
+    }
+}

@@ -23,6 +23,11 @@ namespace Torvoza.MVVM
         {
             RequestClose?.Invoke(this, EventArgs.Empty);
         }
+
+        /// <summary>Hook run when the view is closing; subclasses finish their work here.</summary>
+        protected virtual void HandleWindowClosing()
+        {
+        }
     }
 
     /// <summary>

@@ -84,7 +84,7 @@ namespace Torvoza.Galtenix.Classes {
             }
         }
 
-        internal override string ExportPrefix => "article";
+        public override string ExportPrefix { internal get { return "article"; } }
 
         internal override string SearchPrefix => "a";
 

@@ -18,7 +18,8 @@ namespace Torvoza.Galtenix.Classes
 
 		internal abstract string SearchPrefix { get; }
 		internal abstract string ColumnPrefix { get; }
-		internal abstract string ExportPrefix { get; }
+		/// <summary>Alias of the item's table in export queries; builders whose exporters may change it keep it settable.</summary>
+		public virtual string ExportPrefix { internal get; set; }
 
 		public virtual __Array ImportAttribs()
 		{

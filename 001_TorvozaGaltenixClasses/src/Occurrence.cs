@@ -40,7 +40,7 @@ namespace Torvoza.Galtenix.Classes
 			}
 		}
 
-		public override int ID
+		public new virtual int ID
 		{
 			get { return base.ID; }
 			set { nID = value; }
@@ -101,6 +101,10 @@ namespace Torvoza.Galtenix.Classes
 				{
 					return "";
 				}
+			}
+			// An occurrence keeps no status text of its own; the kinds that do override this.
+			set
+			{
 			}
 		}
 

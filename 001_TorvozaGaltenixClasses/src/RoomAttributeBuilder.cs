@@ -40,7 +40,7 @@ namespace Torvoza.Galtenix.Classes
 				return result;
 			}
 		}
-		public virtual string ExportPrefix
+		public override string ExportPrefix
 		{
 			internal get
 			{

@@ -38,7 +38,7 @@ namespace Torvoza.Galtenix.Classes
 			}
 		}
 		
-		public virtual string ExportPrefix
+		public override string ExportPrefix
 		{
 			internal get
 			{

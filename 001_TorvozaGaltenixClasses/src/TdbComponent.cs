@@ -610,7 +610,7 @@ namespace Torvoza.Galtenix.Classes
         /// UPDATE, lReloadIfNotSuccessfullUpdate reloads the row, so in-memory edits are dropped in
         /// favour of database values.
         /// </summary>
-        public override bool Save(bool lReloadIfNotSuccessfullUpdate)
+        public virtual bool Save(bool lReloadIfNotSuccessfullUpdate)
         {
             SQLQuery oSql;
             __Array aData;

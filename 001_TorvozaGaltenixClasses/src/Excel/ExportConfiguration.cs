@@ -110,7 +110,7 @@ public class ExportConfiguration : DBItem
         }
     }
 
-    public override string CreatedBy
+    public new virtual string CreatedBy
     {
         get
         {

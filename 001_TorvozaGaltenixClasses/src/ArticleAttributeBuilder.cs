@@ -1,5 +1,6 @@
 namespace Torvoza.Galtenix.Classes {
     using Vulcan;
+    using Torvoza.Galtenix.Library;
     using static VulcanRTFuncs.Functions;
     using Language = Torvoza.Galtenix.Language.Language;
 
@@ -34,7 +35,7 @@ namespace Torvoza.Galtenix.Classes {
                             }
                             // Each entry pairs the display text with the stored value. For
                             // example, no "12" and name "Walls" give {"12 - Walls", "12"}.
-                            AAdd(this.aBudgetGroups, (__Usual)new __Array(new __Usual[]{Library.Functions.FromDBToString(((cSQLSelect)oQuery).FieldGetByName("no")) + " - " + Library.Functions.FromDBToString(((cSQLSelect)oQuery).FieldGetByName("name")), Library.Functions.FromDBToString(((cSQLSelect)oQuery).FieldGetByName("no"))}));
+                            AAdd(this.aBudgetGroups, (__Usual)new __Array(new __Usual[]{global::Library.Functions.FromDBToString(((cSQLSelect)oQuery).FieldGetByName("no")) + " - " + global::Library.Functions.FromDBToString(((cSQLSelect)oQuery).FieldGetByName("name")), global::Library.Functions.FromDBToString(((cSQLSelect)oQuery).FieldGetByName("no"))}));
                             ((cSQLSelect)oQuery).Skip(1);
                         }
                     }
@@ -63,7 +64,7 @@ namespace Torvoza.Galtenix.Classes {
                             }
                             // Each entry pairs the tender group number shown to the user with the
                             // level_id that is stored.
-                            AAdd(this.aTenderGroups, (__Usual)new __Array(new __Usual[]{Library.Functions.FromDBToString(((cSQLSelect)oQuery).FieldGetByName("no")), Library.Functions.FromDBToString(((cSQLSelect)oQuery).FieldGetByName("level_id"))}));
+                            AAdd(this.aTenderGroups, (__Usual)new __Array(new __Usual[]{global::Library.Functions.FromDBToString(((cSQLSelect)oQuery).FieldGetByName("no")), global::Library.Functions.FromDBToString(((cSQLSelect)oQuery).FieldGetByName("level_id"))}));
                             ((cSQLSelect)oQuery).Skip(1);
                         }
                     }
@@ -250,7 +251,7 @@ namespace Torvoza.Galtenix.Classes {
             // An empty prefix is only reported. The object is still built and the column name then
             // starts with the numbers.
             if (Empty((__Usual)cDynTablePrefix)) {
-                Library.Functions.DebugOutput(new __Usual[]{(__Usual)"ERROR: Empty table prefix. Search will fail!"});
+                global::Library.Functions.DebugOutput(new __Usual[]{(__Usual)"ERROR: Empty table prefix. Search will fail!"});
             }
         }
 
@@ -376,7 +377,7 @@ namespace Torvoza.Galtenix.Classes {
                         this.aValueOptions = value.DataEnum;
                     } else {
                         this.oOperatorClass = new OperatorClassSelection(new __Usual[0]);
-                        this.aValueOptions = Library.Functions.ArrayMerge(new __Array(new __Usual[]{new __Array(new __Usual[]{Torvoza.Galtenix.Language.Language.GetLang("LANG_NOTSET"), ""})}), value.DataEnum);
+                        this.aValueOptions = global::Library.Functions.ArrayMerge(new __Array(new __Usual[]{new __Array(new __Usual[]{Torvoza.Galtenix.Language.Language.GetLang("LANG_NOTSET"), ""})}), value.DataEnum);
                     }
                     this.cDataAttributeNoTable = "text_data";
                 } else {
@@ -392,7 +393,7 @@ namespace Torvoza.Galtenix.Classes {
         /// real attribute.
         /// </summary>
         public virtual DynamicFieldSearchAttribute GetSearchAttribute(Vulcan.VO.Window oOwnerWin) {
-            Library.Functions.DebugOutput(new __Usual[]{(__Usual)"ERROR: must be overwritten"});
+            global::Library.Functions.DebugOutput(new __Usual[]{(__Usual)"ERROR: must be overwritten"});
             DynamicFieldSearchAttribute oResult = null;
             return oResult;
         }
@@ -431,7 +432,7 @@ namespace Torvoza.Galtenix.Classes {
             // Join parameters are appended only when there are some, so the caller's list keeps
             // the order of its placeholders.
             if ((Empty((__Usual)this.aJoinParams) ? 0 : 1) != 0) {
-                Library.Functions.AAppend(aParams, this.aJoinParams);
+                global::Library.Functions.AAppend(aParams, this.aJoinParams);
             }
             string cResult = this.cTableAndJoin;
             return cResult;

@@ -108,7 +108,7 @@ namespace Torvoza.Galtenix.Classes {
 		public virtual DBRecordListColumn Clone(params __Usual[] args) {
 			// Subclasses must override Clone; otherwise the copy loses their type.
 			if (!Functions.IsInstanceOfUsual(this, "DBRECORDLISTCOLUMN")) {
-				Library.Functions.DebugOutput("ERROR - must be overwritten by all subclasses");
+				global::Library.Functions.DebugOutput("ERROR - must be overwritten by all subclasses");
 			}
 			return new DBRecordListColumn(this.cName, this.cVar, this.nVarType, this.cVarExtra, this.uParam, this.nWidth,
 			                              this.cType, this.nIncludeOption, this.nPermissionGroup);
@@ -159,7 +159,7 @@ namespace Torvoza.Galtenix.Classes {
 						this.nIncludeOption = 4;
 					}
 				} else {
-					Library.Functions.DebugOutput("WARNING - unable to change status - org type: ", this.nIncludeOption);
+					global::Library.Functions.DebugOutput("WARNING - unable to change status - org type: ", this.nIncludeOption);
 				}
 			}
 		}
@@ -197,24 +197,24 @@ namespace Torvoza.Galtenix.Classes {
 				return result;
 			}
 			if (this.Type == "I") {
-				cData = Library.Functions.FormatIntegerString(uVal);
+				cData = global::Library.Functions.FormatIntegerString(uVal);
 			} else if (this.Type == "N") {
-				cData = Library.Functions.FormatNumberString(uVal);
+				cData = global::Library.Functions.FormatNumberString(uVal);
 			} else if (this.Type == "Price") {
-				cData = Library.Functions.FormatPriceString(uVal);
+				cData = global::Library.Functions.FormatPriceString(uVal);
 			} else if (this.Type == "D") {
 				// Date columns can already hold preformatted strings; those pass through
 				// unchanged.
 				if (Functions.__InternalSend(uVal, "GetType") == typeof (string)) {
 					cData = Functions.AsString(uVal);
 				} else {
-					cData = Library.Functions.FormatDateString(uVal);
+					cData = global::Library.Functions.FormatDateString(uVal);
 				}
 			} else if ((this.Type == "DT") || Functions.__InternalSend(uVal, "GetType") == typeof (DateTime)) {
 				if (Functions.__InternalSend(uVal, "GetType") == typeof (string)) {
 					cData = Functions.AsString(uVal);
 				} else {
-					cData = Library.Functions.FormatDateTimeString((DateTime) __Usual.ToObject(uVal), true);
+					cData = global::Library.Functions.FormatDateTimeString((DateTime) __Usual.ToObject(uVal), true);
 				}
 			} else if (Functions.IsLogic(uVal)) {
 				string option;

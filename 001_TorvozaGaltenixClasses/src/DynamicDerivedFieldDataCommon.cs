@@ -92,7 +92,7 @@ namespace Torvoza.Galtenix.Classes
 				// empty original value until standard data below replaces the tooltip.
 				if (cTableName == cDataTable)
 				{
-					if (!Library.Functions.FromDBToLogic(oQuery.FieldGetByName("read_only")))
+					if (!global::Library.Functions.FromDBToLogic(oQuery.FieldGetByName("read_only")))
 					{
 						nMarkType = MarkType.RED;
 						cToolTipText = Language.Language.GetLang("LANG_ORIGINAL_VALUE") + ": ''";
@@ -110,24 +110,24 @@ namespace Torvoza.Galtenix.Classes
 				nMarkType = MarkType.BLUE;
 			}
 
-			lDataFromStandardExists = Library.Functions.FromDBToLogic(oQuery.FieldGetByName("has_std_data"));
+			lDataFromStandardExists = global::Library.Functions.FromDBToLogic(oQuery.FieldGetByName("has_std_data"));
 			if (lDataFromStandardExists)
 			{
 				// The type code picks the parent column: "N" numeric, "l" logical, anything else
 				// text.
 				if (cType == "N")
 				{
-					uStdVal = Library.Functions.FromDBToFloat(oQuery.FieldGetByName("std_numeric_data"));
+					uStdVal = global::Library.Functions.FromDBToFloat(oQuery.FieldGetByName("std_numeric_data"));
 					cToolTipText = String.Format("{0}: '{1}'", Language.Language.GetLang("LANG_ORIGINAL_VALUE"), VulcanRTFuncs.Functions.AsString(uStdVal));
 				}
 				else if (cType == "l")
 				{
-					uStdVal = Library.Functions.FromDBToLogic(oQuery.FieldGetByName("std_logical_data"));
+					uStdVal = global::Library.Functions.FromDBToLogic(oQuery.FieldGetByName("std_logical_data"));
 					cToolTipText = String.Format("{0}: '{1}'", Language.Language.GetLang("LANG_ORIGINAL_VALUE"), !(bool)uStdVal ? Language.Language.GetLang("LANG_ANSWER_NO") : Language.Language.GetLang("LANG_YES"));
 				}
 				else
 				{
-					uStdVal = Library.Functions.FromDBToString(oQuery.FieldGetByName("std_text_data"));
+					uStdVal = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("std_text_data"));
 					cToolTipText = String.Format("{0}: '{1}'", Language.Language.GetLang("LANG_ORIGINAL_VALUE"), VulcanRTFuncs.Functions.AsString(uStdVal));
 				}
 			}

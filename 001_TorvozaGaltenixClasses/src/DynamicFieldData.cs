@@ -1,4 +1,5 @@
 using System;
+using Torvoza.Galtenix.Library;
 using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.Internal;

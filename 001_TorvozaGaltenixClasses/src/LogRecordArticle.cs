@@ -1,4 +1,5 @@
 using System.Runtime.InteropServices;
+using Torvoza.Galtenix.Library;
 using Vulcan;
 using Library;
 using Torvoza.Galtenix.Language;
@@ -31,7 +32,7 @@ namespace Torvoza.Galtenix.Classes
 			base.Load(oQuery);
 			// The article row comes from the LEFT JOIN on article_all_view, so for a log whose
 			// article no longer exists the article fields of this row are null.
-			oArticle = new Article(Library.Functions.FromDBToInt(((cSQLSelect)oQuery).FieldGetByName("article_id")), oProject, oQuery, true);
+			oArticle = new Article(global::Library.Functions.FromDBToInt(((cSQLSelect)oQuery).FieldGetByName("article_id")), oProject, oQuery, true);
 
 			return true;
 		}

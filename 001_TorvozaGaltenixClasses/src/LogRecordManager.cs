@@ -53,7 +53,7 @@ namespace Torvoza.Galtenix.Classes
 		//  Die Methode gibt die Teile des SQL statements aus.
 		public virtual __Array GetLogQuery(SearchViewWindowResult oRestriction)
 		{
-			Library.Functions.DebugOutput("ERROR - must be overwritten");
+			global::Library.Functions.DebugOutput("ERROR - must be overwritten");
 			return null;
 		}
 

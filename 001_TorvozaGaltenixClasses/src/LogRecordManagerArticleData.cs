@@ -1,4 +1,5 @@
 using System.Linq;
+using Torvoza.Galtenix.Library;
 using System.Runtime.InteropServices;
 using Vulcan;
 using Library;
@@ -74,10 +75,10 @@ namespace Torvoza.Galtenix.Classes
 			a_param	=	new __Array(new __Usual[0]);
 
 			s_from	+=	oRestriction.FromPart;
-			Library.Functions.AAppend(a_param, oRestriction.FromParams);
+			global::Library.Functions.AAppend(a_param, oRestriction.FromParams);
 
 			s_from	+=	oRestriction.LeftFromPart;
-			Library.Functions.AAppend(a_param, oRestriction.LeftFromParams);
+			global::Library.Functions.AAppend(a_param, oRestriction.LeftFromParams);
 
 			// Unlike the room logs there is no project condition here, so without a restriction
 			// the query returns every article log.
@@ -85,7 +86,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				s_where		+=    " WHERE " + oRestriction.WherePart;
 
-				Library.Functions.AAppend(a_param, oRestriction.WhereParams);
+				global::Library.Functions.AAppend(a_param, oRestriction.WhereParams);
 			}
 
 			// One query entry holding select, from, where and the parameter list.

@@ -1,4 +1,5 @@
 using System.Runtime.InteropServices;
+using Torvoza.Galtenix.Library;
 using Vulcan;
 using Library;
 using Torvoza.Galtenix.Language;
@@ -60,10 +61,10 @@ namespace Torvoza.Galtenix.Classes
 			a_param	=	new __Array(new __Usual[0]);
 
 			s_from	+=	oRestriction.FromPart;
-			Library.Functions.AAppend(a_param, oRestriction.FromParams);
+			global::Library.Functions.AAppend(a_param, oRestriction.FromParams);
 
 			s_from	+=	oRestriction.LeftFromPart;
-			Library.Functions.AAppend(a_param, oRestriction.LeftFromParams);
+			global::Library.Functions.AAppend(a_param, oRestriction.LeftFromParams);
 
 			// The project and list type placeholders come after the from parameters, matching
 			// their position in the final SQL.
@@ -78,10 +79,10 @@ namespace Torvoza.Galtenix.Classes
 			{
 				s_where		+=    " AND " + oRestriction.WherePart;
 
-				Library.Functions.AAppend(a_param, oRestriction.WhereParams);
+				global::Library.Functions.AAppend(a_param, oRestriction.WhereParams);
 			}
 
-			VulcanRTFuncs.Functions.AAdd(a_query, new __Array(new __Usual[] { Library.Functions.StringMerge(s_select, LogTableUnique), s_from, s_where, a_param }));
+			VulcanRTFuncs.Functions.AAdd(a_query, new __Array(new __Usual[] { global::Library.Functions.StringMerge(s_select, LogTableUnique), s_from, s_where, a_param }));
 
 			return a_query;
 		}

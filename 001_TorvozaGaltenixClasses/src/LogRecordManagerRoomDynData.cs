@@ -1,4 +1,5 @@
 using System.Linq;
+using Torvoza.Galtenix.Library;
 using System.Runtime.InteropServices;
 using Vulcan;
 using Library;
@@ -97,10 +98,10 @@ namespace Torvoza.Galtenix.Classes
 			a_param	=	new __Array(new __Usual[0]);
 
 			s_from	+=	oRestriction.FromPart;
-			Library.Functions.AAppend(a_param, oRestriction.FromParams);
+			global::Library.Functions.AAppend(a_param, oRestriction.FromParams);
 
 			s_from	+=	oRestriction.LeftFromPart;
-			Library.Functions.AAppend(a_param, oRestriction.LeftFromParams);
+			global::Library.Functions.AAppend(a_param, oRestriction.LeftFromParams);
 
 			// The project placeholder comes after the from parameters, matching its position in
 			// the SQL.
@@ -125,7 +126,7 @@ namespace Torvoza.Galtenix.Classes
 				}
 				s_where		+=    " AND " + s_where_part;
 
-				Library.Functions.AAppend(a_param, oRestriction.WhereParams);
+				global::Library.Functions.AAppend(a_param, oRestriction.WhereParams);
 			}
 			a_query   = new __Array(new __Usual[] { new __Array(new __Usual[] { s_select, s_from, s_where, a_param }) });
 

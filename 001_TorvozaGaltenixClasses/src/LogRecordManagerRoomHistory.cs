@@ -1,4 +1,5 @@
 using System.Runtime.InteropServices;
+using Torvoza.Galtenix.Library;
 using Vulcan;
 using Library;
 using Torvoza.Galtenix.Language;
@@ -63,10 +64,10 @@ namespace Torvoza.Galtenix.Classes
 			a_param	=	new __Array(new __Usual[0]);
 
 			s_from	+=	oRestriction.FromPart;
-			Library.Functions.AAppend(a_param, oRestriction.FromParams);
+			global::Library.Functions.AAppend(a_param, oRestriction.FromParams);
 
 			s_from	+=	oRestriction.LeftFromPart;
-			Library.Functions.AAppend(a_param, oRestriction.LeftFromParams);
+			global::Library.Functions.AAppend(a_param, oRestriction.LeftFromParams);
 
 			s_where += " WHERE f.project_id = ? ";
 
@@ -76,7 +77,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				s_where		+=    " AND " + oRestriction.WherePart;
 
-				Library.Functions.AAppend(a_param, oRestriction.WhereParams);
+				global::Library.Functions.AAppend(a_param, oRestriction.WhereParams);
 			}
 
 			a_query   = new __Array(new __Usual[] { new __Array(new __Usual[] { s_select, s_from, s_where, a_param }) });
@@ -144,10 +145,10 @@ namespace Torvoza.Galtenix.Classes
 			a_param	=	new __Array(new __Usual[0]);
 
 			s_from	+=	oRestriction.FromPart;
-			Library.Functions.AAppend(a_param, oRestriction.FromParams);
+			global::Library.Functions.AAppend(a_param, oRestriction.FromParams);
 
 			s_from	+=	oRestriction.LeftFromPart;
-			Library.Functions.AAppend(a_param, oRestriction.LeftFromParams);
+			global::Library.Functions.AAppend(a_param, oRestriction.LeftFromParams);
 
 			// There is no project condition here, because the deleted room can no longer be tied
 			// to a project through room_function_structure.
@@ -157,7 +158,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				s_where		+=    " AND " + oRestriction.WherePart;
 
-				Library.Functions.AAppend(a_param, oRestriction.WhereParams);
+				global::Library.Functions.AAppend(a_param, oRestriction.WhereParams);
 			}
 
 			a_query   = new __Array(new __Usual[] { new __Array(new __Usual[] { s_select, s_from, s_where, a_param }) });

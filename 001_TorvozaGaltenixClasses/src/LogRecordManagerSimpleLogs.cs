@@ -1,4 +1,5 @@
 using System;
+using Torvoza.Galtenix.Library;
 
 using Vulcan;
 using VulcanRTFuncs;
@@ -67,10 +68,10 @@ namespace Torvoza.Galtenix.Classes
 		// The parameters must be appended in the same order as their placeholders appear, first in
 		// the from part and then in the where part, or the values bind to the wrong "?".
 		cFrom = cFrom + oRestriction.FromPart;
-		Library.Functions.AAppend(aParams, oRestriction.FromParams);
+		global::Library.Functions.AAppend(aParams, oRestriction.FromParams);
 		
 		cFrom = cFrom + oRestriction.LeftFromPart;
-		Library.Functions.AAppend(aParams, oRestriction.LeftFromParams);	
+		global::Library.Functions.AAppend(aParams, oRestriction.LeftFromParams);	
 
 
 		cWhere = "";
@@ -92,7 +93,7 @@ namespace Torvoza.Galtenix.Classes
         		// number column.
         		cWhere = Functions.StrTran(cWhere, "REPLACE_WITH_OLD_FIELD_ID", cItemNoAttr);
         	}
-        	Library.Functions.AAppend(aParams, oRestriction.WhereParams);	
+        	global::Library.Functions.AAppend(aParams, oRestriction.WhereParams);	
         }
         
         aRes= new __Array(new __Usual[0]);

@@ -1,4 +1,5 @@
 using System;
+using Torvoza.Galtenix.Library;
 
 using Vulcan;
 using VulcanRTFuncs;
@@ -108,7 +109,7 @@ namespace Torvoza.Galtenix.Classes
     		set
     		{
     			// nichts ausloesen wenn sich nichts geaendert hat
-    			if (!Library.Functions.StrEquals(value, cComment))          
+    			if (!global::Library.Functions.StrEquals(value, cComment))          
     			{
     				lHasChanged = true;
     				cComment = value;
@@ -131,20 +132,20 @@ namespace Torvoza.Galtenix.Classes
 		{
 			bool lReturn;
 			
-			cWhat = Library.Functions.FromDBToString(((cSQLSelect)oQuery).FieldGetByName("field"));
-			cComment = Library.Functions.FromDBToString(((cSQLSelect)oQuery).FieldGetByName("note"));
+			cWhat = global::Library.Functions.FromDBToString(((cSQLSelect)oQuery).FieldGetByName("field"));
+			cComment = global::Library.Functions.FromDBToString(((cSQLSelect)oQuery).FieldGetByName("note"));
 			oWhen = ((cSQLSelect)oQuery).FieldGetDateTimeByName("time");
-			cUser = Library.Functions.FromDBToString(((cSQLSelect)oQuery).FieldGetByName("username"));
-			cOldValue = Library.Functions.FromDBToString(((cSQLSelect)oQuery).FieldGetByName("old_value"));
-			cNewValue = Library.Functions.FromDBToString(((cSQLSelect)oQuery).FieldGetByName("new_value"));
+			cUser = global::Library.Functions.FromDBToString(((cSQLSelect)oQuery).FieldGetByName("username"));
+			cOldValue = global::Library.Functions.FromDBToString(((cSQLSelect)oQuery).FieldGetByName("old_value"));
+			cNewValue = global::Library.Functions.FromDBToString(((cSQLSelect)oQuery).FieldGetByName("new_value"));
 
 			
 			// The change_list and cl_name columns exist in the query only when a change list is
 			// used.
 			if (lUseChangeList)
 			{
-				nChangelistId = Library.Functions.FromDBToInt(((cSQLSelect)oQuery).FieldGetByName("change_list"));
-				cChangelistName = Library.Functions.FromDBToString(((cSQLSelect)oQuery).FieldGetByName("cl_name"));
+				nChangelistId = global::Library.Functions.FromDBToInt(((cSQLSelect)oQuery).FieldGetByName("change_list"));
+				cChangelistName = global::Library.Functions.FromDBToString(((cSQLSelect)oQuery).FieldGetByName("cl_name"));
 			}
 
 			// A freshly loaded record counts as unchanged, so Save does nothing until an edit is
@@ -181,7 +182,7 @@ namespace Torvoza.Galtenix.Classes
 			// An ID of 0 or an empty table means there is no row to update.
 			if (Functions.Empty((__Usual)cTable) || Functions.Empty((__Usual)nID))
 			{
-				Library.Functions.DebugOutput("ERROR - unable to save. Empty table or id", cTable, nID);
+				global::Library.Functions.DebugOutput("ERROR - unable to save. Empty table or id", cTable, nID);
 				lReturn = false;
 			} else if (!lHasChanged) {
 				lReturn = true;

@@ -1,4 +1,5 @@
 using Vulcan;
+using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Language;
 
 namespace Torvoza.Galtenix.Classes

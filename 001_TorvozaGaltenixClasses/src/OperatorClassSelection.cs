@@ -18,7 +18,7 @@ namespace Torvoza.Galtenix.Classes {
 				});
 			// Appends every text operator from a fresh text operator class, so selections can also
 			// be searched by pattern.
-			Library.Functions.AAppend(this.aOperators, new OperatorClassText().Operators);
+			global::Library.Functions.AAppend(this.aOperators, new OperatorClassText().Operators);
 			// Quoted empty string literal, so a NULL text column compares as an empty string.
 			this.cDefaultCoalesceVal = "''";
 			this.nValueFieldType = ValueFieldType.Combobox;

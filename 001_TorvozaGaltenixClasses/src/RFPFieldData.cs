@@ -1,4 +1,5 @@
 using static VulcanRTFuncs.Functions;
+using Torvoza.Galtenix.Library;
 
 namespace Torvoza.Galtenix.Classes {
 	public class RFPFieldData : DynamicDerivedFieldData	{

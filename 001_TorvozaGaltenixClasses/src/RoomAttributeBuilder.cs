@@ -487,7 +487,7 @@ namespace Torvoza.Galtenix.Classes
 			if (!statement.Success)
 			{
 				global::Library.Functions.DebugOutput(new Vulcan.__Usual[] { (Vulcan.__Usual)"RoomExcelExporter:BuildItemExportAttributes() Unable to get the level names." });
-				((global::cSQLSelect)statement).Close();
+				((Torvoza.Galtenix.Library.cSQLSelect)statement).Close();
 				return;
 			}
 
@@ -502,7 +502,7 @@ namespace Torvoza.Galtenix.Classes
 			string select = "";
 			string compare = "";
 
-			while (!((global::cSQLSelect)statement).EOF)
+			while (!((Torvoza.Galtenix.Library.cSQLSelect)statement).EOF)
 			{
 				// The alias number follows row order of "ORDER BY no", starting at 1. sr1 is
 				// therefore always the top level, and that level is the one filtered by "parent IS
@@ -541,11 +541,11 @@ namespace Torvoza.Galtenix.Classes
 
 				// The select and group expressions here are the bare aliases (sr1no, sr1name).
 				// They resolve only through the room_levels join set at the bottom of this method.
-				attrib = new AllAttribInfo(string.Concat(((global::cSQLSelect)statement).FieldGetStringByName("name"), " (", Torvoza.Galtenix.Language.Language.GetLang("LANG_NO"), ")"), 2, 4, VulcanRTFuncs.Functions.String2Symbol(funcNoAs), 3, new Vulcan.__Symbol((string)null), Vulcan.__Usual.op_Implicit((object)null), 12, "C", funcNoAs, funcNoAs, "", true, null, null, 1);
+				attrib = new AllAttribInfo(string.Concat(((Torvoza.Galtenix.Library.cSQLSelect)statement).FieldGetStringByName("name"), " (", Torvoza.Galtenix.Language.Language.GetLang("LANG_NO"), ")"), 2, 4, VulcanRTFuncs.Functions.String2Symbol(funcNoAs), 3, new Vulcan.__Symbol((string)null), Vulcan.__Usual.op_Implicit((object)null), 12, "C", funcNoAs, funcNoAs, "", true, null, null, 1);
 				attrib.CanImportAttribute = false;
 				VulcanRTFuncs.Functions.AAdd(levelAttributes, Vulcan.__Usual.op_Implicit((object)attrib));
 
-				attrib = new AllAttribInfo(string.Concat(((global::cSQLSelect)statement).FieldGetStringByName("name"), " (", Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME"), ")"), 2, 4, VulcanRTFuncs.Functions.String2Symbol(funcNameAs), 3, new Vulcan.__Symbol((string)null), Vulcan.__Usual.op_Implicit((object)null), 12, "C", funcNameAs, funcNameAs, "", true, null, null, 1);
+				attrib = new AllAttribInfo(string.Concat(((Torvoza.Galtenix.Library.cSQLSelect)statement).FieldGetStringByName("name"), " (", Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME"), ")"), 2, 4, VulcanRTFuncs.Functions.String2Symbol(funcNameAs), 3, new Vulcan.__Symbol((string)null), Vulcan.__Usual.op_Implicit((object)null), 12, "C", funcNameAs, funcNameAs, "", true, null, null, 1);
 				attrib.CanImportAttribute = false;
 				VulcanRTFuncs.Functions.AAdd(levelAttributes, Vulcan.__Usual.op_Implicit((object)attrib));
 
@@ -555,9 +555,9 @@ namespace Torvoza.Galtenix.Classes
 				VulcanRTFuncs.Functions.AAdd(aRoomFunctionQueryInternalExportAttributes, Vulcan.__Usual.op_Implicit((object)new ExportAttribute(string.Concat(funcPrefix, ".id"), string.Concat(funcPrefix, "id"), string.Concat(funcPrefix, "id"), 2, 1, "C")));
 
 				levelNo = levelNo + 1;
-				((global::cSQLSelect)statement).Skip(1);
+				((Torvoza.Galtenix.Library.cSQLSelect)statement).Skip(1);
 			}
-			((global::cSQLSelect)statement).Close();
+			((Torvoza.Galtenix.Library.cSQLSelect)statement).Close();
 
 			// The derived table holds one row per top-level function node, with one column set per
 			// level, joined through sr1 to srN. It is joined to the room on whichever level id

@@ -19,9 +19,9 @@ namespace Torvoza.Galtenix.Classes {
 			// Compares the cell text with the stored description and writes only when they differ.
 			AbstractRoom oRoom = (AbstractRoom) oItem;
 			cOrg = oRoom.GetRoomDescription(this.cType);
-			cNew = Library.Functions.FromExcelToString(uValue);
+			cNew = global::Library.Functions.FromExcelToString(uValue);
 			isOk = true;
-			if (!Library.Functions.StrEquals(cOrg, cNew)) {
+			if (!global::Library.Functions.StrEquals(cOrg, cNew)) {
 				isOk = oRoom.SetRoomDescription(this.cType, cNew);
 				// The row is flagged only after a successful write; a failed write returns false.
 				if (isOk) {

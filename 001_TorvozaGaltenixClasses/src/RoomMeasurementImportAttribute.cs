@@ -36,10 +36,10 @@ namespace Torvoza.Galtenix.Classes {
 				importoItem.SetMeasurment(this.nType, (__VOFloat) newValue);
 			} else {
 				oMeasurement = oRoom.GetMeasurement(this.nType);
-				Library.Functions.DebugOutput(oMeasurement);
+				global::Library.Functions.DebugOutput(oMeasurement);
 				// A room without a measurement record of this type makes the import fail.
 				if (Functions.Empty(oMeasurement)) {
-					Library.Functions.DebugOutput("ERROR: unable to get measurement for type: ", this.nType);
+					global::Library.Functions.DebugOutput("ERROR: unable to get measurement for type: ", this.nType);
 					result = false;
 					return result;
 				}

@@ -17,11 +17,11 @@ namespace Torvoza.Galtenix.Classes {
 			string newValue = "";
 			bool isOk = true;
 			Room oRoom = (Room) oItem;
-			newValue = Library.Functions.FromExcelToString(uValue);
+			newValue = global::Library.Functions.FromExcelToString(uValue);
 			// An empty cell is always allowed, even when it is not among the zone options.
 			if (Functions.AScan(this.aZoneOptions, newValue) == 0 && !Functions.Empty(newValue)) {
 				this.oLogger.LogErrCol(this,
-				                       Library.Functions.StringMergeArray(Language.Language.GetLang("LANG_IS_NOT_VALID_OPTION"),
+				                       global::Library.Functions.StringMergeArray(Language.Language.GetLang("LANG_IS_NOT_VALID_OPTION"),
 				                                                          new __Array(new __Usual[] {
 					                                                          "'" + newValue + "'",
 					                                                          this._OptionsAsString(this.aZoneOptions)
@@ -35,7 +35,7 @@ namespace Torvoza.Galtenix.Classes {
 			if (Functions.IsInstanceOf(oItem, "IMPORTROOM")) {
 				ImportRoom importoItem = (ImportRoom) oItem;
 				importoItem.SetZone(this.cName, newValue);
-			} else if (!Library.Functions.StrEquals(oRoom.GetZone(this.cName), newValue)) {
+			} else if (!global::Library.Functions.StrEquals(oRoom.GetZone(this.cName), newValue)) {
 				isOk = oRoom.SetZone(this.cName, newValue);
 				if (isOk) {
 					this.oLogger.CurrentRowAffected = true;

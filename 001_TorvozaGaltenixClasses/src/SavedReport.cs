@@ -42,14 +42,14 @@ namespace Torvoza.Galtenix.Classes
             }
             // Columns are read by name, so the select feeding this may list them in any order but
             // must include all of them.
-            this.cName = Library.Functions.FromDBToString(oQuery.FieldGetByName("name"));
-            this.cReportId = Library.Functions.FromDBToString(oQuery.FieldGetByName("report_id"));
-            this.cDescription = Library.Functions.FromDBToString(oQuery.FieldGetByName("description"));
-            this.cUsername = Library.Functions.FromDBToString(oQuery.FieldGetByName("username"));
+            this.cName = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name"));
+            this.cReportId = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("report_id"));
+            this.cDescription = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("description"));
+            this.cUsername = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("username"));
 
-            this.cQueryText = Library.Functions.FromDBToString(oQuery.FieldGetByName("query_text"));
-            this.cQuery = Library.Functions.FromDBToString(oQuery.FieldGetByName("query"));
-            this.cType = Library.Functions.FromDBToString(oQuery.FieldGetByName("type"));
+            this.cQueryText = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("query_text"));
+            this.cQuery = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("query"));
+            this.cType = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("type"));
             return true;
         }
 		public virtual string Username {get {return cUsername;}

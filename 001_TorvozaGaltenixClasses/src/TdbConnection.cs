@@ -50,7 +50,7 @@ namespace Torvoza.Galtenix.Classes {
 				// Changed but neither new nor deleted: nothing is written, yet the call still
 				// reports success.
 				if (this.lHasChanged) {
-					Library.Functions.DebugOutput("UPDATE NOT SUPPORTED");
+					global::Library.Functions.DebugOutput("UPDATE NOT SUPPORTED");
 				}
 				result = true;
 			}

@@ -67,7 +67,7 @@ namespace Torvoza.Galtenix.Classes {
 			__Array aFileArray = oGetTdbFilesForFolderManager.GetFiles();
 			// The result mixes child folders and file records; callers must check the element
 			// type.
-			result = Library.Functions.ArrayMerge(this.aChildren, aFileArray);
+			result = global::Library.Functions.ArrayMerge(this.aChildren, aFileArray);
 			return result;
 		}
 

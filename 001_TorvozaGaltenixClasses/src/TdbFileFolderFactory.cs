@@ -25,19 +25,19 @@ namespace Torvoza.Galtenix.Classes {
 			} else {
 				// Folders already known to the TdbManager are reused, so each folder ID has one
 				// shared object.
-				oTdbFileFolder = oTdbManager.GetFolder(Library.Functions.FromDBToDword(oQuery.FieldGetByName("folder_id")));
+				oTdbFileFolder = oTdbManager.GetFolder(global::Library.Functions.FromDBToDword(oQuery.FieldGetByName("folder_id")));
 				if(VulcanRTFuncs.Functions.Empty((object)oTdbFileFolder) == false) {
 					result = oTdbFileFolder;
 				} else {
 					oTdbFileFolder = new TdbFileFolder(
-						Library.Functions.FromDBToInt(oQuery.FieldGetByName("folder_id")),
-						Library.Functions.FromDBToInt(oQuery.FieldGetByName("parent_folder")),
-						Library.Functions.FromDBToString(oQuery.FieldGetByName("name")),
-						Library.Functions.FromDBToLogic(oQuery.FieldGetByName("component_folder")),
+						global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("folder_id")),
+						global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("parent_folder")),
+						global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name")),
+						global::Library.Functions.FromDBToLogic(oQuery.FieldGetByName("component_folder")),
 						oProject);
 					// Position is set after construction, so a freshly loaded folder may be marked
 					// changed if the position differs from the default.
-					oTdbFileFolder.Position = Library.Functions.FromDBToInt(oQuery.FieldGetByName("position"));
+					oTdbFileFolder.Position = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("position"));
 					oTdbManager.AddFolder(oTdbFileFolder);
 					result = oTdbFileFolder;
 				}
@@ -76,12 +76,12 @@ namespace Torvoza.Galtenix.Classes {
 				oQuery.Close();
 				result = null;
 			} else {
-				Library.Functions.DebugOutput(oQuery.FieldGetByName("name_exists"));
-				if(Library.Functions.FromDBToInt(oQuery.FieldGetByName("name_exists")) == 1) {
+				global::Library.Functions.DebugOutput(oQuery.FieldGetByName("name_exists"));
+				if(global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("name_exists")) == 1) {
 					// The largest suffix is compared as text, so "9" sorts above "10"; e.g. with
 					// "9" the new name gets 10 even when 10 already exists.
 					cOrderBy = (string)oQuery.FieldGetByName("name_no");
-					Library.Functions.DebugOutput( cOrderBy );
+					global::Library.Functions.DebugOutput( cOrderBy );
 					// The bare name exists but has no numbered copy, so the first copy gets 1.
 					if(VulcanRTFuncs.Functions.Empty(cOrderBy)) {
 						cName += "1";

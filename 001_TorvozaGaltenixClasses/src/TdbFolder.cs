@@ -34,7 +34,7 @@ namespace Torvoza.Galtenix.Classes {
 		public virtual void GetFilesAndFoldersArray(string cFolder, __Array aArrayToAppend) {
 			string cPath = ""; string cName = "";
 			if(VulcanRTFuncs.Functions.Empty(cFolder)) {
-				Library.Functions.DebugOutput("ERROR: empty folder");
+				global::Library.Functions.DebugOutput("ERROR: empty folder");
 				return;
 			}
 			cName = this.cName;

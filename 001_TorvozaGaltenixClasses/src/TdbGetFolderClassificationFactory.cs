@@ -1,4 +1,5 @@
 using Vulcan;
+using Torvoza.Galtenix.Library;
 using Vulcan.Internal;
 using VulcanRTFuncs;
 using static VulcanRTFuncs.Functions;

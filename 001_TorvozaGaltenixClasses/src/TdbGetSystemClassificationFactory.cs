@@ -1,4 +1,5 @@
 using System.Linq;
+using Torvoza.Galtenix.Library;
 using Vulcan;
 using Vulcan.Internal;
 using VulcanRTFuncs;

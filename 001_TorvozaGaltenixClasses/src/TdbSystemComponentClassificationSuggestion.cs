@@ -1,4 +1,5 @@
 using System.Runtime.InteropServices;
+using Torvoza.Galtenix.Library;
 
 namespace Torvoza.Galtenix.Classes
 {

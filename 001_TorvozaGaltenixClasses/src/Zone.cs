@@ -1,4 +1,5 @@
 using System;
+using Torvoza.Galtenix.Library;
 
 using Vulcan;
 

@@ -9,6 +9,13 @@ namespace Torvoza.Galtenix.Classes
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public partial class ArticleLevel : Torvoza.Galtenix.Classes.LevelItem
     {
+        /// <summary>Clipper form: nId, cName, oProject, cNumber, nParentID, nNoMembers.</summary>
+        [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { "nId", "cName", "oProject", "cNumber", "nParentID", "nNoMembers" })]
+        public ArticleLevel(params __Usual[] a) : base(a)
+        {
+            this.cNumber = (a != null && a.Length > 3 && !a[3].IsNil) ? global::Library.Functions.FromDBToString(a[3]) : "";
+        }
+
         /// <summary>
         /// ChildType is the level name one step below this level, so the node at ClassDepth 0 reads
         /// element 2 of LevelNames (the array is 1-based); with fewer names than that, it is empty.

@@ -9,6 +9,11 @@ namespace Torvoza.Galtenix.Classes
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public partial class ArticleLevelItem : Torvoza.Galtenix.Classes.LevelItemDBItemWrapper
     {
+        [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { "nId", "cName", "oProject", "nParentID" })]
+        public ArticleLevelItem(params __Usual[] a) : base(a)
+        {
+        }
+
         /// <summary>
         /// An article shown as a leaf in the level tree; it is never loaded or saved through the
         /// tree, so Save and Load both return false.

@@ -12,6 +12,10 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class RoomLevelItem : LevelItemDBItemWrapper
 	{
+		public RoomLevelItem(int nId, string cName, Project oProject, int nParentID) : base(nId, cName, oProject, nParentID)
+		{
+		}
+
 		private Room oRoom;
 
 		public virtual Room Room

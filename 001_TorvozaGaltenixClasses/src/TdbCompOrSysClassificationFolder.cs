@@ -4,6 +4,9 @@ namespace Torvoza.Galtenix.Classes {
 	/// components have files.
 	/// </summary>
 	public class TdbCompOrSysClassificationFolder : TdbGroupByFolder {
+		public TdbCompOrSysClassificationFolder(Vulcan.__Usual nId, Vulcan.__Usual cName, Project oProject) : base(nId, cName, oProject) {
+		}
+
 
 		// ******** Start protected variables of TdbCompOrSysClassificationFolder
 		protected int nNoComponents;

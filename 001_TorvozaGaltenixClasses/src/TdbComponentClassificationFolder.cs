@@ -9,6 +9,9 @@ namespace Torvoza.Galtenix.Classes {
 	/// narrowed by the inherited system classification, file folder and contract limits.
 	/// </summary>
 	public class TdbComponentClassificationFolder : TdbCompOrSysClassificationFolder {
+		public TdbComponentClassificationFolder(__Usual nId, __Usual cName, Project oProject) : base(nId, cName, oProject) {
+		}
+
 
 		// ******** Start protected variables of TdbComponentClassificationFolder
 		protected string cClassificationId;

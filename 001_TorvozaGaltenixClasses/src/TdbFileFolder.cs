@@ -9,6 +9,12 @@ namespace Torvoza.Galtenix.Classes {
 	/// files and has a sort position.
 	/// </summary>
 	public class TdbFileFolder : TdbFolder {
+		/// <summary>A folder nId under the folder nParentID (0 for a top folder), for component files or not.</summary>
+		public TdbFileFolder(__Usual nId, __Usual nParentID, __Usual cName, __Usual lIsComponentFolder, __Usual uProject) : base(nId, cName, (Project)__Usual.ToObject(uProject)) {
+			this.nParentID = global::Library.Functions.FromDBToInt(nParentID);
+			this.lIsComponentFolder = global::Library.Functions.FromDBToLogic(lIsComponentFolder);
+		}
+
 
 		// ******** Start protected variables of TdbFileFolder
 		protected int nPosition;

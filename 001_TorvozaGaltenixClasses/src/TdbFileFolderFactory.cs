@@ -9,6 +9,9 @@ namespace Torvoza.Galtenix.Classes {
 	/// unique default names.
 	/// </summary>
 	public class TdbFileFolderFactory : LevelItemFactory {
+		public TdbFileFolderFactory(Project oProject) : base(oProject) {
+		}
+
 
 		// ******** Start protected variables of TdbFileFolderFactory
 		protected bool lGetOnlyComponentFolders;

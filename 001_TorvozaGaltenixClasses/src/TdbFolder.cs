@@ -7,6 +7,9 @@ namespace Torvoza.Galtenix.Classes {
 	/// them.
 	/// </summary>
 	public class TdbFolder : LevelItem {
+		public TdbFolder(__Usual nId, __Usual cName, Project oProject) : base(nId, cName, oProject) {
+		}
+
 
 		// ******** Start protected variables of TdbFolder
 		protected bool lIsComponentFolder;

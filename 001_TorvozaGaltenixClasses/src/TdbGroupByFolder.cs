@@ -18,6 +18,10 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class TdbGroupByFolder : TdbFolder
 	{
+		public TdbGroupByFolder(__Usual nId, __Usual cName, Project oProject) : base(nId, cName, oProject)
+		{
+		}
+
 		protected TdbGroupByFolderFactory oFactory;
 		protected string cLimitToContract;
 		protected int nLimitToSystemClassification;

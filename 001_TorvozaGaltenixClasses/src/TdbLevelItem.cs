@@ -11,6 +11,10 @@ namespace Torvoza.Galtenix.Classes
     /// </summary>
     public abstract class TdbLevelItem : LevelItem
     {
+        public TdbLevelItem(__Usual nId, __Usual cName, Project oProject) : base(nId, cName, oProject)
+        {
+        }
+
         protected String cDescription;
         protected String cGuid;
         protected String cNumber;

@@ -7,6 +7,9 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public partial class TdbSystemClassification : TdbLevelItem
 	{
+		public TdbSystemClassification(__Usual nId, __Usual cName, Project oProject) : base(nId, cName, oProject) {
+		}
+
 		protected int nNoSystemChildren ;
 		protected bool lSystemsLoaded ;
 

@@ -13,6 +13,9 @@ namespace Torvoza.Galtenix.Classes
 	/// </summary>
 	public class TdbSystemClassificationFolder : TdbCompOrSysClassificationFolder
 	{
+		public TdbSystemClassificationFolder(__Usual nId, __Usual cName, Project oProject) : base(nId, cName, oProject) {
+		}
+
 		protected int nClassificationId;
 		public override __Array GetFiles(params __Usual[] args)
 		{

@@ -25,6 +25,11 @@ namespace Torvoza.Galtenix.Classes
 
     public abstract class AbstractZone : LevelItem
     {
+        [ClipperCallingConvention(new string[] { "nId", "cName", "oProject" })]
+        public AbstractZone(params __Usual[] a) : base(a)
+        {
+        }
+
         protected string cPKEY = "";
 
         protected string cColor = "";
@@ -330,6 +335,15 @@ namespace Torvoza.Galtenix.Classes
 
     public class ZoneFactory : LevelItemFactory
     {
+        public ZoneFactory(Project oProject) : base(oProject)
+        {
+        }
+
+        [ClipperCallingConvention(new string[] { "oProject" })]
+        public ZoneFactory(params __Usual[] a) : base(a)
+        {
+        }
+
         public override LevelItem Create(SQLQuery oQuery, Project oProject)
         {
             // The id is always 0 here, and the type is filled in by Load from the zone_type
@@ -355,6 +369,11 @@ namespace Torvoza.Galtenix.Classes
 
     public class ZoneTopItem : LevelItem
     {
+        [ClipperCallingConvention(new string[] { "nId", "cName", "oProject" })]
+        public ZoneTopItem(params __Usual[] a) : base(a)
+        {
+        }
+
         private DateTime oLastChanged;
 
         public override __Array ContextMenuAIDs
@@ -431,6 +450,15 @@ namespace Torvoza.Galtenix.Classes
 
     public class ZoneTopItemFactory : LevelItemFactory
     {
+        public ZoneTopItemFactory(Project oProject) : base(oProject)
+        {
+        }
+
+        [ClipperCallingConvention(new string[] { "oProject" })]
+        public ZoneTopItemFactory(params __Usual[] a) : base(a)
+        {
+        }
+
         [ClipperCallingConvention(new string[] { "oParent", "oProject", "nType" })]
         public override LevelItem CreateChild(params __Usual[] a)
         {
@@ -541,6 +569,11 @@ namespace Torvoza.Galtenix.Classes
 
     public class ZoneType : AbstractZone
     {
+        [ClipperCallingConvention(new string[] { "nId", "cName", "oProject" })]
+        public ZoneType(params __Usual[] a) : base(a)
+        {
+        }
+
         protected string cDescription;
 
         protected string cClassificationType;
@@ -764,6 +797,15 @@ namespace Torvoza.Galtenix.Classes
 
     public class ZoneTypeFactory : LevelItemFactory
     {
+        public ZoneTypeFactory(Project oProject) : base(oProject)
+        {
+        }
+
+        [ClipperCallingConvention(new string[] { "oProject" })]
+        public ZoneTypeFactory(params __Usual[] a) : base(a)
+        {
+        }
+
         [ClipperCallingConvention(new string[] { "oParent", "oProject", "nType" })]
         public override LevelItem CreateChild(params __Usual[] a)
         {

@@ -33,6 +33,11 @@ namespace Torvoza.Galtenix.Classes
         /// Clipper form: nId, cName, oProject, then for the levels that have them the number, the
         /// parent's id and the number of members.
         /// </summary>
+        /// <summary>Id and name as read from a row (any numeric id, any text name).</summary>
+        public LevelItem(__Usual nId, __Usual cName, Project oProject) : this(nId.IsNil ? 0 : global::Library.Functions.FromDBToInt(nId), cName.IsNil ? "" : global::Library.Functions.FromDBToString(cName), oProject)
+        {
+        }
+
         [ClipperCallingConvention(new string[] { "nId", "cName", "oProject", "cNumber", "nParentID", "nNoMembers" })]
         public LevelItem(params __Usual[] args) : base(_Arg(args, 0).IsNil ? 0 : global::Library.Functions.FromDBToInt(_Arg(args, 0)), (Project)__Usual.ToObject(_Arg(args, 2)))
         {

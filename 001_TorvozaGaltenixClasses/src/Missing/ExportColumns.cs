@@ -22,6 +22,15 @@ namespace Torvoza.Galtenix.Classes.Excel
             }
         }
 
+        /// <summary>The format the column's cells get (the attribute's format type, e.g. "C", "N", "DT").</summary>
+        public virtual string ColumnFormat
+        {
+            get
+            {
+                return oExportAttribute.FormatType;
+            }
+        }
+
         /// <summary>
         /// Adds this column's label to each header row of aHeaderLabels (an array of rows, each an
         /// array with one label per column); the attribute's own label goes in the last row.

@@ -13,6 +13,11 @@ public class HashMap
     {
     }
 
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { "nCapacity" })]
+    public HashMap(params __Usual[] args) : this((args != null && args.Length > 0 && !args[0].IsNil) ? (uint)args[0] : 0u)
+    {
+    }
+
     public HashMap(int nCapacity) : this((uint)System.Math.Max(0, nCapacity))
     {
     }

@@ -16,7 +16,7 @@ namespace Torvoza.Galtenix.Classes
         protected LevelItem oParent;
         protected __Array aChildren = new __Array();
         protected __Array aChildrenNotAdded = new __Array();
-        protected int nParentID;
+        protected internal int nParentID;
         protected int nNoMembers;
         protected LevelItemFactory oFactory;
         protected bool lIsSelected;

@@ -208,3 +208,14 @@ public class _DialogWindow : DialogWindow
         this.EndDialog(1);
     }
 }
+
+/// <summary>
+/// The bitmap of the shell window's menu, the client's resource "ShellMenuBitmap". The resource
+/// itself is not in the repository, so the Bitmap gets the resource name and loads what it finds.
+/// </summary>
+public class ShellMenuBitmap : Bitmap
+{
+    public ShellMenuBitmap() : base(new __Usual[] { "ShellMenuBitmap" })
+    {
+    }
+}

@@ -2,7 +2,6 @@ using System;
 using Library;
 using Vulcan.VO;
 using static VulcanRTFuncs.Functions;
-using static VulcanRTFuncs.TypeFunctions;
 using Vulcan;
 using Torvoza.Galtenix.Language;
 

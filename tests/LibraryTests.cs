@@ -71,6 +71,20 @@ namespace Galtenix.Tests
         }
 
         [Fact]
+        public void CloseButtonEndsItsWindow()
+        {
+            // ButtonDrawer places Close at canvas width - 120; its #ENDWINDOW label names the
+            // owner's method a click calls.
+            var oWindow = new Vulcan.VO.Window(__Usual._NIL);
+            oWindow.Show();
+            var oDrawer = new Torvoza.Galtenix.Library.ButtonDrawer(oWindow);
+            var oClose = (Vulcan.VO.PushButton)__Usual.ToObject(((__Array)oWindow.GetAllChildren()).__GetElement(0));
+            Assert.Equal(oWindow.Form.ClientSize.Width - 120, oClose.Surface.Left);
+            ((System.Windows.Forms.Button)oClose.Surface).PerformClick();
+            Assert.False(oWindow.Form.Visible);
+        }
+
+        [Fact]
         public void YesNoBoxAnswersFromTheBoxResult()
         {
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;

@@ -458,6 +458,8 @@ namespace Vulcan.VO
         public __Usual PreviousSibling { get { return ItemOf(Node.PrevNode); } }
         public __Usual Parent { get { return ItemOf(Node.Parent); } }
         public bool Checked { get { return Node.Checked; } set { Node.Checked = value; } }
+        public bool Selected { get { return Node.IsSelected; } set { if (value && Node.TreeView != null) Node.TreeView.SelectedNode = Node; } }
+        public bool Expanded { get { return Node.IsExpanded; } set { if (value) Node.Expand(); else Node.Collapse(); } }
     }
 
     public class TreeView : Control

@@ -456,6 +456,8 @@ namespace Vulcan.VO
         public int ItemIndex { get { return Item.Index + 1; } }
         public bool Selected { get { return Item.Selected; } set { Item.Selected = value; } }
         public bool Checked { get { return Item.Checked; } set { Item.Checked = value; } }
+        public bool Focused { get { return Item.Focused; } set { Item.Focused = value; } }
+        public int StateImageIndex { get { return Item.StateImageIndex + 1; } set { Item.StateImageIndex = value - 1; } }
     }
 
     public partial class ListView

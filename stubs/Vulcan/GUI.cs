@@ -122,12 +122,13 @@ namespace Vulcan.VO
         internal SWF.Control __Surface;
         /// <summary>The WinForms control (or form) under this VO object.</summary>
         public SWF.Control Surface { get { return __Surface; } }
-        private static readonly Dictionary<SWF.Control, GuiObject> _owners = new Dictionary<SWF.Control, GuiObject>();
-        protected void Attach(SWF.Control c) { __Surface = c; lock (_owners) _owners[c] = this; }
+        // the VO object of each WinForms control, held no longer than the control itself
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<SWF.Control, GuiObject> _owners = new System.Runtime.CompilerServices.ConditionalWeakTable<SWF.Control, GuiObject>();
+        protected void Attach(SWF.Control c) { __Surface = c; _owners.Remove(c); _owners.Add(c, this); }
         internal static GuiObject FromSurface(SWF.Control c)
         {
             GuiObject g;
-            lock (_owners) return c != null && _owners.TryGetValue(c, out g) ? g : null;
+            return c != null && _owners.TryGetValue(c, out g) ? g : null;
         }
         internal static GuiObject FromHandle(IntPtr h)
         {

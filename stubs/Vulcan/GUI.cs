@@ -186,6 +186,7 @@ namespace Vulcan.VO
         [ClipperCallingConvention(new string[] { "oOwner" })]
         public Window(params __Usual[] a)
         {
+            a = a ?? new __Usual[0];
             Owner = a.Length > 0 ? a[0] : __Usual._NIL;
             oForm = CreateForm();
             oForm.FormClosing += (s, e) => { if (e.CloseReason == SWF.CloseReason.UserClosing && !(bool)QueryClose(new Event())) e.Cancel = true; };
@@ -312,17 +313,31 @@ namespace Vulcan.VO
         [ClipperCallingConvention(new string[] { "oOwner", "xResourceID", "lModal" })]
         public DialogWindow(params __Usual[] a) : base(a)
         {
+            Result = 0;
+            IsModal = a == null || a.Length < 3 || a[2].IsNil || (bool)a[2];
             oForm.FormBorderStyle = SWF.FormBorderStyle.FixedDialog;
             oForm.ControlBox = true;
         }
-        public virtual __Usual ShowModal(params __Usual[] a) { return (int)oForm.ShowDialog(); }
+        /// <summary>The value the dialog was ended with (EndDialog(nResult)); 0 when closed otherwise.</summary>
+        public __Usual Result { get; set; }
+        public virtual __Usual ShowModal(params __Usual[] a) { oForm.ShowDialog(); return Result; }
+        /// <summary>False when the dialog was made with lModal false: Show then returns at once.</summary>
+        public bool IsModal { get; protected set; }
+        public const int SHOWCENTERED = 3;
         public override __Usual Show(params __Usual[] a)
         {
-            // VO: a dialog shown with SHOWCENTERED/modal blocks until it closes
-            oForm.ShowDialog();
+            if (a != null && a.Length > 0 && a[0].IsNumeric && (int)a[0] == SHOWCENTERED)
+                oForm.StartPosition = oForm.Owner != null ? SWF.FormStartPosition.CenterParent : SWF.FormStartPosition.CenterScreen;
+            // a modal dialog blocks until EndDialog closes it
+            if (IsModal) oForm.ShowDialog(); else oForm.Show();
             return __Usual._NIL;
         }
-        public virtual __Usual EndDialog(params __Usual[] a) { oForm.Close(); return __Usual._NIL; }
+        public virtual __Usual EndDialog(params __Usual[] a)
+        {
+            Result = a != null && a.Length > 0 && !a[0].IsNil ? a[0] : (__Usual)0;
+            oForm.Close();
+            return Result;
+        }
     }
 
     public class Control : GuiObject
@@ -338,6 +353,7 @@ namespace Vulcan.VO
         [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "cText", "kStyle" })]
         public Control(params __Usual[] a)
         {
+            a = a ?? new __Usual[0];
             Owner = a.Length > 0 ? a[0] : __Usual._NIL;
             ControlID = a.Length > 1 && !a[1].IsNil && a[1].IsNumeric ? (uint)a[1] : 0xFFFFFFFFu;
             Attach(CreateSurface());
@@ -401,6 +417,7 @@ namespace Vulcan.VO
         [ClipperCallingConvention(new string[] { "oOwner", "cCaption", "cText", "nType" })]
         public TextBox(params __Usual[] a)
         {
+            a = a ?? new __Usual[0];
             Owner = a.Length > 0 ? a[0] : __Usual._NIL;
             Caption = a.Length > 1 && !a[1].IsNil ? AsText(a[1]) : "";
             Message = a.Length > 2 && !a[2].IsNil ? AsText(a[2]) : "";

@@ -78,6 +78,18 @@ namespace Vulcan
         public static bool operator ==(__Symbol a, string b) { return string.Equals(a._name, b, StringComparison.OrdinalIgnoreCase); }
         public static bool operator !=(__Symbol a, string b) { return !(a == b); }
         public static explicit operator string(__Symbol s) { return s._name; }
+        // VO symbols are atoms: each name gets one number for the run, handed out in order.
+        private static readonly Dictionary<string, uint> _atoms = new Dictionary<string, uint>();
+        public static explicit operator uint(__Symbol s)
+        {
+            if (s._name == null) return 0;
+            lock (_atoms)
+            {
+                uint n;
+                if (!_atoms.TryGetValue(s._name, out n)) { n = (uint)_atoms.Count + 1; _atoms[s._name] = n; }
+                return n;
+            }
+        }
         public static explicit operator __Symbol(string s) { return new __Symbol(s); }
         public override bool Equals(object obj)
         {

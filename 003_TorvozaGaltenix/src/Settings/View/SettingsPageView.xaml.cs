@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Controls;
 using Torvoza.Galtenix.MVVM;
-using Torvoza.Galtenix.Resources;
 
 namespace Torvoza.Galtenix.Settings.View
 {

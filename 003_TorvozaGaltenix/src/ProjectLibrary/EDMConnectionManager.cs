@@ -2,7 +2,6 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 using OctagaViewerInterface;
-using PGK.Extensions;
 using System;
 using System.Collections.Generic;
 using System.IO;

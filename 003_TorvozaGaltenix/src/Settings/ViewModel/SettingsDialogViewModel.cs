@@ -10,7 +10,6 @@ using Torvoza.Galtenix.Settings.Model;
 using Torvoza.Galtenix.Settings.Model.Persisters;
 using Torvoza.Galtenix.Settings.View;
 using Torvoza.MVVM;
-using PGK.Extensions;
 using static Torvoza.Galtenix.Settings.Model.SettingsColumnExtensions;
 
 namespace Torvoza.Galtenix.Settings.ViewModel

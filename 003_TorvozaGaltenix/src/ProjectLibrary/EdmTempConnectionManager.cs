@@ -1,4 +1,5 @@
 using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Library;
 
 namespace Torvoza.Galtenix.ProjectLibrary
 {

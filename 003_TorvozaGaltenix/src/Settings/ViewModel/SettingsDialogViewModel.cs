@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Instance;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Settings.Model;

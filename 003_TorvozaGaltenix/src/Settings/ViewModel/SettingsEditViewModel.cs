@@ -4,7 +4,6 @@ using Torvoza.Galtenix.Settings.View.EditWidgets;
 using Torvoza.Galtenix.Settings.ViewModel.EditWidgets;
 using Torvoza.Galtenix.Language;
 using Torvoza.MVVM;
-using Torvoza.Utils;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -18,7 +18,7 @@ namespace Torvoza.Galtenix.Settings.Model
 
         public ISettingsColumn Column { get; private set; }
 
-        public virtual string ColumnName
+        public string ColumnName
         {
             get { return Column.ColumnName; }
         }

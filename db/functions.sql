@@ -33,13 +33,13 @@ $$;
 
 -- Rights values: 1 = edit, 2/3 = read, 4 = none. Access to a flag of dynamic data follows the
 -- user's rights for that part, and for articles the flags the user is mapped to.
-CREATE FUNCTION can_access_this_rfp_flag(p_flag integer) RETURNS boolean LANGUAGE sql STABLE AS $$
+CREATE FUNCTION can_access_this_rfp_flag(p_flag text) RETURNS boolean LANGUAGE sql STABLE AS $$
   SELECT _is_user_admin() OR COALESCE((SELECT room_rights < 4 FROM users WHERE username = session_user), false)
 $$;
-CREATE FUNCTION can_access_this_room_surface_treatment_flag(p_flag integer) RETURNS boolean LANGUAGE sql STABLE AS $$
+CREATE FUNCTION can_access_this_room_surface_treatment_flag(p_flag text) RETURNS boolean LANGUAGE sql STABLE AS $$
   SELECT _is_user_admin() OR COALESCE((SELECT room_surface_treatment_rights < 4 FROM users WHERE username = session_user), false)
 $$;
-CREATE FUNCTION can_access_this_article_flag(p_flag integer) RETURNS boolean LANGUAGE sql STABLE AS $$
+CREATE FUNCTION can_access_this_article_flag(p_flag text) RETURNS boolean LANGUAGE sql STABLE AS $$
   SELECT _is_user_admin()
       OR EXISTS (SELECT 1 FROM user_article_flag_map WHERE username = session_user AND flag_no = p_flag)
       OR (NOT EXISTS (SELECT 1 FROM user_article_flag_map WHERE username = session_user)
@@ -65,6 +65,9 @@ CREATE VIEW level_sqm_sum AS
   SELECT l.id, l.project_id, l.parent, l.no, l.name, l.gross_area, l.net_area,
          COALESCE((SELECT sum(r.actual_sqm) FROM room r JOIN below b ON r.level = b.id WHERE b.top = l.id AND r.deleted IS NOT TRUE), 0) AS sum_aqtual,
          COALESCE((SELECT sum(r.programmed_sqm) FROM room r JOIN below b ON r.level = b.id WHERE b.top = l.id AND r.deleted IS NOT TRUE), 0) AS sum_programmed,
+         COALESCE((SELECT sum(r.programmed_sqm) FROM room r JOIN below b ON r.level = b.id WHERE b.top = l.id AND r.deleted IS NOT TRUE), 0) AS programmed_net_area,
+         COALESCE((SELECT sum(r.programmed_sqm * COALESCE(f.gross_net_factor, 1)) FROM room r JOIN below b ON r.level = b.id
+                   JOIN room_function_structure f ON f.id = r.level WHERE b.top = l.id AND r.deleted IS NOT TRUE), 0) AS programmed_gross_area,
          COALESCE((SELECT sum(f.designed_gross_area) FROM room_function_structure f JOIN below b ON f.id = b.id WHERE b.top = l.id), 0) AS sum_designed_gross_area,
          COALESCE((SELECT sum(f.gross_area) FROM room_function_structure f JOIN below b ON f.id = b.id WHERE b.top = l.id), 0) AS sum_gross_area,
          COALESCE((SELECT sum(f.net_area) FROM room_function_structure f JOIN below b ON f.id = b.id WHERE b.top = l.id), 0) AS sum_net_area,
@@ -83,6 +86,9 @@ CREATE FUNCTION full_room_level_no(p_level integer) RETURNS text LANGUAGE sql ST
     SELECT id, parent, no, 0 FROM room_function_structure WHERE id = p_level
     UNION ALL SELECT f.id, f.parent, f.no, up.d + 1 FROM room_function_structure f JOIN up ON f.id = up.parent)
   SELECT string_agg(no::text, '.' ORDER BY d DESC) FROM up
+$$;
+CREATE FUNCTION full_room_level_no_and_name(p_level integer) RETURNS text LANGUAGE sql STABLE AS $$
+  SELECT full_room_level_no(id) || ' ' || COALESCE(name, '') FROM room_function_structure WHERE id = p_level
 $$;
 -- true when p_above is p_level or one of its parents
 CREATE FUNCTION levels_above_room(p_level integer, p_above integer) RETURNS boolean LANGUAGE sql STABLE AS $$
@@ -103,6 +109,12 @@ CREATE FUNCTION article_level_depth(p_level integer) RETURNS integer LANGUAGE sq
     SELECT level_id, parent, 1 FROM article_func_structure WHERE level_id = p_level
     UNION ALL SELECT f.level_id, f.parent, up.d + 1 FROM article_func_structure f JOIN up ON f.level_id = up.parent)
   SELECT max(d) FROM up
+$$;
+CREATE FUNCTION full_article_level_no(p_level integer) RETURNS text LANGUAGE sql STABLE AS $$
+  WITH RECURSIVE up(level_id, parent, no, d) AS (
+    SELECT level_id, parent, no, 0 FROM article_func_structure WHERE level_id = p_level
+    UNION ALL SELECT f.level_id, f.parent, f.no, up.d + 1 FROM article_func_structure f JOIN up ON f.level_id = up.parent)
+  SELECT string_agg(no::text, '.' ORDER BY d DESC) FROM up
 $$;
 -- true when p_child lies below p_parent
 CREATE FUNCTION article_level_is_child(p_parent integer, p_child integer) RETURNS boolean LANGUAGE sql STABLE AS $$
@@ -170,7 +182,7 @@ CREATE FUNCTION next_offer_no(p_tender integer) RETURNS integer LANGUAGE sql AS 
 $$;
 
 -- ---------------------------------------------------------------- field names
-CREATE FUNCTION _fieldgroup_name(p_prefix text, p_flag integer, p_group integer, p_element integer, p_field integer) RETURNS text
+CREATE FUNCTION _fieldgroup_name(p_prefix text, p_flag text, p_group text, p_element text, p_field text) RETURNS text
 LANGUAGE plpgsql STABLE AS $$
 DECLARE g text; e text; f text;
 BEGIN
@@ -181,18 +193,18 @@ BEGIN
     INTO f USING p_flag, p_group, p_element, p_field;
   RETURN concat_ws(' - ', NULLIF(trim(g), ''), NULLIF(trim(e), ''), NULLIF(trim(f), ''));
 END $$;
-CREATE FUNCTION _field_name(p_prefix text, p_flag integer, p_group integer, p_element integer, p_field integer) RETURNS text
+CREATE FUNCTION _field_name(p_prefix text, p_flag text, p_group text, p_element text, p_field text) RETURNS text
 LANGUAGE plpgsql STABLE AS $$
 DECLARE fl text;
 BEGIN
   EXECUTE format('SELECT name FROM %I WHERE flag_no=$1', p_prefix || '_flag') INTO fl USING p_flag;
   RETURN concat_ws(' - ', fl, _fieldgroup_name(p_prefix, p_flag, p_group, p_element, p_field));
 END $$;
-CREATE FUNCTION get_rfp_fieldgroup_name(integer, integer, integer, integer) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _fieldgroup_name('rfp', $1, $2, $3, $4) $$;
-CREATE FUNCTION get_article_fieldgroup_name(integer, integer, integer, integer) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _fieldgroup_name('article', $1, $2, $3, $4) $$;
-CREATE FUNCTION get_fp_fieldgroup_name(integer, integer, integer, integer) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _fieldgroup_name('function_program', $1, $2, $3, $4) $$;
-CREATE FUNCTION get_rfp_field_name(integer, integer, integer, integer) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _field_name('rfp', $1, $2, $3, $4) $$;
-CREATE FUNCTION get_article_field_name(integer, integer, integer, integer) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _field_name('article', $1, $2, $3, $4) $$;
+CREATE FUNCTION get_rfp_fieldgroup_name(text, text, text, text) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _fieldgroup_name('rfp', $1, $2, $3, $4) $$;
+CREATE FUNCTION get_article_fieldgroup_name(text, text, text, text) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _fieldgroup_name('article', $1, $2, $3, $4) $$;
+CREATE FUNCTION get_fp_fieldgroup_name(text, text, text, text) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _fieldgroup_name('function_program', $1, $2, $3, $4) $$;
+CREATE FUNCTION get_rfp_field_name(text, text, text, text) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _field_name('rfp', $1, $2, $3, $4) $$;
+CREATE FUNCTION get_article_field_name(text, text, text, text) RETURNS text LANGUAGE sql STABLE AS $$ SELECT _field_name('article', $1, $2, $3, $4) $$;
 
 -- ---------------------------------------------------------------- room data types
 CREATE FUNCTION _type_text(p_type integer) RETURNS text LANGUAGE sql IMMUTABLE AS $$
@@ -273,7 +285,7 @@ BEGIN
   RETURN create_rfp_same_as_room(p_to, p_from);
 END $$;
 -- copies one field; p_kind 'S' from a standard room, 'U' from a room
-CREATE FUNCTION copy_rfp_field(p_from integer, p_to integer, p_kind text, p_flag integer, p_group integer, p_element integer, p_field integer)
+CREATE FUNCTION copy_rfp_field(p_from integer, p_to integer, p_kind text, p_flag text, p_group text, p_element text, p_field text)
 RETURNS boolean LANGUAGE plpgsql AS $$
 BEGIN
   DELETE FROM rfp_data_room WHERE room = p_to AND flag_no = p_flag AND group_no = p_group AND group_element_no = p_element AND field_no = p_field;
@@ -290,7 +302,7 @@ BEGIN
 END $$;
 -- the requirements a room shows: its own rows, else (types 2 and 3) its standard room's rows
 CREATE FUNCTION get_rfp2(p_room integer)
-RETURNS TABLE (room integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+RETURNS TABLE (room integer, flag_no text, group_no text, group_element_no text, field_no text,
                numeric_data numeric, logical_data boolean, text_data text, html_data text, table_name text)
 LANGUAGE sql STABLE AS $$
   SELECT d.room, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data, 'rfp_data_room'
@@ -304,7 +316,7 @@ LANGUAGE sql STABLE AS $$
 $$;
 -- the values as they were at p_time, from the room's log (newest entry before p_time per field)
 CREATE FUNCTION get_rfp2(p_room integer, p_time timestamp)
-RETURNS TABLE (room integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+RETURNS TABLE (room integer, flag_no text, group_no text, group_element_no text, field_no text,
                numeric_data numeric, logical_data boolean, text_data text, html_data text, table_name text)
 LANGUAGE sql STABLE AS $$
   SELECT DISTINCT ON (l.flag_no, l.group_no, l.group_element_no, l.field_no)
@@ -373,7 +385,7 @@ BEGIN
   RETURN _set_rst_type(p_to, COALESCE(t, 0), s);
 END $$;
 CREATE FUNCTION get_room_surface_treatment(p_room integer)
-RETURNS TABLE (room integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+RETURNS TABLE (room integer, flag_no text, group_no text, group_element_no text, field_no text,
                numeric_data numeric, logical_data boolean, text_data text, html_data text, table_name text)
 LANGUAGE sql STABLE AS $$
   SELECT d.room, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data, 'room_surface_treatment_data_room'
@@ -386,7 +398,7 @@ LANGUAGE sql STABLE AS $$
                     AND d.group_element_no = s.group_element_no AND d.field_no = s.field_no)
 $$;
 CREATE FUNCTION get_room_surface_treatment(p_room integer, p_time timestamp)
-RETURNS TABLE (room integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+RETURNS TABLE (room integer, flag_no text, group_no text, group_element_no text, field_no text,
                numeric_data numeric, logical_data boolean, text_data text, html_data text, table_name text)
 LANGUAGE sql STABLE AS $$
   SELECT DISTINCT ON (l.flag_no, l.group_no, l.group_element_no, l.field_no)
@@ -716,7 +728,7 @@ BEGIN
   RETURN true;
 END $$;
 -- removes the data an instance article keeps over its parent for one field
-CREATE FUNCTION delete_overwritten_article_data(p_article integer, p_flag integer, p_group integer, p_element integer, p_field integer)
+CREATE FUNCTION delete_overwritten_article_data(p_article integer, p_flag text, p_group text, p_element text, p_field text)
 RETURNS boolean LANGUAGE plpgsql AS $$
 BEGIN
   DELETE FROM article_data WHERE article_id = p_article AND flag_no = p_flag AND group_no = p_group
@@ -724,7 +736,7 @@ BEGIN
   RETURN FOUND;
 END $$;
 CREATE FUNCTION get_existing_article_data(p_id integer)
-RETURNS TABLE (existing_article_id integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+RETURNS TABLE (existing_article_id integer, flag_no text, group_no text, group_element_no text, field_no text,
                numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
   SELECT existing_article_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data
   FROM existing_article_data WHERE existing_article_id = p_id
@@ -736,7 +748,7 @@ RETURNS TABLE (existing_article_id integer, flag_no integer, group_no integer, g
 $$;
 -- the offered article's own data over the article's data
 CREATE FUNCTION get_offered_article_data2(p_oa integer)
-RETURNS TABLE (offered_article_id integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+RETURNS TABLE (offered_article_id integer, flag_no text, group_no text, group_element_no text, field_no text,
                numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
   SELECT d.offered_article_id, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data
   FROM offered_article_data d WHERE d.offered_article_id = p_oa
@@ -748,14 +760,14 @@ RETURNS TABLE (offered_article_id integer, flag_no integer, group_no integer, gr
 $$;
 -- only the fields the supplier fills in
 CREATE FUNCTION get_offered_article_data(p_oa integer)
-RETURNS TABLE (offered_article_id integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+RETURNS TABLE (offered_article_id integer, flag_no text, group_no text, group_element_no text, field_no text,
                numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
   SELECT * FROM get_offered_article_data2(p_oa) g
   WHERE EXISTS (SELECT 1 FROM offered_article_limited l WHERE l.flag_no = g.flag_no AND l.group_no = g.group_no
                 AND l.group_element_no = g.group_element_no AND l.field_no = g.field_no)
 $$;
 CREATE FUNCTION get_tender_article_data(p_article integer, p_tender integer)
-RETURNS TABLE (article_id integer, tender_id integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+RETURNS TABLE (article_id integer, tender_id integer, flag_no text, group_no text, group_element_no text, field_no text,
                numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
   SELECT p_article, p_tender, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data
   FROM article_data d WHERE d.article_id = p_article
@@ -893,72 +905,92 @@ RETURNS TABLE (rule_id integer, article_id integer, required numeric, present nu
 $$;
 
 -- Flat temporary tables for the Excel export ------------------------------------------------------
--- creates temp table p_table with a key column id and one column per field of p_field_table,
--- named p_prefix||flag_no||group_no||group_element_no||field_no (as DynExcelSearchAttribute
--- names them); p_keys 1 adds table_name, 2 adds quantity_id (occurrence rows)
-CREATE FUNCTION create_flat_temp_table(p_table text, p_field_table text, p_prefix text, p_keys integer DEFAULT 0, p_extra text DEFAULT NULL)
+-- creates temp table p_table with key column id and one column per field of p_field_table
+-- (joined as "field" with p_join, e.g. to keep only instance fields), named
+-- p_prefix||flag_no||group_no||group_element_no||field_no as DynExcelSearchAttribute names them.
+-- p_keys: 1 adds from_table_name (rows of several data tables), 2 adds id2 (offered article),
+-- 3 adds id2 and id3 (room, article, occurrence).
+CREATE FUNCTION create_flat_temp_table(p_table text, p_field_table text, p_prefix text, p_keys integer DEFAULT 0, p_join text DEFAULT '')
 RETURNS boolean LANGUAGE plpgsql AS $$
 DECLARE cols text;
 BEGIN
-  EXECUTE format('SELECT string_agg(quote_ident(%L || flag_no || group_no || group_element_no || field_no) || '' '' ||
-                   CASE type WHEN ''N'' THEN ''numeric'' WHEN ''L'' THEN ''boolean'' ELSE ''text'' END, '', '' ORDER BY flag_no, group_no, group_element_no, field_no)
-                  FROM %I WHERE is_gui IS NOT TRUE', p_prefix, p_field_table) INTO cols;
-  EXECUTE format('DROP TABLE IF EXISTS %I', p_table);
-  EXECUTE format('CREATE TEMP TABLE %I (id integer%s%s%s%s)', p_table,
-                 CASE WHEN p_keys = 1 THEN ', table_name text' ELSE '' END,
-                 CASE WHEN p_keys = 2 THEN ', article_id integer, quantity_id integer' ELSE '' END,
-                 CASE WHEN p_extra IS NOT NULL THEN ', ' || p_extra ELSE '' END,
+  EXECUTE format('SELECT string_agg(quote_ident(%L || field.flag_no || field.group_no || field.group_element_no || field.field_no) || '' '' ||
+                   CASE field.type WHEN ''N'' THEN ''numeric'' WHEN ''L'' THEN ''boolean'' ELSE ''text'' END, '', ''
+                   ORDER BY field.flag_no, field.group_no, field.group_element_no, field.field_no)
+                  FROM %I field %s WHERE field.is_gui IS NOT TRUE', p_prefix, p_field_table, COALESCE(p_join, '')) INTO cols;
+  IF to_regclass(quote_ident(p_table)) IS NOT NULL THEN EXECUTE format('DROP TABLE %I', p_table); END IF;
+  EXECUTE format('CREATE TEMP TABLE %I (id text%s%s%s)', p_table,
+                 CASE WHEN p_keys = 1 THEN ', from_table_name text' ELSE '' END,
+                 CASE WHEN p_keys IN (2, 3) THEN ', id2 integer' ELSE '' END || CASE WHEN p_keys = 3 THEN ', id3 integer' ELSE '' END,
                  COALESCE(', ' || cols, ''));
   RETURN true;
 END $$;
--- fills one row of a flat table from the data rows given by p_query (columns flag_no, group_no,
--- group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
-CREATE FUNCTION _fill_flat(p_table text, p_prefix text, p_id integer, p_query text, p_extra_cols text DEFAULT '', p_extra_vals text DEFAULT '')
-RETURNS boolean LANGUAGE plpgsql AS $$
-DECLARE d record; cols text := 'id' || p_extra_cols; vals text := quote_nullable(p_id) || p_extra_vals;
+-- adds one row to a flat table from the data rows p_query gives (flag_no, group_no,
+-- group_element_no, field_no, numeric_data, logical_data, text_data, html_data); fields without a
+-- column in the table are left out
+CREATE FUNCTION _fill_flat(p_table text, p_prefix text, p_keys text[], p_values text[], p_query text) RETURNS boolean LANGUAGE plpgsql AS $$
+DECLARE d record; c text; cols text; vals text;
 BEGIN
+  SELECT string_agg(quote_ident(k), ', '), string_agg(quote_nullable(v), ', ') INTO cols, vals
+  FROM unnest(p_keys, p_values) AS u(k, v);
   FOR d IN EXECUTE p_query LOOP
-    cols := cols || ', ' || quote_ident(p_prefix || d.flag_no || d.group_no || d.group_element_no || d.field_no);
-    vals := vals || ', ' || quote_nullable(COALESCE(d.numeric_data::text, d.logical_data::text, d.text_data));
+    c := p_prefix || d.flag_no || d.group_no || d.group_element_no || d.field_no;
+    IF EXISTS (SELECT 1 FROM pg_attribute WHERE attrelid = p_table::regclass AND attname = c AND NOT attisdropped) THEN
+      cols := cols || ', ' || quote_ident(c);
+      vals := vals || ', ' || quote_nullable(COALESCE(d.numeric_data::text, d.logical_data::text, d.html_data, d.text_data));
+    END IF;
   END LOOP;
   EXECUTE format('INSERT INTO %I (%s) VALUES (%s)', p_table, cols, vals);
   RETURN true;
-EXCEPTION WHEN undefined_column THEN
-  RETURN false;
 END $$;
-CREATE FUNCTION fill_flat_offered_article_temp_table(p_oa integer, p_table text, p_all boolean) RETURNS integer LANGUAGE plpgsql AS $$
-DECLARE o integer; n integer := 0;
+-- the fill functions take the item id, the flat table and p_all: with p_all and no id every item
+-- with data is added
+CREATE FUNCTION fill_flat_article_temp_table(p_article integer, p_table text, p_all boolean) RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE a integer; n integer := 0;
 BEGIN
-  FOR o IN SELECT offered_article_id FROM offered_article WHERE (p_oa IS NULL AND p_all) OR offered_article_id = p_oa LOOP
-    IF _fill_flat(p_table, 'a', o, format('SELECT * FROM get_offered_article_data2(%s)', o)) THEN n := n + 1; END IF;
+  FOR a IN SELECT DISTINCT article_id FROM article_data WHERE (p_article IS NULL AND p_all) OR article_id = p_article
+           UNION SELECT p_article WHERE p_article IS NOT NULL LOOP
+    PERFORM _fill_flat(p_table, 'a', ARRAY['id'], ARRAY[a::text], format('SELECT * FROM article_data WHERE article_id = %s', a));
+    n := n + 1;
   END LOOP;
   RETURN n;
 END $$;
-CREATE FUNCTION fill_flat_article_room_quantity_temp_table(p_room integer, p_article integer, p_qid integer, p_table text, p_dummy boolean)
+-- rows keyed id = article, id2 = offered article
+CREATE FUNCTION fill_flat_offered_article_temp_table(p_oa integer, p_table text, p_all boolean) RETURNS integer LANGUAGE plpgsql AS $$
+DECLARE o record; n integer := 0;
+BEGIN
+  FOR o IN SELECT offered_article_id, article_id FROM offered_article WHERE (p_oa IS NULL AND p_all) OR offered_article_id = p_oa LOOP
+    PERFORM _fill_flat(p_table, 'a', ARRAY['id', 'id2'], ARRAY[o.article_id::text, o.offered_article_id::text],
+                       format('SELECT * FROM get_offered_article_data2(%s)', o.offered_article_id));
+    n := n + 1;
+  END LOOP;
+  RETURN n;
+END $$;
+CREATE FUNCTION fill_flat_existing_article_temp_table(p_id integer, p_table text, p_all boolean) RETURNS boolean LANGUAGE sql AS $$
+  SELECT _fill_flat(p_table, 'a', ARRAY['id'], ARRAY[p_id::text], format('SELECT * FROM get_existing_article_data(%s)', p_id))
+$$;
+CREATE FUNCTION fill_flat_rfp_temp_table(p_room integer, p_table text, p_all boolean) RETURNS boolean LANGUAGE sql AS $$
+  SELECT _fill_flat(p_table, 'f', ARRAY['id'], ARRAY[p_room::text], format('SELECT * FROM get_rfp2(%s)', p_room))
+$$;
+CREATE FUNCTION fill_flat_room_surface_treatment_temp_table(p_room integer, p_table text, p_all boolean) RETURNS boolean LANGUAGE sql AS $$
+  SELECT _fill_flat(p_table, 'f', ARRAY['id'], ARRAY[p_room::text], format('SELECT * FROM get_room_surface_treatment(%s)', p_room))
+$$;
+CREATE FUNCTION fill_flat_function_program_function_structure_temp_table(p_level integer, p_table text, p_all boolean) RETURNS boolean LANGUAGE sql AS $$
+  SELECT _fill_flat(p_table, 'f', ARRAY['id'], ARRAY[p_level::text],
+                    format('SELECT * FROM function_program_data_function_structure WHERE level_id = %s', p_level))
+$$;
+-- p_relation names the data table of the row: tdb_data_system or tdb_data_component
+CREATE FUNCTION fill_flat_tida_temp_table(p_id integer, p_relation text, p_table text, p_all boolean) RETURNS boolean LANGUAGE sql AS $$
+  SELECT CASE WHEN p_id IS NULL THEN false ELSE
+    _fill_flat(p_table, 'f', ARRAY['id', 'from_table_name'], ARRAY[p_id::text, p_relation],
+               CASE WHEN p_relation = 'tdb_data_system' THEN format('SELECT * FROM tdb_data_system WHERE system_id = %s', p_id)
+                    ELSE format('SELECT * FROM tdb_component_data(%s)', p_id) END) END
+$$;
+-- rows keyed id = room, id2 = article, id3 = occurrence
+CREATE FUNCTION fill_flat_article_room_quantity_temp_table(p_room integer, p_article integer, p_qid integer, p_table text, p_all boolean)
 RETURNS boolean LANGUAGE sql AS $$
-  SELECT _fill_flat(p_table, 'i', p_room, format('SELECT * FROM article_room_quantity_data WHERE quantity_id = %s', p_qid),
-                    ', article_id, quantity_id', format(', %s, %s', p_article, p_qid))
-$$;
-CREATE FUNCTION fill_flat_article_temp_table(p_article integer, p_table text) RETURNS boolean LANGUAGE sql AS $$
-  SELECT _fill_flat(p_table, 'a', p_article, format('SELECT * FROM article_data WHERE article_id = %s', p_article))
-$$;
-CREATE FUNCTION fill_flat_existing_article_temp_table(p_id integer, p_table text) RETURNS boolean LANGUAGE sql AS $$
-  SELECT _fill_flat(p_table, 'a', p_id, format('SELECT * FROM get_existing_article_data(%s)', p_id))
-$$;
-CREATE FUNCTION fill_flat_rfp_temp_table(p_room integer, p_table text) RETURNS boolean LANGUAGE sql AS $$
-  SELECT _fill_flat(p_table, 'f', p_room, format('SELECT * FROM get_rfp2(%s)', p_room))
-$$;
-CREATE FUNCTION fill_flat_room_surface_treatment_temp_table(p_room integer, p_table text) RETURNS boolean LANGUAGE sql AS $$
-  SELECT _fill_flat(p_table, 'f', p_room, format('SELECT * FROM get_room_surface_treatment(%s)', p_room))
-$$;
-CREATE FUNCTION fill_flat_function_program_function_structure_temp_table(p_level integer, p_table text) RETURNS boolean LANGUAGE sql AS $$
-  SELECT _fill_flat(p_table, 'f', p_level, format('SELECT * FROM function_program_data_function_structure WHERE level_id = %s', p_level))
-$$;
-CREATE FUNCTION fill_flat_tida_temp_table(p_id integer, p_relation text, p_table text) RETURNS boolean LANGUAGE sql AS $$
-  SELECT _fill_flat(p_table, 'f', p_id,
-                    CASE WHEN p_relation = 'tdb_data_system' THEN format('SELECT * FROM tdb_data_system WHERE system_id = %s', p_id)
-                         ELSE format('SELECT * FROM tdb_component_data(%s)', p_id) END,
-                    ', table_name', ', ' || quote_literal(p_relation))
+  SELECT _fill_flat(p_table, 'i', ARRAY['id', 'id2', 'id3'], ARRAY[p_room::text, p_article::text, p_qid::text],
+                    format('SELECT * FROM article_room_quantity_data WHERE quantity_id = %s', p_qid))
 $$;
 -- the columns the offered-article list of a tender shows: one per article field in use
 CREATE FUNCTION get_flat_offered_articles_for_tender_columns(p_tender integer, p_filter text)
@@ -991,7 +1023,7 @@ END $$;
 -- TIDA (Tdb) ---------------------------------------------------------------------------------------
 -- a component's data: its own rows, else (not unique) its standard component's rows
 CREATE FUNCTION tdb_component_data(p_component integer)
-RETURNS TABLE (component_id integer, flag_no integer, group_no integer, group_element_no integer, field_no integer,
+RETURNS TABLE (component_id integer, flag_no text, group_no text, group_element_no text, field_no text,
                numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
   SELECT d.component_id, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data
   FROM tdb_data_component d WHERE d.component_id = p_component
@@ -1031,7 +1063,7 @@ BEGIN
   SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data FROM tdb_component_data(p_from);
   RETURN true;
 END $$;
-CREATE FUNCTION tdb_copy_component_spesification_field(p_from integer, p_to integer, p_flag integer, p_group integer, p_element integer, p_field integer)
+CREATE FUNCTION tdb_copy_component_spesification_field(p_from integer, p_to integer, p_flag text, p_group text, p_element text, p_field text)
 RETURNS boolean LANGUAGE plpgsql AS $$
 BEGIN
   DELETE FROM tdb_data_component WHERE component_id = p_to AND flag_no = p_flag AND group_no = p_group AND group_element_no = p_element AND field_no = p_field;
@@ -1096,6 +1128,11 @@ RETURNS TABLE (item_id integer, fileid integer, relation text) LANGUAGE sql STAB
   WHERE c.project_id = p_project AND p_kind IN ('allFiles', 'component') AND (p_folder IS NULL OR m.folder_id = p_folder)
     AND (p_contract IS NULL OR c.contract_no = p_contract)
 $$;
+CREATE FUNCTION tdb_component_file_count(p_project integer, p_folder integer) RETURNS TABLE (item_id integer, file_count bigint) LANGUAGE sql STABLE AS $$
+  SELECT m.component_id, count(*) FROM tdb_component_file_map m JOIN tdb_component c ON c.id = m.component_id
+  WHERE (p_project IS NULL OR c.project_id = p_project) AND (p_folder IS NULL OR m.folder_id = p_folder)
+  GROUP BY m.component_id
+$$;
 CREATE FUNCTION tdb_system_file_count(p_project integer, p_folder integer) RETURNS TABLE (item_id integer, file_count bigint) LANGUAGE sql STABLE AS $$
   SELECT m.system_id, count(*) FROM tdb_system_file_map m JOIN tdb_system s ON s.id = m.system_id
   WHERE (p_project IS NULL OR s.project_id = p_project) AND (p_folder IS NULL OR m.folder_id = p_folder)
@@ -1104,7 +1141,7 @@ $$;
 
 -- IFC ------------------------------------------------------------------------------------------------
 -- converts a stored number by the field's data type (data_type.factor) for the IFC writer
-CREATE TYPE ifc_value AS ("retValue" numeric);
+CREATE TYPE ifc_value AS (retvalue numeric);
 CREATE FUNCTION get_ifc_value(p_value numeric, p_data_type integer) RETURNS ifc_value LANGUAGE sql STABLE AS $$
   SELECT ROW(p_value * COALESCE((SELECT factor FROM data_type WHERE id = p_data_type), 1))::ifc_value
 $$;
@@ -1142,4 +1179,131 @@ BEGIN
     END IF;
     EXECUTE format('CREATE FUNCTION %I(%s) RETURNS %s LANGUAGE sql AS %L', f.proname, args, f.res, body);
   END LOOP;
+END $$;
+
+-- ---------------------------------------------------------------- logs and versions
+-- The programs only read the log tables; these triggers write them. Arguments: the log table,
+-- then "logcolumn=rowcolumn" pairs naming the key columns to copy. Rows of dynamic data tables
+-- (with field_no) log the field and its values; other tables log one row per changed column.
+CREATE FUNCTION _log_change() RETURNS trigger LANGUAGE plpgsql AS $$
+DECLARE
+  o jsonb := CASE WHEN TG_OP <> 'INSERT' THEN to_jsonb(OLD) END;
+  n jsonb := CASE WHEN TG_OP <> 'DELETE' THEN to_jsonb(NEW) END;
+  r jsonb := COALESCE(n, o);
+  cols text := 'time, username, action'; vals text := 'now(), session_user, ' || quote_literal(lower(TG_OP));
+  i integer; k text;
+BEGIN
+  FOR i IN 1 .. TG_NARGS - 1 LOOP
+    cols := cols || ', ' || quote_ident(split_part(TG_ARGV[i], '=', 1));
+    vals := vals || ', ' || quote_nullable(r ->> split_part(TG_ARGV[i], '=', 2));
+  END LOOP;
+  IF r ? 'field_no' THEN
+    EXECUTE format('INSERT INTO %I (%s, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data, old_value, new_value) VALUES (%s, %s, %s, %s, %s, %s, %s, %s, %s, %s, %s)',
+                   TG_ARGV[0], cols, vals, quote_nullable(r->>'flag_no'), quote_nullable(r->>'group_no'), quote_nullable(r->>'group_element_no'),
+                   quote_nullable(r->>'field_no'), quote_nullable(n->>'numeric_data'), quote_nullable(n->>'logical_data'),
+                   quote_nullable(n->>'text_data'), quote_nullable(n->>'html_data'),
+                   quote_nullable(COALESCE(o->>'numeric_data', o->>'logical_data', o->>'html_data', o->>'text_data')),
+                   quote_nullable(COALESCE(n->>'numeric_data', n->>'logical_data', n->>'html_data', n->>'text_data')));
+  ELSIF TG_OP = 'UPDATE' THEN
+    FOR k IN SELECT key FROM jsonb_each(n) WHERE n -> key IS DISTINCT FROM o -> key LOOP
+      EXECUTE format('INSERT INTO %I (%s, field, old_value, new_value) VALUES (%s, %L, %L, %L)', TG_ARGV[0], cols, vals, k, o ->> k, n ->> k);
+    END LOOP;
+  ELSE
+    EXECUTE format('INSERT INTO %I (%s) VALUES (%s)', TG_ARGV[0], cols, vals);
+  END IF;
+  RETURN NULL;
+END $$;
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON room FOR EACH ROW EXECUTE FUNCTION _log_change('log_room', 'room=id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON standard_room FOR EACH ROW EXECUTE FUNCTION _log_change('log_standard_room', 'room=id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON article FOR EACH ROW EXECUTE FUNCTION _log_change('log_article', 'article_id=article_id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON article_existing_equipment FOR EACH ROW EXECUTE FUNCTION _log_change('log_existing_article', 'existing_article=id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON tdb_component FOR EACH ROW EXECUTE FUNCTION _log_change('tdb_component_log', 'component_id=id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON tdb_standard_component FOR EACH ROW EXECUTE FUNCTION _log_change('tdb_standard_component_log', 'standard_component_id=id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON tender_order FOR EACH ROW
+  EXECUTE FUNCTION _log_change('tender_order_log', 'order_id=order_id', 'agreement_id=agreement_id', 'tender_id=tender_id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON article_room_quantity FOR EACH ROW
+  EXECUTE FUNCTION _log_change('log_article_room_quantity_actions', 'room_id=room_id', 'article_id=article_id', 'equipment_list_type_id=equipment_list_type_id', 'quantity_id=quantity_id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON article_std_room_quantity FOR EACH ROW
+  EXECUTE FUNCTION _log_change('log_article_std_room_quantity', 'room_id=room_id', 'article_id=article_id', 'equipment_list_type_id=equipment_list_type_id', 'quantity_id=id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON rfp_data_room FOR EACH ROW EXECUTE FUNCTION _log_change('log_rfp_data_room', 'room=room');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON rfp_data_std_room FOR EACH ROW EXECUTE FUNCTION _log_change('log_rfp_data_std_room', 'room=room');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON room_surface_treatment_data_room FOR EACH ROW
+  EXECUTE FUNCTION _log_change('log_room_surface_treatment_data_room', 'room=room');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON room_surface_treatment_data_std_room FOR EACH ROW
+  EXECUTE FUNCTION _log_change('log_room_surface_treatment_data_std_room', 'room=room');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON article_room_quantity_data FOR EACH ROW
+  EXECUTE FUNCTION _log_change('log_occurrence_data', 'occurrence_id=quantity_id');
+
+-- Each saved occurrence row gets a version from now to 'infinity'; the version before it is
+-- closed. Argument: the version table.
+CREATE FUNCTION _new_version() RETURNS trigger LANGUAGE plpgsql AS $$
+DECLARE r jsonb := CASE WHEN TG_OP = 'DELETE' THEN to_jsonb(OLD) ELSE to_jsonb(NEW) END;
+        qid text := COALESCE(r ->> 'quantity_id', r ->> 'id');
+BEGIN
+  EXECUTE format('UPDATE %I SET version_end = now() WHERE quantity_id = $1::integer AND version_end = ''infinity''', TG_ARGV[0]) USING qid;
+  IF TG_OP <> 'DELETE' THEN
+    EXECUTE format('INSERT INTO %I (quantity_id, room_id, article_id, equipment_list_type_id, quantity, existing_quantity, comment, owner, priority, username, version_start, version_end)
+                    VALUES ($1::integer, $2::integer, $3::integer, $4::integer, $5::numeric, $6::numeric, $7, $8, $9, session_user, now(), ''infinity'')', TG_ARGV[0])
+      USING qid, r->>'room_id', r->>'article_id', r->>'equipment_list_type_id', r->>'quantity', r->>'existing_quantity', r->>'comment', r->>'owner', r->>'priority';
+  END IF;
+  RETURN NULL;
+END $$;
+CREATE TRIGGER new_version AFTER INSERT OR UPDATE OR DELETE ON article_room_quantity FOR EACH ROW EXECUTE FUNCTION _new_version('article_room_quantity_version');
+CREATE TRIGGER new_version AFTER INSERT OR UPDATE OR DELETE ON article_std_room_quantity FOR EACH ROW EXECUTE FUNCTION _new_version('article_std_room_quantity_version');
+CREATE FUNCTION _new_occurrence_version() RETURNS trigger LANGUAGE plpgsql AS $$
+DECLARE q integer := CASE WHEN TG_OP = 'DELETE' THEN OLD.quantity_id ELSE NEW.quantity_id END;
+BEGIN
+  UPDATE occurrence_version SET version_end = now() WHERE occurrence_id = q AND version_end = 'infinity';
+  INSERT INTO occurrence_version (occurrence_id, username, version_start, version_end) VALUES (q, session_user, now(), 'infinity');
+  RETURN NULL;
+END $$;
+CREATE TRIGGER new_version AFTER INSERT OR UPDATE OR DELETE ON article_room_quantity_data FOR EACH ROW EXECUTE FUNCTION _new_occurrence_version();
+
+-- DELETE FROM purchase_occurrence takes occurrences out of their tender again.
+CREATE FUNCTION _purchase_occurrence_delete() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM tender_occurrence WHERE occurrence_id = OLD.occurrence_id AND tender_id IS NOT DISTINCT FROM OLD.article_tender_id;
+  RETURN OLD;
+END $$;
+CREATE TRIGGER purchase_occurrence_delete INSTEAD OF DELETE ON purchase_occurrence FOR EACH ROW EXECUTE FUNCTION _purchase_occurrence_delete();
+
+-- ---------------------------------------------------------------- one field over many items
+-- the value of one article field for every article that has it (joined USING (article_id))
+CREATE FUNCTION get_all_article_data(p_flag text, p_group text, p_element text, p_field text)
+RETURNS TABLE (article_id integer, numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
+  SELECT d.article_id, d.numeric_data, d.logical_data, d.text_data, d.html_data FROM article_data d
+  WHERE d.flag_no = p_flag AND d.group_no = p_group AND d.group_element_no = p_element AND d.field_no = p_field
+$$;
+-- the value of one requirement field for every room of project p_project, as the rooms show it
+CREATE FUNCTION get_all_rfp_data_in_project(p_flag text, p_group text, p_element text, p_field text, p_project integer)
+RETURNS TABLE (room integer, numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
+  SELECT r.id, d.numeric_data, d.logical_data, d.text_data, d.html_data
+  FROM room r JOIN room_function_structure f ON f.id = r.level, LATERAL get_rfp2(r.id) d
+  WHERE f.project_id = p_project AND d.flag_no = p_flag AND d.group_no = p_group AND d.group_element_no = p_element AND d.field_no = p_field
+$$;
+-- the value of one requirement field for every standard room
+CREATE FUNCTION get_all_rfp_std_data(p_flag text, p_group text, p_element text, p_field text)
+RETURNS TABLE (room integer, numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
+  SELECT d.room, d.numeric_data, d.logical_data, d.text_data, d.html_data FROM rfp_data_std_room d
+  WHERE d.flag_no = p_flag AND d.group_no = p_group AND d.group_element_no = p_element AND d.field_no = p_field
+$$;
+
+-- ---------------------------------------------------------------- units
+-- factor of an SI prefix ('k' = 1000, 'm' = 0.001, ...); no prefix = 1
+CREATE FUNCTION _si_factor(p_prefix text) RETURNS numeric LANGUAGE sql IMMUTABLE AS $$
+  SELECT CASE COALESCE(p_prefix, '') WHEN 'G' THEN 1e9 WHEN 'M' THEN 1e6 WHEN 'k' THEN 1e3 WHEN 'h' THEN 1e2 WHEN 'da' THEN 1e1
+                                     WHEN 'd' THEN 1e-1 WHEN 'c' THEN 1e-2 WHEN 'm' THEN 1e-3 WHEN 'u' THEN 1e-6 ELSE 1 END
+$$;
+-- a value given in unit (p_unit_type, p_unit_name, p_unit_prefix) stored in the unit of data type
+-- p_data_type: only the prefix can differ, a value of another unit is refused
+CREATE FUNCTION convert_to_data_type(p_value numeric, p_unit_type text, p_unit_name text, p_unit_prefix text, p_data_type integer)
+RETURNS numeric LANGUAGE plpgsql STABLE AS $$
+DECLARE t data_type%ROWTYPE;
+BEGIN
+  SELECT * INTO t FROM data_type WHERE id = p_data_type;
+  IF NOT FOUND OR t.unit_name IS NULL THEN RETURN p_value; END IF;
+  IF p_unit_name IS DISTINCT FROM t.unit_name THEN
+    RAISE EXCEPTION 'unit % cannot be stored as %', p_unit_name, t.unit_name;
+  END IF;
+  RETURN p_value * _si_factor(p_unit_prefix) / _si_factor(t.unit_prefix);
 END $$;

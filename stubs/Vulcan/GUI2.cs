@@ -442,7 +442,7 @@ namespace Vulcan.VO
             int i = Col(symCol);
             while (Item.SubItems.Count <= i) Item.SubItems.Add("");
             Item.SubItems[i].Text = (string)cText ?? "";
-            if (!_texts.ContainsKey(key) || true) _texts[key] = (string)cText ?? "";
+            _texts[key] = (string)cText ?? "";
         }
         private readonly Dictionary<string, string> _texts = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         public virtual string GetText(__Usual symCol = default(__Usual))
@@ -450,10 +450,19 @@ namespace Vulcan.VO
             string t; return _texts.TryGetValue(symCol.IsNil ? "" : (string)symCol, out t) ? t : "";
         }
         public virtual void SetValue(__Usual uValue, __Usual symCol = default(__Usual)) { _values[symCol.IsNil ? "" : (string)symCol] = uValue; }
-        public virtual __Usual GetValue(__Usual symCol = default(__Usual)) { __Usual u; return _values.TryGetValue(symCol.IsNil ? "" : (string)symCol, out u) ? u : __Usual._NIL; }
+        /// <summary>The value of the column; its text when no value was set.</summary>
+        public virtual __Usual GetValue(__Usual symCol = default(__Usual))
+        {
+            string key = symCol.IsNil ? "" : (string)symCol;
+            __Usual u; string t;
+            if (_values.TryGetValue(key, out u)) return u;
+            return _texts.TryGetValue(key, out t) ? (__Usual)t : __Usual._NIL;
+        }
         public __Usual Value { get { return GetValue(); } set { SetValue(value); } }
         public int ImageIndex { get { return Item.ImageIndex + 1; } set { Item.ImageIndex = value - 1; } }
         public int ItemIndex { get { return Item.Index + 1; } }
+        /// <summary>Position (from 1) of the item's values in the columns' value lists: the order it was added in.</summary>
+        public int ValueIndex { get; internal set; }
         public bool Selected { get { return Item.Selected; } set { Item.Selected = value; } }
         public bool Checked { get { return Item.Checked; } set { Item.Checked = value; } }
         public bool Focused { get { return Item.Focused; } set { Item.Focused = value; } }
@@ -486,7 +495,7 @@ namespace Vulcan.VO
             it.Owner = this;
             foreach (ListViewColumn c in _columns) c.__ValueList.Add(it.GetValue(c.NameSym.ToString()));
             List.Items.Add(it.Item);
-            it.Item.Tag = List.Items.Count;
+            it.ValueIndex = List.Items.Count;
             return List.Items.Count;
         }
         public virtual bool DeleteAll() { List.Items.Clear(); foreach (ListViewColumn c in _columns) c.__ValueList = new __Array(); return true; }

@@ -61,7 +61,7 @@ namespace Library
         }
 
         /// <summary>
-        /// Sorts the items by oColumn. Each item's Tag holds its 1-based position in the value list.
+        /// Sorts the items by oColumn, comparing the values at each item's position in the value list.
         /// </summary>
         public virtual void SortItemsByColumn(Vulcan.VO.ListViewColumn oColumn)
         {
@@ -81,7 +81,11 @@ namespace Library
             }
             public int Compare(object x, object y)
             {
-                return Functions.FastSortListViewCompare((int)((System.Windows.Forms.ListViewItem)x).Tag, (int)((System.Windows.Forms.ListViewItem)y).Tag, nHandle);
+                return Functions.FastSortListViewCompare(ValueIndex(x), ValueIndex(y), nHandle);
+            }
+            private static int ValueIndex(object oItem)
+            {
+                return ((Vulcan.VO.ListViewItem)((System.Windows.Forms.ListViewItem)oItem).Tag).ValueIndex;
             }
         }
     }

@@ -114,6 +114,7 @@ namespace Vulcan.VO
             if (a.Length > 4) oWindow = a[4];
         }
         public virtual __Usual KeyCode { get { return wParam; } }
+        public uint Message { get { return uMsg; } }
     }
 
     /// <summary>Common part of windows and controls: the WinForms control under them.</summary>
@@ -367,12 +368,14 @@ namespace Vulcan.VO
             if (w != null) w.AddChild(this);
             __Surface.GotFocus += (s, e) => FocusChange(new Event { wParam = 1 });
             __Surface.LostFocus += (s, e) => FocusChange(new Event { wParam = 0 });
+            __Surface.Resize += (s, e) => Resize(new ResizeEvent { Size = new Dimension(__Surface.Width, __Surface.Height) });
         }
         protected virtual SWF.Control CreateSurface() { return new SWF.Control(); }
         // VO control event methods; focus changes of the WinForms control call FocusChange
         public virtual __Usual FocusChange(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual KeyDown(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual Dispatch(params __Usual[] a) { return 0; }
+        public virtual __Usual Resize(params __Usual[] a) { return __Usual._NIL; }
         public virtual HyperLabel HyperLabel
         {
             get { return _hl; }

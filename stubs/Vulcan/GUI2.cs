@@ -418,8 +418,39 @@ namespace Vulcan.VO
         public ComboBoxEx(params __Usual[] a) : base(a) { }
     }
 
+    /// <summary>Earliest and latest date a DateTimePicker allows.</summary>
+    public class DateRange : VObject
+    {
+        public __VODate Min { get; set; }
+        public __VODate Max { get; set; }
+        [ClipperCallingConvention(new string[] { "dStart", "dEnd" })]
+        public DateRange(params __Usual[] a)
+        {
+            Min = a.Length > 0 && !a[0].IsNil ? (__VODate)a[0] : default(__VODate);
+            Max = a.Length > 1 && !a[1].IsNil ? (__VODate)a[1] : default(__VODate);
+        }
+    }
+
+    /// <summary>Control whose content the subclass draws or hosts (a plain WinForms panel).</summary>
+    public class CustomControl : Control
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
+        public CustomControl(params __Usual[] a) : base(a) { }
+        protected override SWF.Control CreateSurface() { return new SWF.Panel(); }
+    }
+
     public class DateTimePicker : Control
     {
+        public virtual DateRange DateRange
+        {
+            get { SWF.DateTimePicker p = (SWF.DateTimePicker)__Surface; return new DateRange(new __VODate(p.MinDate), new __VODate(p.MaxDate)); }
+            set
+            {
+                SWF.DateTimePicker p = (SWF.DateTimePicker)__Surface;
+                p.MinDate = value.Min.IsEmpty ? SWF.DateTimePicker.MinimumDateTime : (DateTime)value.Min;
+                p.MaxDate = value.Max.IsEmpty ? SWF.DateTimePicker.MaximumDateTime : (DateTime)value.Max;
+            }
+        }
         [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
         public DateTimePicker(params __Usual[] a) : base(a) { }
         protected override SWF.Control CreateSurface() { return new SWF.DateTimePicker(); }

@@ -267,6 +267,16 @@ namespace Vulcan.VO
         public virtual __Usual MouseButtonDown(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual ListViewItemDrag(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual KeyDown(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual MouseButtonUp(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual ListViewMouseButtonDown(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual VerticalScroll(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual HorizontalScroll(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual ControlNotify(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual DateTimeSelectionChanged(params __Usual[] a) { return __Usual._NIL; }
+        /// <summary>Asked before the tab changes; true lets it change.</summary>
+        public virtual __Usual TabSelectionChanging(params __Usual[] a) { return true; }
+        /// <summary>The window classes call it at the end of their construction.</summary>
+        public virtual __Usual PostInit(params __Usual[] a) { return __Usual._NIL; }
         /// <summary>Low-level message hook of VO; the WinForms loop handles messages, so the result is the default 0.</summary>
         public virtual __Usual Dispatch(params __Usual[] a) { return 0; }
 

@@ -547,6 +547,7 @@ namespace Vulcan.VO
         [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
         public TabControl(params __Usual[] a) : base(a)
         {
+            Tabs.Selecting += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null && !(bool)w.TabSelectionChanging(new ControlNotifyEvent { Control = this })) e.Cancel = true; };
             Tabs.SelectedIndexChanged += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.TabSelect(new ControlNotifyEvent { Control = this }); };
         }
         protected override SWF.Control CreateSurface() { return new SWF.TabControl(); }
@@ -691,6 +692,13 @@ namespace Vulcan.VO
         /// <summary>Drop-down menu of a button; none by default.</summary>
         public virtual __Usual __GetButtonDropDownMenu(params __Usual[] a) { return __Usual._NIL; }
         private SWF.ToolStripButton Btn(__Usual id) { SWF.ToolStripButton b; return id.IsNumeric && _buttons.TryGetValue((int)id, out b) ? b : null; }
+        /// <summary>Tool tip of the button of nMenuItemID (nButtonID is not used to find it).</summary>
+        public virtual bool AddTipText(__Usual nButtonID, __Usual nMenuItemID, __Usual cText)
+        {
+            var b = Btn(nMenuItemID.IsNil ? nButtonID : nMenuItemID);
+            if (b != null) b.ToolTipText = (string)cText;
+            return b != null;
+        }
         public virtual bool EnableItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Enabled = true; return b != null; }
         public virtual bool DisableItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Enabled = false; return b != null; }
         public virtual bool DeleteItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b == null) return false; Strip.Items.Remove(b); _buttons.Remove((int)nMenuItemID); return true; }

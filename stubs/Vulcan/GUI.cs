@@ -146,6 +146,12 @@ namespace Vulcan.VO
         public virtual bool IsEnabled() { return __Surface.Enabled; }
         public virtual __Usual SetFocus() { __Surface.Focus(); return __Usual._NIL; }
         public virtual string Caption { get { return __Surface.Text; } set { __Surface.Text = value ?? ""; } }
+        private Brush _background;
+        public virtual __Usual Background
+        {
+            get { return _background; }
+            set { _background = __Usual.ToObject(value) as Brush; if (_background != null) __Surface.BackColor = _background.Color; }
+        }
 
         // Win32 style bits the code tests: WS_DISABLED, WS_SYSMENU; the others are kept as given.
         protected uint _style;
@@ -302,6 +308,15 @@ namespace Vulcan.VO
         {
             get { return _contextMenu; }
             set { _contextMenu = value; if (value != null && value.Owner.IsNil) value.Owner = this; }
+        }
+        /// <summary>Keyboard shortcuts of the window's menu (an Accelerator).</summary>
+        public virtual __Usual Accelerator { get; set; }
+        /// <summary>Border of the window: 0 none, 1 fixed, 2 sizable (VO WINDOWNOBORDER … WINDOWSIZINGBORDER), 3 fixed dialog.</summary>
+        public virtual __Usual EnableBorder(__Usual kBorderStyle = default(__Usual))
+        {
+            int k = kBorderStyle.IsNil ? 2 : (int)kBorderStyle;
+            oForm.FormBorderStyle = k == 0 ? SWF.FormBorderStyle.None : k == 1 ? SWF.FormBorderStyle.FixedSingle : k == 3 ? SWF.FormBorderStyle.FixedDialog : SWF.FormBorderStyle.Sizable;
+            return __Usual._NIL;
         }
         private Icon _icon;
         public virtual Icon Icon { get { return _icon; } set { _icon = value; if (value != null) oForm.Icon = value.Value; } }

@@ -35,6 +35,14 @@ namespace Vulcan.VO
         public Pointer(PointerType t) : this((__Usual)(int)t) { }
     }
 
+    /// <summary>Accelerator table of a window (made from a resource in VO; key handling is WinForms').</summary>
+    public class Accelerator : VObject
+    {
+        public __Usual ResourceID { get; protected set; }
+        [ClipperCallingConvention(new string[] { "xResourceID" })]
+        public Accelerator(params __Usual[] a) { ResourceID = a != null && a.Length > 0 ? a[0] : __Usual._NIL; }
+    }
+
     /// <summary>A resource id (number or name) as the VO resource classes give it.</summary>
     public class ResourceID : VObject
     {

@@ -35,6 +35,14 @@ namespace Vulcan.VO
         public Pointer(PointerType t) : this((__Usual)(int)t) { }
     }
 
+    /// <summary>Accelerator table of a window (made from a resource in VO; key handling is WinForms').</summary>
+    public class Accelerator : VObject
+    {
+        public __Usual ResourceID { get; protected set; }
+        [ClipperCallingConvention(new string[] { "xResourceID" })]
+        public Accelerator(params __Usual[] a) { ResourceID = a != null && a.Length > 0 ? a[0] : __Usual._NIL; }
+    }
+
     /// <summary>A resource id (number or name) as the VO resource classes give it.</summary>
     public class ResourceID : VObject
     {
@@ -418,8 +426,39 @@ namespace Vulcan.VO
         public ComboBoxEx(params __Usual[] a) : base(a) { }
     }
 
+    /// <summary>Earliest and latest date a DateTimePicker allows.</summary>
+    public class DateRange : VObject
+    {
+        public __VODate Min { get; set; }
+        public __VODate Max { get; set; }
+        [ClipperCallingConvention(new string[] { "dStart", "dEnd" })]
+        public DateRange(params __Usual[] a)
+        {
+            Min = a.Length > 0 && !a[0].IsNil ? (__VODate)a[0] : default(__VODate);
+            Max = a.Length > 1 && !a[1].IsNil ? (__VODate)a[1] : default(__VODate);
+        }
+    }
+
+    /// <summary>Control whose content the subclass draws or hosts (a plain WinForms panel).</summary>
+    public class CustomControl : Control
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
+        public CustomControl(params __Usual[] a) : base(a) { }
+        protected override SWF.Control CreateSurface() { return new SWF.Panel(); }
+    }
+
     public class DateTimePicker : Control
     {
+        public virtual DateRange DateRange
+        {
+            get { SWF.DateTimePicker p = (SWF.DateTimePicker)__Surface; return new DateRange(new __VODate(p.MinDate), new __VODate(p.MaxDate)); }
+            set
+            {
+                SWF.DateTimePicker p = (SWF.DateTimePicker)__Surface;
+                p.MinDate = value.Min.IsEmpty ? SWF.DateTimePicker.MinimumDateTime : (DateTime)value.Min;
+                p.MaxDate = value.Max.IsEmpty ? SWF.DateTimePicker.MaximumDateTime : (DateTime)value.Max;
+            }
+        }
         [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
         public DateTimePicker(params __Usual[] a) : base(a) { }
         protected override SWF.Control CreateSurface() { return new SWF.DateTimePicker(); }
@@ -442,7 +481,7 @@ namespace Vulcan.VO
             int i = Col(symCol);
             while (Item.SubItems.Count <= i) Item.SubItems.Add("");
             Item.SubItems[i].Text = (string)cText ?? "";
-            if (!_texts.ContainsKey(key) || true) _texts[key] = (string)cText ?? "";
+            _texts[key] = (string)cText ?? "";
         }
         private readonly Dictionary<string, string> _texts = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         public virtual string GetText(__Usual symCol = default(__Usual))
@@ -450,12 +489,23 @@ namespace Vulcan.VO
             string t; return _texts.TryGetValue(symCol.IsNil ? "" : (string)symCol, out t) ? t : "";
         }
         public virtual void SetValue(__Usual uValue, __Usual symCol = default(__Usual)) { _values[symCol.IsNil ? "" : (string)symCol] = uValue; }
-        public virtual __Usual GetValue(__Usual symCol = default(__Usual)) { __Usual u; return _values.TryGetValue(symCol.IsNil ? "" : (string)symCol, out u) ? u : __Usual._NIL; }
+        /// <summary>The value of the column; its text when no value was set.</summary>
+        public virtual __Usual GetValue(__Usual symCol = default(__Usual))
+        {
+            string key = symCol.IsNil ? "" : (string)symCol;
+            __Usual u; string t;
+            if (_values.TryGetValue(key, out u)) return u;
+            return _texts.TryGetValue(key, out t) ? (__Usual)t : __Usual._NIL;
+        }
         public __Usual Value { get { return GetValue(); } set { SetValue(value); } }
         public int ImageIndex { get { return Item.ImageIndex + 1; } set { Item.ImageIndex = value - 1; } }
         public int ItemIndex { get { return Item.Index + 1; } }
+        /// <summary>Position (from 1) of the item's values in the columns' value lists: the order it was added in.</summary>
+        public int ValueIndex { get; internal set; }
         public bool Selected { get { return Item.Selected; } set { Item.Selected = value; } }
         public bool Checked { get { return Item.Checked; } set { Item.Checked = value; } }
+        public bool Focused { get { return Item.Focused; } set { Item.Focused = value; } }
+        public int StateImageIndex { get { return Item.StateImageIndex + 1; } set { Item.StateImageIndex = value - 1; } }
     }
 
     public partial class ListView
@@ -484,7 +534,7 @@ namespace Vulcan.VO
             it.Owner = this;
             foreach (ListViewColumn c in _columns) c.__ValueList.Add(it.GetValue(c.NameSym.ToString()));
             List.Items.Add(it.Item);
-            it.Item.Tag = List.Items.Count;
+            it.ValueIndex = List.Items.Count;
             return List.Items.Count;
         }
         public virtual bool DeleteAll() { List.Items.Clear(); foreach (ListViewColumn c in _columns) c.__ValueList = new __Array(); return true; }
@@ -505,6 +555,7 @@ namespace Vulcan.VO
         [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
         public TabControl(params __Usual[] a) : base(a)
         {
+            Tabs.Selecting += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null && !(bool)w.TabSelectionChanging(new ControlNotifyEvent { Control = this })) e.Cancel = true; };
             Tabs.SelectedIndexChanged += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.TabSelect(new ControlNotifyEvent { Control = this }); };
         }
         protected override SWF.Control CreateSurface() { return new SWF.TabControl(); }
@@ -649,6 +700,13 @@ namespace Vulcan.VO
         /// <summary>Drop-down menu of a button; none by default.</summary>
         public virtual __Usual __GetButtonDropDownMenu(params __Usual[] a) { return __Usual._NIL; }
         private SWF.ToolStripButton Btn(__Usual id) { SWF.ToolStripButton b; return id.IsNumeric && _buttons.TryGetValue((int)id, out b) ? b : null; }
+        /// <summary>Tool tip of the button of nMenuItemID (nButtonID is not used to find it).</summary>
+        public virtual bool AddTipText(__Usual nButtonID, __Usual nMenuItemID, __Usual cText)
+        {
+            var b = Btn(nMenuItemID.IsNil ? nButtonID : nMenuItemID);
+            if (b != null) b.ToolTipText = (string)cText;
+            return b != null;
+        }
         public virtual bool EnableItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Enabled = true; return b != null; }
         public virtual bool DisableItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Enabled = false; return b != null; }
         public virtual bool DeleteItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b == null) return false; Strip.Items.Remove(b); _buttons.Remove((int)nMenuItemID); return true; }

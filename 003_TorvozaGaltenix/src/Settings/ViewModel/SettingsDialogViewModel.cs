@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Instance;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Settings.Model;
 using Torvoza.Galtenix.Settings.Model.Persisters;
 using Torvoza.Galtenix.Settings.View;
 using Torvoza.MVVM;
-using PGK.Extensions;
 using static Torvoza.Galtenix.Settings.Model.SettingsColumnExtensions;
 
 namespace Torvoza.Galtenix.Settings.ViewModel

@@ -51,6 +51,15 @@ public static class EnumerableExtensions
 
 public static class CollectionExtensions
 {
+    /// <summary>Adds the value when not yet in the collection; true when added.</summary>
+    public static bool AddUnique<T>(this ICollection<T> collection, T value)
+    {
+        if (collection.Contains(value))
+            return false;
+        collection.Add(value);
+        return true;
+    }
+
     /// <summary>Adds the values not yet in the collection; returns how many were added.</summary>
     public static int AddRangeUnique<T>(this ICollection<T> collection, IEnumerable<T> values)
     {

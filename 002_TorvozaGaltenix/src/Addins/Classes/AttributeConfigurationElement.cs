@@ -153,7 +153,7 @@ namespace Torvoza.Galtenix.Addins.Classes
             get
             {
                 // Only users with administration rights equal to 1 may edit mappings.
-                return Torvoza.Galtenix.Classes.Item.CSProject.CurrentInstance.CurrentUser.AdmRights == 1;
+                return Torvoza.Galtenix.Classes.CSProject.CurrentInstance.CurrentUser.AdmRights == 1;
             }
         }
 

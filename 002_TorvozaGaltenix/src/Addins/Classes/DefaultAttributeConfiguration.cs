@@ -1,4 +1,5 @@
 using System.Data.Common;
+using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Npgsql;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using Npgsql;
 
@@ -9,9 +10,16 @@ namespace Torvoza.Galtenix.Classes.Item
     /// Item loaded from one database relation (DbRelationName), holding one DbAttribute per loaded
     /// attribute definition. Save inserts, updates or deletes the row.
     /// </summary>
-    public abstract class DbItem : IDbItem
+    public abstract class DbItem : IDbItem, INotifyPropertyChanged
     {
         private readonly List<DbAttribute> attributes = new List<DbAttribute>();
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected void OnPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
 
         public IProject Project { get; set; }
 

@@ -35,6 +35,40 @@ namespace Torvoza.Galtenix.Classes.Item
             return items;
         }
 
+        /// <summary>Items matching all the attribute conditions.</summary>
+        public IList<TDbItem> GetItems(IEnumerable<DbAttributeDefinition> attributesToLoad, List<DbFilterAttribute> filter)
+        {
+            DbFilter combined = null;
+            foreach (DbFilterAttribute condition in filter)
+            {
+                combined = DbFilter.And(combined, new DbFilter(condition));
+            }
+            return GetItems(attributesToLoad, combined);
+        }
+
+        /// <summary>Every item (default attributes).</summary>
+        public IList<TDbItem> GetAllItems()
+        {
+            return GetItems(null, (DbFilter)null);
+        }
+
+        /// <summary>
+        /// A new item with the values of the given one (all but the serial id), to be saved as a
+        /// new row.
+        /// </summary>
+        public TDbItem CopyItem(TDbItem source)
+        {
+            TDbItem copy = CreateNewItem();
+            foreach (DbAttribute attribute in source.Attributes)
+            {
+                if (!(attribute.Definition is DbSerialAttributeDefinition) && copy.HasAttribute(attribute.Definition.StringId))
+                {
+                    copy.LoadValue(attribute.Definition.StringId, attribute.Value);
+                }
+            }
+            return copy;
+        }
+
         public IList<TDbItem> GetItems(DbFilter filter)
         {
             return GetItems(null, filter);

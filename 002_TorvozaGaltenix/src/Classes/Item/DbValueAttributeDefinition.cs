@@ -23,6 +23,15 @@ namespace Torvoza.Galtenix.Classes.Item
         /// <summary>
         /// Same as the main constructor, but the lookup id differs from the column name.
         /// </summary>
+        /// <summary>
+        /// Named-argument form used by the add-in configuration tables; empty values are stored as
+        /// null.
+        /// </summary>
+        public DbValueAttributeDefinition(string label, string relationAlias, string databaseAttributeName, bool isUnmodifiable = false, AttributeType attrType = null)
+            : this(label, relationAlias, databaseAttributeName, isUnmodifiable, true, attrType)
+        {
+        }
+
         public DbValueAttributeDefinition(string stringId, string label, string relationAlias, string databaseAttributeName, bool isReadOnly, bool replaceEmptyWithNull, AttributeType attributeType)
             : this(label, relationAlias, databaseAttributeName, isReadOnly, replaceEmptyWithNull, attributeType)
         {

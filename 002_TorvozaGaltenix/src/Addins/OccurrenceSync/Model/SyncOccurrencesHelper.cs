@@ -159,7 +159,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
                 {
                     if (du.Read())
                     {
-                        var newOccurrenceQuantityId = du.GetInt32("new_qty_id");
+                        var newOccurrenceQuantityId = du.GetInt32(du.GetOrdinal("new_qty_id"));
                         // The reader is closed before the follow-up query. Npgsql allows only one
                         // open reader per connection.
                         du.Close();

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Torvoza.Galtenix.Addins.Classes;
+using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 
 namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model.SyncInstancesMethod

@@ -14,6 +14,9 @@ namespace Torvoza.MVVM
         /// <summary>Raised by Close; the window showing this view model closes itself on it.</summary>
         public event EventHandler RequestClose;
 
+        /// <summary>Result of a dialog shown for this view model, set before Close.</summary>
+        public bool? DialogResult { get; set; }
+
         protected virtual void OnPropertyChanged(string propertyName)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));

@@ -1,5 +1,6 @@
 using Torvoza.MVVM;
 using Torvoza.Galtenix.Addins.Classes;
+using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Wpf.Controls;
 using System;

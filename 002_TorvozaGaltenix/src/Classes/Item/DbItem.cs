@@ -25,6 +25,9 @@ namespace Torvoza.Galtenix.Classes.Item
 
         public bool IsNew { get; set; }
 
+        /// <summary>True when some attribute was changed since loading or saving.</summary>
+        public bool HasChanged { get { return attributes.Any(a => a.HasChanged); } }
+
         public bool IsDeleted { get; set; }
 
         public IEnumerable<DbAttribute> Attributes { get { return attributes; } }

@@ -141,16 +141,16 @@ namespace Torvoza.Wpf.Controls
     /// </summary>
     public class AttributeDefinitionGridListColumnBuilder
     {
-        private readonly DbItemBuilderBase itemBuilder;
+        private readonly IDbAttributeManager itemBuilder;
         private readonly List<KeyValuePair<DbAttributeDefinition, GridListColumnDefinition>> available = new List<KeyValuePair<DbAttributeDefinition, GridListColumnDefinition>>();
         private GridListViewColumnDefinitionCollection columns;
 
         /// <summary>All attributes of the builder are available, on the row object itself.</summary>
-        public AttributeDefinitionGridListColumnBuilder(DbItemBuilderBase itemBuilder) : this(itemBuilder, true)
+        public AttributeDefinitionGridListColumnBuilder(IDbAttributeManager itemBuilder) : this(itemBuilder, true)
         {
         }
 
-        private AttributeDefinitionGridListColumnBuilder(DbItemBuilderBase itemBuilder, bool addAll)
+        private AttributeDefinitionGridListColumnBuilder(IDbAttributeManager itemBuilder, bool addAll)
         {
             this.itemBuilder = itemBuilder;
             if (addAll)
@@ -160,7 +160,7 @@ namespace Torvoza.Wpf.Controls
         }
 
         /// <summary>A builder without columns; add them with AddAvailableColumns.</summary>
-        public static AttributeDefinitionGridListColumnBuilder Create(DbItemBuilderBase itemBuilder)
+        public static AttributeDefinitionGridListColumnBuilder Create(IDbAttributeManager itemBuilder)
         {
             return new AttributeDefinitionGridListColumnBuilder(itemBuilder, false);
         }

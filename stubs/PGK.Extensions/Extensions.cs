@@ -41,6 +41,14 @@ public static class EnumerableExtensions
         }
     }
 
+    /// <summary>Runs the action on every element with its zero-based index.</summary>
+    public static void Each<T>(this IEnumerable<T> source, Action<T, int> action)
+    {
+        int index = 0;
+        foreach (T item in source)
+            action(item, index++);
+    }
+
     /// <summary>Runs the action on every element.</summary>
     public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
     {

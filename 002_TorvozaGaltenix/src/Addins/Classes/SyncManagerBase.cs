@@ -11,7 +11,7 @@ namespace Torvoza.Galtenix.Addins.Classes
     /// </summary>
     /// <typeparam name="TExternalElement">The external item type on the "right" side.</typeparam>
     /// <typeparam name="TDbItem">The corresponding Galtenix item on the "left" side</typeparam>
-    public abstract class SyncManagerBase<TExternalElement, TDbItem> : SyncDataManagerBase
+    public abstract partial class SyncManagerBase<TExternalElement, TDbItem> : SyncDataManagerBase
         where TExternalElement : class, IExternalItem
         where TDbItem : IDbItem
     {

@@ -121,7 +121,8 @@ namespace Torvoza.Galtenix.Classes.Item
 
             if (IsNew)
             {
-                List<DbAttribute> toWrite = columns.Where(a => !(a.Definition is DbSerialAttributeDefinition) && (a.HasChanged || keys.Contains(a) || !a.Definition.IsReadOnly)).ToList();
+                // Only set values (and keys) are written; other columns keep their database defaults.
+                List<DbAttribute> toWrite = columns.Where(a => !(a.Definition is DbSerialAttributeDefinition) && (a.HasChanged || keys.Contains(a))).ToList();
                 List<DbAttributeDefinition> returning = attributes.Select(a => a.Definition).Where(d => d.IsReturningAttribute && !(d is DbExternalAttributeDefinition)).ToList();
                 command.CommandText = "INSERT INTO {0} ({1}) VALUES ({2})".FormatWith(
                     DbRelationName,

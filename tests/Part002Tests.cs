@@ -61,27 +61,43 @@ namespace Galtenix.Tests
         }
 
         [Fact]
-        public void ItemGroupLoadsThroughBuilderAndSavesChange()
+        public void ItemGroupsAndItemsLoadAndSaveThroughBuilders()
         {
-            // C11: an item group (article level) loaded through its builder, renamed and saved.
+            // C11: a new item group saved through its builder, an item in it loaded through the
+            // article builder, the group renamed and saved.
             CSProject project = OpenProject();
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            int levelId = (int)Scalar(project, "INSERT INTO article_func_structure (name, no) VALUES (:n, 99) RETURNING level_id", new NpgsqlParameter("n", "level " + unique));
+            bool addedLevelName = Convert.ToInt64(Scalar(project, "SELECT count(*) FROM article_func_structure_name")) == 0;
+            if (addedLevelName)
+                Scalar(project, "INSERT INTO article_func_structure_name (level_id, name, no) VALUES (0, 'Group', 0)");
+            var levels = new ArticleLevelBuilder();
+            ArticleLevel level = levels.CreateNewItem();
+            level.SetValue(ArticleLevelTableRow.Attribute.name, "level " + unique);
+            Assert.True(level.Save());
+            int levelId = (int)level.GetValue(ArticleLevelTableRow.Attribute.level_id);
+            int articleId = (int)Scalar(project, "INSERT INTO article (article_func_no, name, level_id) VALUES (:f, :n, :l) RETURNING article_id",
+                new NpgsqlParameter("f", "T" + unique), new NpgsqlParameter("n", "Chair " + unique), new NpgsqlParameter("l", levelId));
             try
             {
-                var levels = new ArticleLevelBuilder();
-                var attributes = new[] { ArticleLevelTableRow.Attribute.level_id, ArticleLevelTableRow.Attribute.name }.Select(levels.GetAttributeDefinition);
-                ArticleLevel level = levels.GetItem(levelId, attributes);
-                Assert.Equal("level " + unique, level.GetAttribute(ArticleLevelTableRow.Attribute.name).StrValue);
+                ArticleBuilder articles = project.ArticleBuilder;
+                var attributes = new[] { ArticleBuilder.AttributeId, ArticleBuilder.AttributeName, ArticleBuilder.AttributeArticleFunctionNumber }.Select(articles.GetAttributeDefinition);
+                var found = articles.GetItemsByCondition(ArticleBuilder.AttributeArticleFunctionNumber, "=", "T" + unique, attributes);
+                Assert.Single(found);
+                Assert.Equal(articleId, found[0].Id);
+                Assert.Equal("Chair " + unique, found[0].Name);
 
-                level.SetValue(ArticleLevelTableRow.Attribute.name, "renamed " + unique);
-                Assert.True(level.Save());
+                ArticleLevel loaded = levels.GetItem(levelId);
+                loaded.SetValue(ArticleLevelTableRow.Attribute.name, "renamed " + unique);
+                Assert.True(loaded.Save());
                 Assert.Equal("renamed " + unique, Scalar(project, "SELECT name FROM article_func_structure WHERE level_id = :id", new NpgsqlParameter("id", levelId)));
-                Assert.Null(levels.GetItem(-1, attributes));
+                Assert.Null(levels.GetItem(-1));
             }
             finally
             {
+                Scalar(project, "DELETE FROM article WHERE article_id = :id", new NpgsqlParameter("id", articleId));
                 Scalar(project, "DELETE FROM article_func_structure WHERE level_id = :id", new NpgsqlParameter("id", levelId));
+                if (addedLevelName)
+                    Scalar(project, "DELETE FROM article_func_structure_name");
             }
         }
 

@@ -9,6 +9,7 @@ namespace Torvoza.Galtenix.Classes
 	using Vulcan;
 	using Vulcan.VO;
     using Library;
+    using Torvoza.Galtenix.Library;
     using static VulcanRTFuncs.Functions;
 
 

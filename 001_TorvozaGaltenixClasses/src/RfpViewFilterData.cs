@@ -29,11 +29,11 @@ namespace Torvoza.Galtenix.Classes
 				string cLabel = cName;
 				if (lDefaultValue)
 				{
-					cLabel += " [" + Language.GetLang("LANG_DEFAULT") + "]";
+					cLabel += " [" + Language.Language.GetLang("LANG_DEFAULT") + "]";
 				}
 				if (lUserView)
 				{
-					cLabel += " [" + Language.GetLang("LANG_USER_VIEW") + "]";
+					cLabel += " [" + Language.Language.GetLang("LANG_USER_VIEW") + "]";
 				}
 				ret = cLabel;
 				return ret;

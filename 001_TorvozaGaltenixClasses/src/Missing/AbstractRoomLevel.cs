@@ -11,8 +11,27 @@ namespace Torvoza.Galtenix.Classes
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public abstract class AbstractRoomLevel : LevelItem
     {
+        /// <summary>The node's colour in the area views, as text ("#AARRGGBB" or a colour name).</summary>
+        protected string cColor = "";
+
         public AbstractRoomLevel(int nId, string cName, Project oProject) : base(nId, cName, oProject)
         {
+        }
+
+        public virtual string Color
+        {
+            get
+            {
+                return cColor;
+            }
+            set
+            {
+                if (cColor != value)
+                {
+                    cColor = value;
+                    OnPropertyChanged("Color");
+                }
+            }
         }
 
         /// <summary>The pictures of the node that are not placed on a group element.</summary>

@@ -151,6 +151,11 @@ namespace Torvoza.Galtenix.Classes
 				return aReturn;
 			}
 		}
+		/// <summary>The equipment list type with the id among EquipmentListTypes, or null.</summary>
+		public virtual EquipmentListType EquipmentListTypeByID(int nId)
+		{
+			return this.EquipmentListTypes.Find(oType => oType.Id == nId);
+		}
 		public virtual Vulcan.__Array RoomDescriptionAttributeNames
 		{
 			get

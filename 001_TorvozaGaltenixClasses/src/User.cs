@@ -421,6 +421,38 @@ namespace Torvoza.Galtenix.Classes {
 		/// entries carry the same key. With no match, or with no groups set, the base equipment
 		/// right is used without the flag cap.
 		/// </summary>
+		/// <summary>What a user wants to do with an equipment list; the value is the permission level it needs.</summary>
+		public enum EquipmentListCommandType
+		{
+			EDIT = 2
+		}
+
+		public virtual bool HasResponsibilityForList(EquipmentListType oListType, EquipmentListCommandType nCommand)
+		{
+			return HasResponsibilityForList(oListType, (int)nCommand);
+		}
+
+		/// <summary>
+		/// Whether the user has nPermission for the equipment list type: for a type without
+		/// responsibilities the equipment rights decide, else the user needs it for at least one of
+		/// the type's responsibilities.
+		/// </summary>
+		public virtual bool HasResponsibilityForList(EquipmentListType oListType, int nPermission)
+		{
+			if (oListType == null || oListType.Responsibilities.Count == 0)
+			{
+				return EquipmentRights <= nPermission;
+			}
+			foreach (string cResponsibility in oListType.Responsibilities)
+			{
+				if (HasResponsibilityPermission(cResponsibility, nPermission))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
 		public virtual bool HasResponsibilityPermission(string cResponsibility, int nPermission)
 		{
 			bool functionResult;

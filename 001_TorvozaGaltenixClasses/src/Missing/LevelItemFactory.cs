@@ -18,6 +18,31 @@ namespace Torvoza.Galtenix.Classes
         /// <summary>Extra condition a factory's Query adds with AND; empty for none.</summary>
         protected string cExtraWhere = "";
 
+        /// <summary>Values of the "?" a factory's Query adds beyond the usual ones.</summary>
+        protected __Array aExtraParams = new __Array();
+
+        /// <summary>Whether the project id is the first value of the Query's parameters.</summary>
+        protected bool lProjectIDParam = true;
+
+        /// <summary>Whether the values that limit the items come before aExtraParams in the Query's parameters.</summary>
+        public virtual bool LimitItemParamsBeforeExtraParams { get; set; }
+
+        public virtual __Array ExtraParams
+        {
+            get
+            {
+                return aExtraParams;
+            }
+        }
+
+        public virtual bool ProjectIDParam
+        {
+            get
+            {
+                return lProjectIDParam;
+            }
+        }
+
         public LevelItemFactory(Project oProject)
         {
             this.oProject = oProject;

@@ -10,6 +10,11 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public abstract class PurchaseOccurrence : Occurrence 
 	{
+		/// <summary>Status index of an occurrence that is received in full.</summary>
+		public const int STATUS_COMPLETED = 10;
+		/// <summary>Status index of an occurrence that is partly received.</summary>
+		public const int STATUS_PARTLY_COMPLETED = 11;
+
 
 		protected int nQuantityId;
 		protected int nQuantity;

@@ -1861,6 +1861,10 @@ namespace Torvoza.Galtenix.Classes
         /// </summary>
         public new virtual int RFPType
         {
+            get
+            {
+                return nRFPType;
+            }
             set
             {
                 global::SQLQuery oQuery;
@@ -1892,6 +1896,10 @@ namespace Torvoza.Galtenix.Classes
         /// </summary>
         public new virtual int RoomSurfaceTreatmentType
         {
+            get
+            {
+                return nRoomSurfaceTreatmentType;
+            }
             set
             {
                 global::SQLQuery oQuery;

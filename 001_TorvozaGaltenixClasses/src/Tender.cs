@@ -12,6 +12,19 @@ namespace Torvoza.Galtenix.Classes
 {
 public class Tender : LevelItem
 {
+	/// <summary>A tender nId named cName under the tender structure level nParentID, with the number cNo.</summary>
+	public Tender(Vulcan.__Usual nId, Vulcan.__Usual cName, Vulcan.__Usual nParentID, Project oProject, Vulcan.__Usual cNo) : base(nId, cName, oProject)
+	{
+		this.nParentID = global::Library.Functions.FromDBToInt(nParentID);
+		this.cNo = cNo.IsNil ? "" : global::Library.Functions.FromDBToString(cNo);
+	}
+
+	[Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "cName", "nParentID", "oProject", "cNo" })]
+	public Tender(params Vulcan.__Usual[] a) : this(a.Length > 0 ? a[0] : Vulcan.__Usual._NIL, a.Length > 1 ? a[1] : Vulcan.__Usual._NIL, a.Length > 2 ? a[2] : Vulcan.__Usual._NIL,
+		a.Length > 3 ? (Project)Vulcan.__Usual.ToObject(a[3]) : null, a.Length > 4 ? a[4] : Vulcan.__Usual._NIL)
+	{
+	}
+
 	protected __Array aPriorities;
 	protected string cNo;
 	protected bool lLocked;

@@ -17,6 +17,11 @@ namespace Torvoza.Galtenix.Classes
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto) ]                         
 	public class TenderGroup : 	LevelItem 	
 	{
+	[Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "cName", "oProject" })]
+	public TenderGroup(params Vulcan.__Usual[] a) : base(a)
+	{
+	}
+
 
 	protected String cNo;
 	protected String cFullNo;

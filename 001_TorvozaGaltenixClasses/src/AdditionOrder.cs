@@ -6,6 +6,14 @@ using Library;
 namespace Torvoza.Galtenix.Classes {
   [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
   public class AdditionOrder : Order {
+		public AdditionOrder(Vulcan.__Usual nId, Vulcan.__Usual cNo, Vulcan.__Usual cName, Vulcan.__Usual nAgreementId, Vulcan.__Usual nTenderId, Project oProject)
+			: base(nId, cNo, cName, nAgreementId, nTenderId, oProject) {
+		}
+
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "cNo", "cName", "nAgreementId", "nTenderId", "oProject" })]
+		public AdditionOrder(params Vulcan.__Usual[] a) : base(a) {
+		}
+
 		/// <summary>
 		/// This runs the consignation manager's accumulated query for this order. A failed query
 		/// returns null, which is distinct from an empty array.

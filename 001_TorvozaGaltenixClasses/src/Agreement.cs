@@ -8,6 +8,17 @@ namespace Torvoza.Galtenix.Classes {
 	/// Defines the agreement class.
 	/// </summary>
 	public class Agreement : LevelItem {
+		/// <summary>The agreement nId with the supplier nSupplierId in the tender nTenderId (its parent), numbered cNo.</summary>
+		public Agreement(Vulcan.__Usual nId, Vulcan.__Usual nSupplierId, Vulcan.__Usual nTenderId, Vulcan.__Usual cNo, Vulcan.__Usual cName, Project oProject) : base(nId, cName, oProject) {
+			this.nSupplierId = global::Library.Functions.FromDBToInt(nSupplierId);
+			this.nParentID = global::Library.Functions.FromDBToInt(nTenderId);
+			this.cNo = cNo.IsNil ? "" : global::Library.Functions.FromDBToString(cNo);
+		}
+
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "nSupplierId", "nTenderId", "cNo", "cName", "oProject" })]
+		public Agreement(params Vulcan.__Usual[] a) : this(a.Length > 0 ? a[0] : Vulcan.__Usual._NIL, a.Length > 1 ? a[1] : Vulcan.__Usual._NIL, a.Length > 2 ? a[2] : Vulcan.__Usual._NIL, a.Length > 3 ? a[3] : Vulcan.__Usual._NIL, a.Length > 4 ? a[4] : Vulcan.__Usual._NIL, a.Length > 5 ? (Project)Vulcan.__Usual.ToObject(a[5]) : null) {
+		}
+
 
 		#region Field declarations
 

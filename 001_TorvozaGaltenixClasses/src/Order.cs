@@ -15,6 +15,19 @@ namespace Torvoza.Galtenix.Classes
 	/// </summary>
 	public class Order : LevelItem
 	{
+		/// <summary>The order nId (number cNo) under the agreement nAgreementId (its parent) in the tender nTenderId.</summary>
+		public Order(Vulcan.__Usual nId, Vulcan.__Usual cNo, Vulcan.__Usual cName, Vulcan.__Usual nAgreementId, Vulcan.__Usual nTenderId, Project oProject) : base(nId, cName, oProject)
+		{
+			this.cNo = cNo.IsNil ? "" : global::Library.Functions.FromDBToString(cNo);
+			this.nParentID = global::Library.Functions.FromDBToInt(nAgreementId);
+			this.nTenderID = global::Library.Functions.FromDBToInt(nTenderId);
+		}
+
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "cNo", "cName", "nAgreementId", "nTenderId", "oProject" })]
+		public Order(params Vulcan.__Usual[] a) : this(a.Length > 0 ? a[0] : Vulcan.__Usual._NIL, a.Length > 1 ? a[1] : Vulcan.__Usual._NIL, a.Length > 2 ? a[2] : Vulcan.__Usual._NIL, a.Length > 3 ? a[3] : Vulcan.__Usual._NIL, a.Length > 4 ? a[4] : Vulcan.__Usual._NIL, a.Length > 5 ? (Project)Vulcan.__Usual.ToObject(a[5]) : null)
+		{
+		}
+
 		protected int nTenderID;
 		
 		protected string cNo;

@@ -14,6 +14,17 @@ namespace Torvoza.Galtenix.Classes
 	public partial class Offer : LevelItem
 	{
 		/// <summary>
+		/// The offer of the supplier nSupplierId in the tender nTenderId (its parent); an offer has no
+		/// id of its own. lNew tells whether it is still to be inserted.
+		/// </summary>
+		public Offer(Vulcan.__Usual nSupplierId, Vulcan.__Usual nTenderId, Vulcan.__Usual cName, Project oProject, bool lNew) : base(0, cName, oProject)
+		{
+			this.nSupplierId = global::Library.Functions.FromDBToInt(nSupplierId);
+			this.nParentID = global::Library.Functions.FromDBToInt(nTenderId);
+			this.lNew = lNew;
+		}
+
+		/// <summary>
 		/// An offer is keyed by its parent tender (nParentID) and nSupplierId. Save, Load and the
 		/// file and article queries all filter on that pair.
 		/// </summary>

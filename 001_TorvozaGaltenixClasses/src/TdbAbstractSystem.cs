@@ -11,6 +11,10 @@ namespace Torvoza.Galtenix.Classes
     /// </summary>
     public abstract class TdbAbstractSystem : TdbLevelItem
     {
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "cName", "oProject" })]
+		public TdbAbstractSystem(params Vulcan.__Usual[] a) : base(a) {
+		}
+
         protected String cRunNo;
         protected String cLastChangedQuery;
 

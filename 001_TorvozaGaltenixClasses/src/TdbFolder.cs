@@ -7,6 +7,10 @@ namespace Torvoza.Galtenix.Classes {
 	/// them.
 	/// </summary>
 	public class TdbFolder : LevelItem {
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "cName", "oProject" })]
+		public TdbFolder(params Vulcan.__Usual[] a) : base(a) {
+		}
+
 		public TdbFolder(__Usual nId, __Usual cName, Project oProject) : base(nId, cName, oProject) {
 		}
 

@@ -18,6 +18,10 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class TdbFolderTopItem : TdbFolder
 	{
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "cName", "oProject" })]
+		public TdbFolderTopItem(params Vulcan.__Usual[] a) : base(a) {
+		}
+
 		public override __Array ContextMenuAIDs
 		{
 			get

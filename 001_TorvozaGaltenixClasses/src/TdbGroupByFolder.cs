@@ -18,6 +18,10 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class TdbGroupByFolder : TdbFolder
 	{
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "cName", "oProject" })]
+		public TdbGroupByFolder(params Vulcan.__Usual[] a) : base(a) {
+		}
+
 		public TdbGroupByFolder(__Usual nId, __Usual cName, Project oProject) : base(nId, cName, oProject)
 		{
 		}

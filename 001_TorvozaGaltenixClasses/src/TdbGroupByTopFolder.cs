@@ -17,6 +17,10 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class TdbGroupByTopFolder : TdbGroupByFolder
 	{
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "cName", "oProject" })]
+		public TdbGroupByTopFolder(params Vulcan.__Usual[] a) : base(a) {
+		}
+
 		public override __Array ContextMenuAIDs
 		{
 			get

@@ -11,6 +11,10 @@ namespace Torvoza.Galtenix.Classes
     /// </summary>
     public abstract class TdbLevelItem : LevelItem
     {
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "cName", "oProject" })]
+		public TdbLevelItem(params Vulcan.__Usual[] a) : base(a) {
+		}
+
         public TdbLevelItem(__Usual nId, __Usual cName, Project oProject) : base(nId, cName, oProject)
         {
         }

@@ -12,6 +12,10 @@ namespace Torvoza.Galtenix.Classes
 {
     public class TdbSystem : TdbAbstractSystem
     {
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "cName", "oProject" })]
+		public TdbSystem(params Vulcan.__Usual[] a) : base(a) {
+		}
+
 		protected string cLocation;
 		protected string cLocationDescription;
 		protected int nRoomId;

@@ -7,6 +7,10 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class TdbSystemTopItem : TdbLevelItem
 	{
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "cName", "oProject" })]
+		public TdbSystemTopItem(params Vulcan.__Usual[] a) : base(a) {
+		}
+
 		public override __Array ContextMenuAIDs { get{
 			return new __Array(new __Usual[] {
 			(__Usual)new __Array(new __Usual[] { (__Usual)1217, (__Usual)Language.Language.GetLang( "LANG_ADD_NEW_SYSTEM_CLASSIFICATION"), (__Usual)true }),

@@ -6,6 +6,27 @@ namespace Torvoza.Galtenix.Classes {
     /// and evaluation data stored in tender_article.
     /// </summary>
     public class TenderArticle : global::Torvoza.Galtenix.Classes.Article {
+        /// <summary>
+        /// The tender article of the current row of oQuery (article_id) in the tender oTender;
+        /// with lLoad the row is read into it.
+        /// </summary>
+        public TenderArticle(Project oProject, global::SQLQuery oQuery, LevelItem oTender, bool lLoad)
+            : base(oQuery == null ? 0 : global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("article_id")), oProject, oQuery, false) {
+            this.oTender = (global::Torvoza.Galtenix.Classes.Tender)oTender;
+            if (lLoad) {
+                this.Load(oQuery);
+            }
+        }
+
+        public TenderArticle(Project oProject, global::SQLQuery oQuery, Vulcan.__Usual uTender, bool lLoad)
+            : this(oProject, oQuery, (LevelItem)Vulcan.__Usual.ToObject(uTender), lLoad) {
+        }
+
+        [Vulcan.Internal.ClipperCallingConvention(new string[] { "oProject", "oQuery", "oTender", "lLoad" })]
+        public TenderArticle(params Vulcan.__Usual[] a)
+            : this((Project)Vulcan.__Usual.ToObject(a[0]), (global::SQLQuery)Vulcan.__Usual.ToObject(a[1]), (LevelItem)Vulcan.__Usual.ToObject(a[2]), a.Length > 3 && (bool)a[3]) {
+        }
+
         
         protected global::Torvoza.Galtenix.Classes.Tender oTender;
         

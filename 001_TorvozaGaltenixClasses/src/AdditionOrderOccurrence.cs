@@ -9,6 +9,12 @@ namespace Torvoza.Galtenix.Classes
   [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
   public class AdditionOrderOccurrence : OrderOccurrence
   {
+        /// <summary>The occurrence of oItem in oOccursIn, read from the current row of oQuery when one is given.</summary>
+        public AdditionOrderOccurrence(DBItem oItem, DBItem oOccursIn, Project oProject, SQLQuery oQuery)
+            : base(new Vulcan.__Usual((object)oItem), new Vulcan.__Usual((object)oOccursIn), new Vulcan.__Usual((object)oProject), new Vulcan.__Usual((object)oQuery), null)
+        {
+        }
+
 
 		public virtual int AgreementId {
 			set { nAgreementId = value; }

@@ -4,6 +4,12 @@ using Library;
 namespace Torvoza.Galtenix.Classes {
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class AdditionOrderOccurrenceAccumulated : OrderOccurrenceAccumulated {
+        [Vulcan.Internal.ClipperCallingConvention(new string[] { "oItem", "oOccursIn", "oProject" })]
+        public AdditionOrderOccurrenceAccumulated(params Vulcan.__Usual[] a)
+            : base((DBItem)Vulcan.__Usual.ToObject(a[0]), (DBItem)Vulcan.__Usual.ToObject(a[1]), (Project)Vulcan.__Usual.ToObject(a[2]))
+        {
+        }
+
 		public override bool Load(SQLQuery oQuery) {
 			bool queryFromDB = false;
 			// With no query supplied, the method loads its own aggregated row for this order and

@@ -5,6 +5,10 @@ namespace Torvoza.Galtenix.Classes
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public partial class AgreementOccurrenceAccumulatedToInclude : AgreementOccurrenceAccumulated
     {
+        public AgreementOccurrenceAccumulatedToInclude(DBItem oItem, DBItem oOccursIn, Project oProject) : base(oItem, oOccursIn, oProject)
+        {
+        }
+
         protected bool lInclude;
 
         protected Vulcan.__Array aRoomOccurrences;

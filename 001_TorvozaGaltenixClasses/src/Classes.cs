@@ -399,6 +399,12 @@ namespace Torvoza.Galtenix.Classes
 
 	public class OrderOccurrenceAccumulatedToInclude : OrderOccurrenceAccumulated
 	{
+        [Vulcan.Internal.ClipperCallingConvention(new string[] { "oItem", "oOccursIn", "oProject" })]
+        public OrderOccurrenceAccumulatedToInclude(params Vulcan.__Usual[] a)
+            : base((DBItem)Vulcan.__Usual.ToObject(a[0]), (DBItem)Vulcan.__Usual.ToObject(a[1]), (Project)Vulcan.__Usual.ToObject(a[2]))
+        {
+        }
+
         protected Vulcan.__Array aOccurrences;
         protected bool lInclude;
         protected int nQuantityOption;
@@ -507,6 +513,12 @@ namespace Torvoza.Galtenix.Classes
 	
 	public class OrderOccurrenceToInclude : OrderOccurrence
 	{
+        [Vulcan.Internal.ClipperCallingConvention(new string[] { "oItem", "oOccursIn", "oProject", "oQuery" })]
+        public OrderOccurrenceToInclude(params Vulcan.__Usual[] a)
+            : base(a[0], a[1], a[2], a.Length > 3 ? a[3] : Vulcan.__Usual._NIL, null)
+        {
+        }
+
         protected bool lInclude;
         protected int nQuantityOption;
 

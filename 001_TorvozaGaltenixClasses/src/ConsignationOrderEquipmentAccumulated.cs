@@ -9,6 +9,12 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 	public class ConsignationOrderEquipmentAccumulated : ConsignationMultipleEditOccurrence
 	{
+        [Vulcan.Internal.ClipperCallingConvention(new string[] { "oItem", "oOccursIn", "oProject" })]
+        public ConsignationOrderEquipmentAccumulated(params Vulcan.__Usual[] a)
+            : base((DBItem)Vulcan.__Usual.ToObject(a[0]), (DBItem)Vulcan.__Usual.ToObject(a[1]), (Project)Vulcan.__Usual.ToObject(a[2]))
+        {
+        }
+
 		protected	Int32 nOrderedQuantity;
 		protected	Boolean lAnyFollowup;
 		protected	String cCommonStatus;

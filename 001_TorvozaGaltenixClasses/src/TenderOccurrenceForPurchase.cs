@@ -2,6 +2,12 @@ namespace Torvoza.Galtenix.Classes
 {
 	public partial class TenderOccurrenceForPurchase : TenderOccurrence
 	{
+        /// <summary>The occurrence of oItem in oOccursIn, read from the current row of oQuery when one is given.</summary>
+        public TenderOccurrenceForPurchase(DBItem oItem, DBItem oOccursIn, Project oProject, SQLQuery oQuery)
+            : base(new Vulcan.__Usual((object)oItem), new Vulcan.__Usual((object)oOccursIn), new Vulcan.__Usual((object)oProject), new Vulcan.__Usual((object)oQuery), null)
+        {
+        }
+
 		protected bool lInclude;
 
 		/// <summary>

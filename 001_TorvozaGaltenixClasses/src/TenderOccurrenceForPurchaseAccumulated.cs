@@ -2,6 +2,10 @@ namespace Torvoza.Galtenix.Classes
 {
 	public partial class TenderOccurrenceForPurchaseAccumulated : TenderOccurrenceAccumulated
 	{
+        public TenderOccurrenceForPurchaseAccumulated(DBItem oItem, DBItem oOccursIn, Project oProject) : base(oItem, oOccursIn, oProject)
+        {
+        }
+
 		protected Vulcan.__Array aRoomOccurrences;
 
 		protected bool lInclude;

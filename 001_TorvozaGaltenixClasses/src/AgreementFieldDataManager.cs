@@ -5,6 +5,10 @@ namespace Torvoza.Galtenix.Classes
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public partial class AgreementFieldDataManager : FieldDataManager
     {
+		public AgreementFieldDataManager(Project oProject) : base(oProject)
+		{
+		}
+
 
         /// <summary>
         /// Wraps each new record in the agreement variant so it carries this manager's project and

@@ -4,6 +4,10 @@ namespace Torvoza.Galtenix.Classes
 {
 	public partial class ConsignationFieldDataManager : OrderFieldDataManager
 	{
+		public ConsignationFieldDataManager(Project oProject) : base(oProject)
+		{
+		}
+
 		public override __Array Get(string cFlagNo) {
 			__Array ___Result;
 

@@ -3,6 +3,10 @@ namespace Torvoza.Galtenix.Classes
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 	public class ConsignationManager : Torvoza.Galtenix.Classes.OldManager 
 	{
+		public ConsignationManager(Project oProject) : base(oProject)
+		{
+		}
+
 		///<summary>Internal property holder for <see cref="ConsignationEquipmentStatusOptions"/></summary>
 		protected Vulcan.__Array aConsignationEquipmentStatusOptions;
 		///<summary>Internal property holder for <see cref="ConsignationOrderStatusTypes"/></summary>

@@ -8,6 +8,16 @@ using Functions = VulcanRTFuncs.Functions;
 namespace Torvoza.Galtenix.Classes {
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class RoomDescriptionImportAttribute : ImportAttribute {
+		/// <summary>Imports the room description of the type cType into the column named cName.</summary>
+		public RoomDescriptionImportAttribute(string cName, string cType, Project oProject) : base(cName, oProject) {
+			this.cType = cType;
+		}
+
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "cName", "cType", "oProject" })]
+		public RoomDescriptionImportAttribute(params __Usual[] a)
+			: this(Functions.AsString(a[0]), Functions.AsString(a[1]), (Project)__Usual.ToObject(a[2])) {
+		}
+
 		protected string cType;
 
 		protected override bool DoImportData(DBItem oItem, __Usual uValue, string cUType = null, string cUName = null,

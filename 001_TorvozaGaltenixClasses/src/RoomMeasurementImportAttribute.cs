@@ -8,6 +8,13 @@ using Functions = VulcanRTFuncs.Functions;
 namespace Torvoza.Galtenix.Classes {
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class RoomMeasurementImportAttribute : ImportAttribute {
+		/// <summary>Imports the room measurement of the type nType into the column named cName.</summary>
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "cName", "nType", "oProject" })]
+		public RoomMeasurementImportAttribute(params __Usual[] a)
+			: base(Functions.AsString(a[0]), (Project)__Usual.ToObject(a[2])) {
+			this.nType = (int)a[1];
+		}
+
 		protected int nType;
 
 		protected override bool DoImportData(DBItem oItem, __Usual uValue, string cUType = null, string cUName = null,

@@ -4,6 +4,9 @@ namespace Torvoza.Galtenix.Classes
 {
     public class TdbComponentConnection : TdbConnection
     {
+		public TdbComponentConnection(DBItem oRelated, DBItem oRelating, string cRole, Project oProject) : base(oRelated, oRelating, cRole, oProject) {
+		}
+
         /// <summary>
         /// Writes the link between two components to tdb_component_relation through the shared base
         /// save.
@@ -26,6 +29,9 @@ namespace Torvoza.Galtenix.Classes
 
     public class TdbComponentSystemConnection : TdbConnection
     {
+		public TdbComponentSystemConnection(DBItem oRelated, DBItem oRelating, string cRole, Project oProject) : base(oRelated, oRelating, cRole, oProject) {
+		}
+
         /// <summary>
         /// Same base save, but links a system to a component in tdb_component_system_relation.
         /// </summary>

@@ -7,6 +7,13 @@ namespace Torvoza.Galtenix.Classes {
 	/// the table and the column suffixes through _Save.
 	/// </summary>
 	public abstract class TdbConnection : DBRecord {
+		/// <summary>The link from oRelating to oRelated with the role cRole; new until the caller says it is stored.</summary>
+		public TdbConnection(DBItem oRelated, DBItem oRelating, string cRole, Project oProject) : base(0, oProject) {
+			this.oRelated = oRelated;
+			this.oRelating = oRelating;
+			this.cRole = cRole;
+		}
+
 
 		// ******** Start protected variables of TdbConnection
 		protected string cRole;

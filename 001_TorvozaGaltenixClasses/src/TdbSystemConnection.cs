@@ -4,6 +4,9 @@ namespace Torvoza.Galtenix.Classes {
 	/// relating_system columns.
 	/// </summary>
 	public class TdbSystemConnection : TdbConnection {
+		public TdbSystemConnection(DBItem oRelated, DBItem oRelating, string cRole, Project oProject) : base(oRelated, oRelating, cRole, oProject) {
+		}
+
 
 		//******** Start common methods ***********************************************************
 		public override bool Save() {

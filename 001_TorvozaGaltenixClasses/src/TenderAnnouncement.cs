@@ -6,6 +6,16 @@ namespace Torvoza.Galtenix.Classes {
     /// differs, so assigning the same value leaves the item clean.
     /// </summary>
     public class TenderAnnouncement : global::Torvoza.Galtenix.Classes.DBItem {
+        /// <summary>The announcement nId of the tender nTenderId (oTender when the caller has it).</summary>
+        public TenderAnnouncement(global::Vulcan.__Usual nId, global::Vulcan.__Usual nTenderId, Project oProject, global::Torvoza.Galtenix.Classes.Tender oTender)
+            : base(nId.IsNil ? 0 : global::Library.Functions.FromDBToInt(nId), oProject) {
+            this.nTenderId = global::Library.Functions.FromDBToInt(nTenderId);
+            this.oTender = oTender;
+        }
+
+        public TenderAnnouncement(global::Vulcan.__Usual nId, global::Vulcan.__Usual nTenderId, Project oProject) : this(nId, nTenderId, oProject, null) {
+        }
+
         
         protected string cAnnouncer;
         

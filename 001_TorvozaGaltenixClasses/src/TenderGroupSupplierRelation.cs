@@ -9,6 +9,24 @@ namespace Torvoza.Galtenix.Classes
 	/// </summary>
 	public class TenderGroupSupplierRelation : DBRecord
 	{
+		/// <summary>The supplier oSupplier assigned to the tender group, with the contact oContact (may be none).</summary>
+		public TenderGroupSupplierRelation(TenderGroup oTenderGroup, Supplier oSupplier, SupplierContact oContact) : base(0, oTenderGroup == null ? null : oTenderGroup.Project)
+		{
+			this.oTenderGroup = oTenderGroup;
+			this.oSupplier = oSupplier;
+			this.oContact = oContact;
+		}
+
+		public TenderGroupSupplierRelation(TenderGroup oTenderGroup, Supplier oSupplier) : this(oTenderGroup, oSupplier, null)
+		{
+		}
+
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "oTenderGroup", "oSupplier", "oContact" })]
+		public TenderGroupSupplierRelation(params Vulcan.__Usual[] a)
+			: this((TenderGroup)Vulcan.__Usual.ToObject(a[0]), (Supplier)Vulcan.__Usual.ToObject(a[1]), a.Length > 2 ? (SupplierContact)Vulcan.__Usual.ToObject(a[2]) : null)
+		{
+		}
+
 		protected TenderGroup       oTenderGroup;
 		protected SupplierContact   oContact;
 		protected Supplier          oSupplier;

@@ -8,6 +8,24 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class EvaluationMatrixRecord : DBRecord
 	{
+		/// <summary>
+		/// The evaluation of the offered article (NIL for a criterion not yet tied to one) on the
+		/// criterion cCriteria (the record's name), with its weight, value and comment.
+		/// </summary>
+		public EvaluationMatrixRecord(__Usual uOfferedArticle, __Usual cCriteria, __VOFloat nWeight, __VOFloat nValue, string cComment, Project oProject) : base(0, oProject)
+		{
+			this.oOfferedArticle = (OfferedArticle)__Usual.ToObject(uOfferedArticle);
+			this.cName = global::Library.Functions.FromDBToString(cCriteria);
+			this.nWeight = nWeight;
+			this.nValue = nValue;
+			this.cComment = cComment;
+		}
+
+		public EvaluationMatrixRecord(OfferedArticle oOfferedArticle, __Usual cCriteria, __VOFloat nWeight, __VOFloat nValue, string cComment, Project oProject)
+			: this(new __Usual((object)oOfferedArticle), cCriteria, nWeight, nValue, cComment, oProject)
+		{
+		}
+
 		protected __VOFloat nWeight;
 		protected OfferedArticle oOfferedArticle;
 		protected string cComment;

@@ -106,14 +106,15 @@ namespace Galtenix.Tests
         [Fact]
         public void SelectBindsQuestionMarksAndReadsByName()
         {
-            // cSQLSelect turns each ? into a parameter taken from the VO array, in order.
+            // cSQLSelect turns each ? into a parameter taken from the VO array, in order; a string
+            // meets an integer as the old driver let it (ids are often passed as strings).
             var oConnection = Connect(out bool lConnected);
             using (oConnection.Connection)
             {
                 Assert.True(lConnected);
                 var oSelect = new Torvoza.Galtenix.Library.cSQLSelect(oConnection);
                 Assert.True(oSelect.Execute("SELECT username, 1 AS one FROM users WHERE username = ? AND ? = 2",
-                    new __Array("galtenix_admin", 2)));
+                    new __Array("galtenix_admin", "2")));
                 Assert.Equal(1, oSelect.RowCount);
                 Assert.Equal("galtenix_admin", oSelect.FieldGetStringByName("username"));
                 Assert.Equal(1, oSelect.FieldGetInt(2));

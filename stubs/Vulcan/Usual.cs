@@ -48,6 +48,10 @@ namespace Vulcan
 
         public bool IsNumeric { get { int t = UsualType; return t == LONG || t == FLOAT; } }
 
+        // The decompiled code calls the conversion into USUAL by its name; C# cannot call an
+        // operator so, hence this plain method of that name.
+        public static __Usual op_Implicit(object o) { return new __Usual(o); }
+
         public static object ToObject(__Usual u) { return u._value; }
         public static bool ToLogic(__Usual u) { return (bool)u; }
         public static int ToInt32(__Usual u) { return (int)u; }

@@ -137,6 +137,9 @@ namespace Torvoza.Galtenix.Library
                     else
                     {
                         param.Value = __Usual.ToObject(aParams.__GetElement(i - 1));
+                        // Strings go untyped, as the old driver wrote them into the SQL, so the
+                        // server takes them as the type of the column they meet ("id = ?" with "5").
+                        if (param.Value is string) param.NpgsqlDbType = NpgsqlTypes.NpgsqlDbType.Unknown;
                     }
                     _dataCommand.Parameters.Add(param);
                     i = i + 1;

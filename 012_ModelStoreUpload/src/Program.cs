@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Torvoza.Galtenix;
+using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
-using Torvoza.Galtenix.DataAccess;
-using Torvoza.Galtenix.Idm.Attributes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ViewModel;
 

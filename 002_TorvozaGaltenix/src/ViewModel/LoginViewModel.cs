@@ -197,7 +197,7 @@ namespace Torvoza.Galtenix.ViewModel
                 {
                     Parameters =
                         {
-                            new NpgsqlParameter("pid", project.Number),
+                            new NpgsqlParameter("pid", Convert.ToInt32(project.Number)),
                             new NpgsqlParameter("client", string.Format("{1} {0}", GaltenixInfo.GetVersion(), client))
                         }
                 })
@@ -283,7 +283,7 @@ namespace Torvoza.Galtenix.ViewModel
             {
                 while (reader.Read())
                 {
-                    projects.Add(new CSProject(currentUser, DBUtil.ToString(reader["constructor"]), DBUtil.ToString(reader["id"]), DBUtil.ToString(reader["name"]), appData));
+                    projects.Add(new CSProject(currentUser, DBUtil.ToString(reader["constructor"]), Convert.ToString(reader["id"]), DBUtil.ToString(reader["name"]), appData));
                 }
             }
 

@@ -102,6 +102,42 @@ namespace Galtenix.Tests
         }
 
         [Fact]
+        public void RoomLoadsThroughBuilderAndRenameSaves()
+        {
+            // Rooms of the project loaded through the room builder (function structure joins), a
+            // rename saved.
+            CSProject project = OpenProject();
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            bool addedLevelName = Convert.ToInt64(Scalar(project, "SELECT count(*) FROM room_function_structure_name WHERE project_id = 1")) == 0;
+            if (addedLevelName)
+                Scalar(project, "INSERT INTO room_function_structure_name (name, no, project_id) VALUES ('Function', 0, 1)");
+            int levelId = (int)Scalar(project, "INSERT INTO room_function_structure (name, no, project_id) VALUES (:n, 98, 1) RETURNING id", new NpgsqlParameter("n", "function " + unique));
+            int roomId = (int)Scalar(project, "INSERT INTO room (room_func_no, name, level) VALUES (:f, :n, :l) RETURNING id",
+                new NpgsqlParameter("f", "R" + unique), new NpgsqlParameter("n", "Office " + unique), new NpgsqlParameter("l", levelId));
+            try
+            {
+                RoomBuilder rooms = project.RoomBuilder;
+                var attributes = new[] { RoomBuilder.ROOM_ATTRIBUTE_ID, RoomBuilder.NAME, RoomBuilder.ROOM_ATTRIBUTE_FULL_NAME, RoomBuilder.ROOM_ATTRIBUTE_ROOM_FUNCTION_NUMBER }.Select(rooms.GetAttributeDefinition);
+                var found = rooms.GetItemsByCondition(RoomBuilder.ROOM_ATTRIBUTE_ROOM_FUNCTION_NUMBER, "=", "R" + unique, attributes);
+                Assert.Single(found);
+                Room room = found[0];
+                Assert.Equal(roomId, room.Id);
+                Assert.Equal("Office " + unique, room.Name);
+
+                room.Name = "Meeting " + unique;
+                Assert.True(room.Save());
+                Assert.Equal("Meeting " + unique, Scalar(project, "SELECT name FROM room WHERE id = :id", new NpgsqlParameter("id", roomId)));
+            }
+            finally
+            {
+                Scalar(project, "DELETE FROM room WHERE id = :id", new NpgsqlParameter("id", roomId));
+                Scalar(project, "DELETE FROM room_function_structure WHERE id = :id", new NpgsqlParameter("id", levelId));
+                if (addedLevelName)
+                    Scalar(project, "DELETE FROM room_function_structure_name WHERE project_id = 1");
+            }
+        }
+
+        [Fact]
         public void ExcelHelperWritesHeaderAndDataAndReadsThemBack()
         {
             // Excel export helper: header at the header row, data below it, read back by row.

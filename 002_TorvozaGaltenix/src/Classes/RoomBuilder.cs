@@ -123,7 +123,7 @@ namespace Torvoza.Galtenix.Classes
             // The order by no fixes the depth, so room_function_0 is the top level. The aliases
             // count rows read, not ids.
             command2.CommandText = "SELECT name FROM room_function_structure_name WHERE project_id=:pid ORDER BY no";
-            command2.Parameters.Add(new NpgsqlParameter("pid", CSProject.CurrentInstance.Number));
+            command2.Parameters.Add(new NpgsqlParameter("pid", NpgsqlTypes.NpgsqlDbType.Unknown) { Value = CSProject.CurrentInstance.Number });
 
             int i = 0;
             string join = string.Empty;
@@ -484,7 +484,7 @@ namespace Torvoza.Galtenix.Classes
             // The filter names room_fs and room_function_0, so it only works with the from clause
             // built in BuildAttributes. That clause must be built before items are loaded, or the
             // from string is still null.
-            GetItemsHelper(listToPopulate, attributesToLoad, from, " WHERE room_fs.project_id=:pno AND room.deleted IS FALSE AND room_function_0.parent IS NULL", filter, GetAttributeDefinition(ROOM_ATTRIBUTE_ROOM_FUNCTION_NUMBER), new NpgsqlParameter("pno", CSProject.CurrentInstance.Number));            
+            GetItemsHelper(listToPopulate, attributesToLoad, from, " WHERE room_fs.project_id=:pno AND room.deleted IS FALSE AND room_function_0.parent IS NULL", filter, GetAttributeDefinition(ROOM_ATTRIBUTE_ROOM_FUNCTION_NUMBER), new NpgsqlParameter("pno", NpgsqlTypes.NpgsqlDbType.Unknown) { Value = CSProject.CurrentInstance.Number });            
         }
     }
 }

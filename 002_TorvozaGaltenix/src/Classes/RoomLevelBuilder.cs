@@ -108,7 +108,7 @@ namespace Torvoza.Galtenix.Classes
             // Only levels of the current project are loaded, and rows lacking a matching
             // level_sqm_sum row are dropped by the inner join.
             GetItemsHelper(listToPopulate, attributesToLoad, " FROM room_function_structure room_function_structure JOIN level_sqm_sum s USING (id, project_id)", " WHERE project_id=:pno ", filter, GetAttributeDefinition("full_room_level_no_and_name"), 
-                new NpgsqlParameter("pno", CSProject.CurrentInstance.Number));
+                new NpgsqlParameter("pno", NpgsqlTypes.NpgsqlDbType.Unknown) { Value = CSProject.CurrentInstance.Number });
         }
 
         protected override void AfterNewCreated(RoomLevel onItem)

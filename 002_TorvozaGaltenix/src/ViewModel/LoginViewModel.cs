@@ -197,7 +197,7 @@ namespace Torvoza.Galtenix.ViewModel
                 {
                     Parameters =
                         {
-                            new NpgsqlParameter("pid", project.Number),
+                            new NpgsqlParameter("pid", NpgsqlTypes.NpgsqlDbType.Unknown) { Value = project.Number },
                             new NpgsqlParameter("client", string.Format("{1} {0}", GaltenixInfo.GetVersion(), client))
                         }
                 })

@@ -37,7 +37,7 @@ namespace Torvoza.Galtenix.Classes {
             var roomOcrnAttbs = GetAllAttributeDefinitions().ToList();
             // LEFT JOIN keeps occurrences whose article row is missing, but the HideNotToBeModeled
             // condition on article.to_be_drawn then drops them, because a NULL is not TRUE.
-            GetItemsHelper(items, attribsToLoad?.Select(attb => roomOcrnAttbs.FirstOrDefault(roomOcrnAttb => attb.StringId == roomOcrnAttb.StringId)).IgnoreNulls() ?? GetDefaultAttributeDefinitions(), " FROM purchase_occurrence(:type, :id, :pid) occurrence LEFT JOIN article article USING (article_id) ", where, filter, GetAttributeDefinition("article_id"), new NpgsqlParameter("type", type), new NpgsqlParameter("id", room.Id), new NpgsqlParameter("pid", Project.Number));
+            GetItemsHelper(items, attribsToLoad?.Select(attb => roomOcrnAttbs.FirstOrDefault(roomOcrnAttb => attb.StringId == roomOcrnAttb.StringId)).IgnoreNulls() ?? GetDefaultAttributeDefinitions(), " FROM purchase_occurrence(:type, :id, :pid) occurrence LEFT JOIN article article USING (article_id) ", where, filter, GetAttributeDefinition("article_id"), new NpgsqlParameter("type", type), new NpgsqlParameter("id", room.Id), new NpgsqlParameter("pid", NpgsqlTypes.NpgsqlDbType.Unknown) { Value = Project.Number });
             return items;
         }
 

@@ -32,7 +32,7 @@ namespace Torvoza.Galtenix.Classes
             }
             var items = new List<StandardRoomArticleOccurrence>();
             var stdRoomOcrnAttbs = GetAllAttributeDefinitions().ToList();
-            GetItemsHelper(items, attribsToLoad?.Select(attb => stdRoomOcrnAttbs.FirstOrDefault(stdRoomOcrnAttb => attb.StringId == stdRoomOcrnAttb.StringId)).IgnoreNulls() ?? GetDefaultAttributeDefinitions(), " FROM article_occurence(:type, :id) occurrence JOIN article article USING (article_id) ", where, filter, GetAttributeDefinition("article_id"), new NpgsqlParameter("type", type), new NpgsqlParameter("id", room.Id), new NpgsqlParameter("pid", Project.Number));
+            GetItemsHelper(items, attribsToLoad?.Select(attb => stdRoomOcrnAttbs.FirstOrDefault(stdRoomOcrnAttb => attb.StringId == stdRoomOcrnAttb.StringId)).IgnoreNulls() ?? GetDefaultAttributeDefinitions(), " FROM article_occurence(:type, :id) occurrence JOIN article article USING (article_id) ", where, filter, GetAttributeDefinition("article_id"), new NpgsqlParameter("type", type), new NpgsqlParameter("id", room.Id), new NpgsqlParameter("pid", NpgsqlTypes.NpgsqlDbType.Unknown) { Value = Project.Number });
             return items;
         }
 

@@ -52,6 +52,7 @@ namespace Torvoza.MVVM
             if (closable != null)
             {
                 closable.RequestClose += closeRequested;
+                view.Loaded += (sender, e) => closable.RunInit();
             }
             try
             {

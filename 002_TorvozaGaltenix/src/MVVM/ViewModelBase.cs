@@ -27,6 +27,14 @@ namespace Torvoza.MVVM
             RequestClose?.Invoke(this, EventArgs.Empty);
         }
 
+        /// <summary>Work to run once the view is shown (set by the view model, run by the dialog service).</summary>
+        protected Action OnInit { get; set; }
+
+        internal void RunInit()
+        {
+            OnInit?.Invoke();
+        }
+
         /// <summary>Hook run when the view is closing; subclasses finish their work here.</summary>
         protected virtual void HandleWindowClosing()
         {

@@ -116,7 +116,7 @@ namespace Torvoza.Galtenix.Addins.Classes
     /// <summary>
     /// The match result over all rooms, with the totals the sync preview shows.
     /// </summary>
-    public class MatchedInstancesContainer<TExternalInstance, TExternalArticle, TExternalRoom>
+    public class MatchedInstancesContainer<TExternalInstance, TExternalArticle, TExternalRoom> : IEnumerable<MatchedInstancesInRoomContainer<TExternalInstance, TExternalArticle, TExternalRoom>>
         where TExternalInstance : class, IReadOnlyExternalItem
         where TExternalArticle : class, IReadOnlyExternalItem
         where TExternalRoom : class, IReadOnlyExternalItem
@@ -127,6 +127,16 @@ namespace Torvoza.Galtenix.Addins.Classes
         }
 
         public IEnumerable<MatchedInstancesInRoomContainer<TExternalInstance, TExternalArticle, TExternalRoom>> MatchedRooms { get; private set; }
+
+        public IEnumerator<MatchedInstancesInRoomContainer<TExternalInstance, TExternalArticle, TExternalRoom>> GetEnumerator()
+        {
+            return MatchedRooms.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
 
         /// <summary>Matched instance groups of all matched articles in all rooms.</summary>
         public IEnumerable<IMatchedGroupOfInstances<TExternalInstance, IArticleOccurrence>> MatchedGroupsOfInstances

@@ -785,7 +785,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.ViewModel
             IsSynchronizationInProgress = true;
             WpfUtil.DoEvents();
 
-            SyncInstancesMethod.SyncResultContainer resultContainer = null;
+            Model.SyncInstancesMethod.SyncResultContainer resultContainer = null;
             var syncOptions = new SyncOptions
             {
                 SelectedInstanceConfig = Options.SelectedInstanceConfig,

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Linq.Expressions;
 using System.Windows;
 
 namespace Torvoza.MVVM
@@ -20,6 +21,12 @@ namespace Torvoza.MVVM
         protected virtual void OnPropertyChanged(string propertyName)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        /// <summary>Raises PropertyChanged for the property the expression names, e.g. Notify(() => Name).</summary>
+        protected void Notify<T>(Expression<Func<T>> property)
+        {
+            OnPropertyChanged(((MemberExpression)property.Body).Member.Name);
         }
 
         public virtual void Close()

@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
+using Npgsql;
+using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Xunit;
 
@@ -7,6 +10,133 @@ namespace Galtenix.Tests
 {
     public class Part002Tests
     {
+        private static readonly NpgsqlConnectionStringBuilder TestDb = new NpgsqlConnectionStringBuilder(
+            Environment.GetEnvironmentVariable("GALTENIX_TEST_DB") ?? "Host=localhost;Port=5432;Database=galtenix;Username=galtenix_admin;Password=galtenix");
+
+        /// <summary>Project 1 joined the way the login does: connection, app data, user, project.</summary>
+        private static CSProject OpenProject()
+        {
+            var connection = new cSQLConnection();
+            Assert.True(connection.ConnectAllParams("tests", TestDb.Username, TestDb.Password, TestDb.Host + ":" + TestDb.Port, TestDb.Database), connection.Error?.Message);
+            var user = new CSUser(TestDb.Username, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, "", "", "", TestDb.Password);
+            var project = new CSProject(user, "", "1", "Project 1", new CsAppData(connection, TestDb.Host, TestDb.Database));
+            CSProject.CurrentInstance = project;
+            return project;
+        }
+
+        private static object Scalar(CSProject project, string sql, params NpgsqlParameter[] parameters)
+        {
+            using (var cmd = new NpgsqlCommand(sql, project.RawConnection))
+            {
+                cmd.Parameters.AddRange(parameters);
+                return cmd.ExecuteScalar();
+            }
+        }
+
+        [Fact]
+        public void ConnectionWithWrongPasswordFailsWithError()
+        {
+            var connection = new cSQLConnection();
+            Assert.False(connection.ConnectAllParams("tests", TestDb.Username, TestDb.Password + "-wrong", TestDb.Host + ":" + TestDb.Port, TestDb.Database));
+            Assert.NotNull(connection.Error);
+            Assert.Null(connection.Connection);
+        }
+
+        [Fact]
+        public void DefaultPriorityFallsBackToLowestPriorityInTable()
+        {
+            CSProject project = OpenProject();
+            Assert.Null(project.GetPreferenceValue("default-priority"));
+            string unique = "p" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Scalar(project, "INSERT INTO article_room_priority (priority) VALUES (:p)", new NpgsqlParameter("p", unique));
+            try
+            {
+                string lowest = Scalar(project, "SELECT priority FROM article_room_priority ORDER BY priority LIMIT 1").ToString().Trim();
+                Assert.Equal(lowest, project.GetDefaultPriority());
+            }
+            finally
+            {
+                Scalar(project, "DELETE FROM article_room_priority WHERE priority = :p", new NpgsqlParameter("p", unique));
+            }
+        }
+
+        [Fact]
+        public void ItemGroupsAndItemsLoadAndSaveThroughBuilders()
+        {
+            // C11: a new item group saved through its builder, an item in it loaded through the
+            // article builder, the group renamed and saved.
+            CSProject project = OpenProject();
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            bool addedLevelName = Convert.ToInt64(Scalar(project, "SELECT count(*) FROM article_func_structure_name")) == 0;
+            if (addedLevelName)
+                Scalar(project, "INSERT INTO article_func_structure_name (level_id, name, no) VALUES (0, 'Group', 0)");
+            var levels = new ArticleLevelBuilder();
+            ArticleLevel level = levels.CreateNewItem();
+            level.SetValue(ArticleLevelTableRow.Attribute.name, "level " + unique);
+            Assert.True(level.Save());
+            int levelId = (int)level.GetValue(ArticleLevelTableRow.Attribute.level_id);
+            int articleId = (int)Scalar(project, "INSERT INTO article (article_func_no, name, level_id) VALUES (:f, :n, :l) RETURNING article_id",
+                new NpgsqlParameter("f", "T" + unique), new NpgsqlParameter("n", "Chair " + unique), new NpgsqlParameter("l", levelId));
+            try
+            {
+                ArticleBuilder articles = project.ArticleBuilder;
+                var attributes = new[] { ArticleBuilder.AttributeId, ArticleBuilder.AttributeName, ArticleBuilder.AttributeArticleFunctionNumber }.Select(articles.GetAttributeDefinition);
+                var found = articles.GetItemsByCondition(ArticleBuilder.AttributeArticleFunctionNumber, "=", "T" + unique, attributes);
+                Assert.Single(found);
+                Assert.Equal(articleId, found[0].Id);
+                Assert.Equal("Chair " + unique, found[0].Name);
+
+                ArticleLevel loaded = levels.GetItem(levelId);
+                loaded.SetValue(ArticleLevelTableRow.Attribute.name, "renamed " + unique);
+                Assert.True(loaded.Save());
+                Assert.Equal("renamed " + unique, Scalar(project, "SELECT name FROM article_func_structure WHERE level_id = :id", new NpgsqlParameter("id", levelId)));
+                Assert.Null(levels.GetItem(-1));
+            }
+            finally
+            {
+                Scalar(project, "DELETE FROM article WHERE article_id = :id", new NpgsqlParameter("id", articleId));
+                Scalar(project, "DELETE FROM article_func_structure WHERE level_id = :id", new NpgsqlParameter("id", levelId));
+                if (addedLevelName)
+                    Scalar(project, "DELETE FROM article_func_structure_name");
+            }
+        }
+
+        [Fact]
+        public void RoomLoadsThroughBuilderAndRenameSaves()
+        {
+            // Rooms of the project loaded through the room builder (function structure joins), a
+            // rename saved.
+            CSProject project = OpenProject();
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            bool addedLevelName = Convert.ToInt64(Scalar(project, "SELECT count(*) FROM room_function_structure_name WHERE project_id = 1")) == 0;
+            if (addedLevelName)
+                Scalar(project, "INSERT INTO room_function_structure_name (name, no, project_id) VALUES ('Function', 0, 1)");
+            int levelId = (int)Scalar(project, "INSERT INTO room_function_structure (name, no, project_id) VALUES (:n, 98, 1) RETURNING id", new NpgsqlParameter("n", "function " + unique));
+            int roomId = (int)Scalar(project, "INSERT INTO room (room_func_no, name, level) VALUES (:f, :n, :l) RETURNING id",
+                new NpgsqlParameter("f", "R" + unique), new NpgsqlParameter("n", "Office " + unique), new NpgsqlParameter("l", levelId));
+            try
+            {
+                RoomBuilder rooms = project.RoomBuilder;
+                var attributes = new[] { RoomBuilder.ROOM_ATTRIBUTE_ID, RoomBuilder.NAME, RoomBuilder.ROOM_ATTRIBUTE_FULL_NAME, RoomBuilder.ROOM_ATTRIBUTE_ROOM_FUNCTION_NUMBER }.Select(rooms.GetAttributeDefinition);
+                var found = rooms.GetItemsByCondition(RoomBuilder.ROOM_ATTRIBUTE_ROOM_FUNCTION_NUMBER, "=", "R" + unique, attributes);
+                Assert.Single(found);
+                Room room = found[0];
+                Assert.Equal(roomId, room.Id);
+                Assert.Equal("Office " + unique, room.Name);
+
+                room.Name = "Meeting " + unique;
+                Assert.True(room.Save());
+                Assert.Equal("Meeting " + unique, Scalar(project, "SELECT name FROM room WHERE id = :id", new NpgsqlParameter("id", roomId)));
+            }
+            finally
+            {
+                Scalar(project, "DELETE FROM room WHERE id = :id", new NpgsqlParameter("id", roomId));
+                Scalar(project, "DELETE FROM room_function_structure WHERE id = :id", new NpgsqlParameter("id", levelId));
+                if (addedLevelName)
+                    Scalar(project, "DELETE FROM room_function_structure_name WHERE project_id = 1");
+            }
+        }
+
         [Fact]
         public void ExcelHelperWritesHeaderAndDataAndReadsThemBack()
         {

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Linq.Expressions;
 using System.Windows;
 
 namespace Torvoza.MVVM
@@ -14,14 +15,36 @@ namespace Torvoza.MVVM
         /// <summary>Raised by Close; the window showing this view model closes itself on it.</summary>
         public event EventHandler RequestClose;
 
+        /// <summary>Result of a dialog shown for this view model, set before Close.</summary>
+        public bool? DialogResult { get; set; }
+
         protected virtual void OnPropertyChanged(string propertyName)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
+        /// <summary>Raises PropertyChanged for the property the expression names, e.g. Notify(() => Name).</summary>
+        protected void Notify<T>(Expression<Func<T>> property)
+        {
+            OnPropertyChanged(((MemberExpression)property.Body).Member.Name);
+        }
+
         public virtual void Close()
         {
             RequestClose?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>Work to run once the view is shown (set by the view model, run by the dialog service).</summary>
+        protected Action OnInit { get; set; }
+
+        internal void RunInit()
+        {
+            OnInit?.Invoke();
+        }
+
+        /// <summary>Hook run when the view is closing; subclasses finish their work here.</summary>
+        protected virtual void HandleWindowClosing()
+        {
         }
     }
 

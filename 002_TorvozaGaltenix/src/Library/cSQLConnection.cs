@@ -14,6 +14,39 @@ namespace Torvoza.Galtenix.Library
 
         public Exception Error { get; private set; }
 
+        private NpgsqlTransaction transaction;
+
+        public bool Connected
+        {
+            get { return Connection != null && Connection.State == System.Data.ConnectionState.Open; }
+        }
+
+        public void Close()
+        {
+            if (Connection != null) Connection.Close();
+        }
+
+        /// <summary>
+        /// Starts a transaction on the connection; the statements that follow run in it until
+        /// Commit or Rollback.
+        /// </summary>
+        public void BeginTransaction()
+        {
+            transaction = Connection.BeginTransaction();
+        }
+
+        public void Commit()
+        {
+            transaction.Commit();
+            transaction = null;
+        }
+
+        public void Rollback()
+        {
+            transaction.Rollback();
+            transaction = null;
+        }
+
         /// <summary>
         /// Opens a connection to the database on the server (host or host:port) as the user.
         /// Returns false and sets Error when it cannot be opened.

@@ -17,13 +17,11 @@ namespace Autodesk.Revit.DB
 
     public class InstanceBinding : ElementBinding
     {
-        public InstanceBinding() : base(null) { }
         public InstanceBinding(CategorySet categories) : base(categories) { }
     }
 
     public class TypeBinding : ElementBinding
     {
-        public TypeBinding() : base(null) { }
         public TypeBinding(CategorySet categories) : base(categories) { }
     }
 
@@ -67,31 +65,25 @@ namespace Autodesk.Revit.DB
         int IndexOf(Definition key) { return map.FindIndex(p => p.Key == key || p.Key.Name == key.Name); }
 
         public Binding this[Definition key] { get { int i = IndexOf(key); return i < 0 ? null : map[i].Value; } }
-        public bool Contains(Definition key) { return IndexOf(key) >= 0; }
-        public int Size { get { return map.Count; } }
-        public bool IsEmpty { get { return map.Count == 0; } }
 
-        public bool Insert(Definition key, Binding item) { return Insert(key, item, key.ParameterGroup); }
-        public bool Insert(Definition key, Binding item, BuiltInParameterGroup parameterGroup)
+        public bool Insert(Definition key, Binding item)
         {
-            if (Contains(key)) return false;
+            if (IndexOf(key) >= 0) return false;
             map.Add(new KeyValuePair<Definition, Binding>(key, item));
             ApplyAll();
             return true;
         }
 
-        public bool ReInsert(Definition key, Binding item) { return ReInsert(key, item, key.ParameterGroup); }
-        public bool ReInsert(Definition key, Binding item, BuiltInParameterGroup parameterGroup)
+        public bool ReInsert(Definition key, Binding item)
         {
             int i = IndexOf(key);
-            if (i < 0) return Insert(key, item, parameterGroup);
+            if (i < 0) return Insert(key, item);
             map[i] = new KeyValuePair<Definition, Binding>(map[i].Key, item);
             ApplyAll();
             return true;
         }
 
-        public bool Remove(Definition key) { int i = IndexOf(key); if (i < 0) return false; map.RemoveAt(i); return true; }
-
+        /// <summary>Walks the bound definitions: Key is the definition, Current its binding.</summary>
         public DefinitionBindingMapIterator ForwardIterator() { return new DefinitionBindingMapIterator(map); }
         public IEnumerator GetEnumerator() { return map.Select(p => p.Value).GetEnumerator(); }
     }
@@ -102,7 +94,6 @@ namespace Autodesk.Revit.DB
         int index = -1;
         internal DefinitionBindingMapIterator(List<KeyValuePair<Definition, Binding>> items) { this.items = items.ToList(); }
         public bool MoveNext() { return ++index < items.Count; }
-        public void Reset() { index = -1; }
         public Definition Key { get { return items[index].Key; } }
         public object Current { get { return items[index].Value; } }
     }
@@ -160,15 +151,13 @@ namespace Autodesk.Revit.DB
         readonly List<DefinitionGroup> groups = new List<DefinitionGroup>();
         internal DefinitionGroups(DefinitionFile file) { this.file = file; }
 
-        public int Size { get { return groups.Count; } }
         public bool IsEmpty { get { return groups.Count == 0; } }
-        public DefinitionGroup this[string name] { get { return groups.FirstOrDefault(g => g.Name == name); } }
 
         internal DefinitionGroup AddLoaded(string name) { var g = new DefinitionGroup(file, name); groups.Add(g); return g; }
 
         public DefinitionGroup Create(string name)
         {
-            if (this[name] != null) throw new Autodesk.Revit.Exceptions.ArgumentException("A group with this name already exists.");
+            if (groups.Any(g => g.Name == name)) throw new Autodesk.Revit.Exceptions.ArgumentException("A group with this name already exists.");
             var g = AddLoaded(name);
             file.Save();
             return g;
@@ -180,39 +169,24 @@ namespace Autodesk.Revit.DB
 
     public class DefinitionGroup
     {
-        internal DefinitionGroup(DefinitionFile file, string name) { Name = name; Definitions = new Definitions(file, this); }
+        internal DefinitionGroup(DefinitionFile file, string name) { Name = name; Definitions = new Definitions(file); }
         public string Name { get; private set; }
         public Definitions Definitions { get; private set; }
-    }
-
-    public class ExternalDefinitionCreationOptions
-    {
-        public ExternalDefinitionCreationOptions(string name, ParameterType type) { Name = name; Type = type; Visible = true; }
-        public string Name { get; set; }
-        public ParameterType Type { get; set; }
-        public bool Visible { get; set; }
-        public Guid? GUID { get; set; }
     }
 
     public class Definitions : IEnumerable<Definition>
     {
         readonly DefinitionFile file;
-        readonly DefinitionGroup group;
         readonly List<Definition> items = new List<Definition>();
-        internal Definitions(DefinitionFile file, DefinitionGroup group) { this.file = file; this.group = group; }
+        internal Definitions(DefinitionFile file) { this.file = file; }
 
-        public int Size { get { return items.Count; } }
-        public bool IsEmpty { get { return items.Count == 0; } }
-        public Definition this[string name] { get { return items.FirstOrDefault(d => d.Name == name); } }
 
-        internal void AddLoaded(ExternalDefinition d) { d.OwnerGroup = group; items.Add(d); }
+        internal void AddLoaded(ExternalDefinition d) { items.Add(d); }
 
-        public Definition Create(string name, ParameterType type) { return Create(new ExternalDefinitionCreationOptions(name, type)); }
-        public Definition Create(string name, ParameterType type, bool visible) { return Create(new ExternalDefinitionCreationOptions(name, type) { Visible = visible }); }
-        public Definition Create(ExternalDefinitionCreationOptions options)
+        public Definition Create(string name, ParameterType type, bool visible)
         {
-            if (this[options.Name] != null) throw new Autodesk.Revit.Exceptions.ArgumentException("A definition with this name already exists.");
-            var d = new ExternalDefinition(options.Name, options.Type, BuiltInParameterGroup.INVALID, options.GUID ?? Guid.NewGuid());
+            if (items.Any(x => x.Name == name)) throw new Autodesk.Revit.Exceptions.ArgumentException("A definition with this name already exists.");
+            var d = new ExternalDefinition(name, type, BuiltInParameterGroup.INVALID, Guid.NewGuid());
             AddLoaded(d);
             file.Save();
             return d;

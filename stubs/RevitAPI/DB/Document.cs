@@ -89,8 +89,6 @@ namespace Autodesk.Revit.DB
 
         public Element GetElement(string uniqueId) { return elements.FirstOrDefault(e => e.UniqueId == uniqueId); }
 
-        public Element GetElement(Reference reference) { return reference == null ? null : GetElement(reference.ElementId); }
-
         void CheckModifiable()
         {
             if (!IsModifiable)
@@ -122,11 +120,17 @@ namespace Autodesk.Revit.DB
 
         public void Regenerate() { CheckModifiable(); }
 
-        public bool Close() { return Close(true); }
-        public bool Close(bool saveModified) { IsClosed = true; return true; }
+        public bool Close() { IsClosed = true; return true; }
 
-        public void SaveAs(string filepath) { PathName = filepath; }
-        public void SaveAs(string filepath, SaveAsOptions options) { PathName = filepath; }
+        /// <summary>Saves the document to a file: the stand-in writes its title and elements as text, one a line.</summary>
+        public void SaveAs(string filepath)
+        {
+            if (IsModifiable) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The document is in a transaction.");
+            var lines = new List<string> { "Revit document " + Title };
+            lines.AddRange(elements.Select(e => e.Id + "\t" + e.GetType().Name + "\t" + e.Name));
+            System.IO.File.WriteAllLines(filepath, lines);
+            PathName = filepath;
+        }
 
         /// <summary>Opens a family for editing: returns the family document the host keeps for it.</summary>
         public Document EditFamily(Family family)
@@ -157,21 +161,9 @@ namespace Autodesk.Revit.DB
             }
         }
 
-        public bool LoadFamily(string filename, out Family family)
-        {
-            family = elements.OfType<Family>().FirstOrDefault(f => string.Equals(f.Name, System.IO.Path.GetFileNameWithoutExtension(filename), StringComparison.OrdinalIgnoreCase));
-            return family != null;
-        }
-
         public void Dispose() { }
     }
 
-    public class SaveAsOptions
-    {
-        public bool OverwriteExistingFile { get; set; }
-        public bool Compact { get; set; }
-        public int MaximumBackups { get; set; }
-    }
 }
 
 namespace Autodesk.Revit.Creation
@@ -236,22 +228,23 @@ namespace Autodesk.Revit.Creation
             return document.AddElement(Space.CreateIn(document, level, point == null ? null : new XYZ(point.U, point.V, level == null ? 0 : level.Elevation), phase));
         }
 
-        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Level level, StructuralType structuralType)
-        {
-            Check();
-            return document.AddElement(new FamilyInstance(symbol) { Location = new LocationPoint(location), LevelId = level == null ? ElementId.InvalidElementId : level.Id });
-        }
-
-        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, StructuralType structuralType)
+        internal FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, StructuralType structuralType)
         {
             Check();
             return document.AddElement(new FamilyInstance(symbol) { Location = new LocationPoint(location) });
         }
 
-        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Element host, StructuralType structuralType)
+        /// <summary>Places an instance of the symbol on a host element (e.g. in a room) on a level.</summary>
+        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Element host, Level level, StructuralType structuralType)
         {
             Check();
-            return document.AddElement(new FamilyInstance(symbol) { Location = new LocationPoint(location), Host = host, LevelId = host == null ? ElementId.InvalidElementId : host.LevelId });
+            if (symbol == null || symbol.Document != document) throw new Autodesk.Revit.Exceptions.ArgumentException("The symbol is not in this document.");
+            if (!symbol.IsActive) throw new Autodesk.Revit.Exceptions.ArgumentException("The symbol is not active.");
+            return document.AddElement(new FamilyInstance(symbol)
+            {
+                Location = new LocationPoint(location), Host = host, Room = host as Room, Space = host as Space,
+                LevelId = level == null ? ElementId.InvalidElementId : level.Id
+            });
         }
     }
 }
@@ -267,7 +260,6 @@ namespace Autodesk.Revit.ApplicationServices
         public Application()
         {
             VersionName = "Autodesk Revit 2019";
-            VersionNumber = "2019";
             VersionBuild = "20180328_1600(x64)";
             Language = Autodesk.Revit.ApplicationServices.LanguageType.English_USA;
             Product = ProductType.Revit;
@@ -275,29 +267,17 @@ namespace Autodesk.Revit.ApplicationServices
         }
 
         public string VersionName { get; set; }
-        public string VersionNumber { get; set; }
         public string VersionBuild { get; set; }
         public LanguageType Language { get; set; }
         public ProductType Product { get; set; }
-        public string Username { get; set; }
         public string SharedParametersFilename { get; set; }
         public Autodesk.Revit.Creation.Application Create { get; private set; }
 
-        /// <summary>Documents opened in this session.</summary>
-        public List<Document> Documents { get; } = new List<Document>();
-
+        /// <summary>Opens the shared parameter file named by SharedParametersFilename (null when none is set or it does not exist).</summary>
         public DefinitionFile OpenSharedParameterFile()
         {
             if (string.IsNullOrEmpty(SharedParametersFilename)) return null;
             return DefinitionFile.Open(SharedParametersFilename);
-        }
-
-        public Document OpenDocumentFile(string fileName)
-        {
-            var doc = new Document(System.IO.Path.GetFileNameWithoutExtension(fileName), this) { PathName = fileName };
-            Documents.Add(doc);
-            OnDocumentOpened(doc);
-            return doc;
         }
 
         public event EventHandler<DocumentOpenedEventArgs> DocumentOpened;
@@ -308,19 +288,14 @@ namespace Autodesk.Revit.ApplicationServices
         public void OnDocumentOpened(Document document) { DocumentOpened?.Invoke(this, new DocumentOpenedEventArgs(document)); }
         /// <summary>Raises DocumentClosing.</summary>
         public void OnDocumentClosing(Document document) { DocumentClosing?.Invoke(this, new DocumentClosingEventArgs(document)); }
-        /// <summary>Raises FailuresProcessing with the given failures.</summary>
-        public FailureProcessingResult OnFailuresProcessing(FailuresAccessor accessor)
-        {
-            var args = new FailuresProcessingEventArgs(accessor);
-            FailuresProcessing?.Invoke(this, args);
-            return args.GetProcessingResult();
-        }
+        /// <summary>Raises FailuresProcessing with the given failures (what the host does when a transaction commits with failures).</summary>
+        public void OnFailuresProcessing(FailuresAccessor accessor) { FailuresProcessing?.Invoke(this, new FailuresProcessingEventArgs(accessor)); }
     }
 
     /// <summary>Application seen by an external application at start-up (no document yet).</summary>
     public class ControlledApplication : Application { }
 
-    public enum ProductType { Revit, Architecture, MEP, Structure, LT }
+    public enum ProductType { Revit, Architecture, MEP }
 
     public enum LanguageType
     {

@@ -7,7 +7,7 @@ using System.Linq;
 namespace Autodesk.Revit.DB
 {
     /// <summary>An element of a Document: id, category, type, location and its list of parameters.</summary>
-    public class Element : IDisposable
+    public class Element
     {
         readonly List<Parameter> parameters = new List<Parameter>();
         string name;
@@ -22,8 +22,9 @@ namespace Autodesk.Revit.DB
         public ElementId LevelId { get; set; }
         public Location Location { get; set; }
         public DesignOption DesignOption { get; set; }
-        public ElementId TypeId { get; set; }
-        public bool IsValidObject { get { return Document == null || Document.GetElement(Id) == this; } }
+        internal ElementId TypeId { get; set; }
+        /// <summary>False once the element has been deleted from its document.</summary>
+        public bool IsValidObject { get { return Document != null && Document.GetElement(Id) == this; } }
 
         /// <summary>Bounding box of the element; the stand-in keeps one box for all views.</summary>
         public BoundingBoxXYZ BoundingBox { get; set; }
@@ -44,26 +45,15 @@ namespace Autodesk.Revit.DB
             return parameters.FirstOrDefault(p => p.Definition is InternalDefinition && ((InternalDefinition)p.Definition).BuiltInParameter == parameterId);
         }
 
-        public Parameter get_Parameter(Guid guid) { return parameters.FirstOrDefault(p => p.IsShared && p.GUID == guid); }
-
-        public Parameter get_Parameter(Definition definition)
+        internal Parameter get_Parameter(Definition definition)
         {
             return parameters.FirstOrDefault(p => p.Definition == definition || (p.Definition != null && definition != null && p.Definition.Name == definition.Name));
         }
 
         public Parameter LookupParameter(string name) { return parameters.FirstOrDefault(p => p.Definition != null && p.Definition.Name == name); }
-        public IList<Parameter> GetParameters(string name) { return parameters.Where(p => p.Definition != null && p.Definition.Name == name).ToList(); }
 
-        public ElementId GetTypeId() { return TypeId ?? ElementId.InvalidElementId; }
-
-        public static ChangeType GetChangeTypeAny() { return new ChangeType("Any", null); }
         public static ChangeType GetChangeTypeElementAddition() { return new ChangeType("Addition", null); }
-        public static ChangeType GetChangeTypeElementDeletion() { return new ChangeType("Deletion", null); }
-        public static ChangeType GetChangeTypeGeometry() { return new ChangeType("Geometry", null); }
         public static ChangeType GetChangeTypeParameter(ElementId parameterId) { return new ChangeType("Parameter", parameterId); }
-        public static ChangeType GetChangeTypeParameter(Parameter parameter) { return new ChangeType("Parameter", parameter.Id); }
-
-        public void Dispose() { }
     }
 
     /// <summary>Kind of change an updater trigger reacts to.</summary>
@@ -87,26 +77,16 @@ namespace Autodesk.Revit.DB
     }
 
     public class Phase : Element { }
-    public class PhaseArray : List<Phase> { public int Size { get { return Count; } } public Phase get_Item(int index) { return this[index]; } }
+    /// <summary>The phases of a document in order (PhaseArray in the host).</summary>
+    public class PhaseArray : List<Phase> { }
 
     public class Level : Element
     {
         public double Elevation { get; set; }
-        public double ProjectElevation { get { return Elevation; } }
     }
 
-    public class ProjectInfo : Element
-    {
-        public string Number { get; set; }
-        public string ClientName { get; set; }
-        public string Address { get; set; }
-        public string Status { get; set; }
-        public string IssueDate { get; set; }
-        public string Author { get; set; }
-        public string BuildingName { get; set; }
-        public string OrganizationName { get; set; }
-        public string OrganizationDescription { get; set; }
-    }
+    /// <summary>Project information; its values are the PROJECT_* parameters.</summary>
+    public class ProjectInfo : Element { }
 
     /// <summary>A parameter of an element; the value is held as object of the kind StorageType names.</summary>
     public class Parameter
@@ -128,9 +108,8 @@ namespace Autodesk.Revit.DB
         public Element Element { get; internal set; }
         public ElementId Id { get; private set; }
         public bool IsShared { get { return Definition is ExternalDefinition; } }
-        public Guid GUID { get { var e = Definition as ExternalDefinition; if (e == null) throw new InvalidOperationException("Not a shared parameter"); return e.GUID; } }
+        public Guid GUID { get { var e = Definition as ExternalDefinition; if (e == null) throw new Autodesk.Revit.Exceptions.InvalidOperationException("Not a shared parameter"); return e.GUID; } }
         public bool HasValue { get { return value != null; } }
-        public bool UserModifiable { get { return !IsReadOnly; } }
 
         public string AsString() { return StorageType == StorageType.String ? (string)value : null; }
         public double AsDouble() { return value == null ? 0.0 : Convert.ToDouble(value); }
@@ -190,8 +169,6 @@ namespace Autodesk.Revit.DB
     {
         readonly List<Parameter> items;
         internal ParameterSet(IEnumerable<Parameter> items) { this.items = items.ToList(); }
-        public int Size { get { return items.Count; } }
-        public bool IsEmpty { get { return items.Count == 0; } }
         public IEnumerator<Parameter> GetEnumerator() { return items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
@@ -221,7 +198,6 @@ namespace Autodesk.Revit.DB
         public ExternalDefinition(string name, ParameterType parameterType, BuiltInParameterGroup group, Guid guid)
             : base(name, parameterType, group) { GUID = guid; }
         public Guid GUID { get; private set; }
-        public DefinitionGroup OwnerGroup { get; internal set; }
     }
 
     public class Category
@@ -229,29 +205,20 @@ namespace Autodesk.Revit.DB
         public Category(string name, BuiltInCategory builtInCategory, CategoryType categoryType = CategoryType.Model)
         {
             Name = name; Id = new ElementId(builtInCategory); CategoryType = categoryType; AllowsBoundParameters = true;
-            SubCategories = new CategoryNameMap();
         }
         public string Name { get; private set; }
         public ElementId Id { get; private set; }
         public CategoryType CategoryType { get; private set; }
         public bool AllowsBoundParameters { get; set; }
         public bool IsTagCategory { get; set; }
-        public Category Parent { get; set; }
-        public CategoryNameMap SubCategories { get; private set; }
-
-        public static Category GetCategory(Document document, BuiltInCategory categoryId) { return document.Settings.Categories.get_Item(categoryId); }
-        public static Category GetCategory(Document document, ElementId categoryId) { return document.Settings.Categories.Cast<Category>().FirstOrDefault(c => c.Id == categoryId); }
     }
 
     /// <summary>The categories of a document, by name.</summary>
     public class CategoryNameMap : IEnumerable
     {
         readonly List<Category> items = new List<Category>();
-        public int Size { get { return items.Count; } }
-        public bool IsEmpty { get { return items.Count == 0; } }
+        /// <summary>Adds a category to the document's settings (the host's part).</summary>
         public void Add(Category category) { items.Add(category); }
-        public bool Contains(string name) { return items.Any(c => c.Name == name); }
-        public Category get_Item(string name) { return items.FirstOrDefault(c => c.Name == name); }
         public Category get_Item(BuiltInCategory category) { var id = new ElementId(category); return items.FirstOrDefault(c => c.Id == id); }
         public IEnumerator GetEnumerator() { return items.GetEnumerator(); }
     }
@@ -269,7 +236,6 @@ namespace Autodesk.Revit.DB
         public bool IsEmpty { get { return items.Count == 0; } }
         public bool Insert(Category category) { if (Contains(category)) return false; items.Add(category); return true; }
         public bool Contains(Category category) { return items.Any(c => c.Id == category.Id); }
-        public bool Erase(Category category) { return items.RemoveAll(c => c.Id == category.Id) > 0; }
         public IEnumerator GetEnumerator() { return items.GetEnumerator(); }
     }
 

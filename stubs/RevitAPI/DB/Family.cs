@@ -19,7 +19,6 @@ namespace Autodesk.Revit.DB
         public Category FamilyCategory { get; set; }
         public FamilyPlacementType FamilyPlacementType { get; set; }
         public bool IsEditable { get; set; }
-        public bool IsInPlace { get; set; }
         /// <summary>The document the host opens when the family is edited.</summary>
         public Document FamilyDocument { get; set; }
         public ISet<ElementId> GetFamilySymbolIds() { return new HashSet<ElementId>(symbolIds); }
@@ -61,7 +60,6 @@ namespace Autodesk.Revit.DB
         public Room FromRoom { get; set; }
         public Room ToRoom { get; set; }
         public Space Space { get; set; }
-        public FamilyInstance SuperComponent { get; set; }
         public ElementId CreatedPhaseId { get; set; }
         public ElementId DemolishedPhaseId { get; set; }
 
@@ -82,8 +80,6 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class RevitLinkType : ElementType { }
-
     /// <summary>A linked model placed in the host document.</summary>
     public class RevitLinkInstance : Element
     {
@@ -92,7 +88,6 @@ namespace Autodesk.Revit.DB
         public Transform Transform { get; set; }
         public Document GetLinkDocument() { return LinkDocument; }
         public Transform GetTotalTransform() { return Transform; }
-        public Transform GetTransform() { return Transform; }
     }
 }
 

@@ -32,7 +32,6 @@ namespace Autodesk.Revit.DB
             get { return Location == null ? 0 : area; }
             set { area = value; var p = get_Parameter(BuiltInParameter.ROOM_AREA); if (p != null) p.SetQuiet(value); }
         }
-        public double Perimeter { get; set; }
         public Level Level { get { return Document == null ? null : Document.GetElement(LevelId) as Level; } }
 
         /// <summary>Boundary loops of the element (empty when unplaced).</summary>
@@ -65,16 +64,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class Area : SpatialElement
-    {
-        public bool IsGrossInterior { get; set; }
-        public AreaScheme AreaScheme { get; set; }
-    }
-
-    public class AreaScheme : Element
-    {
-        public bool IsGrossBuildingArea { get; set; }
-    }
+    public class Area : SpatialElement { }
 
     public class BoundarySegment
     {
@@ -90,17 +80,14 @@ namespace Autodesk.Revit.DB
     public class SpatialElementBoundaryOptions
     {
         public SpatialElementBoundaryLocation SpatialElementBoundaryLocation { get; set; }
-        public bool StoreFreeBoundaryFaces { get; set; }
     }
 
     public enum SubfaceType { Top, Bottom, Side }
 
     public class LinkElementId
     {
-        public LinkElementId(ElementId hostElementId) { HostElementId = hostElementId; LinkInstanceId = ElementId.InvalidElementId; LinkedElementId = ElementId.InvalidElementId; }
+        public LinkElementId(ElementId hostElementId) { HostElementId = hostElementId; }
         public ElementId HostElementId { get; private set; }
-        public ElementId LinkInstanceId { get; private set; }
-        public ElementId LinkedElementId { get; private set; }
     }
 
     /// <summary>Part of a room face that lies on one bounding element.</summary>
@@ -114,7 +101,6 @@ namespace Autodesk.Revit.DB
         public SubfaceType SubfaceType { get; private set; }
         public LinkElementId SpatialBoundaryElement { get; private set; }
         public Face GetSubface() { return subface; }
-        public Face GetSpatialElementFace() { return subface; }
     }
 
     public class SpatialElementGeometryResults
@@ -165,19 +151,18 @@ namespace Autodesk.Revit.DB
 
     public class PlanCircuit : Element
     {
-        public double Area { get; set; }
         public bool IsRoomLocated { get; set; }
         /// <summary>A point inside the circuit (its center).</summary>
         public UV PointInside { get; set; }
         public UV GetPointInside() { return PointInside ?? new UV(); }
     }
 
-    public class PlanCircuitSet : List<PlanCircuit> { public int Size { get { return Count; } } }
+    /// <summary>The circuits of a plan topology (PlanCircuitSet in the host).</summary>
+    public class PlanCircuitSet : List<PlanCircuit> { }
 
     public class PlanTopology
     {
-        public PlanTopology(Level level) { Level = level; Circuits = new PlanCircuitSet(); }
-        public Level Level { get; private set; }
+        internal PlanTopology(Level level) { Circuits = new PlanCircuitSet(); }
         public PlanCircuitSet Circuits { get; private set; }
     }
 }
@@ -201,7 +186,7 @@ namespace Autodesk.Revit.DB.Architecture
         }
     }
 
-    public class RoomFilter : ElementSlowFilter
+    public class RoomFilter : ElementFilter
     {
         protected override bool Test(Element element) { return element is Room; }
     }
@@ -234,7 +219,7 @@ namespace Autodesk.Revit.DB.Mechanical
 
     public enum OccupancyUnit { Area, Number }
 
-    public class SpaceFilter : ElementSlowFilter
+    public class SpaceFilter : ElementFilter
     {
         protected override bool Test(Element element) { return element is Space; }
     }
@@ -242,7 +227,7 @@ namespace Autodesk.Revit.DB.Mechanical
 
 namespace Autodesk.Revit.DB
 {
-    public class AreaFilter : ElementSlowFilter
+    public class AreaFilter : ElementFilter
     {
         protected override bool Test(Element element) { return element is Area; }
     }

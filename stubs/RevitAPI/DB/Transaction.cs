@@ -25,7 +25,6 @@ namespace Autodesk.Revit.DB
         public string Name { get; private set; }
         public TransactionStatus GetStatus() { return status; }
         public bool HasStarted() { return status == TransactionStatus.Started; }
-        public bool HasEnded() { return status == TransactionStatus.Committed || status == TransactionStatus.RolledBack; }
 
         public TransactionStatus Start(string name) { Name = name; return Start(); }
         public TransactionStatus Start()
@@ -60,9 +59,6 @@ namespace Autodesk.Revit.DB
             status = TransactionStatus.RolledBack;
             return status;
         }
-
-        public FailureHandlingOptions GetFailureHandlingOptions() { return new FailureHandlingOptions(); }
-        public void SetFailureHandlingOptions(FailureHandlingOptions options) { }
 
         public void Dispose()
         {
@@ -103,35 +99,6 @@ namespace Autodesk.Revit.DB
         public void Dispose() { if (status == TransactionStatus.Started) RollBack(); }
     }
 
-    /// <summary>Groups transactions; the stand-in records its state only.</summary>
-    public class TransactionGroup : IDisposable
-    {
-        TransactionStatus status = TransactionStatus.Uninitialized;
-        public TransactionGroup(Document document) { }
-        public TransactionGroup(Document document, string name) { Name = name; }
-        public string Name { get; private set; }
-        public TransactionStatus Start() { status = TransactionStatus.Started; return status; }
-        public TransactionStatus Start(string name) { Name = name; return Start(); }
-        public TransactionStatus Commit() { status = TransactionStatus.Committed; return status; }
-        public TransactionStatus Assimilate() { status = TransactionStatus.Committed; return status; }
-        public TransactionStatus RollBack() { status = TransactionStatus.RolledBack; return status; }
-        public TransactionStatus GetStatus() { return status; }
-        public bool HasStarted() { return status == TransactionStatus.Started; }
-        public void Dispose() { }
-    }
-
-    public class FailureHandlingOptions
-    {
-        public FailureHandlingOptions SetClearAfterRollback(bool clear) { return this; }
-        public FailureHandlingOptions SetFailuresPreprocessor(IFailuresPreprocessor preprocessor) { return this; }
-    }
-
-    public interface IFailuresPreprocessor
-    {
-        FailureProcessingResult PreprocessFailures(FailuresAccessor failuresAccessor);
-    }
-
-    public enum FailureProcessingResult { Continue, ProceedWithCommit, ProceedWithRollBack, WaitForUserInput }
     public enum FailureSeverity { None, Warning, Error, DocumentCorruption }
 
     public class FailureDefinitionId : IEquatable<FailureDefinitionId>
@@ -162,11 +129,9 @@ namespace Autodesk.Revit.DB
             definitionId = id; Severity = severity; Description = description;
         }
         readonly FailureDefinitionId definitionId;
-        public FailureSeverity Severity { get; private set; }
-        public string Description { get; private set; }
+        internal FailureSeverity Severity { get; private set; }
+        internal string Description { get; private set; }
         public FailureDefinitionId GetFailureDefinitionId() { return definitionId; }
-        public FailureSeverity GetSeverity() { return Severity; }
-        public string GetDescriptionText() { return Description; }
     }
 
     /// <summary>The failures of a transaction being committed.</summary>
@@ -178,16 +143,15 @@ namespace Autodesk.Revit.DB
             Document = document;
             this.messages = messages.ToList();
         }
-        public Document Document { get; private set; }
-        public Document GetDocument() { return Document; }
-        public IList<FailureMessageAccessor> GetFailureMessages() { return messages.ToList(); }
+        internal Document Document { get; private set; }
+        /// <summary>The failures still pending (what the host shows the user after processing).</summary>
+        public IList<FailureMessageAccessor> Remaining { get { return messages.ToList(); } }
         public IList<FailureMessageAccessor> GetFailureMessages(FailureSeverity severity) { return messages.Where(m => m.Severity == severity).ToList(); }
         public void DeleteWarning(FailureMessageAccessor failure)
         {
             if (failure.Severity != FailureSeverity.Warning) throw new Autodesk.Revit.Exceptions.ArgumentException("Not a warning.");
             messages.Remove(failure);
         }
-        public void DeleteAllWarnings() { messages.RemoveAll(m => m.Severity == FailureSeverity.Warning); }
     }
 }
 
@@ -195,40 +159,23 @@ namespace Autodesk.Revit.DB.Events
 {
     using Autodesk.Revit.DB;
 
-    public abstract class RevitAPIEventArgs : EventArgs { }
-    public abstract class RevitAPIPreEventArgs : RevitAPIEventArgs { public bool Cancellable { get { return true; } } }
-    public abstract class RevitAPIPostEventArgs : RevitAPIEventArgs { }
-
-    public class DocumentOpenedEventArgs : RevitAPIPostEventArgs
+    public class DocumentOpenedEventArgs : EventArgs
     {
         public DocumentOpenedEventArgs(Document document) { Document = document; }
         public Document Document { get; private set; }
     }
 
-    public class DocumentClosingEventArgs : RevitAPIPreEventArgs
+    public class DocumentClosingEventArgs : EventArgs
     {
         public DocumentClosingEventArgs(Document document) { Document = document; }
         public Document Document { get; private set; }
     }
 
-    public class FailuresProcessingEventArgs : RevitAPIPreEventArgs
+    public class FailuresProcessingEventArgs : EventArgs
     {
         readonly FailuresAccessor accessor;
-        FailureProcessingResult result = FailureProcessingResult.Continue;
         public FailuresProcessingEventArgs(FailuresAccessor accessor) { this.accessor = accessor; }
         public FailuresAccessor GetFailuresAccessor() { return accessor; }
-        public void SetProcessingResult(FailureProcessingResult result) { this.result = result; }
-        public FailureProcessingResult GetProcessingResult() { return result; }
     }
 
-    public class DocumentChangedEventArgs : RevitAPIPostEventArgs
-    {
-        public DocumentChangedEventArgs(Document document, ICollection<ElementId> added, ICollection<ElementId> modified, ICollection<ElementId> deleted)
-        { doc = document; this.added = added; this.modified = modified; this.deleted = deleted; }
-        readonly Document doc; readonly ICollection<ElementId> added, modified, deleted;
-        public Document GetDocument() { return doc; }
-        public ICollection<ElementId> GetAddedElementIds() { return added; }
-        public ICollection<ElementId> GetModifiedElementIds() { return modified; }
-        public ICollection<ElementId> GetDeletedElementIds() { return deleted; }
-    }
 }

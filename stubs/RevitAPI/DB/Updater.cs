@@ -9,7 +9,6 @@ namespace Autodesk.Revit.DB
     {
         public AddInId(Guid val) { Guid = val; }
         public Guid Guid { get; private set; }
-        public Guid GetGUID() { return Guid; }
         public override bool Equals(object obj) { var o = obj as AddInId; return o != null && o.Guid == Guid; }
         public override int GetHashCode() { return Guid.GetHashCode(); }
     }
@@ -19,8 +18,6 @@ namespace Autodesk.Revit.DB
         public UpdaterId(AddInId addInId, Guid guid) { AddInId = addInId; Guid = guid; }
         public AddInId AddInId { get; private set; }
         public Guid Guid { get; private set; }
-        public Guid GetGUID() { return Guid; }
-        public AddInId GetAddInId() { return AddInId; }
         public override bool Equals(object obj) { var o = obj as UpdaterId; return o != null && o.Guid == Guid && Equals(o.AddInId, AddInId); }
         public override int GetHashCode() { return Guid.GetHashCode(); }
     }
@@ -44,34 +41,30 @@ namespace Autodesk.Revit.DB
     public class UpdaterData
     {
         readonly Document document;
-        readonly ICollection<ElementId> added, modified, deleted;
+        readonly ICollection<ElementId> added, modified;
 
-        public UpdaterData(Document document, ICollection<ElementId> added, ICollection<ElementId> modified, ICollection<ElementId> deleted)
+        internal UpdaterData(Document document, ICollection<ElementId> added, ICollection<ElementId> modified)
         {
             this.document = document;
-            this.added = added ?? new List<ElementId>();
-            this.modified = modified ?? new List<ElementId>();
-            this.deleted = deleted ?? new List<ElementId>();
+            this.added = added;
+            this.modified = modified;
         }
 
         public Document GetDocument() { return document; }
         public ICollection<ElementId> GetAddedElementIds() { return added.ToList(); }
         public ICollection<ElementId> GetModifiedElementIds() { return modified.ToList(); }
-        public ICollection<ElementId> GetDeletedElementIds() { return deleted.ToList(); }
-        public bool IsChangeTriggered(ElementId id, ChangeType type) { return added.Contains(id) || modified.Contains(id); }
     }
 
     /// <summary>Registered updaters and their triggers. Notify plays the host's part after a change.</summary>
     public static class UpdaterRegistry
     {
         class Trigger { public ElementFilter Filter; public ChangeType Change; }
-        class Entry { public IUpdater Updater; public bool Optional; public bool Enabled = true; public readonly List<Trigger> Triggers = new List<Trigger>(); }
+        class Entry { public IUpdater Updater; public bool Optional; public readonly List<Trigger> Triggers = new List<Trigger>(); }
 
         static readonly List<Entry> entries = new List<Entry>();
 
         static Entry Find(UpdaterId id) { return entries.FirstOrDefault(e => e.Updater.GetUpdaterId().Equals(id)); }
 
-        public static void RegisterUpdater(IUpdater updater) { RegisterUpdater(updater, false); }
         public static void RegisterUpdater(IUpdater updater, bool isOptional)
         {
             if (updater == null) throw new Autodesk.Revit.Exceptions.ArgumentNullException("updater");
@@ -80,9 +73,7 @@ namespace Autodesk.Revit.DB
             entries.Add(new Entry { Updater = updater, Optional = isOptional });
         }
 
-        public static void RegisterUpdater(IUpdater updater, Document document, bool isOptional) { RegisterUpdater(updater, isOptional); }
-
-        public static bool IsUpdaterRegistered(UpdaterId id) { return Find(id) != null; }
+        internal static bool IsUpdaterRegistered(UpdaterId id) { return Find(id) != null; }
 
         public static void UnregisterUpdater(UpdaterId id)
         {
@@ -98,30 +89,26 @@ namespace Autodesk.Revit.DB
             e.Triggers.Add(new Trigger { Filter = filter, Change = change });
         }
 
-        public static void RemoveAllTriggers(UpdaterId id) { var e = Find(id); if (e != null) e.Triggers.Clear(); }
-        public static void EnableUpdater(UpdaterId id) { var e = Find(id); if (e != null) e.Enabled = true; }
-        public static void DisableUpdater(UpdaterId id) { var e = Find(id); if (e != null) e.Enabled = false; }
-        public static bool IsUpdaterEnabled(UpdaterId id) { var e = Find(id); return e != null && e.Enabled; }
 
         /// <summary>Number of triggers of a registered updater.</summary>
         public static int GetTriggerCount(UpdaterId id) { var e = Find(id); return e == null ? 0 : e.Triggers.Count; }
 
         /// <summary>
-        /// Calls every enabled updater whose triggers match the change, inside an open transaction as the host does:
+        /// Calls every registered updater whose triggers match the change, inside an open transaction as the host does:
         /// added elements match addition triggers, modified elements match parameter triggers for the changed parameters.
         /// </summary>
         public static void Notify(Document document, ICollection<ElementId> added, ICollection<ElementId> modified, ICollection<ElementId> changedParameters = null)
         {
             added = added ?? new List<ElementId>();
             modified = modified ?? new List<ElementId>();
-            foreach (var e in entries.Where(x => x.Enabled).ToList())
+            foreach (var e in entries.ToList())
             {
-                var a = added.Where(id => e.Triggers.Any(t => (t.Change.Kind == "Addition" || t.Change.Kind == "Any") && t.Filter.PassesFilter(document, id))).ToList();
-                var m = modified.Where(id => e.Triggers.Any(t => ((t.Change.Kind == "Parameter" && (changedParameters == null || changedParameters.Contains(t.Change.ParameterId))) || t.Change.Kind == "Any") && t.Filter.PassesFilter(document, id))).ToList();
+                var a = added.Where(id => e.Triggers.Any(t => t.Change.Kind == "Addition" && t.Filter.PassesFilter(document, id))).ToList();
+                var m = modified.Where(id => e.Triggers.Any(t => t.Change.Kind == "Parameter" && (changedParameters == null || changedParameters.Contains(t.Change.ParameterId)) && t.Filter.PassesFilter(document, id))).ToList();
                 if (a.Count == 0 && m.Count == 0) continue;
                 bool open = document.IsModifiable;
                 document.IsModifiable = true;
-                try { e.Updater.Execute(new UpdaterData(document, a, m, new List<ElementId>())); }
+                try { e.Updater.Execute(new UpdaterData(document, a, m)); }
                 finally { document.IsModifiable = open; }
             }
         }

@@ -35,7 +35,6 @@ namespace Autodesk.Revit.DB
         public ElementId ViewTemplateId { get; set; }
         public ElementId AnalysisDisplayStyleId { get; set; }
         public bool CanBePrinted { get; set; }
-        public int Scale { get; set; }
 
         public ElementId Duplicate(ViewDuplicateOption option)
         {
@@ -85,7 +84,6 @@ namespace Autodesk.Revit.DB
     {
         readonly View view;
         internal ViewCropRegionShapeManager(View view) { this.view = view; }
-        public bool CanHaveShape { get { return view is ViewPlan; } }
         public CurveLoop Shape { get; private set; }
 
         /// <summary>A crop shape is valid when it is a closed loop of at least three lines.</summary>
@@ -98,35 +96,29 @@ namespace Autodesk.Revit.DB
             return true;
         }
 
-        public void SetCropRegionShape(CurveLoop boundary) { SetCropShape(boundary); }
-
-        public void SetCropShape(CurveLoop boundary)
+        public void SetCropRegionShape(CurveLoop boundary)
         {
             if (!IsCropRegionShapeValid(boundary)) throw new Autodesk.Revit.Exceptions.ArgumentException("The crop shape is not valid.");
             Shape = boundary;
         }
 
-        public void RemoveCropRegionShape() { Shape = null; }
     }
 
     public enum ExportRange { CurrentView, VisibleRegionOfCurrentView, SetOfViews }
     public enum ImageFileType { BMP, JPEGLossless, JPEGMedium, JPEGSmallest, PNG, TARGA, TIFF }
-    public enum ImageResolution { DPI_72, DPI_150, DPI_300, DPI_600 }
-    public enum ZoomFitType { FitToPage, Zoom }
+    public enum ViewDetailLevel { Undefined, Coarse, Medium, Fine }
 
     public class ImageExportOptions
     {
         readonly List<ElementId> views = new List<ElementId>();
-        public ImageExportOptions() { PixelSize = 512; ZoomType = ZoomFitType.FitToPage; }
+        public ImageExportOptions() { PixelSize = 512; }
         public int PixelSize { get; set; }
         public ExportRange ExportRange { get; set; }
         public string FilePath { get; set; }
         public ImageFileType HLRandWFViewsFileType { get; set; }
         public ImageFileType ShadowViewsFileType { get; set; }
-        public ImageResolution ImageResolution { get; set; }
-        public ZoomFitType ZoomType { get; set; }
         public void SetViewsAndSheets(IList<ElementId> viewsAndSheets) { views.Clear(); views.AddRange(viewsAndSheets); }
-        public IList<ElementId> GetViewsAndSheets() { return views.ToList(); }
+        internal IList<ElementId> GetViewsAndSheets() { return views.ToList(); }
     }
 }
 
@@ -167,8 +159,7 @@ namespace Autodesk.Revit.DB.Analysis
         readonly Dictionary<int, FieldValues> primitives = new Dictionary<int, FieldValues>();
         int nextPrimitive;
 
-        public View View { get; private set; }
-        public int NumberOfMeasurements { get; private set; }
+        internal View View { get; private set; }
 
         public static SpatialFieldManager GetSpatialFieldManager(View view)
         {
@@ -178,7 +169,7 @@ namespace Autodesk.Revit.DB.Analysis
         public static SpatialFieldManager CreateSpatialFieldManager(View view, int numberOfMeasurements)
         {
             if (GetSpatialFieldManager(view) != null) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The view already has a SpatialFieldManager.");
-            return view.Document.AddElement(new SpatialFieldManager { View = view, NumberOfMeasurements = numberOfMeasurements });
+            return view.Document.AddElement(new SpatialFieldManager { View = view });
         }
 
         public IList<int> GetRegisteredResults() { return Enumerable.Range(0, schemas.Count).ToList(); }

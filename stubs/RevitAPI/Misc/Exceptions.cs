@@ -13,7 +13,6 @@ namespace Autodesk.Revit.Exceptions
     }
     public class ArgumentNullException : ArgumentException { public ArgumentNullException(string message) : base(message) { } }
     public class ArgumentOutOfRangeException : ArgumentException { public ArgumentOutOfRangeException(string message) : base(message) { } }
-    public class ArgumentsInconsistentException : ArgumentException { public ArgumentsInconsistentException(string message) : base(message) { } }
     public class InvalidOperationException : ApplicationException
     {
         public InvalidOperationException() { }
@@ -36,7 +35,6 @@ namespace Autodesk.Revit.Attributes
 
     public enum TransactionMode { Automatic, Manual, ReadOnly }
     public enum RegenerationOption { Automatic, Manual }
-    public enum JournalingMode { UsingCommandData, NoCommandData }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class TransactionAttribute : Attribute
@@ -50,12 +48,5 @@ namespace Autodesk.Revit.Attributes
     {
         public RegenerationAttribute(RegenerationOption option) { Option = option; }
         public RegenerationOption Option { get; private set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public class JournalingAttribute : Attribute
-    {
-        public JournalingAttribute(JournalingMode mode) { Mode = mode; }
-        public JournalingMode Mode { get; private set; }
     }
 }

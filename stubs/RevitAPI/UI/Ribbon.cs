@@ -16,16 +16,18 @@ namespace Autodesk.Revit.UI
         public string Name { get; private set; }
         public string Text { get; set; }
         public string ToolTip { get; set; }
-        public string LongDescription { get; set; }
         internal abstract RibbonItem Build();
     }
 
     public abstract class ButtonData : RibbonItemData
     {
+        // Images are held as object so the ribbon loads where WPF is absent (Mono); only the accessors need it.
+        object image, largeImage;
         protected ButtonData(string name, string text) : base(name, text) { }
-        public ImageSource Image { get; set; }
-        public ImageSource LargeImage { get; set; }
-        public ImageSource ToolTipImage { get; set; }
+        public ImageSource Image { get { return (ImageSource)image; } set { image = value; } }
+        public ImageSource LargeImage { get { return (ImageSource)largeImage; } set { largeImage = value; } }
+        internal object RawImage { get { return image; } }
+        internal object RawLargeImage { get { return largeImage; } }
     }
 
     public class PushButtonData : ButtonData
@@ -39,34 +41,31 @@ namespace Autodesk.Revit.UI
         public string AvailabilityClassName { get; set; }
         internal override RibbonItem Build()
         {
-            return new PushButton(Name, Text)
-            {
-                AssemblyName = AssemblyName, ClassName = ClassName, AvailabilityClassName = AvailabilityClassName,
-                ToolTip = ToolTip, Image = Image, LargeImage = LargeImage
-            };
+            var b = new PushButton(Name, Text) { AssemblyName = AssemblyName, ClassName = ClassName, AvailabilityClassName = AvailabilityClassName, ToolTip = ToolTip };
+            b.CopyImages(this);
+            return b;
         }
     }
 
     public class PulldownButtonData : ButtonData
     {
         public PulldownButtonData(string name, string text) : base(name, text) { }
-        internal override RibbonItem Build() { return new PulldownButton(Name, Text) { ToolTip = ToolTip, Image = Image, LargeImage = LargeImage }; }
+        internal override RibbonItem Build() { var b = new PulldownButton(Name, Text) { ToolTip = ToolTip }; b.CopyImages(this); return b; }
     }
 
     public class SplitButtonData : PulldownButtonData
     {
         public SplitButtonData(string name, string text) : base(name, text) { }
-        internal override RibbonItem Build() { return new SplitButton(Name, Text) { ToolTip = ToolTip, Image = Image, LargeImage = LargeImage }; }
+        internal override RibbonItem Build() { var b = new SplitButton(Name, Text) { ToolTip = ToolTip }; b.CopyImages(this); return b; }
     }
 
     public abstract class RibbonItem
     {
-        protected RibbonItem(string name, string text) { Name = name; ItemText = text; Enabled = true; Visible = true; }
+        protected RibbonItem(string name, string text) { Name = name; ItemText = text; Enabled = true; }
         public string Name { get; private set; }
         public string ItemText { get; set; }
         public string ToolTip { get; set; }
         public bool Enabled { get; set; }
-        public bool Visible { get; set; }
         internal virtual void Describe(StringBuilder sb, string indent)
         {
             sb.Append(indent).Append(GetType().Name).Append(" '").Append(ItemText).Append('\'');
@@ -77,9 +76,11 @@ namespace Autodesk.Revit.UI
 
     public abstract class RibbonButton : RibbonItem
     {
+        object image, largeImage;
         protected RibbonButton(string name, string text) : base(name, text) { }
-        public ImageSource Image { get; set; }
-        public ImageSource LargeImage { get; set; }
+        public ImageSource Image { get { return (ImageSource)image; } set { image = value; } }
+        public ImageSource LargeImage { get { return (ImageSource)largeImage; } set { largeImage = value; } }
+        internal void CopyImages(ButtonData data) { image = data.RawImage; largeImage = data.RawLargeImage; }
     }
 
     public class PushButton : RibbonButton
@@ -111,7 +112,6 @@ namespace Autodesk.Revit.UI
         }
 
         public void AddSeparator() { items.Add(new Separator()); }
-        public IList<RibbonItem> GetItems() { return items.OfType<PushButton>().Cast<RibbonItem>().ToList(); }
 
         internal override void Describe(StringBuilder sb, string indent)
         {
@@ -134,12 +134,9 @@ namespace Autodesk.Revit.UI
     public class RibbonPanel
     {
         readonly List<RibbonItem> items = new List<RibbonItem>();
-        internal RibbonPanel(string tabName, string name) { TabName = tabName; Name = name; Title = name; Enabled = true; Visible = true; }
-        public string TabName { get; private set; }
-        public string Name { get; private set; }
-        public string Title { get; set; }
-        public bool Enabled { get; set; }
-        public bool Visible { get; set; }
+        internal RibbonPanel(string tabName, string name) { TabName = tabName; Name = name; }
+        internal string TabName { get; private set; }
+        internal string Name { get; private set; }
 
         public RibbonItem AddItem(RibbonItemData itemData)
         {
@@ -149,9 +146,6 @@ namespace Autodesk.Revit.UI
             items.Add(item);
             return item;
         }
-
-        public void AddSeparator() { items.Add(new Separator()); }
-        public IList<RibbonItem> GetItems() { return items.Where(i => !(i is Separator)).ToList(); }
 
         internal void Describe(StringBuilder sb)
         {
@@ -174,7 +168,6 @@ namespace Autodesk.Revit.UI
 
         public ControlledApplication ControlledApplication { get; private set; }
         public AddInId ActiveAddInId { get; private set; }
-        public bool IsLateAddinLoading { get { return false; } }
 
         public void CreateRibbonTab(string tabName)
         {
@@ -182,28 +175,23 @@ namespace Autodesk.Revit.UI
             tabs.Add(tabName);
         }
 
-        public RibbonPanel CreateRibbonPanel(string panelName) { return CreateRibbonPanel("Add-Ins", panelName); }
-
         public RibbonPanel CreateRibbonPanel(string tabName, string panelName)
         {
-            if (tabName != "Add-Ins" && !tabs.Contains(tabName)) throw new Autodesk.Revit.Exceptions.ArgumentException("The tab does not exist.");
+            if (!tabs.Contains(tabName)) throw new Autodesk.Revit.Exceptions.ArgumentException("The tab does not exist.");
             if (panels.Any(p => p.TabName == tabName && p.Name == panelName)) throw new Autodesk.Revit.Exceptions.ArgumentException("A panel with this name already exists.");
             var panel = new RibbonPanel(tabName, panelName);
             panels.Add(panel);
             return panel;
         }
 
-        public List<RibbonPanel> GetRibbonPanels(string tabName) { return panels.Where(p => p.TabName == tabName).ToList(); }
-        public IList<string> Tabs { get { return tabs.ToList(); } }
 
         /// <summary>The ribbon as text: tabs, panels and buttons, one a line.</summary>
         public string DescribeRibbon()
         {
             var sb = new StringBuilder();
-            foreach (var tab in new[] { "Add-Ins" }.Concat(tabs).Distinct())
+            foreach (var tab in tabs)
             {
                 var tabPanels = panels.Where(p => p.TabName == tab).ToList();
-                if (tabPanels.Count == 0 && !tabs.Contains(tab)) continue;
                 sb.Append("Tab '").Append(tab).AppendLine("'");
                 foreach (var p in tabPanels) p.Describe(sb);
             }
@@ -216,10 +204,7 @@ namespace Autodesk.Revit.UI
 
         /// <summary>Raises Idling with the UI application as sender (what the host does when idle).</summary>
         public void OnIdling(UIApplication uiApplication) { Idling?.Invoke(uiApplication, new IdlingEventArgs()); }
-        public void OnViewActivated(UIApplication uiApplication, View previous, View current)
-        {
-            ViewActivated?.Invoke(uiApplication, new ViewActivatedEventArgs(current == null ? null : current.Document, previous, current));
-        }
+        public void OnViewActivated(UIApplication uiApplication) { ViewActivated?.Invoke(uiApplication, new ViewActivatedEventArgs()); }
         public DisplayingOptionsDialogEventArgs OnDisplayingOptionsDialog(UIApplication uiApplication)
         {
             var args = new DisplayingOptionsDialogEventArgs();

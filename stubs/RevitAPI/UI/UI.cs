@@ -29,10 +29,8 @@ namespace Autodesk.Revit.UI
     /// <summary>What the host passes to a command: the running UI application.</summary>
     public class ExternalCommandData
     {
-        public ExternalCommandData(UIApplication application) { Application = application; JournalData = new Dictionary<string, string>(); }
+        public ExternalCommandData(UIApplication application) { Application = application; }
         public UIApplication Application { get; set; }
-        public IDictionary<string, string> JournalData { get; set; }
-        public View View { get { return Application.ActiveUIDocument == null ? null : Application.ActiveUIDocument.ActiveView; } }
     }
 
     public class UIApplication
@@ -42,13 +40,6 @@ namespace Autodesk.Revit.UI
         public UIDocument ActiveUIDocument { get; set; }
         public AddInId ActiveAddInId { get; set; }
         public IntPtr MainWindowHandle { get { return IntPtr.Zero; } }
-
-        /// <summary>Opens a document as the active one (the host's File Open).</summary>
-        public UIDocument OpenAndActivateDocument(Document document)
-        {
-            ActiveUIDocument = new UIDocument(document);
-            return ActiveUIDocument;
-        }
     }
 
     public class UIDocument
@@ -61,16 +52,12 @@ namespace Autodesk.Revit.UI
         /// <summary>Elements the host last zoomed to.</summary>
         public IList<ElementId> ShownElementIds { get; private set; } = new List<ElementId>();
 
-        public void ShowElements(Element element) { ShowElements(new List<ElementId> { element.Id }); }
-        public void ShowElements(ElementId elementId) { ShowElements(new List<ElementId> { elementId }); }
-        public void ShowElements(ICollection<ElementId> elementIds)
+        public void ShowElements(Element element)
         {
-            if (elementIds.Any(id => Document.GetElement(id) == null))
-                throw new Autodesk.Revit.Exceptions.ArgumentException("An element is not in the document.");
-            ShownElementIds = elementIds.ToList();
+            if (element == null || Document.GetElement(element.Id) != element)
+                throw new Autodesk.Revit.Exceptions.ArgumentException("The element is not in the document.");
+            ShownElementIds = new List<ElementId> { element.Id };
         }
-
-        public void RefreshActiveView() { }
 
         /// <summary>Points where the user will click when asked to place a family instance.</summary>
         public Queue<XYZ> PlacementPoints { get; } = new Queue<XYZ>();
@@ -122,14 +109,12 @@ namespace Autodesk.Revit.UI
         public string MainInstruction { get; set; }
         public string MainContent { get; set; }
         public string ExpandedContent { get; set; }
-        public string FooterText { get; set; }
         public string VerificationText { get; set; }
         public bool WasVerificationChecked { get; set; }
         public bool AllowCancellation { get; set; }
         public TaskDialogCommonButtons CommonButtons { get; set; }
         public TaskDialogResult DefaultButton { get; set; }
         public TaskDialogIcon MainIcon { get; set; }
-        public string TitleAutoPrefix { get; set; }
         public IList<KeyValuePair<TaskDialogCommandLinkId, string>> CommandLinks { get { return commandLinks; } }
 
         public void AddCommandLink(TaskDialogCommandLinkId id, string mainContent) { commandLinks.Add(new KeyValuePair<TaskDialogCommandLinkId, string>(id, mainContent)); }
@@ -158,25 +143,16 @@ namespace Autodesk.Revit.UI
             return new TaskDialog(title) { MainInstruction = mainInstruction }.Show();
         }
 
-        public static TaskDialogResult Show(string title, string mainInstruction, TaskDialogCommonButtons buttons)
-        {
-            return new TaskDialog(title) { MainInstruction = mainInstruction, CommonButtons = buttons }.Show();
-        }
-
-        public static TaskDialogResult Show(string title, string mainInstruction, TaskDialogCommonButtons buttons, TaskDialogResult defaultButton)
-        {
-            return new TaskDialog(title) { MainInstruction = mainInstruction, CommonButtons = buttons, DefaultButton = defaultButton }.Show();
-        }
     }
 
     /// <summary>A tab the add-in adds to Revit's Options dialog: a WPF control and the action run on OK.</summary>
     public class TabbedDialogExtension
     {
-        public TabbedDialogExtension(System.Windows.Controls.UserControl control, Action okHandler) { Control = control; OnOKAction = okHandler; }
-        public System.Windows.Controls.UserControl Control { get; private set; }
+        // The control is held as object so the type loads where WPF is absent (Mono).
+        readonly object control;
+        public TabbedDialogExtension(System.Windows.Controls.UserControl control, Action okHandler) { this.control = control; OnOKAction = okHandler; }
+        public System.Windows.Controls.UserControl Control { get { return (System.Windows.Controls.UserControl)control; } }
         public Action OnOKAction { get; set; }
-        public Action OnCancelAction { get; set; }
-        public Action OnRestoreDefaultsAction { get; set; }
     }
 }
 
@@ -192,25 +168,11 @@ namespace Autodesk.Revit.DB
         public System.Collections.IEnumerator GetEnumerator() { return items.GetEnumerator(); }
     }
 
-    public class Reference
-    {
-        public Reference(Element element) { ElementId = element.Id; }
-        public ElementId ElementId { get; private set; }
-        public ElementId LinkedElementId { get { return ElementId.InvalidElementId; } }
-    }
 }
 
 namespace Autodesk.Revit.UI.Selection
 {
-    public enum ObjectType { Nothing, Element, PointOnElement, Edge, Face, LinkedElement, Subelement }
-
-    public interface ISelectionFilter
-    {
-        bool AllowElement(Element elem);
-        bool AllowReference(Reference reference, XYZ position);
-    }
-
-    /// <summary>The current selection of a document, and the elements the user will pick when asked.</summary>
+    /// <summary>The current selection of a document.</summary>
     public class Selection
     {
         readonly Document document;
@@ -221,30 +183,6 @@ namespace Autodesk.Revit.UI.Selection
         public ICollection<ElementId> GetElementIds() { return selected.Where(id => document.GetElement(id) != null).ToList(); }
         public void SetElementIds(ICollection<ElementId> elementIds) { selected = elementIds.ToList(); }
 
-        /// <summary>Elements the user will click, in order, when a pick is asked.</summary>
-        public Queue<ElementId> PendingPicks { get; } = new Queue<ElementId>();
-
-        public Reference PickObject(ObjectType objectType, string statusPrompt) { return PickObject(objectType, null, statusPrompt); }
-        public Reference PickObject(ObjectType objectType, ISelectionFilter filter, string statusPrompt)
-        {
-            while (PendingPicks.Count > 0)
-            {
-                var e = document.GetElement(PendingPicks.Dequeue());
-                if (e != null && (filter == null || filter.AllowElement(e))) return new Reference(e);
-            }
-            throw new Autodesk.Revit.Exceptions.OperationCanceledException("The user aborted the pick operation.");
-        }
-
-        public IList<Reference> PickObjects(ObjectType objectType, ISelectionFilter filter, string statusPrompt)
-        {
-            var picked = new List<Reference>();
-            while (PendingPicks.Count > 0)
-            {
-                var e = document.GetElement(PendingPicks.Dequeue());
-                if (e != null && (filter == null || filter.AllowElement(e))) picked.Add(new Reference(e));
-            }
-            return picked;
-        }
     }
 }
 
@@ -252,20 +190,9 @@ namespace Autodesk.Revit.UI.Events
 {
     using Autodesk.Revit.DB;
 
-    public class IdlingEventArgs : EventArgs
-    {
-        public void SetRaiseWithoutDelay() { RaiseWithoutDelay = true; }
-        public bool RaiseWithoutDelay { get; private set; }
-    }
+    public class IdlingEventArgs : EventArgs { }
 
-    public class ViewActivatedEventArgs : EventArgs
-    {
-        public ViewActivatedEventArgs(Document document, View previousActiveView, View currentActiveView)
-        { Document = document; PreviousActiveView = previousActiveView; CurrentActiveView = currentActiveView; }
-        public Document Document { get; private set; }
-        public View PreviousActiveView { get; private set; }
-        public View CurrentActiveView { get; private set; }
-    }
+    public class ViewActivatedEventArgs : EventArgs { }
 
     public class DisplayingOptionsDialogEventArgs : EventArgs
     {

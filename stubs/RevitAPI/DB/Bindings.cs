@@ -102,7 +102,7 @@ namespace Autodesk.Revit.DB
     public class DefinitionFile
     {
         internal DefinitionFile(string filename) { Filename = filename; Groups = new DefinitionGroups(this); }
-        public string Filename { get; private set; }
+        internal string Filename { get; private set; }
         public DefinitionGroups Groups { get; private set; }
 
         internal static DefinitionFile Open(string filename)

@@ -34,7 +34,6 @@ namespace Autodesk.Revit.DB
         }
 
         public FilteredElementCollector OfClass(Type type) { tests.Add(e => type.IsInstanceOfType(e)); return this; }
-        public FilteredElementCollector OfCategory(BuiltInCategory category) { var id = new ElementId(category); tests.Add(e => e.Category != null && e.Category.Id == id); return this; }
         public FilteredElementCollector WhereElementIsElementType() { tests.Add(e => e is ElementType); return this; }
         public FilteredElementCollector WherePasses(ElementFilter filter) { tests.Add(e => filter.PassesFilter(e)); return this; }
 

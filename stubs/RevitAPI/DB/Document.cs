@@ -26,7 +26,6 @@ namespace Autodesk.Revit.DB
         }
 
         public string Title { get; set; }
-        public string PathName { get; set; }
         public bool IsFamilyDocument { get; set; }
         public bool IsLinked { get; set; }
         public bool IsReadOnly { get; set; }
@@ -61,8 +60,6 @@ namespace Autodesk.Revit.DB
             element.Id = new ElementId(nextId++);
             elements.Add(element);
             ParameterBindings.Apply(element);
-            var symbol = element as FamilySymbol;
-            if (symbol != null && symbol.Family != null) symbol.Family.AddSymbol(symbol);
             var phase = element as Phase;
             if (phase != null) Phases.Add(phase);
             return element;
@@ -129,7 +126,6 @@ namespace Autodesk.Revit.DB
             var lines = new List<string> { "Revit document " + Title };
             lines.AddRange(elements.Select(e => e.Id + "\t" + e.GetType().Name + "\t" + e.Name));
             System.IO.File.WriteAllLines(filepath, lines);
-            PathName = filepath;
         }
 
         /// <summary>Opens a family for editing: returns the family document the host keeps for it.</summary>

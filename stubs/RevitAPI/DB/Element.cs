@@ -60,8 +60,8 @@ namespace Autodesk.Revit.DB
     public class ChangeType
     {
         internal ChangeType(string kind, ElementId parameterId) { Kind = kind; ParameterId = parameterId; }
-        public string Kind { get; private set; }
-        public ElementId ParameterId { get; private set; }
+        internal string Kind { get; private set; }
+        internal ElementId ParameterId { get; private set; }
     }
 
     public class ElementType : Element

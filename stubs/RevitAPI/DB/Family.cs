@@ -14,15 +14,12 @@ namespace Autodesk.Revit.DB
 
     public class Family : Element
     {
-        readonly List<ElementId> symbolIds = new List<ElementId>();
         public Family() { FamilyPlacementType = FamilyPlacementType.OneLevelBased; IsEditable = true; }
         public Category FamilyCategory { get; set; }
         public FamilyPlacementType FamilyPlacementType { get; set; }
         public bool IsEditable { get; set; }
         /// <summary>The document the host opens when the family is edited.</summary>
         public Document FamilyDocument { get; set; }
-        public ISet<ElementId> GetFamilySymbolIds() { return new HashSet<ElementId>(symbolIds); }
-        internal void AddSymbol(FamilySymbol symbol) { if (!symbolIds.Contains(symbol.Id)) symbolIds.Add(symbol.Id); }
     }
 
     public class FamilySymbol : ElementType
@@ -31,7 +28,7 @@ namespace Autodesk.Revit.DB
         public Family Family
         {
             get { return family; }
-            set { family = value; if (value != null) { FamilyName = value.Name; if (Category == null) Category = value.FamilyCategory; if (value.Document != null && Id != ElementId.InvalidElementId) value.AddSymbol(this); } }
+            set { family = value; if (value != null) { FamilyName = value.Name; if (Category == null) Category = value.FamilyCategory; } }
         }
         public bool IsActive { get; private set; }
         public void Activate() { IsActive = true; }

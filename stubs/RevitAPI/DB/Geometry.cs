@@ -50,7 +50,7 @@ namespace Autodesk.Revit.DB
             return new Transform(offset, new XYZ(c, s, 0), new XYZ(-s, c, 0), XYZ.BasisZ);
         }
 
-        public XYZ Origin { get; set; }
+        internal XYZ Origin { get; set; }
         internal XYZ BasisX { get; set; }
         internal XYZ BasisY { get; set; }
         internal XYZ BasisZ { get; set; }

@@ -70,7 +70,6 @@ namespace Autodesk.Revit.DB
     {
         readonly Curve curve;
         public BoundarySegment(Curve curve, ElementId elementId) { this.curve = curve; ElementId = elementId; }
-        public Curve GetCurve() { return curve; }
         public Curve Curve { get { return curve; } }
         public ElementId ElementId { get; private set; }
     }
@@ -151,10 +150,10 @@ namespace Autodesk.Revit.DB
 
     public class PlanCircuit : Element
     {
-        public bool IsRoomLocated { get; set; }
+        internal bool IsRoomLocated { get; set; }
         /// <summary>A point inside the circuit (its center).</summary>
         public UV PointInside { get; set; }
-        public UV GetPointInside() { return PointInside ?? new UV(); }
+        internal UV GetPointInside() { return PointInside ?? new UV(); }
     }
 
     /// <summary>The circuits of a plan topology (PlanCircuitSet in the host).</summary>

@@ -84,7 +84,7 @@ namespace Autodesk.Revit.DB
     {
         readonly View view;
         internal ViewCropRegionShapeManager(View view) { this.view = view; }
-        public CurveLoop Shape { get; private set; }
+        internal CurveLoop Shape { get; private set; }
 
         /// <summary>A crop shape is valid when it is a closed loop of at least three lines.</summary>
         public bool IsCropRegionShapeValid(CurveLoop boundary)
@@ -137,7 +137,7 @@ namespace Autodesk.Revit.DB.Analysis
     public class FieldDomainPointsByUV : FieldDomainPoints
     {
         public FieldDomainPointsByUV(IList<UV> points) { Points = points.ToList(); }
-        public IList<UV> Points { get; private set; }
+        internal IList<UV> Points { get; private set; }
     }
 
     public class ValueAtPoint
@@ -206,9 +206,9 @@ namespace Autodesk.Revit.DB.Analysis
 
     public class AnalysisDisplayStyle : Element
     {
-        public AnalysisDisplayColoredSurfaceSettings SurfaceSettings { get; private set; }
-        public AnalysisDisplayColorSettings ColorSettings { get; private set; }
-        public AnalysisDisplayLegendSettings LegendSettings { get; private set; }
+        internal AnalysisDisplayColoredSurfaceSettings SurfaceSettings { get; private set; }
+        internal AnalysisDisplayColorSettings ColorSettings { get; private set; }
+        internal AnalysisDisplayLegendSettings LegendSettings { get; private set; }
 
         public static AnalysisDisplayStyle CreateAnalysisDisplayStyle(Document document, string name, AnalysisDisplayColoredSurfaceSettings coloredSurfaceSettings,
             AnalysisDisplayColorSettings colorSettings, AnalysisDisplayLegendSettings legendSettings)

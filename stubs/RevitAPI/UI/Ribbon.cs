@@ -86,8 +86,8 @@ namespace Autodesk.Revit.UI
     public class PushButton : RibbonButton
     {
         internal PushButton(string name, string text) : base(name, text) { }
-        public string AssemblyName { get; set; }
-        public string ClassName { get; set; }
+        internal string AssemblyName { get; set; }
+        public string ClassName { get; internal set; }
         public string AvailabilityClassName { get; set; }
         internal override void Describe(StringBuilder sb, string indent)
         {

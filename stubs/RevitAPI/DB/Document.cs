@@ -22,7 +22,20 @@ namespace Autodesk.Revit.DB
             ParameterBindings = new BindingMap(this);
             Phases = new PhaseArray();
             Create = new Autodesk.Revit.Creation.Document(this);
-            ProjectInformation = AddElement(new ProjectInfo { Name = title });
+            // A new project has the built-in categories and the project information element.
+            foreach (var c in new[] {
+                new Category("Rooms", BuiltInCategory.OST_Rooms), new Category("Areas", BuiltInCategory.OST_Areas),
+                new Category("Spaces", BuiltInCategory.OST_MEPSpaces), new Category("Casework", BuiltInCategory.OST_Casework),
+                new Category("Furniture", BuiltInCategory.OST_Furniture), new Category("Furniture Systems", BuiltInCategory.OST_FurnitureSystems),
+                new Category("Plumbing Fixtures", BuiltInCategory.OST_PlumbingFixtures), new Category("Specialty Equipment", BuiltInCategory.OST_SpecialityEquipment),
+                new Category("Project Information", BuiltInCategory.OST_ProjectInformation, CategoryType.Internal) })
+                Settings.Categories.Add(c);
+            var info = new ProjectInfo { Name = title, Category = Settings.Categories.get_Item(BuiltInCategory.OST_ProjectInformation) };
+            foreach (var id in new[] { BuiltInParameter.PROJECT_NAME, BuiltInParameter.PROJECT_NUMBER, BuiltInParameter.CLIENT_NAME, BuiltInParameter.PROJECT_ADDRESS,
+                BuiltInParameter.PROJECT_AUTHOR, BuiltInParameter.PROJECT_BUILDING_NAME, BuiltInParameter.PROJECT_ISSUE_DATE, BuiltInParameter.PROJECT_STATUS,
+                BuiltInParameter.PROJECT_ORGANIZATION_NAME, BuiltInParameter.PROJECT_ORGANIZATION_DESCRIPTION })
+                info.AddParameter(Parameter.BuiltIn(id, ParameterType.Text, BuiltInParameterGroup.PG_IDENTITY_DATA, StorageType.String));
+            ProjectInformation = AddElement(info);
         }
 
         public string Title { get; set; }

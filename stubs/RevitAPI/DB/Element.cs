@@ -91,7 +91,16 @@ namespace Autodesk.Revit.DB
     /// <summary>A parameter of an element; the value is held as object of the kind StorageType names.</summary>
     public class Parameter
     {
-        object value;
+        object stored;
+        /// <summary>A value the host works out when it is read (e.g. a wall's computed area).</summary>
+        internal Func<object> Computed { get; set; }
+        object value { get { return Computed != null ? Computed() : stored; } set { stored = value; } }
+
+        /// <summary>A built-in parameter as the host puts it on its elements, named by its label.</summary>
+        internal static Parameter BuiltIn(BuiltInParameter id, ParameterType type, BuiltInParameterGroup group, StorageType storage, object value = null, bool isReadOnly = false)
+        {
+            return new Parameter(new InternalDefinition(LabelUtils.GetLabelFor(id), type, group, id), storage, value, isReadOnly);
+        }
 
         public Parameter(Definition definition, StorageType storageType, object value = null, bool isReadOnly = false)
         {

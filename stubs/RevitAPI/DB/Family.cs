@@ -25,6 +25,13 @@ namespace Autodesk.Revit.DB
     public class FamilySymbol : ElementType
     {
         Family family;
+
+        public FamilySymbol()
+        {
+            var familyName = AddParameter(Parameter.BuiltIn(BuiltInParameter.SYMBOL_FAMILY_NAME_PARAM, ParameterType.Text, BuiltInParameterGroup.INVALID, StorageType.String, null, true));
+            familyName.Computed = () => family == null ? null : family.Name;
+        }
+
         public Family Family
         {
             get { return family; }
@@ -47,6 +54,8 @@ namespace Autodesk.Revit.DB
         {
             Symbol = symbol;
             if (symbol != null) { TypeId = symbol.Id; Category = symbol.Category; Name = symbol.Name; }
+            AddParameter(Parameter.BuiltIn(BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS, ParameterType.Text, BuiltInParameterGroup.PG_IDENTITY_DATA, StorageType.String));
+            AddParameter(Parameter.BuiltIn(BuiltInParameter.ALL_MODEL_MARK, ParameterType.Text, BuiltInParameterGroup.PG_IDENTITY_DATA, StorageType.String));
             CreatedPhaseId = ElementId.InvalidElementId;
             DemolishedPhaseId = ElementId.InvalidElementId;
         }
@@ -57,6 +66,8 @@ namespace Autodesk.Revit.DB
         public Room FromRoom { get; set; }
         public Room ToRoom { get; set; }
         public Space Space { get; set; }
+        /// <summary>Area this insert cuts out of its host (host data).</summary>
+        public double OpeningArea { get; set; }
         public ElementId CreatedPhaseId { get; set; }
         public ElementId DemolishedPhaseId { get; set; }
 

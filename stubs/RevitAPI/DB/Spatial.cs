@@ -58,6 +58,17 @@ namespace Autodesk.Revit.DB
             e.AddParameter(new Parameter(new InternalDefinition("Comments", ParameterType.Text, BuiltInParameterGroup.PG_IDENTITY_DATA, BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS), StorageType.String, null));
             e.AddParameter(new Parameter(new InternalDefinition("Phase", ParameterType.Invalid, BuiltInParameterGroup.PG_PHASING, BuiltInParameter.ROOM_PHASE), StorageType.ElementId, phase == null ? ElementId.InvalidElementId : phase.Id, true));
             e.AddParameter(new Parameter(new InternalDefinition("Level", ParameterType.Invalid, BuiltInParameterGroup.PG_CONSTRAINTS, BuiltInParameter.ROOM_LEVEL_ID), StorageType.ElementId, level == null ? ElementId.InvalidElementId : level.Id, true));
+            if (category != BuiltInCategory.OST_Areas)
+            {
+                foreach (var id in new[] { BuiltInParameter.ROOM_DEPARTMENT, BuiltInParameter.ROOM_OCCUPANCY, BuiltInParameter.ROOM_FINISH_BASE,
+                    BuiltInParameter.ROOM_FINISH_CEILING, BuiltInParameter.ROOM_FINISH_FLOOR, BuiltInParameter.ROOM_FINISH_WALL })
+                    e.AddParameter(Parameter.BuiltIn(id, ParameterType.Text, BuiltInParameterGroup.PG_IDENTITY_DATA, StorageType.String));
+                foreach (var id in new[] { BuiltInParameter.ROOM_PERIMETER, BuiltInParameter.ROOM_VOLUME, BuiltInParameter.ROOM_HEIGHT })
+                    e.AddParameter(Parameter.BuiltIn(id, ParameterType.Length, BuiltInParameterGroup.PG_GEOMETRY, StorageType.Double, 0.0, true));
+                foreach (var id in new[] { BuiltInParameter.ROOM_UPPER_OFFSET, BuiltInParameter.ROOM_LOWER_OFFSET })
+                    e.AddParameter(Parameter.BuiltIn(id, ParameterType.Length, BuiltInParameterGroup.PG_CONSTRAINTS, StorageType.Double, 0.0));
+                e.AddParameter(Parameter.BuiltIn(BuiltInParameter.ROOM_UPPER_LEVEL, ParameterType.Invalid, BuiltInParameterGroup.PG_CONSTRAINTS, StorageType.ElementId, level == null ? ElementId.InvalidElementId : level.Id));
+            }
             if (level != null) e.LevelId = level.Id;
             if (point != null) e.Location = new LocationPoint(point);
             return e;
@@ -130,6 +141,16 @@ namespace Autodesk.Revit.DB
     /// <summary>Walls, floors, roofs, ceilings.</summary>
     public class HostObject : Element
     {
+        /// <summary>HOST_AREA_COMPUTED: the gross area less the openings of the inserts still in the document.</summary>
+        public HostObject()
+        {
+            var area = AddParameter(Parameter.BuiltIn(BuiltInParameter.HOST_AREA_COMPUTED, ParameterType.Area, BuiltInParameterGroup.PG_GEOMETRY, StorageType.Double, null, true));
+            area.Computed = () => GrossArea - FindInserts(true, true, true, true).Select(id => Document.GetElement(id)).OfType<FamilyInstance>().Sum(i => i.OpeningArea);
+        }
+
+        /// <summary>Area of the host without openings (host data).</summary>
+        public double GrossArea { get; set; }
+
         /// <summary>Doors, windows and openings cut into this host: the instances whose Host is this element.</summary>
         public IList<ElementId> FindInserts(bool addRectOpenings, bool includeShadows, bool includeEmbeddedWalls, bool includeSharedEmbeddedInserts)
         {
@@ -212,7 +233,10 @@ namespace Autodesk.Revit.DB.Mechanical
 
         internal static Space CreateIn(Document doc, Level level, XYZ point, Phase phase)
         {
-            return Init(new Space(), doc, level, point, phase, BuiltInCategory.OST_MEPSpaces, "Spaces");
+            var space = Init(new Space(), doc, level, point, phase, BuiltInCategory.OST_MEPSpaces, "Spaces");
+            space.AddParameter(Parameter.BuiltIn(BuiltInParameter.SPACE_OCCUPIABLE, ParameterType.YesNo, BuiltInParameterGroup.INVALID, StorageType.Integer, 1));
+            space.AddParameter(Parameter.BuiltIn(BuiltInParameter.SPACE_OCCUPIABLE_OVERRIDE, ParameterType.YesNo, BuiltInParameterGroup.INVALID, StorageType.Integer, 0));
+            return space;
         }
     }
 

@@ -24,7 +24,14 @@ namespace Autodesk.Revit.DB
 
     public class View : Element
     {
-        public View() { ViewTemplateId = ElementId.InvalidElementId; AnalysisDisplayStyleId = ElementId.InvalidElementId; CanBePrinted = true; CropBox = new BoundingBoxXYZ(); }
+        public View()
+        {
+            ViewTemplateId = ElementId.InvalidElementId; AnalysisDisplayStyleId = ElementId.InvalidElementId; CanBePrinted = true; CropBox = new BoundingBoxXYZ();
+            AddParameter(Parameter.BuiltIn(BuiltInParameter.VIEW_PHASE, ParameterType.Invalid, BuiltInParameterGroup.PG_PHASING, StorageType.ElementId, ElementId.InvalidElementId));
+            AddParameter(Parameter.BuiltIn(BuiltInParameter.VIEW_DETAIL_LEVEL, ParameterType.Integer, BuiltInParameterGroup.INVALID, StorageType.Integer, (int)ViewDetailLevel.Coarse));
+            AddParameter(Parameter.BuiltIn(BuiltInParameter.VIEWER_VOLUME_OF_INTEREST_CROP, ParameterType.Invalid, BuiltInParameterGroup.INVALID, StorageType.ElementId, ElementId.InvalidElementId));
+            AddParameter(Parameter.BuiltIn(BuiltInParameter.VIEW_TEMPLATE_FOR_SCHEDULE, ParameterType.Invalid, BuiltInParameterGroup.INVALID, StorageType.ElementId, ElementId.InvalidElementId));
+        }
         public ViewType ViewType { get; set; }
         public string ViewName { get { return Name; } set { Name = value; } }
         public bool IsTemplate { get; set; }
@@ -52,6 +59,11 @@ namespace Autodesk.Revit.DB
 
     public class ViewPlan : View
     {
+        public ViewPlan()
+        {
+            AddParameter(Parameter.BuiltIn(BuiltInParameter.PLAN_VIEW_ELEMENT_AVOVE_CUT_HALFTONE, ParameterType.YesNo, BuiltInParameterGroup.INVALID, StorageType.Integer, 0));
+        }
+
         public static ViewPlan Create(Document document, ElementId viewFamilyTypeId, ElementId levelId)
         {
             var type = document.GetElement(viewFamilyTypeId) as ViewFamilyType;

@@ -17,6 +17,7 @@ using System.Linq;
 namespace Torvoza.Galtenix.Revit
 {
 	using View = Autodesk.Revit.DB.View;
+	using Room = Autodesk.Revit.DB.Architecture.Room;
 	public static partial class RevitUtils
 	{
 		public static Phase GetCurrentPhase(Document doc)

@@ -4,6 +4,7 @@ namespace Torvoza.Galtenix.Revit.Classes
     using System.Collections.Generic;
 	using Autodesk.Revit;
 	using Autodesk.Revit.DB.Architecture;
+	using Room = Autodesk.Revit.DB.Architecture.Room;
 	using Autodesk.Revit.DB;
 	using Torvoza.Galtenix.Addins.Classes;
 	using Galtenix.Classes;

@@ -1,6 +1,7 @@
 using System;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
+using Room = Autodesk.Revit.DB.Architecture.Room;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes;
 

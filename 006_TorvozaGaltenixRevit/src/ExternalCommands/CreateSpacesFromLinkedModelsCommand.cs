@@ -6,6 +6,7 @@ using System.Text;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
+using Room = Autodesk.Revit.DB.Architecture.Room;
 using Autodesk.Revit.UI;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes;

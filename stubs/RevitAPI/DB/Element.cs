@@ -228,6 +228,8 @@ namespace Autodesk.Revit.DB
         readonly List<Category> items = new List<Category>();
         /// <summary>Adds a category to the document's settings (the host's part).</summary>
         public void Add(Category category) { items.Add(category); }
+        public bool Contains(string name) { return items.Any(c => c.Name == name); }
+        public Category this[string name] { get { return items.FirstOrDefault(c => c.Name == name); } }
         public Category get_Item(BuiltInCategory category) { var id = new ElementId(category); return items.FirstOrDefault(c => c.Id == id); }
         public IEnumerator GetEnumerator() { return items.GetEnumerator(); }
     }

@@ -6,7 +6,7 @@ using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
-using Torvoza.Galtenix.Classes.Registry;
+using static Torvoza.Galtenix.Classes.Registry;
 using Torvoza.Galtenix.WCF;
 
 namespace Torvoza.Galtenix.ArchiCAD

@@ -1,6 +1,6 @@
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes.Item;
-using Torvoza.Galtenix.Classes.Registry.Key;
+using static Torvoza.Galtenix.Classes.Registry.Key;
 
 namespace Torvoza.Galtenix.ArchiCAD.Classes
 {

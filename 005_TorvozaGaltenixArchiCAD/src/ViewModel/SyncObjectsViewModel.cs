@@ -5,7 +5,7 @@ using System.Linq;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using Torvoza.Galtenix.Classes.Item;
-using Torvoza.Galtenix.Classes.Registry;
+using static Torvoza.Galtenix.Classes.Registry;
 
 namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 {

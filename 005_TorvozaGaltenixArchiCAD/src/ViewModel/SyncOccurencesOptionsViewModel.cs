@@ -3,7 +3,7 @@ using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Addins.OccurrenceSync.ViewModel;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using Torvoza.Galtenix.Classes.Item;
-using Torvoza.Galtenix.Classes.Registry;
+using static Torvoza.Galtenix.Classes.Registry;
 using Torvoza.Galtenix.View;
 using Torvoza.Galtenix.ViewModel;
 using Torvoza.MVVM;

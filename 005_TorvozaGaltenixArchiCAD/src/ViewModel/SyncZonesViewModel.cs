@@ -3,7 +3,7 @@ using PGK.Extensions;
 using Torvoza.Galtenix.ArchiCAD;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes.Item;
-using Torvoza.Galtenix.Classes.Registry;
+using static Torvoza.Galtenix.Classes.Registry;
 using Torvoza.Galtenix.Classes;
 namespace Torvoza.Galtenix.ArchiCAD.ViewModel
 {

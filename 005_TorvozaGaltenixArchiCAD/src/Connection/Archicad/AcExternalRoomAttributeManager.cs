@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 
-namespace Torvoza.Galtenix.ArchiCAD.Connection.Archicad
+namespace Torvoza.Galtenix.ArchiCAD
 {
     /// <summary>
     /// Lists the zone parameters reported by the native side; the list is cached after the first

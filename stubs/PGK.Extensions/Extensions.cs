@@ -10,6 +10,12 @@ public static class StringExtensions
     {
         return string.Format(format, args);
     }
+
+    /// <summary>The string followed by the values.</summary>
+    public static string ConcatWith(this string value, params string[] values)
+    {
+        return string.Concat(value, string.Concat(values));
+    }
 }
 
 public static class EnumerableExtensions
@@ -24,10 +30,39 @@ public static class EnumerableExtensions
         }
     }
 
+    /// <summary>Elements with distinct keys, the first of each key, in order.</summary>
+    public static IEnumerable<T> Distinct<T, TKey>(this IEnumerable<T> source, Func<T, TKey> keySelector)
+    {
+        var seen = new HashSet<TKey>();
+        foreach (T item in source)
+        {
+            if (seen.Add(keySelector(item)))
+                yield return item;
+        }
+    }
+
     /// <summary>Runs the action on every element.</summary>
     public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
     {
         foreach (T item in source)
             action(item);
+    }
+}
+
+public static class CollectionExtensions
+{
+    /// <summary>Adds the values not yet in the collection; returns how many were added.</summary>
+    public static int AddRangeUnique<T>(this ICollection<T> collection, IEnumerable<T> values)
+    {
+        int count = 0;
+        foreach (T value in values)
+        {
+            if (!collection.Contains(value))
+            {
+                collection.Add(value);
+                count++;
+            }
+        }
+        return count;
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Data.Common;
 using System.Linq;
 using Torvoza.Galtenix.Bugreporter;
+using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using MessageBox = System.Windows.MessageBox;
 

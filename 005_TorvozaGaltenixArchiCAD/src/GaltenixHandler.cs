@@ -16,6 +16,7 @@ using Torvoza.Galtenix.AddOns.ArchiCAD;
 using Torvoza.Galtenix.ArchiCAD.Classes;
 using Torvoza.Galtenix.ArchiCAD.Views;
 using Torvoza.Galtenix.ArchiCAD.ViewModel;
+using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.ViewModel;
 using Torvoza.Galtenix.View;

@@ -65,7 +65,7 @@ namespace Torvoza.Galtenix.ArchiCAD.Classes
             // the same order as keyStrings; two definitions with equal StringId make ToDictionary
             // throw.
             var dictionary = Enumerable.Range(0, parameters.Length)
-                .ToDictionary(i => parameters[i], i => values[i].Value);
+                .ToDictionary(i => parameters[i], i => (object) values[i].Value);
 
             return dictionary;
         }

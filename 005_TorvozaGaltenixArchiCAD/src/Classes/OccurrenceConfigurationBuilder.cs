@@ -1,4 +1,5 @@
 using Torvoza.Galtenix.Addins.Classes;
+using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using static Torvoza.Galtenix.Classes.Registry.Key;
 

@@ -5,14 +5,12 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Torvoza.Galtenix.ArchiCAD.Classes;
-using Torvoza.Galtenix.ArchiCAD.View;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.View;
 using Torvoza.Galtenix.ViewModel;
 using Torvoza.MVVM;
-using Torvoza.MVVM.Message;
 using Torvoza.Wpf.Controls;
 using IKey = Torvoza.Galtenix.Classes.Registry.IKey;
 

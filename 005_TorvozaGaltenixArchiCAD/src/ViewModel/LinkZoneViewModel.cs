@@ -1,5 +1,6 @@
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.ArchiCAD.Classes;
+using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using System;
 using System.Collections.Generic;

@@ -17,7 +17,6 @@ using Torvoza.Galtenix.View;
 using Torvoza.Galtenix.ViewModel;
 using Torvoza.MVVM;
 using Torvoza.Wpf.Controls;
-using Utils = Torvoza.Galtenix.Classes.Utils;
 
 namespace Torvoza.Galtenix.ArchiCAD.ViewModel {
 	public class ModelEquipmentListViewModel : EquipmentListViewModel {

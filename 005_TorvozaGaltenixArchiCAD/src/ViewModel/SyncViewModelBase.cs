@@ -469,7 +469,7 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel
                     delimiter = ",";
                 }
                 foreach (AttributeConfigurationElement element in
-                    SelectedAttributeConfiguration.Elements.Where(e => e.Direction == AttributeConfigurationElementDirection.FromGaltenix))
+                    SelectedAttributeConfiguration.Elements.Where(e => e.Direction == AttributeConfigurationElementDirection.ToGaltenix))
                 {
                     message.Append(delimiter).AppendLine("\t").Append(element.GaltenixAttributeLabel);
                     delimiter = ",";

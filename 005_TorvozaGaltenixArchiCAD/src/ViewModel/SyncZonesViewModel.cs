@@ -1,5 +1,4 @@
 using Torvoza.Galtenix.ArchiCAD.Classes;
-using PGK.Extensions;
 using Torvoza.Galtenix.ArchiCAD;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes.Item;

@@ -1,0 +1,11 @@
+// Stand-in for PGK.Extensions (outside library, not served by a registry): object extensions the
+// project calls. Like the library, the class lives in the global namespace.
+
+public static class ObjectExtensions
+{
+    /// <summary>The value cast to T (InvalidCastException when it is no T).</summary>
+    public static T CastTo<T>(this object value)
+    {
+        return (T) value;
+    }
+}

@@ -9,3 +9,12 @@ public static class ObjectExtensions
         return (T) value;
     }
 }
+
+public static class EnumerableItemExtensions
+{
+    /// <summary>The item with the smallest key (default(T) for no items).</summary>
+    public static T MinItem<T, TKey>(this System.Collections.Generic.IEnumerable<T> items, System.Func<T, TKey> keySelector)
+    {
+        return System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.OrderBy(items, keySelector));
+    }
+}

@@ -46,6 +46,18 @@ namespace Galtenix.Tests
             Assert.Equal(new[] { "MY_PARAM", "__OBJECT_INFO__", "__LIBPART_NAME__" }, manager.GetAllExternalAttributeDefinitions().Select(d => d.StringId));
         }
 
+        [Fact]
+        public void RoomProviderAnswersNativeCallbackWithRoomToLink()
+        {
+            // A1: the native side hands IRoomProvider a function pointer; it is called back with the room.
+            string linked = null;
+            LinkZoneToRoomId callback = room => linked = room;
+            IRoomProvider provider = new RoomProvider();
+            provider.SelectRoomToLink(Marshal.GetFunctionPointerForDelegate(callback));
+            GC.KeepAlive(callback);
+            Assert.Equal("01.001", linked);
+        }
+
         [NativeCallbackFact]
         public void ZoneOptionAndLabelComeThroughCallbacks()
         {

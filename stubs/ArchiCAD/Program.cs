@@ -33,7 +33,7 @@ namespace ArchiCAD
                 try
                 {
                     CSProject project = LogIn(db);
-                    Console.WriteLine("Logged in to {0} as {1}, project {2}", project.RawConnection.Database, project.User.Username, project.Name);
+                    Console.WriteLine("Logged in to {0} as {1}, project {2}", project.RawConnection.Database, project.User.UserName, project.Name);
 
                     Console.WriteLine(SyncZones(handler, addOn, true));
 
@@ -98,7 +98,7 @@ namespace ArchiCAD
                 return SyncZonesInViewModel(config, attributeManager, callbackHandler, updateRooms);
 
             var syncManager = new ACSyncManager<AcZoneItem, Room>(config);
-            List<Room> rooms = CSProject.CurrentInstance.RoomBuilder.GetItems(config.AllGaltenixAttributes, null);
+            IList<Room> rooms = CSProject.CurrentInstance.RoomBuilder.GetItems(config.AllGaltenixAttributes, (DbFilter) null);
             AcZoneItem[] zones = callbackHandler.GetZones(GetZoneOption.AllInProject, config.ExternalAttributeKeyDefinition);
             var match = syncManager.SyncMatch(rooms, zones.Where(z => z.IsEditable), false);
             foreach (var linked in match.Linked)

@@ -78,6 +78,18 @@ namespace Vulcan
         public static bool operator ==(__Symbol a, string b) { return string.Equals(a._name, b, StringComparison.OrdinalIgnoreCase); }
         public static bool operator !=(__Symbol a, string b) { return !(a == b); }
         public static explicit operator string(__Symbol s) { return s._name; }
+        // VO symbols are atoms: each name gets one number for the run, handed out in order.
+        private static readonly Dictionary<string, uint> _atoms = new Dictionary<string, uint>();
+        public static explicit operator uint(__Symbol s)
+        {
+            if (s._name == null) return 0;
+            lock (_atoms)
+            {
+                uint n;
+                if (!_atoms.TryGetValue(s._name, out n)) { n = (uint)_atoms.Count + 1; _atoms[s._name] = n; }
+                return n;
+            }
+        }
         public static explicit operator __Symbol(string s) { return new __Symbol(s); }
         public override bool Equals(object obj)
         {
@@ -164,8 +176,15 @@ namespace Vulcan
         public override string ToString() { return _p == IntPtr.Zero || IsResourceId ? "" : Marshal.PtrToStringAnsi(_p); }
     }
 
+    /// <summary>What a code block offers: evaluation and its parameter count.</summary>
+    public interface ICodeblock
+    {
+        __Usual Eval(params __Usual[] args);
+        int PCount();
+    }
+
     /// <summary>Compiled code block; subclasses implement Eval.</summary>
-    public abstract class Codeblock
+    public abstract class Codeblock : ICodeblock
     {
         private readonly int _pcount;
         protected Codeblock(int pcount) { _pcount = pcount; }
@@ -195,7 +214,7 @@ namespace Vulcan.Internal
     [AttributeUsage(AttributeTargets.Method | AttributeTargets.Constructor)]
     public sealed class ClipperCallingConventionAttribute : Attribute
     {
-        public ClipperCallingConventionAttribute(string[] parameterNames) { ParameterNames = parameterNames; }
+        public ClipperCallingConventionAttribute(params string[] parameterNames) { ParameterNames = parameterNames; }
         public string[] ParameterNames { get; private set; }
     }
 
@@ -233,5 +252,11 @@ namespace Vulcan.Runtime
     {
         public static System.Reflection.Module AppModule { get; set; }
         public static bool CompilerOptionVO11 { get; set; }
+    }
+
+    /// <summary>Compiles macro text to a code block; SetMacroCompiler names the implementing class.</summary>
+    public interface IMacroCompiler
+    {
+        ICodeblock Compile(string cMacro, bool lOldStyle, System.Reflection.Module module, ref bool lIsBlock);
     }
 }

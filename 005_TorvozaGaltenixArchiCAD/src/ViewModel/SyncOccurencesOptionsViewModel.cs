@@ -2,6 +2,7 @@ using System;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Addins.OccurrenceSync.ViewModel;
 using Torvoza.Galtenix.ArchiCAD.Classes;
+using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using static Torvoza.Galtenix.Classes.Registry;
 using Torvoza.Galtenix.View;

@@ -1117,16 +1117,19 @@ CREATE FUNCTION tdb_get_max_system_classification_depth() RETURNS integer LANGUA
   SELECT COALESCE(max(d), 0) FROM t
 $$;
 -- the file records (file map rows) of systems and components in project p_project, in folder
--- p_folder; p_kind 'allFiles' or 'system'/'component'; p_contract / p_classification limit them
+-- p_folder; p_kind 'allFiles', 'systemFiles' or 'componentFiles' (as GetTdbFilesForMetaDataManager
+-- sends them); p_filter is the component classification, p_classification the system
+-- classification (a component's through its system); an empty contract/filter means no limit
 CREATE FUNCTION tdb_get_file_records_from_meta(p_project integer, p_kind text, p_filter text, p_folder integer, p_contract text, p_classification integer)
 RETURNS TABLE (item_id integer, fileid integer, relation text) LANGUAGE sql STABLE AS $$
   SELECT s.id, m.fileid, 'tdb_system'::text FROM tdb_system s JOIN tdb_system_file_map m ON m.system_id = s.id
-  WHERE s.project_id = p_project AND p_kind IN ('allFiles', 'system') AND (p_folder IS NULL OR m.folder_id = p_folder)
-    AND (p_contract IS NULL OR s.contract_no = p_contract) AND (p_classification IS NULL OR s.classification_id = p_classification)
+  WHERE s.project_id = p_project AND p_kind IN ('allFiles', 'systemFiles') AND (p_folder IS NULL OR m.folder_id = p_folder)
+    AND (COALESCE(p_contract, '') = '' OR s.contract_no = p_contract) AND (p_classification IS NULL OR s.classification_id = p_classification)
   UNION ALL
   SELECT c.id, m.fileid, 'tdb_component'::text FROM tdb_component c JOIN tdb_component_file_map m ON m.component_id = c.id
-  WHERE c.project_id = p_project AND p_kind IN ('allFiles', 'component') AND (p_folder IS NULL OR m.folder_id = p_folder)
-    AND (p_contract IS NULL OR c.contract_no = p_contract)
+  WHERE c.project_id = p_project AND p_kind IN ('allFiles', 'componentFiles') AND (p_folder IS NULL OR m.folder_id = p_folder)
+    AND (COALESCE(p_contract, '') = '' OR c.contract_no = p_contract) AND (COALESCE(p_filter, '') = '' OR c.classification = p_filter)
+    AND (p_classification IS NULL OR EXISTS (SELECT 1 FROM tdb_system s WHERE s.id = c.system AND s.classification_id = p_classification))
 $$;
 CREATE FUNCTION tdb_component_file_count(p_project integer, p_folder integer) RETURNS TABLE (item_id integer, file_count bigint) LANGUAGE sql STABLE AS $$
   SELECT m.component_id, count(*) FROM tdb_component_file_map m JOIN tdb_component c ON c.id = m.component_id

@@ -49,12 +49,12 @@ CREATE INDEX ON agreement_data (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE agreement_file (
     fileid serial PRIMARY KEY,
-    compressed_size bigint,
+    compressed_size integer,
     description text,
     document_name text,
     document_type text,
-    revision text,
-    size bigint,
+    revision integer,
+    size integer,
     uploaded timestamp,
     uploaded_by text
 );
@@ -79,6 +79,7 @@ CREATE TABLE agreement_occurrence (
 CREATE TABLE article (
     article_id serial PRIMARY KEY,
     article_func_no text,
+    article_permission integer DEFAULT 1,
     bim_id text,
     bip boolean DEFAULT false,
     budget_group text,
@@ -201,12 +202,12 @@ CREATE INDEX ON article_field (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE article_file (
     fileid serial PRIMARY KEY,
-    compressed_size bigint,
+    compressed_size integer,
     description text,
     document_name text,
     document_type text,
-    revision text,
-    size bigint,
+    revision integer,
+    size integer,
     uploaded timestamp,
     uploaded_by text
 );
@@ -559,12 +560,12 @@ CREATE INDEX ON existing_article_data (flag_no, group_no, group_element_no, fiel
 
 CREATE TABLE existing_article_file (
     fileid serial PRIMARY KEY,
-    compressed_size bigint,
+    compressed_size integer,
     description text,
     document_name text,
     document_type text,
-    revision text,
-    size bigint,
+    revision integer,
+    size integer,
     uploaded timestamp,
     uploaded_by text
 );
@@ -1022,12 +1023,12 @@ CREATE INDEX ON offer_data (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE offer_file (
     fileid serial PRIMARY KEY,
-    compressed_size bigint,
+    compressed_size integer,
     description text,
     document_name text,
     document_type text,
-    revision text,
-    size bigint,
+    revision integer,
+    size integer,
     uploaded timestamp,
     uploaded_by text
 );
@@ -1074,12 +1075,12 @@ CREATE INDEX ON offered_article_data (flag_no, group_no, group_element_no, field
 
 CREATE TABLE offered_article_file (
     fileid serial PRIMARY KEY,
-    compressed_size bigint,
+    compressed_size integer,
     description text,
     document_name text,
     document_type text,
-    revision text,
-    size bigint,
+    revision integer,
+    size integer,
     uploaded timestamp,
     uploaded_by text
 );
@@ -1130,12 +1131,12 @@ CREATE INDEX ON order_data (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE order_file (
     fileid serial PRIMARY KEY,
-    compressed_size bigint,
+    compressed_size integer,
     description text,
     document_name text,
     document_type text,
-    revision text,
-    size bigint,
+    revision integer,
+    size integer,
     uploaded timestamp,
     uploaded_by text
 );
@@ -1159,8 +1160,12 @@ CREATE TABLE order_occurrence (
 
 CREATE TABLE preferences (
     id serial PRIMARY KEY,
+    data_type text,
+    default_value text,
+    help_text text,
     name text,
-    value text
+    value text,
+    value_group text
 );
 
 CREATE TABLE price_correction (
@@ -1183,12 +1188,12 @@ CREATE TABLE project (
 
 CREATE TABLE project_file (
     fileid serial PRIMARY KEY,
-    compressed_size bigint,
+    compressed_size integer,
     description text,
     document_name text,
     document_type text,
-    revision text,
-    size bigint,
+    revision integer,
+    size integer,
     uploaded timestamp,
     uploaded_by text
 );
@@ -1581,12 +1586,12 @@ CREATE TABLE room_equipment_type (
 
 CREATE TABLE room_file (
     fileid serial PRIMARY KEY,
-    compressed_size bigint,
+    compressed_size integer,
     description text,
     document_name text,
     document_type text,
-    revision text,
-    size bigint,
+    revision integer,
+    size integer,
     uploaded timestamp,
     uploaded_by text
 );
@@ -1613,12 +1618,12 @@ CREATE TABLE room_function_structure (
 
 CREATE TABLE room_function_structure_file (
     fileid serial PRIMARY KEY,
-    compressed_size bigint,
+    compressed_size integer,
     description text,
     document_name text,
     document_type text,
-    revision text,
-    size bigint,
+    revision integer,
+    size integer,
     uploaded timestamp,
     uploaded_by text
 );
@@ -1799,12 +1804,12 @@ CREATE TABLE standard_room_description_field (
 
 CREATE TABLE standard_room_file (
     fileid serial PRIMARY KEY,
-    compressed_size bigint,
+    compressed_size integer,
     description text,
     document_name text,
     document_type text,
-    revision text,
-    size bigint,
+    revision integer,
+    size integer,
     uploaded timestamp,
     uploaded_by text
 );
@@ -2030,6 +2035,18 @@ CREATE TABLE tdb_field (
     width numeric
 );
 CREATE INDEX ON tdb_field (flag_no, group_no, group_element_no, field_no);
+
+CREATE TABLE tdb_file (
+    fileid serial PRIMARY KEY,
+    compressed_size integer,
+    description text,
+    document_name text,
+    document_type text,
+    revision integer,
+    size integer,
+    uploaded timestamp,
+    uploaded_by text
+);
 
 CREATE TABLE tdb_file_folder (
     folder_id serial PRIMARY KEY,
@@ -2297,12 +2314,12 @@ CREATE INDEX ON tender_data (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE tender_file (
     fileid serial PRIMARY KEY,
-    compressed_size bigint,
+    compressed_size integer,
     description text,
     document_name text,
     document_type text,
-    revision text,
-    size bigint,
+    revision integer,
+    size integer,
     uploaded timestamp,
     uploaded_by text
 );
@@ -2383,12 +2400,12 @@ CREATE TABLE tender_sendt_to (
 
 CREATE TABLE tendergroup_file (
     fileid serial PRIMARY KEY,
-    compressed_size bigint,
+    compressed_size integer,
     description text,
     document_name text,
     document_type text,
-    revision text,
-    size bigint,
+    revision integer,
+    size integer,
     uploaded timestamp,
     uploaded_by text
 );

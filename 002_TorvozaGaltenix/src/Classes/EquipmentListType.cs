@@ -20,6 +20,16 @@ namespace Torvoza.Galtenix.Classes {
             Responsibilities = new List<string>();
         }
 
+        /// <summary>
+        /// Equipment list states of a room (Room.GetEquipmentType) that decide how equipment is
+        /// added. SingleList is a room without a list of this type yet: as in the room manager and
+        /// the occurrence creator (0 = not created), its own unique list is created before the
+        /// first occurrence is saved.
+        /// </summary>
+        public static class ListType {
+            public const Room.Type SingleList = Room.Type.NA;
+        }
+
         public int Id { get; private set; }
         public string Name { get; private set; }
         public int Position { get; private set; }

@@ -4,6 +4,7 @@ using System.Linq;
 using Npgsql;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
+using Torvoza.Galtenix.ViewModel;
 using Xunit;
 
 namespace Galtenix.Tests
@@ -40,6 +41,51 @@ namespace Galtenix.Tests
             Assert.False(connection.ConnectAllParams("tests", TestDb.Username, TestDb.Password + "-wrong", TestDb.Host + ":" + TestDb.Port, TestDb.Database));
             Assert.NotNull(connection.Error);
             Assert.Null(connection.Connection);
+        }
+
+        [Fact]
+        public void LoginListsTheUsersProjectsAndLogsTheChosenOne()
+        {
+            // C1: a user made for the test logs in through the login view model, is offered the
+            // projects mapped to them (not one mapped only to someone else), chooses one, and the
+            // login is written to user_log.
+            CSProject admin = OpenProject();
+            string user = "t" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            var name = new NpgsqlParameter("u", user);
+            int mine = (int)Scalar(admin, "INSERT INTO project (name, constructor) VALUES (:u, '') RETURNING id", name.Clone());
+            int other = (int)Scalar(admin, "INSERT INTO project (name, constructor) VALUES (:u, '') RETURNING id", name.Clone());
+            Scalar(admin, "CREATE ROLE " + user + " LOGIN PASSWORD 'secret1' IN ROLE galtenix_users");
+            Scalar(admin, "INSERT INTO users (username, first_name, last_name, email, administrator_rights, room_rights, equipment_rights, tender_rights, room_surface_treatment_rights, tdb_rights, consignation_rights, its_rights, condition_rights, modelstore_rights) VALUES (:u, 'Anna', 'Berg', '', 2, 1, 1, 1, 1, 1, 1, 1, 1, 1)", name.Clone());
+            Scalar(admin, "INSERT INTO user_project_map (username, project_id) VALUES (:u, 1), (:u, :p), (:a, :o)", name.Clone(),
+                new NpgsqlParameter("p", mine), new NpgsqlParameter("a", TestDb.Username), new NpgsqlParameter("o", other));
+            LoginViewModel login = null;
+            try
+            {
+                login = new LoginViewModel("tests") { Username = user, Password = "secret1", SelectedServer = TestDb.Host + ":" + TestDb.Port, SelectedDatabase = TestDb.Database };
+                bool completed = false;
+                login.LoginCompleteEvent += (sender, e) => completed = true;
+                login.PerformLogin(null);
+                Assert.Null(login.ErrorText);
+                var offered = login.Projects.Select(p => p.Number).ToList();
+                Assert.Contains("1", offered);
+                Assert.Contains(mine.ToString(), offered);
+                Assert.DoesNotContain(other.ToString(), offered);
+                Assert.False(completed);
+
+                login.SelectedProject = login.Projects.First(p => p.Number == mine.ToString());
+                login.PerformLogin(null);
+                Assert.True(completed);
+                Assert.StartsWith("tests ", (string)Scalar(admin, "SELECT client FROM user_log WHERE username = :u AND project_id = :p", name.Clone(), new NpgsqlParameter("p", mine)));
+            }
+            finally
+            {
+                login?.SelectedProject?.RawConnection.Close();
+                Scalar(admin, "DELETE FROM user_log WHERE username = :u", name.Clone());
+                Scalar(admin, "DELETE FROM user_project_map WHERE project_id IN (:p, :o) OR username = :u", name.Clone(), new NpgsqlParameter("p", mine), new NpgsqlParameter("o", other));
+                Scalar(admin, "DELETE FROM users WHERE username = :u", name.Clone());
+                Scalar(admin, "DELETE FROM project WHERE id IN (:p, :o)", new NpgsqlParameter("p", mine), new NpgsqlParameter("o", other));
+                Scalar(admin, "DROP ROLE IF EXISTS " + user);
+            }
         }
 
         [Fact]

@@ -10,7 +10,7 @@ namespace Torvoza.Galtenix.Classes
     public static class Registry
     {
         private const string GaltenixPath = @"HKEY_CURRENT_USER\Software\galteNix";
-        private const string OdbcPath = @"HKEY_CURRENT_USER\Software\ODBC\ODBC.INI\galteNix";
+        private const string OdbcPath = @"HKEY_CURRENT_USER\Software\ODBC\ODBC.INI\rofus";
 
         public interface IKey
         {
@@ -57,6 +57,37 @@ namespace Torvoza.Galtenix.Classes
             public static readonly Key GaltenixRoomFilterField = new Key(GaltenixPath, "GaltenixRoomFilterField");
             public static readonly Key GaltenixLinkRoomLastLevel = new Key(GaltenixPath, "GaltenixLinkRoomLastLevel");
             public static readonly Key UpdateRoomWhenLink = new Key(GaltenixPath, "UpdateRoomWhenLink");
+
+            // add-in settings (005/006)
+            public static readonly Key ClearGaltenixArticles = new Key(GaltenixPath, "ClearGaltenixArticles");
+            public static readonly Key ClearGaltenixRooms = new Key(GaltenixPath, "ClearGaltenixRooms");
+            public static readonly Key CreateExtraItemsInDatabase = new Key(GaltenixPath, "CreateExtraItemsInDatabase");
+            public static readonly Key ExportImageSize = new Key(GaltenixPath, "ExportImageSize");
+            public static readonly Key FFEOptionsLookInLinkedModels = new Key(GaltenixPath, "FFEOptionsLookInLinkedModels");
+            public static readonly Key GaltenixArticleFilter = new Key(GaltenixPath, "GaltenixArticleFilter");
+            public static readonly Key GaltenixArticleFilterField = new Key(GaltenixPath, "GaltenixArticleFilterField");
+            public static readonly Key GaltenixLinkArticleLastLevel = new Key(GaltenixPath, "GaltenixLinkArticleLastLevel");
+            public static readonly Key LinkMatchedItems = new Key(GaltenixPath, "LinkMatchedItems");
+            public static readonly Key MatchOccurrencesRandomly = new Key(GaltenixPath, "MatchOccurrencesRandomly");
+            public static readonly Key ModelArticleFilter = new Key(GaltenixPath, "ModelArticleFilter");
+            public static readonly Key ModelEquipmentRevitFilter = new Key(GaltenixPath, "ModelEquipmentRevitFilter");
+            public static readonly Key ModelRoomFilter = new Key(GaltenixPath, "ModelRoomFilter");
+            public static readonly Key OccurrenceConfiguration = new Key(GaltenixPath, "OccurrenceConfiguration");
+            public static readonly Key RoomBoudingBoxExport = new Key(GaltenixPath, "RoomBoudingBoxExport");
+            public static readonly Key RoomConfiguration = new Key(GaltenixPath, "RoomConfiguration");
+            public static readonly Key ShowInModelOnSelection = new Key(GaltenixPath, "ShowInModelOnSelection");
+            public static readonly Key SpaceConfiguration = new Key(GaltenixPath, "SpaceConfiguration");
+            public static readonly Key Split = new Key(GaltenixPath, "Split");
+            public static readonly Key SplitCompletely = new Key(GaltenixPath, "SplitCompletely");
+            public static readonly Key StdRoomRoomConfiguration = new Key(GaltenixPath, "StdRoomRoomConfiguration");
+            public static readonly Key StdRoomSpaceConfiguration = new Key(GaltenixPath, "StdRoomSpaceConfiguration");
+            public static readonly Key SynchronizeNotLinkedItems = new Key(GaltenixPath, "SynchronizeNotLinkedItems");
+            public static readonly Key TrackChanges = new Key(GaltenixPath, "TrackChanges");
+            public static readonly Key UpdateArticle = new Key(GaltenixPath, "UpdateArticle");
+            public static readonly Key UpdateArticleWhenLink = new Key(GaltenixPath, "UpdateArticleWhenLink");
+            public static readonly Key UpdateModel = new Key(GaltenixPath, "UpdateModel");
+            public static readonly Key UpdateOccurrenceData = new Key(GaltenixPath, "UpdateOccurrenceData");
+            public static readonly Key UpdateRoom = new Key(GaltenixPath, "UpdateRoom");
         }
 
         public static string ReadString(IKey key)
@@ -85,11 +116,11 @@ namespace Torvoza.Galtenix.Classes
             Microsoft.Win32.Registry.SetValue(key.Path, key.Name, values ?? new string[0], Microsoft.Win32.RegistryValueKind.MultiString);
         }
 
-        /// <summary>A missing or unreadable value reads as 0.</summary>
-        public static int ReadInt(IKey key)
+        /// <summary>A missing or unreadable value reads as defaultValue (0 unless given).</summary>
+        public static int ReadInt(IKey key, int defaultValue = 0)
         {
             int result;
-            return int.TryParse(ReadString(key), out result) ? result : 0;
+            return int.TryParse(ReadString(key), out result) ? result : defaultValue;
         }
 
         public static void WriteInt(IKey key, int value)

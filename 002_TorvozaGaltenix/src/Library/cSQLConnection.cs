@@ -14,6 +14,10 @@ namespace Torvoza.Galtenix.Library
 
         public Exception Error { get; private set; }
 
+        /// <summary>Name and e-mail of the logged-in user, set by the login after it has read the users row.</summary>
+        public string UserFullName { get; set; }
+        public string UserEmail { get; set; }
+
         private NpgsqlTransaction transaction;
 
         public bool Connected

@@ -15,10 +15,10 @@ namespace Torvoza.Galtenix.Addins.Classes
     public abstract class AttributeConfigurationBuilder : DbItemBuilder<AttributeConfiguration>
     {
         private readonly string type;
-        private readonly Key lasedUsedUserAvailableConfigRegKey;
+        private readonly IKey lasedUsedUserAvailableConfigRegKey;
 
         protected AttributeConfigurationBuilder(string type, IProject project, IDbAttributeManager galtenixAttributeManager,
-                                                Key lasedUsedUserAvailableConfigRegKey)
+                                                IKey lasedUsedUserAvailableConfigRegKey)
             : base(project)
         {
             this.type = type;

@@ -32,6 +32,43 @@ namespace Torvoza.Wpf
         /// Lets the dispatcher run everything queued at background priority and above, so pending
         /// drawing happens before a blocking call.
         /// </summary>
+        /// <summary>
+        /// A colour "#RRGGBB" drawn from the seed: the same seed always gives the same colour.
+        /// </summary>
+        public static string GenerateRandomStringColor(int seed)
+        {
+            var random = new Random(seed);
+            return string.Format("#{0:X2}{1:X2}{2:X2}", random.Next(256), random.Next(256), random.Next(256));
+        }
+
+        /// <summary>
+        /// Shows the view modally with the view model as its DataContext; the view model's Close
+        /// closes it (with its DialogResult when set). True when the dialog was confirmed.
+        /// </summary>
+        public static bool ShowModalDialog(System.Windows.Window view, object viewModel)
+        {
+            view.DataContext = viewModel;
+            var closable = viewModel as Torvoza.MVVM.ViewModelBase;
+            EventHandler closeRequested = (sender, e) =>
+            {
+                if (closable.DialogResult.HasValue)
+                    view.DialogResult = closable.DialogResult;
+                else
+                    view.Close();
+            };
+            if (closable != null)
+                closable.RequestClose += closeRequested;
+            try
+            {
+                return view.ShowDialog() == true;
+            }
+            finally
+            {
+                if (closable != null)
+                    closable.RequestClose -= closeRequested;
+            }
+        }
+
         public static void DoEvents()
         {
             var frame = new DispatcherFrame();

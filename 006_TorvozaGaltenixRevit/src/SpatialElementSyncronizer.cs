@@ -8,7 +8,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.Sync.SpatialElement;
-using Torvoza.Galtenix.Revit.ViewModel.SyncViewModel;
+using static Torvoza.Galtenix.Revit.ViewModel.SyncViewModel;
 using Torvoza.Galtenix.Revit.Views;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Analysis;

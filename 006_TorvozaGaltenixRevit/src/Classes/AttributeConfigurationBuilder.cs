@@ -1,5 +1,6 @@
 namespace Torvoza.Galtenix.Revit.Classes
 {
+	using Torvoza.Galtenix.Classes;
 	using Torvoza.Galtenix.Addins.Classes;
 	using Torvoza.Galtenix.Classes.Item;
 	using Torvoza.Galtenix.Classes.Registry;

@@ -19,9 +19,9 @@ namespace Torvoza.Galtenix.Revit.Classes
         {
             var elements = new List<AttributeConfigurationElement>();
            
-            elements.Add(AddElement("article_id", "galteNix Id", AttributeConfigurationElementDirection.PUSH_TO_GALTENIX));
-            elements.Add(AddElement("article_func_no", "galteNix Item no", AttributeConfigurationElementDirection.BI_DIRECTIONAL));
-            elements.Add(AddElement("name", "galteNix Item name", AttributeConfigurationElementDirection.BI_DIRECTIONAL));
+            elements.Add(AddElement("article_id", "galteNix Id", AttributeConfigurationElementDirection.ToGaltenix));
+            elements.Add(AddElement("article_func_no", "galteNix Item no", AttributeConfigurationElementDirection.Key));
+            elements.Add(AddElement("name", "galteNix Item name", AttributeConfigurationElementDirection.Key));
             return elements;
         }
     }

@@ -1,3 +1,4 @@
+using Torvoza.Galtenix.Classes;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,6 @@
+using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
-using Torvoza.Galtenix.Classes.Registry;
+using static Torvoza.Galtenix.Classes.Registry;
 using Torvoza.Galtenix.Addins.Classes;
 
 namespace Torvoza.Galtenix.Revit.Classes

@@ -1,6 +1,5 @@
 using Autodesk.Revit.DB;
 using Torvoza.Galtenix.Addins.Classes;
-using Torvoza.Galtenix.Classes.SecondChance;
 
 namespace Torvoza.Galtenix.Revit.Classes
 {

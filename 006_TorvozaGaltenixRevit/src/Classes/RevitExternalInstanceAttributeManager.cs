@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using EnumerableExtensions;
+using static EnumerableExtensions;
 using Torvoza.Galtenix.Addins.Classes;
 
 using Autodesk.Revit.DB;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
 using Torvoza.Galtenix.Addins.Classes;
-using Torvoza.Galtenix.Classes.SecondChance;
 
 namespace Torvoza.Galtenix.Revit.Classes
 {

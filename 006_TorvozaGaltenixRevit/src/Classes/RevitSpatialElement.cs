@@ -1,7 +1,6 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.Exceptions;
 using Torvoza.Galtenix.Classes.Item;
-using Torvoza.Galtenix.Classes.SecondChance;
 
 namespace Torvoza.Galtenix.Revit.Classes
 {

@@ -20,9 +20,9 @@ namespace Torvoza.Galtenix.Revit.Classes
             {
                 // Room mappings that only push to the database are skipped, as are such space
                 // mappings below; only mappings that can read from the database are paired.
-                if (roomElement.Direction == AttributeConfigurationElementDirection.PUSH_TO_GALTENIX)
+                if (roomElement.Direction == AttributeConfigurationElementDirection.ToGaltenix)
                     continue;
-                IList<AttributeConfigurationElement> foundSpaceMatches = spaceConfig_Elements.Where(se => se.Direction != AttributeConfigurationElementDirection.PUSH_TO_GALTENIX && se.GaltenixAttributeDefinition.Equals(roomElement.GaltenixAttributeDefinition)).ToList();
+                IList<AttributeConfigurationElement> foundSpaceMatches = spaceConfig_Elements.Where(se => se.Direction != AttributeConfigurationElementDirection.ToGaltenix && se.GaltenixAttributeDefinition.Equals(roomElement.GaltenixAttributeDefinition)).ToList();
                 // A room mapping is paired only when exactly one space mapping matches; zero or
                 // several matches give no pair, so ambiguous mappings are dropped.
                 if (foundSpaceMatches.Count() == 1)

@@ -1,3 +1,4 @@
+using Torvoza.Galtenix.Classes;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -8,7 +9,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
 
-using EnumerableExtensions;
+using static EnumerableExtensions;
 
 namespace Torvoza.Galtenix.Revit.Classes
 {

@@ -1,6 +1,7 @@
+using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes.Item;
-using Torvoza.Galtenix.Classes.Registry;
+using static Torvoza.Galtenix.Classes.Registry;
 
 
 namespace Torvoza.Galtenix.Revit.Classes

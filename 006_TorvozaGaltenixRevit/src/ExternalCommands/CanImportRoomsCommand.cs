@@ -1,5 +1,6 @@
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {
+    using Torvoza.Galtenix.Classes;
     using Autodesk.Revit.DB;
     using Autodesk.Revit.UI;
     using Torvoza.Galtenix.Classes.Item;

@@ -1,3 +1,4 @@
+using Torvoza.Galtenix.Classes;
 using System.Linq;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;

@@ -1,3 +1,4 @@
+using Torvoza.Galtenix.Classes;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;

@@ -1,3 +1,4 @@
+using Torvoza.Galtenix.Classes;
 using Autodesk.Revit.DB;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Classes.Item;

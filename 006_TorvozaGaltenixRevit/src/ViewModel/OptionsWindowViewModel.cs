@@ -5,7 +5,7 @@ using System.Globalization;
 using System.Reflection;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
-using Torvoza.Galtenix.Classes.Registry;
+using static Torvoza.Galtenix.Classes.Registry;
 using Torvoza.Galtenix.Resources;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Wpf;

@@ -1,3 +1,4 @@
+using Torvoza.Galtenix.Classes;
 using System;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;

@@ -1,4 +1,5 @@
 namespace Torvoza.Galtenix.Revit.ViewModel {
+    using Torvoza.Galtenix.Classes;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -6,7 +6,7 @@ using Torvoza.Galtenix.View;
 using Torvoza.MVVM;
 using System;
 using Torvoza.Galtenix.Addins.Classes;
-using Torvoza.Galtenix.Classes.Registry;
+using static Torvoza.Galtenix.Classes.Registry;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {

@@ -7,6 +7,13 @@ namespace Torvoza.Galtenix.Classes {
 	/// them.
 	/// </summary>
 	public class TdbFolder : LevelItem {
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "cName", "oProject" })]
+		public TdbFolder(params Vulcan.__Usual[] a) : base(a) {
+		}
+
+		public TdbFolder(__Usual nId, __Usual cName, Project oProject) : base(nId, cName, oProject) {
+		}
+
 
 		// ******** Start protected variables of TdbFolder
 		protected bool lIsComponentFolder;
@@ -34,7 +41,7 @@ namespace Torvoza.Galtenix.Classes {
 		public virtual void GetFilesAndFoldersArray(string cFolder, __Array aArrayToAppend) {
 			string cPath = ""; string cName = "";
 			if(VulcanRTFuncs.Functions.Empty(cFolder)) {
-				Library.Functions.DebugOutput("ERROR: empty folder");
+				global::Library.Functions.DebugOutput("ERROR: empty folder");
 				return;
 			}
 			cName = this.cName;

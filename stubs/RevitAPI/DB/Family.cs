@@ -14,25 +14,28 @@ namespace Autodesk.Revit.DB
 
     public class Family : Element
     {
-        readonly List<ElementId> symbolIds = new List<ElementId>();
         public Family() { FamilyPlacementType = FamilyPlacementType.OneLevelBased; IsEditable = true; }
         public Category FamilyCategory { get; set; }
         public FamilyPlacementType FamilyPlacementType { get; set; }
         public bool IsEditable { get; set; }
-        public bool IsInPlace { get; set; }
         /// <summary>The document the host opens when the family is edited.</summary>
         public Document FamilyDocument { get; set; }
-        public ISet<ElementId> GetFamilySymbolIds() { return new HashSet<ElementId>(symbolIds); }
-        internal void AddSymbol(FamilySymbol symbol) { if (!symbolIds.Contains(symbol.Id)) symbolIds.Add(symbol.Id); }
     }
 
     public class FamilySymbol : ElementType
     {
         Family family;
+
+        public FamilySymbol()
+        {
+            var familyName = AddParameter(Parameter.BuiltIn(BuiltInParameter.SYMBOL_FAMILY_NAME_PARAM, ParameterType.Text, BuiltInParameterGroup.INVALID, StorageType.String, null, true));
+            familyName.Computed = () => family == null ? null : family.Name;
+        }
+
         public Family Family
         {
             get { return family; }
-            set { family = value; if (value != null) { FamilyName = value.Name; if (Category == null) Category = value.FamilyCategory; if (value.Document != null && Id != ElementId.InvalidElementId) value.AddSymbol(this); } }
+            set { family = value; if (value != null) { FamilyName = value.Name; if (Category == null) Category = value.FamilyCategory; } }
         }
         public bool IsActive { get; private set; }
         public void Activate() { IsActive = true; }
@@ -51,6 +54,8 @@ namespace Autodesk.Revit.DB
         {
             Symbol = symbol;
             if (symbol != null) { TypeId = symbol.Id; Category = symbol.Category; Name = symbol.Name; }
+            AddParameter(Parameter.BuiltIn(BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS, ParameterType.Text, BuiltInParameterGroup.PG_IDENTITY_DATA, StorageType.String));
+            AddParameter(Parameter.BuiltIn(BuiltInParameter.ALL_MODEL_MARK, ParameterType.Text, BuiltInParameterGroup.PG_IDENTITY_DATA, StorageType.String));
             CreatedPhaseId = ElementId.InvalidElementId;
             DemolishedPhaseId = ElementId.InvalidElementId;
         }
@@ -61,7 +66,8 @@ namespace Autodesk.Revit.DB
         public Room FromRoom { get; set; }
         public Room ToRoom { get; set; }
         public Space Space { get; set; }
-        public FamilyInstance SuperComponent { get; set; }
+        /// <summary>Area this insert cuts out of its host (host data).</summary>
+        public double OpeningArea { get; set; }
         public ElementId CreatedPhaseId { get; set; }
         public ElementId DemolishedPhaseId { get; set; }
 
@@ -82,8 +88,6 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class RevitLinkType : ElementType { }
-
     /// <summary>A linked model placed in the host document.</summary>
     public class RevitLinkInstance : Element
     {
@@ -92,7 +96,6 @@ namespace Autodesk.Revit.DB
         public Transform Transform { get; set; }
         public Document GetLinkDocument() { return LinkDocument; }
         public Transform GetTotalTransform() { return Transform; }
-        public Transform GetTransform() { return Transform; }
     }
 }
 

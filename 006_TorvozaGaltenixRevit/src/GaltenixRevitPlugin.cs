@@ -19,7 +19,6 @@ using Torvoza.Galtenix.WCF;
 using Torvoza.MVVM;
 using Torvoza.Wpf;
 using Torvoza.Wpf.Dialogs;
-using PGK.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,6 +1,5 @@
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Localization;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ViewModel;
 using Autodesk.Revit.DB;
@@ -338,6 +337,22 @@ namespace Torvoza.Galtenix.Revit
 		public static IList<Autodesk.Revit.DB.Definition> GetTypeParameterDefinitions(IEnumerable<Category> categories, Document doc)
 		{
 			return GetParameterDefinitions<TypeBinding>(categories, doc);
+		}
+
+		/// <summary>
+		/// The definitions bound with a binding of this kind (instance or type) to any of the categories.
+		/// </summary>
+		static IList<Autodesk.Revit.DB.Definition> GetParameterDefinitions<TBinding>(IEnumerable<Category> categories, Document doc) where TBinding : ElementBinding
+		{
+			var res = new List<Autodesk.Revit.DB.Definition>();
+			var it = doc.ParameterBindings.ForwardIterator();
+			while (it.MoveNext())
+			{
+				var binding = it.Current as TBinding;
+				if (binding != null && categories.Any(c => binding.Categories.Contains(c)))
+					res.Add(it.Key);
+			}
+			return res;
 		}
 
 		public static void DebugElementInfo(Element element, Document doc)
@@ -738,7 +753,7 @@ namespace Torvoza.Galtenix.Revit
 			// The tolerance preference is parsed with en-US rules, so "0.5" works on any machine
 			// locale. A missing or unparsable value leaves the tolerance at 0, which turns off the
 			// wall-edge probes.
-			var configService = Item.CSProject.CurrentInstance.GetPreferenceValue("revit-boundary-tolerance");
+			var configService = CSProject.CurrentInstance.GetPreferenceValue("revit-boundary-tolerance");
 			var boundaryTolerance = 0d;
 			if (configService != null)
 			{
@@ -1064,7 +1079,7 @@ namespace Torvoza.Galtenix.Revit
 			return element.LookupParameter(stingId);
 		}
 
-		internal static IList<T> GetRevitElements<T>(SyncViewModel.RevitObjectFilter.RevitObjectFilterType selectionType, IRevitCommandData data, Autodesk.Revit.UI.Selection.Selection selection) where T : SpatialElement
+		internal static IList<T> GetRevitElements<T>(SyncViewModel.RevitObjectFilter.RevitObjectFilterType selectionType, IRevitCommandData data, Autodesk.Revit.UI.Selection.Selection selection = null) where T : SpatialElement
 		{
 			IList<T> instancesInRooms = null;
 			ElementFilter filter;

@@ -3,7 +3,7 @@ namespace Torvoza.Galtenix.Revit.Classes
 	using Torvoza.Galtenix.Classes;
 	using Torvoza.Galtenix.Addins.Classes;
 	using Torvoza.Galtenix.Classes.Item;
-	using Torvoza.Galtenix.Classes.Registry;
+	using static Torvoza.Galtenix.Classes.Registry;
 
 
 	/// <summary>

@@ -529,7 +529,7 @@ namespace Torvoza.Galtenix.Revit
 			return GetElementPropertyValue(document, parameter);
 		}
 
-		public static object GetElementStoredValue(Element revitItem, IExternalAttributeDefinition attributeDefinition)
+		public static object GetElementStoredValue(this Element revitItem, IExternalAttributeDefinition attributeDefinition)
 		{
 			if (attributeDefinition is IExternalCustomAttributeDefinition)
 			{
@@ -668,11 +668,11 @@ namespace Torvoza.Galtenix.Revit
 			return val;
 		}
 
-		public static void CopyPropertyValues(Element fromElement, Element toElement, IExternalAttributeDefinition attributeDefinition)
+		public static void CopyPropertyValues(this Element fromElement, Element toElement, IExternalAttributeDefinition attributeDefinition)
 		{
 			CopyPropertyValues(fromElement, toElement, attributeDefinition, attributeDefinition);
 		}
-		public static void CopyPropertyValues(Element fromElement, Element toElement, IExternalAttributeDefinition fromAttributeDefinition, IExternalAttributeDefinition toAttributeDefinition)
+		public static void CopyPropertyValues(this Element fromElement, Element toElement, IExternalAttributeDefinition fromAttributeDefinition, IExternalAttributeDefinition toAttributeDefinition)
 		{
 			if (fromAttributeDefinition is IExternalCustomAttributeDefinition && toAttributeDefinition is IExternalCustomAttributeDefinition)
 			{

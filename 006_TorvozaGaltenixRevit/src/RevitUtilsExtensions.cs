@@ -133,23 +133,22 @@ namespace Torvoza.Galtenix.Revit
         {
             switch (element.GaltenixAttributeDefinition.AttributeType.UnitType)
             {
-                // These unit types have no matching numeric parameter type here and are stored as
-                // text.
-                case AttributeUnitType.TemperatureGradient:
-                case AttributeUnitType.Pressure:
-                case AttributeUnitType.Airflow:
+                // Text and dates are stored as text.
+                case AttributeUnitType.Text:
+                case AttributeUnitType.Date:
+                case AttributeUnitType.DateTime:
                     return ParameterType.Text;
-                case AttributeUnitType.Power:
-                case AttributeUnitType.Temperature:
-                    // Power and temperature become integer parameters only when stored as
-                    // integers; any other storage is kept as text.
-                    return element.GaltenixAttributeDefinition.AttributeType.StorageType == AttributeStorageType.Integer ? ParameterType.Integer : ParameterType.Text;
-                // Enum values are stored as their integer value rather than as text.
-                case AttributeUnitType.Enum:
+                case AttributeUnitType.Integer:
+                    // Integers become integer parameters only when stored as integers; any other
+                    // storage is kept as text.
+                    return element.GaltenixAttributeDefinition.AttributeType.StorageType == AttributeStorageType.Int ? ParameterType.Integer : ParameterType.Text;
+                // Ids are stored as their integer value rather than as text.
+                case AttributeUnitType.ID:
+                case AttributeUnitType.ForeignKeyID:
                     return ParameterType.Integer;
-                case AttributeUnitType.Plain:
+                case AttributeUnitType.Numeric:
                     return ParameterType.Number;
-                case AttributeUnitType.YesNo:
+                case AttributeUnitType.Logic:
                     return ParameterType.YesNo;
                 case AttributeUnitType.Area:
                     return ParameterType.Area;

@@ -86,12 +86,12 @@ namespace Torvoza.Galtenix.Revit
                     manager.SyncItemData(linkedRoom.GaltenixItem, linkedRoom.ExternalElement, linkedRoom.ExternalElements,
                         config.UpdateRoom, false, false);
                 }
-                catch (Npgsql.NpgsqlException ex)
+                catch (Npgsql.PostgresException ex)
                 {
                     // Only a check-constraint violation named sqm_check (Postgres code 23514) is
                     // reported and skipped; the room still counts as updated. Any other database
                     // error aborts the whole sync.
-                    if (ex.Code.Equals("23514") && ex.Message.Contains("sqm_check"))
+                    if (ex.SqlState.Equals("23514") && ex.Message.Contains("sqm_check"))
                     {
                         returnMsg += "Error in room {0}: Areas and measurements can not be negative\n".FormatWith(linkedRoom.GaltenixItem.Number);
                     }
@@ -168,7 +168,7 @@ namespace Torvoza.Galtenix.Revit
                                       " - " + name + " is placed. Do you still want to delete it?";
 
                         //Memory box have not been shown before, or user haven't clicked yes to all or no to all
-                        if (memBoxResult == MemoryBoxResult.Cancel || memBoxResult == MemoryBoxResult.OK ||
+                        if (memBoxResult == MemoryBoxResult.Cancel || memBoxResult == MemoryBoxResult.Yes ||
                             memBoxResult == MemoryBoxResult.No)
                         {
                             //Show memory box
@@ -315,7 +315,7 @@ namespace Torvoza.Galtenix.Revit
             {
                 if (System.IO.Directory.Exists(temporaryFolder))
                 {
-                    Utils.ForceDeleteDirectory(temporaryFolder);
+                    System.IO.Directory.Delete(temporaryFolder, true);
                 }
                 System.IO.Directory.CreateDirectory(temporaryFolder);
             }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 using Torvoza.Galtenix.Addins.Classes;
-using Torvoza.Galtenix.Addins.Other;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Revit.Classes;
@@ -252,7 +251,7 @@ namespace Torvoza.Galtenix.Revit
 
                 // Only this room's occurrences of the linked article are loaded; the article id
                 // goes in as a bound parameter, not as text.
-                var galtenixOccurrences = builder.GetRoomArticleOccurrences(linkedRoom.GaltenixItem, LoadOccurrencesFilter.RoomSelected, attributeDefinitions, new DbFilter("occurrence.article_id = :p_article_id", new Dictionary<string, object>() { { ":p_article_id", linkedFamilyType.GaltenixItem.Id } }));
+                var galtenixOccurrences = builder.GetRoomArticleOccurrences(linkedRoom.GaltenixItem, LoadOccurrencesFilter.None, attributeDefinitions, new DbFilter("occurrence.article_id = :p_article_id", new Dictionary<string, object>() { { ":p_article_id", linkedFamilyType.GaltenixItem.Id } }));
 
                 var occurrenceManager = new InstanceSyncManager<RoomArticleOccurrence>(GaltenixRevitPlugin.Plugin.GetCurrentOccurrenceAttributeConfiguration(idelingData));
 
@@ -273,7 +272,7 @@ namespace Torvoza.Galtenix.Revit
                 var selectedInstances = foundOccurrence == null ? new List<FamilyInstance>() : foundOccurrence.GroupsOfExternalItems.SelectMany(groupOfInstances => groupOfInstances).Select(instance => instance.RevitElement).ToList();
                 if (selectedInstances.Any())
                 {
-                    RevitUtils.SetSelectedElements(ui.ActiveUIDocument, selectedInstances.Cast<Element>());
+                    RevitUtils.SetSelectedElements(ui.ActiveUIDocument, selectedInstances.Cast<Element>().ToList());
                     return;
                 }
 

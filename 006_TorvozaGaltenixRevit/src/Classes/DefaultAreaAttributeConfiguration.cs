@@ -23,7 +23,7 @@ namespace Torvoza.Galtenix.Revit.Classes
                                                                {
                 AddElement("full_room_level_no", "BuiltInParameter.ROOM_NUMBER", AttributeConfigurationElementDirection.ToGaltenix),
                 AddElement("name", "BuiltInParameter.ROOM_NAME", AttributeConfigurationElementDirection.Key),
-                AddElement("designed_gross_area", "BuiltInParameter.ROOM_AREA")
+                AddElement("designed_gross_area", "BuiltInParameter.ROOM_AREA", AttributeConfigurationElementDirection.ToGaltenix)
                                                                };
             return elements;
         }

@@ -12,6 +12,11 @@ namespace Torvoza.Galtenix.Revit.Classes
     /// </summary>
     class MEPSpaceIsOccupiableAttribute : AbstractCustomAttributeDefinition
     {
+        public MEPSpaceIsOccupiableAttribute()
+            : base("Occupiable", "Occupiable", LabelUtils.GetLabelFor((BuiltInParameterGroup)(-5000129)), false)
+        {
+        }
+
         public override object GetValueFrom(object fromObject)
         {
             return ((Space)fromObject).Occupiable;

@@ -32,7 +32,7 @@ namespace Torvoza.Galtenix.Revit.Classes
             var familyCategoriesString = CSProject.CurrentInstance.CurrentFamilySymbolCategories;
             if (!string.IsNullOrEmpty(familyCategoriesString))
             {
-                var arrCategories = familyCategoriesString.Split(",");
+                var arrCategories = familyCategoriesString.Split(',');
                 if (arrCategories.Any())
                 {
                     foreach (var c in arrCategories)

@@ -20,7 +20,7 @@ namespace Torvoza.Galtenix.Revit.Classes
             builtInParameter = BuiltInParameter.INVALID;
         }
 
-        public RevitExternalAttributeDefinition(BuiltInParameter builtInParameter, BuiltInParameterGroup parameterGroup, bool isReadOnly)
+        public RevitExternalAttributeDefinition(BuiltInParameter builtInParameter, BuiltInParameterGroup parameterGroup, bool isReadOnly = false)
         {
             // The "BuiltInParameter." prefix plus the enum name is the id that configuration
             // entries such as "BuiltInParameter.ROOM_NUMBER" match against.

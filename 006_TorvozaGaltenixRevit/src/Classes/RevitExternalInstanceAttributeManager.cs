@@ -99,7 +99,7 @@ namespace Torvoza.Galtenix.Revit.Classes
     {
         private readonly IExternalAttributeDefinition attribute;
 
-        public InstanceToSymbolAttributeWrapper(IExternalAttributeDefinition attribute) : base(attribute.StringId, attribute.Label, "Type: " + attribute.GroupLabel)
+        public InstanceToSymbolAttributeWrapper(IExternalAttributeDefinition attribute) : base(attribute.StringId, attribute.Label, "Type: " + attribute.GroupLabel, attribute.IsReadOnly)
         {
             this.attribute = attribute;
         }
@@ -127,7 +127,7 @@ namespace Torvoza.Galtenix.Revit.Classes
         /// The "to_room_" prefix keeps the id apart from the matching room attribute and from the
         /// FromRoom wrapper.
         /// </summary>
-        public InstanceToRoomAttributeWrapper(IExternalAttributeDefinition attribute) : base("to_room_" + attribute.StringId, attribute.GroupLabel + ": " + attribute.Label, "To Room")
+        public InstanceToRoomAttributeWrapper(IExternalAttributeDefinition attribute) : base("to_room_" + attribute.StringId, attribute.GroupLabel + ": " + attribute.Label, "To Room", true)
         {
             this.attribute = attribute;
         }
@@ -151,7 +151,7 @@ namespace Torvoza.Galtenix.Revit.Classes
     {
         private readonly IExternalAttributeDefinition attribute;
 
-        public InstanceFromRoomAttributeWrapper(IExternalAttributeDefinition attribute) : base("from_room_" + attribute.StringId, attribute.GroupLabel + ": " + attribute.Label, "From Room")
+        public InstanceFromRoomAttributeWrapper(IExternalAttributeDefinition attribute) : base("from_room_" + attribute.StringId, attribute.GroupLabel + ": " + attribute.Label, "From Room", true)
         {
             this.attribute = attribute;
         }

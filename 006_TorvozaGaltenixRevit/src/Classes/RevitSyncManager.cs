@@ -34,9 +34,9 @@ namespace Torvoza.Galtenix.Revit.Classes
             // of the manager's own wrapper type.
             TRevitExternalItem xe = (TRevitExternalItem)externalItem;
             return RevitUtils.GetElementKeyValueAsString(
-                itemToMatch: xe.RevitBaseElement,
-                attDef: externalAttributeKeyDefinition,
-                revitDoc: xe.RevitBaseElement.Document
+                revitItem: xe.RevitBaseElement,
+                attributeKeyDefinition: externalAttributeKeyDefinition,
+                document: xe.RevitBaseElement.Document
                 );
         }
 
@@ -44,9 +44,9 @@ namespace Torvoza.Galtenix.Revit.Classes
         {
             TRevitExternalItem xe = (TRevitExternalItem)externalItem;
             return RevitUtils.GetElementKeyValue(
-                itemToMatch: xe.RevitBaseElement,
-                attDef: externalAttributeKeyDefinition,
-                revitDoc: xe.RevitBaseElement.Document
+                revitItem: xe.RevitBaseElement,
+                attributeKeyDefinition: externalAttributeKeyDefinition,
+                document: xe.RevitBaseElement.Document
                 );
         }
     }

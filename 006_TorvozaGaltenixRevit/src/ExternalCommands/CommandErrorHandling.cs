@@ -34,7 +34,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
         TaskDialog.Show("Lost connection to galteNix",
           "The connection to galtenix was lost. Ensure you are connected to the network and log in again");
       }
-      else if (exception is NpgsqlException && HandleNpgsqlException((NpgsqlException) exception))
+      else if (exception is PostgresException && HandleNpgsqlException((PostgresException) exception))
       {
       }
       else if (exception is ModificationOutsideTransactionException)
@@ -86,9 +86,9 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
       exceptionDialog.Show();
     }
 
-    private static bool HandleNpgsqlException(NpgsqlException exception)
+    private static bool HandleNpgsqlException(PostgresException exception)
     {
-      var code = exception.Code;
+      var code = exception.SqlState;
       switch (code)
       {
         // Check-constraint violation; only known constraints get a friendly message.
@@ -120,9 +120,9 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
       return false;
     }
 
-    private static bool HandleCheckException(NpgsqlException exception)
+    private static bool HandleCheckException(PostgresException exception)
     {
-      if (exception.BaseMessage.Contains("room_treatment_height_check"))
+      if (exception.MessageText.Contains("room_treatment_height_check"))
       {
         MessageBox.Show("Value of Ceiling Height can not be negative", "ERROR", MessageBoxButton.OK,
           MessageBoxImage.Hand);

@@ -251,11 +251,11 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 							{
 								List<RevitSpatialElement> sync = new List<RevitSpatialElement>(connectedAreas);
 								sync.Add(revitRoom);
-								manager.SyncItemData(linkedDbItem, null, sync, true);
+								manager.SyncItemData(linkedDbItem, null, sync, true, false, false);
 							}
 							else
 							{
-								manager.SyncItemData(linkedDbItem, revitRoom, true);
+								manager.SyncItemData(linkedDbItem, revitRoom, true, false, false);
 							}
 						}
 						else if (result == TaskDialogResult.CommandLink1)
@@ -265,7 +265,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 							{
 								// For areas the level item is resynced from the remaining areas;
 								// for rooms and spaces the item's values are cleared.
-								manager.SyncItemData(linkedDbItem, null, connectedAreas, true);
+								manager.SyncItemData(linkedDbItem, null, connectedAreas, true, false, false);
 							}
 							else
 							{

@@ -1,3 +1,4 @@
+using Torvoza.MVVM;
 namespace Torvoza.Galtenix.Revit.ViewModel
 {
     using MVVM;

@@ -5,7 +5,7 @@ using System.Windows;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.UI;
-using GaltenixRevitPlugin;
+using static Torvoza.Galtenix.Revit.GaltenixRevitPlugin;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
@@ -230,7 +230,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                         }
                     }
 
-                    syncService.SyncItemData(currentLinkedRoom, null, similarAreas);
+                    syncService.SyncItemData(currentLinkedRoom, null, similarAreas, true, false, false);
                 }
             }
             else
@@ -344,7 +344,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                     var roomArc = el is Space ? "space" : "room";
                     var dialog = new TaskDialog("Unplaced {0} exists in the schedule".FormatWith(roomArc));
                     var unplacedElement = (SpatialElement) data.Document.GetElement(new ElementId(unplacedRevitRooms[extId]));
-                    dialog.MainInstruction = $"{roomArc.ToTitleCase()} '{unplacedElement.Name}' (id {extId}) exists in the schedule, but is not placed.";
+                    dialog.MainInstruction = $"{System.Globalization.CultureInfo.CurrentCulture.TextInfo.ToTitleCase(roomArc)} '{unplacedElement.Name}' (id {extId}) exists in the schedule, but is not placed.";
                     dialog.AddCommandLink(TaskDialogCommandLinkId.CommandLink1, "Replace the existing {0} with the new".FormatWith(roomArc));
                     dialog.AddCommandLink(TaskDialogCommandLinkId.CommandLink2, "Keep the existing {0}".FormatWith(roomArc),
                         "This will result in two {0}s with the same id.".FormatWith(roomArc));
@@ -375,7 +375,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 {
                     var modelAtt = new ModelNameAttribute();
                     var revitModelName = modelAtt.GetValueFrom(data.Document.ProjectInformation);
-                    var dbModelName = SelectedGaltenixItem.GetValue(modelRestriction.DbAttributeDefinition);
+                    var dbModelName = SelectedGaltenixItem.GetValue(modelRestriction.DbAttributeDefinition.StringId);
 
                     // The model name in the project information is compared with the one stored on
                     // the database item; on a mismatch, linking only goes on if the name can be
@@ -449,7 +449,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                             externalItems.Add(re);
                     }
 
-                    syncService.SyncItemData(SelectedGaltenixItem, null, externalItems);
+                    syncService.SyncItemData(SelectedGaltenixItem, null, externalItems, UpdateGaltenixData, false, false);
                 }
             }
             else
@@ -565,7 +565,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
                 GaltenixTemplates =
                     new System.Collections.ObjectModel.ObservableCollection<StandardRoom>(
-                        CSProject.CurrentInstance.StandardRoomBuilder.GetItems(galtenixAttributes));
+                        CSProject.CurrentInstance.StandardRoomBuilder.GetItems(galtenixAttributes, (DbFilter)null));
 
                 // Templates whose key is already used by a placed element are dropped from the
                 // list, and the first remaining one becomes the selection.

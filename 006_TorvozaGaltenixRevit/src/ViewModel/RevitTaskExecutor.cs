@@ -85,13 +85,8 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             // failure in any step before the final commit rolls back the database side too.
             try
             {
-                // see if we can start a transaction on the galtenix connection
-                if (!CSProject.CurrentInstance.Connection.BeginTransaction())
-                {
-                    // No Revit transaction has been started yet, so there is nothing in the model
-                    // to undo.
-                    return false;
-                }
+                // start a transaction on the galtenix connection (throws when it cannot)
+                CSProject.CurrentInstance.Connection.BeginTransaction();
 
                 try
                 {
@@ -173,7 +168,8 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 }
 
                 // commit the galtenix part
-                return CSProject.CurrentInstance.Connection.Commit();
+                CSProject.CurrentInstance.Connection.Commit();
+                return true;
             }
             catch (Exception)
             {

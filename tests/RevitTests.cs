@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
+using Npgsql;
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Library;
+using Torvoza.Galtenix.Revit;
+using Torvoza.Galtenix.Revit.Classes;
+using Xunit;
+using RevitRoom = Autodesk.Revit.DB.Architecture.Room;
+using Room = Torvoza.Galtenix.Classes.Room;
+
+namespace Galtenix.Tests
+{
+    /// <summary>
+    /// The Revit plug-in (006) on the Revit API stand-in (stubs/RevitAPI) and the test database.
+    /// Code that reaches GaltenixRevitPlugin cannot run under Mono: the class holds WPF ImageSource
+    /// fields (PresentationCore).
+    /// </summary>
+    public sealed class RequiresWpfFactAttribute : FactAttribute
+    {
+        public RequiresWpfFactAttribute()
+        {
+            if (Type.GetType("Mono.Runtime") != null)
+                Skip = "Mono has no WPF: GaltenixRevitPlugin's ImageSource fields (PresentationCore) do not load";
+        }
+    }
+
+    public class RevitTests
+    {
+        private static readonly NpgsqlConnectionStringBuilder TestDb = new NpgsqlConnectionStringBuilder(
+            Environment.GetEnvironmentVariable("GALTENIX_TEST_DB") ?? "Host=localhost;Port=5432;Database=galtenix;Username=galtenix_admin;Password=galtenix");
+
+        private static CSProject OpenProject()
+        {
+            var connection = new cSQLConnection();
+            Assert.True(connection.ConnectAllParams("tests", TestDb.Username, TestDb.Password, TestDb.Host + ":" + TestDb.Port, TestDb.Database), connection.Error?.Message);
+            var user = new CSUser(TestDb.Username, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, "", "", "", TestDb.Password);
+            return CSProject.CurrentInstance = new CSProject(user, "", "1", "Project 1", new CsAppData(connection, TestDb.Host, TestDb.Database));
+        }
+
+        private static object Scalar(CSProject project, string sql, params NpgsqlParameter[] parameters)
+        {
+            using (var cmd = new NpgsqlCommand(sql, project.RawConnection))
+            {
+                cmd.Parameters.AddRange(parameters);
+                return cmd.ExecuteScalar();
+            }
+        }
+
+        /// <summary>A model with one placed room numbered <paramref name="number"/>.</summary>
+        private static RevitRoom ModelWithRoom(string number)
+        {
+            var app = new ControlledApplication { SharedParametersFilename = System.IO.Path.GetTempFileName() };
+            var document = new Document("Model", app);
+            var level = document.AddElement(new Level { Name = "Level 1" });
+            var transaction = new Transaction(document, "rooms");
+            transaction.Start();
+            var room = document.Create.NewRoom(level, new UV(1, 1));
+            room.get_Parameter(BuiltInParameter.ROOM_NUMBER).Set(number);
+            room.get_Parameter(BuiltInParameter.ROOM_NAME).Set("Room");
+            transaction.Commit();
+            return room;
+        }
+
+        [Fact]
+        public void R4_RoomsMatchByNumberAndSyncWritesDatabaseNameToModel()
+        {
+            CSProject project = OpenProject();
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            bool addedLevelName = Convert.ToInt64(Scalar(project, "SELECT count(*) FROM room_function_structure_name WHERE project_id = 1")) == 0;
+            if (addedLevelName)
+                Scalar(project, "INSERT INTO room_function_structure_name (name, no, project_id) VALUES ('Function', 0, 1)");
+            int levelId = (int)Scalar(project, "INSERT INTO room_function_structure (name, no, project_id) VALUES (:n, 97, 1) RETURNING id", new NpgsqlParameter("n", "function " + unique));
+            int roomId = (int)Scalar(project, "INSERT INTO room (room_func_no, name, level) VALUES (:f, :n, :l) RETURNING id",
+                new NpgsqlParameter("f", "R" + unique), new NpgsqlParameter("n", "Office " + unique), new NpgsqlParameter("l", levelId));
+            try
+            {
+                RevitRoom revitRoom = ModelWithRoom("R" + unique);
+                var data = new RevitIdelingCommandData(revitRoom.Document);
+                List<Torvoza.Galtenix.Addins.Classes.AttributeConfiguration> configurations;
+                Assert.True(new RoomAttributeConfigurationBuilder().TryGetAllValidConfigurations(RevitExternalRoomAttributeManager.Create(data), out configurations));
+                var configuration = configurations.First();
+
+                var manager = new RevitSpatialElementSyncManager<Room>(configuration);
+                var dbRooms = project.RoomBuilder.GetItemsByCondition("id", "=", roomId, configuration.AllGaltenixAttributes);
+                var match = manager.SyncMatch(dbRooms, new[] { revitRoom }, data);
+                var linked = Assert.Single(match.Linked);
+                Assert.Equal(roomId, linked.GaltenixItem.Id);
+
+                // as the sync does: the configuration's parameters are created (shared parameter file) first
+                var transaction = new Transaction(revitRoom.Document, "sync");
+                transaction.Start();
+                configuration.CreateInstanceSharedParameters(RevitExternalRoomAttributeManager.Create(data).Category, revitRoom.Document);
+                manager.SyncItemData(linked.GaltenixItem, linked.ExternalElement, false, false, false);
+                transaction.Commit();
+                Assert.Equal("Office " + unique, revitRoom.get_Parameter(BuiltInParameter.ROOM_NAME).AsString());
+
+                // a model room with another number stays unmatched
+                match = manager.SyncMatch(dbRooms, new[] { ModelWithRoom("X" + unique) }, data);
+                Assert.Empty(match.Linked);
+                Assert.Single(match.OnlyExternalApplication);
+            }
+            finally
+            {
+                Scalar(project, "DELETE FROM room WHERE id = :id", new NpgsqlParameter("id", roomId));
+                Scalar(project, "DELETE FROM room_function_structure WHERE id = :id", new NpgsqlParameter("id", levelId));
+                if (addedLevelName)
+                    Scalar(project, "DELETE FROM room_function_structure_name WHERE project_id = 1");
+            }
+        }
+
+        [RequiresWpfFact]
+        public void R7_SelectRoomByIdRefusesWhenNotLoggedIn()
+        {
+            CSProject.CurrentInstance = null;
+            string error;
+            Assert.False(WcfService.GetInstance().SelectRoomById(1, out error));
+            Assert.Contains("log in", error);
+        }
+    }
+}

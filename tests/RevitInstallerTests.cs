@@ -11,6 +11,7 @@ namespace Galtenix.Tests
     public class RevitInstallerTests : IDisposable
     {
         private readonly string root = Path.Combine(Path.GetTempPath(), "revitaddins-" + Guid.NewGuid().ToString("N"));
+        private readonly bool createdPlugin;
         private readonly string plugin = Path.Combine(Path.GetDirectoryName(typeof(RevitPluginInstaller).Assembly.Location), "galtenixRevitLink_Revit2019.dll");
 
         public RevitInstallerTests()
@@ -19,14 +20,18 @@ namespace Galtenix.Tests
             Directory.CreateDirectory(Path.Combine(root, "2020"));
             Environment.SetEnvironmentVariable("REVIT_ADDINS_ROOT", root);
             Environment.SetEnvironmentVariable("REVIT_INSTALLED_PRODUCTS", "Revit2013;Revit2019;Revit2020:Cloud");
-            File.WriteAllText(plugin, "");
+            // the real add-in is in bin when 006 is built; a placeholder only when it is not
+            createdPlugin = !File.Exists(plugin);
+            if (createdPlugin)
+                File.WriteAllText(plugin, "");
         }
 
         public void Dispose()
         {
             Environment.SetEnvironmentVariable("REVIT_ADDINS_ROOT", null);
             Environment.SetEnvironmentVariable("REVIT_INSTALLED_PRODUCTS", null);
-            File.Delete(plugin);
+            if (createdPlugin)
+                File.Delete(plugin);
             Directory.Delete(root, true);
         }
 

@@ -12,6 +12,10 @@ using Xunit;
 using RevitRoom = Autodesk.Revit.DB.Architecture.Room;
 using Room = Torvoza.Galtenix.Classes.Room;
 
+// Tests that log in share CSProject.CurrentInstance (static) and its one database connection, and the
+// project's room function structure: they must not run at the same time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Galtenix.Tests
 {
     /// <summary>

@@ -25,10 +25,10 @@ namespace Galtenix.Tests
     /// </summary>
     public sealed class RequiresWpfFactAttribute : FactAttribute
     {
-        public RequiresWpfFactAttribute()
+        public RequiresWpfFactAttribute(string wpfUser)
         {
             if (Type.GetType("Mono.Runtime") != null)
-                Skip = "Mono has no WPF: GaltenixRevitPlugin's ImageSource fields (PresentationCore) do not load";
+                Skip = "Mono has no WPF: " + wpfUser;
         }
     }
 
@@ -116,7 +116,56 @@ namespace Galtenix.Tests
             }
         }
 
-        [RequiresWpfFact]
+        private class LevelToBeImported : Torvoza.Galtenix.Revit.ImportRooms.Model.ILevelToBeImported
+        {
+            public Torvoza.Galtenix.Revit.ImportRooms.Model.RoomLevelGraphNode LevelDefinition { get; set; }
+            public IEnumerable<Torvoza.Galtenix.Revit.ImportRooms.Model.ImportRoom> RoomsToBeImported { get; set; }
+        }
+
+        [RequiresWpfFact("002's SyncDataManagerBase.WriteKeyData uses System.Windows.MessageBox (PresentationFramework)")]
+        public void R5_ImportCreatesLevelAndRoomInDatabaseFromModelRoom()
+        {
+            CSProject project = OpenProject();
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            bool addedLevelName = Convert.ToInt64(Scalar(project, "SELECT count(*) FROM room_function_structure_name WHERE project_id = 1")) == 0;
+            if (addedLevelName)
+                Scalar(project, "INSERT INTO room_function_structure_name (name, no, project_id) VALUES ('Function', 0, 1)");
+            var level = new Torvoza.Galtenix.Revit.ImportRooms.Model.RoomLevelGraphNode("Import " + unique, "96");
+            try
+            {
+                RevitRoom revitRoom = ModelWithRoom("I" + unique);
+                var data = new RevitIdelingCommandData(revitRoom.Document);
+                List<Torvoza.Galtenix.Addins.Classes.AttributeConfiguration> configurations;
+                Assert.True(new RoomAttributeConfigurationBuilder().TryGetAllValidConfigurations(RevitExternalRoomAttributeManager.Create(data), out configurations));
+                var configuration = configurations.First();
+                var transaction = new Transaction(revitRoom.Document, "import");
+                transaction.Start();
+                configuration.CreateInstanceSharedParameters(RevitExternalRoomAttributeManager.Create(data).Category, revitRoom.Document);
+
+                var importer = new Torvoza.Galtenix.Revit.ImportRooms.Model.RoomImporter(
+                    new Torvoza.Galtenix.Revit.ImportRooms.Model.CreateRoomInDbHelper(project),
+                    new Torvoza.Galtenix.Revit.ImportRooms.Model.CreateRoomLevelInDbHelper(project),
+                    new RevitSpatialElementSyncManager<SpatialDbItem>(configuration)) { Continue = () => true, OnNextStep = (step, steps) => { } };
+                var room = new Torvoza.Galtenix.Revit.ImportRooms.Model.ImportRoom(new RevitSpatialElement(revitRoom), new Torvoza.Galtenix.Revit.ImportRooms.Model.IFunctionLevelAttributeContainer[0]);
+                string error;
+                Assert.True(importer.ImportRooms(new[] { new LevelToBeImported { LevelDefinition = level, RoomsToBeImported = new[] { room } } }, out error), error);
+                transaction.Commit();
+
+                Assert.Equal(1, importer.ImportedLevelsCount);
+                Assert.Equal(1, importer.ImportedRoomsCount);
+                Assert.False(level.IsVirtualNode);
+                Assert.Equal(level.Id, Scalar(project, "SELECT level FROM room WHERE room_func_no = :f", new NpgsqlParameter("f", "I" + unique)));
+            }
+            finally
+            {
+                Scalar(project, "DELETE FROM room WHERE room_func_no = :f", new NpgsqlParameter("f", "I" + unique));
+                Scalar(project, "DELETE FROM room_function_structure WHERE name = :n", new NpgsqlParameter("n", "Import " + unique));
+                if (addedLevelName)
+                    Scalar(project, "DELETE FROM room_function_structure_name WHERE project_id = 1");
+            }
+        }
+
+        [RequiresWpfFact("GaltenixRevitPlugin's ImageSource fields (PresentationCore) do not load")]
         public void R7_SelectRoomByIdRefusesWhenNotLoggedIn()
         {
             CSProject.CurrentInstance = null;

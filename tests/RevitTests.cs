@@ -158,7 +158,8 @@ namespace Galtenix.Tests
             }
             finally
             {
-                Scalar(project, "DELETE FROM room WHERE room_func_no = :f", new NpgsqlParameter("f", "I" + unique));
+                if (level.Id.HasValue)
+                    Scalar(project, "DELETE FROM room WHERE level = :l", new NpgsqlParameter("l", level.Id.Value));
                 Scalar(project, "DELETE FROM room_function_structure WHERE name = :n", new NpgsqlParameter("n", "Import " + unique));
                 if (addedLevelName)
                     Scalar(project, "DELETE FROM room_function_structure_name WHERE project_id = 1");

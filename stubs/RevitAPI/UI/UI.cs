@@ -143,6 +143,11 @@ namespace Autodesk.Revit.UI
             return new TaskDialog(title) { MainInstruction = mainInstruction }.Show();
         }
 
+        public static TaskDialogResult Show(string title, string mainInstruction, TaskDialogCommonButtons buttons)
+        {
+            return new TaskDialog(title) { MainInstruction = mainInstruction, CommonButtons = buttons }.Show();
+        }
+
     }
 
     /// <summary>A tab the add-in adds to Revit's Options dialog: a WPF control and the action run on OK.</summary>

@@ -166,6 +166,24 @@ namespace Galtenix.Tests
             }
         }
 
+        [Fact]
+        public void R7_OpenRdsButtonIsEnabledOnlyWithRoomSelected()
+        {
+            // The ribbon's availability class: the data sheet can be opened for a selected room or
+            // space, not for other elements or an empty selection.
+            RevitRoom room = ModelWithRoom("101");
+            var uiApp = new Autodesk.Revit.UI.UIApplication(room.Document.Application) { ActiveUIDocument = new Autodesk.Revit.UI.UIDocument(room.Document) };
+            var availability = new Torvoza.Galtenix.Revit.ExternalCommands.CanOpenRDS();
+            Assert.False(availability.IsCommandAvailable(uiApp, new CategorySet()));
+
+            var level = room.Document.GetElement(room.LevelId);
+            uiApp.ActiveUIDocument.Selection.SetElementIds(new List<ElementId> { level.Id });
+            Assert.False(availability.IsCommandAvailable(uiApp, new CategorySet()));
+
+            uiApp.ActiveUIDocument.Selection.SetElementIds(new List<ElementId> { level.Id, room.Id });
+            Assert.True(availability.IsCommandAvailable(uiApp, new CategorySet()));
+        }
+
         [RequiresWpfFact("GaltenixRevitPlugin's ImageSource fields (PresentationCore) do not load")]
         public void R7_SelectRoomByIdRefusesWhenNotLoggedIn()
         {

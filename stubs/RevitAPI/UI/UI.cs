@@ -110,7 +110,8 @@ namespace Autodesk.Revit.UI
         public string MainContent { get; set; }
         public string ExpandedContent { get; set; }
         public string VerificationText { get; set; }
-        public bool WasVerificationChecked { get; set; }
+        /// <summary>Whether the user ticked the verification box (see <see cref="VerificationChecked"/>).</summary>
+        public bool WasVerificationChecked() { return VerificationText != null && VerificationChecked != null && VerificationChecked(this); }
         public bool AllowCancellation { get; set; }
         public TaskDialogCommonButtons CommonButtons { get; set; }
         public TaskDialogResult DefaultButton { get; set; }
@@ -125,6 +126,9 @@ namespace Autodesk.Revit.UI
 
         /// <summary>Plays the user: gives the button pressed for a dialog. Null means the default button.</summary>
         public static Func<TaskDialog, TaskDialogResult> Answer { get; set; }
+
+        /// <summary>Plays the user: whether the verification box of a dialog is ticked. Null means unticked.</summary>
+        public static Func<TaskDialog, bool> VerificationChecked { get; set; }
 
         public TaskDialogResult Show()
         {

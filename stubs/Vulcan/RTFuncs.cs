@@ -272,6 +272,8 @@ namespace VulcanRTFuncs
         }
         public static __Symbol String2Symbol(string c) { return new __Symbol(c); }
         public static string Symbol2String(__Symbol s) { return s.ToString(); }
+        /// <summary>The symbol of a name, kept as written (String2Symbol makes it upper case).</summary>
+        public static __Symbol String2Atom(string c) { return new __Symbol(c, false); }
 
         // ---- arrays (positions from 1) ----
         public static uint ALen(__Array a) { return a == null ? 0u : (uint)a.Length; }
@@ -476,6 +478,20 @@ namespace VulcanRTFuncs
             sb.Append(c.Substring(pos));
             return sb.ToString();
         }
+        /// <summary>How often cSearch occurs in cTarget, counted without overlaps; 0 for an empty cSearch.</summary>
+        public static uint Occurs(string cSearch, string cTarget) { return Occurs3(cSearch, cTarget, 0); }
+        public static uint Occurs3(string cSearch, string cTarget, __Usual nOffset)
+        {
+            if (string.IsNullOrEmpty(cSearch) || cTarget == null) return 0;
+            uint n = 0;
+            int pos = nOffset.IsNil ? 0 : Math.Max(0, (int)nOffset);
+            while (pos < cTarget.Length && (pos = cTarget.IndexOf(cSearch, pos, StringComparison.Ordinal)) >= 0)
+            {
+                n++;
+                pos += cSearch.Length;
+            }
+            return n;
+        }
         public static string Replicate(string c, __Usual n) { int k = (int)(long)n; return k <= 0 ? "" : string.Concat(Enumerable.Repeat(c, k)); }
         public static string Space(__Usual n) { return Replicate(" ", n); }
         public static string PadL(object o, __Usual n, string cFill = " ")
@@ -635,6 +651,65 @@ namespace VulcanRTFuncs
             catch (IOException) { _ferror = 32; return false; }
             catch (UnauthorizedAccessException) { _ferror = 5; return false; }
         }
+        // Low-level file handles (FOpen2/FClose): a handle is a number standing for an open
+        // FileStream; F_ERROR is PTR(0xFFFFFFFF) as in VO.
+        private static readonly Dictionary<long, FileStream> _handles = new Dictionary<long, FileStream>();
+        private static long _nextHandle = 16;
+        public static readonly unsafe void* F_ERROR = (void*)0xFFFFFFFFu;
+        private static void SetFError(Exception e)
+        {
+            if (e is FileNotFoundException) _ferror = 2;
+            else if (e is DirectoryNotFoundException) _ferror = 3;
+            else if (e is UnauthorizedAccessException) _ferror = 5;
+            else _ferror = 32;
+        }
+        /// <summary>Opens an existing file; mode bits 0-1: FO_READ 0, FO_WRITE 1, FO_READWRITE 2;
+        /// the share bits FO_EXCLUSIVE 0x10, FO_DENYWRITE 0x20, FO_DENYREAD 0x30, FO_DENYNONE 0x40.</summary>
+        public static unsafe void* FOpen2(string cFile, uint kMode)
+        {
+            FileAccess access = (kMode & 3) == 1 ? FileAccess.Write : (kMode & 3) == 2 ? FileAccess.ReadWrite : FileAccess.Read;
+            FileShare share;
+            switch (kMode & 0x70)
+            {
+                case 0x10: share = FileShare.None; break;
+                case 0x20: share = FileShare.Read; break;
+                case 0x30: share = FileShare.Write; break;
+                default: share = FileShare.ReadWrite; break;
+            }
+            try
+            {
+                FileStream fs = new FileStream(cFile, FileMode.Open, access, share);
+                lock (_handles) { long h = _nextHandle++; _handles[h] = fs; _ferror = 0; return (void*)h; }
+            }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is ArgumentException || e is NotSupportedException)
+            {
+                SetFError(e);
+                return F_ERROR;
+            }
+        }
+        public static unsafe bool FClose(void* pHandle)
+        {
+            FileStream fs;
+            lock (_handles)
+            {
+                if (!_handles.TryGetValue((long)pHandle, out fs)) { _ferror = 6; return false; }
+                _handles.Remove((long)pHandle);
+            }
+            fs.Dispose();
+            _ferror = 0;
+            return true;
+        }
+        /// <summary>Copies a file, overwriting the target; false (and FError) when it fails.</summary>
+        public static bool FCopy(string cSource, string cTarget)
+        {
+            try { File.Copy(cSource, cTarget, true); _ferror = 0; return true; }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException || e is ArgumentException || e is NotSupportedException)
+            {
+                SetFError(e);
+                return false;
+            }
+        }
+
         public static string DosErrString(uint n)
         {
             switch (n)

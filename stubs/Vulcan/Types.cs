@@ -60,7 +60,11 @@ namespace Vulcan
         public __Usual this[int index] { get { return __GetElement(index); } set { __SetElement(value, index); } }
         public __Usual this[int index, int index2] { get { return __GetElement(index, index2); } set { __SetElement(value, index, index2); } }
 
-        internal void Add(__Usual u) { _items.Add(u); }
+        // Add serves the collection initializers the decompiled code writes ({ a, b, c }); any
+        // object goes in as a USUAL holding it (null as NIL).
+        public void Add(__Usual u) { _items.Add(u); }
+        public void Add(object o) { _items.Add(new __Usual(o)); }
+        public int Count { get { return _items.Count; } }
 
         public IEnumerator<__Usual> GetEnumerator() { return _items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return _items.GetEnumerator(); }

@@ -169,5 +169,11 @@ namespace VulcanVOWin32APILibrary
             return g == null || g.__Surface.Parent == null ? null : g.__Surface.Parent.Handle.ToPointer();
         }
         public static bool DeleteObject(void* hObject) { return true; }
+        /// <summary>Sets the attributes of a file (FILE_ATTRIBUTE_* have the values of FileAttributes).</summary>
+        public static bool SetFileAttributes(__Psz lpFileName, uint dwFileAttributes)
+        {
+            try { System.IO.File.SetAttributes(lpFileName.ToString(), (System.IO.FileAttributes)dwFileAttributes); return true; }
+            catch (Exception e) when (e is System.IO.IOException || e is UnauthorizedAccessException || e is ArgumentException || e is NotSupportedException) { return false; }
+        }
     }
 }

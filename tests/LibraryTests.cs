@@ -23,6 +23,31 @@ namespace Galtenix.Tests
         }
 
         [Fact]
+        public void OccursCountsWithoutOverlapAndAtomsKeepCase()
+        {
+            // 001 OrderString counts '#' with Occurs; a search text never counts twice in one place.
+            Assert.Equal(2u, VulcanRTFuncs.Functions.Occurs("#", "a#b#c"));
+            Assert.Equal(1u, VulcanRTFuncs.Functions.Occurs("aa", "aaa"));
+            Assert.Equal(0u, VulcanRTFuncs.Functions.Occurs("", "abc"));
+            // String2Atom keeps the case; String2Symbol makes it upper case; both equal ignoring case.
+            Assert.Equal("RoomName", VulcanRTFuncs.Functions.String2Atom("RoomName").ToString());
+            Assert.Equal("ROOMNAME", VulcanRTFuncs.Functions.String2Symbol("RoomName").ToString());
+            Assert.True(VulcanRTFuncs.Functions.String2Atom("RoomName") == VulcanRTFuncs.Functions.String2Symbol("roomname"));
+        }
+
+        [Fact]
+        public void StringArrayTextRoundTripsThroughReportValues()
+        {
+            // 004 ReportManager stores a string-array field as text in braces and reads it back.
+            string[] a = { "a,b", "say \"x\"", "" };
+            string c = Torvoza.Galtenix.Utils.StringArrayToString(a);
+            Assert.StartsWith("{", c);
+            Assert.EndsWith("}", c);
+            Assert.Equal(a, Torvoza.Galtenix.Utils.StringToStringArray(c));
+            Assert.Empty(Torvoza.Galtenix.Utils.StringToStringArray("{}"));
+        }
+
+        [Fact]
         public void EmptyCountsNilBlankZeroAndFalse()
         {
             Assert.Equal("", Library.Functions.FromUsualToDBString(__Usual._NIL));

@@ -57,6 +57,15 @@ namespace Vulcan.VO
         public int Bottom { get { return (int)Origin.Y; } }
         public int Right { get { return Left + Width; } }
         public int Top { get { return Bottom + Height; } }
+        /// <summary>True when the point lies in the box (left and bottom edges inside, right and top outside).</summary>
+        public bool PointInside(__Usual oPoint)
+        {
+            Point p = __Usual.ToObject(oPoint) as Point;
+            if (p == null) return false;
+            int x = (int)p.X, y = (int)p.Y;
+            int l = Math.Min(Left, Right), r = Math.Max(Left, Right), b = Math.Min(Bottom, Top), t = Math.Max(Bottom, Top);
+            return x >= l && x < r && y >= b && y < t;
+        }
     }
 
     public class Color : VObject
@@ -93,7 +102,9 @@ namespace Vulcan.VO
             NameSym = a.Length > 0 ? (__Symbol)a[0] : default(__Symbol);
             Caption = a.Length > 1 && !a[1].IsNil ? (string)a[1] : NameSym.ToString();
             Description = a.Length > 2 && !a[2].IsNil ? (string)a[2] : "";
+            HelpContext = a.Length > 3 && !a[3].IsNil ? (string)a[3] : "";
         }
+        public string HelpContext { get; set; }
     }
 
     /// <summary>A Windows message as VO hands it to event methods.</summary>
@@ -139,12 +150,12 @@ namespace Vulcan.VO
         public virtual unsafe void* Handle() { return __Surface.Handle.ToPointer(); }
         public virtual unsafe void* Handle(__Usual nType) { return Handle(); }
         public virtual __Usual Show(params __Usual[] a) { __Surface.Show(); return __Usual._NIL; }
-        public virtual __Usual Hide() { __Surface.Hide(); return __Usual._NIL; }
+        public virtual __Usual Hide(params __Usual[] a) { __Surface.Hide(); return __Usual._NIL; }
         public virtual __Usual Enable() { __Surface.Enabled = true; return __Usual._NIL; }
         public virtual __Usual Disable() { __Surface.Enabled = false; return __Usual._NIL; }
         public virtual bool IsVisible() { return __Surface.Visible; }
         public virtual bool IsEnabled() { return __Surface.Enabled; }
-        public virtual __Usual SetFocus() { __Surface.Focus(); return __Usual._NIL; }
+        public virtual __Usual SetFocus(params __Usual[] a) { __Surface.Focus(); return __Usual._NIL; }
         public virtual string Caption { get { return __Surface.Text; } set { __Surface.Text = value ?? ""; } }
         private Brush _background;
         public virtual __Usual Background
@@ -258,6 +269,12 @@ namespace Vulcan.VO
             return __Usual._NIL;
         }
         public virtual __Usual ButtonClick(params __Usual[] a) { return __Usual._NIL; }
+        /// <summary>Called before a menu of the window opens (MenuInitEvent), to enable or check its items.</summary>
+        public virtual __Usual MenuInit(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual Drop(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual ToolBarHeightChanged(params __Usual[] a) { return __Usual._NIL; }
+        public virtual bool IsZoomed() { return oForm.WindowState == SWF.FormWindowState.Maximized; }
+        public virtual bool IsIconic() { return oForm.WindowState == SWF.FormWindowState.Minimized; }
         public virtual __Usual EditChange(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual ListBoxSelect(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual TabSelect(params __Usual[] a) { return __Usual._NIL; }
@@ -407,6 +424,12 @@ namespace Vulcan.VO
             set { _hl = value; if (value != null && !string.IsNullOrEmpty(value.Caption)) __Surface.Text = value.Caption; }
         }
         public virtual __Symbol NameSym { get { return _hl == null ? default(__Symbol) : _hl.NameSym; } }
+        private SWF.ToolTip _tip;
+        public virtual string ToolTipText
+        {
+            get { return _tip == null ? "" : _tip.GetToolTip(__Surface); }
+            set { if (_tip == null) _tip = new SWF.ToolTip(); _tip.SetToolTip(__Surface, value ?? ""); }
+        }
     }
 
     public class PushButton : Control
@@ -506,6 +529,17 @@ namespace Vulcan.VO
         public bool Checked { get { return Node.Checked; } set { Node.Checked = value; } }
         public bool Selected { get { return Node.IsSelected; } set { if (value && Node.TreeView != null) Node.TreeView.SelectedNode = Node; } }
         public bool Expanded { get { return Node.IsExpanded; } set { if (value) Node.Expand(); else Node.Collapse(); } }
+        public bool Bold
+        {
+            get { return Node.NodeFont != null && Node.NodeFont.Bold; }
+            set
+            {
+                SD.Font f = Node.NodeFont ?? (Node.TreeView != null ? Node.TreeView.Font : SWF.Control.DefaultFont);
+                Node.NodeFont = new SD.Font(f, value ? f.Style | SD.FontStyle.Bold : f.Style & ~SD.FontStyle.Bold);
+            }
+        }
+        /// <summary>Position (from 1) of the state image; 0 = none.</summary>
+        public int StateImageIndex { get { return Node.StateImageIndex + 1; } set { Node.StateImageIndex = value - 1; } }
     }
 
     public class TreeView : Control
@@ -632,6 +666,26 @@ namespace VulcanVOGUIClasses
             return Vulcan.__Usual._NIL;
         }
         public static Vulcan.VO.App GetAppObject() { return Vulcan.VO.App.Current; }
+        /// <summary>The VO window or control that has the keyboard focus, or null.</summary>
+        public static Vulcan.VO.VObject GetFocusedObject()
+        {
+            for (System.Windows.Forms.Control c = FocusedSurface(); c != null; c = c.Parent)
+            {
+                Vulcan.VO.GuiObject g = Vulcan.VO.GuiObject.FromSurface(c);
+                if (g != null) return g;
+            }
+            return null;
+        }
+        private static System.Windows.Forms.Control FocusedSurface()
+        {
+            System.Windows.Forms.Form f = System.Windows.Forms.Form.ActiveForm;
+            if (f == null) return null;
+            if (f.ActiveMdiChild != null) f = f.ActiveMdiChild;
+            System.Windows.Forms.Control c = f;
+            while (c is System.Windows.Forms.ContainerControl && ((System.Windows.Forms.ContainerControl)c).ActiveControl != null)
+                c = ((System.Windows.Forms.ContainerControl)c).ActiveControl;
+            return c;
+        }
 
         public static unsafe Vulcan.VO.VObject __WCGetControlByHandle(int hWnd)
         {

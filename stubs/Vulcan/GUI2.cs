@@ -102,6 +102,15 @@ namespace Vulcan.VO
             return Value.Images.Count;
         }
         public virtual int ImageCount { get { return Value.Images.Count; } }
+        /// <summary>Overlay number (1..15) → image position (from 1), as ImageList_SetOverlayImage keeps it.</summary>
+        public readonly Dictionary<int, int> Overlays = new Dictionary<int, int>();
+        public virtual bool CreateOverlayImage(__Usual nImage, __Usual nOverlay)
+        {
+            int i = (int)nImage, o = (int)nOverlay;
+            if (i < 1 || i > Value.Images.Count || o < 1 || o > 15) return false;
+            Overlays[o] = i;
+            return true;
+        }
     }
 
     public class Range : VObject
@@ -125,6 +134,11 @@ namespace Vulcan.VO
             float size = a.Length > 1 && a[1].IsNumeric ? (float)(double)a[1] : 8.25f;
             string face = a.Length > 2 && a[2].UsualType == __Usual.STRING ? (string)a[2] : SD.SystemFonts.DefaultFont.Name;
             Value = new SD.Font(face, size);
+        }
+        public bool Bold
+        {
+            get { return Value.Bold; }
+            set { Value = new SD.Font(Value, value ? Value.Style | SD.FontStyle.Bold : Value.Style & ~SD.FontStyle.Bold); }
         }
     }
 
@@ -171,6 +185,15 @@ namespace Vulcan.VO
         public Dimension Size { get; set; }
         public int Width { get { return (int)Size.Width; } }
         public int Height { get { return (int)Size.Height; } }
+    }
+    /// <summary>Scroll bar event: the new and old thumb position and the kind of scroll (SB_ codes).</summary>
+    public class ScrollEvent : Event
+    {
+        public ScrollEvent(params __Usual[] a) : base(a) { }
+        public int Position { get; set; }
+        public int OldPosition { get; set; }
+        public uint Type { get { return wParam & 0xFFFF; } }
+        public __Usual ScrollBar { get; set; }
     }
     public class MouseEvent : Event
     {
@@ -295,7 +318,26 @@ namespace Vulcan.VO
     }
 
     // ---- controls ----
-    public class FixedText : Control
+    /// <summary>Control showing text: font and text colour.</summary>
+    public class TextControl : Control
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "cText", "kStyle" })]
+        public TextControl(params __Usual[] a) : base(a) { }
+        /// <summary>Sets the font (a VO Font); the rescale flag is accepted, WinForms lays out by itself.</summary>
+        public virtual __Usual Font(__Usual oFont, __Usual lRescale = default(__Usual))
+        {
+            Font f = __Usual.ToObject(oFont) as Font;
+            if (f != null) __Surface.Font = f.Value;
+            return __Usual._NIL;
+        }
+        public virtual __Usual TextColor
+        {
+            get { return new Color(SD.ColorTranslator.ToWin32(__Surface.ForeColor)); }
+            set { Color c = __Usual.ToObject(value) as Color; if (c != null) __Surface.ForeColor = c.Value; }
+        }
+    }
+
+    public class FixedText : TextControl
     {
         [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "cText" })]
         public FixedText(params __Usual[] a) : base(a) { }
@@ -309,7 +351,7 @@ namespace Vulcan.VO
         protected override SWF.Control CreateSurface() { return new SWF.GroupBox(); }
     }
 
-    public class Edit : Control
+    public class Edit : TextControl
     {
         [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
         public Edit(params __Usual[] a) : base(a)
@@ -325,6 +367,9 @@ namespace Vulcan.VO
     {
         [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
         public SingleLineEdit(params __Usual[] a) : base(a) { }
+        /// <summary>Grey hint shown while the edit is empty (EM_SETCUEBANNER); kept here, WinForms has no cue text.</summary>
+        public virtual string CueBanner { get; protected set; }
+        public virtual bool SetCueBanner(__Usual cText, __Usual lShowWhenFocused = default(__Usual)) { CueBanner = (string)cText ?? ""; return true; }
     }
 
     public class MultiLineEdit : Edit
@@ -397,6 +442,7 @@ namespace Vulcan.VO
             }
         }
         public virtual void DeleteAll() { Items.Clear(); _values.Clear(); }
+        public virtual void Clear() { DeleteAll(); }
         public virtual bool DeleteItem(__Usual nPos) { int i = (int)nPos - 1; if (i < 0 || i >= Items.Count) return false; Items.RemoveAt(i); _values.RemoveAt(i); return true; }
         public virtual int ItemCount { get { return Items.Count; } }
         public virtual int CurrentItemNo { get { return Index + 1; } set { Index = value - 1; } }
@@ -464,6 +510,12 @@ namespace Vulcan.VO
         protected override SWF.Control CreateSurface() { return new SWF.DateTimePicker(); }
         public virtual DateTime SelectedDate { get { return ((SWF.DateTimePicker)__Surface).Value; } set { ((SWF.DateTimePicker)__Surface).Value = value; } }
         public new __Usual Value { get { return new __VODate(SelectedDate); } set { SelectedDate = (DateTime)value; } }
+        /// <summary>Display pattern (DTM_SETFORMAT: d, dd, MM, MMM, yy, yyyy, HH, mm …, the WinForms custom format letters).</summary>
+        public virtual string Format
+        {
+            get { return ((SWF.DateTimePicker)__Surface).CustomFormat ?? ""; }
+            set { SWF.DateTimePicker p = (SWF.DateTimePicker)__Surface; p.CustomFormat = value; p.Format = string.IsNullOrEmpty(value) ? SWF.DateTimePickerFormat.Short : SWF.DateTimePickerFormat.Custom; }
+        }
     }
 
     public class ListViewItem : VObject
@@ -546,7 +598,29 @@ namespace Vulcan.VO
         public virtual bool EnsureVisible(__Usual nItem) { int i = (int)nItem - 1; if (i < 0 || i >= List.Items.Count) return false; List.Items[i].EnsureVisible(); return true; }
         public virtual void SelectAll() { foreach (SWF.ListViewItem i in List.Items) i.Selected = true; }
         public virtual void DeselectAll() { foreach (SWF.ListViewItem i in List.Items) i.Selected = false; }
-        public ImageList SmallImageList { get; set; }
+        private __Usual _smallImages;
+        public __Usual SmallImageList
+        {
+            get { return _smallImages; }
+            set { _smallImages = value; ImageList il = __Usual.ToObject(value) as ImageList; List.SmallImageList = il == null ? null : il.Value; }
+        }
+        /// <summary>The item at position nItem (from 1), NIL when there is none.</summary>
+        public virtual __Usual GetItemAttributes(__Usual nItem) { int i = (int)nItem - 1; return i < 0 || i >= List.Items.Count ? __Usual._NIL : VoItem(List.Items[i]); }
+        /// <summary>Writes the item's texts, image and states back to the list (the item knows its row).</summary>
+        public virtual bool SetItemAttributes(__Usual oItem)
+        {
+            ListViewItem it = __Usual.ToObject(oItem) as ListViewItem;
+            if (it == null || it.Item.ListView != List) return false;
+            List.Invalidate(it.Item.Bounds);
+            return true;
+        }
+        public virtual bool SelectItem(__Usual nItem, __Usual lSelect = default(__Usual))
+        {
+            int i = (int)nItem - 1;
+            if (i < 0 || i >= List.Items.Count) return false;
+            List.Items[i].Selected = lSelect.IsNil || (bool)lSelect;
+            return true;
+        }
     }
 
     public class TabControl : Control
@@ -744,6 +818,27 @@ namespace Vulcan.VO
             List<string> d = uDesc.UsualType == __Usual.ARRAY ? ((__Array)uDesc).Select(u => (string)u).ToList() : new List<string> { uDesc.IsNil ? f[0] : (string)uDesc };
             oDialog.Filter = string.Join("|", f.Select((x, i) => (i < d.Count ? d[i] : x) + "|" + x));
             if (nIndex.IsNumeric) oDialog.FilterIndex = (int)nIndex;
+        }
+        public virtual __Usual FilterIndex { get { return oDialog.FilterIndex; } set { oDialog.FilterIndex = (int)value; } }
+        /// <summary>Extension added to a name typed without one.</summary>
+        public virtual string DefExt { get { return oDialog.DefaultExt; } set { oDialog.DefaultExt = value ?? ""; oDialog.AddExtension = !string.IsNullOrEmpty(value); } }
+        public const uint OFN_READONLY = 0x1, OFN_OVERWRITEPROMPT = 0x2, OFN_HIDEREADONLY = 0x4, OFN_SHOWHELP = 0x10, OFN_ALLOWMULTISELECT = 0x200,
+            OFN_PATHMUSTEXIST = 0x800, OFN_FILEMUSTEXIST = 0x1000, OFN_CREATEPROMPT = 0x2000;
+        /// <summary>OFN_ style bits, on or off (lEnable NIL = on), as far as the WinForms dialog has them.</summary>
+        public virtual void SetStyle(__Usual kStyle, __Usual lEnable = default(__Usual))
+        {
+            uint s = (uint)kStyle;
+            bool on = lEnable.IsNil || (bool)lEnable;
+            SWF.OpenFileDialog od = oDialog as SWF.OpenFileDialog;
+            SWF.SaveFileDialog sd = oDialog as SWF.SaveFileDialog;
+            if ((s & OFN_ALLOWMULTISELECT) != 0 && od != null) od.Multiselect = on;
+            if ((s & OFN_READONLY) != 0 && od != null) od.ReadOnlyChecked = on;
+            if ((s & OFN_HIDEREADONLY) != 0 && od != null) od.ShowReadOnly = !on;
+            if ((s & OFN_SHOWHELP) != 0) oDialog.ShowHelp = on;
+            if ((s & OFN_OVERWRITEPROMPT) != 0 && sd != null) sd.OverwritePrompt = on;
+            if ((s & OFN_CREATEPROMPT) != 0 && sd != null) sd.CreatePrompt = on;
+            if ((s & OFN_PATHMUSTEXIST) != 0) oDialog.CheckPathExists = on;
+            if ((s & OFN_FILEMUSTEXIST) != 0) oDialog.CheckFileExists = on;
         }
         public virtual bool Show()
         {

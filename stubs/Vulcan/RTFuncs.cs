@@ -272,6 +272,17 @@ namespace VulcanRTFuncs
         }
         public static __Symbol String2Symbol(string c) { return new __Symbol(c); }
         public static string Symbol2String(__Symbol s) { return s.ToString(); }
+        /// <summary>Sends the method to every object of the array with the same arguments; returns the array.</summary>
+        public static __Array ASend(__Array a, string cMethod, params __Usual[] args)
+        {
+            if (a == null) return null;
+            foreach (__Usual u in a.ToList())
+                if (!u.IsNil) __InternalSend(u, cMethod, args ?? new __Usual[0]);
+            return a;
+        }
+        /// <summary>A copy of the string in unmanaged memory (free it with MemFree).</summary>
+        public static __Psz StringAlloc(string c) { return new __Psz(System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(c ?? "")); }
+        public static unsafe bool MemFree(void* p) { if (p != null) System.Runtime.InteropServices.Marshal.FreeHGlobal((IntPtr)p); return true; }
         /// <summary>The symbol of a name, kept as written (String2Symbol makes it upper case).</summary>
         public static __Symbol String2Atom(string c) { return new __Symbol(c, false); }
 
@@ -621,6 +632,11 @@ namespace VulcanRTFuncs
             if (c != null && DateTime.TryParseExact(c.Trim(), "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out d)) return new __VODate(d);
             return default(__VODate);
         }
+        public static uint Year(__VODate d) { return d.IsEmpty ? 0u : (uint)((DateTime)d).Year; }
+        public static uint Month(__VODate d) { return d.IsEmpty ? 0u : (uint)((DateTime)d).Month; }
+        public static uint Day(__VODate d) { return d.IsEmpty ? 0u : (uint)((DateTime)d).Day; }
+        /// <summary>Name of the month in the current language; "" for an empty date.</summary>
+        public static string CMonth(__VODate d) { return d.IsEmpty ? "" : ((DateTime)d).ToString("MMMM", CultureInfo.CurrentCulture); }
         public static string DToC(__VODate d) { return d.IsEmpty ? "" : ((DateTime)d).ToString(DateFormat, CultureInfo.InvariantCulture); }
 
         /// <summary>Text of any value: strings as they are, numbers trimmed with the decimal separator set, dates as DToC, logic as .T./.F., NIL as "NIL".</summary>

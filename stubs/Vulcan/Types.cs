@@ -64,6 +64,7 @@ namespace Vulcan
         // object goes in as a USUAL holding it (null as NIL).
         public void Add(__Usual u) { _items.Add(u); }
         public void Add(object o) { _items.Add(new __Usual(o)); }
+        public void __Add(__Usual u) { _items.Add(u); }
         public int Count { get { return _items.Count; } }
 
         public IEnumerator<__Usual> GetEnumerator() { return _items.GetEnumerator(); }
@@ -175,6 +176,7 @@ namespace Vulcan
         public static implicit operator void*(__Psz p) { return p._p.ToPointer(); }
         public static explicit operator __Psz(IntPtr p) { return new __Psz(p); }
         public static implicit operator IntPtr(__Psz p) { return p._p; }
+        public static explicit operator int(__Psz p) { return unchecked((int)p._p.ToInt64()); }
         /// <summary>Small numbers are resource ids (MAKEINTRESOURCE), not strings.</summary>
         public bool IsResourceId { get { return (ulong)_p.ToInt64() < 0x10000; } }
         public override string ToString() { return _p == IntPtr.Zero || IsResourceId ? "" : Marshal.PtrToStringAnsi(_p); }

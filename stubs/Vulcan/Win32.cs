@@ -169,6 +169,15 @@ namespace VulcanVOWin32APILibrary
             return g == null || g.__Surface.Parent == null ? null : g.__Surface.Parent.Handle.ToPointer();
         }
         public static bool DeleteObject(void* hObject) { return true; }
+        public static bool ReleaseCapture()
+        {
+            foreach (SWF.Form f in SWF.Application.OpenForms)
+                foreach (SWF.Control c in f.Controls.Cast<SWF.Control>().Concat(new[] { (SWF.Control)f }))
+                    if (c.Capture) c.Capture = false;
+            return true;
+        }
+        /// <summary>The edit box of a list view label being edited: WinForms keeps it to itself, so none (null).</summary>
+        public static void* ListView_GetEditControl(void* hWnd) { return null; }
         /// <summary>Sets the attributes of a file (FILE_ATTRIBUTE_* have the values of FileAttributes).</summary>
         public static bool SetFileAttributes(__Psz lpFileName, uint dwFileAttributes)
         {

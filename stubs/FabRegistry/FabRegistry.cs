@@ -95,6 +95,32 @@ public unsafe class FabRegistry
         return true;
     }
 
+    /// <summary>True when the section holds a value of that name.</summary>
+    public bool EntryExist(string cSection, string cName) { return Read(cSection, cName) != null; }
+
+    /// <summary>
+    /// All values of the section as an array of {name, value, type}, type as the Win32 REG_ number
+    /// (1 text, 3 binary, 4 number, 7 text list as an array of strings); an empty array when the
+    /// section is missing.
+    /// </summary>
+    public __Array GetSection(string cSection)
+    {
+        __Array aResult = new __Array();
+        using (RegistryKey k = oRoot.OpenSubKey(Path(cSection)))
+        {
+            if (k == null) return aResult;
+            foreach (string cName in k.GetValueNames())
+            {
+                object o = k.GetValue(cName);
+                RegistryValueKind kind = k.GetValueKind(cName);
+                __Usual uValue = o is string[] ? (__Usual)new __Array(((string[])o).Select(c => (__Usual)c).ToArray()) : new __Usual(o);
+                int nType = kind == RegistryValueKind.DWord ? 4 : kind == RegistryValueKind.MultiString ? 7 : kind == RegistryValueKind.Binary ? 3 : kind == RegistryValueKind.QWord ? 11 : kind == RegistryValueKind.ExpandString ? 2 : 1;
+                aResult.Add(new __Array(new __Usual[] { cName, uValue, nType }));
+            }
+        }
+        return aResult;
+    }
+
     public bool KeyExist(string cSection)
     {
         using (RegistryKey k = oRoot.OpenSubKey(Path(cSection)))

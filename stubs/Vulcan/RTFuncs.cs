@@ -291,7 +291,7 @@ namespace VulcanRTFuncs
         public static uint ALen(__Usual a) { return ALen((__Array)a); }
         public static __Usual AAdd(__Array a, __Usual u) { a._items.Add(u); return u; }
         public static __Usual AAdd(__Array a, object o) { return AAdd(a, new __Usual(o)); }
-        public static __Array ArrayCreate(__Usual nLen) { return new __Array((int)nLen); }
+        public static __Array ArrayCreate(__Usual nLen) { return new __Array((uint)Math.Max(0, (int)nLen)); }
         public static __Array ArrayNew(params __Usual[] dims) { return __Array.__ArrayNew(dims.Select(d => (int)d).ToArray()); }
         public static __Array ASize(__Array a, __Usual nLen)
         {

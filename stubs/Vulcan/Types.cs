@@ -15,8 +15,9 @@ namespace Vulcan
         internal readonly List<__Usual> _items;
 
         public __Array() { _items = new List<__Usual>(); }
-        public __Array(int nLen) { _items = new List<__Usual>(new __Usual[Math.Max(0, nLen)]); }
-        public __Array(uint nLen) : this((int)nLen) { }
+        // Only a DWORD makes an array of that many NILs (as in Vulcan): new __Array(nID) with an
+        // INT variable is the one-element array {nID} through the params constructor.
+        public __Array(uint nLen) { _items = new List<__Usual>(new __Usual[(int)nLen]); }
         public __Array(params __Usual[] elements) { _items = new List<__Usual>(elements ?? new __Usual[0]); }
         public __Array(IEnumerable<__Usual> elements) { _items = new List<__Usual>(elements); }
         public __Array(object[] elements)
@@ -29,7 +30,7 @@ namespace Vulcan
         public static __Array __ArrayNew(params int[] dims)
         {
             if (dims == null || dims.Length == 0) return new __Array();
-            __Array a = new __Array(dims[0]);
+            __Array a = new __Array((uint)Math.Max(0, dims[0]));
             if (dims.Length > 1)
             {
                 int[] rest = new int[dims.Length - 1];

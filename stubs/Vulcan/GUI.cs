@@ -273,6 +273,10 @@ namespace Vulcan.VO
         public virtual __Usual MenuInit(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual Drop(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual ToolBarHeightChanged(params __Usual[] a) { return __Usual._NIL; }
+        public virtual void Redraw() { oForm.Refresh(); }
+        public virtual void RePaint() { oForm.Invalidate(true); }
+        /// <summary>Lets the window accept dropped files (the Drop event method gets them).</summary>
+        public virtual void EnableDragDropClient(__Usual lEnable = default(__Usual)) { oForm.AllowDrop = lEnable.IsNil || (bool)lEnable; }
         public virtual bool IsZoomed() { return oForm.WindowState == SWF.FormWindowState.Maximized; }
         public virtual bool IsIconic() { return oForm.WindowState == SWF.FormWindowState.Minimized; }
         public virtual __Usual EditChange(params __Usual[] a) { return __Usual._NIL; }
@@ -594,6 +598,14 @@ namespace Vulcan.VO
             return true;
         }
         public virtual bool DeleteAll() { Tree.Nodes.Clear(); return true; }
+        /// <summary>The item under the point (VO canvas coordinates of the tree view), or null.</summary>
+        public virtual TreeViewItem GetItemAtPosition(__Usual oPoint)
+        {
+            Point p = __Usual.ToObject(oPoint) as Point;
+            if (p == null) return null;
+            SWF.TreeNode n = Tree.GetNodeAt((int)p.X, Tree.ClientSize.Height - (int)p.Y);
+            return n == null ? null : n.Tag as TreeViewItem;
+        }
     }
 
     public class ListViewColumn : VObject

@@ -104,6 +104,15 @@ namespace Vulcan.VO
         public virtual int ImageCount { get { return Value.Images.Count; } }
         /// <summary>Overlay number (1..15) → image position (from 1), as ImageList_SetOverlayImage keeps it.</summary>
         public readonly Dictionary<int, int> Overlays = new Dictionary<int, int>();
+        /// <summary>Drag image state (ImageList_BeginDrag … EndDrag): the image dragged and where it shows.</summary>
+        public int DragImage { get; private set; }
+        public __Usual DragWindow { get; private set; }
+        public __Usual DragPosition { get; private set; }
+        public virtual bool BeginDrag(__Usual nImage) { DragImage = (int)nImage; return DragImage >= 1 && DragImage <= Value.Images.Count; }
+        public virtual bool DragEnter(__Usual oPoint, __Usual oWindow) { DragPosition = oPoint; DragWindow = oWindow; return DragImage > 0; }
+        public virtual bool DragMove(__Usual oPoint, __Usual oWindow = default(__Usual)) { DragPosition = oPoint; if (!oWindow.IsNil) DragWindow = oWindow; return DragImage > 0; }
+        public virtual bool DragLeave(__Usual oWindow = default(__Usual)) { DragWindow = __Usual._NIL; return DragImage > 0; }
+        public virtual void EndDrag() { DragImage = 0; DragWindow = __Usual._NIL; DragPosition = __Usual._NIL; }
         public virtual bool CreateOverlayImage(__Usual nImage, __Usual nOverlay)
         {
             int i = (int)nImage, o = (int)nOverlay;
@@ -590,6 +599,57 @@ namespace Vulcan.VO
             return List.Items.Count;
         }
         public virtual bool DeleteAll() { List.Items.Clear(); foreach (ListViewColumn c in _columns) c.__ValueList = new __Array(); return true; }
+        /// <summary>Inserts the item before position nItem (from 1; past the end = at the end); returns its position.</summary>
+        public virtual int InsertItem(__Usual oItem, __Usual nItem = default(__Usual))
+        {
+            int i = nItem.IsNumeric ? (int)nItem - 1 : List.Items.Count;
+            if (i < 0 || i >= List.Items.Count) return AddItem(oItem);
+            ListViewItem it = (ListViewItem)__Usual.ToObject(oItem);
+            it.Owner = this;
+            foreach (ListViewColumn c in _columns) c.__ValueList.Add(it.GetValue(c.NameSym.ToString()));
+            it.ValueIndex = _columns.Count > 0 ? _columns[0].__ValueList.Length : List.Items.Count + 1;
+            List.Items.Insert(i, it.Item);
+            return i + 1;
+        }
+        /// <summary>Starts editing the label of item nItem (from 1).</summary>
+        public virtual bool EditItemLabel(__Usual nItem)
+        {
+            int i = (int)nItem - 1;
+            if (i < 0 || i >= List.Items.Count) return false;
+            List.LabelEdit = true;
+            List.Items[i].BeginEdit();
+            return true;
+        }
+        public const int LV_SEEKTEXT = 0, LV_SEEKVALUE = 1;
+        /// <summary>Seek(uValue, kSeekType, nStart, lWrap, lPartial): the first item from nStart (from 1)
+        /// whose value (kSeekType 1, as the callers seek their objects) or text (otherwise; lPartial: the
+        /// text starts with it, ignoring case) matches; NIL when none. lWrap goes on from the top.</summary>
+        public virtual __Usual Seek(params __Usual[] a)
+        {
+            __Usual uValue = a.Length > 0 ? a[0] : __Usual._NIL;
+            bool lValue = a.Length > 1 && a[1].IsNumeric && (int)a[1] == LV_SEEKVALUE;
+            int nStart = a.Length > 2 && a[2].IsNumeric ? Math.Max(1, (int)a[2]) : 1;
+            bool lWrap = a.Length > 3 && !a[3].IsNil && (bool)a[3];
+            bool lPartial = a.Length > 4 && !a[4].IsNil && (bool)a[4];
+            int n = List.Items.Count;
+            for (int k = 0; k < n; k++)
+            {
+                int i = nStart - 1 + k;
+                if (i >= n) { if (!lWrap) break; i -= n; }
+                ListViewItem it = List.Items[i].Tag as ListViewItem;
+                if (it == null) continue;
+                if (lValue)
+                {
+                    if (it.GetValue() == uValue || _columns.Any(c => it.GetValue(c.NameSym.ToString()) == uValue)) return it;
+                }
+                else
+                {
+                    string t = List.Items[i].Text, s = (string)uValue ?? "";
+                    if (lPartial ? t.StartsWith(s, StringComparison.OrdinalIgnoreCase) : string.Equals(t, s, StringComparison.OrdinalIgnoreCase)) return it;
+                }
+            }
+            return __Usual._NIL;
+        }
         public virtual int ItemCount { get { return List.Items.Count; } }
         public virtual int SelectedCount { get { return List.SelectedItems.Count; } }
         private static __Usual VoItem(SWF.ListViewItem i) { ListViewItem it = null; foreach (ListViewItem x in ItemsOf(i)) it = x; return it == null ? __Usual._NIL : (__Usual)it; }
@@ -666,9 +726,23 @@ namespace Vulcan.VO
     {
         protected readonly SWF.ToolStripDropDownMenu oDrop = new SWF.ToolStripDropDownMenu();
         protected readonly Dictionary<int, SWF.ToolStripMenuItem> _items = new Dictionary<int, SWF.ToolStripMenuItem>();
+        protected readonly Dictionary<int, HyperLabel> _labels = new Dictionary<int, HyperLabel>();
         public __Usual Owner { get; set; }
         [ClipperCallingConvention(new string[] { "xResourceID" })]
-        public Menu(params __Usual[] a) { }
+        public Menu(params __Usual[] a)
+        {
+            // VO asks the owner window to prepare the items (MenuInit) before the menu opens
+            oDrop.Opening += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.MenuInit(new Event()); };
+        }
+        /// <summary>Gives the item its hyper label: its name is the command the click sends.</summary>
+        public virtual bool RegisterItem(__Usual nItemID, __Usual oHyperLabel)
+        {
+            HyperLabel hl = __Usual.ToObject(oHyperLabel) as HyperLabel;
+            if (!nItemID.IsNumeric) return false;
+            if (hl == null) _labels.Remove((int)nItemID); else _labels[(int)nItemID] = hl;
+            return true;
+        }
+        public virtual HyperLabel HyperLabel(__Usual nItemID) { HyperLabel hl; return nItemID.IsNumeric && _labels.TryGetValue((int)nItemID, out hl) ? hl : null; }
         public SWF.ToolStripItemCollection Items { get { return oDrop.Items; } }
         /// <summary>Appends an item (nItemID, cText) or a sub menu (oMenu, cText); returns true.</summary>
         public virtual bool AppendItem(__Usual xNewItem, __Usual xNewItemDef = default(__Usual))
@@ -687,6 +761,7 @@ namespace Vulcan.VO
                 int id = (int)xNewItem;
                 if (id == -1 && text.Length == 0) { oDrop.Items.Add(new SWF.ToolStripSeparator()); return true; }
                 _items[id] = mi;
+                if (__Usual.ToObject(xNewItemDef) is HyperLabel) _labels[id] = (HyperLabel)__Usual.ToObject(xNewItemDef);
                 mi.Click += (s, e) => Command(id);
             }
             oDrop.Items.Add(mi);
@@ -695,7 +770,9 @@ namespace Vulcan.VO
         protected virtual void Command(int nItemID)
         {
             Window w = __Usual.ToObject(Owner) as Window;
-            if (w != null) w.MenuCommand(new MenuCommandEvent { ItemID = nItemID, Menu = this });
+            HyperLabel hl;
+            __Symbol sym = _labels.TryGetValue(nItemID, out hl) ? hl.NameSym : default(__Symbol);
+            if (w != null) w.MenuCommand(new MenuCommandEvent { ItemID = nItemID, NameSym = sym, Menu = this });
         }
         public virtual bool AppendSeperator() { oDrop.Items.Add(new SWF.ToolStripSeparator()); return true; }
         private SWF.ToolStripMenuItem Item(__Usual nItemID) { SWF.ToolStripMenuItem mi; return nItemID.IsNumeric && _items.TryGetValue((int)nItemID, out mi) ? mi : null; }
@@ -784,6 +861,25 @@ namespace Vulcan.VO
         public virtual bool EnableItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Enabled = true; return b != null; }
         public virtual bool DisableItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Enabled = false; return b != null; }
         public virtual bool DeleteItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b == null) return false; Strip.Items.Remove(b); _buttons.Remove((int)nMenuItemID); return true; }
+        /// <summary>Clicks the button of the menu item id as the user would (its command goes to the owner).</summary>
+        public virtual bool ClickItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b == null || !b.Enabled) return false; b.PerformClick(); return true; }
+        private readonly Dictionary<string, SWF.ToolStripControlHost> _bands = new Dictionary<string, SWF.ToolStripControlHost>(StringComparer.OrdinalIgnoreCase);
+        /// <summary>AddBand(symName, oControl, nPos, nMinWidth, nMinHeight, cText): puts the control on the
+        /// tool bar after a label with cText (nPos -1 = at the end).</summary>
+        public virtual bool AddBand(__Usual symName, __Usual oControl, __Usual nPos = default(__Usual), __Usual nMinWidth = default(__Usual), __Usual nMinHeight = default(__Usual), __Usual cText = default(__Usual))
+        {
+            GuiObject c = __Usual.ToObject(oControl) as GuiObject;
+            if (c == null) return false;
+            if (c.Surface.Parent != null) c.Surface.Parent.Controls.Remove(c.Surface);
+            if (nMinWidth.IsNumeric) c.Surface.Width = Math.Max(c.Surface.Width, (int)nMinWidth);
+            if (nMinHeight.IsNumeric) c.Surface.Height = Math.Max(c.Surface.Height, (int)nMinHeight);
+            SWF.ToolStripControlHost host = new SWF.ToolStripControlHost(c.Surface);
+            int pos = nPos.IsNumeric && (int)nPos >= 0 ? Math.Min((int)nPos, Strip.Items.Count) : Strip.Items.Count;
+            if (cText.UsualType == __Usual.STRING && ((string)cText).Length > 0) Strip.Items.Insert(pos++, new SWF.ToolStripLabel((string)cText));
+            Strip.Items.Insert(pos, host);
+            _bands[symName.ToString()] = host;
+            return true;
+        }
     }
 
     public class StatusBar : Control

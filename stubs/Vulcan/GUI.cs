@@ -393,7 +393,7 @@ namespace Vulcan.VO
         public uint ControlID { get; protected set; }
         private HyperLabel _hl;
         public __Usual OwnerAlignment { get; set; }
-        public __Usual Value { get { return TextValue; } set { TextValue = (string)value ?? ""; } }
+        public virtual __Usual Value { get { return TextValue; } set { TextValue = (string)value ?? ""; } }
         public virtual string TextValue { get { return __Surface.Text; } set { __Surface.Text = value ?? ""; } }
         public virtual string CurrentText { get { return __Surface.Text; } set { __Surface.Text = value ?? ""; } }
 

@@ -277,24 +277,49 @@ namespace Vulcan.VO
         }
     }
 
-    /// <summary>Window divided into panes (numbered from 1), stacked top to bottom; each pane holds a
-    /// client window whose form fills it.</summary>
+    /// <summary>Window divided into panes numbered from 1 row by row over its Layout (columns x rows;
+    /// by default one column, a new pane below the last); each pane holds a client window whose form fills it.</summary>
     public class SplitWindow : ChildAppWindow
     {
         private readonly SWF.TableLayoutPanel oPanes = new SWF.TableLayoutPanel { Dock = SWF.DockStyle.Fill, ColumnCount = 1 };
         private readonly List<__Usual> _clients = new List<__Usual>();
+        private int _cols = 1, _rows;
         [ClipperCallingConvention(new string[] { "oOwner", "lHorizontalDrag", "lVerticalDrag", "kAlignment" })]
         public SplitWindow(params __Usual[] a) : base(a) { oForm.Controls.Add(oPanes); }
+        /// <summary>Columns (Width) and rows (Height) of panes; setting it rebuilds the panes empty.</summary>
+        public virtual Dimension Layout
+        {
+            get { return new Dimension(_cols, Math.Max(_rows, 1)); }
+            set
+            {
+                oPanes.SuspendLayout();
+                oPanes.Controls.Clear();
+                oPanes.RowStyles.Clear();
+                oPanes.ColumnStyles.Clear();
+                _clients.Clear();
+                _cols = Math.Max(1, (int)value.Width);
+                _rows = 0;
+                oPanes.ColumnCount = _cols;
+                for (int c = 0; c < _cols; c++) oPanes.ColumnStyles.Add(new SWF.ColumnStyle(SWF.SizeType.Percent, 100f / _cols));
+                Pane(_cols * Math.Max(1, (int)value.Height));
+                oPanes.ResumeLayout();
+            }
+        }
         private SWF.Panel Pane(int n)
         {
             while (_clients.Count < n)
             {
                 _clients.Add(__Usual._NIL);
-                oPanes.RowCount = _clients.Count;
-                oPanes.RowStyles.Add(new SWF.RowStyle(SWF.SizeType.Percent, 100));
-                oPanes.Controls.Add(new SWF.Panel { Dock = SWF.DockStyle.Fill, Margin = SWF.Padding.Empty }, 0, _clients.Count - 1);
+                int i = _clients.Count - 1;
+                if (i / _cols >= _rows)
+                {
+                    _rows++;
+                    oPanes.RowCount = _rows;
+                    oPanes.RowStyles.Add(new SWF.RowStyle(SWF.SizeType.Percent, 100));
+                }
+                oPanes.Controls.Add(new SWF.Panel { Dock = SWF.DockStyle.Fill, Margin = SWF.Padding.Empty }, i % _cols, i / _cols);
             }
-            return (SWF.Panel)oPanes.GetControlFromPosition(0, n - 1);
+            return (SWF.Panel)oPanes.GetControlFromPosition((n - 1) % _cols, (n - 1) / _cols);
         }
         public virtual bool SetPaneClient(__Usual oWindow, __Usual nPane)
         {
@@ -307,13 +332,15 @@ namespace Vulcan.VO
             return true;
         }
         public virtual __Usual GetPaneClient(__Usual nPane) { int n = (int)nPane; return n < 1 || n > _clients.Count ? __Usual._NIL : _clients[n - 1]; }
-        /// <summary>SetPaneSize(oDimension, nPane): fixed height of the pane.</summary>
+        /// <summary>SetPaneSize(oDimension, nPane): fixed height of the pane's row (when there are rows
+        /// to share) and fixed width of its column (when there are columns to share).</summary>
         public virtual bool SetPaneSize(params __Usual[] a)
         {
             Dimension d = (Dimension)__Usual.ToObject(a[0]);
             int n = a.Length > 1 ? (int)a[1] : 1;
             Pane(n);
-            oPanes.RowStyles[n - 1] = new SWF.RowStyle(SWF.SizeType.Absolute, (int)d.Height);
+            if (_rows > 1 || _cols == 1) oPanes.RowStyles[(n - 1) / _cols] = new SWF.RowStyle(SWF.SizeType.Absolute, (int)d.Height);
+            if (_cols > 1) oPanes.ColumnStyles[(n - 1) % _cols] = new SWF.ColumnStyle(SWF.SizeType.Absolute, (int)d.Width);
             return true;
         }
         public virtual bool HidePane(__Usual nPane) { Pane((int)nPane).Visible = false; return true; }
@@ -324,6 +351,23 @@ namespace Vulcan.VO
     {
         [ClipperCallingConvention(new string[] { "oOwner", "oSource", "nResourceID", "nFlags" })]
         public DataWindow(params __Usual[] a) : base(a) { }
+        /// <summary>The value of the field: without a server, the control of that name (NIL when none).</summary>
+        public virtual __Usual FIELDGET(__Usual uField)
+        {
+            Control c = FieldControl(uField);
+            return c == null ? __Usual._NIL : c.Value;
+        }
+        public virtual __Usual FIELDPUT(__Usual uField, __Usual uValue)
+        {
+            Control c = FieldControl(uField);
+            if (c != null) c.Value = uValue;
+            return uValue;
+        }
+        private Control FieldControl(__Usual uField)
+        {
+            string name = uField.ToString();
+            return _children.OfType<Control>().FirstOrDefault(c => string.Equals(c.NameSym.ToString(), name, StringComparison.OrdinalIgnoreCase));
+        }
     }
 
     // ---- controls ----
@@ -402,7 +446,7 @@ namespace Vulcan.VO
         }
         protected override SWF.Control CreateSurface() { return new SWF.CheckBox(); }
         public virtual bool Checked { get { return ((SWF.CheckBox)__Surface).Checked; } set { ((SWF.CheckBox)__Surface).Checked = value; } }
-        public new __Usual Value { get { return Checked; } set { Checked = (bool)value; } }
+        public override __Usual Value { get { return Checked; } set { Checked = (bool)value; } }
     }
 
     public class RadioButton : Control
@@ -457,7 +501,7 @@ namespace Vulcan.VO
         public virtual int CurrentItemNo { get { return Index + 1; } set { Index = value - 1; } }
         public virtual string CurrentItem { get { return Index < 0 ? "" : Items[Index].ToString(); } }
         public virtual string GetItem(__Usual nPos) { int i = (int)nPos - 1; return i < 0 || i >= Items.Count ? "" : Items[i].ToString(); }
-        public new __Usual Value
+        public override __Usual Value
         {
             get { return Index < 0 ? __Usual._NIL : _values[Index]; }
             set { int i = _values.FindIndex(v => v == value); Index = i; }
@@ -518,7 +562,7 @@ namespace Vulcan.VO
         public DateTimePicker(params __Usual[] a) : base(a) { }
         protected override SWF.Control CreateSurface() { return new SWF.DateTimePicker(); }
         public virtual DateTime SelectedDate { get { return ((SWF.DateTimePicker)__Surface).Value; } set { ((SWF.DateTimePicker)__Surface).Value = value; } }
-        public new __Usual Value { get { return new __VODate(SelectedDate); } set { SelectedDate = (DateTime)value; } }
+        public override __Usual Value { get { return new __VODate(SelectedDate); } set { SelectedDate = (DateTime)value; } }
         /// <summary>Display pattern (DTM_SETFORMAT: d, dd, MM, MMM, yy, yyyy, HH, mm …, the WinForms custom format letters).</summary>
         public virtual string Format
         {
@@ -862,6 +906,8 @@ namespace Vulcan.VO
         public virtual bool DisableItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Enabled = false; return b != null; }
         public virtual bool DeleteItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b == null) return false; Strip.Items.Remove(b); _buttons.Remove((int)nMenuItemID); return true; }
         /// <summary>Clicks the button of the menu item id as the user would (its command goes to the owner).</summary>
+        public virtual bool HideItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Visible = false; return b != null; }
+        public virtual bool ShowItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Visible = true; return b != null; }
         public virtual bool ClickItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b == null || !b.Enabled) return false; b.PerformClick(); return true; }
         private readonly Dictionary<string, SWF.ToolStripControlHost> _bands = new Dictionary<string, SWF.ToolStripControlHost>(StringComparer.OrdinalIgnoreCase);
         /// <summary>AddBand(symName, oControl, nPos, nMinWidth, nMinHeight, cText): puts the control on the

@@ -30,6 +30,7 @@ namespace VulcanVOWin32APILibrary
 
         public const uint DM_GETDEFID = 1024, DM_SETDEFID = 1025, TVM_SETBKCOLOR = 0x1100 + 29, TVM_GETNEXTITEM = 0x1100 + 10;
         public const int DC_HASDEFID = 0x534B;
+        public const int VK_F3 = 0x72;
 
         /// <summary>The messages the project sends, answered by the WinForms control behind hWnd; others give 0.</summary>
         public static int SendMessage(void* hWnd, uint uMsg, uint wParam, int lParam)

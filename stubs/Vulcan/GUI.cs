@@ -412,8 +412,8 @@ namespace Vulcan.VO
             if (a.Length > 4 && a[4].UsualType == __Usual.STRING) __Surface.Text = (string)a[4];
             if (a.Length > 5 && !a[5].IsNil) _style = (uint)a[5];
             if (w != null) w.AddChild(this);
-            __Surface.GotFocus += (s, e) => FocusChange(new Event { wParam = 1 });
-            __Surface.LostFocus += (s, e) => FocusChange(new Event { wParam = 0 });
+            __Surface.GotFocus += (s, e) => FocusChange(new FocusChangeEvent { wParam = 1 });
+            __Surface.LostFocus += (s, e) => FocusChange(new FocusChangeEvent { wParam = 0 });
             __Surface.Resize += (s, e) => Resize(new ResizeEvent { Size = new Dimension(__Surface.Width, __Surface.Height) });
         }
         protected virtual SWF.Control CreateSurface() { return new SWF.Control(); }

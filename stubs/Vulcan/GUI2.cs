@@ -195,6 +195,18 @@ namespace Vulcan.VO
         public int Width { get { return (int)Size.Width; } }
         public int Height { get { return (int)Size.Height; } }
     }
+    /// <summary>Focus gained (wParam 1) or lost (0).</summary>
+    public class FocusChangeEvent : Event
+    {
+        public FocusChangeEvent(params __Usual[] a) : base(a) { }
+        public bool GotFocus { get { return wParam != 0; } }
+    }
+    /// <summary>Focus change of an edit control, sent to its owner's EditFocusChange.</summary>
+    public class EditFocusChangeEvent : ControlEvent
+    {
+        public EditFocusChangeEvent(params __Usual[] a) : base(a) { }
+        public bool GotFocus { get { return wParam != 0; } }
+    }
     /// <summary>Scroll bar event: the new and old thumb position and the kind of scroll (SB_ codes).</summary>
     public class ScrollEvent : Event
     {
@@ -216,6 +228,8 @@ namespace Vulcan.VO
         public int ItemID { get; set; }
         public __Symbol NameSym { get; set; }
         public __Usual Menu { get; set; }
+        /// <summary>The hyper label registered for the item (its Cargo, Caption …), or NIL.</summary>
+        public __Usual HyperLabel { get; set; }
     }
 
     // ---- application and windows ----
@@ -410,6 +424,8 @@ namespace Vulcan.VO
         public Edit(params __Usual[] a) : base(a)
         {
             __Surface.TextChanged += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.EditChange(new ControlNotifyEvent { Control = this }); };
+            __Surface.GotFocus += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.EditFocusChange(new EditFocusChangeEvent { Control = this, wParam = 1 }); };
+            __Surface.LostFocus += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.EditFocusChange(new EditFocusChangeEvent { Control = this, wParam = 0 }); };
         }
         protected override SWF.Control CreateSurface() { return new SWF.TextBox(); }
         public virtual bool ReadOnly { get { return ((SWF.TextBoxBase)__Surface).ReadOnly; } set { ((SWF.TextBoxBase)__Surface).ReadOnly = value; } }
@@ -816,7 +832,7 @@ namespace Vulcan.VO
             Window w = __Usual.ToObject(Owner) as Window;
             HyperLabel hl;
             __Symbol sym = _labels.TryGetValue(nItemID, out hl) ? hl.NameSym : default(__Symbol);
-            if (w != null) w.MenuCommand(new MenuCommandEvent { ItemID = nItemID, NameSym = sym, Menu = this });
+            if (w != null) w.MenuCommand(new MenuCommandEvent { ItemID = nItemID, NameSym = sym, Menu = this, HyperLabel = hl == null ? __Usual._NIL : (__Usual)hl });
         }
         public virtual bool AppendSeperator() { oDrop.Items.Add(new SWF.ToolStripSeparator()); return true; }
         private SWF.ToolStripMenuItem Item(__Usual nItemID) { SWF.ToolStripMenuItem mi; return nItemID.IsNumeric && _items.TryGetValue((int)nItemID, out mi) ? mi : null; }
@@ -905,10 +921,23 @@ namespace Vulcan.VO
         public virtual bool EnableItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Enabled = true; return b != null; }
         public virtual bool DisableItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Enabled = false; return b != null; }
         public virtual bool DeleteItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b == null) return false; Strip.Items.Remove(b); _buttons.Remove((int)nMenuItemID); return true; }
-        /// <summary>Clicks the button of the menu item id as the user would (its command goes to the owner).</summary>
+        /// <summary>Pressed state of a button (shown as checked in WinForms).</summary>
+        public virtual bool PressItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Checked = true; return b != null; }
+        public virtual bool UnPressItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Checked = false; return b != null; }
+        public virtual bool UnClickItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Checked = false; return b != null; }
+        /// <summary>The tool bar's area in its owner's canvas (VO coordinates).</summary>
+        public virtual BoundingBox ClientArea
+        {
+            get
+            {
+                int ph = __Surface.Parent == null ? __Surface.Height : __Surface.Parent.ClientSize.Height;
+                return new BoundingBox(new Point(__Surface.Left, ph - __Surface.Bottom), new Dimension(__Surface.Width, __Surface.Height));
+            }
+        }
         public virtual bool HideItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Visible = false; return b != null; }
         public virtual bool ShowItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Visible = true; return b != null; }
-        public virtual bool ClickItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b == null || !b.Enabled) return false; b.PerformClick(); return true; }
+        /// <summary>Shows the button of the menu item id clicked (checked) without sending its command, as VO's TB_CHECKBUTTON.</summary>
+        public virtual bool ClickItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Checked = true; return b != null; }
         private readonly Dictionary<string, SWF.ToolStripControlHost> _bands = new Dictionary<string, SWF.ToolStripControlHost>(StringComparer.OrdinalIgnoreCase);
         /// <summary>AddBand(symName, oControl, nPos, nMinWidth, nMinHeight, cText): puts the control on the
         /// tool bar after a label with cText (nPos -1 = at the end).</summary>

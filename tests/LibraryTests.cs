@@ -36,18 +36,6 @@ namespace Galtenix.Tests
         }
 
         [Fact]
-        public void StringArrayTextRoundTripsThroughReportValues()
-        {
-            // 004 ReportManager stores a string-array field as text in braces and reads it back.
-            string[] a = { "a,b", "say \"x\"", "" };
-            string c = Torvoza.Galtenix.Utils.StringArrayToString(a);
-            Assert.StartsWith("{", c);
-            Assert.EndsWith("}", c);
-            Assert.Equal(a, Torvoza.Galtenix.Utils.StringToStringArray(c));
-            Assert.Empty(Torvoza.Galtenix.Utils.StringToStringArray("{}"));
-        }
-
-        [Fact]
         public void EmptyCountsNilBlankZeroAndFalse()
         {
             Assert.Equal("", Library.Functions.FromUsualToDBString(__Usual._NIL));

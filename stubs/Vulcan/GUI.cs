@@ -307,21 +307,23 @@ namespace Vulcan.VO
         /// <summary>Low-level message hook of VO; the WinForms loop handles messages, so the result is the default 0.</summary>
         public virtual __Usual Dispatch(params __Usual[] a) { return 0; }
 
-        private Pointer _pointer;
-        public virtual Pointer Pointer
+        // Pointer, Menu and ToolBar are untyped (USUAL) in the VO class library, as the callers use them.
+        private __Usual _pointer;
+        public virtual __Usual Pointer
         {
             get { return _pointer; }
-            set { _pointer = value; oForm.Cursor = value == null ? SWF.Cursors.Default : value.Cursor; SWF.Cursor.Current = oForm.Cursor; }
+            set { _pointer = value; Pointer p = __Usual.ToObject(value) as Pointer; oForm.Cursor = p == null ? SWF.Cursors.Default : p.Cursor; SWF.Cursor.Current = oForm.Cursor; }
         }
-        private Menu _menu;
-        public virtual Menu Menu
+        private __Usual _menu;
+        public virtual __Usual Menu
         {
             get { return _menu; }
             set
             {
                 _menu = value;
+                Menu m = __Usual.ToObject(value) as Menu;
                 if (oForm.MainMenuStrip != null) { oForm.Controls.Remove(oForm.MainMenuStrip); oForm.MainMenuStrip = null; }
-                if (value != null) { value.Owner = this; SWF.MenuStrip ms = value.ToMenuStrip(); oForm.MainMenuStrip = ms; oForm.Controls.Add(ms); }
+                if (m != null) { m.Owner = this; SWF.MenuStrip ms = m.ToMenuStrip(); oForm.MainMenuStrip = ms; oForm.Controls.Add(ms); }
             }
         }
         private ContextMenu _contextMenu;
@@ -341,8 +343,8 @@ namespace Vulcan.VO
         }
         private Icon _icon;
         public virtual Icon Icon { get { return _icon; } set { _icon = value; if (value != null) oForm.Icon = value.Value; } }
-        private ToolBar _toolBar;
-        public virtual ToolBar ToolBar { get { return _toolBar; } set { _toolBar = value; } }
+        private __Usual _toolBar;
+        public virtual __Usual ToolBar { get { return _toolBar; } set { _toolBar = value; } }
         public virtual string Caption_ { get { return oForm.Text; } }
 
         /// <summary>A button click: calls the owner's method named like the button's HyperLabel.</summary>

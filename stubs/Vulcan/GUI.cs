@@ -149,6 +149,7 @@ namespace Vulcan.VO
         }
         public virtual unsafe void* Handle() { return __Surface.Handle.ToPointer(); }
         public virtual unsafe void* Handle(__Usual nType) { return Handle(); }
+        public unsafe void* Handle(__Usual[] a) { return Handle(); }
         public virtual __Usual Show(params __Usual[] a) { __Surface.Show(); return __Usual._NIL; }
         public virtual __Usual Hide(params __Usual[] a) { __Surface.Hide(); return __Usual._NIL; }
         public virtual __Usual Enable() { __Surface.Enabled = true; return __Usual._NIL; }
@@ -671,6 +672,7 @@ namespace VulcanVOGUIClasses
 
         public const int EXECNORMAL = 0, EXECWHILEEVENT = 1;
         /// <summary>EXECWHILEEVENT (1) handles the waiting events and returns; otherwise the message loop runs until the application ends.</summary>
+        public static Vulcan.__Usual ApplicationExec(Vulcan.__Usual[] a) { return ApplicationExec(a != null && a.Length > 0 ? a[0] : Vulcan.__Usual._NIL); }
         public static Vulcan.__Usual ApplicationExec(Vulcan.__Usual nMode)
         {
             if (!nMode.IsNil && (int)nMode == EXECWHILEEVENT)

@@ -92,6 +92,7 @@ namespace Vulcan.VO
             }
             if (a.Length > 2 && !a[2].IsNil) Add(a[2]);
         }
+        public int Add(__Usual[] a) { return Add(a.Length > 0 ? a[0] : __Usual._NIL); }
         /// <summary>Adds an icon or bitmap; returns its position from 1.</summary>
         public virtual int Add(__Usual oImage)
         {
@@ -609,6 +610,9 @@ namespace Vulcan.VO
         {
             string t; return _texts.TryGetValue(symCol.IsNil ? "" : (string)symCol, out t) ? t : "";
         }
+        // The decompiled code calls these as CLIPPER methods with the arguments in one array.
+        public void SetText(__Usual[] a) { SetText(a.Length > 0 ? a[0] : __Usual._NIL, a.Length > 1 ? a[1] : __Usual._NIL); }
+        public void SetValue(__Usual[] a) { SetValue(a.Length > 0 ? a[0] : __Usual._NIL, a.Length > 1 ? a[1] : __Usual._NIL); }
         public virtual void SetValue(__Usual uValue, __Usual symCol = default(__Usual)) { _values[symCol.IsNil ? "" : (string)symCol] = uValue; }
         /// <summary>The value of the column; its text when no value was set.</summary>
         public virtual __Usual GetValue(__Usual symCol = default(__Usual))
@@ -725,6 +729,9 @@ namespace Vulcan.VO
             set { _smallImages = value; ImageList il = __Usual.ToObject(value) as ImageList; List.SmallImageList = il == null ? null : il.Value; }
         }
         /// <summary>The item at position nItem (from 1), NIL when there is none.</summary>
+        // The decompiled code calls these as CLIPPER methods with the arguments in one array.
+        public __Usual GetItemAttributes(__Usual[] a) { return GetItemAttributes(a.Length > 0 ? a[0] : __Usual._NIL); }
+        public bool SetItemAttributes(__Usual[] a) { return SetItemAttributes(a.Length > 0 ? a[0] : __Usual._NIL); }
         public virtual __Usual GetItemAttributes(__Usual nItem) { int i = (int)nItem - 1; return i < 0 || i >= List.Items.Count ? __Usual._NIL : VoItem(List.Items[i]); }
         /// <summary>Writes the item's texts, image and states back to the list (the item knows its row).</summary>
         public virtual bool SetItemAttributes(__Usual oItem)
@@ -836,6 +843,9 @@ namespace Vulcan.VO
         }
         public virtual bool AppendSeperator() { oDrop.Items.Add(new SWF.ToolStripSeparator()); return true; }
         private SWF.ToolStripMenuItem Item(__Usual nItemID) { SWF.ToolStripMenuItem mi; return nItemID.IsNumeric && _items.TryGetValue((int)nItemID, out mi) ? mi : null; }
+        // The decompiled code calls these as CLIPPER methods with the arguments in one array.
+        public bool EnableItem(__Usual[] a) { return EnableItem(a.Length > 0 ? a[0] : __Usual._NIL); }
+        public bool DisableItem(__Usual[] a) { return DisableItem(a.Length > 0 ? a[0] : __Usual._NIL); }
         public virtual bool EnableItem(__Usual nItemID) { var mi = Item(nItemID); if (mi != null) mi.Enabled = true; return mi != null; }
         public virtual bool DisableItem(__Usual nItemID) { var mi = Item(nItemID); if (mi != null) mi.Enabled = false; return mi != null; }
         public virtual bool CheckItem(__Usual nItemID) { var mi = Item(nItemID); if (mi != null) mi.Checked = true; return mi != null; }
@@ -975,6 +985,7 @@ namespace Vulcan.VO
         protected StandardFileDialog(SWF.FileDialog d, __Usual[] a)
         {
             oDialog = d;
+            a = a ?? new __Usual[0];
             Owner = a.Length > 0 ? a[0] : __Usual._NIL;
             string init = a.Length > 1 && a[1].UsualType == __Usual.STRING ? (string)a[1] : "";
             if (init.StartsWith("*")) SetFilter(init, init); else if (init.Length > 0) oDialog.FileName = init;
@@ -982,6 +993,7 @@ namespace Vulcan.VO
         public virtual __Usual FileName { get { return oDialog.FileName; } set { oDialog.FileName = (string)value; } }
         public virtual string Caption { get { return oDialog.Title; } set { oDialog.Title = value; } }
         public virtual string InitialDirectory { get { return oDialog.InitialDirectory; } set { oDialog.InitialDirectory = value; } }
+        public void SetFilter(__Usual[] a) { SetFilter(a.Length > 0 ? a[0] : __Usual._NIL, a.Length > 1 ? a[1] : __Usual._NIL, a.Length > 2 ? a[2] : __Usual._NIL); }
         /// <summary>Filters as VO gives them: one pattern or arrays of patterns and descriptions.</summary>
         public virtual void SetFilter(__Usual uFilter, __Usual uDesc = default(__Usual), __Usual nIndex = default(__Usual))
         {
@@ -1011,6 +1023,8 @@ namespace Vulcan.VO
             if ((s & OFN_PATHMUSTEXIST) != 0) oDialog.CheckPathExists = on;
             if ((s & OFN_FILEMUSTEXIST) != 0) oDialog.CheckFileExists = on;
         }
+        /// <summary>The show state some callers pass is of no use to a modal file dialog.</summary>
+        public bool Show(__Usual nShowState) { return Show(); }
         public virtual bool Show()
         {
             Window w = __Usual.ToObject(Owner) as Window;

@@ -289,6 +289,7 @@ namespace VulcanRTFuncs
         // ---- arrays (positions from 1) ----
         public static uint ALen(__Array a) { return a == null ? 0u : (uint)a.Length; }
         public static uint ALen(__Usual a) { return ALen((__Array)a); }
+        public static uint ALen(object o) { return ALen(new __Usual(o)); }
         public static __Usual AAdd(__Array a, __Usual u) { a._items.Add(u); return u; }
         public static __Usual AAdd(__Array a, object o) { return AAdd(a, new __Usual(o)); }
         public static __Array ArrayCreate(__Usual nLen) { return new __Array((uint)Math.Max(0, (int)nLen)); }

@@ -1101,7 +1101,7 @@ namespace Library
             else
                 return (decimal)0; // as decimal
         }
-        public static void ErrorMsgBox(string cCaption, string cText, Vulcan.VO.Window oWin)
+        public static void ErrorMsgBox(string cCaption, string cText, Vulcan.VO.Window oWin = null)
         {
             // An empty caption is replaced by the localised error title.
             if (cCaption == "")
@@ -1437,7 +1437,7 @@ namespace Library
             }
             return FastSortListViewCompare;
         }
-        public static void InformationBox(string cCaption, string cText, Vulcan.VO.Window oWin)
+        public static void InformationBox(string cCaption, string cText, Vulcan.VO.Window oWin = null)
         {
             Vulcan.VO.InfoBox oXBox = new Vulcan.VO.InfoBox(oWin, cCaption, cText);
             oXBox.Show();

@@ -284,6 +284,8 @@ namespace Vulcan.VO
         public virtual __Usual ListBoxSelect(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual TabSelect(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual ListViewItemChanged(params __Usual[] a) { return __Usual._NIL; }
+        /// <summary>Label editing of a list view item begins (EditBeginning) or ends (EditText = the new text).</summary>
+        public virtual __Usual ListViewItemEdit(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual ListViewMouseButtonDoubleClick(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual ListViewColumnClick(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual TreeViewSelectionChanged(params __Usual[] a) { return __Usual._NIL; }
@@ -642,6 +644,15 @@ namespace Vulcan.VO
             List.FullRowSelect = true;
             List.ItemSelectionChanged += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListViewItemChanged(new ListViewItemEvent { Control = this, ListViewItem = e.Item == null ? __Usual._NIL : (__Usual)(e.Item.Tag as ListViewItem) }); };
             List.DoubleClick += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListViewMouseButtonDoubleClick(new ListViewItemEvent { Control = this, ListViewItem = GetSelectedItem() }); };
+            List.BeforeLabelEdit += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListViewItemEdit(new ListViewEditEvent { Control = this, ListViewItem = (__Usual)(List.Items[e.Item].Tag as ListViewItem), EditBeginning = true }); };
+            List.AfterLabelEdit += (s, e) =>
+            {
+                Window w = __Usual.ToObject(Owner) as Window;
+                if (w == null) return;
+                // the owner writes the accepted value back into the item itself
+                e.CancelEdit = true;
+                w.ListViewItemEdit(new ListViewEditEvent { Control = this, ListViewItem = (__Usual)(List.Items[e.Item].Tag as ListViewItem), EditBeginning = false, EditText = e.Label ?? "" });
+            };
             List.ColumnClick += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListViewColumnClick(new ControlNotifyEvent { Control = this, wParam = (uint)e.Column }); };
         }
         protected override SWF.Control CreateSurface() { return new SWF.ListView(); }

@@ -183,6 +183,14 @@ namespace Vulcan.VO
         public ListViewItemEvent(params __Usual[] a) : base(a) { }
         public __Usual ListViewItem { get; set; }
     }
+    public class ListViewEditEvent : ListViewItemEvent
+    {
+        public ListViewEditEvent(params __Usual[] a) : base(a) { }
+        public bool EditBeginning { get; set; }
+        public bool EditEnding { get { return !EditBeginning; } }
+        /// <summary>The text typed; "" when the edit was cancelled.</summary>
+        public string EditText { get; set; }
+    }
     public class TreeViewSelectionEvent : ControlNotifyEvent
     {
         public TreeViewSelectionEvent(params __Usual[] a) : base(a) { }

@@ -67,6 +67,8 @@ namespace Vulcan
         public void Add(object o) { _items.Add(new __Usual(o)); }
         public void __Add(__Usual u) { _items.Add(u); }
         public int Count { get { return _items.Count; } }
+        /// <summary>The decompiled code casts an argument list to an array: {a, b, …}.</summary>
+        public static explicit operator __Array(__Usual[] a) { return new __Array(a); }
 
         public IEnumerator<__Usual> GetEnumerator() { return _items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return _items.GetEnumerator(); }

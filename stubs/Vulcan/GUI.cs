@@ -276,8 +276,17 @@ namespace Vulcan.VO
         public virtual __Usual ToolBarHeightChanged(params __Usual[] a) { return __Usual._NIL; }
         public virtual void Redraw() { oForm.Refresh(); }
         public virtual void RePaint() { oForm.Invalidate(true); }
-        /// <summary>Lets the window accept dropped files (the Drop event method gets them).</summary>
-        public virtual void EnableDragDropClient(__Usual lEnable = default(__Usual)) { oForm.AllowDrop = lEnable.IsNil || (bool)lEnable; }
+        /// <summary>Lets the window accept dropped files: Drop gets a DragEvent with them.</summary>
+        public virtual void EnableDragDropClient(__Usual lEnable = default(__Usual))
+        {
+            bool on = lEnable.IsNil || (bool)lEnable;
+            if (on && !oForm.AllowDrop)
+            {
+                oForm.DragEnter += (s, e) => { if (oForm.AllowDrop && e.Data.GetDataPresent(SWF.DataFormats.FileDrop)) e.Effect = SWF.DragDropEffects.Copy; };
+                oForm.DragDrop += (s, e) => { string[] f = e.Data.GetData(SWF.DataFormats.FileDrop) as string[]; if (oForm.AllowDrop && f != null) Drop(new DragEvent(f)); };
+            }
+            oForm.AllowDrop = on;
+        }
         public virtual bool IsZoomed() { return oForm.WindowState == SWF.FormWindowState.Maximized; }
         public virtual bool IsIconic() { return oForm.WindowState == SWF.FormWindowState.Minimized; }
         public virtual __Usual EditChange(params __Usual[] a) { return __Usual._NIL; }
@@ -326,7 +335,16 @@ namespace Vulcan.VO
                 _menu = value;
                 Menu m = __Usual.ToObject(value) as Menu;
                 if (oForm.MainMenuStrip != null) { oForm.Controls.Remove(oForm.MainMenuStrip); oForm.MainMenuStrip = null; }
-                if (m != null) { m.Owner = this; SWF.MenuStrip ms = m.ToMenuStrip(); oForm.MainMenuStrip = ms; oForm.Controls.Add(ms); }
+                if (m != null)
+                {
+                    m.Owner = this;
+                    SWF.MenuStrip ms = m.ToMenuStrip();
+                    // VO calls MenuInit before a menu of the menu bar opens
+                    foreach (SWF.ToolStripMenuItem top in ms.Items.OfType<SWF.ToolStripMenuItem>())
+                        top.DropDownOpening += (s, e) => MenuInit(new Event());
+                    oForm.MainMenuStrip = ms;
+                    oForm.Controls.Add(ms);
+                }
             }
         }
         private ContextMenu _contextMenu;

@@ -204,6 +204,14 @@ namespace Vulcan.VO
         public int Width { get { return (int)Size.Width; } }
         public int Height { get { return (int)Size.Height; } }
     }
+    /// <summary>Files dropped on a window: FileCount and FileName(n) from 1.</summary>
+    public class DragEvent : Event
+    {
+        private readonly string[] _files;
+        public DragEvent(string[] aFiles) { _files = aFiles ?? new string[0]; }
+        public uint FileCount { get { return (uint)_files.Length; } }
+        public string FileName(__Usual nFile) { int i = nFile.IsNil ? 0 : (int)nFile - 1; return i >= 0 && i < _files.Length ? _files[i] : ""; }
+    }
     /// <summary>Focus gained (wParam 1) or lost (0).</summary>
     public class FocusChangeEvent : Event
     {

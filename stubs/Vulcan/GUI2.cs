@@ -691,6 +691,44 @@ namespace Vulcan.VO
             List.Items.Insert(i, it.Item);
             return i + 1;
         }
+        public const uint LVS_EX_GRIDLINES = 0x1, LVS_EX_CHECKBOXES = 0x4, LVS_EX_TRACKSELECT = 0x8, LVS_EX_HEADERDRAGDROP = 0x10, LVS_EX_FULLROWSELECT = 0x20;
+        private uint _exStyle = LVS_EX_FULLROWSELECT;
+        /// <summary>Extended list view styles (LVS_EX_), on or off; those WinForms has take effect, all are kept.</summary>
+        public virtual uint SetExStyle(__Usual kExStyle, __Usual lEnable = default(__Usual))
+        {
+            uint k = (uint)kExStyle;
+            bool on = lEnable.IsNil || (bool)lEnable;
+            _exStyle = on ? _exStyle | k : _exStyle & ~k;
+            List.GridLines = (_exStyle & LVS_EX_GRIDLINES) != 0;
+            List.CheckBoxes = (_exStyle & LVS_EX_CHECKBOXES) != 0;
+            List.HotTracking = (_exStyle & LVS_EX_TRACKSELECT) != 0;
+            List.AllowColumnReorder = (_exStyle & LVS_EX_HEADERDRAGDROP) != 0;
+            List.FullRowSelect = (_exStyle & LVS_EX_FULLROWSELECT) != 0;
+            return _exStyle;
+        }
+        public virtual uint GetExStyle() { return _exStyle; }
+        /// <summary>Scrolls by the dimension's rows (Height, in items); WinForms offers no horizontal scrolling of a list view.</summary>
+        public virtual void Scroll(__Usual oDimension)
+        {
+            Dimension d = __Usual.ToObject(oDimension) as Dimension;
+            if (d == null || List.Items.Count == 0 || (int)d.Height == 0 || List.TopItem == null) return;
+            int i = Math.Max(0, Math.Min(List.Items.Count - 1, List.TopItem.Index + (int)d.Height));
+            List.TopItem = List.Items[i];
+        }
+        private bool _dragDrop;
+        /// <summary>Lets the user drag items: a drag start calls the owner's ListViewItemDrag.</summary>
+        public virtual void EnableDragDrop(__Usual lEnable = default(__Usual))
+        {
+            bool on = lEnable.IsNil || (bool)lEnable;
+            if (on && !_dragDrop)
+                List.ItemDrag += (s, e) =>
+                {
+                    Window w = __Usual.ToObject(Owner) as Window;
+                    SWF.ListViewItem li = e.Item as SWF.ListViewItem;
+                    if (_dragDrop && w != null && li != null) w.ListViewItemDrag(new ListViewItemEvent { Control = this, ListViewItem = (__Usual)(li.Tag as ListViewItem) });
+                };
+            _dragDrop = on;
+        }
         /// <summary>Starts editing the label of item nItem (from 1).</summary>
         public virtual bool EditItemLabel(__Usual nItem)
         {

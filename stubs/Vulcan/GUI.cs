@@ -216,6 +216,8 @@ namespace Vulcan.VO
             if (w != null) oForm.Owner = w.oForm;
         }
         protected virtual SWF.Form CreateForm() { return new SWF.Form { ClientSize = new SD.Size(600, 400) }; }
+        /// <summary>The window handle VO keeps in the instance variable hWnd.</summary>
+        protected unsafe void* hWnd { get { return Handle(); } }
         public SWF.Form Form { get { return oForm; } }
 
         internal void AddChild(GuiObject c)

@@ -31,6 +31,7 @@ namespace VulcanVOWin32APILibrary
         public const uint DM_GETDEFID = 1024, DM_SETDEFID = 1025, TVM_SETBKCOLOR = 0x1100 + 29, TVM_GETNEXTITEM = 0x1100 + 10;
         public const int DC_HASDEFID = 0x534B;
         public const int VK_F3 = 0x72;
+        public const uint WM_CLOSE = 0x10;
 
         /// <summary>The messages the project sends, answered by the WinForms control behind hWnd; others give 0.</summary>
         public static int SendMessage(void* hWnd, uint uMsg, uint wParam, int lParam)
@@ -40,6 +41,9 @@ namespace VulcanVOWin32APILibrary
             Window w = g as Window;
             switch (uMsg)
             {
+                case WM_CLOSE:
+                    if (w != null) w.Form.Close();
+                    return 0;
                 case DM_GETDEFID:
                     if (w != null && w.Form.AcceptButton != null)
                     {

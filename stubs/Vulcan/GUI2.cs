@@ -92,6 +92,7 @@ namespace Vulcan.VO
             }
             if (a.Length > 2 && !a[2].IsNil) Add(a[2]);
         }
+        public int Add(__Usual[] a) { return Add(a.Length > 0 ? a[0] : __Usual._NIL); }
         /// <summary>Adds an icon or bitmap; returns its position from 1.</summary>
         public virtual int Add(__Usual oImage)
         {
@@ -102,6 +103,24 @@ namespace Vulcan.VO
             return Value.Images.Count;
         }
         public virtual int ImageCount { get { return Value.Images.Count; } }
+        /// <summary>Overlay number (1..15) → image position (from 1), as ImageList_SetOverlayImage keeps it.</summary>
+        public readonly Dictionary<int, int> Overlays = new Dictionary<int, int>();
+        /// <summary>Drag image state (ImageList_BeginDrag … EndDrag): the image dragged and where it shows.</summary>
+        public int DragImage { get; private set; }
+        public __Usual DragWindow { get; private set; }
+        public __Usual DragPosition { get; private set; }
+        public virtual bool BeginDrag(__Usual nImage) { DragImage = (int)nImage; return DragImage >= 1 && DragImage <= Value.Images.Count; }
+        public virtual bool DragEnter(__Usual oPoint, __Usual oWindow) { DragPosition = oPoint; DragWindow = oWindow; return DragImage > 0; }
+        public virtual bool DragMove(__Usual oPoint, __Usual oWindow = default(__Usual)) { DragPosition = oPoint; if (!oWindow.IsNil) DragWindow = oWindow; return DragImage > 0; }
+        public virtual bool DragLeave(__Usual oWindow = default(__Usual)) { DragWindow = __Usual._NIL; return DragImage > 0; }
+        public virtual void EndDrag() { DragImage = 0; DragWindow = __Usual._NIL; DragPosition = __Usual._NIL; }
+        public virtual bool CreateOverlayImage(__Usual nImage, __Usual nOverlay)
+        {
+            int i = (int)nImage, o = (int)nOverlay;
+            if (i < 1 || i > Value.Images.Count || o < 1 || o > 15) return false;
+            Overlays[o] = i;
+            return true;
+        }
     }
 
     public class Range : VObject
@@ -125,6 +144,11 @@ namespace Vulcan.VO
             float size = a.Length > 1 && a[1].IsNumeric ? (float)(double)a[1] : 8.25f;
             string face = a.Length > 2 && a[2].UsualType == __Usual.STRING ? (string)a[2] : SD.SystemFonts.DefaultFont.Name;
             Value = new SD.Font(face, size);
+        }
+        public bool Bold
+        {
+            get { return Value.Bold; }
+            set { Value = new SD.Font(Value, value ? Value.Style | SD.FontStyle.Bold : Value.Style & ~SD.FontStyle.Bold); }
         }
     }
 
@@ -159,6 +183,14 @@ namespace Vulcan.VO
         public ListViewItemEvent(params __Usual[] a) : base(a) { }
         public __Usual ListViewItem { get; set; }
     }
+    public class ListViewEditEvent : ListViewItemEvent
+    {
+        public ListViewEditEvent(params __Usual[] a) : base(a) { }
+        public bool EditBeginning { get; set; }
+        public bool EditEnding { get { return !EditBeginning; } }
+        /// <summary>The text typed; "" when the edit was cancelled.</summary>
+        public string EditText { get; set; }
+    }
     public class TreeViewSelectionEvent : ControlNotifyEvent
     {
         public TreeViewSelectionEvent(params __Usual[] a) : base(a) { }
@@ -172,6 +204,35 @@ namespace Vulcan.VO
         public int Width { get { return (int)Size.Width; } }
         public int Height { get { return (int)Size.Height; } }
     }
+    /// <summary>Files dropped on a window: FileCount and FileName(n) from 1.</summary>
+    public class DragEvent : Event
+    {
+        private readonly string[] _files;
+        public DragEvent(string[] aFiles) { _files = aFiles ?? new string[0]; }
+        public uint FileCount { get { return (uint)_files.Length; } }
+        public string FileName(__Usual nFile) { int i = nFile.IsNil ? 0 : (int)nFile - 1; return i >= 0 && i < _files.Length ? _files[i] : ""; }
+    }
+    /// <summary>Focus gained (wParam 1) or lost (0).</summary>
+    public class FocusChangeEvent : Event
+    {
+        public FocusChangeEvent(params __Usual[] a) : base(a) { }
+        public bool GotFocus { get { return wParam != 0; } }
+    }
+    /// <summary>Focus change of an edit control, sent to its owner's EditFocusChange.</summary>
+    public class EditFocusChangeEvent : ControlEvent
+    {
+        public EditFocusChangeEvent(params __Usual[] a) : base(a) { }
+        public bool GotFocus { get { return wParam != 0; } }
+    }
+    /// <summary>Scroll bar event: the new and old thumb position and the kind of scroll (SB_ codes).</summary>
+    public class ScrollEvent : Event
+    {
+        public ScrollEvent(params __Usual[] a) : base(a) { }
+        public int Position { get; set; }
+        public int OldPosition { get; set; }
+        public uint Type { get { return wParam & 0xFFFF; } }
+        public __Usual ScrollBar { get; set; }
+    }
     public class MouseEvent : Event
     {
         public MouseEvent(params __Usual[] a) : base(a) { }
@@ -184,6 +245,8 @@ namespace Vulcan.VO
         public int ItemID { get; set; }
         public __Symbol NameSym { get; set; }
         public __Usual Menu { get; set; }
+        /// <summary>The hyper label registered for the item (its Cargo, Caption …), or NIL.</summary>
+        public __Usual HyperLabel { get; set; }
     }
 
     // ---- application and windows ----
@@ -245,24 +308,49 @@ namespace Vulcan.VO
         }
     }
 
-    /// <summary>Window divided into panes (numbered from 1), stacked top to bottom; each pane holds a
-    /// client window whose form fills it.</summary>
+    /// <summary>Window divided into panes numbered from 1 row by row over its Layout (columns x rows;
+    /// by default one column, a new pane below the last); each pane holds a client window whose form fills it.</summary>
     public class SplitWindow : ChildAppWindow
     {
         private readonly SWF.TableLayoutPanel oPanes = new SWF.TableLayoutPanel { Dock = SWF.DockStyle.Fill, ColumnCount = 1 };
         private readonly List<__Usual> _clients = new List<__Usual>();
+        private int _cols = 1, _rows;
         [ClipperCallingConvention(new string[] { "oOwner", "lHorizontalDrag", "lVerticalDrag", "kAlignment" })]
         public SplitWindow(params __Usual[] a) : base(a) { oForm.Controls.Add(oPanes); }
+        /// <summary>Columns (Width) and rows (Height) of panes; setting it rebuilds the panes empty.</summary>
+        public virtual Dimension Layout
+        {
+            get { return new Dimension(_cols, Math.Max(_rows, 1)); }
+            set
+            {
+                oPanes.SuspendLayout();
+                oPanes.Controls.Clear();
+                oPanes.RowStyles.Clear();
+                oPanes.ColumnStyles.Clear();
+                _clients.Clear();
+                _cols = Math.Max(1, (int)value.Width);
+                _rows = 0;
+                oPanes.ColumnCount = _cols;
+                for (int c = 0; c < _cols; c++) oPanes.ColumnStyles.Add(new SWF.ColumnStyle(SWF.SizeType.Percent, 100f / _cols));
+                Pane(_cols * Math.Max(1, (int)value.Height));
+                oPanes.ResumeLayout();
+            }
+        }
         private SWF.Panel Pane(int n)
         {
             while (_clients.Count < n)
             {
                 _clients.Add(__Usual._NIL);
-                oPanes.RowCount = _clients.Count;
-                oPanes.RowStyles.Add(new SWF.RowStyle(SWF.SizeType.Percent, 100));
-                oPanes.Controls.Add(new SWF.Panel { Dock = SWF.DockStyle.Fill, Margin = SWF.Padding.Empty }, 0, _clients.Count - 1);
+                int i = _clients.Count - 1;
+                if (i / _cols >= _rows)
+                {
+                    _rows++;
+                    oPanes.RowCount = _rows;
+                    oPanes.RowStyles.Add(new SWF.RowStyle(SWF.SizeType.Percent, 100));
+                }
+                oPanes.Controls.Add(new SWF.Panel { Dock = SWF.DockStyle.Fill, Margin = SWF.Padding.Empty }, i % _cols, i / _cols);
             }
-            return (SWF.Panel)oPanes.GetControlFromPosition(0, n - 1);
+            return (SWF.Panel)oPanes.GetControlFromPosition((n - 1) % _cols, (n - 1) / _cols);
         }
         public virtual bool SetPaneClient(__Usual oWindow, __Usual nPane)
         {
@@ -275,13 +363,15 @@ namespace Vulcan.VO
             return true;
         }
         public virtual __Usual GetPaneClient(__Usual nPane) { int n = (int)nPane; return n < 1 || n > _clients.Count ? __Usual._NIL : _clients[n - 1]; }
-        /// <summary>SetPaneSize(oDimension, nPane): fixed height of the pane.</summary>
+        /// <summary>SetPaneSize(oDimension, nPane): fixed height of the pane's row (when there are rows
+        /// to share) and fixed width of its column (when there are columns to share).</summary>
         public virtual bool SetPaneSize(params __Usual[] a)
         {
             Dimension d = (Dimension)__Usual.ToObject(a[0]);
             int n = a.Length > 1 ? (int)a[1] : 1;
             Pane(n);
-            oPanes.RowStyles[n - 1] = new SWF.RowStyle(SWF.SizeType.Absolute, (int)d.Height);
+            if (_rows > 1 || _cols == 1) oPanes.RowStyles[(n - 1) / _cols] = new SWF.RowStyle(SWF.SizeType.Absolute, (int)d.Height);
+            if (_cols > 1) oPanes.ColumnStyles[(n - 1) % _cols] = new SWF.ColumnStyle(SWF.SizeType.Absolute, (int)d.Width);
             return true;
         }
         public virtual bool HidePane(__Usual nPane) { Pane((int)nPane).Visible = false; return true; }
@@ -292,10 +382,46 @@ namespace Vulcan.VO
     {
         [ClipperCallingConvention(new string[] { "oOwner", "oSource", "nResourceID", "nFlags" })]
         public DataWindow(params __Usual[] a) : base(a) { }
+        /// <summary>The value of the field: without a server, the control of that name (NIL when none).</summary>
+        public virtual __Usual FIELDGET(__Usual uField)
+        {
+            Control c = FieldControl(uField);
+            return c == null ? __Usual._NIL : c.Value;
+        }
+        public virtual __Usual FIELDPUT(__Usual uField, __Usual uValue)
+        {
+            Control c = FieldControl(uField);
+            if (c != null) c.Value = uValue;
+            return uValue;
+        }
+        private Control FieldControl(__Usual uField)
+        {
+            string name = uField.ToString();
+            return _children.OfType<Control>().FirstOrDefault(c => string.Equals(c.NameSym.ToString(), name, StringComparison.OrdinalIgnoreCase));
+        }
     }
 
     // ---- controls ----
-    public class FixedText : Control
+    /// <summary>Control showing text: font and text colour.</summary>
+    public class TextControl : Control
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "cText", "kStyle" })]
+        public TextControl(params __Usual[] a) : base(a) { }
+        /// <summary>Sets the font (a VO Font); the rescale flag is accepted, WinForms lays out by itself.</summary>
+        public virtual __Usual Font(__Usual oFont, __Usual lRescale = default(__Usual))
+        {
+            Font f = __Usual.ToObject(oFont) as Font;
+            if (f != null) __Surface.Font = f.Value;
+            return __Usual._NIL;
+        }
+        public virtual __Usual TextColor
+        {
+            get { return new Color(SD.ColorTranslator.ToWin32(__Surface.ForeColor)); }
+            set { Color c = __Usual.ToObject(value) as Color; if (c != null) __Surface.ForeColor = c.Value; }
+        }
+    }
+
+    public class FixedText : TextControl
     {
         [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "cText" })]
         public FixedText(params __Usual[] a) : base(a) { }
@@ -309,12 +435,14 @@ namespace Vulcan.VO
         protected override SWF.Control CreateSurface() { return new SWF.GroupBox(); }
     }
 
-    public class Edit : Control
+    public class Edit : TextControl
     {
         [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
         public Edit(params __Usual[] a) : base(a)
         {
             __Surface.TextChanged += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.EditChange(new ControlNotifyEvent { Control = this }); };
+            __Surface.GotFocus += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.EditFocusChange(new EditFocusChangeEvent { Control = this, wParam = 1 }); };
+            __Surface.LostFocus += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.EditFocusChange(new EditFocusChangeEvent { Control = this, wParam = 0 }); };
         }
         protected override SWF.Control CreateSurface() { return new SWF.TextBox(); }
         public virtual bool ReadOnly { get { return ((SWF.TextBoxBase)__Surface).ReadOnly; } set { ((SWF.TextBoxBase)__Surface).ReadOnly = value; } }
@@ -325,6 +453,9 @@ namespace Vulcan.VO
     {
         [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
         public SingleLineEdit(params __Usual[] a) : base(a) { }
+        /// <summary>Grey hint shown while the edit is empty (EM_SETCUEBANNER); kept here, WinForms has no cue text.</summary>
+        public virtual string CueBanner { get; protected set; }
+        public virtual bool SetCueBanner(__Usual cText, __Usual lShowWhenFocused = default(__Usual)) { CueBanner = (string)cText ?? ""; return true; }
     }
 
     public class MultiLineEdit : Edit
@@ -348,7 +479,7 @@ namespace Vulcan.VO
         }
         protected override SWF.Control CreateSurface() { return new SWF.CheckBox(); }
         public virtual bool Checked { get { return ((SWF.CheckBox)__Surface).Checked; } set { ((SWF.CheckBox)__Surface).Checked = value; } }
-        public new __Usual Value { get { return Checked; } set { Checked = (bool)value; } }
+        public override __Usual Value { get { return Checked; } set { Checked = (bool)value; } }
     }
 
     public class RadioButton : Control
@@ -397,12 +528,13 @@ namespace Vulcan.VO
             }
         }
         public virtual void DeleteAll() { Items.Clear(); _values.Clear(); }
+        public virtual void Clear() { DeleteAll(); }
         public virtual bool DeleteItem(__Usual nPos) { int i = (int)nPos - 1; if (i < 0 || i >= Items.Count) return false; Items.RemoveAt(i); _values.RemoveAt(i); return true; }
         public virtual int ItemCount { get { return Items.Count; } }
         public virtual int CurrentItemNo { get { return Index + 1; } set { Index = value - 1; } }
         public virtual string CurrentItem { get { return Index < 0 ? "" : Items[Index].ToString(); } }
         public virtual string GetItem(__Usual nPos) { int i = (int)nPos - 1; return i < 0 || i >= Items.Count ? "" : Items[i].ToString(); }
-        public new __Usual Value
+        public override __Usual Value
         {
             get { return Index < 0 ? __Usual._NIL : _values[Index]; }
             set { int i = _values.FindIndex(v => v == value); Index = i; }
@@ -463,7 +595,13 @@ namespace Vulcan.VO
         public DateTimePicker(params __Usual[] a) : base(a) { }
         protected override SWF.Control CreateSurface() { return new SWF.DateTimePicker(); }
         public virtual DateTime SelectedDate { get { return ((SWF.DateTimePicker)__Surface).Value; } set { ((SWF.DateTimePicker)__Surface).Value = value; } }
-        public new __Usual Value { get { return new __VODate(SelectedDate); } set { SelectedDate = (DateTime)value; } }
+        public override __Usual Value { get { return new __VODate(SelectedDate); } set { SelectedDate = (DateTime)value; } }
+        /// <summary>Display pattern (DTM_SETFORMAT: d, dd, MM, MMM, yy, yyyy, HH, mm …, the WinForms custom format letters).</summary>
+        public virtual string Format
+        {
+            get { return ((SWF.DateTimePicker)__Surface).CustomFormat ?? ""; }
+            set { SWF.DateTimePicker p = (SWF.DateTimePicker)__Surface; p.CustomFormat = value; p.Format = string.IsNullOrEmpty(value) ? SWF.DateTimePickerFormat.Short : SWF.DateTimePickerFormat.Custom; }
+        }
     }
 
     public class ListViewItem : VObject
@@ -488,6 +626,9 @@ namespace Vulcan.VO
         {
             string t; return _texts.TryGetValue(symCol.IsNil ? "" : (string)symCol, out t) ? t : "";
         }
+        // The decompiled code calls these as CLIPPER methods with the arguments in one array.
+        public void SetText(__Usual[] a) { SetText(a.Length > 0 ? a[0] : __Usual._NIL, a.Length > 1 ? a[1] : __Usual._NIL); }
+        public void SetValue(__Usual[] a) { SetValue(a.Length > 0 ? a[0] : __Usual._NIL, a.Length > 1 ? a[1] : __Usual._NIL); }
         public virtual void SetValue(__Usual uValue, __Usual symCol = default(__Usual)) { _values[symCol.IsNil ? "" : (string)symCol] = uValue; }
         /// <summary>The value of the column; its text when no value was set.</summary>
         public virtual __Usual GetValue(__Usual symCol = default(__Usual))
@@ -538,6 +679,95 @@ namespace Vulcan.VO
             return List.Items.Count;
         }
         public virtual bool DeleteAll() { List.Items.Clear(); foreach (ListViewColumn c in _columns) c.__ValueList = new __Array(); return true; }
+        /// <summary>Inserts the item before position nItem (from 1; past the end = at the end); returns its position.</summary>
+        public virtual int InsertItem(__Usual oItem, __Usual nItem = default(__Usual))
+        {
+            int i = nItem.IsNumeric ? (int)nItem - 1 : List.Items.Count;
+            if (i < 0 || i >= List.Items.Count) return AddItem(oItem);
+            ListViewItem it = (ListViewItem)__Usual.ToObject(oItem);
+            it.Owner = this;
+            foreach (ListViewColumn c in _columns) c.__ValueList.Add(it.GetValue(c.NameSym.ToString()));
+            it.ValueIndex = _columns.Count > 0 ? _columns[0].__ValueList.Length : List.Items.Count + 1;
+            List.Items.Insert(i, it.Item);
+            return i + 1;
+        }
+        public const uint LVS_EX_GRIDLINES = 0x1, LVS_EX_CHECKBOXES = 0x4, LVS_EX_TRACKSELECT = 0x8, LVS_EX_HEADERDRAGDROP = 0x10, LVS_EX_FULLROWSELECT = 0x20;
+        private uint _exStyle = LVS_EX_FULLROWSELECT;
+        /// <summary>Extended list view styles (LVS_EX_), on or off; those WinForms has take effect, all are kept.</summary>
+        public virtual uint SetExStyle(__Usual kExStyle, __Usual lEnable = default(__Usual))
+        {
+            uint k = (uint)kExStyle;
+            bool on = lEnable.IsNil || (bool)lEnable;
+            _exStyle = on ? _exStyle | k : _exStyle & ~k;
+            List.GridLines = (_exStyle & LVS_EX_GRIDLINES) != 0;
+            List.CheckBoxes = (_exStyle & LVS_EX_CHECKBOXES) != 0;
+            List.HotTracking = (_exStyle & LVS_EX_TRACKSELECT) != 0;
+            List.AllowColumnReorder = (_exStyle & LVS_EX_HEADERDRAGDROP) != 0;
+            List.FullRowSelect = (_exStyle & LVS_EX_FULLROWSELECT) != 0;
+            return _exStyle;
+        }
+        public virtual uint GetExStyle() { return _exStyle; }
+        /// <summary>Scrolls by the dimension's rows (Height, in items); WinForms offers no horizontal scrolling of a list view.</summary>
+        public virtual void Scroll(__Usual oDimension)
+        {
+            Dimension d = __Usual.ToObject(oDimension) as Dimension;
+            if (d == null || List.Items.Count == 0 || (int)d.Height == 0 || List.TopItem == null) return;
+            int i = Math.Max(0, Math.Min(List.Items.Count - 1, List.TopItem.Index + (int)d.Height));
+            List.TopItem = List.Items[i];
+        }
+        private bool _dragDrop;
+        /// <summary>Lets the user drag items: a drag start calls the owner's ListViewItemDrag.</summary>
+        public virtual void EnableDragDrop(__Usual lEnable = default(__Usual))
+        {
+            bool on = lEnable.IsNil || (bool)lEnable;
+            if (on && !_dragDrop)
+                List.ItemDrag += (s, e) =>
+                {
+                    Window w = __Usual.ToObject(Owner) as Window;
+                    SWF.ListViewItem li = e.Item as SWF.ListViewItem;
+                    if (_dragDrop && w != null && li != null) w.ListViewItemDrag(new ListViewItemEvent { Control = this, ListViewItem = (__Usual)(li.Tag as ListViewItem) });
+                };
+            _dragDrop = on;
+        }
+        /// <summary>Starts editing the label of item nItem (from 1).</summary>
+        public virtual bool EditItemLabel(__Usual nItem)
+        {
+            int i = (int)nItem - 1;
+            if (i < 0 || i >= List.Items.Count) return false;
+            List.LabelEdit = true;
+            List.Items[i].BeginEdit();
+            return true;
+        }
+        public const int LV_SEEKTEXT = 0, LV_SEEKVALUE = 1;
+        /// <summary>Seek(uValue, kSeekType, nStart, lWrap, lPartial): the first item from nStart (from 1)
+        /// whose value (kSeekType 1, as the callers seek their objects) or text (otherwise; lPartial: the
+        /// text starts with it, ignoring case) matches; NIL when none. lWrap goes on from the top.</summary>
+        public virtual __Usual Seek(params __Usual[] a)
+        {
+            __Usual uValue = a.Length > 0 ? a[0] : __Usual._NIL;
+            bool lValue = a.Length > 1 && a[1].IsNumeric && (int)a[1] == LV_SEEKVALUE;
+            int nStart = a.Length > 2 && a[2].IsNumeric ? Math.Max(1, (int)a[2]) : 1;
+            bool lWrap = a.Length > 3 && !a[3].IsNil && (bool)a[3];
+            bool lPartial = a.Length > 4 && !a[4].IsNil && (bool)a[4];
+            int n = List.Items.Count;
+            for (int k = 0; k < n; k++)
+            {
+                int i = nStart - 1 + k;
+                if (i >= n) { if (!lWrap) break; i -= n; }
+                ListViewItem it = List.Items[i].Tag as ListViewItem;
+                if (it == null) continue;
+                if (lValue)
+                {
+                    if (it.GetValue() == uValue || _columns.Any(c => it.GetValue(c.NameSym.ToString()) == uValue)) return it;
+                }
+                else
+                {
+                    string t = List.Items[i].Text, s = (string)uValue ?? "";
+                    if (lPartial ? t.StartsWith(s, StringComparison.OrdinalIgnoreCase) : string.Equals(t, s, StringComparison.OrdinalIgnoreCase)) return it;
+                }
+            }
+            return __Usual._NIL;
+        }
         public virtual int ItemCount { get { return List.Items.Count; } }
         public virtual int SelectedCount { get { return List.SelectedItems.Count; } }
         private static __Usual VoItem(SWF.ListViewItem i) { ListViewItem it = null; foreach (ListViewItem x in ItemsOf(i)) it = x; return it == null ? __Usual._NIL : (__Usual)it; }
@@ -546,7 +776,32 @@ namespace Vulcan.VO
         public virtual bool EnsureVisible(__Usual nItem) { int i = (int)nItem - 1; if (i < 0 || i >= List.Items.Count) return false; List.Items[i].EnsureVisible(); return true; }
         public virtual void SelectAll() { foreach (SWF.ListViewItem i in List.Items) i.Selected = true; }
         public virtual void DeselectAll() { foreach (SWF.ListViewItem i in List.Items) i.Selected = false; }
-        public ImageList SmallImageList { get; set; }
+        private __Usual _smallImages;
+        public __Usual SmallImageList
+        {
+            get { return _smallImages; }
+            set { _smallImages = value; ImageList il = __Usual.ToObject(value) as ImageList; List.SmallImageList = il == null ? null : il.Value; }
+        }
+        /// <summary>The item at position nItem (from 1), NIL when there is none.</summary>
+        // The decompiled code calls these as CLIPPER methods with the arguments in one array.
+        public __Usual GetItemAttributes(__Usual[] a) { return GetItemAttributes(a.Length > 0 ? a[0] : __Usual._NIL); }
+        public bool SetItemAttributes(__Usual[] a) { return SetItemAttributes(a.Length > 0 ? a[0] : __Usual._NIL); }
+        public virtual __Usual GetItemAttributes(__Usual nItem) { int i = (int)nItem - 1; return i < 0 || i >= List.Items.Count ? __Usual._NIL : VoItem(List.Items[i]); }
+        /// <summary>Writes the item's texts, image and states back to the list (the item knows its row).</summary>
+        public virtual bool SetItemAttributes(__Usual oItem)
+        {
+            ListViewItem it = __Usual.ToObject(oItem) as ListViewItem;
+            if (it == null || it.Item.ListView != List) return false;
+            List.Invalidate(it.Item.Bounds);
+            return true;
+        }
+        public virtual bool SelectItem(__Usual nItem, __Usual lSelect = default(__Usual))
+        {
+            int i = (int)nItem - 1;
+            if (i < 0 || i >= List.Items.Count) return false;
+            List.Items[i].Selected = lSelect.IsNil || (bool)lSelect;
+            return true;
+        }
     }
 
     public class TabControl : Control
@@ -592,9 +847,23 @@ namespace Vulcan.VO
     {
         protected readonly SWF.ToolStripDropDownMenu oDrop = new SWF.ToolStripDropDownMenu();
         protected readonly Dictionary<int, SWF.ToolStripMenuItem> _items = new Dictionary<int, SWF.ToolStripMenuItem>();
+        protected readonly Dictionary<int, HyperLabel> _labels = new Dictionary<int, HyperLabel>();
         public __Usual Owner { get; set; }
         [ClipperCallingConvention(new string[] { "xResourceID" })]
-        public Menu(params __Usual[] a) { }
+        public Menu(params __Usual[] a)
+        {
+            // VO asks the owner window to prepare the items (MenuInit) before the menu opens
+            oDrop.Opening += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.MenuInit(new Event()); };
+        }
+        /// <summary>Gives the item its hyper label: its name is the command the click sends.</summary>
+        public virtual bool RegisterItem(__Usual nItemID, __Usual oHyperLabel)
+        {
+            HyperLabel hl = __Usual.ToObject(oHyperLabel) as HyperLabel;
+            if (!nItemID.IsNumeric) return false;
+            if (hl == null) _labels.Remove((int)nItemID); else _labels[(int)nItemID] = hl;
+            return true;
+        }
+        public virtual HyperLabel HyperLabel(__Usual nItemID) { HyperLabel hl; return nItemID.IsNumeric && _labels.TryGetValue((int)nItemID, out hl) ? hl : null; }
         public SWF.ToolStripItemCollection Items { get { return oDrop.Items; } }
         /// <summary>Appends an item (nItemID, cText) or a sub menu (oMenu, cText); returns true.</summary>
         public virtual bool AppendItem(__Usual xNewItem, __Usual xNewItemDef = default(__Usual))
@@ -613,6 +882,7 @@ namespace Vulcan.VO
                 int id = (int)xNewItem;
                 if (id == -1 && text.Length == 0) { oDrop.Items.Add(new SWF.ToolStripSeparator()); return true; }
                 _items[id] = mi;
+                if (__Usual.ToObject(xNewItemDef) is HyperLabel) _labels[id] = (HyperLabel)__Usual.ToObject(xNewItemDef);
                 mi.Click += (s, e) => Command(id);
             }
             oDrop.Items.Add(mi);
@@ -621,10 +891,15 @@ namespace Vulcan.VO
         protected virtual void Command(int nItemID)
         {
             Window w = __Usual.ToObject(Owner) as Window;
-            if (w != null) w.MenuCommand(new MenuCommandEvent { ItemID = nItemID, Menu = this });
+            HyperLabel hl;
+            __Symbol sym = _labels.TryGetValue(nItemID, out hl) ? hl.NameSym : default(__Symbol);
+            if (w != null) w.MenuCommand(new MenuCommandEvent { ItemID = nItemID, NameSym = sym, Menu = this, HyperLabel = hl == null ? __Usual._NIL : (__Usual)hl });
         }
         public virtual bool AppendSeperator() { oDrop.Items.Add(new SWF.ToolStripSeparator()); return true; }
         private SWF.ToolStripMenuItem Item(__Usual nItemID) { SWF.ToolStripMenuItem mi; return nItemID.IsNumeric && _items.TryGetValue((int)nItemID, out mi) ? mi : null; }
+        // The decompiled code calls these as CLIPPER methods with the arguments in one array.
+        public bool EnableItem(__Usual[] a) { return EnableItem(a.Length > 0 ? a[0] : __Usual._NIL); }
+        public bool DisableItem(__Usual[] a) { return DisableItem(a.Length > 0 ? a[0] : __Usual._NIL); }
         public virtual bool EnableItem(__Usual nItemID) { var mi = Item(nItemID); if (mi != null) mi.Enabled = true; return mi != null; }
         public virtual bool DisableItem(__Usual nItemID) { var mi = Item(nItemID); if (mi != null) mi.Enabled = false; return mi != null; }
         public virtual bool CheckItem(__Usual nItemID) { var mi = Item(nItemID); if (mi != null) mi.Checked = true; return mi != null; }
@@ -710,6 +985,40 @@ namespace Vulcan.VO
         public virtual bool EnableItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Enabled = true; return b != null; }
         public virtual bool DisableItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Enabled = false; return b != null; }
         public virtual bool DeleteItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b == null) return false; Strip.Items.Remove(b); _buttons.Remove((int)nMenuItemID); return true; }
+        /// <summary>Pressed state of a button (shown as checked in WinForms).</summary>
+        public virtual bool PressItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Checked = true; return b != null; }
+        public virtual bool UnPressItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Checked = false; return b != null; }
+        public virtual bool UnClickItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Checked = false; return b != null; }
+        /// <summary>The tool bar's area in its owner's canvas (VO coordinates).</summary>
+        public virtual BoundingBox ClientArea
+        {
+            get
+            {
+                int ph = __Surface.Parent == null ? __Surface.Height : __Surface.Parent.ClientSize.Height;
+                return new BoundingBox(new Point(__Surface.Left, ph - __Surface.Bottom), new Dimension(__Surface.Width, __Surface.Height));
+            }
+        }
+        public virtual bool HideItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Visible = false; return b != null; }
+        public virtual bool ShowItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Visible = true; return b != null; }
+        /// <summary>Shows the button of the menu item id clicked (checked) without sending its command, as VO's TB_CHECKBUTTON.</summary>
+        public virtual bool ClickItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Checked = true; return b != null; }
+        private readonly Dictionary<string, SWF.ToolStripControlHost> _bands = new Dictionary<string, SWF.ToolStripControlHost>(StringComparer.OrdinalIgnoreCase);
+        /// <summary>AddBand(symName, oControl, nPos, nMinWidth, nMinHeight, cText): puts the control on the
+        /// tool bar after a label with cText (nPos -1 = at the end).</summary>
+        public virtual bool AddBand(__Usual symName, __Usual oControl, __Usual nPos = default(__Usual), __Usual nMinWidth = default(__Usual), __Usual nMinHeight = default(__Usual), __Usual cText = default(__Usual))
+        {
+            GuiObject c = __Usual.ToObject(oControl) as GuiObject;
+            if (c == null) return false;
+            if (c.Surface.Parent != null) c.Surface.Parent.Controls.Remove(c.Surface);
+            if (nMinWidth.IsNumeric) c.Surface.Width = Math.Max(c.Surface.Width, (int)nMinWidth);
+            if (nMinHeight.IsNumeric) c.Surface.Height = Math.Max(c.Surface.Height, (int)nMinHeight);
+            SWF.ToolStripControlHost host = new SWF.ToolStripControlHost(c.Surface);
+            int pos = nPos.IsNumeric && (int)nPos >= 0 ? Math.Min((int)nPos, Strip.Items.Count) : Strip.Items.Count;
+            if (cText.UsualType == __Usual.STRING && ((string)cText).Length > 0) Strip.Items.Insert(pos++, new SWF.ToolStripLabel((string)cText));
+            Strip.Items.Insert(pos, host);
+            _bands[symName.ToString()] = host;
+            return true;
+        }
     }
 
     public class StatusBar : Control
@@ -730,6 +1039,7 @@ namespace Vulcan.VO
         protected StandardFileDialog(SWF.FileDialog d, __Usual[] a)
         {
             oDialog = d;
+            a = a ?? new __Usual[0];
             Owner = a.Length > 0 ? a[0] : __Usual._NIL;
             string init = a.Length > 1 && a[1].UsualType == __Usual.STRING ? (string)a[1] : "";
             if (init.StartsWith("*")) SetFilter(init, init); else if (init.Length > 0) oDialog.FileName = init;
@@ -737,6 +1047,7 @@ namespace Vulcan.VO
         public virtual __Usual FileName { get { return oDialog.FileName; } set { oDialog.FileName = (string)value; } }
         public virtual string Caption { get { return oDialog.Title; } set { oDialog.Title = value; } }
         public virtual string InitialDirectory { get { return oDialog.InitialDirectory; } set { oDialog.InitialDirectory = value; } }
+        public void SetFilter(__Usual[] a) { SetFilter(a.Length > 0 ? a[0] : __Usual._NIL, a.Length > 1 ? a[1] : __Usual._NIL, a.Length > 2 ? a[2] : __Usual._NIL); }
         /// <summary>Filters as VO gives them: one pattern or arrays of patterns and descriptions.</summary>
         public virtual void SetFilter(__Usual uFilter, __Usual uDesc = default(__Usual), __Usual nIndex = default(__Usual))
         {
@@ -745,6 +1056,29 @@ namespace Vulcan.VO
             oDialog.Filter = string.Join("|", f.Select((x, i) => (i < d.Count ? d[i] : x) + "|" + x));
             if (nIndex.IsNumeric) oDialog.FilterIndex = (int)nIndex;
         }
+        public virtual __Usual FilterIndex { get { return oDialog.FilterIndex; } set { oDialog.FilterIndex = (int)value; } }
+        /// <summary>Extension added to a name typed without one.</summary>
+        public virtual string DefExt { get { return oDialog.DefaultExt; } set { oDialog.DefaultExt = value ?? ""; oDialog.AddExtension = !string.IsNullOrEmpty(value); } }
+        public const uint OFN_READONLY = 0x1, OFN_OVERWRITEPROMPT = 0x2, OFN_HIDEREADONLY = 0x4, OFN_SHOWHELP = 0x10, OFN_ALLOWMULTISELECT = 0x200,
+            OFN_PATHMUSTEXIST = 0x800, OFN_FILEMUSTEXIST = 0x1000, OFN_CREATEPROMPT = 0x2000;
+        /// <summary>OFN_ style bits, on or off (lEnable NIL = on), as far as the WinForms dialog has them.</summary>
+        public virtual void SetStyle(__Usual kStyle, __Usual lEnable = default(__Usual))
+        {
+            uint s = (uint)kStyle;
+            bool on = lEnable.IsNil || (bool)lEnable;
+            SWF.OpenFileDialog od = oDialog as SWF.OpenFileDialog;
+            SWF.SaveFileDialog sd = oDialog as SWF.SaveFileDialog;
+            if ((s & OFN_ALLOWMULTISELECT) != 0 && od != null) od.Multiselect = on;
+            if ((s & OFN_READONLY) != 0 && od != null) od.ReadOnlyChecked = on;
+            if ((s & OFN_HIDEREADONLY) != 0 && od != null) od.ShowReadOnly = !on;
+            if ((s & OFN_SHOWHELP) != 0) oDialog.ShowHelp = on;
+            if ((s & OFN_OVERWRITEPROMPT) != 0 && sd != null) sd.OverwritePrompt = on;
+            if ((s & OFN_CREATEPROMPT) != 0 && sd != null) sd.CreatePrompt = on;
+            if ((s & OFN_PATHMUSTEXIST) != 0) oDialog.CheckPathExists = on;
+            if ((s & OFN_FILEMUSTEXIST) != 0) oDialog.CheckFileExists = on;
+        }
+        /// <summary>The show state some callers pass is of no use to a modal file dialog.</summary>
+        public bool Show(__Usual nShowState) { return Show(); }
         public virtual bool Show()
         {
             Window w = __Usual.ToObject(Owner) as Window;

@@ -10,6 +10,7 @@ using Xunit;
 namespace Galtenix.Tests
 {
     /// <summary>L1: typed IFC classes (013) over the EDM model store (stand-in reading an IFC file).</summary>
+    [Collection("EDM store")] // EDMI_STANDIN_HOME is process-wide
     public class EdmTests : IDisposable
     {
         private const string Ifc = @"ISO-10303-21;

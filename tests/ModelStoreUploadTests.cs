@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Galtenix.Tests
 {
+    [Collection("EDM store")] // EDMI_STANDIN_HOME is process-wide
     public class ModelStoreUploadTests
     {
         [Fact]

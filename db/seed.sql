@@ -1,6 +1,7 @@
 -- Only the rows a first login needs: one project, the admin user in table users (rights 1 = full,
--- 4 = none) who may see project 1, and one equipment priority (CSProject.GetDefaultPriority
--- refuses to go on without one).
+-- 4 = none) who may see project 1, one equipment priority (CSProject.GetDefaultPriority
+-- refuses to go on without one), and the first level name of the room function structure and of
+-- the item groups (RoomBuilder and ArticleBuilder refuse to work without them).
 INSERT INTO project (id, name, constructor) VALUES (1, 'Project 1', '');
 SELECT setval('project_id_seq', 1);
 
@@ -12,3 +13,6 @@ VALUES ('galtenix_admin', 'galteNix', 'Administrator', '', 1, 1, 1, 1, 1, 1, 1, 
 INSERT INTO user_project_map (username, project_id) VALUES ('galtenix_admin', 1);
 
 INSERT INTO article_room_priority (priority) VALUES ('1');
+
+INSERT INTO room_function_structure_name (name, no, project_id) VALUES ('Function', 0, 1);
+INSERT INTO article_func_structure_name (level_id, name, no) VALUES (0, 'Group', 0);

@@ -184,6 +184,47 @@ namespace Galtenix.Tests
         }
 
         [Fact]
+        public void OccurrenceInRoomWithoutListCreatesTheRoomsOwnList()
+        {
+            // C10: an article put in a room whose list of that type is not created yet: the room
+            // gets its own (unique) list first, then the occurrence is saved.
+            CSProject setup = OpenProject();
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            object depth = Scalar(setup, "INSERT INTO room_function_structure_name (name, no, project_id) SELECT 'Function', 0, 1 WHERE NOT EXISTS (SELECT 1 FROM room_function_structure_name WHERE project_id = 1) RETURNING id");
+            object groupLevel = Scalar(setup, "INSERT INTO article_func_structure_name (level_id, name, no) SELECT 0, 'Group', 0 WHERE NOT EXISTS (SELECT 1 FROM article_func_structure_name) RETURNING id");
+            int listId = (int)Scalar(setup, "INSERT INTO equipment_list_type (name, position) VALUES (:n, 99) RETURNING id", new NpgsqlParameter("n", "list " + unique));
+            int levelId = (int)Scalar(setup, "INSERT INTO room_function_structure (name, no, project_id) VALUES (:n, 97, 1) RETURNING id", new NpgsqlParameter("n", "function " + unique));
+            int roomId = (int)Scalar(setup, "INSERT INTO room (room_func_no, name, level) VALUES (:n, :n, :l) RETURNING id", new NpgsqlParameter("n", "R" + unique), new NpgsqlParameter("l", levelId));
+            int groupId = (int)Scalar(setup, "INSERT INTO article_func_structure (name, no) VALUES (:n, 97) RETURNING level_id", new NpgsqlParameter("n", "group " + unique));
+            int articleId = (int)Scalar(setup, "INSERT INTO article (article_func_no, name, level_id) VALUES (:n, :n, :g) RETURNING article_id", new NpgsqlParameter("n", "A" + unique), new NpgsqlParameter("g", groupId));
+            var ids = new[] { new NpgsqlParameter("r", roomId), new NpgsqlParameter("l", listId), new NpgsqlParameter("a", articleId) };
+            try
+            {
+                CSProject project = OpenProject();   // its builders know the new list type
+                Room room = project.RoomBuilder.GetItem(roomId);
+                Assert.Equal(Room.Type.NA, room.GetEquipmentType(listId));
+                var aggregated = new AggregatedRoomArticleOccurrence(room, project.ArticleBuilder.GetItem(articleId), null);
+                Assert.True(aggregated.AddOccurrence(2, listId));
+                Assert.Single(aggregated.Occurrences);
+                Assert.Equal(Room.Type.UNIQUE, room.GetEquipmentType(listId));
+                Assert.Equal(1, Scalar(project, "SELECT type FROM room_equipment_type WHERE room_id = :r AND equipment_list_type_id = :l", ids.Select(p => p.Clone()).ToArray()));
+                Assert.Equal(2, Convert.ToInt32(Scalar(project, "SELECT quantity FROM article_room_quantity WHERE room_id = :r AND equipment_list_type_id = :l AND article_id = :a", ids.Select(p => p.Clone()).ToArray())));
+            }
+            finally
+            {
+                Scalar(setup, "DELETE FROM article_room_quantity WHERE room_id = :r", ids.Select(p => p.Clone()).ToArray());
+                Scalar(setup, "DELETE FROM room_equipment_type WHERE room_id = :r", ids.Select(p => p.Clone()).ToArray());
+                Scalar(setup, "DELETE FROM room WHERE id = :r", ids.Select(p => p.Clone()).ToArray());
+                Scalar(setup, "DELETE FROM room_function_structure WHERE id = :l", new NpgsqlParameter("l", levelId));
+                Scalar(setup, "DELETE FROM article WHERE article_id = :a", ids.Select(p => p.Clone()).ToArray());
+                Scalar(setup, "DELETE FROM article_func_structure WHERE level_id = :g", new NpgsqlParameter("g", groupId));
+                Scalar(setup, "DELETE FROM equipment_list_type WHERE id = :l", ids.Select(p => p.Clone()).ToArray());
+                Scalar(setup, "DELETE FROM room_function_structure_name WHERE id = :d", new NpgsqlParameter("d", depth ?? -1));
+                Scalar(setup, "DELETE FROM article_func_structure_name WHERE id = :d", new NpgsqlParameter("d", groupLevel ?? -1));
+            }
+        }
+
+        [Fact]
         public void ExcelHelperWritesHeaderAndDataAndReadsThemBack()
         {
             // Excel export helper: header at the header row, data below it, read back by row.

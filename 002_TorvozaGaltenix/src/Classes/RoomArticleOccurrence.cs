@@ -117,6 +117,12 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
+        /// <summary>The occurrence builders name the occurrence relation "occurrence".</summary>
+        protected override string DbRelationAlias
+        {
+            get { return "occurrence"; }
+        }
+
         public bool Delete()
         {
             if (IsEditable)

@@ -36,6 +36,11 @@ namespace Torvoza.Galtenix.Classes.Item
 
         protected abstract string DbRelationName { get; }
 
+        /// <summary>
+        /// The alias the builder's queries give DbRelationName; columns under it are the item's own.
+        /// </summary>
+        protected virtual string DbRelationAlias { get { return DbRelationName; } }
+
         internal void AddAttribute(DbAttribute attribute)
         {
             attributes.RemoveAll(a => a.Definition.Equals(attribute.Definition));
@@ -121,8 +126,9 @@ namespace Torvoza.Galtenix.Classes.Item
 
             if (IsNew)
             {
-                // Only set values (and keys) are written; other columns keep their database defaults.
-                List<DbAttribute> toWrite = columns.Where(a => !(a.Definition is DbSerialAttributeDefinition) && (a.HasChanged || keys.Contains(a))).ToList();
+                // Set values, keys and values given to the new item for its relation's columns are written;
+                // other columns keep their database defaults.
+                List<DbAttribute> toWrite = columns.Where(a => !(a.Definition is DbSerialAttributeDefinition) && (a.HasChanged || keys.Contains(a) || (a.Value != null && IsQualifiedOwnColumn(a)))).ToList();
                 List<DbAttributeDefinition> returning = attributes.Select(a => a.Definition).Where(d => d.IsReturningAttribute && !(d is DbExternalAttributeDefinition)).ToList();
                 command.CommandText = "INSERT INTO {0} ({1}) VALUES ({2})".FormatWith(
                     DbRelationName,
@@ -185,7 +191,22 @@ namespace Torvoza.Galtenix.Classes.Item
             {
                 return false;
             }
-            return definition.SelectAttrib == definition.DbAttribName || definition.SelectAttrib == DbRelationName + "." + definition.DbAttribName;
+            if (IsQualifiedOwnColumn(attribute))
+            {
+                return true;
+            }
+            // Not under an alias: a column of the relation, or a writable column read through an
+            // expression (e.g. quantity selected as gross_quantity).
+            string selected = string.IsNullOrEmpty(definition.CustomSelectAttrib) ? definition.DbAttribName : definition.CustomSelectAttrib;
+            return definition.SelectAttrib == selected && (selected == definition.DbAttribName || !definition.IsReadOnly);
+        }
+
+        /// <summary>A column selected under the relation's name or alias.</summary>
+        private bool IsQualifiedOwnColumn(DbAttribute attribute)
+        {
+            var definition = (DbValueAttributeDefinition)attribute.Definition;
+            return definition.SelectAttrib == DbRelationName + "." + definition.DbAttribName
+                || definition.SelectAttrib == DbRelationAlias + "." + definition.DbAttribName;
         }
 
         public override string ToString()

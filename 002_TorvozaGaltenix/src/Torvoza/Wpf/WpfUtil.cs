@@ -33,15 +33,6 @@ namespace Torvoza.Wpf
         /// drawing happens before a blocking call.
         /// </summary>
         /// <summary>
-        /// A colour "#RRGGBB" drawn from the seed: the same seed always gives the same colour.
-        /// </summary>
-        public static string GenerateRandomStringColor(int seed)
-        {
-            var random = new Random(seed);
-            return string.Format("#{0:X2}{1:X2}{2:X2}", random.Next(256), random.Next(256), random.Next(256));
-        }
-
-        /// <summary>
         /// Shows the view modally with the view model as its DataContext; the view model's Close
         /// closes it (with its DialogResult when set). True when the dialog was confirmed.
         /// </summary>
@@ -75,6 +66,13 @@ namespace Torvoza.Wpf
             Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background,
                 new DispatcherOperationCallback(f => { ((DispatcherFrame)f).Continue = false; return null; }), frame);
             Dispatcher.PushFrame(frame);
+        }
+
+        /// <summary>A colour "#RRGGBB" drawn from the seed: the same seed gives the same colour.</summary>
+        public static string GenerateRandomStringColor(int seed)
+        {
+            var random = new Random(seed);
+            return string.Format("#{0:X2}{1:X2}{2:X2}", random.Next(256), random.Next(256), random.Next(256));
         }
     }
 }

@@ -12,23 +12,19 @@ namespace Torvoza.Wpf.Controls
         OPTIONAL_DEFAULT_ON,
         OPTIONAL_DEFAULT_OFF,
         MANDATORY,
+        Default, Included, NotIncluded, NotListed, IncludeAsGroupingColumn,
         DefaultInclude = OPTIONAL_DEFAULT_ON,
         DefaultExcludePassiveInclude = OPTIONAL_DEFAULT_OFF,
         Always = MANDATORY,
         ShowHide = OPTIONAL_DEFAULT_ON,
         Visible = OPTIONAL_DEFAULT_ON,
         /// <summary>Hidden at first; shown or hidden with the item type of the list.</summary>
-        ShowHideOnItemType = 3,
+        ShowHideOnItemType = IncludeAsGroupingColumn + 1,
         // Export attributes (001 ExportAttribute, 014 exporters): stored numbers 1 Default,
         // 2 NotIncluded, 3 Included, any other NotListed.
-        Default = OPTIONAL_DEFAULT_ON,
-        Included = 4,
         Include = Included,
-        NotIncluded = 5,
         Exclude = NotIncluded,
-        NotListed = 6,
-        AreaPlaceExcluded = 7,
-        IncludeAsGroupingColumn = 8
+        AreaPlaceExcluded = ShowHideOnItemType + 1
     }
 
     /// <summary>How a column's values are shown.</summary>

@@ -417,6 +417,8 @@ CREATE TABLE budget_group (
 
 CREATE TABLE change_list (
     id serial PRIMARY KEY,
+    created timestamp DEFAULT now(),
+    created_by text DEFAULT session_user,
     description text,
     name text
 );
@@ -1868,6 +1870,8 @@ CREATE TABLE supplier_tendergroup_map (
 
 CREATE TABLE tdb_component (
     id serial PRIMARY KEY,
+    created timestamp DEFAULT now(),
+    created_by text DEFAULT session_user,
     alternative_no integer,
     classification text,
     component_number text,
@@ -2144,6 +2148,8 @@ CREATE TABLE tdb_relation_role (
 
 CREATE TABLE tdb_standard_component (
     id serial PRIMARY KEY,
+    created timestamp DEFAULT now(),
+    created_by text DEFAULT session_user,
     alternative_no integer,
     description text,
     manufacturer integer,
@@ -2182,6 +2188,8 @@ CREATE TABLE tdb_standard_component_log (
 
 CREATE TABLE tdb_system (
     id serial PRIMARY KEY,
+    created timestamp DEFAULT now(),
+    created_by text DEFAULT session_user,
     classification_id integer,
     contract_no text,
     description text,
@@ -2208,6 +2216,7 @@ CREATE TABLE tdb_system (
 CREATE TABLE tdb_system_classification (
     id serial PRIMARY KEY,
     description text,
+    guid text,
     name text,
     parent integer,
     system_number text,
@@ -2218,7 +2227,7 @@ CREATE TABLE tdb_system_component_classification_suggestion (
     id serial PRIMARY KEY,
     component_classification text,
     component_name text,
-    system_classification text
+    system_classification integer
 );
 
 CREATE TABLE tdb_system_file_map (

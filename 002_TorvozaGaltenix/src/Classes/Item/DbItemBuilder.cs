@@ -7,7 +7,7 @@ namespace Torvoza.Galtenix.Classes.Item
     /// Builder of one item type: attribute definitions, new items and loading by filter.
     /// Subclasses supply the query in DoGetItems.
     /// </summary>
-    public abstract class DbItemBuilder<TDbItem> : DbItemBuilderBase where TDbItem : DbItem, new()
+    public abstract class DbItemBuilder<TDbItem> : DbItemBuilderBase, IDbItemProvider<TDbItem> where TDbItem : DbItem, new()
     {
         protected DbItemBuilder(IProject project) : base(project)
         {
@@ -90,6 +90,56 @@ namespace Torvoza.Galtenix.Classes.Item
         {
             DbAttributeDefinition serial = GetAllAttributeDefinitions().First(a => a is DbSerialAttributeDefinition);
             return GetItemsByCondition(serial.StringId, "=", id, attributesToLoad).FirstOrDefault();
+        }
+
+        /// <summary>The given attributes of every item.</summary>
+        public IList<TDbItem> GetItems(IEnumerable<DbAttributeDefinition> attributesToLoad)
+        {
+            return GetItems(attributesToLoad, (DbFilter)null);
+        }
+
+        /// <summary>The item whose key (the serial id, else the key attribute) has the value, or null.</summary>
+        TDbItem IDbItemProvider<TDbItem>.GetItem(object keyValue, List<DbAttributeDefinition> attributesToLoad)
+        {
+            DbAttributeDefinition key = GetAllAttributeDefinitions().FirstOrDefault(a => a is DbSerialAttributeDefinition)
+                ?? GetAllAttributeDefinitions().First(a => a is DbAttributeKeyDefinition);
+            return GetItemsByCondition(key.StringId, "=", keyValue, attributesToLoad).FirstOrDefault();
+        }
+
+        TDbItem IDbItemProvider<TDbItem>.GetItem(object keyValue)
+        {
+            return ((IDbItemProvider<TDbItem>)this).GetItem(keyValue, null);
+        }
+
+        /// <summary>Every item, keyed by the value of the attribute.</summary>
+        public DbItemCollection<TDbItem> GetAllKeyedItems(DbAttributeDefinition keyAttribute)
+        {
+            return new DbItemCollection<TDbItem>(keyAttribute, GetAllItems());
+        }
+
+        public IList<TDbItem> GetItemsDefaultAttributes(List<DbFilterAttribute> filter)
+        {
+            return GetItems(null, filter);
+        }
+
+        public IList<TDbItem> GetItemsDefaultAttributes(DbFilter filter)
+        {
+            return GetItems(null, filter);
+        }
+
+        IList<TDbItem> IDbItemProvider<TDbItem>.GetItems(ICollection<DbAttributeDefinition> attributesToLoad, IList<DbFilterAttribute> filter)
+        {
+            return GetItems(attributesToLoad, filter.ToList());
+        }
+
+        IList<TDbItem> IDbItemProvider<TDbItem>.GetItems(ICollection<DbAttributeDefinition> attributesToLoad, DbFilter filter)
+        {
+            return GetItems((IEnumerable<DbAttributeDefinition>)attributesToLoad, filter);
+        }
+
+        IList<TDbItem> IDbItemProvider<TDbItem>.GetItems(ICollection<DbAttributeDefinition> attributesToLoad)
+        {
+            return GetItems((IEnumerable<DbAttributeDefinition>)attributesToLoad);
         }
 
         /// <summary>Attributes a user can search by: those read from a column or select.</summary>

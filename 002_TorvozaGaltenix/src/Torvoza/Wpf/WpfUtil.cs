@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Threading;
 
@@ -38,7 +39,22 @@ namespace Torvoza.Wpf
         /// </summary>
         public static bool ShowModalDialog(System.Windows.Window view, object viewModel)
         {
+            return ShowDialog(view, viewModel, true);
+        }
+
+        /// <summary>
+        /// As ShowModalDialog; with ownedByActiveWindow the application's active window (if any,
+        /// none in a host program such as Revit) becomes the owner, so the dialog stays on top of it.
+        /// </summary>
+        public static bool ShowDialog(this System.Windows.Window view, object viewModel, bool ownedByActiveWindow)
+        {
             view.DataContext = viewModel;
+            if (ownedByActiveWindow && view.Owner == null && System.Windows.Application.Current != null)
+            {
+                var active = System.Windows.Application.Current.Windows.OfType<System.Windows.Window>().FirstOrDefault(w => w.IsActive && !ReferenceEquals(w, view));
+                if (active != null)
+                    view.Owner = active;
+            }
             var closable = viewModel as Torvoza.MVVM.ViewModelBase;
             EventHandler closeRequested = (sender, e) =>
             {

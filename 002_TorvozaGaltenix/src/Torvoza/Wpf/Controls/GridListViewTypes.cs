@@ -190,13 +190,13 @@ namespace Torvoza.Wpf.Controls
             }
         }
 
-        /// <summary>Shows the attribute's columns by default, with the given width.</summary>
-        public void SetDefaultColumn(string stringId, int width = 100)
+        /// <summary>Shows the attribute's columns by default, with the given width (100 when none).</summary>
+        public void SetDefaultColumn(string stringId, int? width = 100)
         {
             foreach (var pair in available.Where(p => p.Key.StringId == stringId))
             {
                 pair.Value.IncludeOption = ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON;
-                pair.Value.DefaultWidth = width;
+                pair.Value.DefaultWidth = width ?? 100;
             }
         }
 

@@ -32,6 +32,17 @@ namespace Torvoza.Galtenix.Addins.Classes
     {
         Key = 0, // External <-> Galtenix
         ToExternalApplication = 1, // Galtenix -> External
-        ToGaltenix = 2 // External -> Galtenix
+        ToGaltenix = 2, // External -> Galtenix
+
+        // Names the add-ins' default configurations use: the link element (PUSH_TO_GALTENIX,
+        // TO_IFC, Both - the only element of the occurrence configurations, which match on a key)
+        // and the one-way directions.
+        PUSH_TO_GALTENIX = Key,
+        TO_IFC = Key,
+        Both = Key,
+        GaltenixToExternal = ToExternalApplication,
+        FromGaltenix = ToExternalApplication,
+        ExternalToGaltenix = ToGaltenix,
+        TO_APPLICATION = ToGaltenix
     }
 }

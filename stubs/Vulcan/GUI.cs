@@ -57,6 +57,15 @@ namespace Vulcan.VO
         public int Bottom { get { return (int)Origin.Y; } }
         public int Right { get { return Left + Width; } }
         public int Top { get { return Bottom + Height; } }
+        /// <summary>True when the point lies in the box (left and bottom edges inside, right and top outside).</summary>
+        public bool PointInside(__Usual oPoint)
+        {
+            Point p = __Usual.ToObject(oPoint) as Point;
+            if (p == null) return false;
+            int x = (int)p.X, y = (int)p.Y;
+            int l = Math.Min(Left, Right), r = Math.Max(Left, Right), b = Math.Min(Bottom, Top), t = Math.Max(Bottom, Top);
+            return x >= l && x < r && y >= b && y < t;
+        }
     }
 
     public class Color : VObject
@@ -93,7 +102,9 @@ namespace Vulcan.VO
             NameSym = a.Length > 0 ? (__Symbol)a[0] : default(__Symbol);
             Caption = a.Length > 1 && !a[1].IsNil ? (string)a[1] : NameSym.ToString();
             Description = a.Length > 2 && !a[2].IsNil ? (string)a[2] : "";
+            HelpContext = a.Length > 3 && !a[3].IsNil ? (string)a[3] : "";
         }
+        public string HelpContext { get; set; }
     }
 
     /// <summary>A Windows message as VO hands it to event methods.</summary>
@@ -138,13 +149,14 @@ namespace Vulcan.VO
         }
         public virtual unsafe void* Handle() { return __Surface.Handle.ToPointer(); }
         public virtual unsafe void* Handle(__Usual nType) { return Handle(); }
+        public unsafe void* Handle(__Usual[] a) { return Handle(); }
         public virtual __Usual Show(params __Usual[] a) { __Surface.Show(); return __Usual._NIL; }
-        public virtual __Usual Hide() { __Surface.Hide(); return __Usual._NIL; }
+        public virtual __Usual Hide(params __Usual[] a) { __Surface.Hide(); return __Usual._NIL; }
         public virtual __Usual Enable() { __Surface.Enabled = true; return __Usual._NIL; }
         public virtual __Usual Disable() { __Surface.Enabled = false; return __Usual._NIL; }
         public virtual bool IsVisible() { return __Surface.Visible; }
         public virtual bool IsEnabled() { return __Surface.Enabled; }
-        public virtual __Usual SetFocus() { __Surface.Focus(); return __Usual._NIL; }
+        public virtual __Usual SetFocus(params __Usual[] a) { __Surface.Focus(); return __Usual._NIL; }
         public virtual string Caption { get { return __Surface.Text; } set { __Surface.Text = value ?? ""; } }
         private Brush _background;
         public virtual __Usual Background
@@ -204,6 +216,8 @@ namespace Vulcan.VO
             if (w != null) oForm.Owner = w.oForm;
         }
         protected virtual SWF.Form CreateForm() { return new SWF.Form { ClientSize = new SD.Size(600, 400) }; }
+        /// <summary>The window handle VO keeps in the instance variable hWnd.</summary>
+        protected unsafe void* hWnd { get { return Handle(); } }
         public SWF.Form Form { get { return oForm; } }
 
         internal void AddChild(GuiObject c)
@@ -258,10 +272,31 @@ namespace Vulcan.VO
             return __Usual._NIL;
         }
         public virtual __Usual ButtonClick(params __Usual[] a) { return __Usual._NIL; }
+        /// <summary>Called before a menu of the window opens (MenuInitEvent), to enable or check its items.</summary>
+        public virtual __Usual MenuInit(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual Drop(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual ToolBarHeightChanged(params __Usual[] a) { return __Usual._NIL; }
+        public virtual void Redraw() { oForm.Refresh(); }
+        public virtual void RePaint() { oForm.Invalidate(true); }
+        /// <summary>Lets the window accept dropped files: Drop gets a DragEvent with them.</summary>
+        public virtual void EnableDragDropClient(__Usual lEnable = default(__Usual))
+        {
+            bool on = lEnable.IsNil || (bool)lEnable;
+            if (on && !oForm.AllowDrop)
+            {
+                oForm.DragEnter += (s, e) => { if (oForm.AllowDrop && e.Data.GetDataPresent(SWF.DataFormats.FileDrop)) e.Effect = SWF.DragDropEffects.Copy; };
+                oForm.DragDrop += (s, e) => { string[] f = e.Data.GetData(SWF.DataFormats.FileDrop) as string[]; if (oForm.AllowDrop && f != null) Drop(new DragEvent(f)); };
+            }
+            oForm.AllowDrop = on;
+        }
+        public virtual bool IsZoomed() { return oForm.WindowState == SWF.FormWindowState.Maximized; }
+        public virtual bool IsIconic() { return oForm.WindowState == SWF.FormWindowState.Minimized; }
         public virtual __Usual EditChange(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual ListBoxSelect(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual TabSelect(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual ListViewItemChanged(params __Usual[] a) { return __Usual._NIL; }
+        /// <summary>Label editing of a list view item begins (EditBeginning) or ends (EditText = the new text).</summary>
+        public virtual __Usual ListViewItemEdit(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual ListViewMouseButtonDoubleClick(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual ListViewColumnClick(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual TreeViewSelectionChanged(params __Usual[] a) { return __Usual._NIL; }
@@ -286,21 +321,32 @@ namespace Vulcan.VO
         /// <summary>Low-level message hook of VO; the WinForms loop handles messages, so the result is the default 0.</summary>
         public virtual __Usual Dispatch(params __Usual[] a) { return 0; }
 
-        private Pointer _pointer;
-        public virtual Pointer Pointer
+        // Pointer, Menu and ToolBar are untyped (USUAL) in the VO class library, as the callers use them.
+        private __Usual _pointer;
+        public virtual __Usual Pointer
         {
             get { return _pointer; }
-            set { _pointer = value; oForm.Cursor = value == null ? SWF.Cursors.Default : value.Cursor; SWF.Cursor.Current = oForm.Cursor; }
+            set { _pointer = value; Pointer p = __Usual.ToObject(value) as Pointer; oForm.Cursor = p == null ? SWF.Cursors.Default : p.Cursor; SWF.Cursor.Current = oForm.Cursor; }
         }
-        private Menu _menu;
-        public virtual Menu Menu
+        private __Usual _menu;
+        public virtual __Usual Menu
         {
             get { return _menu; }
             set
             {
                 _menu = value;
+                Menu m = __Usual.ToObject(value) as Menu;
                 if (oForm.MainMenuStrip != null) { oForm.Controls.Remove(oForm.MainMenuStrip); oForm.MainMenuStrip = null; }
-                if (value != null) { value.Owner = this; SWF.MenuStrip ms = value.ToMenuStrip(); oForm.MainMenuStrip = ms; oForm.Controls.Add(ms); }
+                if (m != null)
+                {
+                    m.Owner = this;
+                    SWF.MenuStrip ms = m.ToMenuStrip();
+                    // VO calls MenuInit before a menu of the menu bar opens
+                    foreach (SWF.ToolStripMenuItem top in ms.Items.OfType<SWF.ToolStripMenuItem>())
+                        top.DropDownOpening += (s, e) => MenuInit(new Event());
+                    oForm.MainMenuStrip = ms;
+                    oForm.Controls.Add(ms);
+                }
             }
         }
         private ContextMenu _contextMenu;
@@ -320,8 +366,8 @@ namespace Vulcan.VO
         }
         private Icon _icon;
         public virtual Icon Icon { get { return _icon; } set { _icon = value; if (value != null) oForm.Icon = value.Value; } }
-        private ToolBar _toolBar;
-        public virtual ToolBar ToolBar { get { return _toolBar; } set { _toolBar = value; } }
+        private __Usual _toolBar;
+        public virtual __Usual ToolBar { get { return _toolBar; } set { _toolBar = value; } }
         public virtual string Caption_ { get { return oForm.Text; } }
 
         /// <summary>A button click: calls the owner's method named like the button's HyperLabel.</summary>
@@ -372,7 +418,7 @@ namespace Vulcan.VO
         public uint ControlID { get; protected set; }
         private HyperLabel _hl;
         public __Usual OwnerAlignment { get; set; }
-        public __Usual Value { get { return TextValue; } set { TextValue = (string)value ?? ""; } }
+        public virtual __Usual Value { get { return TextValue; } set { TextValue = (string)value ?? ""; } }
         public virtual string TextValue { get { return __Surface.Text; } set { __Surface.Text = value ?? ""; } }
         public virtual string CurrentText { get { return __Surface.Text; } set { __Surface.Text = value ?? ""; } }
 
@@ -391,8 +437,8 @@ namespace Vulcan.VO
             if (a.Length > 4 && a[4].UsualType == __Usual.STRING) __Surface.Text = (string)a[4];
             if (a.Length > 5 && !a[5].IsNil) _style = (uint)a[5];
             if (w != null) w.AddChild(this);
-            __Surface.GotFocus += (s, e) => FocusChange(new Event { wParam = 1 });
-            __Surface.LostFocus += (s, e) => FocusChange(new Event { wParam = 0 });
+            __Surface.GotFocus += (s, e) => FocusChange(new FocusChangeEvent { wParam = 1 });
+            __Surface.LostFocus += (s, e) => FocusChange(new FocusChangeEvent { wParam = 0 });
             __Surface.Resize += (s, e) => Resize(new ResizeEvent { Size = new Dimension(__Surface.Width, __Surface.Height) });
         }
         protected virtual SWF.Control CreateSurface() { return new SWF.Control(); }
@@ -407,6 +453,12 @@ namespace Vulcan.VO
             set { _hl = value; if (value != null && !string.IsNullOrEmpty(value.Caption)) __Surface.Text = value.Caption; }
         }
         public virtual __Symbol NameSym { get { return _hl == null ? default(__Symbol) : _hl.NameSym; } }
+        private SWF.ToolTip _tip;
+        public virtual string ToolTipText
+        {
+            get { return _tip == null ? "" : _tip.GetToolTip(__Surface); }
+            set { if (_tip == null) _tip = new SWF.ToolTip(); _tip.SetToolTip(__Surface, value ?? ""); }
+        }
     }
 
     public class PushButton : Control
@@ -506,6 +558,17 @@ namespace Vulcan.VO
         public bool Checked { get { return Node.Checked; } set { Node.Checked = value; } }
         public bool Selected { get { return Node.IsSelected; } set { if (value && Node.TreeView != null) Node.TreeView.SelectedNode = Node; } }
         public bool Expanded { get { return Node.IsExpanded; } set { if (value) Node.Expand(); else Node.Collapse(); } }
+        public bool Bold
+        {
+            get { return Node.NodeFont != null && Node.NodeFont.Bold; }
+            set
+            {
+                SD.Font f = Node.NodeFont ?? (Node.TreeView != null ? Node.TreeView.Font : SWF.Control.DefaultFont);
+                Node.NodeFont = new SD.Font(f, value ? f.Style | SD.FontStyle.Bold : f.Style & ~SD.FontStyle.Bold);
+            }
+        }
+        /// <summary>Position (from 1) of the state image; 0 = none.</summary>
+        public int StateImageIndex { get { return Node.StateImageIndex + 1; } set { Node.StateImageIndex = value - 1; } }
     }
 
     public class TreeView : Control
@@ -560,6 +623,14 @@ namespace Vulcan.VO
             return true;
         }
         public virtual bool DeleteAll() { Tree.Nodes.Clear(); return true; }
+        /// <summary>The item under the point (VO canvas coordinates of the tree view), or null.</summary>
+        public virtual TreeViewItem GetItemAtPosition(__Usual oPoint)
+        {
+            Point p = __Usual.ToObject(oPoint) as Point;
+            if (p == null) return null;
+            SWF.TreeNode n = Tree.GetNodeAt((int)p.X, Tree.ClientSize.Height - (int)p.Y);
+            return n == null ? null : n.Tag as TreeViewItem;
+        }
     }
 
     public class ListViewColumn : VObject
@@ -593,6 +664,15 @@ namespace Vulcan.VO
             List.FullRowSelect = true;
             List.ItemSelectionChanged += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListViewItemChanged(new ListViewItemEvent { Control = this, ListViewItem = e.Item == null ? __Usual._NIL : (__Usual)(e.Item.Tag as ListViewItem) }); };
             List.DoubleClick += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListViewMouseButtonDoubleClick(new ListViewItemEvent { Control = this, ListViewItem = GetSelectedItem() }); };
+            List.BeforeLabelEdit += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListViewItemEdit(new ListViewEditEvent { Control = this, ListViewItem = (__Usual)(List.Items[e.Item].Tag as ListViewItem), EditBeginning = true }); };
+            List.AfterLabelEdit += (s, e) =>
+            {
+                Window w = __Usual.ToObject(Owner) as Window;
+                if (w == null) return;
+                // the owner writes the accepted value back into the item itself
+                e.CancelEdit = true;
+                w.ListViewItemEdit(new ListViewEditEvent { Control = this, ListViewItem = (__Usual)(List.Items[e.Item].Tag as ListViewItem), EditBeginning = false, EditText = e.Label ?? "" });
+            };
             List.ColumnClick += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListViewColumnClick(new ControlNotifyEvent { Control = this, wParam = (uint)e.Column }); };
         }
         protected override SWF.Control CreateSurface() { return new SWF.ListView(); }
@@ -623,6 +703,7 @@ namespace VulcanVOGUIClasses
 
         public const int EXECNORMAL = 0, EXECWHILEEVENT = 1;
         /// <summary>EXECWHILEEVENT (1) handles the waiting events and returns; otherwise the message loop runs until the application ends.</summary>
+        public static Vulcan.__Usual ApplicationExec(Vulcan.__Usual[] a) { return ApplicationExec(a != null && a.Length > 0 ? a[0] : Vulcan.__Usual._NIL); }
         public static Vulcan.__Usual ApplicationExec(Vulcan.__Usual nMode)
         {
             if (!nMode.IsNil && (int)nMode == EXECWHILEEVENT)
@@ -632,6 +713,26 @@ namespace VulcanVOGUIClasses
             return Vulcan.__Usual._NIL;
         }
         public static Vulcan.VO.App GetAppObject() { return Vulcan.VO.App.Current; }
+        /// <summary>The VO window or control that has the keyboard focus, or null.</summary>
+        public static Vulcan.VO.VObject GetFocusedObject()
+        {
+            for (System.Windows.Forms.Control c = FocusedSurface(); c != null; c = c.Parent)
+            {
+                Vulcan.VO.GuiObject g = Vulcan.VO.GuiObject.FromSurface(c);
+                if (g != null) return g;
+            }
+            return null;
+        }
+        private static System.Windows.Forms.Control FocusedSurface()
+        {
+            System.Windows.Forms.Form f = System.Windows.Forms.Form.ActiveForm;
+            if (f == null) return null;
+            if (f.ActiveMdiChild != null) f = f.ActiveMdiChild;
+            System.Windows.Forms.Control c = f;
+            while (c is System.Windows.Forms.ContainerControl && ((System.Windows.Forms.ContainerControl)c).ActiveControl != null)
+                c = ((System.Windows.Forms.ContainerControl)c).ActiveControl;
+            return c;
+        }
 
         public static unsafe Vulcan.VO.VObject __WCGetControlByHandle(int hWnd)
         {

@@ -30,6 +30,8 @@ namespace VulcanVOWin32APILibrary
 
         public const uint DM_GETDEFID = 1024, DM_SETDEFID = 1025, TVM_SETBKCOLOR = 0x1100 + 29, TVM_GETNEXTITEM = 0x1100 + 10;
         public const int DC_HASDEFID = 0x534B;
+        public const int VK_F3 = 0x72;
+        public const uint WM_CLOSE = 0x10;
 
         /// <summary>The messages the project sends, answered by the WinForms control behind hWnd; others give 0.</summary>
         public static int SendMessage(void* hWnd, uint uMsg, uint wParam, int lParam)
@@ -39,6 +41,9 @@ namespace VulcanVOWin32APILibrary
             Window w = g as Window;
             switch (uMsg)
             {
+                case WM_CLOSE:
+                    if (w != null) w.Form.Close();
+                    return 0;
                 case DM_GETDEFID:
                     if (w != null && w.Form.AcceptButton != null)
                     {
@@ -169,5 +174,20 @@ namespace VulcanVOWin32APILibrary
             return g == null || g.__Surface.Parent == null ? null : g.__Surface.Parent.Handle.ToPointer();
         }
         public static bool DeleteObject(void* hObject) { return true; }
+        public static bool ReleaseCapture()
+        {
+            foreach (SWF.Form f in SWF.Application.OpenForms)
+                foreach (SWF.Control c in f.Controls.Cast<SWF.Control>().Concat(new[] { (SWF.Control)f }))
+                    if (c.Capture) c.Capture = false;
+            return true;
+        }
+        /// <summary>The edit box of a list view label being edited: WinForms keeps it to itself, so none (null).</summary>
+        public static void* ListView_GetEditControl(void* hWnd) { return null; }
+        /// <summary>Sets the attributes of a file (FILE_ATTRIBUTE_* have the values of FileAttributes).</summary>
+        public static bool SetFileAttributes(__Psz lpFileName, uint dwFileAttributes)
+        {
+            try { System.IO.File.SetAttributes(lpFileName.ToString(), (System.IO.FileAttributes)dwFileAttributes); return true; }
+            catch (Exception e) when (e is System.IO.IOException || e is UnauthorizedAccessException || e is ArgumentException || e is NotSupportedException) { return false; }
+        }
     }
 }

@@ -24,7 +24,14 @@ namespace Autodesk.Revit.DB
 
     public class View : Element
     {
-        public View() { ViewTemplateId = ElementId.InvalidElementId; AnalysisDisplayStyleId = ElementId.InvalidElementId; CanBePrinted = true; CropBox = new BoundingBoxXYZ(); }
+        public View()
+        {
+            ViewTemplateId = ElementId.InvalidElementId; AnalysisDisplayStyleId = ElementId.InvalidElementId; CanBePrinted = true; CropBox = new BoundingBoxXYZ();
+            AddParameter(Parameter.BuiltIn(BuiltInParameter.VIEW_PHASE, ParameterType.Invalid, BuiltInParameterGroup.PG_PHASING, StorageType.ElementId, ElementId.InvalidElementId));
+            AddParameter(Parameter.BuiltIn(BuiltInParameter.VIEW_DETAIL_LEVEL, ParameterType.Integer, BuiltInParameterGroup.INVALID, StorageType.Integer, (int)ViewDetailLevel.Coarse));
+            AddParameter(Parameter.BuiltIn(BuiltInParameter.VIEWER_VOLUME_OF_INTEREST_CROP, ParameterType.Invalid, BuiltInParameterGroup.INVALID, StorageType.ElementId, ElementId.InvalidElementId));
+            AddParameter(Parameter.BuiltIn(BuiltInParameter.VIEW_TEMPLATE_FOR_SCHEDULE, ParameterType.Invalid, BuiltInParameterGroup.INVALID, StorageType.ElementId, ElementId.InvalidElementId));
+        }
         public ViewType ViewType { get; set; }
         public string ViewName { get { return Name; } set { Name = value; } }
         public bool IsTemplate { get; set; }
@@ -35,7 +42,6 @@ namespace Autodesk.Revit.DB
         public ElementId ViewTemplateId { get; set; }
         public ElementId AnalysisDisplayStyleId { get; set; }
         public bool CanBePrinted { get; set; }
-        public int Scale { get; set; }
 
         public ElementId Duplicate(ViewDuplicateOption option)
         {
@@ -53,6 +59,11 @@ namespace Autodesk.Revit.DB
 
     public class ViewPlan : View
     {
+        public ViewPlan()
+        {
+            AddParameter(Parameter.BuiltIn(BuiltInParameter.PLAN_VIEW_ELEMENT_AVOVE_CUT_HALFTONE, ParameterType.YesNo, BuiltInParameterGroup.INVALID, StorageType.Integer, 0));
+        }
+
         public static ViewPlan Create(Document document, ElementId viewFamilyTypeId, ElementId levelId)
         {
             var type = document.GetElement(viewFamilyTypeId) as ViewFamilyType;
@@ -85,8 +96,7 @@ namespace Autodesk.Revit.DB
     {
         readonly View view;
         internal ViewCropRegionShapeManager(View view) { this.view = view; }
-        public bool CanHaveShape { get { return view is ViewPlan; } }
-        public CurveLoop Shape { get; private set; }
+        internal CurveLoop Shape { get; private set; }
 
         /// <summary>A crop shape is valid when it is a closed loop of at least three lines.</summary>
         public bool IsCropRegionShapeValid(CurveLoop boundary)
@@ -98,35 +108,29 @@ namespace Autodesk.Revit.DB
             return true;
         }
 
-        public void SetCropRegionShape(CurveLoop boundary) { SetCropShape(boundary); }
-
-        public void SetCropShape(CurveLoop boundary)
+        public void SetCropRegionShape(CurveLoop boundary)
         {
             if (!IsCropRegionShapeValid(boundary)) throw new Autodesk.Revit.Exceptions.ArgumentException("The crop shape is not valid.");
             Shape = boundary;
         }
 
-        public void RemoveCropRegionShape() { Shape = null; }
     }
 
     public enum ExportRange { CurrentView, VisibleRegionOfCurrentView, SetOfViews }
     public enum ImageFileType { BMP, JPEGLossless, JPEGMedium, JPEGSmallest, PNG, TARGA, TIFF }
-    public enum ImageResolution { DPI_72, DPI_150, DPI_300, DPI_600 }
-    public enum ZoomFitType { FitToPage, Zoom }
+    public enum ViewDetailLevel { Undefined, Coarse, Medium, Fine }
 
     public class ImageExportOptions
     {
         readonly List<ElementId> views = new List<ElementId>();
-        public ImageExportOptions() { PixelSize = 512; ZoomType = ZoomFitType.FitToPage; }
+        public ImageExportOptions() { PixelSize = 512; }
         public int PixelSize { get; set; }
         public ExportRange ExportRange { get; set; }
         public string FilePath { get; set; }
         public ImageFileType HLRandWFViewsFileType { get; set; }
         public ImageFileType ShadowViewsFileType { get; set; }
-        public ImageResolution ImageResolution { get; set; }
-        public ZoomFitType ZoomType { get; set; }
         public void SetViewsAndSheets(IList<ElementId> viewsAndSheets) { views.Clear(); views.AddRange(viewsAndSheets); }
-        public IList<ElementId> GetViewsAndSheets() { return views.ToList(); }
+        internal IList<ElementId> GetViewsAndSheets() { return views.ToList(); }
     }
 }
 
@@ -145,7 +149,7 @@ namespace Autodesk.Revit.DB.Analysis
     public class FieldDomainPointsByUV : FieldDomainPoints
     {
         public FieldDomainPointsByUV(IList<UV> points) { Points = points.ToList(); }
-        public IList<UV> Points { get; private set; }
+        internal IList<UV> Points { get; private set; }
     }
 
     public class ValueAtPoint
@@ -167,8 +171,7 @@ namespace Autodesk.Revit.DB.Analysis
         readonly Dictionary<int, FieldValues> primitives = new Dictionary<int, FieldValues>();
         int nextPrimitive;
 
-        public View View { get; private set; }
-        public int NumberOfMeasurements { get; private set; }
+        internal View View { get; private set; }
 
         public static SpatialFieldManager GetSpatialFieldManager(View view)
         {
@@ -178,7 +181,7 @@ namespace Autodesk.Revit.DB.Analysis
         public static SpatialFieldManager CreateSpatialFieldManager(View view, int numberOfMeasurements)
         {
             if (GetSpatialFieldManager(view) != null) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The view already has a SpatialFieldManager.");
-            return view.Document.AddElement(new SpatialFieldManager { View = view, NumberOfMeasurements = numberOfMeasurements });
+            return view.Document.AddElement(new SpatialFieldManager { View = view });
         }
 
         public IList<int> GetRegisteredResults() { return Enumerable.Range(0, schemas.Count).ToList(); }
@@ -215,9 +218,9 @@ namespace Autodesk.Revit.DB.Analysis
 
     public class AnalysisDisplayStyle : Element
     {
-        public AnalysisDisplayColoredSurfaceSettings SurfaceSettings { get; private set; }
-        public AnalysisDisplayColorSettings ColorSettings { get; private set; }
-        public AnalysisDisplayLegendSettings LegendSettings { get; private set; }
+        internal AnalysisDisplayColoredSurfaceSettings SurfaceSettings { get; private set; }
+        internal AnalysisDisplayColorSettings ColorSettings { get; private set; }
+        internal AnalysisDisplayLegendSettings LegendSettings { get; private set; }
 
         public static AnalysisDisplayStyle CreateAnalysisDisplayStyle(Document document, string name, AnalysisDisplayColoredSurfaceSettings coloredSurfaceSettings,
             AnalysisDisplayColorSettings colorSettings, AnalysisDisplayLegendSettings legendSettings)

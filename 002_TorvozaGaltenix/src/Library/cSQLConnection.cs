@@ -32,21 +32,46 @@ namespace Torvoza.Galtenix.Library
 
         /// <summary>
         /// Starts a transaction on the connection; the statements that follow run in it until
-        /// Commit or Rollback.
+        /// Commit or Rollback. False (and Error set) when the connection refuses it.
         /// </summary>
-        public void BeginTransaction()
+        public bool BeginTransaction()
         {
-            transaction = Connection.BeginTransaction();
+            try
+            {
+                transaction = Connection.BeginTransaction();
+                return true;
+            }
+            catch (Exception ex) when (ex is NpgsqlException || ex is InvalidOperationException)
+            {
+                Error = ex;
+                return false;
+            }
         }
 
-        public void Commit()
+        /// <summary>False (and Error set) when the commit fails; the transaction is over either way.</summary>
+        public bool Commit()
         {
-            transaction.Commit();
-            transaction = null;
+            try
+            {
+                transaction.Commit();
+                return true;
+            }
+            catch (Exception ex) when (ex is NpgsqlException || ex is InvalidOperationException)
+            {
+                Error = ex;
+                return false;
+            }
+            finally
+            {
+                transaction = null;
+            }
         }
 
+        /// <summary>Undoes the open transaction; without one (already committed) nothing happens.</summary>
         public void Rollback()
         {
+            if (transaction == null)
+                return;
             transaction.Rollback();
             transaction = null;
         }

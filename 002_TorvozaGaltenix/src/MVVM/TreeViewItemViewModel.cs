@@ -26,6 +26,12 @@ namespace Torvoza.MVVM
 
         public bool HasChildren { get { return Children.Count > 0; } }
 
+        /// <summary>
+        /// Whether the node shows only the placeholder of children not loaded yet. The nodes here get
+        /// their children when they are made (AddChild), so none has such a placeholder.
+        /// </summary>
+        public bool HasDummyChild { get { return false; } }
+
         /// <summary>Expanding a node expands its parents too, so it can be seen.</summary>
         public bool IsExpanded
         {

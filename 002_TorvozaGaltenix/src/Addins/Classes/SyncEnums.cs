@@ -34,15 +34,12 @@ namespace Torvoza.Galtenix.Addins.Classes
         ToExternalApplication = 1, // Galtenix -> External
         ToGaltenix = 2, // External -> Galtenix
 
-        // Names the add-ins' default configurations use: the link element (PUSH_TO_GALTENIX,
-        // TO_IFC, Both - the only element of the occurrence configurations, which match on a key)
-        // and the one-way directions.
+        // Names 006's default configurations use: the link element (PUSH_TO_GALTENIX - the only
+        // element of the occurrence configuration, which matches on a key - and Both) and the
+        // one-way directions.
         PUSH_TO_GALTENIX = Key,
-        TO_IFC = Key,
         Both = Key,
         GaltenixToExternal = ToExternalApplication,
-        FromGaltenix = ToExternalApplication,
-        ExternalToGaltenix = ToGaltenix,
-        TO_APPLICATION = ToGaltenix
+        ExternalToGaltenix = ToGaltenix
     }
 }

@@ -32,6 +32,14 @@ namespace Torvoza.Galtenix.Addins.Classes
     {
         Key = 0, // External <-> Galtenix
         ToExternalApplication = 1, // Galtenix -> External
-        ToGaltenix = 2 // External -> Galtenix
+        ToGaltenix = 2, // External -> Galtenix
+
+        // Names 006's default configurations use: the link element (PUSH_TO_GALTENIX - the only
+        // element of the occurrence configuration, which matches on a key - and Both) and the
+        // one-way directions.
+        PUSH_TO_GALTENIX = Key,
+        Both = Key,
+        GaltenixToExternal = ToExternalApplication,
+        ExternalToGaltenix = ToGaltenix
     }
 }

@@ -83,3 +83,15 @@ public static class CollectionExtensions
         return count;
     }
 }
+
+public static class ListExtensions
+{
+    /// <summary>The list's elements cast to T, as a new list.</summary>
+    public static List<T> Cast<T>(this System.Collections.IList source)
+    {
+        var result = new List<T>(source.Count);
+        foreach (object item in source)
+            result.Add((T) item);
+        return result;
+    }
+}

@@ -11,7 +11,9 @@ namespace Torvoza.Galtenix.Classes
     {
         None = 0,
         HideSubArticles = 0x0001,
-        HideNotToBeModeled = 0x0002
+        HideNotToBeModeled = 0x0002,
+        OmitSubFFE = HideSubArticles,
+        OmitNotToBeModeled = HideNotToBeModeled
     }
 
     /// <summary>

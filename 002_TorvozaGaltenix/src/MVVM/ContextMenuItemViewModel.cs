@@ -16,6 +16,12 @@ namespace Torvoza.MVVM
             Command = command;
         }
 
+        /// <summary>An entry whose command gets the parameter (usually the row the menu belongs to).</summary>
+        public ContextMenuItemViewModel(string header, ICommand command, object parameter) : this(header, command)
+        {
+            Parameter = parameter;
+        }
+
         public string Header { get; private set; }
 
         public ICommand Command { get; private set; }

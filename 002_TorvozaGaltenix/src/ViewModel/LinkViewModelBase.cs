@@ -15,6 +15,9 @@ namespace Torvoza.Galtenix.ViewModel
    {
       #region Properties
 
+      /// <summary>The dialog service the host set up (DialogServiceBase.CommonDialogService).</summary>
+      protected static DialogServiceBase CommonDialogService { get { return DialogServiceBase.CommonDialogService; } }
+
       private string dbItemsFilter;
       private TreeViewItemViewModel selectedLevel;
       private string progressText;

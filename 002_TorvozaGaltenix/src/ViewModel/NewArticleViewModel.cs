@@ -72,6 +72,13 @@ namespace Torvoza.Galtenix.ViewModel
 
       public Visibility TreeVisibility { get; set; }
 
+      /// <summary>True when the dialog was confirmed with OK (the add-ins read it as a plain bool).</summary>
+      public new bool DialogResult
+      {
+         get { return base.DialogResult == true; }
+         set { base.DialogResult = value; }
+      }
+
       public ICollection<string> Responsibilities { get; set; }
 
       public string SelectedResponsibility { get; set; }

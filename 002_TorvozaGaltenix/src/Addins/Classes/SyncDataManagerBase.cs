@@ -36,7 +36,7 @@ namespace Torvoza.Galtenix.Addins.Classes
         /// Pass either externalItem or externalItems, never both, and set at most one of the two
         /// "new" flags. When elementsToSync is null the whole configuration is used.
         /// </summary>
-        public void SyncItemData(IDbItem galtenixItem, IExternalItem externalItem, IEnumerable<IExternalItem> externalItems, bool updateGaltenix, bool newGaltenixItem, bool newExternalItem, ISyncDataResultCollector resultBuilder = null, IEnumerable<AttributeConfigurationElement> elementsToSync = null)
+        public void SyncItemData(IDbItem galtenixItem, IExternalItem externalItem, IEnumerable<IExternalItem> externalItems, bool updateGaltenix, bool newGaltenixItem, bool newExternalItem = false, ISyncDataResultCollector resultBuilder = null, IEnumerable<AttributeConfigurationElement> elementsToSync = null)
         {
             IEnumerable<AttributeConfigurationElement> elements = elementsToSync ?? config.Elements;
 

@@ -32,7 +32,8 @@ namespace Torvoza.Wpf.Controls
     {
         Text,
         Integer,
-        Decimal
+        Decimal,
+        Number
     }
 
     /// <summary>A column (or export attribute) a user can choose: label, group and inclusion.</summary>
@@ -70,6 +71,12 @@ namespace Torvoza.Wpf.Controls
 
         public GridListViewColumnDefinitionCollection(IEnumerable<GridListColumnDefinition> columns) : base(columns)
         {
+        }
+
+        /// <summary>The column bound to the path (null when there is none).</summary>
+        public GridListColumnDefinition this[string bindingPath]
+        {
+            get { return this.FirstOrDefault(c => c.BindingPath == bindingPath); }
         }
     }
 

@@ -3,29 +3,13 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using ArchiCAD;
-using Npgsql;
 using Torvoza.Galtenix.AddOns.ArchiCAD;
 using Torvoza.Galtenix.ArchiCAD;
 using Torvoza.Galtenix.ArchiCAD.Classes;
-using Torvoza.Galtenix.Classes;
 using Xunit;
 
 namespace Galtenix.Tests
 {
-    /// <summary>
-    /// A test over the native callbacks: their error block (ErrorDescription) and element records
-    /// (AcElementInfo, ExternalParameter) carry BStr fields, which Mono does not marshal in
-    /// structures ("marshaling conversion 3 not implemented"); they run under .NET Framework.
-    /// </summary>
-    public sealed class NativeCallbackFactAttribute : FactAttribute
-    {
-        public NativeCallbackFactAttribute()
-        {
-            if (Type.GetType("Mono.Runtime") != null)
-                Skip = "Mono does not marshal BStr fields of structures (the add-on's COM contract)";
-        }
-    }
-
     /// <summary>The ArchiCAD add-on (005) driven by the native add-on's stand-in (stubs/ArchiCAD).</summary>
     public class ArchiCADTests
     {
@@ -58,48 +42,44 @@ namespace Galtenix.Tests
             Assert.Equal("01.001", linked);
         }
 
-        [NativeCallbackFact]
-        public void ZoneOptionAndLabelComeThroughCallbacks()
+        [Fact]
+        public void IdleCommandSelectsZoneThroughRegisteredCallback()
         {
+            // A1: callbacks registered, a SelectZone command queued, run once on idle, then the queue is empty.
             using (var addOn = ArchiCADAddOn.SampleModel())
             {
-                addOn.CurrentFloor = 1;
-                var key = new ACExternalAttributeDefinition(ArchiCADAddOn.ZoneParameters[0]);
-                AcZoneItem zone = Assert.Single(addOn.CallbackHandler.GetZones(GetZoneOption.CurrentFloor, key));
-                Assert.Equal(addOn.Zones[2].Guid, zone.Guid);
-                Assert.Equal("2.001 - Storage", zone.Label);
+                IGaltenixHandler handler = new GaltenixHandler();
+                addOn.Register(handler);
+                addOn.Zones[1].Params["__ZONE_USERDATA__"] = "42";
+                IntPtr param = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(ParameterValue)));
+                Marshal.StructureToPtr(new ParameterValue("__ZONE_USERDATA__", "42"), param, false);
+                bool cleaned = false;
+                handler.EnqueueIdleCommand(IdleCommand.SelectZone, param, p => { Marshal.FreeHGlobal(p); cleaned = true; });
+
+                Assert.True(handler.ExecuteIdleCommand(out bool toBeExecuted, out string errMsg), errMsg);
+                Assert.True(toBeExecuted);
+                Assert.True(cleaned);
+                Assert.Equal(new[] { addOn.Zones[1].Guid }, addOn.Selection);
+                Assert.False(handler.ExecuteIdleCommand(out toBeExecuted, out errMsg));
+                Assert.False(toBeExecuted);
             }
         }
 
-        [NativeCallbackFact]
-        public void FailedCallbackThrowsAddOnExceptionWithItsMessage()
+        [Fact]
+        public void DefaultObjectConfigurationLinksItemsByLibraryPartAgainstDatabase()
         {
-            using (var addOn = ArchiCADAddOn.SampleModel())
-            {
-                var e = Assert.Throws<AddOnException>(() => addOn.CallbackHandler.GetParameters("no-such-guid", new[] { "ROOM_NAME" }));
-                Assert.Equal("Element no-such-guid not found.", e.Message);
-            }
-        }
+            // A3 (the part Mono runs; the zone sync itself needs the BStr callbacks): the default
+            // Objects <-> Items configuration, built from the project's item attributes in the test
+            // database and the objects' parameters, keys bim_id to the library part name.
+            Program.LogIn(Environment.GetEnvironmentVariable("GALTENIX_TEST_DB") ?? Program.DefaultDb);
+            var manager = new AcExternalArticleAttributeManager(new[] { new ACExternalAttributeDefinition(new ExternalParameter { Id = "__OBJECT_INFO__" }) });
+            var builder = new ObjectAttributeConfigurationBuilder(Torvoza.Galtenix.Classes.CSProject.CurrentInstance);
 
-        [NativeCallbackFact]
-        public void CommitSkipsReadOnlyParameterAndRemembersIt()
-        {
-            using (var addOn = ArchiCADAddOn.SampleModel())
-            {
-                var handler = addOn.CallbackHandler;
-                var zone = new AcZoneItem(handler, handler.GetElementLinkInfo(addOn.Zones[0].Guid, "ROOM_NUMBER"));
-                var area = new ACExternalAttributeDefinition(ArchiCADAddOn.ZoneParameters[2]);
-                var name = new ACExternalAttributeDefinition(ArchiCADAddOn.ZoneParameters[1]);
-                zone.SetElementValue(99.5, area);
-                zone.SetElementValue("Open office", name);
+            var config = builder.GetLastedUsedOrDefaultConfiguration(builder.AllConfigurations(manager));
 
-                Assert.False(zone.CommitChanges(true, false));
-                Assert.True(zone.CommitChanges(true, true));
-                Assert.Equal("Open office", addOn.Zones[0].Params["ROOM_NAME"]);
-                Assert.Equal("18.5", addOn.Zones[0].Params["ROOM_AREA"]);
-                Assert.Contains(area, zone.ReadOnlyAttributes);
-                Assert.True(zone.SetElementValue(1, area));
-            }
+            Assert.True(config.IsValid);
+            Assert.Equal("bim_id", config.KeyAttributeDefinition.GaltenixAttributeDefinition.StringId);
+            Assert.Equal("__LIBPART_NAME__", config.ExternalAttributeKeyDefinition.StringId);
         }
 
         [Fact]

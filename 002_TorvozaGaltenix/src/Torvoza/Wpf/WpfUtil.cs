@@ -37,7 +37,7 @@ namespace Torvoza.Wpf
         /// Shows the view modally with the view model as its DataContext; the view model's Close
         /// closes it (with its DialogResult when set). True when the dialog was confirmed.
         /// </summary>
-        public static bool ShowModalDialog(System.Windows.Window view, object viewModel)
+        public static bool ShowModalDialog(this System.Windows.Window view, object viewModel)
         {
             return ShowDialog(view, viewModel, true);
         }

@@ -32,7 +32,15 @@ namespace Torvoza.Wpf.Controls
     {
         Text,
         Integer,
-        Decimal
+        Decimal,
+        // named by the lists of 004/005/006
+        Number,
+        DecimalForceInteger,
+        AlignRight,
+        AlignRightWith2Desimals,
+        Color,
+        ColorWithDropDown,
+        TextCustomValuesAndFreeText
     }
 
     /// <summary>A column (or export attribute) a user can choose: label, group and inclusion.</summary>

@@ -85,7 +85,9 @@ namespace Torvoza.Galtenix.Addins.Classes
                 List<IGroupOfInstances<TExternalInstance, TOccurrence>> targetGroups;
                 if (!groupsByOccurrence.TryGetValue(target, out targetGroups))
                     groupsByOccurrence[target] = targetGroups = new List<IGroupOfInstances<TExternalInstance, TOccurrence>>();
-                targetGroups.AddRange(notLinked);
+                // Copies without the link map, so the links of the instances taken out above are
+                // not reported a second time through these groups.
+                targetGroups.AddRange(notLinked.Select(group => new GroupOfInstancesContainer<TExternalInstance, TOccurrence>(group)));
                 if (targetGroups.Sum(group => group.Quantity) != target.GrossQuantity)
                     ambiguous.Add(target);
                 notLinked.Clear();

@@ -9,12 +9,6 @@ namespace Torvoza.Wpf.Dialogs
     /// </summary>
     public static class WindowExtensions
     {
-        /// <summary>Shows the window modally; true when it closed with a true dialog result.</summary>
-        public static bool ShowModalDialog(this Window window, object viewModel)
-        {
-            return WpfUtil.ShowModalDialog(window, viewModel);
-        }
-
         /// <summary>Shows the window without blocking; a topmost window stays over Revit.</summary>
         public static void Show(this Window window, object viewModel, bool topmost)
         {

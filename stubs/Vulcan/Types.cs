@@ -15,8 +15,9 @@ namespace Vulcan
         internal readonly List<__Usual> _items;
 
         public __Array() { _items = new List<__Usual>(); }
-        public __Array(int nLen) { _items = new List<__Usual>(new __Usual[Math.Max(0, nLen)]); }
-        public __Array(uint nLen) : this((int)nLen) { }
+        // Only a DWORD makes an array of that many NILs (as in Vulcan): new __Array(nID) with an
+        // INT variable is the one-element array {nID} through the params constructor.
+        public __Array(uint nLen) { _items = new List<__Usual>(new __Usual[(int)nLen]); }
         public __Array(params __Usual[] elements) { _items = new List<__Usual>(elements ?? new __Usual[0]); }
         public __Array(IEnumerable<__Usual> elements) { _items = new List<__Usual>(elements); }
         public __Array(object[] elements)
@@ -29,7 +30,7 @@ namespace Vulcan
         public static __Array __ArrayNew(params int[] dims)
         {
             if (dims == null || dims.Length == 0) return new __Array();
-            __Array a = new __Array(dims[0]);
+            __Array a = new __Array((uint)Math.Max(0, dims[0]));
             if (dims.Length > 1)
             {
                 int[] rest = new int[dims.Length - 1];
@@ -60,7 +61,12 @@ namespace Vulcan
         public __Usual this[int index] { get { return __GetElement(index); } set { __SetElement(value, index); } }
         public __Usual this[int index, int index2] { get { return __GetElement(index, index2); } set { __SetElement(value, index, index2); } }
 
-        internal void Add(__Usual u) { _items.Add(u); }
+        // Add serves the collection initializers the decompiled code writes ({ a, b, c }); any
+        // object goes in as a USUAL holding it (null as NIL).
+        public void Add(__Usual u) { _items.Add(u); }
+        public void Add(object o) { _items.Add(new __Usual(o)); }
+        public void __Add(__Usual u) { _items.Add(u); }
+        public int Count { get { return _items.Count; } }
 
         public IEnumerator<__Usual> GetEnumerator() { return _items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return _items.GetEnumerator(); }
@@ -171,6 +177,7 @@ namespace Vulcan
         public static implicit operator void*(__Psz p) { return p._p.ToPointer(); }
         public static explicit operator __Psz(IntPtr p) { return new __Psz(p); }
         public static implicit operator IntPtr(__Psz p) { return p._p; }
+        public static explicit operator int(__Psz p) { return unchecked((int)p._p.ToInt64()); }
         /// <summary>Small numbers are resource ids (MAKEINTRESOURCE), not strings.</summary>
         public bool IsResourceId { get { return (ulong)_p.ToInt64() < 0x10000; } }
         public override string ToString() { return _p == IntPtr.Zero || IsResourceId ? "" : Marshal.PtrToStringAnsi(_p); }

@@ -224,7 +224,7 @@ namespace Torvoza.Galtenix.Classes
         {
             __Usual result;
             
-            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(this.oItem, "ARTICLE") != false)
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new __Usual(this.oItem), "ARTICLE") != false)
             {
                 if (VulcanRTFuncs.Functions.IsAccess(this.oItem, symAccess) != false)
                 {

@@ -163,7 +163,7 @@ namespace Torvoza.Galtenix.Classes
 			this.oHyperLabel = oHyperLabel;
 
 			this.cTipText = cTipText;
-			return this;
+			return new Vulcan.__Usual(this);
 		}
 
 		/// <summary>

@@ -330,7 +330,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				// Pointer 5 and Pointer 6 are a paired busy/normal cursor; each Build is bracketed
 				// by both calls.
-				this.oShellWindow.Pointer = (__Usual)(object)(new Vulcan.VO.Pointer(5));
+				this.oShellWindow.Pointer = (new Vulcan.VO.Pointer(5));
 			}
 		}
 
@@ -353,7 +353,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			if ((!(Functions.Empty((__Usual)(object)this.oShellWindow))))
 			{
-                this.oShellWindow.Pointer = (__Usual)(object)(new Vulcan.VO.Pointer(6));
+                this.oShellWindow.Pointer = (new Vulcan.VO.Pointer(6));
             }
         }
 	}

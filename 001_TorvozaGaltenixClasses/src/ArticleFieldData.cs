@@ -21,7 +21,7 @@ namespace Torvoza.Galtenix.Classes
 
 		public override void InitializeSettings(DBItem oItem)
 		{
-			if (!this._CheckItem(oItem, "ARTICLE"))
+			if (!this._CheckItem(oItem, new __Symbol("ARTICLE")))
 			{
 				return;
 			}
@@ -95,7 +95,7 @@ namespace Torvoza.Galtenix.Classes
                 oProject.Connection,
                 "select delete_overwritten_article_data(?,?,?,?,?)",
                 cParams,
-                null,
+                default,
                 false);
             oQuery.Close();
         }

@@ -73,7 +73,7 @@ namespace Torvoza.Galtenix.Classes
                 ArticleLevel obj = new ArticleLevel(new __Usual[] {
                     oQuery.FieldGetByName("level_id"),
                     global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name")),
-                    this.oProject,
+                    new __Usual(this.oProject),
                     VulcanRTFuncs.Functions.AllTrim(global::Library.Functions.FromDBToString(oQuery.FieldGetByName("no"))),
                     global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("parent")),
                     oQuery.FieldGetByName("no_articles")

@@ -67,7 +67,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 Article result;
                 int notArticle;
-                if (VulcanRTFuncs.Functions.IsInstanceOfUsual(this.oItem, "ARTICLE") == false)
+                if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new __Usual(this.oItem), "ARTICLE") == false)
                 {
                     notArticle = 1;
                 }
@@ -164,7 +164,7 @@ namespace Torvoza.Galtenix.Classes
             }
             if (notFound != 0)
             {
-                result = null;
+                result = default;
             }
             else
             {

@@ -17,7 +17,7 @@ namespace Torvoza.Galtenix.Classes
 
         public override void InitializeSettings(DBItem oItem)
 		{
-			if (!_CheckItem(oItem, "ABSTRACTROOMARTICLEOCCURRENCE"))
+			if (!_CheckItem(oItem, new __Symbol("ABSTRACTROOMARTICLEOCCURRENCE")))
 			{
 				return;
 			}

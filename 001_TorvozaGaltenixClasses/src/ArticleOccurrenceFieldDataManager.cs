@@ -119,7 +119,7 @@ namespace Torvoza.Galtenix.Classes
                 oProject.Connection,
                 strParams.ToString(),
                 aParams,
-                null,
+                default,
                 false
             );
             if (!oQuery.Success)

@@ -85,7 +85,7 @@ namespace Torvoza.Galtenix.Classes
 					{
 						// The supplier is built from the current row, which carries every supplier
 						// column through s.* in the query.
-						oSupplier = new Torvoza.Galtenix.Classes.Supplier(oProject, Vulcan.__Usual._NIL, oQuery);
+						oSupplier = new Torvoza.Galtenix.Classes.Supplier(new __Usual(oProject), Vulcan.__Usual._NIL, new __Usual(oQuery));
 						oSuppliers.Put((uint)(oQuery.FieldGetByName("supplier_id")), oSupplier);
 					}
 					oOffer.Supplier = oSupplier;

@@ -124,7 +124,7 @@ namespace Torvoza.Galtenix.Classes
                 // as parameters. Only the values are bound.
                 cSQL = "INSERT INTO " + _cTable + " (id," + _cItemAtt + ", " + _cImageAtt + ", position, note) VALUES (?, ?, ?, ?, ?)";
 
-                oQuery = new SQLQuery(oProject.Connection, cSQL, new __Array(new __Usual[] { uID, uItemID, oFile, nPosition, cNote }), false);
+                oQuery = new SQLQuery(oProject.Connection, cSQL, new __Array(new __Usual[] { uID, uItemID, new __Usual(oFile), nPosition, cNote }), false);
                 if (!oQuery.Success)
                 {
                     oQuery.Close();
@@ -215,7 +215,7 @@ namespace Torvoza.Galtenix.Classes
 
             oFile.Read(aImageData, 0, nBuffSize);
 
-            oQuery = new SQLQuery(oProject.Connection, "UPDATE " + _cTable + " SET " + _cImageAtt + "=? WHERE id=?", new __Array(new __Usual[] { aImageData, uID }), false);
+            oQuery = new SQLQuery(oProject.Connection, "UPDATE " + _cTable + " SET " + _cImageAtt + "=? WHERE id=?", new __Array(new __Usual[] { new __Usual(aImageData), uID }), false);
             lOK = oQuery.Success;
             oFile.Close();
 

@@ -32,7 +32,7 @@ namespace Torvoza.Galtenix.Classes
 				uID = oQuery.FieldGet(1);
 				oQuery.Close();
 				oQuery = new SQLQuery(oProject.Connection, "INSERT INTO " + _cTable + " (id," + _cItemAtt + ", " + _cImageAtt + ", position, note, flag_no, group_no, group_element_no) VALUES (?, ?, ?, ?, ?, ?, ?, ?)",
-					new Vulcan.__Array(new Vulcan.__Usual[] { uID, uItemID, oFile, nPosition, cNote, cFlagNo, cGroupNo, cGroupElementNo }),
+					new Vulcan.__Array(new Vulcan.__Usual[] { uID, uItemID, new Vulcan.__Usual(oFile), nPosition, cNote, cFlagNo, cGroupNo, cGroupElementNo }),
 					new Vulcan.__Array(new Vulcan.__Usual[] { false, false, false, false, false, true, true, true }));
 				if (oQuery.Success)
 				{

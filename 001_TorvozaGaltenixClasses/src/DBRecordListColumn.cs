@@ -107,7 +107,7 @@ namespace Torvoza.Galtenix.Classes {
 		[ClipperCallingConvention(new string[] { })]
 		public virtual DBRecordListColumn Clone(params __Usual[] args) {
 			// Subclasses must override Clone; otherwise the copy loses their type.
-			if (!Functions.IsInstanceOfUsual(this, "DBRECORDLISTCOLUMN")) {
+			if (!Functions.IsInstanceOfUsual(new __Usual(this), "DBRECORDLISTCOLUMN")) {
 				global::Library.Functions.DebugOutput("ERROR - must be overwritten by all subclasses");
 			}
 			return new DBRecordListColumn(this.cName, this.cVar, this.nVarType, this.cVarExtra, this.uParam, this.nWidth,

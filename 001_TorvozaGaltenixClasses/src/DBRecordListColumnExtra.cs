@@ -72,7 +72,7 @@ namespace Torvoza.Galtenix.Classes
 		[ClipperCallingConvention(new string[] { })]
 		public override DBRecordListColumn Clone(params __Usual[] aArgs)
 		{
-			if (!Functions.IsInstanceOfUsual(this, "DBRECORDLISTCOLUMNEXTRA"))
+			if (!Functions.IsInstanceOfUsual(new __Usual(this), "DBRECORDLISTCOLUMNEXTRA"))
 			{
 				global::Library.Functions.DebugOutput("ERROR - must be overwritten by all subclasses");
 			}

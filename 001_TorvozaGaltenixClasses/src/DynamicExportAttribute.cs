@@ -11,6 +11,18 @@ namespace Torvoza.Galtenix.Classes
 		private string cAttributeID;
 		private string cTablePrefix;
 		
+		/// <summary>
+		/// The field's column in the flat data table: prefix + flag, group, element and field
+		/// number; offered in the column list, not ticked.
+		/// </summary>
+		public DynamicExportAttribute(FieldCache oField, string cTablePrefix)
+			: base(cTablePrefix + oField.FlagNo + oField.GroupNo + oField.GroupElementNo + oField.FieldNo, "", oField.Label, 2, 1, oField.Type)
+		{
+			this.oField = oField;
+			this.cTablePrefix = cTablePrefix;
+			this.cAttributeID = oField.FlagNo + oField.GroupNo + oField.GroupElementNo + oField.FieldNo;
+		}
+		
 		public virtual string AttributeID
 		{
 			get

@@ -443,7 +443,7 @@ namespace Torvoza.Galtenix.Classes
             }
             set
             {
-                this.Value = value;
+                this.Value = new __Usual(value);
             }
         }
 

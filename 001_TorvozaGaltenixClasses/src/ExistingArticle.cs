@@ -339,7 +339,7 @@ namespace Torvoza.Galtenix.Classes
 
 		public override DBRecord Copy(params __Usual[] args)
 		{
-			ExistingArticle oCopy = new ExistingArticle(oProject);
+			ExistingArticle oCopy = new ExistingArticle(new __Usual(oProject));
 
 			// The copy shares the same Article object and gets no room or quantity, so it starts
 			// unplaced.

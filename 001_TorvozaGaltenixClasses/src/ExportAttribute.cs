@@ -10,6 +10,9 @@ namespace Torvoza.Galtenix.Classes
     /// </summary>
     public class ExportAttribute : DBRecord, IAttributeDefinition
     {
+        /// <summary>Type 3: a column computed in the final select (not in the item table).</summary>
+        public enum eAttributeType { CUSTOMDATA = 3 }
+
         #region Exposed Members
         #region Internal Attributes
         protected int nType = 0;

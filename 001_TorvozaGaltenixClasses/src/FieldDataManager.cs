@@ -27,7 +27,7 @@ namespace Torvoza.Galtenix.Classes {
 			uint n, nLenDynamicData;
 			
 			// is derived type wordt voor alle descendents gecheckt
-			if (IsInstanceOfUsual((object)oFD, "DYNAMICDERIVEDFIELDDATA")) {
+			if (IsInstanceOfUsual(new Vulcan.__Usual((object)oFD), "DYNAMICDERIVEDFIELDDATA")) {
 
 				DynamicDerivedFieldData oDerivedData = (DynamicDerivedFieldData)oFD;
 				if (oDerivedData.IsDerived && ((oDerivedData.MarkType == MarkType.RED) || oDerivedData.IsNew)) {
@@ -47,7 +47,7 @@ namespace Torvoza.Galtenix.Classes {
 				}
 			}
 
-			AAdd(aDynamicFieldData, (Vulcan.__Usual)new Vulcan.__Array(new Vulcan.__Usual[] { (Vulcan.__Usual)oFD.FlagNo, (Vulcan.__Usual)new Vulcan.__Array(new Vulcan.__Usual[] { (object)oFD }) }));
+			AAdd(aDynamicFieldData, (Vulcan.__Usual)new Vulcan.__Array(new Vulcan.__Usual[] { (Vulcan.__Usual)oFD.FlagNo, (Vulcan.__Usual)new Vulcan.__Array(new Vulcan.__Usual[] { new Vulcan.__Usual((object)oFD) }) }));
 
 			return oFD;
 		}
@@ -228,7 +228,7 @@ namespace Torvoza.Galtenix.Classes {
 			Vulcan.__Array aData = GetAllData(new Vulcan.__Usual[0]);
 			for (int i = 1; i <= ALen(aData); i++) {
 				DynamicFieldData oData = (DynamicFieldData)Vulcan.__Usual.ToObject(aData.__GetElement(i - 1));
-                if (IsInstanceOfUsual((object)oData, "DYNAMICDERIVEDFIELDDATA")) {
+                if (IsInstanceOfUsual(new Vulcan.__Usual((object)oData), "DYNAMICDERIVEDFIELDDATA")) {
 					DynamicDerivedFieldData o = (DynamicDerivedFieldData) oData;
 					// Included when the derived value differs from its standard value or was
 					// flagged as overwritten.

@@ -295,7 +295,7 @@ namespace Torvoza.Galtenix.Classes {
         /// </summary>
         public override void RemoveChild(WindowCacheObject oChild) {
         	uint uPos = 0;
-        	uPos= VulcanRTFuncs.Functions.AScan(new __Usual[] {(__Usual) aFields, oChild});
+        	uPos= VulcanRTFuncs.Functions.AScan(new __Usual[] {(__Usual) aFields, new __Usual(oChild)});
         	bool br13 = false;
         	br13 = uPos != 0;
         	if (br13) {

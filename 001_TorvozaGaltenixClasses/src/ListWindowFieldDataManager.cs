@@ -47,7 +47,7 @@ namespace Torvoza.Galtenix.Classes
                     // Two rows with the same key both go into aData, and which one the hash
                     // returns depends on HashTable.
                     this.oHash.AddKeyValuePair((uint)VulcanRTFuncs.Functions.String2Symbol(str), num);
-                    this.aData.__SetElement(dynamicFieldData, checked(unchecked((int)num) - 1));
+                    this.aData.__SetElement(new Vulcan.__Usual(dynamicFieldData), checked(unchecked((int)num) - 1));
                     oQuery.Skip(1);
                     num = checked(num + 1u);
                 }

@@ -106,7 +106,7 @@ namespace Torvoza.Galtenix.Classes
 
 		public override bool LimitToObject(object oLimitToObject, SearchViewWindowResult oRestriction, bool lRestrictionAdded)
 		{
-			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oLimitToObject, "ARTICLE"))
+			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new __Usual(oLimitToObject), "ARTICLE"))
 			{
 				// When a restriction was already added, only the answer is given and no second
 				// condition is added.

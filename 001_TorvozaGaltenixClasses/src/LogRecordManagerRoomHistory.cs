@@ -13,7 +13,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			// Both room managers read log_room; this one takes only rows with a room id, which the
 			// query below gives only for rooms that still exist.
-			if (cLogTable != "log_room" || ((cSQLSelect)oQuery).FieldGetByName("id") == (object)null)
+			if (cLogTable != "log_room" || ((cSQLSelect)oQuery).FieldGetByName("id") == default)
 			{
 				return;
 			}
@@ -93,7 +93,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			// Counterpart of LogRecordManagerRoomHistory: takes only log_room rows with a null id,
 			// which the deleted room query always gives.
-			if (cLogTable != "log_room" || ((cSQLSelect)oQuery).FieldGetByName("id") != (object)null)
+			if (cLogTable != "log_room" || ((cSQLSelect)oQuery).FieldGetByName("id") != default)
 			{
 				return;
 			}

@@ -39,7 +39,7 @@ namespace Torvoza.Galtenix.Classes
             	// Editing needs level 2 in the configured permission group.
             	oNew.Editable = oProject.User.HasPermission(nEditLogRecordPermissionGroup, 2);
             	
-            	Functions.AAdd(aRes, (__Usual)oNew);
+            	Functions.AAdd(aRes, new __Usual(oNew));
            	}
     	}
 

@@ -180,7 +180,7 @@ namespace Torvoza.Galtenix.Classes
 		public override bool LimitToObject(object oLimitToObject, SearchViewWindowResult oRestriction, bool lRestrictionAdded)
 		{
 			bool result;
-			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oLimitToObject, "TDBCOMPONENT"))
+			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new Vulcan.__Usual(oLimitToObject), "TDBCOMPONENT"))
 			{
 				TdbComponent TdbComponent = (TdbComponent)oLimitToObject;
 				SearchViewWindowResult SearchViewWindowResult = oRestriction;

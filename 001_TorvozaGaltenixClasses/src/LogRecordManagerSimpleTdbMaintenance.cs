@@ -12,7 +12,7 @@ namespace Torvoza.Galtenix.Classes
 		public override bool LimitToObject(object oLimitToObject, SearchViewWindowResult oRestriction, bool lRestrictionAdded)
 		{
 			bool result;
-			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oLimitToObject, "TDBMAINTENANCE"))
+			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new Vulcan.__Usual(oLimitToObject), "TDBMAINTENANCE"))
 			{
 				DBItem DBItem = (DBItem)oLimitToObject;
 				SearchViewWindowResult SearchViewWindowResult = oRestriction;

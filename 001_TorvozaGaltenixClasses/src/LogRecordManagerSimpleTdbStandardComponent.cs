@@ -37,7 +37,7 @@ namespace Torvoza.Galtenix.Classes
 		public override bool LimitToObject(object oLimitToObject, SearchViewWindowResult oRestriction, bool lRestrictionAdded)
 		{
 			bool result;
-			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oLimitToObject, "TDBSTANDARDCOMPONENT"))
+			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new Vulcan.__Usual(oLimitToObject), "TDBSTANDARDCOMPONENT"))
 			{
 				TdbStandardComponent TdbStandardComponent = (TdbStandardComponent)oLimitToObject;
 				SearchViewWindowResult SearchViewWindowResult = oRestriction;

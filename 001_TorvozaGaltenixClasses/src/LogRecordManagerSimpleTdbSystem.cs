@@ -35,7 +35,7 @@ namespace Torvoza.Galtenix.Classes
 		public override bool LimitToObject(object oLimitToObject, SearchViewWindowResult oRestriction, bool lRestrictionAdded)
 		{
 			bool result;
-			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oLimitToObject, "TDBSYSTEM"))
+			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new Vulcan.__Usual(oLimitToObject), "TDBSYSTEM"))
 			{
 				TdbSystem oSys = (TdbSystem)oLimitToObject;
 				SearchViewWindowResult oRestriction2 = oRestriction;

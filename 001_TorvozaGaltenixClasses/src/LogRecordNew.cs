@@ -34,7 +34,7 @@ namespace Torvoza.Galtenix.Classes
     	{
     		set
     		{
-				if (Functions.Empty((__Usual)value))
+				if (Functions.Empty(new __Usual(value)))
 				{
 					// Zuordnung soll geloescht werden
 					if (!Functions.Empty((__Usual)nChangelistId))

@@ -14,5 +14,11 @@ namespace Torvoza.Galtenix.Classes
         /// text.
         /// </summary>
         public abstract void ShowMessages(Window oOwner, string cCaption, string cGeneralMessage);
+
+        /// <summary>Shows the general text with the errors, warnings and infos in a warning box.</summary>
+        protected virtual void ShowWarningDialog(Window oOwner, string cCaption, string cGeneralMessage)
+        {
+            new WarningBox(oOwner, cCaption, GetWarningMessage(cGeneralMessage)).Show();
+        }
     }
 }

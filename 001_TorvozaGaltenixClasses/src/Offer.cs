@@ -441,7 +441,7 @@ namespace Torvoza.Galtenix.Classes
 				// through the setter is used as is.
 				if (Functions.Empty(oSupplier))
 				{
-					oSupplier = new Supplier(oProject, nSupplierId);
+					oSupplier = new Supplier(new Vulcan.__Usual(oProject), nSupplierId);
 					oSupplier.LoadFromDB();
 				}
 				var result = oSupplier;
@@ -601,7 +601,7 @@ namespace Torvoza.Galtenix.Classes
 					oQuery = new SQLQuery(oProject.Connection, "SELECT * FROM supplier_contact WHERE id=?", new __Array(nTenderContactID), false);
 					if (oQuery.Success)
 					{
-						oTenderContact = new SupplierContact(oQuery.FieldGetByName("id"), oProject);
+						oTenderContact = new SupplierContact((int)oQuery.FieldGetByName("id"), oProject);
 						oTenderContact.Load(oQuery);
 						oQuery.Close();
 					}

@@ -25,7 +25,7 @@ namespace Torvoza.Galtenix.Classes
 			var oOffer = new Offer(oQuery.FieldGetByName("supplier_id"), oQuery.FieldGetByName("tender_id"), oQuery.FieldGetByName("name"), oProject, false);
 			// The supplier is built from the same row, so the Supplier getter does not load it
 			// again.
-			oOffer.Supplier = new Supplier(oProject, __Usual._NIL, oQuery);
+			oOffer.Supplier = new Supplier(new Vulcan.__Usual(oProject), __Usual._NIL, new Vulcan.__Usual(oQuery));
 			oOffer.No = LibFunctions.FromDBToInt(oQuery.FieldGetByName("no"));
 			return oOffer;
 		}

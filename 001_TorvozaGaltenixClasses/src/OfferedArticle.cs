@@ -288,7 +288,7 @@ namespace Torvoza.Galtenix.Classes {
 						oRoom.ArcitectNumber = Functions.FromDBToString(oQuery.FieldGetByName("arcitect_no"));
 						oRoom.UserRoomNumber = Functions.FromDBToString(oQuery.FieldGetByName("user_room_no"));
 						
-						oAgreementOccurrence = new AgreementOccurrence(this, oRoom, oProject, oQuery, oProject.RoomPreferencesManager.EquipmentListTypeByID(oQuery.FieldGetIntByName("equipment_list_type_id")));
+						oAgreementOccurrence = new AgreementOccurrence(new Vulcan.__Usual(this), new Vulcan.__Usual(oRoom), new Vulcan.__Usual(oProject), new Vulcan.__Usual(oQuery), oProject.RoomPreferencesManager.EquipmentListTypeByID(oQuery.FieldGetIntByName("equipment_list_type_id")));
 						
 						oAgreementOccurrence.Quantity				= (int)oQuery.FieldGetByName("quantity");
 						oAgreementOccurrence.QuantityOption			= (int)oQuery.FieldGetByName("quantity_option");
@@ -646,7 +646,7 @@ namespace Torvoza.Galtenix.Classes {
 		) {
 			AgreementOccurrence oAO;
 
-			oAO = new AgreementOccurrence(this, new Room(nRoomId, oProject, null, true), oProject, (SQLQuery)null, null);
+			oAO = new AgreementOccurrence(new Vulcan.__Usual(this), new Vulcan.__Usual(new Room(nRoomId, oProject, null, true)), new Vulcan.__Usual(oProject), new Vulcan.__Usual((SQLQuery)null), null);
 			oAO.AgreementId = nAgreementId;
 			oAO.StatusIndex = 4;
 			return oAO;
@@ -866,7 +866,7 @@ namespace Torvoza.Galtenix.Classes {
 						oRoom.ArcitectNumber = Functions.FromDBToString(oQuery.FieldGetByName("arcitect_no"));
 						oRoom.UserRoomNumber = Functions.FromDBToString(oQuery.FieldGetByName("user_room_no"));
 						
-						oOrderOccurrence = new OrderOccurrence(this, oRoom, oProject, oQuery, oProject.RoomPreferencesManager.EquipmentListTypeByID(oQuery.FieldGetIntByName("equipment_list_type_id")));
+						oOrderOccurrence = new OrderOccurrence(new Vulcan.__Usual(this), new Vulcan.__Usual(oRoom), new Vulcan.__Usual(oProject), new Vulcan.__Usual(oQuery), oProject.RoomPreferencesManager.EquipmentListTypeByID(oQuery.FieldGetIntByName("equipment_list_type_id")));
 
 						oOrderOccurrence.Quantity							= Functions.FromDBToInt(oQuery.FieldGetByName("quantity"));
 						oOrderOccurrence.QuantityInAgreement         	= Functions.FromDBToInt(oQuery.FieldGetByName("agreement_quantity"));
@@ -1213,7 +1213,7 @@ namespace Torvoza.Galtenix.Classes {
 		
 			CM = (ConsignationManager)oProject.ConsignationManager;
 		
-			if (VoFunctions.IsInstanceOfUsual(oOrder, "ADDITIONORDER")) {
+			if (VoFunctions.IsInstanceOfUsual(new Vulcan.__Usual(oOrder), "ADDITIONORDER")) {
 				cQuery = CM.EquipmentAdditionOrderQuery;
 			} else {
 				cQuery = CM.EquipmentOrderQuery;

@@ -373,7 +373,7 @@ namespace Torvoza.Galtenix.Classes
 					{
 						
 						
-						file = new OrderFile(new __Usual [] {query.FieldGetByName("fileid"), this, this.oProject});
+						file = new OrderFile(new __Usual [] {query.FieldGetByName("fileid"), new __Usual(this), new __Usual(this.oProject)});
 						
 						
 					}
@@ -381,7 +381,7 @@ namespace Torvoza.Galtenix.Classes
 					{
 						// Agreement files get the agreement as owner, not this order, so they are
 						// loaded and stored against the agreement.
-						file = new AgreementFile(new __Usual [] {query.FieldGetByName("fileid"), this.Agreement, this.oProject});
+						file = new AgreementFile(new __Usual [] {query.FieldGetByName("fileid"), new __Usual(this.Agreement), new __Usual(this.oProject)});
 						
 					}
 					else
@@ -401,7 +401,7 @@ namespace Torvoza.Galtenix.Classes
 					
 					// Everything that is not an order file is inherited from the agreement. It is
 					// shown read-only with overlay icon 2 so it cannot be edited from the order.
-					if (!(Functions.IsInstanceOfUsual((__Usual) file, "ORDERFILE")))
+					if (!(Functions.IsInstanceOfUsual(new __Usual(file), "ORDERFILE")))
 					{
 						
 						file.ReadOnly = true;
@@ -410,7 +410,7 @@ namespace Torvoza.Galtenix.Classes
 						
 					}
 					
-					Functions.AAdd( files, (__Usual) file);
+					Functions.AAdd( files, new __Usual(file));
 					
 					query.Skip(1);
 					
@@ -636,7 +636,7 @@ namespace Torvoza.Galtenix.Classes
 			fileServiceManager = this.oProject.FileServiceManager;
 			
 			// Id 0 marks a file that is not stored yet.
-			file = new OrderFile(new __Usual [] {0, this, this.oProject});
+			file = new OrderFile(new __Usual [] {0, new __Usual(this), new __Usual(this.oProject)});
 			
 
 			file.FileServiceManager = fileServiceManager;
@@ -833,7 +833,7 @@ namespace Torvoza.Galtenix.Classes
 					{
 						
 						
-						article = new TenderArticle(new __Usual [] {this.oProject, query, this.Agreement.Tender, false});
+						article = new TenderArticle(new __Usual [] {new __Usual(this.oProject), new __Usual(query), new __Usual(this.Agreement.Tender), false});
 						
 						article.LoadPartly(query);
 						
@@ -846,7 +846,7 @@ namespace Torvoza.Galtenix.Classes
 						if (__Usual.__InexactNotEquals(query.FieldGetByName("addition_order_quantity"), __Usual._NIL))
 						{
 							
-							occurrence = new AdditionOrderOccurrenceAccumulated(new __Usual [] {offeredArticle, this, this.oProject});
+							occurrence = new AdditionOrderOccurrenceAccumulated(new __Usual [] {new __Usual(offeredArticle), new __Usual(this), new __Usual(this.oProject)});
 							
 						}
 						else
@@ -858,7 +858,7 @@ namespace Torvoza.Galtenix.Classes
 						
 						occurrence.Load(query);
 						
-						Functions.AAdd( occurrences, (__Usual) occurrence);
+						Functions.AAdd( occurrences, new __Usual(occurrence));
 						
 						query.Skip(1);
 						
@@ -1004,7 +1004,7 @@ namespace Torvoza.Galtenix.Classes
 							if (!Functions.Empty(articleQuery.FieldGetByName("article_id")))
 							{
 								
-								article = new TenderArticle(new __Usual [] {this.oProject, articleQuery, this.Agreement.Tender, false});
+								article = new TenderArticle(new __Usual [] {new __Usual(this.oProject), new __Usual(articleQuery), new __Usual(this.Agreement.Tender), false});
 								
 								article.ArticleNumber = (string) articleQuery.FieldGetByName("article_func_no");
 								
@@ -1022,7 +1022,7 @@ namespace Torvoza.Galtenix.Classes
 							
 							offeredArticle.Load(articleQuery);
 							
-							accumulated = new OrderOccurrenceAccumulatedToInclude(new __Usual [] {offeredArticle, this, this.oProject});
+							accumulated = new OrderOccurrenceAccumulatedToInclude(new __Usual [] {new __Usual(offeredArticle), new __Usual(this), new __Usual(this.oProject)});
 							
 							accumulated.Quantity = LibraryFunctions.FromDBToInt(articleQuery.FieldGetByName("quantity"));
 
@@ -1055,7 +1055,7 @@ namespace Torvoza.Galtenix.Classes
 								
 								room.UserRoomNumber = LibraryFunctions.FromDBToString(roomQuery.FieldGetByName("user_room_no"));
 
-								occurrence = new OrderOccurrenceToInclude(new __Usual [] {accumulated, room, this.oProject, roomQuery});
+								occurrence = new OrderOccurrenceToInclude(new __Usual [] {new __Usual(accumulated), new __Usual(room), new __Usual(this.oProject), new __Usual(roomQuery)});
 								
 
 								occurrence.Quantity = LibraryFunctions.FromDBToInt(roomQuery.FieldGetByName("quantity"));
@@ -1087,7 +1087,7 @@ namespace Torvoza.Galtenix.Classes
 								
 							}
 							
-							Functions.AAdd(occurrences, (__Usual) accumulated);
+							Functions.AAdd(occurrences, new __Usual(accumulated));
 							
 							articleQuery.Skip(1);
 							

@@ -156,7 +156,7 @@ namespace Torvoza.Galtenix.Classes
                         (bool)oQuery.FieldGetBoolByName("default_type"),
                         (bool)oQuery.FieldGetBoolByName("user_view")
                         );
-                    aRfpViewFilterData.Add((__Usual)data);
+                    aRfpViewFilterData.Add(new __Usual(data));
                     aRfpViewFilterNames.Add((__Usual)data.Name);
                     oQuery.Skip(1);
                 }
@@ -248,7 +248,7 @@ namespace Torvoza.Galtenix.Classes
                     return (Supplier)oSuppliers[i];
                 }
             }
-            Supplier oNewSupplier = new Supplier(this);
+            Supplier oNewSupplier = new Supplier(new Vulcan.__Usual(this));
             oNewSupplier.Name = cName;
             // The new supplier is cached only when saving succeeds. A failed save returns null and
             // the next call with the same name tries again.
@@ -330,7 +330,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 if (aArticleOwners == null || aArticleOwners == null)
                 {
-                    SQLQuery oQuery = new SQLQuery(Connection, "SELECT * FROM article_room_owner", null);
+                    SQLQuery oQuery = new SQLQuery(Connection, "SELECT * FROM article_room_owner", default);
                     if (!oQuery.Success)
                     {
                         oQuery.Close();
@@ -363,7 +363,7 @@ namespace Torvoza.Galtenix.Classes
                 // GetDefaultPriority falls back to.
                 if (aArticlePriorities == null || aArticlePriorities == null)
                 {
-                    SQLQuery oQuery = new SQLQuery(Connection, "SELECT * FROM article_room_priority ORDER BY priority", null);
+                    SQLQuery oQuery = new SQLQuery(Connection, "SELECT * FROM article_room_priority ORDER BY priority", default);
                     if (!oQuery.Success)
                     {
                         oQuery.Close();
@@ -390,7 +390,7 @@ namespace Torvoza.Galtenix.Classes
                 if (aArticelResponsibility == null || aArticelResponsibility == null)
                 {
     
-                    SQLQuery oQuery = new SQLQuery(Connection, "SELECT * FROM article_responsibility ORDER BY responsibility", null);
+                    SQLQuery oQuery = new SQLQuery(Connection, "SELECT * FROM article_responsibility ORDER BY responsibility", default);
                     if (!oQuery.Success)
                     {
                         oQuery.Close();
@@ -512,7 +512,7 @@ namespace Torvoza.Galtenix.Classes
             }
             while ((bool)oQuery.EOF == false)
             {
-                oSupplier = new Supplier(this, __Usual._NIL, oQuery);
+                oSupplier = new Supplier(new Vulcan.__Usual(this), __Usual._NIL, new Vulcan.__Usual(oQuery));
                 suppliers.Add(oSupplier);
                 oQuery.Skip(1);
             }

@@ -45,7 +45,7 @@ namespace Torvoza.Galtenix.Classes {
 			AAdd(aParams, (Vulcan.__Usual)GroupElementNo);
 			AAdd(aParams, (Vulcan.__Usual)FieldNo);
 
-			oQuery = new SQLQuery(oProject.Connection, "DELETE FROM rfp_data_room where room=? AND flag_no=? AND group_no=? AND group_element_no=? AND field_no=?", aParams, (object)null, false);
+			oQuery = new SQLQuery(oProject.Connection, "DELETE FROM rfp_data_room where room=? AND flag_no=? AND group_no=? AND group_element_no=? AND field_no=?", aParams, new Vulcan.__Usual((object)null), false);
 			((cSQLSelect)oQuery).Close();
 		}
 	}

@@ -190,7 +190,7 @@ namespace Torvoza.Galtenix.Classes {
                         }
                         while (!(oSQLSelect.EOF))
                         {
-                            AAdd(aExistingEquipment, new ExistingArticle(oProject, __Usual._NIL, oSQLSelect));
+                            AAdd(aExistingEquipment, new ExistingArticle(new __Usual(oProject), __Usual._NIL, new __Usual(oSQLSelect)));
                             oSQLSelect.Skip(1);
                         }
                     }

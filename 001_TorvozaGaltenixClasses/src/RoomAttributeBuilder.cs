@@ -140,7 +140,7 @@ namespace Torvoza.Galtenix.Classes
 			for (index = 1u; index <= count; index++)
 			{
 				string description = (string)descriptions.__GetElement(new int[] { (int)index - 1, 0 });
-				bool allowImport = descriptions.__GetElement(new int[] { (int)index - 1, 1 });
+				bool allowImport = (bool)descriptions.__GetElement(new int[] { (int)index - 1, 1 });
 				int descriptionId = (int)descriptions.__GetElement(new int[] { (int)index - 1, 2 });
 				string descriptionIdText = VulcanRTFuncs.Functions.AsString((Vulcan.__Usual)descriptionId);
 
@@ -252,7 +252,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				Vulcan.__Usual measurementName = measurementTypes.__GetElement(new int[] { (int)index - 1, 0 });
 				Vulcan.__Usual measurementTypeId = measurementTypes.__GetElement(new int[] { (int)index - 1, 1 });
-				bool allowImport = measurementTypes.__GetElement(new int[] { (int)index - 1, 2 });
+				bool allowImport = (bool)measurementTypes.__GetElement(new int[] { (int)index - 1, 2 });
 				string indexText = VulcanRTFuncs.Functions.AsString((Vulcan.__Usual)index);
 
 				name = (string)measurementName;

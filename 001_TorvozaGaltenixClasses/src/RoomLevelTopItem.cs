@@ -53,7 +53,7 @@ namespace Torvoza.Galtenix.Classes
 
 		}
 
-		override public Library.Interface.il_IfcObject IfcObject
+		override public global::Library.Interface.il_IfcObject IfcObject
 		{
 			set
 			{

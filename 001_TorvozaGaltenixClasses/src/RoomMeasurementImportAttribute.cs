@@ -43,7 +43,7 @@ namespace Torvoza.Galtenix.Classes {
 				importoItem.SetMeasurment(this.nType, (__VOFloat) newValue);
 			} else {
 				oMeasurement = oRoom.GetMeasurement(this.nType);
-				global::Library.Functions.DebugOutput(oMeasurement);
+				global::Library.Functions.DebugOutput(new __Usual(oMeasurement));
 				// A room without a measurement record of this type makes the import fail.
 				if (Functions.Empty(oMeasurement)) {
 					global::Library.Functions.DebugOutput("ERROR: unable to get measurement for type: ", this.nType);

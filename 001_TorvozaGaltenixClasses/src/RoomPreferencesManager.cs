@@ -96,8 +96,8 @@ namespace Torvoza.Galtenix.Classes
 						oField.OwnerAlignment = Convert.ToUInt32(1152);
 						oField.Type = "C";
 
-						oGroupElement.aFields = new Vulcan.__Array(new __Usual[] { oField });
-						VulcanRTFuncs.Functions.AAdd(this.aStandardRoomDescriptionAttributeNames, new Vulcan.__Array( new __Usual[] {oGroupElement, oSQLQuery.FieldGetByName("id")} ));
+						oGroupElement.aFields = new Vulcan.__Array(new __Usual[] { new __Usual(oField) });
+						VulcanRTFuncs.Functions.AAdd(this.aStandardRoomDescriptionAttributeNames, new Vulcan.__Array( new __Usual[] {new __Usual(oGroupElement), oSQLQuery.FieldGetByName("id")} ));
 						oSQLQuery.Skip(1);
 					}
 					oSQLQuery.Close();
@@ -552,7 +552,7 @@ namespace Torvoza.Galtenix.Classes
 			// The LEFT JOIN yields one row per room name even when it has no description. ORDER BY
 			// name keeps each name's rows next to each other, which the grouping loop below relies
 			// on.
-			SQLQuery oSQLQuery = new SQLQuery(this.oProject.Connection, "SELECT name, description FROM room_name LEFT JOIN room_name_description USING (name) ORDER BY name, description", null);
+			SQLQuery oSQLQuery = new SQLQuery(this.oProject.Connection, "SELECT name, description FROM room_name LEFT JOIN room_name_description USING (name) ORDER BY name, description", default);
 			if (!oSQLQuery.Success)
 			{
 				oSQLQuery.Close();

@@ -146,7 +146,7 @@ namespace Torvoza.Galtenix.Classes
 					while (!(oQuery.EOF))
 					{
 						// Tender group name is trimmed, since the column may carry padding.
-						TenderGroup oTenderGroup = new TenderGroup(new __Usual[] { oQuery.FieldGetByName("level_id"), VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.AsString(oQuery.FieldGetByName("name"))), this.oProject });
+						TenderGroup oTenderGroup = new TenderGroup(new __Usual[] { oQuery.FieldGetByName("level_id"), VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.AsString(oQuery.FieldGetByName("name"))), new __Usual(this.oProject) });
 						oTenderGroup.Load(oQuery);
 						SupplierContact oContact = null;
 						// The left join yields NIL for supplier_contact when no contact is
@@ -156,7 +156,7 @@ namespace Torvoza.Galtenix.Classes
 							oContact = new SupplierContact((int)oQuery.FieldGetByName("supplier_contact"), oProject);
 							oContact.Load(oQuery);
 						}
-						TenderGroupSupplierRelation oRelation = new TenderGroupSupplierRelation(new __Usual[] { oTenderGroup, this, oContact });
+						TenderGroupSupplierRelation oRelation = new TenderGroupSupplierRelation(new __Usual[] { new __Usual(oTenderGroup), new __Usual(this), new __Usual(oContact) });
 						// Relations read from the database are marked as existing, so a later Save
 						// updates or deletes them instead of inserting.
 						oRelation.IsNew = false;

@@ -19,10 +19,18 @@ namespace Torvoza.Galtenix.Classes
         protected String cLastChangedQuery;
 
         protected __Array aComponents;
+        protected Ifc4.IfcObject oIfcObject;
 
         protected ListWindowFieldDataManager oListWindowFieldDataManager;
 
         // ---------------------------------------------------------------------
+
+        /// <summary>The IFC object of the model the system is linked to (by its GUID).</summary>
+        public virtual Ifc4.IfcObject IfcObject
+        {
+            get { return oIfcObject; }
+            set { oIfcObject = value; }
+        }
 
         public virtual void AddComponent(TdbComponent oComponent)
         {

@@ -124,7 +124,7 @@ namespace Torvoza.Galtenix.Classes {
 				return result;
 			}
 			while(!(oQuery.EOF)) {
-				TdbComponent oComponent = new TdbComponent(oQuery.FieldGetByName("id"), oProject);
+				TdbComponent oComponent = new TdbComponent((int)oQuery.FieldGetByName("id"), oProject);
 				// On a load failure the components read so far are returned after the error box,
 				// so the list may be partial.
 				if(oComponent.Load(oQuery) == false) {

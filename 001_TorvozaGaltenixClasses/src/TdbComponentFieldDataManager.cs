@@ -42,9 +42,9 @@ namespace Torvoza.Galtenix.Classes
             __Array aData = (__Array)null;
             // An item that is not a component is logged and gives an empty array, never null. The
             // query is not run.
-            if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(this.oItem, "TDBCOMPONENT"))
+            if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(new Vulcan.__Usual(this.oItem), "TDBCOMPONENT"))
             {
-                __Usual[] argv = new __Usual[] { "Error - item is not component!!", this.oItem };
+                __Usual[] argv = new __Usual[] { "Error - item is not component!!", new Vulcan.__Usual(this.oItem) };
                 global::Library.Functions.DebugOutput(argv);
                 return new __Array(new __Usual[0]);
             }

@@ -101,7 +101,7 @@ namespace Torvoza.Galtenix.Classes {
 				// The ID is taken from the sequence before the insert so this object knows its key
 				// without reading it back.
 				oQuery = new SQLQuery(oProject.Connection, "SELECT nextval(?)", new __Array("tdb_file_folder_folder_id_seq"), false);
-				this.nID = oQuery.FieldGet(1);
+				this.nID = (int)oQuery.FieldGet(1);
 				oQuery = new SQLQuery(
 					oProject.Connection,
 					"INSERT INTO tdb_file_folder (folder_id, name, parent_folder, project_id,component_folder) VALUES (?,?,?,?,?)",

@@ -37,7 +37,7 @@ namespace Torvoza.Galtenix.Classes {
 						global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("parent_folder")),
 						global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name")),
 						global::Library.Functions.FromDBToLogic(oQuery.FieldGetByName("component_folder")),
-						oProject);
+						new Vulcan.__Usual(oProject));
 					// Position is set after construction, so a freshly loaded folder may be marked
 					// changed if the position differs from the default.
 					oTdbFileFolder.Position = global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("position"));

@@ -54,7 +54,7 @@ namespace Torvoza.Galtenix.Classes
 				{
 					cRetVal = cLimitToContract;
 				}
-				else if (IsInstanceOfUsual(oParent, "TDBGROUPBYFOLDER"))
+				else if (IsInstanceOfUsual(new __Usual(oParent), "TDBGROUPBYFOLDER"))
 				{
 					TdbGroupByFolder oHelp;
 					oHelp = (TdbGroupByFolder)oParent;
@@ -138,7 +138,7 @@ namespace Torvoza.Galtenix.Classes
 				{
 					nRetVal = nLimitToFileFolder;
 				}
-				else if (IsInstanceOfUsual(oParent, "TDBGROUPBYFOLDER"))
+				else if (IsInstanceOfUsual(new __Usual(oParent), "TDBGROUPBYFOLDER"))
 				{
 					TdbGroupByFolder oHelp;
 					oHelp = (TdbGroupByFolder)oParent;
@@ -168,7 +168,7 @@ namespace Torvoza.Galtenix.Classes
 				{
 					nRetVal = nLimitToSystemClassification;
 				}
-				else if (IsInstanceOfUsual(oParent, "TDBGROUPBYFOLDER"))
+				else if (IsInstanceOfUsual(new __Usual(oParent), "TDBGROUPBYFOLDER"))
 				{
 					TdbGroupByFolder oHelp;
 					oHelp = (TdbGroupByFolder)oParent;

@@ -134,7 +134,7 @@ namespace Torvoza.Galtenix.Classes
             // Both a saved template and a component are required, since the insert uses their ids.
             if (VulcanRTFuncs.Functions.Empty(this.nID) || VulcanRTFuncs.Functions.Empty(oComp))
             {
-                global::Library.Functions.DebugOutput("ERROR: empty comp or id: ", oComp, this.nID);
+                global::Library.Functions.DebugOutput("ERROR: empty comp or id: ", new __Usual(oComp), this.nID);
                 __retval = false;
             }
             else
@@ -219,7 +219,7 @@ namespace Torvoza.Galtenix.Classes
             bool __retval;
             if (VulcanRTFuncs.Functions.Empty(this.nID) || VulcanRTFuncs.Functions.Empty(oComp))
             {
-                global::Library.Functions.DebugOutput("ERROR: empty comp or id: ", oComp, this.nID);
+                global::Library.Functions.DebugOutput("ERROR: empty comp or id: ", new __Usual(oComp), this.nID);
                 __retval = false;
             }
             else
@@ -252,7 +252,7 @@ namespace Torvoza.Galtenix.Classes
             }
             // Access to an unknown member is logged and answered with "" instead of raising an
             // error.
-            global::Library.Functions.DebugOutput("ERROR - NoIvarGet", sSym, this);
+            global::Library.Functions.DebugOutput("ERROR - NoIvarGet", sSym, new __Usual(this));
             __retval = "";
             return __retval;
         }

@@ -599,7 +599,7 @@ namespace Torvoza.Galtenix.Classes
         public override bool MoveTo(DBRecord oDBRecord)
 		{
 			// Only components can be moved here; any other record type returns false.
-			if (RTFunctions.IsInstanceOfUsual(oDBRecord, "TDBCOMPONENT"))
+			if (RTFunctions.IsInstanceOfUsual(new __Usual(oDBRecord), "TDBCOMPONENT"))
 			{
 				TdbComponent oComponent = (TdbComponent) oDBRecord;
 				// Moving a component to the system it already belongs to returns false and saves

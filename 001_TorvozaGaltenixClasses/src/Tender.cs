@@ -450,7 +450,7 @@ public class Tender : LevelItem
 		{
 			__Array aReturn;
 			aReturn=(new __Array(new __Array(1158,Language.Language.GetLang("LANG_ADD_OFFER"),true),
-                new __Array(1142,Language.Language.GetLang("LANG_LOG"),true),new __Array(1140,null,true),new __Array(1159,null,true) ));
+                new __Array(1142,Language.Language.GetLang("LANG_LOG"),true),new __Array(1140,default,true),new __Array(1159,default,true) ));
 			return aReturn;
 		}
 	}
@@ -507,7 +507,7 @@ public class Tender : LevelItem
                 oA.Offer = oOffer;
 			}
 			else
-				new ErrorBox( null, "Tender:AppendChild() Unable to locate offer for agreement.").Show();
+				new ErrorBox( default, "Tender:AppendChild() Unable to locate offer for agreement.").Show();
 		}
 		aReturn=(oItem);
 		return aReturn;

@@ -261,7 +261,7 @@ namespace Torvoza.Galtenix.Classes {
                     oRoom.Name = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name"));
                     oRoom.RoomFunctionNumber = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("room_func_no"));
                     oRoom.ArcitectNumber = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("arcitect_no"));
-                    oTenderOccurrence = new global::Torvoza.Galtenix.Classes.TenderOccurrence(this, oRoom, this.oProject, oQuery, this.oProject.RoomPreferencesManager.EquipmentListTypeByID(oQuery.FieldGetIntByName("equipment_list_type_id")));
+                    oTenderOccurrence = new global::Torvoza.Galtenix.Classes.TenderOccurrence(new Vulcan.__Usual(this), new Vulcan.__Usual(oRoom), new Vulcan.__Usual(this.oProject), new Vulcan.__Usual(oQuery), this.oProject.RoomPreferencesManager.EquipmentListTypeByID(oQuery.FieldGetIntByName("equipment_list_type_id")));
                     oTenderOccurrence.Quantity = ((int)(oQuery.FieldGetByName("quantity")));
                     oTenderOccurrence.QuantityOption = ((int)(oQuery.FieldGetByName("quantity_option")));
                     oTenderOccurrence.Owner = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("owner"));

@@ -529,7 +529,7 @@ namespace Torvoza.Galtenix.Classes
 				// Success is not checked before reading rows.
 				while (!oQuery.EOF)
 				{
-					oS = new Supplier(oProject, __Usual._NIL, oQuery);
+					oS = new Supplier(new __Usual(oProject), __Usual._NIL, new __Usual(oQuery));
 					// A supplier linked without a contact gives a relation with a null contact.
 					if (!RT.Empty(oQuery.FieldGetByName("supplier_contact")))
 					{

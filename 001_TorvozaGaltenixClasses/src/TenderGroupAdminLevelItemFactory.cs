@@ -21,7 +21,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				oQuery.FieldGetByName("id"),
 				VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.AsString(oQuery.FieldGetByName("name"))),
-				oProject
+				new Vulcan.__Usual(oProject)
 			});
 			((TenderGroup)TenderGroupWithInclude).Load(oQuery);
             // Include comes from the query's LEFT JOIN, so a group with no matching user mapping

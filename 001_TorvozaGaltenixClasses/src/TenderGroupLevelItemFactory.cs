@@ -80,7 +80,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				oQuery.FieldGetByName("id"),
 				VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.AsString(oQuery.FieldGetByName("name"))),
-				oProject
+				new Vulcan.__Usual(oProject)
 			});
 			tenderGroup.Load(oQuery);
             result = tenderGroup;

@@ -21,7 +21,7 @@ namespace Torvoza.Galtenix.Classes
 		public virtual Vulcan.__Usual GetArticleAttribute(Vulcan.__Symbol symAccess)
 		{
 			Vulcan.__Usual result;
-			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(this.oItem, "ARTICLE"))
+			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new Vulcan.__Usual(this.oItem), "ARTICLE"))
 			{
 				if (VulcanRTFuncs.Functions.IsAccess(this.oItem, (string)symAccess))
 				{

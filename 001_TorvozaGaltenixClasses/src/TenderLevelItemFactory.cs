@@ -21,7 +21,7 @@ namespace Torvoza.Galtenix.Classes
 				oQuery.FieldGetByName("id"),
 				global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name")),
 				oQuery.FieldGetByName("parent"),
-				oProject,
+				new Vulcan.__Usual(oProject),
 				global::Library.Functions.FromDBToString(oQuery.FieldGetByName("tender_no"))
 			});
 

@@ -239,7 +239,7 @@ namespace Torvoza.Galtenix.Classes {
         /// </summary>
         public override void RemoveChild(WindowCacheObject oChild) {
         	uint uCount = 0;
-        	uCount = VulcanRTFuncs.Functions.AScan(new __Usual[] {(__Usual) aFlags, oChild});
+        	uCount = VulcanRTFuncs.Functions.AScan(new __Usual[] {(__Usual) aFlags, new __Usual(oChild)});
         	bool bFound = (uCount!=0);
         	if (bFound) {
         		VulcanRTFuncs.Functions.ADel(aFlags, uCount);

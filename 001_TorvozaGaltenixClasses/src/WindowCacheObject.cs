@@ -39,7 +39,7 @@ namespace Torvoza.Galtenix.Classes
 
 		public virtual WindowCacheObject CopyCache(uint nCopyIndex, DynamicCacheManager oManager)
 		{
-			_Library.Functions.DebugOutput("ERROR: Must be overwritten", this);
+			_Library.Functions.DebugOutput("ERROR: Must be overwritten", new __Usual(this));
 			return null;
 		}
 

@@ -399,7 +399,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                return new ZoneTopItemFactory(new __Usual[] { oProject });
+                return new ZoneTopItemFactory(new __Usual[] { new __Usual(oProject) });
             }
         }
 
@@ -495,9 +495,9 @@ namespace Torvoza.Galtenix.Classes
             // no new block is needed for each row.
             ZoneHolder oHolder = new ZoneHolder();
             ZoneType oNewZT;
-            ZoneFactory oZF = new ZoneFactory(new __Usual[] { oProject });
-            ZoneTypeFactory oZTF = new ZoneTypeFactory(new __Usual[] { oProject });
-            ZoneTopItem oNewParent = new ZoneTopItem(new __Usual[] { 0, Language.Language.GetLang("LANG_ZONES"), oProject });
+            ZoneFactory oZF = new ZoneFactory(new __Usual[] { new __Usual(oProject) });
+            ZoneTypeFactory oZTF = new ZoneTypeFactory(new __Usual[] { new __Usual(oProject) });
+            ZoneTopItem oNewParent = new ZoneTopItem(new __Usual[] { 0, Language.Language.GetLang("LANG_ZONES"), new __Usual(oProject) });
             // Zone types are loaded before zones, because each zone is attached to a type that
             // must already be among the root's children.
             SQLQuery oQuery = new SQLQuery(oProject.Connection, oZTF.Query, (__Array)null, false);
@@ -660,7 +660,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                return new ZoneTypeFactory(new __Usual[] { oProject });
+                return new ZoneTypeFactory(new __Usual[] { new __Usual(oProject) });
             }
         }
 
@@ -837,7 +837,7 @@ namespace Torvoza.Galtenix.Classes
         {
             // The type's id is read from the row here. Zones, by contrast, are always built with
             // id 0.
-            ZoneType oZoneType = new ZoneType(new __Usual[] { oQuery.FieldGetByName("id"), global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name")), this.oProject });
+            ZoneType oZoneType = new ZoneType(new __Usual[] { oQuery.FieldGetByName("id"), global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name")), new __Usual(this.oProject) });
             oZoneType.IsNew = false;
             oZoneType.Load(oQuery);
             return oZoneType;

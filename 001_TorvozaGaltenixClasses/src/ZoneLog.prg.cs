@@ -21,7 +21,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			// Only zone objects restrict this log; any other object returns false so the caller
 			// can try another restriction.
-			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oLimitToObject, "ZONE"))
+			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new __Usual(oLimitToObject), "ZONE"))
 			{
 				// When a restriction was already added, the condition is skipped but true is still
 				// returned, so the zone filter is never added twice.

@@ -166,7 +166,7 @@ public class ExportConfiguration : DBItem
             // Values and the flags in the next line are matched by position to the eleven
             // placeholders; adding a column means adding an entry to both arrays in the same
             // place.
-            saValue = new __Array(new __Usual[] { this.oExportType.ToString(), this.cName, this.cDescription, this.lShared, this.cFilter, this.oIncludedColumns, this.oTemplateFile, this.cTemplateFileName, this.nSheetNumber, this.cDataStartCell, this.lSkipWritingColumnHeaders });
+            saValue = new __Array(new __Usual[] { this.oExportType.ToString(), this.cName, this.cDescription, this.lShared, this.cFilter, new Vulcan.__Usual(this.oIncludedColumns), new Vulcan.__Usual(this.oTemplateFile), this.cTemplateFileName, this.nSheetNumber, this.cDataStartCell, this.lSkipWritingColumnHeaders });
             saParameters = new __Array(new __Usual[] { false, false, true, false, true, false, true, true, true, true, false });
             var oQuery = new SQLQuery(this.oProject.Connection, cSQLStmt, saValue, saParameters);
 
@@ -222,7 +222,7 @@ public class ExportConfiguration : DBItem
             // template_file is not in this list, so an unchanged blob is not sent again on every
             // update.
             cSQLStmt = "UPDATE excel_export_configuration SET type=?, name=?, description=?, shared=?, filter=?, columns=?, template_file_name=?, sheet_no=?, data_start_cell=?, skip_writing_column_headers=?";
-            saValue = new __Array(new __Usual[] { this.oExportType.ToString(), this.cName, this.cDescription, this.lShared, this.cFilter, this.oIncludedColumns, this.cTemplateFileName, this.nSheetNumber, this.cDataStartCell, this.lSkipWritingColumnHeaders });
+            saValue = new __Array(new __Usual[] { this.oExportType.ToString(), this.cName, this.cDescription, this.lShared, this.cFilter, new Vulcan.__Usual(this.oIncludedColumns), this.cTemplateFileName, this.nSheetNumber, this.cDataStartCell, this.lSkipWritingColumnHeaders });
             saParameters = new __Array(new __Usual[] { false, false, true, false, true, false, true, true, true, false });
             // lUploadTemplateFile is set only by the TemplateFile setter, so the blob is written
             // only after it was assigned.
@@ -418,7 +418,7 @@ public class ExportConfiguration : DBItem
         {
             if (oTemplateFile == null)
             {
-                var oQuery = new SQLQuery(oProject.Connection, "SELECT template_file FROM excel_export_configuration WHERE id=?", new __Array(new __Usual[] { nID }), (object)null, false);
+                var oQuery = new SQLQuery(oProject.Connection, "SELECT template_file FROM excel_export_configuration WHERE id=?", new __Array(new __Usual[] { nID }), new Vulcan.__Usual((object)null), false);
                 if (oQuery.Success)
                 {
                     if (!oQuery.EOF)
@@ -716,7 +716,7 @@ public class ExportConfiguration : DBItem
         {
             // Matches on the runtime class name, so any column created by CreateExportColumnDynGUI
             // switches to four header rows.
-            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oExportColumns[nIter], "EXPORTCOLUMNDYNGUI"))
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new Vulcan.__Usual(oExportColumns[nIter]), "EXPORTCOLUMNDYNGUI"))
             {
                 return HEADER_ROW_COUNT_DYN_GUI;
             }

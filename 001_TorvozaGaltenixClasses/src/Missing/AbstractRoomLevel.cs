@@ -14,6 +14,9 @@ namespace Torvoza.Galtenix.Classes
         /// <summary>The node's colour in the area views, as text ("#AARRGGBB" or a colour name).</summary>
         protected string cColor = "";
 
+        /// <summary>The IFC object (zone) of the model the node is linked to.</summary>
+        protected global::Library.Interface.il_IfcObject oIfcObject;
+
         public AbstractRoomLevel(int nId, string cName, Project oProject) : base(nId, cName, oProject)
         {
         }
@@ -31,6 +34,18 @@ namespace Torvoza.Galtenix.Classes
                     cColor = value;
                     OnPropertyChanged("Color");
                 }
+            }
+        }
+
+        public virtual global::Library.Interface.il_IfcObject IfcObject
+        {
+            get
+            {
+                return oIfcObject;
+            }
+            set
+            {
+                oIfcObject = value;
             }
         }
 

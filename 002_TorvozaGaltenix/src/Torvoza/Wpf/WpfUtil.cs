@@ -39,5 +39,12 @@ namespace Torvoza.Wpf
                 new DispatcherOperationCallback(f => { ((DispatcherFrame)f).Continue = false; return null; }), frame);
             Dispatcher.PushFrame(frame);
         }
+
+        /// <summary>A colour "#RRGGBB" drawn from the seed: the same seed gives the same colour.</summary>
+        public static string GenerateRandomStringColor(int seed)
+        {
+            var random = new Random(seed);
+            return string.Format("#{0:X2}{1:X2}{2:X2}", random.Next(256), random.Next(256), random.Next(256));
+        }
     }
 }

@@ -12,6 +12,7 @@ namespace Torvoza.Wpf.Controls
         OPTIONAL_DEFAULT_ON,
         OPTIONAL_DEFAULT_OFF,
         MANDATORY,
+        Default, Included, NotIncluded, NotListed, IncludeAsGroupingColumn,
         DefaultInclude = OPTIONAL_DEFAULT_ON,
         DefaultExcludePassiveInclude = OPTIONAL_DEFAULT_OFF
     }

@@ -7,7 +7,10 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public partial class TdbSystemClassification : TdbLevelItem
 	{
-		public TdbSystemClassification(__Usual nId, __Usual cName, __Usual oProject) : base(nId, cName, (Project)__Usual.ToObject(oProject)) {
+		public TdbSystemClassification(__Usual nId, __Usual cName, Project oProject) : base(nId, cName, oProject) {
+		}
+
+		public TdbSystemClassification(__Usual nId, __Usual cName, __Usual oProject) : this(nId, cName, (Project)__Usual.ToObject(oProject)) {
 		}
 
 		protected int nNoSystemChildren ;

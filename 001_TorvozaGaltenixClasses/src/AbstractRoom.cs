@@ -565,7 +565,7 @@ namespace Torvoza.Galtenix.Classes
                 }
                 // x stays at its default when no branch applied, so nothing is closed and the
                 // result is true.
-                if ((VulcanRTFuncs.Functions.Empty((__Usual)(object)x) ? 0 : 1) != 0)
+                if ((VulcanRTFuncs.Functions.Empty(new Vulcan.__Usual(x)) ? 0 : 1) != 0)
                 {
                     if (x.Success)
                     {

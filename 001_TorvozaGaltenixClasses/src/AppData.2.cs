@@ -143,7 +143,7 @@ namespace Torvoza.Galtenix.Classes
 				Functions.AAdd(this.aPreferences, aPair);
 			}
 
-            var oQuery = ((new SQLQuery(oConnection, "SELECT * FROM preferences", new __Array(), (__Usual)(object)null, false)));
+            var oQuery = ((new SQLQuery(oConnection, "SELECT * FROM preferences", new __Array(), new __Usual((object)null), false)));
 
             if (!(oQuery.Success))
             {
@@ -254,12 +254,12 @@ namespace Torvoza.Galtenix.Classes
 			{
 				// Parameters are bound in order: value first, then name, matching the placeholder
 				// order.
-				oQuery = (new SQLQuery(this.oConnection, "UPDATE preferences SET value=? WHERE name=?", new __Array(new __Usual[] { cValue, cKey }), (__Usual)(object)null, false));
+				oQuery = (new SQLQuery(this.oConnection, "UPDATE preferences SET value=? WHERE name=?", new __Array(new __Usual[] { cValue, cKey }), new __Usual((object)null), false));
 				this.aPreferences[(int)nPos - 1, 1] = cValue;
 			}
 			else
 			{
-				oQuery = (new SQLQuery(this.oConnection, "INSERT INTO preferences (value, name) VALUES (?,?)", new __Array(new __Usual[] { cValue, cKey }), (__Usual)(object)null, false));
+				oQuery = (new SQLQuery(this.oConnection, "INSERT INTO preferences (value, name) VALUES (?,?)", new __Array(new __Usual[] { cValue, cKey }), new __Usual((object)null), false));
 				Functions.AAdd(this.aPreferences, new __Array(new __Usual[] { cKey, cValue, "D" }));
 			}
 			// The query's Success flag is not checked; the in-memory list is changed whether or
@@ -326,7 +326,7 @@ namespace Torvoza.Galtenix.Classes
 
 		private void SetBusyIndicator()
 		{
-			if ((!(Functions.Empty((__Usual)(object)this.oShellWindow))))
+			if ((!(Functions.Empty(new __Usual(this.oShellWindow)))))
 			{
 				// Pointer 5 and Pointer 6 are a paired busy/normal cursor; each Build is bracketed
 				// by both calls.
@@ -351,7 +351,7 @@ namespace Torvoza.Galtenix.Classes
 
 		private void EndBusyIndicator()
 		{
-			if ((!(Functions.Empty((__Usual)(object)this.oShellWindow))))
+			if ((!(Functions.Empty(new __Usual(this.oShellWindow)))))
 			{
                 this.oShellWindow.Pointer = (new Vulcan.VO.Pointer(6));
             }

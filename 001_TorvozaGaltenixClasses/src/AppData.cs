@@ -161,7 +161,7 @@ namespace Torvoza.Galtenix.Classes
                 // Each Project gets the current user and this AppData. CurrentUser must therefore
                 // be set before LoadProjects, or the projects are built with whatever oUser holds
                 // at that moment.
-                VulcanRTFuncs.Functions.AAdd(aProjects, (Vulcan.__Usual)(object)new Project(this.oUser, global::Library.Functions.FromDBToString(oQuery.FieldGetByName("constructor")), global::Library.Functions.FromDBToString(oQuery.FieldGetByName("id")), global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name")), this));
+                VulcanRTFuncs.Functions.AAdd(aProjects, new Vulcan.__Usual(new Project(this.oUser, global::Library.Functions.FromDBToString(oQuery.FieldGetByName("constructor")), global::Library.Functions.FromDBToString(oQuery.FieldGetByName("id")), global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name")), this)));
                 oQuery.Skip(1);
             }
             oQuery.Close();

@@ -80,7 +80,7 @@ namespace Torvoza.Galtenix.Classes
 				OfferedArticle oOfferedArticle;
 				aEquipment = new Vulcan.__Array();
 				while (!oQuery.EOF) {
-					oArticle = new TenderArticle(new Vulcan.__Usual[] {(Vulcan.__Usual)(object)this.oProject, (Vulcan.__Usual)(object)oQuery, (Vulcan.__Usual)(object)oOrder.Agreement.Tender, (Vulcan.__Usual)false});
+					oArticle = new TenderArticle(new Vulcan.__Usual[] {new Vulcan.__Usual(this.oProject), new Vulcan.__Usual(oQuery), new Vulcan.__Usual(oOrder.Agreement.Tender), (Vulcan.__Usual)false});
 					oArticle.Name = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("name"));
 					oArticle.ArticleNumber = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("article_func_no"));
 					oArticle._BimID = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("bim_id"));
@@ -92,9 +92,9 @@ namespace Torvoza.Galtenix.Classes
 					oOfferedArticle.ModelName = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("article_model"));
 					oOfferedArticle.Fabricate = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("fabricate"));
 					oOfferedArticle.PartOfArticleNumber = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("part_of_func_no"));
-					oEquipment = new ConsignationOrderEquipmentAccumulated(new Vulcan.__Usual[] {(Vulcan.__Usual)(object)oOfferedArticle, (Vulcan.__Usual)(object)oOrder, (Vulcan.__Usual)(object)this.oProject});
+					oEquipment = new ConsignationOrderEquipmentAccumulated(new Vulcan.__Usual[] {new Vulcan.__Usual(oOfferedArticle), new Vulcan.__Usual(oOrder), new Vulcan.__Usual(this.oProject)});
 					oEquipment.Load(oQuery);
-					VulcanRTFuncs.Functions.AAdd(aEquipment, (Vulcan.__Usual)(object)oEquipment);
+					VulcanRTFuncs.Functions.AAdd(aEquipment, new Vulcan.__Usual(oEquipment));
 					oQuery.Skip(1);
 				}
 				return aEquipment;
@@ -164,7 +164,7 @@ namespace Torvoza.Galtenix.Classes
 								oOfferedArticle = (OfferedArticle)Vulcan.__Usual.ToObject(oOfferedArticleHashMap.Get((uint)oQuery.FieldGetByName("offered_article_id")));
 							}
 							else {
-								oArticle = new TenderArticle(new Vulcan.__Usual[] {(Vulcan.__Usual)(object)this.oProject, (Vulcan.__Usual)(object)oQuery, (Vulcan.__Usual)(object)oOrder.Agreement.Tender, (Vulcan.__Usual)false});
+								oArticle = new TenderArticle(new Vulcan.__Usual[] {new Vulcan.__Usual(this.oProject), new Vulcan.__Usual(oQuery), new Vulcan.__Usual(oOrder.Agreement.Tender), (Vulcan.__Usual)false});
 								oArticle.Name = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("planned_article_name"));
 								oArticle.ArticleNumber = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("article_func_no"));
 								oArticle._BimID = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("bim_id"));
@@ -182,7 +182,7 @@ namespace Torvoza.Galtenix.Classes
 							oRoom.UserRoomNumber = global::Library.Functions.FromDBToString(oQuery.FieldGetByName("user_room_no"));
 							oEquipment = new ConsignationOrderEquipment(oOfferedArticle, oRoom, this.oProject, oQuery);
 							oEquipment.Order = oOrder;
-							VulcanRTFuncs.Functions.AAdd(aEquipment, (Vulcan.__Usual)(object)oEquipment);
+							VulcanRTFuncs.Functions.AAdd(aEquipment, new Vulcan.__Usual(oEquipment));
 						}
 						oQuery.Skip(1);
 					}

@@ -32,7 +32,7 @@ namespace Torvoza.Galtenix.Classes
 			cFollowupBy = "";
 			cStatus = "";
 			cItemRestrictionQueryPart = "";
-			if (VulcanRTFuncs.Functions.IsInstanceOfUsual((Vulcan.__Usual)(object)oOccursIn,"ADDITIONORDER")) {
+			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new Vulcan.__Usual(oOccursIn),"ADDITIONORDER")) {
 				lInAdditionOrder = true;
 			}
 		}

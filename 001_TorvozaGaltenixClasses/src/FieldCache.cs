@@ -268,7 +268,7 @@ namespace Torvoza.Galtenix.Classes
         {
             // A source that is not a FieldCache is reported through debug output and leaves this
             // object untouched.
-            bool notField = !Functions.IsInstanceOfUsual((__Usual)(object)oCache, "FIELDCACHE");
+            bool notField = !Functions.IsInstanceOfUsual(new __Usual(oCache), "FIELDCACHE");
             if (notField)
             {
                 global::Library.Functions.DebugOutput((__Usual)"ERROR: empty field - unable to copy from");
@@ -318,7 +318,7 @@ namespace Torvoza.Galtenix.Classes
                 }
                 // A field that other fields disable is registered with the manager under the
                 // source flag, so that its DisabledBy entries can be resolved after copying.
-                bool hasDisabledBy = !Functions.Empty((__Usual)(object)this.aDisabledBy) && this.aDisabledBy.Length > 0;
+                bool hasDisabledBy = !Functions.Empty(new __Usual(this.aDisabledBy)) && this.aDisabledBy.Length > 0;
                 if (hasDisabledBy)
                 {
                     oManager.AddEnableDisableElement(fieldCache.FlagNo, this);
@@ -826,7 +826,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 oManager.AddEnableDisableIdPair(cOldFlagNo, cOldGroupNo, cOldGroupElementNo, this.cFieldNo, this);
             }
-            bool hasDisabledBy = !Functions.Empty((__Usual)(object)this.aDisabledBy) && this.aDisabledBy.Length > 0;
+            bool hasDisabledBy = !Functions.Empty(new __Usual(this.aDisabledBy)) && this.aDisabledBy.Length > 0;
             if (hasDisabledBy)
             {
                 oManager.AddEnableDisableElement(cOldFlagNo, this);

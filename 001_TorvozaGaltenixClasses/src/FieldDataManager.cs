@@ -273,7 +273,7 @@ namespace Torvoza.Galtenix.Classes {
 				DynamicFieldData oData = (DynamicFieldData)Vulcan.__Usual.ToObject(aFieldValues.__GetElement((int)nI - 1));
 				
 				for(uint nK = 1; nK <= nLenMarkTypes; nK++) {
-					if ((Vulcan.__Usual)(object)oData.MarkType == aMarkTypes.__GetElement((int)nK - 1)) {
+					if (new Vulcan.__Usual(oData.MarkType) == aMarkTypes.__GetElement((int)nK - 1)) {
 						return true;
 					}
 				}

@@ -20,7 +20,7 @@ namespace Torvoza.Galtenix.Classes
 			// counts its price twice.
 			this.nSumPrice = this.nSumPrice + oCost.Price;
 			Functions.AAdd(this.aCostTypes, oCost.Type);
-			Functions.AAdd(this.aCosts, (__Usual)(object)oCost);
+			Functions.AAdd(this.aCosts, new __Usual(oCost));
 		}
 
 		public override bool Load(SQLQuery oQuery)

@@ -180,7 +180,7 @@ namespace Torvoza.Galtenix.Classes
                 VulcanRTFuncs.Functions.AAdd(aInput, cXslTemplateFileName);
                 // The file contents travel as a raw byte array inside the usual, so the query
                 // receives binary data, not text.
-                VulcanRTFuncs.Functions.AAdd(aInput, (__Usual) (object) readBuffer);
+                VulcanRTFuncs.Functions.AAdd(aInput, new __Usual(readBuffer));
             }
 
             // Same steps as the XSL upload; the design pair is appended after the XSL pair, which
@@ -218,7 +218,7 @@ namespace Torvoza.Galtenix.Classes
                 VulcanRTFuncs.Functions.AAdd(lSQLInputTypes, false);
                 VulcanRTFuncs.Functions.AAdd(aInput, cDesignTemplateFileName);
 
-                VulcanRTFuncs.Functions.AAdd(aInput, (__Usual) (object) readBuffer);
+                VulcanRTFuncs.Functions.AAdd(aInput, new __Usual(readBuffer));
             }
 
             /* Insert or update Report into the database */
@@ -229,7 +229,7 @@ namespace Torvoza.Galtenix.Classes
                 oSQLQuery = new SQLQuery(oProject.Connection,
                                         String.Format("INSERT INTO report ({0}) VALUES ({1}) RETURNING report_id",
                                                      cColumns,
-                                                     cQuestionMarks), aInput, (__Usual) (object) null, lSQLInputTypes);
+                                                     cQuestionMarks), aInput, new __Usual((object)null), lSQLInputTypes);
 
                 if (!oSQLQuery.Success)
                 {
@@ -247,7 +247,7 @@ namespace Torvoza.Galtenix.Classes
                 // Deletion ignores pending uploads and returns before the upload flags are
                 // cleared.
                 oSQLQuery = new SQLQuery(oProject.Connection, "DELETE FROM report "
-                                                     + "WHERE report_id=?", new __Array(new __Usual[] {nID}), (__Usual) (object) null, false);
+                                                     + "WHERE report_id=?", new __Array(new __Usual[] {nID}), new __Usual((object)null), false);
 
                 if (!oSQLQuery.Success)
                 {
@@ -263,7 +263,7 @@ namespace Torvoza.Galtenix.Classes
                 // false flag is merged onto the type list so both arrays keep the same length.
                 oSQLQuery = new SQLQuery(oProject.Connection, String.Format("UPDATE report SET {0} "
                                                                     + "WHERE report_id=?", cUpdateValues), global::Library.Functions.ArrayMerge(aInput, new __Array(new __Usual[] {nID})),
-                                        (__Usual) (object) null, global::Library.Functions.ArrayMerge(lSQLInputTypes, new __Array(new __Usual[] {false})));
+                                        new __Usual((object)null), global::Library.Functions.ArrayMerge(lSQLInputTypes, new __Array(new __Usual[] {false})));
 
                 if (!oSQLQuery.Success)
                 {
@@ -417,7 +417,7 @@ namespace Torvoza.Galtenix.Classes
         /// </summary>
         private bool SaveToFile(byte[] oTemplate, __Usual cFileName)
         {
-            if (!(VulcanRTFuncs.Functions.Empty((__Usual) (object) oTemplate))) {
+            if (!(VulcanRTFuncs.Functions.Empty(new __Usual(oTemplate)))) {
                 var oFile = new FileStream((string) cFileName, FileMode.Create);
                 oFile.Write(oTemplate, 0, oTemplate.Length);
                 oFile.Close();
@@ -642,7 +642,7 @@ namespace Torvoza.Galtenix.Classes
                                          "INSERT INTO report_level (name, parent, description, built_in) VALUES (?,?,?,?)"
                                          + " RETURNING level_id",
                                          new __Array(new __Usual[] {cName, nParentID, cDescription, lBuiltIn}),
-                                         (__Usual) (object) null,
+                                         new __Usual((object)null),
                                          new __Array(new __Usual[] {false, true, true, false}));
                 if (!oSQLQuery.Success)
                 {
@@ -656,7 +656,7 @@ namespace Torvoza.Galtenix.Classes
             else if (lDeleted)
             {
                 oSQLQuery = new SQLQuery(oProject.Connection, "DELETE FROM report_level "
-                                                     + "WHERE level_id=?", new __Array(new __Usual[] {nID}), (__Usual) (object) null, false);
+                                                     + "WHERE level_id=?", new __Array(new __Usual[] {nID}), new __Usual((object)null), false);
 
                 if (!oSQLQuery.Success)
                 {
@@ -672,7 +672,7 @@ namespace Torvoza.Galtenix.Classes
                 oSQLQuery = new SQLQuery(oProject.Connection, "UPDATE report_level SET name=?, parent=?, description=? "
                                                      + "WHERE level_id=?",
                                          new __Array(new __Usual[] {cName, nParentID, cDescription, nID}),
-                                         (__Usual) (object) null,
+                                         new __Usual((object)null),
                                          new __Array(new __Usual[] {false, true, true, false}));
 
                 if (!oSQLQuery.Success)

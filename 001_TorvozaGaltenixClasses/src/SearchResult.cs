@@ -220,7 +220,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			String cUser;
 
-			if (Empty((__Usual)(Object) oQuery))
+			if (Empty(new __Usual(oQuery)))
 			{
 				global::Library.Functions.DebugOutput("ERROR: empty query!");
 				return false;

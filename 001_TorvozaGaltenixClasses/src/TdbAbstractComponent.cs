@@ -134,7 +134,7 @@ namespace Torvoza.Galtenix.Classes{
 		public virtual __Usual GetDynData(String cFieldId)
 		{
 			__Usual cRes ;
-			if (VulcanRTFuncs.Functions.Empty((__Usual)(object)oListWindowFieldDataManager))
+			if (VulcanRTFuncs.Functions.Empty(new __Usual(oListWindowFieldDataManager)))
 			{
 				global::Library.Functions.DebugOutput((__Usual)"Empty listWindowFieldDataManager - either set this or overwrite this method") ; // Do not translate
 				cRes	= (__Usual)"" ;

@@ -1,0 +1,91 @@
+extern alias Classes;
+using System;
+using Classes::Torvoza.Galtenix.Classes;
+using Npgsql;
+using Torvoza.Galtenix.Library;
+using Vulcan;
+using Xunit;
+using SQLQuery = Classes::SQLQuery;
+
+namespace Galtenix.Tests
+{
+    public class Part001Tests
+    {
+        private static readonly NpgsqlConnectionStringBuilder TestDb = new NpgsqlConnectionStringBuilder(
+            Environment.GetEnvironmentVariable("GALTENIX_TEST_DB") ?? "Host=localhost;Port=5432;Database=galtenix;Username=galtenix_admin;Password=galtenix");
+
+        /// <summary>
+        /// Joined the way the login does it (014 LoginViewModel.InitAppData, then
+        /// AppData.LoadProjects): connection, app data, the user's rights row, the visible projects.
+        /// </summary>
+        private static Project OpenProject(string cNumber)
+        {
+            var connection = new cSQLConnection();
+            Assert.True(connection.ConnectAllParams("tests", TestDb.Username, TestDb.Password, TestDb.Host + ":" + TestDb.Port, TestDb.Database), connection.Error?.Message);
+            var appData = new AppData(connection, TestDb.Host, TestDb.Database);
+            var q = new SQLQuery(connection, "SELECT * FROM users WHERE username=?", new __Array(new __Usual[] { TestDb.Username }));
+            Assert.True(q.Success && !q.EOF);
+            appData.CurrentUser = new User(TestDb.Username, q.FieldGetIntByName("administrator_rights"), q.FieldGetIntByName("room_rights"),
+                q.FieldGetIntByName("equipment_rights"), q.FieldGetIntByName("tender_rights"), q.FieldGetIntByName("room_surface_treatment_rights"),
+                q.FieldGetIntByName("tdb_rights"), q.FieldGetIntByName("consignation_rights"), q.FieldGetIntByName("its_rights"),
+                q.FieldGetIntByName("condition_rights"), q.FieldGetIntByName("modelstore_rights"), TestDb.Password);
+            q.Close();
+            appData.LoadProjects();
+            for (int i = 0; i < (int)appData.Projects.Count; i++)
+            {
+                var project = (Project)__Usual.ToObject(appData.Projects.__GetElement(i));
+                if (project.Number == cNumber)
+                    return project;
+            }
+            return null;
+        }
+
+        [Fact]
+        public void ProjectLoadsForUserWithRights()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            Assert.Equal("Project 1", project.Name);
+            Assert.Equal(TestDb.Username, project.User.UserName);
+            // galtenix_admin has edit rights (1) for rooms and equipment.
+            Assert.True(project.User.HasPermission(PermissionEntryType.EROOM, 1));
+            Assert.True(project.User.HasPermission(PermissionEntryType.EARTICLE, 1));
+        }
+
+        [Fact]
+        public void ReadOnlyRoomRightsRefuseEditing()
+        {
+            // Rights 3 = read: reading passes, editing (1) does not; 0 in the row means none (4).
+            var user = new User("reader", 2, 3, 0, 4, 4, 4, 4, 4, 4, 4, "");
+            Assert.False(user.HasPermission(PermissionEntryType.EROOM, 1));
+            Assert.True(user.HasPermission(PermissionEntryType.EROOM, 3));
+            Assert.False(user.HasPermission(PermissionEntryType.EARTICLE, 3));
+        }
+
+        [Fact]
+        public void RoomCreatedSavedLoadedCopiedAndMarkedExpired()
+        {
+            Project project = OpenProject("1");
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, "T" + unique, 0);
+            Assert.True(level.Save());
+            Room room = Room.Create(level);
+            Assert.NotNull(room);
+            room.Name = "Room " + unique;
+            Assert.True(room.Save());
+
+            var loaded = new Room(room.ID, project);
+            Assert.Equal("Room " + unique, loaded.Name);
+            Assert.False(loaded.IsMarked);
+
+            // The copy gets the original's requirements (RFP data) through copy_rfp.
+            Room copy = Room.Create(level);
+            Assert.NotNull(copy);
+            Assert.True(copy.CopyRFPFrom(room.ID));
+
+            loaded.Mark("expired by test");
+            Assert.True(loaded.IsMarked);
+            Assert.True(new Room(room.ID, project).IsMarked);
+        }
+    }
+}

@@ -149,6 +149,7 @@ namespace Vulcan.VO
         }
         public virtual unsafe void* Handle() { return __Surface.Handle.ToPointer(); }
         public virtual unsafe void* Handle(__Usual nType) { return Handle(); }
+        public unsafe void* Handle(__Usual[] a) { return Handle(); }
         public virtual __Usual Show(params __Usual[] a) { __Surface.Show(); return __Usual._NIL; }
         public virtual __Usual Hide(params __Usual[] a) { __Surface.Hide(); return __Usual._NIL; }
         public virtual __Usual Enable() { __Surface.Enabled = true; return __Usual._NIL; }
@@ -307,21 +308,23 @@ namespace Vulcan.VO
         /// <summary>Low-level message hook of VO; the WinForms loop handles messages, so the result is the default 0.</summary>
         public virtual __Usual Dispatch(params __Usual[] a) { return 0; }
 
-        private Pointer _pointer;
-        public virtual Pointer Pointer
+        // Pointer, Menu and ToolBar are untyped (USUAL) in the VO class library, as the callers use them.
+        private __Usual _pointer;
+        public virtual __Usual Pointer
         {
             get { return _pointer; }
-            set { _pointer = value; oForm.Cursor = value == null ? SWF.Cursors.Default : value.Cursor; SWF.Cursor.Current = oForm.Cursor; }
+            set { _pointer = value; Pointer p = __Usual.ToObject(value) as Pointer; oForm.Cursor = p == null ? SWF.Cursors.Default : p.Cursor; SWF.Cursor.Current = oForm.Cursor; }
         }
-        private Menu _menu;
-        public virtual Menu Menu
+        private __Usual _menu;
+        public virtual __Usual Menu
         {
             get { return _menu; }
             set
             {
                 _menu = value;
+                Menu m = __Usual.ToObject(value) as Menu;
                 if (oForm.MainMenuStrip != null) { oForm.Controls.Remove(oForm.MainMenuStrip); oForm.MainMenuStrip = null; }
-                if (value != null) { value.Owner = this; SWF.MenuStrip ms = value.ToMenuStrip(); oForm.MainMenuStrip = ms; oForm.Controls.Add(ms); }
+                if (m != null) { m.Owner = this; SWF.MenuStrip ms = m.ToMenuStrip(); oForm.MainMenuStrip = ms; oForm.Controls.Add(ms); }
             }
         }
         private ContextMenu _contextMenu;
@@ -341,8 +344,8 @@ namespace Vulcan.VO
         }
         private Icon _icon;
         public virtual Icon Icon { get { return _icon; } set { _icon = value; if (value != null) oForm.Icon = value.Value; } }
-        private ToolBar _toolBar;
-        public virtual ToolBar ToolBar { get { return _toolBar; } set { _toolBar = value; } }
+        private __Usual _toolBar;
+        public virtual __Usual ToolBar { get { return _toolBar; } set { _toolBar = value; } }
         public virtual string Caption_ { get { return oForm.Text; } }
 
         /// <summary>A button click: calls the owner's method named like the button's HyperLabel.</summary>
@@ -412,8 +415,8 @@ namespace Vulcan.VO
             if (a.Length > 4 && a[4].UsualType == __Usual.STRING) __Surface.Text = (string)a[4];
             if (a.Length > 5 && !a[5].IsNil) _style = (uint)a[5];
             if (w != null) w.AddChild(this);
-            __Surface.GotFocus += (s, e) => FocusChange(new Event { wParam = 1 });
-            __Surface.LostFocus += (s, e) => FocusChange(new Event { wParam = 0 });
+            __Surface.GotFocus += (s, e) => FocusChange(new FocusChangeEvent { wParam = 1 });
+            __Surface.LostFocus += (s, e) => FocusChange(new FocusChangeEvent { wParam = 0 });
             __Surface.Resize += (s, e) => Resize(new ResizeEvent { Size = new Dimension(__Surface.Width, __Surface.Height) });
         }
         protected virtual SWF.Control CreateSurface() { return new SWF.Control(); }
@@ -669,6 +672,7 @@ namespace VulcanVOGUIClasses
 
         public const int EXECNORMAL = 0, EXECWHILEEVENT = 1;
         /// <summary>EXECWHILEEVENT (1) handles the waiting events and returns; otherwise the message loop runs until the application ends.</summary>
+        public static Vulcan.__Usual ApplicationExec(Vulcan.__Usual[] a) { return ApplicationExec(a != null && a.Length > 0 ? a[0] : Vulcan.__Usual._NIL); }
         public static Vulcan.__Usual ApplicationExec(Vulcan.__Usual nMode)
         {
             if (!nMode.IsNil && (int)nMode == EXECWHILEEVENT)

@@ -92,6 +92,7 @@ namespace Vulcan.VO
             }
             if (a.Length > 2 && !a[2].IsNil) Add(a[2]);
         }
+        public int Add(__Usual[] a) { return Add(a.Length > 0 ? a[0] : __Usual._NIL); }
         /// <summary>Adds an icon or bitmap; returns its position from 1.</summary>
         public virtual int Add(__Usual oImage)
         {
@@ -195,6 +196,18 @@ namespace Vulcan.VO
         public int Width { get { return (int)Size.Width; } }
         public int Height { get { return (int)Size.Height; } }
     }
+    /// <summary>Focus gained (wParam 1) or lost (0).</summary>
+    public class FocusChangeEvent : Event
+    {
+        public FocusChangeEvent(params __Usual[] a) : base(a) { }
+        public bool GotFocus { get { return wParam != 0; } }
+    }
+    /// <summary>Focus change of an edit control, sent to its owner's EditFocusChange.</summary>
+    public class EditFocusChangeEvent : ControlEvent
+    {
+        public EditFocusChangeEvent(params __Usual[] a) : base(a) { }
+        public bool GotFocus { get { return wParam != 0; } }
+    }
     /// <summary>Scroll bar event: the new and old thumb position and the kind of scroll (SB_ codes).</summary>
     public class ScrollEvent : Event
     {
@@ -216,6 +229,8 @@ namespace Vulcan.VO
         public int ItemID { get; set; }
         public __Symbol NameSym { get; set; }
         public __Usual Menu { get; set; }
+        /// <summary>The hyper label registered for the item (its Cargo, Caption …), or NIL.</summary>
+        public __Usual HyperLabel { get; set; }
     }
 
     // ---- application and windows ----
@@ -410,6 +425,8 @@ namespace Vulcan.VO
         public Edit(params __Usual[] a) : base(a)
         {
             __Surface.TextChanged += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.EditChange(new ControlNotifyEvent { Control = this }); };
+            __Surface.GotFocus += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.EditFocusChange(new EditFocusChangeEvent { Control = this, wParam = 1 }); };
+            __Surface.LostFocus += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.EditFocusChange(new EditFocusChangeEvent { Control = this, wParam = 0 }); };
         }
         protected override SWF.Control CreateSurface() { return new SWF.TextBox(); }
         public virtual bool ReadOnly { get { return ((SWF.TextBoxBase)__Surface).ReadOnly; } set { ((SWF.TextBoxBase)__Surface).ReadOnly = value; } }
@@ -593,6 +610,9 @@ namespace Vulcan.VO
         {
             string t; return _texts.TryGetValue(symCol.IsNil ? "" : (string)symCol, out t) ? t : "";
         }
+        // The decompiled code calls these as CLIPPER methods with the arguments in one array.
+        public void SetText(__Usual[] a) { SetText(a.Length > 0 ? a[0] : __Usual._NIL, a.Length > 1 ? a[1] : __Usual._NIL); }
+        public void SetValue(__Usual[] a) { SetValue(a.Length > 0 ? a[0] : __Usual._NIL, a.Length > 1 ? a[1] : __Usual._NIL); }
         public virtual void SetValue(__Usual uValue, __Usual symCol = default(__Usual)) { _values[symCol.IsNil ? "" : (string)symCol] = uValue; }
         /// <summary>The value of the column; its text when no value was set.</summary>
         public virtual __Usual GetValue(__Usual symCol = default(__Usual))
@@ -709,6 +729,9 @@ namespace Vulcan.VO
             set { _smallImages = value; ImageList il = __Usual.ToObject(value) as ImageList; List.SmallImageList = il == null ? null : il.Value; }
         }
         /// <summary>The item at position nItem (from 1), NIL when there is none.</summary>
+        // The decompiled code calls these as CLIPPER methods with the arguments in one array.
+        public __Usual GetItemAttributes(__Usual[] a) { return GetItemAttributes(a.Length > 0 ? a[0] : __Usual._NIL); }
+        public bool SetItemAttributes(__Usual[] a) { return SetItemAttributes(a.Length > 0 ? a[0] : __Usual._NIL); }
         public virtual __Usual GetItemAttributes(__Usual nItem) { int i = (int)nItem - 1; return i < 0 || i >= List.Items.Count ? __Usual._NIL : VoItem(List.Items[i]); }
         /// <summary>Writes the item's texts, image and states back to the list (the item knows its row).</summary>
         public virtual bool SetItemAttributes(__Usual oItem)
@@ -816,10 +839,13 @@ namespace Vulcan.VO
             Window w = __Usual.ToObject(Owner) as Window;
             HyperLabel hl;
             __Symbol sym = _labels.TryGetValue(nItemID, out hl) ? hl.NameSym : default(__Symbol);
-            if (w != null) w.MenuCommand(new MenuCommandEvent { ItemID = nItemID, NameSym = sym, Menu = this });
+            if (w != null) w.MenuCommand(new MenuCommandEvent { ItemID = nItemID, NameSym = sym, Menu = this, HyperLabel = hl == null ? __Usual._NIL : (__Usual)hl });
         }
         public virtual bool AppendSeperator() { oDrop.Items.Add(new SWF.ToolStripSeparator()); return true; }
         private SWF.ToolStripMenuItem Item(__Usual nItemID) { SWF.ToolStripMenuItem mi; return nItemID.IsNumeric && _items.TryGetValue((int)nItemID, out mi) ? mi : null; }
+        // The decompiled code calls these as CLIPPER methods with the arguments in one array.
+        public bool EnableItem(__Usual[] a) { return EnableItem(a.Length > 0 ? a[0] : __Usual._NIL); }
+        public bool DisableItem(__Usual[] a) { return DisableItem(a.Length > 0 ? a[0] : __Usual._NIL); }
         public virtual bool EnableItem(__Usual nItemID) { var mi = Item(nItemID); if (mi != null) mi.Enabled = true; return mi != null; }
         public virtual bool DisableItem(__Usual nItemID) { var mi = Item(nItemID); if (mi != null) mi.Enabled = false; return mi != null; }
         public virtual bool CheckItem(__Usual nItemID) { var mi = Item(nItemID); if (mi != null) mi.Checked = true; return mi != null; }
@@ -905,10 +931,23 @@ namespace Vulcan.VO
         public virtual bool EnableItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Enabled = true; return b != null; }
         public virtual bool DisableItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Enabled = false; return b != null; }
         public virtual bool DeleteItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b == null) return false; Strip.Items.Remove(b); _buttons.Remove((int)nMenuItemID); return true; }
-        /// <summary>Clicks the button of the menu item id as the user would (its command goes to the owner).</summary>
+        /// <summary>Pressed state of a button (shown as checked in WinForms).</summary>
+        public virtual bool PressItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Checked = true; return b != null; }
+        public virtual bool UnPressItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Checked = false; return b != null; }
+        public virtual bool UnClickItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Checked = false; return b != null; }
+        /// <summary>The tool bar's area in its owner's canvas (VO coordinates).</summary>
+        public virtual BoundingBox ClientArea
+        {
+            get
+            {
+                int ph = __Surface.Parent == null ? __Surface.Height : __Surface.Parent.ClientSize.Height;
+                return new BoundingBox(new Point(__Surface.Left, ph - __Surface.Bottom), new Dimension(__Surface.Width, __Surface.Height));
+            }
+        }
         public virtual bool HideItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Visible = false; return b != null; }
         public virtual bool ShowItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Visible = true; return b != null; }
-        public virtual bool ClickItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b == null || !b.Enabled) return false; b.PerformClick(); return true; }
+        /// <summary>Shows the button of the menu item id clicked (checked) without sending its command, as VO's TB_CHECKBUTTON.</summary>
+        public virtual bool ClickItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Checked = true; return b != null; }
         private readonly Dictionary<string, SWF.ToolStripControlHost> _bands = new Dictionary<string, SWF.ToolStripControlHost>(StringComparer.OrdinalIgnoreCase);
         /// <summary>AddBand(symName, oControl, nPos, nMinWidth, nMinHeight, cText): puts the control on the
         /// tool bar after a label with cText (nPos -1 = at the end).</summary>
@@ -946,6 +985,7 @@ namespace Vulcan.VO
         protected StandardFileDialog(SWF.FileDialog d, __Usual[] a)
         {
             oDialog = d;
+            a = a ?? new __Usual[0];
             Owner = a.Length > 0 ? a[0] : __Usual._NIL;
             string init = a.Length > 1 && a[1].UsualType == __Usual.STRING ? (string)a[1] : "";
             if (init.StartsWith("*")) SetFilter(init, init); else if (init.Length > 0) oDialog.FileName = init;
@@ -953,6 +993,7 @@ namespace Vulcan.VO
         public virtual __Usual FileName { get { return oDialog.FileName; } set { oDialog.FileName = (string)value; } }
         public virtual string Caption { get { return oDialog.Title; } set { oDialog.Title = value; } }
         public virtual string InitialDirectory { get { return oDialog.InitialDirectory; } set { oDialog.InitialDirectory = value; } }
+        public void SetFilter(__Usual[] a) { SetFilter(a.Length > 0 ? a[0] : __Usual._NIL, a.Length > 1 ? a[1] : __Usual._NIL, a.Length > 2 ? a[2] : __Usual._NIL); }
         /// <summary>Filters as VO gives them: one pattern or arrays of patterns and descriptions.</summary>
         public virtual void SetFilter(__Usual uFilter, __Usual uDesc = default(__Usual), __Usual nIndex = default(__Usual))
         {
@@ -982,6 +1023,8 @@ namespace Vulcan.VO
             if ((s & OFN_PATHMUSTEXIST) != 0) oDialog.CheckPathExists = on;
             if ((s & OFN_FILEMUSTEXIST) != 0) oDialog.CheckFileExists = on;
         }
+        /// <summary>The show state some callers pass is of no use to a modal file dialog.</summary>
+        public bool Show(__Usual nShowState) { return Show(); }
         public virtual bool Show()
         {
             Window w = __Usual.ToObject(Owner) as Window;

@@ -67,12 +67,12 @@ namespace Galtenix.Tests
         {
             Project project = OpenProject("1");
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            var level = new RoomLevel(0, "Level " + unique, project, "T" + unique, 0);
-            Assert.True(level.Save());
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save(), "level");
             Room room = Room.Create(level);
             Assert.NotNull(room);
             room.Name = "Room " + unique;
-            Assert.True(room.Save());
+            Assert.True(room.Save(), "room");
 
             var loaded = new Room(room.ID, project);
             Assert.Equal("Room " + unique, loaded.Name);

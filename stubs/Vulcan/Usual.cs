@@ -21,6 +21,8 @@ namespace Vulcan
         {
             // A __Usual handed in as object is unwrapped, so it never nests.
             if (o is __Usual) o = ((__Usual)o)._value;
+            // A database NULL (DBNull) is NIL, as the runtime gives it to the FromDB* functions.
+            if (o is DBNull) o = null;
             _value = o;
         }
 

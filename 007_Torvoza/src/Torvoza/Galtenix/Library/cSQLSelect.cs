@@ -125,7 +125,7 @@ namespace Torvoza.Galtenix.Library
                     NpgsqlParameter param = new NpgsqlParameter();
                     param.ParameterName = i.ToString();
                     // Floats and dates are converted to plain double and DateTime so that Npgsql
-                    // infers a type. Every other value is passed as its unwrapped object.
+                    // infers a type. Every other value is passed as its unwrapped object (NIL as NULL).
                     if (VulcanRTFuncs.Functions.IsFloat(aParams.__GetElement(i - 1)))
                     {
                         param.Value = (double)aParams.__GetElement(i - 1);
@@ -136,7 +136,7 @@ namespace Torvoza.Galtenix.Library
                     }
                     else
                     {
-                        param.Value = __Usual.ToObject(aParams.__GetElement(i - 1));
+                        param.Value = __Usual.ToObject(aParams.__GetElement(i - 1)) ?? DBNull.Value;
                         // Strings go untyped, as the old driver wrote them into the SQL, so the
                         // server takes them as the type of the column they meet ("id = ?" with "5").
                         if (param.Value is string) param.NpgsqlDbType = NpgsqlTypes.NpgsqlDbType.Unknown;

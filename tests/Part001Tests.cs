@@ -87,5 +87,6 @@ namespace Galtenix.Tests
             Assert.True(loaded.IsMarked);
             Assert.True(new Room(room.ID, project).IsMarked);
         }
+
     }
 }

@@ -766,7 +766,7 @@ namespace Torvoza.Galtenix.Classes
                 }
                 else
                 {
-                    nID = oQuery.FieldGet(1);
+                    nID = (int)oQuery.FieldGet(1);
                     // An untyped template stores its description and area. Typed templates leave
                     // those columns out, and only equipment templates store the list type.
                     if (Empty(cTemplateType))

@@ -16,7 +16,7 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// Joined the way the login does it (014 LoginViewModel.InitAppData, then
-        /// AppData.LoadProjects): connection, app data, the user's rights row, the visible projects.
+        /// ReadPrefsFromDbAndRegistry, AppData.LoadProjects): connection, app data, the user's rights row, preferences, the visible projects.
         /// </summary>
         private static Project OpenProject(string cNumber)
         {
@@ -30,6 +30,7 @@ namespace Galtenix.Tests
                 q.FieldGetIntByName("tdb_rights"), q.FieldGetIntByName("consignation_rights"), q.FieldGetIntByName("its_rights"),
                 q.FieldGetIntByName("condition_rights"), q.FieldGetIntByName("modelstore_rights"), TestDb.Password);
             q.Close();
+            appData.ReadPrefsFromDbAndRegistry();
             appData.LoadProjects();
             for (int i = 0; i < (int)appData.Projects.Count; i++)
             {

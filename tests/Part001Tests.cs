@@ -89,5 +89,29 @@ namespace Galtenix.Tests
             Assert.True(new Room(room.ID, project).IsMarked);
         }
 
+        [Fact]
+        public void RoomMeasurementIsStoredAndZeroRemovesIt()
+        {
+            // C4 room measurements: the first value inserts the row, a change updates it, zero
+            // deletes it (no row holds a zero).
+            Project project = OpenProject("1");
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save(), "level");
+            Room room = Room.Create(level);
+            var q = new SQLQuery(project.Connection, "INSERT INTO room_measurement_type (name, position) VALUES (?, 1) RETURNING id", new __Array(new __Usual[] { "Height " + unique }));
+            int typeId = (int)q.FieldGet(1);
+            q.Close();
+
+            room.SetMeasurementValue(typeId, new __VOFloat(2.75, 0, 2));
+            Assert.Equal(2.75, (double)new Room(room.ID, project).GetMeasurementValue(typeId));
+            room.SetMeasurementValue(typeId, new __VOFloat(3.1, 0, 2));
+            Assert.Equal(3.1, (double)new Room(room.ID, project).GetMeasurementValue(typeId));
+
+            room.SetMeasurementValue(typeId, new __VOFloat(0d, 0, 0));
+            q = new SQLQuery(project.Connection, "SELECT count(*) FROM room_measurement WHERE room_id=? AND type=?", new __Array(new __Usual[] { room.ID, typeId }));
+            Assert.Equal(0L, (long)q.FieldGet(1));
+            q.Close();
+        }
     }
 }

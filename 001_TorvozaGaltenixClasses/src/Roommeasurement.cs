@@ -19,6 +19,8 @@ namespace Torvoza.Galtenix.Classes
       this.nValue = nValue;
       this.oRoom = oRoom;
       this.lEditable = true;
+      // No row holds a zero, so a zero value has no row yet: its first nonzero value is inserted.
+      this.lNew = nValue == 0;
     }
     public override bool Load(SQLQuery oQuery)
     {

@@ -216,6 +216,8 @@ namespace Vulcan.VO
             if (w != null) oForm.Owner = w.oForm;
         }
         protected virtual SWF.Form CreateForm() { return new SWF.Form { ClientSize = new SD.Size(600, 400) }; }
+        /// <summary>The window handle VO keeps in the instance variable hWnd.</summary>
+        protected unsafe void* hWnd { get { return Handle(); } }
         public SWF.Form Form { get { return oForm; } }
 
         internal void AddChild(GuiObject c)
@@ -276,14 +278,25 @@ namespace Vulcan.VO
         public virtual __Usual ToolBarHeightChanged(params __Usual[] a) { return __Usual._NIL; }
         public virtual void Redraw() { oForm.Refresh(); }
         public virtual void RePaint() { oForm.Invalidate(true); }
-        /// <summary>Lets the window accept dropped files (the Drop event method gets them).</summary>
-        public virtual void EnableDragDropClient(__Usual lEnable = default(__Usual)) { oForm.AllowDrop = lEnable.IsNil || (bool)lEnable; }
+        /// <summary>Lets the window accept dropped files: Drop gets a DragEvent with them.</summary>
+        public virtual void EnableDragDropClient(__Usual lEnable = default(__Usual))
+        {
+            bool on = lEnable.IsNil || (bool)lEnable;
+            if (on && !oForm.AllowDrop)
+            {
+                oForm.DragEnter += (s, e) => { if (oForm.AllowDrop && e.Data.GetDataPresent(SWF.DataFormats.FileDrop)) e.Effect = SWF.DragDropEffects.Copy; };
+                oForm.DragDrop += (s, e) => { string[] f = e.Data.GetData(SWF.DataFormats.FileDrop) as string[]; if (oForm.AllowDrop && f != null) Drop(new DragEvent(f)); };
+            }
+            oForm.AllowDrop = on;
+        }
         public virtual bool IsZoomed() { return oForm.WindowState == SWF.FormWindowState.Maximized; }
         public virtual bool IsIconic() { return oForm.WindowState == SWF.FormWindowState.Minimized; }
         public virtual __Usual EditChange(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual ListBoxSelect(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual TabSelect(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual ListViewItemChanged(params __Usual[] a) { return __Usual._NIL; }
+        /// <summary>Label editing of a list view item begins (EditBeginning) or ends (EditText = the new text).</summary>
+        public virtual __Usual ListViewItemEdit(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual ListViewMouseButtonDoubleClick(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual ListViewColumnClick(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual TreeViewSelectionChanged(params __Usual[] a) { return __Usual._NIL; }
@@ -324,7 +337,16 @@ namespace Vulcan.VO
                 _menu = value;
                 Menu m = __Usual.ToObject(value) as Menu;
                 if (oForm.MainMenuStrip != null) { oForm.Controls.Remove(oForm.MainMenuStrip); oForm.MainMenuStrip = null; }
-                if (m != null) { m.Owner = this; SWF.MenuStrip ms = m.ToMenuStrip(); oForm.MainMenuStrip = ms; oForm.Controls.Add(ms); }
+                if (m != null)
+                {
+                    m.Owner = this;
+                    SWF.MenuStrip ms = m.ToMenuStrip();
+                    // VO calls MenuInit before a menu of the menu bar opens
+                    foreach (SWF.ToolStripMenuItem top in ms.Items.OfType<SWF.ToolStripMenuItem>())
+                        top.DropDownOpening += (s, e) => MenuInit(new Event());
+                    oForm.MainMenuStrip = ms;
+                    oForm.Controls.Add(ms);
+                }
             }
         }
         private ContextMenu _contextMenu;
@@ -642,6 +664,15 @@ namespace Vulcan.VO
             List.FullRowSelect = true;
             List.ItemSelectionChanged += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListViewItemChanged(new ListViewItemEvent { Control = this, ListViewItem = e.Item == null ? __Usual._NIL : (__Usual)(e.Item.Tag as ListViewItem) }); };
             List.DoubleClick += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListViewMouseButtonDoubleClick(new ListViewItemEvent { Control = this, ListViewItem = GetSelectedItem() }); };
+            List.BeforeLabelEdit += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListViewItemEdit(new ListViewEditEvent { Control = this, ListViewItem = (__Usual)(List.Items[e.Item].Tag as ListViewItem), EditBeginning = true }); };
+            List.AfterLabelEdit += (s, e) =>
+            {
+                Window w = __Usual.ToObject(Owner) as Window;
+                if (w == null) return;
+                // the owner writes the accepted value back into the item itself
+                e.CancelEdit = true;
+                w.ListViewItemEdit(new ListViewEditEvent { Control = this, ListViewItem = (__Usual)(List.Items[e.Item].Tag as ListViewItem), EditBeginning = false, EditText = e.Label ?? "" });
+            };
             List.ColumnClick += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListViewColumnClick(new ControlNotifyEvent { Control = this, wParam = (uint)e.Column }); };
         }
         protected override SWF.Control CreateSurface() { return new SWF.ListView(); }

@@ -183,6 +183,14 @@ namespace Vulcan.VO
         public ListViewItemEvent(params __Usual[] a) : base(a) { }
         public __Usual ListViewItem { get; set; }
     }
+    public class ListViewEditEvent : ListViewItemEvent
+    {
+        public ListViewEditEvent(params __Usual[] a) : base(a) { }
+        public bool EditBeginning { get; set; }
+        public bool EditEnding { get { return !EditBeginning; } }
+        /// <summary>The text typed; "" when the edit was cancelled.</summary>
+        public string EditText { get; set; }
+    }
     public class TreeViewSelectionEvent : ControlNotifyEvent
     {
         public TreeViewSelectionEvent(params __Usual[] a) : base(a) { }
@@ -195,6 +203,14 @@ namespace Vulcan.VO
         public Dimension Size { get; set; }
         public int Width { get { return (int)Size.Width; } }
         public int Height { get { return (int)Size.Height; } }
+    }
+    /// <summary>Files dropped on a window: FileCount and FileName(n) from 1.</summary>
+    public class DragEvent : Event
+    {
+        private readonly string[] _files;
+        public DragEvent(string[] aFiles) { _files = aFiles ?? new string[0]; }
+        public uint FileCount { get { return (uint)_files.Length; } }
+        public string FileName(__Usual nFile) { int i = nFile.IsNil ? 0 : (int)nFile - 1; return i >= 0 && i < _files.Length ? _files[i] : ""; }
     }
     /// <summary>Focus gained (wParam 1) or lost (0).</summary>
     public class FocusChangeEvent : Event
@@ -674,6 +690,44 @@ namespace Vulcan.VO
             it.ValueIndex = _columns.Count > 0 ? _columns[0].__ValueList.Length : List.Items.Count + 1;
             List.Items.Insert(i, it.Item);
             return i + 1;
+        }
+        public const uint LVS_EX_GRIDLINES = 0x1, LVS_EX_CHECKBOXES = 0x4, LVS_EX_TRACKSELECT = 0x8, LVS_EX_HEADERDRAGDROP = 0x10, LVS_EX_FULLROWSELECT = 0x20;
+        private uint _exStyle = LVS_EX_FULLROWSELECT;
+        /// <summary>Extended list view styles (LVS_EX_), on or off; those WinForms has take effect, all are kept.</summary>
+        public virtual uint SetExStyle(__Usual kExStyle, __Usual lEnable = default(__Usual))
+        {
+            uint k = (uint)kExStyle;
+            bool on = lEnable.IsNil || (bool)lEnable;
+            _exStyle = on ? _exStyle | k : _exStyle & ~k;
+            List.GridLines = (_exStyle & LVS_EX_GRIDLINES) != 0;
+            List.CheckBoxes = (_exStyle & LVS_EX_CHECKBOXES) != 0;
+            List.HotTracking = (_exStyle & LVS_EX_TRACKSELECT) != 0;
+            List.AllowColumnReorder = (_exStyle & LVS_EX_HEADERDRAGDROP) != 0;
+            List.FullRowSelect = (_exStyle & LVS_EX_FULLROWSELECT) != 0;
+            return _exStyle;
+        }
+        public virtual uint GetExStyle() { return _exStyle; }
+        /// <summary>Scrolls by the dimension's rows (Height, in items); WinForms offers no horizontal scrolling of a list view.</summary>
+        public virtual void Scroll(__Usual oDimension)
+        {
+            Dimension d = __Usual.ToObject(oDimension) as Dimension;
+            if (d == null || List.Items.Count == 0 || (int)d.Height == 0 || List.TopItem == null) return;
+            int i = Math.Max(0, Math.Min(List.Items.Count - 1, List.TopItem.Index + (int)d.Height));
+            List.TopItem = List.Items[i];
+        }
+        private bool _dragDrop;
+        /// <summary>Lets the user drag items: a drag start calls the owner's ListViewItemDrag.</summary>
+        public virtual void EnableDragDrop(__Usual lEnable = default(__Usual))
+        {
+            bool on = lEnable.IsNil || (bool)lEnable;
+            if (on && !_dragDrop)
+                List.ItemDrag += (s, e) =>
+                {
+                    Window w = __Usual.ToObject(Owner) as Window;
+                    SWF.ListViewItem li = e.Item as SWF.ListViewItem;
+                    if (_dragDrop && w != null && li != null) w.ListViewItemDrag(new ListViewItemEvent { Control = this, ListViewItem = (__Usual)(li.Tag as ListViewItem) });
+                };
+            _dragDrop = on;
         }
         /// <summary>Starts editing the label of item nItem (from 1).</summary>
         public virtual bool EditItemLabel(__Usual nItem)

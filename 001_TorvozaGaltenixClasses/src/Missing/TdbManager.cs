@@ -135,11 +135,7 @@ public class TdbManager : OldManager
 		RTFunctions.AAdd(aAttribs, new AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_LOCATION"), 4, new __Symbol("LOCATIONDESCRIPTION"), 14, "C", "XX.location_description", "", 3));
 		RTFunctions.AAdd(aAttribs, new AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_QUANTITY"), 4, new __Symbol("QUANTITY"), 6, "N", "XX.quantity", "", 3));
 		RTFunctions.AAdd(aAttribs, new AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_UNIT"), 4, new __Symbol("QUANTITYUNIT"), 6, "C", "XX.quantity_unit", "", 3));
-		// The responsibility column is offered only where the project has not turned it off.
-		if (DisableResponsibility)
-		{
-			RTFunctions.AAdd(aAttribs, new AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_RESPONSIBILITY"), 4, new __Symbol("RESPONSIBILITY"), 10, "C", "XX.responsibility", "", 3));
-		}
+		RTFunctions.AAdd(aAttribs, new AllAttribInfoBasic(Torvoza.Galtenix.Language.Language.GetLang("LANG_RESPONSIBILITY"), 4, new __Symbol("RESPONSIBILITY"), 10, "C", "XX.responsibility", "", 3));
 		// The status is chosen from the element status options.
 		oAttrib = new AllAttribInfo(Torvoza.Galtenix.Language.Language.GetLang("LANG_STATUS"), 0, 4, new __Symbol("STATUS"), 0, default(__Symbol), __Usual._NIL, 10, "S", "XX.status", "", "", false, null, ElementStatusOptions, 3);
 		RTFunctions.AAdd(aAttribs, oAttrib);
@@ -560,8 +556,13 @@ public class TdbManager : OldManager
 	/// <summary>A search text as an ILIKE pattern: trimmed, "*" as any text, contained anywhere.</summary>
 	protected virtual string _SearchPattern(string cSearch)
 	{
-		string cText = RTFunctions.AllTrim(cSearch ?? "");
-		return ("%" + cText.Replace("*", "%") + "%").Replace("%%", "%");
+		string cPattern = "%" + RTFunctions.AllTrim(cSearch ?? "").Replace("*", "%") + "%";
+		// "*" alone, or "a**b", gives one "%" where the stars were.
+		while (cPattern.Contains("%%"))
+		{
+			cPattern = cPattern.Replace("%%", "%");
+		}
+		return cPattern;
 	}
 
 	/// <summary>

@@ -56,11 +56,9 @@ namespace Torvoza.Galtenix.Classes
         {
             GrossNetAreaData data = new GrossNetAreaData(level, parent);
             _areaData[level.ID] = data;
-            LevelItem[] children = level.ChildrenArray;
-            if (children == null) return;
-            foreach (LevelItem child in children)
+            foreach (Vulcan.__Usual child in level.Children)
             {
-                RoomLevel childLevel = child as RoomLevel;
+                RoomLevel childLevel = Vulcan.__Usual.ToObject(child) as RoomLevel;
                 if (childLevel != null)
                 {
                     Add(childLevel, data);

@@ -1,8 +1,9 @@
+extern alias CsLibrary;
 using System.Windows;
 using System.Windows.Media;
 using MindFusion.Diagramming.Wpf;
 using Torvoza.Galtenix.Classes;
-using Torvoza.MVVM;
+using CsLibrary::Torvoza.MVVM;
 
 namespace Torvoza.Galtenix.Graph.ViewModel
 {

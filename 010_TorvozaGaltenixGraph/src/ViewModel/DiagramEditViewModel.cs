@@ -1,9 +1,10 @@
+extern alias CsLibrary;
 using System;
 using System.Collections.ObjectModel;
 
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Graph.Model;
-using Torvoza.MVVM;
+using CsLibrary::Torvoza.MVVM;
 
 namespace Torvoza.Galtenix.Graph.ViewModel
 {

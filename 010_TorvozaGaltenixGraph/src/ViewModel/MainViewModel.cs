@@ -1,3 +1,4 @@
+extern alias CsLibrary;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -16,9 +17,9 @@ using MindFusion.Diagramming.Wpf;
 
 using Microsoft.Win32;
 
-using Torvoza.MVVM;
+using CsLibrary::Torvoza.MVVM;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.View;
+using CsLibrary::Torvoza.Galtenix.View;
 using Torvoza.Galtenix.Graph.Model;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Graph.View;

@@ -1,6 +1,7 @@
+extern alias CsLibrary;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
-using Torvoza.MVVM;
+using CsLibrary::Torvoza.MVVM;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Text;
@@ -23,7 +24,7 @@ namespace Torvoza.Galtenix.Graph.ViewModel
 		public ProjectItemViewModel(TreeViewViewModel treeViewVM, Project project) : base (treeViewVM, null, false)
 		{
 			_project = project;
-			_project.PropertyChanged += new PropertyChangedEventHandler(ProjectPropertyChanged);
+			((INotifyPropertyChanged)_project).PropertyChanged += new PropertyChangedEventHandler(ProjectPropertyChanged);
 		}
 		
 		#endregion // Constructors

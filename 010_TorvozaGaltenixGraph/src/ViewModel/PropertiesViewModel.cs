@@ -1,5 +1,6 @@
+extern alias CsLibrary;
 using Torvoza.Galtenix.Classes;
-using Torvoza.MVVM;
+using CsLibrary::Torvoza.MVVM;
 
 namespace Torvoza.Galtenix.Graph.ViewModel
 {

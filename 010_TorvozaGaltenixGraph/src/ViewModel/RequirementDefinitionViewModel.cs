@@ -1,7 +1,8 @@
+extern alias CsLibrary;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Graph.Model;
 using Torvoza.Galtenix.Language;
-using Torvoza.MVVM;
+using CsLibrary::Torvoza.MVVM;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;

@@ -1,9 +1,10 @@
+extern alias CsLibrary;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Text;
-using Torvoza.MVVM;
+using CsLibrary::Torvoza.MVVM;
 using Torvoza.Galtenix.Graph.Model;
 using Torvoza.Galtenix.Language;
 

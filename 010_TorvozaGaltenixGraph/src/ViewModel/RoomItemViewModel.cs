@@ -1,7 +1,8 @@
+extern alias CsLibrary;
 using System.ComponentModel;
 using Torvoza.Galtenix.Classes;
 using System.Collections.ObjectModel;
-using Torvoza.MVVM;
+using CsLibrary::Torvoza.MVVM;
 using Torvoza.Galtenix.Language;
 
 

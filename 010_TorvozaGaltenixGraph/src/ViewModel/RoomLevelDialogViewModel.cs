@@ -1,7 +1,8 @@
+extern alias CsLibrary;
 using System;
 using System.Linq;
 using System.Text;
-using Torvoza.MVVM;
+using CsLibrary::Torvoza.MVVM;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 

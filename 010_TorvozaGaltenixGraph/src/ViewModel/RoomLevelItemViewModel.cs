@@ -1,8 +1,9 @@
+extern alias CsLibrary;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Torvoza.Galtenix.Classes;
-using Torvoza.MVVM;
+using CsLibrary::Torvoza.MVVM;
 using Torvoza.Galtenix.Language;
 using System.Collections.ObjectModel;
 using System.Text;

@@ -1,10 +1,11 @@
+extern alias CsLibrary;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Data;
-using Torvoza.MVVM;
+using CsLibrary::Torvoza.MVVM;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Graph.Model;
 using Torvoza.Galtenix.Language;

@@ -1,4 +1,5 @@
-using Torvoza.MVVM;
+extern alias CsLibrary;
+using CsLibrary::Torvoza.MVVM;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Graph.Model;
 using System.Windows.Data;

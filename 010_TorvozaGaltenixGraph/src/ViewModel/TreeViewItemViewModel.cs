@@ -1,10 +1,11 @@
+extern alias CsLibrary;
 using Microsoft.Win32;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
-using Torvoza.MVVM;
+using CsLibrary::Torvoza.MVVM;
 
 namespace Torvoza.Galtenix.Graph.ViewModel {
     /// <summary>

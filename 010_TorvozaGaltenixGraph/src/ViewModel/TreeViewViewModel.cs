@@ -1,5 +1,6 @@
+extern alias CsLibrary;
 using Torvoza.Galtenix.Classes;
-using Torvoza.MVVM;
+using CsLibrary::Torvoza.MVVM;
 using Torvoza.Galtenix.Language;
 using System;
 using System.Collections.Generic;

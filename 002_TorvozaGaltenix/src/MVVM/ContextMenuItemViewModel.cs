@@ -16,7 +16,15 @@ namespace Torvoza.MVVM
             Command = command;
         }
 
+        /// <summary>A separator (no header, no command).</summary>
+        public ContextMenuItemViewModel()
+        {
+        }
+
         public string Header { get; private set; }
+
+        /// <summary>Entries of the submenu this entry opens (null when it has none).</summary>
+        public System.Collections.ObjectModel.ObservableCollection<ContextMenuItemViewModel> SubMenuItems { get; set; }
 
         public ICommand Command { get; private set; }
 

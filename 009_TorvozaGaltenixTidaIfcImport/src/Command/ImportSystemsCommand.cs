@@ -3,6 +3,7 @@ using Torvoza.Galtenix.Tida.IfcImport.ViewModel;
 using Torvoza.Edm.IfcClasses;
 using Npgsql;
 using System;
+using Action = System.Action;
 using System.Collections.Generic;
 using System.Linq;
 using Torvoza.Galtenix.Tida.IfcImport.Model;

@@ -112,32 +112,32 @@ namespace Torvoza.Galtenix.Tida.IfcImport.Model
 
                 string group = GetAttribute("group_no").StrValue;
                 string groupElement = GetAttribute("group_element_no").StrValue;
-                string field = GetAttribute("field_no").StrValue;
-                return ((Classes.Project)Project).TidaWindowCache.GetField(flag, group, groupElement, field);
+                string @field = GetAttribute("field_no").StrValue;
+                return ((Classes.Project)Project).TidaWindowCache.GetField(flag, group, groupElement, @field);
             }
             set
             {
-                string flag, group,groupElement,field;
+                string flag, group,groupElement,@field;
                 if (value == null)
                 {
                     flag = null;
                     group = null;
                     groupElement = null;
-                    field = null;
+                    @field = null;
                 }
                 else
                 {
                     flag = value.FlagNo;
                     group = value.GroupNo;
                     groupElement = value.GroupElementNo;
-                    field = value.FieldNo;
+                    @field = value.FieldNo;
                     if (importAttributeLoaded)
                         importAttributeLoaded = false; // Invalidate
                 }
                 SetValue("flag_no", flag);
                 SetValue("group_no", group);
                 SetValue("group_element_no", groupElement);
-                SetValue("field_no", field);
+                SetValue("field_no", @field);
                 if (value != null)
                     TdbAttribute = null;
                 OnPropertyChanged("TdbField");

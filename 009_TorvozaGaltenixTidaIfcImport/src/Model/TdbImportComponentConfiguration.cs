@@ -4,6 +4,7 @@ using System.Linq;
 using System.Collections.ObjectModel;
 using System.Windows.Controls;
 using Torvoza.Edm.IfcClasses;
+using IfcObject = Torvoza.Edm.IfcClasses.IfcObject;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Classes;
 

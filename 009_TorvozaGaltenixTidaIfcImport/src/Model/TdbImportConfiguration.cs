@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Torvoza.Edm.IfcClasses;
+using IfcObject = Torvoza.Edm.IfcClasses.IfcObject;
 using Torvoza.Galtenix.Classes.Item;
 using System.Collections.ObjectModel;
 using Torvoza.Galtenix.Classes;

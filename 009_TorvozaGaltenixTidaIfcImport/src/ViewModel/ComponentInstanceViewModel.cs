@@ -1,7 +1,6 @@
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Tida.IfcImport.Model;
 using Torvoza.Edm.IfcClasses;
-using PGK.Extensions;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,6 +1,4 @@
-using Torvoza.Galtenix.Tida.IfcImport.Component;
 using Torvoza.Galtenix.Tida.IfcImport.Model;
-using Torvoza.Galtenix.Tida.IfcImport.Util;
 using Torvoza.Edm;
 using Torvoza.Edm.IfcClasses;
 using Npgsql;

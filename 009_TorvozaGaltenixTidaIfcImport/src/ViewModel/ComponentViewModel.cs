@@ -3,6 +3,8 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Tida.IfcImport.Model;
 using Torvoza.Edm;
 using Torvoza.Edm.IfcClasses;
+using Torvoza.Edm.MdSchema;
+using IfcObject = Torvoza.Edm.IfcClasses.IfcObject;
 using Torvoza.MVVM;
 using Torvoza.Wpf;
 using System;
@@ -194,7 +196,7 @@ namespace Torvoza.Galtenix.Tida.IfcImport.ViewModel
                 {
                     Name = string.Format("{0} - {1}", this.tdbComponent.Number, this.tdbComponent.Name);
 
-                    var fastClassifications = this.Project.TdbManager.GetComponentClassificationRecordsHashTable();
+                    var fastClassifications = ((TdbManager)this.Project.TdbManager).GetComponentClassificationRecordsHashTable();
                     // The classification field is written directly so the setter does not raise
                     // ExistingComponents while the state is half updated.
                     this.classification = (TdbComponentClassificationRecord)fastClassifications[this.tdbComponent.ClassificationId];
@@ -279,7 +281,7 @@ namespace Torvoza.Galtenix.Tida.IfcImport.ViewModel
             var classification = TdbDialogs.ShowTypeDialog(this.Project, this.ImportSystem.TdbSystem);
             if (classification != null && !classification.IsEmpty())
             {
-                Hashtable fastClassification = this.Project.TdbManager.GetComponentClassificationRecordsHashTable();
+                Hashtable fastClassification = ((TdbManager)this.Project.TdbManager).GetComponentClassificationRecordsHashTable();
                 this.Classification = (TdbComponentClassificationRecord)fastClassification[classification];
                 // A manually chosen classification is added to the suggestions so it appears in
                 // the list and the State colour updates.
@@ -362,7 +364,7 @@ namespace Torvoza.Galtenix.Tida.IfcImport.ViewModel
             /// </summary>
             public TdbComponentClassificationRecord[] GetClassificationRecords(Project project, SystemAndComponentBuilder logger)
             {
-                Hashtable fastClassification = project.TdbManager.GetComponentClassificationRecordsHashTable();
+                Hashtable fastClassification = ((TdbManager)project.TdbManager).GetComponentClassificationRecordsHashTable();
                 TdbComponentClassificationRecord[] res = new TdbComponentClassificationRecord[this.ClassificationCodes.Length];
 
                 for (int i = 0; i < this.ClassificationCodes.Length; i++)
@@ -1603,7 +1605,7 @@ namespace Torvoza.Galtenix.Tida.IfcImport.ViewModel
             }
 
 
-            return this.ImportConfiguration.FieldManager.SaveOptimized() != SaveResult.uptodate;
+            return this.ImportConfiguration.FieldManager.SaveOptimized() != SaveResult.NO_CHANGES;
         }
 
         /// <summary>

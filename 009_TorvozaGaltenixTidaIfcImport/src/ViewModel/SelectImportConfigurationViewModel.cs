@@ -1,6 +1,5 @@
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Tida.IfcImport.Model;
-using Torvoza.Galtenix.Tida.IfcImport.Util;
 using Torvoza.Edm;
 using Torvoza.Edm.IfcClasses;
 using Torvoza.MVVM;

@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Threading;
-using IfcMongoPersistence.Models;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Tida.IfcImport.Model;
 using Torvoza.Edm;
 using Torvoza.Edm.IfcClasses;
+using IfcObject = Torvoza.Edm.IfcClasses.IfcObject;
 
 namespace Torvoza.Galtenix.Tida.IfcImport.ViewModel
 {
@@ -104,7 +104,7 @@ namespace Torvoza.Galtenix.Tida.IfcImport.ViewModel
         /// only built once per builder; a second occurrence is recorded as a multi-system warning
         /// and skipped.
         /// </summary>
-        internal IList<ComponentViewModel> BuildComponentsFromIfcObjects(IEnumerable<IfcObject> objects, TdbImportConfiguration configuration, SystemViewModel addToSystem, IProgress progress)
+        internal IList<ComponentViewModel> BuildComponentsFromIfcObjects(IEnumerable<IfcObject> objects, TdbImportConfiguration configuration, SystemViewModel addToSystem, IProgress progress = null)
         {
             var groups = new Dictionary<TdbImportComponentConfiguration, Dictionary<string, ComponentViewModel>>();
             // Materialise once so the total for progress reporting and the loop enumerate the same
@@ -259,7 +259,7 @@ namespace Torvoza.Galtenix.Tida.IfcImport.ViewModel
                     else
                     {
                         var tdbComponent = new TdbComponent(componentId, project);
-                        tdbComponent.Load();
+                        tdbComponent.Load(null);
                         tdbComponentIdSeenOrNew[componentId] = component;
                         component.TdbComponent = tdbComponent; //Must be existing, because it's already imported
                         component.IsNotAlreadyImported = false;
@@ -286,7 +286,7 @@ namespace Torvoza.Galtenix.Tida.IfcImport.ViewModel
                             else
                             {
                                 var tdbComponent = new TdbComponent(componentId, project);
-                                tdbComponent.Load();
+                                tdbComponent.Load(null);
                                 var loadedComponent = new ComponentViewModel(instance.Type, instance.Instance,
                                     component.ImportConfiguration, project,
                                     classificationType, this)

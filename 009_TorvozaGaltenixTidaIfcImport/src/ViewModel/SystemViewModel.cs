@@ -9,6 +9,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Tida.IfcImport.Model;
 using Torvoza.Galtenix.Tida.IfcImport.View;
 using Torvoza.Edm.IfcClasses;
+using IfcObject = Torvoza.Edm.IfcClasses.IfcObject;
 using Torvoza.MVVM;
 using Torvoza.Wpf;
 
@@ -217,7 +218,7 @@ namespace Torvoza.Galtenix.Tida.IfcImport.ViewModel
 			}
 		}
 
-		public IList<ComponentViewModel> ImportComponents
+		public ObservableCollection<ComponentViewModel> ImportComponents
 		{
 			get { return importComponents; }
 		}

@@ -2,15 +2,16 @@ using edmiNET.edmiCOM;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.OctagaViewer.Util;
 using Torvoza.Galtenix.Tida.IfcImport.Command;
 using Torvoza.Galtenix.Tida.IfcImport.Model;
 using Torvoza.Galtenix.Tida.IfcImport.View;
 using Torvoza.Edm;
 using Torvoza.Edm.IfcClasses;
+using IfcObject = Torvoza.Edm.IfcClasses.IfcObject;
 using Torvoza.MVVM;
 using TaskDialogInterop;
 using System;
+using Action = System.Action;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
@@ -353,7 +354,7 @@ namespace Torvoza.Galtenix.Tida.IfcImport.ViewModel {
 				systemComponentGroups[identifier].Add(system);
 			}
 
-			var classificationCodeHashTable = this.project.TdbManager.GetSystemClassificationsHashTable();
+			var classificationCodeHashTable = ((TdbManager)this.project.TdbManager).GetSystemClassificationsHashTable();
 
 			foreach (var systemComponents in systemComponentGroups) {
 				var systemVm = new SystemViewModel(this.project, config, systemComponents.Value, this.systemlistViewModel);
@@ -507,13 +508,13 @@ namespace Torvoza.Galtenix.Tida.IfcImport.ViewModel {
 		/// </summary>
 		private void IfcConnectionStatusUpdates(IfcConnectionStatusChangedType status) {
 			switch (status) {
-				case IfcConnectionStatusChangedType.Disconnected:
+				case IfcConnectionStatusChangedType.DisConnected:
 					this.viewer.CloseOmxModel();
 					break;
-				case IfcConnectionStatusChangedType.ViewerModelFileGenerationStateChanged:
+				case IfcConnectionStatusChangedType.ViewerModelChanged:
 					this.ViewerModelFileUpdated(this.project.EDM.ViewerModelFileGenerationStatus);
 					break;
-				case IfcConnectionStatusChangedType.EdmNameChanged:
+				case IfcConnectionStatusChangedType.ReConnected:
 				case IfcConnectionStatusChangedType.Connected:
 					break;
 				default:

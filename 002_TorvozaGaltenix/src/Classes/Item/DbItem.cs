@@ -95,6 +95,21 @@ namespace Torvoza.Galtenix.Classes.Item
         /// read back), otherwise the changed columns are updated. External attributes save their
         /// own rows afterwards.
         /// </summary>
+        /// <summary>
+        /// A copy of this item as TDbItem: same project, new/deleted state and attribute values,
+        /// not linked to this item (saving it writes the same row unless it is new).
+        /// </summary>
+        protected TDbItem Clone<TDbItem>() where TDbItem : DbItem, new()
+        {
+            TDbItem copy = new TDbItem { Project = Project, IsNew = IsNew, IsDeleted = IsDeleted };
+            foreach (DbAttribute attribute in attributes)
+            {
+                attribute.Definition.CreateAttribute(copy);
+                copy.LoadValue(attribute.Definition.StringId, attribute.Value);
+            }
+            return copy;
+        }
+
         public virtual bool Save()
         {
             if (IsDeleted && IsNew)

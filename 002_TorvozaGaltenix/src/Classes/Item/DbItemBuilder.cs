@@ -19,6 +19,11 @@ namespace Torvoza.Galtenix.Classes.Item
         {
         }
 
+        /// <summary>Called for each item GetItems has loaded.</summary>
+        protected virtual void AfterLoad(TDbItem loadedItem)
+        {
+        }
+
         /// <summary>New item with every attribute; AfterNewCreated sets the defaults.</summary>
         public TDbItem CreateNewItem()
         {
@@ -32,6 +37,10 @@ namespace Torvoza.Galtenix.Classes.Item
         {
             var items = new List<TDbItem>();
             DoGetItems(items, (attributesToLoad ?? GetDefaultAttributeDefinitions()).ToList(), filter);
+            foreach (TDbItem item in items)
+            {
+                AfterLoad(item);
+            }
             return items;
         }
 
@@ -78,6 +87,12 @@ namespace Torvoza.Galtenix.Classes.Item
         public IList<TDbItem> GetItemsByCondition(string attributeId, string compareOperator, object value, IEnumerable<DbAttributeDefinition> attributesToLoad)
         {
             return GetItems(attributesToLoad, new DbFilter(new DbFilterAttribute(GetAttributeDefinition(attributeId), compareOperator, value)));
+        }
+
+        /// <summary>Items where the attribute compares to the value, with the default attributes.</summary>
+        public IList<TDbItem> GetItemsDefaultAttributesByCondition(string attributeId, string compareOperator, object value)
+        {
+            return GetItemsByCondition(attributeId, compareOperator, value, null);
         }
 
         /// <summary>The item with the serial id (default attributes), or null.</summary>

@@ -1,0 +1,77 @@
+// Stand-in for TaskDialogInterop (WPF task dialog library; no registry serves it): the members the
+// TIDA import calls. A plain dialog with the main instruction, the content and one button per
+// custom button; the result tells which custom button was pressed.
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace TaskDialogInterop
+{
+    public enum VistaTaskDialogIcon
+    {
+        None,
+        Warning,
+        Error,
+        Information,
+        Shield
+    }
+
+    public class TaskDialogOptions
+    {
+        public string Title { get; set; }
+
+        public string MainInstruction { get; set; }
+
+        public string Content { get; set; }
+
+        public string[] CustomButtons { get; set; }
+
+        public VistaTaskDialogIcon MainIcon { get; set; }
+    }
+
+    public class TaskDialogResult
+    {
+        /// <summary>Index of the custom button pressed; null when the dialog was closed otherwise.</summary>
+        public int? CustomButtonResult { get; internal set; }
+    }
+
+    public static class TaskDialog
+    {
+        public static TaskDialogResult Show(TaskDialogOptions options)
+        {
+            TaskDialogResult result = new TaskDialogResult();
+            using (Form form = new Form())
+            {
+                form.Text = options.Title ?? string.Empty;
+                form.StartPosition = FormStartPosition.CenterScreen;
+                form.FormBorderStyle = FormBorderStyle.FixedDialog;
+                form.MinimizeBox = false;
+                form.MaximizeBox = false;
+                form.AutoSize = true;
+                form.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+
+                FlowLayoutPanel panel = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, Padding = new Padding(12) };
+                Label instruction = new Label { Text = options.MainInstruction ?? string.Empty, AutoSize = true, MaximumSize = new Size(420, 0) };
+                instruction.Font = new Font(instruction.Font, FontStyle.Bold);
+                panel.Controls.Add(instruction);
+                if (!string.IsNullOrEmpty(options.Content))
+                {
+                    panel.Controls.Add(new Label { Text = options.Content, AutoSize = true, MaximumSize = new Size(420, 0) });
+                }
+
+                FlowLayoutPanel buttons = new FlowLayoutPanel { AutoSize = true };
+                string[] customButtons = options.CustomButtons ?? new string[0];
+                for (int i = 0; i < customButtons.Length; i++)
+                {
+                    int index = i;
+                    Button button = new Button { Text = customButtons[i], AutoSize = true };
+                    button.Click += (s, e) => { result.CustomButtonResult = index; form.Close(); };
+                    buttons.Controls.Add(button);
+                }
+                panel.Controls.Add(buttons);
+                form.Controls.Add(panel);
+                form.ShowDialog();
+            }
+            return result;
+        }
+    }
+}

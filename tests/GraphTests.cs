@@ -1,0 +1,98 @@
+extern alias Classes;
+using System;
+using System.IO;
+using System.Xml;
+using Classes::Torvoza.Galtenix.Classes;
+using Npgsql;
+using Torvoza.Galtenix.Graph.Model;
+using Torvoza.Galtenix.Library;
+using Vulcan;
+using Xunit;
+using SQLQuery = Classes::SQLQuery;
+
+namespace Galtenix.Tests
+{
+    /// <summary>
+    /// C29 (010): diagrams of a function (room level) kept in table diagram. The diagram editor
+    /// itself (MainViewModel, the MindFusion control, requirement definitions with WPF colours)
+    /// needs WPF, which Mono lacks; what runs here is the diagram record and its XML document.
+    /// </summary>
+    public class GraphTests
+    {
+        private static readonly NpgsqlConnectionStringBuilder TestDb = new NpgsqlConnectionStringBuilder(
+            Environment.GetEnvironmentVariable("GALTENIX_TEST_DB") ?? "Host=localhost;Port=5432;Database=galtenix;Username=galtenix_admin;Password=galtenix");
+
+        private static Project OpenProject(string cNumber)
+        {
+            var connection = new cSQLConnection();
+            Assert.True(connection.ConnectAllParams("tests", TestDb.Username, TestDb.Password, TestDb.Host + ":" + TestDb.Port, TestDb.Database), connection.Error?.Message);
+            var appData = new AppData(connection, TestDb.Host, TestDb.Database);
+            var q = new SQLQuery(connection, "SELECT * FROM users WHERE username=?", new __Array(new __Usual[] { TestDb.Username }));
+            Assert.True(q.Success && !q.EOF);
+            appData.CurrentUser = new User(TestDb.Username, q.FieldGetIntByName("administrator_rights"), q.FieldGetIntByName("room_rights"),
+                q.FieldGetIntByName("equipment_rights"), q.FieldGetIntByName("tender_rights"), q.FieldGetIntByName("room_surface_treatment_rights"),
+                q.FieldGetIntByName("tdb_rights"), q.FieldGetIntByName("consignation_rights"), q.FieldGetIntByName("its_rights"),
+                q.FieldGetIntByName("condition_rights"), q.FieldGetIntByName("modelstore_rights"), TestDb.Password);
+            q.Close();
+            appData.ReadPrefsFromDbAndRegistry();
+            appData.LoadProjects();
+            for (int i = 0; i < (int)appData.Projects.Count; i++)
+            {
+                var project = (Project)__Usual.ToObject(appData.Projects.__GetElement(i));
+                if (project.Number == cNumber)
+                    return project;
+            }
+            return null;
+        }
+
+        [Fact]
+        public void FunctionDiagramSavedAndLoadedBackWithNodesAndLinks()
+        {
+            Project project = OpenProject("1");
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save(), "level");
+
+            // The editor makes a new diagram for the function it shows.
+            var context = new EditorContext { CurrentObject = level };
+            Diagram diagram = context.CreateDiagram(project);
+            Assert.Equal(level.ID, diagram.LevelID);
+            diagram.Scale = 150;
+            Assert.True(diagram.Save(), "insert");
+            Assert.True(diagram.ID > 0);
+
+            // The document as the diagram control writes it: two room nodes and a requirement link.
+            diagram.Document = new XmlDocument();
+            diagram.Document.LoadXml("<Diagram Version=\"1\"><Nodes>" +
+                "<Node Class=\"RoomNode\" Id=\"0\"><Text>A</Text><id>11</id></Node>" +
+                "<Node Class=\"RoomNode\" Id=\"1\"><Text>B</Text><id>12</id></Node></Nodes>" +
+                "<Links><Link Class=\"RequirementLink\" Origin=\"0\" Destination=\"1\"><id>7</id></Link></Links></Diagram>");
+            diagram.Image = new MemoryStream();
+            diagram.Image.Write(new byte[] { 1, 2, 3 }, 0, 3);
+            Assert.True(diagram.SaveDocumentAndImage(), "document");
+
+            var query = new SQLQuery(project.Connection, "SELECT * FROM diagram WHERE level_id=?", new __Array(new __Usual[] { level.ID }));
+            Assert.True(query.Success && !query.EOF);
+            var loaded = new Diagram(query.FieldGetIntByName("id"), project);
+            loaded.Load(query);
+            query.Close();
+            Assert.Equal(diagram.Name, loaded.Name);
+            Assert.Equal(150, loaded.Scale);
+            Assert.Null(loaded.Document);
+            loaded.LoadDocument();
+            Assert.Equal(2, loaded.Document.SelectNodes("/Diagram/Nodes/Node").Count);
+            XmlElement link = (XmlElement)loaded.Document.SelectSingleNode("/Diagram/Links/Link");
+            Assert.Equal("1", link.GetAttribute("Destination"));
+            Assert.Equal("7", link["id"].InnerText);
+
+            // Renaming updates the row; deleting removes it.
+            loaded.Name = "Renamed " + unique;
+            Assert.True(loaded.Save(), "update");
+            loaded.Delete();
+            Assert.True(loaded.Save(), "delete");
+            query = new SQLQuery(project.Connection, "SELECT id FROM diagram WHERE level_id=?", new __Array(new __Usual[] { level.ID }));
+            Assert.True(query.Success && query.EOF);
+            query.Close();
+        }
+    }
+}

@@ -5,6 +5,7 @@ using Npgsql;
 using Torvoza.Galtenix.Library;
 using Vulcan;
 using Xunit;
+using EquipmentListType = Torvoza.Galtenix.Classes.EquipmentListType;
 using SQLQuery = Classes::SQLQuery;
 
 namespace Galtenix.Tests
@@ -111,6 +112,36 @@ namespace Galtenix.Tests
             room.SetMeasurementValue(typeId, new __VOFloat(0d, 0, 0));
             q = new SQLQuery(project.Connection, "SELECT count(*) FROM room_measurement WHERE room_id=? AND type=?", new __Array(new __Usual[] { room.ID, typeId }));
             Assert.Equal(0L, (long)q.FieldGet(1));
+            q.Close();
+        }
+
+        [Fact]
+        public void EquipmentIsAddedToARoomList()
+        {
+            // C10: a room gets its own (unique) equipment list of a list type, and an article
+            // occurrence with a quantity is saved into it.
+            Project project = OpenProject("1");
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var q = new SQLQuery(project.Connection, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", new __Array(new __Usual[] { "List " + unique }));
+            int listTypeId = (int)q.FieldGet(1);
+            q.Close();
+            EquipmentListType listType = project.RoomPreferencesManager.EquipmentListTypeByID(listTypeId);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save(), "level");
+            Room room = Room.Create(level);
+            var article = new Article(0, project);
+            article.Name = "Article " + unique;
+            Assert.True(article.Save(), "article");
+
+            Assert.True(room.CreateUniqueEquipment(listType), "list");
+            Assert.True(room.HasEquipmentList(listType));
+            ArticleOccurrence occurrence = room.CreateOccurrence(article, room, listType);
+            occurrence.Quantity = 3;
+            Assert.True(occurrence.Save(), "occurrence");
+
+            q = new SQLQuery(project.Connection, "SELECT quantity FROM article_room_quantity WHERE room_id=? AND article_id=? AND equipment_list_type_id=?", new __Array(new __Usual[] { room.ID, article.ID, listTypeId }));
+            Assert.Equal(1, q.RowCount);
+            Assert.Equal(3, (int)q.FieldGet(1));
             q.Close();
         }
     }

@@ -144,5 +144,37 @@ namespace Galtenix.Tests
             Assert.Equal(3, (int)q.FieldGet(1));
             q.Close();
         }
+
+        [Fact]
+        public void ImportedRoomIsInsertedWithItsQueuedData()
+        {
+            // C20 room import: the importer's room queues its measurement and zone and writes
+            // them in one batch after the room row; empty values are not stored.
+            Project project = OpenProject("1");
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save(), "level");
+            var q = new SQLQuery(project.Connection, "SELECT nextval('room_id_seq')");
+            int roomId = (int)q.FieldGet(1);
+            q.Close();
+            q = new SQLQuery(project.Connection, "INSERT INTO room_measurement_type (name, position) VALUES (?, 1) RETURNING id", new __Array(new __Usual[] { "Width " + unique }));
+            int typeId = (int)q.FieldGet(1);
+            q.Close();
+
+            var room = new ImportRoom(roomId, project, level.ID);
+            room.Name = "Imported " + unique;
+            room.SetMeasurment(typeId, new __VOFloat(4.5, 0, 1));
+            room.SetZone("Fire", "F" + unique);
+            room.SetZone("Sound", "");
+            Assert.True(room.Save());
+
+            var loaded = new Room(roomId, project);
+            Assert.Equal("Imported " + unique, loaded.Name);
+            Assert.Equal(4.5, (double)loaded.GetMeasurementValue(typeId));
+            q = new SQLQuery(project.Connection, "SELECT zone_type, zone FROM zone_room_map WHERE room=?", new __Array(new __Usual[] { roomId }));
+            Assert.Equal(1, q.RowCount);
+            Assert.Equal("F" + unique, q.FieldGetStringByName("zone"));
+            q.Close();
+        }
     }
 }

@@ -176,5 +176,40 @@ namespace Galtenix.Tests
             Assert.Equal("F" + unique, q.FieldGetStringByName("zone"));
             q.Close();
         }
+
+        [Fact]
+        public void RoomHistoryLogShowsTheExpiry()
+        {
+            // C23: the room history log limited to one room gives its log_room rows as records;
+            // marking the room expired is logged with the reason.
+            Project project = OpenProject("1");
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save(), "level");
+            Room room = Room.Create(level);
+            room.Mark("expired " + unique);
+
+            var manager = new LogRecordManagerRoomHistory(new __Usual(project));
+            var restriction = new SearchViewWindowResult(0, project);
+            Assert.True(manager.LimitToObject(room, restriction, false));
+            __Array part = (__Array)manager.GetLogQuery(restriction).__GetElement(0);
+            var q = new SQLQuery(project.Connection, (string)part.__GetElement(0) + " " + (string)part.__GetElement(1) + " " + (string)part.__GetElement(2), part.__GetElement(3));
+            Assert.True(q.Success);
+            var records = new __Array();
+            while (!q.EOF)
+            {
+                manager.BuildLogRecord(q, q.FieldGetStringByName("tablename"), records);
+                q.Skip();
+            }
+            q.Close();
+            LogRecordRoom expiry = null;
+            for (int i = 0; i < (int)records.Count; i++)
+            {
+                var record = (LogRecordRoom)__Usual.ToObject(records.__GetElement(i));
+                if (record.Comment == "expired " + unique) expiry = record;
+            }
+            Assert.NotNull(expiry);
+            Assert.Equal(TestDb.Username, expiry.User);
+        }
     }
 }

@@ -9,6 +9,11 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class LogRecordManagerRoomHistory : LogRecordManagerRoomLogs
 	{
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "oProject" })]
+		public LogRecordManagerRoomHistory(params __Usual[] aArgs) : base(aArgs)
+		{
+		}
+
 		public override void BuildLogRecord(SQLQuery oQuery, string cLogTable, __Array aRes)
 		{
 			// Both room managers read log_room; this one takes only rows with a room id, which the

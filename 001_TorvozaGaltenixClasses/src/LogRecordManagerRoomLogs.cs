@@ -11,6 +11,11 @@ namespace Torvoza.Galtenix.Classes
     /// </summary>
     public class LogRecordManagerRoomLogs : LogRecordManager
     {
+        [Vulcan.Internal.ClipperCallingConvention(new string[] { "oProject" })]
+        public LogRecordManagerRoomLogs(params __Usual[] aArgs) : base(aArgs)
+        {
+        }
+
         public override bool LimitToObject(object oLimitToObject, SearchViewWindowResult oRestriction, bool lRestrictionAdded)
         {
             bool lReturn;

@@ -211,5 +211,6 @@ namespace Galtenix.Tests
             Assert.NotNull(expiry);
             Assert.Equal(TestDb.Username, expiry.User);
         }
+
     }
 }

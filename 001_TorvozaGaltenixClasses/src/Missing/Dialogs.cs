@@ -9,7 +9,7 @@ using Vulcan.VO;
 /// and Position set the bar directly; AdvanceAndProgress moves it on by UnitSize and shows the
 /// step's text. It stays open, without blocking, until EndDialog or DoClose.
 /// </summary>
-public class ProgressBarDialog : DialogWindow
+public class ProgressBarDialog : DialogWindow, Torvoza.Galtenix.Classes.IProgress
 {
     protected SWF.ProgressBar oProgressBar;
     protected SWF.Label oText;
@@ -88,6 +88,17 @@ public class ProgressBarDialog : DialogWindow
         nDone = Math.Min(nDone + nUnitSize, oProgressBar.Maximum);
         oProgressBar.Value = (int)nDone;
         this.AddProgLine(cText);
+    }
+
+    public virtual void Initialize(int nFrom, int nTo, int nUnitSize = 1)
+    {
+        this.Range = new Range(nFrom, nTo);
+        this.UnitSize = nUnitSize;
+    }
+
+    public virtual void IncrementProgressBy(int nDifference)
+    {
+        this.Position = (uint)Math.Max(0f, nDone + nDifference);
     }
 
     /// <summary>Shows cText as the current step without moving the bar.</summary>

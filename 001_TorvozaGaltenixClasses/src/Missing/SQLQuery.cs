@@ -115,6 +115,19 @@ public class SQLQuery : cSQLSelect
     }
 
     /// <summary>
+    /// The current row's values in column order; with lNames each one as {name, value}.
+    /// </summary>
+    public virtual __Array GetAllFields(bool lNames)
+    {
+        __Array aFields = new __Array();
+        for (int nCol = 1; nCol <= this.FCount; nCol++)
+        {
+            VulcanRTFuncs.Functions.AAdd(aFields, lNames ? new __Usual(new __Array(new __Usual[] { this.FieldName(nCol), this.FieldGet(nCol) })) : this.FieldGet(nCol));
+        }
+        return aFields;
+    }
+
+    /// <summary>
     /// Runs a query whose rows are read afterwards. args binds the "?" placeholders in order.
     /// With traceEnabled the statement is written to the trace.
     /// </summary>

@@ -5,6 +5,7 @@ using Npgsql;
 using Torvoza.Galtenix.Library;
 using Vulcan;
 using Xunit;
+using EquipmentListType = Torvoza.Galtenix.Classes.EquipmentListType;
 using SQLQuery = Classes::SQLQuery;
 
 namespace Galtenix.Tests
@@ -113,5 +114,103 @@ namespace Galtenix.Tests
             Assert.Equal(0L, (long)q.FieldGet(1));
             q.Close();
         }
+
+        [Fact]
+        public void EquipmentIsAddedToARoomList()
+        {
+            // C10: a room gets its own (unique) equipment list of a list type, and an article
+            // occurrence with a quantity is saved into it.
+            Project project = OpenProject("1");
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var q = new SQLQuery(project.Connection, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", new __Array(new __Usual[] { "List " + unique }));
+            int listTypeId = (int)q.FieldGet(1);
+            q.Close();
+            EquipmentListType listType = project.RoomPreferencesManager.EquipmentListTypeByID(listTypeId);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save(), "level");
+            Room room = Room.Create(level);
+            var article = new Article(0, project);
+            article.Name = "Article " + unique;
+            Assert.True(article.Save(), "article");
+
+            Assert.True(room.CreateUniqueEquipment(listType), "list");
+            Assert.True(room.HasEquipmentList(listType));
+            ArticleOccurrence occurrence = room.CreateOccurrence(article, room, listType);
+            occurrence.Quantity = 3;
+            Assert.True(occurrence.Save(), "occurrence");
+
+            q = new SQLQuery(project.Connection, "SELECT quantity FROM article_room_quantity WHERE room_id=? AND article_id=? AND equipment_list_type_id=?", new __Array(new __Usual[] { room.ID, article.ID, listTypeId }));
+            Assert.Equal(1, q.RowCount);
+            Assert.Equal(3, (int)q.FieldGet(1));
+            q.Close();
+        }
+
+        [Fact]
+        public void ImportedRoomIsInsertedWithItsQueuedData()
+        {
+            // C20 room import: the importer's room queues its measurement and zone and writes
+            // them in one batch after the room row; empty values are not stored.
+            Project project = OpenProject("1");
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save(), "level");
+            var q = new SQLQuery(project.Connection, "SELECT nextval('room_id_seq')");
+            int roomId = (int)q.FieldGet(1);
+            q.Close();
+            q = new SQLQuery(project.Connection, "INSERT INTO room_measurement_type (name, position) VALUES (?, 1) RETURNING id", new __Array(new __Usual[] { "Width " + unique }));
+            int typeId = (int)q.FieldGet(1);
+            q.Close();
+
+            var room = new ImportRoom(roomId, project, level.ID);
+            room.Name = "Imported " + unique;
+            room.SetMeasurment(typeId, new __VOFloat(4.5, 0, 1));
+            room.SetZone("Fire", "F" + unique);
+            room.SetZone("Sound", "");
+            Assert.True(room.Save());
+
+            var loaded = new Room(roomId, project);
+            Assert.Equal("Imported " + unique, loaded.Name);
+            Assert.Equal(4.5, (double)loaded.GetMeasurementValue(typeId));
+            q = new SQLQuery(project.Connection, "SELECT zone_type, zone FROM zone_room_map WHERE room=?", new __Array(new __Usual[] { roomId }));
+            Assert.Equal(1, q.RowCount);
+            Assert.Equal("F" + unique, q.FieldGetStringByName("zone"));
+            q.Close();
+        }
+
+        [Fact]
+        public void RoomHistoryLogShowsTheExpiry()
+        {
+            // C23: the room history log limited to one room gives its log_room rows as records;
+            // marking the room expired is logged with the reason.
+            Project project = OpenProject("1");
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save(), "level");
+            Room room = Room.Create(level);
+            room.Mark("expired " + unique);
+
+            var manager = new LogRecordManagerRoomHistory(new __Usual(project));
+            var restriction = new SearchViewWindowResult(0, project);
+            Assert.True(manager.LimitToObject(room, restriction, false));
+            __Array part = (__Array)manager.GetLogQuery(restriction).__GetElement(0);
+            var q = new SQLQuery(project.Connection, (string)part.__GetElement(0) + " " + (string)part.__GetElement(1) + " " + (string)part.__GetElement(2), part.__GetElement(3));
+            Assert.True(q.Success);
+            var records = new __Array();
+            while (!q.EOF)
+            {
+                manager.BuildLogRecord(q, q.FieldGetStringByName("tablename"), records);
+                q.Skip();
+            }
+            q.Close();
+            LogRecordRoom expiry = null;
+            for (int i = 0; i < (int)records.Count; i++)
+            {
+                var record = (LogRecordRoom)__Usual.ToObject(records.__GetElement(i));
+                if (record.Comment == "expired " + unique) expiry = record;
+            }
+            Assert.NotNull(expiry);
+            Assert.Equal(TestDb.Username, expiry.User);
+        }
+
     }
 }

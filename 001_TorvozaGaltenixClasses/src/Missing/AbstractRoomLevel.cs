@@ -37,6 +37,21 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
+        /// <summary>The IFC spaces of the model matched to the node (the area view fills them).</summary>
+        protected __Array aSpaces = new __Array();
+
+        public virtual __Array Spaces
+        {
+            get
+            {
+                return aSpaces;
+            }
+            set
+            {
+                aSpaces = value;
+            }
+        }
+
         public virtual global::Library.Interface.il_IfcObject IfcObject
         {
             get

@@ -10,6 +10,9 @@ namespace Torvoza.Galtenix.Classes
 		public TdbSystemClassification(__Usual nId, __Usual cName, Project oProject) : base(nId, cName, oProject) {
 		}
 
+		public TdbSystemClassification(__Usual nId, __Usual cName, __Usual oProject) : this(nId, cName, (Project)__Usual.ToObject(oProject)) {
+		}
+
 		protected int nNoSystemChildren ;
 		protected bool lSystemsLoaded ;
 

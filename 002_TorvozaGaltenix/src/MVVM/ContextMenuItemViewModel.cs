@@ -16,7 +16,21 @@ namespace Torvoza.MVVM
             Command = command;
         }
 
+        /// <summary>An entry whose command gets the parameter (usually the row the menu belongs to).</summary>
+        public ContextMenuItemViewModel(string header, ICommand command, object parameter) : this(header, command)
+        {
+            Parameter = parameter;
+        }
+
+        /// <summary>A separator (no header, no command).</summary>
+        public ContextMenuItemViewModel()
+        {
+        }
+
         public string Header { get; private set; }
+
+        /// <summary>Entries of the submenu this entry opens (null when it has none).</summary>
+        public System.Collections.ObjectModel.ObservableCollection<ContextMenuItemViewModel> SubMenuItems { get; set; }
 
         public ICommand Command { get; private set; }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Threading;
 
@@ -33,21 +34,27 @@ namespace Torvoza.Wpf
         /// drawing happens before a blocking call.
         /// </summary>
         /// <summary>
-        /// A colour "#RRGGBB" drawn from the seed: the same seed always gives the same colour.
-        /// </summary>
-        public static string GenerateRandomStringColor(int seed)
-        {
-            var random = new Random(seed);
-            return string.Format("#{0:X2}{1:X2}{2:X2}", random.Next(256), random.Next(256), random.Next(256));
-        }
-
-        /// <summary>
         /// Shows the view modally with the view model as its DataContext; the view model's Close
         /// closes it (with its DialogResult when set). True when the dialog was confirmed.
         /// </summary>
-        public static bool ShowModalDialog(System.Windows.Window view, object viewModel)
+        public static bool ShowModalDialog(this System.Windows.Window view, object viewModel)
+        {
+            return ShowDialog(view, viewModel, true);
+        }
+
+        /// <summary>
+        /// As ShowModalDialog; with ownedByActiveWindow the application's active window (if any,
+        /// none in a host program such as Revit) becomes the owner, so the dialog stays on top of it.
+        /// </summary>
+        public static bool ShowDialog(this System.Windows.Window view, object viewModel, bool ownedByActiveWindow)
         {
             view.DataContext = viewModel;
+            if (ownedByActiveWindow && view.Owner == null && System.Windows.Application.Current != null)
+            {
+                var active = System.Windows.Application.Current.Windows.OfType<System.Windows.Window>().FirstOrDefault(w => w.IsActive && !ReferenceEquals(w, view));
+                if (active != null)
+                    view.Owner = active;
+            }
             var closable = viewModel as Torvoza.MVVM.ViewModelBase;
             EventHandler closeRequested = (sender, e) =>
             {
@@ -75,6 +82,13 @@ namespace Torvoza.Wpf
             Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background,
                 new DispatcherOperationCallback(f => { ((DispatcherFrame)f).Continue = false; return null; }), frame);
             Dispatcher.PushFrame(frame);
+        }
+
+        /// <summary>A colour "#RRGGBB" drawn from the seed: the same seed gives the same colour.</summary>
+        public static string GenerateRandomStringColor(int seed)
+        {
+            var random = new Random(seed);
+            return string.Format("#{0:X2}{1:X2}{2:X2}", random.Next(256), random.Next(256), random.Next(256));
         }
     }
 }

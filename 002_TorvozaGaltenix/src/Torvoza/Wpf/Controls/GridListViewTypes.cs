@@ -12,23 +12,19 @@ namespace Torvoza.Wpf.Controls
         OPTIONAL_DEFAULT_ON,
         OPTIONAL_DEFAULT_OFF,
         MANDATORY,
+        Default, Included, NotIncluded, NotListed, IncludeAsGroupingColumn,
         DefaultInclude = OPTIONAL_DEFAULT_ON,
         DefaultExcludePassiveInclude = OPTIONAL_DEFAULT_OFF,
         Always = MANDATORY,
         ShowHide = OPTIONAL_DEFAULT_ON,
         Visible = OPTIONAL_DEFAULT_ON,
         /// <summary>Hidden at first; shown or hidden with the item type of the list.</summary>
-        ShowHideOnItemType = 3,
+        ShowHideOnItemType = IncludeAsGroupingColumn + 1,
         // Export attributes (001 ExportAttribute, 014 exporters): stored numbers 1 Default,
         // 2 NotIncluded, 3 Included, any other NotListed.
-        Default = OPTIONAL_DEFAULT_ON,
-        Included = 4,
         Include = Included,
-        NotIncluded = 5,
         Exclude = NotIncluded,
-        NotListed = 6,
-        AreaPlaceExcluded = 7,
-        IncludeAsGroupingColumn = 8
+        AreaPlaceExcluded = ShowHideOnItemType + 1
     }
 
     /// <summary>How a column's values are shown.</summary>
@@ -36,7 +32,15 @@ namespace Torvoza.Wpf.Controls
     {
         Text,
         Integer,
-        Decimal
+        Decimal,
+        // named by the lists of 004/005/006
+        Number,
+        DecimalForceInteger,
+        AlignRight,
+        AlignRightWith2Desimals,
+        Color,
+        ColorWithDropDown,
+        TextCustomValuesAndFreeText
     }
 
     /// <summary>A column (or export attribute) a user can choose: label, group and inclusion.</summary>
@@ -74,6 +78,12 @@ namespace Torvoza.Wpf.Controls
 
         public GridListViewColumnDefinitionCollection(IEnumerable<GridListColumnDefinition> columns) : base(columns)
         {
+        }
+
+        /// <summary>The column bound to the path (null when there is none).</summary>
+        public GridListColumnDefinition this[string bindingPath]
+        {
+            get { return this.FirstOrDefault(c => c.BindingPath == bindingPath); }
         }
     }
 
@@ -194,13 +204,13 @@ namespace Torvoza.Wpf.Controls
             }
         }
 
-        /// <summary>Shows the attribute's columns by default, with the given width.</summary>
-        public void SetDefaultColumn(string stringId, int width = 100)
+        /// <summary>Shows the attribute's columns by default, with the given width (100 when none).</summary>
+        public void SetDefaultColumn(string stringId, int? width = 100)
         {
             foreach (var pair in available.Where(p => p.Key.StringId == stringId))
             {
                 pair.Value.IncludeOption = ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON;
-                pair.Value.DefaultWidth = width;
+                pair.Value.DefaultWidth = width ?? 100;
             }
         }
 

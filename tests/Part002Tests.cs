@@ -4,6 +4,7 @@ using System.Linq;
 using Npgsql;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
+using Torvoza.Galtenix.ViewModel;
 using Xunit;
 
 namespace Galtenix.Tests
@@ -40,6 +41,51 @@ namespace Galtenix.Tests
             Assert.False(connection.ConnectAllParams("tests", TestDb.Username, TestDb.Password + "-wrong", TestDb.Host + ":" + TestDb.Port, TestDb.Database));
             Assert.NotNull(connection.Error);
             Assert.Null(connection.Connection);
+        }
+
+        [Fact]
+        public void LoginListsTheUsersProjectsAndLogsTheChosenOne()
+        {
+            // C1: a user made for the test logs in through the login view model, is offered the
+            // projects mapped to them (not one mapped only to someone else), chooses one, and the
+            // login is written to user_log.
+            CSProject admin = OpenProject();
+            string user = "t" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            var name = new NpgsqlParameter("u", user);
+            int mine = (int)Scalar(admin, "INSERT INTO project (name, constructor) VALUES (:u, '') RETURNING id", name.Clone());
+            int other = (int)Scalar(admin, "INSERT INTO project (name, constructor) VALUES (:u, '') RETURNING id", name.Clone());
+            Scalar(admin, "CREATE ROLE " + user + " LOGIN PASSWORD 'secret1' IN ROLE galtenix_users");
+            Scalar(admin, "INSERT INTO users (username, first_name, last_name, email, administrator_rights, room_rights, equipment_rights, tender_rights, room_surface_treatment_rights, tdb_rights, consignation_rights, its_rights, condition_rights, modelstore_rights) VALUES (:u, 'Anna', 'Berg', '', 2, 1, 1, 1, 1, 1, 1, 1, 1, 1)", name.Clone());
+            Scalar(admin, "INSERT INTO user_project_map (username, project_id) VALUES (:u, 1), (:u, :p), (:a, :o)", name.Clone(),
+                new NpgsqlParameter("p", mine), new NpgsqlParameter("a", TestDb.Username), new NpgsqlParameter("o", other));
+            LoginViewModel login = null;
+            try
+            {
+                login = new LoginViewModel("tests") { Username = user, Password = "secret1", SelectedServer = TestDb.Host + ":" + TestDb.Port, SelectedDatabase = TestDb.Database };
+                bool completed = false;
+                login.LoginCompleteEvent += (sender, e) => completed = true;
+                login.PerformLogin(null);
+                Assert.Null(login.ErrorText);
+                var offered = login.Projects.Select(p => p.Number).ToList();
+                Assert.Contains("1", offered);
+                Assert.Contains(mine.ToString(), offered);
+                Assert.DoesNotContain(other.ToString(), offered);
+                Assert.False(completed);
+
+                login.SelectedProject = login.Projects.First(p => p.Number == mine.ToString());
+                login.PerformLogin(null);
+                Assert.True(completed);
+                Assert.StartsWith("tests ", (string)Scalar(admin, "SELECT client FROM user_log WHERE username = :u AND project_id = :p", name.Clone(), new NpgsqlParameter("p", mine)));
+            }
+            finally
+            {
+                login?.SelectedProject?.RawConnection.Close();
+                Scalar(admin, "DELETE FROM user_log WHERE username = :u", name.Clone());
+                Scalar(admin, "DELETE FROM user_project_map WHERE project_id IN (:p, :o) OR username = :u", name.Clone(), new NpgsqlParameter("p", mine), new NpgsqlParameter("o", other));
+                Scalar(admin, "DELETE FROM users WHERE username = :u", name.Clone());
+                Scalar(admin, "DELETE FROM project WHERE id IN (:p, :o)", new NpgsqlParameter("p", mine), new NpgsqlParameter("o", other));
+                Scalar(admin, "DROP ROLE IF EXISTS " + user);
+            }
         }
 
         [Fact]
@@ -134,6 +180,47 @@ namespace Galtenix.Tests
                 Scalar(project, "DELETE FROM room_function_structure WHERE id = :id", new NpgsqlParameter("id", levelId));
                 if (addedLevelName)
                     Scalar(project, "DELETE FROM room_function_structure_name WHERE project_id = 1");
+            }
+        }
+
+        [Fact]
+        public void OccurrenceInRoomWithoutListCreatesTheRoomsOwnList()
+        {
+            // C10: an article put in a room whose list of that type is not created yet: the room
+            // gets its own (unique) list first, then the occurrence is saved.
+            CSProject setup = OpenProject();
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            object depth = Scalar(setup, "INSERT INTO room_function_structure_name (name, no, project_id) SELECT 'Function', 0, 1 WHERE NOT EXISTS (SELECT 1 FROM room_function_structure_name WHERE project_id = 1) RETURNING id");
+            object groupLevel = Scalar(setup, "INSERT INTO article_func_structure_name (level_id, name, no) SELECT 0, 'Group', 0 WHERE NOT EXISTS (SELECT 1 FROM article_func_structure_name) RETURNING id");
+            int listId = (int)Scalar(setup, "INSERT INTO equipment_list_type (name, position) VALUES (:n, 99) RETURNING id", new NpgsqlParameter("n", "list " + unique));
+            int levelId = (int)Scalar(setup, "INSERT INTO room_function_structure (name, no, project_id) VALUES (:n, 97, 1) RETURNING id", new NpgsqlParameter("n", "function " + unique));
+            int roomId = (int)Scalar(setup, "INSERT INTO room (room_func_no, name, level) VALUES (:n, :n, :l) RETURNING id", new NpgsqlParameter("n", "R" + unique), new NpgsqlParameter("l", levelId));
+            int groupId = (int)Scalar(setup, "INSERT INTO article_func_structure (name, no) VALUES (:n, 97) RETURNING level_id", new NpgsqlParameter("n", "group " + unique));
+            int articleId = (int)Scalar(setup, "INSERT INTO article (article_func_no, name, level_id) VALUES (:n, :n, :g) RETURNING article_id", new NpgsqlParameter("n", "A" + unique), new NpgsqlParameter("g", groupId));
+            var ids = new[] { new NpgsqlParameter("r", roomId), new NpgsqlParameter("l", listId), new NpgsqlParameter("a", articleId) };
+            try
+            {
+                CSProject project = OpenProject();   // its builders know the new list type
+                Room room = project.RoomBuilder.GetItem(roomId);
+                Assert.Equal(Room.Type.NA, room.GetEquipmentType(listId));
+                var aggregated = new AggregatedRoomArticleOccurrence(room, project.ArticleBuilder.GetItem(articleId), null);
+                Assert.True(aggregated.AddOccurrence(2, listId));
+                Assert.Single(aggregated.Occurrences);
+                Assert.Equal(Room.Type.UNIQUE, room.GetEquipmentType(listId));
+                Assert.Equal(1, Scalar(project, "SELECT type FROM room_equipment_type WHERE room_id = :r AND equipment_list_type_id = :l", ids.Select(p => p.Clone()).ToArray()));
+                Assert.Equal(2, Convert.ToInt32(Scalar(project, "SELECT quantity FROM article_room_quantity WHERE room_id = :r AND equipment_list_type_id = :l AND article_id = :a", ids.Select(p => p.Clone()).ToArray())));
+            }
+            finally
+            {
+                Scalar(setup, "DELETE FROM article_room_quantity WHERE room_id = :r", ids.Select(p => p.Clone()).ToArray());
+                Scalar(setup, "DELETE FROM room_equipment_type WHERE room_id = :r", ids.Select(p => p.Clone()).ToArray());
+                Scalar(setup, "DELETE FROM room WHERE id = :r", ids.Select(p => p.Clone()).ToArray());
+                Scalar(setup, "DELETE FROM room_function_structure WHERE id = :l", new NpgsqlParameter("l", levelId));
+                Scalar(setup, "DELETE FROM article WHERE article_id = :a", ids.Select(p => p.Clone()).ToArray());
+                Scalar(setup, "DELETE FROM article_func_structure WHERE level_id = :g", new NpgsqlParameter("g", groupId));
+                Scalar(setup, "DELETE FROM equipment_list_type WHERE id = :l", ids.Select(p => p.Clone()).ToArray());
+                Scalar(setup, "DELETE FROM room_function_structure_name WHERE id = :d", new NpgsqlParameter("d", depth ?? -1));
+                Scalar(setup, "DELETE FROM article_func_structure_name WHERE id = :d", new NpgsqlParameter("d", groupLevel ?? -1));
             }
         }
 

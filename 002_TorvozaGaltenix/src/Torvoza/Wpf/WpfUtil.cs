@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Threading;
 
@@ -32,6 +33,49 @@ namespace Torvoza.Wpf
         /// Lets the dispatcher run everything queued at background priority and above, so pending
         /// drawing happens before a blocking call.
         /// </summary>
+        /// <summary>
+        /// Shows the view modally with the view model as its DataContext; the view model's Close
+        /// closes it (with its DialogResult when set). True when the dialog was confirmed.
+        /// </summary>
+        public static bool ShowModalDialog(this System.Windows.Window view, object viewModel)
+        {
+            return ShowDialog(view, viewModel, true);
+        }
+
+        /// <summary>
+        /// As ShowModalDialog; with ownedByActiveWindow the application's active window (if any,
+        /// none in a host program such as Revit) becomes the owner, so the dialog stays on top of it.
+        /// </summary>
+        public static bool ShowDialog(this System.Windows.Window view, object viewModel, bool ownedByActiveWindow)
+        {
+            view.DataContext = viewModel;
+            if (ownedByActiveWindow && view.Owner == null && System.Windows.Application.Current != null)
+            {
+                var active = System.Windows.Application.Current.Windows.OfType<System.Windows.Window>().FirstOrDefault(w => w.IsActive && !ReferenceEquals(w, view));
+                if (active != null)
+                    view.Owner = active;
+            }
+            var closable = viewModel as Torvoza.MVVM.ViewModelBase;
+            EventHandler closeRequested = (sender, e) =>
+            {
+                if (closable.DialogResult.HasValue)
+                    view.DialogResult = closable.DialogResult;
+                else
+                    view.Close();
+            };
+            if (closable != null)
+                closable.RequestClose += closeRequested;
+            try
+            {
+                return view.ShowDialog() == true;
+            }
+            finally
+            {
+                if (closable != null)
+                    closable.RequestClose -= closeRequested;
+            }
+        }
+
         public static void DoEvents()
         {
             var frame = new DispatcherFrame();

@@ -14,7 +14,17 @@ namespace Torvoza.Wpf.Controls
         MANDATORY,
         Default, Included, NotIncluded, NotListed, IncludeAsGroupingColumn,
         DefaultInclude = OPTIONAL_DEFAULT_ON,
-        DefaultExcludePassiveInclude = OPTIONAL_DEFAULT_OFF
+        DefaultExcludePassiveInclude = OPTIONAL_DEFAULT_OFF,
+        Always = MANDATORY,
+        ShowHide = OPTIONAL_DEFAULT_ON,
+        Visible = OPTIONAL_DEFAULT_ON,
+        /// <summary>Hidden at first; shown or hidden with the item type of the list.</summary>
+        ShowHideOnItemType = IncludeAsGroupingColumn + 1,
+        // Export attributes (001 ExportAttribute, 014 exporters): stored numbers 1 Default,
+        // 2 NotIncluded, 3 Included, any other NotListed.
+        Include = Included,
+        Exclude = NotIncluded,
+        AreaPlaceExcluded = ShowHideOnItemType + 1
     }
 
     /// <summary>How a column's values are shown.</summary>
@@ -22,7 +32,15 @@ namespace Torvoza.Wpf.Controls
     {
         Text,
         Integer,
-        Decimal
+        Decimal,
+        // named by the lists of 004/005/006
+        Number,
+        DecimalForceInteger,
+        AlignRight,
+        AlignRightWith2Desimals,
+        Color,
+        ColorWithDropDown,
+        TextCustomValuesAndFreeText
     }
 
     /// <summary>A column (or export attribute) a user can choose: label, group and inclusion.</summary>
@@ -180,13 +198,13 @@ namespace Torvoza.Wpf.Controls
             }
         }
 
-        /// <summary>Shows the attribute's columns by default, with the given width.</summary>
-        public void SetDefaultColumn(string stringId, int width = 100)
+        /// <summary>Shows the attribute's columns by default, with the given width (100 when none).</summary>
+        public void SetDefaultColumn(string stringId, int? width = 100)
         {
             foreach (var pair in available.Where(p => p.Key.StringId == stringId))
             {
                 pair.Value.IncludeOption = ListViewColumnIncludeOption.OPTIONAL_DEFAULT_ON;
-                pair.Value.DefaultWidth = width;
+                pair.Value.DefaultWidth = width ?? 100;
             }
         }
 

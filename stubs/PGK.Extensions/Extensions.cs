@@ -82,4 +82,27 @@ public static class CollectionExtensions
         }
         return count;
     }
+
+    /// <summary>Removes every item matching the predicate; returns how many were removed.</summary>
+    public static int RemoveAll<T>(this ICollection<T> collection, Func<T, bool> predicate)
+    {
+        var matches = new List<T>();
+        foreach (T item in collection)
+        {
+            if (predicate(item))
+                matches.Add(item);
+        }
+        foreach (T item in matches)
+            collection.Remove(item);
+        return matches.Count;
+    }
+}
+
+public static class ComparableExtensions
+{
+    /// <summary>True when the value lies between the two bounds, bounds included.</summary>
+    public static bool IsBetween<T>(this T value, T minValue, T maxValue) where T : IComparable<T>
+    {
+        return value.CompareTo(minValue) >= 0 && value.CompareTo(maxValue) <= 0;
+    }
 }

@@ -29,6 +29,24 @@ namespace Torvoza.MVVM
             OnPropertyChanged(((MemberExpression)property.Body).Member.Name);
         }
 
+        /// <summary>Shows an error message box.</summary>
+        protected void Error(string message)
+        {
+            MessageBox.Show(message, Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), MessageBoxButton.OK, MessageBoxImage.Error);
+        }
+
+        /// <summary>Asks a Yes/No question; true on Yes.</summary>
+        protected bool AskForBool(string question)
+        {
+            return MessageBox.Show(question, Torvoza.Galtenix.Language.Language.GetLang("LANG_CONFIRM"), MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes;
+        }
+
+        /// <summary>Asks a Yes/No/Cancel question.</summary>
+        protected MessageBoxResult AskFor(string question)
+        {
+            return MessageBox.Show(question, Torvoza.Galtenix.Language.Language.GetLang("LANG_CONFIRM"), MessageBoxButton.YesNoCancel, MessageBoxImage.Question);
+        }
+
         public virtual void Close()
         {
             RequestClose?.Invoke(this, EventArgs.Empty);

@@ -8,9 +8,10 @@ namespace Torvoza.Galtenix.Settings.Model
     {
         /// <summary>
         /// Reads of one table for column value lists and defaults, e.g.
-        /// connection.FromTable("currency").Column("name").
+        /// FromTable(connection, "currency").Column("name") (with `using static`; an extension
+        /// method is not imported that way, so the extension form is in SettingsConnectionExtensions).
         /// </summary>
-        public static TableValues FromTable(this cSQLConnection connection, string tableName)
+        public static TableValues FromTable(cSQLConnection connection, string tableName)
         {
             return new TableValues(connection, tableName);
         }
@@ -68,6 +69,15 @@ namespace Torvoza.Galtenix.Settings.Model
                     }
                 };
             }
+        }
+    }
+
+    public static class SettingsConnectionExtensions
+    {
+        /// <summary>connection.FromTable("currency").Column("name"): see SettingsColumnExtensions.FromTable.</summary>
+        public static SettingsColumnExtensions.TableValues FromTable(this cSQLConnection connection, string tableName)
+        {
+            return SettingsColumnExtensions.FromTable(connection, tableName);
         }
     }
 }

@@ -222,7 +222,7 @@ namespace Torvoza.Galtenix.Settings.ViewModel
             // opened for.
             vm.Commit += x => Selection.Edit(x.ToList());
 
-            WpfUtil.ShowDialog(vm.View, vm, true);
+            WpfUtil.ShowDialog((System.Windows.Window)vm.View, vm, true);
 
             Table.View.ResetFocus();
 

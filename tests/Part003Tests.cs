@@ -1,0 +1,83 @@
+extern alias Classes;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Npgsql;
+using Torvoza.Galtenix.Library;
+using Torvoza.Galtenix.Settings.Model;
+using Torvoza.Galtenix.Settings.Model.Persisters;
+using Xunit;
+using SQLQuery = Classes::SQLQuery;
+
+namespace Galtenix.Tests
+{
+    /// <summary>
+    /// 003 settings dialog (C26): lookup tables edited on a settings page and written through the
+    /// persisters its row states pick.
+    /// </summary>
+    public class Part003Tests
+    {
+        private static cSQLConnection Connect()
+        {
+            var builder = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable("GALTENIX_TEST_DB")
+                ?? "Host=localhost;Port=5432;Database=galtenix;Username=galtenix_admin;Password=galtenix");
+            var connection = new cSQLConnection();
+            Assert.True(connection.ConnectAllParams("Galtenix.Tests", builder.Username, builder.Password,
+                builder.Host + ":" + builder.Port, builder.Database), connection.Error?.Message);
+            return connection;
+        }
+
+        [Fact]
+        public void SettingsPageSavesAddedEditedAndRemovedLookupRows()
+        {
+            var connection = Connect();
+            var prefix = "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            try
+            {
+                foreach (var name in new[] { prefix + "E", prefix + "R" })
+                {
+                    Assert.True(SQLQuery.ExecuteNoneQuery(connection, "INSERT INTO currency(name, note, rate) VALUES (?, ?, ?)",
+                        new object[] { name, "old", 1.5 }, false));
+                }
+
+                // The currencies page of the settings dialog, limited to this test's rows.
+                var table = new SettingsTable(connection, "currency", new List<ISettingsColumn>
+                {
+                    new SettingsColumn("name").Key(),
+                    new SettingsColumn("note"),
+                    new SettingsColumn("rate", DbType.Double)
+                }, "WHERE name LIKE '" + prefix + "%'");
+                var persisters = new Dictionary<SettingsRowState, IPersister>
+                {
+                    { SettingsRowState.Default, new NoopPersister() },
+                    { SettingsRowState.Edited, new DefaultUpdatePersister(table) },
+                    { SettingsRowState.Deleted, new DefaultDeletePersister(table) },
+                    { SettingsRowState.New, new DefaultInsertPersister(table) }
+                };
+
+                var rows = table.Read().ToList();
+                Assert.Equal(new[] { prefix + "E", prefix + "R" }, rows.Select(x => x.Values[0]));
+                Assert.Equal("LANG_NOTE", table.Columns.ElementAt(1).ColumnLabel);
+
+                // Renaming the key still finds the row by its original name.
+                rows[0].Edit(new List<string> { prefix + "F", "new", "2.25" });
+                rows[1].MarkAsDeleted();
+                var added = new SettingsRow(new[] { prefix + "A", "added", "3" }, SettingsRowState.New);
+                added.Edit(new List<string> { prefix + "A", "added", "3" });
+                Assert.Equal(SettingsRowState.New, added.State);
+                rows.Add(added);
+
+                Assert.All(rows, row => Assert.True(persisters[row.State].Persist(row)));
+
+                var saved = table.Read().Select(x => string.Join("|", x.Values)).ToList();
+                Assert.Equal(new[] { prefix + "A|added|3", prefix + "F|new|2.25" }, saved);
+            }
+            finally
+            {
+                SQLQuery.ExecuteNoneQuery(connection, "DELETE FROM currency WHERE name LIKE ?", new object[] { prefix + "%" }, false);
+                connection.Connection.Close();
+            }
+        }
+    }
+}

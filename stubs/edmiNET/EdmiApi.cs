@@ -285,6 +285,11 @@ namespace edmiNET.edmiCOM
             return string.Equals(repositoryName, "SystemRepository", StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>User, group and port given to InitialiseForTCP (a second session is opened with them).</summary>
+        public string UserName { get { return ServerObject?.UserName; } }
+        public string GroupName { get { return ServerObject?.GroupName; } }
+        public int PortNumber { get { return ServerObject != null ? ServerObject.Port : 0; } }
+
         /// <summary>Opens a session on the model server; the stand-in's server is the local store folder.</summary>
         public void InitialiseForTCP(string userName, string groupName, string password, int port, string hostName, string application)
         {

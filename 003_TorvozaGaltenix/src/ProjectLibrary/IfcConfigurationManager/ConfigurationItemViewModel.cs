@@ -1,8 +1,6 @@
 using Torvoza.Galtenix.Classes;
 using System;
 using System.Windows;
-using Torvoza.Galtenix.Classes.ConfigModels;
-using Torvoza.Galtenix.Classes.ConfigModels.Surface;
 using Torvoza.MVVM;
 using System.Windows.Forms;
 using Torvoza.Galtenix.Library;
@@ -10,7 +8,6 @@ using System.Xml.Serialization;
 using Torvoza.Galtenix.Language;
 
 using Torvoza.Edm;
-using CommandBase = Torvoza.MVVM.CommandBase;
 
 namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
 {

@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows;
-using Torvoza.Galtenix.Classes.ConfigModels;
-using Torvoza.Galtenix.Classes.ConfigModels.Surface;
 using Torvoza.MVVM;
 using System.Windows.Forms;
 using Torvoza.Galtenix.Library;
@@ -12,13 +10,11 @@ using System.Xml.Serialization;
 using Torvoza.Galtenix.Language;
 
 using Torvoza.Edm;
-using CommandBase = Torvoza.MVVM.CommandBase;
 
 namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
 {
     using System.Collections.Generic;
 
-    using Torvoza.Galtenix.Classes.ConfigModels.Surface;
 
     /// <summary>
     /// Edits one IFC query path in one of three forms: a bare property name, a property set plus a

@@ -79,5 +79,39 @@ namespace Galtenix.Tests
                 connection.Connection.Close();
             }
         }
+
+        [Fact]
+        public void RemovingARowRenumbersThePositionsOfItsPage()
+        {
+            var connection = Connect();
+            var prefix = "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            try
+            {
+                for (var i = 1; i <= 3; i++)
+                {
+                    Assert.True(SQLQuery.ExecuteNoneQuery(connection, "INSERT INTO standard_room_description_field(name, position) VALUES (?, ?)",
+                        new object[] { prefix + i, i }, false));
+                }
+                var table = new SettingsTable(connection, "standard_room_description_field", new List<ISettingsColumn>
+                {
+                    new SettingsColumn("name").Key(),
+                    new SettingsColumn("position", DbType.Int32).NotNull().ReadOnly().AsPosition()
+                }, "WHERE name LIKE '" + prefix + "%'");
+                var scope = "name LIKE '" + prefix + "%'";
+
+                var middle = table.Read().ElementAt(1);
+                middle.MarkAsDeleted();
+                Assert.True(new DefaultDeletePersister(table).Persist(middle));
+                Assert.True(new PositionNormalizer(table, scope).Normalize());
+
+                var saved = table.Read().Select(x => string.Join("|", x.Values)).ToList();
+                Assert.Equal(new[] { prefix + "1|1", prefix + "3|2" }, saved);
+            }
+            finally
+            {
+                SQLQuery.ExecuteNoneQuery(connection, "DELETE FROM standard_room_description_field WHERE name LIKE ?", new object[] { prefix + "%" }, false);
+                connection.Connection.Close();
+            }
+        }
     }
 }

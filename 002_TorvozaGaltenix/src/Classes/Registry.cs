@@ -59,6 +59,7 @@ namespace Torvoza.Galtenix.Classes
             public static readonly Key UpdateRoomWhenLink = new Key(GaltenixPath, "UpdateRoomWhenLink");
 
             // add-in settings (005/006)
+            public static readonly Key AreaConfiguration = new Key(GaltenixPath, "AreaConfiguration");
             public static readonly Key ArticleConfiguration = new Key(GaltenixPath, "ArticleConfiguration");
             public static readonly Key ClearGaltenixArticles = new Key(GaltenixPath, "ClearGaltenixArticles");
             public static readonly Key ClearGaltenixRooms = new Key(GaltenixPath, "ClearGaltenixRooms");

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Threading;
 
@@ -39,22 +38,17 @@ namespace Torvoza.Wpf
         /// </summary>
         public static bool ShowModalDialog(this System.Windows.Window view, object viewModel)
         {
-            return ShowDialog(view, viewModel, true);
+            return ShowDialog(view, viewModel, false);
         }
 
         /// <summary>
-        /// As ShowModalDialog; with ownedByActiveWindow the application's active window (if any,
-        /// none in a host program such as Revit) becomes the owner, so the dialog stays on top of it.
+        /// As ShowModalDialog; a topmost dialog stays over every other window (the host program's
+        /// too, which is no WPF owner of it).
         /// </summary>
-        public static bool ShowDialog(this System.Windows.Window view, object viewModel, bool ownedByActiveWindow)
+        public static bool ShowDialog(this System.Windows.Window view, object viewModel, bool topmost)
         {
             view.DataContext = viewModel;
-            if (ownedByActiveWindow && view.Owner == null && System.Windows.Application.Current != null)
-            {
-                var active = System.Windows.Application.Current.Windows.OfType<System.Windows.Window>().FirstOrDefault(w => w.IsActive && !ReferenceEquals(w, view));
-                if (active != null)
-                    view.Owner = active;
-            }
+            view.Topmost = topmost;
             var closable = viewModel as Torvoza.MVVM.ViewModelBase;
             EventHandler closeRequested = (sender, e) =>
             {
@@ -74,6 +68,20 @@ namespace Torvoza.Wpf
                 if (closable != null)
                     closable.RequestClose -= closeRequested;
             }
+        }
+
+        /// <summary>
+        /// Shows the view without waiting, with the view model as its DataContext; the view model's
+        /// Close closes it.
+        /// </summary>
+        public static void Show(System.Windows.Window view, object viewModel, bool topmost)
+        {
+            view.DataContext = viewModel;
+            view.Topmost = topmost;
+            var closable = viewModel as Torvoza.MVVM.ViewModelBase;
+            if (closable != null)
+                closable.RequestClose += (sender, e) => view.Close();
+            view.Show();
         }
 
         public static void DoEvents()

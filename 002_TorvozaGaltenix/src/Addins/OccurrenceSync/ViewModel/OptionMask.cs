@@ -22,6 +22,17 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.ViewModel
         InstanceConfig = 1 << 6,
         ArticleResponsibilities = 1 << 8,
         Categories = 1 << 9,
+        LinkMatched = 1 << 11,
+
+        // 006's names of the same options
+        SubFFE = HideSubFFE,
+        NotToBeModeled = HideNotToBeModeled,
+        RoomConfiguration = RoomConfig,
+        ArticleConfiguration = ArticleConfig,
+        InstanceConfiguration = InstanceConfig,
+        ArticleResponsibility = ArticleResponsibilities,
+        SynchronizeNotLinked = SyncNotLinked,
+        RandomMatching = SyncRandomly,
 
         /// <summary>
         /// This covers the low sixteen bits, which is more than the defined flags use.

@@ -193,7 +193,11 @@ namespace Galtenix.Tests
             object depth = Scalar(setup, "INSERT INTO room_function_structure_name (name, no, project_id) SELECT 'Function', 0, 1 WHERE NOT EXISTS (SELECT 1 FROM room_function_structure_name WHERE project_id = 1) RETURNING id");
             object groupLevel = Scalar(setup, "INSERT INTO article_func_structure_name (level_id, name, no) SELECT 0, 'Group', 0 WHERE NOT EXISTS (SELECT 1 FROM article_func_structure_name) RETURNING id");
             int listId = (int)Scalar(setup, "INSERT INTO equipment_list_type (name, position) VALUES (:n, 99) RETURNING id", new NpgsqlParameter("n", "list " + unique));
-            int levelId = (int)Scalar(setup, "INSERT INTO room_function_structure (name, no, project_id) VALUES (:n, 97, 1) RETURNING id", new NpgsqlParameter("n", "function " + unique));
+            RoomLevel newLevel = setup.RoomLevelBuilder.CreateNewItem();   // the project's level, number 97
+            newLevel.SetValue("name", "function " + unique);
+            newLevel.SetValue("no", "97");
+            Assert.True(newLevel.Save());
+            int levelId = newLevel.Id;
             int roomId = (int)Scalar(setup, "INSERT INTO room (room_func_no, name, level) VALUES (:n, :n, :l) RETURNING id", new NpgsqlParameter("n", "R" + unique), new NpgsqlParameter("l", levelId));
             int groupId = (int)Scalar(setup, "INSERT INTO article_func_structure (name, no) VALUES (:n, 97) RETURNING level_id", new NpgsqlParameter("n", "group " + unique));
             int articleId = (int)Scalar(setup, "INSERT INTO article (article_func_no, name, level_id) VALUES (:n, :n, :g) RETURNING article_id", new NpgsqlParameter("n", "A" + unique), new NpgsqlParameter("g", groupId));

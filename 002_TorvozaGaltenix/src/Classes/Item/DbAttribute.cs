@@ -42,7 +42,9 @@ namespace Torvoza.Galtenix.Classes.Item
 				switch (Definition.AttributeType.StorageType)
 				{
 					case AttributeStorageType.Text:
-						dbType = NpgsqlDbType.Text;
+						// Untyped, as the Npgsql 2 this was written for sent strings, so PostgreSQL
+						// takes the column's type (a level's project_id and no are integer columns).
+						dbType = NpgsqlDbType.Unknown;
 						if (replaceEmptyWithNull && p != null && ((string)p).Length == 0)
 						{
 							//set empty strings as null

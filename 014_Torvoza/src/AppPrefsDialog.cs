@@ -4,7 +4,6 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.ProjectLibrary;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.Local;
 using VO=Vulcan;
 using Vulcan.VO;
 using Vulcan.Internal;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using Torvoza.MVVM;
-using Torvoza.Galtenix.Local;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Wpf;
@@ -73,7 +72,7 @@ public class LoginViewModel : Torvoza.MVVM.ViewModelBase
 			this.lPasswordFocus = true;
     }
 
-	public override string SelectedServer
+	public string SelectedServer
 	{
 		get		{ return this.cSelectedServer;		}
 		
@@ -84,12 +83,12 @@ public class LoginViewModel : Torvoza.MVVM.ViewModelBase
 		}
 	}
 
-	public override AppData AppData
+	public AppData AppData
 	{
 		get		{ return this.oAppData;	}
 	}
 
-    public override string Username
+    public string Username
     {
         set
         {
@@ -103,33 +102,33 @@ public class LoginViewModel : Torvoza.MVVM.ViewModelBase
         }
     }
 
-    public override DelegateCommand ShowForgotPasswordWebpageCommand
+    public DelegateCommand ShowForgotPasswordWebpageCommand
     {
         // A new command instance is returned on every read.
         get { return new DelegateCommand(ShowForgotPasswordWebpage); }
     }
 
-    public override User User
+    public User User
     {
         get	{ return this.oUser; }
     }
 
-    public override string AppVersion
+    public string AppVersion
     {
         get	{ return "v." + Torvoza.Galtenix.GaltenixInfo.GetInformationalVersion(); }
     }
 
-    public override string[] Databases
+    public string[] Databases
     {
         get { return Library.Functions.VoArray2StringArray(this.aDatabases); }
     }
 
-    public override string ErrorText
+    public string ErrorText
     {
         get { return this.cErrorText; }
     }
 
-    public override string Password
+    public string Password
     {
         get
         {
@@ -142,19 +141,19 @@ public class LoginViewModel : Torvoza.MVVM.ViewModelBase
         }
     }
 
-	public override void CloseLogin (object param)
+	public void CloseLogin (object param)
 	{
 		// Clearing the project is how a cancelled sign-in shows up to the caller.
 		this.oSelectedProject = null;
 		this.Close();
 	}
 		
-	public override DelegateCommand CancelLogin
+	public DelegateCommand CancelLogin
 	{
 		get { return new DelegateCommand (this.CloseLogin); }
 	}
 
-    public override string SelectedDatabase
+    public string SelectedDatabase
     {
         get
         {
@@ -167,7 +166,7 @@ public class LoginViewModel : Torvoza.MVVM.ViewModelBase
         }
     }
 
-    public override string[] Servers
+    public string[] Servers
     {
         get { return Library.Functions.VoArray2StringArray(this.aServers); }
     }
@@ -177,58 +176,58 @@ public class LoginViewModel : Torvoza.MVVM.ViewModelBase
         System.Diagnostics.Process.Start(Torvoza.Galtenix.Language.Language.GetLang("LANG_FORGOT_PASSWORD_URL"));
     }
 
-    public override DelegateCommand Login
+    public DelegateCommand Login
 	{
 		get { return this.oLogin; }
 	}
 	
-	public override Visibility LoginDetailsVisibility
+	public Visibility LoginDetailsVisibility
 	{
 		get { return this._LoginDetailsVisibility; }
 	}
      
-    public override Project SelectedProject
+    public Project SelectedProject
     {
         get { return this.oSelectedProject; }
         set { this.oSelectedProject = value; }
     }
 
-    public override object[] Projects
+    public object[] Projects
     {
         get { return Library.Functions.ToDotNetArray(this.aProjects); }
     }
 
-    public override Visibility ProjectsVisibility
+    public Visibility ProjectsVisibility
     {
         get { return this._ProjectsVisibility; }
     }
 
-    public override Visibility ErrorTextVisibility
+    public Visibility ErrorTextVisibility
     {
         get { return this._ErrorTextVisibility; }
     }
     
-    public override Visibility ProgressTextVisibility
+    public Visibility ProgressTextVisibility
     {
         get { return this._ProgressTextVisibility; }
     }
 
-    public override string ProgressText
+    public string ProgressText
     {
         get { return this.cProgressText; }
     }
 
-    public override bool UsernameHasFocus
+    public bool UsernameHasFocus
     {
         get { return this.lUsernameFocus; }
     }
 
-    public override bool PasswordHasFocus
+    public bool PasswordHasFocus
     {
         get { return this.lPasswordFocus; }
     }
 
-    public override bool ProjectsHasFocus
+    public bool ProjectsHasFocus
     {
         get { return this.lProjectsFocus; }
     }
@@ -238,7 +237,7 @@ public class LoginViewModel : Torvoza.MVVM.ViewModelBase
 	/// Returns false when the user is missing, refused, or a follow-up query fails; on success
 	/// AppData and User are filled in.
 	/// </summary>
-	public override bool InitAppData (cSQLConnection oConnection,
+	public bool InitAppData (cSQLConnection oConnection,
 										 string cServerName, string cDatabaseName,
 										 string cUserName, string cPassword)
 	{
@@ -371,7 +370,7 @@ public class LoginViewModel : Torvoza.MVVM.ViewModelBase
     /// <summary>
     /// Enables Login only when username, password, server and database are all non-empty.
     /// </summary>
-    public override bool CanLogin(object param)
+    public bool CanLogin(object param)
 	{
 		if (!VulcanRTFuncs.Functions.Empty (this.cUsername) &&
 			!VulcanRTFuncs.Functions.Empty (this.cPassword) &&
@@ -382,7 +381,7 @@ public class LoginViewModel : Torvoza.MVVM.ViewModelBase
 		return false;
 	}
 	
-	public override void HideControls()
+	public void HideControls()
 	{
 		this._LoginDetailsVisibility    = Visibility.Collapsed;
 		OnPropertyChanged ("LoginDetailsVisibility");
@@ -517,7 +516,7 @@ public class LoginViewModel : Torvoza.MVVM.ViewModelBase
         this.Close();
     }
 
-	public override void ShowControls()
+	public void ShowControls()
 	{
 		this._LoginDetailsVisibility    = Visibility.Visible;
 		OnPropertyChanged ("LoginDetailsVisibility");

@@ -530,6 +530,31 @@ namespace ProjectLibrary
             Library.Functions.DebugOutput("ERROR: Must be overwritten");
         }
 
+        /// <summary>
+        /// Registers the Revit add-ins. The client's own AppControl does the work.
+        /// </summary>
+        public virtual void RevitRegistration()
+        {
+            Library.Functions.DebugOutput("ERROR: Must be overwritten");
+        }
+
+        /// <summary>
+        /// Registers the ArchiCAD add-on. The client's own AppControl does the work.
+        /// </summary>
+        public virtual void ArhciCADRegistration()
+        {
+            Library.Functions.DebugOutput("ERROR: Must be overwritten");
+        }
+
+        /// <summary>
+        /// Resolves an assembly the runtime could not find; null leaves it unresolved. The
+        /// client's own AppControl serves its downloadable components.
+        /// </summary>
+        public virtual System.Reflection.Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
+        {
+            return null;
+        }
+
         public virtual AppData Appdata
         {
             get { return oAppData; }

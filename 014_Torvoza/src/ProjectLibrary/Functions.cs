@@ -4,7 +4,7 @@ using static VulcanRTFuncs.Functions;
 
 namespace ProjectLibrary
 {
-	public static class Functions
+	public static partial class Functions
 	{
 		/// <summary>
 		/// Each entry adds one or two "?" placeholders and appends their values to aParams in the

@@ -1,18 +1,11 @@
 using System.Runtime.InteropServices;
 using Vulcan;
-using Vulcan.IO;
 using Vulcan.Windows;
-using Vulcan.XSharp.Internal;
 using Vulcan.VO;
 using Vulcan.Internal;
-using Vulcan.Rdd;
-using Vulcan.Data;
-using Vulcan.Internal.Data;
 using Torvoza.Galtenix.Classes;
 using VulcanRTFuncs;
 using Functions = VulcanRTFuncs.Functions;
-using Vulcan.VOWin32.Controls;
-using Vulcan.VOWin32;
 using VOWin32.Controls;
 
 

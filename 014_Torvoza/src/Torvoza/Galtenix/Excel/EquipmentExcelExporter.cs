@@ -3,7 +3,6 @@ using Torvoza.Galtenix.Classes.Excel;
 using Torvoza.Wpf.Controls;
 using System;
 using Vulcan;
-using Vulcan.XSharp;
 using VulcanRTFuncs;
 namespace Torvoza.Galtenix.Excel
 {

@@ -2,7 +2,6 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Excel;
 using Torvoza.Galtenix.Language;
 using Vulcan;
-using Vulcan.XSharp;
 using VulcanRTFuncs;
 namespace Torvoza.Galtenix.Excel
 {

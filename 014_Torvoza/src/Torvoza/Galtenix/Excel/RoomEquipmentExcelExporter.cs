@@ -2,15 +2,11 @@ using System;
 
 using Vulcan;
 using Vulcan.Windows.Forms;
-using Vulcan.IFC;
 
-using Torvoza.Datalogic.SQL;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Excel;
-using Torvoza.Galtenix.Functional;
 using Torvoza.Galtenix.Language;
 using SQLQuery = global::SQLQuery;
-using File = VulcanRTFuncs.File;
 
 
 namespace Torvoza.Galtenix.Excel

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.XSharp;
-using Vulcan.Data;
 
 using Torvoza.Galtenix.Classes;
 
@@ -22,10 +20,8 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
     using global::System.Xml;
     using global::System.Xml.Serialization;
     using global::Vulcan;
-    using global::Vulcan.Data;
     using global::Vulcan.Internal;
     using global::Vulcan.VO;
-    using global::Vulcan.XSharp;
     using global::edmiNET.edmiCOM;
     using Functions = global::Library.Functions;
 

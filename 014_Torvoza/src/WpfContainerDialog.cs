@@ -10,7 +10,7 @@ using System.Windows.Controls;
 [StructLayout(LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
 public abstract class WpfContainerDialog : global::Vulcan.VO.DialogWindow
 {
-	public abstract override bool HasChanged { get; }
+	public abstract bool HasChanged { get; }
 	[ClipperCallingConvention(new string[] { "oE" })]
 	public abstract override global::Vulcan.__Usual QueryClose(params Vulcan.__Usual[] p0);
 	/// <summary>
@@ -34,7 +34,7 @@ public abstract class WpfContainerDialog : global::Vulcan.VO.DialogWindow
 	/// Alignment 10 is applied before the control is shown, so it takes its size from the owner
 	/// from the start.
 	/// </summary>
-	public override WpfUserControl UserControl
+	public WpfUserControl UserControl
 	{
 		set
 		{

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PaintLib;
 using Torvoza.Galtenix.Classes;
 using Vulcan;
 

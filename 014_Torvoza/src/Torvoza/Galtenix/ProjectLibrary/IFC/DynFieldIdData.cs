@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Eds.ObjectAccessorLib;
 using System.Runtime.InteropServices;
 
 namespace Torvoza.Galtenix.ProjectLibrary.IFC

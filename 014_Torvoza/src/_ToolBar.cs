@@ -70,7 +70,7 @@ public class _ToolBar : Vulcan.VO.ToolBar
 	/// The image index is 132 plus the bitmap index. Returns 0 when the action is not appended, for
 	/// example when the user lacks the permission.
 	/// </summary>
-	public override int AddItem(string cText, string cToolTipText, global::Vulcan.__Symbol sMethod, int nPermission, int nPermissionGroup, int nBitmapIndex)
+	public virtual int AddItem(string cText, string cToolTipText, global::Vulcan.__Symbol sMethod, int nPermission, int nPermissionGroup, int nBitmapIndex)
 	{
 		int nMenuItemID = this._NextMenuId;
 		Torvoza.Galtenix.Classes.Action oAction = new Torvoza.Galtenix.Classes.Action(nMenuItemID, 132 + nBitmapIndex, nBitmapIndex, cToolTipText, nPermission, nPermissionGroup, new global::Vulcan.VO.HyperLabel(sMethod, cText, cText, cText));

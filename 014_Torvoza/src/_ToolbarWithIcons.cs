@@ -63,7 +63,7 @@ public class _ToolbarWithIcons : _DropDownToolBar
 	/// Appending item 0 produces a separator through the numeric path of AppendItem.
 	/// </summary>
 	[ClipperCallingConvention(new string[] { })]
-	public override void AppendSeperator(params Vulcan.__Usual[] a)
+	public virtual void AppendSeperator(params Vulcan.__Usual[] a)
 	{
 		this.AppendItem(new __Usual[] { 0 });
 	}

@@ -6,7 +6,6 @@ using Vulcan.Internal;
 using Torvoza.Galtenix.Classes;
 using VulcanRTFuncs;
 using Functions = VulcanRTFuncs.Functions;
-using VOWin32.Controls;
 
 
 namespace Torvoza.Galtenix.Classes

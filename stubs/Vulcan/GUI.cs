@@ -114,6 +114,7 @@ namespace Vulcan.VO
             if (a.Length > 4) oWindow = a[4];
         }
         public virtual __Usual KeyCode { get { return wParam; } }
+        public uint Message { get { return uMsg; } }
     }
 
     /// <summary>Common part of windows and controls: the WinForms control under them.</summary>
@@ -122,12 +123,13 @@ namespace Vulcan.VO
         internal SWF.Control __Surface;
         /// <summary>The WinForms control (or form) under this VO object.</summary>
         public SWF.Control Surface { get { return __Surface; } }
-        private static readonly Dictionary<SWF.Control, GuiObject> _owners = new Dictionary<SWF.Control, GuiObject>();
-        protected void Attach(SWF.Control c) { __Surface = c; lock (_owners) _owners[c] = this; }
+        // the VO object of each WinForms control, held no longer than the control itself
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<SWF.Control, GuiObject> _owners = new System.Runtime.CompilerServices.ConditionalWeakTable<SWF.Control, GuiObject>();
+        protected void Attach(SWF.Control c) { __Surface = c; _owners.Remove(c); _owners.Add(c, this); }
         internal static GuiObject FromSurface(SWF.Control c)
         {
             GuiObject g;
-            lock (_owners) return c != null && _owners.TryGetValue(c, out g) ? g : null;
+            return c != null && _owners.TryGetValue(c, out g) ? g : null;
         }
         internal static GuiObject FromHandle(IntPtr h)
         {
@@ -144,6 +146,12 @@ namespace Vulcan.VO
         public virtual bool IsEnabled() { return __Surface.Enabled; }
         public virtual __Usual SetFocus() { __Surface.Focus(); return __Usual._NIL; }
         public virtual string Caption { get { return __Surface.Text; } set { __Surface.Text = value ?? ""; } }
+        private Brush _background;
+        public virtual __Usual Background
+        {
+            get { return _background; }
+            set { _background = __Usual.ToObject(value) as Brush; if (_background != null) __Surface.BackColor = _background.Color; }
+        }
 
         // Win32 style bits the code tests: WS_DISABLED, WS_SYSMENU; the others are kept as given.
         protected uint _style;
@@ -185,6 +193,7 @@ namespace Vulcan.VO
         [ClipperCallingConvention(new string[] { "oOwner" })]
         public Window(params __Usual[] a)
         {
+            a = a ?? new __Usual[0];
             Owner = a.Length > 0 ? a[0] : __Usual._NIL;
             oForm = CreateForm();
             oForm.FormClosing += (s, e) => { if (e.CloseReason == SWF.CloseReason.UserClosing && !(bool)QueryClose(new Event())) e.Cancel = true; };
@@ -264,6 +273,16 @@ namespace Vulcan.VO
         public virtual __Usual MouseButtonDown(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual ListViewItemDrag(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual KeyDown(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual MouseButtonUp(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual ListViewMouseButtonDown(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual VerticalScroll(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual HorizontalScroll(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual ControlNotify(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual DateTimeSelectionChanged(params __Usual[] a) { return __Usual._NIL; }
+        /// <summary>Asked before the tab changes; true lets it change.</summary>
+        public virtual __Usual TabSelectionChanging(params __Usual[] a) { return true; }
+        /// <summary>The window classes call it at the end of their construction.</summary>
+        public virtual __Usual PostInit(params __Usual[] a) { return __Usual._NIL; }
         /// <summary>Low-level message hook of VO; the WinForms loop handles messages, so the result is the default 0.</summary>
         public virtual __Usual Dispatch(params __Usual[] a) { return 0; }
 
@@ -290,6 +309,15 @@ namespace Vulcan.VO
             get { return _contextMenu; }
             set { _contextMenu = value; if (value != null && value.Owner.IsNil) value.Owner = this; }
         }
+        /// <summary>Keyboard shortcuts of the window's menu (an Accelerator).</summary>
+        public virtual __Usual Accelerator { get; set; }
+        /// <summary>Border of the window: 0 none, 1 fixed, 2 sizable (VO WINDOWNOBORDER … WINDOWSIZINGBORDER), 3 fixed dialog.</summary>
+        public virtual __Usual EnableBorder(__Usual kBorderStyle = default(__Usual))
+        {
+            int k = kBorderStyle.IsNil ? 2 : (int)kBorderStyle;
+            oForm.FormBorderStyle = k == 0 ? SWF.FormBorderStyle.None : k == 1 ? SWF.FormBorderStyle.FixedSingle : k == 3 ? SWF.FormBorderStyle.FixedDialog : SWF.FormBorderStyle.Sizable;
+            return __Usual._NIL;
+        }
         private Icon _icon;
         public virtual Icon Icon { get { return _icon; } set { _icon = value; if (value != null) oForm.Icon = value.Value; } }
         private ToolBar _toolBar;
@@ -311,17 +339,31 @@ namespace Vulcan.VO
         [ClipperCallingConvention(new string[] { "oOwner", "xResourceID", "lModal" })]
         public DialogWindow(params __Usual[] a) : base(a)
         {
+            Result = 0;
+            IsModal = a == null || a.Length < 3 || a[2].IsNil || (bool)a[2];
             oForm.FormBorderStyle = SWF.FormBorderStyle.FixedDialog;
             oForm.ControlBox = true;
         }
-        public virtual __Usual ShowModal(params __Usual[] a) { return (int)oForm.ShowDialog(); }
+        /// <summary>The value the dialog was ended with (EndDialog(nResult)); 0 when closed otherwise.</summary>
+        public __Usual Result { get; set; }
+        public virtual __Usual ShowModal(params __Usual[] a) { oForm.ShowDialog(); return Result; }
+        /// <summary>False when the dialog was made with lModal false: Show then returns at once.</summary>
+        public bool IsModal { get; protected set; }
+        public const int SHOWCENTERED = 3;
         public override __Usual Show(params __Usual[] a)
         {
-            // VO: a dialog shown with SHOWCENTERED/modal blocks until it closes
-            oForm.ShowDialog();
+            if (a != null && a.Length > 0 && a[0].IsNumeric && (int)a[0] == SHOWCENTERED)
+                oForm.StartPosition = oForm.Owner != null ? SWF.FormStartPosition.CenterParent : SWF.FormStartPosition.CenterScreen;
+            // a modal dialog blocks until EndDialog closes it
+            if (IsModal) oForm.ShowDialog(); else oForm.Show();
             return __Usual._NIL;
         }
-        public virtual __Usual EndDialog(params __Usual[] a) { oForm.Close(); return __Usual._NIL; }
+        public virtual __Usual EndDialog(params __Usual[] a)
+        {
+            Result = a != null && a.Length > 0 && !a[0].IsNil ? a[0] : (__Usual)0;
+            oForm.Close();
+            return Result;
+        }
     }
 
     public class Control : GuiObject
@@ -337,6 +379,7 @@ namespace Vulcan.VO
         [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "cText", "kStyle" })]
         public Control(params __Usual[] a)
         {
+            a = a ?? new __Usual[0];
             Owner = a.Length > 0 ? a[0] : __Usual._NIL;
             ControlID = a.Length > 1 && !a[1].IsNil && a[1].IsNumeric ? (uint)a[1] : 0xFFFFFFFFu;
             Attach(CreateSurface());
@@ -350,12 +393,14 @@ namespace Vulcan.VO
             if (w != null) w.AddChild(this);
             __Surface.GotFocus += (s, e) => FocusChange(new Event { wParam = 1 });
             __Surface.LostFocus += (s, e) => FocusChange(new Event { wParam = 0 });
+            __Surface.Resize += (s, e) => Resize(new ResizeEvent { Size = new Dimension(__Surface.Width, __Surface.Height) });
         }
         protected virtual SWF.Control CreateSurface() { return new SWF.Control(); }
         // VO control event methods; focus changes of the WinForms control call FocusChange
         public virtual __Usual FocusChange(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual KeyDown(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual Dispatch(params __Usual[] a) { return 0; }
+        public virtual __Usual Resize(params __Usual[] a) { return __Usual._NIL; }
         public virtual HyperLabel HyperLabel
         {
             get { return _hl; }
@@ -400,6 +445,7 @@ namespace Vulcan.VO
         [ClipperCallingConvention(new string[] { "oOwner", "cCaption", "cText", "nType" })]
         public TextBox(params __Usual[] a)
         {
+            a = a ?? new __Usual[0];
             Owner = a.Length > 0 ? a[0] : __Usual._NIL;
             Caption = a.Length > 1 && !a[1].IsNil ? AsText(a[1]) : "";
             Message = a.Length > 2 && !a[2].IsNil ? AsText(a[2]) : "";
@@ -458,6 +504,8 @@ namespace Vulcan.VO
         public __Usual PreviousSibling { get { return ItemOf(Node.PrevNode); } }
         public __Usual Parent { get { return ItemOf(Node.Parent); } }
         public bool Checked { get { return Node.Checked; } set { Node.Checked = value; } }
+        public bool Selected { get { return Node.IsSelected; } set { if (value && Node.TreeView != null) Node.TreeView.SelectedNode = Node; } }
+        public bool Expanded { get { return Node.IsExpanded; } set { if (value) Node.Expand(); else Node.Collapse(); } }
     }
 
     public class TreeView : Control

@@ -41,6 +41,14 @@ public static class EnumerableExtensions
         }
     }
 
+    /// <summary>Runs the action on every element with its zero-based index.</summary>
+    public static void Each<T>(this IEnumerable<T> source, Action<T, int> action)
+    {
+        int index = 0;
+        foreach (T item in source)
+            action(item, index++);
+    }
+
     /// <summary>Runs the action on every element.</summary>
     public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
     {
@@ -51,6 +59,15 @@ public static class EnumerableExtensions
 
 public static class CollectionExtensions
 {
+    /// <summary>Adds the value when not yet in the collection; true when added.</summary>
+    public static bool AddUnique<T>(this ICollection<T> collection, T value)
+    {
+        if (collection.Contains(value))
+            return false;
+        collection.Add(value);
+        return true;
+    }
+
     /// <summary>Adds the values not yet in the collection; returns how many were added.</summary>
     public static int AddRangeUnique<T>(this ICollection<T> collection, IEnumerable<T> values)
     {

@@ -120,7 +120,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
             __Array aWithoutSpaces = new __Array();
             SQLQuery oSQL = new SQLQuery(oProject.Connection, ROOM_COLUMNS +
                 " FROM room r JOIN room_function_structure f ON f.id = r.level WHERE r.deleted=FALSE AND f.project_id=? ORDER BY r.room_func_no",
-                new __Array(oProject.Number), false);
+                new __Array(new __Usual[] { oProject.Number }), false);
             if (!oSQL.Success)
             {
                 oSQL.Close();
@@ -176,6 +176,30 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                 }
             }
             return aDuplicates;
+        }
+
+        /// <summary>
+        /// The function numbers the model's spaces carry, so the rooms already in the model can be
+        /// left out of a choice: element 1 is the numbers as quoted SQL literals joined by commas
+        /// (for "room_func_no IN (...)"), element 2 the numbers themselves (empty when the model
+        /// has no spaces).
+        /// </summary>
+        public virtual __Array GetRoomWhereClauseData()
+        {
+            Hashtable hSpaces = new Hashtable();
+            __Array aNumbers = new __Array();
+            string cList = "";
+            this._ReadSpaces(hSpaces);
+            foreach (string cKey in hSpaces.Keys)
+            {
+                if (cList.Length > 0)
+                {
+                    cList += ",";
+                }
+                cList += "'" + cKey.Replace("'", "''") + "'";
+                Functions.AAdd(aNumbers, cKey);
+            }
+            return new __Array(cList, aNumbers);
         }
 
         /// <summary>
@@ -236,7 +260,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
             Hashtable hNumbers = new Hashtable();
             SQLQuery oSQL = new SQLQuery(oProject.Connection,
                 "SELECT r.room_func_no FROM room r JOIN room_function_structure f ON f.id = r.level WHERE r.deleted=FALSE AND f.project_id=?",
-                new __Array(oProject.Number), false);
+                new __Array(new __Usual[] { oProject.Number }), false);
             while (oSQL.Success && !oSQL.EOF)
             {
                 string cKey = Functions.AllTrim(oSQL.FieldGetStringByName("room_func_no"));

@@ -164,7 +164,7 @@ namespace Torvoza.Galtenix.Tida
 		protected string cComponentType;
 
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-		public override Vulcan.__Array _GetStandardComponentsForComponentType(params Vulcan.__Usual[] args)
+		public virtual Vulcan.__Array _GetStandardComponentsForComponentType(params Vulcan.__Usual[] args)
 		{
 			Vulcan.__Array aReturn;
 			TdbStandardComponent oStdComp;
@@ -224,7 +224,7 @@ namespace Torvoza.Galtenix.Tida
 		}
 
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-		public override Vulcan.__Array _GetSuggestionsFromSystem(params Vulcan.__Usual[] args)
+		public virtual Vulcan.__Array _GetSuggestionsFromSystem(params Vulcan.__Usual[] args)
 		{
 			Vulcan.__Array aReturn;
 			global::SQLQuery oSQL;
@@ -268,7 +268,7 @@ namespace Torvoza.Galtenix.Tida
 		}
 
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-		public override Vulcan.__Array _SearchComponentTypes(params Vulcan.__Usual[] args)
+		public virtual Vulcan.__Array _SearchComponentTypes(params Vulcan.__Usual[] args)
 		{
 			Vulcan.__Array aReturn;
 			global::SQLQuery oSql;
@@ -319,7 +319,7 @@ namespace Torvoza.Galtenix.Tida
 		}
 
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-		public override void ShowSuggestions(params Vulcan.__Usual[] args)
+		public virtual void ShowSuggestions(params Vulcan.__Usual[] args)
 		{
 			this.Pointer = Vulcan.__Usual.op_Implicit((object)new Vulcan.VO.Pointer(new Vulcan.__Usual[] { (Vulcan.__Usual)POINTER_HOURGLASS }));
 			Vulcan.__Array aItems;
@@ -352,7 +352,7 @@ namespace Torvoza.Galtenix.Tida
 		}
 
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-		public override Vulcan.__Array _SearchStandardComponents(params Vulcan.__Usual[] args)
+		public virtual Vulcan.__Array _SearchStandardComponents(params Vulcan.__Usual[] args)
 		{
 			global::TdbManager oTdbManager;
 			Vulcan.__Array aReturn;
@@ -371,7 +371,7 @@ namespace Torvoza.Galtenix.Tida
 		}
 
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-		public override Vulcan.__Array DoShowSuggestions(params Vulcan.__Usual[] args)
+		public virtual Vulcan.__Array DoShowSuggestions(params Vulcan.__Usual[] args)
 		{
 			Vulcan.__Array aReturn;
 			// Base version yields no suggestions, so ShowSuggestions shows the "no suggestions"

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Linq.Expressions;
 using System.Windows;
 
 namespace Torvoza.MVVM
@@ -22,9 +23,23 @@ namespace Torvoza.MVVM
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
+        /// <summary>Raises PropertyChanged for the property the expression names, e.g. Notify(() => Name).</summary>
+        protected void Notify<T>(Expression<Func<T>> property)
+        {
+            OnPropertyChanged(((MemberExpression)property.Body).Member.Name);
+        }
+
         public virtual void Close()
         {
             RequestClose?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>Work to run once the view is shown (set by the view model, run by the dialog service).</summary>
+        protected Action OnInit { get; set; }
+
+        internal void RunInit()
+        {
+            OnInit?.Invoke();
         }
 
         /// <summary>Hook run when the view is closing; subclasses finish their work here.</summary>

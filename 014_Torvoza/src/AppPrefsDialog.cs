@@ -20,7 +20,7 @@ public class AppPrefsDialog : DynamicGUIDialog
 	protected Project oProject;
 
     [ClipperCallingConvention(new string[] { })]
-    public override void MarkDeleteUserSettingsFromRegistry(params VO.__Usual[] a)
+    public virtual void MarkDeleteUserSettingsFromRegistry(params VO.__Usual[] a)
     {
         // Only a flag is written here; the settings themselves are not deleted while the app is
         // running.
@@ -40,7 +40,7 @@ public class AppPrefsDialog : DynamicGUIDialog
     }
     
     [ClipperCallingConvention(new string[] { })]
-    public override void DeleteProjectLocalIfcFiles (params VO.__Usual[] a)
+    public virtual void DeleteProjectLocalIfcFiles (params VO.__Usual[] a)
     {
         EDMLocalModelConnectionParameters oModelConnectionParameters = new EDMLocalModelConnectionParameters (this.oProject);
         // Only the current project's model folder is removed.
@@ -48,7 +48,7 @@ public class AppPrefsDialog : DynamicGUIDialog
     }
 	
 	[ClipperCallingConvention(new string[] { })]
-	public override void DeleteAllLocalIfcFiles (params VO.__Usual[] a)
+	public virtual void DeleteAllLocalIfcFiles (params VO.__Usual[] a)
 	{
 		EDMLocalModelConnectionParameters oModelConnectionParameters = new EDMLocalModelConnectionParameters (this.oProject);
         // The base path covers the model files of every project, not just the current one.
@@ -62,7 +62,7 @@ public class AppPrefsDialog : DynamicGUIDialog
     /// <summary>
     /// Does nothing when the folder is missing or the user answers No to the size prompt.
     /// </summary>
-    public override void DeleteFiles(string cPath)
+    public virtual void DeleteFiles(string cPath)
     {
         if (!System.IO.Directory.Exists(cPath))
             return;
@@ -91,7 +91,7 @@ public class AppPrefsDialog : DynamicGUIDialog
     }
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void MarkDeleteUserWindowPlacementFromRegistry(params VO.__Usual[] a)
+	public virtual void MarkDeleteUserWindowPlacementFromRegistry(params VO.__Usual[] a)
 	{
 		FabRegistry oReg = new FabRegistry ("Software\\\\galteNix\\\\", FabRegistry.HK_USER);
         oReg.WriteInt ("Windows", "DeleteUserWindowPlacementFromRegistry", 1);

@@ -54,7 +54,7 @@ public class _DropDownToolBar : _ToolBar
 	/// Custom reports are added before the standard ones. Export entries are told whether any
 	/// standard reports exist, and aReports must not be null because of the Count check.
 	/// </summary>
-	public override void EnablePrintDropDown(int nToolbarAIDToAddDropDown, _Menu oMenuToRegister, System.Collections.Generic.IList<Torvoza.Galtenix.Classes.JrxmlReportInfo> aReports, [Vulcan.Internal.DefaultParameterValue(null, 0)] System.Collections.Generic.IList<Torvoza.Galtenix.Classes.JrxmlReportInfo> aCustomReports, [Vulcan.Internal.DefaultParameterValue(true, 0)] bool lAddExports)
+	public virtual void EnablePrintDropDown(int nToolbarAIDToAddDropDown, _Menu oMenuToRegister, System.Collections.Generic.IList<Torvoza.Galtenix.Classes.JrxmlReportInfo> aReports, [Vulcan.Internal.DefaultParameterValue(null, 0)] System.Collections.Generic.IList<Torvoza.Galtenix.Classes.JrxmlReportInfo> aCustomReports, [Vulcan.Internal.DefaultParameterValue(true, 0)] bool lAddExports)
 	{
 		_Menu oMenu;
 		oMenu = new PrintSubMenu(oProject, 888);
@@ -69,7 +69,7 @@ public class _DropDownToolBar : _ToolBar
 	/// <summary>
 	/// The print submenu is wrapped in a context menu so the button can show it as a drop-down.
 	/// </summary>
-	public override void EnablePrintDropDownMenu(int nToolbarAIDToAddDropDown, PrintSubMenu oPrintSubMenu)
+	public virtual void EnablePrintDropDownMenu(int nToolbarAIDToAddDropDown, PrintSubMenu oPrintSubMenu)
 	{
 		this.EnableButtonDropDown(nToolbarAIDToAddDropDown, (_Menu) new ContextMenu(oPrintSubMenu, oProject, 888, 888), true);
 	}

@@ -13,7 +13,7 @@ public class _ToolbarWithIcons : _DropDownToolBar
 	/// nAID carries the 1024 offset, and the action is looked up at nAID - 1024. The label and
 	/// tooltip come from that action.
 	/// </summary>
-	public override int AppendItemAID(int nAID, global::Vulcan.VO.ResourceID oIconResourceId, _Menu oRegisterWithMenu)
+	public virtual int AppendItemAID(int nAID, global::Vulcan.VO.ResourceID oIconResourceId, _Menu oRegisterWithMenu)
 	{
 		Torvoza.Galtenix.Classes.Action oAction = this.oProject.Action(nAID - 1024);
 		int RetVal = AppendItemParams((global::Vulcan.__Symbol) oAction.HyperLabel.NameSym, VulcanRTFuncs.Functions.AsString(oAction.HyperLabel.HelpContext), oAction.TipText, oIconResourceId, oAction.Permission, oAction.PermissionGroup, nAID, oRegisterWithMenu);
@@ -22,7 +22,7 @@ public class _ToolbarWithIcons : _DropDownToolBar
 	/// <summary>
 	/// Same as the overload above, but the toolbar text is replaced by cCustomText.
 	/// </summary>
-	public override int AppendItemAID(int nAID, string cCustomText, global::Vulcan.VO.ResourceID oIconResourceId, _Menu oRegisterWithMenu)
+	public virtual int AppendItemAID(int nAID, string cCustomText, global::Vulcan.VO.ResourceID oIconResourceId, _Menu oRegisterWithMenu)
 	{
 		Torvoza.Galtenix.Classes.Action oAction = this.oProject.Action(nAID - 1024);
 		int RetVal = AppendItemParams((global::Vulcan.__Symbol) oAction.HyperLabel.NameSym, cCustomText, oAction.TipText, oIconResourceId, oAction.Permission, oAction.PermissionGroup, nAID, oRegisterWithMenu);
@@ -32,7 +32,7 @@ public class _ToolbarWithIcons : _DropDownToolBar
 	/// Returns the item ID used, or 0 when permission is denied or appending fails. An ID of 0 asks
 	/// for a fresh one from _NextMenuId.
 	/// </summary>
-	public override int AppendItemParams(global::Vulcan.__Symbol symAction, string cToolbarText, string cToolTipText, global::Vulcan.VO.ResourceID oIconResource, int nPermission, int nPermissionGroup, int nMenuItemID, _Menu oMenuToRegisterWith)
+	public virtual int AppendItemParams(global::Vulcan.__Symbol symAction, string cToolbarText, string cToolTipText, global::Vulcan.VO.ResourceID oIconResource, int nPermission, int nPermissionGroup, int nMenuItemID, _Menu oMenuToRegisterWith)
 	{
 		if (!this._PermissionAddItem(nPermissionGroup, nPermission))
 		{

@@ -1,0 +1,216 @@
+extern alias Classes;
+using System;
+using Classes::Torvoza.Galtenix.Classes;
+using Npgsql;
+using Torvoza.Galtenix.Library;
+using Vulcan;
+using Xunit;
+using EquipmentListType = Torvoza.Galtenix.Classes.EquipmentListType;
+using SQLQuery = Classes::SQLQuery;
+
+namespace Galtenix.Tests
+{
+    public class Part001Tests
+    {
+        private static readonly NpgsqlConnectionStringBuilder TestDb = new NpgsqlConnectionStringBuilder(
+            Environment.GetEnvironmentVariable("GALTENIX_TEST_DB") ?? "Host=localhost;Port=5432;Database=galtenix;Username=galtenix_admin;Password=galtenix");
+
+        /// <summary>
+        /// Joined the way the login does it (014 LoginViewModel.InitAppData, then
+        /// ReadPrefsFromDbAndRegistry, AppData.LoadProjects): connection, app data, the user's rights row, preferences, the visible projects.
+        /// </summary>
+        private static Project OpenProject(string cNumber)
+        {
+            var connection = new cSQLConnection();
+            Assert.True(connection.ConnectAllParams("tests", TestDb.Username, TestDb.Password, TestDb.Host + ":" + TestDb.Port, TestDb.Database), connection.Error?.Message);
+            var appData = new AppData(connection, TestDb.Host, TestDb.Database);
+            var q = new SQLQuery(connection, "SELECT * FROM users WHERE username=?", new __Array(new __Usual[] { TestDb.Username }));
+            Assert.True(q.Success && !q.EOF);
+            appData.CurrentUser = new User(TestDb.Username, q.FieldGetIntByName("administrator_rights"), q.FieldGetIntByName("room_rights"),
+                q.FieldGetIntByName("equipment_rights"), q.FieldGetIntByName("tender_rights"), q.FieldGetIntByName("room_surface_treatment_rights"),
+                q.FieldGetIntByName("tdb_rights"), q.FieldGetIntByName("consignation_rights"), q.FieldGetIntByName("its_rights"),
+                q.FieldGetIntByName("condition_rights"), q.FieldGetIntByName("modelstore_rights"), TestDb.Password);
+            q.Close();
+            appData.ReadPrefsFromDbAndRegistry();
+            appData.LoadProjects();
+            for (int i = 0; i < (int)appData.Projects.Count; i++)
+            {
+                var project = (Project)__Usual.ToObject(appData.Projects.__GetElement(i));
+                if (project.Number == cNumber)
+                    return project;
+            }
+            return null;
+        }
+
+        [Fact]
+        public void ProjectLoadsForUserWithRights()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            Assert.Equal("Project 1", project.Name);
+            Assert.Equal(TestDb.Username, project.User.UserName);
+            // galtenix_admin has edit rights (1) for rooms and equipment.
+            Assert.True(project.User.HasPermission(PermissionEntryType.EROOM, 1));
+            Assert.True(project.User.HasPermission(PermissionEntryType.EARTICLE, 1));
+        }
+
+        [Fact]
+        public void ReadOnlyRoomRightsRefuseEditing()
+        {
+            // Rights 3 = read: reading passes, editing (1) does not; 0 in the row means none (4).
+            var user = new User("reader", 2, 3, 0, 4, 4, 4, 4, 4, 4, 4, "");
+            Assert.False(user.HasPermission(PermissionEntryType.EROOM, 1));
+            Assert.True(user.HasPermission(PermissionEntryType.EROOM, 3));
+            Assert.False(user.HasPermission(PermissionEntryType.EARTICLE, 3));
+        }
+
+        [Fact]
+        public void RoomCreatedSavedLoadedCopiedAndMarkedExpired()
+        {
+            Project project = OpenProject("1");
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save(), "level");
+            Room room = Room.Create(level);
+            Assert.NotNull(room);
+            room.Name = "Room " + unique;
+            Assert.True(room.Save(), "room");
+
+            var loaded = new Room(room.ID, project);
+            Assert.Equal("Room " + unique, loaded.Name);
+            Assert.False(loaded.IsMarked);
+
+            // The copy gets the original's requirements (RFP data) through copy_rfp.
+            Room copy = Room.Create(level);
+            Assert.NotNull(copy);
+            Assert.True(copy.CopyRFPFrom(room.ID));
+
+            loaded.Mark("expired by test");
+            Assert.True(loaded.IsMarked);
+            Assert.True(new Room(room.ID, project).IsMarked);
+        }
+
+        [Fact]
+        public void RoomMeasurementIsStoredAndZeroRemovesIt()
+        {
+            // C4 room measurements: the first value inserts the row, a change updates it, zero
+            // deletes it (no row holds a zero).
+            Project project = OpenProject("1");
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save(), "level");
+            Room room = Room.Create(level);
+            var q = new SQLQuery(project.Connection, "INSERT INTO room_measurement_type (name, position) VALUES (?, 1) RETURNING id", new __Array(new __Usual[] { "Height " + unique }));
+            int typeId = (int)q.FieldGet(1);
+            q.Close();
+
+            room.SetMeasurementValue(typeId, new __VOFloat(2.75, 0, 2));
+            Assert.Equal(2.75, (double)new Room(room.ID, project).GetMeasurementValue(typeId));
+            room.SetMeasurementValue(typeId, new __VOFloat(3.1, 0, 2));
+            Assert.Equal(3.1, (double)new Room(room.ID, project).GetMeasurementValue(typeId));
+
+            room.SetMeasurementValue(typeId, new __VOFloat(0d, 0, 0));
+            q = new SQLQuery(project.Connection, "SELECT count(*) FROM room_measurement WHERE room_id=? AND type=?", new __Array(new __Usual[] { room.ID, typeId }));
+            Assert.Equal(0L, (long)q.FieldGet(1));
+            q.Close();
+        }
+
+        [Fact]
+        public void EquipmentIsAddedToARoomList()
+        {
+            // C10: a room gets its own (unique) equipment list of a list type, and an article
+            // occurrence with a quantity is saved into it.
+            Project project = OpenProject("1");
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var q = new SQLQuery(project.Connection, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", new __Array(new __Usual[] { "List " + unique }));
+            int listTypeId = (int)q.FieldGet(1);
+            q.Close();
+            EquipmentListType listType = project.RoomPreferencesManager.EquipmentListTypeByID(listTypeId);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save(), "level");
+            Room room = Room.Create(level);
+            var article = new Article(0, project);
+            article.Name = "Article " + unique;
+            Assert.True(article.Save(), "article");
+
+            Assert.True(room.CreateUniqueEquipment(listType), "list");
+            Assert.True(room.HasEquipmentList(listType));
+            ArticleOccurrence occurrence = room.CreateOccurrence(article, room, listType);
+            occurrence.Quantity = 3;
+            Assert.True(occurrence.Save(), "occurrence");
+
+            q = new SQLQuery(project.Connection, "SELECT quantity FROM article_room_quantity WHERE room_id=? AND article_id=? AND equipment_list_type_id=?", new __Array(new __Usual[] { room.ID, article.ID, listTypeId }));
+            Assert.Equal(1, q.RowCount);
+            Assert.Equal(3, (int)q.FieldGet(1));
+            q.Close();
+        }
+
+        [Fact]
+        public void ImportedRoomIsInsertedWithItsQueuedData()
+        {
+            // C20 room import: the importer's room queues its measurement and zone and writes
+            // them in one batch after the room row; empty values are not stored.
+            Project project = OpenProject("1");
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save(), "level");
+            var q = new SQLQuery(project.Connection, "SELECT nextval('room_id_seq')");
+            int roomId = (int)q.FieldGet(1);
+            q.Close();
+            q = new SQLQuery(project.Connection, "INSERT INTO room_measurement_type (name, position) VALUES (?, 1) RETURNING id", new __Array(new __Usual[] { "Width " + unique }));
+            int typeId = (int)q.FieldGet(1);
+            q.Close();
+
+            var room = new ImportRoom(roomId, project, level.ID);
+            room.Name = "Imported " + unique;
+            room.SetMeasurment(typeId, new __VOFloat(4.5, 0, 1));
+            room.SetZone("Fire", "F" + unique);
+            room.SetZone("Sound", "");
+            Assert.True(room.Save());
+
+            var loaded = new Room(roomId, project);
+            Assert.Equal("Imported " + unique, loaded.Name);
+            Assert.Equal(4.5, (double)loaded.GetMeasurementValue(typeId));
+            q = new SQLQuery(project.Connection, "SELECT zone_type, zone FROM zone_room_map WHERE room=?", new __Array(new __Usual[] { roomId }));
+            Assert.Equal(1, q.RowCount);
+            Assert.Equal("F" + unique, q.FieldGetStringByName("zone"));
+            q.Close();
+        }
+
+        [Fact]
+        public void RoomHistoryLogShowsTheExpiry()
+        {
+            // C23: the room history log limited to one room gives its log_room rows as records;
+            // marking the room expired is logged with the reason.
+            Project project = OpenProject("1");
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save(), "level");
+            Room room = Room.Create(level);
+            room.Mark("expired " + unique);
+
+            var manager = new LogRecordManagerRoomHistory(new __Usual(project));
+            var restriction = new SearchViewWindowResult(0, project);
+            Assert.True(manager.LimitToObject(room, restriction, false));
+            __Array part = (__Array)manager.GetLogQuery(restriction).__GetElement(0);
+            var q = new SQLQuery(project.Connection, (string)part.__GetElement(0) + " " + (string)part.__GetElement(1) + " " + (string)part.__GetElement(2), part.__GetElement(3));
+            Assert.True(q.Success);
+            var records = new __Array();
+            while (!q.EOF)
+            {
+                manager.BuildLogRecord(q, q.FieldGetStringByName("tablename"), records);
+                q.Skip();
+            }
+            q.Close();
+            LogRecordRoom expiry = null;
+            for (int i = 0; i < (int)records.Count; i++)
+            {
+                var record = (LogRecordRoom)__Usual.ToObject(records.__GetElement(i));
+                if (record.Comment == "expired " + unique) expiry = record;
+            }
+            Assert.NotNull(expiry);
+            Assert.Equal(TestDb.Username, expiry.User);
+        }
+
+    }
+}

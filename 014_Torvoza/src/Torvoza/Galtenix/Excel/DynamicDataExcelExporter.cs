@@ -333,7 +333,7 @@ namespace Torvoza.Galtenix.Excel {
             }
         }
         
-        public override sealed void CreateExportColumns(ExportConfiguration oConfig, Dictionary<String, ExportAttribute> oDictionary) {
+        public void CreateExportColumns(ExportConfiguration oConfig, Dictionary<String, ExportAttribute> oDictionary) {
             int i = 0;
             int loopbound = oConfig.IncludedColumns.Length;
             string cExportColumnId = "";

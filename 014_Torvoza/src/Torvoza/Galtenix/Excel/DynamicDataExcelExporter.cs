@@ -163,7 +163,7 @@ namespace Torvoza.Galtenix.Excel {
             cCreateTableQuery = ((((("CREATE TEMP TABLE " + cTempDataToExcelTable) + " AS ") + cQuery) + cSUB) + cWhereClause);
             global::SQLQuery oQuery = new global::SQLQuery(this.oProject.Connection, cCreateTableQuery, aQueryParams, false);
             if ((oQuery.Success == false)) {
-                Library.Functions.DebugOutput("DynamicDataExcelExporter:CreateCombinedTempTable() Unable to create combined tmp table");
+                global::Library.Functions.DebugOutput("DynamicDataExcelExporter:CreateCombinedTempTable() Unable to create combined tmp table");
                 oQuery.Close();
                 return false;
             }
@@ -184,9 +184,9 @@ namespace Torvoza.Galtenix.Excel {
             global::SQLQuery oQuery = default(global::SQLQuery);
             string cTempTableIndex = "";
             cTempTableIndex = ((((("CREATE UNIQUE INDEX " + cTmpFuncStructureTableName) + "Index ON ") + cTmpFuncStructureTableName) + "(id)"));
-            oQuery = new global::SQLQuery(this.oProject.Connection, cCreateItemTableQueryGetPart, Library.Functions.ArrayMerge(this.aCreateItemTableParamsBuildPart, this.aCreateItemTableParamsGetPart));
+            oQuery = new global::SQLQuery(this.oProject.Connection, cCreateItemTableQueryGetPart, global::Library.Functions.ArrayMerge(this.aCreateItemTableParamsBuildPart, this.aCreateItemTableParamsGetPart));
             if ((oQuery.Success == false)) {
-                Library.Functions.DebugOutput("DynamicDataExcelExporter:CreateItemTable() Unable to create tmp flat func structure table - aborting");
+                global::Library.Functions.DebugOutput("DynamicDataExcelExporter:CreateItemTable() Unable to create tmp flat func structure table - aborting");
                 oQuery.Close();
                 return false;
             }
@@ -196,7 +196,7 @@ namespace Torvoza.Galtenix.Excel {
                 if (this.lCreateIndexOnTempTable) {
                     oQuery = new global::SQLQuery(this.oProject.Connection, cTempTableIndex, new __Array(new __Usual[] {}));
                     if ((oQuery.Success == false)) {
-                        Library.Functions.DebugOutput("DynamicDataExcelExporter:CreateItemTable() Unable to create index on tmp flat func structure table - aborting");
+                        global::Library.Functions.DebugOutput("DynamicDataExcelExporter:CreateItemTable() Unable to create index on tmp flat func structure table - aborting");
                         oQuery.Close();
                         return false;
                     }
@@ -289,12 +289,12 @@ namespace Torvoza.Galtenix.Excel {
                 cQuery = ("SELECT count(*) FROM " + cTempItemTable);
                 oQuery = new global::SQLQuery(this.oProject.Connection, cQuery, new __Array(new __Usual[] {}));
                 if ((oQuery.Success == false)) {
-                    Library.Functions.DebugOutput("ERROR: Unable to find out how many rooms to fill in dyn data tmp table");
+                    global::Library.Functions.DebugOutput("ERROR: Unable to find out how many rooms to fill in dyn data tmp table");
                     oQuery.Close();
                     return false;
                 }
                 else {
-                    nRecordCount = Library.Functions.FromDBToInt(oQuery.FieldGet(1));
+                    nRecordCount = global::Library.Functions.FromDBToInt(oQuery.FieldGet(1));
                     oQuery.Close();
                     __Array aInsertTmpTableParams = new __Array(new __Usual[] {
                                 cTempDynDataFlatTable, false, nWhileIncrement, 
@@ -304,7 +304,7 @@ namespace Torvoza.Galtenix.Excel {
                         aInsertTmpTableParams.__SetElement(nNoOfRoomsProcessed, 3);
                         oQuery = new global::SQLQuery(this.oProject.Connection, cQuery, aInsertTmpTableParams, false);
                         if ((oQuery.Success == false)) {
-                            Library.Functions.DebugOutput("ERROR: Unable to fill dyn data tmp table");
+                            global::Library.Functions.DebugOutput("ERROR: Unable to fill dyn data tmp table");
                             oQuery.Close();
                             return false;
                         }
@@ -321,7 +321,7 @@ namespace Torvoza.Galtenix.Excel {
                             }
                             oQuery = new global::SQLQuery(this.oProject.Connection, cIndexQuery, new __Array(new __Usual[] {}));
                             if ((oQuery.Success == false)) {
-                                Library.Functions.DebugOutput("DynamicDataExcelExporter:CreateItemTable() Unable to create index on tmp dynamic data table - aborting");
+                                global::Library.Functions.DebugOutput("DynamicDataExcelExporter:CreateItemTable() Unable to create index on tmp dynamic data table - aborting");
                                 oQuery.Close();
                                 return false;
                             }
@@ -485,7 +485,7 @@ namespace Torvoza.Galtenix.Excel {
                 if (((oOption.Label == "RoomLevel") 
                             || (oOption.Label == "ArticleLevel") 
                             || (oOption.Label == "TenderLevel"))) {
-                    aLevelValues = Library.Functions.SplitString(((string)(oOption.Value)), ",");
+                    aLevelValues = global::Library.Functions.SplitString(((string)(oOption.Value)), ",");
                     for (j = 1; (j <= Functions.ALen(this.aLevels)); j = (j + 1)) {
                         Functions.AAdd(aWhereClauses, new __Array(new __Usual[] {
                                         "OR", 
@@ -496,13 +496,13 @@ namespace Torvoza.Galtenix.Excel {
                     if ((oOption.Label == "RoomFuncNo")) {
                         Functions.AAdd(aWhereClauses, new __Array(new __Usual[] {
                                         "AND", 
-                                        global::ProjectLibrary.Functions.BuildConditionFromArray(Library.Functions.SplitString(((string)(oOption.Value)), ","), "r.room_func_no", aParams)}));
+                                        global::ProjectLibrary.Functions.BuildConditionFromArray(global::Library.Functions.SplitString(((string)(oOption.Value)), ","), "r.room_func_no", aParams)}));
                     }
                     else {
                         if ((oOption.Label == "ArticleFuncNo")) {
                             Functions.AAdd(aWhereClauses, new __Array(new __Usual[] {
                                             "AND", 
-                                            global::ProjectLibrary.Functions.BuildConditionFromArray(Library.Functions.SplitString(((string)(oOption.Value)), ","), "article.article_func_no", aParams)}));
+                                            global::ProjectLibrary.Functions.BuildConditionFromArray(global::Library.Functions.SplitString(((string)(oOption.Value)), ","), "article.article_func_no", aParams)}));
                         }
                         else {
                             if ((oOption.Label == "BIP")) {
@@ -526,43 +526,43 @@ namespace Torvoza.Galtenix.Excel {
                                     if ((oOption.Label == "TenderGroup")) {
                                         Functions.AAdd(aWhereClauses, new __Array(new __Usual[] {
                                                         "AND", 
-                                                        global::ProjectLibrary.Functions.BuildLevelConditionFromArray(Library.Functions.SplitString(((string)(oOption.Value)), ","), "article.tender_id", aParams, "tender_level_is_child")}));
+                                                        global::ProjectLibrary.Functions.BuildLevelConditionFromArray(global::Library.Functions.SplitString(((string)(oOption.Value)), ","), "article.tender_id", aParams, "tender_level_is_child")}));
                                     }
                                     else {
                                         if ((oOption.Label == "Responsibility")) {
                                             Functions.AAdd(aWhereClauses, new __Array(new __Usual[] {
                                                             "AND", 
-                                                            global::ProjectLibrary.Functions.BuildConditionFromArrayNoRange(Library.Functions.SplitString(((string)(oOption.Value)), ","), "article.responsibility", aParams)}));
+                                                            global::ProjectLibrary.Functions.BuildConditionFromArrayNoRange(global::Library.Functions.SplitString(((string)(oOption.Value)), ","), "article.responsibility", aParams)}));
                                         }
                                         else {
                                             if ((oOption.Label == "BudgetGroup")) {
                                                 Functions.AAdd(aWhereClauses, new __Array(new __Usual[] {
                                                                 "AND", 
-                                                                global::ProjectLibrary.Functions.BuildConditionFromArrayNoRange(Library.Functions.SplitString(((string)(oOption.Value)), ","), "article.budget_group", aParams)}));
+                                                                global::ProjectLibrary.Functions.BuildConditionFromArrayNoRange(global::Library.Functions.SplitString(((string)(oOption.Value)), ","), "article.budget_group", aParams)}));
                                             }
                                             else {
                                                 if ((oOption.Label == "ArchitectNo")) {
                                                     Functions.AAdd(aWhereClauses, new __Array(new __Usual[] {
                                                                     "AND", 
-                                                                    global::ProjectLibrary.Functions.BuildILikeConditionFromArray(Library.Functions.SplitString(((string)(oOption.Value)), ","), "r.arcitect_no", aParams)}));
+                                                                    global::ProjectLibrary.Functions.BuildILikeConditionFromArray(global::Library.Functions.SplitString(((string)(oOption.Value)), ","), "r.arcitect_no", aParams)}));
                                                 }
                                                 else {
                                                     if ((oOption.Label == "Tender")) {
                                                         Functions.AAdd(aWhereClauses, new __Array(new __Usual[] {
                                                                         "AND", 
-                                                                        global::ProjectLibrary.Functions.BuildConditionFromArray(Library.Functions.SplitString(((string)(oOption.Value)), ","), "tender_id", aParams)}));
+                                                                        global::ProjectLibrary.Functions.BuildConditionFromArray(global::Library.Functions.SplitString(((string)(oOption.Value)), ","), "tender_id", aParams)}));
                                                     }
                                                     else {
                                                         if ((oOption.Label == "Agreement")) {
                                                             Functions.AAdd(aWhereClauses, new __Array(new __Usual[] {
                                                                             "AND", 
-                                                                            global::ProjectLibrary.Functions.BuildConditionFromArray(Library.Functions.SplitString(((string)(oOption.Value)), ","), "agreement_id", aParams)}));
+                                                                            global::ProjectLibrary.Functions.BuildConditionFromArray(global::Library.Functions.SplitString(((string)(oOption.Value)), ","), "agreement_id", aParams)}));
                                                         }
                                                         else {
                                                             if ((oOption.Label == "Order")) {
                                                                 Functions.AAdd(aWhereClauses, new __Array(new __Usual[] {
                                                                                 "AND", 
-                                                                                global::ProjectLibrary.Functions.BuildConditionFromArray(Library.Functions.SplitString(((string)(oOption.Value)), ","), "order_id", aParams)}));
+                                                                                global::ProjectLibrary.Functions.BuildConditionFromArray(global::Library.Functions.SplitString(((string)(oOption.Value)), ","), "order_id", aParams)}));
                                                             }
                                                             else {
                                                                 if ((oOption.Label == "ExistingArticleRegNo")) {

@@ -253,8 +253,8 @@ namespace Torvoza.Galtenix.Excel
                 lExportAttributesConfigured = true;
                 // The defaults are applied across the merged item, article and room attributes, so
                 // one list can tick columns from all three.
-                __Array aTmp = Library.Functions.ArrayMerge(this.aItemAttributes, this.oArticleExporter.ItemAttributes);
-                aTmp = Library.Functions.ArrayMerge(aTmp, this.oRoomExporter.ItemAttributes);
+                __Array aTmp = global::Library.Functions.ArrayMerge(this.aItemAttributes, this.oArticleExporter.ItemAttributes);
+                aTmp = global::Library.Functions.ArrayMerge(aTmp, this.oRoomExporter.ItemAttributes);
                 ConfigureExportAttributes(aTmp, this.DEFAULT_INCLUDED_COLUMNS);
             }
         }

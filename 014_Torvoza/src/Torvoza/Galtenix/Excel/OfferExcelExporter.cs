@@ -58,10 +58,10 @@ namespace Torvoza.Galtenix.Excel
 
 			// Build-part parameters go first, then get-part parameters, to match placeholder order
 			// in the combined query.
-			oSQLTmpTable = new SQLQuery(oProject.Connection, cCreateItemTableQueryGetPart, Library.Functions.ArrayMerge(aCreateItemTableParamsBuildPart, aCreateItemTableParamsGetPart));
+			oSQLTmpTable = new SQLQuery(oProject.Connection, cCreateItemTableQueryGetPart, global::Library.Functions.ArrayMerge(aCreateItemTableParamsBuildPart, aCreateItemTableParamsGetPart));
 			if (!oSQLTmpTable.Success)
 			{
-				Library.Functions.DebugOutput("OfferExcelExporter: CreateItemTable() Unable to create tmp flat func structure table - aborting");
+				global::Library.Functions.DebugOutput("OfferExcelExporter: CreateItemTable() Unable to create tmp flat func structure table - aborting");
 				oSQLTmpTable.Close();
 				return false;
 			}
@@ -79,7 +79,7 @@ namespace Torvoza.Galtenix.Excel
 				oSQLTmpTable = new SQLQuery(oProject.Connection, cIndexQuery, new __Array());
 				if (!oSQLTmpTable.Success)
 				{
-					Library.Functions.DebugOutput("OfferExcelExporter:CreateItemTable() Unable to create index on tmp flat func structure table - aborting");
+					global::Library.Functions.DebugOutput("OfferExcelExporter:CreateItemTable() Unable to create index on tmp flat func structure table - aborting");
 					oSQLTmpTable.Close();
 					return false;
 				}
@@ -102,12 +102,12 @@ namespace Torvoza.Galtenix.Excel
 			// On failure no columns are added and lExporterCanNotRun stays as it was.
 			if (!oSQLGroupCount.Success)
 			{
-				Library.Functions.DebugOutput("OfferExcelExporter:BuildItemExportAttributes() Unable to get the level names.");
+				global::Library.Functions.DebugOutput("OfferExcelExporter:BuildItemExportAttributes() Unable to get the level names.");
 				oSQLGroupCount.Close();
 			}
 			else
 			{
-				nLevelGroups = Library.Functions.FromDBToInt(oSQLGroupCount.FieldGet(1));
+				nLevelGroups = global::Library.Functions.FromDBToInt(oSQLGroupCount.FieldGet(1));
 				for (i = 1; i <= nLevelGroups; i++)
 				{
 					cLevelgroupName = "sa" + i.ToString() + "name";

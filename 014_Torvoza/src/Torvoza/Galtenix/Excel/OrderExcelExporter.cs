@@ -60,12 +60,12 @@ namespace Torvoza.Galtenix.Excel
 			oSQLGroupCount = new SQLQuery(oProject.Connection, "SELECT max(tender_structure_level_depth(level_id)) FROM article_tender_structure WHERE type != 'S'");
 			if (!oSQLGroupCount.Success)
 			{
-				Library.Functions.DebugOutput("OrderExcelExporter:BuildItemExportAttributes() Unable to get the level names.");
+				global::Library.Functions.DebugOutput("OrderExcelExporter:BuildItemExportAttributes() Unable to get the level names.");
 				oSQLGroupCount.Close();
 			}
 			else
 			{
-				nLevelGroups = Library.Functions.FromDBToInt(oSQLGroupCount.FieldGet(1));
+				nLevelGroups = global::Library.Functions.FromDBToInt(oSQLGroupCount.FieldGet(1));
 				for (i = 1; i <= nLevelGroups; i++)
 				{
 					cLevelgroupName = "sa" + i.ToString() + "name";
@@ -128,7 +128,7 @@ namespace Torvoza.Galtenix.Excel
 				oSQLGroupCount = new SQLQuery(oProject.Connection, "SELECT * FROM consignation_order_status_type;");
 				if (!oSQLGroupCount.Success)
 				{
-					Library.Functions.DebugOutput("OrderExcelExporter:BuildItemExportAttributes() Unable to get consignation order status types.");
+					global::Library.Functions.DebugOutput("OrderExcelExporter:BuildItemExportAttributes() Unable to get consignation order status types.");
 					oSQLGroupCount.Close();
 				}
 				else

@@ -257,7 +257,7 @@ namespace Torvoza.Galtenix.Excel
 
 			if (!oQuery.Success)
 			{
-				Library.Functions.DebugOutput("RoomEquipmentExcelExporter:CreateCombinedTempTable() Unable to create combined tmp table");
+				global::Library.Functions.DebugOutput("RoomEquipmentExcelExporter:CreateCombinedTempTable() Unable to create combined tmp table");
 				oQuery.Close();
 				lReturn = false;
 			}
@@ -285,7 +285,7 @@ namespace Torvoza.Galtenix.Excel
 			oQuery = new SQLQuery(oProject.Connection, cQuery, new __Array(cTmpOccurrenceDynDataTableName));
 			if (!oQuery.Success)
 			{
-				Library.Functions.DebugOutput("RoomEquipmentExcelExporter:CreateOccurrenceDynDataTable() Unable to create tmp occurrence dyn data table - aborting");
+				global::Library.Functions.DebugOutput("RoomEquipmentExcelExporter:CreateOccurrenceDynDataTable() Unable to create tmp occurrence dyn data table - aborting");
 				oQuery.Close();
 				lReturn = false;
 			}
@@ -308,7 +308,7 @@ namespace Torvoza.Galtenix.Excel
 					
 				if (!oQuery.Success)
 				{
-					Library.Functions.DebugOutput("RoomEquipmentExcelExporter:CreateOccurrenceDynDataTable() Unable to fill dyn data tmp table");
+					global::Library.Functions.DebugOutput("RoomEquipmentExcelExporter:CreateOccurrenceDynDataTable() Unable to fill dyn data tmp table");
 					oQuery.Close();
 					lReturn = false;
 				}

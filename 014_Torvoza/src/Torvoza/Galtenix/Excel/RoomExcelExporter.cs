@@ -100,7 +100,7 @@ namespace Torvoza.Galtenix.Excel
             }
 
             // Load Attributes in report
-            Library.Functions.AAppend(aItemAttributes, aBaseAttributes);
+            global::Library.Functions.AAppend(aItemAttributes, aBaseAttributes);
             // The room function id columns replace any levels gathered earlier and feed the level
             // name query in the base class.
             aLevels = exportAttributes.RoomFunctionIDColumns;

@@ -154,9 +154,9 @@ namespace Torvoza.Galtenix.Excel
             // The merge order must follow the placeholder order in the WHERE text: room clause,
             // article clause, then equipment list. The join text holds no placeholders.
             aCurrentArticle = new __Array();
-            aCurrentArticle = Library.Functions.ArrayMerge(aCurrentArticle, aRoomParams);
-            aCurrentArticle = Library.Functions.ArrayMerge(aCurrentArticle, aArticleParams);
-            aCurrentArticle = Library.Functions.ArrayMerge(aCurrentArticle, aOccurrenceParams);
+            aCurrentArticle = global::Library.Functions.ArrayMerge(aCurrentArticle, aRoomParams);
+            aCurrentArticle = global::Library.Functions.ArrayMerge(aCurrentArticle, aArticleParams);
+            aCurrentArticle = global::Library.Functions.ArrayMerge(aCurrentArticle, aOccurrenceParams);
 
             cSQLMainQuery = "CREATE TEMP TABLE " + cTmpDataToExcelTable + " AS " + cSQLMainQuery + cSQLFromWhereClause + cWhereClause;
             oSqlQuery = new SQLQuery(this.oProject.Connection, cSQLMainQuery, aCurrentArticle, false);
@@ -165,7 +165,7 @@ namespace Torvoza.Galtenix.Excel
             // statement is closed on both paths.
             if (!oSqlQuery.Success)
             {
-                Library.Functions.DebugOutput("TemplateEquipmentExcelExporter:CreateCombinedTempTable() Unable to create combined tmp table");
+                global::Library.Functions.DebugOutput("TemplateEquipmentExcelExporter:CreateCombinedTempTable() Unable to create combined tmp table");
                 ((cSQLSelect)oSqlQuery).Close();
                 lRet = false;
             }
@@ -187,7 +187,7 @@ namespace Torvoza.Galtenix.Excel
         {
             bool lRet;
 
-            Library.Functions.DebugOutput("TemplateEquipmentExcelExporter:CreateOccurrenceDynDataTable() This should never be called");
+            global::Library.Functions.DebugOutput("TemplateEquipmentExcelExporter:CreateOccurrenceDynDataTable() This should never be called");
             
             lRet = false;
             return lRet;

@@ -1,6 +1,5 @@
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Localization;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ViewModel;
 using Autodesk.Revit.DB;
@@ -340,6 +339,22 @@ namespace Torvoza.Galtenix.Revit
 			return GetParameterDefinitions<TypeBinding>(categories, doc);
 		}
 
+		/// <summary>
+		/// The definitions bound with a binding of this kind (instance or type) to any of the categories.
+		/// </summary>
+		static IList<Autodesk.Revit.DB.Definition> GetParameterDefinitions<TBinding>(IEnumerable<Category> categories, Document doc) where TBinding : ElementBinding
+		{
+			var res = new List<Autodesk.Revit.DB.Definition>();
+			var it = doc.ParameterBindings.ForwardIterator();
+			while (it.MoveNext())
+			{
+				var binding = it.Current as TBinding;
+				if (binding != null && categories.Any(c => binding.Categories.Contains(c)))
+					res.Add(it.Key);
+			}
+			return res;
+		}
+
 		public static void DebugElementInfo(Element element, Document doc)
 		{
 			foreach (Parameter p in element.Parameters)
@@ -514,7 +529,7 @@ namespace Torvoza.Galtenix.Revit
 			return GetElementPropertyValue(document, parameter);
 		}
 
-		public static object GetElementStoredValue(Element revitItem, IExternalAttributeDefinition attributeDefinition)
+		public static object GetElementStoredValue(this Element revitItem, IExternalAttributeDefinition attributeDefinition)
 		{
 			if (attributeDefinition is IExternalCustomAttributeDefinition)
 			{
@@ -653,11 +668,11 @@ namespace Torvoza.Galtenix.Revit
 			return val;
 		}
 
-		public static void CopyPropertyValues(Element fromElement, Element toElement, IExternalAttributeDefinition attributeDefinition)
+		public static void CopyPropertyValues(this Element fromElement, Element toElement, IExternalAttributeDefinition attributeDefinition)
 		{
 			CopyPropertyValues(fromElement, toElement, attributeDefinition, attributeDefinition);
 		}
-		public static void CopyPropertyValues(Element fromElement, Element toElement, IExternalAttributeDefinition fromAttributeDefinition, IExternalAttributeDefinition toAttributeDefinition)
+		public static void CopyPropertyValues(this Element fromElement, Element toElement, IExternalAttributeDefinition fromAttributeDefinition, IExternalAttributeDefinition toAttributeDefinition)
 		{
 			if (fromAttributeDefinition is IExternalCustomAttributeDefinition && toAttributeDefinition is IExternalCustomAttributeDefinition)
 			{
@@ -738,7 +753,7 @@ namespace Torvoza.Galtenix.Revit
 			// The tolerance preference is parsed with en-US rules, so "0.5" works on any machine
 			// locale. A missing or unparsable value leaves the tolerance at 0, which turns off the
 			// wall-edge probes.
-			var configService = Item.CSProject.CurrentInstance.GetPreferenceValue("revit-boundary-tolerance");
+			var configService = CSProject.CurrentInstance.GetPreferenceValue("revit-boundary-tolerance");
 			var boundaryTolerance = 0d;
 			if (configService != null)
 			{
@@ -1064,7 +1079,7 @@ namespace Torvoza.Galtenix.Revit
 			return element.LookupParameter(stingId);
 		}
 
-		internal static IList<T> GetRevitElements<T>(SyncViewModel.RevitObjectFilter.RevitObjectFilterType selectionType, IRevitCommandData data, Autodesk.Revit.UI.Selection.Selection selection) where T : SpatialElement
+		internal static IList<T> GetRevitElements<T>(SyncViewModel.RevitObjectFilter.RevitObjectFilterType selectionType, IRevitCommandData data, Autodesk.Revit.UI.Selection.Selection selection = null) where T : SpatialElement
 		{
 			IList<T> instancesInRooms = null;
 			ElementFilter filter;

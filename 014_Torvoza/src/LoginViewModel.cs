@@ -40,7 +40,7 @@ public class LoginViewModel : Torvoza.MVVM.ViewModelBase
 	protected bool						lPasswordFocus;
 	protected bool						lProjectsFocus;
 		
-	public LoginViewModel()
+	public unsafe LoginViewModel()
 	{
 		this.cUsername					= "";
 		this.cPassword					= "";
@@ -296,7 +296,7 @@ public class LoginViewModel : Torvoza.MVVM.ViewModelBase
 		
 		if (!lUserOk)
 		{
-			oBox = new Vulcan.VO.TextBox (null, "", Torvoza.Galtenix.Language.Language.GetLang ("LANG_NOT_ALLOWED_IN_THIS_DB"));
+			oBox = new Vulcan.VO.TextBox (__Usual._NIL, "", Torvoza.Galtenix.Language.Language.GetLang ("LANG_NOT_ALLOWED_IN_THIS_DB"));
 			oBox.TYPE   = (uint)System.Windows.Forms.MessageBoxIcon.Hand;
 			oBox.Show();
 			this.ShowControls();
@@ -403,7 +403,7 @@ public class LoginViewModel : Torvoza.MVVM.ViewModelBase
     /// Runs twice when there are several projects: first to sign in and list them, then, with the
     /// login details hidden, to log the chosen project and close.
     /// </summary>
-    private void PerformLogin(object oParam)
+    private unsafe void PerformLogin(object oParam)
     {
         if (LoginDetailsVisibility == Visibility.Visible)
         {

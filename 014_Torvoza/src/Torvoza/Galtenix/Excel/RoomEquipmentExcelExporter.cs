@@ -2,15 +2,11 @@ using System;
 
 using Vulcan;
 using Vulcan.Windows.Forms;
-using Vulcan.IFC;
 
-using Torvoza.Datalogic.SQL;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Excel;
-using Torvoza.Galtenix.Functional;
 using Torvoza.Galtenix.Language;
 using SQLQuery = global::SQLQuery;
-using File = VulcanRTFuncs.File;
 
 
 namespace Torvoza.Galtenix.Excel
@@ -261,7 +257,7 @@ namespace Torvoza.Galtenix.Excel
 
 			if (!oQuery.Success)
 			{
-				Library.Functions.DebugOutput("RoomEquipmentExcelExporter:CreateCombinedTempTable() Unable to create combined tmp table");
+				global::Library.Functions.DebugOutput("RoomEquipmentExcelExporter:CreateCombinedTempTable() Unable to create combined tmp table");
 				oQuery.Close();
 				lReturn = false;
 			}
@@ -289,7 +285,7 @@ namespace Torvoza.Galtenix.Excel
 			oQuery = new SQLQuery(oProject.Connection, cQuery, new __Array(cTmpOccurrenceDynDataTableName));
 			if (!oQuery.Success)
 			{
-				Library.Functions.DebugOutput("RoomEquipmentExcelExporter:CreateOccurrenceDynDataTable() Unable to create tmp occurrence dyn data table - aborting");
+				global::Library.Functions.DebugOutput("RoomEquipmentExcelExporter:CreateOccurrenceDynDataTable() Unable to create tmp occurrence dyn data table - aborting");
 				oQuery.Close();
 				lReturn = false;
 			}
@@ -312,7 +308,7 @@ namespace Torvoza.Galtenix.Excel
 					
 				if (!oQuery.Success)
 				{
-					Library.Functions.DebugOutput("RoomEquipmentExcelExporter:CreateOccurrenceDynDataTable() Unable to fill dyn data tmp table");
+					global::Library.Functions.DebugOutput("RoomEquipmentExcelExporter:CreateOccurrenceDynDataTable() Unable to fill dyn data tmp table");
 					oQuery.Close();
 					lReturn = false;
 				}

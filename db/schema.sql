@@ -2517,3 +2517,23 @@ CREATE TABLE zone_type (
     description text,
     name text
 );
+
+-- ---------------------------------------------------------------------------------------------
+-- ifccfg: named IFC configurations (002 IfcConfiguration; 003 IfcConfigurationManager and EDM
+-- connection managers, 014 IFC writers/reader). One row per configuration, its attributes (an
+-- element type's Galtenix attribute and the EDMI select path that reads it) in the second table.
+CREATE TABLE ifc_configuration (
+    name text PRIMARY KEY,
+    is_default boolean NOT NULL DEFAULT false
+);
+
+CREATE TABLE ifc_configuration_attribute (
+    configuration text NOT NULL REFERENCES ifc_configuration (name) ON UPDATE CASCADE ON DELETE CASCADE,
+    ifc_object_name text NOT NULL,
+    attribute_name text NOT NULL,
+    attribute_type text,
+    select_statement text,
+    can_update_database boolean NOT NULL DEFAULT false,
+    data_type text,
+    PRIMARY KEY (configuration, ifc_object_name, attribute_name)
+);

@@ -113,5 +113,32 @@ namespace Galtenix.Tests
                 connection.Connection.Close();
             }
         }
+
+        [Fact]
+        public void IfcConfigurationSavedWithAnAttributeIsReadBackByNameAndDeleted()
+        {
+            var connection = Connect();
+            var name = "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            try
+            {
+                // As the configuration manager adds a configuration and saves a bound item.
+                var configuration = new IfcConfiguration(name, connection);
+                configuration.AddAttribute(new IfcConfigurationAttribute("BimID", "CORE", "GlobalId", false, "String", "IfcElementType"));
+                Assert.True(configuration.Save(connection));
+
+                Assert.Contains(IfcConfiguration.GetConfigurationNames(connection), d => d.Name == name && !d.IsDefault);
+                // As the IFC writers/reader look it up (004 spells the attribute "BIMID").
+                var attribute = IfcConfiguration.GetConfiguration(connection, name).GetAttribute("IfcElementType", "BIMID");
+                Assert.Equal("IsDefinedBy.GlobalId->ifcelementtype_bimid", attribute.GetEdmiSelect("IsDefinedBy"));
+
+                IfcConfiguration.DeleteConfiguration(name, connection);
+                Assert.Null(IfcConfiguration.GetConfiguration(connection, name));
+            }
+            finally
+            {
+                IfcConfiguration.DeleteConfiguration(name, connection);
+                connection.Connection.Close();
+            }
+        }
     }
 }

@@ -265,8 +265,8 @@ public class ArticleLevelTreeWindow : Torvoza.Galtenix.GUI.AbstractLevelItemTree
         oTI.Bold = true;
         oTreeView.AddItem(new Vulcan.__Symbol("ROOT"),(Vulcan.__Usual)oTI);
 
-        Torvoza.Galtenix.EDMI.EDMIConnection oEDM = oProject.EDM;
-        Torvoza.Galtenix.EDMI.IfcConfiguration oIfcConfiguration = oEDM.Configuration;
+        Torvoza.Galtenix.Library.EDMIConnection oEDM = oProject.EDM;
+        Torvoza.Galtenix.Library.IfcConfiguration oIfcConfiguration = oEDM.Configuration;
         // If the configuration maps IfcElementType to a BIMID, the query lists type products;
         // otherwise it lists elements.
         string sType = (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oIfcConfiguration.GetAttribute("IfcElementType","BIMID")) ? "IfcTypeProduct" : "IfcElement");

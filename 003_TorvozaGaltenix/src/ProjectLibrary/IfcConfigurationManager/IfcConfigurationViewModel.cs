@@ -4,6 +4,8 @@ namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
   using System.Collections.Generic;
   using System.Collections.ObjectModel;
   using System.Linq;
+  using Torvoza.Galtenix.Library;
+  using MVVM = Torvoza.MVVM;
 
   public class IfcConfigurationViewModel : Torvoza.MVVM.ViewModelBase
   {
@@ -18,7 +20,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
     private string selectedSubtype;
     private ConfigurationItemViewModel selectedConfigItem;
     private GaltenixAttributeViewModel selectedGaltenixAttribute;
-    private IfcAttributeViewModel selectedModelAttribute;
+    private IfcModelAttribute selectedModelAttribute;
     private List<ConfigurationItemViewModel> allConfigurationItems;
     private bool isModified;
     private bool isConnected;
@@ -34,7 +36,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
       ConfigurationElementTypes = new ObservableCollection<GaltenixGroupViewModel>(GaltenixGroupViewModel.GetGaltenixGroups());
       IfcSubtypes = new ObservableCollection<string>();
       UnassignedAttributes = new ObservableCollection<GaltenixAttributeViewModel>();
-      IfcModelAttributes = new ObservableCollection<IfcAttributeViewModel>();
+      IfcModelAttributes = new ObservableCollection<IfcModelAttribute>();
       ConfigurationItems = new ObservableCollection<ConfigurationItemViewModel>();
 
       AddConfigurationCommand = new MVVM.DelegateCommand(AddConfiguration);
@@ -170,7 +172,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
 
     public bool IsGenericIfcTypeSelected
     {
-      get { return IfcAttributeViewModel.DefaultSubtypes.ContainsKey(SelectedConfigurationElementType.IfcEntityName); }
+      get { return IfcModelAttribute.DefaultSubtypes.ContainsKey(SelectedConfigurationElementType.ObjectName); }
     }
 
     /// <summary>
@@ -264,7 +266,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
       }
     }
 
-    public IfcAttributeViewModel SelectedModelAttribute
+    public IfcModelAttribute SelectedModelAttribute
     {
       get
       {
@@ -323,7 +325,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
 
     public ObservableCollection<GaltenixAttributeViewModel> UnassignedAttributes { get; private set; }
 
-    public ObservableCollection<IfcAttributeViewModel> IfcModelAttributes { get; private set; }
+    public ObservableCollection<IfcModelAttribute> IfcModelAttributes { get; private set; }
 
     public ObservableCollection<ConfigurationItemViewModel> ConfigurationItems { get; private set; }
 
@@ -743,7 +745,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
       IfcModelAttributes.Clear();
 
       var keyConfigItems = ConfigurationItems.Where(c => c.GaltenixAttribute.IsKeyAttribute).Select(c => c.IfcAttributePath.Path);
-      IfcAttributeViewModel.GetModelAttributes(SelectedSubtype, project).
+      IfcModelAttribute.GetModelAttributes(SelectedSubtype, project).
         ForEach(a =>
           {
             // Model attributes already bound to a key item are flagged, comparing paths ignoring
@@ -761,10 +763,10 @@ namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
 
       // Generic entity types list subtypes from the project and prefer their default subtype; any
       // other type offers only its own entity name.
-      if (IfcAttributeViewModel.DefaultSubtypes.ContainsKey(SelectedConfigurationElementType.IfcEntityName))
+      if (IfcModelAttribute.DefaultSubtypes.ContainsKey(SelectedConfigurationElementType.ObjectName))
       {
-        IfcAttributeViewModel.GetSubtypes(SelectedConfigurationElementType.IfcEntityName, project).ForEach(t => IfcSubtypes.Add(t));
-        SelectedSubtype = IfcSubtypes.FirstOrDefault(t => t.ToUpper() == IfcAttributeViewModel.DefaultSubtypes[SelectedConfigurationElementType.IfcEntityName].ToUpper()) ??
+        IfcModelAttribute.GetSubtypes(SelectedConfigurationElementType.ObjectName, project).ForEach(t => IfcSubtypes.Add(t));
+        SelectedSubtype = IfcSubtypes.FirstOrDefault(t => t.ToUpper() == IfcModelAttribute.DefaultSubtypes[SelectedConfigurationElementType.ObjectName].ToUpper()) ??
           IfcSubtypes.FirstOrDefault();
       }
       else

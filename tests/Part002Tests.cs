@@ -6,6 +6,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ViewModel;
 using Xunit;
+using Torvoza.Galtenix.Classes.Item;
 
 namespace Galtenix.Tests
 {

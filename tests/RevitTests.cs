@@ -10,7 +10,7 @@ using Torvoza.Galtenix.Revit;
 using Torvoza.Galtenix.Revit.Classes;
 using Xunit;
 using RevitRoom = Autodesk.Revit.DB.Architecture.Room;
-using Room = Torvoza.Galtenix.Classes.Room;
+using Room = Torvoza.Galtenix.Classes.Item.Room;
 
 // Tests that log in share CSProject.CurrentInstance (static) and its one database connection, and the
 // project's room function structure: they must not run at the same time.

@@ -1,6 +1,6 @@
 using Torvoza.Galtenix.Classes.Item;
 
-namespace Torvoza.Galtenix.Classes
+namespace Torvoza.Galtenix.Classes.Item
 {
     /// <summary>
     /// Room-like item that reports a programmed area.

@@ -5,7 +5,7 @@ using Torvoza.Galtenix.Classes.Item;
 
 using Torvoza.Galtenix.Fileservice;
 
-namespace Torvoza.Galtenix.Classes
+namespace Torvoza.Galtenix.Classes.Item
 {
     /// <summary>
     /// Equipment article. Editable only with permission 1. It can carry one family file.

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Torvoza.Galtenix.Classes.Item;
 using Npgsql;
 
-namespace Torvoza.Galtenix.Classes
+namespace Torvoza.Galtenix.Classes.Item
 {
     /// <summary>
     /// Node in the article function hierarchy. A missing parent reads as 0.

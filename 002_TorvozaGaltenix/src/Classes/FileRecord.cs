@@ -1,6 +1,6 @@
 using Torvoza.Galtenix.Classes.Item;
 
-namespace Torvoza.Galtenix.Classes
+namespace Torvoza.Galtenix.Classes.Item
 {
     /// <summary>
     /// Record in the "file" table, always editable.

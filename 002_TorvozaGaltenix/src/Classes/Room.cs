@@ -4,7 +4,7 @@ using System.Linq;
 using Npgsql;
 using Torvoza.Galtenix.Classes.Item;
 
-namespace Torvoza.Galtenix.Classes
+namespace Torvoza.Galtenix.Classes.Item
 {
     /// <summary>
     /// Functional room. Editable only when the current user has room rights 1.

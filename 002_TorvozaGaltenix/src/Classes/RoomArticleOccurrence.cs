@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Torvoza.Galtenix.Classes.Item;
 
-namespace Torvoza.Galtenix.Classes
+namespace Torvoza.Galtenix.Classes.Item
 {
     /// <summary>
     /// Placement of an article in a room. The concrete subclass names the only table it may write

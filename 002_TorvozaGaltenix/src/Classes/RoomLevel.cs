@@ -1,7 +1,7 @@
 using System;
 using Torvoza.Galtenix.Classes.Item;
 
-namespace Torvoza.Galtenix.Classes
+namespace Torvoza.Galtenix.Classes.Item
 {
     /// <summary>
     /// Node of the room function hierarchy. A missing parent reads as 0.

@@ -1,4 +1,4 @@
-namespace Torvoza.Galtenix.Classes
+namespace Torvoza.Galtenix.Classes.Item
 {
     /// <summary>
     /// Occurrence in a standard room, stored in article_std_room_quantity.

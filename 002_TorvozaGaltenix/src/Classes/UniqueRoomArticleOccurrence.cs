@@ -1,4 +1,5 @@
 using System;
+using Torvoza.Galtenix.Classes.Item;
 
 namespace Torvoza.Galtenix.Classes
 {

@@ -177,7 +177,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 							return;
 						}
 						manager = new RevitSpatialElementSyncManager<SpatialDbItem>(attributeConfiguration);
-						linkedDbItem = manager.GetLinkedItem<Torvoza.Galtenix.Classes.Room>(revitRoom, CSProject.CurrentInstance.RoomBuilder);
+						linkedDbItem = manager.GetLinkedItem<Torvoza.Galtenix.Classes.Item.Room>(revitRoom, CSProject.CurrentInstance.RoomBuilder);
 						linkedType = "room";
 					}
 					else if (spatialElement is Space)
@@ -188,7 +188,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 							return;
 						}
 						manager = new RevitSpatialElementSyncManager<SpatialDbItem>(attributeConfiguration);
-						linkedDbItem = manager.GetLinkedItem<Torvoza.Galtenix.Classes.Room>(revitRoom, CSProject.CurrentInstance.RoomBuilder);
+						linkedDbItem = manager.GetLinkedItem<Torvoza.Galtenix.Classes.Item.Room>(revitRoom, CSProject.CurrentInstance.RoomBuilder);
 						linkedType = "space";
 					}
 					else if (spatialElement is Area)
@@ -278,7 +278,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 							//clear att the df attributes
 							manager.ClearValues(linkedDbItem);
 							//delete in galteNix
-							(linkedDbItem as Torvoza.Galtenix.Classes.Room).MarkAsExpired("Deleted from Revit");
+							(linkedDbItem as Torvoza.Galtenix.Classes.Item.Room).MarkAsExpired("Deleted from Revit");
 						}
 					}
 					else

@@ -1,6 +1,7 @@
 using System;
 using Npgsql;
 using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Classes.Item;
 
 namespace Torvoza.Galtenix.Revit.ImportRooms.Model
 {

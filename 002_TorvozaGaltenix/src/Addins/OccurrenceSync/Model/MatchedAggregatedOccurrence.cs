@@ -103,20 +103,20 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
         where TExternalInstance:class, IReadOnlyExternalItem
         where TExternalArticle:class, IReadOnlyExternalItem
     {
-        readonly LinkedItemBase<TExternalArticle, Classes.Article> matchedArticle;
+        readonly LinkedItemBase<TExternalArticle, Classes.Item.Article> matchedArticle;
 
         /// <summary>
         /// Copies the unmatched sides after the base constructor has stored the matched groups;
         /// these setters keep list references as they are.
         /// </summary>
-        public MatchedArticleInstancesContainer(LinkedItemBase<TExternalArticle, Classes.Article> matchedArticle, IMatchedAggregatedOccurrence<TExternalInstance> match)
+        public MatchedArticleInstancesContainer(LinkedItemBase<TExternalArticle, Classes.Item.Article> matchedArticle, IMatchedAggregatedOccurrence<TExternalInstance> match)
             :this(matchedArticle, match.MatchedGroupsOfInstances)
         {
             UnmatchedInstances = match.UnmatchedInstances;
             UnmatchedOccurrences = match.UnmatchedOccurrences;
         }
 
-        public MatchedArticleInstancesContainer(LinkedItemBase<TExternalArticle, Classes.Article> matchedArticle, IEnumerable<IMatchedGroupOfInstances<TExternalInstance, Classes.Item.IArticleOccurrence>> matchedGroupsOfInstances)
+        public MatchedArticleInstancesContainer(LinkedItemBase<TExternalArticle, Classes.Item.Article> matchedArticle, IEnumerable<IMatchedGroupOfInstances<TExternalInstance, Classes.Item.IArticleOccurrence>> matchedGroupsOfInstances)
             :base(matchedGroupsOfInstances)
         {
             if (matchedArticle == null)
@@ -137,14 +137,14 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
             this.matchedArticle = matchedArticle;
         }
 
-        public LinkedItemBase<TExternalArticle, Classes.Article> MatchedArticle
+        public LinkedItemBase<TExternalArticle, Classes.Item.Article> MatchedArticle
         {
             get
             {
                 return this.matchedArticle;
             }
         }
-        public Classes.Article ArticleInGaltenix
+        public Classes.Item.Article ArticleInGaltenix
         {
             get
             {

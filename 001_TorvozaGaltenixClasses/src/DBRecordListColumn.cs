@@ -34,6 +34,25 @@ namespace Torvoza.Galtenix.Classes {
 		protected int nIncludeOptionOrg;
 
 		/// <summary>
+		/// A column headed cName showing the item's variable uVar (a name or symbol) of type
+		/// nVarType, with the extra part uVarExtra and parameter uParam; the width and include
+		/// option given are kept as the defaults RestoreDefaultSettings goes back to.
+		/// </summary>
+		public DBRecordListColumn(string cName, __Usual uVar, int nVarType, __Usual uVarExtra, __Usual uParam, int nWidth,
+		                          string cType, int nIncludeOption, int nPermissionGroup) : base(cName) {
+			this.cVar = Functions.AsString(uVar);
+			this.nVarType = nVarType;
+			this.cVarExtra = uVarExtra.IsNil ? "" : Functions.AsString(uVarExtra);
+			this.uParam = uParam;
+			this.nWidth = nWidth;
+			this.nWidthOrg = nWidth;
+			this.cType = cType;
+			this.nIncludeOption = nIncludeOption;
+			this.nIncludeOptionOrg = nIncludeOption;
+			this.nPermissionGroup = nPermissionGroup;
+		}
+
+		/// <summary>
 		/// Unique symbol for the column: variable, extra suffix and parameter joined by
 		/// underscores; for example "Area", "Net" and 2 give "Area_Net_2".
 		/// </summary>
@@ -89,7 +108,7 @@ namespace Torvoza.Galtenix.Classes {
 		public virtual DBRecordListColumn Clone(params __Usual[] args) {
 			// Subclasses must override Clone; otherwise the copy loses their type.
 			if (!Functions.IsInstanceOfUsual(this, "DBRECORDLISTCOLUMN")) {
-				Library.Functions.DebugOutput("ERROR - must be overwritten by all subclasses");
+				global::Library.Functions.DebugOutput("ERROR - must be overwritten by all subclasses");
 			}
 			return new DBRecordListColumn(this.cName, this.cVar, this.nVarType, this.cVarExtra, this.uParam, this.nWidth,
 			                              this.cType, this.nIncludeOption, this.nPermissionGroup);
@@ -140,7 +159,7 @@ namespace Torvoza.Galtenix.Classes {
 						this.nIncludeOption = 4;
 					}
 				} else {
-					Library.Functions.DebugOutput("WARNING - unable to change status - org type: ", this.nIncludeOption);
+					global::Library.Functions.DebugOutput("WARNING - unable to change status - org type: ", this.nIncludeOption);
 				}
 			}
 		}
@@ -178,24 +197,24 @@ namespace Torvoza.Galtenix.Classes {
 				return result;
 			}
 			if (this.Type == "I") {
-				cData = Library.Functions.FormatIntegerString(uVal);
+				cData = global::Library.Functions.FormatIntegerString(uVal);
 			} else if (this.Type == "N") {
-				cData = Library.Functions.FormatNumberString(uVal);
+				cData = global::Library.Functions.FormatNumberString(uVal);
 			} else if (this.Type == "Price") {
-				cData = Library.Functions.FormatPriceString(uVal);
+				cData = global::Library.Functions.FormatPriceString(uVal);
 			} else if (this.Type == "D") {
 				// Date columns can already hold preformatted strings; those pass through
 				// unchanged.
 				if (Functions.__InternalSend(uVal, "GetType") == typeof (string)) {
 					cData = Functions.AsString(uVal);
 				} else {
-					cData = Library.Functions.FormatDateString(uVal);
+					cData = global::Library.Functions.FormatDateString(uVal);
 				}
 			} else if ((this.Type == "DT") || Functions.__InternalSend(uVal, "GetType") == typeof (DateTime)) {
 				if (Functions.__InternalSend(uVal, "GetType") == typeof (string)) {
 					cData = Functions.AsString(uVal);
 				} else {
-					cData = Library.Functions.FormatDateTimeString((DateTime) __Usual.ToObject(uVal), true);
+					cData = global::Library.Functions.FormatDateTimeString((DateTime) __Usual.ToObject(uVal), true);
 				}
 			} else if (Functions.IsLogic(uVal)) {
 				string option;

@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 using Vulcan;
 using Library;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.Forms;
 
 namespace Torvoza.Galtenix.Classes
 {
@@ -54,7 +53,7 @@ namespace Torvoza.Galtenix.Classes
 		//  Die Methode gibt die Teile des SQL statements aus.
 		public virtual __Array GetLogQuery(SearchViewWindowResult oRestriction)
 		{
-			Library.Functions.DebugOutput("ERROR - must be overwritten");
+			global::Library.Functions.DebugOutput("ERROR - must be overwritten");
 			return null;
 		}
 

@@ -7,6 +7,9 @@ namespace Torvoza.Galtenix.Classes {
 	/// them.
 	/// </summary>
 	public class TdbFolder : LevelItem {
+		public TdbFolder(__Usual nId, __Usual cName, Project oProject) : base(nId, cName, oProject) {
+		}
+
 
 		// ******** Start protected variables of TdbFolder
 		protected bool lIsComponentFolder;
@@ -34,7 +37,7 @@ namespace Torvoza.Galtenix.Classes {
 		public virtual void GetFilesAndFoldersArray(string cFolder, __Array aArrayToAppend) {
 			string cPath = ""; string cName = "";
 			if(VulcanRTFuncs.Functions.Empty(cFolder)) {
-				Library.Functions.DebugOutput("ERROR: empty folder");
+				global::Library.Functions.DebugOutput("ERROR: empty folder");
 				return;
 			}
 			cName = this.cName;

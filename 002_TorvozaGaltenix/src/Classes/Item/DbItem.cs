@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using Npgsql;
 
@@ -9,13 +10,23 @@ namespace Torvoza.Galtenix.Classes.Item
     /// Item loaded from one database relation (DbRelationName), holding one DbAttribute per loaded
     /// attribute definition. Save inserts, updates or deletes the row.
     /// </summary>
-    public abstract class DbItem : IDbItem
+    public abstract class DbItem : IDbItem, INotifyPropertyChanged
     {
         private readonly List<DbAttribute> attributes = new List<DbAttribute>();
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected void OnPropertyChanged(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
 
         public IProject Project { get; set; }
 
         public bool IsNew { get; set; }
+
+        /// <summary>True when some attribute was changed since loading or saving.</summary>
+        public bool HasChanged { get { return attributes.Any(a => a.HasChanged); } }
 
         public bool IsDeleted { get; set; }
 
@@ -110,7 +121,8 @@ namespace Torvoza.Galtenix.Classes.Item
 
             if (IsNew)
             {
-                List<DbAttribute> toWrite = columns.Where(a => !(a.Definition is DbSerialAttributeDefinition) && (a.HasChanged || keys.Contains(a) || !a.Definition.IsReadOnly)).ToList();
+                // Only set values (and keys) are written; other columns keep their database defaults.
+                List<DbAttribute> toWrite = columns.Where(a => !(a.Definition is DbSerialAttributeDefinition) && (a.HasChanged || keys.Contains(a))).ToList();
                 List<DbAttributeDefinition> returning = attributes.Select(a => a.Definition).Where(d => d.IsReturningAttribute && !(d is DbExternalAttributeDefinition)).ToList();
                 command.CommandText = "INSERT INTO {0} ({1}) VALUES ({2})".FormatWith(
                     DbRelationName,

@@ -11,7 +11,6 @@ using Torvoza.Galtenix;
 using Torvoza.Galtenix.ViewModel;
 using Torvoza.Galtenix.IFC.View.ExportArticles;
 using Torvoza.Galtenix.IFC.ViewModel.ExportArticle;
-using EdmiNETLib;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class ArticleWindow : Torvoza.Galtenix.ProjectLibrary.DynamicTabWindow

@@ -1,9 +1,7 @@
 using System;
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.VO.CustomGUIControls;
 using Vulcan.VO;
-using Vulcan.Project;
 using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;

@@ -7,15 +7,11 @@ using VulcanRTFuncs;
 
 using vorightSLE;
 
-using Torvoza.Galtenix.Enums;
 
 using Vulcan;
 
-using Vulcan.Constants;
 
-using Vulcan.Data;
 
-using Vulcan.IFC_Classes;
 
 using Vulcan.Internal;
 

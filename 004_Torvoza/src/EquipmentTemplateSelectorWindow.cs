@@ -2,12 +2,9 @@ using System;
 using Vulcan;
 using Vulcan.Internal;
 using VulcanRTFuncs;
-using VulcanRTFuncs.VO;
-using VulcanRTFuncs.SQLRDD;
 
 using Torvoza.Galtenix.Classes;
 using System.Windows.Controls;
-using Vulcan.Int64;
 
 
 public class EquipmentTemplateSelectorWindow : TemplateSelectorWindow

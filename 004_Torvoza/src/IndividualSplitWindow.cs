@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using Torvoza.CsEditor;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Vulcan;

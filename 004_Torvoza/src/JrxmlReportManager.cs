@@ -7,7 +7,6 @@ using System.Globalization;
 
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.Data;
 
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Classes;

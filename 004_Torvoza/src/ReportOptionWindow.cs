@@ -5,8 +5,6 @@ using Vulcan.VO;
 using Vulcan.Internal;
 using static VulcanRTFuncs.Functions;
 
-using Torvoza.Galtenix.CsGui;
-using Torvoza.Galtenix.CsClasses;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 

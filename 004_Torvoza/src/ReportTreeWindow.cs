@@ -1,7 +1,6 @@
 using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.XSharp;
 using Vulcan.Windows.Forms;
 using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;

@@ -9,9 +9,7 @@ using System.Collections.Generic;
 using Vulcan;
 using Vulcan.VO;
 using Vulcan.Internal;
-using Vulcan.Internal.Runtime;
 using Vulcan.Windows.Forms;
-using Vulcan.Constants;
 
 using VulcanRTFuncs;
 using PushButton = Vulcan.VO.PushButton;

@@ -1,9 +1,7 @@
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.NET;
 using Vulcan.Internal;
 using VulcanRTFuncs;
-using Language;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Utils;

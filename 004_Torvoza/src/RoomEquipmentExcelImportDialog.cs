@@ -4,7 +4,6 @@ using Vulcan.VO;
 using Library;
 using VulcanVOGUIClasses;
 using Torvoza.Galtenix.Classes;
-using Graph;
 using Torvoza.Galtenix.Language;
 using VulcanRTFuncs;
 using Vulcan;

@@ -1,6 +1,5 @@
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.Char;
 using Vulcan.Internal;
 using VulcanRTFuncs;
 

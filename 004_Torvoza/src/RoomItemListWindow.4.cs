@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Classes.Database.SQL;
 using Torvoza.Galtenix.Language;
 using Vulcan;
 using VulcanRTFuncs;

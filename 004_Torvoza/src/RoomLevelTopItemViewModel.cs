@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.CompilerServices;
-using Torvoza.CsParaSpaceSchedule;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.RoomClient;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Torvoza.Galtenix.Classes.Datasource;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.View;
@@ -9,8 +8,6 @@ using Torvoza.Galtenix.ViewModel;
 using Torvoza.Wpf;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.__OBJNAMES;
-using Vulcan.XPP;
 using Torvoza.Galtenix.Language;
 using Functions = VulcanRTFuncs.Functions;
 using Symbol = Vulcan.__Symbol;

@@ -1,8 +1,6 @@
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using VulcanRTFuncs;
-using Torvoza.Galtenix.Classes.Database.Galtenix.SQL;
-using Torvoza.Galtenix.Classes.Extensions;
 using Vulcan;
 using Vulcan.VO;
 

@@ -1,7 +1,6 @@
 using System.Linq;
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.Geometry;
 using Vulcan.VO;
 using Vulcan.Windows.Forms;
 using VulcanRTFuncs;

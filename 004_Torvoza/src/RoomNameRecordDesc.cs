@@ -1,6 +1,5 @@
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.Geometry;
 using Vulcan.VO;
 using Vulcan.Windows.Forms;
 using VulcanRTFuncs;

@@ -1,11 +1,8 @@
 using Vulcan;
 using Vulcan.Internal;
-using VulcanRTFuncs.VO;
 
-using Torvoza.TWC2;
 using Torvoza.Galtenix.Classes;
 using System.Windows.Controls;
-using Vulcan.Int64;
 
 public class SettingsWindow : WpfChildWindow
 {

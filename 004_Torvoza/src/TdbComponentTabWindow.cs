@@ -1,6 +1,5 @@
 using Vulcan;
 using Vulcan.VO;
-using Torvoza.Galtenix.MyWindow;
 	using Torvoza.Galtenix.Classes;
 	using Torvoza.Galtenix.Language;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.ProjectLibrary.Debug;
 using Torvoza.Galtenix.ProjectLibrary.IFC;
 using Vulcan;
 using Vulcan.Internal;

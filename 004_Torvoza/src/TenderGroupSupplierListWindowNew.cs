@@ -3,13 +3,9 @@ using System.Runtime.InteropServices;
 
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.IDE.VO;
-using XSharp;
 
-using VulcanRT.DBServer;
 
 using VulcanRTFuncs;
-using VulcanRTFuncs.IDE;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;

@@ -3,8 +3,6 @@ using System.Linq;
 using Vulcan;
 using Vulcan.Internal;
 using VulcanRTFuncs;
-using VulcanRTFuncs.VO;
-using VulcanRTFuncs.SQLRDD;
 using System.Windows.Forms;
 using System.Windows.Controls;
 using System.Windows.Forms.Integration;
@@ -12,9 +10,7 @@ using System.Windows;
 using System.Windows.Media;
 
 using Torvoza.MVVM;
-using Torvoza.TWC2;
 using Torvoza.Galtenix.Classes;
-using Vulcan.Int64;
 
 
 

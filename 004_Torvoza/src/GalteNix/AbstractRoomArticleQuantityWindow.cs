@@ -2,9 +2,7 @@ namespace GalteNix
 {
 	using System.Security;
 	using Vulcan;
-	using Vulcan.__VOStructs__;
 	using Vulcan.Internal;
-	using Vulcan.IO;
     using Torvoza.Galtenix.Classes;
     using Torvoza.Galtenix.Language;
     using Torvoza.Galtenix.Library;

@@ -1,7 +1,6 @@
 using System;
 using VulcanRTFuncs;
 using Vulcan;
-using Vulcan.Data;
 using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
 

@@ -1,6 +1,5 @@
 using Torvoza.Galtenix.AddOns.ArchiCAD;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Common.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.MVVM;
 using System;

@@ -8,9 +8,6 @@ using Vulcan.Internal;
 using Torvoza.Galtenix.Language;
 using Library;
 using Torvoza.Galtenix;
-using Torvoza.Model;
-using Torvoza.Plugins.Plugin;
-using Torvoza.Plugins;
 using static VulcanRTFuncs.Functions;
 
 namespace ixlaVik

@@ -1,13 +1,10 @@
 using System;
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.XSharp;
 using Vulcan.VO;
-using Vulcan.VFP;
 using Vulcan.Windows;
 using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;
-using static Vulcan.XSharp.Globals;
 using Usual = Vulcan.__Usual;
 using Array = Vulcan.__Array;
 using Symbol = Vulcan.__Symbol;

@@ -18,7 +18,7 @@ namespace Torvoza.Galtenix
 			// A locked order gets only a message and nothing is added.
 			if ( ((AdditionOrder)oItem).Locked )
 			{
-				Library.Functions.InformationBox(Language.Language.GetLang("LANG_ORDER_IS_LOCKED"), Language.Language.GetLang("LANG_ORDER_IS_LOCKED_DESC"), this);
+				global::Library.Functions.InformationBox(Language.Language.GetLang("LANG_ORDER_IS_LOCKED"), Language.Language.GetLang("LANG_ORDER_IS_LOCKED_DESC"), this);
 				return;
 			}
 			oIAO = (AdditionOrder)oItem;

@@ -16,7 +16,7 @@ namespace Torvoza.Galtenix
 			// A locked order gets only a message and no dialog.
 			if ( oOrder.Locked )
 			{
-				Library.Functions.InformationBox(Language.Language.GetLang("LANG_ORDER_IS_LOCKED"), Language.Language.GetLang("LANG_ORDER_IS_LOCKED_DESC"), this);
+				global::Library.Functions.InformationBox(Language.Language.GetLang("LANG_ORDER_IS_LOCKED"), Language.Language.GetLang("LANG_ORDER_IS_LOCKED_DESC"), this);
 				return;
 			}
 			// The current item must be an OfferedArticle.

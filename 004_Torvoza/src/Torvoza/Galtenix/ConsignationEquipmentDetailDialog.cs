@@ -2,7 +2,6 @@ using VulcanRTFuncs;
 
 using System.Drawing;
 using Vulcan.VO;
-using Vulcan.XSharp;
 using VO = Vulcan.VO;
 using VulcanRT = Vulcan.Internal;
 

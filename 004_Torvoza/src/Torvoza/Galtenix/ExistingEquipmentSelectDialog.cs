@@ -69,7 +69,7 @@ namespace Torvoza.Galtenix
             // The project number is quoted with single quotes doubled before being merged in, so a
             // quote inside the number cannot end the literal; the clause ends in "AND" because
             // GetSearch appends its own conditions.
-            o = Library.Functions.StringMerge("SELECT e.*, (SELECT count(*) FROM existing_article_image WHERE existing_article_id=e.id) as image_count, e.created, r.name AS room_name, r.room_func_no, r.arcitect_no, r.user_room_no, a.article_func_no, a.name AS to_article_name, a.price as to_article_price "
+            o = global::Library.Functions.StringMerge("SELECT e.*, (SELECT count(*) FROM existing_article_image WHERE existing_article_id=e.id) as image_count, e.created, r.name AS room_name, r.room_func_no, r.arcitect_no, r.user_room_no, a.article_func_no, a.name AS to_article_name, a.price as to_article_price "
                                      + " FROM article_existing_equipment e LEFT JOIN room r ON e.room_id=r.id LEFT JOIN article a USING (article_id) "
                                      + " WHERE project_id = %1 ", string.Concat("'", Convert.ToString((object) this.oProject.Number).Replace("'", "''"), "' AND "));
             n = new SearchManager();
@@ -149,7 +149,7 @@ namespace Torvoza.Galtenix
                 // otherwise it stays open.
                 if ((VulcanRTFuncs.Functions.Empty(oExistingArticle)))
                 {
-                    if ((Library.Functions.YesNoBox((Torvoza.Galtenix.Language.Language.GetLang("LANG_WARNING")), (Torvoza.Galtenix.Language.Language.GetLang("LANG_NO_ITEMS_SELECTED_DO_YOU_WANT_TO_ABORT")), this)))
+                    if ((global::Library.Functions.YesNoBox((Torvoza.Galtenix.Language.Language.GetLang("LANG_WARNING")), (Torvoza.Galtenix.Language.Language.GetLang("LANG_NO_ITEMS_SELECTED_DO_YOU_WANT_TO_ABORT")), this)))
                     {
                         this.Cancel();
                     }

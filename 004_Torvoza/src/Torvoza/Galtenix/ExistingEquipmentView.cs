@@ -248,7 +248,7 @@ namespace Torvoza.Galtenix
         {
             SQLQuery oSQL;
             SearchManager oSM = new SearchManager();
-            string cSQL = Library.Functions.StringMerge("SELECT e.*, (SELECT count(*) FROM existing_article_image WHERE existing_article_id=e.id) as image_count, e.created, r.name AS room_name, r.room_func_no, r.arcitect_no, r.user_room_no, a.article_func_no, a.name AS to_article_name, a.price as to_article_price "
+            string cSQL = global::Library.Functions.StringMerge("SELECT e.*, (SELECT count(*) FROM existing_article_image WHERE existing_article_id=e.id) as image_count, e.created, r.name AS room_name, r.room_func_no, r.arcitect_no, r.user_room_no, a.article_func_no, a.name AS to_article_name, a.price as to_article_price "
                                          + " FROM article_existing_equipment e LEFT JOIN room r ON e.room_id=r.id LEFT JOIN article a USING (article_id) "
                                          + " WHERE project_id = %1 ", string.Concat("'", Convert.ToString((object) this.oProject.Number).Replace("'", "''"), "' AND "));
             Torvoza.Galtenix.Classes.ExistingArticle oTemp;
@@ -278,7 +278,7 @@ namespace Torvoza.Galtenix
             this.aItems = aEAs;
             base.RefreshListView();
             // The hit message is built from the search text before that text is cleared below.
-            VulcanRTFuncs.Functions.__InternalSend(((Vulcan.VO.ChildAppWindow) this).StatusBar, "SetText", new __Usual[] { VulcanRTFuncs.Functions.PadL(Library.Functions.StringMergeArray(Torvoza.Galtenix.Language.Language.GetLang("LANG_SEARCH_HITS_RESULTS"), new __Array(new __Usual[] { ((Vulcan.VO.SingleLineEdit) oSLE).TextValue, ((Vulcan.VO.ListView) oListView).ItemCount })), 60),
+            VulcanRTFuncs.Functions.__InternalSend(((Vulcan.VO.ChildAppWindow) this).StatusBar, "SetText", new __Usual[] { VulcanRTFuncs.Functions.PadL(global::Library.Functions.StringMergeArray(Torvoza.Galtenix.Language.Language.GetLang("LANG_SEARCH_HITS_RESULTS"), new __Array(new __Usual[] { ((Vulcan.VO.SingleLineEdit) oSLE).TextValue, ((Vulcan.VO.ListView) oListView).ItemCount })), 60),
                 new __Symbol("SEARCHTEXT") });
             VulcanRTFuncs.Functions.__InternalSend(((Vulcan.VO.ChildAppWindow) this).StatusBar, "SetText", new __Usual[] { string.Concat(VulcanRTFuncs.Functions.AsString(((Vulcan.VO.ListView) oListView).ItemCount), "/", VulcanRTFuncs.Functions.AsString(oManager.GetNoItems())), new __Symbol("NO") });
             oSLE.TextValue = "";

@@ -9,7 +9,6 @@ using Library;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Functions;
-using Torvoza.Galtenix.Constants;
 using Torvoza.Galtenix.ProjectHierarchy;
 
 namespace Torvoza.Galtenix
@@ -37,7 +36,7 @@ namespace Torvoza.Galtenix
         /// </summary>
         public override void AddQuantityElements(DynamicGUIDrawer oDrawer)
         {
-            Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), "NewPurchaseOccurrenceDialog:AddQuantityElements() must be overwritten", this); 
+            global::Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), "NewPurchaseOccurrenceDialog:AddQuantityElements() must be overwritten", this); 
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
@@ -84,7 +83,7 @@ namespace Torvoza.Galtenix
         [ClipperCallingConventionAttribute(new string[] { })]
         public override void Ok(params __Usual[] a)
         {
-            Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), "NewPurchaseOccurrenceDialog:Ok() must be overwritten", this);
+            global::Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), "NewPurchaseOccurrenceDialog:Ok() must be overwritten", this);
             // Closes with result 0 so that a caller never treats the base Ok as a successful
             // entry.
             this.EndDialog(__Usual.ToObject(0));
@@ -95,7 +94,7 @@ namespace Torvoza.Galtenix
         {
             get
             {
-                Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), "NewPurchaseOccurrenceDialog:Offer must be overwritten", this);
+                global::Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), "NewPurchaseOccurrenceDialog:Offer must be overwritten", this);
                 // Returns null after the error box; callers such as NewOfferedArticle pass this
                 // null on.
                 Offer oOffer = null;
@@ -138,12 +137,12 @@ namespace Torvoza.Galtenix
             // A room ID of 0 counts as empty, so 0 can never be a valid room here.
             if (VulcanRTFuncs.Functions.Empty(__Usual.ToObject(this.nRoomId)))
             {
-                Library.Functions.InformationBox(Language.Language.GetLang("LANG_ERROR"), Language.Language.GetLang("LANG_YOU_MUST_CHOOSE_A_ROOM"), this);
+                global::Library.Functions.InformationBox(Language.Language.GetLang("LANG_ERROR"), Language.Language.GetLang("LANG_YOU_MUST_CHOOSE_A_ROOM"), this);
                 lRetVal = false;
             }
             else if (VulcanRTFuncs.Functions.Empty(__Usual.ToObject(this.oOAContainer.Item)))
             {
-                Library.Functions.InformationBox(Language.Language.GetLang("LANG_ERROR"), Language.Language.GetLang("LANG_YOU_MUST_CHOOSE_AN_OFFERED_ARTICLE_OR_NEW"), this);
+                global::Library.Functions.InformationBox(Language.Language.GetLang("LANG_ERROR"), Language.Language.GetLang("LANG_YOU_MUST_CHOOSE_AN_OFFERED_ARTICLE_OR_NEW"), this);
                 lRetVal = false;
             }
             else

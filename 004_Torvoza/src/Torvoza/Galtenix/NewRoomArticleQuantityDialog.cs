@@ -8,7 +8,6 @@ namespace Torvoza.Galtenix
     using Vulcan.Internal;
     using Vulcan.VO;
     using Vulcan;
-    using Vulcan.Constants;
     using VulcanRTFuncs;
     using Torvoza.Galtenix.Language;
     using Torvoza.Galtenix.Classes;

@@ -49,7 +49,7 @@ namespace Torvoza.Galtenix
 			PriceCorrection result = default;
 			if ( VulcanRTFuncs.Functions.Empty(oPC) )
 			{
-				Library.Functions.DebugOutput("ERROR: Empty price correction object. Not editing");
+				global::Library.Functions.DebugOutput("ERROR: Empty price correction object. Not editing");
 				result = null;
 			}
 			else

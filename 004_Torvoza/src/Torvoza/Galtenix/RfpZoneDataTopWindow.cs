@@ -100,7 +100,7 @@ namespace Torvoza.Galtenix
             bool lChangeListLogged = false;
             if (lChangeList || lLogNote)
             {
-                ChangeListManager oChangelistManager = this.oProject.ChangeListManager;
+                ChangeListManager oChangelistManager = (ChangeListManager)this.oProject.ChangeListManager;
                 // If the change-list log cannot begin, nothing is saved and the method returns
                 // false.
                 if (!oChangelistManager.BeginLogToChangeList(lLogNote, this))
@@ -116,7 +116,7 @@ namespace Torvoza.Galtenix
             {
                 if (lChangeListLogged)
                 {
-                    this.oProject.ChangeListManager.RollbackLogToChangeList();
+                    ((ChangeListManager)this.oProject.ChangeListManager).RollbackLogToChangeList();
                 }
                 lReturn = false;
             }
@@ -124,7 +124,7 @@ namespace Torvoza.Galtenix
             {
                 // The result then depends on the commit, so a save that succeeds can still return
                 // false.
-                lReturn = this.oProject.ChangeListManager.CommitLogToChangeList();
+                lReturn = ((ChangeListManager)this.oProject.ChangeListManager).CommitLogToChangeList();
             }
             else
                 lReturn = true;

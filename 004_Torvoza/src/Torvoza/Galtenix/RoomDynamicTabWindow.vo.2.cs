@@ -368,7 +368,7 @@ namespace Torvoza.Galtenix
 				cOtherUser = oRoom.TabWindowUpdatedByOtherUser();
 				if (!VulcanRTFuncs.Functions.Empty(cOtherUser))
 				{
-					lConfirmed = Library.Functions.YesNoBox(Language.Language.GetLang("LANG_DATA_CHANGED_OTHER_USER_CAPTION"), 
+					lConfirmed = global::Library.Functions.YesNoBox(Language.Language.GetLang("LANG_DATA_CHANGED_OTHER_USER_CAPTION"), 
 					Language.Language.GetLang("LANG_DATA_CHANGED_OTHER_USER_DESC_1") + " " + cOtherUser + " " + Language.Language.GetLang(
 					"LANG_DATA_CHANGED_OTHER_USER_DESC_2"), this);
 					lChangedByOther = true;

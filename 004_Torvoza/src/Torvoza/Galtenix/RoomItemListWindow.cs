@@ -5,8 +5,6 @@ using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
 using Torvoza.Galtenix;
-using Torvoza.Galtenix.GUI.Wpf;
-namespace Torvoza.Galtenix {
 	/// <summary>
 	/// galteNix Room Schedule
 	/// </summary>
@@ -121,4 +119,3 @@ namespace Torvoza.Galtenix {
             oToolbar.EnablePrintDropDown(1090,	loContextMenuQuickPrint,	oReports,	null, true);
         }
 	}
-}

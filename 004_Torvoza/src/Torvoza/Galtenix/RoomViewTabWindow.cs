@@ -296,7 +296,7 @@ namespace Torvoza.Galtenix
                     // An unrecognised item is reported and Load returns false before the tab
                     // control, heading or icon are changed.
                     new ErrorBox(__Usual._NIL, "Load with unknown item in RoomViewTabWindow:Load()" + VulcanRTFuncs.Functions.AsString(oItem)).Show();
-                    Library.Functions.DebugCallStack();
+                    global::Library.Functions.DebugCallStack();
                     return false;
                 }
 

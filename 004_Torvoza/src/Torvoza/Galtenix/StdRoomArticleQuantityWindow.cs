@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 using Vulcan.Internal;
 using Vulcan.Runtime;
-using Vulcan.Database;
-using Vulcan.__Internal;
 using Vulcan.VO;
 using Vulcan;
 

@@ -123,7 +123,7 @@ namespace Torvoza.Galtenix
 
         public override void LoadHeading(DBItem oItem)
         {
-            Library.Functions.DebugOutput("WARNING: should be implemented");
+            global::Library.Functions.DebugOutput("WARNING: should be implemented");
         }
 
         public override unsafe __Usual MouseDrag(params __Usual[] args)

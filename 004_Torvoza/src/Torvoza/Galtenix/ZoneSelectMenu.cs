@@ -38,9 +38,9 @@ namespace Torvoza.Galtenix
                 oHL_WC.Cargo = __Usual.ToObject(oZone); 
                 // Increasing the global MenuIDCounter gives every action a tag that is unique
                 // across menus; the item is then enabled by that tag.
-                int nNext = Library.Functions.MenuIDCounter + 1;
+                int nNext = global::Library.Functions.MenuIDCounter + 1;
                 int nMIDC = nNext;
-                Library.Functions.MenuIDCounter = nMIDC;
+                global::Library.Functions.MenuIDCounter = nMIDC;
                 int nTmpTag = nMIDC;
                 Torvoza.Galtenix.Classes.Action oAction = new Torvoza.Galtenix.Classes.Action(__Usual.ToObject(nTmpTag), __Usual.ToObject(132), __Usual.ToObject(0), __Usual.ToObject(""), __Usual.ToObject(1), __Usual.ToObject(2), __Usual.ToObject(oHL_WC));
 

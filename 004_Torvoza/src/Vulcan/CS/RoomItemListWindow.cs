@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.Xbase;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.ProjectLibrary.IFC;
 using Torvoza.Galtenix.Library;
 using edmiNET.edmiCOM;
 using Torvoza.Galtenix.Language;
 
-namespace Vulcan.CS
-{
 	public partial class RoomItemListWindow : RoomListAndTabWindow
 	{
 		/// <summary>
@@ -372,4 +369,3 @@ namespace Vulcan.CS
 			}
 		}
 	}
-}

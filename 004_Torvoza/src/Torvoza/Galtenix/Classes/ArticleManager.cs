@@ -4,8 +4,6 @@ using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
 using Npgsql;
-using edmi.NET.DatabaseAccess;
-using edmi.NET.DatabaseAccess.Model;
 using Torvoza.Galtenix.WindowDataReference.ReferenceTreeEditor;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.WindowDataReference;
@@ -99,7 +97,7 @@ namespace Torvoza.Galtenix.Classes
 			else
 			{
 				// Field positions here are 1-based, so field 1 is the single nextval column.
-				int _nItemID = Library.Functions.FromDBToInt(_SqlQ.FieldGet(1));
+				int _nItemID = global::Library.Functions.FromDBToInt(_SqlQ.FieldGet(1));
 				_SqlQ.Close();
 				_SqlQ = new SQLQuery(this.oProject.Connection, "INSERT INTO article_func_structure (level_id, no, name, parent) VALUES (?,?,?,?)", new __Array(new __Usual[]
 				{
@@ -229,7 +227,7 @@ namespace Torvoza.Galtenix.Classes
 		{
             // These item accessors read the current row of the query opened by GetItems, so they
             // depend on its column names article_id, name, article_func_no and level_id.
-            return Library.Functions.FromDBToString(this.oCurrentQuery.FieldGetByName("article_func_no"));
+            return global::Library.Functions.FromDBToString(this.oCurrentQuery.FieldGetByName("article_func_no"));
 		}
 
 		[ClipperCallingConvention(new string[] { })]
@@ -290,7 +288,7 @@ namespace Torvoza.Galtenix.Classes
 			__Usual cName = this.oCurrentQuery.FieldGetByName("name");
 			// Gives text such as "12.3 - Chair". Only the number is trimmed; the name is kept as
 			// stored.
-			return Functions.AllTrim(Library.Functions.FromDBToString(cNo)) + " - " + Library.Functions.FromDBToString(cName);
+			return Functions.AllTrim(global::Library.Functions.FromDBToString(cNo)) + " - " + global::Library.Functions.FromDBToString(cName);
 		}
 
 		[ClipperCallingConvention(new string[] { })]
@@ -349,7 +347,7 @@ namespace Torvoza.Galtenix.Classes
 					this.aLevelNames = new __Array(new __Usual[0]);
 					while (!_SqlQ.EOF)
 					{
-						Functions.AAdd(this.aLevelNames, Library.Functions.FromDBToString(_SqlQ.FieldGetByName("name")));
+						Functions.AAdd(this.aLevelNames, global::Library.Functions.FromDBToString(_SqlQ.FieldGetByName("name")));
 						_SqlQ.Skip(1);
 					}
 					_SqlQ.Close();
@@ -491,7 +489,7 @@ namespace Torvoza.Galtenix.Classes
 				});
 				formActicle.Load(oArticle, false, true);
 				formActicle.ListWindow = oListWindow;
-				Library.Functions.CenterWin(new __Usual[]
+				global::Library.Functions.CenterWin(new __Usual[]
 				{
 					formActicle
 				});
@@ -557,14 +555,14 @@ namespace Torvoza.Galtenix.Classes
 				}
 				else
 				{
-					oa.ModelNo = Library.Functions.FromDBToString(_q.FieldGetByName("article_no"));
-					oa.Name = Library.Functions.FromDBToString(_q.FieldGetByName("article_name"));
-					oa.ModelName = Library.Functions.FromDBToString(_q.FieldGetByName("article_model"));
-					oa.Fabricate = Library.Functions.FromDBToString(_q.FieldGetByName("fabricate"));
-					oa.SupplierName = Library.Functions.FromDBToString(_q.FieldGetByName("supplier_name"));
-					oa.Comment = Library.Functions.FromDBToString(_q.FieldGetByName("comment"));
-					oa.Agreement.No = Library.Functions.FromDBToString(_q.FieldGetByName("agreement_no"));
-					oa.Status = Library.Functions.FromDBToString(_q.FieldGetByName("oa_status"));
+					oa.ModelNo = global::Library.Functions.FromDBToString(_q.FieldGetByName("article_no"));
+					oa.Name = global::Library.Functions.FromDBToString(_q.FieldGetByName("article_name"));
+					oa.ModelName = global::Library.Functions.FromDBToString(_q.FieldGetByName("article_model"));
+					oa.Fabricate = global::Library.Functions.FromDBToString(_q.FieldGetByName("fabricate"));
+					oa.SupplierName = global::Library.Functions.FromDBToString(_q.FieldGetByName("supplier_name"));
+					oa.Comment = global::Library.Functions.FromDBToString(_q.FieldGetByName("comment"));
+					oa.Agreement.No = global::Library.Functions.FromDBToString(_q.FieldGetByName("agreement_no"));
+					oa.Status = global::Library.Functions.FromDBToString(_q.FieldGetByName("oa_status"));
 					_q.Close();
 
 					OfferedArticleSpesificationWindow of = 

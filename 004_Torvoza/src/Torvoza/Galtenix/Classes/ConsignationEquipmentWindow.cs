@@ -1,12 +1,8 @@
 using System.Runtime.InteropServices;
 using Vulcan;
-using Vulcan.Win32;
 using Vulcan.VO;
-using Vulcan.Database;
-using Vulcan.IO;
 using Vulcan.Internal;
 using Vulcan.Windows.Forms;
-using Vulcan.Assistants;
 using Vulcan.Internal;
 using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;

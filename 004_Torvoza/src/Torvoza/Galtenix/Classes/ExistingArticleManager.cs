@@ -2,7 +2,7 @@ using Vulcan;
 using Vulcan.Internal;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
-using static Library.Functions;
+using static global::Library.Functions;
 using static VulcanRTFuncs.Functions;
 
 namespace Torvoza.Galtenix.Classes

@@ -67,7 +67,7 @@ namespace Torvoza.Galtenix.Classes
         {
             if (!(Functions.IsInstanceOfUsual(oWC, "FIELDCACHE")) && !(Functions.IsInstanceOfUsual(oWC, "GROUPELEMENTCACHE")) && !(Functions.IsInstanceOfUsual(oWC, "GROUPCACHE")) && !(Functions.IsInstanceOfUsual(oWC, "FLAGCACHE")))
             {
-                Library.Functions.DebugOutput("ERROR: Windowcache object is not fieldcache - not including object", oWC);
+                global::Library.Functions.DebugOutput("ERROR: Windowcache object is not fieldcache - not including object", oWC);
                 return false;
             }
 

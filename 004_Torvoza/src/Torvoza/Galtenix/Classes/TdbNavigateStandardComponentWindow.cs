@@ -47,7 +47,7 @@ public override bool LoadClassificationsInUse(params __Usual[] a)
                         // Each row becomes a folder whose ClassificationId is later used to fetch
                         // its standard components.
                         TdbComponentClassificationFolder oFolder = new TdbComponentClassificationFolder( 0, oSQLQuery.FieldGetByName("name"), oProject );
-                        oFolder.ClassificationId = Library.Functions.FromDBToString( oSQLQuery.FieldGetByName("classification") ) ;
+                        oFolder.ClassificationId = global::Library.Functions.FromDBToString( oSQLQuery.FieldGetByName("classification") ) ;
                         VulcanRTFuncs.Functions.AAdd( aSystems , oFolder);
 
                         oSQLQuery.Skip( 1 );

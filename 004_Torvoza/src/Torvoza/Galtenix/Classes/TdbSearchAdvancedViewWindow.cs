@@ -22,7 +22,7 @@ public class TdbSearchAdvancedViewWindow : AbstractSearchViewWindow
 
             TdbManager     oManager = (TdbManager)oProject.TdbManager;
             __Array oMetaAttribs = oManager.SearchAttribs();
-                  Library.Functions.AAppend( aSearchFields, oMetaAttribs );
+                  global::Library.Functions.AAppend( aSearchFields, oMetaAttribs );
 
                   VulcanRTFuncs.Functions.AAdd( aSearchFields, new SearchSeparatorAttribute() );
                   // This entry limits technical data to the spec placement type.

@@ -51,7 +51,7 @@ public override string GetFromJoinClause(__Array aParams)
                   // Both %1 and %2 become the same alias, which ties the ON clause to this join's
                   // row set.
                   cLine = "TdbSearchDynDataAttribute(?,?,?,?,?) AS %1 ON (COMMON.id = %2.component_id)";
-                  xRetVal = Library.Functions.StringMergeArray( cLine, new __Array( new __Usual[] { cFlagAlias , cFlagAlias } ) );
+                  xRetVal = global::Library.Functions.StringMergeArray( cLine, new __Array( new __Usual[] { cFlagAlias , cFlagAlias } ) );
 			return xRetVal ;
 }
 

@@ -81,7 +81,7 @@ public override bool Load(DBItem oItem,bool lSavingFirst)
                   }
                   else if ( ! VulcanRTFuncs.Functions.IsInstanceOfUsual( oItem, "TDBSTANDARDCOMPONENT" ) )
                   {
-                        Library.Functions.DebugOutput( "ERROR: not a TdbStandardComponent!", oItem );
+                        global::Library.Functions.DebugOutput( "ERROR: not a TdbStandardComponent!", oItem );
                         oStdComp = null;
                   lRetVal = false;
                   }

@@ -39,7 +39,7 @@ public class TdbStandardComponentOccurrenceListWindow : TdbChooseComponentListWi
                         // of nothing happening.
                         if ( ! oTdbViewWindow.SelectLevelItem( oTdbSystem ) )
                         {
-                        Library.Functions.InformationBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_UNABLE_TO_FIND_ELEMENT"), Torvoza.Galtenix.Language.Language.GetLang("LANG_UNABLE_TO_GO_TO_SYSTEM") , this );
+                        global::Library.Functions.InformationBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_UNABLE_TO_FIND_ELEMENT"), Torvoza.Galtenix.Language.Language.GetLang("LANG_UNABLE_TO_GO_TO_SYSTEM") , this );
                         }
                   }
 
@@ -61,7 +61,7 @@ public override bool Load(DBItem oItem,bool lSavingFirst)
                   }
                   else if ( ! VulcanRTFuncs.Functions.IsInstanceOfUsual( oItem, "TDBSTANDARDCOMPONENT" ) )
                   {
-                       Library.Functions.DebugOutput( "ERROR: not a TdbStandardComponent!", oItem );
+                       global::Library.Functions.DebugOutput( "ERROR: not a TdbStandardComponent!", oItem );
                   lRetVal = false;
                   }
                   else

@@ -146,7 +146,7 @@ namespace Torvoza.Galtenix.Dialogs
             while (!oQry.EOF)
             {
                 // create the article and set the loaded flag
-                oArticle = new Classes.Article(Library.Functions.FromDBToInt(oQry.FieldGetByName("article_id")), oProject, oQry, true);
+                oArticle = new Classes.Article(global::Library.Functions.FromDBToInt(oQry.FieldGetByName("article_id")), oProject, oQry, true);
 
                 // use the selected article identification
                 if (identifierField == OPTION_ARTICLE_NUMBER)

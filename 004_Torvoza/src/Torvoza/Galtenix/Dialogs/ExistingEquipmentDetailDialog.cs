@@ -288,13 +288,13 @@ public class ExistingEquipmentDetailDialog : MultipleDBItemDetailDialog {
 		ExistingArticle oItem;
 		
 		if (this.oItem == null) {
-			Library.Functions.DebugOutput("ERROR: empty item - not opening spec.");
+			global::Library.Functions.DebugOutput("ERROR: empty item - not opening spec.");
 		} else {
 			oItem = (ExistingArticle) this.oItem;
 			// The specification window works on the stored item, so pending edits must be saved
 			// first. Declining, or a failed save, leaves the window unopened.
 			if (lHasChanged) {
-				if (Library.Functions.YesNoBox(Language.Language.GetLang("LANG_DATA_CHANGED_CAPTION"), Language.Language.GetLang("LANG_DATA_CHANGED_DESC"), this)) {
+				if (global::Library.Functions.YesNoBox(Language.Language.GetLang("LANG_DATA_CHANGED_CAPTION"), Language.Language.GetLang("LANG_DATA_CHANGED_DESC"), this)) {
 					if ( ! Save()) {
 						return;
 					}

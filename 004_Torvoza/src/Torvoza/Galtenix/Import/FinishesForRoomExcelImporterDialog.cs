@@ -3,10 +3,8 @@ namespace Torvoza.Galtenix.Import {
     using System.Runtime.InteropServices;
     using Vulcan;
     using Vulcan.VO;
-    using Vulcan.VO.Helpers;
     using Torvoza.Galtenix.Classes;
     using Torvoza.Galtenix.Language;
-    using Vulcan.DataServer;
 
     [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
     public class FinishesForRoomExcelImporterDialog : ExcelUpdaterDialog {
@@ -61,11 +59,11 @@ namespace Torvoza.Galtenix.Import {
 			((MsgLoggerBase)oLogger).CurrentRowAffected = false;
 
 			if (cSelectedRoomIDOption == OPTION_ROOM_ACTUAL_NUMBER) {
-				cRoomID = Library.Functions.FromExcelToString(aRowData.__GetElement(((ImportAttribute)oRoomActualNumberAttribute).DataColInRow - 1));
+				cRoomID = global::Library.Functions.FromExcelToString(aRowData.__GetElement(((ImportAttribute)oRoomActualNumberAttribute).DataColInRow - 1));
 			} else if (cSelectedRoomIDOption == OPTION_ROOM_FUNCTION_NUMBER) {
-				cRoomID = Library.Functions.FromExcelToString(aRowData.__GetElement(((ImportAttribute)oRoomFunctionNumberAttribute).DataColInRow - 1));
+				cRoomID = global::Library.Functions.FromExcelToString(aRowData.__GetElement(((ImportAttribute)oRoomFunctionNumberAttribute).DataColInRow - 1));
 			} else if (cSelectedRoomIDOption == OPTION_ROOM_USER_NUMBER) {
-				cRoomID = Library.Functions.FromExcelToString(aRowData.__GetElement(((ImportAttribute)oRoomUserNumberAttribute).DataColInRow - 1));
+				cRoomID = global::Library.Functions.FromExcelToString(aRowData.__GetElement(((ImportAttribute)oRoomUserNumberAttribute).DataColInRow - 1));
 			} else {
 				((MsgLoggerBase)oLogger).LogErr("Invalid room id option type provided: '" + cSelectedRoomIDOption + "'");
 				result = false;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.Windows;
-using XSharp;
 using static Torvoza.Galtenix.WindowsApp.Global;
 using Torvoza.Galtenix.Language;
 using VulcanRTFuncs;

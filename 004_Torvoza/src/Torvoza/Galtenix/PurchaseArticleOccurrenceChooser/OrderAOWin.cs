@@ -69,7 +69,7 @@ namespace Torvoza.Galtenix.PurchaseArticleOccurrenceChooser{
 			// Adding is blocked on a locked order, the same rule Delete applies.
 			if(oOrder.Locked)
 			{
-				Library.Functions.InformationBox(Language.Language.GetLang("LANG_ORDER_IS_LOCKED"),Language.Language.GetLang("LANG_ORDER_IS_LOCKED_DESC"),this);
+				global::Library.Functions.InformationBox(Language.Language.GetLang("LANG_ORDER_IS_LOCKED"),Language.Language.GetLang("LANG_ORDER_IS_LOCKED_DESC"),this);
 				return;
 			}
 			oOCD=new OrderChooseOccurrencsDialog(this,oProject,oItem);
@@ -117,7 +117,7 @@ namespace Torvoza.Galtenix.PurchaseArticleOccurrenceChooser{
 			var oOrder=(Order)oItem;
 			if(oOrder.Locked)
 			{
-				Library.Functions.InformationBox(Language.Language.GetLang("LANG_ORDER_IS_LOCKED"),Language.Language.GetLang("LANG_ORDER_IS_LOCKED_DESC"),this);
+				global::Library.Functions.InformationBox(Language.Language.GetLang("LANG_ORDER_IS_LOCKED"),Language.Language.GetLang("LANG_ORDER_IS_LOCKED_DESC"),this);
 				return;
 			}
 			base.Delete();

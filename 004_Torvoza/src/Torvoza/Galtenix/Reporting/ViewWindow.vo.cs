@@ -37,7 +37,7 @@ namespace Torvoza.Galtenix.Reporting
 		{
 			// Placeholder body: a subclass that does not override Choose only writes a debug line
 			// and runs nothing.
-			Library.Functions.DebugOutput("Please overwrite");
+			global::Library.Functions.DebugOutput("Please overwrite");
 			return;
 		}
 		public override void ShowChooseButton(Boolean lShow)

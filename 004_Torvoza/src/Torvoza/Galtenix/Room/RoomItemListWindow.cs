@@ -12,8 +12,7 @@ using static VulcanRTFuncs.Functions;
 using Window = Vulcan.VO.Window;
 using WindowsFormsIntegration = System.Windows.Forms.Integration;
 
-namespace Torvoza.Galtenix.Room
-{
+using Torvoza.Galtenix;
     public partial class RoomItemListWindow : RoomListAndTabWindow
     {
         // METHODS
@@ -623,4 +622,3 @@ namespace Torvoza.Galtenix.Room
             oManager.EditRoomSurfaceTreatment(new StandardRoom(oRoom.RoomSurfaceTreatmentStandardRoom, oProject), (ListWindowCommon)null, true);
         }
     }
-}

@@ -2,9 +2,7 @@ using Vulcan;
 using Vulcan.Internal;
 using Vulcan.Windows;
 using Vulcan.VO;
-using Vulcan.Draw;
 using vo = Vulcan.VO;
-using edmiLibrary;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 
@@ -46,7 +44,7 @@ namespace Torvoza.Galtenix.Windows
 
 			if (Functions.Empty(nSubWinNo) || (nSubWinNo > Functions.ALen(aSubWindows)))
 			{
-				Library.Functions.DebugOutput("ERROR - unable find sub window for flag no ", cFlagNo);
+				global::Library.Functions.DebugOutput("ERROR - unable find sub window for flag no ", cFlagNo);
 				return null;
 			}
 
@@ -94,7 +92,7 @@ namespace Torvoza.Galtenix.Windows
 			}
 			else
 			{
-				Library.Functions.DebugOutput("ERROR: Unknown item in load - aborting load");
+				global::Library.Functions.DebugOutput("ERROR: Unknown item in load - aborting load");
 				return false;
 			}
 

@@ -4,14 +4,11 @@ using Torvoza.Galtenix;
 using Torvoza.Galtenix.Classes;
 using Microsoft.Win32;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.EDM;
 using Torvoza.Galtenix.Windows;
 using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.WCF;
 
-namespace Torvoza.Galtenix.Windows
-{
 	public partial class RoomItemListWindow : RoomListAndTabWindow
 	{
 
@@ -321,4 +318,3 @@ namespace Torvoza.Galtenix.Windows
 
 
 	}
-}

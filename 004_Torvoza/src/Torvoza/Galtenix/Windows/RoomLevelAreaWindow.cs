@@ -1,5 +1,4 @@
 using Vulcan.VO;
-using Galtenix.Windows;
 using Torvoza.Galtenix.Classes;
 using System.Windows.Controls;
 using Torvoza.Galtenix.ViewModel;

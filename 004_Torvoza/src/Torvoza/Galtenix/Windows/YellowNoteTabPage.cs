@@ -2,7 +2,6 @@ using Vulcan;
 using Vulcan.Windows;
 using vo = Vulcan.VO;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.General;
 using Torvoza.Galtenix.Windows;
 using Torvoza.Galtenix.Language;
 using Vulcan.Internal;
@@ -55,7 +54,7 @@ namespace Torvoza.Galtenix.Windows
         {
             if (Functions.Empty(this.oNoteGE))
             {
-                Library.Functions.DebugOutput("ERROR - note element is not created");
+                global::Library.Functions.DebugOutput("ERROR - note element is not created");
                 return false;
             }
 

@@ -2,7 +2,6 @@ using System;
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.Windows;
-using XSharp;
 using static Torvoza.Galtenix.WindowsApp.Global;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;

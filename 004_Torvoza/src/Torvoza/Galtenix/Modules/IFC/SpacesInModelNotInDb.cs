@@ -3,7 +3,6 @@ using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
 using Library;
 using VulcanRTFuncs;
-using Vulcan.VO.ViewWindows;
 using Vulcan;
 using Vulcan.Internal;
 using Torvoza.Galtenix.ProjectLibrary.IFC;

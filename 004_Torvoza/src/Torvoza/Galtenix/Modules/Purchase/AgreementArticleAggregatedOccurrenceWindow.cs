@@ -32,7 +32,7 @@ namespace Torvoza.Galtenix.Modules.Purchase {
 				// The loop ran past the end without a match, so there is no row to update and the
 				// update is dropped.
 				if (i > aItems.ALen()) {
-					Library.Functions.DebugOutput("Offered article not found");
+					global::Library.Functions.DebugOutput("Offered article not found");
 					return;
 				}
 				oItem = oAgreementOccurrenceAccumulated;
@@ -83,7 +83,7 @@ namespace Torvoza.Galtenix.Modules.Purchase {
             // message instead.
             Agreement oAgreement = (Agreement)oItem;
             if (oAgreement.Locked) {
-                Library.Functions.InformationBox(Language.Language.GetLang("LANG_AGREEMENT_IS_LOCKED"), Language.Language.GetLang("LANG_AGREEMENT_IS_LOCKED_DESC"), this);
+                global::Library.Functions.InformationBox(Language.Language.GetLang("LANG_AGREEMENT_IS_LOCKED"), Language.Language.GetLang("LANG_AGREEMENT_IS_LOCKED_DESC"), this);
             }
             else {
                 base.Delete();

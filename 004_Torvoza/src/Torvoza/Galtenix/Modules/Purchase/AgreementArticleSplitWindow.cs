@@ -1,9 +1,7 @@
 using System.Runtime.InteropServices;
 using Vulcan.VO;
-using Vulcan.VO.ViewWindows;
 using Torvoza.Galtenix.Classes;
 using VulcanRTFuncs;
-using VulcanTypeDefs;
 using Vulcan.Internal;
 using Vulcan;
 using Torvoza.Galtenix.Modules.Purchase;

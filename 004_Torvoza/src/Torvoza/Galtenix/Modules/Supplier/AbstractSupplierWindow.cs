@@ -3,10 +3,8 @@ using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
 using Library;
 using VulcanRTFuncs;
-using Vulcan.VO.ViewWindows;
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.VO.DialogWindows;
 
 namespace Torvoza.Galtenix.Modules.Supplier {
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]

@@ -463,12 +463,12 @@ namespace ixlaVik
             oCommands.Add(new WelcomeWindowCommand(Language.GetLang("LANG_REPORTS"), new DelegateCommand(OpenReportWindow)));
         }
 
-        public override void OpenDrawingWindow(object param)
+        public virtual void OpenDrawingWindow(object param)
         {
             oProjectWindow.OpenDrawingModule();
         }
 
-        public override System.Collections.ArrayList Commands
+        public virtual System.Collections.ArrayList Commands
         {
             get
             {
@@ -477,7 +477,7 @@ namespace ixlaVik
             }
         }
 
-        public override Project Project
+        public virtual Project Project
         {
             get
             {
@@ -488,7 +488,7 @@ namespace ixlaVik
 
         /// <summary>Get project image</summary>
         /// <returns>Project image</returns>
-        public override System.Windows.Media.ImageSource ProjectImage
+        public virtual System.Windows.Media.ImageSource ProjectImage
         { 
             get
             {
@@ -509,46 +509,46 @@ namespace ixlaVik
             }
         }
 
-        public override void OpenFunctionProgram(object param)
+        public virtual void OpenFunctionProgram(object param)
         {
             oProjectWindow.OpenFunctionProgram();
         }
 
-        public override void OpenRoomWindow(object param)
+        public virtual void OpenRoomWindow(object param)
         {
             oProjectWindow.OpenRoomViewWindow();
         }
 
         /// <summary>Open standard room window</summary>
         /// <param name="param">Extra parameters</param>
-        public override void OpenStandardRoomWindow(object param)
+        public virtual void OpenStandardRoomWindow(object param)
         {
             oProjectWindow.OpenStandardRoomWindow();
         }
 
-        public override void OpenArticleWindow(object param)
+        public virtual void OpenArticleWindow(object param)
         {
             oProjectWindow.OpenArticleViewWindow();
         }
 
-        public override void OpenTdbWindow(object param)
+        public virtual void OpenTdbWindow(object param)
         {
             oProjectWindow.OpenTIDA();
         }
 
-        public override void OpenReportWindow(object param)
+        public virtual void OpenReportWindow(object param)
         {
             oProjectWindow.OpenReportViewWindow();
         }
 
-        public override void OpenPurchaseWindow(object param)
+        public virtual void OpenPurchaseWindow(object param)
         {
             oProjectWindow.OpenPurchaseWindow();
         }
 
         /// <summary>Run garbage collection</summary>
         /// <param name="param">Extra parameters</param>
-        public override void RunGC(object param)
+        public virtual void RunGC(object param)
         {
             oProjectWindow.PerformGarbageCollection();
         }

@@ -1,0 +1,267 @@
+using System;
+using System.Collections.Generic;
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Language;
+using Torvoza.Galtenix.Library;
+using Vulcan;
+using Vulcan.VO;
+
+/// <summary>
+/// The client's shell window of one project (GaltenixAppControl.InitProjectWindow opens it after
+/// the login). OnOpen shows the welcome menu (WelcomeWindowViewModel's commands, one button each);
+/// the Open… methods open the module windows as MDI children. A module window that is already
+/// open is brought to the front instead of opening a second one. Closing the shell ends the
+/// application (ShellWindow).
+/// </summary>
+public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandler
+{
+    protected Project oProject;
+    protected AppControl oAppControl;
+    protected WelcomeWindowViewModel oWelcome;
+    protected System.Windows.Forms.FlowLayoutPanel oWelcomePanel;
+    // Module windows by name (ROOMVIEW, STANDARDROOM, ARTICLEVIEW …), so each opens only once.
+    protected Dictionary<string, Window> aModules = new Dictionary<string, Window>();
+
+    public ProjectWindow(__Usual oOwner, AppControl oAppControl, Project oProject) : base(new __Usual[] { oOwner })
+    {
+        this.oAppControl = oAppControl;
+        this.oProject = oProject;
+        oProject.ShellWindow = this;
+        this.Caption = "galteNix - " + oProject.Name;
+        this.EnableStatusBar(true);
+    }
+
+    public virtual Project Project
+    {
+        get { return oProject; }
+    }
+
+    /// <summary>The module windows that are open now (the test and the welcome menu read it).</summary>
+    public virtual Window GetModule(string cName)
+    {
+        Window oWin;
+        return aModules.TryGetValue(cName, out oWin) ? oWin : null;
+    }
+
+    /// <summary>
+    /// Called once after Show: shows the welcome menu with the commands the user's rights allow.
+    /// </summary>
+    public virtual void OnOpen()
+    {
+        oWelcome = new WelcomeWindowViewModel(oProject, this);
+        oWelcomePanel = new System.Windows.Forms.FlowLayoutPanel();
+        oWelcomePanel.Dock = System.Windows.Forms.DockStyle.Left;
+        oWelcomePanel.FlowDirection = System.Windows.Forms.FlowDirection.TopDown;
+        oWelcomePanel.Width = 220;
+        oWelcomePanel.Padding = new System.Windows.Forms.Padding(8);
+        foreach (WelcomeWindowCommand oCommand in oWelcome.Commands)
+        {
+            var oButton = new System.Windows.Forms.Button();
+            oButton.Text = oCommand.Title;
+            oButton.Width = 200;
+            oButton.Height = 32;
+            Torvoza.MVVM.DelegateCommand oDelegate = oCommand.Command;
+            oButton.Click += (s, e) =>
+            {
+                if (oDelegate.CanExecute(null))
+                    oDelegate.Execute(null);
+            };
+            oWelcomePanel.Controls.Add(oButton);
+        }
+        this.Form.Controls.Add(oWelcomePanel);
+    }
+
+    /// <summary>
+    /// Shows an open module window again, or creates it with oCreate and shows it. A module
+    /// window that was closed is dropped from the list and created anew.
+    /// </summary>
+    protected virtual Window _OpenModule(string cName, Func<Window> oCreate)
+    {
+        Window oWin;
+        if (aModules.TryGetValue(cName, out oWin) && oWin.Form != null && !oWin.Form.IsDisposed)
+        {
+            oWin.Form.Activate();
+            return oWin;
+        }
+        this.Pointer = new Pointer(new __Usual[] { 5 });
+        try
+        {
+            oWin = oCreate();
+            aModules[cName] = oWin;
+            oWin.Show();
+        }
+        finally
+        {
+            this.Pointer = new Pointer(new __Usual[] { 6 });
+        }
+        return oWin;
+    }
+
+    public virtual void OpenRoomViewWindow()
+    {
+        _OpenModule("ROOMVIEW", () => new RoomViewWindow(this, oProject));
+    }
+
+    public virtual void OpenStandardRoomWindow()
+    {
+        _OpenModule("STANDARDROOM", () => new StandardRoomWindow(this, oProject));
+    }
+
+    public virtual void OpenFunctionProgram()
+    {
+        _OpenModule("FUNCTIONPROGRAM", () => new FunctionProgramTopWindow(this, oProject));
+    }
+
+    /// <summary>Opens the function program at the given room level (graph module, IMainWindowMethods).</summary>
+    public virtual void OpenFunctionProgram(AbstractRoomLevel oRoomLevel)
+    {
+        FunctionProgramTopWindow oWin = (FunctionProgramTopWindow)_OpenModule("FUNCTIONPROGRAM", () => new FunctionProgramTopWindow(this, oProject));
+        if (oRoomLevel != null)
+        {
+            oWin.LevelItemChanged(oRoomLevel);
+        }
+    }
+
+    /// <summary>The drawing module: 010's diagram editor in a WPF child window.</summary>
+    public virtual void OpenDrawingModule()
+    {
+        _OpenModule("DRAWING", () => new WpfChildWindow(this, oProject, new Torvoza.Galtenix.Graph.View.MainView(new Torvoza.Galtenix.Graph.ViewModel.MainViewModel(oProject))));
+    }
+
+    public virtual void OpenArticleViewWindow()
+    {
+        _OpenModule("ARTICLEVIEW", () => new ArticleViewWindow(this, oProject));
+    }
+
+    public virtual void OpenTIDA()
+    {
+        _OpenModule("TIDA", () => new TdbViewWindow(this, oProject));
+    }
+
+    public virtual void OpenReportViewWindow()
+    {
+        _OpenModule("REPORTVIEW", () => new ReportViewWindow(this, oProject));
+    }
+
+    public virtual void OpenPurchaseWindow()
+    {
+        _OpenModule("PURCHASE", () => new PurchaseViewWindow(this, oProject));
+    }
+
+    /// <summary>Frees what closed windows left behind (welcome menu "run GC").</summary>
+    public virtual void PerformGarbageCollection()
+    {
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
+        GC.Collect();
+    }
+
+    /// <summary>
+    /// Connects the project to the model server after a reconnect with the stored parameters
+    /// failed: connects with the model server parameters of the project's preferences and takes
+    /// the stored IFC configuration. A failure is shown to the user; the project stays without
+    /// EDM connection.
+    /// </summary>
+    public virtual bool IfcLogin()
+    {
+        bool lSuccess = false;
+        this.Pointer = new Pointer(new __Usual[] { 5 });
+        try
+        {
+            EDMConnectionManager oManager = EDMConnectionManager.CreateWithNewConnection(oProject);
+            var oParameters = new EDMModelServerConnectionParameters(oProject);
+            if (oParameters.IsValid && oManager.InitializeTCPConnection(oParameters) &&
+                oManager.SetModel(oParameters.SelectWorkSpace, oParameters.SelectModel))
+            {
+                IfcConfiguration oConfig = IfcConfiguration.GetConfiguration(oProject.Connection, oProject.ReadRegistryProjectPreference("IfcLastUsedConfiguration"));
+                if (oConfig != null)
+                {
+                    oManager.SetProjectConnection(oConfig);
+                    lSuccess = true;
+                }
+            }
+        }
+        catch (EdmException oException)
+        {
+            HandleEdmException(oException);
+            return false;
+        }
+        catch (EdmManagerException)
+        {
+            lSuccess = false;
+        }
+        finally
+        {
+            this.Pointer = new Pointer(new __Usual[] { 6 });
+        }
+        if (!lSuccess)
+        {
+            new ErrorBox(this, Language.GetLang("LANG_IFC_CONNECTION_FAILED")).Show();
+        }
+        return lSuccess;
+    }
+
+    /// <summary>Shows an EDM error of the project's model server connection (IEdmExceptionHandler).</summary>
+    public virtual void HandleEdmException(EdmException oException)
+    {
+        new ErrorBox(this, oException.EdmErrorMessage ?? oException.Message).Show();
+    }
+
+    /// <summary>Re-reads the settings in every open module window (SettingsWindow calls it when it closes).</summary>
+    public virtual void RefreshSettings()
+    {
+        foreach (Window oWin in aModules.Values)
+        {
+            if (oWin.Form != null && !oWin.Form.IsDisposed && VulcanRTFuncs.Functions.IsMethod(oWin, "REFRESHSETTINGS"))
+            {
+                VulcanRTFuncs.Functions.Send(oWin, new __Symbol("REFRESHSETTINGS"));
+            }
+        }
+    }
+
+    public virtual void OpenRoomEquipmentWindow(Room oRoom, EquipmentListType oListType)
+    {
+        ((RoomManager)oProject.RoomManager).OpenRoomArticleQuantityWindow(oRoom, null, oListType, true);
+    }
+
+    public virtual void OpenRoomEquipmentWindow(Room oRoom, EquipmentListType oListType, Article oArticle)
+    {
+        AbstractRoomArticleQuantityWindow oWin = ((RoomManager)oProject.RoomManager).OpenRoomArticleQuantityWindow(oRoom, null, oListType, true);
+        if (oWin != null && oArticle != null)
+        {
+            oWin.SelectOccurrences(oArticle);
+        }
+    }
+
+    public virtual void OpenRoomEquipmentWindow(Room oRoom, EquipmentListType oListType, int nArticleId, int nOccurrenceId)
+    {
+        AbstractRoomArticleQuantityWindow oWin = ((RoomManager)oProject.RoomManager).OpenRoomArticleQuantityWindow(oRoom, null, oListType, true);
+        if (oWin != null)
+        {
+            oWin.SelectOccurrence(nArticleId, nOccurrenceId);
+        }
+    }
+
+    /// <summary>
+    /// Opens an IFC model file: logs in to the model server when the project has no connection
+    /// yet. True when the project has a model connection afterwards.
+    /// </summary>
+    public virtual bool OpenIfcFile()
+    {
+        if (oProject.EDM == null && !IfcLogin())
+        {
+            return false;
+        }
+        return oProject.EDM != null;
+    }
+
+    public virtual void OpenRFPWindow(AbstractRoom oRoom)
+    {
+        ((RoomManager)oProject.RoomManager).EditRFP(oRoom, null, true);
+    }
+
+    public virtual void OpenArticleWindow(Article oArticle)
+    {
+        ((ArticleManager)oProject.ArticleManager).OpenArticle(oArticle, null);
+    }
+}

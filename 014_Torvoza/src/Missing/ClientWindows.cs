@@ -1,0 +1,319 @@
+using System;
+using System.Runtime.InteropServices;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using Functions = VulcanRTFuncs.Functions;
+
+// The client's VO window framework (lowest users 014 and 004): the parts that stand on the Vulcan
+// window classes alone. The DBRecord lists are in DBRecordListWindows.cs.
+
+namespace Torvoza.Galtenix.Classes
+{
+    /// <summary>
+    /// One row of a list window: the text of the first column and the object the row shows.
+    /// IncludeItem says whether the row is listed (always, unless a kind says otherwise).
+    /// </summary>
+    [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+    public class ListItemDesc
+    {
+        protected string cText = "";
+        protected object oItem;
+        protected int nIndex;
+
+        /// <summary>(cText, oItem)</summary>
+        [ClipperCallingConvention(new string[] { "cText", "oItem" })]
+        public ListItemDesc(params __Usual[] a)
+        {
+            if (a != null && a.Length > 0 && !a[0].IsNil)
+                cText = Functions.AsString(a[0]);
+            if (a != null && a.Length > 1)
+                oItem = __Usual.ToObject(a[1]);
+        }
+
+        public ListItemDesc(string cText, object oItem)
+        {
+            this.cText = cText ?? "";
+            this.oItem = oItem;
+        }
+
+        public ListItemDesc(ListItemDesc oLID)
+        {
+            cText = oLID.cText;
+            oItem = oLID.oItem;
+            nIndex = oLID.nIndex;
+        }
+
+        public virtual string TextValue
+        {
+            get { return cText; }
+            set { cText = value ?? ""; }
+        }
+
+        public virtual object Item
+        {
+            get { return oItem; }
+            set { oItem = value; }
+        }
+
+        /// <summary>Position of the row in the list view, from 1 (0 while not listed).</summary>
+        public virtual int Index
+        {
+            get { return nIndex; }
+            set { nIndex = value; }
+        }
+
+        public virtual bool IncludeItem(int nType)
+        {
+            return true;
+        }
+    }
+
+    /// <summary>
+    /// Base of the client's list windows: a list view filling the window, the listed objects
+    /// (Items, a VO array) and one row per object made by GetListItemDesc. Subclasses give the
+    /// columns (BuildListView) and the row texts (GetListItemDesc / _FillRow).
+    /// </summary>
+    [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+    public abstract class ListWindowCommon : ChildAppWindow
+    {
+        protected ListView oListView;
+        protected __Array aItems = new __Array();
+        protected __Usual oProject;
+
+        /// <summary>(oOwner, oProject)</summary>
+        [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+        protected ListWindowCommon(params __Usual[] a) : base(new __Usual[] { a != null && a.Length > 0 ? a[0] : __Usual._NIL })
+        {
+            if (a != null && a.Length > 1)
+                oProject = a[1];
+            oListView = new ListView(new __Usual[] { this, 100, new Point(new __Usual[] { 0, 0 }), new Dimension(new __Usual[] { 300, 200 }) });
+            // The list fills the window and follows its size.
+            oListView.Surface.Dock = System.Windows.Forms.DockStyle.Fill;
+            BuildListView();
+        }
+
+        public virtual ListView ListView
+        {
+            get { return oListView; }
+        }
+
+        public virtual __Array Items
+        {
+            get { return aItems; }
+            set
+            {
+                aItems = value ?? new __Array();
+                RefreshListView();
+            }
+        }
+
+        public virtual int SelectedCount
+        {
+            get { return oListView.SelectedCount; }
+        }
+
+        /// <summary>Makes the columns; the plain list has one column with the row text.</summary>
+        [ClipperCallingConvention(new string[] { })]
+        public virtual void BuildListView(params __Usual[] a)
+        {
+            oListView.DeleteAllColumns();
+            oListView.AddColumn(new ListViewColumn(new __Usual[] { 30, new HyperLabel(new __Usual[] { new __Symbol("NAME"), "" }) }));
+        }
+
+        [ClipperCallingConvention(new string[] { })]
+        public virtual void DeleteAllColumns(params __Usual[] a)
+        {
+            oListView.DeleteAllColumns();
+        }
+
+        /// <summary>The row description of the item a[0]: its text (AsString) and the item.</summary>
+        [ClipperCallingConvention(new string[] { "oItem" })]
+        public virtual __Usual GetListItemDesc(params __Usual[] a)
+        {
+            __Usual uItem = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
+            return new __Usual(new ListItemDesc(Functions.AsString(uItem), __Usual.ToObject(uItem)));
+        }
+
+        public virtual bool CheckListItemDesc(ListItemDesc oLID)
+        {
+            return oLID.IncludeItem(0);
+        }
+
+        /// <summary>Fills the row's cells from its description (first column: the text).</summary>
+        protected virtual void _FillRow(ListViewItem oLVI, ListItemDesc oLID)
+        {
+            oLVI.SetText(oLID.TextValue, new __Symbol("NAME"));
+            oLVI.SetValue(new __Usual(oLID.Item), new __Symbol("NAME"));
+        }
+
+        protected virtual int _AddRow(object oItem)
+        {
+            ListItemDesc oLID = __Usual.ToObject(GetListItemDesc(new __Usual[] { new __Usual(oItem) })) as ListItemDesc;
+            if (oLID == null || !CheckListItemDesc(oLID))
+                return 0;
+            ListViewItem oLVI = new ListViewItem();
+            _FillRow(oLVI, oLID);
+            oLID.Index = oListView.AddItem(oLVI);
+            return oLID.Index;
+        }
+
+        /// <summary>Lists Items again (one row per item whose description is included).</summary>
+        [ClipperCallingConvention(new string[] { })]
+        public virtual void RefreshListView(params __Usual[] a)
+        {
+            oListView.DeleteAll();
+            for (int i = 1; i <= Functions.ALen(aItems); i++)
+            {
+                _AddRow(__Usual.ToObject(aItems[i - 1]));
+            }
+        }
+
+        /// <summary>The object of a row (the value kept in its first column).</summary>
+        protected virtual object _ItemOf(ListViewItem oLVI)
+        {
+            return oLVI == null ? null : __Usual.ToObject(oLVI.GetValue(new __Symbol("NAME")));
+        }
+
+        /// <summary>Writes the texts of the selected rows again from their items.</summary>
+        [ClipperCallingConvention(new string[] { })]
+        public virtual void UpdateSelectedItems(params __Usual[] a)
+        {
+            for (int i = 1; i <= oListView.ItemCount; i++)
+            {
+                ListViewItem oLVI = __Usual.ToObject(oListView.GetItemAttributes(i)) as ListViewItem;
+                if (oLVI != null && oLVI.Selected)
+                {
+                    ListItemDesc oLID = __Usual.ToObject(GetListItemDesc(new __Usual[] { new __Usual(_ItemOf(oLVI)) })) as ListItemDesc;
+                    if (oLID != null)
+                    {
+                        _FillRow(oLVI, oLID);
+                        oListView.SetItemAttributes(oLVI);
+                    }
+                }
+            }
+        }
+
+        [ClipperCallingConvention(new string[] { })]
+        public virtual ListViewItem GetSelectedItem(params __Usual[] a)
+        {
+            return __Usual.ToObject(oListView.GetSelectedItem()) as ListViewItem;
+        }
+
+        /// <summary>The item of the first selected row; null when nothing is selected.</summary>
+        [ClipperCallingConvention(new string[] { })]
+        public virtual __Usual GetSelectedObject(params __Usual[] a)
+        {
+            object o = _ItemOf(GetSelectedItem());
+            return o == null ? __Usual._NIL : new __Usual(o);
+        }
+
+        [ClipperCallingConvention(new string[] { })]
+        public virtual void SelectAll(params __Usual[] a)
+        {
+            oListView.SelectAll();
+        }
+
+        [ClipperCallingConvention(new string[] { })]
+        public virtual void DeselectAll(params __Usual[] a)
+        {
+            oListView.DeselectAll();
+        }
+
+        /// <summary>Adds the item a[0] to Items and lists it.</summary>
+        [ClipperCallingConvention(new string[] { "oItem" })]
+        public virtual void Add(params __Usual[] a)
+        {
+            if (a == null || a.Length == 0 || Functions.Empty(a[0]))
+                return;
+            Functions.AAdd(aItems, a[0]);
+            int nPos = _AddRow(__Usual.ToObject(a[0]));
+            if (nPos > 0)
+            {
+                oListView.DeselectAll();
+                oListView.SelectItem(nPos, true);
+                oListView.EnsureVisible(nPos);
+            }
+        }
+
+        /// <summary>Takes the item a[0] out of Items and the list; false when it is not listed.</summary>
+        [ClipperCallingConvention(new string[] { "oItem" })]
+        public virtual bool Remove(params __Usual[] a)
+        {
+            if (a == null || a.Length == 0)
+                return false;
+            object oItem = __Usual.ToObject(a[0]);
+            uint nPos = Functions.AScan(aItems, oItem);
+            if (nPos == 0)
+                return false;
+            Functions.ADel(aItems, nPos);
+            Functions.ASize(aItems, Functions.ALen(aItems) - 1);
+            RefreshListView();
+            return true;
+        }
+
+        [ClipperCallingConvention(new string[] { })]
+        public virtual void DeleteAll(params __Usual[] a)
+        {
+            aItems = new __Array();
+            oListView.DeleteAll();
+        }
+    }
+}
+
+/// <summary>A list window of any objects (ListWindowCommon as it is).</summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class ListWindow : Torvoza.Galtenix.Classes.ListWindowCommon
+{
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public ListWindow(params __Usual[] a) : base(a)
+    {
+    }
+}
+
+/// <summary>A hyper label that carries an object (the menu item's article, zone …).</summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class HyperLabelWithCargo : HyperLabel
+{
+    [ClipperCallingConvention(new string[] { "symName", "cCaption", "cDescription", "cHelpContext" })]
+    public HyperLabelWithCargo(params __Usual[] a) : base(a)
+    {
+    }
+
+    public virtual object Cargo { get; set; }
+}
+
+/// <summary>One of the client's accelerator tables, by its resource number.</summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class _Accelerator : Accelerator
+{
+    [ClipperCallingConvention(new string[] { "nResourceID" })]
+    public _Accelerator(params __Usual[] a) : base(new __Usual[] { new ResourceID(a) })
+    {
+    }
+}
+
+/// <summary>A dialog the user can resize (sizable border, minimum size = the size it opens with).</summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class ResizableDialog : DialogWindow
+{
+    [ClipperCallingConvention(new string[] { "oOwner", "xResourceID", "lModal" })]
+    public ResizableDialog(params __Usual[] a) : base(a)
+    {
+        this.Form.FormBorderStyle = System.Windows.Forms.FormBorderStyle.Sizable;
+        this.Form.Shown += (s, e) => this.Form.MinimumSize = this.Form.Size;
+    }
+}
+
+/// <summary>
+/// A split window whose panes keep the sizes the window gives them (no dragging): the client's
+/// module windows put a tree or list in one pane and the detail in the other.
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class FixedSplitWindow : SplitWindow
+{
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public FixedSplitWindow(params __Usual[] a) : base(new __Usual[] { a != null && a.Length > 0 ? a[0] : __Usual._NIL, false, false })
+    {
+    }
+}

@@ -144,7 +144,8 @@ namespace Torvoza.Galtenix.Classes
         protected virtual void _FillRow(ListViewItem oLVI, ListItemDesc oLID)
         {
             oLVI.SetText(oLID.TextValue, new __Symbol("NAME"));
-            oLVI.SetValue(new __Usual(oLID.Item), new __Symbol("NAME"));
+            // The row's object is kept as the row's own value (not a column's).
+            oLVI.Value = new __Usual(oLID.Item);
         }
 
         protected virtual int _AddRow(object oItem)
@@ -172,7 +173,7 @@ namespace Torvoza.Galtenix.Classes
         /// <summary>The object of a row (the value kept in its first column).</summary>
         protected virtual object _ItemOf(ListViewItem oLVI)
         {
-            return oLVI == null ? null : __Usual.ToObject(oLVI.GetValue(new __Symbol("NAME")));
+            return oLVI == null ? null : __Usual.ToObject(oLVI.Value);
         }
 
         /// <summary>Writes the texts of the selected rows again from their items.</summary>
@@ -250,6 +251,20 @@ namespace Torvoza.Galtenix.Classes
             Functions.ASize(aItems, Functions.ALen(aItems) - 1);
             RefreshListView();
             return true;
+        }
+
+        /// <summary>Called when the selected rows change (the list view's item changes).</summary>
+        [ClipperCallingConvention(new string[] { "oEvent" })]
+        public virtual __Usual ListViewSelectionChanged(params __Usual[] a)
+        {
+            return __Usual._NIL;
+        }
+
+        [ClipperCallingConvention(new string[] { "oEvent" })]
+        public override __Usual ListViewItemChanged(params __Usual[] a)
+        {
+            base.ListViewItemChanged(a);
+            return ListViewSelectionChanged(a);
         }
 
         [ClipperCallingConvention(new string[] { })]

@@ -1,0 +1,361 @@
+using System;
+using System.Runtime.InteropServices;
+using Torvoza.Galtenix.Language;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using Functions = VulcanRTFuncs.Functions;
+
+// The client's lists of DBRecords (lowest users 014 and 004): the columns are DBRecordListColumns
+// (001) read from each record, the rows are DBRecordListItemDescs.
+
+namespace Torvoza.Galtenix.Classes
+{
+    /// <summary>A row of a DBRecord list: its first-column text and the record.</summary>
+    [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+    public class DBRecordListItemDesc : ListItemDesc
+    {
+        [ClipperCallingConvention(new string[] { "cText", "oRecord" })]
+        public DBRecordListItemDesc(params __Usual[] a) : base(a)
+        {
+        }
+
+        public DBRecordListItemDesc(string cText, DBRecord oRecord) : base(cText, oRecord)
+        {
+        }
+
+        public DBRecordListItemDesc(ListItemDesc oLID) : base(oLID)
+        {
+        }
+
+        public virtual DBRecord DBRecord
+        {
+            get { return oItem as DBRecord; }
+        }
+    }
+
+    /// <summary>
+    /// Options of a DBRecord list window (SetProperties): the registry key its column layout is
+    /// saved under, which buttons it draws, whether Delete is allowed and with which rights, and
+    /// the action of the default button.
+    /// </summary>
+    [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+    public class DBRecordListWindowProperties
+    {
+        public string cUniqueSavedListColumnsKey = "";
+        public bool lDrawRemoveButton;
+        public bool lDrawSubAddDynamicFieldButton;
+        public bool lEnableDelete = true;
+        public bool lShowViewMenu;
+        public int nPermissionGroup;
+        public int nWritePermission;
+        public __Symbol sDefaultAction;
+    }
+
+    /// <summary>
+    /// A list of DBRecords with columns: AddSimpleColumn (a variable of the record),
+    /// AddAccessColumn (a variable of an object the record holds), AddMethodColumn (a method of the
+    /// record with a parameter) or AddColumn; BuildListView makes the list view's columns of the
+    /// included ones and lists the records. Double click / Properties open the selected record
+    /// (DoOpen → Properties), Delete deletes the selected records.
+    /// </summary>
+    [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+    public abstract class DBRecordListWindowCommon : ListWindowCommon
+    {
+        public const int VARTYPE_SIMPLE = 0;
+        public const int VARTYPE_ACCESS = 1;
+        public const int VARTYPE_METHOD = 2;
+
+        protected __Array aColumns = new __Array();
+        protected DBRecordListWindowProperties oProperties = new DBRecordListWindowProperties();
+
+        [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+        protected DBRecordListWindowCommon(params __Usual[] a) : base(a)
+        {
+        }
+
+        public virtual Project Project
+        {
+            get { return __Usual.ToObject(oProject) as Project; }
+        }
+
+        public virtual void SetProperties(DBRecordListWindowProperties oProperties)
+        {
+            this.oProperties = oProperties ?? new DBRecordListWindowProperties();
+        }
+
+        public virtual __Array Columns
+        {
+            get { return aColumns; }
+        }
+
+        [ClipperCallingConvention(new string[] { })]
+        public virtual void ClearColumns(params __Usual[] a)
+        {
+            aColumns = new __Array();
+        }
+
+        public virtual void AddColumn(DBRecordListColumn oColumn)
+        {
+            Functions.AAdd(aColumns, oColumn);
+        }
+
+        public virtual void AddSimpleColumn(string cName, __Symbol symVar, int nWidth, __Usual cType, int nIncludeOption)
+        {
+            AddColumn(new DBRecordListColumn(cName, symVar, VARTYPE_SIMPLE, __Usual._NIL, __Usual._NIL, nWidth, Functions.AsString(cType), nIncludeOption, 0));
+        }
+
+        public virtual void AddAccessColumn(string cName, __Symbol symObject, __Symbol symVar, int nWidth, __Usual cType, int nIncludeOption)
+        {
+            AddColumn(new DBRecordListColumn(cName, symObject, VARTYPE_ACCESS, symVar, __Usual._NIL, nWidth, Functions.AsString(cType), nIncludeOption, 0));
+        }
+
+        public virtual void AddMethodColumn(string cName, __Symbol symMethod, __Usual uParam, int nWidth, __Usual cType, int nIncludeOption)
+        {
+            AddColumn(new DBRecordListColumn(cName, symMethod, VARTYPE_METHOD, __Usual._NIL, uParam, nWidth, Functions.AsString(cType), nIncludeOption, 0));
+        }
+
+        /// <summary>The list view's columns: the included ones, in the order they were added.</summary>
+        [ClipperCallingConvention(new string[] { })]
+        public override void BuildListView(params __Usual[] a)
+        {
+            if (Functions.ALen(aColumns) == 0)
+            {
+                base.BuildListView(a);
+                return;
+            }
+            oListView.DeleteAllColumns();
+            foreach (__Usual uColumn in aColumns)
+            {
+                DBRecordListColumn oColumn = (DBRecordListColumn)__Usual.ToObject(uColumn);
+                if (oColumn.IsIncluded)
+                {
+                    oListView.AddColumn(new ListViewColumn(new __Usual[] { oColumn.Width, new HyperLabel(new __Usual[] { oColumn.NameSym, oColumn.Name }) }));
+                }
+            }
+            RefreshListView();
+        }
+
+        /// <summary>The value a column shows for a record (NIL when the record cannot give it).</summary>
+        public virtual __Usual GetColumnValue(DBRecord oRecord, DBRecordListColumn oColumn)
+        {
+            string cVar = Functions.AsString(oColumn.Var);
+            switch (oColumn.VarType)
+            {
+                case VARTYPE_SIMPLE:
+                    return Functions.IsAccess(oRecord, cVar) ? Functions.IVarGet(oRecord, cVar) : __Usual._NIL;
+                case VARTYPE_ACCESS:
+                    if (!Functions.IsAccess(oRecord, cVar))
+                        return __Usual._NIL;
+                    __Usual uObject = Functions.IVarGet(oRecord, cVar);
+                    string cExtra = Functions.AsString(oColumn.VarExtra);
+                    return Functions.Empty(uObject) || !Functions.IsAccess(__Usual.ToObject(uObject), cExtra) ? __Usual._NIL : Functions.IVarGet(__Usual.ToObject(uObject), cExtra);
+                case VARTYPE_METHOD:
+                    return Functions.IsMethod(oRecord, cVar) ? Functions.Send(new __Usual(oRecord), new __Symbol(cVar), oColumn.uParam) : __Usual._NIL;
+                default:
+                    return __Usual._NIL;
+            }
+        }
+
+        /// <summary>The record's image in the list; 0 = none.</summary>
+        public virtual int GetImageIndex(DBRecord oItem)
+        {
+            return 0;
+        }
+
+        [ClipperCallingConvention(new string[] { "oRecord" })]
+        public override __Usual GetListItemDesc(params __Usual[] a)
+        {
+            object oItem = a != null && a.Length > 0 ? __Usual.ToObject(a[0]) : null;
+            DBRecord oRecord = oItem as DBRecord;
+            return new __Usual(new DBRecordListItemDesc(oRecord == null ? Functions.AsString(a[0]) : oRecord.Name, oRecord));
+        }
+
+        protected override void _FillRow(ListViewItem oLVI, ListItemDesc oLID)
+        {
+            DBRecord oRecord = oLID.Item as DBRecord;
+            if (Functions.ALen(aColumns) == 0 || oRecord == null)
+            {
+                base._FillRow(oLVI, oLID);
+                return;
+            }
+            foreach (__Usual uColumn in aColumns)
+            {
+                DBRecordListColumn oColumn = (DBRecordListColumn)__Usual.ToObject(uColumn);
+                if (!oColumn.IsIncluded)
+                    continue;
+                __Usual uValue = GetColumnValue(oRecord, oColumn);
+                oLVI.SetValue(uValue, oColumn.NameSym);
+                oLVI.SetText(oColumn.FormatTextValue(uValue), oColumn.NameSym);
+            }
+            int nImage = GetImageIndex(oRecord);
+            if (nImage > 0)
+                oLVI.ImageIndex = nImage;
+            oLVI.Value = new __Usual(oRecord);
+        }
+
+        [ClipperCallingConvention(new string[] { })]
+        public virtual DBRecord GetSelectedDBRecord(params __Usual[] a)
+        {
+            return _ItemOf(GetSelectedItem()) as DBRecord;
+        }
+
+        /// <summary>The records of all selected rows, in list order.</summary>
+        [ClipperCallingConvention(new string[] { })]
+        public virtual __Array GetSelectedDBRecords(params __Usual[] a)
+        {
+            __Array aSelected = new __Array();
+            for (int i = 1; i <= oListView.ItemCount; i++)
+            {
+                ListViewItem oLVI = __Usual.ToObject(oListView.GetItemAttributes(i)) as ListViewItem;
+                if (oLVI != null && oLVI.Selected && _ItemOf(oLVI) is DBRecord)
+                    Functions.AAdd(aSelected, _ItemOf(oLVI));
+            }
+            return aSelected;
+        }
+
+        /// <summary>The records of the checked rows (lists with check boxes).</summary>
+        public virtual __Array ItemsChecked
+        {
+            get
+            {
+                __Array aChecked = new __Array();
+                for (int i = 1; i <= oListView.ItemCount; i++)
+                {
+                    ListViewItem oLVI = __Usual.ToObject(oListView.GetItemAttributes(i)) as ListViewItem;
+                    if (oLVI != null && oLVI.Checked)
+                        Functions.AAdd(aChecked, _ItemOf(oLVI));
+                }
+                return aChecked;
+            }
+        }
+
+        /// <summary>
+        /// Tells the list that oItem changed: #UPDATE writes its row again, #ADD lists it, #DELETE
+        /// or #REMOVE takes it out.
+        /// </summary>
+        public virtual void _UpdateItem(DBRecord oItem, __Symbol sAction)
+        {
+            string cAction = sAction.ToString().ToUpperInvariant();
+            if (cAction == "ADD")
+            {
+                Add(new __Usual(oItem));
+            }
+            else if (cAction == "DELETE" || cAction == "REMOVE")
+            {
+                Remove(new __Usual(oItem));
+            }
+            else
+            {
+                for (int i = 1; i <= oListView.ItemCount; i++)
+                {
+                    ListViewItem oLVI = __Usual.ToObject(oListView.GetItemAttributes(i)) as ListViewItem;
+                    if (oLVI != null && ReferenceEquals(_ItemOf(oLVI), oItem))
+                    {
+                        ListItemDesc oLID = __Usual.ToObject(GetListItemDesc(new __Usual[] { new __Usual(oItem) })) as ListItemDesc;
+                        if (oLID != null)
+                        {
+                            _FillRow(oLVI, oLID);
+                            oListView.SetItemAttributes(oLVI);
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>Edits the record in its dialog; returns it after OK, null after cancel. The plain list has no dialog.</summary>
+        public virtual DBRecord Properties(DBRecord oItem)
+        {
+            return null;
+        }
+
+        public virtual void DoOpen(DBRecord oItem)
+        {
+            if (oItem != null && !Functions.Empty(Properties(oItem)))
+            {
+                _UpdateItem(oItem, new __Symbol("UPDATE"));
+            }
+        }
+
+        [ClipperCallingConvention(new string[] { })]
+        public virtual void AddMenuCommand(params __Usual[] a)
+        {
+        }
+
+        [ClipperCallingConvention(new string[] { })]
+        public virtual void PropertiesMenuCommand(params __Usual[] a)
+        {
+            DoOpen(GetSelectedDBRecord());
+        }
+
+        [ClipperCallingConvention(new string[] { "oEvent" })]
+        public override __Usual ListViewMouseButtonDoubleClick(params __Usual[] a)
+        {
+            DBRecord oRecord = GetSelectedDBRecord();
+            if (oRecord != null)
+                DoOpen(oRecord);
+            return __Usual._NIL;
+        }
+
+        /// <summary>
+        /// Deletes the selected records after the user agrees (when the properties allow
+        /// deleting): each is marked deleted and saved, and a deleted one leaves the list.
+        /// </summary>
+        [ClipperCallingConvention(new string[] { })]
+        public virtual void Delete(params __Usual[] a)
+        {
+            __Array aSelected = GetSelectedDBRecords();
+            if (!oProperties.lEnableDelete || Functions.ALen(aSelected) == 0)
+                return;
+            if ((int)new WarningBox(new __Usual[] { this, Language.Language.GetLang("LANG_DELETE"), Language.Language.GetLang("LANG_DELETE_SELECTED_ITEMS") }).Show() != 6)
+                return;
+            foreach (__Usual uRecord in aSelected)
+            {
+                DBRecord oRecord = (DBRecord)__Usual.ToObject(uRecord);
+                oRecord.Delete();
+                if (oRecord.Save())
+                    Remove(new __Usual(oRecord));
+                else
+                    oRecord.Undelete();
+            }
+        }
+    }
+}
+
+/// <summary>A list window of DBRecords (the plain kind most list windows derive from).</summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class DBRecordListWindow : Torvoza.Galtenix.Classes.DBRecordListWindowCommon
+{
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public DBRecordListWindow(params __Usual[] a) : base(a)
+    {
+    }
+
+    /// <summary>Lists oDBRecord and selects it.</summary>
+    public virtual void Add(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
+    {
+        base.Add(new __Usual(oDBRecord));
+    }
+}
+
+/// <summary>
+/// A list window of DBRecords whose columns are dynamic fields too (the Tdb and room name lists):
+/// AddAfter puts a record after a given row.
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class DBRecordListWindow2 : Torvoza.Galtenix.Classes.DBRecordListWindowCommon
+{
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public DBRecordListWindow2(params __Usual[] a) : base(a)
+    {
+    }
+
+    /// <summary>Puts oDBRecord into Items after position nPos (from 1; 0 = first) and lists again.</summary>
+    public virtual void AddAfter(Torvoza.Galtenix.Classes.DBRecord oDBRecord, uint nPos)
+    {
+        Functions.ASize(aItems, Functions.ALen(aItems) + 1);
+        Functions.AIns(aItems, nPos + 1);
+        aItems[(int)nPos] = new __Usual(oDBRecord);
+        RefreshListView();
+    }
+}

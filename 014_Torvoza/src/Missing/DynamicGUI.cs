@@ -1,0 +1,519 @@
+using System;
+using System.Runtime.InteropServices;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using Functions = VulcanRTFuncs.Functions;
+
+// The client's dynamic GUI (lowest users 014 AppControl/AppPrefsDialog and 004's dialogs): a
+// DynamicGUIDrawer holds rows of (label, GUIElement); Draw puts them on a window from a start
+// point downwards, one row each, labels in one column and controls in the next; a
+// DynamicGUIDialog shows a drawer with OK and Cancel and gives the controls' Values after OK.
+
+/// <summary>Layout options of a drawer: row height, gap between rows and between label and control.</summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class DrawerProperties
+{
+    public int nRowHeight = 20;
+    public int nRowGap = 6;
+    public int nLabelGap = 8;
+    public int nLabelWidth;
+    public int nControlWidth;
+}
+
+/// <summary>
+/// One input of a dynamic dialog. DefaultVal is the value the control starts with; after Draw,
+/// Control is the VO control and Value reads it.
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public abstract class GUIElement
+{
+    protected Control oControl;
+    protected Dimension oSize;
+    protected bool lReadOnly;
+
+    public __Usual DefaultVal { get; set; }
+
+    public __Usual OwnerAlignment { get; set; }
+
+    public virtual Control Control
+    {
+        get { return oControl; }
+    }
+
+    /// <summary>Size of the control (its kind's default when none was given).</summary>
+    public virtual Dimension Size
+    {
+        get { return oSize ?? new Dimension(new __Usual[] { 200, 20 }); }
+        set { oSize = value; }
+    }
+
+    protected static Dimension _SizeOf(__Usual uSize)
+    {
+        object o = __Usual.ToObject(uSize);
+        if (o is Dimension)
+            return (Dimension)o;
+        if (o is System.Drawing.Size)
+            return new Dimension(new __Usual[] { ((System.Drawing.Size)o).Width, ((System.Drawing.Size)o).Height });
+        return null;
+    }
+
+    /// <summary>Makes the control on oOwner at oPoint (VO coordinates: bottom-left).</summary>
+    protected abstract Control _CreateControl(Window oOwner, int nID, Point oPoint, Dimension oDim);
+
+    public virtual Control Draw(Window oOwner, int nID, Point oPoint)
+    {
+        oControl = _CreateControl(oOwner, nID, oPoint, Size);
+        if (!OwnerAlignment.IsNil)
+            oControl.OwnerAlignment = OwnerAlignment;
+        if (!DefaultVal.IsNil)
+            Value = DefaultVal;
+        if (lReadOnly)
+            SetReadOnly(true);
+        return oControl;
+    }
+
+    public virtual __Usual Value
+    {
+        get { return oControl == null ? DefaultVal : oControl.Value; }
+        set
+        {
+            if (oControl == null)
+                DefaultVal = value;
+            else
+                oControl.Value = value;
+        }
+    }
+
+    public virtual void SetReadOnly(bool lReadOnly)
+    {
+        this.lReadOnly = lReadOnly;
+        if (oControl != null)
+        {
+            if (lReadOnly)
+                oControl.Disable();
+            else
+                oControl.Enable();
+        }
+    }
+
+    public virtual void SetFocus()
+    {
+        if (oControl != null)
+            oControl.Surface.Focus();
+    }
+}
+
+/// <summary>A check box; its value is a logic.</summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class GUIElementLogical : GUIElement
+{
+    [ClipperCallingConvention(new string[] { "oSize" })]
+    public GUIElementLogical(params __Usual[] a)
+    {
+        oSize = a != null && a.Length > 0 ? _SizeOf(a[0]) : null;
+        if (oSize == null)
+            oSize = new Dimension(new __Usual[] { 20, 20 });
+        DefaultVal = false;
+    }
+
+    protected override Control _CreateControl(Window oOwner, int nID, Point oPoint, Dimension oDim)
+    {
+        return new CheckBox(new __Usual[] { oOwner, nID, oPoint, oDim, "" });
+    }
+
+    public override __Usual Value
+    {
+        get { return oControl == null ? DefaultVal : (__Usual)((CheckBox)oControl).Checked; }
+        set
+        {
+            if (oControl == null)
+                DefaultVal = value;
+            else
+                ((CheckBox)oControl).Checked = !value.IsNil && (bool)value;
+        }
+    }
+}
+
+/// <summary>
+/// A combo box filled from an array (strings, or {text, value} pairs); its value is the chosen
+/// entry's value. (aContents, nType, oSize, cDefault, lEditable)
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class GUIElementComboBox : GUIElement
+{
+    protected __Usual aContents;
+    protected __Usual nType;
+    protected bool lEditable;
+
+    [ClipperCallingConvention(new string[] { "aContents", "nType", "oSize", "cDefault", "lEditable" })]
+    public GUIElementComboBox(params __Usual[] a)
+    {
+        a = a ?? new __Usual[0];
+        aContents = a.Length > 0 ? a[0] : __Usual._NIL;
+        nType = a.Length > 1 ? a[1] : __Usual._NIL;
+        oSize = a.Length > 2 ? _SizeOf(a[2]) : null;
+        if (a.Length > 3 && !Functions.Empty(a[3]))
+            DefaultVal = a[3];
+        lEditable = a.Length > 4 && !a[4].IsNil && (bool)a[4];
+    }
+
+    protected override Control _CreateControl(Window oOwner, int nID, Point oPoint, Dimension oDim)
+    {
+        ComboBox oBox = new ComboBox(new __Usual[] { oOwner, nID, oPoint, oDim });
+        ((System.Windows.Forms.ComboBox)oBox.Surface).DropDownStyle = lEditable ? System.Windows.Forms.ComboBoxStyle.DropDown : System.Windows.Forms.ComboBoxStyle.DropDownList;
+        if (Functions.IsArray(aContents))
+            oBox.FillUsing(aContents);
+        return oBox;
+    }
+
+    public override __Usual Value
+    {
+        get
+        {
+            if (oControl == null)
+                return DefaultVal;
+            ComboBox oBox = (ComboBox)oControl;
+            // An editable box gives the typed text when it is not one of the entries.
+            return oBox.Value.IsNil && lEditable ? (__Usual)oBox.CurrentText : oBox.Value;
+        }
+        set
+        {
+            if (oControl == null)
+            {
+                DefaultVal = value;
+                return;
+            }
+            ComboBox oBox = (ComboBox)oControl;
+            oBox.Value = value;
+            if (oBox.CurrentItemNo == 0 && lEditable && !value.IsNil)
+                oBox.CurrentText = Functions.AsString(value);
+        }
+    }
+}
+
+/// <summary>A single-line text. (oSize, cType)</summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class GUIElementText : GUIElement
+{
+    protected string cType = "C";
+
+    [ClipperCallingConvention(new string[] { "oSize", "cType" })]
+    public GUIElementText(params __Usual[] a)
+    {
+        a = a ?? new __Usual[0];
+        oSize = a.Length > 0 ? _SizeOf(a[0]) : null;
+        if (a.Length > 1 && !a[1].IsNil)
+            cType = Functions.AsString(a[1]);
+    }
+
+    protected override Control _CreateControl(Window oOwner, int nID, Point oPoint, Dimension oDim)
+    {
+        return new SingleLineEdit(new __Usual[] { oOwner, nID, oPoint, oDim });
+    }
+
+    public override __Usual Value
+    {
+        get { return oControl == null ? DefaultVal : (__Usual)oControl.TextValue; }
+        set
+        {
+            if (oControl == null)
+                DefaultVal = value;
+            else
+                oControl.TextValue = value.IsNil ? "" : Functions.AsString(value);
+        }
+    }
+}
+
+/// <summary>A number with nLength digits and nDecimals decimals. (nLength, nDecimals, oFieldSpec, oSize)</summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class GUIElementNumeric : GUIElementText
+{
+    protected int nLength = 12;
+    protected int nDecimals;
+
+    [ClipperCallingConvention(new string[] { "nLength", "nDecimals", "oFieldSpec", "oSize" })]
+    public GUIElementNumeric(params __Usual[] a) : base(new __Usual[0])
+    {
+        a = a ?? new __Usual[0];
+        if (a.Length > 0 && a[0].IsNumeric)
+            nLength = (int)a[0];
+        if (a.Length > 1 && a[1].IsNumeric)
+            nDecimals = (int)a[1];
+        oSize = a.Length > 3 ? _SizeOf(a[3]) : null;
+        if (oSize == null)
+            oSize = new Dimension(new __Usual[] { 100, 20 });
+        cType = "N";
+    }
+
+    /// <summary>The number typed (0 when the text is no number).</summary>
+    public override __Usual Value
+    {
+        get { return oControl == null ? DefaultVal : (__Usual)Functions.Round(Functions.Val(oControl.TextValue), nDecimals); }
+        set
+        {
+            if (oControl == null)
+                DefaultVal = value;
+            else
+                oControl.TextValue = value.IsNil ? "" : Functions.AllTrim(Functions.Str(value, nLength, nDecimals));
+        }
+    }
+}
+
+/// <summary>A fixed text (no input). (cText, oSize)</summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class GUIElementFixedText : GUIElementText
+{
+    [ClipperCallingConvention(new string[] { "cText", "oSize" })]
+    public GUIElementFixedText(params __Usual[] a) : base(new __Usual[0])
+    {
+        a = a ?? new __Usual[0];
+        if (a.Length > 0 && !a[0].IsNil)
+            DefaultVal = a[0];
+        oSize = a.Length > 1 ? _SizeOf(a[1]) : null;
+    }
+
+    protected override Control _CreateControl(Window oOwner, int nID, Point oPoint, Dimension oDim)
+    {
+        return new FixedText(new __Usual[] { oOwner, nID, oPoint, oDim, "" });
+    }
+}
+
+/// <summary>A multi-line text. (aSize {width, lines}, nType)</summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class GUIElementMultiLine : GUIElementText
+{
+    [ClipperCallingConvention(new string[] { "aSize", "nType" })]
+    public GUIElementMultiLine(params __Usual[] a) : base(new __Usual[0])
+    {
+        a = a ?? new __Usual[0];
+        int nWidth = 200, nLines = 3;
+        if (a.Length > 0 && Functions.IsArray(a[0]))
+        {
+            __Array aSize = (__Array)a[0];
+            if (Functions.ALen(aSize) > 0 && aSize[0].IsNumeric)
+                nWidth = (int)aSize[0];
+            if (Functions.ALen(aSize) > 1 && aSize[1].IsNumeric)
+                nLines = (int)aSize[1];
+        }
+        oSize = new Dimension(new __Usual[] { nWidth, nLines * 16 + 4 });
+    }
+
+    protected override Control _CreateControl(Window oOwner, int nID, Point oPoint, Dimension oDim)
+    {
+        return new MultiLineEdit(new __Usual[] { oOwner, nID, oPoint, oDim });
+    }
+}
+
+/// <summary>
+/// A push button that calls the dialog's method named cMethod. (cMethod, nType, cCaption,
+/// cDescription, oSize)
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class GUIElementButton : GUIElement
+{
+    protected string cMethod;
+    protected string cCaption;
+    protected string cDescription;
+
+    [ClipperCallingConvention(new string[] { "cMethod", "nType", "cCaption", "cDescription", "oSize" })]
+    public GUIElementButton(params __Usual[] a)
+    {
+        a = a ?? new __Usual[0];
+        cMethod = a.Length > 0 ? Functions.AsString(a[0]) : "";
+        cCaption = a.Length > 2 && !a[2].IsNil ? Functions.AsString(a[2]) : "";
+        cDescription = a.Length > 3 && !a[3].IsNil ? Functions.AsString(a[3]) : "";
+        oSize = a.Length > 4 ? _SizeOf(a[4]) : null;
+        if (oSize == null)
+            oSize = new Dimension(new __Usual[] { 80, 22 });
+    }
+
+    protected override Control _CreateControl(Window oOwner, int nID, Point oPoint, Dimension oDim)
+    {
+        PushButton oButton = new PushButton(new __Usual[] { oOwner, nID, oPoint, oDim, cCaption });
+        oButton.HyperLabel = new HyperLabel(new __Usual[] { new __Symbol(cMethod), cCaption, cDescription });
+        return oButton;
+    }
+
+    /// <summary>A button has no value.</summary>
+    public override __Usual Value
+    {
+        get { return __Usual._NIL; }
+        set { }
+    }
+}
+
+/// <summary>
+/// Rows of (label, element) drawn on a window: labels in one column, controls in the next, one
+/// row per element from the start point downwards.
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class DynamicGUIDrawer
+{
+    protected __Array aLabels = new __Array();
+    protected __Array aElements = new __Array();
+    protected DrawerProperties oProperties = new DrawerProperties();
+    protected int nNextID = 200;
+
+    public virtual DrawerProperties DrawerProperties
+    {
+        get { return oProperties; }
+        set { oProperties = value ?? new DrawerProperties(); }
+    }
+
+    /// <summary>The elements in the order they were added.</summary>
+    public virtual __Array GUIElements
+    {
+        get { return aElements; }
+    }
+
+    public virtual void Add(string cLabel, GUIElement oElement)
+    {
+        Functions.AAdd(aLabels, cLabel ?? "");
+        Functions.AAdd(aElements, oElement);
+    }
+
+    /// <summary>Add(cLabel, oElement)</summary>
+    [ClipperCallingConvention(new string[] { "cLabel", "oElement" })]
+    public virtual void Add(params __Usual[] a)
+    {
+        Add(a != null && a.Length > 0 && !a[0].IsNil ? Functions.AsString(a[0]) : "", a != null && a.Length > 1 ? __Usual.ToObject(a[1]) as GUIElement : null);
+    }
+
+    /// <summary>Width of the widest label on oWindow's font (pixels).</summary>
+    public virtual int GetMaxLabelWidth(Window oWindow, uint nItems = 0)
+    {
+        int nMax = 0;
+        System.Drawing.Font oFont = oWindow != null ? oWindow.Form.Font : System.Windows.Forms.Control.DefaultFont;
+        for (int i = 0; i < Functions.ALen(aLabels); i++)
+        {
+            int nWidth = System.Windows.Forms.TextRenderer.MeasureText(Functions.AsString(aLabels[i]), oFont).Width;
+            nMax = Math.Max(nMax, nWidth);
+        }
+        return nMax;
+    }
+
+    /// <summary>Width of the widest control.</summary>
+    public virtual int GetCalculatedWidth(Window oWindow, uint nItems = 0)
+    {
+        int nMax = 0;
+        foreach (__Usual uElement in aElements)
+        {
+            GUIElement oElement = __Usual.ToObject(uElement) as GUIElement;
+            if (oElement != null)
+                nMax = Math.Max(nMax, (int)oElement.Size.Width);
+        }
+        return nMax;
+    }
+
+    /// <summary>
+    /// Draws the rows on oWindow, the first row's top at oStart (VO coordinates: y grows
+    /// upwards); returns the box the rows take.
+    /// </summary>
+    public virtual BoundingBox Draw(Window oWindow, Point oStart)
+    {
+        int nLabelWidth = oProperties.nLabelWidth > 0 ? oProperties.nLabelWidth : GetMaxLabelWidth(oWindow);
+        int nLeft = (int)oStart.X;
+        int nTop = (int)oStart.Y;
+        int nWidth = 0;
+        for (int i = 0; i < Functions.ALen(aElements); i++)
+        {
+            GUIElement oElement = __Usual.ToObject(aElements[i]) as GUIElement;
+            if (oElement == null)
+                continue;
+            int nHeight = Math.Max(oProperties.nRowHeight, (int)oElement.Size.Height);
+            int nBottom = nTop - nHeight;
+            string cLabel = Functions.AsString(aLabels[i]);
+            if (!string.IsNullOrEmpty(cLabel))
+            {
+                new FixedText(new __Usual[] { oWindow, nNextID++, new Point(new __Usual[] { nLeft, nBottom }), new Dimension(new __Usual[] { nLabelWidth, oProperties.nRowHeight }), cLabel });
+            }
+            oElement.Draw(oWindow, nNextID++, new Point(new __Usual[] { nLeft + nLabelWidth + oProperties.nLabelGap, nBottom }));
+            nWidth = Math.Max(nWidth, nLabelWidth + oProperties.nLabelGap + (int)oElement.Size.Width);
+            nTop = nBottom - oProperties.nRowGap;
+        }
+        return new BoundingBox(new __Usual[] { new Point(new __Usual[] { nLeft, nTop }), new Dimension(new __Usual[] { nWidth, (int)oStart.Y - nTop }) });
+    }
+
+    /// <summary>The elements' values, in the order they were added.</summary>
+    public virtual __Array Values
+    {
+        get
+        {
+            __Array aValues = new __Array();
+            foreach (__Usual uElement in aElements)
+            {
+                GUIElement oElement = __Usual.ToObject(uElement) as GUIElement;
+                Functions.AAdd(aValues, oElement == null ? __Usual._NIL : oElement.Value);
+            }
+            return aValues;
+        }
+    }
+}
+
+/// <summary>
+/// A dialog showing a drawer's rows with OK and Cancel. After OK, Result is 1 and Values holds
+/// the elements' values (in the order they were added); Cancel leaves Result 0.
+/// (oOwner, nType, cCaption, oDrawer)
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class DynamicGUIDialog : DialogWindow
+{
+    protected DynamicGUIDrawer oDrawer;
+    protected __Array aValues = new __Array();
+    protected PushButton oOKButton;
+    protected PushButton oCancelButton;
+
+    [ClipperCallingConvention(new string[] { "oOwner", "nType", "cCaption", "oDrawer" })]
+    public DynamicGUIDialog(params __Usual[] a) : base(new __Usual[] { a != null && a.Length > 0 ? a[0] : __Usual._NIL })
+    {
+        a = a ?? new __Usual[0];
+        if (a.Length > 2 && !a[2].IsNil)
+            this.Caption = Functions.AsString(a[2]);
+        oDrawer = a.Length > 3 ? __Usual.ToObject(a[3]) as DynamicGUIDrawer : null;
+        if (oDrawer != null)
+            _Layout();
+    }
+
+    protected virtual void _Layout()
+    {
+        int nWidth = oDrawer.GetMaxLabelWidth(this) + oDrawer.DrawerProperties.nLabelGap + oDrawer.GetCalculatedWidth(this) + 20;
+        int nRows = 0;
+        foreach (__Usual uElement in oDrawer.GUIElements)
+            nRows += Math.Max(oDrawer.DrawerProperties.nRowHeight, (int)((GUIElement)__Usual.ToObject(uElement)).Size.Height) + oDrawer.DrawerProperties.nRowGap;
+        int nHeight = nRows + 60;
+        this.Form.ClientSize = new System.Drawing.Size(Math.Max(nWidth, 200), nHeight);
+        oDrawer.Draw(this, new Point(new __Usual[] { 10, nHeight - 10 }));
+        oOKButton = new PushButton(new __Usual[] { this, 1, new Point(new __Usual[] { Math.Max(nWidth, 200) - 180, 10 }), new Dimension(new __Usual[] { 80, 24 }), Torvoza.Galtenix.Language.Language.GetLang("LANG_OK") });
+        oOKButton.HyperLabel = new HyperLabel(new __Usual[] { new __Symbol("OKButton"), Torvoza.Galtenix.Language.Language.GetLang("LANG_OK") });
+        oCancelButton = new PushButton(new __Usual[] { this, 2, new Point(new __Usual[] { Math.Max(nWidth, 200) - 90, 10 }), new Dimension(new __Usual[] { 80, 24 }), Torvoza.Galtenix.Language.Language.GetLang("LANG_CANCEL") });
+        oCancelButton.HyperLabel = new HyperLabel(new __Usual[] { new __Symbol("CancelButton"), Torvoza.Galtenix.Language.Language.GetLang("LANG_CANCEL") });
+    }
+
+    public virtual DynamicGUIDrawer Drawer
+    {
+        get { return oDrawer; }
+    }
+
+    /// <summary>The elements' values taken at OK (empty before).</summary>
+    public virtual __Array Values
+    {
+        get { return aValues; }
+    }
+
+    [ClipperCallingConvention(new string[] { })]
+    public virtual __Usual OKButton(params __Usual[] a)
+    {
+        if (oDrawer != null)
+            aValues = oDrawer.Values;
+        this.EndDialog(1);
+        return __Usual._NIL;
+    }
+
+    [ClipperCallingConvention(new string[] { })]
+    public virtual __Usual CancelButton(params __Usual[] a)
+    {
+        this.EndDialog(0);
+        return __Usual._NIL;
+    }
+}

@@ -253,6 +253,52 @@ namespace Torvoza.Galtenix.Classes
             return true;
         }
 
+        /// <summary>
+        /// Lists the rows of a query: each row becomes an item (the array of its field values)
+        /// and a list row whose cells are the fields of the same name as the columns. With
+        /// lBuildColumns (default: when the list has no columns yet) one column per field is made
+        /// first. False when no query is given.
+        /// </summary>
+        [ClipperCallingConvention(new string[] { "oQuery", "lBuildColumns" })]
+        public virtual __Usual FillListView(params __Usual[] a)
+        {
+            Torvoza.Galtenix.Library.cSQLSelect oQuery = a != null && a.Length > 0 ? __Usual.ToObject(a[0]) as Torvoza.Galtenix.Library.cSQLSelect : null;
+            if (oQuery == null)
+                return false;
+            bool lBuildColumns = a.Length > 1 && !a[1].IsNil ? (bool)a[1] : oListView.ColumnCount == 0;
+            int nFields = oQuery.FCount;
+            if (lBuildColumns)
+            {
+                oListView.DeleteAllColumns();
+                for (int i = 1; i <= nFields; i++)
+                {
+                    string cField = oQuery.FieldName(i);
+                    oListView.AddColumn(new ListViewColumn(new __Usual[] { 16, new HyperLabel(new __Usual[] { new __Symbol(cField), cField }) }));
+                }
+            }
+            aItems = new __Array();
+            oListView.DeleteAll();
+            oQuery.GoTop();
+            while (!oQuery.EOF)
+            {
+                __Array aRow = new __Array();
+                ListViewItem oLVI = new ListViewItem();
+                for (int i = 1; i <= nFields; i++)
+                {
+                    __Usual uValue = oQuery.FieldGet(i);
+                    Functions.AAdd(aRow, uValue);
+                    __Symbol symField = new __Symbol(oQuery.FieldName(i));
+                    oLVI.SetValue(uValue, symField);
+                    oLVI.SetText(Functions.AsString(uValue), symField);
+                }
+                oLVI.Value = aRow;
+                Functions.AAdd(aItems, aRow);
+                oListView.AddItem(oLVI);
+                oQuery.Skip(1);
+            }
+            return true;
+        }
+
         /// <summary>Called when the selected rows change (the list view's item changes).</summary>
         [ClipperCallingConvention(new string[] { "oEvent" })]
         public virtual __Usual ListViewSelectionChanged(params __Usual[] a)

@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using Functions = VulcanRTFuncs.Functions;
+
+/// <summary>
+/// Binds dynamic GUI elements to the properties of one item (a DBRecord): bind(oElement,
+/// #ControlProperty, #ItemProperty) shows the item's property in the element's control and
+/// writes it back on save; bindOnlyRead shows it read-only and never writes it. The controls
+/// exist once the drawer has drawn the elements; setting Item (or ReLoad) fills them.
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class GUIElementDBItemContainer
+{
+    protected sealed class Binding
+    {
+        public GUIElement oElement;
+        public string cControlProperty;
+        public string cItemProperty;
+        public bool lReadOnly;
+    }
+
+    protected List<Binding> aBindings = new List<Binding>();
+    protected object oItem;
+
+    public GUIElementDBItemContainer()
+    {
+    }
+
+    /// <summary>The bound item; setting it fills the drawn controls from it.</summary>
+    public virtual object Item
+    {
+        get { return oItem; }
+        set
+        {
+            oItem = value;
+            ReLoad();
+        }
+    }
+
+    protected virtual __Usual _Add(__Usual uElement, __Symbol symControlProperty, __Symbol symItemProperty, bool lReadOnly)
+    {
+        GUIElement oElement = __Usual.ToObject(uElement) as GUIElement;
+        if (oElement != null)
+        {
+            aBindings.Add(new Binding { oElement = oElement, cControlProperty = symControlProperty.ToString(), cItemProperty = symItemProperty.ToString(), lReadOnly = lReadOnly });
+            if (lReadOnly)
+                oElement.SetReadOnly(true);
+            if (oItem != null && Functions.IsAccess(oItem, symItemProperty.ToString()))
+                oElement.DefaultVal = Functions.IVarGet(oItem, symItemProperty.ToString());
+        }
+        return uElement;
+    }
+
+    public virtual __Usual bind(__Usual uElement, __Symbol symControlProperty, __Symbol symItemProperty)
+    {
+        return _Add(uElement, symControlProperty, symItemProperty, false);
+    }
+
+    public virtual __Usual bind(GUIElement oElement, __Symbol symControlProperty, __Symbol symItemProperty)
+    {
+        return _Add(new __Usual(oElement), symControlProperty, symItemProperty, false);
+    }
+
+    public virtual __Usual bind(GUIElement oElement, string cControlProperty, string cItemProperty)
+    {
+        return _Add(new __Usual(oElement), new __Symbol(cControlProperty), new __Symbol(cItemProperty), false);
+    }
+
+    public virtual __Usual bindOnlyRead(__Usual uElement, __Symbol symControlProperty, __Symbol symItemProperty)
+    {
+        return _Add(uElement, symControlProperty, symItemProperty, true);
+    }
+
+    public virtual __Usual bindOnlyRead(GUIElement oElement, __Symbol symControlProperty, __Symbol symItemProperty)
+    {
+        return _Add(new __Usual(oElement), symControlProperty, symItemProperty, true);
+    }
+
+    /// <summary>Shows the item's current value of one bound property again.</summary>
+    public virtual void ReLoadProperty(__Symbol symItemProperty)
+    {
+        foreach (Binding oBinding in aBindings)
+        {
+            if (string.Equals(oBinding.cItemProperty, symItemProperty.ToString(), StringComparison.OrdinalIgnoreCase))
+                _Show(oBinding);
+        }
+    }
+
+    /// <summary>Shows all bound properties of the item.</summary>
+    public virtual void ReLoad()
+    {
+        foreach (Binding oBinding in aBindings)
+            _Show(oBinding);
+    }
+
+    protected virtual void _Show(Binding oBinding)
+    {
+        if (oItem == null || !Functions.IsAccess(oItem, oBinding.cItemProperty))
+            return;
+        __Usual uValue = Functions.IVarGet(oItem, oBinding.cItemProperty);
+        Control oControl = oBinding.oElement.Control;
+        if (oControl == null)
+            oBinding.oElement.DefaultVal = uValue;
+        else
+            Functions.IVarPut(oControl, oBinding.cControlProperty, uValue);
+    }
+
+    /// <summary>Writes the values of the writable bindings into oTarget.</summary>
+    public virtual void SaveToItem(object oTarget)
+    {
+        if (oTarget == null)
+            return;
+        foreach (Binding oBinding in aBindings)
+        {
+            if (oBinding.lReadOnly || !Functions.IsAssign(oTarget, oBinding.cItemProperty))
+                continue;
+            Control oControl = oBinding.oElement.Control;
+            __Usual uValue = oControl == null ? oBinding.oElement.DefaultVal : Functions.IVarGet(oControl, oBinding.cControlProperty);
+            Functions.IVarPut(oTarget, oBinding.cItemProperty, uValue);
+        }
+    }
+
+    /// <summary>Writes the values of the writable bindings into Item.</summary>
+    public virtual void _SaveBindings()
+    {
+        SaveToItem(oItem);
+    }
+
+    /// <summary>Writes the bindings into Item and saves it; false when there is no item or its Save fails.</summary>
+    public virtual bool Save()
+    {
+        if (oItem == null)
+            return false;
+        _SaveBindings();
+        return !Functions.IsMethod(oItem, "SAVE") || (bool)Functions.__InternalSend(new __Usual(oItem), "Save");
+    }
+}

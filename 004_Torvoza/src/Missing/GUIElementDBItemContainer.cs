@@ -97,6 +97,12 @@ public class GUIElementDBItemContainer
             _Show(oBinding);
     }
 
+    /// <summary>Shows all bound properties of the item again (ReLoad).</summary>
+    public virtual void Load()
+    {
+        ReLoad();
+    }
+
     protected virtual void _Show(Binding oBinding)
     {
         if (oItem == null || !Functions.IsAccess(oItem, oBinding.cItemProperty))

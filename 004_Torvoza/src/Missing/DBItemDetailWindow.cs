@@ -1,0 +1,91 @@
+using System;
+using System.Runtime.InteropServices;
+using Torvoza.Galtenix.Classes;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using Functions = VulcanRTFuncs.Functions;
+
+/// <summary>
+/// The detail pane of one DBRecord: the subclass puts its elements into oDrawer, bound to the
+/// record's properties through oContainer; Load shows a record (drawing the elements the first
+/// time), an edit marks the window changed, Save writes the bindings into the record, saves it
+/// and tells the owner (#UPDATE).
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class DBItemDetailWindow : ChildAppWindow
+{
+    protected Project oProject;
+    protected DBRecord oItem;
+    protected bool lHasChanged;
+    protected bool lDrawn;
+    protected DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
+    protected GUIElementDBItemContainer oContainer = new GUIElementDBItemContainer();
+
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public DBItemDetailWindow(params __Usual[] a) : base(new __Usual[] { a != null && a.Length > 0 ? a[0] : __Usual._NIL })
+    {
+        if (a != null && a.Length > 1)
+            oProject = __Usual.ToObject(a[1]) as Project;
+    }
+
+    public virtual DBRecord Item
+    {
+        get { return oItem; }
+    }
+
+    public virtual bool HasChanged
+    {
+        get { return lHasChanged; }
+        set { lHasChanged = value; }
+    }
+
+    /// <summary>Draws the drawer's rows from the top of the window (once).</summary>
+    protected virtual void _DrawElements()
+    {
+        if (lDrawn)
+            return;
+        lDrawn = true;
+        oDrawer.Draw(this, new Point(new __Usual[] { 5, this.CanvasArea.Height - 5 }));
+    }
+
+    /// <summary>
+    /// Shows oItem. The same record is not shown again unless lForceReload. Filling the
+    /// controls does not count as a change.
+    /// </summary>
+    public virtual bool Load(DBRecord oItem, bool lForceReload)
+    {
+        if (oItem != null && ReferenceEquals(oItem, this.oItem) && !lForceReload)
+            return true;
+        _DrawElements();
+        this.oItem = oItem;
+        oContainer.Item = oItem;
+        lHasChanged = false;
+        return true;
+    }
+
+    /// <summary>
+    /// Writes the bound values into the record and saves it; on success the window is unchanged
+    /// and the owner gets NOTIFY(#UPDATE, record). Nothing shown counts as success.
+    /// </summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual bool Save(params __Usual[] a)
+    {
+        if (oItem == null)
+            return true;
+        if (!oContainer.Save())
+            return false;
+        lHasChanged = false;
+        object oOwner = __Usual.ToObject(this.Owner);
+        if (oOwner != null && Functions.IsMethod(oOwner, "NOTIFY"))
+            Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("UPDATE"), new __Usual(oItem));
+        return true;
+    }
+
+    [ClipperCallingConvention(new string[] { "oControlEvent" })]
+    public override __Usual EditChange(params __Usual[] a)
+    {
+        lHasChanged = true;
+        return base.EditChange(a);
+    }
+}

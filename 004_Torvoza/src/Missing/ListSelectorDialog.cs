@@ -1,0 +1,93 @@
+using System;
+using System.Runtime.InteropServices;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using Functions = VulcanRTFuncs.Functions;
+
+/// <summary>
+/// A dialog to choose a row of a list filled from a query (zones, NKKN groups, occurrences):
+/// FillListView lists the query's rows (one column per field unless the list has columns),
+/// GetSelectedItem is the chosen row; OK ends with 1, Cancel with 0.
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class ListSelectorDialog : DialogWindow
+{
+    protected ListView oListView;
+
+    [ClipperCallingConvention(new string[] { "oOwner", "cCaption" })]
+    public ListSelectorDialog(params __Usual[] a) : base(new __Usual[] { a != null && a.Length > 0 ? a[0] : __Usual._NIL })
+    {
+        if (a != null && a.Length > 1 && !a[1].IsNil)
+            this.Caption = Functions.AsString(a[1]);
+        this.Form.ClientSize = new System.Drawing.Size(420, 320);
+        oListView = new ListView(new __Usual[] { this, 100, new Point(new __Usual[] { 8, 44 }), new Dimension(new __Usual[] { 404, 268 }) });
+        PushButton oOK = new PushButton(new __Usual[] { this, 1, new Point(new __Usual[] { 244, 8 }), new Dimension(new __Usual[] { 80, 24 }), Torvoza.Galtenix.Language.Language.GetLang("LANG_OK") });
+        oOK.HyperLabel = new HyperLabel(new __Usual[] { new __Symbol("OKButton"), Torvoza.Galtenix.Language.Language.GetLang("LANG_OK") });
+        PushButton oCancel = new PushButton(new __Usual[] { this, 2, new Point(new __Usual[] { 332, 8 }), new Dimension(new __Usual[] { 80, 24 }), Torvoza.Galtenix.Language.Language.GetLang("LANG_CANCEL") });
+        oCancel.HyperLabel = new HyperLabel(new __Usual[] { new __Symbol("CancelButton"), Torvoza.Galtenix.Language.Language.GetLang("LANG_CANCEL") });
+    }
+
+    public virtual ListView ListView
+    {
+        get { return oListView; }
+    }
+
+    /// <summary>The selected row; null when none is selected.</summary>
+    public virtual ListViewItem GetSelectedItem
+    {
+        get { return __Usual.ToObject(oListView.GetSelectedItem()) as ListViewItem; }
+    }
+
+    /// <summary>
+    /// Lists the rows of the query: a cell per field, under the column of the field's name (one
+    /// column per field is made when the list has none). The row's value is the array of its fields.
+    /// </summary>
+    public virtual bool FillListView(Torvoza.Galtenix.Library.cSQLSelect oQuery)
+    {
+        if (oQuery == null)
+            return false;
+        int nFields = oQuery.FCount;
+        if (oListView.ColumnCount == 0)
+        {
+            for (int i = 1; i <= nFields; i++)
+            {
+                string cField = oQuery.FieldName(i);
+                oListView.AddColumn(new ListViewColumn(new __Usual[] { 16, new HyperLabel(new __Usual[] { new __Symbol(cField), cField }) }));
+            }
+        }
+        oListView.DeleteAll();
+        oQuery.GoTop();
+        while (!oQuery.EOF)
+        {
+            __Array aRow = new __Array();
+            ListViewItem oLVI = new ListViewItem();
+            for (int i = 1; i <= nFields; i++)
+            {
+                __Usual uValue = oQuery.FieldGet(i);
+                Functions.AAdd(aRow, uValue);
+                __Symbol symField = new __Symbol(oQuery.FieldName(i));
+                oLVI.SetValue(uValue, symField);
+                oLVI.SetText(Functions.AsString(uValue), symField);
+            }
+            oLVI.Value = aRow;
+            oListView.AddItem(oLVI);
+            oQuery.Skip(1);
+        }
+        return true;
+    }
+
+    [ClipperCallingConvention(new string[] { })]
+    public virtual __Usual OKButton(params __Usual[] a)
+    {
+        this.EndDialog(1);
+        return __Usual._NIL;
+    }
+
+    [ClipperCallingConvention(new string[] { })]
+    public virtual __Usual CancelButton(params __Usual[] a)
+    {
+        this.EndDialog(0);
+        return __Usual._NIL;
+    }
+}

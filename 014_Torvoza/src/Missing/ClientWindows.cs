@@ -195,6 +195,28 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
+        /// <summary>
+        /// The next row after (lNext) or before row nCurrent (from 1) whose description includes
+        /// items of kind nType (ListItemDesc.IncludeItem), as a one-element array of its
+        /// description with the row position in Index; empty when there is none.
+        /// </summary>
+        public virtual __Array GetNextListItems(bool lNext, int nType, int nCurrent)
+        {
+            __Array aResult = new __Array();
+            int nStep = lNext ? 1 : -1;
+            for (int i = nCurrent + nStep; i >= 1 && i <= oListView.ItemCount; i += nStep)
+            {
+                ListViewItem oLVI = __Usual.ToObject(oListView.GetItemAttributes(i)) as ListViewItem;
+                ListItemDesc oLID = __Usual.ToObject(GetListItemDesc(new __Usual[] { oLVI == null ? __Usual._NIL : new __Usual(_ItemOf(oLVI)) })) as ListItemDesc;
+                if (oLID == null || !oLID.IncludeItem(nType))
+                    continue;
+                oLID.Index = i;
+                Functions.AAdd(aResult, oLID);
+                break;
+            }
+            return aResult;
+        }
+
         [ClipperCallingConvention(new string[] { })]
         public virtual ListViewItem GetSelectedItem(params __Usual[] a)
         {

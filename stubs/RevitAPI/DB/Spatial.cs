@@ -32,7 +32,6 @@ namespace Autodesk.Revit.DB
             get { return Location == null ? 0 : area; }
             set { area = value; var p = get_Parameter(BuiltInParameter.ROOM_AREA); if (p != null) p.SetQuiet(value); }
         }
-        public double Perimeter { get; set; }
         public Level Level { get { return Document == null ? null : Document.GetElement(LevelId) as Level; } }
 
         /// <summary>Boundary loops of the element (empty when unplaced).</summary>
@@ -59,28 +58,29 @@ namespace Autodesk.Revit.DB
             e.AddParameter(new Parameter(new InternalDefinition("Comments", ParameterType.Text, BuiltInParameterGroup.PG_IDENTITY_DATA, BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS), StorageType.String, null));
             e.AddParameter(new Parameter(new InternalDefinition("Phase", ParameterType.Invalid, BuiltInParameterGroup.PG_PHASING, BuiltInParameter.ROOM_PHASE), StorageType.ElementId, phase == null ? ElementId.InvalidElementId : phase.Id, true));
             e.AddParameter(new Parameter(new InternalDefinition("Level", ParameterType.Invalid, BuiltInParameterGroup.PG_CONSTRAINTS, BuiltInParameter.ROOM_LEVEL_ID), StorageType.ElementId, level == null ? ElementId.InvalidElementId : level.Id, true));
+            if (category != BuiltInCategory.OST_Areas)
+            {
+                foreach (var id in new[] { BuiltInParameter.ROOM_DEPARTMENT, BuiltInParameter.ROOM_OCCUPANCY, BuiltInParameter.ROOM_FINISH_BASE,
+                    BuiltInParameter.ROOM_FINISH_CEILING, BuiltInParameter.ROOM_FINISH_FLOOR, BuiltInParameter.ROOM_FINISH_WALL })
+                    e.AddParameter(Parameter.BuiltIn(id, ParameterType.Text, BuiltInParameterGroup.PG_IDENTITY_DATA, StorageType.String));
+                foreach (var id in new[] { BuiltInParameter.ROOM_PERIMETER, BuiltInParameter.ROOM_VOLUME, BuiltInParameter.ROOM_HEIGHT })
+                    e.AddParameter(Parameter.BuiltIn(id, ParameterType.Length, BuiltInParameterGroup.PG_GEOMETRY, StorageType.Double, 0.0, true));
+                foreach (var id in new[] { BuiltInParameter.ROOM_UPPER_OFFSET, BuiltInParameter.ROOM_LOWER_OFFSET })
+                    e.AddParameter(Parameter.BuiltIn(id, ParameterType.Length, BuiltInParameterGroup.PG_CONSTRAINTS, StorageType.Double, 0.0));
+                e.AddParameter(Parameter.BuiltIn(BuiltInParameter.ROOM_UPPER_LEVEL, ParameterType.Invalid, BuiltInParameterGroup.PG_CONSTRAINTS, StorageType.ElementId, level == null ? ElementId.InvalidElementId : level.Id));
+            }
             if (level != null) e.LevelId = level.Id;
             if (point != null) e.Location = new LocationPoint(point);
             return e;
         }
     }
 
-    public class Area : SpatialElement
-    {
-        public bool IsGrossInterior { get; set; }
-        public AreaScheme AreaScheme { get; set; }
-    }
-
-    public class AreaScheme : Element
-    {
-        public bool IsGrossBuildingArea { get; set; }
-    }
+    public class Area : SpatialElement { }
 
     public class BoundarySegment
     {
         readonly Curve curve;
         public BoundarySegment(Curve curve, ElementId elementId) { this.curve = curve; ElementId = elementId; }
-        public Curve GetCurve() { return curve; }
         public Curve Curve { get { return curve; } }
         public ElementId ElementId { get; private set; }
     }
@@ -90,17 +90,14 @@ namespace Autodesk.Revit.DB
     public class SpatialElementBoundaryOptions
     {
         public SpatialElementBoundaryLocation SpatialElementBoundaryLocation { get; set; }
-        public bool StoreFreeBoundaryFaces { get; set; }
     }
 
     public enum SubfaceType { Top, Bottom, Side }
 
     public class LinkElementId
     {
-        public LinkElementId(ElementId hostElementId) { HostElementId = hostElementId; LinkInstanceId = ElementId.InvalidElementId; LinkedElementId = ElementId.InvalidElementId; }
+        public LinkElementId(ElementId hostElementId) { HostElementId = hostElementId; }
         public ElementId HostElementId { get; private set; }
-        public ElementId LinkInstanceId { get; private set; }
-        public ElementId LinkedElementId { get; private set; }
     }
 
     /// <summary>Part of a room face that lies on one bounding element.</summary>
@@ -114,7 +111,6 @@ namespace Autodesk.Revit.DB
         public SubfaceType SubfaceType { get; private set; }
         public LinkElementId SpatialBoundaryElement { get; private set; }
         public Face GetSubface() { return subface; }
-        public Face GetSpatialElementFace() { return subface; }
     }
 
     public class SpatialElementGeometryResults
@@ -145,6 +141,16 @@ namespace Autodesk.Revit.DB
     /// <summary>Walls, floors, roofs, ceilings.</summary>
     public class HostObject : Element
     {
+        /// <summary>HOST_AREA_COMPUTED: the gross area less the openings of the inserts still in the document.</summary>
+        public HostObject()
+        {
+            var area = AddParameter(Parameter.BuiltIn(BuiltInParameter.HOST_AREA_COMPUTED, ParameterType.Area, BuiltInParameterGroup.PG_GEOMETRY, StorageType.Double, null, true));
+            area.Computed = () => GrossArea - FindInserts(true, true, true, true).Select(id => Document.GetElement(id)).OfType<FamilyInstance>().Sum(i => i.OpeningArea);
+        }
+
+        /// <summary>Area of the host without openings (host data).</summary>
+        public double GrossArea { get; set; }
+
         /// <summary>Doors, windows and openings cut into this host: the instances whose Host is this element.</summary>
         public IList<ElementId> FindInserts(bool addRectOpenings, bool includeShadows, bool includeEmbeddedWalls, bool includeSharedEmbeddedInserts)
         {
@@ -165,19 +171,18 @@ namespace Autodesk.Revit.DB
 
     public class PlanCircuit : Element
     {
-        public double Area { get; set; }
-        public bool IsRoomLocated { get; set; }
+        internal bool IsRoomLocated { get; set; }
         /// <summary>A point inside the circuit (its center).</summary>
         public UV PointInside { get; set; }
-        public UV GetPointInside() { return PointInside ?? new UV(); }
+        internal UV GetPointInside() { return PointInside ?? new UV(); }
     }
 
-    public class PlanCircuitSet : List<PlanCircuit> { public int Size { get { return Count; } } }
+    /// <summary>The circuits of a plan topology (PlanCircuitSet in the host).</summary>
+    public class PlanCircuitSet : List<PlanCircuit> { }
 
     public class PlanTopology
     {
-        public PlanTopology(Level level) { Level = level; Circuits = new PlanCircuitSet(); }
-        public Level Level { get; private set; }
+        internal PlanTopology(Level level) { Circuits = new PlanCircuitSet(); }
         public PlanCircuitSet Circuits { get; private set; }
     }
 }
@@ -201,7 +206,7 @@ namespace Autodesk.Revit.DB.Architecture
         }
     }
 
-    public class RoomFilter : ElementSlowFilter
+    public class RoomFilter : ElementFilter
     {
         protected override bool Test(Element element) { return element is Room; }
     }
@@ -228,13 +233,16 @@ namespace Autodesk.Revit.DB.Mechanical
 
         internal static Space CreateIn(Document doc, Level level, XYZ point, Phase phase)
         {
-            return Init(new Space(), doc, level, point, phase, BuiltInCategory.OST_MEPSpaces, "Spaces");
+            var space = Init(new Space(), doc, level, point, phase, BuiltInCategory.OST_MEPSpaces, "Spaces");
+            space.AddParameter(Parameter.BuiltIn(BuiltInParameter.SPACE_OCCUPIABLE, ParameterType.YesNo, BuiltInParameterGroup.INVALID, StorageType.Integer, 1));
+            space.AddParameter(Parameter.BuiltIn(BuiltInParameter.SPACE_OCCUPIABLE_OVERRIDE, ParameterType.YesNo, BuiltInParameterGroup.INVALID, StorageType.Integer, 0));
+            return space;
         }
     }
 
     public enum OccupancyUnit { Area, Number }
 
-    public class SpaceFilter : ElementSlowFilter
+    public class SpaceFilter : ElementFilter
     {
         protected override bool Test(Element element) { return element is Space; }
     }
@@ -242,7 +250,7 @@ namespace Autodesk.Revit.DB.Mechanical
 
 namespace Autodesk.Revit.DB
 {
-    public class AreaFilter : ElementSlowFilter
+    public class AreaFilter : ElementFilter
     {
         protected override bool Test(Element element) { return element is Area; }
     }

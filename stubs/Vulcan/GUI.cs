@@ -149,6 +149,7 @@ namespace Vulcan.VO
         }
         public virtual unsafe void* Handle() { return __Surface.Handle.ToPointer(); }
         public virtual unsafe void* Handle(__Usual nType) { return Handle(); }
+        public unsafe void* Handle(__Usual[] a) { return Handle(); }
         public virtual __Usual Show(params __Usual[] a) { __Surface.Show(); return __Usual._NIL; }
         public virtual __Usual Hide(params __Usual[] a) { __Surface.Hide(); return __Usual._NIL; }
         public virtual __Usual Enable() { __Surface.Enabled = true; return __Usual._NIL; }
@@ -215,6 +216,8 @@ namespace Vulcan.VO
             if (w != null) oForm.Owner = w.oForm;
         }
         protected virtual SWF.Form CreateForm() { return new SWF.Form { ClientSize = new SD.Size(600, 400) }; }
+        /// <summary>The window handle VO keeps in the instance variable hWnd.</summary>
+        protected unsafe void* hWnd { get { return Handle(); } }
         public SWF.Form Form { get { return oForm; } }
 
         internal void AddChild(GuiObject c)
@@ -275,14 +278,25 @@ namespace Vulcan.VO
         public virtual __Usual ToolBarHeightChanged(params __Usual[] a) { return __Usual._NIL; }
         public virtual void Redraw() { oForm.Refresh(); }
         public virtual void RePaint() { oForm.Invalidate(true); }
-        /// <summary>Lets the window accept dropped files (the Drop event method gets them).</summary>
-        public virtual void EnableDragDropClient(__Usual lEnable = default(__Usual)) { oForm.AllowDrop = lEnable.IsNil || (bool)lEnable; }
+        /// <summary>Lets the window accept dropped files: Drop gets a DragEvent with them.</summary>
+        public virtual void EnableDragDropClient(__Usual lEnable = default(__Usual))
+        {
+            bool on = lEnable.IsNil || (bool)lEnable;
+            if (on && !oForm.AllowDrop)
+            {
+                oForm.DragEnter += (s, e) => { if (oForm.AllowDrop && e.Data.GetDataPresent(SWF.DataFormats.FileDrop)) e.Effect = SWF.DragDropEffects.Copy; };
+                oForm.DragDrop += (s, e) => { string[] f = e.Data.GetData(SWF.DataFormats.FileDrop) as string[]; if (oForm.AllowDrop && f != null) Drop(new DragEvent(f)); };
+            }
+            oForm.AllowDrop = on;
+        }
         public virtual bool IsZoomed() { return oForm.WindowState == SWF.FormWindowState.Maximized; }
         public virtual bool IsIconic() { return oForm.WindowState == SWF.FormWindowState.Minimized; }
         public virtual __Usual EditChange(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual ListBoxSelect(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual TabSelect(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual ListViewItemChanged(params __Usual[] a) { return __Usual._NIL; }
+        /// <summary>Label editing of a list view item begins (EditBeginning) or ends (EditText = the new text).</summary>
+        public virtual __Usual ListViewItemEdit(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual ListViewMouseButtonDoubleClick(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual ListViewColumnClick(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual TreeViewSelectionChanged(params __Usual[] a) { return __Usual._NIL; }
@@ -307,21 +321,32 @@ namespace Vulcan.VO
         /// <summary>Low-level message hook of VO; the WinForms loop handles messages, so the result is the default 0.</summary>
         public virtual __Usual Dispatch(params __Usual[] a) { return 0; }
 
-        private Pointer _pointer;
-        public virtual Pointer Pointer
+        // Pointer, Menu and ToolBar are untyped (USUAL) in the VO class library, as the callers use them.
+        private __Usual _pointer;
+        public virtual __Usual Pointer
         {
             get { return _pointer; }
-            set { _pointer = value; oForm.Cursor = value == null ? SWF.Cursors.Default : value.Cursor; SWF.Cursor.Current = oForm.Cursor; }
+            set { _pointer = value; Pointer p = __Usual.ToObject(value) as Pointer; oForm.Cursor = p == null ? SWF.Cursors.Default : p.Cursor; SWF.Cursor.Current = oForm.Cursor; }
         }
-        private Menu _menu;
-        public virtual Menu Menu
+        private __Usual _menu;
+        public virtual __Usual Menu
         {
             get { return _menu; }
             set
             {
                 _menu = value;
+                Menu m = __Usual.ToObject(value) as Menu;
                 if (oForm.MainMenuStrip != null) { oForm.Controls.Remove(oForm.MainMenuStrip); oForm.MainMenuStrip = null; }
-                if (value != null) { value.Owner = this; SWF.MenuStrip ms = value.ToMenuStrip(); oForm.MainMenuStrip = ms; oForm.Controls.Add(ms); }
+                if (m != null)
+                {
+                    m.Owner = this;
+                    SWF.MenuStrip ms = m.ToMenuStrip();
+                    // VO calls MenuInit before a menu of the menu bar opens
+                    foreach (SWF.ToolStripMenuItem top in ms.Items.OfType<SWF.ToolStripMenuItem>())
+                        top.DropDownOpening += (s, e) => MenuInit(new Event());
+                    oForm.MainMenuStrip = ms;
+                    oForm.Controls.Add(ms);
+                }
             }
         }
         private ContextMenu _contextMenu;
@@ -341,8 +366,8 @@ namespace Vulcan.VO
         }
         private Icon _icon;
         public virtual Icon Icon { get { return _icon; } set { _icon = value; if (value != null) oForm.Icon = value.Value; } }
-        private ToolBar _toolBar;
-        public virtual ToolBar ToolBar { get { return _toolBar; } set { _toolBar = value; } }
+        private __Usual _toolBar;
+        public virtual __Usual ToolBar { get { return _toolBar; } set { _toolBar = value; } }
         public virtual string Caption_ { get { return oForm.Text; } }
 
         /// <summary>A button click: calls the owner's method named like the button's HyperLabel.</summary>
@@ -639,6 +664,15 @@ namespace Vulcan.VO
             List.FullRowSelect = true;
             List.ItemSelectionChanged += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListViewItemChanged(new ListViewItemEvent { Control = this, ListViewItem = e.Item == null ? __Usual._NIL : (__Usual)(e.Item.Tag as ListViewItem) }); };
             List.DoubleClick += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListViewMouseButtonDoubleClick(new ListViewItemEvent { Control = this, ListViewItem = GetSelectedItem() }); };
+            List.BeforeLabelEdit += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListViewItemEdit(new ListViewEditEvent { Control = this, ListViewItem = (__Usual)(List.Items[e.Item].Tag as ListViewItem), EditBeginning = true }); };
+            List.AfterLabelEdit += (s, e) =>
+            {
+                Window w = __Usual.ToObject(Owner) as Window;
+                if (w == null) return;
+                // the owner writes the accepted value back into the item itself
+                e.CancelEdit = true;
+                w.ListViewItemEdit(new ListViewEditEvent { Control = this, ListViewItem = (__Usual)(List.Items[e.Item].Tag as ListViewItem), EditBeginning = false, EditText = e.Label ?? "" });
+            };
             List.ColumnClick += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListViewColumnClick(new ControlNotifyEvent { Control = this, wParam = (uint)e.Column }); };
         }
         protected override SWF.Control CreateSurface() { return new SWF.ListView(); }
@@ -669,6 +703,7 @@ namespace VulcanVOGUIClasses
 
         public const int EXECNORMAL = 0, EXECWHILEEVENT = 1;
         /// <summary>EXECWHILEEVENT (1) handles the waiting events and returns; otherwise the message loop runs until the application ends.</summary>
+        public static Vulcan.__Usual ApplicationExec(Vulcan.__Usual[] a) { return ApplicationExec(a != null && a.Length > 0 ? a[0] : Vulcan.__Usual._NIL); }
         public static Vulcan.__Usual ApplicationExec(Vulcan.__Usual nMode)
         {
             if (!nMode.IsNil && (int)nMode == EXECWHILEEVENT)

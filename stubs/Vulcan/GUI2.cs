@@ -92,6 +92,7 @@ namespace Vulcan.VO
             }
             if (a.Length > 2 && !a[2].IsNil) Add(a[2]);
         }
+        public int Add(__Usual[] a) { return Add(a.Length > 0 ? a[0] : __Usual._NIL); }
         /// <summary>Adds an icon or bitmap; returns its position from 1.</summary>
         public virtual int Add(__Usual oImage)
         {
@@ -182,6 +183,14 @@ namespace Vulcan.VO
         public ListViewItemEvent(params __Usual[] a) : base(a) { }
         public __Usual ListViewItem { get; set; }
     }
+    public class ListViewEditEvent : ListViewItemEvent
+    {
+        public ListViewEditEvent(params __Usual[] a) : base(a) { }
+        public bool EditBeginning { get; set; }
+        public bool EditEnding { get { return !EditBeginning; } }
+        /// <summary>The text typed; "" when the edit was cancelled.</summary>
+        public string EditText { get; set; }
+    }
     public class TreeViewSelectionEvent : ControlNotifyEvent
     {
         public TreeViewSelectionEvent(params __Usual[] a) : base(a) { }
@@ -194,6 +203,14 @@ namespace Vulcan.VO
         public Dimension Size { get; set; }
         public int Width { get { return (int)Size.Width; } }
         public int Height { get { return (int)Size.Height; } }
+    }
+    /// <summary>Files dropped on a window: FileCount and FileName(n) from 1.</summary>
+    public class DragEvent : Event
+    {
+        private readonly string[] _files;
+        public DragEvent(string[] aFiles) { _files = aFiles ?? new string[0]; }
+        public uint FileCount { get { return (uint)_files.Length; } }
+        public string FileName(__Usual nFile) { int i = nFile.IsNil ? 0 : (int)nFile - 1; return i >= 0 && i < _files.Length ? _files[i] : ""; }
     }
     /// <summary>Focus gained (wParam 1) or lost (0).</summary>
     public class FocusChangeEvent : Event
@@ -609,6 +626,9 @@ namespace Vulcan.VO
         {
             string t; return _texts.TryGetValue(symCol.IsNil ? "" : (string)symCol, out t) ? t : "";
         }
+        // The decompiled code calls these as CLIPPER methods with the arguments in one array.
+        public void SetText(__Usual[] a) { SetText(a.Length > 0 ? a[0] : __Usual._NIL, a.Length > 1 ? a[1] : __Usual._NIL); }
+        public void SetValue(__Usual[] a) { SetValue(a.Length > 0 ? a[0] : __Usual._NIL, a.Length > 1 ? a[1] : __Usual._NIL); }
         public virtual void SetValue(__Usual uValue, __Usual symCol = default(__Usual)) { _values[symCol.IsNil ? "" : (string)symCol] = uValue; }
         /// <summary>The value of the column; its text when no value was set.</summary>
         public virtual __Usual GetValue(__Usual symCol = default(__Usual))
@@ -671,6 +691,44 @@ namespace Vulcan.VO
             List.Items.Insert(i, it.Item);
             return i + 1;
         }
+        public const uint LVS_EX_GRIDLINES = 0x1, LVS_EX_CHECKBOXES = 0x4, LVS_EX_TRACKSELECT = 0x8, LVS_EX_HEADERDRAGDROP = 0x10, LVS_EX_FULLROWSELECT = 0x20;
+        private uint _exStyle = LVS_EX_FULLROWSELECT;
+        /// <summary>Extended list view styles (LVS_EX_), on or off; those WinForms has take effect, all are kept.</summary>
+        public virtual uint SetExStyle(__Usual kExStyle, __Usual lEnable = default(__Usual))
+        {
+            uint k = (uint)kExStyle;
+            bool on = lEnable.IsNil || (bool)lEnable;
+            _exStyle = on ? _exStyle | k : _exStyle & ~k;
+            List.GridLines = (_exStyle & LVS_EX_GRIDLINES) != 0;
+            List.CheckBoxes = (_exStyle & LVS_EX_CHECKBOXES) != 0;
+            List.HotTracking = (_exStyle & LVS_EX_TRACKSELECT) != 0;
+            List.AllowColumnReorder = (_exStyle & LVS_EX_HEADERDRAGDROP) != 0;
+            List.FullRowSelect = (_exStyle & LVS_EX_FULLROWSELECT) != 0;
+            return _exStyle;
+        }
+        public virtual uint GetExStyle() { return _exStyle; }
+        /// <summary>Scrolls by the dimension's rows (Height, in items); WinForms offers no horizontal scrolling of a list view.</summary>
+        public virtual void Scroll(__Usual oDimension)
+        {
+            Dimension d = __Usual.ToObject(oDimension) as Dimension;
+            if (d == null || List.Items.Count == 0 || (int)d.Height == 0 || List.TopItem == null) return;
+            int i = Math.Max(0, Math.Min(List.Items.Count - 1, List.TopItem.Index + (int)d.Height));
+            List.TopItem = List.Items[i];
+        }
+        private bool _dragDrop;
+        /// <summary>Lets the user drag items: a drag start calls the owner's ListViewItemDrag.</summary>
+        public virtual void EnableDragDrop(__Usual lEnable = default(__Usual))
+        {
+            bool on = lEnable.IsNil || (bool)lEnable;
+            if (on && !_dragDrop)
+                List.ItemDrag += (s, e) =>
+                {
+                    Window w = __Usual.ToObject(Owner) as Window;
+                    SWF.ListViewItem li = e.Item as SWF.ListViewItem;
+                    if (_dragDrop && w != null && li != null) w.ListViewItemDrag(new ListViewItemEvent { Control = this, ListViewItem = (__Usual)(li.Tag as ListViewItem) });
+                };
+            _dragDrop = on;
+        }
         /// <summary>Starts editing the label of item nItem (from 1).</summary>
         public virtual bool EditItemLabel(__Usual nItem)
         {
@@ -725,6 +783,9 @@ namespace Vulcan.VO
             set { _smallImages = value; ImageList il = __Usual.ToObject(value) as ImageList; List.SmallImageList = il == null ? null : il.Value; }
         }
         /// <summary>The item at position nItem (from 1), NIL when there is none.</summary>
+        // The decompiled code calls these as CLIPPER methods with the arguments in one array.
+        public __Usual GetItemAttributes(__Usual[] a) { return GetItemAttributes(a.Length > 0 ? a[0] : __Usual._NIL); }
+        public bool SetItemAttributes(__Usual[] a) { return SetItemAttributes(a.Length > 0 ? a[0] : __Usual._NIL); }
         public virtual __Usual GetItemAttributes(__Usual nItem) { int i = (int)nItem - 1; return i < 0 || i >= List.Items.Count ? __Usual._NIL : VoItem(List.Items[i]); }
         /// <summary>Writes the item's texts, image and states back to the list (the item knows its row).</summary>
         public virtual bool SetItemAttributes(__Usual oItem)
@@ -836,6 +897,9 @@ namespace Vulcan.VO
         }
         public virtual bool AppendSeperator() { oDrop.Items.Add(new SWF.ToolStripSeparator()); return true; }
         private SWF.ToolStripMenuItem Item(__Usual nItemID) { SWF.ToolStripMenuItem mi; return nItemID.IsNumeric && _items.TryGetValue((int)nItemID, out mi) ? mi : null; }
+        // The decompiled code calls these as CLIPPER methods with the arguments in one array.
+        public bool EnableItem(__Usual[] a) { return EnableItem(a.Length > 0 ? a[0] : __Usual._NIL); }
+        public bool DisableItem(__Usual[] a) { return DisableItem(a.Length > 0 ? a[0] : __Usual._NIL); }
         public virtual bool EnableItem(__Usual nItemID) { var mi = Item(nItemID); if (mi != null) mi.Enabled = true; return mi != null; }
         public virtual bool DisableItem(__Usual nItemID) { var mi = Item(nItemID); if (mi != null) mi.Enabled = false; return mi != null; }
         public virtual bool CheckItem(__Usual nItemID) { var mi = Item(nItemID); if (mi != null) mi.Checked = true; return mi != null; }
@@ -975,6 +1039,7 @@ namespace Vulcan.VO
         protected StandardFileDialog(SWF.FileDialog d, __Usual[] a)
         {
             oDialog = d;
+            a = a ?? new __Usual[0];
             Owner = a.Length > 0 ? a[0] : __Usual._NIL;
             string init = a.Length > 1 && a[1].UsualType == __Usual.STRING ? (string)a[1] : "";
             if (init.StartsWith("*")) SetFilter(init, init); else if (init.Length > 0) oDialog.FileName = init;
@@ -982,6 +1047,7 @@ namespace Vulcan.VO
         public virtual __Usual FileName { get { return oDialog.FileName; } set { oDialog.FileName = (string)value; } }
         public virtual string Caption { get { return oDialog.Title; } set { oDialog.Title = value; } }
         public virtual string InitialDirectory { get { return oDialog.InitialDirectory; } set { oDialog.InitialDirectory = value; } }
+        public void SetFilter(__Usual[] a) { SetFilter(a.Length > 0 ? a[0] : __Usual._NIL, a.Length > 1 ? a[1] : __Usual._NIL, a.Length > 2 ? a[2] : __Usual._NIL); }
         /// <summary>Filters as VO gives them: one pattern or arrays of patterns and descriptions.</summary>
         public virtual void SetFilter(__Usual uFilter, __Usual uDesc = default(__Usual), __Usual nIndex = default(__Usual))
         {
@@ -1011,6 +1077,8 @@ namespace Vulcan.VO
             if ((s & OFN_PATHMUSTEXIST) != 0) oDialog.CheckPathExists = on;
             if ((s & OFN_FILEMUSTEXIST) != 0) oDialog.CheckFileExists = on;
         }
+        /// <summary>The show state some callers pass is of no use to a modal file dialog.</summary>
+        public bool Show(__Usual nShowState) { return Show(); }
         public virtual bool Show()
         {
             Window w = __Usual.ToObject(Owner) as Window;

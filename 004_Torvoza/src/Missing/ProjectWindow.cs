@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
+using Torvoza.Galtenix.ProjectLibrary;
 using Vulcan;
 using Vulcan.VO;
 

@@ -1,0 +1,234 @@
+using System;
+using System.Runtime.InteropServices;
+using Torvoza.Galtenix.Classes;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using Functions = VulcanRTFuncs.Functions;
+
+/// <summary>
+/// A tree of LevelItems (room levels, article levels, reports): each tree item is named by the
+/// level's StrId and holds the level as its value; a level's children hang under it.
+/// AddTopItemWithChilds adds a top level with all its children, the selection is a LevelItem.
+/// The subclasses build their trees (BuildTreeView) and give the editing commands.
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public abstract class AbstractLevelItemTreeWindow : ChildAppWindow
+{
+    protected TreeView oTreeView;
+    protected Project oProject;
+    protected __Array aTopLevelItems = new __Array();
+    protected bool lUseEditMode;
+
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    protected AbstractLevelItemTreeWindow(params __Usual[] a) : base(new __Usual[] { a != null && a.Length > 0 ? a[0] : __Usual._NIL })
+    {
+        if (a != null && a.Length > 1)
+            oProject = __Usual.ToObject(a[1]) as Project;
+        oTreeView = new TreeView(new __Usual[] { this, 100, new Point(new __Usual[] { 0, 0 }), new Dimension(new __Usual[] { 200, 300 }) });
+        oTreeView.Surface.Dock = System.Windows.Forms.DockStyle.Fill;
+    }
+
+    public virtual TreeView TreeView
+    {
+        get { return oTreeView; }
+    }
+
+    /// <summary>The top levels the tree shows.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual __Array GetLevelItems(params __Usual[] a)
+    {
+        return aTopLevelItems;
+    }
+
+    /// <summary>Shows the top levels again, each with its children.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void BuildTreeView(params __Usual[] a)
+    {
+        oTreeView.DeleteAll();
+        __Array aTop = aTopLevelItems;
+        aTopLevelItems = new __Array();
+        foreach (__Usual uLevel in aTop)
+        {
+            LevelItem oLevel = __Usual.ToObject(uLevel) as LevelItem;
+            if (oLevel != null)
+                AddTopItemWithChilds(oLevel);
+        }
+    }
+
+    /// <summary>Adds oLevel at the top of the tree with all levels below it.</summary>
+    public virtual void AddTopItemWithChilds(LevelItem oLevel)
+    {
+        if (oLevel == null)
+            return;
+        if (Functions.AScan(aTopLevelItems, oLevel) == 0)
+            Functions.AAdd(aTopLevelItems, oLevel);
+        _AddLevelItem(oLevel, __Usual._NIL);
+        _AddChildren(oLevel);
+    }
+
+    protected virtual void _AddChildren(LevelItem oLevel)
+    {
+        __Array aChildren = oLevel.Children;
+        if (aChildren == null)
+            return;
+        foreach (__Usual uChild in aChildren)
+        {
+            LevelItem oChild = __Usual.ToObject(uChild) as LevelItem;
+            if (oChild == null)
+                continue;
+            _AddLevelItem(oChild, Functions.String2Symbol(oLevel.StrId));
+            _AddChildren(oChild);
+        }
+    }
+
+    protected virtual TreeViewItem _NewTreeViewItem(LevelItem oLevel)
+    {
+        TreeViewItem oItem = new TreeViewItem(new __Usual[] { Functions.String2Symbol(oLevel.StrId), oLevel.Label });
+        oItem.NameSym = Functions.String2Symbol(oLevel.StrId);
+        oItem.TextValue = oLevel.Label;
+        oItem.Value = new __Usual(oLevel);
+        return oItem;
+    }
+
+    /// <summary>Adds the tree item of oLevel under symParent (NIL: at the top).</summary>
+    public virtual TreeViewItem _AddLevelItem(LevelItem oLevel, __Usual symParent)
+    {
+        TreeViewItem oItem = _NewTreeViewItem(oLevel);
+        oTreeView.AddItem(symParent, oItem);
+        return oItem;
+    }
+
+    /// <summary>Adds oLevel under its parent level (at the top when it has none) and selects it.</summary>
+    public virtual void AddLevelItem(LevelItem oLevel)
+    {
+        if (oLevel == null)
+            return;
+        __Usual symParent = oLevel.Parent == null ? __Usual._NIL : (__Usual)Functions.String2Symbol(oLevel.Parent.StrId);
+        _AddLevelItem(oLevel, symParent);
+        _AddChildren(oLevel);
+        if (!symParent.IsNil)
+            oTreeView.Expand(symParent);
+        oTreeView.EnsureVisible(Functions.String2Symbol(oLevel.StrId));
+        oTreeView.SelectItem(Functions.String2Symbol(oLevel.StrId));
+    }
+
+    /// <summary>Shows oLevel's label again.</summary>
+    public virtual void UpdateLevelItem(LevelItem oLevel)
+    {
+        if (oLevel == null)
+            return;
+        TreeViewItem oItem = __Usual.ToObject(oTreeView.GetItemAttributes(Functions.String2Symbol(oLevel.StrId))) as TreeViewItem;
+        if (oItem == null)
+            return;
+        oItem.TextValue = oLevel.Label;
+        oTreeView.SetItemAttributes(oItem);
+    }
+
+    /// <summary>Takes oLevel's tree item (and those below it) out of the tree.</summary>
+    public virtual void RemoveLevelItem(LevelItem oLevel)
+    {
+        if (oLevel != null)
+            oTreeView.DeleteItem(Functions.String2Symbol(oLevel.StrId));
+    }
+
+    public virtual void _DeleteLevelItem(TreeViewItem oItem)
+    {
+        if (oItem != null)
+            oTreeView.DeleteItem(oItem.NameSym);
+    }
+
+    /// <summary>The level of the selected tree item; null when none is selected.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual LevelItem GetSelectedLevelItem(params __Usual[] a)
+    {
+        TreeViewItem oItem = __Usual.ToObject(oTreeView.GetSelectedItem()) as TreeViewItem;
+        return oItem == null ? null : __Usual.ToObject(oItem.Value) as LevelItem;
+    }
+
+    /// <summary>The id of the selected level; 0 when none is selected.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual int GetSelectedLevelID(params __Usual[] a)
+    {
+        LevelItem oLevel = GetSelectedLevelItem();
+        return oLevel == null ? 0 : oLevel.ID;
+    }
+
+    /// <summary>Adds a child to the selected level (the level's factory makes it) and selects it.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void AddLevel(params __Usual[] a)
+    {
+        LevelItem oParent = GetSelectedLevelItem();
+        if (oParent == null || oParent.Factory == null)
+            return;
+        LevelItem oChild = oParent.Factory.CreateChild(new __Usual[] { new __Usual(oParent), new __Usual(oProject) });
+        if (oChild != null)
+            AddLevelItem(oChild);
+    }
+
+    /// <summary>Deletes the selected level (LevelItem.Remove) and its tree item.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void DeleteLevel(params __Usual[] a)
+    {
+        LevelItem oLevel = GetSelectedLevelItem();
+        if (oLevel != null && oLevel.Remove())
+            _DeleteLevelItem(__Usual.ToObject(oTreeView.GetSelectedItem()) as TreeViewItem);
+    }
+
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void DeleteLevelItem(params __Usual[] a)
+    {
+        DeleteLevel(a);
+    }
+
+    /// <summary>Lets the user edit the selected level's name in the tree; the new name is saved with the level.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void RenameLevel(params __Usual[] a)
+    {
+        System.Windows.Forms.TreeView oTree = (System.Windows.Forms.TreeView)oTreeView.Surface;
+        if (oTree.SelectedNode == null || GetSelectedLevelItem() == null)
+            return;
+        oTree.LabelEdit = true;
+        System.Windows.Forms.NodeLabelEditEventHandler oHandler = null;
+        oHandler = (s, e) =>
+        {
+            oTree.AfterLabelEdit -= oHandler;
+            LevelItem oLevel = __Usual.ToObject(((TreeViewItem)e.Node.Tag).Value) as LevelItem;
+            if (e.Label != null && oLevel != null && !string.IsNullOrWhiteSpace(e.Label))
+            {
+                oLevel.Name = e.Label;
+                if (!oLevel.Save())
+                    e.CancelEdit = true;
+            }
+        };
+        oTree.AfterLabelEdit += oHandler;
+        oTree.SelectedNode.BeginEdit();
+    }
+
+    /// <summary>The tree of the IFC model's levels; only the room tree has one.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void ShowIFCLevels(params __Usual[] a)
+    {
+    }
+
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void HideIFCLevels(params __Usual[] a)
+    {
+    }
+
+    /// <summary>The tree saves each change at once, so there is nothing left to save.</summary>
+    public virtual bool Save()
+    {
+        return true;
+    }
+}
+
+/// <summary>A tree of levels the caller fills with AddTopItemWithChilds (reports, a selection of levels).</summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class LevelItemTreeWindow : AbstractLevelItemTreeWindow
+{
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public LevelItemTreeWindow(params __Usual[] a) : base(a)
+    {
+    }
+}

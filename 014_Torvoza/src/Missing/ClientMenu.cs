@@ -1,0 +1,134 @@
+using System;
+using System.Runtime.InteropServices;
+using Torvoza.Galtenix.Classes;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using Functions = VulcanRTFuncs.Functions;
+
+/// <summary>
+/// The client's menus: items are actions (AIDs) of the application's action table
+/// (Project.Action(nAID): id, hyper label with the command name and caption, permission and
+/// permission group). An appended action is disabled when the user lacks its permission. Plain
+/// items can be added with Add (their ids come from Library's menu id counter). (oProject,
+/// nPermissionGroup)
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class _Menu : Menu
+{
+    protected Project oProject;
+    protected int nPermissionGroup;
+
+    [ClipperCallingConvention(new string[] { "oProject", "nPermissionGroup" })]
+    public _Menu(params __Usual[] a) : base(new __Usual[0])
+    {
+        if (a != null && a.Length > 0)
+            oProject = __Usual.ToObject(a[0]) as Project;
+        if (a != null && a.Length > 1 && a[1].IsNumeric)
+            nPermissionGroup = (int)a[1];
+    }
+
+    public virtual Project Project
+    {
+        get { return oProject; }
+    }
+
+    /// <summary>The action of nAID in the application's table; null when there is none.</summary>
+    protected virtual Torvoza.Galtenix.Classes.Action _Action(int nAID)
+    {
+        if (oProject == null || nAID <= 0)
+            return null;
+        return oProject.Action(nAID);
+    }
+
+    /// <summary>Whether the user may use the action (its permission in its group, else the menu's group).</summary>
+    protected virtual bool _Allowed(Torvoza.Galtenix.Classes.Action oAction)
+    {
+        if (oProject == null || oProject.User == null)
+            return true;
+        int nGroup = oAction.PermissionGroup > 0 ? oAction.PermissionGroup : nPermissionGroup;
+        return nGroup <= 0 || oProject.User.HasPermission(nGroup, oAction.Permission);
+    }
+
+    /// <summary>Appends the action's item (disabled when not allowed).</summary>
+    public virtual bool AppendItem(Torvoza.Galtenix.Classes.Action oAction)
+    {
+        if (oAction == null)
+            return false;
+        base.AppendItem(oAction.AID, oAction.HyperLabel);
+        if (!_Allowed(oAction))
+            DisableItem(oAction.AID);
+        return true;
+    }
+
+    /// <summary>AppendItem(oAction) or AppendItem(nAID): an action of the table (-1: a separator).</summary>
+    public virtual bool AppendItem(object oItem)
+    {
+        if (oItem is Torvoza.Galtenix.Classes.Action)
+            return AppendItem((Torvoza.Galtenix.Classes.Action)oItem);
+        if (oItem is int)
+            return AppendItem(new __Usual((int)oItem));
+        return base.AppendItem(new __Usual(oItem));
+    }
+
+    /// <summary>
+    /// AppendItem(nAID[, xDef]): a positive id without a caption is an action of the table;
+    /// everything else (separators -1, sub menus, id + caption) as the VO menu does.
+    /// </summary>
+    public override bool AppendItem(__Usual xNewItem, __Usual xNewItemDef = default(__Usual))
+    {
+        if (__Usual.ToObject(xNewItem) is Torvoza.Galtenix.Classes.Action)
+            return AppendItem((Torvoza.Galtenix.Classes.Action)__Usual.ToObject(xNewItem));
+        if (xNewItem.IsNumeric && (int)xNewItem > 0 && (xNewItemDef.IsNil || xNewItemDef.IsNumeric))
+        {
+            Torvoza.Galtenix.Classes.Action oAction = _Action((int)xNewItem);
+            if (oAction != null)
+                return AppendItem(oAction);
+        }
+        if (xNewItem.IsNumeric && (int)xNewItem == -1)
+            return AppendSeperator();
+        return base.AppendItem(xNewItem, xNewItemDef);
+    }
+
+    public virtual bool AddAID(int nAID)
+    {
+        return AppendItem(new __Usual(nAID));
+    }
+
+    /// <summary>Gives the item nAID the hyper label of its action (its command), without adding an item.</summary>
+    public virtual bool RegisterItemByAID(int nAID)
+    {
+        Torvoza.Galtenix.Classes.Action oAction = _Action(nAID);
+        return oAction != null && RegisterItem(nAID, oAction.HyperLabel);
+    }
+
+    /// <summary>
+    /// Adds a plain item cText sending the command symName; returns its id (a new one from the
+    /// menu id counter). lChecked draws it checked.
+    /// </summary>
+    public virtual int Add(string cText, __Symbol symName, __Usual nPermission, bool lChecked, __Usual nPermissionGroup)
+    {
+        int nID = global::Library.Functions.MenuIDCounter + 1;
+        global::Library.Functions.MenuIDCounter = nID;
+        base.AppendItem(nID, new HyperLabel(new __Usual[] { symName, cText }));
+        if (lChecked)
+            CheckItem(nID);
+        if (oProject != null && oProject.User != null && nPermission.IsNumeric && nPermissionGroup.IsNumeric && !oProject.User.HasPermission((int)nPermissionGroup, (int)nPermission))
+            DisableItem(nID);
+        return nID;
+    }
+
+    /// <summary>Enables or disables the sub menu whose caption is cCaption.</summary>
+    public virtual bool EnableSubMenu(string cCaption, bool lEnable)
+    {
+        foreach (System.Windows.Forms.ToolStripItem oItem in Items)
+        {
+            if (oItem is System.Windows.Forms.ToolStripMenuItem && ((System.Windows.Forms.ToolStripMenuItem)oItem).HasDropDownItems && string.Equals(oItem.Text, cCaption, StringComparison.CurrentCultureIgnoreCase))
+            {
+                oItem.Enabled = lEnable;
+                return true;
+            }
+        }
+        return false;
+    }
+}

@@ -4,7 +4,6 @@ using Vulcan.Internal;
 using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.Utils;
 
 
 /// <summary>

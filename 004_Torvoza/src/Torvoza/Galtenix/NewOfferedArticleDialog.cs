@@ -7,7 +7,6 @@ using Vulcan.VO;
 using VulcanRTFuncs;
 
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Functions;
 
 namespace Torvoza.Galtenix
 {

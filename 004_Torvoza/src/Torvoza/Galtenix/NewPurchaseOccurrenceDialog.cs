@@ -8,7 +8,6 @@ using Library;
 
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.Functions;
 using Torvoza.Galtenix.ProjectHierarchy;
 
 namespace Torvoza.Galtenix

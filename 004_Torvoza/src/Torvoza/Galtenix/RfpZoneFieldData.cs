@@ -5,7 +5,6 @@ using Library;
 using VulcanRTFuncs;
 
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Functions;
 using Torvoza;
 namespace Torvoza.Galtenix
 {

@@ -20,6 +20,22 @@ public class WpfChildWindow : ChildWinForm
     EventHandler oWindowCloseEventHandler;
     string cWindowKey;
 
+    /// <summary>
+    /// (oOwner, oUserControl[, cWindowKey]): the user control in a WpfWindowsForm; the window's
+    /// place and size are kept in the registry under cWindowKey (default: the control's type name).
+    /// </summary>
+    [ClipperCallingConvention("oOwner", "oUserControl", "cWindowKey")]
+    public WpfChildWindow(params __Usual[] args) : base(args != null && args.Length > 0 ? args[0] : __Usual._NIL)
+    {
+        System.Windows.Controls.UserControl oUserControl = args != null && args.Length > 1 ? __Usual.ToObject(args[1]) as System.Windows.Controls.UserControl : null;
+        cWindowKey = args != null && args.Length > 2 && !args[2].IsNil ? (string)args[2] : (oUserControl == null ? GetType().Name : oUserControl.GetType().Name);
+        oWindowCloseEventHandler = CloseWindow;
+        if (oUserControl != null)
+        {
+            WinForm = new WpfWindowsForm(oUserControl);
+        }
+    }
+
     public override void CloseWindow(object oSender, EventArgs oArgs)
     {
         EndWindow();

@@ -126,7 +126,7 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
     /// <summary>The drawing module: 010's diagram editor in a WPF child window.</summary>
     public virtual void OpenDrawingModule()
     {
-        _OpenModule("DRAWING", () => new WpfChildWindow(this, oProject, new Torvoza.Galtenix.Graph.View.MainView(new Torvoza.Galtenix.Graph.ViewModel.MainViewModel(oProject))));
+        _OpenModule("DRAWING", () => new WpfChildWindow(new __Usual[] { this, new __Usual(new Torvoza.Galtenix.Graph.View.MainView(new Torvoza.Galtenix.Graph.ViewModel.MainViewModel(oProject))) }));
     }
 
     public virtual void OpenArticleViewWindow()

@@ -14,6 +14,7 @@ using Vulcan.Windows.Forms;
 using VulcanRTFuncs;
 using PushButton = Vulcan.VO.PushButton;
 using Array = System.Array;
+using Usual = Vulcan.__Usual;
 
 using System.Reflection;
 using System.Resources;

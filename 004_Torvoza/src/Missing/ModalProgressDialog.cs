@@ -5,6 +5,12 @@ using Vulcan.Internal;
 using Vulcan.VO;
 using Functions = VulcanRTFuncs.Functions;
 
+/// <summary>A window that shows progress lines (the update check writes to it).</summary>
+public interface IProgressWin
+{
+    void AddProgLine(string cLine);
+}
+
 /// <summary>
 /// A progress dialog that keeps the user out of its owner while a long job runs on the UI
 /// thread (room updates, download of a new version): a bar over Range, the current step's text
@@ -12,7 +18,7 @@ using Functions = VulcanRTFuncs.Functions;
 /// so the dialog repaints. DoClose closes it and gives the owner back.
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-public class ModalProgressDialog : DialogWindow
+public class ModalProgressDialog : DialogWindow, IProgressWin
 {
     protected System.Windows.Forms.ProgressBar oBar;
     protected System.Windows.Forms.Label oText;

@@ -104,16 +104,16 @@ public class _Menu : Menu
 
     /// <summary>
     /// Adds a plain item cText sending the command symName; returns its id (a new one from the
-    /// menu id counter). lChecked draws it checked.
+    /// menu id counter). The item is disabled when lEnabled is false (a "none" placeholder) or
+    /// the user lacks nPermission in nPermissionGroup.
     /// </summary>
-    public virtual int Add(string cText, __Symbol symName, __Usual nPermission, bool lChecked, __Usual nPermissionGroup)
+    public virtual int Add(string cText, __Symbol symName, __Usual nPermission, bool lEnabled, __Usual nPermissionGroup)
     {
         int nID = global::Library.Functions.MenuIDCounter + 1;
         global::Library.Functions.MenuIDCounter = nID;
         base.AppendItem(nID, new HyperLabel(new __Usual[] { symName, cText }));
-        if (lChecked)
-            CheckItem(nID);
-        if (oProject != null && oProject.User != null && nPermission.IsNumeric && nPermissionGroup.IsNumeric && !oProject.User.HasPermission((int)nPermissionGroup, (int)nPermission))
+        bool lAllowed = oProject == null || oProject.User == null || !nPermission.IsNumeric || !nPermissionGroup.IsNumeric || oProject.User.HasPermission((int)nPermissionGroup, (int)nPermission);
+        if (!lEnabled || !lAllowed)
             DisableItem(nID);
         return nID;
     }

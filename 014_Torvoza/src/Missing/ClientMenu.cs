@@ -90,6 +90,15 @@ public class _Menu : Menu
         return base.AppendItem(xNewItem, xNewItemDef);
     }
 
+    /// <summary>Appends the sub menu oSubMenu as cCaption; the user needs nPermission in the menu's group to open it.</summary>
+    public virtual bool AppendItem(Menu oSubMenu, int nPermission, string cCaption)
+    {
+        bool lAppended = base.AppendItem(oSubMenu, cCaption);
+        if (lAppended && oProject != null && oProject.User != null && nPermissionGroup > 0 && !oProject.User.HasPermission(nPermissionGroup, nPermission))
+            EnableSubMenu(cCaption, false);
+        return lAppended;
+    }
+
     public virtual bool AddAID(int nAID)
     {
         return AppendItem(new __Usual(nAID));

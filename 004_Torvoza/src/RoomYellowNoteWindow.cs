@@ -1,3 +1,4 @@
+using Torvoza.Galtenix.GUI;
 public class RoomYellowNoteWindow : YellowLabelWindow
 {
 	protected Torvoza.Galtenix.Classes.AbstractRoom oRoom;

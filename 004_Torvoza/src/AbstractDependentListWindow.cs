@@ -11,7 +11,7 @@ using Library;
 /// </summary>
 public class AbstractDependentListWindow : RoomItemListWindow
 {
-    public override void ChangeRoom(StandardRoom oRoom)
+    public virtual void ChangeRoom(StandardRoom oRoom)
     {
         Library.Functions.ErrorMsgBox("", "AbstractDependentListWindow:ChangeRoom() Must be overwritten by subclasses", this);
 		return;
@@ -67,7 +67,7 @@ public class AbstractDependentListWindow : RoomItemListWindow
         return RetVal;
     }
 
-    public override __Usual CanSeeEquipmentType(SQLQuery oQuery)
+    public virtual __Usual CanSeeEquipmentType(SQLQuery oQuery)
     {
         __Usual RetVal;
 
@@ -76,7 +76,7 @@ public class AbstractDependentListWindow : RoomItemListWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void AddAdditionalColumns(params __Usual[] nil)
+    public virtual void AddAdditionalColumns(params __Usual[] nil)
     {
         // this method is intended to be overwritten by subclasses
         return;

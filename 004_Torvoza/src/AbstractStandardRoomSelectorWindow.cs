@@ -29,7 +29,7 @@ public abstract partial class AbstractStandardRoomSelectorWindow : AbstractDBRec
     /// </summary>
     protected Zone oZone;
     
-    public abstract override string TemplateType { get; }
+    public abstract string TemplateType { get; }
     
     protected string cQuery;
     
@@ -127,7 +127,7 @@ public abstract partial class AbstractStandardRoomSelectorWindow : AbstractDBRec
     /// The search is compared case-insensitively, so retyping the same text in other case does not
     /// trigger a second database query.
     /// </summary>
-    public override void Search(string cSearchText)
+    public virtual void Search(string cSearchText)
     {
         if ((String.Compare(cSearchClause, cSearchText, true) == 0))
         {
@@ -139,7 +139,7 @@ public abstract partial class AbstractStandardRoomSelectorWindow : AbstractDBRec
     }
     
     [ClipperCallingConvention(new string[] {"oControl", "wKeyCode"})]
-    public override void OnKey(params __Usual[] a)
+    public virtual void OnKey(params __Usual[] a)
     {
         __Usual oControl = default(__Usual);
         __Usual wKeyCode = default(__Usual);
@@ -247,7 +247,7 @@ public abstract partial class AbstractStandardRoomSelectorWindow : AbstractDBRec
     /// arrays stay index-aligned. Returns false and leaves both empty if the query fails.
     /// </summary>
     [ClipperCallingConvention(new string[] {"oObject", "lForceReload"})]
-    public override bool Load(params __Usual[] a)
+    public virtual bool Load(params __Usual[] a)
     {
         bool result = default(bool);
         __Usual oObject = default(__Usual);

@@ -25,7 +25,7 @@ public class
     /// Copies every record nTimes; does nothing when the array is empty or the user's TdbRights is
     /// above 2.
     /// </summary>
-    public override void _Copy(__Array aRecords, int nTimes)
+    public virtual void _Copy(__Array aRecords, int nTimes)
     {
         if (VulcanRTFuncs.Functions.Empty((__Usual)aRecords))
         {

@@ -20,12 +20,12 @@ public class AggregatedIndividualWindow : PurchaseArticleOccurrenceWindow
 	/// Empty override, so delete does nothing in this window.
 	/// </summary>
 	[ClipperCallingConvention(new string[0])]
-	public override void Delete(params __Usual[] a)
+	public virtual void Delete(params __Usual[] a)
 	{
 	}
 
 	[ClipperCallingConvention(new string[0])]
-	public override void GenerateIndividuals(params __Usual[] a)
+	public virtual void GenerateIndividuals(params __Usual[] a)
 	{
 		PurchaseOccurrenceAccumulated purchaseOccurrenceAccumulated = (PurchaseOccurrenceAccumulated)GetSelectedDBRecord();
 		// Acts only when a line is selected and the user confirms.
@@ -42,7 +42,7 @@ public class AggregatedIndividualWindow : PurchaseArticleOccurrenceWindow
 	/// <summary>
 	/// Always 0, so every row gets the same overlay image.
 	/// </summary>
-	public override int GetOverlayImageIndex(DBRecord oItem)
+	public virtual int GetOverlayImageIndex(DBRecord oItem)
 	{
 		return 0;
 	}
@@ -64,7 +64,7 @@ public class AggregatedIndividualWindow : PurchaseArticleOccurrenceWindow
 	}
 
 	[ClipperCallingConvention(new[] { "oMenuInitEvent" })]
-	public override __Usual MenuInit(params __Usual[] a)
+	public virtual __Usual MenuInit(params __Usual[] a)
 	{
 		__Usual oMenuInitEvent = default(__Usual);
 		// The event arrives as an optional first argument; missing or empty means nothing changes.
@@ -95,7 +95,7 @@ public class AggregatedIndividualWindow : PurchaseArticleOccurrenceWindow
 	}
 
 	[ClipperCallingConvention(new string[0])]
-	public override void RemoveIndividuals(params __Usual[] a)
+	public virtual void RemoveIndividuals(params __Usual[] a)
 	{
 		PurchaseOccurrenceAccumulated purchaseOccurrenceAccumulated = (PurchaseOccurrenceAccumulated)GetSelectedDBRecord();
 		if (!Functions.Empty(purchaseOccurrenceAccumulated) && Library.Functions.YesNoBox(Language.GetLang("LANG_INDIVIDUAL"), Language.GetLang("LANG_REMOVE_INDIVIDUAL"), this))

@@ -18,21 +18,21 @@ public class AgreementChooseOccurrencesDialog : DialogWindow {
 
 
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-    public override Vulcan.__Usual Cancel(params Vulcan.__Usual[] a) {
+    public virtual Vulcan.__Usual Cancel(params Vulcan.__Usual[] a) {
         EndDialog(0);
         return new Vulcan.__Usual();
     }
 
 
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-    public override Vulcan.__Usual OK(params Vulcan.__Usual[] a) {
+    public virtual Vulcan.__Usual OK(params Vulcan.__Usual[] a) {
         // Read before EndDialog so the checked rows come from the live window.
         this.aChecedItems = ((DBRecordListWindowCommon)oArticleWin).ItemsChecked;
         this.EndDialog(1);
         return new Vulcan.__Usual();
     }
 
-    public override void AggregatedOccurrenceChanged(Occurrence oO) {
+    public virtual void AggregatedOccurrenceChanged(Occurrence oO) {
         if (!VulcanRTFuncs.Functions.Empty(this.oOccurrenceWin)) {
             this.oOccurrenceWin.Load(oO, false);
         }
@@ -40,7 +40,7 @@ public class AgreementChooseOccurrencesDialog : DialogWindow {
     /// <summary>
     /// Null unless the dialog ended with OK.
     /// </summary>
-    public override Vulcan.__Array Occurrences {
+    public virtual Vulcan.__Array Occurrences {
         get { return aChecedItems; }
     }
 }

@@ -10,7 +10,7 @@ public class AgreementOIRAlternativeMenu : _Menu {
 
     protected Vulcan.__Array aIds;
     protected int nMenuIDCount;
-    public override void RebuildFromArray(OfferedArticle oOfferedArticle) {
+    public virtual void RebuildFromArray(OfferedArticle oOfferedArticle) {
         {
             // Entries from the previous build are removed first so alternatives do not pile up.
             for (int i = 1; i <= (int)VulcanRTFuncs.Functions.ALen(this.aIds); i = (i + 1)) {

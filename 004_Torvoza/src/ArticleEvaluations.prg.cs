@@ -26,7 +26,7 @@ using Functions = VulcanRTFuncs.Functions;
 		/// Adds each criterion's Value times its Weight into nSum; e.g. values 4 and 2 with weights
 		/// 0.6 and 0.4 give 2.4 + 0.8 = 3.2.
 		/// </summary>
-		public override void CalculateSum(params __Usual[] args)
+		public virtual void CalculateSum(params __Usual[] args)
 		{
 			__VOFloat sum = default(__VOFloat);
 			int count = (int)Functions.ALen(aControls);
@@ -55,7 +55,7 @@ using Functions = VulcanRTFuncs.Functions;
 		/// Builds one row per record in aRecords and appends that row's controls to aControls in
 		/// the same order, which Load, Save and CalculateSum rely on.
 		/// </summary>
-		public override BoundingBox DrawEvaluationTable(params __Usual[] args)
+		public virtual BoundingBox DrawEvaluationTable(params __Usual[] args)
 		{
 			uint index, count;
 			DynamicGUIDrawer drawer;

@@ -361,7 +361,7 @@ public class ArticleLevelTreeWindow : Torvoza.Galtenix.GUI.AbstractLevelItemTree
 public class ArticleNoteWindow : Torvoza.Galtenix.GUI.YellowLabelWindow
 {
     protected Torvoza.Galtenix.Classes.Article oArticle;
-    public override Torvoza.Galtenix.Classes.Article Article
+    public virtual Torvoza.Galtenix.Classes.Article Article
     {
         set
         {

@@ -14,7 +14,7 @@ using Torvoza.Galtenix.Classes;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class ArticleStdRoomOccurrenceListWindow : ListWindow {
 	protected Torvoza.Galtenix.Classes.Project oProject;
-	public override void FillListViewFromID(int nArticleID) {
+	public virtual void FillListViewFromID(int nArticleID) {
 		// A zero article ID leaves the list untouched, so rows from an earlier article remain.
 		if (!Functions.Empty(nArticleID)) {
 			// The query aliases room_id as id because the quantity window reads the room from the
@@ -34,7 +34,7 @@ public class ArticleStdRoomOccurrenceListWindow : ListWindow {
 	/// Double-click and Enter both call this method with no arguments.
 	/// </summary>
 	[ClipperCallingConvention()]
-	public override void OpenRoomArticleQuantityWindow(params __Usual[] _p) {
+	public virtual void OpenRoomArticleQuantityWindow(params __Usual[] _p) {
 		Torvoza.Galtenix.Classes.StandardRoom room;
 		ListViewItem selectedItem = GetSelectedItem(new __Usual[0]);
 		// With no row selected, double-click and Enter do nothing.
@@ -53,7 +53,7 @@ public class ArticleStdRoomOccurrenceListWindow : ListWindow {
 		return __Usual._NIL;
 	}
 	[ClipperCallingConvention()]
-	public override __Usual OnReturnKeyDown(params __Usual[] _p) {
+	public virtual __Usual OnReturnKeyDown(params __Usual[] _p) {
 		OpenRoomArticleQuantityWindow();
 		return __Usual._NIL;
 	}

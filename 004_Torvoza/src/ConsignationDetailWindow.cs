@@ -58,7 +58,7 @@ public class ConsignationEquipmentSearchOptionWindow : DialogWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void Search(params __Usual[] a)
+    public virtual void Search(params __Usual[] a)
     {
         // The busy pointer (5) is shown while the filter is built from the option fields and the
         // search runs, then pointer 6 is restored.
@@ -76,7 +76,7 @@ public class ConsignationEquipmentSearchWindow : ConsignationEquipmentWindow
     protected ConsignationEquipmentSearchOptionWindow oOptionWindow;
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { "oControl", "lNext" })]
-    public override __Usual OnTabKey(params __Usual[] a)
+    public virtual __Usual OnTabKey(params __Usual[] a)
     {
         __Usual oControl = (a != null && a.Length > 0) ? a[0] : __Usual._NIL;
 
@@ -89,7 +89,7 @@ public class ConsignationEquipmentSearchWindow : ConsignationEquipmentWindow
         return __Usual._NIL;
     }
 
-    public override void Search(ConsignationEquipmentFilter oFilter)
+    public virtual void Search(ConsignationEquipmentFilter oFilter)
     {
         ConsignationManager oConsignationManager = (ConsignationManager)this.oProject.ConsignationManager;
 
@@ -223,7 +223,7 @@ public class ConsignationEquipmentSearchWindow : ConsignationEquipmentWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { "n", "p" })]
-    public override __Usual Show(params __Usual[] a)
+    public virtual __Usual Show(params __Usual[] a)
     {
         __Usual n = (a != null && a.Length > 0) ? a[0] : __Usual._NIL,
     p = (a != null && a.Length > 1) ? a[1] : __Usual._NIL;

@@ -83,7 +83,7 @@ public partial class DependentEquipmentListWindow : AbstractDependentListWindow
     }
     
     [ClipperCallingConvention(new string[] {})]
-    public override __Usual OpenEquipmentList(params __Usual[] a)
+    public virtual __Usual OpenEquipmentList(params __Usual[] a)
     {
         // Opens the list only when exactly one room is selected; with zero or several selected,
         // nothing happens.
@@ -96,7 +96,7 @@ public partial class DependentEquipmentListWindow : AbstractDependentListWindow
     }
     
     [ClipperCallingConvention(new string[] {})]
-    public override __Usual DeleteEquipmentLists(params __Usual[] a)
+    public virtual __Usual DeleteEquipmentLists(params __Usual[] a)
     {
         __Usual result = default(__Usual);
         __Array aRooms = this.GetSelectedRooms();

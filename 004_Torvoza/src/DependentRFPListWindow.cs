@@ -27,7 +27,7 @@ public partial class DependentRFPListWindow : AbstractDependentListWindow
     }
     
     [ClipperCallingConvention(new string[] {})]
-    public override __Usual DeleteRFPs(params __Usual[] a)
+    public virtual __Usual DeleteRFPs(params __Usual[] a)
     {
         __Usual result = default(__Usual);
         __Array aRooms = this.GetSelectedRooms();
@@ -85,7 +85,7 @@ public partial class DependentRFPListWindow : AbstractDependentListWindow
     }
     
     [ClipperCallingConvention(new string[] {})]
-    public override __Usual OpenRFP(params __Usual[] a)
+    public virtual __Usual OpenRFP(params __Usual[] a)
     {
         this.EditRFP();
         __Usual result = __Usual._NIL;

@@ -181,7 +181,7 @@ public class
         return;
     } // SetDynamicFieldCacheFilter
 
-    public override Torvoza.Galtenix.Classes.WindowCache WindowCache
+    public virtual Torvoza.Galtenix.Classes.WindowCache WindowCache
     {
         set
         {

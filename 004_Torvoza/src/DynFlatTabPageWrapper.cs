@@ -17,11 +17,11 @@ public class DynFlatTabPageWrapper : FixedSplitWindow
     protected bool lToolbarAdded;
 
     [ClipperCallingConvention()]
-    public override void _AddToolbar(params __Usual[] a)
+    public virtual void _AddToolbar(params __Usual[] a)
     {
     } // _AddToolbar
 
-    public override void Export2Word()
+    public virtual void Export2Word()
     {
         if (!Functions.Empty((__Usual)oFlatWindow))
         {
@@ -29,13 +29,13 @@ public class DynFlatTabPageWrapper : FixedSplitWindow
         }
     } // Export2Word
 
-    public override void PrintReport(JrxmlReportInfo oReport)
+    public virtual void PrintReport(JrxmlReportInfo oReport)
     {
         // Subclasses provide the report output. This base version only logs.
         Library.Functions.DebugOutput((__Usual)("ERROR - must be overwritten"));
     } // PrintReport
 
-    public override void Export2Excel()
+    public virtual void Export2Excel()
     {
         if (!Functions.Empty((__Usual)oFlatWindow))
         {
@@ -64,7 +64,7 @@ public class DynFlatTabPageWrapper : FixedSplitWindow
         return base.MenuCommand(oEvent);
     } // MenuCommand
 
-    public override bool HasChanged
+    public virtual bool HasChanged
     {
         get
         {
@@ -93,7 +93,7 @@ public class DynFlatTabPageWrapper : FixedSplitWindow
     } // QueryClose
 
     [ClipperCallingConvention()]
-    public override bool Save(params __Usual[] a)
+    public virtual bool Save(params __Usual[] a)
     {
         if (!Functions.Empty((__Usual)oFlatWindow))
         {

@@ -70,7 +70,7 @@ public class EquipmentTemplateSelectorWindow : TemplateSelectorWindow
         }
     }
 
-    public override void CopyEquipmentTemplate()
+    public virtual void CopyEquipmentTemplate()
     {
         // Copying also needs a selected template and equipment rights of exactly 1.
         if (!Functions.Empty(this.oSelectedStandardRoom) && this.oProject.User.EquipmentRights == 1)
@@ -145,7 +145,7 @@ public class EquipmentTemplateSelectorWindow : TemplateSelectorWindow
     }
 
     [ClipperCallingConvention()]
-    public override void PopulateImageList(params __Usual[] args)
+    public virtual void PopulateImageList(params __Usual[] args)
     {
         Vulcan.VO.ImageList oImgList = new Vulcan.VO.ImageList(1, new Vulcan.VO.Dimension(16, 16), __Usual._NIL, 33);
         oImgList.Add(new Vulcan.VO.Icon(5));

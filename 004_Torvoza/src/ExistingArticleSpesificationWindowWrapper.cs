@@ -9,7 +9,7 @@ public class ExistingArticleSpesificationWindowWrapper : ResizableDialog
 	/// Metod called when window is closed
 	/// </summary>
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override Vulcan.__Usual Cancel(params Vulcan.__Usual[] a)
+	public virtual Vulcan.__Usual Cancel(params Vulcan.__Usual[] a)
 	{
 		// Closing without OK ends the dialog with 0 and saves nothing.
 		EndDialog(0);
@@ -20,7 +20,7 @@ public class ExistingArticleSpesificationWindowWrapper : ResizableDialog
 	/// Metod called when user presses OK
 	/// </summary>
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override Vulcan.__Usual OK(params Vulcan.__Usual[] a)
+	public virtual Vulcan.__Usual OK(params Vulcan.__Usual[] a)
 	{
 		// Saving happens before EndDialog so the result 1 always follows a completed save call.
 		oWin.Save();
@@ -34,7 +34,7 @@ public class ExistingArticleSpesificationWindowWrapper : ResizableDialog
 	/// <param name="oItem"> The item to load </param>
 	/// <param name="lSavingFirst"> Save the current item first </param>
 	/// <param name="lForceReload"> Force reload even if the item is the same </param>
-	public override bool Load(Torvoza.Galtenix.Classes.DBItem oItem, bool lSavingFirst, bool lForceReload)
+	public virtual bool Load(Torvoza.Galtenix.Classes.DBItem oItem, bool lSavingFirst, bool lForceReload)
 	{
 		bool result;
 		ExistingArticle oWinItem = (ExistingArticle) oItem;

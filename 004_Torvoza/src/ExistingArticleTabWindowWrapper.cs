@@ -10,7 +10,7 @@ public class ExistingArticleTabWindowWrapper : ResizableDialog
 	/// Metod called when window is closed
 	/// </summary>
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override Vulcan.__Usual Cancel(params Vulcan.__Usual[] a)
+	public virtual Vulcan.__Usual Cancel(params Vulcan.__Usual[] a)
 	{
 		EndDialog(0);
 		return Vulcan.__Usual._NIL;
@@ -20,7 +20,7 @@ public class ExistingArticleTabWindowWrapper : ResizableDialog
 	/// Metod called when user presses OK
 	/// </summary>
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override Vulcan.__Usual OK(params Vulcan.__Usual[] a)
+	public virtual Vulcan.__Usual OK(params Vulcan.__Usual[] a)
 	{
 		((DbItemTabWindow)oWin).Save();
 		EndDialog(1);
@@ -42,7 +42,7 @@ public class ExistingArticleTabWindowWrapper : ResizableDialog
 	/// This metod is called when the save metod is called from other classes, only saves changes to the item
 	/// </summary>
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override bool Save(params Vulcan.__Usual[] a)
+	public virtual bool Save(params Vulcan.__Usual[] a)
 	{
 		// SaveAll is used here so callers outside the dialog save every tab, not just the current
 		// one.

@@ -9,7 +9,7 @@ public class FunctionProgramInfoWindow : DialogWindow
 {
     protected FixedText oInfoText;
 
-    public override void SetInfoText(string cText)
+    public virtual void SetInfoText(string cText)
     {
         oInfoText.TextValue = cText;
     }

@@ -294,7 +294,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
         return oTLI;
     }
 
-    public override bool _SetEditLayout(__Symbol symType)
+    public virtual bool _SetEditLayout(__Symbol symType)
     {
         // Pending edits are offered for saving before any switch, even when the layout stays the
         // same.
@@ -358,7 +358,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
     /// name under HKEY_CURRENT_USER. When lReadFromRegistry is set, the stored value wins over
     /// lLeft, and anything other than "Left" means above.
     /// </summary>
-    public override unsafe void DoShowLeft(bool lLeft, bool lReadFromRegistry)
+    public virtual unsafe void DoShowLeft(bool lLeft, bool lReadFromRegistry)
     {
         FabRegistry oReg;
         string cRegKey;
@@ -415,7 +415,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
         Win32.LockWindowUpdate(null);
     }
 
-    public override void _ClickToolbarItem(int nMenuItemId, bool lClick)
+    public virtual void _ClickToolbarItem(int nMenuItemId, bool lClick)
     {
         if (lClick)
         {
@@ -431,7 +431,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
     /// Only group element containers can be added. A new element is put into the tree along with
     /// its parents, marked IsNew, and then opened for editing.
     /// </summary>
-    public override void AddGroupElementsFromLevelItem(LevelItem oLevelItem)
+    public virtual void AddGroupElementsFromLevelItem(LevelItem oLevelItem)
     {
         if (!RT.IsInstanceOfUsual(oLevelItem, "GROUPELEMENTCACHECONTAINERLEVEL"))
         {
@@ -455,7 +455,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
     /// Opens one group element in the single-element editor. The note and picture buttons then show
     /// that editor's current state. The element is remembered so Load can reopen it.
     /// </summary>
-    public override void EditGroupElementCacheLevel(GroupElementCacheContainerLevel oCL)
+    public virtual void EditGroupElementCacheLevel(GroupElementCacheContainerLevel oCL)
     {
         this.oFieldTreeWin.ClearAllBold();
         this.oFieldTreeWin.SetStrIdBold(oCL.StrId, true, false);
@@ -488,7 +488,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
     /// Any tree selection wipes the reselect target and offers pending edits for saving before the
     /// editor changes. Non-element nodes turn off the note and picture buttons.
     /// </summary>
-    public override void LevelItemChanged(LevelItem oLevelItem)
+    public virtual void LevelItemChanged(LevelItem oLevelItem)
     {
         oPreviosLoadedLI = null;
         oSelectedLI = (GUICacheContainerLevel)oLevelItem;
@@ -520,7 +520,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
     /// Loads a room level or the project top item. Redraw and the hourglass cursor are restored
     /// only on the success path.
     /// </summary>
-    public override unsafe bool Load(DBItem oItem, bool lForceReload)
+    public virtual unsafe bool Load(DBItem oItem, bool lForceReload)
     {
         if (!RT.IsInstanceOfUsual(oItem, "ABSTRACTROOMLEVEL"))
         {
@@ -631,7 +631,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
         return base.MenuCommand(oEvent);
     }
 
-    public override void RemoveSelectedElement(params __Usual[] args)
+    public virtual void RemoveSelectedElement(params __Usual[] args)
     {
         // Returns at once when RoomRights is above USER_RIGHTS_READ_ONLY, so the delete below runs
         // only for values at or below it.
@@ -729,7 +729,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
         return __Usual._NIL;
     }
 
-    public override __Usual OnTabKey(params __Usual[] args)
+    public virtual __Usual OnTabKey(params __Usual[] args)
     {
         __Usual oControl = default(__Usual);
         __Usual lNext = default(__Usual);
@@ -746,7 +746,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
         return __Usual._NIL;
     }
 
-    public override void SwitchShowPicture(params __Usual[] args)
+    public virtual void SwitchShowPicture(params __Usual[] args)
     {
         if (!RT.Empty(oEditWin))
         {
@@ -761,7 +761,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
     /// Deletes the stored field data under a flag, or only the data for one group when given a
     /// group. Any other cache type is ignored. All changes are saved with a single SaveOptimized.
     /// </summary>
-    public override void Remove(WindowCacheObject oWC)
+    public virtual void Remove(WindowCacheObject oWC)
     {
         FlagCache oFlag;
         if (RT.IsInstanceOfUsual(oWC, "GROUPCACHE"))
@@ -811,7 +811,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
         oFieldDataManager.SaveOptimized();
     }
 
-    public override void RemoveGroupElement(GroupElementCache oGEC, bool lRemoveFromFlatWindow)
+    public virtual void RemoveGroupElement(GroupElementCache oGEC, bool lRemoveFromFlatWindow)
     {
         if (RT.Empty(oGEC))
         {
@@ -843,7 +843,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
     /// Shows the group or flag chosen in the multiple-element editor. It is recorded as the item to
     /// reselect after a reload.
     /// </summary>
-    public override void SetFilterFromLevelItem(GUICacheContainerLevel oCLI)
+    public virtual void SetFilterFromLevelItem(GUICacheContainerLevel oCLI)
     {
         this.Pointer = new Vulcan.VO.Pointer(POINTERARROWHOURGLASS);
 
@@ -861,12 +861,12 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
         this.Pointer = new Vulcan.VO.Pointer(POINTERARROW);
     }
 
-    public override void ShowAbove(params __Usual[] args)
+    public virtual void ShowAbove(params __Usual[] args)
     {
         this.DoShowLeft(false, false);
     }
 
-    public override void ShowFunctionProgramLogWindow(params __Usual[] args)
+    public virtual void ShowFunctionProgramLogWindow(params __Usual[] args)
     {
         if (RT.Empty(oCurrentItem))
         {
@@ -877,12 +877,12 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
         oLVW.Show();
     }
 
-    public override void ShowLeft(params __Usual[] args)
+    public virtual void ShowLeft(params __Usual[] args)
     {
         this.DoShowLeft(true, false);
     }
 
-    public override void SwitchExpandTree(params __Usual[] args)
+    public virtual void SwitchExpandTree(params __Usual[] args)
     {
         if (this.oFieldTreeWin.SwhichExpandTree())
         {
@@ -890,7 +890,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
         }
     }
 
-    public override void SwitchShowNote(params __Usual[] args)
+    public virtual void SwitchShowNote(params __Usual[] args)
     {
         if (!RT.Empty(oEditWin))
         {

@@ -27,7 +27,7 @@ public class IndividualWindow : PurchaseOccurrenceInRoomWindow
 	}
 	
 	/// <inheritdoc />
-	public override void DoOpen(Torvoza.Galtenix.Classes.DBRecord oItem)
+	public virtual void DoOpen(Torvoza.Galtenix.Classes.DBRecord oItem)
 	{
 		Properties(oItem);
 	}
@@ -55,7 +55,7 @@ public class IndividualWindow : PurchaseOccurrenceInRoomWindow
 	/// Edits the selected individual, not the argument passed in; with nothing selected it returns
 	/// null and opens no dialog.
 	/// </summary>
-	public override Torvoza.Galtenix.Classes.DBRecord Properties(Torvoza.Galtenix.Classes.DBRecord oItem)
+	public virtual Torvoza.Galtenix.Classes.DBRecord Properties(Torvoza.Galtenix.Classes.DBRecord oItem)
 	{
 		ArticleIndividual oIndividual = (ArticleIndividual)GetSelectedDBRecord();
 		if (oIndividual == null)
@@ -114,7 +114,7 @@ public class IndividualWindow : PurchaseOccurrenceInRoomWindow
 	
 	/// <inheritdoc />
 	[ClipperCallingConvention(new string[] { "oMenuInitEvent" })]
-	public override __Usual MenuInit(params __Usual[] args)
+	public virtual __Usual MenuInit(params __Usual[] args)
 	{
 		__Usual oMenuInitEvent = default(__Usual);
 		if (args != null && args.Length > 0)
@@ -164,7 +164,7 @@ public class IndividualWindow : PurchaseOccurrenceInRoomWindow
 	
 	/// <inheritdoc />
 	[ClipperCallingConvention(new string[] { })]
-	public override void RemoveIndividuals(params __Usual[] args)
+	public virtual void RemoveIndividuals(params __Usual[] args)
 	{
 		// Removal needs a loaded article; the window may hold no item after loading null.
 		if (oItem != null)
@@ -185,7 +185,7 @@ public class IndividualWindow : PurchaseOccurrenceInRoomWindow
 	
 	
 	/// <inheritdoc />
-	public override Torvoza.Galtenix.Classes.LevelItem LevelItem
+	public virtual Torvoza.Galtenix.Classes.LevelItem LevelItem
 	{
 		set { oLevelItem = value; }
 	}

@@ -47,7 +47,7 @@ public class IntegretyRuleEditWindow : DataWindow
 	protected global::Torvoza.Galtenix.Classes.FieldCache oArticleField;
 	protected RuleObject oRule;
 	[ClipperCallingConvention(new string[] { })]
-	public override void ArticleFieldChoosen(params __Usual[] a)
+	public virtual void ArticleFieldChoosen(params __Usual[] a)
 	{
 		__Usual oSelected;
 		oSelected = this.oAritcleTreeWindow.GetSelectedValue();
@@ -75,7 +75,7 @@ public class IntegretyRuleEditWindow : DataWindow
 		};
 	}
 
-	public override __Usual F_article_field
+	public virtual __Usual F_article_field
 	{
 		get
 		{
@@ -89,7 +89,7 @@ public class IntegretyRuleEditWindow : DataWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void PB_Ok(params __Usual[] a)
+	public virtual void PB_Ok(params __Usual[] a)
 	{
 		// The rule is rebuilt from the current controls rather than reusing the preview rule, so
 		// the saved operator, severity and countdown are what the user sees now.
@@ -113,7 +113,7 @@ public class IntegretyRuleEditWindow : DataWindow
 		this.EndWindow();
 	}
 
-	public override void BothFieldChoosen()
+	public virtual void BothFieldChoosen()
 	{
 		// Every pass starts from the all-disabled state, so controls from a previous field pair
 		// never stay active.
@@ -302,7 +302,7 @@ public class IntegretyRuleEditWindow : DataWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void DisableControls(params __Usual[] a)
+	public virtual void DisableControls(params __Usual[] a)
 	{
 		// Values are reset as well as disabled, so stale operator or severity text is not saved by
 		// PB_Ok.
@@ -359,13 +359,13 @@ public class IntegretyRuleEditWindow : DataWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void PB_Cancel(params __Usual[] a)
+	public virtual void PB_Cancel(params __Usual[] a)
 	{
 		this.EndWindow();
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void PB_Clear(params __Usual[] a)
+	public virtual void PB_Clear(params __Usual[] a)
 	{
 		this.DisableControls();
 		// Both fields are cleared so the next pick does not call BothFieldChoosen with a leftover
@@ -378,7 +378,7 @@ public class IntegretyRuleEditWindow : DataWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void RFPFieldChoosen(params __Usual[] a)
+	public virtual void RFPFieldChoosen(params __Usual[] a)
 	{
 		__Usual oSelected;
 		oSelected = this.oRFPTreeWindow.GetSelectedValue();
@@ -404,7 +404,7 @@ public class IntegretyRuleEditWindow : DataWindow
 	/// These properties read and write the window's field values by symbol, matching the control
 	/// names used in the event handlers.
 	/// </summary>
-	public override __Usual CB_countdown
+	public virtual __Usual CB_countdown
 	{
 		get
 		{
@@ -417,7 +417,7 @@ public class IntegretyRuleEditWindow : DataWindow
 		}
 	}
 
-	public override __Usual F_operator
+	public virtual __Usual F_operator
 	{
 		get
 		{
@@ -430,7 +430,7 @@ public class IntegretyRuleEditWindow : DataWindow
 		}
 	}
 
-	public override __Usual F_rfp_field
+	public virtual __Usual F_rfp_field
 	{
 		get
 		{
@@ -443,7 +443,7 @@ public class IntegretyRuleEditWindow : DataWindow
 		}
 	}
 
-	public override __Usual ML_text
+	public virtual __Usual ML_text
 	{
 		get
 		{
@@ -456,7 +456,7 @@ public class IntegretyRuleEditWindow : DataWindow
 		}
 	}
 
-	public override __Usual ML_text_revert
+	public virtual __Usual ML_text_revert
 	{
 		get
 		{

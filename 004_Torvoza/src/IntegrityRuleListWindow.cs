@@ -43,12 +43,12 @@ public class IntegrityRuleListWindow : ListWindow {
 		return Vulcan.__Usual._NIL;
 	}
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-	public override Vulcan.__Usual OnReturnKeyDown(params Vulcan.__Usual[] _p) {
+	public virtual Vulcan.__Usual OnReturnKeyDown(params Vulcan.__Usual[] _p) {
 		Properties( ) ;
 		return Vulcan.__Usual._NIL;
 	}
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-	public override void Properties(params Vulcan.__Usual[] _p) {
+	public virtual void Properties(params Vulcan.__Usual[] _p) {
 		Vulcan.VO.ListViewItem oItem ;
 		oItem = GetSelectedItem( ) ;
 		// With no row selected nothing happens.
@@ -92,7 +92,7 @@ public class IntegrityRuleListWindow : ListWindow {
 		}
 	}
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-	public override void RuleChanged(params Vulcan.__Usual[] _p) {
+	public virtual void RuleChanged(params Vulcan.__Usual[] _p) {
 		RefreshListView( ) ;
 	}
 	#pragma warning restore 169

@@ -248,7 +248,7 @@ public class LifeTimeCostListWindow : DBRecordListWindow
 		return res;
 	}
 
-	public override DBRecord MenuCommandProperties(params __Usual[] args)
+	public virtual DBRecord MenuCommandProperties(params __Usual[] args)
 	{
 		DBRecord oItem;
 

@@ -20,13 +20,13 @@ public class OfferedArticleChooseDialog : Vulcan.VO.DialogWindow
 
 	// Methods
 	[ClipperCallingConvention(new string[] { })]
-	public override void Cancel(params __Usual[] _args)
+	public virtual void Cancel(params __Usual[] _args)
 	{
 		// Result 0 tells the caller nothing was chosen; the selection stays as it was.
 		EndDialog(0);
 	}
 
-	public override OfferedArticle ChoosenOfferedArticle
+	public virtual OfferedArticle ChoosenOfferedArticle
 	{
 		get
 		{
@@ -36,7 +36,7 @@ public class OfferedArticleChooseDialog : Vulcan.VO.DialogWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void OK(params __Usual[] _args)
+	public virtual void OK(params __Usual[] _args)
 	{
 		// The selection is read before EndDialog so it is available once the dialog returns 1.
 		this.oSelectedItem = (OfferedArticle)oListWin.GetSelectedDBRecord();

@@ -10,20 +10,20 @@ public class OfferedArticleDetailWindow : OfferedArticleDetailBaseWindow
 {
 	// Methods
 	[ClipperCallingConvention(new string[] { })]
-	public override void Cancel(params __Usual[] _args)
+	public virtual void Cancel(params __Usual[] _args)
 	{
 		// Result 0 reports cancel when this window runs as a dialog.
 		this.EndDialog(0);
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void Ok(params __Usual[] _args)
+	public virtual void Ok(params __Usual[] _args)
 	{
 		// Result 1 reports confirmation when this window runs as a dialog.
 		this.EndDialog(1);
 	}
 
-	public override void Paste(OfferedArticle oOA)
+	public virtual void Paste(OfferedArticle oOA)
 	{
 		// Only these seven fields are copied from the source article; price corrections, lifetime
 		// costs and parts are not taken over.

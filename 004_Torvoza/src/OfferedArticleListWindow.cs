@@ -15,7 +15,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 {
     protected bool lUseInDialog;
     [ClipperCallingConvention(new string[] { })]
-    public override void AddMenuCommand(params __Usual[] paramList)
+    public virtual void AddMenuCommand(params __Usual[] paramList)
     {
         Offer tmpOffer = (Offer)oItem;
         // An offer that is not approved can only be added to after the user confirms the question;
@@ -55,7 +55,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
             oPBDlg.EndDialog(1);
         }
     }
-    public override void DoOpen(DBRecord oItem)
+    public virtual void DoOpen(DBRecord oItem)
     {
         // No detail window opens in dialog use or when nothing is given, so selecting a row there
         // only chooses it.
@@ -70,7 +70,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
         }
     }
     [ClipperCallingConvention(new string[] { })]
-    public override void AddAlternativeOfferedArticle(params __Usual[] paramList)
+    public virtual void AddAlternativeOfferedArticle(params __Usual[] paramList)
     {
         var vkoItem = (DBItem)GetSelectedDBRecord();
         if (Empty(vkoItem))
@@ -101,7 +101,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
     }
 
     [ClipperCallingConvention(new string[] { "oDragEvent" })]
-    public override __Usual Drop(params __Usual[] paramList)
+    public virtual __Usual Drop(params __Usual[] paramList)
     {
         __Usual oDragEvent = paramList == null || paramList.Length <= 0x0 ? default(__Usual) : paramList[0];
         if (Empty(oDragEvent))
@@ -145,7 +145,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
     }
 
     [ClipperCallingConvention(new string[] { "cFileName" })]
-    public override void ImportOfferedArticlesFromExcel(params __Usual[] paramList)
+    public virtual void ImportOfferedArticlesFromExcel(params __Usual[] paramList)
     {
         __Usual cFileName = paramList == null || paramList.Length <= 0x0 ? default(__Usual) : paramList[0];
         // A missing file name becomes an empty string before it reaches the import manager.
@@ -163,12 +163,12 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void DoOpenMenuCommand(params __Usual[] paramList)
+    public virtual void DoOpenMenuCommand(params __Usual[] paramList)
     {
         DoOpen(this.GetSelectedDBRecord());
     }
     [ClipperCallingConvention(new string[] { })]
-    public override void OpenOfferedArticleSpesification(params __Usual[] paramList)
+    public virtual void OpenOfferedArticleSpesification(params __Usual[] paramList)
     {
         OfferedArticle oCurrentOfferedArticle = (OfferedArticle)this.GetSelectedDBRecord();
         if (Empty(oCurrentOfferedArticle))
@@ -238,7 +238,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
         }       
     }
     [ClipperCallingConvention(new string[] { "oItem", "cDefaultName" })]
-    public override __Usual GetListItemDesc(params __Usual[] paramList)
+    public virtual __Usual GetListItemDesc(params __Usual[] paramList)
     {
         __Usual oItem = paramList == null || paramList.Length <= 0x0 ? default(__Usual) : paramList[0];
         // The second argument is read only when at least two are passed; otherwise cDefaultName
@@ -257,7 +257,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
         }
     }
     [ClipperCallingConvention(new string[] { "oEvent" })]
-    public override __Usual MenuCommand(params __Usual[] paramList)
+    public virtual __Usual MenuCommand(params __Usual[] paramList)
     {
         __Usual oEvent = paramList == null || paramList.Length <= 0x0 ? default(__Usual) : paramList[0];
         __Usual result;
@@ -289,7 +289,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
     }
 
     [ClipperCallingConvention(new string[] { "oME" })]
-    public override __Usual MenuInit(params __Usual[] paramList)
+    public virtual __Usual MenuInit(params __Usual[] paramList)
     {
         __Usual oME = paramList == null || paramList.Length <= 0x0 ? default(__Usual) : paramList[0];
         _Menu oMenu = (_Menu)__Usual.ToObject(IVarGet(__Usual.ToObject(oME), "Menu"));
@@ -329,7 +329,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
         return __Usual._NIL;
     }
     [ClipperCallingConvention(new string[] { })]
-    public override void OpenTenderArticle(params __Usual[] paramList)
+    public virtual void OpenTenderArticle(params __Usual[] paramList)
     {
         OfferedArticle currentArticle = (OfferedArticle)this.GetSelectedDBRecord();
         if (Empty(currentArticle))
@@ -344,7 +344,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
             oSpesAdd.Show();
         }
     }
-    public override DBRecord Properties(DBRecord oItem)
+    public virtual DBRecord Properties(DBRecord oItem)
     {
         // With no item given, the selected row is opened and returned instead.
         if (Empty(oItem))

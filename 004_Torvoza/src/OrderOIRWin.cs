@@ -18,7 +18,7 @@ public class OrderOIRWin : PurchaseOccurrenceInRoomWindow
     protected Order oOrder;
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void ChangeRoomPlacement(params __Usual[] args)
+    public virtual void ChangeRoomPlacement(params __Usual[] args)
     {
         // A locked order refuses the room move before anything is selected or saved.
         if (oOrder.Locked)
@@ -66,14 +66,14 @@ public class OrderOIRWin : PurchaseOccurrenceInRoomWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void DoOpenMenuCommand(params __Usual[] args)
+    public virtual void DoOpenMenuCommand(params __Usual[] args)
     {
         // Passing null means Properties works on the selected record rather than on an argument.
         DoOpen((DBRecord)null);
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void PropertiesMenuCommand(params __Usual[] args)
+    public virtual void PropertiesMenuCommand(params __Usual[] args)
     {
         Properties((DBRecord)null);
     }
@@ -96,7 +96,7 @@ public class OrderOIRWin : PurchaseOccurrenceInRoomWindow
         }
     }
 
-    public override void DoOpen(DBRecord oItem)
+    public virtual void DoOpen(DBRecord oItem)
     {
         // Opening needs TenderRights of 1 or less, which is looser than the check in Delete.
         if (oProject.User.TenderRights <= 1)
@@ -109,7 +109,7 @@ public class OrderOIRWin : PurchaseOccurrenceInRoomWindow
     /// The order is write-only here; every locked check reads oOrder, so it must be set before menu
     /// commands run.
     /// </summary>
-    public override Order Order
+    public virtual Order Order
     {
         set
         {
@@ -153,7 +153,7 @@ public class OrderOIRWin : PurchaseOccurrenceInRoomWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { "oMenuInitEvent" })]
-    public override __Usual MenuInit(params __Usual[] args)
+    public virtual __Usual MenuInit(params __Usual[] args)
     {
         __Usual oMenuInitEvent = default(__Usual);
         if (args != null && args.Length > 0)
@@ -204,7 +204,7 @@ public class OrderOIRWin : PurchaseOccurrenceInRoomWindow
         return __Usual._NIL;
     }
 
-    public override DBRecord Properties(DBRecord oItem)
+    public virtual DBRecord Properties(DBRecord oItem)
     {
         // A locked order returns null without opening the editor.
         if (oOrder.Locked)
@@ -279,7 +279,7 @@ public class OrderOIRWin : PurchaseOccurrenceInRoomWindow
         return oItem;
     }
 
-    public override bool ValidataData(__Array aRes)
+    public virtual bool ValidataData(__Array aRes)
     {
         // Zero passes this check; only negative quantities are refused.
         if (aRes.__GetElement(0) < 0)

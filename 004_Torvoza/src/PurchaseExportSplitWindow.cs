@@ -5,7 +5,7 @@ using Vulcan;
 /// </summary>
 public class PurchaseExportSplitWindow : FixedSplitWindow, IExport2Excel, IExport2Word
 {
-    public override bool Export2Excel()
+    public virtual bool Export2Excel()
     {
         ExcelWriter oWriter;
         oWriter = new ExcelWriter();
@@ -81,7 +81,7 @@ public class PurchaseExportSplitWindow : FixedSplitWindow, IExport2Excel, IExpor
         }
     }
 
-    public override bool Export2Word()
+    public virtual bool Export2Word()
     {
         WordWriter oWriter;
         oWriter = new WordWriter();

@@ -16,7 +16,7 @@ public class PurchaseOccurrenceSplitWindow : PurchaseExportSplitWindow
     /// Keeps the occurrence pane in step with the aggregate selection; null clears it with a forced
     /// reload.
     /// </summary>
-    public override void AggregatedOccurrenceChanged(Occurrence oO)
+    public virtual void AggregatedOccurrenceChanged(Occurrence oO)
     {
         if (oOccurrenceWin != null)
         {
@@ -54,12 +54,12 @@ public class PurchaseOccurrenceSplitWindow : PurchaseExportSplitWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void Reload(params __Usual[] args)
+    public virtual void Reload(params __Usual[] args)
     {
         Load(oItem, true);
     }
 
-    public override bool Load(LevelItem oLI, bool lForceReload)
+    public virtual bool Load(LevelItem oLI, bool lForceReload)
     {
         bool lRes;
         // Loading the same item again without force does nothing and returns success.
@@ -90,7 +90,7 @@ public class PurchaseOccurrenceSplitWindow : PurchaseExportSplitWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { "oControl", "lNext" })]
-    public override __Usual OnTabKey(params __Usual[] args)
+    public virtual __Usual OnTabKey(params __Usual[] args)
     {
         __Usual oControl = default(__Usual);
         if (args != null && args.Length > 0)

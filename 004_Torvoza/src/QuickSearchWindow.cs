@@ -13,19 +13,19 @@ public class QuickSearchWindow : Vulcan.VO.DialogWindow
 
 
 
-	public override void ClearSearch()
+	public virtual void ClearSearch()
 	{
 		this.oQuickSearch.TextValue = "";
 		this.Search();
 	}
 
-	public override void Search()
+	public virtual void Search()
 	{
 		// Passes the text to the owner, which runs the search; an empty string is sent as is.
 		__InternalSend(Owner, "Search", this.oQuickSearch.TextValue);
 	}
 
-	public override void SetFocusInQuickSearch()
+	public virtual void SetFocusInQuickSearch()
 	{
 		this.oQuickSearch.SetFocus( );
 		// Selects all text so typing replaces the previous search.

@@ -22,12 +22,12 @@ protected __VODate dDate;
 int nCopyPartOfRFPFromMenuId;//Menu Id för Kopiera del av RFP från...
 protected RoomEquipmentMenu? oEqCM;
 
-public override bool CheckListItemDesc(ListItemDesc oLID) {
+public virtual bool CheckListItemDesc(ListItemDesc oLID) {
 	bool Result = oLID.IncludeItem(1);
 	return Result;
 }
 
-public override void CopyPartOfRFPFrom() {
+public virtual void CopyPartOfRFPFrom() {
 	oRoomManager.CopyPartOfRFPFrom((Room)oRoom!);
 	Load(oRoom!, false, true);
 }
@@ -52,27 +52,27 @@ public override void DrawDynamicTabDialog(params __Usual[] _) {
 }
 
 [ClipperCallingConvention()]
-public override void CopyRFP(params __Usual[] _) {
+public virtual void CopyRFP(params __Usual[] _) {
 	oRoomManager.CopyRFPTo((Room)oRoom!);
 }
 
-public override DBItem CreateDbItemFromId(int nId) {
+public virtual DBItem CreateDbItemFromId(int nId) {
     var item = new Room(nId, oProject);
     return item;
 }
 
 [ClipperCallingConvention()]
-public override void CopyRFPFrom(params __Usual[] _) {
+public virtual void CopyRFPFrom(params __Usual[] _) {
 	oRoomManager.CopyRFPFromUnique(oRoom!);
 	Load(oRoom!, false, true);
 }
 
-public override void CopyPartOfRFPTo() {
+public virtual void CopyPartOfRFPTo() {
 	oRoomManager.CopyPartOfRFPTo((Room)oRoom!);
 }
 
 [ClipperCallingConvention("oDE")]
-public override __Usual DateTimeSelectionChanged(params __Usual[] aArgs) {
+public virtual __Usual DateTimeSelectionChanged(params __Usual[] aArgs) {
 	__Usual result;
 	__Usual oDE = default;
 	if (aArgs != null && aArgs.Length > 0) {
@@ -91,7 +91,7 @@ public override __Usual DateTimeSelectionChanged(params __Usual[] aArgs) {
 	return result;
 }
 
-public override bool Load(DBItem oItem, bool lSavingFirst, bool lForceReload) {
+public virtual bool Load(DBItem oItem, bool lSavingFirst, bool lForceReload) {
 	bool result;
 	bool lHistory = false;
 	if (oItem is IfcSpace) {
@@ -197,7 +197,7 @@ public override bool Load(DBItem oItem, bool lSavingFirst, bool lForceReload) {
 	return result;
 }
 
-public override void CreateRFPSameAsRoom() {
+public virtual void CreateRFPSameAsRoom() {
 	if (oRoomManager.CreateRFPSameAsRoom(new __Array(new __Usual[] { __Usual.op_Implicit(oRoom) }), (Window)this)) {
 		Load(oRoom!, false, true);
 	}
@@ -271,11 +271,11 @@ void DrawToolbar(Project oProject, _Menu oMenu) {
 }
 
 [ClipperCallingConvention()]
-public override void EnableAccelerators(params __Usual[] _) {
+public virtual void EnableAccelerators(params __Usual[] _) {
 	((Window)this).Accelerator = __Usual.op_Implicit(new _Accelerator(4));
 }
 
-public override void EditDerivedData() {
+public virtual void EditDerivedData() {
 	// Pending edits must be saved or discarded first, and the room is reloaded so the derived data
 	// list reflects stored values.
 	if (!_QuerySave()) {
@@ -313,7 +313,7 @@ public override __Usual EnableEquipmentForListType(AbstractRoom oAbstractRoom, E
 }
 
 [ClipperCallingConvention()]
-public override void SetToolbarEquipmentRights(params __Usual[] _) {
+public virtual void SetToolbarEquipmentRights(params __Usual[] _) {
 	// With a dropdown menu (more than one list type) each type is enabled or disabled on its own;
 	// with a single list type only the plain toolbar button is disabled.
 	if (!Empty(__Usual.op_Implicit(oEqCM))) {
@@ -392,13 +392,13 @@ public override __Usual MenuInit(params __Usual[] aArgs) {
 }
 
 [ClipperCallingConvention()]
-public override void MarkRoom(params __Usual[] _) {
+public virtual void MarkRoom(params __Usual[] _) {
 	oRoomManager.MarkRooms(new __Array(new __Usual[] { __Usual.op_Implicit(oRoom) }));
 	// Marking a room closes the window, because a marked room can only be shown read-only.
 	_ = EndWindow();
 }
 
-public override void OpenRoomArticleQuantityWindow(EquipmentListType oListType) {
+public virtual void OpenRoomArticleQuantityWindow(EquipmentListType oListType) {
 	oRoomManager.OpenRoomArticleQuantityWindow(oRoom!, ListWindow, oListType, false);
 }
 
@@ -440,7 +440,7 @@ public override bool Save(params __Usual[] _) {
 }
 
 [ClipperCallingConvention()]
-public override void ShowRFPLogWindow(params __Usual[] _) {
+public virtual void ShowRFPLogWindow(params __Usual[] _) {
 	oRoomManager.ShowRFPLog(oRoom!);
 }
 

@@ -11,7 +11,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
 {
 	protected ReportViewWindow oReportViewWindow;
 	protected ReportLevel oCustomPDFLevel;
-	public override void BuildReportTreeView()
+	public virtual void BuildReportTreeView()
 	{
 		bool oRoomEditing = false;
 		Report oReport;
@@ -347,14 +347,14 @@ public class ReportTreeWindow : LevelItemTreeWindow
 			this.oTreeView.Collapse(Functions.String2Symbol(oOtherLevel.StrId));
 		}
 	}
-	public override Torvoza.Galtenix.Classes.ReportLevel CustomPDFLevel
+	public virtual Torvoza.Galtenix.Classes.ReportLevel CustomPDFLevel
 	{
 		get
 		{
 			return this.oCustomPDFLevel;
 		}
 	}
-       public override void LevelItemChanged(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
+       public virtual void LevelItemChanged(Torvoza.Galtenix.Classes.LevelItem oLevelItem)
        {
            this.lUseEditMode = oLevelItem.Editable;
        }

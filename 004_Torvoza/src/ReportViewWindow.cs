@@ -48,7 +48,7 @@ public class ReportViewWindow : FixedSplitWindow {
 	private bool lShowOption = false;
 	private IList<ExcelExportWizard> oExportWizards;
 
-public override void CreateReportCopy()
+public virtual void CreateReportCopy()
 {
 	var oReport = (Report)Vulcan.__Usual.ToObject(oTreeWindow.GetSelectedItem().Value);
 	
@@ -103,19 +103,19 @@ public override void CreateReportCopy()
 	}
 }
 
-public override void DeleteReport(Report oReport)
+public virtual void DeleteReport(Report oReport)
 {
 	oTreeWindow.DeleteLevelItem();
 }
 
-public override void CreateExcelExportCopy()
+public virtual void CreateExcelExportCopy()
 {
 	var oExport = (Torvoza.Galtenix.Classes.Excel.ExcelExport)Vulcan.__Usual.ToObject(oTreeWindow.GetSelectedItem().Value);
 	
 	EditExcelExport(oExport.CreateCopy());
 }
 
-public override void EditExcelExport()
+public virtual void EditExcelExport()
 {
 	EditExcelExport((Torvoza.Galtenix.Classes.Excel.ExcelExport)Vulcan.__Usual.ToObject(oTreeWindow.GetSelectedItem().Value));
 }
@@ -182,24 +182,24 @@ public override void EditExcelExport(Torvoza.Galtenix.Classes.Excel.ExcelExport 
 	
 		return ret;
 	}
-public override void EditCurrentReport()
+public virtual void EditCurrentReport()
 {
 	var oReport = (Report)Vulcan.__Usual.ToObject(oTreeWindow.GetSelectedItem().Value);
 
 	EditReport(oReport);
 }
 
-public override void DeleteExcelExport()
+public virtual void DeleteExcelExport()
 {
 	oTreeWindow.DeleteLevelItem();
 }
 
-public override void LevelItemUpdated(LevelItem oLevelItem)
+public virtual void LevelItemUpdated(LevelItem oLevelItem)
 {
 	SelectReport((ReportLevel) oLevelItem);
 }
 
-public override void EditReport(Report oReport)
+public virtual void EditReport(Report oReport)
 {
 	bool oIsNewReport = oReport.IsNew;
 	// Stays empty for a new report. For an existing one it holds the option window's choices, so
@@ -264,7 +264,7 @@ public override void EditReport(Report oReport)
 	}
 }
 
-public override bool ShowOption
+public virtual bool ShowOption
 {
 	set
 	{
@@ -272,7 +272,7 @@ public override bool ShowOption
 	}
 }
 
-public override ReportViewOptionWindow OptionWindow
+public virtual ReportViewOptionWindow OptionWindow
 {
 	get
 	{
@@ -280,7 +280,7 @@ public override ReportViewOptionWindow OptionWindow
 	}
 }
 
-public override void LevelItemChanged(LevelItem oLevelItem)
+public virtual void LevelItemChanged(LevelItem oLevelItem)
 {
 	ReportLevel oReport = (ReportLevel) oLevelItem;
 	
@@ -297,7 +297,7 @@ public override void LevelItemChanged(LevelItem oLevelItem)
 	Pointer = new Pointer(SCREEN.ARROW);
 }
 
-public override void SelectReport(ReportLevel oReport)
+public virtual void SelectReport(ReportLevel oReport)
 {
 	// The order of these checks matters: the first type test that matches wins. More specific
 	// types must come before ReportLevel, which matches every item passed in.

@@ -32,7 +32,7 @@ public class RoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
 
 [ClipperCallingConvention(new string[] { })]
 
-	public override void BuildIfcListView(params __Usual[] a)
+	public virtual void BuildIfcListView(params __Usual[] a)
 	{
 
 		if ( Functions.Empty ( oListWindow ) )
@@ -81,7 +81,7 @@ public class RoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
 
 [ClipperCallingConvention(new string[] { "oEvent" })]
 
-	public override __Usual ListViewSelectionChanged(params __Usual[] a)
+	public virtual __Usual ListViewSelectionChanged(params __Usual[] a)
 	{
         __Usual RetVal = default(__Usual);
 		if ( a != null && a.Length > 0 ) 
@@ -104,14 +104,14 @@ public class RoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
 		}
 
 
-	public override void NotifyIfcConnect()
+	public virtual void NotifyIfcConnect()
 	{
 		ShowIfcData( true ) ;
 		return ;
 		}
 
 
-	public override __Usual ShowIfcData (bool lShow )
+	public virtual __Usual ShowIfcData (bool lShow )
 	{
         __Usual RetVal = default(__Usual);
 		// The flag is set before DrawControls and the rebuild, because LoadFromItem and Load read
@@ -136,7 +136,7 @@ public class RoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
 		}
 
 
-	public override void NotifyIfcDisconnect()
+	public virtual void NotifyIfcDisconnect()
 	{
 		ShowIfcData ( false  ) ;
 		return ;

@@ -28,13 +28,13 @@ public abstract class RoomImporterDialog : FileImportDialog
     {
     }
 
-    public abstract override void DoActions();
+    public abstract void DoActions();
 
     /// <summary>
     /// Rebuilds the map from upper-cased identifier to rooms on every call. It holds only rooms
     /// that are not deleted and whose structure level belongs to this project.
     /// </summary>
-    protected override void LoadRoomsMaps()
+    protected virtual void LoadRoomsMaps()
     {
         this.oAllRooms = new Dictionary<String, List<Room>>();
 
@@ -107,7 +107,7 @@ public abstract class RoomImporterDialog : FileImportDialog
         query.Close();
     }
 
-    protected sealed override void Initialize(string cDeleteExistingLabel, string cCommentLabel)
+    protected virtual void Initialize(string cDeleteExistingLabel, string cCommentLabel)
     {
         int nButtonWidth = 250;
         // Stretches the folder button across the canvas width that remains after the label column.

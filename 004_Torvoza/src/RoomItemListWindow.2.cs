@@ -62,7 +62,7 @@ using System.Windows.Forms;
 public partial class RoomItemListWindow : RoomListAndTabWindow {
 	
 	
-public override Vulcan.__Array GetSelectedIfcSpaces(bool lOnlyModelObjects) {
+public virtual Vulcan.__Array GetSelectedIfcSpaces(bool lOnlyModelObjects) {
 	Vulcan.__Array return_value;
 	Vulcan.__Array aSelectedRooms;
 	Vulcan.__Array aIfcs = new __Array(new __Usual[]{});
@@ -97,7 +97,7 @@ public override Vulcan.__Array GetSelectedIfcSpaces(bool lOnlyModelObjects) {
 
 
 [Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{})]
-public override void CurrentRoomCoreChanged(params __Usual[] _p_aArgs) {
+public virtual void CurrentRoomCoreChanged(params __Usual[] _p_aArgs) {
 	if (__Usual.ToLogic(ShowIfcDataView)) {
 		
 		Torvoza.Galtenix.ProjectLibrary.IFC.IfcRoomReader oReader=new Torvoza.Galtenix.ProjectLibrary.IFC.IfcRoomReader(new __Usual[]{oProject});	
@@ -123,7 +123,7 @@ public override void CurrentRoomCoreChanged(params __Usual[] _p_aArgs) {
 
 
 
-public override void OpenStdRoomArticleQuantityWindow(Torvoza.Galtenix.Classes.EquipmentListType oListType) {
+public virtual void OpenStdRoomArticleQuantityWindow(Torvoza.Galtenix.Classes.EquipmentListType oListType) {
 	Torvoza.Galtenix.Classes.Room oRoom=this.GetSelectedRoom();
 	System.Windows.MessageBoxResult result = System.Windows.MessageBox.Show(Torvoza.Galtenix.Language.Language.GetLang("LANG_CONFIRM_OPEN_STANDARD_ARTICLE_OCCURRENCE_WINDOW"), string.Empty, System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Question);
 	// Nothing opens unless the user answers Yes.
@@ -133,7 +133,7 @@ public override void OpenStdRoomArticleQuantityWindow(Torvoza.Galtenix.Classes.E
 }
 
 
-public override void EnableRFPMenuSection(_Menu oMenu, int nRFPType) {
+public virtual void EnableRFPMenuSection(_Menu oMenu, int nRFPType) {
 	
 	// Each stage enables its own set of entries; any value outside the four named stages falls to
 	// the last branch.
@@ -158,7 +158,7 @@ public override void EnableRFPMenuSection(_Menu oMenu, int nRFPType) {
 }
 
 
-public override bool ShowIfcData {
+public virtual bool ShowIfcData {
 	set {
 		// The base state is set first; the tab window only follows when it exists, and the toolbar
 		// button's pressed state mirrors the value.
@@ -332,7 +332,7 @@ public override string _BuildQuery(Torvoza.Galtenix.Classes.LevelItem oLevel, Vu
 }
 
 
-public override void CreateDerivedEquipment(Torvoza.Galtenix.Classes.EquipmentListType oListType) {
+public virtual void CreateDerivedEquipment(Torvoza.Galtenix.Classes.EquipmentListType oListType) {
 	// The views are refreshed only when the manager reports that equipment was created.
 	if (__Usual.ToLogic(oManager.CreateDerivedEquipment( GetSelectedRooms(), oListType))) {
 		
@@ -341,7 +341,7 @@ public override void CreateDerivedEquipment(Torvoza.Galtenix.Classes.EquipmentLi
 }
 
 
-public override void EnableFinishesMenuSelection(_Menu oMenu, int nFinishesType) {
+public virtual void EnableFinishesMenuSelection(_Menu oMenu, int nFinishesType) {
 	
 	// Each finishes stage enables its own set of entries; any other value falls to the last
 	// branch.
@@ -368,7 +368,7 @@ public override void EnableFinishesMenuSelection(_Menu oMenu, int nFinishesType)
 	
 
 [Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{})]
-public override void _EnableDisableToolbarItems(params __Usual[] _p_aArgs) {
+public virtual void _EnableDisableToolbarItems(params __Usual[] _p_aArgs) {
 	if (__Usual.ToLogic(!VulcanRTFuncs.Functions.Empty(	this.ToolBar))) {
 		
 		if (__Usual.ToLogic((IsInstanceOfUsual(oCurrentLevel, "ROOMLEVEL") && ALen(oCurrentLevel.Children) == 0) || IsInstanceOf(oCurrentLevel, "ZONE"))) {
@@ -384,7 +384,7 @@ public override void _EnableDisableToolbarItems(params __Usual[] _p_aArgs) {
 
 
 
-public override void _EnableDragDrop(bool l) {
+public virtual void _EnableDragDrop(bool l) {
 	// Without room rights of 1 and an open room view window, drag and drop is left as it was, even
 	// when l is false.
 	if (__Usual.ToLogic((oProject.User.RoomRights == 1) && (!VulcanRTFuncs.Functions.Empty(	oRoomViewWindow)))) {
@@ -399,7 +399,7 @@ public override void _EnableDragDrop(bool l) {
 	
 	
 [Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{})]
-public override unsafe void AddRoom(params __Usual[] _p_aArgs) {
+public virtual unsafe void AddRoom(params __Usual[] _p_aArgs) {
 	
 	// Rooms can only be created directly under a room level with no children; the toolbar button
 	// for this uses the same test.
@@ -475,7 +475,7 @@ public override unsafe void AddRoom(params __Usual[] _p_aArgs) {
 }
 
 
-public override Vulcan.__Array _GetRoomsFromQuery(string cQuery, Vulcan.__Array aParams) {
+public virtual Vulcan.__Array _GetRoomsFromQuery(string cQuery, Vulcan.__Array aParams) {
 	Vulcan.__Array return_value;
 	Vulcan.__Array aTmp=new __Array(new __Usual[]{});
 	SQLQuery oQuery;
@@ -556,7 +556,7 @@ private void ConnectAndShowIfcData(bool lConnect) {
 
 
 
-public override unsafe void _SwitchRoomCoreTab(__Symbol symNameToSelect, __Array aRooms) {
+public virtual unsafe void _SwitchRoomCoreTab(__Symbol symNameToSelect, __Array aRooms) {
 	
 	// Redraw stays locked while the pane is rebuilt; no path returns early, so the unlock at the
 	// end always runs.
@@ -616,7 +616,7 @@ public override unsafe void _SwitchRoomCoreTab(__Symbol symNameToSelect, __Array
 
 
 [Vulcan.Internal.ClipperCallingConventionAttribute(new string[]{})]
-public override void AddRoomToZoneFromMenu(params __Usual[] _p_aArgs) {
+public virtual void AddRoomToZoneFromMenu(params __Usual[] _p_aArgs) {
 	
 	AddRoomToZone((__Array)null, (Torvoza.Galtenix.Classes.Zone)null);
 	

@@ -3,7 +3,7 @@ using System.Drawing;
 public partial class RoomItemListWindow : RoomListAndTabWindow
 {
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-	public override Vulcan.__Array GetIfcSpaces(params Vulcan.__Usual[] a)
+	public virtual Vulcan.__Array GetIfcSpaces(params Vulcan.__Usual[] a)
 	{
 		Vulcan.__Array x;
 		Vulcan.__Array r = new Vulcan.__Array(new Vulcan.__Usual[0]);
@@ -101,7 +101,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 	/// or from a selected Room.
 	/// </summary>
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-	public override Torvoza.Galtenix.Classes.IfcSpace GetSelectedIfcSpace(params Vulcan.__Usual[] a)
+	public virtual Torvoza.Galtenix.Classes.IfcSpace GetSelectedIfcSpace(params Vulcan.__Usual[] a)
 	{
 		Torvoza.Galtenix.Classes.DBRecord oItem;
 		Torvoza.Galtenix.Classes.IfcSpace oIfcSpace;
@@ -131,13 +131,13 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 	/// Returns a number of Rooms from selection.
 	/// </summary>
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-	public override Vulcan.__Array GetSelectedRooms(params Vulcan.__Usual[] a)
+	public virtual Vulcan.__Array GetSelectedRooms(params Vulcan.__Usual[] a)
 	{
 		Vulcan.__Array x = this._DoGetSelectedRooms(false);
 		return x;
 	}
 
-	public override bool Highlight(Torvoza.Galtenix.Classes.DBItem oItem)
+	public virtual bool Highlight(Torvoza.Galtenix.Classes.DBItem oItem)
 	{
 		bool x;
 		Vulcan.VO.ListViewItem oLVI;
@@ -183,7 +183,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 	/// VOID
 	/// </returns>
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-	public override void IfcAssignRoomToSpace(params Vulcan.__Usual[] a)
+	public virtual void IfcAssignRoomToSpace(params Vulcan.__Usual[] a)
 	{
 		Torvoza.Galtenix.ProjectLibrary.IFC.IfcRoomReader oManager;
 		Torvoza.Galtenix.ProjectLibrary.IFC.IFCRoomWriter oNeWRoomWriter;
@@ -233,7 +233,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 	/// VOID
 	/// </returns>
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-	public override void IFCCheckEquipment(params Vulcan.__Usual[] a)
+	public virtual void IFCCheckEquipment(params Vulcan.__Usual[] a)
 	{
 		Vulcan.__Array aItems;
 		Vulcan.__Array aCheckedItems = new Vulcan.__Array(new Vulcan.__Usual[0]);
@@ -267,7 +267,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 	}
 
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-	public override void IfcCreateSpaceFromRooms(params Vulcan.__Usual[] a)
+	public virtual void IfcCreateSpaceFromRooms(params Vulcan.__Usual[] a)
 	{
 		Torvoza.Galtenix.ProjectLibrary.IFC.IFCRoomWriter oNewRoomWriter;
 
@@ -288,7 +288,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 	/// VOID
 	/// </returns>
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-	public override void IfcEditObject(params Vulcan.__Usual[] a)
+	public virtual void IfcEditObject(params Vulcan.__Usual[] a)
 	{
 		Torvoza.Galtenix.ProjectLibrary.IFC.IFCWriter oNewRoomWriter;
 		Torvoza.Galtenix.Classes.IfcSpace oSpace = this.GetSelectedIfcSpace();
@@ -336,7 +336,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 	/// VOID
 	/// </returns>
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-	public override void IfcSync(params Vulcan.__Usual[] a)
+	public virtual void IfcSync(params Vulcan.__Usual[] a)
 	{
 		Torvoza.Galtenix.ProjectLibrary.IFC.IFCRoomWriter oIfcSavaManager;
 
@@ -508,7 +508,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 	/// Returns true if the key that is pressed is a number between 1 and 9.
 	/// </summary>
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { "keyPressed" })]
-	public override bool IsNumericKey(params Vulcan.__Usual[] a)
+	public virtual bool IsNumericKey(params Vulcan.__Usual[] a)
 	{
 		Vulcan.__Usual keyPressed = default(Vulcan.__Usual);
 		bool lIsNumber;
@@ -522,7 +522,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 		return lIsNumber;
 	}
 
-	public override void SelectIfcArticles(Vulcan.__Array oIfcArticles)
+	public virtual void SelectIfcArticles(Vulcan.__Array oIfcArticles)
 	{
 		// The call is sent by name at run time, so the owner must provide a SelectIfcArticles
 		// method.
@@ -535,7 +535,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 	/// <remarks>
 	/// Called from several different places depending on circumstance.
 	/// </remarks>
-	public override bool Load(Torvoza.Galtenix.Classes.DBRecord oObject, bool lForceReload)
+	public virtual bool Load(Torvoza.Galtenix.Classes.DBRecord oObject, bool lForceReload)
 	{
 		Vulcan.__Array oRooms;
 		Torvoza.Galtenix.ProjectLibrary.IFC.IfcRoomReader oRoomReader = null;
@@ -660,7 +660,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 	/// VOID
 	/// </returns>
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-	public override void MarkRoom(params Vulcan.__Usual[] a)
+	public virtual void MarkRoom(params Vulcan.__Usual[] a)
 	{
 		Vulcan.__Array oNooItems;
 		Torvoza.Galtenix.Classes.Room oRoomItem;

@@ -4,7 +4,7 @@ using Torvoza.Galtenix.Classes;
 
     public partial class RoomItemListWindow : RoomListAndTabWindow
     {
-        public override void AddRoomToZone(Vulcan.__Array aRooms, Zone oZone)
+        public virtual void AddRoomToZone(Vulcan.__Array aRooms, Zone oZone)
         {
             RoomItemListWindow.bt oQueryHolder = new RoomItemListWindow.bt();
             string cIdList = "";
@@ -111,7 +111,7 @@ using Torvoza.Galtenix.Classes;
         }
 
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-        public override void HideRoomCoreTab(params Vulcan.__Usual[] args)
+        public virtual void HideRoomCoreTab(params Vulcan.__Usual[] args)
         {
             // The method does nothing when there is no tab window or the room core tab is not
             // shown.
@@ -121,7 +121,7 @@ using Torvoza.Galtenix.Classes;
         }
 
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-        public override void ReconnectIfc(params Vulcan.__Usual[] args)
+        public virtual void ReconnectIfc(params Vulcan.__Usual[] args)
         {
             // Passing the negated flag toggles between the model data view and the normal view.
             this.ConnectAndShowIfcData(!this.ShowIfcDataView);
@@ -132,7 +132,7 @@ using Torvoza.Galtenix.Classes;
         /// only when lOnlyWithoutSpace is false. With lOnlyWithoutSpace set, only rooms with no
         /// linked IfcSpace are returned. Other record types are ignored.
         /// </summary>
-        public override Vulcan.__Array _DoGetSelectedRooms(bool lOnlyWithoutSpace)
+        public virtual Vulcan.__Array _DoGetSelectedRooms(bool lOnlyWithoutSpace)
         {
             Vulcan.__Array array1 = this.GetSelectedDBRecords(new Vulcan.__Usual[0]);
             uint nCount = VulcanRTFuncs.Functions.ALen(array1);
@@ -157,7 +157,7 @@ using Torvoza.Galtenix.Classes;
         }
 
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-        public override void DeleteRoom(params Vulcan.__Usual[] args)
+        public virtual void DeleteRoom(params Vulcan.__Usual[] args)
         {
             Vulcan.__Array selectedRooms = this.GetSelectedRooms(new Vulcan.__Usual[0]);
             uint num1 = VulcanRTFuncs.Functions.ALen(selectedRooms);
@@ -176,7 +176,7 @@ using Torvoza.Galtenix.Classes;
         }
 
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-        public override void IfcCreateRoomFromSpace(params Vulcan.__Usual[] args)
+        public virtual void IfcCreateRoomFromSpace(params Vulcan.__Usual[] args)
         {
             RoomTreeDialog roomTreeDialog = new RoomTreeDialog(new Vulcan.__Usual[] {
                 Vulcan.__Usual.op_Implicit((object)this),
@@ -231,7 +231,7 @@ using Torvoza.Galtenix.Classes;
         }
 
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {"oTreeView", "oFocusChangeEvent"})]
-        public override Vulcan.__Usual ListViewFocusChanged(params Vulcan.__Usual[] args)
+        public virtual Vulcan.__Usual ListViewFocusChanged(params Vulcan.__Usual[] args)
         {
             Vulcan.__Usual oFocusChangeEvent = default(Vulcan.__Usual);
             // The event is the second argument; missing arguments leave it NIL and nothing is

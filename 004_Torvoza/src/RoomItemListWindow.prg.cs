@@ -120,7 +120,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         return __Usual._NIL;
     }
 
-    public override int GetNumericKeyValue(params __Usual[] args)
+    public virtual int GetNumericKeyValue(params __Usual[] args)
     {
         __Usual keyPressed = (args != null && args.Length > 0) ? args[0] : default(__Usual);
         // Converts a digit key code to its value by subtracting 48, the code of '0'; for example
@@ -129,14 +129,14 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         return nKeyValue;
     }
 
-    public override bool EquipmentListTypesAreReady(params __Usual[] args)
+    public virtual bool EquipmentListTypesAreReady(params __Usual[] args)
     {
         // An empty EquipmentListTypes collection counts as not ready, the same as a missing
         // project or manager.
         return oProject != null && oProject.RoomPreferencesManager != null && !RT.Empty(oProject.RoomPreferencesManager.EquipmentListTypes);
     }
 
-    public override void OpenPurchaseSummaryOccurrenceWindow(params __Usual[] args)
+    public virtual void OpenPurchaseSummaryOccurrenceWindow(params __Usual[] args)
     {
         PurchaseRoomSummaryOccurrenceWindow oSumView;
         Room oRoom = GetSelectedRoom();
@@ -156,7 +156,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         }
     }
 
-    public override void OpenRoomArticleQuantityWindowCommon(EquipmentListType oListType, bool lNewWindow)
+    public virtual void OpenRoomArticleQuantityWindowCommon(EquipmentListType oListType, bool lNewWindow)
     {
         bool lHasResponsibility = true;
         if (oListType != null && GetSelectedRoom() != null)
@@ -183,22 +183,22 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         }
     }
 
-    public override void OpenRoomArticleQuantityWindow(EquipmentListType oListType)
+    public virtual void OpenRoomArticleQuantityWindow(EquipmentListType oListType)
     {
         OpenRoomArticleQuantityWindowCommon(oListType, false);
     }
 
-    public override void OpenRoomArticleQuantityWindowNewWindow(EquipmentListType oListType)
+    public virtual void OpenRoomArticleQuantityWindowNewWindow(EquipmentListType oListType)
     {
         OpenRoomArticleQuantityWindowCommon(oListType, true);
     }
 
-    public override void OpenYellowNote(params __Usual[] args)
+    public virtual void OpenYellowNote(params __Usual[] args)
     {
         _SwitchRoomCoreTab(new __Symbol("NOTE"), new __Array(new __Usual[] { GetSelectedRoom() }));
     }
 
-    public override void RemoveRoomFromZone(params __Usual[] args)
+    public virtual void RemoveRoomFromZone(params __Usual[] args)
     {
         __Array aRoom;
         if (oCurrentLevel is Zone)
@@ -218,7 +218,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         }
     }
 
-    public override void Search(string cSearch)
+    public virtual void Search(string cSearch)
     {
         SearchViewWindowResult sh = new SearchViewWindowResult(0, oProject);
         string cOrig = cSearch;
@@ -252,12 +252,12 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         }
     }
 
-    public override void SearchAdvanced(params __Usual[] args)
+    public virtual void SearchAdvanced(params __Usual[] args)
     {
         this._SearchAdvanced((SearchViewWindowResult)null);
     }
 
-    public override void _SearchAdvanced(SearchViewWindowResult oRes)
+    public virtual void _SearchAdvanced(SearchViewWindowResult oRes)
     {
         const int IDOK = 1;
         if (oRes == null)
@@ -278,27 +278,27 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
         }
     }
 
-    public override void ShowRoomInArchiCAD(params __Usual[] args)
+    public virtual void ShowRoomInArchiCAD(params __Usual[] args)
     {
         oArchiCadLink.SelectRoomById(((DBRecord)GetSelectedRoom()).ID);
     }
 
-    public override void ShowInRevit(params __Usual[] args)
+    public virtual void ShowInRevit(params __Usual[] args)
     {
         oRevitLink.SelectRoomById(((DBRecord)GetSelectedRoom()).ID);
     }
 
-    public override void ShowRFPLogWindow(params __Usual[] args)
+    public virtual void ShowRFPLogWindow(params __Usual[] args)
     {
         oManager.ShowRFPLog((AbstractRoom)GetSelectedRoom());
     }
 
-    public override void ShowRoomLogWindow(params __Usual[] args)
+    public virtual void ShowRoomLogWindow(params __Usual[] args)
     {
         oManager.ShowRoomLog((AbstractRoom)GetSelectedRoom());
     }
 
-    public override void UnmarkRoom(params __Usual[] args)
+    public virtual void UnmarkRoom(params __Usual[] args)
     {
         oManager.UnmarkRooms(GetSelectedRooms());
         this.CurrentRoomCoreChanged();

@@ -28,7 +28,7 @@ public abstract class RoomLevelBaseViewModel : LevelItemAreaViewModel
 	/// <summary>
 	/// NetArea and ProgrammedNetArea report the same programmed net value.
 	/// </summary>
-	public sealed override decimal NetArea => oAreaData.ProgrammedNetArea;
+	public virtual decimal NetArea => oAreaData.ProgrammedNetArea;
 
 	public override decimal FunctionPlannerGrossNetFactor => oAreaData.FunctionPlannerGrossNetFactor;
 
@@ -54,7 +54,7 @@ public abstract class RoomLevelBaseViewModel : LevelItemAreaViewModel
 	/// Relays area data changes under the same property names so bound views refresh; names not
 	/// listed here are ignored.
 	/// </summary>
-	protected override void AreaDataPropertyChanged(object oSender, PropertyChangedEventArgs e)
+	protected virtual void AreaDataPropertyChanged(object oSender, PropertyChangedEventArgs e)
 	{
 		if (e.PropertyName == "DesignedGrossArea")
 		{

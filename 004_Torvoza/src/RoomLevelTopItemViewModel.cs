@@ -21,7 +21,7 @@ public class RoomLevelTopItemViewModel : RoomLevelBaseViewModel
 
 	public override LevelItem Level => oRoomLevelTopItem;
 
-	public override RoomLevelTopItem RoomLevelTopItem => oRoomLevelTopItem;
+	public virtual RoomLevelTopItem RoomLevelTopItem => oRoomLevelTopItem;
 
 	public override decimal FunctionPlannerNetArea => nFunctionPlannerNetArea;
 
@@ -48,7 +48,7 @@ public class RoomLevelTopItemViewModel : RoomLevelBaseViewModel
 	/// Adds onto the current totals and onto the top item's NoMembers without resetting them, so
 	/// each call adds the children again.
 	/// </summary>
-	public override void SumData()
+	public virtual void SumData()
 	{
 		__Array children = oRoomLevelTopItem.Children;
 		int num = children.Count;

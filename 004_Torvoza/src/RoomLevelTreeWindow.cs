@@ -31,7 +31,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 	#region Overrides
 
-	public override __Array _GetRoomsFromArray(__Array aObjects, bool lOnlyWithoutSpace)
+	public virtual __Array _GetRoomsFromArray(__Array aObjects, bool lOnlyWithoutSpace)
 	{
 		__Array aReturn;
 
@@ -117,13 +117,13 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 	#region Forwards
 
-	public override bool CopyLevel()
+	public virtual bool CopyLevel()
 	{
 		bool lReturn = CopyOrMoveLevel(true);
 		return lReturn;
 	}
 
-	public override __Array IfcProjects
+	public virtual __Array IfcProjects
 	{
 		get
 		{
@@ -135,7 +135,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 	#endregion Forwards
 
 	[ClipperCallingConvention(new string[] { "oTreeView", "oFocusChangeEvent" })]
-	public override __Usual TreeViewFocusChanged(params __Usual[] a)
+	public virtual __Usual TreeViewFocusChanged(params __Usual[] a)
 	{
 		__Usual uReturn = __Usual._NIL;
 
@@ -157,7 +157,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 	#region functions
 
-	public override void _CopyMoveRoom(__Array aObjects, int nLevelID)
+	public virtual void _CopyMoveRoom(__Array aObjects, int nLevelID)
 	{
 		__Array aRooms;
 
@@ -305,7 +305,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 	#region Functions
 
-	public override bool CopyOrMoveLevel(bool lCopy)
+	public virtual bool CopyOrMoveLevel(bool lCopy)
 	{
 		RoomLevel oNewParent = default(RoomLevel);
 
@@ -485,7 +485,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 		return true;
 	}
 
-	public override __Array _GetIfcSpacesFromArray(__Array aObjects, bool lOnlyModelObjects)
+	public virtual __Array _GetIfcSpacesFromArray(__Array aObjects, bool lOnlyModelObjects)
 	{
 		__Array aReturn;
 
@@ -521,7 +521,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 	#region Forwards
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void IfcOpenRuleWindow(params __Usual[] a)
+	public virtual void IfcOpenRuleWindow(params __Usual[] a)
 	{
 		IfcRuleCheckerWindow oDialog = new IfcRuleCheckerWindow(this.oProject.ShellWindow, oProject);
 
@@ -695,7 +695,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 	}
 	#endregion Forwards
 
-	public override void _UpdateIfcStatusForLevels(__Array aRoomLevels, __Array aZones)
+	public virtual void _UpdateIfcStatusForLevels(__Array aRoomLevels, __Array aZones)
 	{
 		uint nCounter, nCounter2;
 		uint nZones, nRoomLevels;
@@ -754,14 +754,14 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 		}
 	}
 
-	public override bool MoveLevel()
+	public virtual bool MoveLevel()
 	{
 		bool lReturn = CopyOrMoveLevel(false);
 		return lReturn;
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void AddLevel2(params __Usual[] a)
+	public virtual void AddLevel2(params __Usual[] a)
 	{
 		Classes.LevelItem oLevelItem = this.GetSelectedLevelItem();
 		Classes.IfcSpatialStructureElementContainer oContainer = default(IfcSpatialStructureElementContainer);
@@ -776,7 +776,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void DeleteAllLevels(params __Usual[] a)
+	public virtual void DeleteAllLevels(params __Usual[] a)
 	{
 		// Deleting the whole structure is reserved for administrators.
 		if (oProject.User.AdmRights == 1)
@@ -849,7 +849,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 		base.HideIFCLevels();
 	}
 
-	public override void FixEquipment()
+	public virtual void FixEquipment()
 	{
 		Classes.LevelItem oItem;
 		Classes.IfcSpatialStructureElementContainer oContainer;
@@ -962,13 +962,13 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void IFCCheckEquipment(params __Usual[] a)
+	public virtual void IFCCheckEquipment(params __Usual[] a)
 	{
 		Send(this.Owner, (__Usual)new __Symbol("IFCCHECKEQUIPMENT"));
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void IfcDeleteObject(params __Usual[] a)
+	public virtual void IfcDeleteObject(params __Usual[] a)
 	{
 		Classes.IfcSpatialStructureElementContainer oContainer;
 
@@ -1022,7 +1022,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 		oEdmcm = EDMConnectionManager.CreateWithExistingConnection(oProject, oProject.EDM);
 		oEdmcm.UpdateViewerModel(true);
 	}
-	public override void IfcEditObject()
+	public virtual void IfcEditObject()
 	{
 		Classes.LevelItem oLevelItem = this.GetSelectedLevelItem();
 		if (!(Empty((__Usual)oLevelItem)) && IsInstanceOfUsual((__Usual)oLevelItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
@@ -1046,7 +1046,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void IfcSync(params __Usual[] a)
+	public virtual void IfcSync(params __Usual[] a)
 	{
 		Classes.LevelItem oLevelItem;
 		Classes.AbstractRoomLevel oLevel;
@@ -1227,7 +1227,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void EditInline(params __Usual[] a)
+	public virtual void EditInline(params __Usual[] a)
 	{
 		Classes.LevelItem oItem = (Classes.LevelItem)this.GetSelectedLevelItem();
 
@@ -1241,7 +1241,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 		}
 	}
 
-	public override void PrintReport()
+	public virtual void PrintReport()
 	{
 		JrxmlReportManager oReportManager;
 		oReportManager = (JrxmlReportManager)(object)(this.oProject.ReportManager);
@@ -1249,7 +1249,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void SaveIfcModel(params __Usual[] a)
+	public virtual void SaveIfcModel(params __Usual[] a)
 	{
 		Send((__Usual)this.oProject.ShellWindow, (__Usual)new __Symbol("SAVEIFCMODEL"));
 	}
@@ -1281,7 +1281,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 		}
 	}
 	[ClipperCallingConvention(new string[] { })]
-	public override void UpdateIfcStatusForSelectedAndParentLevels(params __Usual[] a)
+	public virtual void UpdateIfcStatusForSelectedAndParentLevels(params __Usual[] a)
 	{
 		Classes.LevelItem oItem = this.GetSelectedLevelItem();
 		if (!(IsInstanceOfUsual((__Usual)oItem, "ABSTRACTROOMLEVEL")))
@@ -1316,7 +1316,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 	}
 
 	#region Properties
-	public override ZoneTreeView ZoneTreeView
+	public virtual ZoneTreeView ZoneTreeView
 	{
 		set
 		{

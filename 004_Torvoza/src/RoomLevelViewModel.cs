@@ -21,7 +21,7 @@ public class RoomLevelViewModel : RoomLevelBaseViewModel
 
 	public override LevelItem Level => oRoomLevel;
 
-	public override RoomLevel RoomLevel => oRoomLevel;
+	public virtual RoomLevel RoomLevel => oRoomLevel;
 
 	public override int IfcSpaceCount => oRoomLevel.NoSpaces;
 

@@ -15,7 +15,7 @@ public abstract class RoomListAndTabWindow : AbstractDBRecordListWindow
 
     protected bool                  lShowRoomCore = false;
 
-    public override RoomTabWindow TabWindow => oTabWindow;
+    public virtual RoomTabWindow TabWindow => oTabWindow;
 
     public override __Usual Notify(params __Usual[] args)
     {

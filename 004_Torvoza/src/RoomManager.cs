@@ -26,7 +26,7 @@ public class RoomManager: NewManager
     protected RfpViewFilter/*@*/ /*@*/ oDefaultRfpView = null,
             oLastUsedRfpViewFilter = null;
 
-    public override bool AddRoomDrawingName(string/*c*/ cDrawingName, string/*c*/ cName, string/*c*/ cDescription)
+    public virtual bool AddRoomDrawingName(string/*c*/ cDrawingName, string/*c*/ cName, string/*c*/ cDescription)
     {
         bool/*l*/ lRet = false;
         var oQuery = new SQLQuery(this.oProject.Connection, "INSERT INTO room_drawing_name(name, description, drawing_name) VALUES (?,?,?)",
@@ -40,7 +40,7 @@ public class RoomManager: NewManager
     /// <summary>
     /// The build level tree simple.</summary>
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override LevelItem BuildLevelTreeSimple(params Vulcan.__Usual[] args)
+    public virtual LevelItem BuildLevelTreeSimple(params Vulcan.__Usual[] args)
     {
         LevelItem/*C */ oRet;
         LevelItem/*C */ oRoot = new RoomLevelTopItem(0, "", this.oProject);
@@ -112,7 +112,7 @@ public class RoomManager: NewManager
     /// <summary>
     /// The build level tree.</summary>
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override LevelItem BuildLevelTree(params Vulcan.__Usual[] args)
+    public virtual LevelItem BuildLevelTree(params Vulcan.__Usual[] args)
     {
         LevelItem/*C */ oRet;
         LevelItem/*C */ oRoot = new RoomLevelTopItem(0, "", this.oProject);
@@ -128,7 +128,7 @@ public class RoomManager: NewManager
     }
 
 
-    public override bool CreateDerivedRFP(__Usual/*U       */ uRoom, Window oWin)
+    public virtual bool CreateDerivedRFP(__Usual/*U       */ uRoom, Window oWin)
     {
         bool/*lChoosen */ lRet;
         bool lYesSetAll = false;
@@ -274,7 +274,7 @@ public class RoomManager: NewManager
         return this._CopyPartOfRFP(null, oToRoom);
     }
 
-    public override bool CopyEquipmentFrom(__Array/*aRooms */ aRooms, Window/*oWin */ oWin, EquipmentListType/*@*/ oListType)
+    public virtual bool CopyEquipmentFrom(__Array/*aRooms */ aRooms, Window/*oWin */ oWin, EquipmentListType/*@*/ oListType)
     {
         //Extract the source room. Display all rooms that have equipment lists so the user could chose.
 
@@ -336,7 +336,7 @@ public class RoomManager: NewManager
         return this._CopyPartOfRFP(oFromRoom, null);
     }
 
-    public override bool DeleteRFP(__Usual/*U */ uRoom)
+    public virtual bool DeleteRFP(__Usual/*U */ uRoom)
     {
         bool/*l */ lRet;
         __Array/*a*/ aRooms = this.RoomInputArray(uRoom);
@@ -367,7 +367,7 @@ public class RoomManager: NewManager
     /// <summary>
     /// Create unique RFP for the rooms
     /// </summary>
-    public override bool CreateUniqueRFP(__Usual/*U */ uRoom, Window oWin)
+    public virtual bool CreateUniqueRFP(__Usual/*U */ uRoom, Window oWin)
     {
         bool lRet;
         bool lCreateForAll = false;
@@ -467,7 +467,7 @@ public class RoomManager: NewManager
         return;
     }
 
-    public override bool CopyPartOfRFPFromStdRoom(StandardRoom oToRoom)
+    public virtual bool CopyPartOfRFPFromStdRoom(StandardRoom oToRoom)
     {
         bool /*lRet*/ lRet;
         __Array/*a */ aFields;
@@ -598,7 +598,7 @@ public class RoomManager: NewManager
     /// <summary>
     /// Create room,zone, item copy
     /// </summary>
-    public override bool CopyRoom(/*_n */ int nRoomID, /*_n */ int nLevelID, bool lMark, string cText)
+    public virtual bool CopyRoom(/*_n */ int nRoomID, /*_n */ int nLevelID, bool lMark, string cText)
     {
         bool lRet;
         // Only for positive IDs and room rights of 1. Users with equipment rights above 2 are told
@@ -815,7 +815,7 @@ public class RoomManager: NewManager
             return true;
     }
 
-    public override RfpViewFilter CurrentRfpViewFilter
+    public virtual RfpViewFilter CurrentRfpViewFilter
     {
         get
         {
@@ -868,7 +868,7 @@ public class RoomManager: NewManager
         return oRet;
     }
 
-    public override bool CreateRFPSameAsRoom(__Array/*a*/ aRooms, Window/*w*/ oWin)
+    public virtual bool CreateRFPSameAsRoom(__Array/*a*/ aRooms, Window/*w*/ oWin)
     {
         if (Functions.Empty(aRooms))
         {
@@ -935,7 +935,7 @@ public class RoomManager: NewManager
     }
 
 
-	public override bool CreateUniqueRoomSurfaceTreatment(Vulcan.__Usual uRoom, Window oWin)
+	public virtual bool CreateUniqueRoomSurfaceTreatment(Vulcan.__Usual uRoom, Window oWin)
 	{
 	    bool lYesSetAll = false;
 	        __Array aRooms = RoomInputArray(uRoom);
@@ -1058,7 +1058,7 @@ public class RoomManager: NewManager
         return true;
     }
 
-	public override bool CreateDerivedRoomSurfaceTreatment(Vulcan.__Usual uRoom, Window oWin)
+	public virtual bool CreateDerivedRoomSurfaceTreatment(Vulcan.__Usual uRoom, Window oWin)
 	{
 	    bool/*lChoosen */ lRet;
 	    bool lYesSetAll = false;
@@ -1108,7 +1108,7 @@ public class RoomManager: NewManager
 	}
 
 
-	public override bool CreateCopiedRoomSurfaceTreatment(Vulcan.__Usual uRoom, Window oWin)
+	public virtual bool CreateCopiedRoomSurfaceTreatment(Vulcan.__Usual uRoom, Window oWin)
 	{
 	    __Array aRooms = RoomInputArray(uRoom);
 
@@ -1144,7 +1144,7 @@ public class RoomManager: NewManager
 	}
     
     
-    public override bool CreateDerivedEquipment(__Usual/*U       */ uRoom, EquipmentListType/*@*/ oListType)
+    public virtual bool CreateDerivedEquipment(__Usual/*U       */ uRoom, EquipmentListType/*@*/ oListType)
     {
         bool/*lChoosen */ lRet;
         bool/*lGetOnlyOnce */ lGetOnlyOnce = false;
@@ -1209,7 +1209,7 @@ public class RoomManager: NewManager
     /// </summary>
     /// <param name="uRooms">Array or room</param>
     /// <returns></returns>
-    public override bool CreateStandardAll(__Usual uRooms)
+    public virtual bool CreateStandardAll(__Usual uRooms)
     {
         var aRooms = RoomInputArray(uRooms);
         if (Functions.Empty(aRooms))
@@ -1225,7 +1225,7 @@ public class RoomManager: NewManager
         return WpfUtil.ShowModalDialog(window, viewModel);
     }
 
-	public override bool CreateStandardEquipment(Vulcan.__Usual uRoom, EquipmentListType oListType)
+	public virtual bool CreateStandardEquipment(Vulcan.__Usual uRoom, EquipmentListType oListType)
 	{
 	    bool/*lChoosen */ lRet;
 	    bool lGetOnlyOnce = false;
@@ -1271,7 +1271,7 @@ public class RoomManager: NewManager
 	    return true;
 	}
 
-	public override bool CreateStandardRFP(Vulcan.__Usual uRoom, Window oWin)
+	public virtual bool CreateStandardRFP(Vulcan.__Usual uRoom, Window oWin)
 	{
 	    bool/*lChoosen */ lRet;
 	    bool lYesSetAll = false;
@@ -1329,7 +1329,7 @@ public class RoomManager: NewManager
         return Functions.AllTrim(Functions.AsString(((SQLQuery)oCurrentQuery).FieldGetByName("level")));
     }
 
-    public override bool CreateStandardRoomSurfaceTreatment(Vulcan.__Usual uRoom, Window oWin)
+    public virtual bool CreateStandardRoomSurfaceTreatment(Vulcan.__Usual uRoom, Window oWin)
     {
         bool/*lChoosen */ lRet;
         bool lYesSetAll = false;
@@ -1378,11 +1378,11 @@ public class RoomManager: NewManager
         return true;
     }
 
-    public override RfpViewFilter DefaultRfpViewFilter
+    public virtual RfpViewFilter DefaultRfpViewFilter
     {
         get { return this.oDefaultRfpView; }
     }
-    public override bool CreateUniqueEquipment(Vulcan.__Usual uRoom, Window oWin, EquipmentListType/*@*/ oListType)
+    public virtual bool CreateUniqueEquipment(Vulcan.__Usual uRoom, Window oWin, EquipmentListType/*@*/ oListType)
     {
         bool/*lChoosen */ lRet;
         bool lYesSetAll = false;
@@ -1410,7 +1410,7 @@ public class RoomManager: NewManager
         return lRet;
     }
 
-    public override bool DeleteEquipment(__Usual/*U*/ uRoom, EquipmentListType/*@*/ oListType)
+    public virtual bool DeleteEquipment(__Usual/*U*/ uRoom, EquipmentListType/*@*/ oListType)
     {
         bool/*l*/ lRet;
         __Array/*a*/ aRooms = this.RoomInputArray(uRoom);
@@ -1437,7 +1437,7 @@ public class RoomManager: NewManager
         return lRet;
     }
 
-    public override bool DeleteRoomSurfaceTreatment(Vulcan.__Usual uRoom)
+    public virtual bool DeleteRoomSurfaceTreatment(Vulcan.__Usual uRoom)
 {
     __Array aRooms = RoomInputArray(uRoom);
 
@@ -1675,7 +1675,7 @@ public class RoomManager: NewManager
         }
         this.oProject.ShellWindow.Pointer = new Vulcan.VO.Pointer(Vulcan.VO.PointerType.Arrow);
     }
-    public override string GeneratedDrawingName(string/*C*/ cRoomName, string/*c*/ cRoomDescription)
+    public virtual string GeneratedDrawingName(string/*C*/ cRoomName, string/*c*/ cRoomDescription)
     {
         string/*c*/ cDNameRet;
         SQLQuery oQuery;
@@ -1707,7 +1707,7 @@ public class RoomManager: NewManager
         return cDNameRet;
     }
 
-    public override void LoadLastUsedRfpViewFilter()
+    public virtual void LoadLastUsedRfpViewFilter()
     {
         string/*c*/ cViewFilterName = "";
 
@@ -1741,7 +1741,7 @@ public class RoomManager: NewManager
         }
         return aRet;
     }
-    public override __Array GetZones(string cType)
+    public virtual __Array GetZones(string cType)
     {
         __Array/*aRet */ aRet;
         SQLQuery/*oQuery */ oQuery;
@@ -1765,7 +1765,7 @@ public class RoomManager: NewManager
     /// <summary>
     /// Move room to a level
     /// </summary>
-    public override void MoveRoom(/*_n */int nRoomID, /*_n */int nLevelID)
+    public virtual void MoveRoom(/*_n */int nRoomID, /*_n */int nLevelID)
     {
         // Only administrators with AdmRights 1 can move. The no column is reset to NULL, so the
         // room loses its number in the new level.
@@ -1806,13 +1806,13 @@ public class RoomManager: NewManager
         return ret;
     }
 
-    public override ZoneTopItem GetZoneTopItem(bool lUseCachedVersionIfPossible)
+    public virtual ZoneTopItem GetZoneTopItem(bool lUseCachedVersionIfPossible)
     {
         return this.oProject.RoomPreferencesManager.GetZoneTopItem(lUseCachedVersionIfPossible);
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override __Array GetZoneTypes(params Vulcan.__Usual[] args)
+    public virtual __Array GetZoneTypes(params Vulcan.__Usual[] args)
     {
         __Array aRet;
         SQLQuery oQuery;
@@ -1830,7 +1830,7 @@ public class RoomManager: NewManager
         aRet = aComponents;
         return aRet;
     }
-    public override int SelectStandardRoom()
+    public virtual int SelectStandardRoom()
     {
         StandardRoomSelectorDialog oDlg = new StandardRoomSelectorDialog(this.oProject.ShellWindow, this.oProject, false, true, null, false, false);
         oDlg.ListView.Show();
@@ -1845,7 +1845,7 @@ public class RoomManager: NewManager
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override int SelectStandardRoomSurfaceTreatmentTemplate(params Vulcan.__Usual[] args)
+    public virtual int SelectStandardRoomSurfaceTreatmentTemplate(params Vulcan.__Usual[] args)
     {
         StandardRoomSelectorDialog oDlg = new StandardRoomSelectorDialog(this.oProject.ShellWindow, this.oProject, true, true, null, false, true);
         oDlg.ListView.Show();
@@ -1857,7 +1857,7 @@ public class RoomManager: NewManager
         return ret;
     }
 
-    public override RfpViewFilter LastUsedRfpViewFilter
+    public virtual RfpViewFilter LastUsedRfpViewFilter
     {
         get { return this.oLastUsedRfpViewFilter; }
         set
@@ -1877,7 +1877,7 @@ public class RoomManager: NewManager
                 this.oProject.WriteRegistryProjectPreference("LastUsedRfpViewFilter", value.ViewType);
         }
     }
-    public override __Array LevelNames
+    public virtual __Array LevelNames
     {
         get
         {
@@ -1885,7 +1885,7 @@ public class RoomManager: NewManager
         }
     }
 
-    public override void LoadRfpViewFilter()
+    public virtual void LoadRfpViewFilter()
     {
         SQLQuery oQuery;
         oQuery = new SQLQuery(this.oProject.Connection,
@@ -1903,7 +1903,7 @@ public class RoomManager: NewManager
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override int SelectStandardRoomRFPTemplate(params Vulcan.__Usual[] args)
+    public virtual int SelectStandardRoomRFPTemplate(params Vulcan.__Usual[] args)
     {
         StandardRoomSelectorDialog oDlg = new StandardRoomSelectorDialog(this.oProject.ShellWindow, this.oProject, true, true, null, true, false);
         oDlg.ListView.Show();
@@ -1919,7 +1919,7 @@ public class RoomManager: NewManager
     /// Normalises input to an array: an array is returned as is, a single Room is wrapped in a
     /// one-element array, and anything else gives null.
     /// </summary>
-    public override __Array RoomInputArray(Vulcan.__Usual uRoom)
+    public virtual __Array RoomInputArray(Vulcan.__Usual uRoom)
     {
         __Array/*a */ a = null;
         // UsualType 5 is the array type of the runtime, so the same array object is returned, not
@@ -1936,7 +1936,7 @@ public class RoomManager: NewManager
         return a;
     }
 
-    public override int SelectStandardRoomEquipmentTemplate(EquipmentListType/*@*/ oListType)
+    public virtual int SelectStandardRoomEquipmentTemplate(EquipmentListType/*@*/ oListType)
     {
         List<EquipmentListType> v = new List<EquipmentListType>();
         v.Add(oListType);
@@ -1983,7 +1983,7 @@ public class RoomManager: NewManager
         return;
     }
 
-    public override void UnmarkRooms(__Array aRooms)
+    public virtual void UnmarkRooms(__Array aRooms)
     {
         if (Functions.Empty(aRooms))
             return;

@@ -12,7 +12,7 @@ public class RoomNameEditorViewWindow : FixedSplitWindow
     protected RoomNameListEditorWindowDesc oDescList;
     protected RoomNameOccurrenceListWindow oRoomList;
 
-    public override void EditRoomNames(params __Usual[] args)
+    public virtual void EditRoomNames(params __Usual[] args)
     {
         __Array rooms, possibleDescriptions;
         RoomNameRecordName oRoomNameRec;
@@ -74,7 +74,7 @@ public class RoomNameEditorViewWindow : FixedSplitWindow
             oNameList.SelectDbRecord(oRoomNameRec);
         }
     }
-    public override __Usual OnTabKey(params __Usual[] args)
+    public virtual __Usual OnTabKey(params __Usual[] args)
     {
         __Usual result = __Usual._NIL;
         __Usual oWin = default(__Usual);
@@ -112,7 +112,7 @@ public class RoomNameEditorViewWindow : FixedSplitWindow
         }
         return result;
     }
-    public override void RoomNameChanged(RoomNameRecordCommon oName, bool lForce)
+    public virtual void RoomNameChanged(RoomNameRecordCommon oName, bool lForce)
     {
         // An empty record only clears the room list when forced; otherwise the current view is
         // kept.
@@ -141,7 +141,7 @@ public class RoomNameEditorViewWindow : FixedSplitWindow
             Pointer = new Pointer(6);
         }
     }
-    public override void RefreshDescriptions()
+    public virtual void RefreshDescriptions()
     {
         oDescList.RefreshListView();
     }

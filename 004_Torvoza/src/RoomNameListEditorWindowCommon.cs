@@ -13,7 +13,7 @@ public class RoomNameListEditorWindowCommon : DBRecordListWindow2
     protected RoomNameEditorViewWindow oViewWin;
     protected int nAddMenuId, nEditMenuId;
 
-    public override void _DoEdit(bool lName)
+    public virtual void _DoEdit(bool lName)
     {
         if (oProject.User.RoomRights <= GaltenixUserRightType.GaltenixUserRightType_Read_Only)
         {
@@ -213,7 +213,7 @@ public class RoomNameListEditorWindowCommon : DBRecordListWindow2
     /// Keeps asking until a non-blank name is entered or the dialog is cancelled. Returns {name,
     /// drawing name}, trimmed, or null on cancel.
     /// </summary>
-    public override __Array _GetName(string cOrgName, string cDrawingName)
+    public virtual __Array _GetName(string cOrgName, string cDrawingName)
     {
         var newName = "";
 
@@ -276,7 +276,7 @@ public class RoomNameListEditorWindowCommon : DBRecordListWindow2
     /// First exact, case-sensitive match on Val in the loaded items, or null when none matches;
     /// records not loaded are not found.
     /// </summary>
-    public override RoomNameRecordCommon GetNameRecord(string cName)
+    public virtual RoomNameRecordCommon GetNameRecord(string cName)
     {
         RoomNameRecordCommon oNameRecord = null;
 
@@ -345,7 +345,7 @@ public class RoomNameListEditorWindowCommon : DBRecordListWindow2
         }
         return result;
     }
-    public override void Refresh(params __Usual[] args)
+    public virtual void Refresh(params __Usual[] args)
     {
         this.RefreshListView();
     }

@@ -15,11 +15,11 @@ public partial class RoomNameListEditorWindowDesc : RoomNameListEditorWindowComm
     /// list stays empty.
     /// </summary>
     protected RoomNameRecordName oNameRec;
-    public override void AddMenuCommand()
+    public virtual void AddMenuCommand()
     {
         Add(null);
     }
-    public override void Add(DBRecord oRecord)
+    public virtual void Add(DBRecord oRecord)
     {
         // Every description belongs to a name, so without a selected name there is nothing to
         // attach a new description to.
@@ -115,7 +115,7 @@ public partial class RoomNameListEditorWindowDesc : RoomNameListEditorWindowComm
         
     }
 
-    public override RoomNameRecordName NameRec
+    public virtual RoomNameRecordName NameRec
     {
         set
         {
@@ -127,7 +127,7 @@ public partial class RoomNameListEditorWindowDesc : RoomNameListEditorWindowComm
             }
         }
     }
-    public override void Edit(params __Usual[] a)
+    public virtual void Edit(params __Usual[] a)
     {
         _DoEdit(false);
     }

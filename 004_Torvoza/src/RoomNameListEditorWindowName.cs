@@ -10,11 +10,11 @@ using Torvoza.Galtenix.Classes;
 
 public partial class RoomNameListEditorWindowName : RoomNameListEditorWindowCommon
 {
-    public override void AddMenuCommand()
+    public virtual void AddMenuCommand()
     {
         Add(null);
     }
-    public override void Add(DBRecord oRecord)
+    public virtual void Add(DBRecord oRecord)
     {
         RoomNameRecordName oResult;
         if(Functions.Empty(__StaticCast<__Usual>(oRecord)))
@@ -100,7 +100,7 @@ public partial class RoomNameListEditorWindowName : RoomNameListEditorWindowComm
         
     }
 
-    public override void Edit(params __Usual[] a)
+    public virtual void Edit(params __Usual[] a)
     {
         _DoEdit(true);
         // A name change in Save also changes the name on rooms, so the description view is

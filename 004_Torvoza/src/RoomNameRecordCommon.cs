@@ -18,7 +18,7 @@ public class RoomNameRecordCommon : DBRecord
     protected string cOrgVal;
     protected int nNoOccurrences;
     protected string cDrawingName;
-    public override int NoOccurrences
+    public virtual int NoOccurrences
     {
         get
         {
@@ -37,7 +37,7 @@ public class RoomNameRecordCommon : DBRecord
         bool lReturn = false;
         return lReturn;
     }
-    public override __Array _getOccurrences(string cName, string cDesc)
+    public virtual __Array _getOccurrences(string cName, string cDesc)
     {
         __Array aReturn;
         SQLQuery oQuery;
@@ -91,7 +91,7 @@ public class RoomNameRecordCommon : DBRecord
         aReturn = aRooms;
         return aReturn;
     }
-    public override string Val
+    public virtual string Val
     {
         get
         {
@@ -108,7 +108,7 @@ public class RoomNameRecordCommon : DBRecord
             }
         }
     }
-    public override string DrawingName
+    public virtual string DrawingName
     {
         get
         {
@@ -124,7 +124,7 @@ public class RoomNameRecordCommon : DBRecord
         }
     }
 
-    public override __Array Occurrences
+    public virtual __Array Occurrences
     {
         get
         {

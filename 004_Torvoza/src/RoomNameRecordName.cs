@@ -12,7 +12,7 @@ public partial class RoomNameRecordName : RoomNameRecordCommon
     protected int nNoDescs;
     protected int nNoSimular;
 
-    public override int NoDescs
+    public virtual int NoDescs
     {
         get
         {
@@ -23,7 +23,7 @@ public partial class RoomNameRecordName : RoomNameRecordCommon
             nNoDescs = value;
         }
     }
-    public override int NoSimular
+    public virtual int NoSimular
     {
         get
         {

@@ -53,7 +53,7 @@ public class RoomSurfaceTreatmentTemplateWindow : TemplateWindow
 	}
 
 	[ClipperCallingConvention(new string[] { "oRoom", "l" })]
-	public override void LogMenuShowRoomLogWindow(params __Usual[] a)
+	public virtual void LogMenuShowRoomLogWindow(params __Usual[] a)
 	{
 		__Usual oRoom = default(__Usual);
 		__Usual l = default(__Usual);
@@ -81,7 +81,7 @@ public class RoomSurfaceTreatmentTemplateWindow : TemplateWindow
 	}
 
 	[ClipperCallingConvention(new string[] { "oRoom", "l" })]
-	public override void LogMenuShowRoomSurfaceTreatmentLogWindow(params __Usual[] a)
+	public virtual void LogMenuShowRoomSurfaceTreatmentLogWindow(params __Usual[] a)
 	{
 		__Usual oRoom = default(__Usual);
 		__Usual l = default(__Usual);

@@ -21,14 +21,14 @@ public class RuleRunDialog : Vulcan.VO.DialogWindow {
 		return base.Dispatch(oEvent);
 	}
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-	public override void RunOver(params Vulcan.__Usual[] _p) {
+	public virtual void RunOver(params Vulcan.__Usual[] _p) {
 		// Both run buttons end with result 1; only this one sets lReverse, which otherwise keeps
 		// its default of false.
 		lReverse = true;
 		EndDialog((Vulcan.__Usual)1);
 	}
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-	public override void RunUnder(params Vulcan.__Usual[] _p) {
+	public virtual void RunUnder(params Vulcan.__Usual[] _p) {
 		EndDialog((Vulcan.__Usual)1);
 	}
 	#pragma warning restore 169

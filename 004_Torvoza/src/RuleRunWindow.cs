@@ -64,7 +64,7 @@ public class RuleRunWindow : ListWindow
 		}
 	}
 	[ClipperCallingConvention(new string[] {})]
-	public override void EditEquipmentInRoom(params __Usual[] args)
+	public virtual void EditEquipmentInRoom(params __Usual[] args)
 	{
 		ListViewItem thisItem;
 		Int32 nArticleID;
@@ -151,7 +151,7 @@ public class RuleRunWindow : ListWindow
 
 	/// <exclude />
 	[ClipperCallingConvention(new string[] {})]
-	public override __Usual ShowDialog(params __Usual[] args)
+	public virtual __Usual ShowDialog(params __Usual[] args)
 	{
 		__Usual uRet;
 		uRet = default(__Usual);
@@ -180,7 +180,7 @@ public class RuleRunWindow : ListWindow
 
 	/// <exclude />
 	[ClipperCallingConvention(new string[] {})]
-	public override void EditArticle(params __Usual[] args)
+	public virtual void EditArticle(params __Usual[] args)
 	{
 		ListViewItem thisItem;
 		Int32 nArticleID;
@@ -199,7 +199,7 @@ public class RuleRunWindow : ListWindow
 
 	/// <exclude />
 	[ClipperCallingConvention(new string[] {})]
-	public override void EditRFP(params __Usual[] args)
+	public virtual void EditRFP(params __Usual[] args)
 	{
 		ListViewItem thisItem;
 		Int32 nRoomID;

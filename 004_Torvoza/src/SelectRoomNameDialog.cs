@@ -52,14 +52,14 @@ public partial class SelectRoomNameDialog : DynamicGUIDialog
         return oReturn;
     }
 
-    public override string SelectedDescription
+    public virtual string SelectedDescription
     {
         get
         {
             return cSelectedDescription;
         }
     }
-    public override string SelectedName
+    public virtual string SelectedName
     {
         get
         {

@@ -49,7 +49,7 @@ public class SelectedLevelItemTreeWindow : LevelItemTreeWindow
         }
     }
 
-    public override __Array SelectedLevels
+    public virtual __Array SelectedLevels
     {
         get
         {
@@ -60,7 +60,7 @@ public class SelectedLevelItemTreeWindow : LevelItemTreeWindow
         }
     }
 
-    public override void GetChildren(TreeViewItem oTreeViewItem, __Array a)
+    public virtual void GetChildren(TreeViewItem oTreeViewItem, __Array a)
     {
         if (VulcanRTFuncs.Functions.Empty(oTreeViewItem))
         {
@@ -83,7 +83,7 @@ public class SelectedLevelItemTreeWindow : LevelItemTreeWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void Remove(params __Usual[] aArgs)
+    public virtual void Remove(params __Usual[] aArgs)
     {
         if (!VulcanRTFuncs.Functions.Empty(oTreeView.GetSelectedItem()) && !lReadOnly)
         {

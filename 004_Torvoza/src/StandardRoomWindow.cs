@@ -22,31 +22,31 @@ public class StandardRoomWindow : global::FixedSplitWindow
 	/// <summary>
 	/// Forwards to the tab window so the tabs show the given room.
 	/// </summary>
-	public override void ChangeRoom(Torvoza.Galtenix.Classes.StandardRoom oRoom)
+	public virtual void ChangeRoom(Torvoza.Galtenix.Classes.StandardRoom oRoom)
 	{
 		this.oStandardRoomTabWindow.ChangeRoom(oRoom);
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override __Usual ListViewSelectionChanged(params __Usual[] args)
+	public virtual __Usual ListViewSelectionChanged(params __Usual[] args)
 	{
 		__Usual RetVal;
 		RetVal = __Usual._NIL;
 		return RetVal;
 	}
 
-	public override void Search(string cSearchText)
+	public virtual void Search(string cSearchText)
 	{
 		this.oStandardRoomSelector.Search(cSearchText);
 	}
 
-	public override void SetFocusInQuickSearch()
+	public virtual void SetFocusInQuickSearch()
 	{
 		// Assumes oQuickSearchWindow has been assigned; it starts null.
 		this.oQuickSearchWindow.SetFocusInQuickSearch();
 	}
 
-	public override void AddStandardRoom()
+	public virtual void AddStandardRoom()
 	{
 		// A new template is only added to the selector once Save succeeds, so the list never shows
 		// an unsaved room.
@@ -58,7 +58,7 @@ public class StandardRoomWindow : global::FixedSplitWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void EditRFP(params __Usual[] args)
+	public virtual void EditRFP(params __Usual[] args)
 	{
 		this.oRoomManager.EditRFP((AbstractRoom)((DBRecordListWindowCommon)oStandardRoomSelector).GetSelectedDBRecord(), (ListWindowCommon)oStandardRoomSelector, false);
 	}
@@ -78,7 +78,7 @@ public class StandardRoomWindow : global::FixedSplitWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void Delete(params __Usual[] args)
+	public virtual void Delete(params __Usual[] args)
 	{
 		this.oStandardRoomSelector.Delete();
 	}
@@ -97,23 +97,23 @@ public class StandardRoomWindow : global::FixedSplitWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void EditRFPNewWindow(params __Usual[] args)
+	public virtual void EditRFPNewWindow(params __Usual[] args)
 	{
 		this.oRoomManager.EditRFP((AbstractRoom)((DBRecordListWindowCommon)oStandardRoomSelector).GetSelectedDBRecord(), (ListWindowCommon)oStandardRoomSelector, true);
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void EditRoomSurfaceTreatment(params __Usual[] args)
+	public virtual void EditRoomSurfaceTreatment(params __Usual[] args)
 	{
 		this.oRoomManager.EditRoomSurfaceTreatment((AbstractRoom)((DBRecordListWindowCommon)oStandardRoomSelector).GetSelectedDBRecord(), (ListWindowCommon)oStandardRoomSelector, true);
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void EditStandardRoom(params __Usual[] args)
+	public virtual void EditStandardRoom(params __Usual[] args)
 	{
 	}
 
-	public override void CopyRoomTemplate()
+	public virtual void CopyRoomTemplate()
 	{
 		this.oStandardRoomSelector.CopyRoomTemplate();
 	}
@@ -197,14 +197,14 @@ public class StandardRoomWindow : global::FixedSplitWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void CurrentRoomCoreChanged(params __Usual[] args)
+	public virtual void CurrentRoomCoreChanged(params __Usual[] args)
 	{
 		this.oStandardRoomSelector.UpdateSelectedItems();
 		// Refreshes both the list entries and the open tab's room core after a change.
 		this.oStandardRoomTabWindow.ReloadRoomCore();
 	}
 
-	public override void OpenRoomArticleQuantityWindow(Torvoza.Galtenix.Classes.EquipmentListType oListType)
+	public virtual void OpenRoomArticleQuantityWindow(Torvoza.Galtenix.Classes.EquipmentListType oListType)
 	{
 		StandardRoom RoomToShow = (StandardRoom)((DBRecordListWindowCommon)oStandardRoomSelector).GetSelectedDBRecord();
 		// Does nothing when no room is selected or the room has no equipment of this list type.
@@ -217,32 +217,32 @@ public class StandardRoomWindow : global::FixedSplitWindow
 		}
 	}
 
-	public override void PrintReport()
+	public virtual void PrintReport()
 	{
 		JrxmlReportManager oReportManager = (JrxmlReportManager)this.oProject.ReportManager;
 		oReportManager.RunReport(1, "");
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void StandardRoomsChanged(params __Usual[] args)
+	public virtual void StandardRoomsChanged(params __Usual[] args)
 	{
 		this.oStandardRoomSelector.RefreshListView();
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void ShowRFPLogWindow(params __Usual[] args)
+	public virtual void ShowRFPLogWindow(params __Usual[] args)
 	{
 		oRoomManager.ShowRFPLog((AbstractRoom)((DBRecordListWindowCommon)oStandardRoomSelector).GetSelectedDBRecord());
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void ShowRoomLogWindow(params __Usual[] args)
+	public virtual void ShowRoomLogWindow(params __Usual[] args)
 	{
 		oRoomManager.ShowRoomLog((AbstractRoom)((DBRecordListWindowCommon)oStandardRoomSelector).GetSelectedDBRecord());
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void ShowRoomSurfaceTreatmentLogWindow(params __Usual[] args)
+	public virtual void ShowRoomSurfaceTreatmentLogWindow(params __Usual[] args)
 	{
 		this.oRoomManager.ShowRoomSurfaceTreatmentLog((AbstractRoom)((DBRecordListWindowCommon)oStandardRoomSelector).GetSelectedDBRecord());
 	}

@@ -25,7 +25,7 @@ public class TdbListWindow : AbstractTdbListWindow
   /// selected one. Returns the chosen items. Returns an empty array if the selection is not a
   /// component or the dialog is not confirmed.
   /// </summary>
-  public override __Array _CopyComponentSpesification(bool lMultipleSelect, string cCaption)
+  public virtual __Array _CopyComponentSpesification(bool lMultipleSelect, string cCaption)
   {
     __Array aResult;
     __Array aDefaultItems = new __Array(new __Usual[0]);
@@ -60,7 +60,7 @@ public class TdbListWindow : AbstractTdbListWindow
   }
 
   [ClipperCallingConvention(new string[] {})]
-  public override void CopyMultiple(params __Usual[] a)
+  public virtual void CopyMultiple(params __Usual[] a)
   {
     __Usual[] aDialogParams = new __Usual[6];
     aDialogParams[0] = (__Usual) this;
@@ -93,7 +93,7 @@ public class TdbListWindow : AbstractTdbListWindow
   /// collected, one per line, and shown when lWarnIfCantEditAll is set. Empty input gives an empty
   /// array and no message.
   /// </summary>
-  public override __Array _GetEditableItems(
+  public virtual __Array _GetEditableItems(
     __Array aItems,
     __Symbol symType,
     __Symbol symAccessForId,
@@ -134,7 +134,7 @@ public class TdbListWindow : AbstractTdbListWindow
   }
 
   [ClipperCallingConvention(new string[] {})]
-  public override void CopyComponentToSystem(params __Usual[] a)
+  public virtual void CopyComponentToSystem(params __Usual[] a)
   {
     __Array aComponents = this.GetSelectedDBRecords(new __Usual[0]);
     uint nComponentCount = Functions.ALen(aComponents);
@@ -237,7 +237,7 @@ public class TdbListWindow : AbstractTdbListWindow
   }
 
   [ClipperCallingConvention(new string[] {})]
-  public override void CopyComponentSpesificationFrom(params __Usual[] a)
+  public virtual void CopyComponentSpesificationFrom(params __Usual[] a)
   {
     DBRecord oDBRecord = this.GetSelectedDBRecord(new __Usual[0]);
     if (!Functions.IsInstanceOfUsual((__Usual) oDBRecord, "TDBCOMPONENT"))
@@ -281,7 +281,7 @@ public class TdbListWindow : AbstractTdbListWindow
   /// greater, compared as strings. Example: with "A", "C" in the list, "B" stops at position 2 and
   /// goes after item 1. If nothing is greater it goes at the end.
   /// </summary>
-  public override void Add(DBRecord oDBRecord)
+  public virtual void Add(DBRecord oDBRecord)
   {
     string cOrderNo = "";
     cOrderNo = (string) Functions.IVarGet(oDBRecord, "NUMBER");
@@ -295,7 +295,7 @@ public class TdbListWindow : AbstractTdbListWindow
   }
 
   [ClipperCallingConvention(new string[] {})]
-  public override void AddComponent(params __Usual[] a)
+  public virtual void AddComponent(params __Usual[] a)
   {
     TdbSystem levelItem;
     // A component stands in for its system, so adding works on either kind of selection.
@@ -313,7 +313,7 @@ public class TdbListWindow : AbstractTdbListWindow
   }
 
   [ClipperCallingConvention(new string[] {})]
-  public override void GoTo(params __Usual[] a)
+  public virtual void GoTo(params __Usual[] a)
   {
     // Goes to the selected system, or to the system of the selected component. Nothing happens for
     // other records or when there is no view window.
@@ -521,7 +521,7 @@ public class TdbListWindow : AbstractTdbListWindow
   }
 
   [ClipperCallingConvention(new string[] {})]
-  public override void CopyComponentSpesificationTo(params __Usual[] a)
+  public virtual void CopyComponentSpesificationTo(params __Usual[] a)
   {
     DBRecord oDBRecord = this.GetSelectedDBRecord(new __Usual[0]);
     string cConfirm = "";
@@ -562,7 +562,7 @@ public class TdbListWindow : AbstractTdbListWindow
     this.Pointer = (__Usual) new Pointer((__Usual) 6);
   }
 
-  public override void CopyToAnotherLocation()
+  public virtual void CopyToAnotherLocation()
   {
     string cLocation = "";
     __Array aRecords = this.GetSelectedDBRecords(new __Usual[0]);
@@ -620,7 +620,7 @@ public class TdbListWindow : AbstractTdbListWindow
   }
 
   [ClipperCallingConvention(new string[] {})]
-  public override void CopyPartOfComponentSpesificationTo(params __Usual[] a)
+  public virtual void CopyPartOfComponentSpesificationTo(params __Usual[] a)
   {
     DBRecord oDBRecord = this.GetSelectedDBRecord(new __Usual[0]);
     __Array aParams = new __Array(new __Usual[0]);
@@ -689,7 +689,7 @@ public class TdbListWindow : AbstractTdbListWindow
   }
 
   [ClipperCallingConvention(new string[] {})]
-  public override void CreateStandardComponentData(params __Usual[] a)
+  public virtual void CreateStandardComponentData(params __Usual[] a)
   {
     __Array aComponents = this.GetSelectedEditableComponents(true);
     // Nothing is refreshed if the choose manager returns empty. Usually that means the user
@@ -708,7 +708,7 @@ public class TdbListWindow : AbstractTdbListWindow
   }
 
   [ClipperCallingConvention(new string[] {})]
-  public override void CreateStandardComponentFromUniqueComponent(params __Usual[] a)
+  public virtual void CreateStandardComponentFromUniqueComponent(params __Usual[] a)
   {
     DBRecord oDBRecord = this.GetSelectedDBRecord(new __Usual[0]);
     if (!Functions.IsInstanceOfUsual((__Usual) oDBRecord, "TDBCOMPONENT"))
@@ -782,7 +782,7 @@ public class TdbListWindow : AbstractTdbListWindow
   }
 
   [ClipperCallingConvention(new string[] {})]
-  public override void DropStandardComponentData(params __Usual[] a)
+  public virtual void DropStandardComponentData(params __Usual[] a)
   {
     __Array aComponents = this.GetSelectedEditableComponents(true);
     uint nCount = Functions.ALen(aComponents);
@@ -799,18 +799,18 @@ public class TdbListWindow : AbstractTdbListWindow
     this.Pointer = (__Usual) new Pointer((__Usual) 6);
   }
 
-  public override __Array GetSelectedEditableComponents(bool lWarnIfCantEditAll)
+  public virtual __Array GetSelectedEditableComponents(bool lWarnIfCantEditAll)
   {
     return this._GetEditableItems(this.GetSelectedDBRecords(new __Usual[0]), new __Symbol("TDBCOMPONENT"), new __Symbol("NUMBER"), lWarnIfCantEditAll);
   }
 
-  public override __Array GetSelectedEditableSystems(bool lWarnIfCantEditAll)
+  public virtual __Array GetSelectedEditableSystems(bool lWarnIfCantEditAll)
   {
     return this._GetEditableItems(this.GetSelectedDBRecords(new __Usual[0]), new __Symbol("TDBSYSTEM"), new __Symbol("NUMBER"), lWarnIfCantEditAll);
   }
 
   [ClipperCallingConvention(new string[] {})]
-  public override void GoToStandardComponent(params __Usual[] a)
+  public virtual void GoToStandardComponent(params __Usual[] a)
   {
     DBRecord oDBRecord = this.GetSelectedDBRecord(new __Usual[0]);
     if (!Functions.IsInstanceOfUsual((__Usual) oDBRecord, "TDBCOMPONENT"))
@@ -825,7 +825,7 @@ public class TdbListWindow : AbstractTdbListWindow
     this.oTdbViewWindow.SelectStandardComponent(standardComponent);
   }
 
-  public override TdbSystemClassification Classification
+  public virtual TdbSystemClassification Classification
   {
     set
     {
@@ -857,7 +857,7 @@ public class TdbListWindow : AbstractTdbListWindow
     }
   }
 
-  public override bool ListFilledFromSearch
+  public virtual bool ListFilledFromSearch
   {
     set
     {
@@ -870,7 +870,7 @@ public class TdbListWindow : AbstractTdbListWindow
   /// or a different count. Example: 3 GUIDs and 2 objects gets the overlay. For a system it means a
   /// GUID with no object.
   /// </summary>
-  public override int GetOverlayImageIndex(DBRecord oItem)
+  public virtual int GetOverlayImageIndex(DBRecord oItem)
   {
     if (this.lShowIfcData)
     {
@@ -890,7 +890,7 @@ public class TdbListWindow : AbstractTdbListWindow
     return 0;
   }
 
-  public override void MoveIfcInstancesToComponent()
+  public virtual void MoveIfcInstancesToComponent()
   {
     TdbComponent oToComponent;
     string cIds = "";
@@ -971,7 +971,7 @@ public class TdbListWindow : AbstractTdbListWindow
   /// Menu item 1371 follows the IFC data switch. With the viewer on, the default action
   /// (double-click) zooms to the item in the viewer instead of going to it.
   /// </summary>
-  public override void SetIfcStatus(bool lShowIfcData, bool lShowViewer)
+  public virtual void SetIfcStatus(bool lShowIfcData, bool lShowViewer)
   {
     this.lShowIfcData = lShowIfcData;
     this.lShowIfcViewer = lShowViewer;
@@ -996,7 +996,7 @@ public class TdbListWindow : AbstractTdbListWindow
   }
 
   [ClipperCallingConvention(new string[] {})]
-  public override void SynchronizeWithIfc(params __Usual[] a)
+  public virtual void SynchronizeWithIfc(params __Usual[] a)
   {
     __Array aRecords = this.GetSelectedDBRecords(new __Usual[0]);
     if (Functions.Empty((__Usual) aRecords))
@@ -1015,7 +1015,7 @@ public class TdbListWindow : AbstractTdbListWindow
     ((DialogWindow) progressDialog).EndDialog(new __Usual[1]{ (__Usual) 1 });
   }
 
-  public override void ZoomSelectedItem()
+  public virtual void ZoomSelectedItem()
   {
     this.oTdbViewWindow.ZoomSelectedItem();
   }
@@ -1234,7 +1234,7 @@ public class TdbListWindow : AbstractTdbListWindow
   /// When a system is removed, those of its components that appear in this list are removed too,
   /// and each is dropped from the list view.
   /// </summary>
-  public override bool Remove(DBRecord oDBRecord)
+  public virtual bool Remove(DBRecord oDBRecord)
   {
     TdbSystem oSystem = null;
     bool lRemoved = base.Remove(oDBRecord);

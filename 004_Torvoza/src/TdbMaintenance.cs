@@ -29,7 +29,7 @@ public class TdbMaintenance : DBItem {
 	protected int nDurationMinutes;
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void _UpdateDuration(params Vulcan.__Usual[] args) {
+	public virtual void _UpdateDuration(params Vulcan.__Usual[] args) {
 		// Total minutes are rebuilt from the hour and minute parts; for example 2 hours and 5
 		// minutes give 125. The checked block throws on an overflowing hour count instead of
 		// storing a wrapped value.
@@ -44,7 +44,7 @@ public class TdbMaintenance : DBItem {
 
 	/// <exclude />
 	/// Sets the Duration minutes.
-	public override string DurationMinutes {
+	public virtual string DurationMinutes {
 		get {
 			// Minutes are always shown with at least two digits, so 5 reads as "05".
 			string cReturnVal = PadL(AsString(nDurationMinutes), 2, "0");
@@ -59,7 +59,7 @@ public class TdbMaintenance : DBItem {
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void _UpdateHoursAndMinutes(params Vulcan.__Usual[] args) {
+	public virtual void _UpdateHoursAndMinutes(params Vulcan.__Usual[] args) {
 		// This is the reverse of _UpdateDuration; for example 125 minutes become 2 hours and 5
 		// minutes. It does not set lHasChanged, since the stored total is unchanged.
 		nDurationHours = nDuration / 60;
@@ -68,7 +68,7 @@ public class TdbMaintenance : DBItem {
 
 	/// <exclude />
 	/// Retrives the Internal control type to a new one.
-	public override string InternalControlType {
+	public virtual string InternalControlType {
 		get {
 			string cReturnVal = cInternalControlType;
 			return cReturnVal;
@@ -83,7 +83,7 @@ public class TdbMaintenance : DBItem {
 
 	/// <exclude />
 	/// Retrives the responsible staff to a new one.
-	public override string ResponsibleStaff {
+	public virtual string ResponsibleStaff {
 		get {
 			string cReturnVal = cResponsibleStaff;
 			return cReturnVal;
@@ -98,7 +98,7 @@ public class TdbMaintenance : DBItem {
 
 	/// <exclude />
 	/// Retrives the action interval text to a new one.
-	public override string MaintenanceIntervalAction {
+	public virtual string MaintenanceIntervalAction {
 		get {
 			string cReturnVal = cMaintenanceIntervalAction;
 			return cReturnVal;
@@ -140,7 +140,7 @@ public class TdbMaintenance : DBItem {
 
 	/// <exclude />
 	/// Total estimated cost.
-	public override int Cost {
+	public virtual int Cost {
 		get {
 			return nCost;
 		}
@@ -154,7 +154,7 @@ public class TdbMaintenance : DBItem {
 
 	/// <exclude />
 	/// Number of hours in time of the duration.
-	public override int DurationHours {
+	public virtual int DurationHours {
 		get {
 			return nDurationHours;
 		}
@@ -166,7 +166,7 @@ public class TdbMaintenance : DBItem {
 
 	/// <exclude />
 	/// Maintenance interval value.
-	public override int MaintenanceInterval {
+	public virtual int MaintenanceInterval {
 		get {
 			return nMaintenanceInterval;
 		}
@@ -180,7 +180,7 @@ public class TdbMaintenance : DBItem {
 
 	/// <exclude />
 	/// Duration in format "hours:minutes".
-	public override string DurationText {
+	public virtual string DurationText {
 		get {
 			// Hours are not padded and minutes always have two digits; for example 2 hours and 5
 			// minutes read as "2:05".
@@ -191,7 +191,7 @@ public class TdbMaintenance : DBItem {
 
 	/// <exclude />
 	/// Maintenance interval type text.
-	public override string IntervalTypeText {
+	public virtual string IntervalTypeText {
 		get {
 			string cReturnVal;
 			// "a" means an action, "h" operating hours and "c" calendar months. Any other code,
@@ -211,7 +211,7 @@ public class TdbMaintenance : DBItem {
 
 	/// <exclude />
 	/// Maintenance interval value as text.
-	public override string MaintenanceIntervalAsText {
+	public virtual string MaintenanceIntervalAsText {
 		set {
 			// This goes through the MaintenanceInterval setter so that the change flag is set only
 			// when the value differs.
@@ -256,7 +256,7 @@ public class TdbMaintenance : DBItem {
 
 	/// <exclude />
 	/// Retrives the Maintenance interval type to the one given.
-	public override string IntervalType {
+	public virtual string IntervalType {
 		get {
 			return cIntervalType;
 		}
@@ -309,7 +309,7 @@ public class TdbMaintenance : DBItem {
 
 	/// <exclude />
 	/// Retrives the Maintenance description to the one given..
-	public override string MaintenanceDescription {
+	public virtual string MaintenanceDescription {
 		get {
 			return cMaintenanceDescription;
 		}
@@ -323,7 +323,7 @@ public class TdbMaintenance : DBItem {
 
 	/// <exclude />
 	/// Maintenance interval in hours.
-	public override int MaintenanceIntervalHours {
+	public virtual int MaintenanceIntervalHours {
 		get {
 			return nMaintenanceIntervalHours;
 		}
@@ -337,7 +337,7 @@ public class TdbMaintenance : DBItem {
 
 	/// <exclude />
 	/// Hours Maintenance interval with conditions on its own.
-	public override string MaintenanceIntervalHoursText {
+	public virtual string MaintenanceIntervalHoursText {
 		get {
 			string cReturnVal;
 			// The hour interval is shown only for the "h" type, so a value stored for another type
@@ -353,7 +353,7 @@ public class TdbMaintenance : DBItem {
 
 	/// <exclude />
 	/// Text of Maintenance interval with conditions of its own
-	public override string MaintenanceIntervalText {
+	public virtual string MaintenanceIntervalText {
 		get {
 			string cReturnVal;
 			// The calendar interval is shown only for the "c" type.
@@ -451,7 +451,7 @@ public class TdbMaintenance : DBItem {
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void ReloadUsedFor(params Vulcan.__Usual[] args) {
+	public virtual void ReloadUsedFor(params Vulcan.__Usual[] args) {
 		// Where the maintenance is used.
 		cUsedFor = "";
 		// Unlike Load, this reads only the first column of the first row; on failure cUsedFor
@@ -521,7 +521,7 @@ public class TdbMaintenance : DBItem {
 
 	/// <exclude />
 	/// Where the maintenance is used.
-	public override string UsedFor {
+	public virtual string UsedFor {
 		get {
 			return cUsedFor;
 		}

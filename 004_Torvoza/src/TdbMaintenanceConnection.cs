@@ -21,7 +21,7 @@ public class TdbMaintenanceConnection : DBRecord {
 
 	/// <exclude />
 	/// The item
-	public override DBItem Item {
+	public virtual DBItem Item {
 		get {
 			return oItem;
 		}
@@ -29,7 +29,7 @@ public class TdbMaintenanceConnection : DBRecord {
 
 	/// <exclude />
 	/// The maintenance routine
-	public override TdbMaintenance Maintenance {
+	public virtual TdbMaintenance Maintenance {
 		get {
 			return oMaintenance;
 		}

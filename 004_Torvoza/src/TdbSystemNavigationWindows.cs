@@ -20,7 +20,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 
 	protected TdbViewWindow oTdbViewWindow;
 
-	public override void AddLevelItem(TdbLevelItem oLevelItem)
+	public virtual void AddLevelItem(TdbLevelItem oLevelItem)
 	{
 		if (oLevelItem is TdbSystem)
 		{
@@ -28,7 +28,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 		}
 	}
 
-	public override void AddSearchLevelToSysTree(string cSearch)
+	public virtual void AddSearchLevelToSysTree(string cSearch)
 	{
 		// The search node is added only while the system tree tab is selected and the tree window
 		// exists.
@@ -63,7 +63,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 		oSystemTreeWindow.TreeView.EnsureVisible(new __Symbol("SEARCH"));
 	}
 
-	public override TdbSystemClassification GetSystemClassification(string sLevelItemId)
+	public virtual TdbSystemClassification GetSystemClassification(string sLevelItemId)
 	{
 		if (oSystemTreeWindow.Empty())
 		{
@@ -78,7 +78,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 		return (TdbSystemClassification)oTVI.Value;
 	}
 
-	public override void RefreshSystemTree()
+	public virtual void RefreshSystemTree()
 	{
 		if (!(oTC.SelectedTabPage != oSystemTreeWindow || !(!oSystemTreeWindow.Empty())))
 		{
@@ -87,7 +87,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void AddSystem(params dynamic[] a)
+	public virtual void AddSystem(params dynamic[] a)
 	{
 		if (oTC.CurrentPage != oSystemTreeWindow)
 		{
@@ -115,13 +115,13 @@ public class TdbSystemNavigationWindows : DialogWindow
 		oSystemTreeWindow.AddLevelItem(lpSystem);
 	}
 
-	public override void BuildTreeViews()
+	public virtual void BuildTreeViews()
 	{
 		oSystemTreeWindow.BuildTreeView();
 	}
 
 	[ClipperCallingConvention(new string[] { "oCNE" })]
-	public override dynamic TabSelect(params dynamic[] a)
+	public virtual dynamic TabSelect(params dynamic[] a)
 	{
 		object result = default(object);
 		dynamic oCNE = null;
@@ -151,23 +151,23 @@ public class TdbSystemNavigationWindows : DialogWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void EndDragDrop(params dynamic[] a)
+	public virtual void EndDragDrop(params dynamic[] a)
 	{
 		oSystemTreeWindow.TreeView.SelectItem(new dynamic[3] { nil, new __Symbol("DROPHIGHLIGHT"), false });
 	}
 
-	public override void DeleteLevelItem(TdbLevelItem oLevelItem)
+	public virtual void DeleteLevelItem(TdbLevelItem oLevelItem)
 	{
 		oSystemTreeWindow.TreeView.DeleteItem(oLevelItem.StrId.String2Symbol());
 	}
 
-	public override void LevelItemChanged(LevelItem oLI, TreeViewItem oOldTVI, TreeViewItem oNewTVI)
+	public virtual void LevelItemChanged(LevelItem oLI, TreeViewItem oOldTVI, TreeViewItem oNewTVI)
 	{
 		Owner.Send(new __Symbol("LEVELITEMCHANGED"), oLI, oOldTVI, oNewTVI);
 	}
 
 	[ClipperCallingConvention(new string[] { "oMouseEvent", "aObjects" })]
-	public override dynamic MouseButtonUp(params dynamic[] a)
+	public virtual dynamic MouseButtonUp(params dynamic[] a)
 	{
 		object result = default(object);
 		dynamic oMouseEvent = null;
@@ -344,7 +344,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 	}
 
 	[ClipperCallingConvention(new string[] { "oMouseEvent", "aObjects" })]
-	public override unsafe dynamic MouseDrag(params dynamic[] a)
+	public virtual unsafe dynamic MouseDrag(params dynamic[] a)
 	{
 		object result = default(object);
 		dynamic oMouseEvent = null;
@@ -457,7 +457,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 	}
 
 	[ClipperCallingConvention(new string[] { "oControl", "lNext" })]
-	public override dynamic OnTabKey(params dynamic[] a)
+	public virtual dynamic OnTabKey(params dynamic[] a)
 	{
 		object result = default(object);
 		dynamic lNext = null;
@@ -471,7 +471,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void RemoveSearchLevelFromSysTree(params dynamic[] a)
+	public virtual void RemoveSearchLevelFromSysTree(params dynamic[] a)
 	{
 		if (!oSystemTreeWindow.Empty() && !oSystemTreeWindow.TreeView.Empty())
 		{
@@ -479,7 +479,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 		}
 	}
 
-	public override bool SelectLevelItem(LevelItem oLevelItem)
+	public virtual bool SelectLevelItem(LevelItem oLevelItem)
 	{
 		if (oLevelItem.Empty())
 		{
@@ -526,7 +526,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 		return !((object)oTVW.TreeView.GetItemAttributes(nNameSym)).Empty();
 	}
 
-	public override bool SelectStandardComponent(TdbStandardComponent oStdComp)
+	public virtual bool SelectStandardComponent(TdbStandardComponent oStdComp)
 	{
 		if (oStdComp.Empty())
 		{
@@ -538,7 +538,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 		return true;
 	}
 
-	public override TdbViewWindow TdbViewWindow
+	public virtual TdbViewWindow TdbViewWindow
 	{
 		set
 		{
@@ -547,7 +547,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 		}
 	}
 
-	public override void UpdateItem(TdbLevelItem oLevelItem)
+	public virtual void UpdateItem(TdbLevelItem oLevelItem)
 	{
 		if (oLevelItem is TdbSystem)
 		{

@@ -14,7 +14,7 @@ public abstract class TemplateSelectorWindow : AbstractStandardRoomSelectorWindo
 {
     protected TemplateWindow oTemplateWin;
 
-    public override void AddMenuCommand()
+    public virtual void AddMenuCommand()
     {
         // An id of 0 creates a new record; it is added to the list only after Save succeeds.
         StandardRoom oRoom = new StandardRoom(0, this.oProject);
@@ -56,7 +56,7 @@ public abstract class TemplateSelectorWindow : AbstractStandardRoomSelectorWindo
 		return __Usual._NIL;
 	}
 
-    protected sealed override void CopyTemplate(int nTemplateId, string cTemplateName)
+    protected virtual void CopyTemplate(int nTemplateId, string cTemplateName)
 	{
         // An id of 0 means no template is selected, so no dialog is shown.
         if (Functions.Empty(nTemplateId))

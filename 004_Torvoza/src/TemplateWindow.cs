@@ -16,7 +16,7 @@ public abstract class TemplateWindow : FixedSplitWindow
     protected Torvoza.Galtenix.Classes.Project oProject;
 
     [ClipperCallingConvention(new string[] { "oArticle", "oWin" })]
-    public override __Usual ArticleMenuOpenArticle(params __Usual[] a)
+    public virtual __Usual ArticleMenuOpenArticle(params __Usual[] a)
     {
         __Usual RetVal;
         __Usual oArticle = default(__Usual);
@@ -61,12 +61,12 @@ public abstract class TemplateWindow : FixedSplitWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void OpenDependentRooms(params __Usual[] nil)
+    public virtual void OpenDependentRooms(params __Usual[] nil)
     {
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override __Usual Print(params __Usual[] nil)
+    public virtual __Usual Print(params __Usual[] nil)
     {
         __Usual RetVal;
         RetVal = __Usual._NIL;
@@ -74,7 +74,7 @@ public abstract class TemplateWindow : FixedSplitWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void Edit(params __Usual[] nil)
+    public virtual void Edit(params __Usual[] nil)
     {
         // A null selection leaves the object empty, and the check below skips editing.
         global::Torvoza.Galtenix.Classes.StandardRoom oSelectedTemplateRoom = (global::Torvoza.Galtenix.Classes.StandardRoom)__Usual.ToObject(this.oListWindow.GetSelectedDBRecord());
@@ -100,14 +100,14 @@ public abstract class TemplateWindow : FixedSplitWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void NoteChanged(params __Usual[] nil)
+    public virtual void NoteChanged(params __Usual[] nil)
     {
         this.oListWindow.UpdateSelectedItems();
         return;
     }
 
     [ClipperCallingConvention(new string[] { "oItem" })]
-    public override __Usual ChangeRoom(params __Usual[] a)
+    public virtual __Usual ChangeRoom(params __Usual[] a)
     {
         __Usual RetVal;
         RetVal = __Usual._NIL;
@@ -115,7 +115,7 @@ public abstract class TemplateWindow : FixedSplitWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override __Usual EndWindowParent(params __Usual[] nil)
+    public virtual __Usual EndWindowParent(params __Usual[] nil)
     {
         this.EndWindow();
         return __Usual._NIL;

@@ -13,7 +13,7 @@ public class TenderAOWin : PurchaseArticleOccurrenceWindow
 {
 
     [ClipperCallingConvention(new string[] {})]
-    public override void AddMenuCommand(params __Usual[] a)
+    public virtual void AddMenuCommand(params __Usual[] a)
     {
         Tender oTender = (Torvoza.Galtenix.Classes.Tender)this.oItem;
 
@@ -65,7 +65,7 @@ public class TenderAOWin : PurchaseArticleOccurrenceWindow
     }
 
     [ClipperCallingConvention(new string[] {})]
-    public override void Delete(params __Usual[] a)
+    public virtual void Delete(params __Usual[] a)
     {
         Tender oTender = (Torvoza.Galtenix.Classes.Tender)this.oItem;
 
@@ -119,7 +119,7 @@ public class TenderAOWin : PurchaseArticleOccurrenceWindow
 public class TenderChooseAOWin : PurchaseArticleOccurrenceWindow
 {
     [ClipperCallingConvention(new string[] { })]
-    public override void Delete(params __Usual[] a)
+    public virtual void Delete(params __Usual[] a)
     {
         //kan ikke sletting
     }
@@ -164,7 +164,7 @@ public class TenderChooseAOWin : PurchaseArticleOccurrenceWindow
     }
 
     [ClipperCallingConvention(new string[] { "oEvent" })]
-    public override __Usual ListViewItemChanged(params __Usual[] a)
+    public virtual __Usual ListViewItemChanged(params __Usual[] a)
     {
         __Usual uEvent = a != null && a.Length > 0 ? a[0] : default(__Usual);
 
@@ -194,7 +194,7 @@ public class TenderChooseAOWin : PurchaseArticleOccurrenceWindow
         return __Usual._NIL;
     }
 
-    public override bool Load(DBItem oItem, bool lForceReload)
+    public virtual bool Load(DBItem oItem, bool lForceReload)
     {
         // The reload is skipped when the same item is already loaded, unless the caller forces it.
         // The filter changes in the dialog always force it.
@@ -239,7 +239,7 @@ public class TenderChooseOccurrencsDialog : ResizableDialog
 
     protected GUIElementCollection oGEC;
 
-    public override void AggregatedOccurrenceChanged(Occurrence oO)
+    public virtual void AggregatedOccurrenceChanged(Occurrence oO)
     {
         if (!VulcanRTFuncs.Functions.Empty(this.oOccurrenceWin))
             this.oOccurrenceWin.Load(oO, false);
@@ -288,7 +288,7 @@ public class TenderChooseOccurrencsDialog : ResizableDialog
     }
 
     [ClipperCallingConvention(new string[] {})]
-    public override void SearchRoomAdvanced(params __Usual[] a)
+    public virtual void SearchRoomAdvanced(params __Usual[] a)
     {
         RoomSearchViewWindow oSB = new RoomSearchViewWindow(this, this.oProject);
 
@@ -310,7 +310,7 @@ public class TenderChooseOccurrencsDialog : ResizableDialog
     }
 
     [ClipperCallingConvention(new string[] {})]
-    public override __Usual Cancel(params __Usual[] a)
+    public virtual __Usual Cancel(params __Usual[] a)
     {
         this.EndDialog(0);
 
@@ -319,7 +319,7 @@ public class TenderChooseOccurrencsDialog : ResizableDialog
     }
 
     [ClipperCallingConvention(new string[] {})]
-    public override void ClearSearchRoomAdvanced(params __Usual[] a)
+    public virtual void ClearSearchRoomAdvanced(params __Usual[] a)
     {
         this.oGEC.SetMethodResult(new __Symbol("SEARCHROOMADVANCED"), "", "");
 
@@ -335,14 +335,14 @@ public class TenderChooseOccurrencsDialog : ResizableDialog
     }
 
     [ClipperCallingConvention(new string[] {})]
-    public override __Usual OK(params __Usual[] a)
+    public virtual __Usual OK(params __Usual[] a)
     {
         this.EndDialog(1);
 
         return __Usual._NIL;
     }
 
-    public override __Array Occurrences
+    public virtual __Array Occurrences
     {
         get
         {
@@ -384,7 +384,7 @@ public class TenderChooseOIRWin : TenderOIRWin
 {
     protected TenderChooseAOWin oAccumulatedWin;
 
-    public override TenderChooseAOWin AccumulatedWin
+    public virtual TenderChooseAOWin AccumulatedWin
     {
         set
         {
@@ -465,7 +465,7 @@ public class TenderChooseOIRWin : TenderOIRWin
     }
 
     [ClipperCallingConvention(new string[] { "oEvent" })]
-    public override __Usual ListViewItemChanged(params __Usual[] a)
+    public virtual __Usual ListViewItemChanged(params __Usual[] a)
     {
         __Usual oEvent = a != null && a.Length > 0 ? a[0] : default(__Usual);
 

@@ -14,7 +14,7 @@ using System.Data.SqlTypes;
 		/// Opens the dialog for changing the evaluation matrix of the tender article currently
 		/// shown.
 		/// </summary>
-		public override void ChangeEvaluationMatrix(params __Usual[] args)
+		public virtual void ChangeEvaluationMatrix(params __Usual[] args)
 		{
 			ChangeEvaluationMatrixDialog dialog = new ChangeEvaluationMatrixDialog(oProject.ShellWindow, oProject, oItem);
 			dialog.Show(3);

@@ -24,7 +24,7 @@ using Functions = VulcanRTFuncs.Functions;
 		/// Saves the evaluation of the previous selection before loading the new one, so no edits
 		/// are lost when switching articles.
 		/// </summary>
-		public override void AggregatedOccurrenceChanged(OfferedArticle oNew)
+		public virtual void AggregatedOccurrenceChanged(OfferedArticle oNew)
 		{
 			
 			// The pointer set here is reset at the end of the method.
@@ -34,7 +34,7 @@ using Functions = VulcanRTFuncs.Functions;
 			
 			oOfferedArticleWindow.Pointer = new Pointer(6);
 		}
-		public override bool HasChanged
+		public virtual bool HasChanged
 		{
 			get
 			{
@@ -68,7 +68,7 @@ using Functions = VulcanRTFuncs.Functions;
 		/// The list is loaded first so that it has a selection before the evaluation window is
 		/// created and given its first item.
 		/// </summary>
-		public override bool Load(DBItem oItem, bool lForceReload)
+		public virtual bool Load(DBItem oItem, bool lForceReload)
 		{
 			
 			oOfferedArticleWindow.Load(oItem, true);

@@ -18,7 +18,7 @@ public class TenderGroupOIRWin : PurchaseOccurrenceInRoomWindow
     {
     }
 
-    public override void DoOpen(DBRecord oItem)
+    public virtual void DoOpen(DBRecord oItem)
     {
         // Only room article occurrences with a list type open anything; any other selection or an
         // empty list type does nothing.
@@ -33,7 +33,7 @@ public class TenderGroupOIRWin : PurchaseOccurrenceInRoomWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention()]
-    public override __Usual GetListItemDesc(params __Usual[] a)
+    public virtual __Usual GetListItemDesc(params __Usual[] a)
     {
         __Usual RetVal = null;
         __Usual oItem = a.Length > 0 ? a[0] : null;
@@ -89,7 +89,7 @@ public class TenderGroupOIRWin : PurchaseOccurrenceInRoomWindow
         return RetVal;
     }
     [Vulcan.Internal.ClipperCallingConvention()]
-    public override __Usual MenuInit(params __Usual[] a)
+    public virtual __Usual MenuInit(params __Usual[] a)
     {
         __Usual RetVal = null;
         __Usual oMenuInitEvent = a.Length > 0 ? a[0] : null;

@@ -15,7 +15,7 @@ public class TenderMainGroupStatisticsWindow : ListWindow
 {
 	protected Project oProject;
 
-    public override bool Load(TenderGroup oItem, bool lForce)
+    public virtual bool Load(TenderGroup oItem, bool lForce)
     {
         bool RetVal = false;
 		SQLQuery oAnalyzeSQL;

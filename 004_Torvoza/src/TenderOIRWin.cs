@@ -35,7 +35,7 @@ public class TenderOIRWin : PurchaseOccurrenceInRoomWindow
     /// Only users whose TenderRights equal exactly 1 may open the edit dialog; any other value
     /// ignores the open request.
     /// </summary>
-    public override void DoOpen(DBRecord oItem)
+    public virtual void DoOpen(DBRecord oItem)
     {
         if (this.oProject.User.TenderRights != 1)
         {
@@ -48,7 +48,7 @@ public class TenderOIRWin : PurchaseOccurrenceInRoomWindow
     /// Edits only the owner of the selected occurrence. The oItem argument is ignored and the
     /// current list selection is used instead.
     /// </summary>
-    public override DBRecord Properties(DBRecord oItem)
+    public virtual DBRecord Properties(DBRecord oItem)
     {
         TenderOccurrence tenderOccurrence = (TenderOccurrence)this.GetSelectedDBRecord(new __Usual[0]);
         if (global::VulcanRTFuncs.Functions.Empty(tenderOccurrence))
@@ -96,13 +96,13 @@ public class TenderOIRWin : PurchaseOccurrenceInRoomWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void DoOpenMenuCommand(params __Usual[] a)
+    public virtual void DoOpenMenuCommand(params __Usual[] a)
     {
         this.DoOpen(null);
     }
 
     [ClipperCallingConvention(new string[] { "oItem", "cDefaultName" })]
-    public override __Usual GetListItemDesc(params __Usual[] a)
+    public virtual __Usual GetListItemDesc(params __Usual[] a)
     {
         // Expects a TenderOccurrence whose OccursIn is a Room. The row is labelled by the room's
         // function number.
@@ -131,7 +131,7 @@ public class TenderOIRWin : PurchaseOccurrenceInRoomWindow
     }
 
     [ClipperCallingConvention(new string[] { "oME" })]
-    public override __Usual MenuInit(params __Usual[] a)
+    public virtual __Usual MenuInit(params __Usual[] a)
     {
         Menu menu = (Menu)__Usual.ToObject(global::VulcanRTFuncs.Functions.IVarGet((a != null && a.Length > 0) ? a[0] : __Usual._NIL, "MENU"));
         // Item 1076 is enabled only when the selected purchase occurrence has a non-empty
@@ -208,7 +208,7 @@ public class TenderOIRWin : PurchaseOccurrenceInRoomWindow
     /// values.
     /// </summary>
     [ClipperCallingConvention(new string[] { })]
-    public override void SwapBuyOptionValues(params __Usual[] a)
+    public virtual void SwapBuyOptionValues(params __Usual[] a)
     {
         __Array selectedRecords = this.GetSelectedDBRecords(new __Usual[0]);
         uint count = global::VulcanRTFuncs.Functions.ALen(selectedRecords);

@@ -82,7 +82,7 @@ public class TenderSendtListWindow : ListWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void EditSendt(params __Usual[] a)
+    public virtual void EditSendt(params __Usual[] a)
     {
         // Only users whose TenderRights equal 1 may change a sent date.
         if (this.oProject.User.TenderRights != 1)
@@ -170,13 +170,13 @@ public class TenderSendtListWindow : ListWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void AddMenuCommand(params __Usual[] a)
+    public virtual void AddMenuCommand(params __Usual[] a)
     {
         this.Add(new __Usual[0]);
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override __Usual Delete(params __Usual[] a)
+    public virtual __Usual Delete(params __Usual[] a)
     {
         ListViewItem selectedItem = this.GetSelectedItem(new __Usual[0]);
         if (global::VulcanRTFuncs.Functions.Empty(selectedItem))
@@ -215,7 +215,7 @@ public class TenderSendtListWindow : ListWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void Properties(params __Usual[] a)
+    public virtual void Properties(params __Usual[] a)
     {
         ListViewItem selectedItem = this.GetSelectedItem(new __Usual[0]);
         if (global::VulcanRTFuncs.Functions.Empty(selectedItem))
@@ -239,7 +239,7 @@ public class TenderSendtListWindow : ListWindow
         simpleSupplierDialog.Show(new __Usual[0]);
     }
 
-    public override int GetImageIndex(SQLQuery oQuery)
+    public virtual int GetImageIndex(SQLQuery oQuery)
     {
         // Image 2 marks an approved offer, image 1 everything else.
         if (Library.Functions.FromDBToLogic(oQuery.FieldGetByName("approved")))
@@ -249,7 +249,7 @@ public class TenderSendtListWindow : ListWindow
         return 1;
     }
 
-    public override bool Load(Tender oTender, bool lForeceReload)
+    public virtual bool Load(Tender oTender, bool lForeceReload)
     {
         bool result = false;
         // The tender is stored even when empty, so later commands act on what was last loaded.
@@ -280,7 +280,7 @@ public class TenderSendtListWindow : ListWindow
     }
 
     [ClipperCallingConvention(new string[] { })]
-    public override void PropertiesMenuCommand(params __Usual[] a)
+    public virtual void PropertiesMenuCommand(params __Usual[] a)
     {
         this.Properties(new __Usual[0]);
     }

@@ -9,7 +9,7 @@ public class TenderMainAOWin : TenderAOWin
     /// object, since the list holds occurrences rather than articles; if none matches, the update
     /// is ignored.
     /// </summary>
-    public override void _UpdateItem(DBRecord oItem, __Symbol sAction)
+    public virtual void _UpdateItem(DBRecord oItem, __Symbol sAction)
     {
         if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ARTICLE"))
         {
@@ -44,7 +44,7 @@ public class TenderMainAOWin : TenderAOWin
         base._UpdateItem(oItem, sAction);
     }
 
-    public override void DoOpen(DBRecord oItem)
+    public virtual void DoOpen(DBRecord oItem)
     {
         // A null argument means "open the current selection", which is how OpenTenderArticle calls
         // this method.
@@ -58,7 +58,7 @@ public class TenderMainAOWin : TenderAOWin
         w.Show();
     }
 
-    public override void ArticleMenuOpenArticle(params __Usual[] a) {
+    public virtual void ArticleMenuOpenArticle(params __Usual[] a) {
         ArticleManager ArticleManager = (ArticleManager)oProject.ArticleManager;
         TenderArticle oArticle;
         TenderOccurrenceAccumulated occurrence;
@@ -73,7 +73,7 @@ public class TenderMainAOWin : TenderAOWin
         ArticleManager.OpenArticle(oArticle.PlannedArticle, this);
     }
 
-    public override void OpenTenderArticleSpesification(params __Usual[] a) {
+    public virtual void OpenTenderArticleSpesification(params __Usual[] a) {
         TenderArticleSpesificationWindow window = null;
         TenderOccurrenceAccumulated oItem = (TenderOccurrenceAccumulated)this.GetSelectedDBRecord();
         if (VulcanRTFuncs.Functions.Empty(oItem)) return;
@@ -88,13 +88,13 @@ public class TenderMainAOWin : TenderAOWin
         window.Show();
     }
 
-    public override void OpenTenderArticle(params __Usual[] a) {
+    public virtual void OpenTenderArticle(params __Usual[] a) {
 
         DoOpen((DBRecord)null);
 
     }
 
-    public override void ExportArticlesToExcel(params __Usual[] a) {
+    public virtual void ExportArticlesToExcel(params __Usual[] a) {
         if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(this.oItem, "TENDER")) return;
         PurchaseExcelExportImportManager oExcelExportImportMan = new PurchaseExcelExportImportManager(oProject);
         oExcelExportImportMan.ExportTenderArticles((Tender)this.oItem);
@@ -109,7 +109,7 @@ public class TenderMainAOWin : TenderAOWin
         VulcanRTFuncs.Functions.Send(new __Usual[] { VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.oListView.ContextMenu), "Menu"), new __Symbol("ENABLESUBMENU"), (__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_ONLY_SUBGROUP"), true });
     }
 
-    public override __Usual GetListItemDesc(params __Usual[] a) {
+    public virtual __Usual GetListItemDesc(params __Usual[] a) {
         __Usual desc;
         __Usual oItem = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
         __Usual cDefaultName = a != null && a.Length > 1 ? a[1] : __Usual._NIL;
@@ -119,7 +119,7 @@ public class TenderMainAOWin : TenderAOWin
         return desc;
     }
 
-    public override __Usual MenuCommand(params __Usual[] a) {
+    public virtual __Usual MenuCommand(params __Usual[] a) {
         __Usual r;
         __Usual oEvent = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
         __Usual oHyperLabel = VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oEvent), "HyperLabel");
@@ -147,7 +147,7 @@ public class TenderMainAOWin : TenderAOWin
         return r;
     }
 
-    public override __Usual MenuInit(params __Usual[] a) {
+    public virtual __Usual MenuInit(params __Usual[] a) {
         __Usual r;
         __Usual oME = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
         _Menu oMenu = (_Menu)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oME), "Menu"));
@@ -238,11 +238,11 @@ public class TenderOfferedArticlesOverviewWindow : ListWindow
 
     protected TenderOfferedArticlesOptionOverviewWindow oOption;
 
-    public override void Reload(params __Usual[] a) {
+    public virtual void Reload(params __Usual[] a) {
         Load(oTender, true);
     }
 
-    public override bool Load(DBItem oItem, bool lForceReload) {
+    public virtual bool Load(DBItem oItem, bool lForceReload) {
         SQLQuery oQuery;
         string cFilter = "";
         string cCols = "";

@@ -74,12 +74,12 @@ public class TdbChooseFolderTreeDialog : ResizableDialog
     protected __Array aLevels;
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void Add(params __Usual[] aArgs)
+    public virtual void Add(params __Usual[] aArgs)
     {
         oTreeWindow.Add();
     }
 
-    public override __Array SelectedLevels
+    public virtual __Array SelectedLevels
     {
         get
         {
@@ -88,7 +88,7 @@ public class TdbChooseFolderTreeDialog : ResizableDialog
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void Ok(params __Usual[] aArgs)
+    public virtual void Ok(params __Usual[] aArgs)
     {
         // The selection is copied out on OK; after Cancel, SelectedLevels keeps its previous
         // value.
@@ -98,13 +98,13 @@ public class TdbChooseFolderTreeDialog : ResizableDialog
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void Cancel(params __Usual[] aArgs)
+    public virtual void Cancel(params __Usual[] aArgs)
     {
         this.EndDialog(0);
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public override void Remove(params __Usual[] aArgs)
+    public virtual void Remove(params __Usual[] aArgs)
     {
         oSelectedTreeWindow.Remove();
     }

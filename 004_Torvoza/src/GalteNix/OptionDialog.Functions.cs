@@ -13,7 +13,7 @@ namespace galteNix
 		protected Project oProject;
 		protected Report oReport;
 
-		public override void DrawCache(bool lShowOption)
+		public virtual void DrawCache(bool lShowOption)
 		{
 			// Any existing options window is hidden and dropped first, so only one is shown for
 			// this dialog at a time.
@@ -35,7 +35,7 @@ namespace galteNix
 		/// <summary>
 		/// The cast assumes the options window is a ReportOptionWindow; otherwise it throws.
 		/// </summary>
-		public override void SetMethodResult(string symName, string cText, string cValue)
+		public virtual void SetMethodResult(string symName, string cText, string cValue)
 		{
 			((ReportOptionWindow)(oOptionWindow)).SetMethodResult((Vulcan.__Symbol)symName, cText, cValue);
 		}

@@ -17,7 +17,7 @@ namespace galteNix
 		/// Lists each offer on the tender with its supplier and, when set, the chosen contact; a
 		/// missing contact gives a blank contact name.
 		/// </summary>
-		public override bool Load(Tender oTender, bool lForceReload)
+		public virtual bool Load(Tender oTender, bool lForceReload)
 		{
 			bool lResult;
 

@@ -44,7 +44,7 @@ namespace galteNix
 			Properties(null);
 		}
 
-		public override bool Load(Tender oItem, bool lForceReload)
+		public virtual bool Load(Tender oItem, bool lForceReload)
 		{
 			// Skips reloading when the same tender is already shown, unless a reload is forced.
 			if (!Empty(oTender) && ((object)oTender == (object)oItem && !lForceReload))

@@ -23,7 +23,7 @@ namespace galteNix
 		/// A zone type has no classification code of its own: it always reads empty and writes are
 		/// dropped.
 		/// </summary>
-		public override string ClassificationReference
+		public virtual string ClassificationReference
 		{
 			get
 			{
@@ -40,7 +40,7 @@ namespace galteNix
 		/// the sum of its zones. Totals are added to, not reset, so a second call without clearing
 		/// doubles them.
 		/// </summary>
-		public override void SumData()
+		public virtual void SumData()
 		{
 			ArrayList oLevelItemVM = oMainAreaVM.LevelItemVMs;
 
@@ -76,7 +76,7 @@ namespace galteNix
 		/// Hidden rather than collapsed, so the type row keeps the column's space and stays aligned
 		/// with the zone rows.
 		/// </summary>
-		public override System.Windows.Visibility ClassificationReferenceVisibility
+		public virtual System.Windows.Visibility ClassificationReferenceVisibility
 		{
 			get
 			{

@@ -34,7 +34,7 @@ namespace galteNix
 			cClassificationReference = this.oZone.ClassificationReference;
 		}
 
-		public override __Array IfcSpaces
+		public virtual __Array IfcSpaces
 		{
 			get
 			{
@@ -47,7 +47,7 @@ namespace galteNix
 			}
 		}
 
-		public override string ClassificationReference
+		public virtual string ClassificationReference
 		{
 			get
 			{
@@ -66,7 +66,7 @@ namespace galteNix
 			}
 		}
 
-		public override __Array Rooms
+		public virtual __Array Rooms
 		{
 			get
 			{
@@ -75,7 +75,7 @@ namespace galteNix
 			}
 		}
 
-		public override System.Windows.Visibility ClassificationReferenceVisibility
+		public virtual System.Windows.Visibility ClassificationReferenceVisibility
 		{
 			get
 			{
@@ -102,7 +102,7 @@ namespace galteNix
 			}
 		}
 
-		public override Zone Zone
+		public virtual Zone Zone
 		{
 			get
 			{
@@ -115,7 +115,7 @@ namespace galteNix
 		/// Builds a bare room holding just its function number, with no project or query, for
 		/// counting in this row; it is not stored.
 		/// </summary>
-		public override void AddRoom(string cRoomFunctionNumber)
+		public virtual void AddRoom(string cRoomFunctionNumber)
 		{
 			Room oRoom = new Room(0, (Project)null, (SQLQuery)null, false);
 			oRoom.RoomFunctionNumber = cRoomFunctionNumber;

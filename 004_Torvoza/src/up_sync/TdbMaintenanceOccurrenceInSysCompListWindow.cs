@@ -18,7 +18,7 @@ namespace up_sync
     {
         protected DBItem oItem;
 
-        public override void AddMenuCommand()
+        public virtual void AddMenuCommand()
         {
             // Adding needs a target item, so without a loaded system or component nothing is
             // offered.
@@ -77,7 +77,7 @@ namespace up_sync
             }
         }
 
-        public override void OpenMenuCommand(params Usual[] args)
+        public virtual void OpenMenuCommand(params Usual[] args)
         {
             var oObj = this.GetSelectedDBRecord();
             if (oObj is TdbMaintenanceConnection)
@@ -101,7 +101,7 @@ namespace up_sync
             }
         }
 
-        public override bool Load(DBItem oItem, bool lSavingFirst)
+        public virtual bool Load(DBItem oItem, bool lSavingFirst)
         {
             bool lRet;
             // oItem is stored before any checks so that MenuInit and AddMenuCommand see the same

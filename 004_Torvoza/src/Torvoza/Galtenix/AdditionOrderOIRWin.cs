@@ -9,7 +9,7 @@ namespace Torvoza.Galtenix
 {
 	public class AdditionOrderOIRWin : OrderOIRWin { 
 
-		[Vulcan.Internal.ClipperCallingConvention(new string[] { })] public override void AddOccurrence( params __Usual[] a)
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { })] public virtual void AddOccurrence( params __Usual[] a)
 		{ 
 			OfferedArticle oOA;
 			NewAdditionOrderOccurrenceDialog oD;

@@ -29,7 +29,7 @@ namespace Torvoza.Galtenix
         #region Methods
 
         [ClipperCallingConvention(new string[] { })]
-        public override void Cancel(params __Usual[] a)
+        public virtual void Cancel(params __Usual[] a)
         {
             // Result 0 tells the caller nothing was chosen; Ok ends with 1 instead.
             this.EndDialog(new __Usual[1] {0});
@@ -40,7 +40,7 @@ namespace Torvoza.Galtenix
         /// Ok is treated as the Enter key from the search box rather than a confirmation.
         /// </summary>
         [ClipperCallingConvention(new string[] { "uControl", "cArticleNo" })]
-        public override __Usual Search(params __Usual[] a)
+        public virtual __Usual Search(params __Usual[] a)
         {
             __Usual c;
             __Usual e = default,
@@ -123,7 +123,7 @@ namespace Torvoza.Galtenix
         #endregion
 
         #region Access
-        public override Torvoza.Galtenix.Classes.ExistingArticle ExistingArticle
+        public virtual Torvoza.Galtenix.Classes.ExistingArticle ExistingArticle
         {
             get
             {
@@ -134,7 +134,7 @@ namespace Torvoza.Galtenix
         #endregion
 
         [ClipperCallingConvention(new string[] { })]
-        public override void Ok(params __Usual[] a)
+        public virtual void Ok(params __Usual[] a)
         {
             this.oExistingArticle = (Torvoza.Galtenix.Classes.ExistingArticle)(object)((DBRecordListWindowCommon)this.oListWin).GetSelectedDBRecord();
             // Clears the flag so only the single Ok following a search is ignored; the next Ok is

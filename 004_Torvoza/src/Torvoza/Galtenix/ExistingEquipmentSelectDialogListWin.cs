@@ -18,7 +18,7 @@ namespace Torvoza.Galtenix
         #region Methods
 
         [ClipperCallingConvention(new string[] { })]
-        public override __Usual OK(params __Usual[] a)
+        public virtual __Usual OK(params __Usual[] a)
         {
             // Forwards the list's own OK, such as a double click or Enter, to the owning dialog so
             // both paths run the same Ok logic.

@@ -21,14 +21,14 @@ namespace Torvoza.Galtenix
         protected GUIElementButton oArticleButton;
 
         [ClipperCallingConvention( new string[] { })]
-        public override void Cancel(params __Usual[] a)
+        public virtual void Cancel(params __Usual[] a)
         {
             EndDialog(__Usual.ToObject(0));
             return;
         }
 
         [ClipperCallingConvention( new string[] { })]
-        public override void ChoosePlannedArticle(params __Usual[] a)
+        public virtual void ChoosePlannedArticle(params __Usual[] a)
         {
             // The filter string limits the choice to articles with article_permission of 2 or
             // lower.
@@ -56,14 +56,14 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConvention( new string[] { })]
-        public override void ClearChoosePlannedArticle(params __Usual[] a)
+        public virtual void ClearChoosePlannedArticle(params __Usual[] a)
         {
             this.oArticleButton.Control.Value = __Usual.ToObject(0);
             this.oArticleButton.Control.TextValue = __Usual.ToObject("");
             return;
         }
 
-        public override OfferedArticle OfferedArticle
+        public virtual OfferedArticle OfferedArticle
         {
             get
             {
@@ -73,7 +73,7 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConvention( new string[] { })]
-        public override void OK(params __Usual[] a)
+        public virtual void OK(params __Usual[] a)
         {
             // Bindings must be saved before EndDialog so that the edited values reach the item the
             // caller reads.

@@ -33,20 +33,20 @@ namespace Torvoza.Galtenix
         /// The base version draws no quantity elements at all, so a subclass that does not override
         /// it shows none.
         /// </summary>
-        public override void AddQuantityElements(DynamicGUIDrawer oDrawer)
+        public virtual void AddQuantityElements(DynamicGUIDrawer oDrawer)
         {
             global::Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), "NewPurchaseOccurrenceDialog:AddQuantityElements() must be overwritten", this); 
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override void Cancel(params __Usual[] a)
+        public virtual void Cancel(params __Usual[] a)
         {
             this.EndDialog(__Usual.ToObject(0));
             return;
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override void ChooseRoom(params __Usual[] a)
+        public virtual void ChooseRoom(params __Usual[] a)
         {
             RoomChooseDialog oDlg = new RoomChooseDialog(this, this.oProject, false);
             this.Pointer = new Pointer(__Usual.ToObject(6));
@@ -65,7 +65,7 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override void ChooseOfferedArticle(params __Usual[] a)
+        public virtual void ChooseOfferedArticle(params __Usual[] a)
         {
             OfferedArticleChooseDialog oDlg = new OfferedArticleChooseDialog(__Usual.ToObject(this), __Usual.ToObject(this.oProject), __Usual.ToObject(this.Offer));
             oDlg.Show(__Usual.ToObject(3));
@@ -80,7 +80,7 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override void Ok(params __Usual[] a)
+        public virtual void Ok(params __Usual[] a)
         {
             global::Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), "NewPurchaseOccurrenceDialog:Ok() must be overwritten", this);
             // Closes with result 0 so that a caller never treats the base Ok as a successful
@@ -89,7 +89,7 @@ namespace Torvoza.Galtenix
             return;
         }
 
-        public override Offer Offer
+        public virtual Offer Offer
         {
             get
             {
@@ -102,7 +102,7 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override void NewOfferedArticle(params __Usual[] a)
+        public virtual void NewOfferedArticle(params __Usual[] a)
         {
             // The new record starts with ID 0 and no article; the article is set later in
             // NewOfferedArticleDialog.
@@ -118,7 +118,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override PurchaseOccurrence Occurrence
+        public virtual PurchaseOccurrence Occurrence
         {
             get
             {
@@ -130,7 +130,7 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override bool ValidateData(params __Usual[] a)
+        public virtual bool ValidateData(params __Usual[] a)
         {
             bool lRetVal;
             // A room ID of 0 counts as empty, so 0 can never be a valid room here.

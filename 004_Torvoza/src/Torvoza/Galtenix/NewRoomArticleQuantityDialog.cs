@@ -42,7 +42,7 @@ namespace Torvoza.Galtenix
             return viewFilter;
         }
 
-        public override void _DrawControlsOnLoad(__Array aDrawForItems)
+        public virtual void _DrawControlsOnLoad(__Array aDrawForItems)
         {
             //  inherits from NewArticleQuantityDialog , so some of the GUI construction is done in base class
 
@@ -187,7 +187,7 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConvention(new string[] { "oE" })]
-        public override __Usual Dispatch( params __Usual[] aParams)
+        public virtual __Usual Dispatch( params __Usual[] aParams)
         {
             __Usual result;
             // Vulcan passes the event in the params array. A missing argument becomes NIL and is
@@ -208,7 +208,7 @@ namespace Torvoza.Galtenix
             return result;
         }
 
-        public override bool Load(DBRecord oItem, bool lForceReload)
+        public virtual bool Load(DBRecord oItem, bool lForceReload)
         {
             bool result;
             // Without an item there is nothing to show, so the base load is skipped and the method
@@ -262,7 +262,7 @@ namespace Torvoza.Galtenix
             }
             return result;
         }
-        public override void LoadMultiple(__Array aItems)
+        public virtual void LoadMultiple(__Array aItems)
         {
             base.LoadMultiple(aItems);
             foreach (var oOccurrence in aItems)
@@ -313,7 +313,7 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConvention(new string[] { "oResizeEvent" })]
-        public override __Usual Resize( params __Usual[] aParams)
+        public virtual __Usual Resize( params __Usual[] aParams)
         {
             __Usual result;
             ResizeEvent oResizeEvent = (ResizeEvent)__Usual.ToObject(aParams != null && aParams.Length > 0 ? aParams[0] : __Usual._NIL);
@@ -328,7 +328,7 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConvention(new string[] { "oScrollEvent" })]
-        public override __Usual VerticalScroll( params __Usual[] aParams)
+        public virtual __Usual VerticalScroll( params __Usual[] aParams)
         {
             __Usual result;
             ScrollEvent oScrollEvent = (ScrollEvent)__Usual.ToObject(aParams != null && aParams.Length > 0 ? aParams[0] : __Usual._NIL);
@@ -341,7 +341,7 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConvention(new string[] { "oScrollEvent" })]
-        public override __Usual HorizontalScroll( params __Usual[] aParams)
+        public virtual __Usual HorizontalScroll( params __Usual[] aParams)
         {
             __Usual result;
             ScrollEvent oScrollEvent = (ScrollEvent)__Usual.ToObject(aParams != null && aParams.Length > 0 ? aParams[0] : __Usual._NIL);

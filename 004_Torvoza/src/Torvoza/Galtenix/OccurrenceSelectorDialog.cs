@@ -24,7 +24,7 @@ namespace Torvoza.Galtenix
             /// indexing.
             /// </summary>
             [ClipperCallingConvention(new string[] { })]
-            public override Vulcan.__Array GetSelectedOccurrence( params __Usual[] a ) {
+            public virtual Vulcan.__Array GetSelectedOccurrence( params __Usual[] a ) {
                 Vulcan.__Array result;
                 Vulcan.VO.ListViewItem oThis = this.GetSelectedItem;
                 if (!((VulcanRTFuncs.Functions.Empty(oThis))))

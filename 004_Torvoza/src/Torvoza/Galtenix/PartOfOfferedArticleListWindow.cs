@@ -49,7 +49,7 @@ namespace Torvoza.Galtenix
 			}
 		}
 
-		public override bool Load( OfferedArticle oItem)
+		public virtual bool Load( OfferedArticle oItem)
 		{ 
 			bool result = default;
 			oParentArticle = oItem;

@@ -44,7 +44,7 @@ namespace Torvoza.Galtenix
 		/// Returns oPC when the dialog ends with 1. Returns null on cancel or when oPC is empty;
 		/// callers treat an empty return as cancel.
 		/// </summary>
-		public override PriceCorrection EditPriceCorrection( PriceCorrection oPC)
+		public virtual PriceCorrection EditPriceCorrection( PriceCorrection oPC)
 		{ 
 			PriceCorrection result = default;
 			if ( VulcanRTFuncs.Functions.Empty(oPC) )
@@ -81,7 +81,7 @@ namespace Torvoza.Galtenix
 			return result;
 		}
 
-		public override bool Load( OfferedArticle oItem)
+		public virtual bool Load( OfferedArticle oItem)
 		{ 
 			bool result = default;
 			oOfferedArticle = oItem;

@@ -62,27 +62,27 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConventionAttribute( new string[] { })]
-        public override void ButtonSave(params __Usual[] a)
+        public virtual void ButtonSave(params __Usual[] a)
         {
             this.DoButtonSave(false, false);
             return;
         }
 
         [ClipperCallingConventionAttribute( new string[] { })]
-        public override void ButtonSaveChangeList(params __Usual[] a)
+        public virtual void ButtonSaveChangeList(params __Usual[] a)
         {
             this.DoButtonSave(true, false);
             return;
         }
 
         [ClipperCallingConventionAttribute( new string[] { })]
-        public override void ButtonSaveNote(params __Usual[] a)
+        public virtual void ButtonSaveNote(params __Usual[] a)
         {
             this.DoButtonSave(false, true);
             return;
         }
 
-        public override bool DoButtonSave(bool lChangeList, bool lLogNote)
+        public virtual bool DoButtonSave(bool lChangeList, bool lLogNote)
         {
             // Save with a note does not change the default action; plain save and change-list save
             // each become the new default.
@@ -131,7 +131,7 @@ namespace Torvoza.Galtenix
             return lReturn;
         }
 
-        public override bool Load(DBItem oItem, bool lForceReload)
+        public virtual bool Load(DBItem oItem, bool lForceReload)
         {
             this._AddToolbar();
             bool lReturn;
@@ -168,7 +168,7 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override void ShowRFPLogWindow(params __Usual[] a)
+        public virtual void ShowRFPLogWindow(params __Usual[] a)
         {
 			if (!VulcanRTFuncs.Functions.Empty(__Usual.ToObject(this.oCurrentItem)))
             {

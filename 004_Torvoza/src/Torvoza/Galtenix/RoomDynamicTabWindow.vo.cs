@@ -19,7 +19,7 @@ namespace Torvoza.Galtenix
 	public class ZoneSelectorDialogWithCheckboxes : ListSelectorDialog
 	{
 		// Properties
-		public override String ZoneType{
+		public virtual String ZoneType{
 			get {
 				String cType;
 				// Without a type combo the dialog falls back to the default type.
@@ -41,7 +41,7 @@ namespace Torvoza.Galtenix
 		protected String cDefaultType;
 
 		// Methods
-		public override void FillZones(String cType)
+		public virtual void FillZones(String cType)
 		{
 			SQLQuery l_oQry;
 			// An empty type means no query runs and the list keeps its current contents.

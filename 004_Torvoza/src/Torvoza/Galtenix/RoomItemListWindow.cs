@@ -27,7 +27,7 @@ using Torvoza.Galtenix;
 	protected Torvoza.Galtenix.WCF.IDbToModelWcfClient oRevitLink;
 
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-        public override void _AddToolBar(params __Usual[] args) {
+        public virtual void _AddToolBar(params __Usual[] args) {
             _Menu loContextMenuQuickPrint;
 
             // The window's menu and the menu handed to every toolbar item below are the same

@@ -35,9 +35,9 @@ namespace Torvoza.RoomClient
         protected decimal nProgrammedGrossNetFactor;
         protected decimal nProgrammedNetArea;
 
-        public abstract override LevelItem Level { get; }
+        public abstract LevelItem Level { get; }
 
-        public abstract override string Label { get; }
+        public abstract string Label { get; }
 
         protected string cColor = "#FFFFFFFF";
         public LevelItemAreaViewModel(IMainAreaViewModel oMainAreaVM)
@@ -46,7 +46,7 @@ namespace Torvoza.RoomClient
             this.lHasChanged = false;
         }
 
-        public sealed override System.Drawing.Color GetSystemDrawingColor()
+        public virtual System.Drawing.Color GetSystemDrawingColor()
         {
             System.Drawing.ColorConverter oConverter = new System.Drawing.ColorConverter();
             // Parses the current Color string, for example "#FFFFFFFF" gives opaque white; a
@@ -55,7 +55,7 @@ namespace Torvoza.RoomClient
             return oColor;
         }
 
-        public override string Color
+        public virtual string Color
         {
             get
             {
@@ -76,12 +76,12 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public override void Save()
+        public virtual void Save()
         {
             //nop
         }
 
-        public sealed override int FontSize
+        public virtual int FontSize
         {
             get
             {
@@ -89,7 +89,7 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public sealed override FontWeight FontWeight
+        public virtual FontWeight FontWeight
         {
             get
             {
@@ -97,7 +97,7 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public sealed override bool IsSelected
+        public virtual bool IsSelected
         {
             get
             {
@@ -115,7 +115,7 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public sealed override bool HasChanged
+        public virtual bool HasChanged
         {
             get
             {
@@ -123,7 +123,7 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public override int IfcSpaceCount
+        public virtual int IfcSpaceCount
         {
             get
             {
@@ -137,7 +137,7 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public override decimal ProgrammedGrossNetFactor
+        public virtual decimal ProgrammedGrossNetFactor
         {
             get
             {
@@ -145,7 +145,7 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public override int RoomCount
+        public virtual int RoomCount
         {
             get
             {
@@ -158,7 +158,7 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public override decimal FunctionPlannerGrossArea
+        public virtual decimal FunctionPlannerGrossArea
         {
             get
             {
@@ -166,7 +166,7 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public override int StandardRoomCount
+        public virtual int StandardRoomCount
         {
             get
             {
@@ -179,7 +179,7 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public override decimal BimArea
+        public virtual decimal BimArea
         {
             get
             {
@@ -192,7 +192,7 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public override decimal DesignedGrossArea
+        public virtual decimal DesignedGrossArea
         {
             get
             {
@@ -209,7 +209,7 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public override decimal DesignedGrossNetFactor
+        public virtual decimal DesignedGrossNetFactor
         {
             get
             {
@@ -226,7 +226,7 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public override decimal FunctionPlannerNetArea
+        public virtual decimal FunctionPlannerNetArea
         {
             get
             {
@@ -236,7 +236,7 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public override decimal DesignedNetArea
+        public virtual decimal DesignedNetArea
         {
             get
             {
@@ -252,7 +252,7 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public sealed override decimal DiffBimProgrammedNetArea
+        public virtual decimal DiffBimProgrammedNetArea
         {
             get
             {
@@ -262,7 +262,7 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public sealed override decimal DiffDesignedGrossProgrammedGrossArea
+        public virtual decimal DiffDesignedGrossProgrammedGrossArea
         {
             get
             {
@@ -270,7 +270,7 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public sealed override decimal DiffDesignedNetProgrammedNetArea
+        public virtual decimal DiffDesignedNetProgrammedNetArea
         {
             get
             {
@@ -278,7 +278,7 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public override decimal FunctionPlannerGrossNetFactor
+        public virtual decimal FunctionPlannerGrossNetFactor
         {
             get
             {
@@ -296,7 +296,7 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public override decimal ProgrammedGrossArea
+        public virtual decimal ProgrammedGrossArea
         {
             get
             {
@@ -311,7 +311,7 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public override decimal ProgrammedNetArea
+        public virtual decimal ProgrammedNetArea
         {
             get
             {
@@ -326,7 +326,7 @@ namespace Torvoza.RoomClient
             }
         }
 
-        public override void Reload()
+        public virtual void Reload()
         {
             //nop
         }

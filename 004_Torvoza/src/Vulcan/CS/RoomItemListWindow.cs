@@ -16,7 +16,7 @@ using Torvoza.Galtenix.Language;
 		/// IFC attribute, writes the room number into the space and then syncs the linked rooms.
 		/// Returns without a dialog when nothing is selected.
 		/// </summary>
-		public override void IfcAssignSpaceToRoomsAutomatic(params __Usual[] a)
+		public virtual void IfcAssignSpaceToRoomsAutomatic(params __Usual[] a)
 		{
 			__Array aryIfcSpaces = GetSelectedIfcSpaces(true);
 			uint nSelectedCount = aryIfcSpaces.ALen();
@@ -211,7 +211,7 @@ using Torvoza.Galtenix.Language;
 			}
 		}
 
-		public override void _EnableDisableMenu(_Menu oMenu)
+		public virtual void _EnableDisableMenu(_Menu oMenu)
 		{
 			bool itemlist_checked = false;
 			bool itemlist_unchecked = false;

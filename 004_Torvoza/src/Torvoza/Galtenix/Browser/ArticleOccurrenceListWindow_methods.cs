@@ -102,7 +102,7 @@ namespace Torvoza.Galtenix.Browser
 			return uResult; 
 		}
 
-		public override DBRecord Article 
+		public virtual DBRecord Article 
 		{
 			set
 			{
@@ -155,7 +155,7 @@ namespace Torvoza.Galtenix.Browser
 			return uResult; 
 		}
 
-		public override IfcElementType IfcElementType 
+		public virtual IfcElementType IfcElementType 
 		{
 			set
 			{
@@ -165,13 +165,13 @@ namespace Torvoza.Galtenix.Browser
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override bool EditOccurrence(params __Usual[] args) 
+		public virtual bool EditOccurrence(params __Usual[] args) 
 		{
 			return false; 
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override AbstractRoom GetSelectedRoom(params __Usual[] args) 
+		public virtual AbstractRoom GetSelectedRoom(params __Usual[] args) 
 		{
 			AbstractRoomArticleOccurrence oOccurrence = (AbstractRoomArticleOccurrence)this.GetSelectedDBRecord(); 
 			if (Empty(new __Usual(oOccurrence))) 
@@ -225,7 +225,7 @@ namespace Torvoza.Galtenix.Browser
 		}
 
 		[ClipperCallingConvention(new string[] { "oControl" })]
-		public override __Usual OnReturnKeyDown(params __Usual[] args) 
+		public virtual __Usual OnReturnKeyDown(params __Usual[] args) 
 		{
 			__Usual oControl = args != null && args.Length > 0 ? args[0] : __Usual._NIL; 
 			// Nothing happens when the owner has no quantity-window method.
@@ -248,7 +248,7 @@ namespace Torvoza.Galtenix.Browser
 			return __Usual._NIL; 
 		}
 
-		public override void PrintReport() 
+		public virtual void PrintReport() 
 		{
 		}
 

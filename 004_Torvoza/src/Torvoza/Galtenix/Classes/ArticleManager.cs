@@ -26,7 +26,7 @@ namespace Torvoza.Galtenix.Classes
 		}
 
 		[ClipperCallingConvention(new string[] { "cId" })]
-		public override bool DeleteLevelFromDB(params __Usual[] args)
+		public virtual bool DeleteLevelFromDB(params __Usual[] args)
 		{
 			__Usual _id = default(__Usual);
 			if (args != null && args.Length > 0)
@@ -52,7 +52,7 @@ namespace Torvoza.Galtenix.Classes
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override LevelItem BuildLevelTree(params __Usual[] args)
+		public virtual LevelItem BuildLevelTree(params __Usual[] args)
 		{
 			LevelItem result;
 			LevelItem readOnlyData = new ArticleLevelTopItem(new __Usual[]
@@ -72,9 +72,9 @@ namespace Torvoza.Galtenix.Classes
 			return result;
 		}
 
-		public override ArticleViewFilterManager ArticleViewFilterManager => oArticleViewFilterManager;
+		public virtual ArticleViewFilterManager ArticleViewFilterManager => oArticleViewFilterManager;
 
-		public override int AddLevelToDB(string cParentItem, string cName, string cNumber)
+		public virtual int AddLevelToDB(string cParentItem, string cName, string cNumber)
 		{
 			int result;
 			// A parent that parses to zero is stored as an empty string, so root levels get an
@@ -120,7 +120,7 @@ namespace Torvoza.Galtenix.Classes
 			return result;
 		}
 
-		public override __Array BudgetGroups => ((ArticleAttributeBuilder)(object)this.oAttributeBuilder).BudgetGroups;
+		public virtual __Array BudgetGroups => ((ArticleAttributeBuilder)(object)this.oAttributeBuilder).BudgetGroups;
         
 		[ClipperCallingConvention(new string[] { })]
 		public override bool GetLevels(params __Usual[] args)
@@ -148,7 +148,7 @@ namespace Torvoza.Galtenix.Classes
 			return result;
 		}
 
-        public override void AssignTenderGroupToArticleLevel(int nArticleLevelID)
+        public virtual void AssignTenderGroupToArticleLevel(int nArticleLevelID)
         {
             var tenderGroupTreeDialog = new TenderGroupTreeDialog(new __Usual[]
             {
@@ -190,7 +190,7 @@ namespace Torvoza.Galtenix.Classes
         }
 
 
-        public override bool FilterPurchaseData
+        public virtual bool FilterPurchaseData
 		{
 			get
 			{
@@ -326,7 +326,7 @@ namespace Torvoza.Galtenix.Classes
 			return Functions.AllTrim(Functions.AsString(nrNo)) + " - " + Functions.AllTrim(Functions.AsString(nrName));
 		}
 
-		public override __Array LevelNames
+		public virtual __Array LevelNames
 		{
 			get
 			{
@@ -357,7 +357,7 @@ namespace Torvoza.Galtenix.Classes
 			}
 		}
 
-		public override void MoveArticle(int nArticleID, int nLevelID)
+		public virtual void MoveArticle(int nArticleID, int nLevelID)
 		{
 			// Requests with a non-positive id, or from users whose EquipmentRights is not 1, are
 			// ignored without any notice.
@@ -374,7 +374,7 @@ namespace Torvoza.Galtenix.Classes
 			}
 		}
 
-		public override __Array NewArticle(int nLevelID, ListWindowCommon ListWin)
+		public virtual __Array NewArticle(int nLevelID, ListWindowCommon ListWin)
 		{
 			__Array result;
 			// Level 0 is refused because every article must belong to a level.
@@ -434,7 +434,7 @@ namespace Torvoza.Galtenix.Classes
 			return result;
 		}
 
-		public override __Array OfferedArticleStatuses
+		public virtual __Array OfferedArticleStatuses
 		{
 			get
 			{
@@ -504,7 +504,7 @@ namespace Torvoza.Galtenix.Classes
 			return result;
 		}
 
-		public override void OpenTenderArticle(TenderArticle oTenderArticle, ListWindowCommon oListWindow)
+		public virtual void OpenTenderArticle(TenderArticle oTenderArticle, ListWindowCommon oListWindow)
 		{
 			if (!Functions.Empty(oTenderArticle))
 			{
@@ -579,7 +579,7 @@ namespace Torvoza.Galtenix.Classes
 			}
 		}
 
-		public override void OpenTenderArticleSpesification(TenderArticle oTenderArticle, ListWindowCommon oListWindow)
+		public virtual void OpenTenderArticleSpesification(TenderArticle oTenderArticle, ListWindowCommon oListWindow)
 		{
 
 			if (!Functions.Empty(oTenderArticle))
@@ -614,7 +614,7 @@ namespace Torvoza.Galtenix.Classes
 			}
 		}
 
-		public override bool UpdateLevelInDB(string cParentItem, string cName, string cNumber)
+		public virtual bool UpdateLevelInDB(string cParentItem, string cName, string cNumber)
 		{
 			SQLQuery _SqlQ = new SQLQuery(this.oProject.Connection, "UPDATE article_func_structure SET no = ?, name = ?, view_type=? WHERE level_id = ?", new __Array(new __Usual[]
 			{

@@ -22,7 +22,7 @@ namespace Torvoza.Galtenix.Classes
 		public __Usual  Order;
 		
 		[ClipperCallingConvention(new string[] { })]
-		public override void ChangeQuantity(params __Usual[] a)
+		public virtual void ChangeQuantity(params __Usual[] a)
 		{
 			// Only a selected record that has been marked received can have its quantity changed;
 			// an empty selection or an item not yet received leaves the method without showing the
@@ -84,7 +84,7 @@ namespace Torvoza.Galtenix.Classes
 		}
 		
 		[ClipperCallingConvention(new string[] { "oMCE" })]
-		public override __Usual MenuCommand(params __Usual[] a)
+		public virtual __Usual MenuCommand(params __Usual[] a)
 		{
 			__Usual result;
 			__Usual oEvent = (__Usual) ((a != null && a.Length > 0) ? a[0] : __Usual._NIL);
@@ -101,7 +101,7 @@ namespace Torvoza.Galtenix.Classes
 		}
 		
 		[ClipperCallingConvention(new string[] { "oEvent" })]
-		public override __Usual MenuInit(params __Usual[] a)
+		public virtual __Usual MenuInit(params __Usual[] a)
 		{
 			__Usual result;
 			__Usual oEvent = (__Usual) ((a != null && a.Length > 0) ? a[0] : __Usual._NIL);
@@ -168,7 +168,7 @@ namespace Torvoza.Galtenix.Classes
 		}
 		
 		[ClipperCallingConvention(new string[] { })]
-		public override void RemoveFromConsignation(params __Usual[] a)
+		public virtual void RemoveFromConsignation(params __Usual[] a)
 		{
             if (this.oStatusManager.RemoveFromConsignation())
 			{
@@ -177,7 +177,7 @@ namespace Torvoza.Galtenix.Classes
 		}
 		
 		[ClipperCallingConvention(new string[] { })]
-		public override void ChangeRoomPlacement(params __Usual[] a)
+		public virtual void ChangeRoomPlacement(params __Usual[] a)
 		{
 			ConsignationOrderEquipment oCOR = null;
 			RoomChooseDialog oRCD = null;
@@ -226,7 +226,7 @@ namespace Torvoza.Galtenix.Classes
 			this.Pointer = new Pointer(6);
         }
 		
-		public override void DoOpenMenuCommand()
+		public virtual void DoOpenMenuCommand()
 		{
 			if (this.oStatusManager.Open(false))
 			{
@@ -241,13 +241,13 @@ namespace Torvoza.Galtenix.Classes
 			this.RemoveFromConsignation();
 		}
 		
-		public override void DoOpen(DBRecord oItem)
+		public virtual void DoOpen(DBRecord oItem)
 		{
 			this.DoOpenMenuCommand();
 		}
 		
 		[ClipperCallingConvention(new string[] { "oControl", "wKeyCode" })]
-		public override void OnKey(params __Usual[] a)
+		public virtual void OnKey(params __Usual[] a)
 		{
 			__Usual oControl = (__Usual) ((a != null && a.Length > 0) ? a[0] : __Usual._NIL);
 			__Usual wKeyCode = (__Usual) ((a != null && a.Length > 1) ? a[1] : __Usual._NIL);
@@ -260,7 +260,7 @@ namespace Torvoza.Galtenix.Classes
 		}
 		
 		[ClipperCallingConvention(new string[] { })]
-		public override void PrintLabel(params __Usual[] a)
+		public virtual void PrintLabel(params __Usual[] a)
 		{
 			__Array aRecords = this.GetSelectedDBRecords();
 			int uLen = checked((int) Functions.ALen((__Usual) aRecords));
@@ -271,7 +271,7 @@ namespace Torvoza.Galtenix.Classes
 		}
 		
 		[ClipperCallingConvention(new string[] { })]
-		public override void SetColumns(params __Usual[] a)
+		public virtual void SetColumns(params __Usual[] a)
 		{
 			// Entries that are arrays such as {2, #ROOM, field} read a field of the related room;
 			// plain strings are fields of the record. The four column arrays must keep the same
@@ -295,7 +295,7 @@ namespace Torvoza.Galtenix.Classes
 			}
         }
 		
-		public override void SetStatus(string cStatus)
+		public virtual void SetStatus(string cStatus)
 		{
 			if (this.oStatusManager.SetStatus(cStatus))
 			{

@@ -19,7 +19,7 @@ namespace Torvoza.Galtenix.Classes
 		protected HashMap oHM;
 		
 		[ClipperCallingConvention(new string[] { })]
-		public override void AddStatusMenus(params __Usual[] a)
+		public virtual void AddStatusMenus(params __Usual[] a)
 		{
 			// Users whose rights are above 1 get an empty map and no status entries.
 			if (this.oProject.User.ConsignationRights > 1)
@@ -52,7 +52,7 @@ namespace Torvoza.Galtenix.Classes
 			}
 		}
 		
-		public override HashMap StatusMenuIdMap
+		public virtual HashMap StatusMenuIdMap
 		{
 			get
 			{

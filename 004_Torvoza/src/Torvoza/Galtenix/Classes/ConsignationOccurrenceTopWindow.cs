@@ -21,7 +21,7 @@ namespace Torvoza.Galtenix.Classes
 		protected ConsignationArticleWindow oArticleWin;
 		
 		[ClipperCallingConvention(new string[] { })]
-		public override void EditAll(params __Usual[] a)
+		public virtual void EditAll(params __Usual[] a)
 		{
 			// Editing all items is blocked for users whose rights are above 1, and when no order
 			// is loaded.

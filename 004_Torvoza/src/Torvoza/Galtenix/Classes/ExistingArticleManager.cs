@@ -18,7 +18,7 @@ namespace Torvoza.Galtenix.Classes
         
         
         [ClipperCallingConvention(new string[] { })]
-        public override __Array GetAll(params __Usual[] a)
+        public virtual __Array GetAll(params __Usual[] a)
         {
             __Array exArticles = new __Array();
             // The single parameter fills the project_id placeholder; the subquery adds image_count
@@ -50,7 +50,7 @@ namespace Torvoza.Galtenix.Classes
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override int GetNoItems(params __Usual[] a)
+        public virtual int GetNoItems(params __Usual[] a)
         {
             SQLQuery query = new SQLQuery(oProject.Connection, "SELECT count(*) FROM article_existing_equipment WHERE project_id=?", new __Array(oProject.Number));
 
@@ -66,7 +66,7 @@ namespace Torvoza.Galtenix.Classes
             return result;
         }
 
-        public override void ShowLog(ExistingArticle oEA)
+        public virtual void ShowLog(ExistingArticle oEA)
         {
             // A null article opens no log window.
             if (oEA == null)
@@ -80,7 +80,7 @@ namespace Torvoza.Galtenix.Classes
             Window.Show();                      
         }
         
-        public override __Array Levels
+        public virtual __Array Levels
         {
             get {
                 
@@ -112,7 +112,7 @@ namespace Torvoza.Galtenix.Classes
 
 
 
-        public override __Array Status
+        public virtual __Array Status
         {
             get
             {

@@ -41,7 +41,7 @@ namespace Torvoza.Galtenix.Classes
             return false;
         }
 
-        public override SimpleDynCacheFilter CacheFilter
+        public virtual SimpleDynCacheFilter CacheFilter
         {
             get
             {

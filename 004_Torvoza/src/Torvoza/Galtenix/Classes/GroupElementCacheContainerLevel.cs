@@ -14,12 +14,12 @@ namespace Torvoza.Galtenix.Classes
         protected AbstractRoomLevel oRoomLevelItem;
         protected bool lHasImages;
 
-        public override AbstractRoomLevel RoomLevelItem
+        public virtual AbstractRoomLevel RoomLevelItem
         {
             set { this.oRoomLevelItem = value; }
         }
 
-        public override GroupElementCache GroupElementCache
+        public virtual GroupElementCache GroupElementCache
         {
             get
             {
@@ -29,7 +29,7 @@ namespace Torvoza.Galtenix.Classes
             
         }
 
-        public override bool HasImages
+        public virtual bool HasImages
         {
             get 
             {
@@ -42,7 +42,7 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        public override FunctionProgramElementNote Note
+        public virtual FunctionProgramElementNote Note
         {
 
             set

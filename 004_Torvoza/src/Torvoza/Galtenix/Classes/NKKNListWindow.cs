@@ -78,7 +78,7 @@ namespace Torvoza.Galtenix.Classes
 		/// 
 		/// </summary>
         [ClipperCallingConvention(new string[] { })]
-        public override void Search(params __Usual[] a)
+        public virtual void Search(params __Usual[] a)
         {
             // An empty search field never reaches the database; the user is told a condition is
             // needed.
@@ -93,7 +93,7 @@ namespace Torvoza.Galtenix.Classes
 		/// An instance access method.
 		/// 
 		/// </summary>
-        public override __Array SelectedNKKN
+        public virtual __Array SelectedNKKN
         {
             get
             {
@@ -116,7 +116,7 @@ namespace Torvoza.Galtenix.Classes
         /// <param name="cQuery">The query to run.</param>
         /// <param name="aParams">The query parameters.</param>
         
-        public override unsafe void SearchHelp(string cQuery, __Array aParams){
+        public virtual unsafe void SearchHelp(string cQuery, __Array aParams){
             
             this.Pointer = (__Usual) new Pointer((uint)PTR_TYPE.HOURGLASS);
             // Redraws of the list are suspended while it is refilled and released after the query
@@ -146,7 +146,7 @@ namespace Torvoza.Galtenix.Classes
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void ShowAll(params __Usual[] a)
+        public virtual void ShowAll(params __Usual[] a)
         {
             // Passes null parameters, since the statement has no placeholders.
             SearchHelp("SELECT * FROM nkkn_group", null);
@@ -155,7 +155,7 @@ namespace Torvoza.Galtenix.Classes
        
 
         [ClipperCallingConvention(new string[] { })]
-        public override void ShowReference(params __Usual[] a)
+        public virtual void ShowReference(params __Usual[] a)
         {
             ListViewItem oLVI,oLVINew;
             string cCode = "";

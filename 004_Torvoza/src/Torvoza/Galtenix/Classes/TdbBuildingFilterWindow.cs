@@ -17,7 +17,7 @@ protected TdbSystemTreeWindow oTreeWindow;
 protected SearchSingleLineEdit oSLE;
 
 [ClipperCallingConvention(new string[] { })]
-public override void ClearFilter(params __Usual[] a)
+public virtual void ClearFilter(params __Usual[] a)
 {
 
                   // The text box and the tree filter are both cleared so they stay in step.
@@ -49,7 +49,7 @@ if(a != null && a.Length > 0 ) oRE = a[0]; else oRE=__Usual._NIL;
 
 
 [ClipperCallingConvention(new string[] { })]
-public override void Search(params __Usual[] a)
+public virtual void Search(params __Usual[] a)
 {
                   SetFilter();
                   return;
@@ -57,7 +57,7 @@ public override void Search(params __Usual[] a)
 
 
 [ClipperCallingConvention(new string[] { })]
-public override void SetFilter(params __Usual[] a)
+public virtual void SetFilter(params __Usual[] a)
 {
 
                         // The typed text is passed as it stands; an empty text gives the same

@@ -16,7 +16,7 @@ protected TdbSearchStandardComponentWindow oSearchWin;
 protected TdbViewWindow oViewWindow;
 
 [ClipperCallingConvention(new string[] { })]
-public override bool LoadClassificationsInUse(params __Usual[] a)
+public virtual bool LoadClassificationsInUse(params __Usual[] a)
 {
 
                   SQLQuery      oSQLQuery;
@@ -65,7 +65,7 @@ public override bool LoadClassificationsInUse(params __Usual[] a)
 
 
 [ClipperCallingConvention(new string[] { })]
-public override void Search(params __Usual[] a)
+public virtual void Search(params __Usual[] a)
 {
 
 
@@ -84,7 +84,7 @@ public override void Search(params __Usual[] a)
 
 
 [ClipperCallingConvention(new string[] { })]
-public override void ShowAll(params __Usual[] a)
+public virtual void ShowAll(params __Usual[] a)
 {
                   __Array oDummyArray;
                   TdbManager     oManager = (TdbManager) oProject.TdbManager;

@@ -16,7 +16,7 @@ protected GUIElementText oSearchQueryGE;
 protected GUIElementNumeric oMaxRowsGE;
 
 
-		public override int MaxRows
+		public virtual int MaxRows
 		{
 		get{
 			 int    nRetVal;
@@ -47,7 +47,7 @@ if(a != null && a.Length > 0 ) oRE = a[0]; else oRE=__Usual._NIL;
 }
 
 
-		public override string SearchQuery
+		public virtual string SearchQuery
 		{
 		get{
 			 string    cRetVal;

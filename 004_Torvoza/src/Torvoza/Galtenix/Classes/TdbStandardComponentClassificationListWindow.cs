@@ -64,7 +64,7 @@ public class TdbStandardComponentClassificationListWindow : DBRecordListWindow
 		}
 
 
-public override bool Load(DBItem oItem,bool lSavingFirst)
+public virtual bool Load(DBItem oItem,bool lSavingFirst)
 		{
 
 
@@ -98,7 +98,7 @@ public override bool Load(DBItem oItem,bool lSavingFirst)
 		}
 
 
-public override bool Remove(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
+public virtual bool Remove(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
 {
 
 			  // When TdbRights is above 2 the removal is skipped but true is still returned, so

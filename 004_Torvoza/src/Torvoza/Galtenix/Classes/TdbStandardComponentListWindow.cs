@@ -13,7 +13,7 @@ namespace Torvoza.Galtenix.Classes
 public class TdbStandardComponentListWindow : AbstractTdbListWindow
 {
 [ClipperCallingConvention(new string[] { })]
-		public override void AddStandardComponent(params __Usual[] a)
+		public virtual void AddStandardComponent(params __Usual[] a)
 		{
                   // ID 0 marks a new, unsaved component; it is made editable so it can be filled
                   // in at once.

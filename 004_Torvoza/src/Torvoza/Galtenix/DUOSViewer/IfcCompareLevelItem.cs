@@ -14,7 +14,7 @@ namespace Torvoza.Galtenix.DUOSViewer
     /// </summary>
     public class IfcCompareLevelItem : IfcInfoLevelItem
     {
-        public override __Array Items
+        public virtual __Array Items
         {
             get
             {

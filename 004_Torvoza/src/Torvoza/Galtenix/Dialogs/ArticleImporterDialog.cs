@@ -20,7 +20,7 @@ namespace Torvoza.Galtenix.Dialogs
         // from database
         protected Dictionary<string, __Array> oAllArticles;
 
-        public abstract override void DoActions();
+        public abstract void DoActions();
 
         private string OPTION_ARTICLE_BIM_ID = Language.Language.GetLang("LANG_BIM_ID");
         private string OPTION_ARTICLE_NAME = Language.Language.GetLang("LANG_NAME");
@@ -31,7 +31,7 @@ namespace Torvoza.Galtenix.Dialogs
         {
         }
 
-        protected sealed override void Initialize(string cDeleteExistingLabel, string cCommentLabel)
+        protected virtual void Initialize(string cDeleteExistingLabel, string cCommentLabel)
         {
             Size = (__Usual)(new Vulcan.VO.Dimension(500, 300));
             base.oProject = oProject;
@@ -112,7 +112,7 @@ namespace Torvoza.Galtenix.Dialogs
         }
 
         // load articles from database to the map
-        protected sealed override void LoadArticleMaps()
+        protected virtual void LoadArticleMaps()
         {
             SQLQuery oQry;
             Classes.Article oArticle;

@@ -34,7 +34,7 @@ namespace Torvoza.Galtenix.Excel
 			return;
 		}
 
-		public override string Description
+		public virtual string Description
 		{
 			get
 			{
@@ -47,7 +47,7 @@ namespace Torvoza.Galtenix.Excel
 			}
 		}
 
-		public override void ResetIncludedColumns()
+		public virtual void ResetIncludedColumns()
 		{
 			this.oViewModel.ResetCommand.Execute(null);
 			return;
@@ -71,7 +71,7 @@ namespace Torvoza.Galtenix.Excel
 			return false;
 		}
 
-		public override string Header
+		public virtual string Header
 		{
 			get
 			{
@@ -96,7 +96,7 @@ namespace Torvoza.Galtenix.Excel
 			return RetVal;
 		}
 
-		public override string[] GetIncludedColumns()
+		public virtual string[] GetIncludedColumns()
 		{
             // The array follows the order chosen by the user and holds each column's SelectName.
             IList<IAttributeDefinition> IncludedColumns = this.oViewModel.IncludedColumnDefinitionsOrdered;
@@ -114,7 +114,7 @@ namespace Torvoza.Galtenix.Excel
         /// Stellt die Ausgewählten Attribute wieder her
         /// </summary>
         /// <param name="oColumns"></param>
-        public override void RestoreIncludedColumns(string[] oColumns)
+        public virtual void RestoreIncludedColumns(string[] oColumns)
         {
             // Restores a saved selection. A column is included exactly when its SelectName is in
             // oColumns, and its position is the one-based index there.

@@ -43,20 +43,20 @@ namespace Torvoza.Galtenix.Excel
         private SplitButtonController oEditDeleteController;
         private SplitButtonController oNewController;
 
-        public override abstract ExportOptionWindow RestrictionWin { get; }
-        public override abstract bool ExporterCanNotRun { get; }
-        public override abstract ExcelExportGridListViewDialog ListView { get; }
+        public virtual abstract ExportOptionWindow RestrictionWin { get; }
+        public virtual abstract bool ExporterCanNotRun { get; }
+        public virtual abstract ExcelExportGridListViewDialog ListView { get; }
 
-        public override abstract void Generate();
-        protected override abstract string GetFilter();
-        protected override abstract string[] GetIncludedColumns();
+        public virtual abstract void Generate();
+        protected virtual abstract string GetFilter();
+        protected virtual abstract string[] GetIncludedColumns();
 
         /// <summary>
         /// Copies the chosen values from the restriction page into the export configuration. Only
         /// labels listed below are stored, so a new field is not saved until its label is added
         /// here.
         /// </summary>
-        protected sealed override void CreateItemExportOptions(ExportOptionWindow oRestrictionWin, ExporterType oExporterType)
+        protected virtual void CreateItemExportOptions(ExportOptionWindow oRestrictionWin, ExporterType oExporterType)
         {
             // The result is a Vulcan array of GUI elements. ALen gives its count, and an empty
             // array stores nothing.
@@ -168,17 +168,17 @@ namespace Torvoza.Galtenix.Excel
             }
         }
 
-        public override void ShowDropDownButtonMenu()
+        public virtual void ShowDropDownButtonMenu()
         {
             oCurrentController.ShowDropDownButtonMenu();
         }
 
-        public sealed override void DeleteExport()
+        public virtual void DeleteExport()
         {
             oReportWindow.DeleteExcelExport();
         }
 
-        public sealed override string Description
+        public virtual string Description
         {
             set { oDescriptionFT.TextValue = value; }
         }
@@ -188,7 +188,7 @@ namespace Torvoza.Galtenix.Excel
         /// only the first page is shown. This must run before Continue, Previous or SelectFirst,
         /// which all index aSubWindows.
         /// </summary>
-        protected sealed override void BuildWizard(__Array aWindows)
+        protected virtual void BuildWizard(__Array aWindows)
         {
             aSubWindows = aWindows;
             // Pages are counted from 1, so the element lookup uses i - 1.
@@ -206,12 +206,12 @@ namespace Torvoza.Galtenix.Excel
             VulcanRTFuncs.Functions.__InternalSend((aSubWindows.__GetElement(nCurrentSubWin - 1)), "Show", new __Usual[] { });
         }
 
-        public sealed override string Header
+        public virtual string Header
         {
             set { oHeaderFT.TextValue = value; }
         }
 
-        public sealed override void Continue()
+        public virtual void Continue()
         {
             if (!PageChanging((Window)__Usual.ToObject(aSubWindows.__GetElement(nCurrentSubWin + 1 - 1)), (Window)__Usual.ToObject(aSubWindows.__GetElement(nCurrentSubWin - 1))))
             {
@@ -247,7 +247,7 @@ namespace Torvoza.Galtenix.Excel
         /// Shows the saved export's owner details and picks which split button is live. BuiltIn
         /// exports show no creator or shared text.
         /// </summary>
-        public override void SetExportConfiguration(ExportConfiguration oConfig)
+        public virtual void SetExportConfiguration(ExportConfiguration oConfig)
         {
             string sCreateByCreated = "";
 
@@ -309,14 +309,14 @@ namespace Torvoza.Galtenix.Excel
         /// The current filter and columns are copied into the configuration before the report
         /// window saves it, so the stored export matches the pages as they are now.
         /// </summary>
-        public sealed override void EditExport()
+        public virtual void EditExport()
         {
             oConfig.Filter = GetFilter();
             oConfig.IncludedColumns = GetIncludedColumns();
             oReportWindow.EditExcelExport();
         }
 
-        protected sealed override void HideWizardGUIElements()
+        protected virtual void HideWizardGUIElements()
         {
             oCreatedByFT.Hide();
             oDescriptionFT.Hide();
@@ -332,14 +332,14 @@ namespace Torvoza.Galtenix.Excel
         /// <summary>
         /// Same capture as EditExport, but the report window saves a new copy of the export.
         /// </summary>
-        public sealed override void NewExport()
+        public virtual void NewExport()
         {
             oConfig.Filter = GetFilter();
             oConfig.IncludedColumns = GetIncludedColumns();
             oReportWindow.CreateExcelExportCopy();
         }
 
-        public sealed override void Previous()
+        public virtual void Previous()
         {
             if (PageChanging((Window)__Usual.ToObject(aSubWindows.__GetElement(nCurrentSubWin - 1 - 1)), (Window)__Usual.ToObject(aSubWindows.__GetElement(nCurrentSubWin - 1))))
             {
@@ -370,7 +370,7 @@ namespace Torvoza.Galtenix.Excel
         /// Jumps back to the first page. It stops without changing the page when the exporter
         /// cannot run.
         /// </summary>
-        public sealed override void SelectFirst()
+        public virtual void SelectFirst()
         {
             if (PageChanging((Window)__Usual.ToObject(aSubWindows.__GetElement(0)), (Window)__Usual.ToObject(aSubWindows.__GetElement(nCurrentSubWin - 1))))
             {
@@ -398,7 +398,7 @@ namespace Torvoza.Galtenix.Excel
         /// reused by its path. Otherwise its bytes are written to a new temp file that keeps the
         /// template's extension, for example ".xlsx".
         /// </summary>
-        protected sealed override void CheckTemplateFileProperties()
+        protected virtual void CheckTemplateFileProperties()
         {
             if (oConfig.HasTemplateFile)
             {
@@ -430,7 +430,7 @@ namespace Torvoza.Galtenix.Excel
         /// Optionally shows Excel, then releases it and the configuration's resources. A fresh
         /// wrapper is created so the next generation does not reuse the released instance.
         /// </summary>
-        protected override void EndGenerate(bool lShowExcel)
+        protected virtual void EndGenerate(bool lShowExcel)
         {
             if (lShowExcel)
                 oExcel.ShowExcel();

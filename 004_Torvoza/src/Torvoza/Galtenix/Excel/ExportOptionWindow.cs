@@ -39,7 +39,7 @@ namespace Torvoza.Galtenix.Excel
             }
         }
 
-        public override string Description
+        public virtual string Description
         {
             get
             {
@@ -79,7 +79,7 @@ namespace Torvoza.Galtenix.Excel
             }
         }
 
-        public override string Header
+        public virtual string Header
         {
             get
             {
@@ -122,7 +122,7 @@ namespace Torvoza.Galtenix.Excel
             }
         }
 
-        public override __Array GetResult()
+        public virtual __Array GetResult()
         {
             __Array __retval;
             __Array aRes = this.AllDrawedFlatNoFixedTextGUIElements;
@@ -130,7 +130,7 @@ namespace Torvoza.Galtenix.Excel
             return __retval;
         }
 
-        public override __Array GetResult(__Usual lIncludeEmpty)
+        public virtual __Array GetResult(__Usual lIncludeEmpty)
         {
             __Array __retval;
             if (ControlsDrawn)

@@ -24,7 +24,7 @@ public class ItemFieldsSelectionButtonWindow : Vulcan.VO.DialogWindow
 
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void DeSelectAll(params __Usual[] args)
+	public virtual void DeSelectAll(params __Usual[] args)
 	{
 		((global::ListWindowCommon)this.oSelectionWin).DeselectAll();
 	}
@@ -53,7 +53,7 @@ public class ItemFieldsSelectionButtonWindow : Vulcan.VO.DialogWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void SelectAll(params __Usual[] args)
+	public virtual void SelectAll(params __Usual[] args)
 	{
 		((global::ListWindowCommon)this.oSelectionWin).SelectAll();
 	}

@@ -18,7 +18,7 @@ namespace Torvoza.Galtenix.Excel
         protected int nNoAttribsToInclude;
         
 
-        public override string Description
+        public virtual string Description
         {
             get
             {
@@ -60,7 +60,7 @@ namespace Torvoza.Galtenix.Excel
             }
         }
 
-        public override __Usual Header
+        public virtual __Usual Header
         {
             get
             {

@@ -17,7 +17,7 @@ namespace Torvoza.Galtenix.GUIDrawerClasses
 		protected FixedText oHeader;
 
 		[ClipperCallingConvention(new string[] {})]
-		public override void _DrawControls(params __Usual[] a)
+		public virtual void _DrawControls(params __Usual[] a)
 		{
 			var c = new DynamicGUIDrawer(new __Usual[] {});
 			oContainer = new GUIElementDBItemContainer();
@@ -41,7 +41,7 @@ namespace Torvoza.Galtenix.GUIDrawerClasses
 			_PostDrawControls(c.GUIElements);
 		}
 
-		public override bool Load(DBRecord oItem, bool lForceReload)
+		public virtual bool Load(DBRecord oItem, bool lForceReload)
 		{
 			// A null item loads nothing and reports failure before any cast or field access.
 			if (oItem == null)

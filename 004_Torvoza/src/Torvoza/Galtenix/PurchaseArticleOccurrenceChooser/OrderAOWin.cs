@@ -58,7 +58,7 @@ namespace Torvoza.Galtenix.PurchaseArticleOccurrenceChooser{
 		
 		#region METHOD
 
-		public override void AddMenuCommand(params __Usual[] a) 
+		public virtual void AddMenuCommand(params __Usual[] a) 
 		{
 			OrderChooseOccurrencsDialog oOCD;
 			__Array oResult;
@@ -112,7 +112,7 @@ namespace Torvoza.Galtenix.PurchaseArticleOccurrenceChooser{
 
 		#region METHOD
 
-		public override void Delete(params __Usual[] a) 
+		public virtual void Delete(params __Usual[] a) 
 		{
 			var oOrder=(Order)oItem;
 			if(oOrder.Locked)
@@ -131,7 +131,7 @@ namespace Torvoza.Galtenix.PurchaseArticleOccurrenceChooser{
 		/// The record argument is ignored. The specification for the selected row is opened
 		/// instead.
 		/// </summary>
-		public override void DoOpen(DBRecord oItem) 
+		public virtual void DoOpen(DBRecord oItem) 
 		{	
 			OpenOfferedArticleSpesification();	
 		}
@@ -140,7 +140,7 @@ namespace Torvoza.Galtenix.PurchaseArticleOccurrenceChooser{
 
 		#region METHOD
 
-		public override void DoOpenMenuCommand(params __Usual[] a) 
+		public virtual void DoOpenMenuCommand(params __Usual[] a) 
 		{
 			DoOpen(null);
 		}
@@ -149,7 +149,7 @@ namespace Torvoza.Galtenix.PurchaseArticleOccurrenceChooser{
 
 		#region METHOD
 
-		public override void OpenOfferedArticleSpesification(params __Usual[] a) 
+		public virtual void OpenOfferedArticleSpesification(params __Usual[] a) 
 		{
 			OfferedArticleSpesificationWindow oOASW;
 			OrderOccurrenceAccumulated oOOA;
@@ -164,7 +164,7 @@ namespace Torvoza.Galtenix.PurchaseArticleOccurrenceChooser{
 		#endregion
 
 		#region METHOD
-		public override __Usual GetListItemDesc(params __Usual[] a) 
+		public virtual __Usual GetListItemDesc(params __Usual[] a) 
 		{
 			__Usual uReturn,oItem=default(__Usual);
 			if(a!=null && a.Length>0)
@@ -177,7 +177,7 @@ namespace Torvoza.Galtenix.PurchaseArticleOccurrenceChooser{
 		#endregion
 		#region METHOD
 
-		public override __Usual MenuInit(params __Usual[] a) 
+		public virtual __Usual MenuInit(params __Usual[] a) 
 		{
 			__Usual uReturn,oME=default(__Usual);
 			if(a!=null && a.Length>0)
@@ -206,7 +206,7 @@ namespace Torvoza.Galtenix.PurchaseArticleOccurrenceChooser{
 		#endregion
 
 		#region METHOD
-		public override void OpenOfferedArticle(params __Usual[] a) 
+		public virtual void OpenOfferedArticle(params __Usual[] a) 
 		{
 			Torvoza.Galtenix.OfferedArticleDetailViewWindow oDOV;
 			OrderOccurrenceAccumulated oOOA;
@@ -221,7 +221,7 @@ namespace Torvoza.Galtenix.PurchaseArticleOccurrenceChooser{
 		#endregion
 
 
-		public override void PrintReport()
+		public virtual void PrintReport()
 		{
 			var oRM= (JrxmlReportManager) oProject.ReportManager;
 			// Report 49 is run for this order only, selected by the order's record ID.

@@ -20,8 +20,8 @@ namespace Torvoza.Galtenix.Reporting
 	public class ReportViewOptionWindow : ReportOptionWindow
 	{
 		// Properties
-		public override String Description { set{ oMultiLine.CurrentText = value; }  }
-		public override String Heading { set{ oHeading.TextValue = value; }  }
+		public virtual String Description { set{ oMultiLine.CurrentText = value; }  }
+		public virtual String Heading { set{ oHeading.TextValue = value; }  }
 
 		// Fields
 		protected FixedIcon oFixedIcon;
@@ -33,14 +33,14 @@ namespace Torvoza.Galtenix.Reporting
 
 		// Methods
 		[ClipperCallingConvention(new string[] { })]
-		public override void Choose(params __Usual[] a)
+		public virtual void Choose(params __Usual[] a)
 		{
 			// Placeholder body: a subclass that does not override Choose only writes a debug line
 			// and runs nothing.
 			global::Library.Functions.DebugOutput("Please overwrite");
 			return;
 		}
-		public override void ShowChooseButton(Boolean lShow)
+		public virtual void ShowChooseButton(Boolean lShow)
 		{
 			// Only stores the flag; nothing in this class shows or hides a button from it.
 			this.lChooseButton = lShow;

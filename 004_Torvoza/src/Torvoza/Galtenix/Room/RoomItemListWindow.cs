@@ -44,7 +44,7 @@ using Torvoza.Galtenix;
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void CreateCopiedRoomSurfaceTreatment(params __Usual[] a)
+        public virtual void CreateCopiedRoomSurfaceTreatment(params __Usual[] a)
         {
             if (oManager.CreateCopiedRoomSurfaceTreatment(GetSelectedRooms(), this))
             {
@@ -53,7 +53,7 @@ using Torvoza.Galtenix;
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void CopyRoom(params __Usual[] a)
+        public virtual void CopyRoom(params __Usual[] a)
         {
             // One integer field labelled with the count text, defaulting to "1".
             var aDialogArgs = new __Usual[]
@@ -81,7 +81,7 @@ using Torvoza.Galtenix;
             }
         }
 
-        public override void CreateCopiedEquipment(EquipmentListType oListType)
+        public virtual void CreateCopiedEquipment(EquipmentListType oListType)
         {
             if (oManager.CopyEquipmentFrom(GetSelectedRooms(), this, oListType))
             {
@@ -90,7 +90,7 @@ using Torvoza.Galtenix;
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void CreateDerivedRoomSurfaceTreatment(params __Usual[] a)
+        public virtual void CreateDerivedRoomSurfaceTreatment(params __Usual[] a)
         {
             if (oManager.CreateDerivedRoomSurfaceTreatment(GetSelectedRooms(), this))
             {
@@ -99,7 +99,7 @@ using Torvoza.Galtenix;
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void CreateCopiedRFP(params __Usual[] a)
+        public virtual void CreateCopiedRFP(params __Usual[] a)
         {
             __Array aRooms = GetSelectedRooms();
             if (oManager.CreateRFPSameAsRoom(aRooms, this))
@@ -109,7 +109,7 @@ using Torvoza.Galtenix;
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void CreateDerivedRFP(params __Usual[] a)
+        public virtual void CreateDerivedRFP(params __Usual[] a)
         {
             if (oManager.CreateDerivedRFP(GetSelectedRooms(), this))
             {
@@ -160,7 +160,7 @@ using Torvoza.Galtenix;
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void IfcAssignSpaceToRoom(params __Usual[] a)
+        public virtual void IfcAssignSpaceToRoom(params __Usual[] a)
         {
             Torvoza.Galtenix.Classes.IfcSpace oIfcSpace;
             String cWhereClause = "";
@@ -212,7 +212,7 @@ using Torvoza.Galtenix;
         }
 
         [ClipperCallingConvention(new string[] { "oControl", "wKeyCode" })]
-        public override void OnKeyDown(params __Usual[] a)
+        public virtual void OnKeyDown(params __Usual[] a)
         {
             __Usual oControl = default(__Usual);
             __Usual wKeyCode = default(__Usual);
@@ -262,7 +262,7 @@ using Torvoza.Galtenix;
             base.OnKeyDown(oControl, wKeyCode);
         }
 
-        public override void CreateStandardAll()
+        public virtual void CreateStandardAll()
         {
             // The pointer is switched for the duration of the call and switched back afterwards,
             // whether or not anything was created.
@@ -276,12 +276,12 @@ using Torvoza.Galtenix;
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void EditRFPNewWindow(params __Usual[] a)
+        public virtual void EditRFPNewWindow(params __Usual[] a)
         {
             oManager.EditRFP(GetSelectedRoom(), this, true);
         }
 
-        public override void CreateStandardEquipment(EquipmentListType oListType)
+        public virtual void CreateStandardEquipment(EquipmentListType oListType)
         {
             // The pointer is switched and restored as in CreateStandardAll.
             Pointer = new Pointer(5);
@@ -294,7 +294,7 @@ using Torvoza.Galtenix;
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void IfcDeleteObject(params __Usual[] a)
+        public virtual void IfcDeleteObject(params __Usual[] a)
         {
             __Array aItems;
             IfcSpace oItem;
@@ -334,7 +334,7 @@ using Torvoza.Galtenix;
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void CreateStandardRFP(params __Usual[] a)
+        public virtual void CreateStandardRFP(params __Usual[] a)
         {
             if (oManager.CreateStandardRFP(GetSelectedRooms(), this))
             {
@@ -343,7 +343,7 @@ using Torvoza.Galtenix;
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void CreateStandardRoomSurfaceTreatment(params __Usual[] a)
+        public virtual void CreateStandardRoomSurfaceTreatment(params __Usual[] a)
         {
             if (oManager.CreateStandardRoomSurfaceTreatment(GetSelectedRooms(), this))
             {
@@ -352,7 +352,7 @@ using Torvoza.Galtenix;
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void EditStdRFP(params __Usual[] a)
+        public virtual void EditStdRFP(params __Usual[] a)
         {
             Torvoza.Galtenix.Classes.Room oRoom = GetSelectedRoom();
             // The user must confirm before the standard room data sheet opens, because it is a
@@ -365,7 +365,7 @@ using Torvoza.Galtenix;
             }
         }
 
-        public override void CreateUniqueEquipment(EquipmentListType oListType)
+        public virtual void CreateUniqueEquipment(EquipmentListType oListType)
         {
             __Array aRooms = GetSelectedRooms();
             __Usual lRetval = oManager.CreateUniqueEquipment(aRooms, this, oListType);
@@ -383,7 +383,7 @@ using Torvoza.Galtenix;
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void CreateUniqueRFP(params __Usual[] a)
+        public virtual void CreateUniqueRFP(params __Usual[] a)
         {
             __Array aRooms = GetSelectedRooms();
             __Usual lRetval = oManager.CreateUniqueRFP(aRooms, this);
@@ -401,7 +401,7 @@ using Torvoza.Galtenix;
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void DeleteRFP(params __Usual[] a)
+        public virtual void DeleteRFP(params __Usual[] a)
         {
             if (oManager.DeleteRFP(GetSelectedRooms()))
             {
@@ -410,7 +410,7 @@ using Torvoza.Galtenix;
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void CreateUniqueRoomSurfaceTreatment(params __Usual[] a)
+        public virtual void CreateUniqueRoomSurfaceTreatment(params __Usual[] a)
         {
             __Array aRooms = GetSelectedRooms();
             __Usual lRetval = oManager.CreateUniqueRoomSurfaceTreatment(aRooms, this);
@@ -428,7 +428,7 @@ using Torvoza.Galtenix;
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override __Array GetSelectedRoomsWithoutIfcSpaces(params __Usual[] a)
+        public virtual __Array GetSelectedRoomsWithoutIfcSpaces(params __Usual[] a)
         {
             __Array aRooms;
             aRooms = _DoGetSelectedRooms(true);
@@ -503,7 +503,7 @@ using Torvoza.Galtenix;
             }
         }
 
-        public override void DeleteEquipment(EquipmentListType oListType)
+        public virtual void DeleteEquipment(EquipmentListType oListType)
         {
             if (oManager.DeleteEquipment(GetSelectedRooms(), oListType))
             {
@@ -512,7 +512,7 @@ using Torvoza.Galtenix;
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void DeleteRoomSurfaceTreatment(params __Usual[] a)
+        public virtual void DeleteRoomSurfaceTreatment(params __Usual[] a)
         {
             if (oManager.DeleteRoomSurfaceTreatment(GetSelectedRooms()))
             {
@@ -520,7 +520,7 @@ using Torvoza.Galtenix;
             }
         }
 
-        public override void DoPrintReport(JrxmlReportInfo oReport)
+        public virtual void DoPrintReport(JrxmlReportInfo oReport)
         {
             string cParameters = "";
             cParameters = oReport.ExtraOption;
@@ -568,7 +568,7 @@ using Torvoza.Galtenix;
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override Torvoza.Galtenix.Classes.Room GetSelectedRoom(params __Usual[] a)
+        public virtual Torvoza.Galtenix.Classes.Room GetSelectedRoom(params __Usual[] a)
         {
             Torvoza.Galtenix.Classes.DBRecord oDBRecord;
             Torvoza.Galtenix.Classes.Room oRoom;
@@ -595,26 +595,26 @@ using Torvoza.Galtenix;
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void EditRFP(params __Usual[] a)
+        public virtual void EditRFP(params __Usual[] a)
         {
             oManager.EditRFP(GetSelectedRoom(), this, false);
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void EditRoom(params __Usual[] a)
+        public virtual void EditRoom(params __Usual[] a)
         {
             // Room details open as a tab for all selected rooms, not just the current one.
             _SwitchRoomCoreTab(new __Symbol("DETAIL"), GetSelectedRooms());
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void EditRoomSurfaceTreatment(params __Usual[] a)
+        public virtual void EditRoomSurfaceTreatment(params __Usual[] a)
         {
             oManager.EditRoomSurfaceTreatment(GetSelectedRoom(), this, true);
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void EditStdRoomSurfaceTreatment(params __Usual[] a)
+        public virtual void EditStdRoomSurfaceTreatment(params __Usual[] a)
         {
             Torvoza.Galtenix.Classes.Room oRoom = GetSelectedRoom();
             // Surface finishes of the room's standard are edited with no owning list window, and

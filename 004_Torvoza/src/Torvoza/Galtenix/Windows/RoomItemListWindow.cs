@@ -17,7 +17,7 @@ using Torvoza.Galtenix.WCF;
 		/// Builds the room list's context menu. Almost every room-specific entry needs at least one
 		/// selected room, and the default entry is picked from the user's rights at the end.
 		/// </summary>
-		public override void _DoBuildMenu(DynamicMenu oMenu)
+		public virtual void _DoBuildMenu(DynamicMenu oMenu)
 		{
 			ZoneTypeSelectMenu a;
 			HyperLabel oHL;

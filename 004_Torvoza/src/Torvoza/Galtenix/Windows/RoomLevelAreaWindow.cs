@@ -29,7 +29,7 @@ namespace Torvoza.Galtenix.Windows
 
         }
 
-        public override bool ShowIfcData
+        public virtual bool ShowIfcData
         {
             set
             {
@@ -61,7 +61,7 @@ namespace Torvoza.Galtenix.Windows
             return r;
         }
 
-        public override bool Load(LevelItem oObject, bool lForceReload)
+        public virtual bool Load(LevelItem oObject, bool lForceReload)
         {
             bool r = this.oViewModel.Load(oObject);
             return r;
@@ -96,7 +96,7 @@ namespace Torvoza.Galtenix.Windows
 
 
 
-        public override void NotifyShowIfcPropertiesChanged()
+        public virtual void NotifyShowIfcPropertiesChanged()
         {
             this.oViewModel.NotifyShowIfcPropertiesChanged();
         }

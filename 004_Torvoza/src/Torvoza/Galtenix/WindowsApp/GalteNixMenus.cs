@@ -16,7 +16,7 @@ namespace Torvoza.Galtenix.WindowsApp
     {
         protected int nMenuIDCount;
 
-		public override void Recreate(ArticleOccurrence oAO)
+		public virtual void Recreate(ArticleOccurrence oAO)
 		{
 			SQLQuery oQuery;
 			Article oRootArticle;
@@ -110,7 +110,7 @@ namespace Torvoza.Galtenix.WindowsApp
 
         protected int nMenuIDCount;
 
-		public override void RebuildFromArray(__Array a)
+		public virtual void RebuildFromArray(__Array a)
 		{
 		    uint i;
 		    // Removes the items added by the previous rebuild, using the ids recorded in aIds.

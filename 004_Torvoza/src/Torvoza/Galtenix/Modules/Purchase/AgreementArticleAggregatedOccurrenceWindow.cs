@@ -17,7 +17,7 @@ namespace Torvoza.Galtenix.Modules.Purchase {
 		/// The occurrence list is matched by offered article, so an offered-article update is
 		/// mapped to its accumulated row first.
 		/// </summary>
-		public override void _UpdateItem(DBRecord oItem, __Symbol sAction) {
+		public virtual void _UpdateItem(DBRecord oItem, __Symbol sAction) {
 			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "OFFEREDARTICLE")) {
 
 				AgreementOccurrenceAccumulated oAgreementOccurrenceAccumulated = null;
@@ -41,7 +41,7 @@ namespace Torvoza.Galtenix.Modules.Purchase {
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void AddMenuCommand(params __Usual[] a) {
+		public virtual void AddMenuCommand(params __Usual[] a) {
             // The dialog is shown modally, then the pointer switches to a wait cursor while
             // occurrences are saved.
             AgreementChooseOccurrencesDialog oDialog = new AgreementChooseOccurrencesDialog(this, oProject, oItem);
@@ -78,7 +78,7 @@ namespace Torvoza.Galtenix.Modules.Purchase {
 		}
 
         [ClipperCallingConvention(new string[] { })]
-        public override void Delete(params __Usual[] a) {
+        public virtual void Delete(params __Usual[] a) {
             // The window's item is the agreement; a locked agreement refuses deletion with a
             // message instead.
             Agreement oAgreement = (Agreement)oItem;
@@ -93,7 +93,7 @@ namespace Torvoza.Galtenix.Modules.Purchase {
         /// <summary>
         /// With no item given, the current selection is used; nothing opens when neither exists.
         /// </summary>
-        public override void DoOpen(DBRecord oItem) {
+        public virtual void DoOpen(DBRecord oItem) {
             if (VulcanRTFuncs.Functions.Empty(oItem)) {
                 oItem = GetSelectedDBRecord();
                 if (VulcanRTFuncs.Functions.Empty(oItem)) {
@@ -110,7 +110,7 @@ namespace Torvoza.Galtenix.Modules.Purchase {
         }
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void AddOccurrence(params __Usual[] a) {
+		public virtual void AddOccurrence(params __Usual[] a) {
             Agreement oAgreement = (Agreement)oItem;
 
             // The selected row, if any, preselects its offered article in the dialog; otherwise
@@ -134,13 +134,13 @@ namespace Torvoza.Galtenix.Modules.Purchase {
 		}
 
         [ClipperCallingConvention(new string[] { })]
-        public override void DoOpenMenuCommand(params __Usual[] a) {
+        public virtual void DoOpenMenuCommand(params __Usual[] a) {
             // Passing null makes DoOpen fall back to the selected row.
             DoOpen(null);
         }
 
 		[ClipperCallingConvention(new string[] { })]
-		public override void OpenOfferedArticleSpesification(params __Usual[] a) {
+		public virtual void OpenOfferedArticleSpesification(params __Usual[] a) {
 			DBRecord oItem = (DBRecord) this.GetSelectedDBRecord();
 			if (!VulcanRTFuncs.Functions.Empty(oItem)) {
 				AgreementOccurrenceAccumulated oCurrentOccurrence = (AgreementOccurrenceAccumulated)oItem;
@@ -208,7 +208,7 @@ namespace Torvoza.Galtenix.Modules.Purchase {
         }
 
         [ClipperCallingConvention(new string[] { "oItem", "cDefaultName" })]
-        public override __Usual GetListItemDesc(params __Usual[] a) {
+        public virtual __Usual GetListItemDesc(params __Usual[] a) {
             __Usual u, oItem = default(__Usual), cDefaultName = default(__Usual);
             if (a != null && a.Length > 0) {
                 oItem = a[0];
@@ -225,7 +225,7 @@ namespace Torvoza.Galtenix.Modules.Purchase {
         }
 
         [ClipperCallingConvention(new string[] { "oMenuInitEvent" })]
-        public override __Usual MenuInit(params __Usual[] a) {
+        public virtual __Usual MenuInit(params __Usual[] a) {
             __Usual u, oMenuInitEvent = default(__Usual);
             if (a != null && a.Length > 0) {
                 oMenuInitEvent = a[0];
@@ -254,7 +254,7 @@ namespace Torvoza.Galtenix.Modules.Purchase {
             return u;
         }
 
-        public override void PrintReport() {
+        public virtual void PrintReport() {
             var oReportManager = (JrxmlReportManager)oProject.ReportManager;
             // The report is filtered to this agreement by its ID.
             oReportManager.RunReport(48, "&agreement-occurrence=true&agreement-selection=" + VulcanRTFuncs.Functions.AsString(((DBRecord)oItem).ID));

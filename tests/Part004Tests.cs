@@ -1,0 +1,102 @@
+extern alias Classes;
+using System;
+using Classes::Torvoza.Galtenix.Classes;
+using Npgsql;
+using Torvoza.Galtenix.Library;
+using Vulcan;
+using Xunit;
+using SQLQuery = Classes::SQLQuery;
+
+namespace Galtenix.Tests
+{
+    public class Part004Tests
+    {
+        private static readonly NpgsqlConnectionStringBuilder TestDb = new NpgsqlConnectionStringBuilder(
+            Environment.GetEnvironmentVariable("GALTENIX_TEST_DB") ?? "Host=localhost;Port=5432;Database=galtenix;Username=galtenix_admin;Password=galtenix");
+
+        /// <summary>Project 1 of the test database, joined as the login does (see Part001Tests).</summary>
+        private static Project OpenProject(string cNumber)
+        {
+            var connection = new cSQLConnection();
+            Assert.True(connection.ConnectAllParams("tests", TestDb.Username, TestDb.Password, TestDb.Host + ":" + TestDb.Port, TestDb.Database), connection.Error?.Message);
+            var appData = new AppData(connection, TestDb.Host, TestDb.Database);
+            var q = new SQLQuery(connection, "SELECT * FROM users WHERE username=?", new __Array(new __Usual[] { TestDb.Username }));
+            Assert.True(q.Success && !q.EOF);
+            appData.CurrentUser = new User(TestDb.Username, q.FieldGetIntByName("administrator_rights"), q.FieldGetIntByName("room_rights"),
+                q.FieldGetIntByName("equipment_rights"), q.FieldGetIntByName("tender_rights"), q.FieldGetIntByName("room_surface_treatment_rights"),
+                q.FieldGetIntByName("tdb_rights"), q.FieldGetIntByName("consignation_rights"), q.FieldGetIntByName("its_rights"),
+                q.FieldGetIntByName("condition_rights"), q.FieldGetIntByName("modelstore_rights"), TestDb.Password);
+            q.Close();
+            appData.ReadPrefsFromDbAndRegistry();
+            appData.LoadProjects();
+            for (int i = 0; i < (int)appData.Projects.Count; i++)
+            {
+                var project = (Project)__Usual.ToObject(appData.Projects.__GetElement(i));
+                if (project.Number == cNumber)
+                    return project;
+            }
+            return null;
+        }
+
+        private static string Description(Project project, int nRoomId)
+        {
+            var q = new SQLQuery(project.Connection, "SELECT description FROM room WHERE id=?", new __Array(new __Usual[] { nRoomId }));
+            string cDescription = q.EOF ? null : q.FieldGetStringByName("description");
+            q.Close();
+            return cDescription;
+        }
+
+        /// <summary>
+        /// C4: a room saved "using change list" (ChangeListManager, as RoomTabWindow.Save does it) is undone by a
+        /// rollback, kept by a commit, and the commit leaves the trigger's log row of the change; a cancelled
+        /// question starts nothing.
+        /// </summary>
+        [Fact]
+        public void RoomSaveUnderChangeListRollsBackOrCommits()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            var q = new SQLQuery(project.Connection, "SELECT r.id FROM room r JOIN room_function_structure f ON r.level=f.id WHERE f.project_id=? ORDER BY r.id LIMIT 1",
+                new __Array(new __Usual[] { int.Parse(project.Number) }));
+            Assert.True(q.Success && !q.EOF);
+            int nRoomId = q.FieldGetIntByName("id");
+            q.Close();
+            string cOld = Description(project, nRoomId);
+            string cNew = "p004 test " + Guid.NewGuid().ToString("N");
+            var oManager = new global::Torvoza.Galtenix.Classes.ChangeListManager(project);
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            try
+            {
+                // Cancel: nothing starts.
+                VulcanVOGUIClasses.Functions.DialogAnswer = 2;
+                Assert.False(oManager.BeginLogToChangeList(true, null));
+
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+                Assert.True(oManager.BeginLogToChangeList(true, null));
+                var room = new Room(nRoomId, project);
+                Assert.True(room.Load(null));
+                room.Description = cNew;
+                Assert.True(room.Save());
+                oManager.RollbackLogToChangeList();
+                Assert.Equal(cOld, Description(project, nRoomId));
+
+                Assert.True(oManager.BeginLogToChangeList(false, null));
+                room = new Room(nRoomId, project);
+                Assert.True(room.Load(null));
+                room.Description = cNew;
+                Assert.True(room.Save());
+                Assert.True(oManager.CommitLogToChangeList());
+                Assert.Equal(cNew, Description(project, nRoomId));
+                var qLog = new SQLQuery(project.Connection, "SELECT count(*) AS n FROM log_room WHERE room=? AND field=? AND new_value=?",
+                    new __Array(new __Usual[] { nRoomId, "description", cNew }));
+                Assert.Equal(1, qLog.FieldGetIntByName("n"));
+                qLog.Close();
+            }
+            finally
+            {
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "UPDATE room SET description=? WHERE id=?", new __Array(new __Usual[] { cOld, nRoomId }), new __Array(new __Usual[] { true, false })).Close();
+            }
+        }
+    }
+}

@@ -2,12 +2,9 @@
 
 using global::Vulcan;
 using global::Vulcan.Internal;
-using global::Vulcan.Scripting;
-using global::Vulcan.Data;
 using global::Torvoza.Galtenix.Classes;
 using global::Torvoza.Galtenix;
 using global::Torvoza.Galtenix.Library;
-using global::Torvoza.Galtenix.RoomPreferences;
 using global::Torvoza.Galtenix.Language;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]

@@ -1,7 +1,7 @@
 using System;
 using Vulcan;
 using Vulcan.Internal;
-using Yeah = Vulcan.__Usual;using Vulcan.VO;using System.Runtime.InteropServices;using Vulcan.XSharp;using Torvoza.Galtenix.Classes;using Torvoza.Galtenix.Language;using Torvoza.Galtenix.Library;using VulcanVOWin32APILibrary;using static global::Library.Functions;using static VulcanRTFuncs.Functions;using static VulcanVOWin32APILibrary.Functions;
+using Yeah = Vulcan.__Usual;using Vulcan.VO;using System.Runtime.InteropServices;using Torvoza.Galtenix.Classes;using Torvoza.Galtenix.Language;using Torvoza.Galtenix.Library;using VulcanVOWin32APILibrary;using static global::Library.Functions;using static VulcanRTFuncs.Functions;using static VulcanVOWin32APILibrary.Functions;
 namespace Torvoza.Galtenix.Classes
 {
     

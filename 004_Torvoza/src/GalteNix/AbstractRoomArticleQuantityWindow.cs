@@ -15,7 +15,7 @@ namespace GalteNix
 	/// Base window for the equipment list of a room or room template. It keeps the info header, the
 	/// gross/net sum line and the menu state in step with the selected occurrences of oListType.
 	/// </summary>
-	public abstract class AbstractRoomArticleQuantityWindow : Library.ArticleQuantityWindow
+	public abstract class AbstractRoomArticleQuantityWindow : global::ArticleQuantityWindow
 	{
 		
 		protected InfoWindowDrawer oInfoWindow;

@@ -8,7 +8,7 @@ using static VulcanRTFuncs.Functions;
 namespace ixlaVik
 {
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
-    public class EquipmentTemplateWindow : Torvoza.Galtenix.Classes.TemplateWindow
+    public class EquipmentTemplateWindow : global::TemplateWindow
     {
         // Methods
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "oItem" })]
@@ -119,7 +119,7 @@ namespace ixlaVik
 namespace ixlaVik
 {
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
-    public class RFPTemplateSelectorWindow : Torvoza.Galtenix.Classes.TemplateSelectorWindow
+    public class RFPTemplateSelectorWindow : global::TemplateSelectorWindow
     {
         // Methods
         public override void CopyRDSTemplate()
@@ -237,7 +237,7 @@ namespace ixlaVik
 namespace ixlaVik
 {
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
-    public class RFPTemplateWindow : Torvoza.Galtenix.Classes.TemplateWindow
+    public class RFPTemplateWindow : global::TemplateWindow
     {
         // Methods
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "oItem" })]
@@ -410,7 +410,7 @@ namespace ixlaVik
 {
 
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
-    public class RoomSurfaceTreatmentTemplateSelectorWindow : Torvoza.Galtenix.Classes.TemplateSelectorWindow
+    public class RoomSurfaceTreatmentTemplateSelectorWindow : global::TemplateSelectorWindow
     {
         // Methods
         public override void CopyCoveringTemplate()

@@ -20,7 +20,7 @@ namespace Torvoza.Galtenix
 	/// equipment and reports.
 	/// </summary>
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-	public class RFPStandardWindow : Torvoza.Galtenix.RoomDynamicTabWindow
+	public class RFPStandardWindow : global::RoomDynamicTabWindow
 	{
 		// Methods
 		[ClipperCallingConvention(new string[] { })]

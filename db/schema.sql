@@ -49,12 +49,12 @@ CREATE INDEX ON agreement_data (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE agreement_file (
     fileid serial PRIMARY KEY,
-    compressed_size bigint,
+    compressed_size integer,
     description text,
     document_name text,
     document_type text,
-    revision text,
-    size bigint,
+    revision integer,
+    size integer,
     uploaded timestamp,
     uploaded_by text
 );
@@ -79,6 +79,7 @@ CREATE TABLE agreement_occurrence (
 CREATE TABLE article (
     article_id serial PRIMARY KEY,
     article_func_no text,
+    article_permission integer DEFAULT 1,
     bim_id text,
     bip boolean DEFAULT false,
     budget_group text,
@@ -201,12 +202,12 @@ CREATE INDEX ON article_field (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE article_file (
     fileid serial PRIMARY KEY,
-    compressed_size bigint,
+    compressed_size integer,
     description text,
     document_name text,
     document_type text,
-    revision text,
-    size bigint,
+    revision integer,
+    size integer,
     uploaded timestamp,
     uploaded_by text
 );
@@ -416,6 +417,8 @@ CREATE TABLE budget_group (
 
 CREATE TABLE change_list (
     id serial PRIMARY KEY,
+    created timestamp DEFAULT now(),
+    created_by text DEFAULT session_user,
     description text,
     name text
 );
@@ -559,12 +562,12 @@ CREATE INDEX ON existing_article_data (flag_no, group_no, group_element_no, fiel
 
 CREATE TABLE existing_article_file (
     fileid serial PRIMARY KEY,
-    compressed_size bigint,
+    compressed_size integer,
     description text,
     document_name text,
     document_type text,
-    revision text,
-    size bigint,
+    revision integer,
+    size integer,
     uploaded timestamp,
     uploaded_by text
 );
@@ -1022,12 +1025,12 @@ CREATE INDEX ON offer_data (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE offer_file (
     fileid serial PRIMARY KEY,
-    compressed_size bigint,
+    compressed_size integer,
     description text,
     document_name text,
     document_type text,
-    revision text,
-    size bigint,
+    revision integer,
+    size integer,
     uploaded timestamp,
     uploaded_by text
 );
@@ -1074,12 +1077,12 @@ CREATE INDEX ON offered_article_data (flag_no, group_no, group_element_no, field
 
 CREATE TABLE offered_article_file (
     fileid serial PRIMARY KEY,
-    compressed_size bigint,
+    compressed_size integer,
     description text,
     document_name text,
     document_type text,
-    revision text,
-    size bigint,
+    revision integer,
+    size integer,
     uploaded timestamp,
     uploaded_by text
 );
@@ -1130,12 +1133,12 @@ CREATE INDEX ON order_data (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE order_file (
     fileid serial PRIMARY KEY,
-    compressed_size bigint,
+    compressed_size integer,
     description text,
     document_name text,
     document_type text,
-    revision text,
-    size bigint,
+    revision integer,
+    size integer,
     uploaded timestamp,
     uploaded_by text
 );
@@ -1159,8 +1162,12 @@ CREATE TABLE order_occurrence (
 
 CREATE TABLE preferences (
     id serial PRIMARY KEY,
+    data_type text,
+    default_value text,
+    help_text text,
     name text,
-    value text
+    value text,
+    value_group text
 );
 
 CREATE TABLE price_correction (
@@ -1183,12 +1190,12 @@ CREATE TABLE project (
 
 CREATE TABLE project_file (
     fileid serial PRIMARY KEY,
-    compressed_size bigint,
+    compressed_size integer,
     description text,
     document_name text,
     document_type text,
-    revision text,
-    size bigint,
+    revision integer,
+    size integer,
     uploaded timestamp,
     uploaded_by text
 );
@@ -1581,12 +1588,12 @@ CREATE TABLE room_equipment_type (
 
 CREATE TABLE room_file (
     fileid serial PRIMARY KEY,
-    compressed_size bigint,
+    compressed_size integer,
     description text,
     document_name text,
     document_type text,
-    revision text,
-    size bigint,
+    revision integer,
+    size integer,
     uploaded timestamp,
     uploaded_by text
 );
@@ -1613,12 +1620,12 @@ CREATE TABLE room_function_structure (
 
 CREATE TABLE room_function_structure_file (
     fileid serial PRIMARY KEY,
-    compressed_size bigint,
+    compressed_size integer,
     description text,
     document_name text,
     document_type text,
-    revision text,
-    size bigint,
+    revision integer,
+    size integer,
     uploaded timestamp,
     uploaded_by text
 );
@@ -1799,12 +1806,12 @@ CREATE TABLE standard_room_description_field (
 
 CREATE TABLE standard_room_file (
     fileid serial PRIMARY KEY,
-    compressed_size bigint,
+    compressed_size integer,
     description text,
     document_name text,
     document_type text,
-    revision text,
-    size bigint,
+    revision integer,
+    size integer,
     uploaded timestamp,
     uploaded_by text
 );
@@ -1863,6 +1870,8 @@ CREATE TABLE supplier_tendergroup_map (
 
 CREATE TABLE tdb_component (
     id serial PRIMARY KEY,
+    created timestamp DEFAULT now(),
+    created_by text DEFAULT session_user,
     alternative_no integer,
     classification text,
     component_number text,
@@ -2031,6 +2040,18 @@ CREATE TABLE tdb_field (
 );
 CREATE INDEX ON tdb_field (flag_no, group_no, group_element_no, field_no);
 
+CREATE TABLE tdb_file (
+    fileid serial PRIMARY KEY,
+    compressed_size integer,
+    description text,
+    document_name text,
+    document_type text,
+    revision integer,
+    size integer,
+    uploaded timestamp,
+    uploaded_by text
+);
+
 CREATE TABLE tdb_file_folder (
     folder_id serial PRIMARY KEY,
     component_folder boolean DEFAULT false,
@@ -2127,6 +2148,8 @@ CREATE TABLE tdb_relation_role (
 
 CREATE TABLE tdb_standard_component (
     id serial PRIMARY KEY,
+    created timestamp DEFAULT now(),
+    created_by text DEFAULT session_user,
     alternative_no integer,
     description text,
     manufacturer integer,
@@ -2165,6 +2188,8 @@ CREATE TABLE tdb_standard_component_log (
 
 CREATE TABLE tdb_system (
     id serial PRIMARY KEY,
+    created timestamp DEFAULT now(),
+    created_by text DEFAULT session_user,
     classification_id integer,
     contract_no text,
     description text,
@@ -2191,6 +2216,7 @@ CREATE TABLE tdb_system (
 CREATE TABLE tdb_system_classification (
     id serial PRIMARY KEY,
     description text,
+    guid text,
     name text,
     parent integer,
     system_number text,
@@ -2201,7 +2227,7 @@ CREATE TABLE tdb_system_component_classification_suggestion (
     id serial PRIMARY KEY,
     component_classification text,
     component_name text,
-    system_classification text
+    system_classification integer
 );
 
 CREATE TABLE tdb_system_file_map (
@@ -2297,12 +2323,12 @@ CREATE INDEX ON tender_data (flag_no, group_no, group_element_no, field_no);
 
 CREATE TABLE tender_file (
     fileid serial PRIMARY KEY,
-    compressed_size bigint,
+    compressed_size integer,
     description text,
     document_name text,
     document_type text,
-    revision text,
-    size bigint,
+    revision integer,
+    size integer,
     uploaded timestamp,
     uploaded_by text
 );
@@ -2383,12 +2409,12 @@ CREATE TABLE tender_sendt_to (
 
 CREATE TABLE tendergroup_file (
     fileid serial PRIMARY KEY,
-    compressed_size bigint,
+    compressed_size integer,
     description text,
     document_name text,
     document_type text,
-    revision text,
-    size bigint,
+    revision integer,
+    size integer,
     uploaded timestamp,
     uploaded_by text
 );

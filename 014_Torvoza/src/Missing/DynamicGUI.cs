@@ -305,6 +305,36 @@ public class GUIElementMultiLine : GUIElementText
     }
 }
 
+/// <summary>A date; its value is the date (a VO date). (…, oSize as the fourth argument)</summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class GUIElementDateTimePicker : GUIElement
+{
+    [ClipperCallingConvention(new string[] { "uReserved1", "uReserved2", "uReserved3", "oSize" })]
+    public GUIElementDateTimePicker(params __Usual[] a)
+    {
+        oSize = a != null && a.Length > 3 ? _SizeOf(a[3]) : null;
+        if (oSize == null)
+            oSize = new Dimension(new __Usual[] { 120, 20 });
+    }
+
+    protected override Control _CreateControl(Window oOwner, int nID, Point oPoint, Dimension oDim)
+    {
+        return new DateTimePicker(new __Usual[] { oOwner, nID, oPoint, oDim });
+    }
+
+    public override __Usual Value
+    {
+        get { return oControl == null ? DefaultVal : oControl.Value; }
+        set
+        {
+            if (oControl == null)
+                DefaultVal = value;
+            else if (!value.IsNil && !Functions.Empty(value))
+                oControl.Value = value;
+        }
+    }
+}
+
 /// <summary>
 /// A push button that calls the dialog's method named cMethod. (cMethod, nType, cCaption,
 /// cDescription, oSize)

@@ -391,10 +391,17 @@ public class DynamicGUIDrawer
         set { oProperties = value ?? new DrawerProperties(); }
     }
 
-    /// <summary>The elements in the order they were added.</summary>
+    /// <summary>The elements in the order they were added (those of a several-element row one by one).</summary>
     public virtual __Array GUIElements
     {
-        get { return aElements; }
+        get
+        {
+            __Array aAll = new __Array();
+            for (int i = 0; i < Functions.ALen(aElements); i++)
+                foreach (GUIElement o in _RowElements(i))
+                    Functions.AAdd(aAll, o);
+            return aAll;
+        }
     }
 
     public virtual void Add(string cLabel, GUIElement oElement)
@@ -403,11 +410,57 @@ public class DynamicGUIDrawer
         Functions.AAdd(aElements, oElement);
     }
 
-    /// <summary>Add(cLabel, oElement)</summary>
+    /// <summary>Add(cLabel, oElement | {oElement, …}): a row of one element or of several side by side.</summary>
     [ClipperCallingConvention(new string[] { "cLabel", "oElement" })]
     public virtual void Add(params __Usual[] a)
     {
-        Add(a != null && a.Length > 0 && !a[0].IsNil ? Functions.AsString(a[0]) : "", a != null && a.Length > 1 ? __Usual.ToObject(a[1]) as GUIElement : null);
+        string cLabel = a != null && a.Length > 0 && !a[0].IsNil ? Functions.AsString(a[0]) : "";
+        __Usual uElement = a != null && a.Length > 1 ? a[1] : __Usual._NIL;
+        if (Functions.IsArray(uElement))
+        {
+            Functions.AAdd(aLabels, cLabel);
+            Functions.AAdd(aElements, uElement);
+        }
+        else
+        {
+            Add(cLabel, __Usual.ToObject(uElement) as GUIElement);
+        }
+    }
+
+    /// <summary>The elements of row nRow (from 0): one, or the several of an array row.</summary>
+    protected virtual System.Collections.Generic.List<GUIElement> _RowElements(int nRow)
+    {
+        var aRow = new System.Collections.Generic.List<GUIElement>();
+        __Usual uEntry = aElements[nRow];
+        if (Functions.IsArray(uEntry))
+        {
+            foreach (__Usual u in (__Array)uEntry)
+            {
+                GUIElement o = __Usual.ToObject(u) as GUIElement;
+                if (o != null) aRow.Add(o);
+            }
+        }
+        else if (__Usual.ToObject(uEntry) is GUIElement)
+        {
+            aRow.Add((GUIElement)__Usual.ToObject(uEntry));
+        }
+        return aRow;
+    }
+
+    protected virtual int _RowWidth(int nRow)
+    {
+        int nWidth = 0;
+        foreach (GUIElement o in _RowElements(nRow))
+            nWidth += (nWidth > 0 ? oProperties.nLabelGap : 0) + (int)o.Size.Width;
+        return nWidth;
+    }
+
+    protected virtual int _RowHeight(int nRow)
+    {
+        int nHeight = oProperties.nRowHeight;
+        foreach (GUIElement o in _RowElements(nRow))
+            nHeight = Math.Max(nHeight, (int)o.Size.Height);
+        return nHeight;
     }
 
     /// <summary>Width of the widest label on oWindow's font (pixels).</summary>
@@ -423,16 +476,21 @@ public class DynamicGUIDrawer
         return nMax;
     }
 
-    /// <summary>Width of the widest control.</summary>
+    /// <summary>Height of all rows with their gaps.</summary>
+    public virtual int GetCalculatedHeight()
+    {
+        int nHeight = 0;
+        for (int i = 0; i < Functions.ALen(aElements); i++)
+            nHeight += _RowHeight(i) + oProperties.nRowGap;
+        return nHeight;
+    }
+
+    /// <summary>Width of the widest row of controls.</summary>
     public virtual int GetCalculatedWidth(Window oWindow, uint nItems = 0)
     {
         int nMax = 0;
-        foreach (__Usual uElement in aElements)
-        {
-            GUIElement oElement = __Usual.ToObject(uElement) as GUIElement;
-            if (oElement != null)
-                nMax = Math.Max(nMax, (int)oElement.Size.Width);
-        }
+        for (int i = 0; i < Functions.ALen(aElements); i++)
+            nMax = Math.Max(nMax, _RowWidth(i));
         return nMax;
     }
 
@@ -448,18 +506,23 @@ public class DynamicGUIDrawer
         int nWidth = 0;
         for (int i = 0; i < Functions.ALen(aElements); i++)
         {
-            GUIElement oElement = __Usual.ToObject(aElements[i]) as GUIElement;
-            if (oElement == null)
+            var aRow = _RowElements(i);
+            if (aRow.Count == 0)
                 continue;
-            int nHeight = Math.Max(oProperties.nRowHeight, (int)oElement.Size.Height);
+            int nHeight = _RowHeight(i);
             int nBottom = nTop - nHeight;
             string cLabel = Functions.AsString(aLabels[i]);
             if (!string.IsNullOrEmpty(cLabel))
             {
                 new FixedText(new __Usual[] { oWindow, nNextID++, new Point(new __Usual[] { nLeft, nBottom }), new Dimension(new __Usual[] { nLabelWidth, oProperties.nRowHeight }), cLabel });
             }
-            oElement.Draw(oWindow, nNextID++, new Point(new __Usual[] { nLeft + nLabelWidth + oProperties.nLabelGap, nBottom }));
-            nWidth = Math.Max(nWidth, nLabelWidth + oProperties.nLabelGap + (int)oElement.Size.Width);
+            int nX = nLeft + nLabelWidth + oProperties.nLabelGap;
+            foreach (GUIElement oElement in aRow)
+            {
+                oElement.Draw(oWindow, nNextID++, new Point(new __Usual[] { nX, nBottom }));
+                nX += (int)oElement.Size.Width + oProperties.nLabelGap;
+            }
+            nWidth = Math.Max(nWidth, nLabelWidth + oProperties.nLabelGap + _RowWidth(i));
             nTop = nBottom - oProperties.nRowGap;
         }
         return new BoundingBox(new __Usual[] { new Point(new __Usual[] { nLeft, nTop }), new Dimension(new __Usual[] { nWidth, (int)oStart.Y - nTop }) });
@@ -471,10 +534,10 @@ public class DynamicGUIDrawer
         get
         {
             __Array aValues = new __Array();
-            foreach (__Usual uElement in aElements)
+            foreach (__Usual uElement in GUIElements)
             {
-                GUIElement oElement = __Usual.ToObject(uElement) as GUIElement;
-                Functions.AAdd(aValues, oElement == null ? __Usual._NIL : oElement.Value);
+                GUIElement oElement = (GUIElement)__Usual.ToObject(uElement);
+                Functions.AAdd(aValues, oElement.Value);
             }
             return aValues;
         }
@@ -508,9 +571,7 @@ public class DynamicGUIDialog : DialogWindow
     protected virtual void _Layout()
     {
         int nWidth = oDrawer.GetMaxLabelWidth(this) + oDrawer.DrawerProperties.nLabelGap + oDrawer.GetCalculatedWidth(this) + 20;
-        int nRows = 0;
-        foreach (__Usual uElement in oDrawer.GUIElements)
-            nRows += Math.Max(oDrawer.DrawerProperties.nRowHeight, (int)((GUIElement)__Usual.ToObject(uElement)).Size.Height) + oDrawer.DrawerProperties.nRowGap;
+        int nRows = oDrawer.GetCalculatedHeight();
         int nHeight = nRows + 60;
         this.Form.ClientSize = new System.Drawing.Size(Math.Max(nWidth, 200), nHeight);
         oDrawer.Draw(this, new Point(new __Usual[] { 10, nHeight - 10 }));

@@ -1,0 +1,217 @@
+using System;
+using System.Runtime.InteropServices;
+using Torvoza.Galtenix.Classes;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using Functions = VulcanRTFuncs.Functions;
+
+/// <summary>
+/// A dialog that edits one record (Load) or several at once (LoadMultiple, lWithCheckBoxes): the
+/// kinds draw their rows in _DrawControls with _AddControl / _AddReadOnlyControl, which bind each
+/// element to a property of the record (oContainer) — or, editing several, put a check box before
+/// it and record {check box, element, #ControlProperty, #ItemProperty} in aGUIElementBindings, so
+/// OK writes only the checked fields to every record. An edit marks the dialog changed.
+/// (oOwner, oProject)
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class MultipleDBItemDetailDialog : DialogWindow
+{
+    protected Project oProject;
+    protected DBRecord oItem;
+    protected __Array aItems = new __Array();
+    protected GUIElementDBItemContainer oContainer = new GUIElementDBItemContainer();
+    protected __Array aGUIElementBindings = new __Array();
+    protected bool lWithCheckBoxes;
+    protected bool lCheckBoxBeforeLabel;
+    protected bool lHasChanged;
+    protected bool lDrawn;
+
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public MultipleDBItemDetailDialog(params __Usual[] a) : base(new __Usual[] { a != null && a.Length > 0 ? a[0] : __Usual._NIL })
+    {
+        if (a != null && a.Length > 1)
+            oProject = __Usual.ToObject(a[1]) as Project;
+        this.Form.FormBorderStyle = System.Windows.Forms.FormBorderStyle.Sizable;
+        this.Form.ClientSize = new System.Drawing.Size(640, 420);
+    }
+
+    /// <summary>The kinds draw their rows here.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void _DrawControls(params __Usual[] a)
+    {
+    }
+
+    protected virtual void _DrawOnce()
+    {
+        if (lDrawn)
+            return;
+        lDrawn = true;
+        _DrawControls();
+        new OKCancelButtonDrawer(this, __Usual._NIL, (int)this.CanvasArea.Width, 8);
+    }
+
+    /// <summary>
+    /// A row cLabel with oElement bound to the record's property symItem through the element's
+    /// control property symControl; editing several records, a check box goes with it.
+    /// </summary>
+    public virtual void _AddControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oElement, __Symbol symControl, __Symbol symItem)
+    {
+        if (lWithCheckBoxes)
+        {
+            GUIElementLogical oCheck = new GUIElementLogical();
+            oDrawer.Add(new __Usual[] { cLabel, new __Array(new __Usual[] { new __Usual(oCheck), new __Usual(oElement) }) });
+            Functions.AAdd(aGUIElementBindings, new __Array(new __Usual[] { new __Usual(oCheck), new __Usual(oElement), symControl, symItem }));
+        }
+        else
+        {
+            oDrawer.Add(cLabel, oElement);
+            oContainer.bind(oElement, symControl, symItem);
+        }
+    }
+
+    public virtual void _AddControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oElement, string cControl, string cItem)
+    {
+        _AddControl(oDrawer, cLabel, oElement, new __Symbol(cControl), new __Symbol(cItem));
+    }
+
+    /// <summary>A row that shows the record's property without letting it be edited.</summary>
+    public virtual void _AddReadOnlyControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oElement, __Symbol symControl, __Symbol symItem)
+    {
+        oDrawer.Add(cLabel, oElement);
+        oContainer.bindOnlyRead(oElement, symControl, symItem);
+    }
+
+    public virtual void _AddReadOnlyControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oElement, string cControl, string cItem)
+    {
+        _AddReadOnlyControl(oDrawer, cLabel, oElement, new __Symbol(cControl), new __Symbol(cItem));
+    }
+
+    /// <summary>Draw(oDrawer, oPoint): draws the drawer's rows from oPoint down; returns the box they take.</summary>
+    [ClipperCallingConvention(new string[] { "oDrawer", "oPoint", "nType", "aLu" })]
+    public virtual __Usual Draw(params __Usual[] a)
+    {
+        DynamicGUIDrawer oDrawer = __Usual.ToObject(a[0]) as DynamicGUIDrawer;
+        Point oPoint = a.Length > 1 ? __Usual.ToObject(a[1]) as Point : null;
+        if (oDrawer == null)
+            return __Usual._NIL;
+        return oDrawer.Draw(this, oPoint ?? new Point(new __Usual[] { 10, this.CanvasArea.Height - 5 }));
+    }
+
+    /// <summary>After drawing: the controls show the record and their edits mark the dialog changed.</summary>
+    public virtual void _PostDrawControls(__Array aGUIElements)
+    {
+        oContainer.ReLoad();
+        if (aGUIElements == null)
+            return;
+        foreach (__Usual uElement in aGUIElements)
+        {
+            GUIElement oElement = __Usual.ToObject(uElement) as GUIElement;
+            if (oElement != null && oElement.Control != null)
+                oElement.Control.Surface.TextChanged += (s, e) => lHasChanged = true;
+        }
+    }
+
+    /// <summary>Edits oItem. The same record is not shown again unless lForceReload.</summary>
+    public virtual bool Load(DBRecord oItem, bool lForceReload)
+    {
+        if (oItem != null && ReferenceEquals(oItem, this.oItem) && !lForceReload)
+            return true;
+        this.oItem = oItem;
+        aItems = new __Array(new __Usual[] { new __Usual(oItem) });
+        _DrawOnce();
+        oContainer.Item = oItem;
+        lHasChanged = false;
+        return true;
+    }
+
+    /// <summary>Edits the records aItems together (the checked fields go to all of them).</summary>
+    public virtual bool LoadMultiple(__Array aItems)
+    {
+        this.aItems = aItems ?? new __Array();
+        lWithCheckBoxes = Functions.ALen(this.aItems) > 1;
+        oItem = Functions.ALen(this.aItems) > 0 ? __Usual.ToObject(this.aItems[0]) as DBRecord : null;
+        _DrawOnce();
+        if (!lWithCheckBoxes)
+            oContainer.Item = oItem;
+        lHasChanged = false;
+        return true;
+    }
+
+    public virtual void SetReadOnly(bool lReadOnly)
+    {
+        foreach (__Usual uBinding in aGUIElementBindings)
+        {
+            __Array aBinding = (__Array)uBinding;
+            ((GUIElement)__Usual.ToObject(aBinding[0])).SetReadOnly(lReadOnly);
+            ((GUIElement)__Usual.ToObject(aBinding[1])).SetReadOnly(lReadOnly);
+        }
+    }
+
+    /// <summary>Writes the edited fields into the record and saves it.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual bool Save(params __Usual[] a)
+    {
+        bool lSaved = oContainer.Save();
+        if (lSaved)
+            lHasChanged = false;
+        return lSaved;
+    }
+
+    /// <summary>Called after the fields were written to the record (the kinds add their own).</summary>
+    public virtual void AfterSaveToItem(DBRecord oItem)
+    {
+    }
+
+    public virtual void AfterSaveToItems(__Array aItems)
+    {
+    }
+
+    /// <summary>Enables the dialog's own buttons after a change (the kinds have some).</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void ToggelButtons(params __Usual[] a)
+    {
+    }
+
+    /// <summary>OK: the edited fields go to the record (or the checked ones to all records); Result 1.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void OK(params __Usual[] a)
+    {
+        if (lHasChanged)
+        {
+            if (lWithCheckBoxes)
+            {
+                foreach (__Usual uBinding in aGUIElementBindings)
+                {
+                    __Array aBinding = (__Array)uBinding;
+                    GUIElement oCheck = (GUIElement)__Usual.ToObject(aBinding[0]);
+                    if (!(bool)oCheck.Value)
+                        continue;
+                    __Usual uValue = Functions.IVarGet(((GUIElement)__Usual.ToObject(aBinding[1])).Control, aBinding[2]);
+                    foreach (__Usual uItem in aItems)
+                        Functions.IVarPut(__Usual.ToObject(uItem), aBinding[3], uValue);
+                }
+                AfterSaveToItems(aItems);
+            }
+            else
+            {
+                oContainer.SaveToItem(oContainer.Item);
+                AfterSaveToItem(oItem);
+            }
+        }
+        this.EndDialog(1);
+    }
+
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void Cancel(params __Usual[] a)
+    {
+        this.EndDialog(0);
+    }
+
+    [ClipperCallingConvention(new string[] { "oControlEvent" })]
+    public override __Usual EditChange(params __Usual[] a)
+    {
+        lHasChanged = true;
+        return base.EditChange(a);
+    }
+}

@@ -265,7 +265,7 @@ public class TdbMaintenanceDetailDialog : MultipleDBItemDetailDialog
     }
 
     // METHOD SetIntervalType
-    public override void _SetIntervalType(string cType)
+    public virtual void _SetIntervalType(string cType)
     {
         // If this runs before _DrawControls has created the controls, there is nothing to hide or
         // show. It logs and leaves the selection as it is.
@@ -315,7 +315,7 @@ public class TdbMaintenanceDetailDialog : MultipleDBItemDetailDialog
 
     // METHOD SetFocusInDefaultControl
     [ClipperCallingConvention(new string[] { })]
-    public override void SetFocusInDefaultControl(params __Usual[] _p)
+    public virtual void SetFocusInDefaultControl(params __Usual[] _p)
     {
         oGEName.SetFocus();
         return;

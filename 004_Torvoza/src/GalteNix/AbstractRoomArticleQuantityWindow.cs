@@ -33,7 +33,7 @@ namespace GalteNix
 		/// <summary>
 		/// The cast fails if oItem is not an AbstractRoom.
 		/// </summary>
-		public override Classes.AbstractRoom Room { 
+		public virtual Classes.AbstractRoom Room { 
 			get {
 				return (Classes.AbstractRoom)this.oItem;
 			}
@@ -65,7 +65,7 @@ namespace GalteNix
 		/// saves first and answer 3 cancels with false, leaving the window as it was. Any other
 		/// answer reloads, so unsaved edits are dropped.
 		/// </summary>
-		public override bool FillDataSavingFirst(__Usual oRoom)
+		public virtual bool FillDataSavingFirst(__Usual oRoom)
 		{
 			bool RetVal = true;
 			uint i;
@@ -154,7 +154,7 @@ namespace GalteNix
 		}
 
 		[ClipperCallingConvention("oControlEvent")]
-		public override __Usual ButtonClick(params __Usual[] oControlEventParams)
+		public virtual __Usual ButtonClick(params __Usual[] oControlEventParams)
 		{
 			__Usual RetVal = null;
 			__Usual oControlEvent = oControlEventParams.Length>0 ? oControlEventParams[0] : null;
@@ -202,7 +202,7 @@ namespace GalteNix
 		/// Toggles the note window and the pressed state of toolbar item 1125. The note is saved
 		/// before it is hidden, and the info text swaps places with it.
 		/// </summary>
-		public override void OpenYellowNote()
+		public virtual void OpenYellowNote()
 		{
 			if (!Functions.Empty(this.oNoteWindow))
 			{
@@ -223,7 +223,7 @@ namespace GalteNix
 			}
 		}
 
-		public override void SelectOccurrence(int nArticleId, int nOccurrenceId)
+		public virtual void SelectOccurrence(int nArticleId, int nOccurrenceId)
 		{
 			uint nCounter;
 			uint MaxCounter = (uint)this.oListView.ItemCount;
@@ -260,7 +260,7 @@ namespace GalteNix
 		}
 
 		[ClipperCallingConvention]
-		public override void _CopyFromRoom(params __Usual[] aParams)
+		public virtual void _CopyFromRoom(params __Usual[] aParams)
 		{
 			if (this.oRoomManager.CopyEquipmentFrom(new __Array(new __Usual[] { (__Usual)this.oItem }), this, this.oListType))
 			{
@@ -343,7 +343,7 @@ namespace GalteNix
 		}
 
 		[ClipperCallingConvention]
-		public override __Usual EditRFP(params __Usual[] aParams)
+		public virtual __Usual EditRFP(params __Usual[] aParams)
 		{
 			this.oRoomManager.EditRFP((Classes.AbstractRoom)this.oItem, null, false);
 			return null;
@@ -473,7 +473,7 @@ namespace GalteNix
 		}
 
 		[ClipperCallingConvention("nItemID")]
-		public override __Usual FillDataItemSavingFirst(params __Usual[] nItemIDParams)
+		public virtual __Usual FillDataItemSavingFirst(params __Usual[] nItemIDParams)
 		{
 			__Usual RetVal = null;
 			__Usual nItemID = nItemIDParams.Length>0 ? nItemIDParams[0] : null; 
@@ -502,7 +502,7 @@ namespace GalteNix
 			this.oSum.Show();
 		}
 
-		public override void SplitOccurrences()
+		public virtual void SplitOccurrences()
 		{
 			bool showWarning = false;
 			__Array oOccurrences = this.oItemsListWindow.GetSelectedDBRecords();
@@ -573,13 +573,13 @@ namespace GalteNix
 		}
 
 		[ClipperCallingConvention]
-		public override void ShowRFPLogWindow(params __Usual[] aParams)
+		public virtual void ShowRFPLogWindow(params __Usual[] aParams)
 		{
 			this.oRoomManager.ShowRFPLog((Classes.AbstractRoom)this.oItem);
 		}
 
 		[ClipperCallingConvention]
-		public override void ShowRoomLogWindow(params __Usual[] aParams)
+		public virtual void ShowRoomLogWindow(params __Usual[] aParams)
 		{
 			this.oRoomManager.ShowRoomLog((Classes.AbstractRoom)this.oItem);
 		}
@@ -617,7 +617,7 @@ namespace GalteNix
 		}
 
 		[ClipperCallingConvention("oEvent")]
-		public override __Usual MenuCommand(params __Usual[] aParams)
+		public virtual __Usual MenuCommand(params __Usual[] aParams)
 		{
 			__Usual RetVal = null;
 			__Usual oEvent = aParams.Length>0 ? aParams[0] : null; 
@@ -636,7 +636,7 @@ namespace GalteNix
 		}
 
 		[ClipperCallingConvention]
-		public override void PopulateImageList(params __Usual[] aParams)
+		public virtual void PopulateImageList(params __Usual[] aParams)
 		{
             // List views refer to these icons by position, so new icons go at the end.
             var normalImageList = new ImageList(13, new Dimension(16, 16), __Usual._NIL, 33);
@@ -656,7 +656,7 @@ namespace GalteNix
 			this.oListView.SmallImageList = normalImageList;
 		}
 
-	    public override void PrintReport(Classes.JrxmlReportInfo oReport)
+	    public virtual void PrintReport(Classes.JrxmlReportInfo oReport)
 		{
 			if (Functions.Empty((__Usual)this.oItem))
 			{

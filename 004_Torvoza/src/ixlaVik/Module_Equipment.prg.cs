@@ -97,7 +97,7 @@ namespace ixlaVik
 
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override __Usual SendCloseWindow(params __Usual[] a)
+        public virtual __Usual SendCloseWindow(params __Usual[] a)
         {
             // Closing ends the window directly and returns NIL, without the base close handling.
             this.EndWindow();
@@ -122,7 +122,7 @@ namespace ixlaVik
     public class RFPTemplateSelectorWindow : global::TemplateSelectorWindow
     {
         // Methods
-        public override void CopyRDSTemplate()
+        public virtual void CopyRDSTemplate()
         {
             // Copying needs both a selected template and room rights equal to 1. Any other rights
             // value makes this a silent no-op.
@@ -203,7 +203,7 @@ namespace ixlaVik
 
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void PopulateImageList(params __Usual[] a)
+        public virtual void PopulateImageList(params __Usual[] a)
         {
             VO.ImageList _ImageList;
             // The list holds icon 5 first, then the note icon. Overlay 10 is built from image 1.
@@ -271,7 +271,7 @@ namespace ixlaVik
 
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void CopyRFPFromUnique(params __Usual[] a)
+        public virtual void CopyRFPFromUnique(params __Usual[] a)
         {
             this.oRFPWin.CopyRFPFromUnique();
             return;
@@ -295,7 +295,7 @@ namespace ixlaVik
 
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "oRoom", "l" })]
-        public override void LogMenuShowRFPLogWindow(params __Usual[] a)
+        public virtual void LogMenuShowRFPLogWindow(params __Usual[] a)
         {
             __Usual oRoom = default(__Usual), l = default(__Usual);
             if ((!(a == null)) && a.Length > 0)
@@ -319,7 +319,7 @@ namespace ixlaVik
 
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "oRoom", "l" })]
-        public override void LogMenuShowRoomLogWindow(params __Usual[] a)
+        public virtual void LogMenuShowRoomLogWindow(params __Usual[] a)
         {
             __Usual oRoom = default(__Usual), l = default(__Usual);
             if ((!(a == null)) && a.Length > 0)
@@ -360,7 +360,7 @@ namespace ixlaVik
 
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override void CopyRFPFrom(params __Usual[] a)
+        public virtual void CopyRFPFrom(params __Usual[] a)
         {
             this.oRFPWin.CopyRFPFrom();
             return;
@@ -388,7 +388,7 @@ namespace ixlaVik
 
 
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-        public override bool Save(params __Usual[] a)
+        public virtual bool Save(params __Usual[] a)
         {
             bool result;
             // Saving is delegated entirely to the sheet window, and its result decides whether the
@@ -413,7 +413,7 @@ namespace ixlaVik
     public class RoomSurfaceTreatmentTemplateSelectorWindow : global::TemplateSelectorWindow
     {
         // Methods
-        public override void CopyCoveringTemplate()
+        public virtual void CopyCoveringTemplate()
         {
             // Surface treatments need rights value 2, unlike room sheets, which need 1.
             if (!(Empty((__Usual) ((TemplateSelectorWindow) this).oSelectedStandardRoom)) && this.oProject.User.RoomSurfaceTreatmentRights == 2) {

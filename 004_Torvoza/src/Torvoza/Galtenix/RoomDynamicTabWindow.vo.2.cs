@@ -24,7 +24,7 @@ namespace Torvoza.Galtenix
 	{
 		// Methods
 		[ClipperCallingConvention(new string[] { })]
-		public override void CopyRFPFrom(params __Usual[] a)
+		public virtual void CopyRFPFrom(params __Usual[] a)
 		{
 			Boolean lNoRoom;
 			if (VulcanRTFuncs.Functions.Empty(oRoom))
@@ -50,7 +50,7 @@ namespace Torvoza.Galtenix
 			return;
 		}
 		[ClipperCallingConvention(new string[] { })]
-		public override void CopyRFPFromUnique(params __Usual[] a)
+		public virtual void CopyRFPFromUnique(params __Usual[] a)
 		{
 			Boolean lNoRoom;
 			if (VulcanRTFuncs.Functions.Empty(oRoom))
@@ -124,7 +124,7 @@ namespace Torvoza.Galtenix
 			lEdited = false;
 			return;
 		}
-		public override void CopyPartOfRFPFrom()
+		public virtual void CopyPartOfRFPFrom()
 		{
 			Boolean lNoRoom;
 			if (VulcanRTFuncs.Functions.Empty(oRoom))
@@ -181,7 +181,7 @@ namespace Torvoza.Galtenix
 			lEdited = false;
 			return;
 		}
-		public override DBItem CreateDbItemFromId(Int32 nId)
+		public virtual DBItem CreateDbItemFromId(Int32 nId)
 		{
 			DBItem oItem;
 			oItem = new StandardRoom(nId, oProject);
@@ -272,7 +272,7 @@ namespace Torvoza.Galtenix
 			return;
 		}
 		[ClipperCallingConvention(new string[] { "l" })]
-		public override __Usual EndWindow(params __Usual[] a)
+		public virtual __Usual EndWindow(params __Usual[] a)
 		{
 			__Usual uResult;
 			__Usual uParam = __Usual._NIL;
@@ -288,7 +288,7 @@ namespace Torvoza.Galtenix
 			uResult = base.EndWindow(uParam);
 			return uResult;
 		}
-		public override Boolean Load(DBItem oItem, Boolean lSavingFirst, Boolean lForceReload)
+		public virtual Boolean Load(DBItem oItem, Boolean lSavingFirst, Boolean lForceReload)
 		{
 			Boolean lResult;
 			// Assigned before the base load so overrides called from it see the new room.
@@ -334,7 +334,7 @@ namespace Torvoza.Galtenix
 			return lResult;
 		}
 		[ClipperCallingConvention(new string[] { })]
-		public override void SaveNote(params __Usual[] a)
+		public virtual void SaveNote(params __Usual[] a)
 		{
 			if ((Boolean)oNoteWindow.Save())
 			{
@@ -397,12 +397,12 @@ namespace Torvoza.Galtenix
 			return lResult;
 		}
 		[ClipperCallingConvention(new string[] { })]
-		public override void ShowRFPLogWindow(params __Usual[] a)
+		public virtual void ShowRFPLogWindow(params __Usual[] a)
 		{
 			oRoomManager.ShowRFPLog(oRoom);
 			return;
 		}
-		public override void UpdateInfo(StandardRoom oRoom)
+		public virtual void UpdateInfo(StandardRoom oRoom)
 		{
 			oInfoWindow.Created = oRoom.Created;
 			oInfoWindow.CreatedBy = oRoom.CreatedBy;

@@ -172,7 +172,7 @@ public class ExistingEquipmentDetailDialog : MultipleDBItemDetailDialog {
 
 	
 	[ClipperCallingConvention(new string[] { })]
-	public override void ChooseRoom(params __Usual[] args) {
+	public virtual void ChooseRoom(params __Usual[] args) {
 		OccurrenceSelectorDialog oDialog;
 		int nBuilding, nSection;
 		__Array aResult;
@@ -204,7 +204,7 @@ public class ExistingEquipmentDetailDialog : MultipleDBItemDetailDialog {
 
 	}
 
-	public override Article Article {
+	public virtual Article Article {
 		set {
 			ExistingArticle oItem;
 			string cTitle = "";
@@ -233,7 +233,7 @@ public class ExistingEquipmentDetailDialog : MultipleDBItemDetailDialog {
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void ChooseArticle(params __Usual[] args) {
+	public virtual void ChooseArticle(params __Usual[] args) {
 		ArticleChooseDialog oDialog;
 		
 		oDialog = new ArticleChooseDialog(this, oProject, false, "article_permission <= 2");
@@ -249,7 +249,7 @@ public class ExistingEquipmentDetailDialog : MultipleDBItemDetailDialog {
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void ClearChooseArticle(params __Usual[] args) {
+	public virtual void ClearChooseArticle(params __Usual[] args) {
 		
 		// Clearing the article also clears the room, since ChooseRoom needs an article to list
 		// occurrences from.
@@ -259,7 +259,7 @@ public class ExistingEquipmentDetailDialog : MultipleDBItemDetailDialog {
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void ClearChooseRoom(params __Usual[] args) {
+	public virtual void ClearChooseRoom(params __Usual[] args) {
 		ExistingArticle oItem;
 		uint nCount;
 
@@ -283,7 +283,7 @@ public class ExistingEquipmentDetailDialog : MultipleDBItemDetailDialog {
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void EditExistingArticleSpec(params __Usual[] args) {
+	public virtual void EditExistingArticleSpec(params __Usual[] args) {
 		ExistingArticleSpesificationWindowWrapper oWindow;
 		ExistingArticle oItem;
 		
@@ -308,7 +308,7 @@ public class ExistingEquipmentDetailDialog : MultipleDBItemDetailDialog {
 		}
 	}
 
-	public override ListWindowCommon ListWindow {
+	public virtual ListWindowCommon ListWindow {
 		set {
 			oListWindow = value;
 		}
@@ -342,7 +342,7 @@ public class ExistingEquipmentDetailDialog : MultipleDBItemDetailDialog {
 		}
 	}
 
-	public override void LoadExistingArticleSpecStatus(bool lCleared) {
+	public virtual void LoadExistingArticleSpecStatus(bool lCleared) {
 		ExistingArticle oExistingArticle;
 		string cValue = "";
 		bool lSaveHasChanged;
@@ -375,7 +375,7 @@ public class ExistingEquipmentDetailDialog : MultipleDBItemDetailDialog {
 		lHasChanged = lSaveHasChanged;
 	}
 
-	public override Room Room {
+	public virtual Room Room {
 		set {
 			string cTitle = "";
 			// Any room assignment, including null, marks the dialog changed. Load resets the flag
@@ -391,7 +391,7 @@ public class ExistingEquipmentDetailDialog : MultipleDBItemDetailDialog {
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void SetFocusInDefaultControl(params __Usual[] args) {
+	public virtual void SetFocusInDefaultControl(params __Usual[] args) {
 		oGEName.SetFocus();
 	}
 

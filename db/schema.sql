@@ -2088,6 +2088,7 @@ CREATE TABLE tdb_group_element (
 
 CREATE TABLE tdb_ifc_import_component_attribute_configuration (
     id serial PRIMARY KEY,
+    comp_configuration integer,
     field_no text,
     flag_no text,
     group_element_no text,
@@ -2099,6 +2100,7 @@ CREATE TABLE tdb_ifc_import_component_attribute_configuration (
 
 CREATE TABLE tdb_ifc_import_component_configuration (
     id serial PRIMARY KEY,
+    configuration integer,
     ifc_classes text
 );
 
@@ -2514,4 +2516,24 @@ CREATE TABLE zone_type (
     classification_url text,
     description text,
     name text
+);
+
+-- ---------------------------------------------------------------------------------------------
+-- ifccfg: named IFC configurations (002 IfcConfiguration; 003 IfcConfigurationManager and EDM
+-- connection managers, 014 IFC writers/reader). One row per configuration, its attributes (an
+-- element type's Galtenix attribute and the EDMI select path that reads it) in the second table.
+CREATE TABLE ifc_configuration (
+    name text PRIMARY KEY,
+    is_default boolean NOT NULL DEFAULT false
+);
+
+CREATE TABLE ifc_configuration_attribute (
+    configuration text NOT NULL REFERENCES ifc_configuration (name) ON UPDATE CASCADE ON DELETE CASCADE,
+    ifc_object_name text NOT NULL,
+    attribute_name text NOT NULL,
+    attribute_type text,
+    select_statement text,
+    can_update_database boolean NOT NULL DEFAULT false,
+    data_type text,
+    PRIMARY KEY (configuration, ifc_object_name, attribute_name)
 );

@@ -144,8 +144,10 @@ namespace Torvoza.Galtenix.Classes
         protected virtual void _FillRow(ListViewItem oLVI, ListItemDesc oLID)
         {
             oLVI.SetText(oLID.TextValue, new __Symbol("NAME"));
-            // The row's object is kept as the row's own value (not a column's).
+            // The row's object is kept as the row's own value (not a column's), its description
+            // under #ITEM (the next/previous containers read it there).
             oLVI.Value = new __Usual(oLID.Item);
+            oLVI.SetValue(new __Usual(oLID), new __Symbol("ITEM"));
         }
 
         protected virtual int _AddRow(object oItem)

@@ -32,6 +32,13 @@ namespace Torvoza.Galtenix.Classes
         {
             get { return oItem as DBRecord; }
         }
+
+        /// <summary>The row's record.</summary>
+        public new virtual DBRecord Item
+        {
+            get { return oItem as DBRecord; }
+            set { oItem = value; }
+        }
     }
 
     /// <summary>
@@ -192,6 +199,7 @@ namespace Torvoza.Galtenix.Classes
             if (nImage > 0)
                 oLVI.ImageIndex = nImage;
             oLVI.Value = new __Usual(oRecord);
+            oLVI.SetValue(new __Usual(oLID), new __Symbol("ITEM"));
         }
 
         [ClipperCallingConvention(new string[] { })]

@@ -1,6 +1,5 @@
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.Geometry;
 using Vulcan.VO;
 using Vulcan.Windows.Forms;
 using VulcanRTFuncs;
@@ -13,7 +12,7 @@ public partial class RoomNameRecordName : RoomNameRecordCommon
     protected int nNoDescs;
     protected int nNoSimular;
 
-    public override int NoDescs
+    public virtual int NoDescs
     {
         get
         {
@@ -24,7 +23,7 @@ public partial class RoomNameRecordName : RoomNameRecordCommon
             nNoDescs = value;
         }
     }
-    public override int NoSimular
+    public virtual int NoSimular
     {
         get
         {

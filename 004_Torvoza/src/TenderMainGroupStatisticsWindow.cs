@@ -3,13 +3,9 @@ using System.Runtime.InteropServices;
 
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.IDE.VO;
-using XSharp;
 
-using VulcanRT.DBServer;
 
 using VulcanRTFuncs;
-using VulcanRTFuncs.IDE;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
@@ -19,7 +15,7 @@ public class TenderMainGroupStatisticsWindow : ListWindow
 {
 	protected Project oProject;
 
-    public override bool Load(TenderGroup oItem, bool lForce)
+    public virtual bool Load(TenderGroup oItem, bool lForce)
     {
         bool RetVal = false;
 		SQLQuery oAnalyzeSQL;

@@ -3,8 +3,6 @@ using System.Linq;
 using Vulcan;
 using Vulcan.Internal;
 using VulcanRTFuncs;
-using VulcanRTFuncs.VO;
-using VulcanRTFuncs.SQLRDD;
 using System.Windows.Forms;
 using System.Windows.Controls;
 using System.Windows.Forms.Integration;
@@ -12,9 +10,7 @@ using System.Windows;
 using System.Windows.Media;
 
 using Torvoza.MVVM;
-using Torvoza.TWC2;
 using Torvoza.Galtenix.Classes;
-using Vulcan.Int64;
 
 
 
@@ -23,6 +19,22 @@ public class WpfChildWindow : ChildWinForm
     DelegateCommand oCloseCommand;
     EventHandler oWindowCloseEventHandler;
     string cWindowKey;
+
+    /// <summary>
+    /// (oOwner, oUserControl[, cWindowKey]): the user control in a WpfWindowsForm; the window's
+    /// place and size are kept in the registry under cWindowKey (default: the control's type name).
+    /// </summary>
+    [ClipperCallingConvention("oOwner", "oUserControl", "cWindowKey")]
+    public WpfChildWindow(params __Usual[] args) : base(args != null && args.Length > 0 ? args[0] : __Usual._NIL)
+    {
+        System.Windows.Controls.UserControl oUserControl = args != null && args.Length > 1 ? __Usual.ToObject(args[1]) as System.Windows.Controls.UserControl : null;
+        cWindowKey = args != null && args.Length > 2 && !args[2].IsNil ? (string)args[2] : (oUserControl == null ? GetType().Name : oUserControl.GetType().Name);
+        oWindowCloseEventHandler = CloseWindow;
+        if (oUserControl != null)
+        {
+            WinForm = new WpfWindowsForm(oUserControl);
+        }
+    }
 
     public override void CloseWindow(object oSender, EventArgs oArgs)
     {

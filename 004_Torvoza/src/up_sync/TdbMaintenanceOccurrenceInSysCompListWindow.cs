@@ -1,13 +1,10 @@
 using System;
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.XSharp;
 using Vulcan.VO;
-using Vulcan.VFP;
 using Vulcan.Windows;
 using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;
-using static Vulcan.XSharp.Globals;
 using Usual = Vulcan.__Usual;
 using Array = Vulcan.__Array;
 
@@ -21,7 +18,7 @@ namespace up_sync
     {
         protected DBItem oItem;
 
-        public override void AddMenuCommand()
+        public virtual void AddMenuCommand()
         {
             // Adding needs a target item, so without a loaded system or component nothing is
             // offered.
@@ -80,7 +77,7 @@ namespace up_sync
             }
         }
 
-        public override void OpenMenuCommand(params Usual[] args)
+        public virtual void OpenMenuCommand(params Usual[] args)
         {
             var oObj = this.GetSelectedDBRecord();
             if (oObj is TdbMaintenanceConnection)
@@ -104,7 +101,7 @@ namespace up_sync
             }
         }
 
-        public override bool Load(DBItem oItem, bool lSavingFirst)
+        public virtual bool Load(DBItem oItem, bool lSavingFirst)
         {
             bool lRet;
             // oItem is stored before any checks so that MenuInit and AddMenuCommand see the same

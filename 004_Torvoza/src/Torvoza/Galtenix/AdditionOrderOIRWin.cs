@@ -9,14 +9,14 @@ namespace Torvoza.Galtenix
 {
 	public class AdditionOrderOIRWin : OrderOIRWin { 
 
-		[Vulcan.Internal.ClipperCallingConvention(new string[] { })] public override void AddOccurrence( params __Usual[] a)
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { })] public virtual void AddOccurrence( params __Usual[] a)
 		{ 
 			OfferedArticle oOA;
 			NewAdditionOrderOccurrenceDialog oD;
 			// A locked order gets only a message and no dialog.
 			if ( oOrder.Locked )
 			{
-				Library.Functions.InformationBox(Language.Language.GetLang("LANG_ORDER_IS_LOCKED"), Language.Language.GetLang("LANG_ORDER_IS_LOCKED_DESC"), this);
+				global::Library.Functions.InformationBox(Language.Language.GetLang("LANG_ORDER_IS_LOCKED"), Language.Language.GetLang("LANG_ORDER_IS_LOCKED_DESC"), this);
 				return;
 			}
 			// The current item must be an OfferedArticle.

@@ -62,27 +62,27 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConventionAttribute( new string[] { })]
-        public override void ButtonSave(params __Usual[] a)
+        public virtual void ButtonSave(params __Usual[] a)
         {
             this.DoButtonSave(false, false);
             return;
         }
 
         [ClipperCallingConventionAttribute( new string[] { })]
-        public override void ButtonSaveChangeList(params __Usual[] a)
+        public virtual void ButtonSaveChangeList(params __Usual[] a)
         {
             this.DoButtonSave(true, false);
             return;
         }
 
         [ClipperCallingConventionAttribute( new string[] { })]
-        public override void ButtonSaveNote(params __Usual[] a)
+        public virtual void ButtonSaveNote(params __Usual[] a)
         {
             this.DoButtonSave(false, true);
             return;
         }
 
-        public override bool DoButtonSave(bool lChangeList, bool lLogNote)
+        public virtual bool DoButtonSave(bool lChangeList, bool lLogNote)
         {
             // Save with a note does not change the default action; plain save and change-list save
             // each become the new default.
@@ -100,7 +100,7 @@ namespace Torvoza.Galtenix
             bool lChangeListLogged = false;
             if (lChangeList || lLogNote)
             {
-                ChangeListManager oChangelistManager = this.oProject.ChangeListManager;
+                ChangeListManager oChangelistManager = (ChangeListManager)this.oProject.ChangeListManager;
                 // If the change-list log cannot begin, nothing is saved and the method returns
                 // false.
                 if (!oChangelistManager.BeginLogToChangeList(lLogNote, this))
@@ -116,7 +116,7 @@ namespace Torvoza.Galtenix
             {
                 if (lChangeListLogged)
                 {
-                    this.oProject.ChangeListManager.RollbackLogToChangeList();
+                    ((ChangeListManager)this.oProject.ChangeListManager).RollbackLogToChangeList();
                 }
                 lReturn = false;
             }
@@ -124,14 +124,14 @@ namespace Torvoza.Galtenix
             {
                 // The result then depends on the commit, so a save that succeeds can still return
                 // false.
-                lReturn = this.oProject.ChangeListManager.CommitLogToChangeList();
+                lReturn = ((ChangeListManager)this.oProject.ChangeListManager).CommitLogToChangeList();
             }
             else
                 lReturn = true;
             return lReturn;
         }
 
-        public override bool Load(DBItem oItem, bool lForceReload)
+        public virtual bool Load(DBItem oItem, bool lForceReload)
         {
             this._AddToolbar();
             bool lReturn;
@@ -168,7 +168,7 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override void ShowRFPLogWindow(params __Usual[] a)
+        public virtual void ShowRFPLogWindow(params __Usual[] a)
         {
 			if (!VulcanRTFuncs.Functions.Empty(__Usual.ToObject(this.oCurrentItem)))
             {

@@ -4,8 +4,6 @@ using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
 using Npgsql;
-using edmi.NET.DatabaseAccess;
-using edmi.NET.DatabaseAccess.Model;
 using Torvoza.Galtenix.WindowDataReference.ReferenceTreeEditor;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.WindowDataReference;
@@ -28,7 +26,7 @@ namespace Torvoza.Galtenix.Classes
 		}
 
 		[ClipperCallingConvention(new string[] { "cId" })]
-		public override bool DeleteLevelFromDB(params __Usual[] args)
+		public virtual bool DeleteLevelFromDB(params __Usual[] args)
 		{
 			__Usual _id = default(__Usual);
 			if (args != null && args.Length > 0)
@@ -54,7 +52,7 @@ namespace Torvoza.Galtenix.Classes
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public override LevelItem BuildLevelTree(params __Usual[] args)
+		public virtual LevelItem BuildLevelTree(params __Usual[] args)
 		{
 			LevelItem result;
 			LevelItem readOnlyData = new ArticleLevelTopItem(new __Usual[]
@@ -74,9 +72,9 @@ namespace Torvoza.Galtenix.Classes
 			return result;
 		}
 
-		public override ArticleViewFilterManager ArticleViewFilterManager => oArticleViewFilterManager;
+		public virtual ArticleViewFilterManager ArticleViewFilterManager => oArticleViewFilterManager;
 
-		public override int AddLevelToDB(string cParentItem, string cName, string cNumber)
+		public virtual int AddLevelToDB(string cParentItem, string cName, string cNumber)
 		{
 			int result;
 			// A parent that parses to zero is stored as an empty string, so root levels get an
@@ -99,7 +97,7 @@ namespace Torvoza.Galtenix.Classes
 			else
 			{
 				// Field positions here are 1-based, so field 1 is the single nextval column.
-				int _nItemID = Library.Functions.FromDBToInt(_SqlQ.FieldGet(1));
+				int _nItemID = global::Library.Functions.FromDBToInt(_SqlQ.FieldGet(1));
 				_SqlQ.Close();
 				_SqlQ = new SQLQuery(this.oProject.Connection, "INSERT INTO article_func_structure (level_id, no, name, parent) VALUES (?,?,?,?)", new __Array(new __Usual[]
 				{
@@ -122,7 +120,7 @@ namespace Torvoza.Galtenix.Classes
 			return result;
 		}
 
-		public override __Array BudgetGroups => ((ArticleAttributeBuilder)(object)this.oAttributeBuilder).BudgetGroups;
+		public virtual __Array BudgetGroups => ((ArticleAttributeBuilder)(object)this.oAttributeBuilder).BudgetGroups;
         
 		[ClipperCallingConvention(new string[] { })]
 		public override bool GetLevels(params __Usual[] args)
@@ -150,7 +148,7 @@ namespace Torvoza.Galtenix.Classes
 			return result;
 		}
 
-        public override void AssignTenderGroupToArticleLevel(int nArticleLevelID)
+        public virtual void AssignTenderGroupToArticleLevel(int nArticleLevelID)
         {
             var tenderGroupTreeDialog = new TenderGroupTreeDialog(new __Usual[]
             {
@@ -192,7 +190,7 @@ namespace Torvoza.Galtenix.Classes
         }
 
 
-        public override bool FilterPurchaseData
+        public virtual bool FilterPurchaseData
 		{
 			get
 			{
@@ -229,7 +227,7 @@ namespace Torvoza.Galtenix.Classes
 		{
             // These item accessors read the current row of the query opened by GetItems, so they
             // depend on its column names article_id, name, article_func_no and level_id.
-            return Library.Functions.FromDBToString(this.oCurrentQuery.FieldGetByName("article_func_no"));
+            return global::Library.Functions.FromDBToString(this.oCurrentQuery.FieldGetByName("article_func_no"));
 		}
 
 		[ClipperCallingConvention(new string[] { })]
@@ -290,7 +288,7 @@ namespace Torvoza.Galtenix.Classes
 			__Usual cName = this.oCurrentQuery.FieldGetByName("name");
 			// Gives text such as "12.3 - Chair". Only the number is trimmed; the name is kept as
 			// stored.
-			return Functions.AllTrim(Library.Functions.FromDBToString(cNo)) + " - " + Library.Functions.FromDBToString(cName);
+			return Functions.AllTrim(global::Library.Functions.FromDBToString(cNo)) + " - " + global::Library.Functions.FromDBToString(cName);
 		}
 
 		[ClipperCallingConvention(new string[] { })]
@@ -328,7 +326,7 @@ namespace Torvoza.Galtenix.Classes
 			return Functions.AllTrim(Functions.AsString(nrNo)) + " - " + Functions.AllTrim(Functions.AsString(nrName));
 		}
 
-		public override __Array LevelNames
+		public virtual __Array LevelNames
 		{
 			get
 			{
@@ -349,7 +347,7 @@ namespace Torvoza.Galtenix.Classes
 					this.aLevelNames = new __Array(new __Usual[0]);
 					while (!_SqlQ.EOF)
 					{
-						Functions.AAdd(this.aLevelNames, Library.Functions.FromDBToString(_SqlQ.FieldGetByName("name")));
+						Functions.AAdd(this.aLevelNames, global::Library.Functions.FromDBToString(_SqlQ.FieldGetByName("name")));
 						_SqlQ.Skip(1);
 					}
 					_SqlQ.Close();
@@ -359,7 +357,7 @@ namespace Torvoza.Galtenix.Classes
 			}
 		}
 
-		public override void MoveArticle(int nArticleID, int nLevelID)
+		public virtual void MoveArticle(int nArticleID, int nLevelID)
 		{
 			// Requests with a non-positive id, or from users whose EquipmentRights is not 1, are
 			// ignored without any notice.
@@ -376,7 +374,7 @@ namespace Torvoza.Galtenix.Classes
 			}
 		}
 
-		public override __Array NewArticle(int nLevelID, ListWindowCommon ListWin)
+		public virtual __Array NewArticle(int nLevelID, ListWindowCommon ListWin)
 		{
 			__Array result;
 			// Level 0 is refused because every article must belong to a level.
@@ -436,7 +434,7 @@ namespace Torvoza.Galtenix.Classes
 			return result;
 		}
 
-		public override __Array OfferedArticleStatuses
+		public virtual __Array OfferedArticleStatuses
 		{
 			get
 			{
@@ -491,7 +489,7 @@ namespace Torvoza.Galtenix.Classes
 				});
 				formActicle.Load(oArticle, false, true);
 				formActicle.ListWindow = oListWindow;
-				Library.Functions.CenterWin(new __Usual[]
+				global::Library.Functions.CenterWin(new __Usual[]
 				{
 					formActicle
 				});
@@ -506,7 +504,7 @@ namespace Torvoza.Galtenix.Classes
 			return result;
 		}
 
-		public override void OpenTenderArticle(TenderArticle oTenderArticle, ListWindowCommon oListWindow)
+		public virtual void OpenTenderArticle(TenderArticle oTenderArticle, ListWindowCommon oListWindow)
 		{
 			if (!Functions.Empty(oTenderArticle))
 			{
@@ -557,14 +555,14 @@ namespace Torvoza.Galtenix.Classes
 				}
 				else
 				{
-					oa.ModelNo = Library.Functions.FromDBToString(_q.FieldGetByName("article_no"));
-					oa.Name = Library.Functions.FromDBToString(_q.FieldGetByName("article_name"));
-					oa.ModelName = Library.Functions.FromDBToString(_q.FieldGetByName("article_model"));
-					oa.Fabricate = Library.Functions.FromDBToString(_q.FieldGetByName("fabricate"));
-					oa.SupplierName = Library.Functions.FromDBToString(_q.FieldGetByName("supplier_name"));
-					oa.Comment = Library.Functions.FromDBToString(_q.FieldGetByName("comment"));
-					oa.Agreement.No = Library.Functions.FromDBToString(_q.FieldGetByName("agreement_no"));
-					oa.Status = Library.Functions.FromDBToString(_q.FieldGetByName("oa_status"));
+					oa.ModelNo = global::Library.Functions.FromDBToString(_q.FieldGetByName("article_no"));
+					oa.Name = global::Library.Functions.FromDBToString(_q.FieldGetByName("article_name"));
+					oa.ModelName = global::Library.Functions.FromDBToString(_q.FieldGetByName("article_model"));
+					oa.Fabricate = global::Library.Functions.FromDBToString(_q.FieldGetByName("fabricate"));
+					oa.SupplierName = global::Library.Functions.FromDBToString(_q.FieldGetByName("supplier_name"));
+					oa.Comment = global::Library.Functions.FromDBToString(_q.FieldGetByName("comment"));
+					oa.Agreement.No = global::Library.Functions.FromDBToString(_q.FieldGetByName("agreement_no"));
+					oa.Status = global::Library.Functions.FromDBToString(_q.FieldGetByName("oa_status"));
 					_q.Close();
 
 					OfferedArticleSpesificationWindow of = 
@@ -581,7 +579,7 @@ namespace Torvoza.Galtenix.Classes
 			}
 		}
 
-		public override void OpenTenderArticleSpesification(TenderArticle oTenderArticle, ListWindowCommon oListWindow)
+		public virtual void OpenTenderArticleSpesification(TenderArticle oTenderArticle, ListWindowCommon oListWindow)
 		{
 
 			if (!Functions.Empty(oTenderArticle))
@@ -616,7 +614,7 @@ namespace Torvoza.Galtenix.Classes
 			}
 		}
 
-		public override bool UpdateLevelInDB(string cParentItem, string cName, string cNumber)
+		public virtual bool UpdateLevelInDB(string cParentItem, string cName, string cNumber)
 		{
 			SQLQuery _SqlQ = new SQLQuery(this.oProject.Connection, "UPDATE article_func_structure SET no = ?, name = ?, view_type=? WHERE level_id = ?", new __Array(new __Usual[]
 			{

@@ -98,5 +98,41 @@ namespace Galtenix.Tests
                 new SQLQuery(project.Connection, "UPDATE room SET description=? WHERE id=?", new __Array(new __Usual[] { cOld, nRoomId }), new __Array(new __Usual[] { true, false })).Close();
             }
         }
+
+        /// <summary>
+        /// The room module (ProjectWindow.OpenRoomViewWindow) of project 1 under Xvfb: the tree holds the project's
+        /// room levels, and selecting a level lists its rooms that are not marked deleted.
+        /// </summary>
+        [Fact]
+        public void RoomViewWindowListsTheRoomsOfTheSelectedLevel()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            var q = new SQLQuery(project.Connection, "SELECT r.level, count(*) AS n FROM room r JOIN room_function_structure f ON r.level=f.id WHERE f.project_id=? AND NOT r.deleted GROUP BY r.level ORDER BY r.level LIMIT 1",
+                new __Array(new __Usual[] { int.Parse(project.Number) }));
+            Assert.True(q.Success && !q.EOF);
+            int nLevelId = q.FieldGetIntByName("level"), nRooms = q.FieldGetIntByName("n");
+            q.Close();
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                shell.Show();
+                var view = new global::RoomViewWindow(shell, new __Usual(project));
+                view.Show();
+                Assert.Equal(0, (int)view.RoomListWindow.Items.Length);
+                string cStrId = new RoomLevel(nLevelId, "", project, "", 0).StrId;
+                Assert.True(view.TreeWindow.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(cStrId)));
+                Assert.Equal(nLevelId, view.CurrentLevel.ID);
+                Assert.Equal(nRooms, (int)view.RoomListWindow.Items.Length);
+                foreach (__Usual uRoom in view.RoomListWindow.Items)
+                    Assert.Equal(nLevelId, ((Room)__Usual.ToObject(uRoom)).Level);
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+            }
+        }
     }
 }

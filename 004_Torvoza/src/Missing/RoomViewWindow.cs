@@ -1,0 +1,190 @@
+using System;
+using System.Runtime.InteropServices;
+using Torvoza.Galtenix.Classes;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using Functions = VulcanRTFuncs.Functions;
+
+/// <summary>
+/// The room module window (ProjectWindow.OpenRoomViewWindow, module ROOMVIEW): the project's
+/// room levels (room_function_structure) as a tree in the left pane, the rooms of the selected
+/// level in the right pane. The tree tells the window of a new selection (LevelItemChanged, as
+/// the room tree tab does); the status bar shows how many rooms are listed or selected and their
+/// programmed area (UpdateRoomStatusBarInfo, as the room lists call it).
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class RoomViewWindow : FixedSplitWindow
+{
+    protected Project oProject;
+    protected RoomViewTreeWindow oTreeWindow;
+    protected RoomViewListWindow oRoomListWindow;
+    protected LevelItem oRootLevel;
+    protected LevelItem oCurrentLevel;
+
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public RoomViewWindow(params __Usual[] a) : base(a)
+    {
+        oProject = a != null && a.Length > 1 ? __Usual.ToObject(a[1]) as Project : null;
+        this.Caption = Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMS");
+        this.EnableStatusBar(true);
+        this.Layout = new Dimension(new __Usual[] { 2, 1 });
+        this.SetPaneSize(new __Usual[] { new Dimension(new __Usual[] { 260, 0 }), 1 });
+
+        oTreeWindow = new RoomViewTreeWindow(this, new __Usual(oProject));
+        oRoomListWindow = new RoomViewListWindow(this, new __Usual(oProject));
+        oRoomListWindow.AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_NO"), new __Symbol("RoomFunctionNumber"), 12, __Usual._NIL, 1);
+        oRoomListWindow.AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME"), new __Symbol("Name"), 30, __Usual._NIL, 1);
+        oRoomListWindow.AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_PROGRAMMED_SQM"), new __Symbol("ProgrammedSqm"), 10, __Usual._NIL, 1);
+        oRoomListWindow.BuildListView();
+        this.SetPaneClient(oTreeWindow, 1);
+        this.SetPaneClient(oRoomListWindow, 2);
+
+        BuildLevelTree();
+    }
+
+    public virtual Project Project
+    {
+        get { return oProject; }
+    }
+
+    public virtual RoomViewTreeWindow TreeWindow
+    {
+        get { return oTreeWindow; }
+    }
+
+    public virtual RoomViewListWindow RoomListWindow
+    {
+        get { return oRoomListWindow; }
+    }
+
+    public virtual LevelItem CurrentLevel
+    {
+        get { return oCurrentLevel; }
+    }
+
+    /// <summary>
+    /// Reads the project's room levels (RoomLevelItemSimpleFactory, rooms counted per level) and
+    /// shows them under a top item named after the project. False when the query fails.
+    /// </summary>
+    public virtual bool BuildLevelTree()
+    {
+        RoomLevelItemSimpleFactory oFactory = new RoomLevelItemSimpleFactory(oProject);
+        SQLQuery oQuery = new SQLQuery(oProject.Connection, oFactory.Query, new __Array(new __Usual[] { oProject.Number }));
+        if (!oQuery.Success)
+        {
+            oQuery.Close();
+            return false;
+        }
+        __Array aLevels = new __Array();
+        while (!oQuery.EOF)
+        {
+            Functions.AAdd(aLevels, oFactory.Create(oQuery, oProject));
+            oQuery.Skip(1);
+        }
+        oQuery.Close();
+        oRootLevel = new RoomLevelTopItem(0, oProject.Name, oProject);
+        LevelItem.BuildParentChildRelations(aLevels, oRootLevel);
+        oTreeWindow.TreeView.DeleteAll();
+        oTreeWindow.AddTopItemWithChilds(oRootLevel);
+        return true;
+    }
+
+    /// <summary>
+    /// A level was selected in the tree: lists the rooms of that level (not those marked deleted);
+    /// the top item lists none.
+    /// </summary>
+    public virtual void LevelItemChanged(LevelItem oLI)
+    {
+        oCurrentLevel = oLI;
+        oRoomListWindow.DeleteAll();
+        if (oLI is RoomLevel)
+        {
+            SQLQuery oQuery = new SQLQuery(oProject.Connection, Room.Query + " WHERE r.level=? AND NOT r.deleted ORDER BY r.no", new __Array(new __Usual[] { oLI.ID }));
+            if (oQuery.Success)
+            {
+                while (!oQuery.EOF)
+                {
+                    oRoomListWindow.Add(new Room(oQuery.FieldGetIntByName("id"), oProject, oQuery, true));
+                    oQuery.Skip(1);
+                }
+            }
+            oQuery.Close();
+        }
+        UpdateRoomStatusBarInfo(oRoomListWindow.Items, false);
+    }
+
+    /// <summary>
+    /// Shows in the status bar the number of rooms given (the listed ones, or with lSelected the
+    /// selected ones) and the sum of their programmed area; no rooms empties the text.
+    /// </summary>
+    public virtual void UpdateRoomStatusBarInfo(__Array aRooms, bool lSelected)
+    {
+        if (aRooms == null || Functions.ALen(aRooms) == 0)
+        {
+            this.StatusBar.SetText("", new __Symbol("ROOMINFO"));
+            return;
+        }
+        float nSqm = 0;
+        foreach (__Usual uRoom in aRooms)
+        {
+            Room oRoom = __Usual.ToObject(uRoom) as Room;
+            if (oRoom != null)
+                nSqm += (float)oRoom.ProgrammedSqm;
+        }
+        string cText = Functions.ALen(aRooms).ToString() + " " + Torvoza.Galtenix.Language.Language.GetLang(lSelected ? "LANG_SELECTED" : "LANG_ROOMS") + ", " + nSqm.ToString("0.##") + " m²";
+        this.StatusBar.SetText(cText, new __Symbol("ROOMINFO"));
+    }
+
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void TreeWindowGotFocus(params __Usual[] a)
+    {
+    }
+}
+
+/// <summary>The room level tree of the room module window: a selection goes to the window's LevelItemChanged.</summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class RoomViewTreeWindow : LevelItemTreeWindow
+{
+    protected RoomViewWindow oViewWindow;
+
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public RoomViewTreeWindow(params __Usual[] a) : base(a)
+    {
+        oViewWindow = __Usual.ToObject(a[0]) as RoomViewWindow;
+    }
+
+    [ClipperCallingConvention(new string[] { "oEvent" })]
+    public override __Usual TreeViewSelectionChanged(params __Usual[] a)
+    {
+        base.TreeViewSelectionChanged(a);
+        LevelItem oLI = GetSelectedLevelItem();
+        if (oLI != null && oViewWindow != null)
+            oViewWindow.LevelItemChanged(oLI);
+        return __Usual._NIL;
+    }
+}
+
+/// <summary>The room list of the room module window: a new selection shows the selected rooms in the status bar.</summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class RoomViewListWindow : DBRecordListWindow
+{
+    protected RoomViewWindow oViewWindow;
+
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public RoomViewListWindow(params __Usual[] a) : base(a)
+    {
+        oViewWindow = __Usual.ToObject(a[0]) as RoomViewWindow;
+    }
+
+    [ClipperCallingConvention(new string[] { "oEvent" })]
+    public override __Usual ListViewSelectionChanged(params __Usual[] a)
+    {
+        if (oViewWindow != null)
+        {
+            __Array aSelected = GetSelectedDBRecords();
+            oViewWindow.UpdateRoomStatusBarInfo(Functions.ALen(aSelected) > 0 ? aSelected : Items, Functions.ALen(aSelected) > 0);
+        }
+        return __Usual._NIL;
+    }
+}

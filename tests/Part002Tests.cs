@@ -59,10 +59,10 @@ namespace Galtenix.Tests
             Scalar(admin, "INSERT INTO users (username, first_name, last_name, email, administrator_rights, room_rights, equipment_rights, tender_rights, room_surface_treatment_rights, tdb_rights, consignation_rights, its_rights, condition_rights, modelstore_rights) VALUES (:u, 'Anna', 'Berg', '', 2, 1, 1, 1, 1, 1, 1, 1, 1, 1)", name.Clone());
             Scalar(admin, "INSERT INTO user_project_map (username, project_id) VALUES (:u, 1), (:u, :p), (:a, :o)", name.Clone(),
                 new NpgsqlParameter("p", mine), new NpgsqlParameter("a", TestDb.Username), new NpgsqlParameter("o", other));
-            LoginViewModel login = null;
+            Torvoza.Galtenix.ViewModel.LoginViewModel login = null;
             try
             {
-                login = new LoginViewModel("tests") { Username = user, Password = "secret1", SelectedServer = TestDb.Host + ":" + TestDb.Port, SelectedDatabase = TestDb.Database };
+                login = new Torvoza.Galtenix.ViewModel.LoginViewModel("tests") { Username = user, Password = "secret1", SelectedServer = TestDb.Host + ":" + TestDb.Port, SelectedDatabase = TestDb.Database };
                 bool completed = false;
                 login.LoginCompleteEvent += (sender, e) => completed = true;
                 login.PerformLogin(null);

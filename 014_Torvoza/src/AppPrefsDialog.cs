@@ -15,9 +15,14 @@ using VOS=VulcanVOSystemClasses;
 /// Preferences dialog that clears cached model files or marks saved settings and window positions
 /// for removal; the registry changes only take effect after a restart.
 /// </summary>
-public class AppPrefsDialog : DynamicGUIDialog
+public unsafe class AppPrefsDialog : DynamicGUIDialog
 {
 	protected Project oProject;
+
+    public AppPrefsDialog(VO.__Usual oOwner, VO.__Usual nType, string cCaption, DynamicGUIDrawer oDrawer, Project oProject) : base(oOwner, nType, cCaption, new VO.__Usual(oDrawer))
+    {
+        this.oProject = oProject;
+    }
 
     [ClipperCallingConvention(new string[] { })]
     public virtual void MarkDeleteUserSettingsFromRegistry(params VO.__Usual[] a)
@@ -34,7 +39,7 @@ public class AppPrefsDialog : DynamicGUIDialog
     public override VO.__Usual OKButton(params VO.__Usual[] a)
     {
         // The notice is shown before the base OK handling closes the dialog.
-        new InfoBox(null, Torvoza.Galtenix.Language.Language.GetLang("LANG_EXIT_GALTENIX"), Torvoza.Galtenix.Language.Language.GetLang("LANG_RESTART_GALTENIX_FOR_NEW_SETTINGS")).Show();
+        new InfoBox(VO.__Usual._NIL, Torvoza.Galtenix.Language.Language.GetLang("LANG_EXIT_GALTENIX"), Torvoza.Galtenix.Language.Language.GetLang("LANG_RESTART_GALTENIX_FOR_NEW_SETTINGS")).Show();
         VO.__Usual RetVal = base.OKButton();
         return RetVal;
     }
@@ -66,7 +71,7 @@ public class AppPrefsDialog : DynamicGUIDialog
     {
         if (!System.IO.Directory.Exists(cPath))
             return;
-        double nSize = Torvoza.Galtenix.Utils.GetDirectorySize(cPath);
+        long nSize = Torvoza.Galtenix.Utils.GetDirectorySize(cPath);
         string cMessage = String.Format(Torvoza.Galtenix.Language.Language.GetLang("LANG_CONTAINS_FILES"), cPath, Torvoza.Galtenix.Utils.FormatByteSize(nSize));
         if (!Library.Functions.YesNoBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_DELETE"), cMessage, this))
             return;

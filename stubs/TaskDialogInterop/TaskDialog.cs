@@ -15,6 +15,19 @@ namespace TaskDialogInterop
         Shield
     }
 
+    /// <summary>The standard buttons a task dialog may show besides its custom buttons.</summary>
+    [System.Flags]
+    public enum TaskDialogCommonButtons
+    {
+        None = 0,
+        Ok = 1,
+        Yes = 2,
+        No = 4,
+        Cancel = 8,
+        Close = 16,
+        YesNo = Yes | No
+    }
+
     public class TaskDialogOptions
     {
         public string Title { get; set; }
@@ -26,6 +39,14 @@ namespace TaskDialogInterop
         public string[] CustomButtons { get; set; }
 
         public VistaTaskDialogIcon MainIcon { get; set; }
+
+        public TaskDialogCommonButtons CommonButtons { get; set; }
+
+        /// <summary>Details shown below the content.</summary>
+        public string ExpandedInfo { get; set; }
+
+        /// <summary>Index of the button that has the focus (custom buttons first, then the common ones).</summary>
+        public int? DefaultButtonIndex { get; set; }
     }
 
     public class TaskDialogResult
@@ -58,6 +79,11 @@ namespace TaskDialogInterop
                     panel.Controls.Add(new Label { Text = options.Content, AutoSize = true, MaximumSize = new Size(420, 0) });
                 }
 
+                if (!string.IsNullOrEmpty(options.ExpandedInfo))
+                {
+                    panel.Controls.Add(new Label { Text = options.ExpandedInfo, AutoSize = true, MaximumSize = new Size(420, 0) });
+                }
+
                 FlowLayoutPanel buttons = new FlowLayoutPanel { AutoSize = true };
                 string[] customButtons = options.CustomButtons ?? new string[0];
                 for (int i = 0; i < customButtons.Length; i++)
@@ -66,6 +92,20 @@ namespace TaskDialogInterop
                     Button button = new Button { Text = customButtons[i], AutoSize = true };
                     button.Click += (s, e) => { result.CustomButtonResult = index; form.Close(); };
                     buttons.Controls.Add(button);
+                }
+                foreach (TaskDialogCommonButtons common in new[] { TaskDialogCommonButtons.Ok, TaskDialogCommonButtons.Yes, TaskDialogCommonButtons.No,
+                    TaskDialogCommonButtons.Cancel, TaskDialogCommonButtons.Close })
+                {
+                    if ((options.CommonButtons & common) != 0)
+                    {
+                        Button button = new Button { Text = common.ToString(), AutoSize = true };
+                        button.Click += (s, e) => form.Close();
+                        buttons.Controls.Add(button);
+                    }
+                }
+                if (options.DefaultButtonIndex.HasValue && options.DefaultButtonIndex.Value < buttons.Controls.Count)
+                {
+                    form.AcceptButton = (Button)buttons.Controls[options.DefaultButtonIndex.Value];
                 }
                 panel.Controls.Add(buttons);
                 form.Controls.Add(panel);

@@ -424,20 +424,20 @@ namespace ProjectLibrary
             lXmlLanguageNotSet = true;
             // Available languages must be same as in Assets/Language/XAML_Resources.xaml and Language asset XAML_Resources.xaml
             aLangs = new __Array(new __Usual[] {
-                new __Array(new __Usual[] { new CultureInfo("nb-NO"), "no" }),
-                new __Array(new __Usual[] { new CultureInfo("sv-SE"), "sv" }),
-                new __Array(new __Usual[] { new CultureInfo("da-DK"), "dk" }),
-                new __Array(new __Usual[] { new CultureInfo("en-US"), "en" }),
-                new __Array(new __Usual[] { new CultureInfo("en-GB"), "en-GB" }),
-                new __Array(new __Usual[] { new CultureInfo("en-AU"), "en-AU" }),
-                new __Array(new __Usual[] { new CultureInfo("nl-NL"), "nl" }),
-                new __Array(new __Usual[] { new CultureInfo("de-DE"), "de" }),
-                new __Array(new __Usual[] { new CultureInfo("fr-FR"), "fr-FR" }),
-                new __Array(new __Usual[] { new CultureInfo("fr-BE"), "fr-BE" }),
-                new __Array(new __Usual[] { new CultureInfo("fr-CA"), "fr-CA" }),
-                new __Array(new __Usual[] { new CultureInfo("fr-LU"), "fr-LU" }),
-                new __Array(new __Usual[] { new CultureInfo("fr-CH"), "fr-CH" }),
-                new __Array(new __Usual[] { new CultureInfo("fr-MC"), "fr-MC" })
+                new __Array(new __Usual[] { new __Usual(new CultureInfo("nb-NO")), "no" }),
+                new __Array(new __Usual[] { new __Usual(new CultureInfo("sv-SE")), "sv" }),
+                new __Array(new __Usual[] { new __Usual(new CultureInfo("da-DK")), "dk" }),
+                new __Array(new __Usual[] { new __Usual(new CultureInfo("en-US")), "en" }),
+                new __Array(new __Usual[] { new __Usual(new CultureInfo("en-GB")), "en-GB" }),
+                new __Array(new __Usual[] { new __Usual(new CultureInfo("en-AU")), "en-AU" }),
+                new __Array(new __Usual[] { new __Usual(new CultureInfo("nl-NL")), "nl" }),
+                new __Array(new __Usual[] { new __Usual(new CultureInfo("de-DE")), "de" }),
+                new __Array(new __Usual[] { new __Usual(new CultureInfo("fr-FR")), "fr-FR" }),
+                new __Array(new __Usual[] { new __Usual(new CultureInfo("fr-BE")), "fr-BE" }),
+                new __Array(new __Usual[] { new __Usual(new CultureInfo("fr-CA")), "fr-CA" }),
+                new __Array(new __Usual[] { new __Usual(new CultureInfo("fr-LU")), "fr-LU" }),
+                new __Array(new __Usual[] { new __Usual(new CultureInfo("fr-CH")), "fr-CH" }),
+                new __Array(new __Usual[] { new __Usual(new CultureInfo("fr-MC")), "fr-MC" })
             });
             FabRegistry oReg;
             string cCurLang = "";

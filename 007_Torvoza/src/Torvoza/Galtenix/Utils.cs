@@ -48,6 +48,17 @@ namespace Torvoza.Galtenix
         }
 
         /// <summary>
+        /// Total size in bytes of the files in the folder and its subfolders.
+        /// </summary>
+        public static long GetDirectorySize(string cPath)
+        {
+            long nSize = 0;
+            foreach (string cFile in Directory.GetFiles(cPath, "*", SearchOption.AllDirectories))
+                nSize += new FileInfo(cFile).Length;
+            return nSize;
+        }
+
+        /// <summary>
         /// A byte count as Explorer shows it: "532 bytes", else three significant digits (cut, not
         /// rounded) in KB, MB, GB or TB, e.g. 1536 gives "1.50 KB".
         /// </summary>

@@ -1,9 +1,8 @@
-extern alias CsLibrary;
 using System.Windows;
 using System.Windows.Media;
 using MindFusion.Diagramming.Wpf;
 using Torvoza.Galtenix.Classes;
-using CsLibrary::Torvoza.MVVM;
+using Torvoza.MVVM;
 
 namespace Torvoza.Galtenix.Graph.ViewModel
 {

@@ -1,10 +1,9 @@
-extern alias CsLibrary;
 using System;
 using System.Collections.ObjectModel;
 
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Graph.Model;
-using CsLibrary::Torvoza.MVVM;
+using Torvoza.MVVM;
 
 namespace Torvoza.Galtenix.Graph.ViewModel
 {

@@ -1,4 +1,3 @@
-extern alias CsLibrary;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -16,10 +15,11 @@ using System.Windows.Media.Imaging;
 using MindFusion.Diagramming.Wpf;
 
 using Microsoft.Win32;
+using Registry = Microsoft.Win32.Registry;
 
-using CsLibrary::Torvoza.MVVM;
+using Torvoza.MVVM;
 using Torvoza.Galtenix.Classes;
-using CsLibrary::Torvoza.Galtenix.View;
+using Torvoza.Galtenix.View;
 using Torvoza.Galtenix.Graph.Model;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Graph.View;

@@ -1,7 +1,6 @@
-extern alias CsLibrary;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
-using CsLibrary::Torvoza.MVVM;
+using Torvoza.MVVM;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Text;

@@ -1,6 +1,5 @@
-extern alias CsLibrary;
 using Torvoza.Galtenix.Classes;
-using CsLibrary::Torvoza.MVVM;
+using Torvoza.MVVM;
 
 namespace Torvoza.Galtenix.Graph.ViewModel
 {

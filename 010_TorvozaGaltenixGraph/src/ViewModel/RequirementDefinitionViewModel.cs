@@ -1,8 +1,7 @@
-extern alias CsLibrary;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Graph.Model;
 using Torvoza.Galtenix.Language;
-using CsLibrary::Torvoza.MVVM;
+using Torvoza.MVVM;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;

@@ -1,11 +1,10 @@
-extern alias CsLibrary;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Graph.Model;
 using System.Windows;
 
 namespace Torvoza.Galtenix.Graph.ViewModel
 {
-    class RequirementListItemViewModel : CsLibrary::Torvoza.MVVM.ViewModelBase
+    class RequirementListItemViewModel : Torvoza.MVVM.ViewModelBase
     {
         #region Member
         private readonly Requirement _requirement;

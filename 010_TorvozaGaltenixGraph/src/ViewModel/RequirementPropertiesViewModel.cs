@@ -1,10 +1,9 @@
-extern alias CsLibrary;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Text;
-using CsLibrary::Torvoza.MVVM;
+using Torvoza.MVVM;
 using Torvoza.Galtenix.Graph.Model;
 using Torvoza.Galtenix.Language;
 

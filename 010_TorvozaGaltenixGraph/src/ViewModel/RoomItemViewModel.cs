@@ -1,8 +1,7 @@
-extern alias CsLibrary;
 using System.ComponentModel;
 using Torvoza.Galtenix.Classes;
 using System.Collections.ObjectModel;
-using CsLibrary::Torvoza.MVVM;
+using Torvoza.MVVM;
 using Torvoza.Galtenix.Language;
 
 

@@ -1,8 +1,7 @@
-extern alias CsLibrary;
 using System;
 using System.Linq;
 using System.Text;
-using CsLibrary::Torvoza.MVVM;
+using Torvoza.MVVM;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 

@@ -1,9 +1,8 @@
-extern alias CsLibrary;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Torvoza.Galtenix.Classes;
-using CsLibrary::Torvoza.MVVM;
+using Torvoza.MVVM;
 using Torvoza.Galtenix.Language;
 using System.Collections.ObjectModel;
 using System.Text;

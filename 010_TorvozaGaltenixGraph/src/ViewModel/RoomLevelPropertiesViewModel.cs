@@ -1,11 +1,10 @@
-extern alias CsLibrary;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Data;
-using CsLibrary::Torvoza.MVVM;
+using Torvoza.MVVM;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Graph.Model;
 using Torvoza.Galtenix.Language;

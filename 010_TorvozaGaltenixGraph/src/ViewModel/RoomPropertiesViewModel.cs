@@ -1,5 +1,4 @@
-extern alias CsLibrary;
-using CsLibrary::Torvoza.MVVM;
+using Torvoza.MVVM;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Graph.Model;
 using System.Windows.Data;

@@ -1,11 +1,10 @@
-extern alias CsLibrary;
 using Microsoft.Win32;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
-using CsLibrary::Torvoza.MVVM;
+using Torvoza.MVVM;
 
 namespace Torvoza.Galtenix.Graph.ViewModel {
     /// <summary>

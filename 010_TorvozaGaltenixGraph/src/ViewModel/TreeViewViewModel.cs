@@ -1,6 +1,5 @@
-extern alias CsLibrary;
 using Torvoza.Galtenix.Classes;
-using CsLibrary::Torvoza.MVVM;
+using Torvoza.MVVM;
 using Torvoza.Galtenix.Language;
 using System;
 using System.Collections.Generic;

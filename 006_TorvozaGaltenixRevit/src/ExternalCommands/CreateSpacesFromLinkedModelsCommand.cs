@@ -7,11 +7,11 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 using Room = Autodesk.Revit.DB.Architecture.Room;
+using Space = Autodesk.Revit.DB.Mechanical.Space;
 using Autodesk.Revit.UI;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
-using Torvoza.Galtenix.Classes.Sql;
 using Torvoza.Galtenix.Revit.Classes;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands

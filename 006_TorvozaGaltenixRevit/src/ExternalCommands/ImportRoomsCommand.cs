@@ -1,7 +1,6 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Torvoza.Attribute.Classes;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ImportRooms.View;
 using Torvoza.Galtenix.Revit.ImportRooms.ViewModel;

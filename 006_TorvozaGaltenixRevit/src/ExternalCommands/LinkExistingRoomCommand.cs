@@ -5,7 +5,6 @@ using Autodesk.Revit.DB.Architecture;
 using System.Linq;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Exceptions;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ViewModel;
 using Torvoza.Galtenix.View;

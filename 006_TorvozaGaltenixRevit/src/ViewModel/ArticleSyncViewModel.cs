@@ -9,15 +9,12 @@ using System.Windows.Data;
 using Autodesk.Revit.DB;
 using Torvoza.MVVM;
 using Torvoza.Galtenix.Revit.Classes;
-using Torvoza.Galtenix.Revit.View;
 using Torvoza.Galtenix.View;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.ViewModel;
 using Torvoza.Wpf;
-using Torvoza.Wpf.View;
-using Torvoza.Wpf.Interaction;
 using Torvoza.Wpf.Controls;
 using Torvoza.Galtenix.Revit.Views;
 

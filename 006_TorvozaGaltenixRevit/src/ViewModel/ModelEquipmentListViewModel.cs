@@ -11,22 +11,13 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using Torvoza.Galtenix.Revit.Classes;
-using Torvoza.Galtenix.Revit.View;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
-using Torvoza.Galtenix.Revit.Classes.Item;
 using Torvoza.Galtenix.ViewModel;
-using Torvoza.Galtenix.Classes.Exceptions;
-using Torvoza.Galtenix.Revit.Exceptions;
 using Torvoza.MVVM;
 using Torvoza.Wpf.Controls;
-using Torvoza.Galtenix.Addins.Classes.Item;
-using Torvoza.Galtenix.Addins.Classes.Item.Revit;
-using Torvoza.Galtenix.Revit.Classes.Connection;
-using Torvoza.Galtenix.ViewModel.Equipment;
-using Torvoza.Galtenix.Classes.Connection;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {

@@ -2,7 +2,6 @@ using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Revit.Classes;
-using Torvoza.Galtenix.Revit.ViewModel.Equipment.Shared;
 
 namespace Torvoza.Galtenix.Revit.ViewModel
 {

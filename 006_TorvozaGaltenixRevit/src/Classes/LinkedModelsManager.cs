@@ -1,6 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
+using Torvoza.Galtenix.Addins.Classes;
+using Torvoza.Galtenix.Revit.ViewModel;
+using Torvoza.Galtenix.Revit.Views;
+using Torvoza.Wpf;
 
 namespace Torvoza.Galtenix.Revit.Classes
 {
@@ -50,6 +54,34 @@ namespace Torvoza.Galtenix.Revit.Classes
                 .GroupBy(i => i.GetLinkDocument())
                 .Select(g => new LinkedDocumentData(g.Key, g.Select(i => new LinkedInstanceData(i))))
                 .ToList();
+        }
+
+        /// <summary>
+        /// Asks which linked models to copy from (every loaded link, ticked) and which configurations
+        /// to use: the room one alone when <paramref name="spaceConfiguration"/> comes in null, else the
+        /// room and space ones. Null when no link is loaded, the user cancels or ticks none.
+        /// </summary>
+        public static IList<LinkedDocumentData> SelectLinkedDocuments(IRevitCommandData data, ref AttributeConfiguration roomConfiguration, ref AttributeConfiguration spaceConfiguration)
+        {
+            var linkedDocuments = GetAllLinkedDocumentInstances(data);
+            if (linkedDocuments.Count == 0) return null;
+            var models = linkedDocuments.Select(d =>
+            {
+                var linkType = data.Document.GetElement(d.Instances[0].Instance.GetTypeId());
+                var roomBounding = linkType == null ? null : linkType.LookupParameter("Room Bounding");
+                return new LinkedModelInfo(d.Document.Title, d.Document.PathName, true, roomBounding != null && roomBounding.AsInteger() == 1,
+                    linkType == null ? -1 : linkType.Id.IntegerValue);
+            }).ToList();
+            ISelectAttributeConfigurations configurations = spaceConfiguration == null
+                ? (ISelectAttributeConfigurations)new SelectRoomAttributeConfigurationViewModel(new SelectAttributeConfigurationsView(false), roomConfiguration, data)
+                : new SelectRoomAndSpaceAttributeConfigurationsViewModel(new SelectAttributeConfigurationsView(true), roomConfiguration, spaceConfiguration, data);
+            var viewModel = new SelectLinkedDocumentsViewModel(models, configurations);
+            if (!new SelectLinkedDocumentsWindow().ShowModalDialog(viewModel)) return null;
+
+            roomConfiguration = configurations.RoomAttributeConfiguration;
+            if (spaceConfiguration != null) spaceConfiguration = configurations.SpaceAttributeConfiguration;
+            var selected = linkedDocuments.Where((d, i) => models[i].IsIncluded).ToList();
+            return selected.Count == 0 ? null : selected;
         }
     }
 }

@@ -646,8 +646,8 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                                               "Abort copy rooms");
                         dialog.CommonButtons = TaskDialogCommonButtons.Cancel;
 
-                        var selectedResult = dialog.Show();
-                        switch (selectedResult)
+                        var elevationResult = dialog.Show();
+                        switch (elevationResult)
                         {
                             case TaskDialogResult.CommandLink1:
                                 ignoreElevationWarningOnLevels.Add(basedOnLevel.Name);

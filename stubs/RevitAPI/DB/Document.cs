@@ -39,6 +39,8 @@ namespace Autodesk.Revit.DB
         }
 
         public string Title { get; set; }
+        /// <summary>The file the document was opened from (empty when never saved).</summary>
+        public string PathName { get; set; }
         public bool IsFamilyDocument { get; set; }
         public bool IsLinked { get; set; }
         public bool IsReadOnly { get; set; }

@@ -22,6 +22,7 @@ namespace Autodesk.Revit.DB
         public ElementId LevelId { get; set; }
         public Location Location { get; set; }
         public DesignOption DesignOption { get; set; }
+        public ElementId GetTypeId() { return TypeId ?? ElementId.InvalidElementId; }
         internal ElementId TypeId { get; set; }
         /// <summary>False once the element has been deleted from its document.</summary>
         public bool IsValidObject { get { return Document != null && Document.GetElement(Id) == this; } }

@@ -16,7 +16,7 @@ namespace Torvoza.Galtenix.Revit.Classes
         public static string TYPE = "area";
 
         public AreaRoomLevelAttributeConfigurationBuilder()
-            : base(TYPE, CSProject.CurrentInstance, CSProject.CurrentInstance.RoomLevelBuilder, ConfigurationKey.AreaConfiguration)
+            : base(TYPE, CSProject.CurrentInstance, CSProject.CurrentInstance.RoomLevelBuilder, Registry.Key.AreaConfiguration)
         {
         }
 

@@ -16,7 +16,7 @@ namespace Torvoza.Galtenix.Revit.Classes
         public static string TYPE = "article";
 
         public ArticleAttributeConfigurationBuilder()
-            : base(TYPE, CSProject.CurrentInstance, CSProject.CurrentInstance.ArticleBuilder, ConfigurationKey.ArticleConfiguration)
+            : base(TYPE, CSProject.CurrentInstance, CSProject.CurrentInstance.ArticleBuilder, Registry.Key.ArticleConfiguration)
         {
         }
 

@@ -247,7 +247,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
         public bool CanSyncImages
         {
             // Only an EquipmentRights value of exactly 1 allows syncing images.
-            get { return Torvoza.Galtenix.Classes.Item.CSProject.CurrentInstance.User.EquipmentRights == 1; }
+            get { return Torvoza.Galtenix.Classes.CSProject.CurrentInstance.User.EquipmentRights == 1; }
         }
 
         public bool ShowWarning

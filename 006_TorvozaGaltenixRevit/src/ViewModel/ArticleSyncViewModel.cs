@@ -247,9 +247,9 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 			this.ArticleListSaver.Load(this.ArticleColumns);
 
 			this.linkedArticleListBuilder = AttributeDefinitionGridListColumnBuilder.Create(CSProject.CurrentInstance.ArticleBuilder);
-			this.linkedArticleListBuilder.AddAvailableColumns(CSProject.CurrentInstance.ArticleBuilder.GetAttributeDefinitions("Identity"), "GaltenixItem", "galteNix Item", null, "Item");
-			this.linkedArticleListBuilder.AddAvailableColumns(CSProject.CurrentInstance.ArticleBuilder.GetAttributeDefinitions("Identity data"), "GaltenixItem", "galteNix Item", null, null);
-			this.linkedArticleListBuilder.AddAvailableColumns(CSProject.CurrentInstance.ArticleBuilder.GetAttributeDefinitions("Groups"), "GaltenixItem", "galteNix Item", null, null);
+			this.linkedArticleListBuilder.AddAvailableColumns(CSProject.CurrentInstance.ArticleBuilder.GetAttributeDefinitions("Identity"), "GaltenixItem", "galteNix Item");
+			this.linkedArticleListBuilder.AddAvailableColumns(CSProject.CurrentInstance.ArticleBuilder.GetAttributeDefinitions("Identity data"), "GaltenixItem", "galteNix Item");
+			this.linkedArticleListBuilder.AddAvailableColumns(CSProject.CurrentInstance.ArticleBuilder.GetAttributeDefinitions("Groups"), "GaltenixItem", "galteNix Item");
 			this.linkedArticleListBuilder.SetDefaultColumn("article_func_no", 80);
 			this.linkedArticleListBuilder.SetDefaultColumn("name", 120);
 			this.LinkedArticleColumns = this.linkedArticleListBuilder.GetColumnDefinitions();
@@ -283,7 +283,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 			// Matching splits the items into linked pairs, types only in the model, and articles
 			// only in the database. Each list below comes from one of those groups.
 			this.syncResult = this.syncronizer.SyncMatch(articles, RevitUtils.GetElementTypes(this.data.Document, this.categories)
-				.Select(element => new RevitElementType(element)), populateDuplicateItemsContainer: false);
+				.Select(element => new RevitElementType(element)), false);
 			this.linkedArticles = new ObservableCollection<LinkedItemBase<RevitElementType, Article>>(this.syncResult.Linked);
 			this.symbols = new ObservableCollection<FamilySymbolViewModel>(syncResult.AllOnlyExternalApplication.Select(o => new FamilySymbolViewModel(o.RevitElement)));
 			this.articles = new ObservableCollection<Article>(syncResult.AllOnlyGaltenix.OfType<Article>());
@@ -434,7 +434,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 						trans.RollBack();
 						return;
 					}
-					this.syncronizer.SyncItemData(item, symbolRevitElementType, item.IsEditable, true);
+					this.syncronizer.SyncItemData(item, symbolRevitElementType, item.IsEditable, false, false);
 
 					// Articles left without a name after syncing take their name from the family
 					// symbol and type name.
@@ -550,7 +550,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 		{
 			// A fresh RevitElementType is built around the linked element for each sync.
 			var symbol = new RevitElementType(item.ExternalElement.RevitElement);
-			this.syncronizer.SyncItemData(item.GaltenixItem, symbol, item.GaltenixItem.IsEditable);
+			this.syncronizer.SyncItemData(item.GaltenixItem, symbol, item.GaltenixItem.IsEditable, false, false);
 		}
 
 		private void ShowConfiguration(Action okAction, IEnumerable<LinkedItemBase<RevitElementType, Article>> items)
@@ -588,7 +588,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 			var builder = CSProject.CurrentInstance.ArticleBuilder;
 			// Only string-typed article attributes are offered, because matching compares text
 			// values.
-			var galtenixDefinitions = builder.GetAllAttributeDefinitions().Where(a => a.AttributeType.StorageType == AttributeStorageType.StringAttribute).ToList();
+			var galtenixDefinitions = builder.GetAllAttributeDefinitions().Where(a => a.AttributeType.StorageType == AttributeStorageType.Text).ToList();
 			var revitDefinitions = this.externalManager.GetAllExternalAttributeDefinitions();
 			var vm = new AutoSyncViewModel
 			{

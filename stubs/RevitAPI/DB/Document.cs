@@ -133,6 +133,7 @@ namespace Autodesk.Revit.DB
         public void Regenerate() { CheckModifiable(); }
 
         public bool Close() { IsClosed = true; return true; }
+        public bool Close(bool saveModified) { IsClosed = true; return true; }
 
         /// <summary>Saves the document to a file: the stand-in writes its title and elements as text, one a line.</summary>
         public void SaveAs(string filepath)

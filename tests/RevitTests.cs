@@ -156,6 +156,63 @@ namespace Galtenix.Tests
         }
 
         [Fact]
+        public void R6_ItemsLinkFamilyTypesByGaltenixIdAndSyncWritesItemNameToType()
+        {
+            // Items <-> families with the default item configuration: a family type whose "galteNix Id"
+            // type parameter holds a database item's id is linked to it and gets the item's number
+            // and name; a type with another id stays model-only.
+            CSProject project = OpenProject();
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            bool addedGroupName = Convert.ToInt64(Scalar(project, "SELECT count(*) FROM article_func_structure_name")) == 0;
+            if (addedGroupName)
+                Scalar(project, "INSERT INTO article_func_structure_name (level_id, name, no) VALUES (0, 'Group', 0)");
+            int groupId = (int)Scalar(project, "INSERT INTO article_func_structure (name, no) VALUES (:n, 0) RETURNING level_id", new NpgsqlParameter("n", "group " + unique));
+            int articleId = (int)Scalar(project, "INSERT INTO article (article_func_no, name, level_id) VALUES (:f, :n, :l) RETURNING article_id",
+                new NpgsqlParameter("f", "A" + unique), new NpgsqlParameter("n", "Chair " + unique), new NpgsqlParameter("l", groupId));
+            try
+            {
+                var document = new Document("Model", new ControlledApplication { SharedParametersFilename = System.IO.Path.GetTempFileName() });
+                var furniture = document.Settings.Categories.get_Item(BuiltInCategory.OST_Furniture);
+                var family = document.AddElement(new Family { Name = "Chairs", FamilyCategory = furniture });
+                var chair = document.AddElement(new FamilySymbol { Name = "Chair", Family = family, Category = furniture });
+                var table = document.AddElement(new FamilySymbol { Name = "Table", Family = family, Category = furniture });
+                var data = new RevitIdelingCommandData(document);
+                var manager = new RevitExternalArticleAttributeManager(data, new List<Category> { furniture });
+                List<Torvoza.Galtenix.Addins.Classes.AttributeConfiguration> configurations;
+                Assert.True(new ArticleAttributeConfigurationBuilder().TryGetAllValidConfigurations(manager, out configurations));
+                var configuration = configurations.First();
+
+                var transaction = new Transaction(document, "sync");
+                transaction.Start();
+                RevitUtils.CreateTypeSharedParameter(configuration, furniture, manager, document);
+                foreach (var pair in new[] { Tuple.Create(chair, articleId), Tuple.Create(table, -articleId) })
+                {
+                    var id = pair.Item1.LookupParameter("galteNix Id");
+                    if (id.StorageType == StorageType.Integer) id.Set(pair.Item2); else id.Set(pair.Item2.ToString());
+                }
+                var articles = project.ArticleBuilder.GetItemsByCondition("article_id", "=", articleId, configuration.AllGaltenixAttributes);
+                var sync = new RevitElementTypeSyncManager(configuration);
+                var match = sync.SyncMatch(articles, new ElementType[] { chair, table }, data);
+                var linked = Assert.Single(match.Linked);
+                Assert.Equal(articleId, linked.GaltenixItem.Id);
+                Assert.Same(chair, linked.ExternalElement.RevitElement);
+                Assert.Same(table, Assert.Single(match.OnlyExternalApplication).RevitElement);
+
+                sync.SyncItemData(linked.GaltenixItem, linked.ExternalElement, false, false, false);
+                transaction.Commit();
+                Assert.Equal("Chair " + unique, chair.LookupParameter("galteNix Item name").AsString());
+                Assert.Equal("A" + unique, chair.LookupParameter("galteNix Item no").AsString());
+            }
+            finally
+            {
+                Scalar(project, "DELETE FROM article WHERE article_id = :id", new NpgsqlParameter("id", articleId));
+                Scalar(project, "DELETE FROM article_func_structure WHERE level_id = :id", new NpgsqlParameter("id", groupId));
+                if (addedGroupName)
+                    Scalar(project, "DELETE FROM article_func_structure_name");
+            }
+        }
+
+        [Fact]
         public void R7_OpenRdsButtonIsEnabledOnlyWithRoomSelected()
         {
             // The ribbon's availability class: the data sheet can be opened for a selected room or

@@ -3,6 +3,7 @@ using Autodesk.Revit.UI;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ViewModel;
+using Torvoza.Galtenix.View;
 using Torvoza.Wpf;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands

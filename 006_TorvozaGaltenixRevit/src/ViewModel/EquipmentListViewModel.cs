@@ -405,7 +405,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
         {
             RevitTaskExecutor.ExecuteInTransaction(transactionName, data =>
                 SyncEquipmentInTransaction(equipment, syncMode, data),
-                taskOwner: this);
+                this);
         }
 
         /// <summary>
@@ -467,7 +467,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                         categories.Add(revitArticle.Category);
                     }
 
-                    var linkedArticle = new LinkedItemBase<RevitArticle, Torvoza.Galtenix.Classes.Item.Article>
+                    var linkedArticle = new LinkedItemBase<RevitArticle, Article>
                     {
                         GaltenixItem = articleGroup.First().Article,
                         State = LinkedItemStates.Linked,
@@ -566,9 +566,9 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             {
                 SyncResultViewModel.Show(result.Changes, new ExceptionNote[]
                 {
-                    new DiscrepantValuesExceptionNote(result.ResultNotes.WithFilter(t => t == ResultCaregory.GaltenixWrite)),
-                    new AmbiguityExceptionNote(result.ResultNotes.WithFilter(t => t == ResultCaregory.UnresolvedMatchingProblem)),
-                    new GeneralErrorsExceptionNote(result.ResultNotes.WithFilter(t => t == ResultCaregory.UndefinedOrWrong))
+                    new DiscrepantValuesExceptionNote(result.ResultNotes.WithFilter(t => t == ResultCaregory.DiscrepantValues)),
+                    new AmbiguityExceptionNote(result.ResultNotes.WithFilter(t => t == ResultCaregory.AmbiguousMatch)),
+                    new GeneralErrorsExceptionNote(result.ResultNotes.WithFilter(t => t == ResultCaregory.GeneralError))
                 });
             }
             return true;
@@ -655,7 +655,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             var equalityComparer = new ElementTypeComparer(ArticleAttributeConfiguration.ExternalAttributeKeyDefinition);
             var revitEquipment = instances
                 .GroupBy(i => i.Symbol, equalityComparer)
-                .Select(g => new RevitEquipmentListEntry { FamilySymbol = g.Key, Instances = g.ToList() });
+                .Select(g => new RevitEquipmentListEntry { FamilySymbol = (FamilySymbol)g.Key, Instances = g.ToList() });
 
             return revitEquipment;
         }

@@ -60,33 +60,23 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             roomListbuilder.AddAvailableColumns(
                 CSProject.CurrentInstance.RoomBuilder.GetAttributeDefinitions("Name and Numbers"),
                 "GaltenixRoom",
-                "galteNix room",
-                null,
-                null);
+                "galteNix room");
             roomListbuilder.AddAvailableColumns(
                 CSProject.CurrentInstance.RoomBuilder.GetAttributeDefinitions("Functional Location"),
                 "GaltenixRoom",
-                "galteNix room",
-                null,
-                null);
+                "galteNix room");
             roomListbuilder.AddAvailableColumns(
                 CSProject.CurrentInstance.RoomBuilder.GetAttributeDefinitions("Areas and measurements"),
                 "GaltenixRoom",
-                "galteNix room",
-                null,
-                null);
+                "galteNix room");
             roomListbuilder.AddAvailableColumns(
                 CSProject.CurrentInstance.RoomBuilder.GetAttributeDefinitions("Groups"),
                 "GaltenixRoom",
-                "galteNix room",
-                null,
-                null);
+                "galteNix room");
             roomListbuilder.AddAvailableColumns(
                 CSProject.CurrentInstance.RoomBuilder.GetAttributeDefinitions("Statuses"),
                 "GaltenixRoom",
-                "galteNix room",
-                null,
-                null);
+                "galteNix room");
 
             // Room columns come first; item columns are appended without duplicates, then the
             // fixed Revit and count columns follow.
@@ -98,21 +88,15 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             articleListbuilder.AddAvailableColumns(
                 CSProject.CurrentInstance.ArticleBuilder.GetAttributeDefinitions("Identity"),
                 "Article",
-                "galteNix Item",
-                null,
-                null);
+                "galteNix Item");
             articleListbuilder.AddAvailableColumns(
                 CSProject.CurrentInstance.ArticleBuilder.GetAttributeDefinitions("Identity data"),
                 "Article",
-                "galteNix Item",
-                null,
-                null);
+                "galteNix Item");
             articleListbuilder.AddAvailableColumns(
                 CSProject.CurrentInstance.ArticleBuilder.GetAttributeDefinitions("Groups"),
                 "Article",
-                "galteNix Item",
-                null,
-                null);
+                "galteNix Item");
 
             columns.AddRangeUnique(articleListbuilder.GetColumnDefinitions());
 
@@ -419,8 +403,8 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             // Both options are flags and combine with OR; with neither hide setting on, every
             // occurrence is loaded.
             LoadOccurrencesFilter options =
-                (HideNotToBeModeled ? LoadOccurrencesFilter.ToBeModeled : LoadOccurrencesFilter.None) |
-                (HideSubFFE ? LoadOccurrencesFilter.Unassigned : LoadOccurrencesFilter.None);
+                (HideNotToBeModeled ? LoadOccurrencesFilter.HideNotToBeModeled : LoadOccurrencesFilter.None) |
+                (HideSubFFE ? LoadOccurrencesFilter.HideSubArticles : LoadOccurrencesFilter.None);
 
 
             // The fixed item attributes are added on top of the chosen columns since they drive

@@ -144,6 +144,23 @@ namespace Autodesk.Revit.DB
             System.IO.File.WriteAllLines(filepath, lines);
         }
 
+        /// <summary>
+        /// Loads a family file into the project: the family is named after the file (the name the
+        /// host gives it) and has one type of that name. False, with no family, when a family of
+        /// that name is loaded already.
+        /// </summary>
+        public bool LoadFamily(string filename, out Family family)
+        {
+            CheckModifiable();
+            if (!System.IO.File.Exists(filename)) throw new Autodesk.Revit.Exceptions.ArgumentException("The file does not exist.");
+            string name = System.IO.Path.GetFileNameWithoutExtension(filename);
+            family = null;
+            if (elements.OfType<Family>().Any(f => f.Name == name)) return false;
+            family = AddElement(new Family { Name = name });
+            AddElement(new FamilySymbol { Name = name, Family = family });
+            return true;
+        }
+
         /// <summary>Opens a family for editing: returns the family document the host keeps for it.</summary>
         public Document EditFamily(Family family)
         {

@@ -20,6 +20,11 @@ namespace Autodesk.Revit.DB
         public bool IsEditable { get; set; }
         /// <summary>The document the host opens when the family is edited.</summary>
         public Document FamilyDocument { get; set; }
+        /// <summary>The types of the family in its document.</summary>
+        public ISet<ElementId> GetFamilySymbolIds()
+        {
+            return new HashSet<ElementId>(Document == null ? new ElementId[0] : new FilteredElementCollector(Document).OfClass(typeof(FamilySymbol)).ToElements().Cast<FamilySymbol>().Where(s => s.Family == this).Select(s => s.Id));
+        }
     }
 
     public class FamilySymbol : ElementType

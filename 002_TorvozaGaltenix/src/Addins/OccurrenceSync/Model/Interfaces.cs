@@ -32,6 +32,10 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
         DeleteInstancesWithoutArticle = 0x100,
         DeleteOccurrencesWithoutArticle = 0x200,
 
+        /// <summary>006's names: Upload updates the model ("Update Model"), Download updates galteNix ("Update galteNix").</summary>
+        Upload = UpdateModel | UpdateQuantityModel,
+        Download = UpdateGaltenix | UpdateQuantityGaltenix,
+
         /// <summary>
         /// Splitting completely also removes model instances left without an article, so this value
         /// carries the DeleteInstancesWithoutArticle bit as well.

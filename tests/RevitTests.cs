@@ -156,6 +156,36 @@ namespace Galtenix.Tests
         }
 
         [Fact]
+        public void R5_ImportPreviewGroupsModelRoomsByTheLevelTheirNumbersName()
+        {
+            // The import dialog's preview: with the first function level read as "number-name" from
+            // the room number, rooms 81-A1 and 81-A2 go on a new level 81 and room 82-B1 on a new level 82.
+            OpenProject();
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 6);
+            var document = ModelWithRoom("81" + unique + "-A1").Document;
+            foreach (var number in new[] { "81" + unique + "-A2", "82" + unique + "-B1" })
+            {
+                var transaction = new Transaction(document, "rooms");
+                transaction.Start();
+                document.Create.NewRoom(new FilteredElementCollector(document).OfClass(typeof(Level)).Cast<Level>().First(), new UV(1, 1))
+                    .get_Parameter(BuiltInParameter.ROOM_NUMBER).Set(number);
+                transaction.Commit();
+            }
+            var data = new RevitIdelingCommandData(document);
+            List<Torvoza.Galtenix.Addins.Classes.AttributeConfiguration> configurations;
+            Assert.True(new RoomAttributeConfigurationBuilder().TryGetAllValidConfigurations(RevitExternalRoomAttributeManager.Create(data), out configurations));
+            var import = new Torvoza.Galtenix.Revit.ImportRooms.ViewModel.ImportRoomsViewModel(data, configurations.First());
+            var level = import.LevelAttributes[0];
+            level.SeparateNumberAndNameMode = Torvoza.Galtenix.Revit.ImportRooms.Model.RoomLevelAttributeImportOptions.NumberAndName;
+            level.NumberAndNameSeparator = "-";
+            import.RefreshCommand.Execute(null);
+
+            Assert.Equal(new[] { 2, 1 }, new[] { "81" + unique, "82" + unique }
+                .Select(no => import.LevelsToBeImported.Single(l => l.LevelDefinition.No == no).RoomsToBeImported.Count()));
+            Assert.All(import.LevelsToBeImported, l => Assert.True(l.LevelDefinition.IsVirtualNode));
+        }
+
+        [Fact]
         public void R6_ItemsLinkFamilyTypesByGaltenixIdAndSyncWritesItemNameToType()
         {
             // Items <-> families with the default item configuration: a family type whose "galteNix Id"

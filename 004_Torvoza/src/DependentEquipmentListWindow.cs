@@ -3,12 +3,9 @@
 using System;
 using global::Vulcan;
 using global::Vulcan.Internal;
-using global::Vulcan.Scripting;
-using global::Vulcan.Data;
 using global::Torvoza.Galtenix.Classes;
 using global::Torvoza.Galtenix;
 using global::Torvoza.Galtenix.Library;
-using global::Torvoza.Galtenix.RoomPreferences;
 using global::Torvoza.Galtenix.Language;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
@@ -83,7 +80,7 @@ public partial class DependentEquipmentListWindow : AbstractDependentListWindow
     }
     
     [ClipperCallingConvention(new string[] {})]
-    public override __Usual OpenEquipmentList(params __Usual[] a)
+    public virtual __Usual OpenEquipmentList(params __Usual[] a)
     {
         // Opens the list only when exactly one room is selected; with zero or several selected,
         // nothing happens.
@@ -96,7 +93,7 @@ public partial class DependentEquipmentListWindow : AbstractDependentListWindow
     }
     
     [ClipperCallingConvention(new string[] {})]
-    public override __Usual DeleteEquipmentLists(params __Usual[] a)
+    public virtual __Usual DeleteEquipmentLists(params __Usual[] a)
     {
         __Usual result = default(__Usual);
         __Array aRooms = this.GetSelectedRooms();

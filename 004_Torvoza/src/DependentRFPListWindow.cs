@@ -2,12 +2,9 @@
 
 using global::Vulcan;
 using global::Vulcan.Internal;
-using global::Vulcan.Scripting;
-using global::Vulcan.Data;
 using global::Torvoza.Galtenix.Classes;
 using global::Torvoza.Galtenix;
 using global::Torvoza.Galtenix.Library;
-using global::Torvoza.Galtenix.RoomPreferences;
 using global::Torvoza.Galtenix.Language;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
@@ -27,7 +24,7 @@ public partial class DependentRFPListWindow : AbstractDependentListWindow
     }
     
     [ClipperCallingConvention(new string[] {})]
-    public override __Usual DeleteRFPs(params __Usual[] a)
+    public virtual __Usual DeleteRFPs(params __Usual[] a)
     {
         __Usual result = default(__Usual);
         __Array aRooms = this.GetSelectedRooms();
@@ -85,7 +82,7 @@ public partial class DependentRFPListWindow : AbstractDependentListWindow
     }
     
     [ClipperCallingConvention(new string[] {})]
-    public override __Usual OpenRFP(params __Usual[] a)
+    public virtual __Usual OpenRFP(params __Usual[] a)
     {
         this.EditRFP();
         __Usual result = __Usual._NIL;

@@ -1,6 +1,5 @@
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.Geometry;
 using Vulcan.VO;
 using Vulcan.Windows.Forms;
 using VulcanRTFuncs;
@@ -53,14 +52,14 @@ public partial class SelectRoomNameDialog : DynamicGUIDialog
         return oReturn;
     }
 
-    public override string SelectedDescription
+    public virtual string SelectedDescription
     {
         get
         {
             return cSelectedDescription;
         }
     }
-    public override string SelectedName
+    public virtual string SelectedName
     {
         get
         {

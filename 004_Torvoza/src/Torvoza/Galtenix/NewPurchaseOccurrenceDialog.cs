@@ -8,8 +8,6 @@ using Library;
 
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.Functions;
-using Torvoza.Galtenix.Constants;
 using Torvoza.Galtenix.ProjectHierarchy;
 
 namespace Torvoza.Galtenix
@@ -35,20 +33,20 @@ namespace Torvoza.Galtenix
         /// The base version draws no quantity elements at all, so a subclass that does not override
         /// it shows none.
         /// </summary>
-        public override void AddQuantityElements(DynamicGUIDrawer oDrawer)
+        public virtual void AddQuantityElements(DynamicGUIDrawer oDrawer)
         {
-            Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), "NewPurchaseOccurrenceDialog:AddQuantityElements() must be overwritten", this); 
+            global::Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), "NewPurchaseOccurrenceDialog:AddQuantityElements() must be overwritten", this); 
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override void Cancel(params __Usual[] a)
+        public virtual void Cancel(params __Usual[] a)
         {
             this.EndDialog(__Usual.ToObject(0));
             return;
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override void ChooseRoom(params __Usual[] a)
+        public virtual void ChooseRoom(params __Usual[] a)
         {
             RoomChooseDialog oDlg = new RoomChooseDialog(this, this.oProject, false);
             this.Pointer = new Pointer(__Usual.ToObject(6));
@@ -67,7 +65,7 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override void ChooseOfferedArticle(params __Usual[] a)
+        public virtual void ChooseOfferedArticle(params __Usual[] a)
         {
             OfferedArticleChooseDialog oDlg = new OfferedArticleChooseDialog(__Usual.ToObject(this), __Usual.ToObject(this.oProject), __Usual.ToObject(this.Offer));
             oDlg.Show(__Usual.ToObject(3));
@@ -82,20 +80,20 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override void Ok(params __Usual[] a)
+        public virtual void Ok(params __Usual[] a)
         {
-            Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), "NewPurchaseOccurrenceDialog:Ok() must be overwritten", this);
+            global::Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), "NewPurchaseOccurrenceDialog:Ok() must be overwritten", this);
             // Closes with result 0 so that a caller never treats the base Ok as a successful
             // entry.
             this.EndDialog(__Usual.ToObject(0));
             return;
         }
 
-        public override Offer Offer
+        public virtual Offer Offer
         {
             get
             {
-                Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), "NewPurchaseOccurrenceDialog:Offer must be overwritten", this);
+                global::Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), "NewPurchaseOccurrenceDialog:Offer must be overwritten", this);
                 // Returns null after the error box; callers such as NewOfferedArticle pass this
                 // null on.
                 Offer oOffer = null;
@@ -104,7 +102,7 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override void NewOfferedArticle(params __Usual[] a)
+        public virtual void NewOfferedArticle(params __Usual[] a)
         {
             // The new record starts with ID 0 and no article; the article is set later in
             // NewOfferedArticleDialog.
@@ -120,7 +118,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override PurchaseOccurrence Occurrence
+        public virtual PurchaseOccurrence Occurrence
         {
             get
             {
@@ -132,18 +130,18 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
-        public override bool ValidateData(params __Usual[] a)
+        public virtual bool ValidateData(params __Usual[] a)
         {
             bool lRetVal;
             // A room ID of 0 counts as empty, so 0 can never be a valid room here.
             if (VulcanRTFuncs.Functions.Empty(__Usual.ToObject(this.nRoomId)))
             {
-                Library.Functions.InformationBox(Language.Language.GetLang("LANG_ERROR"), Language.Language.GetLang("LANG_YOU_MUST_CHOOSE_A_ROOM"), this);
+                global::Library.Functions.InformationBox(Language.Language.GetLang("LANG_ERROR"), Language.Language.GetLang("LANG_YOU_MUST_CHOOSE_A_ROOM"), this);
                 lRetVal = false;
             }
             else if (VulcanRTFuncs.Functions.Empty(__Usual.ToObject(this.oOAContainer.Item)))
             {
-                Library.Functions.InformationBox(Language.Language.GetLang("LANG_ERROR"), Language.Language.GetLang("LANG_YOU_MUST_CHOOSE_AN_OFFERED_ARTICLE_OR_NEW"), this);
+                global::Library.Functions.InformationBox(Language.Language.GetLang("LANG_ERROR"), Language.Language.GetLang("LANG_YOU_MUST_CHOOSE_AN_OFFERED_ARTICLE_OR_NEW"), this);
                 lRetVal = false;
             }
             else

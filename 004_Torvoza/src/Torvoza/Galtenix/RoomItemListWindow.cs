@@ -5,8 +5,6 @@ using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
 using Torvoza.Galtenix;
-using Torvoza.Galtenix.GUI.Wpf;
-namespace Torvoza.Galtenix {
 	/// <summary>
 	/// galteNix Room Schedule
 	/// </summary>
@@ -29,7 +27,7 @@ namespace Torvoza.Galtenix {
 	protected Torvoza.Galtenix.WCF.IDbToModelWcfClient oRevitLink;
 
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-        public override void _AddToolBar(params __Usual[] args) {
+        public virtual void _AddToolBar(params __Usual[] args) {
             _Menu loContextMenuQuickPrint;
 
             // The window's menu and the menu handed to every toolbar item below are the same
@@ -121,4 +119,3 @@ namespace Torvoza.Galtenix {
             oToolbar.EnablePrintDropDown(1090,	loContextMenuQuickPrint,	oReports,	null, true);
         }
 	}
-}

@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using Vulcan;
 using Vulcan.VO;
-using Vulcan.Xbase;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.ProjectLibrary.IFC;
 using Torvoza.Galtenix.Library;
 using edmiNET.edmiCOM;
 using Torvoza.Galtenix.Language;
 
-namespace Vulcan.CS
-{
 	public partial class RoomItemListWindow : RoomListAndTabWindow
 	{
 		/// <summary>
@@ -19,7 +16,7 @@ namespace Vulcan.CS
 		/// IFC attribute, writes the room number into the space and then syncs the linked rooms.
 		/// Returns without a dialog when nothing is selected.
 		/// </summary>
-		public override void IfcAssignSpaceToRoomsAutomatic(params __Usual[] a)
+		public virtual void IfcAssignSpaceToRoomsAutomatic(params __Usual[] a)
 		{
 			__Array aryIfcSpaces = GetSelectedIfcSpaces(true);
 			uint nSelectedCount = aryIfcSpaces.ALen();
@@ -214,7 +211,7 @@ namespace Vulcan.CS
 			}
 		}
 
-		public override void _EnableDisableMenu(_Menu oMenu)
+		public virtual void _EnableDisableMenu(_Menu oMenu)
 		{
 			bool itemlist_checked = false;
 			bool itemlist_unchecked = false;
@@ -372,4 +369,3 @@ namespace Vulcan.CS
 			}
 		}
 	}
-}

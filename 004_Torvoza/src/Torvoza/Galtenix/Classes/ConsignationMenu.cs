@@ -1,12 +1,8 @@
 using System.Runtime.InteropServices;
 using Vulcan;
-using Vulcan.Win32;
 using Vulcan.VO;
-using Vulcan.Database;
-using Vulcan.IO;
 using Vulcan.Internal;
 using Vulcan.Windows.Forms;
-using Vulcan.Assistants;
 using Vulcan.Internal;
 using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;
@@ -23,7 +19,7 @@ namespace Torvoza.Galtenix.Classes
 		protected HashMap oHM;
 		
 		[ClipperCallingConvention(new string[] { })]
-		public override void AddStatusMenus(params __Usual[] a)
+		public virtual void AddStatusMenus(params __Usual[] a)
 		{
 			// Users whose rights are above 1 get an empty map and no status entries.
 			if (this.oProject.User.ConsignationRights > 1)
@@ -56,7 +52,7 @@ namespace Torvoza.Galtenix.Classes
 			}
 		}
 		
-		public override HashMap StatusMenuIdMap
+		public virtual HashMap StatusMenuIdMap
 		{
 			get
 			{

@@ -1,12 +1,8 @@
 using System.Runtime.InteropServices;
 using Vulcan;
-using Vulcan.Win32;
 using Vulcan.VO;
-using Vulcan.Database;
-using Vulcan.IO;
 using Vulcan.Internal;
 using Vulcan.Windows.Forms;
-using Vulcan.Assistants;
 using Vulcan.Internal;
 using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;
@@ -25,7 +21,7 @@ namespace Torvoza.Galtenix.Classes
 		protected ConsignationArticleWindow oArticleWin;
 		
 		[ClipperCallingConvention(new string[] { })]
-		public override void EditAll(params __Usual[] a)
+		public virtual void EditAll(params __Usual[] a)
 		{
 			// Editing all items is blocked for users whose rights are above 1, and when no order
 			// is loaded.

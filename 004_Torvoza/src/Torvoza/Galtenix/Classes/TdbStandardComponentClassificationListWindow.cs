@@ -64,7 +64,7 @@ public class TdbStandardComponentClassificationListWindow : DBRecordListWindow
 		}
 
 
-public override bool Load(DBItem oItem,bool lSavingFirst)
+public virtual bool Load(DBItem oItem,bool lSavingFirst)
 		{
 
 
@@ -81,7 +81,7 @@ public override bool Load(DBItem oItem,bool lSavingFirst)
                   }
                   else if ( ! VulcanRTFuncs.Functions.IsInstanceOfUsual( oItem, "TDBSTANDARDCOMPONENT" ) )
                   {
-                        Library.Functions.DebugOutput( "ERROR: not a TdbStandardComponent!", oItem );
+                        global::Library.Functions.DebugOutput( "ERROR: not a TdbStandardComponent!", oItem );
                         oStdComp = null;
                   lRetVal = false;
                   }
@@ -98,7 +98,7 @@ public override bool Load(DBItem oItem,bool lSavingFirst)
 		}
 
 
-public override bool Remove(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
+public virtual bool Remove(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
 {
 
 			  // When TdbRights is above 2 the removal is skipped but true is still returned, so

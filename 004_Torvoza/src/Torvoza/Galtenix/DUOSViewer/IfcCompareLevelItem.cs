@@ -1,6 +1,5 @@
 using Vulcan;
 using Vulcan.Internal;
-using Vulcan.Geometry;
 using Vulcan.VO;
 using Vulcan.Windows.Forms;
 using VulcanRTFuncs;
@@ -15,7 +14,7 @@ namespace Torvoza.Galtenix.DUOSViewer
     /// </summary>
     public class IfcCompareLevelItem : IfcInfoLevelItem
     {
-        public override __Array Items
+        public virtual __Array Items
         {
             get
             {

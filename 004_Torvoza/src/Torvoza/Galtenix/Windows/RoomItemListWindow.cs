@@ -4,14 +4,11 @@ using Torvoza.Galtenix;
 using Torvoza.Galtenix.Classes;
 using Microsoft.Win32;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.EDM;
 using Torvoza.Galtenix.Windows;
 using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.WCF;
 
-namespace Torvoza.Galtenix.Windows
-{
 	public partial class RoomItemListWindow : RoomListAndTabWindow
 	{
 
@@ -20,7 +17,7 @@ namespace Torvoza.Galtenix.Windows
 		/// Builds the room list's context menu. Almost every room-specific entry needs at least one
 		/// selected room, and the default entry is picked from the user's rights at the end.
 		/// </summary>
-		public override void _DoBuildMenu(DynamicMenu oMenu)
+		public virtual void _DoBuildMenu(DynamicMenu oMenu)
 		{
 			ZoneTypeSelectMenu a;
 			HyperLabel oHL;
@@ -321,4 +318,3 @@ namespace Torvoza.Galtenix.Windows
 
 
 	}
-}

@@ -3,6 +3,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Classes.Item;
 
 namespace Torvoza.Galtenix.Revit.Classes
 {

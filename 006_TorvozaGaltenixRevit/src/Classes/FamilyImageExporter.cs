@@ -4,6 +4,7 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Classes.Item;
 
 namespace Torvoza.Galtenix.Revit.Classes
 {

@@ -7,7 +7,7 @@ using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Revit.Classes;
-using Room = Torvoza.Galtenix.Classes.Room;
+using Room = Torvoza.Galtenix.Classes.Item.Room;
 
 namespace Torvoza.Galtenix.Revit.ExternalCommands
 {

@@ -467,7 +467,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                         categories.Add(revitArticle.Category);
                     }
 
-                    var linkedArticle = new LinkedItemBase<RevitArticle, Article>
+                    var linkedArticle = new LinkedItemBase<RevitArticle, Torvoza.Galtenix.Classes.Item.Article>
                     {
                         GaltenixItem = articleGroup.First().Article,
                         State = LinkedItemStates.Linked,

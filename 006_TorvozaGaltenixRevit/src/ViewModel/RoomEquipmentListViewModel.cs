@@ -5,6 +5,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.MVVM;
 

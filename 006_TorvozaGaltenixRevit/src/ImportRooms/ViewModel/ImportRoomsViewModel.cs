@@ -6,6 +6,7 @@ using Autodesk.Revit.UI;
 using Npgsql;
 using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Classes.Item;
 using Torvoza.Galtenix.Revit.Classes;
 using Torvoza.Galtenix.Revit.ImportRooms.Model;
 using Torvoza.Galtenix.Revit.ViewModel;

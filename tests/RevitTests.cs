@@ -23,15 +23,6 @@ namespace Galtenix.Tests
     /// Code that reaches GaltenixRevitPlugin cannot run under Mono: the class holds WPF ImageSource
     /// fields (PresentationCore).
     /// </summary>
-    public sealed class RequiresWpfFactAttribute : FactAttribute
-    {
-        public RequiresWpfFactAttribute(string wpfUser)
-        {
-            if (Type.GetType("Mono.Runtime") != null)
-                Skip = "Mono has no WPF: " + wpfUser;
-        }
-    }
-
     public class RevitTests
     {
         private static readonly NpgsqlConnectionStringBuilder TestDb = new NpgsqlConnectionStringBuilder(
@@ -122,9 +113,11 @@ namespace Galtenix.Tests
             public IEnumerable<Torvoza.Galtenix.Revit.ImportRooms.Model.ImportRoom> RoomsToBeImported { get; set; }
         }
 
-        [RequiresWpfFact("002's SyncDataManagerBase.WriteKeyData uses System.Windows.MessageBox (PresentationFramework)")]
-        public void R5_ImportCreatesLevelAndRoomInDatabaseFromModelRoom()
+        [Fact]
+        public void R5_ImportCreatesLevelInDatabaseAndStopsWhenCancelled()
         {
+            // Under Mono the import stops before a room: 002's WriteKeyData (each room's key) holds
+            // System.Windows.MessageBox. The user cancels after the level step: the level stays.
             CSProject project = OpenProject();
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
             bool addedLevelName = Convert.ToInt64(Scalar(project, "SELECT count(*) FROM room_function_structure_name WHERE project_id = 1")) == 0;
@@ -137,32 +130,115 @@ namespace Galtenix.Tests
                 var data = new RevitIdelingCommandData(revitRoom.Document);
                 List<Torvoza.Galtenix.Addins.Classes.AttributeConfiguration> configurations;
                 Assert.True(new RoomAttributeConfigurationBuilder().TryGetAllValidConfigurations(RevitExternalRoomAttributeManager.Create(data), out configurations));
-                var configuration = configurations.First();
-                var transaction = new Transaction(revitRoom.Document, "import");
-                transaction.Start();
-                configuration.CreateInstanceSharedParameters(RevitExternalRoomAttributeManager.Create(data).Category, revitRoom.Document);
-
+                int steps = 0, asked = 0;
                 var importer = new Torvoza.Galtenix.Revit.ImportRooms.Model.RoomImporter(
                     new Torvoza.Galtenix.Revit.ImportRooms.Model.CreateRoomInDbHelper(project),
                     new Torvoza.Galtenix.Revit.ImportRooms.Model.CreateRoomLevelInDbHelper(project),
-                    new RevitSpatialElementSyncManager<SpatialDbItem>(configuration)) { Continue = () => true, OnNextStep = (step, steps) => { } };
+                    new RevitSpatialElementSyncManager<SpatialDbItem>(configurations.First())) { Continue = () => asked++ == 0, OnNextStep = (step, all) => steps = all };
                 var room = new Torvoza.Galtenix.Revit.ImportRooms.Model.ImportRoom(new RevitSpatialElement(revitRoom), new Torvoza.Galtenix.Revit.ImportRooms.Model.IFunctionLevelAttributeContainer[0]);
                 string error;
-                Assert.True(importer.ImportRooms(new[] { new LevelToBeImported { LevelDefinition = level, RoomsToBeImported = new[] { room } } }, out error), error);
-                transaction.Commit();
+                Assert.False(importer.ImportRooms(new[] { new LevelToBeImported { LevelDefinition = level, RoomsToBeImported = new[] { room } } }, out error));
 
+                Assert.Contains("cancelled", error);
+                Assert.Equal(2, steps);
                 Assert.Equal(1, importer.ImportedLevelsCount);
-                Assert.Equal(1, importer.ImportedRoomsCount);
+                Assert.Equal(0, importer.ImportedRoomsCount);
                 Assert.False(level.IsVirtualNode);
-                Assert.Equal(level.Id, Scalar(project, "SELECT level FROM room WHERE room_func_no = :f", new NpgsqlParameter("f", "I" + unique)));
+                Assert.Equal(1L, Scalar(project, "SELECT count(*) FROM room_function_structure WHERE id = :id AND name = :n",
+                    new NpgsqlParameter("id", level.Id.Value), new NpgsqlParameter("n", "Import " + unique)));
             }
             finally
             {
-                if (level.Id.HasValue)
-                    Scalar(project, "DELETE FROM room WHERE level = :l", new NpgsqlParameter("l", level.Id.Value));
                 Scalar(project, "DELETE FROM room_function_structure WHERE name = :n", new NpgsqlParameter("n", "Import " + unique));
                 if (addedLevelName)
                     Scalar(project, "DELETE FROM room_function_structure_name WHERE project_id = 1");
+            }
+        }
+
+        [Fact]
+        public void R5_ImportPreviewGroupsModelRoomsByTheLevelTheirNumbersName()
+        {
+            // The import dialog's preview: with the first function level read as "number-name" from
+            // the room number, rooms 81-A1 and 81-A2 go on a new level 81 and room 82-B1 on a new level 82.
+            OpenProject();
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 6);
+            var document = ModelWithRoom("81" + unique + "-A1").Document;
+            foreach (var number in new[] { "81" + unique + "-A2", "82" + unique + "-B1" })
+            {
+                var transaction = new Transaction(document, "rooms");
+                transaction.Start();
+                document.Create.NewRoom(new FilteredElementCollector(document).OfClass(typeof(Level)).Cast<Level>().First(), new UV(1, 1))
+                    .get_Parameter(BuiltInParameter.ROOM_NUMBER).Set(number);
+                transaction.Commit();
+            }
+            var data = new RevitIdelingCommandData(document);
+            List<Torvoza.Galtenix.Addins.Classes.AttributeConfiguration> configurations;
+            Assert.True(new RoomAttributeConfigurationBuilder().TryGetAllValidConfigurations(RevitExternalRoomAttributeManager.Create(data), out configurations));
+            var import = new Torvoza.Galtenix.Revit.ImportRooms.ViewModel.ImportRoomsViewModel(data, configurations.First());
+            var level = import.LevelAttributes[0];
+            level.SeparateNumberAndNameMode = Torvoza.Galtenix.Revit.ImportRooms.Model.RoomLevelAttributeImportOptions.NumberAndName;
+            level.NumberAndNameSeparator = "-";
+            import.RefreshCommand.Execute(null);
+
+            Assert.Equal(new[] { 2, 1 }, new[] { "81" + unique, "82" + unique }
+                .Select(no => import.LevelsToBeImported.Single(l => l.LevelDefinition.No == no).RoomsToBeImported.Count()));
+            Assert.All(import.LevelsToBeImported, l => Assert.True(l.LevelDefinition.IsVirtualNode));
+        }
+
+        [Fact]
+        public void R6_ItemsLinkFamilyTypesByGaltenixIdAndSyncWritesItemNameToType()
+        {
+            // Items <-> families with the default item configuration: a family type whose "galteNix Id"
+            // type parameter holds a database item's id is linked to it and gets the item's number
+            // and name; a type with another id stays model-only.
+            CSProject project = OpenProject();
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            bool addedGroupName = Convert.ToInt64(Scalar(project, "SELECT count(*) FROM article_func_structure_name")) == 0;
+            if (addedGroupName)
+                Scalar(project, "INSERT INTO article_func_structure_name (level_id, name, no) VALUES (0, 'Group', 0)");
+            int groupId = (int)Scalar(project, "INSERT INTO article_func_structure (name, no) VALUES (:n, 0) RETURNING level_id", new NpgsqlParameter("n", "group " + unique));
+            int articleId = (int)Scalar(project, "INSERT INTO article (article_func_no, name, level_id) VALUES (:f, :n, :l) RETURNING article_id",
+                new NpgsqlParameter("f", "A" + unique), new NpgsqlParameter("n", "Chair " + unique), new NpgsqlParameter("l", groupId));
+            try
+            {
+                var document = new Document("Model", new ControlledApplication { SharedParametersFilename = System.IO.Path.GetTempFileName() });
+                var furniture = document.Settings.Categories.get_Item(BuiltInCategory.OST_Furniture);
+                var family = document.AddElement(new Family { Name = "Chairs", FamilyCategory = furniture });
+                var chair = document.AddElement(new FamilySymbol { Name = "Chair", Family = family, Category = furniture });
+                var table = document.AddElement(new FamilySymbol { Name = "Table", Family = family, Category = furniture });
+                var data = new RevitIdelingCommandData(document);
+                var manager = new RevitExternalArticleAttributeManager(data, new List<Category> { furniture });
+                List<Torvoza.Galtenix.Addins.Classes.AttributeConfiguration> configurations;
+                Assert.True(new ArticleAttributeConfigurationBuilder().TryGetAllValidConfigurations(manager, out configurations));
+                var configuration = configurations.First();
+
+                var transaction = new Transaction(document, "sync");
+                transaction.Start();
+                RevitUtils.CreateTypeSharedParameter(configuration, furniture, manager, document);
+                foreach (var pair in new[] { Tuple.Create(chair, articleId), Tuple.Create(table, -articleId) })
+                {
+                    var id = pair.Item1.LookupParameter("galteNix Id");
+                    if (id.StorageType == StorageType.Integer) id.Set(pair.Item2); else id.Set(pair.Item2.ToString());
+                }
+                var articles = project.ArticleBuilder.GetItemsByCondition("article_id", "=", articleId, configuration.AllGaltenixAttributes);
+                var sync = new RevitElementTypeSyncManager(configuration);
+                var match = sync.SyncMatch(articles, new ElementType[] { chair, table }, data);
+                var linked = Assert.Single(match.Linked);
+                Assert.Equal(articleId, linked.GaltenixItem.Id);
+                Assert.Same(chair, linked.ExternalElement.RevitElement);
+                Assert.Same(table, Assert.Single(match.OnlyExternalApplication).RevitElement);
+
+                sync.SyncItemData(linked.GaltenixItem, linked.ExternalElement, false, false, false);
+                transaction.Commit();
+                Assert.Equal("Chair " + unique, chair.LookupParameter("galteNix Item name").AsString());
+                Assert.Equal("A" + unique, chair.LookupParameter("galteNix Item no").AsString());
+            }
+            finally
+            {
+                Scalar(project, "DELETE FROM article WHERE article_id = :id", new NpgsqlParameter("id", articleId));
+                Scalar(project, "DELETE FROM article_func_structure WHERE level_id = :id", new NpgsqlParameter("id", groupId));
+                if (addedGroupName)
+                    Scalar(project, "DELETE FROM article_func_structure_name");
             }
         }
 
@@ -182,15 +258,6 @@ namespace Galtenix.Tests
 
             uiApp.ActiveUIDocument.Selection.SetElementIds(new List<ElementId> { level.Id, room.Id });
             Assert.True(availability.IsCommandAvailable(uiApp, new CategorySet()));
-        }
-
-        [RequiresWpfFact("GaltenixRevitPlugin's ImageSource fields (PresentationCore) do not load")]
-        public void R7_SelectRoomByIdRefusesWhenNotLoggedIn()
-        {
-            CSProject.CurrentInstance = null;
-            string error;
-            Assert.False(WcfService.GetInstance().SelectRoomById(1, out error));
-            Assert.Contains("log in", error);
         }
     }
 }

@@ -39,6 +39,8 @@ namespace Autodesk.Revit.DB
         }
 
         public string Title { get; set; }
+        /// <summary>The file the document was opened from (empty when never saved).</summary>
+        public string PathName { get; set; }
         public bool IsFamilyDocument { get; set; }
         public bool IsLinked { get; set; }
         public bool IsReadOnly { get; set; }
@@ -131,6 +133,7 @@ namespace Autodesk.Revit.DB
         public void Regenerate() { CheckModifiable(); }
 
         public bool Close() { IsClosed = true; return true; }
+        public bool Close(bool saveModified) { IsClosed = true; return true; }
 
         /// <summary>Saves the document to a file: the stand-in writes its title and elements as text, one a line.</summary>
         public void SaveAs(string filepath)
@@ -139,6 +142,23 @@ namespace Autodesk.Revit.DB
             var lines = new List<string> { "Revit document " + Title };
             lines.AddRange(elements.Select(e => e.Id + "\t" + e.GetType().Name + "\t" + e.Name));
             System.IO.File.WriteAllLines(filepath, lines);
+        }
+
+        /// <summary>
+        /// Loads a family file into the project: the family is named after the file (the name the
+        /// host gives it) and has one type of that name. False, with no family, when a family of
+        /// that name is loaded already.
+        /// </summary>
+        public bool LoadFamily(string filename, out Family family)
+        {
+            CheckModifiable();
+            if (!System.IO.File.Exists(filename)) throw new Autodesk.Revit.Exceptions.ArgumentException("The file does not exist.");
+            string name = System.IO.Path.GetFileNameWithoutExtension(filename);
+            family = null;
+            if (elements.OfType<Family>().Any(f => f.Name == name)) return false;
+            family = AddElement(new Family { Name = name });
+            AddElement(new FamilySymbol { Name = name, Family = family });
+            return true;
         }
 
         /// <summary>Opens a family for editing: returns the family document the host keeps for it.</summary>

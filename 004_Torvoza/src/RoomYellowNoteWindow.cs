@@ -3,6 +3,11 @@ public class RoomYellowNoteWindow : YellowLabelWindow
 {
 	protected Torvoza.Galtenix.Classes.AbstractRoom oRoom;
 
+	[Vulcan.Internal.ClipperCallingConvention(new string[] { "oOwner", "oPoint", "oDimension" })]
+	public RoomYellowNoteWindow(params Vulcan.__Usual[] a) : base(a)
+	{
+	}
+
 	public override bool HasChanged
 	{
 		get
@@ -18,7 +23,7 @@ public class RoomYellowNoteWindow : YellowLabelWindow
 	{
 		if (HasChanged)
 		{
-			if (Library.Functions.YesNoBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_DATA_CHANGED_CAPTION"), Torvoza.Galtenix.Language.Language.GetLang("LANG_DATA_CHANGED_DESC"), this))
+			if (Library.Functions.YesNoBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_DATA_CHANGED_CAPTION"), Torvoza.Galtenix.Language.Language.GetLang("LANG_DATA_CHANGED_DESC"), (Vulcan.VO.Window)Vulcan.__Usual.ToObject(this.Owner)))
 			{
 				this.Save();
 			}
@@ -33,11 +38,11 @@ public class RoomYellowNoteWindow : YellowLabelWindow
 		return (Vulcan.__Usual)true;
 	}
 
-	public override bool Load(Torvoza.Galtenix.Classes.AbstractRoom oRoom, bool lForceReload)
+	public virtual bool Load(Torvoza.Galtenix.Classes.AbstractRoom oRoom, bool lForceReload)
 	{
 		if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)(object)oRoom))
 		{
-			oMLE.TextValue = (Vulcan.__Usual)"";
+			oMLE.TextValue = "";
 			return false;
 		}
 
@@ -46,7 +51,7 @@ public class RoomYellowNoteWindow : YellowLabelWindow
 		if ((object)this.oRoom != (object)oRoom || lForceReload)
 		{
 			this.oRoom = oRoom;
-			oMLE.TextValue = (Vulcan.__Usual)this.oRoom.Note;
+			oMLE.TextValue = this.oRoom.Note;
 		}
 
 		return true;

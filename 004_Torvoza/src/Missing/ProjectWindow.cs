@@ -4,6 +4,8 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ProjectLibrary;
+using ixlaVik;
+using ProjectLibrary;
 using Vulcan;
 using Vulcan.VO;
 
@@ -100,7 +102,7 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
 
     public virtual void OpenRoomViewWindow()
     {
-        _OpenModule("ROOMVIEW", () => new RoomViewWindow(this, oProject));
+        _OpenModule("ROOMVIEW", () => new RoomViewWindow(this, new __Usual(oProject)));
     }
 
     public virtual void OpenStandardRoomWindow()

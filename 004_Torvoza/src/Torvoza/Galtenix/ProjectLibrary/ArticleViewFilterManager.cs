@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.Windows;
-using static Torvoza.Galtenix.WindowsApp.Global;
 using Torvoza.Galtenix.Language;
 using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Caching;
 
 namespace Torvoza.Galtenix.ProjectLibrary
 {
@@ -85,7 +85,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 			SQLQuery oQuery;
 			List<string> lstViewTypes;
 			lstViewTypes = new List<string>();
-			oQuery = new SQLQuery(oProject.Connection, "SELECT type FROM article_view_type ORDER BY type", null, (__Usual) false);
+			oQuery = new SQLQuery(oProject.Connection, "SELECT type FROM article_view_type ORDER BY type", (__Array)null, (__Usual) false);
 			if (oQuery.Success)
 			{
 				while (!oQuery.EOF)

@@ -11,6 +11,12 @@ public static class StringExtensions
         return string.Format(format, args);
     }
 
+    /// <summary>Whether the string is null or has no characters.</summary>
+    public static bool IsEmpty(this string value)
+    {
+        return string.IsNullOrEmpty(value);
+    }
+
     /// <summary>The string followed by the values.</summary>
     public static string ConcatWith(this string value, params string[] values)
     {

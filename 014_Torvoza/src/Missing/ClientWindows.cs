@@ -108,6 +108,20 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
+        /// <summary>Rows get check boxes (read back by ItemsChecked).</summary>
+        [ClipperCallingConvention(new string[] { })]
+        public virtual void EnableCheckBoxes(params __Usual[] a)
+        {
+            ((System.Windows.Forms.ListView)oListView.Surface).CheckBoxes = true;
+        }
+
+        /// <summary>Whether several rows can be selected at once.</summary>
+        public virtual bool MultipleSelect
+        {
+            get { return ((System.Windows.Forms.ListView)oListView.Surface).MultiSelect; }
+            set { ((System.Windows.Forms.ListView)oListView.Surface).MultiSelect = value; }
+        }
+
         public virtual int SelectedCount
         {
             get { return oListView.SelectedCount; }

@@ -112,6 +112,12 @@ namespace Torvoza.Galtenix.Classes
             AddColumn(new DBRecordListColumn(cName, symVar, VARTYPE_SIMPLE, __Usual._NIL, __Usual._NIL, nWidth, Functions.AsString(cType), nIncludeOption, 0));
         }
 
+        /// <summary>A simple text ("C") column that is included (option 1).</summary>
+        public virtual void AddSimpleColumnCON(string cName, __Symbol symVar, int nWidth)
+        {
+            AddSimpleColumn(cName, symVar, nWidth, "C", 1);
+        }
+
         public virtual void AddAccessColumn(string cName, __Symbol symObject, __Symbol symVar, int nWidth, __Usual cType, int nIncludeOption)
         {
             AddColumn(new DBRecordListColumn(cName, symObject, VARTYPE_ACCESS, symVar, __Usual._NIL, nWidth, Functions.AsString(cType), nIncludeOption, 0));

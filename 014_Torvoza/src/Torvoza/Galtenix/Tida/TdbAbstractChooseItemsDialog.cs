@@ -28,8 +28,38 @@ namespace Torvoza.Galtenix.Tida
 		protected bool lUseMultipleSelect;
 		protected bool lOkSuccess = false;
 
+		/// <summary>
+		/// (oOwner, oProject): a resizable dialog with OK (PB_OK) and Cancel at the bottom; the
+		/// subclass puts its list window (oListWin) and search controls above them.
+		/// </summary>
+		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { "oOwner", "oProject" })]
+		public TdbAbstractChooseItemsDialog(params Vulcan.__Usual[] a) : base(new Vulcan.__Usual[] { a != null && a.Length > 0 ? a[0] : Vulcan.__Usual._NIL })
+		{
+			oProject = a != null && a.Length > 1 ? Vulcan.__Usual.ToObject(a[1]) as Project : null;
+			this.Form.ClientSize = new System.Drawing.Size(640, 420);
+			Vulcan.VO.PushButton oOK = new Vulcan.VO.PushButton(new Vulcan.__Usual[] { this, (int)PB_OK, new Vulcan.VO.Point(new Vulcan.__Usual[] { 460, 8 }), new Vulcan.VO.Dimension(new Vulcan.__Usual[] { 80, 24 }), Language.Language.GetLang("LANG_OK") });
+			oOK.HyperLabel = new Vulcan.VO.HyperLabel(new Vulcan.__Usual[] { new Vulcan.__Symbol("Ok"), Language.Language.GetLang("LANG_OK") });
+			Vulcan.VO.PushButton oCancel = new Vulcan.VO.PushButton(new Vulcan.__Usual[] { this, 2, new Vulcan.VO.Point(new Vulcan.__Usual[] { 550, 8 }), new Vulcan.VO.Dimension(new Vulcan.__Usual[] { 80, 24 }), Language.Language.GetLang("LANG_CANCEL") });
+			oCancel.HyperLabel = new Vulcan.VO.HyperLabel(new Vulcan.__Usual[] { new Vulcan.__Symbol("Cancel"), Language.Language.GetLang("LANG_CANCEL") });
+		}
+
+		/// <summary>Puts the list window into the dialog between the search rows (nTop) and the buttons.</summary>
+		protected virtual void _PlaceListWindow(global::DBRecordListWindow2 oWin, int nTop)
+		{
+			oListWin = oWin;
+			System.Windows.Forms.Form oForm = oWin.Form;
+			oForm.MdiParent = null;
+			oForm.Owner = null;
+			oForm.TopLevel = false;
+			oForm.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
+			this.Form.Controls.Add(oForm);
+			oForm.SetBounds(8, nTop, this.Form.ClientSize.Width - 16, this.Form.ClientSize.Height - nTop - 44);
+			oForm.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
+			oForm.Show();
+		}
+
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-		public override void Cancel(params Vulcan.__Usual[] args)
+		public virtual void Cancel(params Vulcan.__Usual[] args)
 		{
 			// Result 0 tells callers that the dialog was cancelled. They test for 1 to accept the
 			// selection.
@@ -37,7 +67,7 @@ namespace Torvoza.Galtenix.Tida
 		}
 
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-		public override void Search(params Vulcan.__Usual[] args)
+		public virtual void Search(params Vulcan.__Usual[] args)
 		{
 			// The hourglass is reset after the search. An exception in DoSearch leaves it in
 			// place.
@@ -56,7 +86,7 @@ namespace Torvoza.Galtenix.Tida
 		}
 
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-		public override Vulcan.__Array DoSearch(params Vulcan.__Usual[] args)
+		public virtual Vulcan.__Array DoSearch(params Vulcan.__Usual[] args)
 		{
 			Vulcan.__Array aReturn;
 			global::Library.Functions.DebugOutput(new Vulcan.__Usual[] { (Vulcan.__Usual)"ERROR: Must be overwritten" });
@@ -68,7 +98,7 @@ namespace Torvoza.Galtenix.Tida
 		/// Checkboxes are switched on in the list only when set to true. Setting false changes only
 		/// the flag, and the flag is what Ok reads.
 		/// </summary>
-		public override bool UseCheckBoxes
+		public virtual bool UseCheckBoxes
 		{
 			set
 			{
@@ -81,7 +111,7 @@ namespace Torvoza.Galtenix.Tida
 		}
 
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-		public override void Ok(params Vulcan.__Usual[] args)
+		public virtual void Ok(params Vulcan.__Usual[] args)
 		{
 			// Checkbox mode takes precedence over multi-select, and multi-select over single
 			// selection.
@@ -124,7 +154,7 @@ namespace Torvoza.Galtenix.Tida
 		/// Only meaningful after Ok has succeeded. Before that it may be unset or hold an older
 		/// selection.
 		/// </summary>
-		public override Vulcan.__Array SelectedItems
+		public virtual Vulcan.__Array SelectedItems
 		{
 			get
 			{
@@ -132,7 +162,7 @@ namespace Torvoza.Galtenix.Tida
 			}
 		}
 
-		public override bool UseMultipleSelect
+		public virtual bool UseMultipleSelect
 		{
 			set
 			{
@@ -162,6 +192,29 @@ namespace Torvoza.Galtenix.Tida
 		protected Vulcan.VO.PushButton oSuggestionPB;
 		protected TdbSystem oSystem;
 		protected string cComponentType;
+
+		/// <summary>
+		/// (oOwner, oProject, oSystem): headers, a search line with Search (the default button,
+		/// PB_DEFAULT) and Suggestions, the hit line and the type / standard component list; it opens
+		/// with the suggestions of the system.
+		/// </summary>
+		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { "oOwner", "oProject", "oSystem" })]
+		public TdbAbstractChooseTypeAndStandardCompDialog(params Vulcan.__Usual[] a) : base(a)
+		{
+			oSystem = a != null && a.Length > 2 ? Vulcan.__Usual.ToObject(a[2]) as TdbSystem : null;
+			this.Caption = Language.Language.GetLang("LANG_COMPONENT_TYPE");
+			oTopHeader = new Vulcan.VO.FixedText(new Vulcan.__Usual[] { this, 10, new Vulcan.VO.Point(new Vulcan.__Usual[] { 8, 392 }), new Vulcan.VO.Dimension(new Vulcan.__Usual[] { 624, 20 }), Language.Language.GetLang("LANG_COMPONENT_TYPE") });
+			oSubHeader = new Vulcan.VO.FixedText(new Vulcan.__Usual[] { this, 11, new Vulcan.VO.Point(new Vulcan.__Usual[] { 8, 370 }), new Vulcan.VO.Dimension(new Vulcan.__Usual[] { 624, 20 }), Language.Language.GetLang("LANG_COMPONENT_TYPE_TABLE_HELP_TEXT") });
+			oSearchSLE = new Vulcan.VO.SingleLineEdit(new Vulcan.__Usual[] { this, 12, new Vulcan.VO.Point(new Vulcan.__Usual[] { 8, 340 }), new Vulcan.VO.Dimension(new Vulcan.__Usual[] { 420, 22 }) });
+			oSearchPB = new Vulcan.VO.PushButton(new Vulcan.__Usual[] { this, (int)PB_DEFAULT, new Vulcan.VO.Point(new Vulcan.__Usual[] { 436, 339 }), new Vulcan.VO.Dimension(new Vulcan.__Usual[] { 90, 24 }), Language.Language.GetLang("LANG_SEARCH") });
+			oSearchPB.HyperLabel = new Vulcan.VO.HyperLabel(new Vulcan.__Usual[] { new Vulcan.__Symbol("Search"), Language.Language.GetLang("LANG_SEARCH") });
+			oSuggestionPB = new Vulcan.VO.PushButton(new Vulcan.__Usual[] { this, 13, new Vulcan.VO.Point(new Vulcan.__Usual[] { 532, 339 }), new Vulcan.VO.Dimension(new Vulcan.__Usual[] { 100, 24 }), Language.Language.GetLang("LANG_COMPONENT_SUGGESTION") });
+			oSuggestionPB.HyperLabel = new Vulcan.VO.HyperLabel(new Vulcan.__Usual[] { new Vulcan.__Symbol("ShowSuggestions"), Language.Language.GetLang("LANG_COMPONENT_SUGGESTION") });
+			oListDesc = new Vulcan.VO.FixedText(new Vulcan.__Usual[] { this, 14, new Vulcan.VO.Point(new Vulcan.__Usual[] { 8, 314 }), new Vulcan.VO.Dimension(new Vulcan.__Usual[] { 624, 20 }), "" });
+			_PlaceListWindow(new TdbChooseTypeAndStandardCompListWindow(new Vulcan.__Usual[] { this, Vulcan.__Usual.op_Implicit((object)oProject) }), 110);
+			global::Library.Functions.DialogWindow_ChangeDefaultPB(this, PB_DEFAULT);
+			this.ShowSuggestions(new Vulcan.__Usual[0]);
+		}
 
 		[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
 		public virtual Vulcan.__Array _GetStandardComponentsForComponentType(params Vulcan.__Usual[] args)
@@ -300,7 +353,7 @@ namespace Torvoza.Galtenix.Tida
 			{
 				// The hit count is the database row count, so rows that fail to load are still
 				// counted here.
-				oListDesc.TextValue = (Vulcan.__Usual)global::Library.Functions.StringMergeArray(Language.Language.GetLang("LANG_SEARCH_HITS_RESULTS"),
+				oListDesc.TextValue = global::Library.Functions.StringMergeArray(Language.Language.GetLang("LANG_SEARCH_HITS_RESULTS"),
 					new Vulcan.__Array(new Vulcan.__Usual[] { oSearchSLE.TextValue, (Vulcan.__Usual)oSql.RowCount }));
 				while (!oSql.EOF)
 				{
@@ -326,11 +379,11 @@ namespace Torvoza.Galtenix.Tida
 			aItems = DoShowSuggestions(new Vulcan.__Usual[0]);
 			if (Functions.ALen(aItems) > 0)
 			{
-				oListDesc.TextValue = (Vulcan.__Usual)Language.Language.GetLang("LANG_TDB_COMPONENT_SUGGESTIONS");
+				oListDesc.TextValue = Language.Language.GetLang("LANG_TDB_COMPONENT_SUGGESTIONS");
 			}
 			else
 			{
-				oListDesc.TextValue = (Vulcan.__Usual)Language.Language.GetLang("LANG_NO_TDB_COMPONENT_SUGGESTIONS");
+				oListDesc.TextValue = Language.Language.GetLang("LANG_NO_TDB_COMPONENT_SUGGESTIONS");
 			}
 
 			oListWin.Items = aItems;
@@ -364,7 +417,7 @@ namespace Torvoza.Galtenix.Tida
 
 			// The number of hits shown is the length of the array actually returned.
 			aReturn = oTdbManager.SearchStandardComponents((string)oSearchSLE.TextValue, 0u);
-			oListDesc.TextValue = (Vulcan.__Usual)global::Library.Functions.StringMergeArray(Language.Language.GetLang("LANG_SEARCH_HITS_RESULTS"),
+			oListDesc.TextValue = global::Library.Functions.StringMergeArray(Language.Language.GetLang("LANG_SEARCH_HITS_RESULTS"),
 				new Vulcan.__Array(new Vulcan.__Usual[] { oSearchSLE.TextValue, (Vulcan.__Usual)Functions.ALen(aReturn) }));
 
 			return aReturn;

@@ -8,6 +8,11 @@ namespace Torvoza.Galtenix.Tida
 	[StructLayout(LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
 	public class TdbChooseComponentTypeDialog : TdbAbstractChooseTypeAndStandardCompDialog
 	{
+		[ClipperCallingConvention(new string[] { "oOwner", "oProject", "oSystem" })]
+		public TdbChooseComponentTypeDialog(params Vulcan.__Usual[] a) : base(a)
+		{
+		}
+
 		/// <summary>
 		/// Searching in this dialog always targets component types, never standard components; any
 		/// arguments passed in are ignored.

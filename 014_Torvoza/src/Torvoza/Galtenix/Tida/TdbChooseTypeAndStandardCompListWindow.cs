@@ -9,12 +9,17 @@ namespace Torvoza.Galtenix.Tida
 	[StructLayout(LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
 	public class TdbChooseTypeAndStandardCompListWindow : global::DBRecordListWindow2
 	{
+		[ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+		public TdbChooseTypeAndStandardCompListWindow(params Vulcan.__Usual[] a) : base(a)
+		{
+		}
+
 		/// <summary>
 		/// Only one of the three list layouts is active at a time. Each builder returns early when
 		/// its own flag is set, so calling it again keeps the columns and their saved widths.
 		/// </summary>
 		[ClipperCallingConvention(new string[] { })]
-		public override void BuildStdCompListView(params Vulcan.__Usual[] a)
+		public virtual void BuildStdCompListView(params Vulcan.__Usual[] a)
 		{
 			if (this.lStdCompListView)
 			{
@@ -39,7 +44,7 @@ namespace Torvoza.Galtenix.Tida
 			this.BuildListView(new __Usual[] { });
 		}
 		[ClipperCallingConvention(new string[] { })]
-		public override void BuildTypeSearchListView(params Vulcan.__Usual[] a)
+		public virtual void BuildTypeSearchListView(params Vulcan.__Usual[] a)
 		{
 			if (this.lTypeSearchListView)
 			{
@@ -60,7 +65,7 @@ namespace Torvoza.Galtenix.Tida
 			this.BuildListView(new __Usual[] { });
 		}
 		[ClipperCallingConvention(new string[] { })]
-		public override void BuildTypeSuggestionListView(params Vulcan.__Usual[] a)
+		public virtual void BuildTypeSuggestionListView(params Vulcan.__Usual[] a)
 		{
 			if (this.lTypeSuggestionListView)
 			{

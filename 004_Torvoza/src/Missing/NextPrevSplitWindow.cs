@@ -62,10 +62,11 @@ public class NextPrevSplitWindow : FixedSplitWindow
     /// <summary>Adds the previous/next buttons to the tool bar (making one when the window has none).</summary>
     public virtual void _DrawNextPrevMenus(int nGroupRight)
     {
-        if (this.ToolBar == null)
-            this.ToolBar = new ToolBar(new __Usual[] { this });
-        this.ToolBar.AppendItem(new __Usual[] { IDM_PREVIOUS, IDM_PREVIOUS, __Usual._NIL, __Usual._NIL, "<" });
-        this.ToolBar.AppendItem(new __Usual[] { IDM_NEXT, IDM_NEXT, __Usual._NIL, __Usual._NIL, ">" });
+        ToolBar oBar = __Usual.ToObject(this.ToolBar) as ToolBar;
+        if (oBar == null)
+            this.ToolBar = oBar = new ToolBar(new __Usual[] { this });
+        oBar.AppendItem(new __Usual[] { IDM_PREVIOUS, IDM_PREVIOUS, __Usual._NIL, __Usual._NIL, "<" });
+        oBar.AppendItem(new __Usual[] { IDM_NEXT, IDM_NEXT, __Usual._NIL, __Usual._NIL, ">" });
         DisableEnableToolBarItems();
     }
 
@@ -77,10 +78,11 @@ public class NextPrevSplitWindow : FixedSplitWindow
             oContainer.DisableEnableToolBarItems();
             return;
         }
-        if (this.ToolBar != null)
+        ToolBar oBar = __Usual.ToObject(this.ToolBar) as ToolBar;
+        if (oBar != null)
         {
-            this.ToolBar.DisableItem(IDM_NEXT);
-            this.ToolBar.DisableItem(IDM_PREVIOUS);
+            oBar.DisableItem(IDM_NEXT);
+            oBar.DisableItem(IDM_PREVIOUS);
         }
     }
 
@@ -105,15 +107,6 @@ public class NextPrevSplitWindow : FixedSplitWindow
         base.MenuCommand(a);
         if (oContainer != null)
             oContainer.MenuCommand(a);
-        return __Usual._NIL;
-    }
-
-    [ClipperCallingConvention(new string[] { "oEvent" })]
-    public override __Usual ControlNotify(params __Usual[] a)
-    {
-        base.ControlNotify(a);
-        if (oContainer != null && a != null && a.Length > 0)
-            oContainer.ControlNotify((ControlNotifyEvent)__Usual.ToObject(a[0]));
         return __Usual._NIL;
     }
 }

@@ -16,6 +16,10 @@ namespace Torvoza.Galtenix.Classes
 		private const int PointerAppStarting = 5;
 		private const int PointerArrow = 6;
 
+		public DBRecordNextPrevContainer(params Vulcan.__Usual[] args) : base(args)
+		{
+		}
+
 		[ClipperCallingConvention(new string[] {"oItem"})]
 		public virtual Vulcan.__Usual FillDataSavingFirst(params Vulcan.__Usual[] args)
 		{
@@ -74,7 +78,7 @@ namespace Torvoza.Galtenix.Classes
 			oListWindow.ListView.SetItemAttributes(olist);
 
 			// The record object itself is sent, unlike the base class, which sends a numeric id.
-			Functions.Send(oWin, new Vulcan.__Symbol("FILLDATASAVINGFIRST"), oItem);
+			Functions.Send(oWin, new Vulcan.__Symbol("FILLDATASAVINGFIRST"), new Vulcan.__Usual(oItem));
 			
 			oWin.Pointer = new Vulcan.VO.Pointer(PointerArrow);
 			

@@ -126,7 +126,7 @@ namespace Torvoza.Galtenix.Classes
 				
 				// Items the window rejects through CHECKLISTITEMDESC are skipped, which disables a
 				// button when only rejected items remain.
-				if( !Functions.Send(oWin, new Vulcan.__Symbol("CHECKLISTITEMDESC"), oLID) )
+				if( !Functions.Send(oWin, new Vulcan.__Symbol("CHECKLISTITEMDESC"), new Vulcan.__Usual(oLID)) )
 					continue; // skip this element
 				
 				

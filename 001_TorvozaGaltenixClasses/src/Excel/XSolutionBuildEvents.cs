@@ -24,30 +24,32 @@ namespace Torvoza.Galtenix.Classes.Excel
     }
 
     /// <summary>
-    /// This numbering differs from ExportType: for example Room2Excel is 6 but RoomExcelExporter is
+    /// This numbering differs from ExportType: for example Room2Excel is 6 but RoomRFP (the room exporter) is
     /// 9, so the two never convert by integer cast.
     /// </summary>
     public enum ExporterType
     {
         AgreementExcelExporter = 0,
-        ArticleExcelExporter = 1,
-        ExistingArticleExcelExporter = 2,
+        ArticleExporter = 1,
+        EQUIPMENT = 2,
         ItemTemplateExcelExporter = 3,
         /// <summary>
         /// Item templates have two exporters while ExportType has only an equipment kind, so the
         /// mapping is not one to one.
         /// </summary>
-        ItemTemplateEquipmentExcelExporter = 4,
-        OfferedArticleExcelExporter = 5,
+        ItemTemplateEquipment = 4,
+        OFFERED_ARTICLE_WITH_DYNAMIC_GUI = 5,
         OfferExcelExporter = 6,
         OrderExcelExporter = 7,
-        RoomEquipmentExcelExporter = 8,
-        RoomExcelExporter = 9,
-        RoomFunctionExcelExporter = 10,
-        RoomSurfaceTreatmentExcelExporter = 11,
-        StandardRoomExcelExporter = 12,
-        RoomTemplateEquipmentExcelExporter = 13,
+        RoomEquipment = 8,
+        RoomRFP = 9,
+        RoomFunction = 10,
+        RoomSurfaceTreatment = 11,
+        StandardRoom = 12,
+        RoomTemplateEquipment = 13,
         TenderExcelExporter = 14,
-        TidaExcelExporter = 15
+        Tida = 15,
+        /// <summary>Rooms without the room data sheet (RFP) columns; the exporters' default.</summary>
+        Room = 16
     }
 }

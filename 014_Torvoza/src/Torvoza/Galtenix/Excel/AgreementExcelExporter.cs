@@ -12,6 +12,10 @@ namespace Torvoza.Galtenix.Excel
 {
 	public class AgreementExcelExporter : DynamicDataExcelExporter
 	{
+		public AgreementExcelExporter(Project oProject, global::IExcelWrapper oExcel, WindowCache oDynDataCache) : base(oProject, oExcel, oDynDataCache)
+		{
+		}
+
 		private string[] DEFAULT_INCLUDED_COLUMNS;
 
 		public sealed override void BuildItemTableQuery(string cTmpItemTableName, ExportConfiguration oConfig)
@@ -59,7 +63,7 @@ namespace Torvoza.Galtenix.Excel
 
 			// The deepest non-'S' level decides how many self-joins of the structure table are
 			// made. For example, 3 gives sa1..sa3, joined child to parent.
-			oQuery = new SQLQuery(oProject.Connection, "SELECT max(tender_structure_level_depth(level_id)) FROM article_tender_structure WHERE type != 'S'", null);
+			oQuery = new SQLQuery(oProject.Connection, "SELECT max(tender_structure_level_depth(level_id)) FROM article_tender_structure WHERE type != 'S'", __Usual._NIL);
 			if (!oQuery.Success)
 			{
 				global::Library.Functions.DebugOutput("AgreementExcelExporter:BuildItemExportAttributes() Unable to get the level names.");

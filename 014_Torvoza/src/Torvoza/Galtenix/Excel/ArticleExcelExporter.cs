@@ -103,7 +103,7 @@ namespace Torvoza.Galtenix.Excel
 
 			// aItemAttributes skapas alltid
 			aItemAttributes = new __Array(new __Usual[0]);
-			oQuery = new SQLQuery(oProject.Connection, "SELECT name FROM article_func_structure_name ORDER BY no", null);
+			oQuery = new SQLQuery(oProject.Connection, "SELECT name FROM article_func_structure_name ORDER BY no", __Usual._NIL);
 			if (!oQuery.Success)
 			{
 				global::Library.Functions.DebugOutput("ArticleExcelExporter:BuildItemExportAttributes() Unable to get the level names.");

@@ -150,7 +150,7 @@ namespace Torvoza.Galtenix.Excel
                 }
                 // After the flat table is created, it is filled for all articles (NULL) through a
                 // separate function call.
-                SQLQuery oSQLQuery = new SQLQuery(this.oProject.Connection, "SELECT fill_flat_offered_article_temp_table(NULL, '" + TEMP_ARTICLE_DYN_DATA_TABLE + "', TRUE)", null, false);
+                SQLQuery oSQLQuery = new SQLQuery(this.oProject.Connection, "SELECT fill_flat_offered_article_temp_table(NULL, '" + TEMP_ARTICLE_DYN_DATA_TABLE + "', TRUE)", __Usual._NIL, false);
                 if (!oSQLQuery.Success)
                 {
                     oSQLQuery.Close();

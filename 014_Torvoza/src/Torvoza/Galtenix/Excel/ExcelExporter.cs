@@ -85,7 +85,7 @@ namespace Torvoza.Galtenix.Excel
                 // the length of aItemAttributes.
                 for (int attributeIndex = 1, count = this.aItemAttributes.Count; attributeIndex <= count; attributeIndex++)
                 {
-                    ExportAttribute exportAttribute = (ExportAttribute) this.aItemAttributes[attributeIndex - 1];
+                    ExportAttribute exportAttribute = (ExportAttribute) __Usual.ToObject(this.aItemAttributes[attributeIndex - 1]);
 
                     if (exportAttribute.IsIncluded)
                         exportColumnCount++;
@@ -262,7 +262,7 @@ namespace Torvoza.Galtenix.Excel
 
                 for(int nAttribNo = 1, n = this.aItemAttributes.Count; nAttribNo <= n; nAttribNo++)
                 {
-                    ExportAttribute oAttribute = (ExportAttribute) this.aItemAttributes[nAttribNo - 1];
+                    ExportAttribute oAttribute = (ExportAttribute) __Usual.ToObject(this.aItemAttributes[nAttribNo - 1]);
                     
                     // Attributes marked AreaPlaceExcluded are skipped, and so is any later
                     // attribute whose SelectName is already in the dictionary, because
@@ -314,7 +314,7 @@ namespace Torvoza.Galtenix.Excel
                 ExportColumn column = columns[i];
                 // Dynamic GUI columns get extra header formatting. Excel columns are 1-based, so
                 // the index is offset by one.
-                if (Functions.IsInstanceOfUsual(column, "EXPORTCOLUMNDYNGUI"))
+                if (Functions.IsInstanceOfUsual(new __Usual(column), "EXPORTCOLUMNDYNGUI"))
                 {
                     this.oExcel.FormatDynDataHeader(i + 1);
                 }
@@ -357,7 +357,7 @@ namespace Torvoza.Galtenix.Excel
         {
             for(int nAttributeNo = 1, n = ((int) Functions.ALen(aExportAttributes)); nAttributeNo <= n; nAttributeNo++)
             {
-                ExportAttribute oAttribute = (ExportAttribute) aExportAttributes[nAttributeNo - 1];
+                ExportAttribute oAttribute = (ExportAttribute) __Usual.ToObject(aExportAttributes[nAttributeNo - 1]);
 
                 if(oAttribute.IncludeOption == ListViewColumnIncludeOption.AreaPlaceExcluded)
                 {
@@ -417,7 +417,7 @@ namespace Torvoza.Galtenix.Excel
                     continue;
                 }
 
-                if (Functions.IsInstanceOfUsual(oAttribute, "DYNAMICEXPORTATTRIBUTE"))
+                if (Functions.IsInstanceOfUsual(new __Usual(oAttribute), "DYNAMICEXPORTATTRIBUTE"))
                 {
                     oConfig.CreateExportColumnDynGUI((DynamicExportAttribute) oAttribute);
                 }
@@ -520,7 +520,7 @@ namespace Torvoza.Galtenix.Excel
                         // Excel can handle the culture string fine.
                         var value = oQuery.FieldGetObject(n_column);
                         __Usual convertedValue;
-                        if(value != null && Functions.IsDate(value))
+                        if(value != null && Functions.IsDate(new __Usual(value)))
                         {
                             var valueDate = (DateTime) value;
                             // Pure dates are set to 00:00:00.
@@ -531,7 +531,7 @@ namespace Torvoza.Galtenix.Excel
                         }
                         else
                         {
-                            convertedValue = value;
+                            convertedValue = new __Usual(value);
                         }
 
                         aData[n_row - 1, n_column - 1] = convertedValue;

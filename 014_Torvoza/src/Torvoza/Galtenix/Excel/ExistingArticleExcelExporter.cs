@@ -40,7 +40,7 @@ namespace Torvoza.Galtenix.Excel
 
             cTitle = Language.Language.GetLang("LANG_EXISTING_EQUIPMENT");
             // Rows are sorted by equipment name, then by registration number.
-            aOrderKeys = new __Array(new Usual[] { "article_name", "registration_no" });
+            aOrderKeys = new __Array(new __Usual[] { "article_name", "registration_no" });
             oExporterType = ExporterType.EQUIPMENT;
         }
 

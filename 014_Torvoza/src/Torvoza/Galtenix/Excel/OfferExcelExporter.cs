@@ -11,6 +11,10 @@ namespace Torvoza.Galtenix.Excel
 	/// </summary>
 	public class OfferExcelExporter : DynamicDataExcelExporter
 	{
+		public OfferExcelExporter(Project oProject, global::IExcelWrapper oExcel, WindowCache oDynDataCache) : base(oProject, oExcel, oDynDataCache)
+		{
+		}
+
 		/// <summary>
 		/// Never assigned in this class, so DefaultIncludedColumns returns null unless something
 		/// else sets it.

@@ -11,6 +11,10 @@ namespace Torvoza.Galtenix.Excel
 	/// </summary>
 	public class OrderExcelExporter : DynamicDataExcelExporter
 	{
+		public OrderExcelExporter(Project oProject, global::IExcelWrapper oExcel, WindowCache oDynDataCache) : base(oProject, oExcel, oDynDataCache)
+		{
+		}
+
 		/// <summary>
 		/// Never assigned in this class, so DefaultIncludedColumns returns null unless something
 		/// else sets it.

@@ -1,6 +1,8 @@
 using System;
 
 using Vulcan;
+using VulcanRTFuncs;
+using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Classes.Excel;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;

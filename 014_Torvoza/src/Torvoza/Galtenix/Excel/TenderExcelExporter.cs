@@ -13,6 +13,10 @@ namespace Torvoza.Galtenix.Excel
 {
     public class TenderExcelExporter : DynamicDataExcelExporter
     {
+        public TenderExcelExporter(Project oProject, global::IExcelWrapper oExcel, WindowCache oDynDataCache) : base(oProject, oExcel, oDynDataCache)
+        {
+        }
+
         /// <summary>
         /// Builds the temp item table by wrapping the join built in BuildItemExportAttributes with
         /// the view fields, keeping only rows whose level-1 alias has no parent.

@@ -1,4 +1,5 @@
 using Vulcan;
+using Functions = VulcanRTFuncs.Functions;
 
 namespace Torvoza.Galtenix.Classes
 {
@@ -13,7 +14,7 @@ namespace Torvoza.Galtenix.Classes
 
         public override bool Include(WindowCacheObject oWC)
         {
-            if (!Functions.IsInstanceOfUsual(oWC, "GROUPELEMENTCACHE"))
+            if (!Functions.IsInstanceOfUsual(new __Usual(oWC), "GROUPELEMENTCACHE"))
                 return true;
 
             GroupElementCache oGEC = (GroupElementCache)oWC;

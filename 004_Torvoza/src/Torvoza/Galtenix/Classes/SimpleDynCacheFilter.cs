@@ -1,7 +1,7 @@
 using Vulcan;
+using Functions = VulcanRTFuncs.Functions;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.Windows;
 
 namespace Torvoza.Galtenix.Classes
 {
@@ -16,26 +16,26 @@ namespace Torvoza.Galtenix.Classes
 
         public override bool Add(WindowCacheObject oWC)
         {
-            if (Functions.IsInstanceOfUsual(oWC, "FLAGCACHE"))
+            if (Functions.IsInstanceOfUsual(new __Usual(oWC), "FLAGCACHE"))
             {
                 if (this.aFlags == null)
                     this.aFlags = new __Array();
 
-                this.aFlags.__Add(oWC);
+                this.aFlags.__Add(new __Usual(oWC));
             }
-            else if (Functions.IsInstanceOfUsual(oWC, "GROUPCACHE"))
+            else if (Functions.IsInstanceOfUsual(new __Usual(oWC), "GROUPCACHE"))
             {
                 if (this.aGroups == null)
                     this.aGroups = new __Array();
 
-                this.aGroups.__Add(oWC);
+                this.aGroups.__Add(new __Usual(oWC));
             }
-            else if (Functions.IsInstanceOfUsual(oWC, "GROUPELEMENTCACHE"))
+            else if (Functions.IsInstanceOfUsual(new __Usual(oWC), "GROUPELEMENTCACHE"))
             {
                 if (this.aElements == null)
                     this.aElements = new __Array();
 
-                this.aElements.__Add(oWC);
+                this.aElements.__Add(new __Usual(oWC));
             }
             else
                 return false;
@@ -65,9 +65,9 @@ namespace Torvoza.Galtenix.Classes
         /// </summary>
         public override bool Include(WindowCacheObject oWC)
         {
-            if (!(Functions.IsInstanceOfUsual(oWC, "FIELDCACHE")) && !(Functions.IsInstanceOfUsual(oWC, "GROUPELEMENTCACHE")) && !(Functions.IsInstanceOfUsual(oWC, "GROUPCACHE")) && !(Functions.IsInstanceOfUsual(oWC, "FLAGCACHE")))
+            if (!(Functions.IsInstanceOfUsual(new __Usual(oWC), "FIELDCACHE")) && !(Functions.IsInstanceOfUsual(new __Usual(oWC), "GROUPELEMENTCACHE")) && !(Functions.IsInstanceOfUsual(new __Usual(oWC), "GROUPCACHE")) && !(Functions.IsInstanceOfUsual(new __Usual(oWC), "FLAGCACHE")))
             {
-                global::Library.Functions.DebugOutput("ERROR: Windowcache object is not fieldcache - not including object", oWC);
+                global::Library.Functions.DebugOutput("ERROR: Windowcache object is not fieldcache - not including object", new __Usual(oWC));
                 return false;
             }
 
@@ -76,7 +76,7 @@ namespace Torvoza.Galtenix.Classes
             FlagCache oFC = null;
             FieldCache oFic = null;
 
-            if (Functions.IsInstanceOfUsual(oWC, "FIELDCACHE"))
+            if (Functions.IsInstanceOfUsual(new __Usual(oWC), "FIELDCACHE"))
             {
                 oFic = (FieldCache)oWC;
                 // This assumes every field has a group element, every element a group and every
@@ -86,19 +86,19 @@ namespace Torvoza.Galtenix.Classes
                 oFC = oGC.Flag;
 
             }
-            else if (Functions.IsInstanceOfUsual(oWC, "GROUPELEMENTCACHE"))
+            else if (Functions.IsInstanceOfUsual(new __Usual(oWC), "GROUPELEMENTCACHE"))
             {
                 oGec = (GroupElementCache)oWC;
                 oGC = oGec.Group;
                 oFC = oGC.Flag;
             }
-            else if (Functions.IsInstanceOfUsual(oWC, "GROUPCACHE"))
+            else if (Functions.IsInstanceOfUsual(new __Usual(oWC), "GROUPCACHE"))
             {
                 oGC = (GroupCache)oWC;
                 oFC = oGC.Flag;
 
             }
-            else if (Functions.IsInstanceOfUsual(oWC, "FLAGCACHE"))
+            else if (Functions.IsInstanceOfUsual(new __Usual(oWC), "FLAGCACHE"))
             {
                 oFC = (FlagCache)oWC;
             }

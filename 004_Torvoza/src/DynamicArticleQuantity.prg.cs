@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 
-using IFC2x3;
 
 
 using VulcanRTFuncs;
@@ -53,7 +52,7 @@ public abstract class NewArticleQuantityDialog : MultipleDBItemDetailDialog {
             else {
                 // Without checkboxes only the container's current item is saved.
                 this.oContainer.SaveToItem(this.oContainer.Item);
-                this.AfterSaveToItem(this.oContainer.Item);
+                this.AfterSaveToItem((Torvoza.Galtenix.Classes.DBRecord)this.oContainer.Item);
             }
         }
         // Closes with result 1 whether or not anything changed or was saved.

@@ -56,11 +56,14 @@ namespace Galtenix.Tests
         {
             Project project = OpenProject("1");
             Assert.NotNull(project);
-            var q = new SQLQuery(project.Connection, "SELECT r.id FROM room r JOIN room_function_structure f ON r.level=f.id WHERE f.project_id=? ORDER BY r.id LIMIT 1",
-                new __Array(new __Usual[] { int.Parse(project.Number) }));
-            Assert.True(q.Success && !q.EOF);
-            int nRoomId = q.FieldGetIntByName("id");
-            q.Close();
+            // The test's own room, on a level of its own.
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save());
+            Room created = Room.Create(level);
+            created.Name = "Room " + unique;
+            Assert.True(created.Save());
+            int nRoomId = created.ID;
             string cOld = Description(project, nRoomId);
             string cNew = "p004 test " + Guid.NewGuid().ToString("N");
             var oManager = new global::Torvoza.Galtenix.Classes.ChangeListManager(project);

@@ -512,8 +512,8 @@ $$;
 -- the purchase view of the equipment: one row per occurrence with what is tendered, agreed,
 -- ordered and received. p_mode names what p_id is: 'room', 'room-with-moved', 'tender',
 -- 'tender-group', 'agreement', 'order', 'article-only-room', 'all-only-room'; p_project limits
--- to a project.
-CREATE FUNCTION purchase_occurrence(p_mode text, p_id integer, p_project integer, p_list integer DEFAULT NULL)
+-- to a project, p_list to an equipment list type (the callers pass: mode, id, list, project).
+CREATE FUNCTION purchase_occurrence(p_mode text, p_id integer, p_list integer, p_project integer)
 RETURNS TABLE (id integer, quantity_id integer, occurrence_id integer, room_id integer, article_id integer, equipment_list_type_id integer,
                gross_quantity numeric, net_quantity numeric, existing_quantity numeric, planned_priority text, owner text,
                tender_id integer, tender_quantity numeric, tender_quantity_option numeric,
@@ -567,6 +567,19 @@ LANGUAGE sql STABLE AS $$
           WHEN 'all-only-room' THEN true
           ELSE false END
 $$;
+-- without a list type: mode, id, project
+CREATE FUNCTION purchase_occurrence(p_mode text, p_id integer, p_project integer)
+RETURNS TABLE (id integer, quantity_id integer, occurrence_id integer, room_id integer, article_id integer, equipment_list_type_id integer,
+               gross_quantity numeric, net_quantity numeric, existing_quantity numeric, planned_priority text, owner text,
+               tender_id integer, tender_quantity numeric, tender_quantity_option numeric,
+               agreement_id integer, agreement_quantity numeric, agreement_quantity_option numeric, offered_article_id integer,
+               addition_order_quantity numeric, ordered_quantity numeric, order_count bigint, consignation_count bigint,
+               individual_count bigint, received_quantity numeric, planned_net_price numeric, planned_quantity_net numeric,
+               planned_room integer, was_planned_room integer, agreement_room integer, ordered_room integer, addition_order_room integer,
+               table_name text, sub_article_parent_id integer, original_article_id integer, parent_occurrence_id integer,
+               in_procurement boolean, has_existing boolean, planned_comment text, planned_no_subarticle integer,
+               real_existing_quantity numeric, planned_quantity_gross numeric, was_planned_quantity numeric)
+LANGUAGE sql STABLE AS $$ SELECT * FROM purchase_occurrence(p_mode, p_id, NULL::integer, p_project) $$;
 -- every room occurrence in the purchase view, with the tender it is in as article_tender_id
 CREATE VIEW purchase_occurrence AS
   SELECT p.*, p.tender_id AS article_tender_id FROM purchase_occurrence('all-only-room', NULL, NULL) p;
@@ -622,12 +635,12 @@ $$;
 CREATE FUNCTION create_addition_order_individuals(p_oa integer, p_order integer, p_agreement integer, p_tender integer) RETURNS integer LANGUAGE sql AS $$
   SELECT _create_individuals(p_oa, p_tender, 'addition_order_occurrence|order_id = ($3)[1] AND agreement_id = ($3)[2]', ARRAY[p_order, p_agreement])
 $$;
-CREATE FUNCTION update_order_status(p_type integer, p_option integer, p_tender integer, p_agreement integer, p_order integer)
+CREATE FUNCTION update_order_status(p_type text, p_status text, p_tender integer, p_agreement integer, p_order integer)
 RETURNS boolean LANGUAGE plpgsql AS $$
 BEGIN
   DELETE FROM consignation_order_status_value WHERE type = p_type AND tender_id = p_tender AND agreement_id = p_agreement AND order_id = p_order;
-  INSERT INTO consignation_order_status_value (type, option, tender_id, agreement_id, order_id, changed, changed_by)
-  VALUES (p_type, p_option, p_tender, p_agreement, p_order, now(), session_user);
+  INSERT INTO consignation_order_status_value (type, status, tender_id, agreement_id, order_id, changed, changed_by)
+  VALUES (p_type, p_status, p_tender, p_agreement, p_order, now(), session_user);
   RETURN true;
 END $$;
 

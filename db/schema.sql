@@ -23,7 +23,9 @@ CREATE TABLE agreement (
     sum_option numeric,
     sum_purchase numeric,
     supplier_id integer,
-    tender_id integer
+    tender_id integer,
+    created timestamp DEFAULT now(),
+    created_by text DEFAULT session_user
 );
 
 CREATE TABLE agreement_article (
@@ -101,7 +103,9 @@ CREATE TABLE article (
     responsibility text,
     spesification_note text,
     tender_id integer,
-    to_be_drawn boolean DEFAULT false
+    to_be_drawn boolean DEFAULT false,
+    created timestamp DEFAULT now(),
+    created_by text DEFAULT session_user
 );
 
 CREATE TABLE article_children (
@@ -446,13 +450,13 @@ CREATE TABLE consignation_order_status_option (
     id serial PRIMARY KEY,
     position integer,
     status text,
-    type integer
+    type text
 );
 
 CREATE TABLE consignation_order_status_type (
     id serial PRIMARY KEY,
     position integer,
-    type integer
+    type text
 );
 
 CREATE TABLE consignation_order_status_value (
@@ -464,7 +468,7 @@ CREATE TABLE consignation_order_status_value (
     order_id integer,
     status text,
     tender_id integer,
-    type integer
+    type text
 );
 
 CREATE TABLE currency (
@@ -1005,7 +1009,9 @@ CREATE TABLE offer (
     supplier_approved_comment text,
     supplier_contact_id integer,
     supplier_id integer,
-    tender_id integer
+    tender_id integer,
+    created timestamp DEFAULT now(),
+    created_by text DEFAULT session_user
 );
 
 CREATE TABLE offer_data (
@@ -1095,7 +1101,7 @@ CREATE TABLE offered_article_file_map (
 CREATE TABLE offered_article_limited (
     id serial PRIMARY KEY,
     article_name text,
-    article_no integer,
+    article_no text,
     date_data timestamp,
     field_no text,
     flag_no text,
@@ -1106,7 +1112,11 @@ CREATE TABLE offered_article_limited (
     numeric_data numeric,
     offered_article_id integer,
     supplier_id integer,
-    text_data text
+    text_data text,
+    alternative_no integer,
+    article_id integer,
+    oa_status text,
+    part_of integer
 );
 
 CREATE TABLE offered_article_status (
@@ -1794,7 +1804,9 @@ CREATE TABLE standard_room (
     room_func_no text,
     room_note text,
     temp text,
-    template_type text
+    template_type text,
+    created timestamp DEFAULT now(),
+    created_by text DEFAULT session_user
 );
 
 CREATE TABLE standard_room_description_field (
@@ -2262,7 +2274,9 @@ CREATE TABLE tender (
     progress_comment text,
     project_id integer,
     tender_no text,
-    tender_structure_id integer
+    tender_structure_id integer,
+    created timestamp DEFAULT now(),
+    created_by text DEFAULT session_user
 );
 
 CREATE TABLE tender_addition_order (
@@ -2375,7 +2389,9 @@ CREATE TABLE tender_order (
     no text,
     received_date timestamp,
     supplier_comment text,
-    tender_id integer
+    tender_id integer,
+    created timestamp DEFAULT now(),
+    created_by text DEFAULT session_user
 );
 
 CREATE TABLE tender_order_log (
@@ -2515,3 +2531,8 @@ CREATE TABLE zone_type (
     description text,
     name text
 );
+
+-- sequences under the names the client takes ids from (nextval('<name>'))
+ALTER SEQUENCE article_tender_structure_level_id_seq RENAME TO article_tender_structure_id_seq;
+ALTER SEQUENCE article_func_structure_level_id_seq RENAME TO article_func_structure_id_seq;
+ALTER SEQUENCE article_room_quantity_quantity_id_seq RENAME TO article_room_quantity_seq;

@@ -212,5 +212,97 @@ namespace Galtenix.Tests
             Assert.Equal(TestDb.Username, expiry.User);
         }
 
+            [Fact]
+        public void TemplateEquipmentBecomesTheRoomsOwn()
+        {
+            // C8: a room derived from a template's equipment list (type 3) made unique (type 1)
+            // gets the template's equipment as its own rows.
+            Project project = OpenProject("1");
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var q = new SQLQuery(project.Connection, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", new __Array(new __Usual[] { "List " + unique }));
+            EquipmentListType listType = project.RoomPreferencesManager.EquipmentListTypeByID((int)q.FieldGet(1));
+            q.Close();
+            var article = new Article(0, project);
+            article.Name = "Article " + unique;
+            Assert.True(article.Save(), "article");
+            var template = new StandardRoom(0, project);
+            template.Name = "Template " + unique;
+            Assert.True(template.Save(), "template");
+            ArticleOccurrence templateOccurrence = template.CreateOccurrence(article, template, listType);
+            templateOccurrence.Quantity = 2;
+            Assert.True(templateOccurrence.Save(), "template occurrence");
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save(), "level");
+            Room room = Room.Create(level);
+
+            room.CreateDerivedEquipment(template.ID, listType);
+            Assert.Equal(3, room.EquipmentTypeFor(listType));
+            Assert.Equal(template.ID, room.EquipmentStandardRoomFor(listType));
+            Assert.True(room.CreateUniqueEquipment(listType));
+            Assert.Equal(1, room.EquipmentTypeFor(listType));
+
+            __Array occurrences = room.GetArticleOccurrences(false, null, listType);
+            Assert.Equal(1, (int)occurrences.Count);
+            var occurrence = (ArticleOccurrence)__Usual.ToObject(occurrences.__GetElement(0));
+            Assert.Equal(article.ID, occurrence.Article.ID);
+            Assert.Equal(2, (int)occurrence.Quantity);
+        }
+
+        [Fact]
+        public void ArticleCopiedWithItsSpecification()
+        {
+            // C11: a new article (the database gives it an id) is copied: the copy is a new
+            // article with the original's name marked as a copy and its specification rows.
+            Project project = OpenProject("1");
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var article = new Article(0, project);
+            article.Name = "Article " + unique;
+            Assert.True(article.Save(), "insert");
+            var q = new SQLQuery(project.Connection, "INSERT INTO article_data (article_id, flag_no, group_no, group_element_no, field_no, text_data) VALUES (?, '1', '1', '1', '1', ?)", new __Array(new __Usual[] { article.ID, "Spec " + unique }));
+            Assert.True(q.Success);
+            q.Close();
+
+            var copy = (Article)article.Copy();
+            Assert.NotNull(copy);
+            Assert.NotEqual(article.ID, copy.ID);
+            Assert.Equal("Article " + unique + " (copy)", copy.Name);
+            q = new SQLQuery(project.Connection, "SELECT text_data FROM article_data WHERE article_id=?", new __Array(new __Usual[] { copy.ID }));
+            Assert.Equal(1, q.RowCount);
+            Assert.Equal("Spec " + unique, q.FieldGetStringByName("text_data"));
+            q.Close();
+        }
+
+        [Fact]
+        public void TenderOfferAgreementOrderChainLocksAndKeepsTheOrderStatus()
+        {
+            // C14-C16: a tender under a tender group gets a supplier's offer; the agreement with
+            // that supplier locks the tender, the order under it locks the agreement, and the
+            // order's consignation status is stored and read back.
+            Project project = OpenProject("1");
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var group = new TenderGroup(new __Usual[] { 0, "Group " + unique, new __Usual(project), default, -1 });
+            Assert.True(group.Save(), "group");
+            var supplier = new Supplier(new __Usual(project));
+            supplier.Name = "Supplier " + unique;
+            Assert.True(supplier.Save(), "supplier");
+            var tender = new Tender(0, "Tender " + unique, group.ID, project, default);
+            Assert.True(tender.Save(), "tender");
+            var offer = (Offer)tender.AppendChild(new Offer(supplier.ID, tender.ID, "Offer " + unique, project, true));
+            Assert.True(offer.Save(), "offer");
+
+            var agreement = (Agreement)tender.AppendChild(new Agreement(0, supplier.ID, tender.ID, default, "Agreement " + unique, project));
+            Assert.True(agreement.Save(), "agreement");
+            Assert.True(new Tender(tender.ID, "", group.ID, project, default).Locked);
+            var order = (Order)agreement.AppendChild(new Order(0, default, "Order " + unique, agreement.ID, tender.ID, project));
+            Assert.True(order.Save(), "order");
+            Assert.True(new Agreement(agreement.ID, supplier.ID, tender.ID, default, "", project).Locked);
+
+            Assert.Equal("", order.GetStatus("Delivery"));
+            order.SetStatus("Delivery", "Sent");
+            Assert.True(order.Save(), "status");
+            var loaded = new Order(order.ID, default, "", agreement.ID, tender.ID, project);
+            Assert.Equal("Sent", loaded.GetStatus("Delivery"));
+        }
+
     }
 }

@@ -872,7 +872,7 @@ namespace Torvoza.Galtenix.Classes
 			if (!(oListType == null))
 			{
 				cPurchaceQuery = "purchase_occurrence('tender-group',?,?,?)";
-				aParams = new __Array(new __Usual[] { nTenderGroupID, oProject.Number, nID, oListType.Id });
+				aParams = new __Array(new __Usual[] { nTenderGroupID, oListType.Id, oProject.Number, nID });
 			}
 			else
 			{

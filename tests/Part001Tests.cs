@@ -12,14 +12,14 @@ namespace Galtenix.Tests
 {
     public class Part001Tests
     {
-        private static readonly NpgsqlConnectionStringBuilder TestDb = new NpgsqlConnectionStringBuilder(
+        internal static readonly NpgsqlConnectionStringBuilder TestDb = new NpgsqlConnectionStringBuilder(
             Environment.GetEnvironmentVariable("GALTENIX_TEST_DB") ?? "Host=localhost;Port=5432;Database=galtenix;Username=galtenix_admin;Password=galtenix");
 
         /// <summary>
         /// Joined the way the login does it (014 LoginViewModel.InitAppData, then
         /// ReadPrefsFromDbAndRegistry, AppData.LoadProjects): connection, app data, the user's rights row, preferences, the visible projects.
         /// </summary>
-        private static Project OpenProject(string cNumber)
+        internal static Project OpenProject(string cNumber)
         {
             var connection = new cSQLConnection();
             Assert.True(connection.ConnectAllParams("tests", TestDb.Username, TestDb.Password, TestDb.Host + ":" + TestDb.Port, TestDb.Database), connection.Error?.Message);

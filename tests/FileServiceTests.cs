@@ -1,0 +1,160 @@
+extern alias Classes;
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using Npgsql;
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Library;
+using Vulcan;
+using Xunit;
+using FileRecord001 = Classes::Torvoza.Galtenix.Classes.FileRecord;
+using FileServiceManager = Classes::Torvoza.Galtenix.Classes.FileServiceManager;
+using Project = Classes::Torvoza.Galtenix.Classes.Project;
+using Room = Classes::Torvoza.Galtenix.Classes.Room;
+using RoomLevel = Classes::Torvoza.Galtenix.Classes.RoomLevel;
+
+namespace Galtenix.Tests
+{
+    /// <summary>Runs alone: 002's Article and its file records use the static CSProject.CurrentInstance, which Part002Tests sets too.</summary>
+    [CollectionDefinition("FileService", DisableParallelization = true)]
+    public class FileServiceCollection
+    {
+    }
+
+    /// <summary>C24: documents through the file service stand-in (bin/FileService.exe), started per test.</summary>
+    [Collection("FileService")]
+    public class FileServiceTests
+    {
+        private sealed class FileServiceProcess : IDisposable
+        {
+            public readonly string Url;
+            public readonly string Folder = Path.Combine(Path.GetTempPath(), "galtenix-files-" + Guid.NewGuid().ToString("N"));
+            private readonly Process process;
+
+            public FileServiceProcess()
+            {
+                var listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start();
+                int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                listener.Stop();
+                string exe = Path.Combine(Path.GetDirectoryName(typeof(FileServiceTests).Assembly.Location), "..", "..", "bin", "FileService.exe");
+                process = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" --port " + port + " --folder \"" + Folder + "\"") { UseShellExecute = false });
+                Url = "http://localhost:" + port + "/";
+                for (int i = 0; i < 100; i++)
+                {
+                    try { using (new TcpClient("localhost", port)) return; }
+                    catch (SocketException) { System.Threading.Thread.Sleep(100); }
+                }
+                throw new InvalidOperationException("file service did not start on port " + port);
+            }
+
+            public void Dispose()
+            {
+                if (!process.HasExited) process.Kill();
+                process.WaitForExit(5000);
+                process.Dispose();
+                if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
+            }
+        }
+
+        [Fact]
+        public void RoomDocumentUploadedListedDownloadedReplacedAndDeleted()
+        {
+            using (var service = new FileServiceProcess())
+            {
+                // The download's progress dialog would install a WinForms synchronization context
+                // on this thread, which has no message loop: the service calls' completions
+                // posted to it would never run.
+                System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false;
+                Project project = Part001Tests.OpenProject("1");
+                project.AppData.SetPreferenceValue("fileservice-url", service.Url);
+                project.FileServiceManager = new FileServiceManager(project);
+                string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+                var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+                Assert.True(level.Save(), "level");
+                Room room = Room.Create(level);
+                string source = Path.Combine(service.Folder, "plan-" + unique + ".txt");
+                byte[] content = new byte[150000];
+                new Random(1).NextBytes(content);
+                File.WriteAllBytes(source, content);
+
+                FileRecord001 file = room.NewFile();
+                Assert.True(file.UploadFile(source, false), "upload");
+                __Array files = room.GetFiles();
+                Assert.Equal(1, (int)files.Count);
+                var listed = (FileRecord001)__Usual.ToObject(files.__GetElement(0));
+                Assert.Equal("plan-" + unique + ".txt", listed.Name);
+                Assert.Equal(1, listed.revision);
+                string copy = Path.Combine(service.Folder, "copy-" + unique + ".txt");
+                Assert.True(listed.SaveAS(copy), "download");
+                Assert.Equal(content, File.ReadAllBytes(copy));
+
+                byte[] replacement = System.Text.Encoding.UTF8.GetBytes("second revision " + unique);
+                File.WriteAllBytes(source, replacement);
+                Assert.True(listed.ReplaceFile(source, false), "replace");
+                Assert.Equal(2, listed.revision);
+                string copy2 = Path.Combine(service.Folder, "copy2-" + unique + ".txt");
+                Assert.True(listed.SaveAS(copy2), "download replaced");
+                Assert.Equal(replacement, File.ReadAllBytes(copy2));
+
+                listed.Delete();
+                Assert.True(listed.Save(), "delete");
+                Assert.Equal(0, (int)room.GetFiles().Count);
+                Assert.False(File.Exists(Path.Combine(service.Folder, project.DatabaseName, "room_file", listed.ID.ToString())));
+            }
+        }
+            [Fact]
+        public void ArticleFamilyFileUploadedAndDownloaded()
+        {
+            // 002 Article: the first upload stores the family file (".rfa" added) and links it to
+            // the item; the download gives back the same bytes under the stored name.
+            using (var service = new FileServiceProcess())
+            {
+                var connection = new cSQLConnection();
+                Assert.True(connection.ConnectAllParams("tests", Part001Tests.TestDb.Username, Part001Tests.TestDb.Password, Part001Tests.TestDb.Host + ":" + Part001Tests.TestDb.Port, Part001Tests.TestDb.Database), connection.Error?.Message);
+                var user = new CSUser(Part001Tests.TestDb.Username, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, "", "", "", Part001Tests.TestDb.Password);
+                var appData = new CsAppData(connection, Part001Tests.TestDb.Host, Part001Tests.TestDb.Database);
+                var project = new CSProject(user, "", "1", "Project 1", appData);
+                CSProject.CurrentInstance = project;
+                string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+                ArticleLevel level = new ArticleLevelBuilder().CreateNewItem();
+                level.SetValue(ArticleLevelTableRow.Attribute.name, "level " + unique);
+                Assert.True(level.Save(), "level");
+                int articleId;
+                using (var cmd = new NpgsqlCommand("INSERT INTO article (article_func_no, name, level_id) VALUES (:f, :n, :l) RETURNING article_id", project.RawConnection))
+                {
+                    cmd.Parameters.AddWithValue("f", "F" + unique);
+                    cmd.Parameters.AddWithValue("n", "Family " + unique);
+                    cmd.Parameters.AddWithValue("l", (int)level.GetValue(ArticleLevelTableRow.Attribute.level_id));
+                    articleId = (int)cmd.ExecuteScalar();
+                }
+                appData.SetPreferenceValue("fileservice-url", service.Url);
+                try
+                {
+                    ArticleBuilder articles = project.ArticleBuilder;
+                    var attributes = new[] { articles.GetAttributeDefinition(ArticleBuilder.AttributeId), articles.GetAttributeDefinition(ArticleBuilder.RevitFamilyFile) };
+                    Article article = articles.GetItem(articleId, attributes);
+                    Assert.False(article.HasFamilyFile);
+                    string source = Path.Combine(service.Folder, "chair.rfa");
+                    byte[] content = new byte[70000];
+                    new Random(2).NextBytes(content);
+                    File.WriteAllBytes(source, content);
+
+                    Assert.True(article.UploadFamilyFile(source, "Chair " + unique, null), "upload");
+                    Assert.True(article.HasFamilyFile);
+                    string folder = Directory.CreateDirectory(Path.Combine(service.Folder, "download")).FullName;
+                    Assert.True(articles.GetItem(articleId, attributes).DownloadFamilyFile(folder, out string filename, null), "download");
+                    Assert.Equal(Path.Combine(folder, "Chair " + unique + ".rfa"), filename);
+                    Assert.Equal(content, File.ReadAllBytes(filename));
+                }
+                finally
+                {
+                    using (var cmd = new NpgsqlCommand("DELETE FROM preferences WHERE name = 'fileservice-url'", project.RawConnection))
+                        cmd.ExecuteNonQuery();
+                }
+            }
+        }
+    }
+}

@@ -546,7 +546,7 @@ CREATE TABLE excel_export_configuration (
     skip_writing_column_headers boolean DEFAULT false,
     template_file text,
     template_file_name text,
-    type integer
+    type text
 );
 
 CREATE TABLE existing_article_data (
@@ -1569,7 +1569,7 @@ CREATE TABLE room_description (
     name text,
     room integer,
     room_func_no text,
-    value integer
+    value text
 );
 
 CREATE TABLE room_description_field (

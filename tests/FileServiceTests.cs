@@ -9,6 +9,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Vulcan;
 using Xunit;
+using Torvoza.Galtenix.Classes.Item;
 using FileRecord001 = Classes::Torvoza.Galtenix.Classes.FileRecord;
 using FileServiceManager = Classes::Torvoza.Galtenix.Classes.FileServiceManager;
 using Project = Classes::Torvoza.Galtenix.Classes.Project;

@@ -111,11 +111,17 @@ namespace Galtenix.Tests
         {
             Project project = OpenProject("1");
             Assert.NotNull(project);
-            var q = new SQLQuery(project.Connection, "SELECT r.level, count(*) AS n FROM room r JOIN room_function_structure f ON r.level=f.id WHERE f.project_id=? AND NOT r.deleted GROUP BY r.level ORDER BY r.level LIMIT 1",
-                new __Array(new __Usual[] { int.Parse(project.Number) }));
-            Assert.True(q.Success && !q.EOF);
-            int nLevelId = q.FieldGetIntByName("level"), nRooms = q.FieldGetIntByName("n");
-            q.Close();
+            // The test's own level with two rooms.
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save());
+            for (int i = 0; i < 2; i++)
+            {
+                Room created = Room.Create(level);
+                created.Name = "Room " + i + " " + unique;
+                Assert.True(created.Save());
+            }
+            int nLevelId = level.ID, nRooms = 2;
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
             var shell = new Vulcan.VO.ShellWindow();
             try

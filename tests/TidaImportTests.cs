@@ -13,7 +13,8 @@ namespace Galtenix.Tests
 {
     /// <summary>
     /// C30 (009): TIDA import configurations kept in tdb_ifc_import_configuration. The system and
-    /// component builder waits for 014's TdbDialogs (see notes/p0910.md).
+    /// component builder's path cannot run under Mono: SystemViewModel and ComponentViewModel
+    /// override WPF-typed members (HorizontalAlignment, ImageSource, Brush), see notes/p0910.md.
     /// </summary>
     public class TidaImportTests
     {

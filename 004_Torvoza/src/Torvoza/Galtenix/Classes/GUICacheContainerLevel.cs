@@ -1,5 +1,6 @@
 using System;
 using Vulcan;
+using Functions = VulcanRTFuncs.Functions;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 
@@ -19,7 +20,7 @@ namespace Torvoza.Galtenix.Classes
         {
             // aNotAddedChildren must already exist, because it is not created here.
             __Array aTmp = this.aNotAddedChildren;
-            aTmp.__Add(oItem);
+            aTmp.__Add(new __Usual(oItem));
             oItem.Parent = this;
 
             return oItem;

@@ -1,5 +1,6 @@
 using Torvoza.Galtenix.Classes;
 using Vulcan;
+using Functions = VulcanRTFuncs.Functions;
 
 
 namespace Torvoza.Galtenix.Classes

@@ -14,6 +14,8 @@ namespace Torvoza.Galtenix.Classes
         protected __Array aGroups;
         protected __Array aElements;
 
+        public SimpleDynCacheFilter(Project oProject, string cTable) : base(oProject, cTable) { }
+
         public override bool Add(WindowCacheObject oWC)
         {
             if (Functions.IsInstanceOfUsual(new __Usual(oWC), "FLAGCACHE"))

@@ -19,6 +19,9 @@ public class DrawerProperties
     public int nLabelGap = 8;
     public int nLabelWidth;
     public int nControlWidth;
+    /// <summary>Caption over the drawer's rows; drawn as a heading line above them (DrawGroupLabelAsHeading).</summary>
+    public string BorderLabel = "";
+    public bool DrawGroupLabelAsHeading;
 }
 
 /// <summary>
@@ -385,6 +388,9 @@ public class DynamicGUIDrawer
     protected DrawerProperties oProperties = new DrawerProperties();
     protected int nNextID = 200;
 
+    public DynamicGUIDrawer() { }
+    public DynamicGUIDrawer(DrawerProperties oProperties) { DrawerProperties = oProperties; }
+
     public virtual DrawerProperties DrawerProperties
     {
         get { return oProperties; }
@@ -479,7 +485,7 @@ public class DynamicGUIDrawer
     /// <summary>Height of all rows with their gaps.</summary>
     public virtual int GetCalculatedHeight()
     {
-        int nHeight = 0;
+        int nHeight = string.IsNullOrEmpty(oProperties.BorderLabel) ? 0 : oProperties.nRowHeight + oProperties.nRowGap;
         for (int i = 0; i < Functions.ALen(aElements); i++)
             nHeight += _RowHeight(i) + oProperties.nRowGap;
         return nHeight;
@@ -504,6 +510,11 @@ public class DynamicGUIDrawer
         int nLeft = (int)oStart.X;
         int nTop = (int)oStart.Y;
         int nWidth = 0;
+        if (!string.IsNullOrEmpty(oProperties.BorderLabel))
+        {
+            new FixedText(new __Usual[] { oWindow, nNextID++, new Point(new __Usual[] { nLeft, nTop - oProperties.nRowHeight }), new Dimension(new __Usual[] { Math.Max(nLabelWidth, 8 * oProperties.BorderLabel.Length), oProperties.nRowHeight }), oProperties.BorderLabel });
+            nTop -= oProperties.nRowHeight + oProperties.nRowGap;
+        }
         for (int i = 0; i < Functions.ALen(aElements); i++)
         {
             var aRow = _RowElements(i);

@@ -1,4 +1,5 @@
 using Vulcan;
+using Functions = VulcanRTFuncs.Functions;
 using Vulcan.Windows;
 using vo = Vulcan.VO;
 using Torvoza.Galtenix.Classes;
@@ -18,6 +19,9 @@ namespace Torvoza.Galtenix.Windows
         protected Project oProject;
         protected GUIElementMultiLine oNoteGE;
         protected GroupElementCacheContainerLevel oGroupElementCacheLevel;
+
+        [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+        public YellowNoteTabPage(params __Usual[] a) : base(a) { oProject = a.Length > 1 ? __Usual.ToObject(a[1]) as Project : null; }
 
         [ClipperCallingConvention(new string[] { })]
         public override void DrawControls(params Vulcan.__Usual[] uParams)
@@ -94,7 +98,7 @@ namespace Torvoza.Galtenix.Windows
 
             // The tree node is refreshed only after a successful save, so its note icon can switch
             // between 3 and 4.
-            Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("UPDATETREELEVELITEM"), this.oGroupElementCacheLevel);
+            Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("UPDATETREELEVELITEM"), new __Usual(this.oGroupElementCacheLevel));
 
             return true;
         }

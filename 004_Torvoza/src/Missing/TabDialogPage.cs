@@ -1,0 +1,39 @@
+using System;
+using System.Runtime.InteropServices;
+using Torvoza.Galtenix.Classes;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+
+/// <summary>
+/// A page of a dynamic tab window, or a panel stacked in a flat flag window (placed through its
+/// Origin and Size): DrawControls draws its elements once, LoadFromItem shows a tree level's item,
+/// an edit tells the owner (#EDITED) and Save writes the page back. (oOwner)
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class TabDialogPage : ChildAppWindow
+{
+    [ClipperCallingConvention(new string[] { "oOwner" })]
+    public TabDialogPage(params __Usual[] a) : base(new __Usual[] { a != null && a.Length > 0 ? a[0] : __Usual._NIL })
+    {
+    }
+
+    /// <summary>Draws the page's controls; the kinds put in their elements.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void DrawControls(params __Usual[] a)
+    {
+    }
+
+    /// <summary>Shows the item of a group element's tree level; false when the page cannot show it.</summary>
+    public virtual bool LoadFromItem(GroupElementCacheContainerLevel oLevel)
+    {
+        return false;
+    }
+
+    /// <summary>Writes the page back to its item; true when there was nothing to write.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual bool Save(params __Usual[] a)
+    {
+        return true;
+    }
+}

@@ -280,7 +280,7 @@ public abstract class ReportManager
                     {
                         GUIElementLogical oLogicalElement = (GUIElementLogical)oGUIElement;
 
-                        ((Vulcan.VO.CheckBox)(object)oLogicalElement.Control).Checked = (__Usual)true;
+                        ((Vulcan.VO.CheckBox)(object)oLogicalElement.Control).Checked = true;
                         oLogicalElement.EnableDisableChildren(new __Usual[0]);
                         oLogicalElement.DisableSkipChildren();
                     }
@@ -384,7 +384,7 @@ public abstract class ReportManager
                     {
                         GUIElementLogical oLogicalElement = (GUIElementLogical)oGUIElement;
 
-                        ((Vulcan.VO.CheckBox)(object)oLogicalElement.Control).Checked = (__Usual)true;
+                        ((Vulcan.VO.CheckBox)(object)oLogicalElement.Control).Checked = true;
                         oLogicalElement.EnableDisableChildren(new __Usual[0]);
                         oLogicalElement.DisableSkipChildren();
                     }

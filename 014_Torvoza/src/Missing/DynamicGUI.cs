@@ -39,6 +39,28 @@ public abstract class GUIElement
 
     public __Usual OwnerAlignment { get; set; }
 
+    /// <summary>The field of a dynamic window this element shows (null for plain dialog inputs).</summary>
+    public Torvoza.Galtenix.Classes.FieldCache FieldCache { get; set; }
+
+    /// <summary>False after Disable (or SetReadOnly(true)).</summary>
+    public virtual bool Enabled
+    {
+        get { return !lReadOnly; }
+    }
+
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void Disable(params __Usual[] a)
+    {
+        SetReadOnly(true);
+    }
+
+    /// <summary>Empties the value (NIL: an empty text, an unchecked box).</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void Clear(params __Usual[] a)
+    {
+        Value = __Usual._NIL;
+    }
+
     public virtual Control Control
     {
         get { return oControl; }
@@ -118,6 +140,24 @@ public class GUIElementLogical : GUIElement
         if (oSize == null)
             oSize = new Dimension(new __Usual[] { 20, 20 });
         DefaultVal = false;
+    }
+
+    /// <summary>The elements this check box enables when checked (the fields disabled by it).</summary>
+    public __Array Children = new __Array();
+
+    /// <summary>Enables the children when the box is checked, disables them otherwise.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void EnableDisableChildren(params __Usual[] a)
+    {
+        bool lOn = !Value.IsNil && (bool)Value;
+        foreach (__Usual u in Children)
+            ((GUIElement)__Usual.ToObject(u)).SetReadOnly(!lOn);
+    }
+
+    /// <summary>Disables the box itself and leaves its children as they are.</summary>
+    public virtual void DisableSkipChildren()
+    {
+        SetReadOnly(true);
     }
 
     protected override Control _CreateControl(Window oOwner, int nID, Point oPoint, Dimension oDim)

@@ -1,0 +1,133 @@
+using System;
+using System.Runtime.InteropServices;
+using Torvoza.Galtenix.Classes;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using Functions = VulcanRTFuncs.Functions;
+
+/// <summary>
+/// The elements of a dynamic window (rows may hold several elements side by side, as an array).
+/// (aGUIElements)
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class GUIElementCollection
+{
+    protected __Array aGUIElements;
+
+    public GUIElementCollection(__Array aGUIElements)
+    {
+        this.aGUIElements = aGUIElements ?? new __Array();
+    }
+
+    public virtual __Array GUIElements
+    {
+        get { return aGUIElements; }
+    }
+
+    /// <summary>The elements one by one (rows opened), without labels (GUIElementFixedText); without
+    /// the empty ones unless lIncludeEmpty.</summary>
+    public virtual __Array GetGUIElementsFlatNoFixedText(bool lIncludeEmpty)
+    {
+        __Array aFlat = new __Array();
+        _AddFlat(aFlat, aGUIElements, lIncludeEmpty);
+        return aFlat;
+    }
+
+    private static void _AddFlat(__Array aFlat, __Array aFrom, bool lIncludeEmpty)
+    {
+        foreach (__Usual u in aFrom)
+        {
+            if (Functions.IsArray(u))
+                _AddFlat(aFlat, (__Array)u, lIncludeEmpty);
+            else if (__Usual.ToObject(u) is GUIElement oElement && !(oElement is GUIElementFixedText) && (lIncludeEmpty || !Functions.Empty(oElement.Value)))
+                Functions.AAdd(aFlat, oElement);
+        }
+    }
+}
+
+/// <summary>
+/// The tab page of one flag of a dynamic window: DrawControls draws the flag's groups (the group's
+/// label as heading) with one input per shown field (check box, number, date, text by the field's
+/// type); a check box enables the fields it disables-by. (oOwner, oProject, oFlag)
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class DynamicFlagWindow : TabDialogPage
+{
+    protected Project oProject;
+    protected FlagCache oFlag;
+    protected GUIElementCollection oGUIElementCollection;
+    protected bool lReadOnly;
+
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject", "oFlag" })]
+    public DynamicFlagWindow(params __Usual[] a) : base(a)
+    {
+        oProject = a.Length > 1 ? __Usual.ToObject(a[1]) as Project : null;
+        oFlag = a.Length > 2 ? __Usual.ToObject(a[2]) as FlagCache : null;
+    }
+
+    /// <summary>Null until DrawControls ran.</summary>
+    public virtual GUIElementCollection GUIElementCollection
+    {
+        get { return oGUIElementCollection; }
+    }
+
+    public virtual bool ControlsDrawn
+    {
+        get { return oGUIElementCollection != null; }
+    }
+
+    public virtual void SetReadOnly(bool lReadOnly)
+    {
+        this.lReadOnly = lReadOnly;
+        if (oGUIElementCollection != null)
+            foreach (__Usual u in oGUIElementCollection.GetGUIElementsFlatNoFixedText(true))
+                ((GUIElement)__Usual.ToObject(u)).SetReadOnly(lReadOnly);
+    }
+
+    [ClipperCallingConvention(new string[] { })]
+    public override void DrawControls(params __Usual[] a)
+    {
+        __Array aAll = new __Array();
+        int nTop = (int)Functions.IVarGet(this.CanvasArea, "Height") - 10;
+        var oByFieldNo = new System.Collections.Generic.Dictionary<string, GUIElement>();
+        foreach (__Usual uGroup in oFlag.Groups)
+        {
+            GroupCache oGroup = (GroupCache)__Usual.ToObject(uGroup);
+            DrawerProperties oProp = new DrawerProperties();
+            oProp.BorderLabel = oGroup.Label;
+            oProp.DrawGroupLabelAsHeading = true;
+            DynamicGUIDrawer oDrawer = new DynamicGUIDrawer(oProp);
+            foreach (__Usual uElement in oGroup.Elements)
+            {
+                __Array aFields = ((GroupElementCache)__Usual.ToObject(uElement)).Fields;
+                if (aFields == null)
+                    continue;
+                foreach (__Usual uField in aFields)
+                {
+                    FieldCache oField = (FieldCache)__Usual.ToObject(uField);
+                    if (!oField.IsGui)
+                        continue;
+                    GUIElement oGE = oField.Type == "l" ? new GUIElementLogical() : oField.Type == "N" ? new GUIElementNumeric() : oField.Type == "P" ? new GUIElementDateTimePicker() : (GUIElement)new GUIElementText();
+                    oGE.FieldCache = oField;
+                    oDrawer.Add(oField.Label, oGE);
+                    Functions.AAdd(aAll, oGE);
+                    oByFieldNo[oField.No ?? ""] = oGE;
+                }
+            }
+            BoundingBox oBox = oDrawer.Draw(this, new Point(new __Usual[] { 10, nTop }));
+            nTop -= (int)oBox.Height + 10;
+        }
+        // A check box's children are the fields it disables-by.
+        foreach (GUIElement oGE in oByFieldNo.Values)
+            foreach (string cNo in oGE.FieldCache.DisabledBy ?? new string[0])
+                if (oByFieldNo.TryGetValue(cNo ?? "", out GUIElement oBy) && oBy is GUIElementLogical)
+                    Functions.AAdd(((GUIElementLogical)oBy).Children, oGE);
+        oGUIElementCollection = new GUIElementCollection(aAll);
+        foreach (GUIElement oGE in oByFieldNo.Values)
+            if (oGE is GUIElementLogical)
+                ((GUIElementLogical)oGE).EnableDisableChildren();
+        if (lReadOnly)
+            SetReadOnly(true);
+    }
+}

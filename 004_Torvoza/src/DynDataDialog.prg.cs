@@ -2,6 +2,7 @@ using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
+using Torvoza.Galtenix;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using VulcanRTFuncs;
@@ -47,7 +48,7 @@ public class PurchaseTabWindow : DbItemTabWindow
 
 			// The tab symbol is keyed on the flag number, so each flag gets its own tab.
 			xOffSet = String2Symbol($"DynTab_{oFlag.FlagNo}");
-			oDynWindow = new DynamicFlagWindow(this, oProject, oFlag) 
+			oDynWindow = new DynamicFlagWindow(this, new __Usual(oProject), new __Usual(oFlag)) 
 			{
 				Size = new Dimension(600, 570)
 			};
@@ -77,13 +78,13 @@ public class PurchaseTabWindow : DbItemTabWindow
 
 		if (Empty(oItem)) return false;
 
-		if (!oItem.Load()) return false;
+		if (!oItem.Load(null)) return false;
 
 		// The item must load before the base window loads, otherwise false is returned.
 		bool lSuccess = base.Load(uItem, lForceReload);
 
 		// Update window heading
-		oHeading.TextValue = IVarGet(__Usual.ToObject(uItem), "TypeText") + ": " + IVarGet(__Usual.ToObject(uItem), "Label");
+		oHeading.TextValue = AsString(IVarGet(__Usual.ToObject(uItem), "TypeText") + ": " + IVarGet(__Usual.ToObject(uItem), "Label"));
 
 		return lSuccess;
 	}

@@ -13,13 +13,13 @@ public class ReportOptionWindow : DynamicFlagWindow {
 
 	#region Clear
 	[ClipperCallingConvention()]
-	public override void ClearChooseRoomSurfaceTreatmentStandardRooms(params __Usual[] args) { ClearSelection("ChooseRoomSurfaceTreatmentStandardRooms"); }
+	public void ClearChooseRoomSurfaceTreatmentStandardRooms(params __Usual[] args) { ClearSelection("ChooseRoomSurfaceTreatmentStandardRooms"); }
 	#endregion
 	/// <summary>
 	/// Null is returned until the controls have been drawn, so callers must check for null before
 	/// listing elements.
 	/// </summary>
-	public override __Array AllDrawedFlatNoFixedTextGUIElements { get {
+	public __Array AllDrawedFlatNoFixedTextGUIElements { get {
 		if (ControlsDrawn) {
 			return GUIElementCollection.GetGUIElementsFlatNoFixedText(false);
 		} else {
@@ -27,7 +27,7 @@ public class ReportOptionWindow : DynamicFlagWindow {
 		};
 	} }
 	[ClipperCallingConvention()]
-	public override __Usual Cancel(params __Usual[] args) {
+	public __Usual Cancel(params __Usual[] args) {
 		// EndDialog is sent only when the owner has it, which lets this window also be hosted by
 		// an owner that is not a dialog.
 		if (IsMethod(__Usual.ToObject(Owner), "ENDDIALOG")) {
@@ -36,7 +36,7 @@ public class ReportOptionWindow : DynamicFlagWindow {
 		return __Usual._NIL;
 	}
 	[ClipperCallingConvention()]
-	public override void ChooseArticleLevel(params __Usual[] args)
+	public void ChooseArticleLevel(params __Usual[] args)
 	{
 		string levelSelection = "";
 		ArticleTreeDialog dialog = new ArticleTreeDialog((Window)this, oProject);
@@ -63,8 +63,8 @@ public class ReportOptionWindow : DynamicFlagWindow {
 		};
 	}
 	[ClipperCallingConvention()]
-	public override void ChooseArticleWithSubArticleItems(params __Usual[] args) { ChooseItems("ChooseArticleWithSubArticleItems", "EXISTS (SELECT * FROM article_sub_article WHERE article_id=parent_id)", 2); }
-	public override void ChooseEquipmentList() {
+	public void ChooseArticleWithSubArticleItems(params __Usual[] args) { ChooseItems("ChooseArticleWithSubArticleItems", "EXISTS (SELECT * FROM article_sub_article WHERE article_id=parent_id)", 2); }
+	public void ChooseEquipmentList() {
 		string strSelection = "";
 		EquipmentListSelectorDialogWithCheckboxes dialog = new EquipmentListSelectorDialogWithCheckboxes((Window)this, oProject);
 
@@ -78,7 +78,7 @@ public class ReportOptionWindow : DynamicFlagWindow {
 		}
 	}
 	[ClipperCallingConvention()]
-	public override void ChooseOwner(params __Usual[] args) {
+	public void ChooseOwner(params __Usual[] args) {
 		string strSelection = "";
 		OwnerSelectorDialogWithCheckboxes dialog = new OwnerSelectorDialogWithCheckboxes((Window)this, oProject);
 
@@ -91,9 +91,9 @@ public class ReportOptionWindow : DynamicFlagWindow {
 	}
 	#region Choose and Clear Agreement
 	[ClipperCallingConvention()]
-	public override void ClearChooseAgreement(params __Usual[] args) { ClearSelection("ChooseAgreement"); }
+	public void ClearChooseAgreement(params __Usual[] args) { ClearSelection("ChooseAgreement"); }
 	[ClipperCallingConvention()]
-	public override void ChooseAgreement(params __Usual[] args) {
+	public void ChooseAgreement(params __Usual[] args) {
 		AgreementSelectorDialog dialog = new AgreementSelectorDialog((Window)this, oProject);
 
 		dialog.Show(3);
@@ -107,7 +107,7 @@ public class ReportOptionWindow : DynamicFlagWindow {
 	#endregion
 	#region Choose and Clear ArticleFlag
 	[ClipperCallingConvention()]
-	public override void ChooseArticleFlag(params __Usual[] args) {
+	public void ChooseArticleFlag(params __Usual[] args) {
 		string strSelection = "";
 		ArticleFlagSelectorDialog dialog = new ArticleFlagSelectorDialog((Window)this, oProject);
 
@@ -121,7 +121,7 @@ public class ReportOptionWindow : DynamicFlagWindow {
 	#endregion
 
 	[ClipperCallingConvention()]
-	public override void ChooseRfpView(params __Usual[] args)
+	public void ChooseRfpView(params __Usual[] args)
 	{
 		Vulcan.__Array tmpNames = new __Array();
 		string strSelection = "";
@@ -161,28 +161,28 @@ public class ReportOptionWindow : DynamicFlagWindow {
 
 	#region Clear Priority
 	[ClipperCallingConvention()]
-	public override void ClearChoosePriority(params __Usual[] args) { ClearSelection("ChoosePriority"); }
+	public void ClearChoosePriority(params __Usual[] args) { ClearSelection("ChoosePriority"); }
 	#endregion
 
 
 	#region Choose items (for report options)
 	[ClipperCallingConvention()]
-	public override void ChooseArticleItems(params __Usual[] args) { ChooseItems("ChooseArticleItems", "", 2); }
+	public void ChooseArticleItems(params __Usual[] args) { ChooseItems("ChooseArticleItems", "", 2); }
 
 	#endregion
 	#region ChooseRoomItemWithEquipmentFuncNos
 	[ClipperCallingConvention()]
-	public override void ClearChooseRoomItemWithEquipmentFuncNos(params __Usual[] args) { ClearSelection("ChooseRoomItemWithEquipmentFuncNos"); }
+	public void ClearChooseRoomItemWithEquipmentFuncNos(params __Usual[] args) { ClearSelection("ChooseRoomItemWithEquipmentFuncNos"); }
 	#endregion
 	#region ClearChooseRoomSurfaceTreatmentSpesefication
 
 	[ClipperCallingConvention()]
-	public override void ClearChooseRoomSurfaceTreatmentSpesefication(params __Usual[] args) { ClearSelection("ChooseRoomSurfaceTreatmentSpesefication"); }
+	public void ClearChooseRoomSurfaceTreatmentSpesefication(params __Usual[] args) { ClearSelection("ChooseRoomSurfaceTreatmentSpesefication"); }
 	#endregion
 
 	
 	[ClipperCallingConvention()]
-	public override void ChooseArticleSpesefication(params __Usual[] args)
+	public virtual void ChooseArticleSpesefication(params __Usual[] args)
 	{
 		Library.Functions.DebugOutput("ERROR: Must be overwritten");
 	}
@@ -190,14 +190,14 @@ public class ReportOptionWindow : DynamicFlagWindow {
 	/// <summary>
 	/// Only rooms that have entries in room_equipment_type are offered.
 	/// </summary>
-	public override void ChooseRoomItemWithEquipmentFuncNos() { ChooseItems("ChooseRoomItemWithEquipmentFuncNos", "r.id IN (SELECT room_id FROM room_equipment_type)", 1); }
+	public void ChooseRoomItemWithEquipmentFuncNos() { ChooseItems("ChooseRoomItemWithEquipmentFuncNos", "r.id IN (SELECT room_id FROM room_equipment_type)", 1); }
 	#region Clear and Choose EquipmentStandardRooms
 	[ClipperCallingConvention()]
-	public override void ClearChooseEquipmentStandardRooms(params __Usual[] args) { ClearSelection("ChooseEquipmentStandardRooms"); }
+	public void ClearChooseEquipmentStandardRooms(params __Usual[] args) { ClearSelection("ChooseEquipmentStandardRooms"); }
 	#endregion
 
 	[ClipperCallingConvention()]
-	public override void ChooseBudgetgroup(params __Usual[] args) {
+	public void ChooseBudgetgroup(params __Usual[] args) {
 		string strSelection = "";
 		BudgetgroupSelectorDialogWithCheckboxes dialog = new BudgetgroupSelectorDialogWithCheckboxes((Window)this, oProject);
 
@@ -211,7 +211,7 @@ public class ReportOptionWindow : DynamicFlagWindow {
 		}
 	}
 	[ClipperCallingConvention()]
-	public override void ChooseEquipmentStandardRooms(params __Usual[] args) {
+	public void ChooseEquipmentStandardRooms(params __Usual[] args) {
 		string strSelection = "";
 		// The equipment list types from the project's room preferences are passed to the selector
 		// here, whereas the other standard-room pickers pass null.
@@ -227,7 +227,7 @@ public class ReportOptionWindow : DynamicFlagWindow {
 	}
 	#region Choose and Clear Tender
 	[ClipperCallingConvention()]
-	public override void ChooseTender(params __Usual[] args) {
+	public void ChooseTender(params __Usual[] args) {
 		TenderSelectorDialog dialog = new TenderSelectorDialog((Window)this, oProject);
 
 		dialog.Show(3);
@@ -241,11 +241,11 @@ public class ReportOptionWindow : DynamicFlagWindow {
 
 	#region Clear and Choose Zones
 	[ClipperCallingConvention()]
-	public override void ClearChooseZones(params __Usual[] args) { ClearSelection("ChooseZones"); }
+	public void ClearChooseZones(params __Usual[] args) { ClearSelection("ChooseZones"); }
 	#endregion
 	#region ChooseFPFlag
 	[ClipperCallingConvention()]
-	public override void ChooseFPFlag(params __Usual[] args) {
+	public void ChooseFPFlag(params __Usual[] args) {
 		string strSelection = "";
 		FPFlagSelectorDialog dialog = new FPFlagSelectorDialog((Window)this, oProject);
 
@@ -260,7 +260,7 @@ public class ReportOptionWindow : DynamicFlagWindow {
 
    
     /// <summary>Dialog for choosing rooms or articles as report option</summary>
-    public override void ChooseItems(string cFuncName, string cQuery, int nDialogType)
+    public void ChooseItems(string cFuncName, string cQuery, int nDialogType)
     {
         __Array items;
         string strSelection = "";
@@ -310,12 +310,12 @@ public class ReportOptionWindow : DynamicFlagWindow {
     }
 	#region Clear and Choose Owner
 	[ClipperCallingConvention()]
-	public override void ClearChooseOwner(params __Usual[] args) { ClearSelection("ChooseOwner"); }
+	public void ClearChooseOwner(params __Usual[] args) { ClearSelection("ChooseOwner"); }
 
 	#endregion
 	#region Choose and Clear Order
 	[ClipperCallingConvention()]
-	public override void ChooseOrder(params __Usual[] args) {
+	public void ChooseOrder(params __Usual[] args) {
 		OrderSelectorDialog dialog = new OrderSelectorDialog((Window)this, oProject);
 
 		dialog.Show(3);
@@ -327,7 +327,7 @@ public class ReportOptionWindow : DynamicFlagWindow {
 	#endregion
 
 	[ClipperCallingConvention()]
-	public override void ChoosePriority(params __Usual[] args) {
+	public void ChoosePriority(params __Usual[] args) {
 		string strSelection = "";
 		PrioritySelectorDialogWithCheckboxes dialog = new PrioritySelectorDialogWithCheckboxes((Window)this, oProject);
 
@@ -340,7 +340,7 @@ public class ReportOptionWindow : DynamicFlagWindow {
 	}
 	#region Choose and Clear Responsibility
 	[ClipperCallingConvention()]
-	public override void ChooseResponsibility(params __Usual[] args) {
+	public void ChooseResponsibility(params __Usual[] args) {
 		string strSelection = "";
 		ResponsibilitySelectorDialogWithCheckboxes dialog = new ResponsibilitySelectorDialogWithCheckboxes((Window)this, oProject);
 
@@ -354,7 +354,7 @@ public class ReportOptionWindow : DynamicFlagWindow {
 	#endregion
 	#region Choose and Clear RFPFlag
 	[ClipperCallingConvention()]
-	public override void ChooseRFPFlag(params __Usual[] args) {
+	public void ChooseRFPFlag(params __Usual[] args) {
 		string strSelection = "";
 		RfpFlagSelectorDialog dialog = new RfpFlagSelectorDialog((Window)this, oProject);
 
@@ -368,11 +368,11 @@ public class ReportOptionWindow : DynamicFlagWindow {
 	#endregion
 	#region Clear RFP Printset Choose Items
 	[ClipperCallingConvention()]
-	public override void ClearChooseRoomItemWithRFPFuncNos(params __Usual[] args) { ClearSelection("ChooseRoomItemWithRFPFuncNos"); }
+	public void ClearChooseRoomItemWithRFPFuncNos(params __Usual[] args) { ClearSelection("ChooseRoomItemWithRFPFuncNos"); }
 	#endregion
 	#region ChooseRFPSpesefication
     [ClipperCallingConvention()]
-    public override void ChooseRFPSpesefication(params __Usual[] args)
+    public virtual void ChooseRFPSpesefication(params __Usual[] args)
 	{
 		Library.Functions.DebugOutput("ERROR: Must be overwritten");
 	}
@@ -380,7 +380,7 @@ public class ReportOptionWindow : DynamicFlagWindow {
 
     #region Choose and Clear TdbContract
     [ClipperCallingConvention()]
-    public override void ChooseTdbContract(params __Usual[] args)
+    public void ChooseTdbContract(params __Usual[] args)
     {
         string strSelection = "";
         TdbContractSelectorDialog dialog = new TdbContractSelectorDialog((Window)this, oProject);
@@ -397,7 +397,7 @@ public class ReportOptionWindow : DynamicFlagWindow {
 
 	#region ChooseRFPStandardRooms
 	[ClipperCallingConvention()]
-	public override void ChooseRFPStandardRooms(params __Usual[] args) {
+	public void ChooseRFPStandardRooms(params __Usual[] args) {
 		string strSelection = "";
 		StandardRoomSelectorDialog dialog = new StandardRoomSelectorDialog((Window)this, oProject, false, false, null, true, false);
 
@@ -411,7 +411,7 @@ public class ReportOptionWindow : DynamicFlagWindow {
 	}
 	#endregion
 	#region Choose and Clear RoomFunctionStructureDepth
-	public override void ChooseRoomFunctionStructureDepth() {
+	public void ChooseRoomFunctionStructureDepth() {
 		// Combo entries pair each structure name with its one-based position, so the stored value
 		// is a depth such as "2" rather than a name.
 		__Array data = Library.Functions.StringArray2VoArray(RoomLevel.GetRoomFunctionStructureNames(oProject));
@@ -441,21 +441,21 @@ public class ReportOptionWindow : DynamicFlagWindow {
 	}
 	#endregion
 	#region ChooseRoomItemFuncNos
-	public override void ChooseRoomItemFuncNos() { ChooseItems("ChooseRoomItemFuncNos", "", 1); }
+	public void ChooseRoomItemFuncNos() { ChooseItems("ChooseRoomItemFuncNos", "", 1); }
 	#endregion
 	#region Clear and Choose Budgetgroup
 	[ClipperCallingConvention()]
-	public override void ClearChooseBudgetgroup(params __Usual[] args) { ClearSelection("ChooseBudgetgroup"); }
+	public void ClearChooseBudgetgroup(params __Usual[] args) { ClearSelection("ChooseBudgetgroup"); }
 	#endregion
 	#region ChooseRoomItemWithRFPFuncNos
 	/// <summary>
 	/// Only rooms with an RFP type are offered; the comparison is against the text '0'.
 	/// </summary>
-	public override void ChooseRoomItemWithRFPFuncNos() { ChooseItems("ChooseRoomItemWithRFPFuncNos", "rfp_type > '0'", 1); }
+	public void ChooseRoomItemWithRFPFuncNos() { ChooseItems("ChooseRoomItemWithRFPFuncNos", "rfp_type > '0'", 1); }
 	#endregion
 	#region Choose and Clear RSTFlag
 	[ClipperCallingConvention()]
-	public override void ChooseRSTFlag(params __Usual[] args) {
+	public void ChooseRSTFlag(params __Usual[] args) {
 		string strSelection = "";
 		RstFlagSelectorDialog dialog = new RstFlagSelectorDialog((Window)this, oProject);
 
@@ -471,17 +471,17 @@ public class ReportOptionWindow : DynamicFlagWindow {
 	/// <summary>
 	/// Only rooms with a surface treatment type that are not deleted are offered.
 	/// </summary>
-	public override void ChooseRoomItemWithRSTFuncNos() { ChooseItems("ChooseRoomItemWithRSTFuncNos", "room_surface_treatment_type > '0' AND deleted IS FALSE", 1); }
+	public void ChooseRoomItemWithRSTFuncNos() { ChooseItems("ChooseRoomItemWithRSTFuncNos", "room_surface_treatment_type > '0' AND deleted IS FALSE", 1); }
 	#endregion
 	#region Clear and Choose RoomSurfaceTreatmentSpesefication
 	[ClipperCallingConvention()]
-	public override void ChooseRoomSurfaceTreatmentSpesefication(params __Usual[] args)
+	public virtual void ChooseRoomSurfaceTreatmentSpesefication(params __Usual[] args)
 	{
 		Library.Functions.DebugOutput("ERROR: Must be overwritten");
 	}
     #endregion
 	#region Clear and Choose Room Level
-	public override void ChooseRoomLevel() {
+	public void ChooseRoomLevel() {
 		string strSelection = "";
 		RoomTreeDialog dialog = new RoomTreeDialog((Window)this, oProject);
 		dialog.Show(3);
@@ -506,11 +506,11 @@ public class ReportOptionWindow : DynamicFlagWindow {
 	#endregion
 	#region Clear RFP StandardRooms
 	[ClipperCallingConvention()]
-	public override void ClearChooseRFPStandardRooms(params __Usual[] args) { ClearSelection("ChooseRFPStandardRooms"); }
+	public void ClearChooseRFPStandardRooms(params __Usual[] args) { ClearSelection("ChooseRFPStandardRooms"); }
 	#endregion
 	#region Choose Room surfacetreatment templates
 	[ClipperCallingConvention()]
-	public override void ChooseRoomSurfaceTreatmentStandardRooms(params __Usual[] args) {
+	public void ChooseRoomSurfaceTreatmentStandardRooms(params __Usual[] args) {
 		string strSelection = "";
 		StandardRoomSelectorDialog dialog = new StandardRoomSelectorDialog((Window)this, oProject, false, false, null, false, true);
 
@@ -524,7 +524,7 @@ public class ReportOptionWindow : DynamicFlagWindow {
 	}
 	#endregion
 	[ClipperCallingConvention()]
-	public override void ChooseStandardRooms(params __Usual[] args) {
+	public void ChooseStandardRooms(params __Usual[] args) {
 		string strSelection = "";
 		StandardRoomSelectorDialog dialog = new StandardRoomSelectorDialog((Window)this, oProject, false, true, null, false, false);
 
@@ -538,7 +538,7 @@ public class ReportOptionWindow : DynamicFlagWindow {
 	}
 	#region Choose StandardRooms with RFP templates
 	[ClipperCallingConvention()]
-	public override void ChooseStandardRoomsWithRFPTemplate(params __Usual[] args) {
+	public void ChooseStandardRoomsWithRFPTemplate(params __Usual[] args) {
 		string strSelection = "";
 		StandardRoomSelectorDialog dialog = new StandardRoomSelectorDialog((Window)this, oProject, true, true, null, true, false);
 
@@ -553,7 +553,7 @@ public class ReportOptionWindow : DynamicFlagWindow {
 	#endregion
 	#region ChooseTdbSystemClassification
 	[ClipperCallingConvention()]
-	public override void ChooseTdbSystemClassification(params __Usual[] args)
+	public void ChooseTdbSystemClassification(params __Usual[] args)
 	{
 		string levelSelection = "";
 		TdbSystemClassificationTreeDialog dialog = new TdbSystemClassificationTreeDialog((Window)this, oProject);
@@ -578,7 +578,7 @@ public class ReportOptionWindow : DynamicFlagWindow {
 
 	#region ChooseTenderGroup
 	[ClipperCallingConvention()]
-	public override void ChooseTenderGroup(params __Usual[] args) {
+	public void ChooseTenderGroup(params __Usual[] args) {
 		string strSelection = "";
 		TenderGroupTreeDialog dialog;
 
@@ -612,7 +612,7 @@ public class ReportOptionWindow : DynamicFlagWindow {
 	#endregion
 	#region Choose and Clear Zones
 	[ClipperCallingConvention()]
-	public override void ChooseZones(params __Usual[] args) {
+	public void ChooseZones(params __Usual[] args) {
 		string strSelections = "", zoneType = "";
 		ZoneSelectorDialogWithCheckboxes dialog = new ZoneSelectorDialogWithCheckboxes((Window)this, oProject);
 
@@ -633,7 +633,7 @@ public class ReportOptionWindow : DynamicFlagWindow {
 	}
 	#endregion
 	#region Clear and Choose Zones2
-	public override void ChooseZones2() {
+	public void ChooseZones2() {
 		ZoneSelectorDialogWithCheckboxes dialog = new ZoneSelectorDialogWithCheckboxes((Window)this, oProject);
 
 		dialog.Show(3);
@@ -651,12 +651,12 @@ public class ReportOptionWindow : DynamicFlagWindow {
 		}
 	}
 	[ClipperCallingConvention()]
-	public override void ClearChooseZones2(params __Usual[] args) { ClearSelection("ChooseZones2"); }
+	public void ClearChooseZones2(params __Usual[] args) { ClearSelection("ChooseZones2"); }
 	#endregion
 
 	#region Choose and Clear ZoneType
 	[ClipperCallingConvention()]
-	public override void ChooseZoneType(params __Usual[] args) {
+	public void ChooseZoneType(params __Usual[] args) {
 		string strSelection = "";
 		ZoneTypeSelectorDialog dialog = new ZoneTypeSelectorDialog((Window)this, oProject);
 
@@ -672,17 +672,17 @@ public class ReportOptionWindow : DynamicFlagWindow {
 	#endregion
 	#region Clear Choose RSTFlag
 	[ClipperCallingConvention()]
-	public override void ClearChooseRoomItemWithRSTFuncNos(params __Usual[] args) { ClearSelection("ChooseRoomItemWithRSTFuncNos"); }
+	public void ClearChooseRoomItemWithRSTFuncNos(params __Usual[] args) { ClearSelection("ChooseRoomItemWithRSTFuncNos"); }
 	#endregion
 	#region Clear ArticleFlag
 	[ClipperCallingConvention()]
-	public override void ClearChooseArticleFlag(params __Usual[] args) { ClearSelection("ChooseArticleFlag"); }
+	public void ClearChooseArticleFlag(params __Usual[] args) { ClearSelection("ChooseArticleFlag"); }
 	#endregion
 
 	#region Public methods
 	#region SelectFlag
 	[ClipperCallingConvention(new string[] { "cFlagNo" })]
-	public override __Usual SelectFlag(params __Usual[] args) {
+	public __Usual SelectFlag(params __Usual[] args) {
 		__Usual uRet;
 		QOut("SelectFlag");
 		uRet = true;
@@ -694,63 +694,63 @@ public class ReportOptionWindow : DynamicFlagWindow {
 
 	#region Various Clears
 	[ClipperCallingConvention()]
-	public override void ClearChooseArticleWithSubArticleItems(params __Usual[] args) { ClearSelection("ChooseArticleWithSubArticleItems"); }
+	public void ClearChooseArticleWithSubArticleItems(params __Usual[] args) { ClearSelection("ChooseArticleWithSubArticleItems"); }
 	[ClipperCallingConvention()]
-	public override void ClearChooseOrder(params __Usual[] args) { ClearSelection("ChooseOrder"); }
+	public void ClearChooseOrder(params __Usual[] args) { ClearSelection("ChooseOrder"); }
 	[ClipperCallingConvention()]
-	public override void ClearChooseArticleItems(params __Usual[] args) { ClearSelection("ChooseArticleItems"); }
+	public void ClearChooseArticleItems(params __Usual[] args) { ClearSelection("ChooseArticleItems"); }
 	[ClipperCallingConvention()]
-	public override void ClearChooseArticleLevel(params __Usual[] args) { ClearSelection("ChooseArticleLevel"); }
+	public void ClearChooseArticleLevel(params __Usual[] args) { ClearSelection("ChooseArticleLevel"); }
 	[ClipperCallingConvention()]
-	public override void ClearChooseArticleSpesefication(params __Usual[] args) { ClearSelection("ChooseArticleSpesefication"); }
-	public override void ClearChooseEquipmentList() { ClearSelection("ChooseEquipmentList"); }
+	public void ClearChooseArticleSpesefication(params __Usual[] args) { ClearSelection("ChooseArticleSpesefication"); }
+	public void ClearChooseEquipmentList() { ClearSelection("ChooseEquipmentList"); }
 	[ClipperCallingConvention()]
-	public override void ClearChooseFPFlag(params __Usual[] args) { ClearSelection("ChooseFPFlag"); }
+	public void ClearChooseFPFlag(params __Usual[] args) { ClearSelection("ChooseFPFlag"); }
 	[ClipperCallingConvention()]
-	public override void ClearChooseRoomItemFuncNos(params __Usual[] args) { ClearSelection("ChooseRoomItemFuncNos"); }
+	public void ClearChooseRoomItemFuncNos(params __Usual[] args) { ClearSelection("ChooseRoomItemFuncNos"); }
 	[ClipperCallingConvention()]
-	public override void ClearChooseResponsibility(params __Usual[] args) { ClearSelection("ChooseResponsibility"); }
+	public void ClearChooseResponsibility(params __Usual[] args) { ClearSelection("ChooseResponsibility"); }
 	[ClipperCallingConvention()]
-	public override void ClearChooseRFPFlag(params __Usual[] args) { ClearSelection("ChooseRFPFlag"); }
+	public void ClearChooseRFPFlag(params __Usual[] args) { ClearSelection("ChooseRFPFlag"); }
 	[ClipperCallingConvention()]
-	public override void ClearChooseRFPSpesefication(params __Usual[] args) { ClearSelection("ChooseRFPSpesefication"); }
+	public void ClearChooseRFPSpesefication(params __Usual[] args) { ClearSelection("ChooseRFPSpesefication"); }
 	[ClipperCallingConvention()]
-	public override void ClearChooseRfpView(params __Usual[] args) { ClearSelection("ChooseRfpView"); }
-	public override void ClearChooseRoomFunctionStructureDepth() { ClearSelection("ChooseRoomFunctionStructureDepth"); }
+	public void ClearChooseRfpView(params __Usual[] args) { ClearSelection("ChooseRfpView"); }
+	public void ClearChooseRoomFunctionStructureDepth() { ClearSelection("ChooseRoomFunctionStructureDepth"); }
 	[ClipperCallingConvention()]
-	public override void ClearChooseRoomLevel(params __Usual[] args) { ClearSelection("ChooseRoomLevel"); }
+	public void ClearChooseRoomLevel(params __Usual[] args) { ClearSelection("ChooseRoomLevel"); }
 	[ClipperCallingConvention()]
-	public override void ClearChooseRSTFlag(params __Usual[] args) { ClearSelection("ChooseRSTFlag"); }
+	public void ClearChooseRSTFlag(params __Usual[] args) { ClearSelection("ChooseRSTFlag"); }
 	[ClipperCallingConvention()]
-	public override void ClearChooseStandardRooms(params __Usual[] args) { ClearSelection("ChooseStandardRooms"); }
+	public void ClearChooseStandardRooms(params __Usual[] args) { ClearSelection("ChooseStandardRooms"); }
 	[ClipperCallingConvention()]
-	public override void ClearChooseStandardRoomsWithRFPTemplate(params __Usual[] args) { ClearSelection("ChooseStandardRoomsWithRFPTemplate"); }
+	public void ClearChooseStandardRoomsWithRFPTemplate(params __Usual[] args) { ClearSelection("ChooseStandardRoomsWithRFPTemplate"); }
 	[ClipperCallingConvention()]
-	public override void ClearChooseTdbContract(params __Usual[] args) { ClearSelection("ChooseTdbContract"); }
+	public void ClearChooseTdbContract(params __Usual[] args) { ClearSelection("ChooseTdbContract"); }
 	[ClipperCallingConvention()]
-	public override void ClearChooseTdbSystemClassification(params __Usual[] args) { ClearSelection("ChooseTdbSystemClassification"); }
+	public void ClearChooseTdbSystemClassification(params __Usual[] args) { ClearSelection("ChooseTdbSystemClassification"); }
 	[ClipperCallingConvention()]
-	public override void ClearChooseTender(params __Usual[] args) { ClearSelection("ChooseTender"); }
+	public void ClearChooseTender(params __Usual[] args) { ClearSelection("ChooseTender"); }
 	[ClipperCallingConvention()]
-	public override void ClearChooseTenderGroup(params __Usual[] args) { ClearSelection("ChooseTenderGroup"); }
+	public void ClearChooseTenderGroup(params __Usual[] args) { ClearSelection("ChooseTenderGroup"); }
 	[ClipperCallingConvention()]
-	public override void ClearChooseZoneType(params __Usual[] args) { ClearSelection("ChooseZoneType"); }
+	public void ClearChooseZoneType(params __Usual[] args) { ClearSelection("ChooseZoneType"); }
 	#endregion
 
 	/// <summary>
 	/// Clearing sets both the display text and the value to empty strings under the same symbol
 	/// that the matching Choose method writes, so the two names must stay in step.
 	/// </summary>
-	public override void ClearSelection(string cFuncName) {
+	public void ClearSelection(string cFuncName) {
 		SetMethodResult(String2Symbol(cFuncName), "", "");
 	}
-	public override __Usual CurrentFlag { get {
+	public __Usual CurrentFlag { get {
 		__Usual uRet;
 		uRet = this;
 		return uRet;
 	}}
 	[ClipperCallingConvention()]
-	public override __Usual DrawTabs(params __Usual[] args) {
+	public __Usual DrawTabs(params __Usual[] args) {
 		__Usual uRet;
 		QOut("DrawTabs");
 		uRet = __Usual._NIL;
@@ -760,7 +760,7 @@ public class ReportOptionWindow : DynamicFlagWindow {
 	/// Every stored selection goes through here to the GUI element collection, keyed by the
 	/// upper-case method symbol.
 	/// </summary>
-	public override void SetMethodResult(__Symbol symName, string cText, object oValue) {
+	public void SetMethodResult(__Symbol symName, string cText, object oValue) {
 		GUIElementCollection.SetMethodResult(symName, cText, oValue);
 	}
 	#endregion

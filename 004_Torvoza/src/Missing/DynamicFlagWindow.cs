@@ -85,6 +85,20 @@ public class DynamicFlagWindow : TabDialogPage
                 ((GUIElement)__Usual.ToObject(u)).SetReadOnly(lReadOnly);
     }
 
+    /// <summary>A push button in the page's bottom row, left to right; its click calls the page's
+    /// method named by the label (SAVE → Save). lDefault makes it the page's default button.</summary>
+    public virtual PushButton AppendButton(HyperLabel oLabel, bool lDefault)
+    {
+        nButtonX += 90;
+        PushButton oButton = new PushButton(new __Usual[] { this, 300 + nButtonX / 90, new Point(new __Usual[] { nButtonX - 80, 10 }), new Dimension(new __Usual[] { 80, 24 }), oLabel.Caption });
+        oButton.HyperLabel = oLabel;
+        if (lDefault)
+            this.Form.AcceptButton = (System.Windows.Forms.IButtonControl)oButton.Surface;
+        return oButton;
+    }
+
+    protected int nButtonX;
+
     [ClipperCallingConvention(new string[] { })]
     public override void DrawControls(params __Usual[] a)
     {

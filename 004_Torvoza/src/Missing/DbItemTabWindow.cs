@@ -1,0 +1,69 @@
+using System;
+using System.Runtime.InteropServices;
+using Torvoza.Galtenix.Classes;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using Functions = VulcanRTFuncs.Functions;
+
+namespace Torvoza.Galtenix
+{
+    /// <summary>
+    /// The tab window of one item (room, purchase, TDB component): a heading (oHeading) over a tab
+    /// control whose pages are the item's fixed tabs and a DynamicFlagWindow per flag of the
+    /// placement (AppendDynamicTabs, by the user's rights); Load shows an item, Save / SaveAll
+    /// write the pages back. (oOwner, oProject)
+    /// </summary>
+    [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+    public class DbItemTabWindow : ChildAppWindow
+    {
+        protected Project oProject;
+        protected DBItem oItem;
+        protected FixedText oHeading;
+        protected TabControl oTabControl;
+
+        [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+        public DbItemTabWindow(params __Usual[] a) : base(new __Usual[] { a != null && a.Length > 0 ? a[0] : __Usual._NIL })
+        {
+            oProject = a != null && a.Length > 1 ? __Usual.ToObject(a[1]) as Project : null;
+            oHeading = new FixedText(new __Usual[] { this, 100, new Point(new __Usual[] { 10, 560 }), new Dimension(new __Usual[] { 580, 20 }), "" });
+            oTabControl = new TabControl(new __Usual[] { this, 101, new Point(new __Usual[] { 0, 0 }), new Dimension(new __Usual[] { 600, 550 }) });
+        }
+
+        /// <summary>Adds a tab per flag of cPlacement (the kinds read their window cache and rights).</summary>
+        public virtual void AppendDynamicTabs(string cPlacement, int nPermission)
+        {
+        }
+
+        public virtual void AppendDynamicTabs(string cPlacement, int nPermissionGroup, int nPermission)
+        {
+        }
+
+        /// <summary>Load(oItem, lForceReload): shows the item; false without one.</summary>
+        public virtual bool Load(params __Usual[] args)
+        {
+            __Usual uItem = args != null && args.Length > 0 ? args[0] : __Usual._NIL;
+            oItem = __Usual.ToObject(uItem) as DBItem;
+            return oItem != null;
+        }
+
+        /// <summary>Saves each page that can save (a page answering Save with false stops it).</summary>
+        [ClipperCallingConvention(new string[] { })]
+        public virtual bool Save(params __Usual[] a)
+        {
+            for (int i = 1; i <= oTabControl.TabCount; i++)
+            {
+                TabDialogPage oPage = __Usual.ToObject(oTabControl.GetTabPage(oTabControl.GetTabPageSymName(i))) as TabDialogPage;
+                if (oPage != null && !oPage.Save())
+                    return false;
+            }
+            return true;
+        }
+
+        /// <summary>Saves the pages and the item itself.</summary>
+        public virtual bool SaveAll()
+        {
+            return Save() && (oItem == null || oItem.Save());
+        }
+    }
+}

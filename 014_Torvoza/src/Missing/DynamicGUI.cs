@@ -19,6 +19,9 @@ public class DrawerProperties
     public int nLabelGap = 8;
     public int nLabelWidth;
     public int nControlWidth;
+    /// <summary>Caption over the drawer's rows; drawn as a heading line above them (DrawGroupLabelAsHeading).</summary>
+    public string BorderLabel = "";
+    public bool DrawGroupLabelAsHeading;
 }
 
 /// <summary>
@@ -35,6 +38,28 @@ public abstract class GUIElement
     public __Usual DefaultVal { get; set; }
 
     public __Usual OwnerAlignment { get; set; }
+
+    /// <summary>The field of a dynamic window this element shows (null for plain dialog inputs).</summary>
+    public Torvoza.Galtenix.Classes.FieldCache FieldCache { get; set; }
+
+    /// <summary>False after Disable (or SetReadOnly(true)).</summary>
+    public virtual bool Enabled
+    {
+        get { return !lReadOnly; }
+    }
+
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void Disable(params __Usual[] a)
+    {
+        SetReadOnly(true);
+    }
+
+    /// <summary>Empties the value (NIL: an empty text, an unchecked box).</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void Clear(params __Usual[] a)
+    {
+        Value = __Usual._NIL;
+    }
 
     public virtual Control Control
     {
@@ -115,6 +140,24 @@ public class GUIElementLogical : GUIElement
         if (oSize == null)
             oSize = new Dimension(new __Usual[] { 20, 20 });
         DefaultVal = false;
+    }
+
+    /// <summary>The elements this check box enables when checked (the fields disabled by it).</summary>
+    public __Array Children = new __Array();
+
+    /// <summary>Enables the children when the box is checked, disables them otherwise.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void EnableDisableChildren(params __Usual[] a)
+    {
+        bool lOn = !Value.IsNil && (bool)Value;
+        foreach (__Usual u in Children)
+            ((GUIElement)__Usual.ToObject(u)).SetReadOnly(!lOn);
+    }
+
+    /// <summary>Disables the box itself and leaves its children as they are.</summary>
+    public virtual void DisableSkipChildren()
+    {
+        SetReadOnly(true);
     }
 
     protected override Control _CreateControl(Window oOwner, int nID, Point oPoint, Dimension oDim)
@@ -385,6 +428,9 @@ public class DynamicGUIDrawer
     protected DrawerProperties oProperties = new DrawerProperties();
     protected int nNextID = 200;
 
+    public DynamicGUIDrawer() { }
+    public DynamicGUIDrawer(DrawerProperties oProperties) { DrawerProperties = oProperties; }
+
     public virtual DrawerProperties DrawerProperties
     {
         get { return oProperties; }
@@ -479,7 +525,7 @@ public class DynamicGUIDrawer
     /// <summary>Height of all rows with their gaps.</summary>
     public virtual int GetCalculatedHeight()
     {
-        int nHeight = 0;
+        int nHeight = string.IsNullOrEmpty(oProperties.BorderLabel) ? 0 : oProperties.nRowHeight + oProperties.nRowGap;
         for (int i = 0; i < Functions.ALen(aElements); i++)
             nHeight += _RowHeight(i) + oProperties.nRowGap;
         return nHeight;
@@ -504,6 +550,11 @@ public class DynamicGUIDrawer
         int nLeft = (int)oStart.X;
         int nTop = (int)oStart.Y;
         int nWidth = 0;
+        if (!string.IsNullOrEmpty(oProperties.BorderLabel))
+        {
+            new FixedText(new __Usual[] { oWindow, nNextID++, new Point(new __Usual[] { nLeft, nTop - oProperties.nRowHeight }), new Dimension(new __Usual[] { Math.Max(nLabelWidth, 8 * oProperties.BorderLabel.Length), oProperties.nRowHeight }), oProperties.BorderLabel });
+            nTop -= oProperties.nRowHeight + oProperties.nRowGap;
+        }
         for (int i = 0; i < Functions.ALen(aElements); i++)
         {
             var aRow = _RowElements(i);

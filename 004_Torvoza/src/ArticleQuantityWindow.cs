@@ -22,22 +22,22 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
     protected ArticleManager oArticleManager;
     protected bool lClosing;
     protected bool lNextPrevNaviagation;
-    public override __Array OccurrenceObjects {
+    public virtual __Array OccurrenceObjects {
         get {
             return ((DBRecordListWindowCommon)oItemsListWindow).Items;
         }
     }
-    public override EquipmentListType ListType {
+    public virtual EquipmentListType ListType {
         get {
             return oListType;
         }
     }
     [ClipperCallingConvention(new string[] { })]
-    public abstract override void CopyFrom(params __Usual[] p0);
+    public abstract void CopyFrom(params __Usual[] p0);
     [ClipperCallingConvention(new string[] { })]
-    public abstract override void CopyTo(params __Usual[] p0);
+    public abstract void CopyTo(params __Usual[] p0);
     [ClipperCallingConvention(new string[] { })]
-    public override void ArticleMenuNewChildArticle(params __Usual[] a) {
+    public virtual void ArticleMenuNewChildArticle(params __Usual[] a) {
         Article oA;
         Article oA2;
         // Uses the first selected record; the new article copies its core data, gets it as parent,
@@ -54,18 +54,18 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
             }
         }
     }
-    public abstract override void DoMenuInit(_Menu oMenu);
+    public abstract void DoMenuInit(_Menu oMenu);
     [ClipperCallingConvention(new string[] { })]
-    public abstract override bool EditOccurrence(params __Usual[] p0);
-    public abstract override __Array GetOccurrenceObjectsFromItem(DBItem oItem, FieldQueryParts oExtra);
+    public abstract bool EditOccurrence(params __Usual[] p0);
+    public abstract __Array GetOccurrenceObjectsFromItem(DBItem oItem, FieldQueryParts oExtra);
     [ClipperCallingConvention(new string[] { })]
-    public override void ButtonSave(params __Usual[] a) {
+    public virtual void ButtonSave(params __Usual[] a) {
         // Each save button records which button was pressed before saving, so Save can read
         // whether to use a change list or a log note.
         oBD.SaveButtonController.SaveMethodCalled(new __Symbol("BUTTONSAVE"));
         Save();
     }
-    public override void OpenSubArticleQuantityWindow() {
+    public virtual void OpenSubArticleQuantityWindow() {
         ArticleOccurrence oArticleOccurrence;
         SubArticleQuantityWindow oSaqw;
         if (Functions.Empty((__Usual)(object)oItem)) {
@@ -81,17 +81,17 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
         }
     }
     [ClipperCallingConvention(new string[] { })]
-    public override void ButtonSaveChangeList(params __Usual[] a) {
+    public virtual void ButtonSaveChangeList(params __Usual[] a) {
         oBD.SaveButtonController.SaveMethodCalled(new __Symbol("BUTTONSAVECHANGELIST"));
         Save();
     }
     [ClipperCallingConvention(new string[] { })]
-    public override void ButtonSaveNote(params __Usual[] a) {
+    public virtual void ButtonSaveNote(params __Usual[] a) {
         oBD.SaveButtonController.SaveMethodCalled(new __Symbol("BUTTONSAVENOTE"));
         Save();
     }
     [ClipperCallingConvention(new string[] { })]
-    public override bool DeleteSelectedOccurrence(params __Usual[] a) {
+    public virtual bool DeleteSelectedOccurrence(params __Usual[] a) {
         Occurrence o;
         __Array aI = ((DBRecordListWindowCommon)oItemsListWindow).GetSelectedDBRecords();
         for (uint i = 1u; i <= Functions.ALen(aI); i++) {
@@ -112,7 +112,7 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
         }
         return true;
     }
-    public override unsafe void FillData(DBItem oItem) {
+    public virtual unsafe void FillData(DBItem oItem) {
         FieldQueryParts aExtra;
 
         this.oItem = oItem;
@@ -135,20 +135,20 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
         }
     }
     [ClipperCallingConvention(new string[] { })]
-    public override void ShowDropDownButtonMenu(params __Usual[] a) {
+    public virtual void ShowDropDownButtonMenu(params __Usual[] a) {
         ((SplitButtonController)oBD.SaveButtonController).ShowDropDownButtonMenu();
     }
-    public override void DoSwitchArticleWith(Article oArticle) {
+    public virtual void DoSwitchArticleWith(Article oArticle) {
         ArticleOccurrence oOA;
         oOA = (ArticleOccurrence)((DBRecordListWindowCommon)oItemsListWindow).GetSelectedDBRecord();
         oOA.Article = oArticle;
         // NOADD updates the existing row in place instead of adding the occurrence as a new row.
         oItemsListWindow._UpdateItem(oOA, new __Symbol("NOADD"));
     }
-    public override void PrintReport() {
+    public virtual void PrintReport() {
     }
     [ClipperCallingConvention(new string[] { })]
-    public override void SwitchArticle(params __Usual[] a) {
+    public virtual void SwitchArticle(params __Usual[] a) {
         DBItem oItem;
 
         ArticleChooseDialog oD;
@@ -160,7 +160,7 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
             DoSwitchArticleWith((Article)oItem);
         }
     }
-    public override void Export2Excel() {
+    public virtual void Export2Excel() {
         oItemsListWindow.Export2Excel();
     }
     [ClipperCallingConvention(new string[] { "oME" })]
@@ -175,7 +175,7 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
         return __Usual._NIL;
     }
     [ClipperCallingConvention(new string[] { })]
-    public override void ArticleMenuOpenArticle(params __Usual[] a) {
+    public virtual void ArticleMenuOpenArticle(params __Usual[] a) {
         ArticleOccurrence oOa;
         if (Functions.Empty((__Usual)(object)oItem)) {
             return;
@@ -191,11 +191,11 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
             }
         }
     }
-    public override void Export2Word() {
+    public virtual void Export2Word() {
         ((ListWindowCommon)oItemsListWindow).Export2Word();
     }
     [ClipperCallingConvention(new string[] { "oCon", "wKeyCode" })]
-    public override __Usual OnKey(params __Usual[] a) {
+    public virtual __Usual OnKey(params __Usual[] a) {
         __Usual wKeyCode = default;
         if (a != null && a.Length > 1) {
             wKeyCode = a[1];
@@ -230,18 +230,18 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
         return __Usual._NIL;
     }
     [ClipperCallingConvention(new string[] { })]
-    public override void _Resize(params __Usual[] a) {
+    public virtual void _Resize(params __Usual[] a) {
     }
     [ClipperCallingConvention(new string[] { })]
-    public override void ArticleQuantityMenuDeleteAll(params __Usual[] a) {
+    public virtual void ArticleQuantityMenuDeleteAll(params __Usual[] a) {
         DeleteAll();
     }
     [ClipperCallingConvention(new string[] { })]
-    public override void ArticleQuantityMenuDeleteQuantity(params __Usual[] a) {
+    public virtual void ArticleQuantityMenuDeleteQuantity(params __Usual[] a) {
         DeleteSelectedOccurrence();
     }
     [ClipperCallingConvention(new string[] { "oCon" })]
-    public override __Usual OnReturnKeyDown(params __Usual[] a) {
+    public virtual __Usual OnReturnKeyDown(params __Usual[] a) {
         // Ctrl+Enter opens the article; Enter alone edits the occurrence.
         if (Win32Functions.GetKeyState(17) < 0) {
             ArticleMenuOpenArticle();
@@ -251,7 +251,7 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
         return __Usual._NIL;
     }
     [ClipperCallingConvention(new string[] { })]
-    public override void ArticleQuantityMenuNewQuantity(params __Usual[] a) {
+    public virtual void ArticleQuantityMenuNewQuantity(params __Usual[] a) {
         __Array aItems;
         ArticleOccurrence oQ;
         Article oArticle;
@@ -292,14 +292,14 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
         this.Pointer = (__Usual)(object)new Pointer(new __Usual[] { 6 });
     }
     [ClipperCallingConvention(new string[] { })]
-    public override void ArticleQuantityMenuUndeleteQuantity(params __Usual[] a) {
+    public virtual void ArticleQuantityMenuUndeleteQuantity(params __Usual[] a) {
         UndeleteSelectedQuantity();
     }
     [ClipperCallingConvention(new string[] { })]
-    public override void LogMenuShowQuantityLogWindow(params __Usual[] a) {
+    public virtual void LogMenuShowQuantityLogWindow(params __Usual[] a) {
     }
     [ClipperCallingConvention(new string[] { })]
-    public override __Usual SendCloseWindow(params __Usual[] a) {
+    public virtual __Usual SendCloseWindow(params __Usual[] a) {
         // An owner that knows how to close itself is asked to do so; otherwise only this window
         // ends.
         if (Functions.IsMethod(__Usual.ToObject(this.Owner), "SENDCLOSEWINDOW")) {
@@ -310,11 +310,11 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
         return __Usual._NIL;
     }
     [ClipperCallingConvention(new string[] { "oArticle" })]
-    public override __Usual CheckRights(params __Usual[] a) {
+    public virtual __Usual CheckRights(params __Usual[] a) {
         return (__Usual)true;
     }
     [ClipperCallingConvention(new string[] { })]
-    public override void DeleteAll(params __Usual[] a) {
+    public virtual void DeleteAll(params __Usual[] a) {
         uint cnt;
         ArticleOccurrence oA;
         if (Functions.Empty((__Usual)(object)oItem)) {
@@ -438,7 +438,7 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
         return (__Usual)true;
     }
     [ClipperCallingConvention(new string[] { })]
-    public override bool Save(params __Usual[] a) {
+    public virtual bool Save(params __Usual[] a) {
         ChangeListManager oCLM = null;
         bool lChanged = false;
         Occurrence oOcc;
@@ -519,7 +519,7 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
         return true;
     }
     [ClipperCallingConvention(new string[] { })]
-    public override void UndeleteSelectedQuantity(params __Usual[] a) {
+    public virtual void UndeleteSelectedQuantity(params __Usual[] a) {
         Occurrence oA;
         if (Functions.Empty((__Usual)(object)oItem)) {
             return;

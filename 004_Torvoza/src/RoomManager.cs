@@ -6,6 +6,7 @@ using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.View;
 using Torvoza.Galtenix.ViewModel;
 using Torvoza.Wpf;
+using GalteNix;
 using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.Language;
@@ -61,7 +62,7 @@ public class RoomManager: NewManager
     
 
 
-    public override bool CopyRFPFromUnique(AbstractRoom oToRoom)
+    public bool CopyRFPFromUnique(AbstractRoom oToRoom)
     {
         Room/*oSrc */ oRoomToCopyRFPFrom = this.GetRoomToCopyRFPFrom();
         // A cancelled source choice copies nothing and still returns true.
@@ -85,7 +86,7 @@ public class RoomManager: NewManager
         return true;
     }
 
-    public override bool DeleteRoom(Room/*oRoom */ oRoom)
+    public bool DeleteRoom(Room/*oRoom */ oRoom)
     {
         bool/*l*/ lRet = false;
         if (oRoom == null)
@@ -184,7 +185,7 @@ public class RoomManager: NewManager
         return true;
     }
 
-    public override AbstractRoomArticleQuantityWindow OpenRoomArticleQuantityWindow(AbstractRoom/*oRoom */ oRoom, ListWindowCommon oListWindow, EquipmentListType/*@*/ oListType, bool/*l*/ lNewWindow)
+    public AbstractRoomArticleQuantityWindow OpenRoomArticleQuantityWindow(AbstractRoom/*oRoom */ oRoom, ListWindowCommon oListWindow, EquipmentListType/*@*/ oListType, bool/*l*/ lNewWindow)
     {
         AbstractRoomArticleQuantityWindow/*w*/ oRet = null;
         if (oRoom == null)
@@ -269,7 +270,7 @@ public class RoomManager: NewManager
         return (AbstractRoomArticleQuantityWindow)oRet;
     }
 
-    public override bool CopyPartOfRFPFrom(Room/*oToRoom */ oToRoom)
+    public bool CopyPartOfRFPFrom(Room/*oToRoom */ oToRoom)
     {
         return this._CopyPartOfRFP(null, oToRoom);
     }
@@ -331,7 +332,7 @@ public class RoomManager: NewManager
         }
     }
 
-    public override bool CopyPartOfRFPTo(Room/*oFromRoom */ oFromRoom)
+    public bool CopyPartOfRFPTo(Room/*oFromRoom */ oFromRoom)
     {
         return this._CopyPartOfRFP(oFromRoom, null);
     }
@@ -395,7 +396,7 @@ public class RoomManager: NewManager
         return true;
     }
 
-    public override bool CopyRFPFromStd(AbstractRoom/*oToRoom */ oToRoom)
+    public bool CopyRFPFromStd(AbstractRoom/*oToRoom */ oToRoom)
     {
         bool/*l */ lRet;
         int/*n */ nRet;
@@ -421,7 +422,7 @@ public class RoomManager: NewManager
         }
         return lRet;
     }
-	public override bool CopyRoomSurfaceTreatmentTo(AbstractRoom oRoom)
+	public bool CopyRoomSurfaceTreatmentTo(AbstractRoom oRoom)
 	{
 	    this.oProject.ShellWindow.Pointer = new Vulcan.VO.Pointer(Vulcan.VO.PointerType.HourGlass);
 	    // Multi-select of room surface treatment types 0, 1 or 4 that are not deleted; the
@@ -448,7 +449,7 @@ public class RoomManager: NewManager
 	    return true;
 	}
 
-    public override void ShowRFPLog(AbstractRoom/*oRoom */ oRoom)
+    public void ShowRFPLog(AbstractRoom/*oRoom */ oRoom)
     {
         if (oRoom == null)
             return;
@@ -567,7 +568,7 @@ public class RoomManager: NewManager
         return lRet;
     }
 
-    public override bool CopyRFPTo(Room/*oFromRoom */ oFromRoom)
+    public bool CopyRFPTo(Room/*oFromRoom */ oFromRoom)
     {
         uint/*_n */ i, n;
         AbstractRoom/*o */ oToRoom;
@@ -999,7 +1000,7 @@ public class RoomManager: NewManager
     }
 
 
-    public override void ShowRoomLog(AbstractRoom/*oRoom */ oRoom)
+    public void ShowRoomLog(AbstractRoom/*oRoom */ oRoom)
     {
         if (oRoom == null)
             return;
@@ -1013,7 +1014,7 @@ public class RoomManager: NewManager
         oLogView.Show();
     }
 
-    public override bool CopyRoomSurfaceTreatmentFrom(AbstractRoom oRoom)
+    public bool CopyRoomSurfaceTreatmentFrom(AbstractRoom oRoom)
     {
         this.oProject.ShellWindow.Pointer = new Vulcan.VO.Pointer(Vulcan.VO.PointerType.HourGlass);
         RoomChooseDialog oDlg;
@@ -1471,7 +1472,7 @@ public class RoomManager: NewManager
 
 
     //gets object xRoom and setts it as current window
-    public override void EditRFP(AbstractRoom/*oRoom */ oRoom, ListWindowCommon oListWindow, bool/*l */ lNewWindow)
+    public void EditRFP(AbstractRoom/*oRoom */ oRoom, ListWindowCommon oListWindow, bool/*l */ lNewWindow)
     {
         if (oRoom == null)
             return;
@@ -1612,7 +1613,7 @@ public class RoomManager: NewManager
         return true;
     }
 
-    public override void EditRoomSurfaceTreatment(AbstractRoom/*oRoom */ oRoom, ListWindowCommon oListWindow, bool lNewWindow)
+    public void EditRoomSurfaceTreatment(AbstractRoom/*oRoom */ oRoom, ListWindowCommon oListWindow, bool lNewWindow)
     {
         SurfaceTreatmentWindow/*w */ oWin = null;
         if (oRoom == null)
@@ -1950,7 +1951,7 @@ public class RoomManager: NewManager
         return ret;
     }
 
-    public override void ShowQuantityLog(AbstractRoom/*oRoom*/ oRoom, EquipmentListType/*@*/ oListType)
+    public void ShowQuantityLog(AbstractRoom/*oRoom*/ oRoom, EquipmentListType/*@*/ oListType)
     {
         if (oRoom == null || oListType == null)
         {
@@ -1968,7 +1969,7 @@ public class RoomManager: NewManager
         return;
     }
 
-    public override void ShowRoomSurfaceTreatmentLog(AbstractRoom/*oRoom*/ oRoom)
+    public void ShowRoomSurfaceTreatmentLog(AbstractRoom/*oRoom*/ oRoom)
     {
         if (oRoom == null)
             return;

@@ -122,7 +122,7 @@ namespace GalteNix
 			return RetVal;
 		}
 
-		public override void SelectOccurrences(Classes.Article oArticle)
+		public virtual void SelectOccurrences(Classes.Article oArticle)
 		{
 			uint nCounter;
 			uint MaxCounter = (uint)this.oListView.ItemCount;
@@ -584,7 +584,7 @@ namespace GalteNix
 			this.oRoomManager.ShowRoomLog((Classes.AbstractRoom)this.oItem);
 		}
 
-		public override void UpdateInfo(Classes.AbstractRoom oRoom)
+		public virtual void UpdateInfo(Classes.AbstractRoom oRoom)
 		{
 			// This has to run before the creator and changer fields below are read.
 			oRoom.GetLastChangedEquipment(this.oListType);

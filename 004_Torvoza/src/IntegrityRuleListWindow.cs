@@ -73,7 +73,7 @@ public class IntegrityRuleListWindow : ListWindow {
 		}
 	}
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-	public override void Remove(params Vulcan.__Usual[] _p) {
+	public override bool Remove(params Vulcan.__Usual[] _p) {
 		Vulcan.VO.ListViewItem oItem ;
 		int nID ;
 		SQLQuery oQuery ;
@@ -90,6 +90,7 @@ public class IntegrityRuleListWindow : ListWindow {
 			RefreshListView( ) ;
 			this.Pointer = (object)new Vulcan.VO.Pointer(new Vulcan.__Usual[] { (Vulcan.__Usual)6 });
 		}
+		return true;
 	}
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
 	public virtual void RuleChanged(params Vulcan.__Usual[] _p) {

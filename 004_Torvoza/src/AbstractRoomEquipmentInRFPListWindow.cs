@@ -21,17 +21,17 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
     /// list, so extra columns appear after Comment.
     /// </summary>
     [ClipperCallingConvention()]
-    public override void AddSpecialColumn(params __Usual[] a)
+    public virtual void AddSpecialColumn(params __Usual[] a)
     {
     } // AddSpecialColumn
 
-    public override __Usual DoGetListItemDesc(ArticleOccurrence oAO, string cDefaultName)
+    public virtual __Usual DoGetListItemDesc(ArticleOccurrence oAO, string cDefaultName)
     {
         return ((__Usual)new RoomArticleOccurrenceListItemDesc(oAO));
     } // DoGetListItemDesc
 
     [ClipperCallingConvention()]
-    public override void ArticleMenuOpenArticle(params __Usual[] a)
+    public virtual void ArticleMenuOpenArticle(params __Usual[] a)
     {
         AbstractRoomArticleOccurrence oRAO;
         ArticleManager oAM = oProject.ArticleManager;
@@ -116,7 +116,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
     } // DrawControls
 
     [ClipperCallingConvention(new string[] { "oMenu" })]
-    public override __Usual DoMenuInit(params __Usual[] a)
+    public virtual __Usual DoMenuInit(params __Usual[] a)
     {
         __Usual oMenu = null;
         if (a != null && a.Length > 0)
@@ -155,7 +155,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
     } // DoMenuInit
 
     [ClipperCallingConvention()]
-    public override void EditOccurrence(params __Usual[] a)
+    public virtual void EditOccurrence(params __Usual[] a)
     {
         // Editing from the list opens the article, the same action as the menu item.
         this.ArticleMenuOpenArticle();
@@ -165,7 +165,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
     /// Returns an index into the image list built in DrawControls. 99 is beyond that list and means
     /// no icon.
     /// </summary>
-    public override int GetImageIndex(DBRecord oItem)
+    public virtual int GetImageIndex(DBRecord oItem)
     {
         if (Functions.IsInstanceOfUsual((__Usual)oItem, "IFCROOMARTICLEOCCURRENCE"))
         {
@@ -220,7 +220,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
     } // GetImageIndex
 
     [ClipperCallingConvention()]
-    public override void OpenEquipmentList(params __Usual[] a)
+    public virtual void OpenEquipmentList(params __Usual[] a)
     {
         ArticleOccurrence oAO;
         oAO = (ArticleOccurrence)oListWindow.GetSelectedDBRecord();
@@ -233,7 +233,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
         oRM.OpenRoomArticleQuantityWindow(oRoom, (ListWindowCommon)null, oAO.ListType, false);
     } // OpenEquipmentList
 
-    public override bool LoadFromItem(AbstractRoom oRoom, bool lForceReload)
+    public virtual bool LoadFromItem(AbstractRoom oRoom, bool lForceReload)
     {
         // The room is stored even when the load is refused, so a later Notify reload can use it.
         this.oRoom = oRoom;
@@ -270,7 +270,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
         return __Usual._NIL;
     } // Notify
 
-    public override bool Load(FieldDataManager oFieldDataManager, bool lForceReload)
+    public virtual bool Load(FieldDataManager oFieldDataManager, bool lForceReload)
     {
         // Before the controls are drawn there is no list window to fill. The return value is true
         // even then.

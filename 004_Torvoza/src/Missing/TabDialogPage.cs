@@ -36,4 +36,15 @@ public class TabDialogPage : ChildAppWindow
     {
         return true;
     }
+
+    /// <summary>Set by the kinds once DrawControls has drawn the page; loading waits for it.</summary>
+    protected bool lControlsDrawn;
+    protected FieldDataManager oFieldDataManager;
+
+    /// <summary>Shows the item of the tab window's field data manager (the page keeps the manager); the kinds fill their controls.</summary>
+    public virtual bool Load(FieldDataManager oFieldDataManager, bool lForceReload)
+    {
+        this.oFieldDataManager = oFieldDataManager;
+        return true;
+    }
 }

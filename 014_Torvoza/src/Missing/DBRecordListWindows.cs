@@ -333,6 +333,39 @@ namespace Torvoza.Galtenix.Classes
                     oRecord.Undelete();
             }
         }
+
+        /// <summary>Adds the columns of the array (DBRecordListColumns) after the present ones.</summary>
+        public virtual void AddColumns(__Array aNewColumns)
+        {
+            foreach (__Usual uColumn in aNewColumns)
+                AddColumn((DBRecordListColumn)__Usual.ToObject(uColumn));
+        }
+
+        /// <summary>The record of a row; null for none.</summary>
+        public virtual DBRecord GetDBRecord(ListViewItem oLVI)
+        {
+            return _ItemOf(oLVI) as DBRecord;
+        }
+
+        /// <summary>Selects the row of oRecord alone and shows it; false when it is not listed.</summary>
+        public virtual bool SelectDbRecord(DBRecord oRecord)
+        {
+            bool lFound = false;
+            for (int i = 1; i <= oListView.ItemCount; i++)
+            {
+                ListViewItem oLVI = __Usual.ToObject(oListView.GetItemAttributes(i)) as ListViewItem;
+                if (oLVI == null)
+                    continue;
+                bool lThis = !lFound && ReferenceEquals(_ItemOf(oLVI), oRecord);
+                oLVI.Selected = lThis;
+                if (lThis)
+                {
+                    oListView.EnsureVisible(i);
+                    lFound = true;
+                }
+            }
+            return lFound;
+        }
     }
 }
 

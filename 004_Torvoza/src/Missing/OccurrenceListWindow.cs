@@ -1,0 +1,55 @@
+using System;
+using System.Runtime.InteropServices;
+using Torvoza.Galtenix.Classes;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using Functions = VulcanRTFuncs.Functions;
+
+/// <summary>
+/// The list of occurrences (equipment of a room, a room template or an article) inside the window
+/// that knows them: a row's description comes from the owner's DoGetListItemDesc(occurrence,
+/// default name) and its icon from the owner's GetImageIndex(occurrence) when the owner has them;
+/// a double click edits the selected occurrence (the owner's EditOccurrence).
+/// (The article quantity windows, the equipment tabs of the room window.)
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class OccurrenceListWindow : DBRecordListWindow2
+{
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public OccurrenceListWindow(params __Usual[] a) : base(a)
+    {
+    }
+
+    protected virtual bool _OwnerHas(string cMethod)
+    {
+        object oOwner = __Usual.ToObject(this.Owner);
+        return oOwner != null && Functions.IsMethod(oOwner, cMethod);
+    }
+
+    [ClipperCallingConvention(new string[] { "oRecord", "cDefaultName" })]
+    public override __Usual GetListItemDesc(params __Usual[] a)
+    {
+        if (a != null && a.Length > 0 && __Usual.ToObject(a[0]) is ArticleOccurrence && _OwnerHas("DOGETLISTITEMDESC"))
+            return Functions.Send(this.Owner, new __Symbol("DOGETLISTITEMDESC"), a[0], a.Length > 1 ? a[1] : (__Usual)"");
+        return base.GetListItemDesc(a);
+    }
+
+    public override int GetImageIndex(DBRecord oItem)
+    {
+        if (oItem != null && _OwnerHas("GETIMAGEINDEX"))
+            return (int)Functions.Send(this.Owner, new __Symbol("GETIMAGEINDEX"), new __Usual(oItem));
+        return base.GetImageIndex(oItem);
+    }
+
+    [ClipperCallingConvention(new string[] { "oEvent" })]
+    public override __Usual ListViewMouseButtonDoubleClick(params __Usual[] a)
+    {
+        if (GetSelectedDBRecord() != null && _OwnerHas("EDITOCCURRENCE"))
+        {
+            Functions.Send(this.Owner, new __Symbol("EDITOCCURRENCE"));
+            return __Usual._NIL;
+        }
+        return base.ListViewMouseButtonDoubleClick(a);
+    }
+}

@@ -143,5 +143,39 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
             }
         }
+
+        /// <summary>
+        /// C4 (room names and descriptions): a description of a room name renamed in the name editor
+        /// (RoomNameRecordDesc.Save) is renamed in the name's descriptions and in the rooms having the name and the
+        /// old description, not in rooms of another name; the record then finds its rooms by the new text.
+        /// </summary>
+        [Fact]
+        public void RenamedRoomDescriptionIsRenamedInTheRoomsOfTheName()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            string cName = "Name " + unique, cOld = "Desc " + unique, cNew = "Desc2 " + unique;
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save());
+            Room named = Room.Create(level), other = Room.Create(level);
+            named.Name = cName;
+            other.Name = "Other " + unique;
+            named.Description = other.Description = cOld;
+            Assert.True(named.Save() && other.Save());
+            new SQLQuery(project.Connection, "INSERT INTO room_name_description(name, description) VALUES (?,?)", new __Array(new __Usual[] { cName, cOld })).Close();
+
+            var record = new global::RoomNameRecordDesc(project, cOld, "", 1) { Name = cName, IsNew = false };
+            record.Val = cNew;
+            Assert.True(record.Save());
+
+            Assert.Equal(cNew, Description(project, named.ID));
+            Assert.Equal(cOld, Description(project, other.ID));
+            var q = new SQLQuery(project.Connection, "SELECT count(*) AS n FROM room_name_description WHERE name=? AND description=?", new __Array(new __Usual[] { cName, cNew }));
+            Assert.Equal(1, q.FieldGetIntByName("n"));
+            q.Close();
+            Assert.Equal(1, (int)record.Occurrences.Length);
+            new SQLQuery(project.Connection, "DELETE FROM room_name_description WHERE name=?", new __Array(new __Usual[] { cName })).Close();
+        }
     }
 }

@@ -7,6 +7,7 @@ using VulcanRTFuncs;
 using Library;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Classes;
+using Functions = VulcanRTFuncs.Functions;
 
 /// <summary>
 /// Base class for a name or description list entry. cVal holds the current text and cOrgVal holds
@@ -18,6 +19,16 @@ public class RoomNameRecordCommon : DBRecord
     protected string cOrgVal;
     protected int nNoOccurrences;
     protected string cDrawingName;
+    public RoomNameRecordCommon(__Usual oProject, string cVal, string cDrawingName, long nNoOccurrences) : this((Project)__Usual.ToObject(oProject), cVal, cDrawingName, nNoOccurrences)
+    {
+    }
+    public RoomNameRecordCommon(Project oProject, string cVal, string cDrawingName, long nNoOccurrences) : base(0, oProject)
+    {
+        this.cVal = cVal;
+        this.cOrgVal = cVal;
+        this.cDrawingName = cDrawingName;
+        this.nNoOccurrences = (int)nNoOccurrences;
+    }
     public virtual int NoOccurrences
     {
         get

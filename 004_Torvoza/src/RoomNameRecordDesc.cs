@@ -6,9 +6,16 @@ using VulcanRTFuncs;
 using Library;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Classes;
+using Functions = VulcanRTFuncs.Functions;
 
 public partial class RoomNameRecordDesc : RoomNameRecordCommon
 {
+    public RoomNameRecordDesc(__Usual oProject, string cVal, string cDrawingName, long nNoOccurrences) : base(oProject, cVal, cDrawingName, nNoOccurrences)
+    {
+    }
+    public RoomNameRecordDesc(Project oProject, string cVal, string cDrawingName, long nNoOccurrences) : base(oProject, cVal, cDrawingName, nNoOccurrences)
+    {
+    }
     /// <summary>
     /// Returns rooms that have both this record's name and this description.
     /// </summary>

@@ -6,9 +6,16 @@ using VulcanRTFuncs;
 using Library;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Classes;
+using Functions = VulcanRTFuncs.Functions;
 
 public partial class RoomNameRecordName : RoomNameRecordCommon
 {
+    public RoomNameRecordName(__Usual oProject, string cVal, string cDrawingName, long nNoOccurrences) : base(oProject, cVal, cDrawingName, nNoOccurrences)
+    {
+    }
+    public RoomNameRecordName(Project oProject, string cVal, string cDrawingName, long nNoOccurrences) : base(oProject, cVal, cDrawingName, nNoOccurrences)
+    {
+    }
     protected int nNoDescs;
     protected int nNoSimular;
 

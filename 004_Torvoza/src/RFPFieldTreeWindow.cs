@@ -1,11 +1,19 @@
 #region Using
 using Vulcan;
 using Vulcan.VO;
+using Torvoza.Galtenix.Classes;
 #endregion
 #region Defines
 #endregion
 [System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 public class RFPFieldTreeWindow : FieldTreeWindow{
+	public RFPFieldTreeWindow(Window oOwner, Torvoza.Galtenix.Classes.Project oProject, Point oPoint, Dimension oDimension) : base(oOwner, oProject, oPoint, oDimension, oProject.AppData.RFPWindowCache){
+		// With view filters the first pane chooses the filter (see SetCustomLayout).
+		if (this.nTreeWiewPaneIndex == 2){
+			this.SetPaneClient(new RfpViewFilterSelectionWindow(this, oProject), 1);
+		}
+		this.BuildTreeView();
+	}
 	protected override void SetCustomLayout(){
 		// A second pane for the filter selector is only made when the project has view filter
 		// names, and the tree then moves to pane 2.

@@ -6,6 +6,16 @@ using Vulcan.VO;
 #endregion
 [System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 public class RfpViewFilterSelectionWindow : DialogWindow{
+	public RfpViewFilterSelectionWindow(RFPFieldTreeWindow oOwner, Torvoza.Galtenix.Classes.Project oProject) : base(oOwner, Vulcan.__Usual._NIL, false){
+		// No filter (empty) or one of the project's view filters.
+		oTreeWindow = oOwner;
+		oComboBox = new ComboBox(this, 100, new Point(4, 4), new Dimension(240, 22));
+		oComboBox.AddItem("");
+		foreach (Vulcan.__Usual cName in oProject.RfpViewFilterNames){
+			oComboBox.AddItem(cName);
+		}
+		oComboBox.SelectItem(1);
+	}
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { "oControlEvent" })]
 	public override __Usual ListBoxSelect(params __Usual[] o){
 		ComboBox box;

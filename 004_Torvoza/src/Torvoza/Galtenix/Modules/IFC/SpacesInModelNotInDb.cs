@@ -6,7 +6,7 @@ using VulcanRTFuncs;
 using Vulcan;
 using Vulcan.Internal;
 using Torvoza.Galtenix.ProjectLibrary.IFC;
-using Torvoza.Galtenix.Modules.RoomImport;
+using Torvoza.Galtenix.DUOSViewer;
 
 namespace Torvoza.Galtenix.Modules.IFC
 {

@@ -35,6 +35,12 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.Model
         /// <summary>006's names: Upload updates the model ("Update Model"), Download updates galteNix ("Update galteNix").</summary>
         Upload = UpdateModel | UpdateQuantityModel,
         Download = UpdateGaltenix | UpdateQuantityGaltenix,
+        /// <summary>006's names for the same bits (its Update Model/galteNix runs then equal DefaultUpdateModel/DefaultUpdateGaltenix).</summary>
+        Create = SynchronizeNotLinked, SyncData = LinkMatchedInstances, UpdateOccurrences = UpdateGaltenix, Split = SplitOccurrences,
+        MarkItemsToBePlaced = UpdateModel, Add = UpdateModel, UpdateRevitQuantity = UpdateQuantityModel, Delete = DeleteInstancesWithoutArticle,
+        MatchOccurrencesRandomly = SynchronizeAmbiguous, SolveAmbiguityOnAttributeValue = SynchronizeAmbiguous,
+        /// <summary>006 only: take model rows without item / galteNix rows without family into the run.</summary>
+        HandleRowsInModelWithAmbiguity = 0x400, MatchInstancesOfUnmatchedArticles = 0x800,
 
         /// <summary>
         /// Splitting completely also removes model instances left without an article, so this value

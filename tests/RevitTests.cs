@@ -8,6 +8,10 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Revit;
 using Torvoza.Galtenix.Revit.Classes;
+using Torvoza.Galtenix.Revit.ViewModel;
+using Torvoza.Galtenix.Addins.Classes;
+using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
+using Torvoza.Galtenix.Classes.Item;
 using Xunit;
 using RevitRoom = Autodesk.Revit.DB.Architecture.Room;
 using Room = Torvoza.Galtenix.Classes.Item.Room;
@@ -243,6 +247,88 @@ namespace Galtenix.Tests
         }
 
         [Fact]
+        public void R6_UpdateRevitPlacesTheInstancesARoomOccurrencePlans()
+        {
+            // The item list's "Update Revit" run (model quantity, add, delete): a galteNix room plans 2
+            // chairs, the linked model room has none; the occurrence sync places 2 chair instances in the
+            // room. (The list view models themselves reach GaltenixRevitPlugin and cannot load under
+            // Mono; the rows are matched here as their GetMatchedInstances does.)
+            CSProject project = OpenProject();
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            bool addedLevelName = Convert.ToInt64(Scalar(project, "SELECT count(*) FROM room_function_structure_name WHERE project_id = 1")) == 0;
+            if (addedLevelName)
+                Scalar(project, "INSERT INTO room_function_structure_name (name, no, project_id) VALUES ('Function', 0, 1)");
+            bool addedGroupName = Convert.ToInt64(Scalar(project, "SELECT count(*) FROM article_func_structure_name")) == 0;
+            if (addedGroupName)
+                Scalar(project, "INSERT INTO article_func_structure_name (level_id, name, no) VALUES (0, 'Group', 0)");
+            int levelId = (int)Scalar(project, "INSERT INTO room_function_structure (name, no, project_id) VALUES (:n, 97, 1) RETURNING id", new NpgsqlParameter("n", "function " + unique));
+            int roomId = (int)Scalar(project, "INSERT INTO room (room_func_no, name, level) VALUES (:f, :f, :l) RETURNING id", new NpgsqlParameter("f", "R" + unique), new NpgsqlParameter("l", levelId));
+            int groupId = (int)Scalar(project, "INSERT INTO article_func_structure (name, no) VALUES (:n, 0) RETURNING level_id", new NpgsqlParameter("n", "group " + unique));
+            int articleId = (int)Scalar(project, "INSERT INTO article (article_func_no, name, level_id) VALUES (:f, :f, :l) RETURNING article_id", new NpgsqlParameter("f", "A" + unique), new NpgsqlParameter("l", groupId));
+            int listId = (int)Scalar(project, "INSERT INTO equipment_list_type (name, position) VALUES (:n, 99) RETURNING id", new NpgsqlParameter("n", "list " + unique));
+            Scalar(project, "INSERT INTO article_room_quantity (room_id, article_id, equipment_list_type_id, quantity) VALUES (:r, :a, :l, 2)",
+                new NpgsqlParameter("r", roomId), new NpgsqlParameter("a", articleId), new NpgsqlParameter("l", listId));
+            try
+            {
+                project = OpenProject();   // its builders know the new list type
+                RevitRoom revitRoom = ModelWithRoom("R" + unique);
+                Document document = revitRoom.Document;
+                var furniture = document.Settings.Categories.get_Item(BuiltInCategory.OST_Furniture);
+                var family = document.AddElement(new Family { Name = "Chairs", FamilyCategory = furniture });
+                var chair = document.AddElement(new FamilySymbol { Name = "Chair", Family = family, Category = furniture });
+                var data = new RevitIdelingCommandData(document);
+                List<Torvoza.Galtenix.Addins.Classes.AttributeConfiguration> configurations;
+                Assert.True(new OccurrenceConfigurationBuilder(project).TryGetAllValidConfigurations(new RevitExternalInstanceAttributeManager(data, new List<Category> { furniture }), out configurations));
+                var instanceConfig = configurations.First();
+
+                Room room = project.RoomBuilder.GetItem(roomId);
+                var occurrences = project.RoomArticleOccurrenceBuilder.GetRoomArticleOccurrences(room, LoadOccurrencesFilter.None,
+                    instanceConfig.AllGaltenixAttributes.Union(project.RoomArticleOccurrenceBuilder.GetDefaultAttributeDefinitions()));
+                var instanceSync = new Torvoza.Galtenix.Revit.Classes.InstanceSyncManager<IArticleOccurrence>(instanceConfig);
+                IEnumerable<RevitInstance> unmatchedInstances;
+                IEnumerable<IArticleOccurrence> unmatchedOccurrences;
+                var matched = instanceSync.MatchGroupOfOccurrences(new List<RevitInstance>(), occurrences, out unmatchedInstances, out unmatchedOccurrences).ToList();
+                var article = new LinkedItemBase<RevitArticle, Article> { GaltenixItem = project.ArticleBuilder.GetItem(articleId), State = LinkedItemStates.Linked, ExternalElement = new RevitArticle(chair) };
+                var byArticle = new MatchedInstancesByArticleContainer<RevitInstance, RevitArticle>(new[] { new MatchedArticleInstancesContainer<RevitInstance, RevitArticle>(article,
+                    new MatchedAggregatedOccurrence<RevitInstance>(matched) { UnmatchedInstances = unmatchedInstances, UnmatchedOccurrences = unmatchedOccurrences }) })
+                {
+                    InstancesOfUnmatchedArticles = Enumerable.Empty<InstancesGroupedByArticle<RevitInstance, RevitArticle>>(),
+                    OccurrencesOfUnmatchedArticles = Enumerable.Empty<OccurrencesGroupedByArticle>()
+                };
+                var linkedRoom = new LinkedItemBase<RevitSpatialElement, AbstractRoom> { GaltenixItem = room, State = LinkedItemStates.Linked, ExternalElement = new RevitSpatialElement(revitRoom) };
+
+                var transaction = new Transaction(document, "Update galteNix equipment");
+                transaction.Start();
+                RevitUtilsExtensions.CreateInstanceSharedParameters(instanceConfig, furniture, document);
+                var options = new SyncOptions(SyncOccurrencesModes.UpdateRevitQuantity | SyncOccurrencesModes.Delete | SyncOccurrencesModes.Add) { SelectedInstanceConfig = instanceConfig };
+                var sync = new SyncInstancesMethod<RevitInstance, RevitArticle, RevitSpatialElement>(instanceSync, updateGaltenix => new SyncDataManager(instanceSync, updateGaltenix), new RevitInstancesMethodsProvider(data));
+                var result = sync.Synchronize(options, new[] { new MatchedInstancesInRoomContainer<RevitInstance, RevitArticle, RevitSpatialElement>(linkedRoom, byArticle) });
+                transaction.Commit();
+
+                var placed = new FilteredElementCollector(document).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().ToList();
+                Assert.Equal(2, placed.Count);
+                Assert.All(placed, instance => Assert.Same(chair, instance.Symbol));
+                var roomPoint = ((LocationPoint)revitRoom.Location).Point;
+                Assert.All(placed, instance => Assert.Equal(new[] { roomPoint.X, roomPoint.Y }, new[] { ((LocationPoint)instance.Location).Point.X, ((LocationPoint)instance.Location).Point.Y }));
+                Assert.False(result.ResultNotes.ContainsExceptions, result.ResultNotes.CompleteNote);
+            }
+            finally
+            {
+                Scalar(project, "DELETE FROM article_room_quantity WHERE room_id = :id", new NpgsqlParameter("id", roomId));
+                Scalar(project, "DELETE FROM room_equipment_type WHERE room_id = :id", new NpgsqlParameter("id", roomId));
+                Scalar(project, "DELETE FROM equipment_list_type WHERE id = :id", new NpgsqlParameter("id", listId));
+                Scalar(project, "DELETE FROM article WHERE article_id = :id", new NpgsqlParameter("id", articleId));
+                Scalar(project, "DELETE FROM article_func_structure WHERE level_id = :id", new NpgsqlParameter("id", groupId));
+                Scalar(project, "DELETE FROM room WHERE id = :id", new NpgsqlParameter("id", roomId));
+                Scalar(project, "DELETE FROM room_function_structure WHERE id = :id", new NpgsqlParameter("id", levelId));
+                if (addedGroupName)
+                    Scalar(project, "DELETE FROM article_func_structure_name");
+                if (addedLevelName)
+                    Scalar(project, "DELETE FROM room_function_structure_name WHERE project_id = 1");
+            }
+        }
+
+        [Fact]
         public void R7_OpenRdsButtonIsEnabledOnlyWithRoomSelected()
         {
             // The ribbon's availability class: the data sheet can be opened for a selected room or
@@ -258,6 +344,31 @@ namespace Galtenix.Tests
 
             uiApp.ActiveUIDocument.Selection.SetElementIds(new List<ElementId> { level.Id, room.Id });
             Assert.True(availability.IsCommandAvailable(uiApp, new CategorySet()));
+        }
+
+        [Fact]
+        public void R8_OptionsShowProjectAreaUnitAndBoundaryTolerance()
+        {
+            // The options window shows the project's area unit ("SF" in any case: square feet; missing or
+            // other: square meters) and the room boundary tolerance stored with a dot. Preferences are
+            // changed inside a database transaction that is rolled back (the database is shared).
+            CSProject project = OpenProject();
+            var document = new Document("Model", new ControlledApplication());
+            using (var transaction = project.RawConnection.BeginTransaction())
+            {
+                Scalar(project, "DELETE FROM preferences WHERE name IN ('area-unit', 'revit-boundary-tolerance')");
+                var options = new Torvoza.Galtenix.Revit.ViewModel.OptionsWindowViewModel(document);
+                Assert.Equal("Square meters", options.SelectedAreaUnit);
+                Assert.Equal(0m, options.RoomBoundryTolerance);
+
+                project.CsAppData.SetPreferenceValue("area-unit", "sf");
+                project.CsAppData.SetPreferenceValue("revit-boundary-tolerance", "0.5");
+                options = new Torvoza.Galtenix.Revit.ViewModel.OptionsWindowViewModel(document);
+                Assert.Equal("Square feets", options.SelectedAreaUnit);
+                Assert.Equal(0.5m, options.RoomBoundryTolerance);
+                Assert.True(options.IsAdmin && options.DocumentActive);
+                transaction.Rollback();
+            }
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Torvoza.Galtenix.Revit.Classes
         {
             return new List<AttributeConfigurationElement>
                        {
-                           AddElement("unique_quantity_id", "galtenix_occurrence_id", AttributeConfigurationElementDirection.ToGaltenix)
+                           AddElement("unique_quantity_id", "galtenix_occurrence_id", AttributeConfigurationElementDirection.PUSH_TO_GALTENIX)
                        };
         }
         

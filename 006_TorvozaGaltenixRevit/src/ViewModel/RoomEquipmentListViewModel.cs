@@ -41,7 +41,8 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 
         /// <summary>
         /// Fills the list for the room or space: its linked galteNix room (through the room or space
-        /// configuration), that room's occurrences and the family instances in the model room.
+        /// configuration), that room's occurrences (with the occurrence configuration's attributes, the
+        /// key among them, as the level/model lists load them) and the family instances in the model room.
         /// </summary>
         public void Init(IRevitCommandData data, SpatialElement spatialElement)
         {
@@ -61,7 +62,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             var occurrenceBuilder = CSProject.CurrentInstance.RoomArticleOccurrenceBuilder;
             var occurrences = occurrenceBuilder.GetRoomArticleOccurrences(room,
                 (HideNotToBeModeled ? LoadOccurrencesFilter.HideNotToBeModeled : LoadOccurrencesFilter.None) | (HideSubFFE ? LoadOccurrencesFilter.HideSubArticles : LoadOccurrencesFilter.None),
-                occurrenceBuilder.GetDefaultAttributeDefinitions());
+                (InstanceAttributeConfiguration?.AllGaltenixAttributes ?? new List<DbAttributeDefinition>()).Union(occurrenceBuilder.GetDefaultAttributeDefinitions()));
             var revitEquipment = GetRevitEquipment(spatialElement, data);
             if (revitEquipment == null) return;
             var articleAttributes = CSProject.CurrentInstance.ArticleBuilder.GetDefaultAttributeDefinitions();

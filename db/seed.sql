@@ -14,5 +14,8 @@ INSERT INTO user_project_map (username, project_id) VALUES ('galtenix_admin', 1)
 
 INSERT INTO article_room_priority (priority) VALUES ('1');
 
+-- The project's area unit: "SF" is square feet, an empty value square meters (the Revit options read it).
+INSERT INTO preferences (name, value) VALUES ('area-unit', '');
+
 INSERT INTO room_function_structure_name (name, no, project_id) VALUES ('Function', 0, 1);
 INSERT INTO article_func_structure_name (level_id, name, no) VALUES (0, 'Group', 0);

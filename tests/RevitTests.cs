@@ -349,14 +349,15 @@ namespace Galtenix.Tests
         [Fact]
         public void R8_OptionsShowProjectAreaUnitAndBoundaryTolerance()
         {
-            // The options window shows the project's area unit ("SF" in any case: square feet; missing or
+            // The options window shows the project's area unit ("SF" in any case: square feet; empty or
             // other: square meters) and the room boundary tolerance stored with a dot. Preferences are
             // changed inside a database transaction that is rolled back (the database is shared).
             CSProject project = OpenProject();
             var document = new Document("Model", new ControlledApplication());
             using (var transaction = project.RawConnection.BeginTransaction())
             {
-                Scalar(project, "DELETE FROM preferences WHERE name IN ('area-unit', 'revit-boundary-tolerance')");
+                Scalar(project, "DELETE FROM preferences WHERE name = 'revit-boundary-tolerance'");
+                project.CsAppData.SetPreferenceValue("area-unit", "");
                 var options = new Torvoza.Galtenix.Revit.ViewModel.OptionsWindowViewModel(document);
                 Assert.Equal("Square meters", options.SelectedAreaUnit);
                 Assert.Equal(0m, options.RoomBoundryTolerance);

@@ -31,9 +31,9 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             if (CSProject.CurrentInstance != null)
             {
                 IsAdmin = CSProject.CurrentInstance.CurrentUser.AdmRights == 1;
-                // Any stored value other than "SF", ignoring case, an empty or missing one too, maps to
+                // Any stored value other than "SF", ignoring case, including an empty one, maps to
                 // square meters.
-                SelectedAreaUnit = CSProject.CurrentInstance.CsAppData.GetPreferenceValue("area-unit")?.ToUpper() == "SF" ? AreaUnits[1] : AreaUnits[0];
+                SelectedAreaUnit = CSProject.CurrentInstance.CsAppData.GetPreferenceValue("area-unit").ToUpper() == "SF" ? AreaUnits[1] : AreaUnits[0];
                 ForceTrackChanges = CSProject.CurrentInstance.CsAppData.GetPreferenceValue("revit-force-track-changes") == "1";
                 decimal boundary;
                 // Parsed with en-US rules so a stored "0.5" reads the same under any UI culture;
@@ -111,7 +111,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             // users' edits to them are discarded.
             if (CSProject.CurrentInstance != null && IsAdmin)
             {
-                string oldSelectUnit = CSProject.CurrentInstance.CsAppData.GetPreferenceValue("area-unit")?.ToUpper();
+                string oldSelectUnit = CSProject.CurrentInstance.CsAppData.GetPreferenceValue("area-unit").ToUpper();
                 // Writes only when the choice switched sides, e.g. stored "SF" with square meters
                 // chosen writes an empty value.
                 if (oldSelectUnit == "SF" && SelectedAreaUnit == AreaUnits[0] || oldSelectUnit != "SF" && SelectedAreaUnit == AreaUnits[1])

@@ -113,6 +113,12 @@ public class ProgressBarDialog : DialogWindow, Torvoza.Galtenix.Classes.IProgres
     {
         this.EndDialog(0);
     }
+
+    /// <summary>Shows cText as the current step (a step within the current unit).</summary>
+    public virtual void AppendProgress(string cText)
+    {
+        this.AddProgLine(cText);
+    }
 }
 
 /// <summary>The progress dialog of a file upload or download: its text is the transfer under way.</summary>
@@ -123,7 +129,7 @@ public class FileRecordProgressDialog : ProgressBarDialog
     {
     }
 
-    public virtual void AppendProgress(string cText)
+    public override void AppendProgress(string cText)
     {
         this.AddProgLine(cText);
     }

@@ -48,4 +48,23 @@ public class HashMap
     {
         return oMap.ContainsKey(nKey);
     }
+
+    public virtual bool IsEmpty()
+    {
+        return oMap.Count == 0;
+    }
+
+    /// <summary>The stored values in the order they were first put.</summary>
+    public virtual __Array Values
+    {
+        get
+        {
+            __Array aValues = new __Array();
+            foreach (__Usual uValue in oMap.Values)
+            {
+                VulcanRTFuncs.Functions.AAdd(aValues, uValue);
+            }
+            return aValues;
+        }
+    }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Torvoza.Galtenix.Library
 {
@@ -188,6 +189,119 @@ namespace Torvoza.Galtenix.Library
             public bool NeedsRegeneration { get; set; }
 
             public bool NeedsForceRegeneration { get; set; }
+        }
+            private readonly List<KeyValuePair<string, string>> sessionOptions = new List<KeyValuePair<string, string>>();
+        private int lastError;
+
+        /// <summary>
+        /// Spaces and other geometry may be created in the model: only on a writable model server
+        /// connection (a model store holds uploaded files).
+        /// </summary>
+        public bool CanModifyGeometryInModel
+        {
+            get { return ConnectionType == EDMConnectionType.ModelServer && !ReadOnly; }
+        }
+
+        /// <summary>
+        /// Sets an option sent with the session queries that follow (until ClearSessionOptions);
+        /// with replace an earlier value of the name is replaced, else an earlier one is kept.
+        /// </summary>
+        public void AddSessionOption(string name, string value, bool replace = true)
+        {
+            var index = sessionOptions.FindIndex(o => o.Key == name);
+            if (index >= 0 && !replace)
+            {
+                return;
+            }
+            if (index >= 0)
+            {
+                sessionOptions.RemoveAt(index);
+            }
+            sessionOptions.Add(new KeyValuePair<string, string>(name, value));
+        }
+
+        public void ClearSessionOptions()
+        {
+            sessionOptions.Clear();
+        }
+
+        /// <summary>The session options as "name=value" pairs separated by ';'.</summary>
+        public string SessionOptions
+        {
+            get { return string.Join(";", sessionOptions.Select(o => o.Key + "=" + o.Value)); }
+        }
+
+        /// <summary>True when the last query run through this connection had no error.</summary>
+        public bool Success()
+        {
+            return lastError == 0;
+        }
+
+        /// <summary>
+        /// Runs a query function with the arguments (strings, whole numbers and reals) and, with
+        /// withSession, the session options as last argument. Errors are not thrown: Success() and
+        /// DebugQueryResult tell them. A write query on a read-only connection is refused.
+        /// </summary>
+        public edmiNET.edmiCOM.QueryResult ExecuteQueryWithArguments(string querySchema, string queryFunction, object[] arguments, bool writeMode, bool withSession)
+        {
+            if (writeMode && ReadOnly)
+            {
+                lastError = -1;
+                System.Diagnostics.Debug.WriteLine("EDM " + queryFunction + ": " + Language.Language.GetLang("LANG_READ_ONLY"));
+                return null;
+            }
+            var list = new List<object>(arguments ?? new object[0]);
+            if (withSession)
+            {
+                list.Add(SessionOptions);
+            }
+            for (var i = 0; i < list.Count; i++)
+            {
+                var argument = list[i];
+                if (argument is int || argument is long || argument is short)
+                {
+                    Query.SetQueryArgumentInteger(i + 1, Convert.ToInt64(argument), edmiNET.EDMIVBLib.tagSdaiPrimitiveType.eSdaiINTEGER);
+                }
+                else if (argument is double || argument is float || argument is decimal)
+                {
+                    Query.SetQueryArgumentReal(i + 1, Convert.ToDouble(argument), edmiNET.EDMIVBLib.tagSdaiPrimitiveType.eSdaiREAL);
+                }
+                else
+                {
+                    Query.SetQueryArgumentString(i + 1, argument == null ? string.Empty : argument.ToString(), edmiNET.EDMIVBLib.tagSdaiPrimitiveType.eSdaiSTRING);
+                }
+            }
+            var result = Query.ExecuteQuery(querySchema, queryFunction, string.Empty, 0, string.Empty, 0, 0);
+            lastError = Query.GetLastError;
+            if (lastError != 0 && ExceptionHandler != null)
+            {
+                ExceptionHandler.HandleEdmException(new EdmException(Query));
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Runs a query function that takes its data as one XML parameter (made by BuildXMLParams),
+        /// followed by the session options.
+        /// </summary>
+        public edmiNET.edmiCOM.QueryResult ExecuteQueryXmlParam(string querySchema, string queryFunction, string xmlParams, bool writeMode)
+        {
+            return ExecuteQueryWithArguments(querySchema, queryFunction, new object[] { xmlParams }, writeMode, true);
+        }
+
+        /// <summary>
+        /// True when the query of result had no error; an error is written to the debug output.
+        /// </summary>
+        public bool DebugQueryResult(edmiNET.edmiCOM.QueryResult result)
+        {
+            var error = lastError != 0 ? lastError : (result == null ? -1 : result.GetLastError);
+            if (error == 0)
+            {
+                return true;
+            }
+            lastError = error;
+            System.Diagnostics.Debug.WriteLine("EDM query error " + error + ": " + (result != null ? result.GetLastErrorText : Query != null ? Query.GetLastErrorText : string.Empty));
+            return false;
         }
     }
 }

@@ -815,7 +815,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
 
         #region ViewerGeneration
 
-        public void UpdateViewerModel(bool forceRegeneration)
+        public void UpdateViewerModel(bool forceRegeneration = false)
         {
             if (connection == null)
             {

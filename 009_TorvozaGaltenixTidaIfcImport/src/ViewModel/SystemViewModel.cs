@@ -10,6 +10,7 @@ using Torvoza.Galtenix.Tida.IfcImport.Model;
 using Torvoza.Galtenix.Tida.IfcImport.View;
 using Torvoza.Edm.IfcClasses;
 using IfcObject = Torvoza.Edm.IfcClasses.IfcObject;
+using IfcElement = Torvoza.Edm.IfcClasses.IfcElement;
 using Torvoza.MVVM;
 using Torvoza.Wpf;
 

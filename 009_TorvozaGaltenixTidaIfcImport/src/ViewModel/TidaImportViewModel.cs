@@ -8,6 +8,7 @@ using Torvoza.Galtenix.Tida.IfcImport.View;
 using Torvoza.Edm;
 using Torvoza.Edm.IfcClasses;
 using IfcObject = Torvoza.Edm.IfcClasses.IfcObject;
+using IfcElement = Torvoza.Edm.IfcClasses.IfcElement;
 using Torvoza.MVVM;
 using TaskDialogInterop;
 using System;

@@ -127,6 +127,12 @@ public abstract class GUIElement
         if (oControl != null)
             oControl.Surface.Focus();
     }
+
+    /// <summary>Makes the element read-only for good (a value the user may not change).</summary>
+    public virtual void SetAlwaysReadOnly(bool lReadOnly)
+    {
+        SetReadOnly(lReadOnly);
+    }
 }
 
 /// <summary>A check box; its value is a logic.</summary>
@@ -592,6 +598,12 @@ public class DynamicGUIDrawer
             }
             return aValues;
         }
+    }
+
+    /// <summary>A row of one element without a label (e.g. a fixed text).</summary>
+    public virtual void Add(GUIElement oElement)
+    {
+        Add("", oElement);
     }
 }
 

@@ -50,7 +50,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 			FabRegistry oRegistry = new FabRegistry(@"Software\galteNix\IFC\");
 			if (VulcanRTFuncs.Functions.Empty(oProject.EDM) || VulcanRTFuncs.Functions.Empty(oProject.EDM.Query))
 			{
-				new ErrorBox(null, "Not connected to EDM").Show();
+				new ErrorBox(__Usual._NIL, "Not connected to EDM").Show();
 				return false;
 			}
 
@@ -78,7 +78,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 				oDrawer.Add(Language.Language.GetLang("LANG_RFP"), oUDSyncRFPElement = new GUIElementLogical());
 				oUDSyncRFPElement.DefaultVal = Convert.ToBoolean(oRegistry.GetInt("", "room-sync-update-rfp", 0));
 				oDrawer.Add(new GUIElementFixedText(""));
-				oDrawer.Add(new GUIElementFixedText(Language.Language.GetLang("LANG_GENERATE_MODEL"), null, null, true));
+				oDrawer.Add(new GUIElementFixedText(Language.Language.GetLang("LANG_GENERATE_MODEL"), __Usual._NIL, __Usual._NIL, true));
 
 				if (oConnection.CanModifyGeometryInModel)
 				{
@@ -96,7 +96,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 				}
 			}
 
-			var oLocalOptionDialog = new DynamicGUIDialog(null, 1, Language.Language.GetLang("LANG_IFC_SYNC"), oDrawer);
+			var oLocalOptionDialog = new DynamicGUIDialog(__Usual._NIL, 1, Language.Language.GetLang("LANG_IFC_SYNC"), new __Usual(oDrawer));
 			oLocalOptionDialog.Icon = new Icon(new Resource_IDT_IFC());
 			oLocalOptionDialog.Show(3);
 			// A result of 0 means the dialog was closed without confirming. This is not treated as
@@ -176,7 +176,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 				nToDo += (int)VulcanRTFuncs.Functions.ALen(aRoomLevels) + 1;
 
 			ProgressBarDialog oProgress = new ProgressBarDialog(null);
-			oProgress.Icon = new Icon(new Resource_IDT_HOUR_GLASS(), null, 16, 16);
+			oProgress.Icon = new Icon(new Resource_IDT_HOUR_GLASS(), __Usual._NIL, 16, 16);
 
 			oProgress.Show(3);
 			oProgress.Range = new Range(0, nToDo);
@@ -479,7 +479,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 			{
 				RoomLevel oRoomLevel = new RoomLevel(global::Library.Functions.FromDBToInt(oSQLQuery.FieldGetByName("id")),
 					global::Library.Functions.FromDBToString(oSQLQuery.FieldGetByName("name")), oProject,
-					global::Library.Functions.FromDBToString(oSQLQuery.FieldGetByName("no")));
+					global::Library.Functions.FromDBToString(oSQLQuery.FieldGetByName("no")), global::Library.Functions.FromDBToInt(oSQLQuery.FieldGetByName("parent")));
 
 				oRoomLevel.FullNo = global::Library.Functions.FromDBToString(oSQLQuery.FieldGetByName("full_no"));
 				VulcanRTFuncs.Functions.AAdd(aRoomLevels, oRoomLevel);
@@ -634,7 +634,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 					oProgress.AppendProgress(cProgressText + Language.Language.GetLang("LANG_READING_FROM_BIM"));
 				}
 
-				IfcRoomReader oIfcRoomReader = new IfcRoomReader(oProject);
+				IfcRoomReader oIfcRoomReader = new IfcRoomReader(new __Usual(oProject));
 
 				aRooms = oIfcRoomReader.ExtractRoomsWithSpaces(aRooms);
 				iPos = VulcanRTFuncs.Functions.ALen((object)aRooms);
@@ -846,7 +846,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 
 				// The top item stands for the project, which was already written above, so it is
 				// skipped.
-				if (VulcanRTFuncs.Functions.IsInstanceOfUsual((object)oRoomLevel, "ROOMLEVELTOPITEM"))
+				if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new __Usual(oRoomLevel), "ROOMLEVELTOPITEM"))
 				{
 					continue;
 				}
@@ -993,7 +993,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 				return false;
 			}
 
-			oIfcRoomReader = new IfcRoomReader(oProject);
+			oIfcRoomReader = new IfcRoomReader(new __Usual(oProject));
 			oIfcRoomReader.ReadAndAssignSpacesToRooms(aRooms, false);
 
 			viewerConnection = EDMConnectionManager.CreateWithExistingConnection(oProject, oConnection);
@@ -1032,7 +1032,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 			try
 			{
 				oProgress = new ProgressBarDialog(null);
-				oProgress.Icon = new Icon(new Resource_IDT_HOUR_GLASS(), null, 16, 16);
+				oProgress.Icon = new Icon(new Resource_IDT_HOUR_GLASS(), __Usual._NIL, 16, 16);
 				oProgress.Show(3);
 				// Two units for project and standard rooms, and one per standard room for its RFP.
 				oProgress.Range = new Range(0, VulcanRTFuncs.Functions.ALen((object)aStandardRooms) + 2U);
@@ -1116,7 +1116,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 			if (lUpdateSpace)
 			{
 				// Pushes the room's core data to its space, updating only and never creating.
-				lOK = _IfcSyncRooms(new Array(oRoom), null, null, true, false, false, false, false, false);
+				lOK = _IfcSyncRooms(new Array(new __Usual(oRoom)), null, null, true, false, false, false, false, false);
 			}
 
 			return lOK;
@@ -1143,7 +1143,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 			// a space.
 			if (VulcanRTFuncs.Functions.Empty((object)oAttribute))
 			{
-				new ErrorBox(null, global::Library.Functions.StringMergeArray(Language.Language.GetLang("LANG_MISSING_IFC_CONFIGURATION_ENTRY_UNABLE_TO_CONTINUE"),
+				new ErrorBox(__Usual._NIL, global::Library.Functions.StringMergeArray(Language.Language.GetLang("LANG_MISSING_IFC_CONFIGURATION_ENTRY_UNABLE_TO_CONTINUE"),
 					new Array("IfcSpace", "RoomFunctionNumber", oConfiguration.Name))).Show();
 				return false;
 			}
@@ -1153,7 +1153,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 			if (!oConnection.DebugQueryResult(oConnection.ExecuteQuerySimpleWithSession("galtenix", "WriteFunctionNumberToIfcSpace",
 				new Array(oSpace.ID, oRoom.RoomFunctionNumber), true)))
 			{
-				new ErrorBox(null, string.Format("Unable to link room to space. Unable to write room function number (the key) using configuration: '{0}'. Key attribute (room function number): {1}",
+				new ErrorBox(__Usual._NIL, string.Format("Unable to link room to space. Unable to write room function number (the key) using configuration: '{0}'. Key attribute (room function number): {1}",
 					oConfiguration.Name, oAttribute.SelectStatement)).Show();
 				return false;
 			}

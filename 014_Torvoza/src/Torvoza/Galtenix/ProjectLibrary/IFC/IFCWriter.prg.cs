@@ -23,6 +23,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
     using global::Vulcan.Internal;
     using global::Vulcan.VO;
     using global::edmiNET.edmiCOM;
+    using Torvoza.Galtenix.Library;
     using Functions = global::Library.Functions;
 
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
@@ -72,7 +73,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 			        while(qry.EOF==false )
                     {
                         VulcanRTFuncs.Functions.AAdd(aFlags,(__Usual)Functions.FromDBToString((__Usual)qry.FieldGetByName("pset_name")));
-                        qry.Skip((__Usual)1);
+                        qry.Skip(1);
 			        }
 			        qry.Close();
 			        return aFlags;
@@ -133,7 +134,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
         /// Creates or updates the project object on the model server. The gross area is always sent
         /// in square metres.
         /// </summary>
-        public virtual bool _UpdateProject(bool lUpdatePlannedArea)
+        public virtual bool _UpdateProject(bool lUpdatePlannedArea = false)
 	    {
             String cParams="";
             QueryResult queryResult;
@@ -180,7 +181,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
         /// WHERE clause, and uKey identifies the target on the model server. With lClearOnly set,
         /// no rows are sent, so only the flags in aFlagsToDelete are passed on.
         /// </summary>
-        public virtual bool _UpdateSpecData(string cSpecTablePrefix, __Array aFlagsToDelete, __Usual uId, __Usual uKey, bool lClearOnly)
+        public virtual bool _UpdateSpecData(string cSpecTablePrefix, __Array aFlagsToDelete, __Usual uId, __Usual uKey, bool lClearOnly = false)
         {
             string cQuery=string.Empty;
             string psetNameQuery="";
@@ -314,8 +315,8 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
         {
 	        if (!VulcanRTFuncs.Functions.Empty((__Usual)aObjects))
             {
-                IfcReader oIfcReader=new IfcRoomReader(oProject);
-                IfcRoot rootObj=(IfcRoot)(__Usual)aObjects[0];
+                IfcReader oIfcReader=new IfcRoomReader(new __Usual(oProject));
+                IfcRoot rootObj=(IfcRoot)__Usual.ToObject(aObjects[0]);
                 __Array aOriginalData=oIfcReader.GetAttributeValues(rootObj.ID);
                 bool lMultipleObjects=VulcanRTFuncs.Functions.ALen(aObjects) >1;
                 int i, nOriginalCount=(int)VulcanRTFuncs.Functions.ALen(aOriginalData);
@@ -361,9 +362,9 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 					        e.SetAlwaysReadOnly(true);
 				        }
                         e.DefaultVal=val;
-				        d1.Add((__Usual)aOriginalData[i-1, 0],(__Usual) e);
+				        d1.Add((__Usual)aOriginalData[i-1, 0],new __Usual(e));
 			        }
-                    DynamicGUIDialog d=new DynamicGUIDialog(oProject.ShellWindow, 1, Language.Language.GetLang("LANG_IFC_EDIT_OBJECT"),d1);
+                    DynamicGUIDialog d=new DynamicGUIDialog(oProject.ShellWindow, 1, Language.Language.GetLang("LANG_IFC_EDIT_OBJECT"),new __Usual(d1));
                     d.Show(3);
                     // Only a Result of 1 writes anything back; any other result leaves the model
                     // unchanged.
@@ -372,7 +373,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 				        __Array aValues= d.Values;
 				        for (int m=1;m<=VulcanRTFuncs.Functions.ALen(aObjects);m++)
                         {
-                            IfcRoot oIfcRoot=(IfcRoot)(__Usual)aObjects[m-1];
+                            IfcRoot oIfcRoot=(IfcRoot)__Usual.ToObject(aObjects[m-1]);
 					        // The data is read again for each object, so the comparison below uses
 					        // that object's own current values.
 					        aOriginalData=oIfcReader.GetAttributeValues(oIfcRoot.ID);
@@ -414,9 +415,9 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
         public virtual void EditIfcObject(IfcRoot oObject)
         {
 
-	        if (!VulcanRTFuncs.Functions.Empty((__Usual)oObject))
+	        if (!VulcanRTFuncs.Functions.Empty((object)oObject))
             {
-                IfcReader oIfcReader=new IfcRoomReader(oProject);
+                IfcReader oIfcReader=new IfcRoomReader(new __Usual(oProject));
 
                 String cType;
                 __Array aOriginalData=oIfcReader.GetAttributeValues(oObject.ID);
@@ -453,10 +454,10 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 				        }
 
 				        e.DefaultVal=val;
-				        d1.Add((__Usual)aOriginalData[i-1, 0], (__Usual) e);
+				        d1.Add((__Usual)aOriginalData[i-1, 0], new __Usual(e));
 			        }
                     // Unlike the multi-object version, the dialog gets no owner window.
-                    DynamicGUIDialog d = new DynamicGUIDialog(__Usual._NIL, 1, Language.Language.GetLang("LANG_IFC_EDIT_OBJECT"), d1);
+                    DynamicGUIDialog d = new DynamicGUIDialog(__Usual._NIL, 1, Language.Language.GetLang("LANG_IFC_EDIT_OBJECT"), new __Usual(d1));
                     d.Show(3);
                     if (d.Result == (__Usual)1)
                     {
@@ -480,7 +481,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
         /// </summary>
         public virtual bool DeleteIfcObject(IfcRoot oObject)
         {
-            if (VulcanRTFuncs.Functions.Empty((__Usual)oObject))
+            if (VulcanRTFuncs.Functions.Empty((object)oObject))
             {
                 Functions.DebugOutput((__Usual)"ERROR - empty object. Unable to delete");
                 return false;

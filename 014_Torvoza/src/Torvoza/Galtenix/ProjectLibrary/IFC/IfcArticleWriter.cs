@@ -26,7 +26,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 		{
 			 ProgressBarDialog oProgress;
 
-			if (Functions.Empty( (__Usual) oEDMIConnection) || Functions.Empty( (__Usual) oEDMIConnection.Query))
+			if (Functions.Empty( (object) oEDMIConnection) || Functions.Empty( (object) oEDMIConnection.Query))
 			{
 				((TextBox)new ErrorBox(__Usual._NIL , (__Usual) "Not connected to EDM")).Show( ) ;
 				return false;
@@ -55,7 +55,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 			}
 
 			ProgressBarDialog _Progress = new ProgressBarDialog( (__Usual)__Usual._NIL) { 
-				Icon = (__Usual) new Icon( (__Usual) new Resource_IDT_HOUR_GLASS( ) , (__Usual)__Usual._NIL , (__Usual) 16 , (__Usual) 16 ) };
+				Icon = new Icon( (__Usual) new Resource_IDT_HOUR_GLASS( ) , (__Usual)__Usual._NIL , (__Usual) 16 , (__Usual) 16 ) };
 			oProgress = _Progress;
 			oProgress.Show( (__Usual) 3);
 			oProgress.Range = new Range( (__Usual) 0 , (__Usual) nMaximum );
@@ -148,7 +148,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 			}
 
 			aWhereParams = new __Array();
-			if (!Functions.Empty( (__Usual) oArticleLevel))
+			if (!Functions.Empty( (object) oArticleLevel))
 			{
 				if (cLimitWhereClause.Length > 0)
 				{
@@ -185,7 +185,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 					int _ID = (int)oSQL.FieldGetByName( "article_id" );
 
 					_Article = new Torvoza.Galtenix.Classes.Article(_ID, oProject, oSQL, true);
-					Functions.AAdd(aArticles, (__Usual) _Article);
+					Functions.AAdd(aArticles, new __Usual(_Article));
 					oSQL.Skip( 1);
 				}
 				oSQL.Close( );
@@ -267,7 +267,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
         global::Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), e.Message);
       }
 
-			if (Functions.Empty((__Usual)oConnection))
+			if (Functions.Empty((object)oConnection))
 				return false;
 
 			try
@@ -313,11 +313,11 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 		{
 			 EDMTempConnectionManager oManager = new EDMTempConnectionManager(oProject);
 			 __Array aLevels;
-			if (Functions.Empty( (__Usual) oArticleLevel))
+			if (Functions.Empty( (object) oArticleLevel))
 				return false;
 
 			aLevels = new __Array();
-			Functions.AAdd(aLevels, (__Usual) oArticleLevel);
+			Functions.AAdd(aLevels, new __Usual(oArticleLevel));
 
 			// The chosen level comes first, followed by its child levels of type ARTICLELEVEL, and
 			// all of them are synced in that order.
@@ -335,7 +335,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 				global::Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), e.Message);
 			}
 
-			if (Functions.Empty((__Usual)oConnection))
+			if (Functions.Empty((object)oConnection))
 				return false;
 
 			try
@@ -377,12 +377,12 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 		public virtual Boolean IfcSyncLevel(ArticleLevel oArticleLevel)
 		{
 			 __Array aLevels;
-			if (Functions.Empty( (__Usual) oArticleLevel))
+			if (Functions.Empty( (object) oArticleLevel))
 				return false;
 
 			// all child levels
 			aLevels = new __Array();
-			Functions.AAdd(aLevels, (__Usual) oArticleLevel);
+			Functions.AAdd(aLevels, new __Usual(oArticleLevel));
 
 			oArticleLevel.RecursiveGetChildrenLevelsOfType(aLevels, new __Symbol("ARTICLELEVEL"));
 
@@ -405,14 +405,14 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 
 			IfcConfiguration oConfig = oConnection.Configuration;
 
-			if (Functions.Empty( (__Usual) oElementType))
+			if (Functions.Empty( (object) oElementType))
 			{
 				global::Library.Functions.DebugOutput( (__Usual) "ERROR: unable to sync - empty element type");
 				return false;
 			}
 
 
-			if (Functions.Empty( (__Usual) oArticle))
+			if (Functions.Empty( (object) oArticle))
 			{
 				global::Library.Functions.DebugOutput( (__Usual) "ERROR: Unable to sync - empty article");
 				return false;
@@ -424,7 +424,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 			 IfcConfigurationAttribute cArticleNumberAttribute;
 			cArticleNumberAttribute = oConfig.GetAttribute("IfcElementType", "ArticleNumber");
 
-			if (Functions.Empty( (__Usual) cArticleNumberAttribute))
+			if (Functions.Empty( (object) cArticleNumberAttribute))
 			{
 				((TextBox)new ErrorBox(__Usual._NIL , (__Usual) global::Library.Functions.StringMergeArray(Torvoza.Galtenix.Language.Language.GetLang("LANG_MISSING_IFC_CONFIGURATION_ENTRY_UNABLE_TO_CONTINUE"), new __Array((__Usual) "IfcElementType", (__Usual) "ArticleNumber", (__Usual) oConfig.Name)))).Show( ) ;
 
@@ -447,11 +447,11 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 
 			if (Functions.Empty( (__Usual) oArticle.IfcElementTypes))
 			{
-				oArticle.IfcElementTypes = new __Array( (__Usual) oElementType );
+				oArticle.IfcElementTypes = new __Array( new __Usual(oElementType) );
 			}
 			else
 			{
-				Functions.AAdd( oArticle.IfcElementTypes, (__Usual) oElementType);
+				Functions.AAdd( oArticle.IfcElementTypes, new __Usual(oElementType));
 			}
 
 
@@ -465,7 +465,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 
 			// finally sync specification
 
-			return _IfcSyncArticles(new __Array( (__Usual) oArticle),null,false, (ProgressBarDialog) null);
+			return _IfcSyncArticles(new __Array( new __Usual(oArticle)),null,false, (ProgressBarDialog) null);
 		}
 
 

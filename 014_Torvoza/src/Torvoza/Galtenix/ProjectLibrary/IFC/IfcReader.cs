@@ -9,6 +9,7 @@ using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;
 using System.Collections;
 using edmiNET.edmiCOM;
+using Torvoza.Galtenix.Library;
 
 namespace Torvoza.Galtenix.ProjectLibrary.IFC
 {
@@ -138,7 +139,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 
                 if (oRoomArticleOccurrence.Quantity != oRoomArticleOccurrence.NoDrawn)
                 {
-                    if (Functions.IsInstanceOfUsual(oRoomArticleOccurrence.Article, "ARTICLE"))
+                    if (Functions.IsInstanceOfUsual(new __Usual(oRoomArticleOccurrence.Article), "ARTICLE"))
                     {
                         // A known article that is not meant to be modelled and has nothing
                         // modelled is not a mismatch, even when a quantity is planned.
@@ -187,12 +188,12 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 
                     // Model-only occurrences may carry plain DBItems instead of Article or Room
                     // objects. Those references stay unset on the result.
-                    if (Functions.IsInstanceOfUsual(oRoomArticleOccurrence.Article, "ARTICLE"))
+                    if (Functions.IsInstanceOfUsual(new __Usual(oRoomArticleOccurrence.Article), "ARTICLE"))
                     {
                         oCheckResult.oArticle = (Article)oRoomArticleOccurrence.Article;
                     }
 
-                    if (Functions.IsInstanceOfUsual(oRoomArticleOccurrence.Room, "ROOM"))
+                    if (Functions.IsInstanceOfUsual(new __Usual(oRoomArticleOccurrence.Room), "ROOM"))
                     {
                         oCheckResult.oRoom = (Room)oRoomArticleOccurrence.Room;
                     }
@@ -372,7 +373,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 
                 if (lLoadSpacesToRooms && !Functions.Empty(aDest1))
                 {
-                    IfcRoomReader oRoomReader = new IfcRoomReader(oProject);
+                    IfcRoomReader oRoomReader = new IfcRoomReader(new __Usual(oProject));
                     oRoomReader.ReadAndAssignSpacesToRooms(aDest1, false);
                 }
                 aResult = aRes;
@@ -426,7 +427,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                 return new __Array();
             }
 
-            if (Functions.IsInstanceOfUsual(oForArticle, "ARTICLE"))
+            if (Functions.IsInstanceOfUsual(new __Usual(oForArticle), "ARTICLE"))
             {
                 Article oDbArticle = (Article)oForArticle;
                 cBimId = oDbArticle.BimID;
@@ -440,12 +441,12 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                 }
                 aDest1 = oDbArticle.IfcElementTypes;
             }
-            else if (Functions.IsInstanceOfUsual(oForArticle, "IFCELEMENTTYPE"))
+            else if (Functions.IsInstanceOfUsual(new __Usual(oForArticle), "IFCELEMENTTYPE"))
             {
-                aDest1 = new __Array(new __Usual[] { oForArticle });
+                aDest1 = new __Array(new __Usual[] { new __Usual(oForArticle) });
                 cBimId = ((IfcElementType)oForArticle)._BIMID;
             }
-            else if (Functions.IsInstanceOfUsual(oForRoom, "ROOM"))
+            else if (Functions.IsInstanceOfUsual(new __Usual(oForRoom), "ROOM"))
             {
                 Room oDbRoom = (Room)oForRoom;
                 if (Functions.Empty(oDbRoom.IfcSpace))
@@ -457,7 +458,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                 // without a space returns empty above.
                 lInstanceId = (long)oDbRoom.IfcSpace.ID;
             }
-            else if (Functions.IsInstanceOfUsual(oForRoom, "IFCSPACE"))
+            else if (Functions.IsInstanceOfUsual(new __Usual(oForRoom), "IFCSPACE"))
             {
                 lInstanceId = oForRoom.ID;
             }
@@ -465,7 +466,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
             // Continues only with a space ID or a list of element types to filter on.
             if (Functions.Empty(lInstanceId) && Functions.Empty(aDest1))
             {
-                global::Library.Functions.DebugOutput("ERROR - unable to get instance id for objects. room:", oForRoom, "article:", oForArticle);
+                global::Library.Functions.DebugOutput("ERROR - unable to get instance id for objects. room:", new __Usual(oForRoom), "article:", new __Usual(oForArticle));
                 return new __Array();
             }
 
@@ -693,7 +694,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                     // from the database side during the merge.
                     oRoomArticle.Quantity = 0;
 
-                    oRoomArticle.IfcElements = new __Array(new __Usual[] { oIfcElement });
+                    oRoomArticle.IfcElements = new __Array(new __Usual[] { new __Usual(oIfcElement) });
 
                     oRoomArticle.Project = oProject;
                     oRoomArticle.Editable = false;
@@ -727,7 +728,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
             FieldCache oFC;
             string cTmp = "";
 
-            __Usual oLogger = new MsgLogger();
+            __Usual oLogger = new __Usual(new MsgLogger());
 
             // nFieldNoMax holds the number of property rows, not a field number.
             nFieldNoMax = oResSpec.NumberOfRows;
@@ -820,7 +821,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
             // the existing values in place.
             SaveResult nSaveResult = oFM.SaveOptimized();
 
-            if (nSaveResult == SaveResult.Failed)
+            if (nSaveResult == SaveResult.SAVE_FAILURE)
             {
                 Functions.__InternalSend(oLogger, "LogErr", Language.Language.GetLang("LANG_ERROR_SAVING_FIELD"));
                 cWarning = (String)Functions.__InternalSend(oLogger, "GetWarningMessage", "");

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using Torvoza.Galtenix.Classes;
-
+using Torvoza.Galtenix.Library;
 using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.Language;

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Torvoza.Galtenix.Classes;
-
+using Torvoza.Galtenix.Library;
 using Vulcan;
 using Vulcan.VO;
 

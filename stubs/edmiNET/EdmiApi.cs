@@ -154,6 +154,20 @@ namespace edmiNET
             return i;
         }
 
+        /// <summary>Orders the rows by the texts of the column labelled name (kept as they are when there is none).</summary>
+        internal void SortBy(string name)
+        {
+            int c = labels.FindIndex(l => string.Equals(l, name, StringComparison.OrdinalIgnoreCase));
+            if (c < 0) return;
+            var order = Enumerable.Range(0, rows.Count).OrderBy(r => rows[r][c].Text, StringComparer.Ordinal).ToList();
+            var sortedRows = order.Select(r => rows[r]).ToList();
+            var sortedIds = order.Select(r => instanceIds[r]).ToList();
+            var sortedTypes = order.Select(r => types[r]).ToList();
+            rows.Clear(); rows.AddRange(sortedRows);
+            instanceIds.Clear(); instanceIds.AddRange(sortedIds);
+            types.Clear(); types.AddRange(sortedTypes);
+        }
+
         internal void AddRow(int instanceId, string type, Cell[] cells)
         {
             instanceIds.Add(instanceId);
@@ -401,7 +415,9 @@ namespace edmiNET.edmiCOM
                 names = subtypes ? chosen.SelectMany(i => StepModel.AllAttributes(i.Type)).Distinct(StringComparer.OrdinalIgnoreCase).ToList() : StepModel.AllAttributes(entity);
             else
                 names = attributes.Split(',').Select(a => a.Trim()).ToList();
-            return Table(stepModel, chosen, names, !string.IsNullOrWhiteSpace(attributes));
+            var table = Table(stepModel, chosen, names, !string.IsNullOrWhiteSpace(attributes));
+            if (!string.IsNullOrEmpty(OrderBy)) table.SortBy(OrderBy);
+            return table;
         }
 
         public QueryResult SelectInstances(string entity, string attributes, string condition, long options1, long options2)
@@ -412,14 +428,17 @@ namespace edmiNET.edmiCOM
         internal QueryResult Table(StepModel stepModel, List<StepInstance> instances, List<string> names, bool strict)
         {
             var result = new QueryResult();
-            result.labels.AddRange(names);
+            // An item "path->alias" reads the path (attributes joined by '.', followed through
+            // references) into a column labelled alias.
+            var paths = names.Select(n => n.Contains("->") ? n.Substring(0, n.IndexOf("->")).Trim() : n).ToList();
+            result.labels.AddRange(names.Select(n => n.Contains("->") ? n.Substring(n.IndexOf("->") + 2).Trim() : n));
             foreach (var inst in instances)
             {
                 var cells = new Cell[names.Count];
                 for (int c = 0; c < names.Count; c++)
                 {
-                    var v = stepModel.AnyAttribute(inst, names[c]);
-                    if (v == null && strict && !StepModel.AllAttributes(inst.Type).Contains(names[c], StringComparer.OrdinalIgnoreCase))
+                    var v = PathValue(stepModel, inst, paths[c].Split('.'));
+                    if (v == null && strict && !paths[c].Contains(".") && !StepModel.AllAttributes(inst.Type).Contains(paths[c], StringComparer.OrdinalIgnoreCase))
                     {
                         SetError(ErrorUnknownAttribute, "Attribute " + names[c] + " is not an attribute of " + inst.Type + ".");
                         return Failed();
@@ -475,6 +494,24 @@ namespace edmiNET.edmiCOM
                 tests.Add(inst => Matches(stepModel, inst, path, text) == equal);
             }
             return true;
+        }
+
+        /// <summary>The value at the end of path from inst (null when a step is unset or not an instance).</summary>
+        private static StepValue PathValue(StepModel stepModel, StepInstance inst, string[] path)
+        {
+            StepValue v = null;
+            for (int i = 0; i < path.Length; i++)
+            {
+                if (inst == null) return null;
+                v = stepModel.AnyAttribute(inst, path[i]);
+                if (v == null) return null;
+                if (i < path.Length - 1)
+                {
+                    StepInstance next;
+                    inst = v.Kind == '#' && stepModel.Instances.TryGetValue((int)v.Integer, out next) ? next : null;
+                }
+            }
+            return v;
         }
 
         private static bool Matches(StepModel stepModel, StepInstance inst, string[] path, string text)

@@ -231,10 +231,10 @@ namespace Torvoza.Galtenix.Library
             get { return string.Join(";", sessionOptions.Select(o => o.Key + "=" + o.Value)); }
         }
 
-        /// <summary>True when the last query run through this connection had no error.</summary>
+        /// <summary>True when the last query run through this connection (or on its Query) had no error.</summary>
         public bool Success()
         {
-            return lastError == 0;
+            return lastError == 0 && (Query == null || Query.GetLastError == 0);
         }
 
         /// <summary>
@@ -250,6 +250,7 @@ namespace Torvoza.Galtenix.Library
                 System.Diagnostics.Debug.WriteLine("EDM " + queryFunction + ": " + Language.Language.GetLang("LANG_READ_ONLY"));
                 return null;
             }
+            lastError = 0;
             var list = new List<object>(arguments ?? new object[0]);
             if (withSession)
             {

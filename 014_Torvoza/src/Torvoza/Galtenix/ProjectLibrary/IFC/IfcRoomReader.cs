@@ -233,6 +233,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
             {
                 IfcSpace oSpace = new IfcSpace((int)oQ.RowInstanceId(n), 0, oProject);
                 oSpace.GUID = oQ.CellTextByName(n, "GlobalId");
+                oSpace.Name = oQ.CellTextByName(n, oIfcSpaceName.SelectAs);
                 string cKey = Functions.AllTrim(oQ.CellTextByName(n, oIfcSpaceRoomFunctionNumber.SelectAs));
                 if (!hSpaces.ContainsKey(cKey))
                 {

@@ -1,4 +1,5 @@
 using Vulcan;
+using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes.Excel;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;

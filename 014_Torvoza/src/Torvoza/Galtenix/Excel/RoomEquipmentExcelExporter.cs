@@ -6,7 +6,6 @@ using Vulcan.Windows.Forms;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Excel;
 using Torvoza.Galtenix.Language;
-using SQLQuery = global::SQLQuery;
 
 
 namespace Torvoza.Galtenix.Excel
@@ -228,7 +227,7 @@ namespace Torvoza.Galtenix.Excel
 			{
 				if (oOption.Label == "NoSubArticles")
 				{
-					if (VulcanRTFuncs.Functions.IsLogic(oOption.Value) && Convert.ToBoolean(oOption.Value))
+					if (VulcanRTFuncs.Functions.IsLogic(new __Usual(oOption.Value)) && Convert.ToBoolean(oOption.Value))
 					{
 						cWhereClause += " AND (po.table_name != 'article_sub_article' OR po.table_name IS NULL)";
 					}
@@ -237,7 +236,7 @@ namespace Torvoza.Galtenix.Excel
 				{
 					// Builds placeholders into aQueryParams, which are merged last to match their
 					// place at the end of the SQL.
-					cWhereClause += " AND " + ProjectLibrary.Functions.BuildConditionFromArrayNoRange(((string)oOption.Value).SplitString(","), "elt.id", aQueryParams);
+					cWhereClause += " AND " + global::ProjectLibrary.Functions.BuildConditionFromArrayNoRange(global::Library.Functions.SplitString((string)oOption.Value, ","), "elt.id", aQueryParams);
 				}
 			}
 
@@ -246,9 +245,9 @@ namespace Torvoza.Galtenix.Excel
 			// Parameter order must follow placeholder order in the SQL: project number, room
 			// conditions, article conditions, then option conditions.
 			aParams = new __Array(oProject.Number);
-			aParams = aParams.ArrayMerge(aRoomParams);
-			aParams = aParams.ArrayMerge(aArticleParams);
-			aParams = aParams.ArrayMerge(aQueryParams);
+			aParams = global::Library.Functions.ArrayMerge(aParams, aRoomParams);
+			aParams = global::Library.Functions.ArrayMerge(aParams, aArticleParams);
+			aParams = global::Library.Functions.ArrayMerge(aParams, aQueryParams);
 
 			cQuery = "CREATE TEMP TABLE " + cTmpDataToExcelTable + " AS " + 
 				cSelectClause + cFromAndJoin + cWhereClause;

@@ -74,7 +74,7 @@ public class _ToolBar : Vulcan.VO.ToolBar
 	{
 		int nMenuItemID = this._NextMenuId;
 		Torvoza.Galtenix.Classes.Action oAction = new Torvoza.Galtenix.Classes.Action(nMenuItemID, 132 + nBitmapIndex, nBitmapIndex, cToolTipText, nPermission, nPermissionGroup, new global::Vulcan.VO.HyperLabel(sMethod, cText, cText, cText));
-		int RetVal = (this.AppendItem(new __Usual[] { oAction })) ? nMenuItemID : 0;
+		int RetVal = (this.AppendItem(new __Usual[] { new __Usual(oAction) })) ? nMenuItemID : 0;
 		return RetVal;
 	}
 	/// <summary>

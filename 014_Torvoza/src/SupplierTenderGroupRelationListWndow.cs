@@ -11,7 +11,7 @@ public class SupplierTenderGroupRelationListWndow : DBRecordListWindow
 	{
 		// Deleting goes through only when TenderRights is 1 or lower; any higher value makes this
 		// a silent no-op.
-		if ((this.oProject.User.TenderRights <= 1 ? 0 : 1) != 0)
+		if ((this.Project.User.TenderRights <= 1 ? 0 : 1) != 0)
 		{
 		}
 		else
@@ -27,11 +27,11 @@ public class SupplierTenderGroupRelationListWndow : DBRecordListWindow
 		this.PropertiesMenuCommand();
 	}
 
-	public override void PropertiesMenuCommand()
+	public override void PropertiesMenuCommand(params Vulcan.__Usual[] a)
 	{
 		// Only a TenderRights value of exactly 1 allows editing the contact; any other value does
 		// nothing, not even a list refresh.
-		if (this.oProject.User.TenderRights == 1)
+		if (this.Project.User.TenderRights == 1)
 		{
 			TenderGroupSupplierRelation item = (TenderGroupSupplierRelation)base.GetSelectedDBRecord(new Vulcan.__Usual[0]);
 			// With no selected row there is nothing to edit, but the list is still refreshed
@@ -54,10 +54,10 @@ public class SupplierTenderGroupRelationListWndow : DBRecordListWindow
 	/// Shows a one-field dialog, titled with the tender group's name, for picking the relation's
 	/// contact. The relation changes only when the dialog ends with result 1.
 	/// </summary>
-	public override void SetContactPerson(TenderGroupSupplierRelation oTGSR)
+	public virtual void SetContactPerson(TenderGroupSupplierRelation oTGSR)
 	{
 		DynamicGUIDialog dynamicGUIDialog;
-		DynamicGUIDrawer dynamicGUIDrawer = new DynamicGUIDrawer(new Vulcan.__Usual[0]);
+		DynamicGUIDrawer dynamicGUIDrawer = new DynamicGUIDrawer();
 		GUIElementComboBox contactComboBox;
 		Vulcan.__Usual[] fieldArgs = new Vulcan.__Usual[2];
 		fieldArgs[0] = (Vulcan.__Usual)Language.GetLang("LANG_CONTACT_PERSON");

@@ -9,6 +9,10 @@ namespace Torvoza.Galtenix.Classes
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public partial class ArticleLevelTopItem : LevelItem
     {
+        public ArticleLevelTopItem(params __Usual[] args) : base(args)
+        {
+        }
+
         /// <summary>
         /// The root's child type is the first level name, lowercased; with no level names it is
         /// empty.

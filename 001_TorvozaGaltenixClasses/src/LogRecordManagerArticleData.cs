@@ -10,6 +10,13 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class LogRecordManagerArticleData : LogRecordManager
 	{
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "oProject" })]
+		public LogRecordManagerArticleData(params __Usual[] aArgs) : base(aArgs)
+		{
+			cLogName = Torvoza.Galtenix.Language.Language.GetLang("LANG_ARTICLE_LOG");
+			cLogTable = "log_article";
+		}
+
 		/// <summary>
 		/// Rows of other log tables come through here too, so only rows tagged 'log_article' by the
 		/// query are turned into records.

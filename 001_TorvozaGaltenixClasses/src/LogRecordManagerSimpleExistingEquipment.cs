@@ -11,6 +11,22 @@ namespace Torvoza.Galtenix.Classes
     /// </summary>
     public class LogRecordManagerSimpleExistingEquipment : LogRecordManagerSimpleLogs
     {
+        [Vulcan.Internal.ClipperCallingConvention(new string[] { "oProject" })]
+        public LogRecordManagerSimpleExistingEquipment(params __Usual[] aArgs) : base(aArgs)
+        {
+            // log_existing_article is written by the trigger of article_existing_equipment
+            // (existing_article = the equipment's id); the rows carry the table name that
+            // BuildLogRecord compares with.
+            cLogName = Language.Language.GetLang("LANG_EXISTING_EQUIPMENT");
+            cLogTable = "log_existing_article";
+            cFields = "'log_existing_article' as tablename, log.username, log.old_value, log.new_value, log.note, log.field, log.action, log.change_list, cl.name as cl_name, a.registration_no as item_no";
+            cFromClause = "FROM log_existing_article log JOIN article_existing_equipment a ON a.id::text = log.existing_article LEFT JOIN change_list cl ON cl.id = log.change_list ";
+            cItemNoAttr = "a.id";
+            cLimitLogToProjectAttrib = "a.project_id";
+            nEditLogRecordPermissionGroup = PermissionEntryType.EARTICLE;
+            lUseChangeList = true;
+        }
+
 	    public override WindowCache WindowCache
 	    {
 	        get

@@ -23,6 +23,11 @@ namespace Torvoza.Galtenix.Classes
 	    /// When this is empty, the logs are not limited to the current project.
 	    /// </summary>
 	    protected string cLimitLogToProjectAttrib;		// ggf. Attribut, um Logs auf das aktuelle Projekt einzugrenzen
+
+	    [Vulcan.Internal.ClipperCallingConvention(new string[] { "oProject" })]
+	    public LogRecordManagerSimpleLogs(params __Usual[] aArgs) : base(aArgs)
+	    {
+	    }
     	
     public override void BuildLogRecord(SQLQuery oQuery, string cLogTable, __Array aRes)
     {

@@ -4,9 +4,9 @@ using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
 using Npgsql;
-using Torvoza.Galtenix.WindowDataReference.ReferenceTreeEditor;
+using Functions = VulcanRTFuncs.Functions;
+using Torvoza.Galtenix.ProjectLibrary;
 using Torvoza.Galtenix.Library;
-using Torvoza.Galtenix.WindowDataReference;
 
 namespace Torvoza.Galtenix.Classes
 {
@@ -33,7 +33,7 @@ namespace Torvoza.Galtenix.Classes
 			{
 				_id = args[0];
 			}
-			__Usual result;
+			bool result;
 			// A level id that does not parse to a non-zero number is refused before any SQL runs,
 			// so an empty or non-numeric id returns false and deletes nothing.
 			if (Functions.Val((string)_id) == 0)
@@ -59,9 +59,9 @@ namespace Torvoza.Galtenix.Classes
 			{
 				0,
 				"",
-				this.oProject
+				new __Usual(this.oProject)
 			});
-			if (!base._BuildLevelTree(new ArticleLevelItemFactory(this.oProject, null), new __Array(new __Usual[0]), readOnlyData))
+			if (!base._BuildLevelTree(new ArticleLevelItemFactory(new __Usual(this.oProject), null), new __Array(new __Usual[0]), readOnlyData))
 			{
 				result = null;
 			}
@@ -153,7 +153,7 @@ namespace Torvoza.Galtenix.Classes
             var tenderGroupTreeDialog = new TenderGroupTreeDialog(new __Usual[]
             {
                  this.oProject.ShellWindow,
-                 this.oProject
+                 new __Usual(this.oProject)
             });
             // The return value is only read as 1 for a confirmed choice. Any other result leaves
             // articles unchanged.
@@ -403,7 +403,7 @@ namespace Torvoza.Galtenix.Classes
 					articleWindow = new ArticleWindow(new __Usual[]
 					{
 						this.oProject.ShellWindow,
-						this.oProject
+						new __Usual(this.oProject)
 					});
 					articleWindow.ListWindow = ListWin;
 					articleWindow.Load(oNewArticle, false, true);
@@ -427,7 +427,7 @@ namespace Torvoza.Galtenix.Classes
 				// Returns two elements: the saved article and its open window.
 				result = new __Array(new __Usual[]
 				{
-					oNewArticle,
+					new __Usual(oNewArticle),
 					articleWindow
 				});
 			}
@@ -467,12 +467,12 @@ namespace Torvoza.Galtenix.Classes
 			}
 		}
 
-		public override __Usual OpenArticle(Article oArticle, ListWindowCommon oListWindow)
+		public virtual __Usual OpenArticle(Article oArticle, ListWindowCommon oListWindow)
 		{
 			__Usual result;
 			// A missing article, or one with an empty ID (never saved), is not opened and false is
 			// returned. Otherwise the result is NIL.
-			if (oArticle == __Usual._NIL || Functions.Empty(oArticle.ID))
+			if (oArticle == null || Functions.Empty(oArticle.ID))
 			{
 				result = false;
 			}
@@ -485,7 +485,7 @@ namespace Torvoza.Galtenix.Classes
 				ArticleWindow formActicle = new ArticleWindow(new __Usual[]
 				{
 					this.oProject.ShellWindow,
-					this.Project
+					new __Usual(this.Project)
 				});
 				formActicle.Load(oArticle, false, true);
 				formActicle.ListWindow = oListWindow;
@@ -515,8 +515,8 @@ namespace Torvoza.Galtenix.Classes
 				TenderArticleViewWindow formArticle = new TenderArticleViewWindow(new __Usual[]
 				{
 					this.oProject.ShellWindow,
-					this.oProject,
-					oTenderArticle
+					new __Usual(this.oProject),
+					new __Usual(oTenderArticle)
 				});
 				formArticle.ListWindow = oListWindow;
 				formArticle.Show(new __Usual[0]);
@@ -527,7 +527,7 @@ namespace Torvoza.Galtenix.Classes
 			}
 		}
 
-		public override void OpenArticleFromOccurrence(RoomArticleOccurrence oOccurrence, ListWindowCommon oListWindow)
+		public virtual void OpenArticleFromOccurrence(RoomArticleOccurrence oOccurrence, ListWindowCommon oListWindow)
 		{
 			if (Functions.Empty(oOccurrence))
 			{
@@ -601,9 +601,9 @@ namespace Torvoza.Galtenix.Classes
 			}
 		}
 
-		public override void ShowArticleLog(Torvoza.Galtenix.Classes.Article oArticle)
+		public virtual void ShowArticleLog(Torvoza.Galtenix.Classes.Article oArticle)
 		{
-			if (oArticle == __Usual._NIL)
+			if (oArticle == null)
 			{
 			}
 			else

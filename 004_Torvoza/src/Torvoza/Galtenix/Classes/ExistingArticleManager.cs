@@ -14,7 +14,11 @@ namespace Torvoza.Galtenix.Classes
     public class ExistingArticleManager : OldManager
     {
 
-        protected __Usual aStatus, aLevels;
+        protected __Array aStatus, aLevels;
+
+        public ExistingArticleManager(Project oProject) : base(oProject)
+        {
+        }
         
         
         [ClipperCallingConvention(new string[] { })]
@@ -40,7 +44,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 // Each row becomes one ExistingArticle built from the current query position, so
                 // the Skip must follow the constructor.
-                AAdd(exArticles, (__Usual)(new ExistingArticle(oProject, __Usual._NIL, query)));
+                AAdd(exArticles, new __Usual(new ExistingArticle(new __Usual(oProject), __Usual._NIL, new __Usual(query))));
                 query.Skip(1);
             };
             

@@ -1,0 +1,113 @@
+using System;
+using System.Runtime.InteropServices;
+using Torvoza.Galtenix.Classes;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using Functions = VulcanRTFuncs.Functions;
+
+/// <summary>
+/// The log of one item: the log managers of the view type (ENUM_LOG_VIEW_TYPE_…, with the sub
+/// type ENUM_LOG_VIEW_SUB_TYPE_… where the item has several logs) are limited to the item
+/// (LimitToObject), their queries run, and the rows they turn into log records are listed newest
+/// first: date, user, log, field, old value, new value, note.
+/// (oOwner, oProject, cType, oItem[, cSubType]); the callers pass the values as they are or as
+/// usuals.
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class LogViewWindowItem : DBRecordListWindow
+{
+    protected Project oProject;
+    protected string cType;
+    protected string cSubType;
+    protected object oItem;
+
+    public LogViewWindowItem(object oOwner, object oProject, object cType, object oItem, object cSubType = null)
+        : base(new __Usual[] { new __Usual(_Obj(oOwner)), new __Usual(_Obj(oProject)) })
+    {
+        this.oProject = _Obj(oProject) as Project;
+        this.cType = _Obj(cType) as string ?? "";
+        this.cSubType = _Obj(cSubType) as string ?? "";
+        this.oItem = _Obj(oItem);
+        this.Caption = Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG");
+        AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_DATE"), new __Symbol("WhenFormatted"), 16, __Usual._NIL, 1);
+        AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_USERNAME"), new __Symbol("User"), 12, __Usual._NIL, 1);
+        AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG"), new __Symbol("LogName"), 16, __Usual._NIL, 1);
+        AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_FIELD"), new __Symbol("What"), 20, __Usual._NIL, 1);
+        AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_VALUE"), new __Symbol("OldValue"), 20, __Usual._NIL, 1);
+        AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_VALUE"), new __Symbol("NewValue"), 20, __Usual._NIL, 1);
+        AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_NOTE"), new __Symbol("Comment"), 30, __Usual._NIL, 1);
+        BuildListView();
+        foreach (__Usual uRecord in GetLogRecords())
+            Add((DBRecord)__Usual.ToObject(uRecord));
+    }
+
+    private static object _Obj(object o)
+    {
+        return o is __Usual ? __Usual.ToObject((__Usual)o) : o;
+    }
+
+    /// <summary>
+    /// The log managers of the view type and sub type, each made for the project. A type whose
+    /// managers are not known gives none (the list stays empty).
+    /// </summary>
+    public virtual LogRecordManager[] CreateLogManagers()
+    {
+        __Usual uProject = new __Usual(oProject);
+        switch (cType)
+        {
+            case "ENUM_LOG_VIEW_TYPE_ARTICLE":
+                return new LogRecordManager[] { new LogRecordManagerArticleData(uProject) };
+            case "ENUM_LOG_VIEW_TYPE_EXISTING_EQUIPMENT":
+                return new LogRecordManager[] { new LogRecordManagerSimpleExistingEquipment(uProject) };
+            case "ENUM_LOG_VIEW_TYPE_ROOM":
+                if (cSubType == "")
+                    return new LogRecordManager[] { new LogRecordManagerRoomHistory(uProject) };
+                break;
+        }
+        return new LogRecordManager[0];
+    }
+
+    /// <summary>
+    /// The log records of the item, newest first: each manager limited to the item, its query
+    /// parts (select, from, where, parameters) run, each row given to the manager with the row's
+    /// table name. A manager that cannot be limited to the item is left out.
+    /// </summary>
+    public virtual __Array GetLogRecords()
+    {
+        __Array aRecords = new __Array();
+        if (oProject == null)
+            return aRecords;
+        foreach (LogRecordManager oManager in CreateLogManagers())
+        {
+            SearchViewWindowResult oRestriction = new SearchViewWindowResult(0, oProject);
+            if (oItem != null && !oManager.LimitToObject(oItem, oRestriction, false))
+                continue;
+            __Array aQueries = oManager.GetLogQuery(oRestriction);
+            if (aQueries == null)
+                continue;
+            foreach (__Usual uPart in aQueries)
+            {
+                __Array aPart = (__Array)uPart;
+                SQLQuery oQuery = new SQLQuery(oProject.Connection, (string)aPart.__GetElement(0) + " " + (string)aPart.__GetElement(1) + " " + (string)aPart.__GetElement(2), aPart.__GetElement(3));
+                if (oQuery.Success)
+                {
+                    while (!oQuery.EOF)
+                    {
+                        oManager.BuildLogRecord(oQuery, oQuery.FieldGetStringByName("tablename"), aRecords);
+                        oQuery.Skip();
+                    }
+                }
+                oQuery.Close();
+            }
+        }
+        System.Collections.Generic.List<LogRecordNew> aSorted = new System.Collections.Generic.List<LogRecordNew>();
+        foreach (__Usual uRecord in aRecords)
+            aSorted.Add((LogRecordNew)__Usual.ToObject(uRecord));
+        aSorted.Sort((a, b) => b.When.CompareTo(a.When));
+        __Array aResult = new __Array();
+        foreach (LogRecordNew oRecord in aSorted)
+            Functions.AAdd(aResult, new __Usual(oRecord));
+        return aResult;
+    }
+}

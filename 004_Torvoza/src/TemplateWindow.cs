@@ -41,7 +41,7 @@ public abstract class TemplateWindow : FixedSplitWindow
     }
 
     [ClipperCallingConvention(new string[] { "sEvent" })]
-    public override void Notify(params __Usual[] a)
+    public virtual void Notify(params __Usual[] a)
     {
         __Usual sEvent = default(__Usual);
         switch (a == null ? 0 : a.Length)

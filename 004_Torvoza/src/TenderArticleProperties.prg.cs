@@ -6,10 +6,18 @@ using Vulcan.VO;
 using Library;
 using System.Data.SqlTypes;
 using Functions = VulcanRTFuncs.Functions;
+using Torvoza.Galtenix.ProjectLibrary;
 
 [StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 	public class TenderArticleSpesificationWindow : DynamicTabWindow
 	{
+		public TenderArticleSpesificationWindow(Window oOwner, Project oProject) : base(new __Usual(oOwner), new __Usual(oProject))
+		{
+			oFieldDataManager = new TenderArticleFieldDataManager(oProject);
+			oWindowCache = oProject.ArticleTypeWindowCache;
+			DrawDynamicTabDialog();
+		}
+
 		
 		/// <summary>
 		/// Accepts either a tender article or an offered article, and for an offered article it
@@ -18,11 +26,11 @@ using Functions = VulcanRTFuncs.Functions;
 		public override bool Load(DBItem oItem, bool lSavingFirst, bool lForceReload)
 		{
 			TenderArticle tenderArticle = default(TenderArticle);
-			if (Functions.IsInstanceOfUsual(oItem, "TENDERARTICLE"))
+			if (Functions.IsInstanceOf(oItem, "TENDERARTICLE"))
 			{
 				tenderArticle = (TenderArticle)oItem;
 			}
-			else if (Functions.IsInstanceOfUsual(oItem, "OFFEREDARTICLE"))
+			else if (Functions.IsInstanceOf(oItem, "OFFEREDARTICLE"))
 			{
 				var offeredArticle = (OfferedArticle)oItem;
 				if (Functions.Empty(offeredArticle.TenderArticle)) {
@@ -45,13 +53,13 @@ using Functions = VulcanRTFuncs.Functions;
 			}
 			return result;
 		}
-		public override void OpenPlannedArticle(params __Usual[] args)
+		public virtual void OpenPlannedArticle(params __Usual[] args)
 		{
 			ArticleManager manager = (ArticleManager)oProject.ArticleManager;
 			TenderArticle tenderArticle = (TenderArticle)oTabDialog.FieldDataManager.Item;
 			manager.OpenArticle(tenderArticle.PlannedArticle, ListWindow);
 		}
-		public override void OpenTenderArticle(params __Usual[] args)
+		public virtual void OpenTenderArticle(params __Usual[] args)
 		{
 			ArticleManager manager = (ArticleManager)oProject.ArticleManager;
 			TenderArticle tenderArticle = (TenderArticle)oTabDialog.FieldDataManager.Item;

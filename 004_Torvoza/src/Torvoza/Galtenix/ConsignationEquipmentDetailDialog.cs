@@ -3,7 +3,7 @@ using VulcanRTFuncs;
 using System.Drawing;
 using Vulcan.VO;
 using VO = Vulcan.VO;
-using VulcanRT = Vulcan.Internal;
+using Vulcan.Internal;
 
 using RT = VulcanRTFuncs.Functions;
 
@@ -18,7 +18,7 @@ namespace Torvoza.Galtenix
 		protected GUIElement oGE1;
 		protected GUIElement oGE2;
 
-		[VulcanRT.ClipperCallingConvention(new string[] { })]
+		[ClipperCallingConvention(new string[] { })]
 		override unsafe public void _DrawControls(params Vulcan.__Usual[] a)
 		{
 			Torvoza.Galtenix.Classes.ConsignationManager oCM = (Torvoza.Galtenix.Classes.ConsignationManager)oProject.ConsignationManager;

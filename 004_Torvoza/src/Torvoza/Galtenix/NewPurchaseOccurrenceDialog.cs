@@ -8,7 +8,7 @@ using Library;
 
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.ProjectHierarchy;
+
 
 namespace Torvoza.Galtenix
 {

@@ -1,7 +1,7 @@
 using Vulcan;
 using Vulcan.Internal;
 using Yeah = Vulcan.__Usual;using Vulcan.VO;using System.Runtime.InteropServices;
-using Torvoza.Galtenix.Classes;using Torvoza.Galtenix.Language;using static global::Library.Functions;using static VulcanRTFuncs.Functions;using static TaskDialog.Functions;
+using Torvoza.Galtenix.Classes;using Torvoza.Galtenix.Language;using static global::Library.Functions;using static VulcanRTFuncs.Functions;
 namespace Torvoza.Galtenix.Classes
 {
     /// <summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Vulcan;
 using System.Windows.Forms;
 using Torvoza.Galtenix.Language;
 using Vulcan.VO;

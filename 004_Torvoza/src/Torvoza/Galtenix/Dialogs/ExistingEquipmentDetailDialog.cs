@@ -3,8 +3,6 @@ using Vulcan;
 using Vulcan.VO;
 using Vulcan.Internal;
 using Torvoza.Galtenix.Classes;
-using Torvoza.Galtenix.Components;
-using Torvoza.Galtenix.Components.Detail;
 namespace Torvoza.Galtenix.Dialogs {
 
 public class ExistingEquipmentDetailDialog : MultipleDBItemDetailDialog {

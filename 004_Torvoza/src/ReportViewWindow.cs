@@ -32,6 +32,7 @@ using Torvoza.Wpf;
 using Torvoza.Galtenix.View;
 using Torvoza.Galtenix.Excel;
 using Excel = Torvoza.Galtenix.Excel;
+using Torvoza.Galtenix.Reporting;
 
 
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
@@ -120,7 +121,7 @@ public virtual void EditExcelExport()
 	EditExcelExport((Torvoza.Galtenix.Classes.Excel.ExcelExport)Vulcan.__Usual.ToObject(oTreeWindow.GetSelectedItem().Value));
 }
 
-public override void EditExcelExport(Torvoza.Galtenix.Classes.Excel.ExcelExport oExport)
+public virtual void EditExcelExport(Torvoza.Galtenix.Classes.Excel.ExcelExport oExport)
 {
 	bool isNewExport = oExport.IsNew;
 	

@@ -3,6 +3,7 @@ using VulcanRTFuncs;
 using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix;
 
 namespace galteNix
 {

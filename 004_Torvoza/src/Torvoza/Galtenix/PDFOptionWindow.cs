@@ -9,6 +9,7 @@ namespace Torvoza.Galtenix
     using Vulcan.Internal;
     using System.Drawing.Printing;
     using Torvoza.Galtenix.Classes;
+    using Torvoza.Galtenix.Reporting;
 
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class PDFOptionWindow : ReportViewOptionWindow
@@ -23,7 +24,7 @@ namespace Torvoza.Galtenix
         private GUIElementComboBox oFormatGUIElement;
 
         [ClipperCallingConvention(new string[] { })]
-        public override string GetDefaultPaperSize(params __Usual[] args)
+        public virtual string GetDefaultPaperSize(params __Usual[] args)
         {
             // Paper size comes from the system's default printer settings. Any exception, such as
             // when no printer is installed, falls back to "A4". The returned value is the
@@ -43,7 +44,7 @@ namespace Torvoza.Galtenix
             return "A4";
         }
 
-        public override DialogWindow DialogToCloseAfterGenerate
+        public virtual DialogWindow DialogToCloseAfterGenerate
         {
             set
             {
@@ -51,7 +52,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void AddOptions(Project oProject, bool lShowOption)
+        public virtual void AddOptions(Project oProject, bool lShowOption)
         {
             DynamicGUIDrawer oDrawer;
             GUIElement oTempBox;
@@ -236,7 +237,7 @@ namespace Torvoza.Galtenix
             ShowOptions(lShowOption);
         }
 
-        public override void Edit()
+        public virtual void Edit()
         {
             oReportViewWindow.EditReport(oCurrentReport);
         }
@@ -325,7 +326,7 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void ShowDropDownButtonMenu(params __Usual[] args)
+        public virtual void ShowDropDownButtonMenu(params __Usual[] args)
         {
             oSB.ShowDropDownButtonMenu();
         }
@@ -389,7 +390,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void SaveDesignFile()
+        public virtual void SaveDesignFile()
         {
             // The pointer is switched while the save dialog is open and set back afterwards.
             this.Pointer = (__Usual)(object)new Pointer((__Usual)5);
@@ -408,7 +409,7 @@ namespace Torvoza.Galtenix
             return;
         }
 
-        public override void SaveXslFile()
+        public virtual void SaveXslFile()
         {
             this.Pointer = (__Usual)(object)new Pointer((__Usual)5);
 
@@ -425,19 +426,19 @@ namespace Torvoza.Galtenix
             return;
         }
 
-        public override void New()
+        public virtual void New()
         {
             // Opens the editor on a new report derived from the current one, so the current report
             // is not modified here.
             oReportViewWindow.EditReport(oCurrentReport.NewBasedOnThis());
         }
 
-        public override void Delete()
+        public virtual void Delete()
         {
             oReportViewWindow.DeleteReport(oCurrentReport);
         }
 
-        public override void ShowOptions(bool lShow)
+        public virtual void ShowOptions(bool lShow)
         {
             // Returns without doing anything when AddOptions has not yet built the controls, so
             // this is safe to call early.

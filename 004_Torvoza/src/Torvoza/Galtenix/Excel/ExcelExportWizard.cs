@@ -43,13 +43,13 @@ namespace Torvoza.Galtenix.Excel
         private SplitButtonController oEditDeleteController;
         private SplitButtonController oNewController;
 
-        public virtual abstract ExportOptionWindow RestrictionWin { get; }
-        public virtual abstract bool ExporterCanNotRun { get; }
-        public virtual abstract ExcelExportGridListViewDialog ListView { get; }
+        public abstract ExportOptionWindow RestrictionWin { get; }
+        public abstract bool ExporterCanNotRun { get; }
+        public abstract ExcelExportGridListViewDialog ListView { get; }
 
-        public virtual abstract void Generate();
-        protected virtual abstract string GetFilter();
-        protected virtual abstract string[] GetIncludedColumns();
+        public abstract void Generate();
+        protected abstract string GetFilter();
+        protected abstract string[] GetIncludedColumns();
 
         /// <summary>
         /// Copies the chosen values from the restriction page into the export configuration. Only

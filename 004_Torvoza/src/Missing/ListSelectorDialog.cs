@@ -90,4 +90,69 @@ public class ListSelectorDialog : DialogWindow
         this.EndDialog(0);
         return __Usual._NIL;
     }
+
+    /// <summary>
+    /// Check boxes on the rows (the "...WithCheckboxes" selectors): then the checked rows are the
+    /// chosen ones, else the selected rows.
+    /// </summary>
+    public virtual bool CheckBoxes
+    {
+        get { return (oListView.GetExStyle() & Vulcan.VO.ListView.LVS_EX_CHECKBOXES) != 0; }
+        set { oListView.SetExStyle(Vulcan.VO.ListView.LVS_EX_CHECKBOXES, value); }
+    }
+
+    /// <summary>The chosen rows (checked or selected, see CheckBoxes); none unless the dialog ended with OK.</summary>
+    protected virtual System.Collections.Generic.List<ListViewItem> _ChosenRows()
+    {
+        var aRows = new System.Collections.Generic.List<ListViewItem>();
+        if (this.Result != 1)
+            return aRows;
+        bool lChecked = CheckBoxes;
+        for (int i = 1; i <= oListView.ItemCount; i++)
+        {
+            ListViewItem oLVI = __Usual.ToObject(oListView.GetItemAttributes(i)) as ListViewItem;
+            if (oLVI != null && (lChecked ? oLVI.Checked : oLVI.Selected))
+                aRows.Add(oLVI);
+        }
+        return aRows;
+    }
+
+    /// <summary>The texts of the chosen rows' first column.</summary>
+    public virtual __Array GetSelectedItems
+    {
+        get
+        {
+            __Array aItems = new __Array();
+            foreach (ListViewItem oLVI in _ChosenRows())
+                Functions.AAdd(aItems, _FirstText(oLVI));
+            return aItems;
+        }
+    }
+
+    /// <summary>The texts of the chosen rows' first column, separated by commas ("" when none or cancelled).</summary>
+    public virtual string GetSelectedItemsString
+    {
+        get { return string.Join(",", _ChosenRows().ConvertAll(_FirstText)); }
+    }
+
+    private static string _FirstText(ListViewItem oLVI)
+    {
+        __Array aRow = __Usual.ToObject(oLVI.Value) as __Array;
+        return aRow == null || Functions.ALen(aRow) == 0 ? "" : Functions.AsString(aRow.__GetElement(0));
+    }
+
+    /// <summary>The values of one field (column symbol, e.g. #TENDER_ID) of the chosen rows, separated by commas.</summary>
+    public virtual string GetSelectedValuesString(__Usual symField)
+    {
+        return string.Join(",", _ChosenRows().ConvertAll(o => Functions.AsString(o.GetValue(symField))));
+    }
+
+    /// <summary>Lists the rows of a query with parameters; the connection's errors leave the list empty.</summary>
+    protected virtual void _FillFromQuery(Torvoza.Galtenix.Classes.Project oProject, string cSQL, params __Usual[] aParams)
+    {
+        global::SQLQuery oQuery = new global::SQLQuery(oProject.Connection, cSQL, new __Array(aParams ?? new __Usual[0]), false);
+        if (oQuery.Success)
+            FillListView(oQuery);
+        oQuery.Close();
+    }
 }

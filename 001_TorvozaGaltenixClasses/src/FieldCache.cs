@@ -1278,5 +1278,10 @@ namespace Torvoza.Galtenix.Classes
                 }
             }
         }
+    
+        /// <summary>A field outside any window cache (e.g. the extra options of a report's option window); set Label, Type.</summary>
+        public FieldCache() : this((GroupElementCache)null)
+        {
+        }
     }
 }

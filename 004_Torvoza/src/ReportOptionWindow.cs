@@ -10,6 +10,10 @@ using Torvoza.Galtenix.Language;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class ReportOptionWindow : DynamicFlagWindow {
+	[ClipperCallingConvention(new string[] { "oOwner", "oProject", "oFlag" })]
+	public ReportOptionWindow(params __Usual[] a) : base(a) {
+	}
+
 
 	#region Clear
 	[ClipperCallingConvention()]

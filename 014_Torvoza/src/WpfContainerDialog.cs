@@ -42,4 +42,8 @@ public abstract class WpfContainerDialog : global::Vulcan.VO.DialogWindow
 			value.Show();
 		}
 	}
+	[ClipperCallingConvention(new string[] { "oOwner" })]
+	public WpfContainerDialog(params Vulcan.__Usual[] a) : base(new Vulcan.__Usual[] { a != null && a.Length > 0 ? a[0] : Vulcan.__Usual._NIL })
+	{
+	}
 }

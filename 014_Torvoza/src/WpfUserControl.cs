@@ -54,4 +54,16 @@ public class WpfUserControl : global::Vulcan.VO.CustomControl
 		return lRetVal;
 	}
 	private ElementHost oHost;
+	/// <summary>
+	/// Hosts a WPF control (in an ElementHost filling this control) at oPoint with oDimension in
+	/// the owner window.
+	/// </summary>
+	public WpfUserControl(UIElement oControl, global::Vulcan.VO.Window oOwner, int nID, global::Vulcan.VO.Point oPoint, global::Vulcan.VO.Dimension oDimension)
+		: base(new Vulcan.__Usual[] { oOwner, nID, oPoint, oDimension })
+	{
+		this.oHost = new ElementHost();
+		this.oHost.Dock = System.Windows.Forms.DockStyle.Fill;
+		this.oHost.Child = oControl;
+		this.Surface.Controls.Add(this.oHost);
+	}
 }

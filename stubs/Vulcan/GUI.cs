@@ -378,6 +378,8 @@ namespace Vulcan.VO
             if (VulcanRTFuncs.Functions.IsMethod(this, name)) VulcanRTFuncs.Functions.__InternalSend(this, name);
             else if (name == "ENDWINDOW" || name == "CANCEL") EndWindow();
         }
+        /// <summary>How the window follows its owner's size (OA_* value); kept as set, as with controls.</summary>
+        public __Usual OwnerAlignment { get; set; }
     }
 
     public class DialogWindow : Window

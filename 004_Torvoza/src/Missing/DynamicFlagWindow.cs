@@ -92,6 +92,7 @@ public class DynamicFlagWindow : TabDialogPage
         nButtonX += 90;
         PushButton oButton = new PushButton(new __Usual[] { this, 300 + nButtonX / 90, new Point(new __Usual[] { nButtonX - 80, 10 }), new Dimension(new __Usual[] { 80, 24 }), oLabel.Caption });
         oButton.HyperLabel = oLabel;
+        Functions.AAdd(aButtons, oButton);
         if (lDefault)
             this.Form.AcceptButton = (System.Windows.Forms.IButtonControl)oButton.Surface;
         return oButton;
@@ -144,4 +145,7 @@ public class DynamicFlagWindow : TabDialogPage
         if (lReadOnly)
             SetReadOnly(true);
     }
+
+    /// <summary>The buttons AppendButton put in the bottom row, left to right.</summary>
+    protected __Array aButtons = new __Array();
 }

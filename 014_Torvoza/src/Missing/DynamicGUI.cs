@@ -22,6 +22,8 @@ public class DrawerProperties
     /// <summary>Caption over the drawer's rows; drawn as a heading line above them (DrawGroupLabelAsHeading).</summary>
     public string BorderLabel = "";
     public bool DrawGroupLabelAsHeading;
+    /// <summary>Frame the rows under BorderLabel; Draw puts the label as a heading line above them.</summary>
+    public bool DrawBorder;
 }
 
 /// <summary>
@@ -126,6 +128,22 @@ public abstract class GUIElement
     {
         if (oControl != null)
             oControl.Surface.Focus();
+    }
+
+    /// <summary>Shows the drawn control (nothing before Draw).</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void Show(params __Usual[] a)
+    {
+        if (oControl != null)
+            oControl.Show();
+    }
+
+    /// <summary>Hides the drawn control (nothing before Draw).</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void Hide(params __Usual[] a)
+    {
+        if (oControl != null)
+            oControl.Hide();
     }
 }
 
@@ -592,6 +610,12 @@ public class DynamicGUIDrawer
             }
             return aValues;
         }
+    }
+
+    /// <summary>Draw with the window and start point passed as usuals.</summary>
+    public virtual BoundingBox Draw(__Usual oWindow, __Usual oStart)
+    {
+        return Draw((Window)__Usual.ToObject(oWindow), (Point)__Usual.ToObject(oStart));
     }
 }
 

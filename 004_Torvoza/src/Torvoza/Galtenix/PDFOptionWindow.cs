@@ -14,6 +14,32 @@ namespace Torvoza.Galtenix
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class PDFOptionWindow : ReportViewOptionWindow
     {
+        /// <summary>
+        /// The report's option page with a split button for the report (edit, new based on it,
+        /// delete; save its design and XSL files) and the extra PDF options (AddOptions), shown
+        /// or hidden by the "more options" check box (lShowOption at first).
+        /// </summary>
+        public PDFOptionWindow(object oOwner, object oProject, object oReport, object oReportViewWindow, bool lShowOption)
+            : base(oOwner, oProject, oReport, oReportViewWindow)
+        {
+            __Array aEntries = new __Array();
+            if (this.oReportViewWindow != null && oCurrentReport != null)
+            {
+                if (oCurrentReport.Editable)
+                {
+                    VulcanRTFuncs.Functions.AAdd(aEntries, new __Array(new __Usual[] { new __Symbol("EDIT"), Language.Language.GetLang("LANG_EDIT"), __Usual._NIL }));
+                    VulcanRTFuncs.Functions.AAdd(aEntries, new __Array(new __Usual[] { new __Symbol("DELETE"), Language.Language.GetLang("LANG_DELETE"), __Usual._NIL }));
+                }
+                VulcanRTFuncs.Functions.AAdd(aEntries, new __Array(new __Usual[] { new __Symbol("NEW"), Language.Language.GetLang("LANG_NEW_SAVE_REPORT"), Language.Language.GetLang("LANG_NEW_SAVE_REPORT_SHORT") }));
+            }
+            VulcanRTFuncs.Functions.AAdd(aEntries, new __Array(new __Usual[] { new __Symbol("SAVEDESIGNFILE"), Language.Language.GetLang("LANG_SAVE_DESIGN_FILE"), __Usual._NIL }));
+            VulcanRTFuncs.Functions.AAdd(aEntries, new __Array(new __Usual[] { new __Symbol("SAVEXSLFILE"), Language.Language.GetLang("LANG_SAVE_XSL_FILE"), __Usual._NIL }));
+            oSB = new SplitButtonController(new __Usual[] { new __Usual(this.oProject), aEntries, "PDFOptionWindow" });
+            oSB.Draw(this, new Point(new __Usual[] { 10, 10 }), new Dimension(new __Usual[] { 120, 20 }));
+            oSB.Show();
+            AddOptions(this.oProject, lShowOption);
+        }
+
         private const uint ElementAlignment = 4224u;
         private const uint CheckBoxAlignment = 20608u;
 
@@ -232,7 +258,7 @@ namespace Torvoza.Galtenix
             oCB.Show();
             // Setting Checked in code does not go through ButtonClick. ShowOptions is therefore
             // called directly so visibility matches the initial state.
-            oCB.Checked = (__Usual)lShowOption;
+            oCB.Checked = lShowOption;
 
             ShowOptions(lShowOption);
         }

@@ -10,6 +10,14 @@ namespace Torvoza.Galtenix.Excel
 {
     public abstract class ExportOptionWindow : ReportOptionWindow
     {
+        protected TabWindowDrawerProperties oTabWindowDrawerProperties;
+
+        protected ExportOptionWindow(Vulcan.VO.Window oOwner, Project oProject, FlagCache oFlagCache, TabWindowDrawerProperties oTabWindowDrawerProperties)
+            : base(oOwner, new __Usual(oProject), new __Usual(oFlagCache))
+        {
+            this.oTabWindowDrawerProperties = oTabWindowDrawerProperties;
+        }
+
         protected string cHeader;
         protected string cDescription;
         protected string cDynTablePrefix;

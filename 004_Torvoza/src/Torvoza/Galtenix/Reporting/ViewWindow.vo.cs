@@ -19,6 +19,44 @@ namespace Torvoza.Galtenix.Reporting
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class ReportViewOptionWindow : ReportOptionWindow
 	{
+		/// <summary>
+		/// The option page of one report in the report window (or in ReportOptionDialog, without a
+		/// report window): the report's option flag (report flag_no in the report window cache)
+		/// drawn with its fixed choices (static_choices) filled in and locked, the report's name
+		/// and description beside it, and a button that runs it (Choose).
+		/// </summary>
+		public ReportViewOptionWindow(object oOwner, object oProject, object oReport, object oReportViewWindow)
+			: base(new __Usual[] { new __Usual(oOwner), new __Usual(oProject), new __Usual(_ReportFlag(oProject, oReport)) })
+		{
+			oCurrentReport = oReport as Report;
+			this.oReportViewWindow = oReportViewWindow as ReportViewWindow;
+			oHeading = new FixedText(new __Usual[] { this, -1, new Point(new __Usual[] { 420, 300 }), new Dimension(new __Usual[] { 300, 24 }), "" });
+			oMultiLine = new MultiLineEdit(new __Usual[] { this, -1, new Point(new __Usual[] { 420, 120 }), new Dimension(new __Usual[] { 300, 170 }) });
+			oMultiLine.ReadOnly = true;
+			oFixedIcon = new FixedIcon(new __Usual[] { this, -1, new Point(new __Usual[] { 730, 300 }), new Dimension(new __Usual[] { 20, 20 }) });
+			if (oCurrentReport != null)
+			{
+				Heading = oCurrentReport.Name;
+				Description = oCurrentReport.Description;
+			}
+			AppendButton(new HyperLabel(new __Usual[] { new __Symbol("CHOOSE"), Torvoza.Galtenix.Language.Language.GetLang("LANG_GENERATE") }), true);
+			if (oFlag != null)
+			{
+				DrawControls();
+				if (oCurrentReport != null && !VulcanRTFuncs.Functions.Empty(oCurrentReport.StaticChoices) && oProject.ReportManager is ReportManager)
+					((ReportManager)oProject.ReportManager).FillOptionToFlagWindow(this, oCurrentReport.StaticChoices, true);
+			}
+		}
+
+		private static FlagCache _ReportFlag(object oProject, object oReport)
+		{
+			Project oPrj = oProject as Project;
+			Report oRep = oReport as Report;
+			if (oPrj == null || oRep == null || oPrj.ReportWindowCache == null || VulcanRTFuncs.Functions.Empty(oRep.FlagNo))
+				return null;
+			return oPrj.ReportWindowCache.GetFlag(oRep.FlagNo);
+		}
+
 		// Properties
 		public virtual String Description { set{ oMultiLine.CurrentText = value; }  }
 		public virtual String Heading { set{ oHeading.TextValue = value; }  }
@@ -53,6 +91,11 @@ namespace Torvoza.Galtenix.Reporting
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class ReportViewExportOptionWindow : Torvoza.Galtenix.Reporting.ReportViewOptionWindow
 	{
+		public ReportViewExportOptionWindow(object oOwner, object oProject, object oReport, object oReportViewWindow)
+			: base(oOwner, oProject, oReport, oReportViewWindow)
+		{
+		}
+
 		// Methods
 		[ClipperCallingConvention(new string[] { })]
 		public override void Choose(params __Usual[] a)

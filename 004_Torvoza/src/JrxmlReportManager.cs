@@ -10,6 +10,7 @@ using Vulcan.Internal;
 
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Classes;
+using galteNix;
 
 public class JrxmlReportManager : ReportManager
 {

@@ -144,10 +144,10 @@ public class ReportOptionWindow : DynamicFlagWindow {
 		DynamicGUIDrawer drawer = new DynamicGUIDrawer();
 		drawer.Add(new __Usual[2] {
 			Language.GetLang("LANG_VIEW_FILTER"),
-			new GUIElementComboBox(new __Usual[5] { tmpNames, 4, new Dimension(250, 20), __Usual._NIL, false })
+			new __Usual(new GUIElementComboBox(new __Usual[5] { tmpNames, 4, new Dimension(250, 20), __Usual._NIL, false }))
 		});
 
-		DynamicGUIDialog dialog = new DynamicGUIDialog((Window)this, 1, Language.GetLang("LANG_VIEW_FILTER"), drawer);
+		DynamicGUIDialog dialog = new DynamicGUIDialog((Window)this, 1, Language.GetLang("LANG_VIEW_FILTER"), new __Usual(drawer));
 		dialog.Show(3);
 
 		if (dialog.Result == 1)
@@ -429,10 +429,10 @@ public class ReportOptionWindow : DynamicFlagWindow {
 		DynamicGUIDrawer drawer = new DynamicGUIDrawer();
 		drawer.Add(new __Usual[2] {
 			Language.GetLang("LANG_FUNCTION_LEVEL"),
-			new GUIElementComboBox(new __Usual[5] { names, 4, new Dimension(250, 20), __Usual._NIL, false })
+			new __Usual(new GUIElementComboBox(new __Usual[5] { names, 4, new Dimension(250, 20), __Usual._NIL, false }))
 		});
 
-		DynamicGUIDialog dialog = new DynamicGUIDialog((Window)this, 1, Language.GetLang("LANG_CHOOSE"), drawer);
+		DynamicGUIDialog dialog = new DynamicGUIDialog((Window)this, 1, Language.GetLang("LANG_CHOOSE"), new __Usual(drawer));
 
 		dialog.Show(3);
 

@@ -133,7 +133,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
 		}
 		string cWhereCustom = oSQLWhere;
 		cWhereCustom = cWhereCustom + " AND (built_in IS TRUE OR shared IS TRUE OR created_by=current_user)";
-		oSQL = new SQLQuery(this.oProject.Connection, "SELECT report_id, parent, name, flag_no, xsl_path, static_choices, module, created_by, created_at, shared, xsl_template_filename, design_template_filename, description, built_in, users.first_name || ' ' ||users.last_name as created_by_fullname " + "FROM report " + "LEFT JOIN users ON (report.created_by = users.username) " + cWhereCustom + " ORDER BY parent, name", null);
+		oSQL = new SQLQuery(this.oProject.Connection, "SELECT report_id, parent, name, flag_no, xsl_path, static_choices, module, created_by, created_at, shared, xsl_template_filename, design_template_filename, description, built_in, users.first_name || ' ' ||users.last_name as created_by_fullname " + "FROM report " + "LEFT JOIN users ON (report.created_by = users.username) " + cWhereCustom + " ORDER BY parent, name", (__Array)null);
 		if (!oSQL.Success)
 		{
 			oSQL.Close();
@@ -194,32 +194,32 @@ public class ReportTreeWindow : LevelItemTreeWindow
            oCustomExcelLevel.TreeImageIndex = 5;
            if (oUser.RoomRights < 4)
 		{
-			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_ROOM_AND_RFP"), Torvoza.Galtenix.Classes.Excel.ExportType.ROOMWORKSHEET));
-			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_STANDARD_ROOM"), Torvoza.Galtenix.Classes.Excel.ExportType.STANDARDROOM));
-			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_FUNCTIONS"), Torvoza.Galtenix.Classes.Excel.ExportType.FUNCTIONS));
+			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_ROOM_AND_RFP"), Torvoza.Galtenix.Classes.Excel.ExportType.Room2Excel));
+			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_STANDARD_ROOM"), Torvoza.Galtenix.Classes.Excel.ExportType.StandardRoom2Excel));
+			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_FUNCTIONS"), Torvoza.Galtenix.Classes.Excel.ExportType.RoomFunction2Excel));
 		}
 		if (oUser.EquipmentRights < 4)
 		{
-			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_ARTICLES"), Torvoza.Galtenix.Classes.Excel.ExportType.ARTICLES));
-			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_EQUIPMENT_IN_ROOM"), Torvoza.Galtenix.Classes.Excel.ExportType.EQUIPMENTINROOM));
-			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_EQUIPMENT_IN_STANDARD_ROOM"), Torvoza.Galtenix.Classes.Excel.ExportType.EQUIPMENTINSTANDARDROOM));
-			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_EQUIPMENT_IN_ITEM_TEMPLATE"), Torvoza.Galtenix.Classes.Excel.ExportType.EQUIPMENTTEMPLATE));
-			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_EXISTING_EQUIPMENT"), Torvoza.Galtenix.Classes.Excel.ExportType.EQUIPMENTOUTSIDEROOM));
+			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_ARTICLES"), Torvoza.Galtenix.Classes.Excel.ExportType.Article2Excel));
+			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_EQUIPMENT_IN_ROOM"), Torvoza.Galtenix.Classes.Excel.ExportType.RoomEquipment2Excel));
+			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_EQUIPMENT_IN_STANDARD_ROOM"), Torvoza.Galtenix.Classes.Excel.ExportType.RoomTemplateEquipment2Excel));
+			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_EQUIPMENT_IN_ITEM_TEMPLATE"), Torvoza.Galtenix.Classes.Excel.ExportType.ItemTemplateEquipment2Excel));
+			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_EXISTING_EQUIPMENT"), Torvoza.Galtenix.Classes.Excel.ExportType.ExistingArticle2Excel));
 		}
 		if (oUser.RoomSurfaceTreatmentRights < 4)
 		{
-			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_ROOM_SURFACE_TREATMENT"), Torvoza.Galtenix.Classes.Excel.ExportType.SURFACETREATMENT));
+			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_ROOM_SURFACE_TREATMENT"), Torvoza.Galtenix.Classes.Excel.ExportType.RoomSurfaceTreatment2Excel));
 		}
 		if (oUser.TenderRights < 4)
 		{
-			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_TENDER"), Torvoza.Galtenix.Classes.Excel.ExportType.TENDER));
-			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_OFFER"), Torvoza.Galtenix.Classes.Excel.ExportType.OFFER));
-			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_AGREEMENT"), Torvoza.Galtenix.Classes.Excel.ExportType.AGREEMENT));
-			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_ORDER"), Torvoza.Galtenix.Classes.Excel.ExportType.ORDER));
+			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_TENDER"), Torvoza.Galtenix.Classes.Excel.ExportType.Tender2Excel));
+			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_OFFER"), Torvoza.Galtenix.Classes.Excel.ExportType.Offer2Excel));
+			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_AGREEMENT"), Torvoza.Galtenix.Classes.Excel.ExportType.Agreement2Excel));
+			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_ORDER"), Torvoza.Galtenix.Classes.Excel.ExportType.Order2Excel));
 		}
 		if (oUser.TdbRights < 4)
 		{
-			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_TIDA"), Torvoza.Galtenix.Classes.Excel.ExportType.TIDA));
+			oExcelLevel.AppendChild(new Torvoza.Galtenix.Classes.Excel.ExcelExport(this.oProject, Language.GetLang("LANG_TIDA"), Torvoza.Galtenix.Classes.Excel.ExportType.Tida2Excel));
 		}
 		if (!Functions.Empty(oExcelLevel.Children))
 		{
@@ -230,7 +230,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
 		oRoomEditing = false;
 		if (oUser.RoomRights < 4)
 		{
-			cSQLStatement = cSQLStatement + "type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.ROOMWORKSHEET.ToString() + "' OR type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.STANDARDROOM.ToString() + "' OR type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.FUNCTIONS.ToString() + "'";
+			cSQLStatement = cSQLStatement + "type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.Room2Excel.ToString() + "' OR type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.StandardRoom2Excel.ToString() + "' OR type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.RoomFunction2Excel.ToString() + "'";
 			oRoomEditing = true;
 		}
 		if (oUser.EquipmentRights < 4)
@@ -239,7 +239,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
 			{
 				cSQLStatement = cSQLStatement + " OR ";
 			}
-			cSQLStatement = cSQLStatement + "type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.ARTICLES.ToString() + "' OR type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.EQUIPMENTINROOM.ToString() + "' OR type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.EQUIPMENTINSTANDARDROOM.ToString() + "' OR type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.EQUIPMENTTEMPLATE.ToString() + "' OR type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.EQUIPMENTOUTSIDEROOM.ToString() + "'";
+			cSQLStatement = cSQLStatement + "type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.Article2Excel.ToString() + "' OR type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.RoomEquipment2Excel.ToString() + "' OR type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.RoomTemplateEquipment2Excel.ToString() + "' OR type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.ItemTemplateEquipment2Excel.ToString() + "' OR type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.ExistingArticle2Excel.ToString() + "'";
 			oRoomEditing = true;
 		}
 		if (oUser.RoomSurfaceTreatmentRights < 4)
@@ -248,7 +248,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
 			{
 				cSQLStatement = cSQLStatement + " OR ";
 			}
-			cSQLStatement = cSQLStatement + "type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.SURFACETREATMENT.ToString() + "'";
+			cSQLStatement = cSQLStatement + "type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.RoomSurfaceTreatment2Excel.ToString() + "'";
 			oRoomEditing = true;
 		}
 		if (oUser.TenderRights < 4)
@@ -257,7 +257,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
 			{
 				cSQLStatement = cSQLStatement + " OR ";
 			}
-			cSQLStatement = cSQLStatement + "type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.TENDER.ToString() + "'";
+			cSQLStatement = cSQLStatement + "type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.Tender2Excel.ToString() + "'";
 			oRoomEditing = true;
 		}
 		if (oUser.TdbRights < 4)
@@ -266,7 +266,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
 			{
 				cSQLStatement = cSQLStatement + " OR ";
 			}
-			cSQLStatement = cSQLStatement + "type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.TIDA.ToString() + "'";
+			cSQLStatement = cSQLStatement + "type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.Tida2Excel.ToString() + "'";
 			oRoomEditing = true;
 		}
 		if (oUser.ConsignationRights < 4)
@@ -275,7 +275,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
 			{
 				cSQLStatement = cSQLStatement + " OR ";
 			}
-			cSQLStatement = cSQLStatement + "type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.AGREEMENT.ToString() + "' OR type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.OFFER.ToString() + "' OR type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.ORDER.ToString() + "'";
+			cSQLStatement = cSQLStatement + "type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.Agreement2Excel.ToString() + "' OR type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.Offer2Excel.ToString() + "' OR type = '" + Torvoza.Galtenix.Classes.Excel.ExportType.Order2Excel.ToString() + "'";
 			oRoomEditing = true;
 		}
 		if (!Functions.Empty(cSQLStatement))
@@ -287,7 +287,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
 			cSQLStatement = "WHERE FALSE";
 		}
 		cSQLStatement = cSQLStatement + " AND (shared IS TRUE OR created_by = current_user)";
-		oSQL = new SQLQuery(this.oProject.Connection, "SELECT id, type, name, description, created_at, created_by, shared, filter, columns, template_file_name, sheet_no, data_start_cell, skip_writing_column_headers " + "FROM excel_export_configuration " + cSQLStatement + " ORDER BY name", null);
+		oSQL = new SQLQuery(this.oProject.Connection, "SELECT id, type, name, description, created_at, created_by, shared, filter, columns, template_file_name, sheet_no, data_start_cell, skip_writing_column_headers " + "FROM excel_export_configuration " + cSQLStatement + " ORDER BY name", (__Array)null);
 		if (!oSQL.Success)
 		{
 			oSQL.Close();
@@ -311,7 +311,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
 		ReportLevel oOtherLevel = new StaticReportLevel(Language.GetLang("LANG_OTHER_EXPORTS"), Language.GetLang("LANG_OTHER_EXPORTS"), "OTHER");
 		oOtherLevel.TreeImageIndex = 1;
 		oOtherLevel.TreeSelectedImageIndex = 2;
-		oSQL = new SQLQuery(this.oProject.Connection, "SELECT * FROM export " + oSQLWhere + " ORDER BY type, name", null);
+		oSQL = new SQLQuery(this.oProject.Connection, "SELECT * FROM export " + oSQLWhere + " ORDER BY type, name", (__Array)null);
 		if (!oSQL.Success)
 		{
 			oSQL.Close();

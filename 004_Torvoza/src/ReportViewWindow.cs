@@ -33,6 +33,8 @@ using Torvoza.Galtenix.View;
 using Torvoza.Galtenix.Excel;
 using Excel = Torvoza.Galtenix.Excel;
 using Torvoza.Galtenix.Reporting;
+using Torvoza.Galtenix;
+using Pointer = Vulcan.VO.Pointer;
 
 
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
@@ -163,7 +165,7 @@ public virtual void EditExcelExport(Torvoza.Galtenix.Classes.Excel.ExcelExport o
 
 			if (!string.IsNullOrEmpty(oExportConfig.Filter)) 
 			{
-				oProject.ReportManager.FillOptionToFlagWindow(oWizard.RestrictionWin, oExportConfig.Filter, false);
+				((ReportManager)oProject.ReportManager).FillOptionToFlagWindow(oWizard.RestrictionWin, oExportConfig.Filter, false);
 			}
 			
 			oWizard.ListView.RestoreIncludedColumns(oExportConfig.IncludedColumns);			
@@ -367,59 +369,59 @@ public virtual void SelectReport(ReportLevel oReport)
 /// </summary>
 private Excel.ExcelExportWizard CreateExportWizard(ExportType oExportType)
 {
-	if (oExportType == ExportType.Agreement)
+	if (oExportType == ExportType.Agreement2Excel)
 	{
 		return new Excel.Agreement2ExcelWizard((Vulcan.VO.Window)Vulcan.__Usual.ToObject(this.Owner), this.oProject, this);
 	}
-	else if (oExportType == ExportType.Article)
+	else if (oExportType == ExportType.Article2Excel)
 	{
 		return new Excel.Article2ExcelWizard((Vulcan.VO.Window)Vulcan.__Usual.ToObject(this.Owner), this.oProject, this);
 	}
-	else if (oExportType == ExportType.ExistingArticle)
+	else if (oExportType == ExportType.ExistingArticle2Excel)
 	{
 		return new Excel.ExistingArticle2ExcelWizard((Vulcan.VO.Window)Vulcan.__Usual.ToObject(this.Owner), this.oProject, this);
 	}
-	else if (oExportType == ExportType.ItemTemplateEquipment)
+	else if (oExportType == ExportType.ItemTemplateEquipment2Excel)
 	{
 		return new Excel.ItemTemplateEquipment2ExcelWizard((Vulcan.VO.Window)Vulcan.__Usual.ToObject(this.Owner), this.oProject, this);
 	}
-	else if (oExportType == ExportType.Offer)
+	else if (oExportType == ExportType.Offer2Excel)
 	{
 		return new Excel.Offer2ExcelWizard((Vulcan.VO.Window)Vulcan.__Usual.ToObject(this.Owner), this.oProject, this);
 	}
-	else if (oExportType == ExportType.Order)
+	else if (oExportType == ExportType.Order2Excel)
 	{
 		return new Excel.Order2ExcelWizard((Vulcan.VO.Window)Vulcan.__Usual.ToObject(this.Owner), this.oProject, this);
 	}
-	else if (oExportType == ExportType.Room)
+	else if (oExportType == ExportType.Room2Excel)
 	{
 		return new Excel.Room2ExcelWizard((Vulcan.VO.Window)Vulcan.__Usual.ToObject(this.Owner), this.oProject, this);
 	}
-	else if (oExportType == ExportType.RoomEquipment)
+	else if (oExportType == ExportType.RoomEquipment2Excel)
 	{
 		return new Excel.RoomEquipment2ExcelWizard((Vulcan.VO.Window)Vulcan.__Usual.ToObject(this.Owner), this.oProject, this);
 	}
-	else if (oExportType == ExportType.RoomFunction)
+	else if (oExportType == ExportType.RoomFunction2Excel)
 	{
 		return new Excel.RoomFunction2ExcelWizard((Vulcan.VO.Window)Vulcan.__Usual.ToObject(this.Owner), this.oProject, this);
 	}
-	else if (oExportType == ExportType.RoomSurfaceTreatment)
+	else if (oExportType == ExportType.RoomSurfaceTreatment2Excel)
 	{
 		return new Excel.RoomSurfaceTreatment2ExcelWizard((Vulcan.VO.Window)Vulcan.__Usual.ToObject(this.Owner), this.oProject, this);
 	}
-	else if (oExportType == ExportType.RoomTemplateEquipment)
+	else if (oExportType == ExportType.RoomTemplateEquipment2Excel)
 	{
 		return new Excel.RoomTemplateEquipment2ExcelWizard((Vulcan.VO.Window)Vulcan.__Usual.ToObject(this.Owner), this.oProject, this);
 	}
-	else if (oExportType == ExportType.StandardRoom)
+	else if (oExportType == ExportType.StandardRoom2Excel)
 	{
 		return new Excel.StandardRoom2ExcelWizard((Vulcan.VO.Window)Vulcan.__Usual.ToObject(this.Owner), this.oProject, this);
 	}	
-	else if (oExportType == ExportType.Tender)
+	else if (oExportType == ExportType.Tender2Excel)
 	{
 		return new Excel.Tender2ExcelWizard((Vulcan.VO.Window)Vulcan.__Usual.ToObject(this.Owner), this.oProject, this);
 	}
-	else if (oExportType == ExportType.TIDA)
+	else if (oExportType == ExportType.Tida2Excel)
 	{
 		return new Excel.Tida2ExcelWizard((Vulcan.VO.Window)Vulcan.__Usual.ToObject(this.Owner), this.oProject, this);
 	}

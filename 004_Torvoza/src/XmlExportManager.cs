@@ -34,4 +34,38 @@ public class XmlExportManager : ReportManager
 
         return __retval;
     }
+
+    [ClipperCallingConvention(new string[] { "oProject" })]
+    public XmlExportManager(params __Usual[] args) : base(args)
+    {
+    }
+
+    /// <summary>
+    /// Runs an XML export report of an option page (ReportViewExportOptionWindow, its CurrentReport): the report's
+    /// xsl_path is the export's address on the report server (GetURL), asked with the report's
+    /// fixed choices and the options chosen on the page; the address is opened (browser).
+    /// </summary>
+    [ClipperCallingConvention(new string[] { "oOptionWindow", "cStaticChoices" })]
+    public virtual bool RunReport(params __Usual[] uParameters)
+    {
+        DynamicFlagWindow oWindow = uParameters != null && uParameters.Length > 0 ? __Usual.ToObject(uParameters[0]) as DynamicFlagWindow : null;
+        string cStaticChoices = uParameters != null && uParameters.Length > 1 && !uParameters[1].IsNil ? VulcanRTFuncs.Functions.AsString(uParameters[1]) : "";
+        Report oReport = oWindow == null ? null : __Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(oWindow, "CurrentReport")) as Report;
+        if (oReport == null)
+        {
+            return false;
+        }
+        string cOptions = cStaticChoices + ExtractOptionsFromFlagWindow(oWindow);
+        string cPath = oReport.XslPath;
+        string cUrl = GetURL(cPath + (cPath.Contains("?") ? "" : "?") + cOptions.TrimStart('&'));
+        try
+        {
+            System.Diagnostics.Process.Start(cUrl);
+        }
+        catch (System.ComponentModel.Win32Exception)
+        {
+            return false;
+        }
+        return true;
+    }
 }

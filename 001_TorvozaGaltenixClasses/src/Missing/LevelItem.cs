@@ -233,14 +233,20 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        /// <summary>StrId of the parent's node; empty for a root.</summary>
+        /// <summary>StrId of the parent's node; empty for a root. Set it to place an item under a node that is not its parent object (e.g. a report under a fixed tree level).</summary>
         public virtual string ParentStrId
         {
             get
             {
-                return oParent == null ? "" : oParent.StrId;
+                return cParentStrId ?? (oParent == null ? "" : oParent.StrId);
+            }
+            set
+            {
+                cParentStrId = value;
             }
         }
+
+        private string cParentStrId;
 
         /// <summary>Context menu entries: arrays of {menu id, text, enabled}.</summary>
         public virtual __Array ContextMenuAIDs

@@ -44,6 +44,26 @@ public class GUIElementCollection
                 Functions.AAdd(aFlat, oElement);
         }
     }
+
+    /// <summary>
+    /// The result of a report option's choose method (ReportOptionWindow.ChooseXxx): the fields
+    /// whose calculate function is that method get the chosen value, which ReportManager writes
+    /// into the report's options; cText is what was chosen, in words, kept as the field's
+    /// description.
+    /// </summary>
+    public virtual void SetMethodResult(__Symbol symName, string cText, object oValue)
+    {
+        string cMethod = symName.ToString();
+        foreach (__Usual u in GetGUIElementsFlatNoFixedText(true))
+        {
+            GUIElement oElement = (GUIElement)__Usual.ToObject(u);
+            if (oElement.FieldCache != null && string.Equals(oElement.FieldCache.CalculateFunction, cMethod, System.StringComparison.OrdinalIgnoreCase))
+            {
+                oElement.Value = oValue == null ? __Usual._NIL : oValue is string ? (__Usual)(string)oValue : new __Usual(oValue);
+                oElement.FieldCache.Description = cText;
+            }
+        }
+    }
 }
 
 /// <summary>

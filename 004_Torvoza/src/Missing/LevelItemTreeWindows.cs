@@ -221,6 +221,13 @@ public abstract class AbstractLevelItemTreeWindow : ChildAppWindow
     {
         return true;
     }
+
+    /// <summary>The selected node (its Value is the LevelItem); null when none is selected.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual TreeViewItem GetSelectedItem(params __Usual[] a)
+    {
+        return __Usual.ToObject(oTreeView.GetSelectedItem()) as TreeViewItem;
+    }
 }
 
 /// <summary>A tree of levels the caller fills with AddTopItemWithChilds (reports, a selection of levels).</summary>

@@ -482,7 +482,7 @@ namespace Torvoza.Galtenix.Excel
             // Each menu entry is a symbol, a caption and an optional short caption. The symbol
             // names the method invoked, such as EDITEXPORT calling EditExport.
             oEditDeleteController = new SplitButtonController(
-                this.oProject, (__Usual)new __Array(new __Usual[]
+                new __Usual(this.oProject), (__Usual)new __Array(new __Usual[]
                 {
                     (__Usual)new __Array(new __Usual[]
                     {
@@ -504,7 +504,7 @@ namespace Torvoza.Galtenix.Excel
             oEditDeleteController.OwnerAlignment = 20608;
             oEditDeleteController.Show();
 
-            oNewController = new SplitButtonController(this.oProject, (__Usual)new __Array(new __Usual[]
+            oNewController = new SplitButtonController(new __Usual(this.oProject), (__Usual)new __Array(new __Usual[]
             {
                 (__Usual)new __Array(new __Usual[] {
                     (__Usual)(__Symbol)"NEWEXPORT",

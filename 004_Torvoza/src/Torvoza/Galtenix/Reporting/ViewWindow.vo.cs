@@ -43,8 +43,8 @@ namespace Torvoza.Galtenix.Reporting
 			if (oFlag != null)
 			{
 				DrawControls();
-				if (oCurrentReport != null && !VulcanRTFuncs.Functions.Empty(oCurrentReport.StaticChoices) && oProject.ReportManager is ReportManager)
-					((ReportManager)oProject.ReportManager).FillOptionToFlagWindow(this, oCurrentReport.StaticChoices, true);
+				if (oCurrentReport != null && !VulcanRTFuncs.Functions.Empty(oCurrentReport.StaticChoices) && this.oProject.ReportManager is ReportManager)
+					((ReportManager)this.oProject.ReportManager).FillOptionToFlagWindow(this, oCurrentReport.StaticChoices, true);
 			}
 		}
 
@@ -78,6 +78,11 @@ namespace Torvoza.Galtenix.Reporting
 			global::Library.Functions.DebugOutput("Please overwrite");
 			return;
 		}
+		/// <summary>The report this page runs.</summary>
+		public virtual Report CurrentReport
+		{
+			get { return oCurrentReport; }
+		}
 		public virtual void ShowChooseButton(Boolean lShow)
 		{
 			// Only stores the flag; nothing in this class shows or hides a button from it.
@@ -102,7 +107,7 @@ namespace Torvoza.Galtenix.Reporting
 		{
 			__Usual[] aManagerArgs;
 			// The export manager is built per call with the project as its only argument.
-			aManagerArgs = new __Usual[1]{(__Usual)oProject};
+			aManagerArgs = new __Usual[1]{new __Usual(oProject)};
 			XmlExportManager oExportManager;
 			oExportManager = new XmlExportManager(aManagerArgs);
 			__Usual[] aReportArgs;

@@ -22,6 +22,8 @@ public class DrawerProperties
     /// <summary>Caption over the drawer's rows; drawn as a heading line above them (DrawGroupLabelAsHeading).</summary>
     public string BorderLabel = "";
     public bool DrawGroupLabelAsHeading;
+    /// <summary>Frame the rows under BorderLabel; Draw puts the label as a heading line above them.</summary>
+    public bool DrawBorder;
 }
 
 /// <summary>
@@ -132,6 +134,22 @@ public abstract class GUIElement
     public virtual void SetAlwaysReadOnly(bool lReadOnly)
     {
         SetReadOnly(lReadOnly);
+    }
+
+    /// <summary>Shows the drawn control (nothing before Draw).</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void Show(params __Usual[] a)
+    {
+        if (oControl != null)
+            oControl.Show();
+    }
+
+    /// <summary>Hides the drawn control (nothing before Draw).</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void Hide(params __Usual[] a)
+    {
+        if (oControl != null)
+            oControl.Hide();
     }
 }
 
@@ -604,6 +622,12 @@ public class DynamicGUIDrawer
     public virtual void Add(GUIElement oElement)
     {
         Add("", oElement);
+    }
+
+    /// <summary>Draw with the window and start point passed as usuals.</summary>
+    public virtual BoundingBox Draw(__Usual oWindow, __Usual oStart)
+    {
+        return Draw((Window)__Usual.ToObject(oWindow), (Point)__Usual.ToObject(oStart));
     }
 }
 

@@ -44,6 +44,26 @@ public class GUIElementCollection
                 Functions.AAdd(aFlat, oElement);
         }
     }
+
+    /// <summary>
+    /// The result of a report option's choose method (ReportOptionWindow.ChooseXxx): the fields
+    /// whose calculate function is that method get the chosen value, which ReportManager writes
+    /// into the report's options; cText is what was chosen, in words, kept as the field's
+    /// description.
+    /// </summary>
+    public virtual void SetMethodResult(__Symbol symName, string cText, object oValue)
+    {
+        string cMethod = symName.ToString();
+        foreach (__Usual u in GetGUIElementsFlatNoFixedText(true))
+        {
+            GUIElement oElement = (GUIElement)__Usual.ToObject(u);
+            if (oElement.FieldCache != null && string.Equals(oElement.FieldCache.CalculateFunction, cMethod, System.StringComparison.OrdinalIgnoreCase))
+            {
+                oElement.Value = oValue == null ? __Usual._NIL : oValue is string ? (__Usual)(string)oValue : new __Usual(oValue);
+                oElement.FieldCache.Description = cText;
+            }
+        }
+    }
 }
 
 /// <summary>
@@ -92,6 +112,7 @@ public class DynamicFlagWindow : TabDialogPage
         nButtonX += 90;
         PushButton oButton = new PushButton(new __Usual[] { this, 300 + nButtonX / 90, new Point(new __Usual[] { nButtonX - 80, 10 }), new Dimension(new __Usual[] { 80, 24 }), oLabel.Caption });
         oButton.HyperLabel = oLabel;
+        Functions.AAdd(aButtons, oButton);
         if (lDefault)
             this.Form.AcceptButton = (System.Windows.Forms.IButtonControl)oButton.Surface;
         return oButton;
@@ -144,4 +165,7 @@ public class DynamicFlagWindow : TabDialogPage
         if (lReadOnly)
             SetReadOnly(true);
     }
+
+    /// <summary>The buttons AppendButton put in the bottom row, left to right.</summary>
+    protected __Array aButtons = new __Array();
 }

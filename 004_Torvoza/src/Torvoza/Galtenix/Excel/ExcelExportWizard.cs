@@ -43,13 +43,13 @@ namespace Torvoza.Galtenix.Excel
         private SplitButtonController oEditDeleteController;
         private SplitButtonController oNewController;
 
-        public virtual abstract ExportOptionWindow RestrictionWin { get; }
-        public virtual abstract bool ExporterCanNotRun { get; }
-        public virtual abstract ExcelExportGridListViewDialog ListView { get; }
+        public abstract ExportOptionWindow RestrictionWin { get; }
+        public abstract bool ExporterCanNotRun { get; }
+        public abstract ExcelExportGridListViewDialog ListView { get; }
 
-        public virtual abstract void Generate();
-        protected virtual abstract string GetFilter();
-        protected virtual abstract string[] GetIncludedColumns();
+        public abstract void Generate();
+        protected abstract string GetFilter();
+        protected abstract string[] GetIncludedColumns();
 
         /// <summary>
         /// Copies the chosen values from the restriction page into the export configuration. Only
@@ -482,7 +482,7 @@ namespace Torvoza.Galtenix.Excel
             // Each menu entry is a symbol, a caption and an optional short caption. The symbol
             // names the method invoked, such as EDITEXPORT calling EditExport.
             oEditDeleteController = new SplitButtonController(
-                this.oProject, (__Usual)new __Array(new __Usual[]
+                new __Usual(this.oProject), (__Usual)new __Array(new __Usual[]
                 {
                     (__Usual)new __Array(new __Usual[]
                     {
@@ -504,7 +504,7 @@ namespace Torvoza.Galtenix.Excel
             oEditDeleteController.OwnerAlignment = 20608;
             oEditDeleteController.Show();
 
-            oNewController = new SplitButtonController(this.oProject, (__Usual)new __Array(new __Usual[]
+            oNewController = new SplitButtonController(new __Usual(this.oProject), (__Usual)new __Array(new __Usual[]
             {
                 (__Usual)new __Array(new __Usual[] {
                     (__Usual)(__Symbol)"NEWEXPORT",

@@ -6,6 +6,7 @@ using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.View;
 using Torvoza.Galtenix.ViewModel;
 using Torvoza.Wpf;
+using Torvoza.Galtenix.ProjectLibrary;
 using GalteNix;
 using Vulcan;
 using Vulcan.VO;
@@ -203,7 +204,7 @@ public class RoomManager: NewManager
             {
                 if (Library.Functions.YesNoBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_EQUIPMENT"), Torvoza.Galtenix.Language.Language.GetLang("LANG_EQUIPMENT_NOT_CREATED_FOR_ROOM_CREATE"), this.oProject.ShellWindow))
                 {
-                    this.CreateUniqueEquipment(oRoom, this.oProject.ShellWindow, oListType);
+                    this.CreateUniqueEquipment(new __Usual(oRoom), this.oProject.ShellWindow, oListType);
                     Functions.Send(this.oProject.ShellWindow, new Symbol("NOTIFY"), new Symbol("CURRENTROOMCORECHANGED"));
                 }
                 else
@@ -220,7 +221,7 @@ public class RoomManager: NewManager
         // this room, saving its current data first.
         if (!lNewWindow)
         {
-            __Array/*a */ aChildren = this.oProject.ShellWindow.GetAllChildren();
+            __Array/*a */ aChildren = (__Array)this.oProject.ShellWindow.GetAllChildren();
             int n = 1;
             while (n <= Functions.ALen(aChildren))
             {
@@ -244,7 +245,7 @@ public class RoomManager: NewManager
                 oRet.Show();
                 if (oRet.Room.ID != oRoom.ID)
                 {
-                    oRet.FillDataSavingFirst(oRoom);
+                    oRet.FillDataSavingFirst(new __Usual(oRoom));
                     oRet.ListWindow = oListWindow;
                 }
                 return oRet; //EXIT
@@ -321,7 +322,7 @@ public class RoomManager: NewManager
                         return n > 0; //EXIT
                     }
                 }
-                r.Load();
+                r.Load(null);
                 n++;
             }
             return true;
@@ -680,7 +681,7 @@ public class RoomManager: NewManager
             }
         }
         else {
-            aRooms = new __Array(oToRoom);
+            aRooms = new __Array(new __Usual(oToRoom));
         }
 
         //If oFromRoom is empty show selector dialog.
@@ -919,7 +920,7 @@ public class RoomManager: NewManager
                 }
             }
             oQuery.Close();
-            oRoom.Load();
+            oRoom.Load(null);
             // After a reload the zones are marked as not loaded, so they are read again next time
             // instead of staying stale.
             oRoom.lZonesLoaded = false;
@@ -1517,7 +1518,7 @@ public class RoomManager: NewManager
             {
                 if (Library.Functions.YesNoBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_RFP"), Torvoza.Galtenix.Language.Language.GetLang("LANG_RFP_NOT_CREATED_FOR_ROOM_CREATE"), this.oProject.ShellWindow))
                 {
-                    this.CreateUniqueRFP(oRoom, this.oProject.ShellWindow);
+                    this.CreateUniqueRFP(new __Usual(oRoom), this.oProject.ShellWindow);
                     Functions.Send(this.oProject.ShellWindow, new Symbol("NOTIFY"), new Symbol("CURRENTROOMCORECHANGED"));
                 }
                 else
@@ -1536,7 +1537,7 @@ public class RoomManager: NewManager
         if (!lNewWindow)
         {
             /* Same type of window as requested is reused and loaded with the room */
-            __Array aChildren = this.oProject.ShellWindow.GetAllChildren();
+            __Array aChildren = (__Array)this.oProject.ShellWindow.GetAllChildren();
 
             for (uint n = 1; n <= Functions.ALen(aChildren); n++)
             {
@@ -1820,7 +1821,7 @@ public class RoomManager: NewManager
         ZoneTypeFactory oComponentCacheFactory = new ZoneTypeFactory(this.oProject);
         ZoneType oComponentCache;
         __Array aComponents = new __Array();
-        oQuery = new SQLQuery(this.oProject.Connection, oComponentCacheFactory.Query, null, false);
+        oQuery = new SQLQuery(this.oProject.Connection, oComponentCacheFactory.Query, __Usual._NIL, false);
         while (!oQuery.EOF)
         {
             oComponentCache = (ZoneType)oComponentCacheFactory.Create(oQuery, this.oProject);
@@ -1890,7 +1891,7 @@ public class RoomManager: NewManager
     {
         SQLQuery oQuery;
         oQuery = new SQLQuery(this.oProject.Connection,
-                "SELECT type FROM rfp_view_type WHERE default_type is true", null, false);
+                "SELECT type FROM rfp_view_type WHERE default_type is true", __Usual._NIL, false);
         // The default filter is set only when exactly one row is marked default; with zero or
         // several rows oDefaultRfpView stays null.
         if (oQuery.Success && oQuery.RowCount == 1)

@@ -21,7 +21,7 @@ namespace Torvoza.Galtenix.Modules.IFC
         {
             get
             {
-                IfcRoomReader oReader = new IfcRoomReader(this.oProject);
+                IfcRoomReader oReader = new IfcRoomReader(new __Usual(this.oProject));
                 return oReader.GetSpacesWithNoRooms();
             }
         }

@@ -20,7 +20,7 @@ namespace Torvoza.Galtenix.Modules.IFC
         {
             get
             {
-                IfcRoomReader oReader = new IfcRoomReader(oProject);
+                IfcRoomReader oReader = new IfcRoomReader(new __Usual(oProject));
                 return oReader.GetSpacesWithDuplicateNames();
             }
         }

@@ -9,6 +9,7 @@ using System.Runtime.CompilerServices;
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
+using Torvoza.Galtenix.Browser;
 using VulcanVOSystemClasses;
 using Functions = VulcanRTFuncs.Functions;
 using Win32Functions = VulcanVOWin32APILibrary.Functions;

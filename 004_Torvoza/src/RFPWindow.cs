@@ -296,7 +296,7 @@ public virtual void EditDerivedData() {
 	Load(oRoom!, true, true);
 }
 
-public override __Usual EnableEquipmentForListType(AbstractRoom oAbstractRoom, EquipmentListType oListType) {
+public __Usual EnableEquipmentForListType(AbstractRoom oAbstractRoom, EquipmentListType oListType) {
 	__Usual result;
 	bool hasPermissonForListtype = true;
 	// Every responsibility of the list type must be permitted at level 1; one missing permission
@@ -449,7 +449,7 @@ public override void ShowRoomLogWindow(params __Usual[] _) {
 	oRoomManager.ShowRoomLog(oRoom!);
 }
 
-public override void UpdateInfo(Room oRoom) {
+public void UpdateInfo(Room oRoom) {
 	// Does nothing before the info window exists or before a room is loaded.
 	if (Empty(__Usual.op_Implicit(oInfoWindow)) || Empty(__Usual.op_Implicit(this.oRoom))) {
 		return;

@@ -5,6 +5,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Vulcan;
 using Vulcan.VO;
+using GalteNix;
 public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
     protected Torvoza.Galtenix.WCF.IDbToModelWcfClient oRevitLink;
     public override void ArticleQuantityMenuNewQuantity(params __Usual[] a) {
@@ -62,7 +63,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
     /// Adds a planned occurrence for an existing piece of equipment and links the equipment to this
     /// room and to the new occurrence.
     /// </summary>
-    override public void AddExistingArticle(params __Usual[] a) {
+    virtual public void AddExistingArticle(params __Usual[] a) {
         ExistingEquipmentSelectDialog oDialog = new ExistingEquipmentSelectDialog(
                 this,
                 this.oProject,
@@ -118,7 +119,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
     /// Links existing equipment chosen in a dialog, pre-filtered by the selected occurrence's
     /// article and room, to that occurrence.
     /// </summary>
-    override public void AssignExistingEquipmentToOccurrence(params __Usual[] a) {
+    virtual public void AssignExistingEquipmentToOccurrence(params __Usual[] a) {
         if (Functions.Empty(this.oItem)) {
             return;
         }
@@ -180,7 +181,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
     /// Creates new existing-equipment data already bound to the selected occurrence's article and
     /// room, then opens it for editing. The list is reloaded only when the editor returns 1.
     /// </summary>
-    override public void AssignNewExistingEquipementToOccurrence(params __Usual[] a) {
+    virtual public void AssignNewExistingEquipementToOccurrence(params __Usual[] a) {
         Torvoza.Galtenix.Classes.RoomArticleOccurrence oRAO = (Torvoza.Galtenix.Classes.RoomArticleOccurrence)this.oItemsListWindow.GetSelectedDBRecord();
 
         if (Functions.Empty(oRAO)) {
@@ -340,7 +341,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
             this.oBD.HideSaveButton();
         }
     }
-    override public __Usual DoGetListItemDesc(Torvoza.Galtenix.Classes.ArticleOccurrence oAO, String cDefaultName) {
+    virtual public __Usual DoGetListItemDesc(Torvoza.Galtenix.Classes.ArticleOccurrence oAO, String cDefaultName) {
         return new RoomArticleOccurrenceListItemDesc(oAO); 
     }
     /// <summary>
@@ -353,13 +354,13 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
         }
         return base.Save();
     }
-    override public void ShowInRevit(params __Usual[] a) {
+    virtual public void ShowInRevit(params __Usual[] a) {
         Torvoza.Galtenix.Classes.RoomArticleOccurrence oRAO = (Torvoza.Galtenix.Classes.RoomArticleOccurrence)this.oItemsListWindow.GetSelectedDBRecord();
         if (!Functions.Empty(this.oItem) && !Functions.Empty(oRAO) && !Functions.Empty(oRAO.Article)) {
             this.oRevitLink.SelectOccurrenceByQuantityId(this.oItem.ID, oRAO.Article.ID, oRAO.ID);
         }
     }
-    override public void BuildListView(params __Usual[] a) {
+    virtual public void BuildListView(params __Usual[] a) {
         this.PopulateImageList();
         this.oItemsListWindow.DeleteAllColumns();
         this.oItemsListWindow.ClearColumns();
@@ -428,7 +429,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
     /// Switching needs level-2 permission on the article's responsibility, a room type other than
     /// 2, and a row that is either a main article or a sub-article that allows swapping.
     /// </summary>
-    override public bool PermissionsForSwitchArticle(Torvoza.Galtenix.Classes.RoomArticleOccurrence oAO, Torvoza.Galtenix.Classes.AbstractRoom oRoom) {
+    virtual public bool PermissionsForSwitchArticle(Torvoza.Galtenix.Classes.RoomArticleOccurrence oAO, Torvoza.Galtenix.Classes.AbstractRoom oRoom) {
         if (Functions.Empty(oAO)) {
             return false;
         }
@@ -585,7 +586,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
         Library.Functions.DebugOutput("ERROR: Unable to load item", xItem);
         return false;
     }
-    override public int GetImageIndex(Torvoza.Galtenix.Classes.DBRecord oItem) {
+    virtual public int GetImageIndex(Torvoza.Galtenix.Classes.DBRecord oItem) {
         Torvoza.Galtenix.Classes.RoomArticleOccurrence oRAO = (Torvoza.Galtenix.Classes.RoomArticleOccurrence)oItem;
 
         // Status icons from 2 upward take priority. Below that, index 1 marks a comment and 99
@@ -614,7 +615,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
         }
         return aOccurrences;
     }
-    override public void OpenRuleRunWindow(params __Usual[] a) {
+    virtual public void OpenRuleRunWindow(params __Usual[] a) {
         RuleRunWindow oDialog;
 
         Torvoza.Galtenix.Classes.Room oRoom = (Torvoza.Galtenix.Classes.Room)this.oItem;
@@ -646,7 +647,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
     /// Moves the selected occurrences to another room chosen by the user, then reloads this room's
     /// list.
     /// </summary>
-    override public void MoveOccurrences() {
+    virtual public void MoveOccurrences() {
         __Array aSelected = this.oItemsListWindow.GetSelectedDBRecords();
         __Array aValid = new __Array(new __Usual[0]);
         bool bInvalid = false;

@@ -1,3 +1,4 @@
+using Torvoza.Galtenix.ProjectLibrary;
 /// <summary>
 /// Room window; the sticky-note toolbar button is pressed and released in step with the note
 /// window.
@@ -31,12 +32,12 @@ public class RoomDynamicTabWindow : DynamicTabWindow
 		oInfoWindow = new InfoWindowDrawer((Vulcan.__Usual)(object)oTabDialog, (Vulcan.__Usual)(object)oPos);
 	}
 
-	public override InfoWindowDrawer InfoWindow
+	public virtual InfoWindowDrawer InfoWindow
 	{
 		get { return this.oInfoWindow; }
 	}
 
-	public override void Export2Excel()
+	public virtual void Export2Excel()
 	{
 		if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)(object)oTabDialog))
 		{
@@ -121,7 +122,7 @@ public class RoomDynamicTabWindow : DynamicTabWindow
 		return base.MenuCommand(oEvent);
 	}
 
-	public override void PrintReport(Torvoza.Galtenix.Classes.JrxmlReportInfo oReport)
+	public virtual void PrintReport(Torvoza.Galtenix.Classes.JrxmlReportInfo oReport)
 	{
 		// Reports need a room; without one nothing runs.
 		if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)(object)oRoom))
@@ -157,7 +158,7 @@ public class RoomDynamicTabWindow : DynamicTabWindow
 		}
 	}
 
-	public override void Export2Word()
+	public virtual void Export2Word()
 	{
 		if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)(object)oTabDialog))
 		{
@@ -165,7 +166,7 @@ public class RoomDynamicTabWindow : DynamicTabWindow
 		}
 	}
 
-	public override void OpenYellowNote(params Vulcan.__Usual[] parms)
+	public virtual void OpenYellowNote(params Vulcan.__Usual[] parms)
 	{
 		if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)(object)oNoteWindow))
 		{
@@ -217,7 +218,7 @@ public class RoomDynamicTabWindow : DynamicTabWindow
 		return base.QueryClose(oEvent);
 	}
 
-	public override Torvoza.Galtenix.Classes.AbstractRoom Room
+	public virtual Torvoza.Galtenix.Classes.AbstractRoom Room
 	{
 		get { return this.oRoom; }
 	}
@@ -263,7 +264,7 @@ public class RoomDynamicTabWindow : DynamicTabWindow
 		return lResult;
 	}
 
-	public override void ShowRoomLogWindow(params Vulcan.__Usual[] parms)
+	public virtual void ShowRoomLogWindow(params Vulcan.__Usual[] parms)
 	{
 		oRoomManager.ShowRoomLog(this.oRoom);
 	}

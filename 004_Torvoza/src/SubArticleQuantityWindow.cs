@@ -90,7 +90,7 @@ public class SubArticleQuantityWindow : ArticleQuantityWindow {
 	}
 #line 65 "SubArticleQuantityWindow.prg"
 	[ClipperCallingConvention(new string[] { })]
-	public override void ArticleMenuShowArticleLogWindow(params Vulcan.__Usual[] uiParam ) {
+	public void ArticleMenuShowArticleLogWindow(params Vulcan.__Usual[] uiParam ) {
 		#line 66 "SubArticleQuantityWindow.prg"
 		this.oArticleManager.ShowArticleLog((Article)oItem);
 	}

@@ -10,7 +10,7 @@ using Vulcan;
 using Torvoza.Galtenix;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
-using Torvoza.Galtenix.Forms;
+using GalteNix;
 
 namespace Torvoza.Galtenix
 {
@@ -19,7 +19,7 @@ namespace Torvoza.Galtenix
         private int nEquipmentListReportId;
 
         [ClipperCallingConvention(new string[] { })]
-        public override void CopyFromRoom(params __Usual[] a)
+        public virtual void CopyFromRoom(params __Usual[] a)
         {
             this._CopyFromRoom();
         }
@@ -46,7 +46,7 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void SaveNote(params __Usual[] a)
+        public virtual void SaveNote(params __Usual[] a)
         {
             // The owner is told only after a successful save. It uses NOTECHANGED when the owner
             // has that method, and otherwise a NOTIFY with CURRENTROOMCORECHANGED.
@@ -294,7 +294,7 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void BuildListView(params __Usual[] a)
+        public virtual void BuildListView(params __Usual[] a)
         {
             // The image list is filled before the list view is built, so the rows can reference
             // their icons.

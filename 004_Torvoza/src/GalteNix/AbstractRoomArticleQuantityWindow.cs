@@ -43,8 +43,8 @@ namespace GalteNix
 		[ClipperCallingConvention("oArticle")]
 		public override __Usual CheckRights(params __Usual[] oArticleParams)
 		{
-			__Usual RetVal = null;
-			__Usual oArticle = oArticleParams.Length>0 ? oArticleParams[0] : null; 
+			__Usual RetVal = __Usual._NIL;
+			__Usual oArticle = oArticleParams.Length>0 ? oArticleParams[0] : __Usual._NIL; 
 
 			// Adding needs level 2 responsibility permission on the article. Otherwise the user is
 			// told, and false is returned.
@@ -107,7 +107,7 @@ namespace GalteNix
 			this.oMenu.EnableItem(1078);
 			this.oMenu.EnableItem(1213);
 			this.oMenu.EnableItem(1098);
-			if (!Functions.Empty((__Usual)this.oBD))
+			if (!Functions.Empty((__Usual)(object)this.oBD))
 			{
 				this.oBD.ShowSaveButton();
 			}
@@ -140,7 +140,7 @@ namespace GalteNix
 					Classes.AbstractRoomArticleOccurrence oOccurrence = (Classes.AbstractRoomArticleOccurrence)this.oItemsListWindow.GetDBRecord(oItem);
 					// All occurrences of the article are selected and every other row is
 					// deselected, including rows without an article.
-					if ((!Functions.Empty((__Usual)oOccurrence.Article))&&(oOccurrence.Article.ID == oArticle.ID))
+					if ((!Functions.Empty((__Usual)(object)oOccurrence.Article))&&(oOccurrence.Article.ID == oArticle.ID))
 					{
 						oItem.Selected = true;
 					}
@@ -156,8 +156,8 @@ namespace GalteNix
 		[ClipperCallingConvention("oControlEvent")]
 		public virtual __Usual ButtonClick(params __Usual[] oControlEventParams)
 		{
-			__Usual RetVal = null;
-			__Usual oControlEvent = oControlEventParams.Length>0 ? oControlEventParams[0] : null;
+			__Usual RetVal = __Usual._NIL;
+			__Usual oControlEvent = oControlEventParams.Length>0 ? oControlEventParams[0] : __Usual._NIL;
 
 			base.ButtonClick(new [] {oControlEvent});
 			
@@ -177,7 +177,7 @@ namespace GalteNix
 						{
 							this.oProject.AppData.SetPreferenceValue("ShowSubArticlesInQuantityWin", "0");
 						}
-						if (!Functions.Empty((__Usual)this.oItem))
+						if (!Functions.Empty((__Usual)(object)this.oItem))
 						{
 							((ArticleQuantityWindow)this).FillData(this.oItem);
 						}
@@ -239,7 +239,7 @@ namespace GalteNix
 				{
 					Classes.AbstractRoomArticleOccurrence oOccurrence = (Classes.AbstractRoomArticleOccurrence)this.oItemsListWindow.GetDBRecord(oItem);
 					// Only the row matching both article and occurrence id stays selected.
-					if ((!Functions.Empty((__Usual)oOccurrence.Article))&&(oOccurrence.Article.ID == nArticleId)&&(oOccurrence.ID == nOccurrenceId))
+					if ((!Functions.Empty((__Usual)(object)oOccurrence.Article))&&(oOccurrence.Article.ID == nArticleId)&&(oOccurrence.ID == nOccurrenceId))
 					{
 						oItem.Selected = true;
 					}
@@ -262,12 +262,12 @@ namespace GalteNix
 		[ClipperCallingConvention]
 		public virtual void _CopyFromRoom(params __Usual[] aParams)
 		{
-			if (this.oRoomManager.CopyEquipmentFrom(new __Array(new __Usual[] { (__Usual)this.oItem }), this, this.oListType))
+			if (this.oRoomManager.CopyEquipmentFrom(new __Array(new __Usual[] { (__Usual)(object)this.oItem }), this, this.oListType))
 			{
 				this.FillData(this.oItem);
 				// After a successful copy the shell is notified so other views of the current room
 				// refresh.
-				Functions.Send(new __Usual[] { (__Usual)this.oProject.ShellWindow, (__Usual)new __Symbol("NOTIFY"), (__Usual)new __Symbol("CURRENTROOMCORECHANGED"), (__Usual)this.oItem });
+				Functions.Send(new __Usual[] { (__Usual)this.oProject.ShellWindow, (__Usual)new __Symbol("NOTIFY"), (__Usual)new __Symbol("CURRENTROOMCORECHANGED"), (__Usual)(object)this.oItem });
 			}
 		}
 
@@ -288,7 +288,7 @@ namespace GalteNix
 					oOccurrence = (Classes.AbstractRoomArticleOccurrence)__Usual.ToObject(Occurrences.__GetElement(i - 1));
 					if
 					(
-						Functions.Empty((__Usual)oOccurrence)
+						Functions.Empty((__Usual)(object)oOccurrence)
 						||
 						(!oOccurrence.Editable && Functions.IsInstanceOfUsual(oOccurrence, "ROOMARTICLEOCCURRENCE") && !((Classes.RoomArticleOccurrence)oOccurrence).IsOccurrenceDataEditable)
 						||
@@ -346,13 +346,13 @@ namespace GalteNix
 		public virtual __Usual EditRFP(params __Usual[] aParams)
 		{
 			this.oRoomManager.EditRFP((Classes.AbstractRoom)this.oItem, null, false);
-			return null;
+			return __Usual._NIL;
 		}
 
 		[ClipperCallingConvention]
 		public override void _Resize(params __Usual[] aParams)
 		{
-			if (Functions.Empty((__Usual)this.oBD))
+			if (Functions.Empty((__Usual)(object)this.oBD))
 			{
 				// Pane 1 is always 90 high and pane 2 takes the rest. With a button dialog, 40 and
 				// 10 more are taken and pane 3 is 50 high. A client height of 600 gives pane 2 a
@@ -371,7 +371,7 @@ namespace GalteNix
 		public override void DoMenuInit(_Menu oMenu)
 		{
 			Classes.AbstractRoom oAbstractRoom = (Classes.AbstractRoom)this.oItem;
-			if (!Functions.Empty((__Usual)oAbstractRoom))
+			if (!Functions.Empty((__Usual)(object)oAbstractRoom))
 			{
 				Classes.AbstractRoomArticleOccurrence oOccurrence;
 				if (Functions.IsInstanceOf(oMenu, "ARTICLEQUANTITYMENU") || Functions.IsInstanceOf(oMenu, "ARTICLESTDQUANTITYMENU"))
@@ -410,7 +410,7 @@ namespace GalteNix
 					{
 						// Level 2 responsibility permission on the article is needed for these
 						// items, the same level CheckRights requires.
-						if ((!Functions.Empty((__Usual)((Classes.ArticleOccurrence)oOccurrence).Article))&&(this.oProject.User.HasResponsibilityPermission(((Classes.ArticleOccurrence)oOccurrence).Article.Responsibility, 2)))
+						if ((!Functions.Empty((__Usual)(object)((Classes.ArticleOccurrence)oOccurrence).Article))&&(this.oProject.User.HasResponsibilityPermission(((Classes.ArticleOccurrence)oOccurrence).Article.Responsibility, 2)))
 						{
 							oMenu.EnableItem(1069);
 							oMenu.EnableItem(1097);
@@ -475,8 +475,8 @@ namespace GalteNix
 		[ClipperCallingConvention("nItemID")]
 		public virtual __Usual FillDataItemSavingFirst(params __Usual[] nItemIDParams)
 		{
-			__Usual RetVal = null;
-			__Usual nItemID = nItemIDParams.Length>0 ? nItemIDParams[0] : null; 
+			__Usual RetVal = __Usual._NIL;
+			__Usual nItemID = nItemIDParams.Length>0 ? nItemIDParams[0] : __Usual._NIL; 
 			
 			// Only prints a notice and returns NIL.
 			Functions.QOut("AbstractRoomArticleQuantityWindow:FillDataItemSavingFirst() must be reimplemented");
@@ -520,7 +520,7 @@ namespace GalteNix
 					showWarning = true;
 					continue;
 				}
-				if(Functions.IsInstanceOfUsual((__Usual)oOccurrence, "ROOMARTICLEOCCURRENCE")) {
+				if(Functions.IsInstanceOfUsual((__Usual)(object)oOccurrence, "ROOMARTICLEOCCURRENCE")) {
 					var roomOcc = (RoomArticleOccurrence)oOccurrence;
 					// A room occurrence whose real existing quantity is above 1 is skipped in the
 					// same way.
@@ -533,7 +533,7 @@ namespace GalteNix
 				
 				// One database call per occurrence. The query is closed at once, and the list is
 				// reloaded only after all calls.
-				var query = new SQLQuery(this.oProject.Connection, "SELECT split_article_occurrences(?)", new __Array(new __Usual[] { (__Usual)oOccurrence.ID }), null, false);
+				var query = new SQLQuery(this.oProject.Connection, "SELECT split_article_occurrences(?)", new __Array(new __Usual[] { (__Usual)oOccurrence.ID }), __Usual._NIL, false);
 				query.Close();
 			}
 			if (showWarning)
@@ -554,7 +554,7 @@ namespace GalteNix
 		{
 			// With no room loaded there is nothing to save. The header and sums are refreshed only
 			// when the base save succeeds.
-			if (Functions.Empty((__Usual)this.oItem))
+			if (Functions.Empty((__Usual)(object)this.oItem))
 			{
 				return false;
 			}
@@ -599,10 +599,10 @@ namespace GalteNix
 			string functionNumber = oRoom.RoomFunctionNumber;
 			// Standard rooms are never cast to Room. An architect number "A7" becomes " (A7)", and
 			// an empty one adds nothing.
-			string archNumber = (!Functions.IsInstanceOfUsual((__Usual)oRoom, "STANDARDROOM") && !Functions.Empty((__Usual)((Classes.Room)oRoom).ArcitectNumber) ? ((string)(" (" + ((Classes.Room)oRoom).ArcitectNumber) + ")") : (string)"");
+			string archNumber = (!Functions.IsInstanceOfUsual((__Usual)(object)oRoom, "STANDARDROOM") && !Functions.Empty((__Usual)((Classes.Room)oRoom).ArcitectNumber) ? ((string)(" (" + ((Classes.Room)oRoom).ArcitectNumber) + ")") : (string)"");
 
 			string description = typeName + separator + functionNumber + archNumber + " - " + oRoom.Name;
-			if (!Functions.IsInstanceOfUsual((__Usual)oRoom, "STANDARDROOM"))
+			if (!Functions.IsInstanceOfUsual((__Usual)(object)oRoom, "STANDARDROOM"))
 			{
 				description+= ": " +oRoom.EquipmentTypeTextFor(this.oListType);
 			}
@@ -619,8 +619,8 @@ namespace GalteNix
 		[ClipperCallingConvention("oEvent")]
 		public virtual __Usual MenuCommand(params __Usual[] aParams)
 		{
-			__Usual RetVal = null;
-			__Usual oEvent = aParams.Length>0 ? aParams[0] : null; 
+			__Usual RetVal = __Usual._NIL;
+			__Usual oEvent = aParams.Length>0 ? aParams[0] : __Usual._NIL; 
 
 			// Menu items whose cargo is report info print that report. The base handler still runs
 			// for every command.
@@ -658,7 +658,7 @@ namespace GalteNix
 
 	    public virtual void PrintReport(Classes.JrxmlReportInfo oReport)
 		{
-			if (Functions.Empty((__Usual)this.oItem))
+			if (Functions.Empty((__Usual)(object)this.oItem))
 			{
 				return;
 			}

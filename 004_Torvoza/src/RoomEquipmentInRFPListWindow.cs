@@ -161,7 +161,7 @@ public class RoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
 		}
 
 
-	public override void ChangeSelectionToArticle( IfcRoot oIfcArticle )
+	public virtual void ChangeSelectionToArticle( IfcRoot oIfcArticle )
 	{
 		int i ;
 		int count ;
@@ -249,7 +249,7 @@ public class RoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
 		}
 
 
-	public override bool LoadIfc(AbstractRoom oRoom)
+	public virtual bool LoadIfc(AbstractRoom oRoom)
 	{
         bool RetVal = default(bool);
 

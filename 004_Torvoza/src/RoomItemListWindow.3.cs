@@ -494,7 +494,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 	/// <remarks>Call method in Tabwindow to do the work which is in derived class:
 	/// oTabWindow:ChangeSelectionToArticle(oIfcArticle)</remarks>
 	/// <param name="oIfcArticle"></param>
-	public override void ChangeSelectionToArticle(Torvoza.Galtenix.Classes.IfcRoot oIfcArticle)
+	public virtual void ChangeSelectionToArticle(Torvoza.Galtenix.Classes.IfcRoot oIfcArticle)
 	{
 		if (oTabWindow != null)
 		{

@@ -1,6 +1,7 @@
 using Vulcan;
 
 using Torvoza.Galtenix.Classes;
+using ixlaVik;
 
 /// <summary>
 /// Abstract window pairing a record list with a room tab view; the tab view's edits come back

@@ -2,6 +2,7 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
+using Torvoza.Galtenix;
 using Vulcan;
 using Vulcan.VO;
 using RT = VulcanRTFuncs.Functions;
@@ -22,7 +23,7 @@ namespace ixlaVik
         protected bool lUserCanEdit = false;
         private PropertyChangedEventHandler oZoneEventHandler;
 
-        public override void ChangeSelectionToArticle(IfcRoot oIfcRoot)
+        public virtual void ChangeSelectionToArticle(IfcRoot oIfcRoot)
         {
             if (oRoomEquipmentInRFPListWindow != null)
             {
@@ -104,25 +105,25 @@ namespace ixlaVik
             }
         }
 
-        public override void ButtonSave(params __Usual[] a)
+        public virtual void ButtonSave(params __Usual[] a)
         {
             oSaveButtonController.SaveMethodCalled(new __Symbol("BUTTONSAVE"));
             this.Save();
         }
 
-        public override void ButtonSaveChangeList(params __Usual[] a)
+        public virtual void ButtonSaveChangeList(params __Usual[] a)
         {
             oSaveButtonController.SaveMethodCalled(new __Symbol("BUTTONSAVECHANGELIST"));
             this.Save();
         }
 
-        public override void ButtonSaveNote(params __Usual[] a)
+        public virtual void ButtonSaveNote(params __Usual[] a)
         {
             oSaveButtonController.SaveMethodCalled(new __Symbol("BUTTONSAVENOTE"));
             this.Save();
         }
 
-        public override void ShowIfcData(bool lShow)
+        public virtual void ShowIfcData(bool lShow)
         {
             if (oRoomEquipmentInRFPListWindow != null)
             {
@@ -130,7 +131,7 @@ namespace ixlaVik
             }
         }
 
-        public override bool IsSingleView
+        public virtual bool IsSingleView
         {
             get
             {
@@ -206,7 +207,7 @@ namespace ixlaVik
             return l;
         }
 
-        public override unsafe bool LoadMultiple(__Array aItems)
+        public virtual unsafe bool LoadMultiple(__Array aItems)
         {
             // Marked rooms are skipped; if every room is marked, the editor is disabled and
             // nothing is loaded.
@@ -255,7 +256,7 @@ namespace ixlaVik
             return false;
         }
 
-        public override void NewItemAdded(DBItem oItem)
+        public virtual void NewItemAdded(DBItem oItem)
         {
             // A new item always opens in the detail tab of the single view.
             if (oTabControl.SelectedTab != (__Usual)new __Symbol("DETAIL"))
@@ -397,7 +398,7 @@ namespace ixlaVik
             return lResult;
         }
 
-        public override __Symbol SelectedTab
+        public virtual __Symbol SelectedTab
         {
             get
             {
@@ -405,17 +406,17 @@ namespace ixlaVik
             }
         }
 
-        public override void SelectTab(__Symbol symName)
+        public virtual void SelectTab(__Symbol symName)
         {
             oTabControl.SelectTab(symName);
         }
 
-        public override void ShowDropDownButtonMenu(params __Usual[] a)
+        public virtual void ShowDropDownButtonMenu(params __Usual[] a)
         {
             oSaveButtonController.ShowDropDownButtonMenu();
         }
 
-        public override bool SetView(bool lMultiple)
+        public virtual bool SetView(bool lMultiple)
         {
             // lSingleView is true in single view, so when it differs from lMultiple the requested
             // view is already showing and nothing is done.

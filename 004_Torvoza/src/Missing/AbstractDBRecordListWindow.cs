@@ -92,4 +92,10 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow
         __Array aRow = (__Array)aExtraColData[(int)nRow - 1];
         return oExtra.DataColIndex > Functions.ALen(aRow) ? __Usual._NIL : aRow[(int)oExtra.DataColIndex - 1];
     }
+
+    /// <summary>The project of the list as the kinds use it (oProject.User, .Connection …).</summary>
+    protected new Project oProject
+    {
+        get { return __Usual.ToObject(base.oProject) as Project; }
+    }
 }

@@ -748,6 +748,12 @@ namespace Torvoza.Galtenix.Classes
 	{
 		private bool lPreventCreatingNewTenderGroups;
 
+		/// <summary>The top item of the project's purchase tree (tender groups below it).</summary>
+		public PurchaseItem(Project oProject, bool lPreventCreatingNewTenderGroups = false) : base(0, oProject.Name, oProject)
+		{
+			this.lPreventCreatingNewTenderGroups = lPreventCreatingNewTenderGroups;
+		}
+
 		public override Vulcan.__Array ContextMenuAIDs
 		{
 			get

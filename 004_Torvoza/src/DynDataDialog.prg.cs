@@ -12,6 +12,11 @@ using Functions = VulcanRTFuncs.Functions;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class PurchaseTabWindow : DbItemTabWindow
 {
+	[ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+	public PurchaseTabWindow(params __Usual[] a) : base(a)
+	{
+	}
+
 	public override void AppendDynamicTabs(string cPlacement, int nPermissionGroup, int nPermission)
 	{
 		bool lReadOnly = false;

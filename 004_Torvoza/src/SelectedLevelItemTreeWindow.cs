@@ -27,7 +27,7 @@ public class SelectedLevelItemTreeWindow : LevelItemTreeWindow
         }
 
         oParentLI = oLevelItem;
-        aLIChain = new __Array(new __Usual[] { oParentLI });
+        aLIChain = new __Array(new __Usual[] { new __Usual(oParentLI) });
         // Gathers ancestors from child upward and stops at the first ancestor already listed or at
         // the root.
         while (!VulcanRTFuncs.Functions.Empty(oParentLI.Parent))

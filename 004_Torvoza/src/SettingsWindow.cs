@@ -8,6 +8,13 @@ public class SettingsWindow : WpfChildWindow
 {
     protected ProjectWindow oWin;
 
+    /// <summary>(oOwner, oUserControl[, cWindowKey]): the settings view in a child window of the project window.</summary>
+    [ClipperCallingConvention("oOwner", "oUserControl", "cWindowKey")]
+    public SettingsWindow(params __Usual[] args) : base(args)
+    {
+        oWin = args != null && args.Length > 0 ? __Usual.ToObject(args[0]) as ProjectWindow : null;
+    }
+
     [ClipperCallingConvention("oEvent")]
     public override __Usual Close(params __Usual[] args)
     {

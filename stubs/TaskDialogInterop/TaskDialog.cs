@@ -1,6 +1,7 @@
 // Stand-in for TaskDialogInterop (WPF task dialog library; no registry serves it): the members the
-// TIDA import calls. A plain dialog with the main instruction, the content and one button per
-// custom button; the result tells which custom button was pressed.
+// TIDA import and the client's ArchiCAD add-on question call. A plain dialog with the main
+// instruction, the content, one button per custom or common button and an optional verification
+// check box; the result tells which button was pressed and whether the box was ticked.
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -47,12 +48,33 @@ namespace TaskDialogInterop
 
         /// <summary>Index of the button that has the focus (custom buttons first, then the common ones).</summary>
         public int? DefaultButtonIndex { get; set; }
+
+        /// <summary>Text of a check box below the buttons ("remember my choice"); none when empty.</summary>
+        public string VerificationText { get; set; }
+    }
+
+    /// <summary>Which kind of button closed the dialog.</summary>
+    public enum TaskDialogSimpleResult
+    {
+        None,
+        Ok,
+        Yes,
+        No,
+        Cancel,
+        Close,
+        Custom
     }
 
     public class TaskDialogResult
     {
         /// <summary>Index of the custom button pressed; null when the dialog was closed otherwise.</summary>
         public int? CustomButtonResult { get; internal set; }
+
+        /// <summary>The button that closed the dialog; None when it was closed otherwise.</summary>
+        public TaskDialogSimpleResult Result { get; internal set; }
+
+        /// <summary>State of the verification check box; null when the dialog had none.</summary>
+        public bool? VerificationChecked { get; internal set; }
     }
 
     public static class TaskDialog
@@ -90,7 +112,7 @@ namespace TaskDialogInterop
                 {
                     int index = i;
                     Button button = new Button { Text = customButtons[i], AutoSize = true };
-                    button.Click += (s, e) => { result.CustomButtonResult = index; form.Close(); };
+                    button.Click += (s, e) => { result.CustomButtonResult = index; result.Result = TaskDialogSimpleResult.Custom; form.Close(); };
                     buttons.Controls.Add(button);
                 }
                 foreach (TaskDialogCommonButtons common in new[] { TaskDialogCommonButtons.Ok, TaskDialogCommonButtons.Yes, TaskDialogCommonButtons.No,
@@ -99,7 +121,8 @@ namespace TaskDialogInterop
                     if ((options.CommonButtons & common) != 0)
                     {
                         Button button = new Button { Text = common.ToString(), AutoSize = true };
-                        button.Click += (s, e) => form.Close();
+                        TaskDialogSimpleResult simple = (TaskDialogSimpleResult)System.Enum.Parse(typeof(TaskDialogSimpleResult), common.ToString());
+                        button.Click += (s, e) => { result.Result = simple; form.Close(); };
                         buttons.Controls.Add(button);
                     }
                 }
@@ -108,8 +131,18 @@ namespace TaskDialogInterop
                     form.AcceptButton = (Button)buttons.Controls[options.DefaultButtonIndex.Value];
                 }
                 panel.Controls.Add(buttons);
+                CheckBox verification = null;
+                if (!string.IsNullOrEmpty(options.VerificationText))
+                {
+                    verification = new CheckBox { Text = options.VerificationText, AutoSize = true };
+                    panel.Controls.Add(verification);
+                }
                 form.Controls.Add(panel);
                 form.ShowDialog();
+                if (verification != null)
+                {
+                    result.VerificationChecked = verification.Checked;
+                }
             }
             return result;
         }

@@ -447,6 +447,20 @@ namespace Vulcan.VO
         protected override SWF.Control CreateSurface() { return new SWF.TextBox(); }
         public virtual bool ReadOnly { get { return ((SWF.TextBoxBase)__Surface).ReadOnly; } set { ((SWF.TextBoxBase)__Surface).ReadOnly = value; } }
         public virtual void SelectAll() { ((SWF.TextBoxBase)__Surface).SelectAll(); }
+        /// <summary>The selected characters (zero-based start, finish after the last); a finish of -1 selects to the end.</summary>
+        public virtual Selection Selection
+        {
+            get { SWF.TextBoxBase t = (SWF.TextBoxBase)__Surface; return new Selection(t.SelectionStart, t.SelectionStart + t.SelectionLength); }
+            set { SWF.TextBoxBase t = (SWF.TextBoxBase)__Surface; int nStart = Math.Min(Math.Max(value.Start, 0), t.TextLength); int nFinish = value.Finish < 0 ? t.TextLength : Math.Min(value.Finish, t.TextLength); t.Select(nStart, Math.Max(nFinish - nStart, 0)); }
+        }
+    }
+
+    /// <summary>A range of characters in an edit control (VO Selection).</summary>
+    public class Selection
+    {
+        public Selection(int nStart, int nFinish) { Start = nStart; Finish = nFinish; }
+        public int Start { get; set; }
+        public int Finish { get; set; }
     }
 
     public class SingleLineEdit : Edit

@@ -24,6 +24,8 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
     protected System.Windows.Forms.FlowLayoutPanel oWelcomePanel;
     // Module windows by name (ROOMVIEW, STANDARDROOM, ARTICLEVIEW …), so each opens only once.
     protected Dictionary<string, Window> aModules = new Dictionary<string, Window>();
+    // The pipe service the plug-ins call (RoomWindowManager), open while this window is.
+    protected System.ServiceModel.ServiceHost wcfServiceHost;
 
     public ProjectWindow(__Usual oOwner, AppControl oAppControl, Project oProject) : base(new __Usual[] { oOwner })
     {
@@ -47,10 +49,12 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
     }
 
     /// <summary>
-    /// Called once after Show: shows the welcome menu with the commands the user's rights allow.
+    /// Called once after Show: shows the welcome menu with the commands the user's rights allow,
+    /// and starts the pipe service the plug-ins call.
     /// </summary>
     public virtual void OnOpen()
     {
+        StartWcfService();
         oWelcome = new WelcomeWindowViewModel(oProject, this);
         oWelcomePanel = new System.Windows.Forms.FlowLayoutPanel();
         oWelcomePanel.Dock = System.Windows.Forms.DockStyle.Left;
@@ -72,6 +76,52 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
             oWelcomePanel.Controls.Add(oButton);
         }
         this.Form.Controls.Add(oWelcomePanel);
+    }
+
+    /// <summary>
+    /// Opens the pipe service (RoomWindowManager) the Revit and ArchiCAD plug-ins call to open a
+    /// room data sheet or an equipment window here. A second client already listening keeps the
+    /// address: this one then goes without it, as the Revit plug-in does with its own pipe.
+    /// </summary>
+    public virtual void StartWcfService()
+    {
+        if (wcfServiceHost != null)
+            return;
+        try
+        {
+            wcfServiceHost = new System.ServiceModel.ServiceHost(new RoomWindowManager(this), new Uri[] { new Uri(RoomWindowManager.BaseAddress) });
+            wcfServiceHost.AddServiceEndpoint(typeof(Torvoza.Galtenix.WCF.IModelToDbWcfProxy), new System.ServiceModel.NetNamedPipeBinding(), RoomWindowManager.EndpointName);
+            wcfServiceHost.Open();
+        }
+        catch (Exception oException)
+        {
+            // AddressAlreadyInUseException: another client owns the pipe; on a runtime without
+            // named pipe transport (Mono) the host cannot open. The client works on without it.
+            global::Library.Functions.DebugOutput("RoomWindowManager pipe service not started: " + oException.GetType().Name + ": " + oException.Message);
+            wcfServiceHost = null;
+        }
+    }
+
+    public virtual void StopWcfService()
+    {
+        if (wcfServiceHost != null && wcfServiceHost.State != System.ServiceModel.CommunicationState.Faulted)
+        {
+            wcfServiceHost.Close();
+        }
+        wcfServiceHost = null;
+    }
+
+    /// <summary>The pipe service host while it is open (null when it could not open).</summary>
+    public virtual System.ServiceModel.ServiceHost WcfServiceHost
+    {
+        get { return wcfServiceHost; }
+    }
+
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { "oEvent" })]
+    public override __Usual Close(params __Usual[] a)
+    {
+        StopWcfService();
+        return base.Close(a);
     }
 
     /// <summary>
@@ -148,7 +198,7 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
 
     public virtual void OpenPurchaseWindow()
     {
-        _OpenModule("PURCHASE", () => new PurchaseViewWindow(this, oProject));
+        _OpenModule("PURCHASE", () => new PurchaseViewWindow(this, new __Usual(oProject)));
     }
 
     /// <summary>Frees what closed windows left behind (welcome menu "run GC").</summary>

@@ -16,9 +16,15 @@ using VulcanRTFuncs;
 namespace ixlaVik
 {
     /// <summary>AppControl class</summary>
-    public class GaltenixAppControl : AppControl
+    public class GaltenixAppControl : ProjectLibrary.AppControl
     {
         protected ShellWindow oShellWindow;
+
+        /// <summary>The client's application control: AppControl logs in and opens the project window.</summary>
+        [Vulcan.Internal.ClipperCallingConvention(new string[] { "oOwner" })]
+        public GaltenixAppControl(params __Usual[] args) : base(args)
+        {
+        }
 
         /// <summary>
         /// Registers Autodesk Revit add-ins

@@ -127,6 +127,13 @@ public abstract class GUIElement
         if (oControl != null)
             oControl.Surface.Focus();
     }
+
+    /// <summary>Makes the element editable again after Disable.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void Enable(params __Usual[] a)
+    {
+        SetReadOnly(false);
+    }
 }
 
 /// <summary>A check box; its value is a logic.</summary>

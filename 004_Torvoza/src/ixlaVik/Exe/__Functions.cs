@@ -66,11 +66,11 @@ namespace ixlaVik.Exe
         /// Writes one debug line per window and per non-window child, recursing into child windows
         /// with depth raised by one. Children without a Handle method are logged as "XX".
         /// </summary>
-        static public void DebugAllChildren(Vulcan.VO.Window oWin, int nDepth)
+        static public unsafe void DebugAllChildren(Vulcan.VO.Window oWin, int nDepth)
         {
             int nI;
 
-            Library.Functions.DebugOutput("akl " + VulcanRTFuncs.Functions.AsString(nDepth), oWin.Handle().ToInt32(), VulcanRTFuncs.Functions.AsString(oWin));
+            Library.Functions.DebugOutput("akl " + VulcanRTFuncs.Functions.AsString(nDepth), ((IntPtr)oWin.Handle()).ToInt32(), VulcanRTFuncs.Functions.AsString(oWin));
 
             Vulcan.__Array aChildren = (Vulcan.__Array)oWin.GetAllChildren();
 
@@ -98,7 +98,7 @@ namespace ixlaVik.Exe
             Module1.InitializeRuntime();
 
             Vulcan.VO.App oApp = null;
-            AppControl oAppControl = null;
+            ProjectLibrary.AppControl oAppControl = null;
             EnableThemingInScope oTheming = null;
             bool lStarted = false;
 

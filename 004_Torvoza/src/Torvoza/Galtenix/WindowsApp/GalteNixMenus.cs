@@ -2,7 +2,6 @@ using System;
 using Vulcan;
 using Vulcan.Internal;
 using Vulcan.Windows;
-using static Torvoza.Galtenix.WindowsApp.Global;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using VulcanRTFuncs;
@@ -53,7 +52,7 @@ namespace Torvoza.Galtenix.WindowsApp
 					art.Load(oQuery);
 					// The article already shown is left out, and only articles the user holds
 					// permission level 2 on are offered.
-					if (oProject.User.HasResponsibilityPermission(art.Responsibility, (__Usual)2) && art.ID != oRootArticle.ID)
+					if (oProject.User.HasResponsibilityPermission(art.Responsibility, 2) && art.ID != oRootArticle.ID)
 					{
 						AppendSwitchArticleItem(art);
 					}
@@ -74,7 +73,7 @@ namespace Torvoza.Galtenix.WindowsApp
 				AppendItem((__Usual) 1373);
 				// Items 1389 and 1373 are only enabled when the user holds permission level 1 on
 				// the root article.
-				if (oProject.User.HasResponsibilityPermission(oRootArticle.Responsibility, (__Usual) 1))
+				if (oProject.User.HasResponsibilityPermission(oRootArticle.Responsibility, 1))
 				{
 					EnableItem((__Usual) 1373);
 					EnableItem((__Usual) 1389);
@@ -82,7 +81,7 @@ namespace Torvoza.Galtenix.WindowsApp
 			}
 		}
 
-		public override void AppendSwitchArticleItem(Article oArticle)
+		public virtual void AppendSwitchArticleItem(Article oArticle)
 		{
 			// Each appended item takes the next id from this running counter, so ids stay unique
 			// across calls on the same menu.

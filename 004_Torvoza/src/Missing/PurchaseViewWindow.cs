@@ -1,0 +1,129 @@
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using Torvoza.Galtenix.Classes;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using Functions = VulcanRTFuncs.Functions;
+
+/// <summary>
+/// The purchase module window (ProjectWindow.OpenPurchaseWindow, module PURCHASE): the purchase
+/// tree in the left pane — a PurchaseItem named after the project, the tender groups
+/// (article_tender_structure) below it and the project's tenders under their groups — and the
+/// selected tender group or tender in a PurchaseTabWindow in the right pane.
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class PurchaseViewWindow : FixedSplitWindow
+{
+    protected Project oProject;
+    protected PurchaseViewTreeWindow oTreeWindow;
+    protected PurchaseTabWindow oTabWindow;
+    protected LevelItem oRootLevel;
+
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public PurchaseViewWindow(params __Usual[] a) : base(a)
+    {
+        oProject = a != null && a.Length > 1 ? __Usual.ToObject(a[1]) as Project : null;
+        this.Caption = Torvoza.Galtenix.Language.Language.GetLang("LANG_PURCHASE");
+        this.EnableStatusBar(true);
+        this.Layout = new Dimension(new __Usual[] { 2, 1 });
+        this.SetPaneSize(new __Usual[] { new Dimension(new __Usual[] { 260, 0 }), 1 });
+
+        oTreeWindow = new PurchaseViewTreeWindow(this, new __Usual(oProject));
+        oTabWindow = new PurchaseTabWindow(this, new __Usual(oProject));
+        this.SetPaneClient(oTreeWindow, 1);
+        this.SetPaneClient(oTabWindow, 2);
+
+        BuildPurchaseTree();
+    }
+
+    public virtual PurchaseViewTreeWindow TreeWindow
+    {
+        get { return oTreeWindow; }
+    }
+
+    public virtual PurchaseTabWindow TabWindow
+    {
+        get { return oTabWindow; }
+    }
+
+    /// <summary>
+    /// Reads the tender groups and the project's tenders (their factories' queries) and shows
+    /// them under the purchase top item. False when a query fails.
+    /// </summary>
+    public virtual bool BuildPurchaseTree()
+    {
+        __Array aGroups = _ReadLevelItems(new TenderGroupLevelItemFactory(), null);
+        __Array aTenders = _ReadLevelItems(new TenderLevelItemFactory(), new __Array(new __Usual[] { oProject.Number }));
+        if (aGroups == null || aTenders == null)
+            return false;
+        oRootLevel = new PurchaseItem(oProject);
+        LevelItem.BuildParentChildRelations(aGroups, oRootLevel);
+        // Tenders hang below their tender group; group and tender ids are counted apart, so they
+        // are joined here rather than in one BuildParentChildRelations.
+        Dictionary<int, LevelItem> oGroups = new Dictionary<int, LevelItem>();
+        foreach (__Usual uGroup in aGroups)
+        {
+            LevelItem oGroup = (LevelItem)__Usual.ToObject(uGroup);
+            oGroups[oGroup.ID] = oGroup;
+        }
+        foreach (__Usual uTender in aTenders)
+        {
+            LevelItem oTender = (LevelItem)__Usual.ToObject(uTender);
+            LevelItem oGroup;
+            (oGroups.TryGetValue(oTender.ParentID, out oGroup) ? oGroup : oRootLevel).AppendChild(oTender);
+        }
+        oTreeWindow.TreeView.DeleteAll();
+        oTreeWindow.AddTopItemWithChilds(oRootLevel);
+        return true;
+    }
+
+    private __Array _ReadLevelItems(LevelItemFactory oFactory, __Array aParams)
+    {
+        SQLQuery oQuery = aParams == null ? new SQLQuery(oProject.Connection, oFactory.Query) : new SQLQuery(oProject.Connection, oFactory.Query, aParams);
+        __Array aItems = null;
+        if (oQuery.Success)
+        {
+            aItems = new __Array();
+            while (!oQuery.EOF)
+            {
+                Functions.AAdd(aItems, oFactory.Create(oQuery, oProject));
+                oQuery.Skip(1);
+            }
+        }
+        oQuery.Close();
+        return aItems;
+    }
+
+    /// <summary>A tender group or tender was selected in the tree: the tab window shows it.</summary>
+    public virtual void LevelItemChanged(LevelItem oLI)
+    {
+        if (oLI is TenderGroup || oLI is Tender)
+        {
+            oTabWindow.Load(new __Usual(oLI), false);
+        }
+    }
+}
+
+/// <summary>The purchase tree of the purchase module window: a selection goes to the window's LevelItemChanged.</summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class PurchaseViewTreeWindow : LevelItemTreeWindow
+{
+    protected PurchaseViewWindow oViewWindow;
+
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public PurchaseViewTreeWindow(params __Usual[] a) : base(a)
+    {
+        oViewWindow = __Usual.ToObject(a[0]) as PurchaseViewWindow;
+    }
+
+    [ClipperCallingConvention(new string[] { "oEvent" })]
+    public override __Usual TreeViewSelectionChanged(params __Usual[] a)
+    {
+        base.TreeViewSelectionChanged(a);
+        LevelItem oLI = GetSelectedLevelItem();
+        if (oLI != null && oViewWindow != null)
+            oViewWindow.LevelItemChanged(oLI);
+        return __Usual._NIL;
+    }
+}

@@ -157,18 +157,18 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
 
     public virtual void OpenStandardRoomWindow()
     {
-        _OpenModule("STANDARDROOM", () => new StandardRoomWindow(this, oProject));
+        _OpenModule("STANDARDROOM", () => new StandardRoomWindow(this, new __Usual(oProject)));
     }
 
     public virtual void OpenFunctionProgram()
     {
-        _OpenModule("FUNCTIONPROGRAM", () => new FunctionProgramTopWindow(this, oProject));
+        _OpenModule("FUNCTIONPROGRAM", () => new FunctionProgramTopWindow(this, new __Usual(oProject)));
     }
 
     /// <summary>Opens the function program at the given room level (graph module, IMainWindowMethods).</summary>
     public virtual void OpenFunctionProgram(AbstractRoomLevel oRoomLevel)
     {
-        FunctionProgramTopWindow oWin = (FunctionProgramTopWindow)_OpenModule("FUNCTIONPROGRAM", () => new FunctionProgramTopWindow(this, oProject));
+        FunctionProgramTopWindow oWin = (FunctionProgramTopWindow)_OpenModule("FUNCTIONPROGRAM", () => new FunctionProgramTopWindow(this, new __Usual(oProject)));
         if (oRoomLevel != null)
         {
             oWin.LevelItemChanged(oRoomLevel);
@@ -183,17 +183,17 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
 
     public virtual void OpenArticleViewWindow()
     {
-        _OpenModule("ARTICLEVIEW", () => new ArticleViewWindow(this, oProject));
+        _OpenModule("ARTICLEVIEW", () => new ArticleViewWindow(this, new __Usual(oProject)));
     }
 
     public virtual void OpenTIDA()
     {
-        _OpenModule("TIDA", () => new TdbViewWindow(this, oProject));
+        _OpenModule("TIDA", () => new TdbViewWindow(this, new __Usual(oProject)));
     }
 
     public virtual void OpenReportViewWindow()
     {
-        _OpenModule("REPORTVIEW", () => new ReportViewWindow(this, oProject));
+        _OpenModule("REPORTVIEW", () => new ReportViewWindow(this, new __Usual(oProject)));
     }
 
     public virtual void OpenPurchaseWindow()
@@ -279,7 +279,7 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
 
     public virtual void OpenRoomEquipmentWindow(Room oRoom, EquipmentListType oListType, Article oArticle)
     {
-        AbstractRoomArticleQuantityWindow oWin = ((RoomManager)oProject.RoomManager).OpenRoomArticleQuantityWindow(oRoom, null, oListType, true);
+        GalteNix.AbstractRoomArticleQuantityWindow oWin = ((RoomManager)oProject.RoomManager).OpenRoomArticleQuantityWindow(oRoom, null, oListType, true);
         if (oWin != null && oArticle != null)
         {
             oWin.SelectOccurrences(oArticle);
@@ -288,7 +288,7 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
 
     public virtual void OpenRoomEquipmentWindow(Room oRoom, EquipmentListType oListType, int nArticleId, int nOccurrenceId)
     {
-        AbstractRoomArticleQuantityWindow oWin = ((RoomManager)oProject.RoomManager).OpenRoomArticleQuantityWindow(oRoom, null, oListType, true);
+        GalteNix.AbstractRoomArticleQuantityWindow oWin = ((RoomManager)oProject.RoomManager).OpenRoomArticleQuantityWindow(oRoom, null, oListType, true);
         if (oWin != null)
         {
             oWin.SelectOccurrence(nArticleId, nOccurrenceId);

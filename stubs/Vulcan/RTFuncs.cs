@@ -765,6 +765,8 @@ namespace VulcanRTFuncs
             Debug.WriteLine(text);
             if (Environment.UserInteractive && !VulcanVOGUIClasses.Functions.SuppressDialogs)
                 System.Windows.Forms.MessageBox.Show(text, "Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+            else
+                Console.Error.WriteLine(text);   // no dialog can be shown: the error goes to stderr
         }
         public static string ProcName(__Usual nLevel = default(__Usual))
         {

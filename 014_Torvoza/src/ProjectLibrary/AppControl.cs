@@ -514,7 +514,13 @@ namespace ProjectLibrary
                 if (lXmlLanguageNotSet)
                 {
                     lXmlLanguageNotSet = false;
+                    // In a local function: Mono compiles a method whole and has no WPF, so WPF named
+                    // in SetLanguage itself would stop the start-up language setting as well.
+                    SetWpfLanguage();
+                    void SetWpfLanguage()
+                    {
                     System.Windows.FrameworkElement.LanguageProperty.OverrideMetadata(typeof(System.Windows.FrameworkElement), new System.Windows.FrameworkPropertyMetadata(System.Windows.Markup.XmlLanguage.GetLanguage(oCI.IetfLanguageTag)));
+                    }
                 }
             }
         }

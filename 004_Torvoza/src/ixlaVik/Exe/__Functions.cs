@@ -133,6 +133,9 @@ namespace ixlaVik.Exe
                 }
                 catch (InvalidOperationException oInvalidOperation)
                 {
+                    ShowInvalidOperation();
+                    void ShowInvalidOperation()
+                    {
                     // An InvalidOperationException is shown to the user and the process exits
                     // without creating an issue report.
                     System.Windows.MessageBox.Show(String.Format(Torvoza.Galtenix.Language.Language.GetLang("LANG_PERFORMING_AN_OPERATION_FAILED"),
@@ -140,9 +143,15 @@ namespace ixlaVik.Exe
                         Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"),
                         System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
                     Environment.Exit(0);
+                    }
                 }
                 catch (Exception oException)
                 {
+                    // The handlers' WPF code (message boxes, report dialog) is in local functions: Mono compiles
+                    // a method whole and has no WPF, so WPF named in Start itself would stop it before it runs.
+                    ReportException();
+                    void ReportException()
+                    {
                     // These fields stay empty when no user is logged in or no app data is loaded,
                     // and the report is still sent with them blank.
                     string cEmail = "";
@@ -205,6 +214,7 @@ namespace ixlaVik.Exe
                     // Both reporting paths end the process here, so the cleanup below runs only
                     // after a normal Exec return.
                     Environment.Exit(0);
+                    }
                 }
             }
 

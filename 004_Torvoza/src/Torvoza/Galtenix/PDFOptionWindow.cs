@@ -9,10 +9,37 @@ namespace Torvoza.Galtenix
     using Vulcan.Internal;
     using System.Drawing.Printing;
     using Torvoza.Galtenix.Classes;
+    using Torvoza.Galtenix.Reporting;
 
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class PDFOptionWindow : ReportViewOptionWindow
     {
+        /// <summary>
+        /// The report's option page with a split button for the report (edit, new based on it,
+        /// delete; save its design and XSL files) and the extra PDF options (AddOptions), shown
+        /// or hidden by the "more options" check box (lShowOption at first).
+        /// </summary>
+        public PDFOptionWindow(object oOwner, object oProject, object oReport, object oReportViewWindow, bool lShowOption)
+            : base(oOwner, oProject, oReport, oReportViewWindow)
+        {
+            __Array aEntries = new __Array();
+            if (this.oReportViewWindow != null && oCurrentReport != null)
+            {
+                if (oCurrentReport.Editable)
+                {
+                    VulcanRTFuncs.Functions.AAdd(aEntries, new __Array(new __Usual[] { new __Symbol("EDIT"), Language.Language.GetLang("LANG_EDIT"), __Usual._NIL }));
+                    VulcanRTFuncs.Functions.AAdd(aEntries, new __Array(new __Usual[] { new __Symbol("DELETE"), Language.Language.GetLang("LANG_DELETE"), __Usual._NIL }));
+                }
+                VulcanRTFuncs.Functions.AAdd(aEntries, new __Array(new __Usual[] { new __Symbol("NEW"), Language.Language.GetLang("LANG_NEW_SAVE_REPORT"), Language.Language.GetLang("LANG_NEW_SAVE_REPORT_SHORT") }));
+            }
+            VulcanRTFuncs.Functions.AAdd(aEntries, new __Array(new __Usual[] { new __Symbol("SAVEDESIGNFILE"), Language.Language.GetLang("LANG_SAVE_DESIGN_FILE"), __Usual._NIL }));
+            VulcanRTFuncs.Functions.AAdd(aEntries, new __Array(new __Usual[] { new __Symbol("SAVEXSLFILE"), Language.Language.GetLang("LANG_SAVE_XSL_FILE"), __Usual._NIL }));
+            oSB = new SplitButtonController(new __Usual[] { new __Usual(this.oProject), aEntries, "PDFOptionWindow" });
+            oSB.Draw(this, new Point(new __Usual[] { 10, 10 }), new Dimension(new __Usual[] { 120, 20 }));
+            oSB.Show();
+            AddOptions(this.oProject, lShowOption);
+        }
+
         private const uint ElementAlignment = 4224u;
         private const uint CheckBoxAlignment = 20608u;
 
@@ -23,7 +50,7 @@ namespace Torvoza.Galtenix
         private GUIElementComboBox oFormatGUIElement;
 
         [ClipperCallingConvention(new string[] { })]
-        public override string GetDefaultPaperSize(params __Usual[] args)
+        public virtual string GetDefaultPaperSize(params __Usual[] args)
         {
             // Paper size comes from the system's default printer settings. Any exception, such as
             // when no printer is installed, falls back to "A4". The returned value is the
@@ -43,7 +70,7 @@ namespace Torvoza.Galtenix
             return "A4";
         }
 
-        public override DialogWindow DialogToCloseAfterGenerate
+        public virtual DialogWindow DialogToCloseAfterGenerate
         {
             set
             {
@@ -51,7 +78,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void AddOptions(Project oProject, bool lShowOption)
+        public virtual void AddOptions(Project oProject, bool lShowOption)
         {
             DynamicGUIDrawer oDrawer;
             GUIElement oTempBox;
@@ -231,12 +258,12 @@ namespace Torvoza.Galtenix
             oCB.Show();
             // Setting Checked in code does not go through ButtonClick. ShowOptions is therefore
             // called directly so visibility matches the initial state.
-            oCB.Checked = (__Usual)lShowOption;
+            oCB.Checked = lShowOption;
 
             ShowOptions(lShowOption);
         }
 
-        public override void Edit()
+        public virtual void Edit()
         {
             oReportViewWindow.EditReport(oCurrentReport);
         }
@@ -325,7 +352,7 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void ShowDropDownButtonMenu(params __Usual[] args)
+        public virtual void ShowDropDownButtonMenu(params __Usual[] args)
         {
             oSB.ShowDropDownButtonMenu();
         }
@@ -389,7 +416,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void SaveDesignFile()
+        public virtual void SaveDesignFile()
         {
             // The pointer is switched while the save dialog is open and set back afterwards.
             this.Pointer = (__Usual)(object)new Pointer((__Usual)5);
@@ -408,7 +435,7 @@ namespace Torvoza.Galtenix
             return;
         }
 
-        public override void SaveXslFile()
+        public virtual void SaveXslFile()
         {
             this.Pointer = (__Usual)(object)new Pointer((__Usual)5);
 
@@ -425,19 +452,19 @@ namespace Torvoza.Galtenix
             return;
         }
 
-        public override void New()
+        public virtual void New()
         {
             // Opens the editor on a new report derived from the current one, so the current report
             // is not modified here.
             oReportViewWindow.EditReport(oCurrentReport.NewBasedOnThis());
         }
 
-        public override void Delete()
+        public virtual void Delete()
         {
             oReportViewWindow.DeleteReport(oCurrentReport);
         }
 
-        public override void ShowOptions(bool lShow)
+        public virtual void ShowOptions(bool lShow)
         {
             // Returns without doing anything when AddOptions has not yet built the controls, so
             // this is safe to call early.

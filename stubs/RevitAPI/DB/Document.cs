@@ -190,7 +190,39 @@ namespace Autodesk.Revit.DB
             }
         }
 
+        /// <summary>
+        /// Exports the model as IFC (the host's own exporter): the stand-in writes an IFC2x3 file
+        /// "&lt;folder&gt;\&lt;name&gt;" holding the project and one IfcSpace per placed room or space
+        /// (Name = number, LongName = name). True when the file is written.
+        /// </summary>
+        public bool Export(string folder, string name, IFCExportOptions options)
+        {
+            if (!System.IO.Directory.Exists(folder)) throw new Autodesk.Revit.Exceptions.ArgumentException("The folder does not exist.");
+            var lines = new List<string> { "ISO-10303-21;", "HEADER;", "FILE_SCHEMA(('IFC2X3'));", "ENDSEC;", "DATA;",
+                string.Format("#1=IFCPROJECT('{0}',$,'{1}',$,$,$,$,$,$);", UniqueGuid(ProjectInformation), Step(Title)) };
+            int n = 2;
+            foreach (var space in elements.OfType<Autodesk.Revit.DB.SpatialElement>().Where(e => e.Location != null))
+                lines.Add(string.Format("#{0}=IFCSPACE('{1}',$,'{2}',$,$,$,$,'{3}',.ELEMENT.,.INTERNAL.,$);", n++, UniqueGuid(space), Step(space.Number), Step(space.Name)));
+            lines.AddRange(new[] { "ENDSEC;", "END-ISO-10303-21;" });
+            System.IO.File.WriteAllLines(System.IO.Path.Combine(folder, name), lines);
+            return true;
+        }
+
+        static string Step(string text) { return (text ?? string.Empty).Replace("'", "''"); }
+
+        /// <summary>A 22-character IFC GlobalId made from the element's unique id.</summary>
+        static string UniqueGuid(Element element)
+        {
+            var bytes = System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(element.UniqueId ?? element.Id.ToString()));
+            return Convert.ToBase64String(bytes).Substring(0, 22).Replace('+', '_').Replace('/', '$');
+        }
+
         public void Dispose() { }
+    }
+
+    /// <summary>Options of the host's IFC export (the stand-in's export takes them as they are).</summary>
+    public class IFCExportOptions
+    {
     }
 
 }

@@ -136,6 +136,13 @@ public abstract class GUIElement
         SetReadOnly(lReadOnly);
     }
 
+    /// <summary>Makes the element editable again after Disable.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void Enable(params __Usual[] a)
+    {
+        SetReadOnly(false);
+    }
+
     /// <summary>Shows the drawn control (nothing before Draw).</summary>
     [ClipperCallingConvention(new string[] { })]
     public virtual void Show(params __Usual[] a)

@@ -37,11 +37,11 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
         ArticleManager oAM = oProject.ArticleManager;
         oRAO = (AbstractRoomArticleOccurrence)oListWindow.GetSelectedDBRecord();
         // Nothing is selected when the record is empty, and then no article is opened.
-        if (!Functions.Empty((__Usual)oRAO))
+        if (!Functions.Empty((__Usual)(object)oRAO))
         {
             // Room article occurrences open through the occurrence. Any other kind opens only its
             // bare article.
-            if (Functions.IsInstanceOfUsual((__Usual)oRAO, "ROOMARTICLEOCCURRENCE"))
+            if (Functions.IsInstanceOfUsual((__Usual)(object)oRAO, "ROOMARTICLEOCCURRENCE"))
             {
                 oAM.OpenArticleFromOccurrence((RoomArticleOccurrence)oRAO, (ListWindowCommon)oListWindow);
             }
@@ -60,7 +60,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
         {
             // Created once and reused on later redraws. Its columns are cleared below, so
             // redrawing never duplicates them.
-            oListWindow = new OccurrenceListWindow(this, oProject);
+            oListWindow = new OccurrenceListWindow(this, new __Usual(oProject));
         }
         oListWindow.ClearColumns();
         ((ListWindowCommon)oListWindow).DeleteAllColumns();
@@ -118,7 +118,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
     [ClipperCallingConvention(new string[] { "oMenu" })]
     public virtual __Usual DoMenuInit(params __Usual[] a)
     {
-        __Usual oMenu = null;
+        __Usual oMenu = __Usual._NIL;
         if (a != null && a.Length > 0)
         {
             oMenu = a[0];
@@ -126,7 +126,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
         // The menu is rebuilt for the current selection, so each item is enabled only when the
         // selected record has the data its action needs.
         ArticleOccurrence oAO = (ArticleOccurrence)oListWindow.GetSelectedDBRecord();
-        if (Functions.Empty((__Usual)oAO))
+        if (Functions.Empty((__Usual)(object)oAO))
         {
             Functions.__InternalSend(oMenu, "DisableItem", new __Usual[] { (__Usual)(1387) });
             Functions.__InternalSend(oMenu, "DisableItem", new __Usual[] { (__Usual)(1069) });
@@ -134,7 +134,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
         }
         else
         {
-            if (Functions.Empty((__Usual)oAO.ListType))
+            if (Functions.Empty((__Usual)(object)oAO.ListType))
             {
                 Functions.__InternalSend(oMenu, "DisableItem", new __Usual[] { (__Usual)(1387) });
             }
@@ -142,7 +142,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
             {
                 Functions.__InternalSend(oMenu, "EnableItem", new __Usual[] { (__Usual)(1387) });
             }
-            if (Functions.Empty((__Usual)oAO.Article))
+            if (Functions.Empty((__Usual)(object)oAO.Article))
             {
                 Functions.__InternalSend(oMenu, "DisableItem", new __Usual[] { (__Usual)(1069) });
             }
@@ -167,7 +167,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
     /// </summary>
     public virtual int GetImageIndex(DBRecord oItem)
     {
-        if (Functions.IsInstanceOfUsual((__Usual)oItem, "IFCROOMARTICLEOCCURRENCE"))
+        if (Functions.IsInstanceOfUsual((__Usual)(object)oItem, "IFCROOMARTICLEOCCURRENCE"))
         {
             IfcRoomArticleOccurrence oIFCAO = (IfcRoomArticleOccurrence)oItem;
             // Drawn IFC items: a quantity of 0 gives 2, a quantity that differs from the drawn
@@ -225,7 +225,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
         ArticleOccurrence oAO;
         oAO = (ArticleOccurrence)oListWindow.GetSelectedDBRecord();
         // Without a list type there is no equipment list to open.
-        if (Functions.Empty((__Usual)oAO) || Functions.Empty((__Usual)oAO.ListType))
+        if (Functions.Empty((__Usual)(object)oAO) || Functions.Empty((__Usual)(object)oAO.ListType))
         {
             return;
         }
@@ -237,7 +237,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
     {
         // The room is stored even when the load is refused, so a later Notify reload can use it.
         this.oRoom = oRoom;
-        if (Functions.Empty((__Usual)oListWindow) || Functions.Empty((__Usual)this.oRoom))
+        if (Functions.Empty((__Usual)oListWindow) || Functions.Empty((__Usual)(object)this.oRoom))
         {
             return false;
         }
@@ -252,7 +252,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
     [ClipperCallingConvention(new string[] { "sEvent", "uValue" })]
     public override __Usual Notify(params __Usual[] a)
     {
-        __Usual sEvent = null;
+        __Usual sEvent = __Usual._NIL;
         if (a != null && a.Length > 0)
         {
             sEvent = a[0];
@@ -275,7 +275,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
         // Before the controls are drawn there is no list window to fill. The return value is true
         // even then.
         base.Load(oFieldDataManager, false);
-        if (!lControlsDrawn || Functions.Empty((__Usual)oFieldDataManager) || Functions.Empty((__Usual)oFieldDataManager.Item))
+        if (!lControlsDrawn || Functions.Empty((__Usual)(object)oFieldDataManager) || Functions.Empty((__Usual)(object)oFieldDataManager.Item))
         {
             return true;
         }

@@ -103,7 +103,7 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
                 return false;
             }
             if (o.IsNew) {
-                ((DBRecordListWindowCommon)oItemsListWindow).Remove(o);
+                ((DBRecordListWindowCommon)oItemsListWindow).Remove(new __Usual(o));
             } else {
                 o.DELETED = true;
                 // NOREMOVE keeps the flagged record in the list so it can still be restored before
@@ -287,7 +287,7 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
                 }
                 // Every new occurrence starts with a quantity of 1.
                 oQ.Quantity = 1;
-                ((DBRecordListWindowCommon)oItemsListWindow).Add(oQ);
+                ((DBRecordListWindowCommon)oItemsListWindow).Add(new __Usual(oQ));
             }
         }
         this.Pointer = (__Usual)(object)new Pointer(new __Usual[] { 6 });
@@ -329,7 +329,7 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
             // New records have no database row, so they are dropped from the list outright; stored
             // records are only flagged and stay visible until Save removes them.
             if (oA.IsNew) {
-                ((DBRecordListWindowCommon)oItemsListWindow).Remove(oA);
+                ((DBRecordListWindowCommon)oItemsListWindow).Remove(new __Usual(oA));
             } else {
                 oA.DELETED = true;
                 oItemsListWindow._UpdateItem(oA, new __Symbol("NOREMOVE"));
@@ -489,7 +489,7 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
         for (uint i = 1u; i <= cnt; i++) {
             oOcc = (Occurrence)__Usual.ToObject(aOccs.__GetElement((int)i - 1));
             if (oOcc.IsDeleted) {
-                if (((DBRecordListWindowCommon)oItemsListWindow).Remove(oOcc)) {
+                if (((DBRecordListWindowCommon)oItemsListWindow).Remove(new __Usual(oOcc))) {
                     // Remove takes the record out of the live Items array, so the remaining
                     // elements shift down by one; stepping the index and the count back keeps the
                     // next record from being skipped and the loop from reading past the end.

@@ -37,7 +37,7 @@ public override void DrawDynamicTabDialog(params __Usual[] _) {
 	// The equipment tab is added only for equipment rights below 4 and only when the project
 	// preference is on; it must come before the base tabs are drawn.
 	if (oProject.User.EquipmentRights < 4 && oProject.AppData.GetPreferenceValueAsLogic("show-equipment-in-rfp")) {
-		oTabDialog.AppendTab(new RoomEquipmentInRFPListWindow(oTabDialog, oProject, false), Language.GetLang("LANG_EQUIPMENT"));
+		oTabDialog.AppendTab(new RoomEquipmentInRFPListWindow(oTabDialog, new __Usual(oProject), false), Language.GetLang("LANG_EQUIPMENT"));
 	}
 	oTabDialog.AppendTab(new RelationRequirementsInRFPListWindow(oTabDialog, oProject), Language.GetLang("LANG_RELATION_REQUIREMENTS"));
 	base.DrawDynamicTabDialog();
@@ -347,8 +347,8 @@ public override __Usual MenuCommand(params __Usual[] aArgs) {
 		if (Functions.IVarGet(__Usual.ToObject(oEvent), "ItemId") > (__Usual)2048) {
 			if (IsInstanceOfUsual(Functions.IVarGet(__Usual.ToObject(oEvent), "HyperLabel"), "HYPERLABELWITHCARGO")) {
 				var oHL = (HyperLabelWithCargo)__Usual.ToObject(Functions.IVarGet(__Usual.ToObject(oEvent), "HyperLabel"));
-				if (IsInstanceOfUsual(oHL.Cargo, "EQUIPMENTLISTTYPE")) {
-					var oListType = (EquipmentListType)__Usual.ToObject(oHL.Cargo);
+				if (IsInstanceOfUsual(new __Usual(oHL.Cargo), "EQUIPMENTLISTTYPE")) {
+					var oListType = (EquipmentListType)__Usual.ToObject(new __Usual(oHL.Cargo));
 					OpenRoomArticleQuantityWindow(oListType);
 				}
 			}

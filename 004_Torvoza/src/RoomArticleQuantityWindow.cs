@@ -98,7 +98,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
 
             oRAO.Quantity = 1;
 
-            this.oItemsListWindow.Add(oRAO);
+            this.oItemsListWindow.Add(new __Usual(oRAO));
 
             // The existing article is linked only after the occurrence has an ID from a successful
             // save, because AssignRoom needs oRAO.ID.
@@ -112,7 +112,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
                 return;
             }
 
-            this.FillDataSavingFirst(this.oItem);
+            this.FillDataSavingFirst(new __Usual(this.oItem));
         }
     }
     /// <summary>
@@ -171,7 +171,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
 
             ea.Save();
 
-            this.FillDataSavingFirst(this.oItem);
+            this.FillDataSavingFirst(new __Usual(this.oItem));
         }
     }
     override public void CopyFrom(params __Usual[] a) {
@@ -194,7 +194,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
         }
         this.Pointer = new Pointer(5);
 
-        ExistingArticle ea = new ExistingArticle(this.oProject);
+        ExistingArticle ea = new ExistingArticle(new __Usual(this.oProject));
         ea.Article = oRAO.Article;
         ea.AssignRoom(oRAO.Room.ID, oRAO.ID);
 
@@ -206,7 +206,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
 
         if (oDialog.Result == 1) {
             this.Pointer = new Pointer(5);
-            this.FillDataSavingFirst(this.oItem);
+            this.FillDataSavingFirst(new __Usual(this.oItem));
             this.Pointer = new Pointer(6);
         }
     }
@@ -294,7 +294,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
         // Unsaved note text from the previous room is saved before the new room's note is loaded.
         // A successful save notifies the owner.
         if (this.oNoteWindow.Save()) {
-            Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("CURRENTROOMCORECHANGED"), oRoom);
+            Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("CURRENTROOMCORECHANGED"), new __Usual(oRoom));
         }
         this.oNoteWindow.Load(oRoom, false);
 
@@ -350,7 +350,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
     /// </summary>
     override public bool Save(params __Usual[] a) {
         if (this.oNoteWindow.Save()) {
-            Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("CURRENTROOMCORECHANGED"), this.oItem);
+            Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("CURRENTROOMCORECHANGED"), new __Usual(this.oItem));
         }
         return base.Save();
     }
@@ -411,7 +411,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
     /// room must have an equipment type above 0 for this list type.
     /// </summary>
     override public bool CheckListItemDesc(ListItemDesc oLID) {
-        if (Functions.IsInstanceOfUsual(oLID, "ROOMLISTITEMDESC")) {
+        if (Functions.IsInstanceOfUsual(new __Usual(oLID), "ROOMLISTITEMDESC")) {
             RoomlistItemDesc oRLID = (RoomlistItemDesc)oLID;
 
             if (oRLID.SkipChecksOnValidity) {
@@ -557,23 +557,23 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
     /// </summary>
     override public bool FillDataSavingFirst(__Usual xItem) {
         if (Functions.IsNumeric(xItem)) {
-            return base.FillDataSavingFirst(new Torvoza.Galtenix.Classes.Room((int)xItem, this.oProject));
+            return base.FillDataSavingFirst(new __Usual(new Torvoza.Galtenix.Classes.Room((int)xItem, this.oProject)));
         }
         else if (Functions.IsInstanceOf(__Usual.ToObject(xItem), "ROOM")) {
             return base.FillDataSavingFirst(xItem);
         }
         else if (Functions.IsInstanceOf(__Usual.ToObject(xItem), "IFCSPACE") && !Functions.Empty(((Torvoza.Galtenix.Classes.IfcSpace)__Usual.ToObject(xItem)).Room)) {
-            return base.FillDataSavingFirst(((Torvoza.Galtenix.Classes.IfcSpace)__Usual.ToObject(xItem)).Room);
+            return base.FillDataSavingFirst(new __Usual(((Torvoza.Galtenix.Classes.IfcSpace)__Usual.ToObject(xItem)).Room));
         }
         else if (Functions.IsInstanceOf(__Usual.ToObject(xItem), "ROOMARTICLEOCCURRENCE")) {
             Torvoza.Galtenix.Classes.RoomArticleOccurrence oRAO = (Torvoza.Galtenix.Classes.RoomArticleOccurrence)__Usual.ToObject(xItem);
             this.oListType = oRAO.ListType;
-            return base.FillDataSavingFirst(oRAO.Room);
+            return base.FillDataSavingFirst(new __Usual(oRAO.Room));
         }
         else if (Functions.IsInstanceOf(__Usual.ToObject(xItem), "PURCHASEOCCURRENCE")) {
             Torvoza.Galtenix.Classes.PurchaseOccurrence oPO = (Torvoza.Galtenix.Classes.PurchaseOccurrence)__Usual.ToObject(xItem);
             this.oListType = oPO.ListType;
-            return base.FillDataSavingFirst(oPO.Room);
+            return base.FillDataSavingFirst(new __Usual(oPO.Room));
         }
         else if (Functions.IsInstanceOf(__Usual.ToObject(xItem), "IFCEQUIPMENTCHECKRESULT")) {
             // The room is read from the check result's oRoom field, and only a room with a
@@ -638,7 +638,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
     override public __Usual QueryClose(params __Usual[] a) {
         if (!Functions.Empty(this.oNoteWindow)) {
             this.oNoteWindow.Save();
-            Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("CURRENTROOMCORECHANGED"), this.oItem);
+            Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("CURRENTROOMCORECHANGED"), new __Usual(this.oItem));
         }
         return base.QueryClose();
     }
@@ -703,7 +703,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
             // Each occurrence is re-homed by changing only its room_id, so its article, quantity
             // id and any data keyed on those stay as they are. A failure is reported for that row,
             // and the loop carries on with the rest.
-            SQLQuery oUsersSQL = new SQLQuery(oProject.Connection, "UPDATE article_room_quantity SET room_id = ? WHERE room_id = ? AND article_id = ? AND quantity_id = ?", new __Array(new __Usual[] { oRoom.ID, ap.Room.ID, ap.Article.ID, ap.ID }), (object)null, false);
+            SQLQuery oUsersSQL = new SQLQuery(oProject.Connection, "UPDATE article_room_quantity SET room_id = ? WHERE room_id = ? AND article_id = ? AND quantity_id = ?", new __Array(new __Usual[] { oRoom.ID, ap.Room.ID, ap.Article.ID, ap.ID }), new __Usual((object)null), false);
 
             if (!oUsersSQL.Success) {
                 Library.Functions.InformationBox(Language.GetLang("LANG_ERROR"), String.Format(Language.GetLang("LANG_FAILED_TO_MOVE_OCCURRENCE"), ap.Article.ArticleNumber, ap.Room.RoomFunctionNumber, oRoom.RoomFunctionNumber), this);

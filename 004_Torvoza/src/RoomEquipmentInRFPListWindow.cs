@@ -37,7 +37,7 @@ public class RoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
 
 		if ( Functions.Empty ( oListWindow ) )
 		{
-			oListWindow = new OccurrenceListWindow ( this , oProject ) ;
+			oListWindow = new OccurrenceListWindow ( this , new __Usual(oProject) ) ;
 			}
 		// Columns are cleared before they are added, because this runs again on every model
 		// connect and would otherwise stack duplicate columns.
@@ -152,10 +152,10 @@ public class RoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
 		oListWindow . AddSimpleColumn(Language.GetLang ("LANG_EXSITING_QUANTITY") + ":", (__Symbol) "EXISTINGQUANTITY", 8, "N", 4  ) ; 
 		
 		string oSQL = "article_room_quantity_data {0} ON (ps.room_id={0}.room_id AND ps.article_id={0}.article_id AND ps.quantity_id={0}.quantity_id AND {0}.flag_no=? AND {0}.group_no=? AND {0}.group_element_no=? AND {0}.field_no=?) " ;
-		__Array oColumns = DynamicDBRecordColumnBuilder.Build((__Usual) oProject.ArticleInstanceWindowCache, oSQL, (__Symbol) "GETDYNDATA", (__Usual) "ad");
+		__Array oColumns = DynamicDBRecordColumnBuilder.Build((__Usual)(object) oProject.ArticleInstanceWindowCache, oSQL, (__Symbol) "GETDYNDATA", (__Usual) "ad");
 		oListWindow . AddColumns(oColumns) ;
 		
-		oColumns = OccurrenceSpecColumn .Build((__Usual) oProject.ArticleTypeWindowCache) ;
+		oColumns = OccurrenceSpecColumn .Build((__Usual)(object) oProject.ArticleTypeWindowCache) ;
 		oListWindow . AddColumns(oColumns) ;
 		return ;
 		}
@@ -253,7 +253,7 @@ public class RoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
 	{
         bool RetVal = default(bool);
 
-		IfcArticleReader oIfcArticleReader = new IfcArticleReader(  (__Usual) oProject ) ;
+		IfcArticleReader oIfcArticleReader = new IfcArticleReader(  (__Usual)(object) oProject ) ;
 		
 		oListWindow . Items = oIfcArticleReader.GetRoomArticleOccurrence((DBItem)oRoom );
 			
@@ -285,7 +285,7 @@ public class RelationRequirementsInRFPListWindow : TabDialogPage
 		
 		base.DrawControls(  ) ;
 		
-		oListWindow = new DBRecordListWindow2 ( this , oProject) ;
+		oListWindow = new DBRecordListWindow2 ( this , new __Usual(oProject)) ;
 		
 		DBRecordListWindowProperties oProperties ;
 		

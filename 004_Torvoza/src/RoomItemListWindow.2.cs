@@ -100,7 +100,7 @@ public virtual Vulcan.__Array GetSelectedIfcSpaces(bool lOnlyModelObjects) {
 public virtual void CurrentRoomCoreChanged(params __Usual[] _p_aArgs) {
 	if (__Usual.ToLogic(ShowIfcDataView)) {
 		
-		Torvoza.Galtenix.ProjectLibrary.IFC.IfcRoomReader oReader=new Torvoza.Galtenix.ProjectLibrary.IFC.IfcRoomReader(new __Usual[]{oProject});	
+		Torvoza.Galtenix.ProjectLibrary.IFC.IfcRoomReader oReader=new Torvoza.Galtenix.ProjectLibrary.IFC.IfcRoomReader(new __Usual[]{new __Usual(oProject)});	
 		
 		(oReader).ReadAndAssignSpacesToRooms( GetSelectedRooms(), false);
 
@@ -115,7 +115,7 @@ public virtual void CurrentRoomCoreChanged(params __Usual[] _p_aArgs) {
 	UpdateSelectedItems();
 
 	if (this.lShowRoomCore) {
-		(oTabWindow).Load( GetSelectedRoom(), true );
+		(oTabWindow).Load( new __Usual(GetSelectedRoom()), true );
 	}
 	
 	return;
@@ -371,7 +371,7 @@ public virtual void EnableFinishesMenuSelection(_Menu oMenu, int nFinishesType) 
 public virtual void _EnableDisableToolbarItems(params __Usual[] _p_aArgs) {
 	if (__Usual.ToLogic(!VulcanRTFuncs.Functions.Empty(	this.ToolBar))) {
 		
-		if (__Usual.ToLogic((IsInstanceOfUsual(oCurrentLevel, "ROOMLEVEL") && ALen(oCurrentLevel.Children) == 0) || IsInstanceOf(oCurrentLevel, "ZONE"))) {
+		if (__Usual.ToLogic((IsInstanceOfUsual(new __Usual(oCurrentLevel), "ROOMLEVEL") && ALen(oCurrentLevel.Children) == 0) || IsInstanceOf(oCurrentLevel, "ZONE"))) {
 			__InternalSend( this.ToolBar, "EnableItem", new __Usual[]{1059});
 			
 		} else {
@@ -403,7 +403,7 @@ public virtual unsafe void AddRoom(params __Usual[] _p_aArgs) {
 	
 	// Rooms can only be created directly under a room level with no children; the toolbar button
 	// for this uses the same test.
-	if (__Usual.ToLogic(IsInstanceOfUsual(oCurrentLevel, "ROOMLEVEL") && ALen(oCurrentLevel.Children) == 0)) {
+	if (__Usual.ToLogic(IsInstanceOfUsual(new __Usual(oCurrentLevel), "ROOMLEVEL") && ALen(oCurrentLevel.Children) == 0)) {
 		
 		Torvoza.Galtenix.Classes.Room oNewRoom;
 		
@@ -443,7 +443,7 @@ public virtual unsafe void AddRoom(params __Usual[] _p_aArgs) {
 			// when it is not already there.
 			if (__Usual.ToLogic(( !this.lShowRoomCore) || __Usual.ToLogic((!VulcanRTFuncs.Functions.Empty(	oTabWindow)) ? (oTabWindow.SelectedTab != (__Symbol)("DETAIL")) : false))) {
 				
-				this._SwitchRoomCoreTab((__Symbol)("DETAIL"), new __Array(new __Usual[]{oNewRoom}));	
+				this._SwitchRoomCoreTab((__Symbol)("DETAIL"), new __Array(new __Usual[]{new __Usual(oNewRoom)}));	
 			}
 			
 			this.Add((DBRecord)oNewRoom);
@@ -466,7 +466,7 @@ public virtual unsafe void AddRoom(params __Usual[] _p_aArgs) {
 			}
 		}
 		
-	} else if (__Usual.ToLogic(IsInstanceOfUsual(oCurrentLevel, "ZONE"))) {
+	} else if (__Usual.ToLogic(IsInstanceOfUsual(new __Usual(oCurrentLevel), "ZONE"))) {
 		
 		AddRoomToZone((__Array)null,(Torvoza.Galtenix.Classes.Zone)oCurrentLevel);
 	}
@@ -598,7 +598,7 @@ public virtual unsafe void _SwitchRoomCoreTab(__Symbol symNameToSelect, __Array 
 		} else if (__Usual.ToLogic(ALen( aRooms) == 1)) {
 			(oTabWindow).Load( aRooms[0], false);
 		} else {
-			(oTabWindow).Load(null, true);
+			(oTabWindow).Load(__Usual._NIL, true);
 		}
 		
 		(oTabWindow).Show();

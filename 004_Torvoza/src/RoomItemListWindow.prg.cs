@@ -26,7 +26,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
             if (uNameSym == (__Usual)new __Symbol("ZONE"))
             {
                 HyperLabelWithCargo oHyper = (HyperLabelWithCargo)oHyperLabel;
-                Zone oZone = (Zone)__Usual.ToObject(oHyper.Cargo);
+                Zone oZone = (Zone)__Usual.ToObject(new __Usual(oHyper.Cargo));
                 AddRoomToZone(GetSelectedRooms(), oZone);
             }
             else if (RT.IsInstanceOfUsual(uHyperLabel, "HYPERLABELWITHCARGO") && RT.IsInstanceOfUsual(RT.IVarGet(oHyperLabel, "Cargo"), "JRXMLREPORTINFO"))
@@ -74,7 +74,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
             else if (uNameSym == (__Usual)new __Symbol("SAVEDSEARCH"))
             {
                 HyperLabelWithCargo oHyper = (HyperLabelWithCargo)oHyperLabel;
-                _SearchAdvanced((SearchViewWindowResult)__Usual.ToObject(oHyper.Cargo));
+                _SearchAdvanced((SearchViewWindowResult)__Usual.ToObject(new __Usual(oHyper.Cargo)));
             }
         }
         // Runs for every command, including those handled above, so the base class always sees the
@@ -195,7 +195,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
 
     public virtual void OpenYellowNote(params __Usual[] args)
     {
-        _SwitchRoomCoreTab(new __Symbol("NOTE"), new __Array(new __Usual[] { GetSelectedRoom() }));
+        _SwitchRoomCoreTab(new __Symbol("NOTE"), new __Array(new __Usual[] { new __Usual(GetSelectedRoom()) }));
     }
 
     public virtual void RemoveRoomFromZone(params __Usual[] args)

@@ -290,9 +290,9 @@ namespace GalteNix
 					(
 						Functions.Empty((__Usual)(object)oOccurrence)
 						||
-						(!oOccurrence.Editable && Functions.IsInstanceOfUsual(oOccurrence, "ROOMARTICLEOCCURRENCE") && !((Classes.RoomArticleOccurrence)oOccurrence).IsOccurrenceDataEditable)
+						(!oOccurrence.Editable && Functions.IsInstanceOfUsual(new __Usual(oOccurrence), "ROOMARTICLEOCCURRENCE") && !((Classes.RoomArticleOccurrence)oOccurrence).IsOccurrenceDataEditable)
 						||
-						(!oOccurrence.Editable && Functions.IsInstanceOfUsual(oOccurrence, "STANDARDROOMARTICLEOCCURRENCE"))
+						(!oOccurrence.Editable && Functions.IsInstanceOfUsual(new __Usual(oOccurrence), "STANDARDROOMARTICLEOCCURRENCE"))
 					)
 					{ 
 						Library.Functions.InformationBox(Language.GetLang("LANG_CHANGE_OCCURRENCE"), 
@@ -508,7 +508,7 @@ namespace GalteNix
 			__Array oOccurrences = this.oItemsListWindow.GetSelectedDBRecords();
 			// Pending edits are saved or discarded before splitting, because the split runs
 			// directly in the database.
-			this.FillDataSavingFirst(this.oItem);
+			this.FillDataSavingFirst(new __Usual(this.oItem));
 			for (int i = 1; i <= oOccurrences.Length; i++)
 			{
 				Classes.AbstractRoomArticleOccurrence oOccurrence = (Classes.AbstractRoomArticleOccurrence)__Usual.ToObject(oOccurrences.__GetElement(i - 1));

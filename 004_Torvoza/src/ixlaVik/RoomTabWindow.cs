@@ -96,7 +96,7 @@ namespace ixlaVik
             {
                 if (selection != __Usual._NIL)
                 {
-                    this.Load((DBItem)__Usual.ToObject(selection), false);
+                    this.Load(new __Usual((DBItem)__Usual.ToObject(selection)), false);
                 }
             }
             else if (selection != __Usual._NIL)

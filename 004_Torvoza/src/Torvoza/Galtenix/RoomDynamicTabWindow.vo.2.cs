@@ -94,13 +94,13 @@ namespace Torvoza.Galtenix
 				{
 					// Other hyperlabels above that id fall through to the base handler without
 					// opening a window.
-					lIsListType = VulcanRTFuncs.Functions.IsInstanceOfUsual(oLabel.Cargo, "EQUIPMENTLISTTYPE");
+					lIsListType = VulcanRTFuncs.Functions.IsInstanceOfUsual(new __Usual(oLabel.Cargo), "EQUIPMENTLISTTYPE");
 				}
 				if (lIsListType)
 				{
 					EquipmentListType oListType;
 					RoomManager oManager;
-					oListType = (EquipmentListType)__Usual.ToObject(oLabel.Cargo);
+					oListType = (EquipmentListType)__Usual.ToObject(new __Usual(oLabel.Cargo));
 					oManager = (RoomManager)oProject.RoomManager;
 					oManager.OpenRoomArticleQuantityWindow(oRoom, null, oListType, false);
 				}
@@ -163,7 +163,7 @@ namespace Torvoza.Galtenix
 			if (lShowEquipment)
 			{
 				// Appended before the base tabs are drawn, so it comes ahead of them.
-				oTabDialog.AppendTab(new StandardRoomEquipmentInRFPListWindow(new __Usual[3]{this.oTabDialog, this.oProject, false}), 
+				oTabDialog.AppendTab(new StandardRoomEquipmentInRFPListWindow(new __Usual[3]{this.oTabDialog, new __Usual(this.oProject), false}), 
 					Language.Language.GetLang("LANG_EQUIPMENT"));
 			}
 			base.DrawDynamicTabDialog();

@@ -33,7 +33,7 @@ using Torvoza.Galtenix;
             // The window's menu and the menu handed to every toolbar item below are the same
             // object, so items registered on it later (equipment list entries, open-with IDs) are
             // reachable from the window menu and its accelerators.
-            this.Menu = loContextMenuQuickPrint = new _Menu(oProject, 888);
+            this.Menu = loContextMenuQuickPrint = new _Menu(new __Usual(oProject), 888);
             
             _ToolbarWithIcons oToolbar;
             oToolbar = new _ToolbarWithIcons(oProject, 2);

@@ -274,7 +274,7 @@ namespace Torvoza.Galtenix
             // before it is loaded.
             if (Functions.IsNumeric(xItem))
             {
-                functionResult = base.FillDataSavingFirst(new StandardRoom((Int32)xItem, this.oProject));
+                functionResult = base.FillDataSavingFirst(new __Usual(new StandardRoom((Int32)xItem, this.oProject)));
             }
             else
             {

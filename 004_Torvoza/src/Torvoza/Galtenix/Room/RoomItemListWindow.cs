@@ -171,7 +171,7 @@ using Torvoza.Galtenix;
 
             // The type test comes before the empty test, so a non-space selection returns without
             // the second lookup.
-            if (!IsInstanceOfUsual(GetSelectedDBRecord(), "IFCSPACE"))
+            if (!IsInstanceOfUsual(new __Usual(GetSelectedDBRecord()), "IFCSPACE"))
             {
                 return;
             }
@@ -182,7 +182,7 @@ using Torvoza.Galtenix;
             }
             
             oIfcSpace = (Torvoza.Galtenix.Classes.IfcSpace)GetSelectedDBRecord();
-            oIfcRoomReader = new IfcRoomReader(oProject);
+            oIfcRoomReader = new IfcRoomReader(new __Usual(oProject));
             __Array aWhereClause = oIfcRoomReader.GetRoomWhereClauseData();
             // Room function numbers are excluded from the choice only when aWhereClause[1] holds
             // data; the list in aWhereClause[0] is spliced directly into the SQL NOT IN clause.
@@ -548,11 +548,11 @@ using Torvoza.Galtenix;
                     }
                 }
             }
-            else if (IsInstanceOfUsual(oCurrentLevel, "ROOMLEVEL"))
+            else if (IsInstanceOfUsual(new __Usual(oCurrentLevel), "ROOMLEVEL"))
             {
                 cParameters += "&room-level-id=" + oCurrentLevel.ID;
             }
-            else if (IsInstanceOfUsual(oCurrentLevel, "ZONE"))
+            else if (IsInstanceOfUsual(new __Usual(oCurrentLevel), "ZONE"))
             {
                 var oZone = (Torvoza.Galtenix.Classes.Zone)oCurrentLevel;
                 // The zone name is wrapped in double quotes, while the zone type name is not.
@@ -577,11 +577,11 @@ using Torvoza.Galtenix;
             // A selected space yields its linked room, which may be empty; any other record yields
             // null, so callers must handle both.
             oDBRecord = GetSelectedDBRecord();
-            if (IsInstanceOfUsual(oDBRecord, "ROOM"))
+            if (IsInstanceOfUsual(new __Usual(oDBRecord), "ROOM"))
             {
                 oRoom = (Torvoza.Galtenix.Classes.Room)oDBRecord;
             }
-            else if (IsInstanceOfUsual(oDBRecord, "IFCSPACE"))
+            else if (IsInstanceOfUsual(new __Usual(oDBRecord), "IFCSPACE"))
             {
                 oIfcSpace = (Torvoza.Galtenix.Classes.IfcSpace)oDBRecord;
                 oRoom = oIfcSpace.Room;

@@ -418,7 +418,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
                 return true;
             }
 
-            if (Functions.IsInstanceOfUsual(oRLID.Room, "ROOM")) {
+            if (Functions.IsInstanceOfUsual(new __Usual(oRLID.Room), "ROOM")) {
                 Torvoza.Galtenix.Classes.Room oRoom = oRLID.Room;
                 return oRoom.EquipmentTypeFor(this.oListType) > 0;
             }

@@ -115,7 +115,7 @@ namespace Torvoza.Galtenix
 		{
 			// Menu and toolbar must exist before the tab dialog is drawn, since the toolbar is
 			// hung on this menu.
-			this.Menu = new ProgramMenu(new __Usual[]{oProject, 2});
+			this.Menu = new ProgramMenu(new __Usual[]{new __Usual(oProject), 2});
 			DrawToolbar(oProject, (_Menu)__Usual.ToObject(this.Menu), nReportType, lShowEquipmentButton);
 			oFieldDataManager = new StdRFPFieldDataManager(oProject);
 			DrawDynamicTabDialog();
@@ -195,7 +195,7 @@ namespace Torvoza.Galtenix
 			ContextMenu oContextMenu;
 			// The toolbar is attached to the menu first and then read back from the menu, so both
 			// refer to the same toolbar.
-			oToolbar = new _ToolbarWithIcons(new __Usual[]{oProject, 2});
+			oToolbar = new _ToolbarWithIcons(new __Usual[]{new __Usual(oProject), 2});
 			VulcanRTFuncs.Functions.IVarPut(__Usual.ToObject(this.Menu), "Toolbar", oToolbar);
 			this.ToolBar = VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.Menu), "Toolbar");
 			oToolbar.AppendItemAID(0x0444, "", new Resource_IDT_NAV_LEFT_GREEN(), oMenu);
@@ -210,7 +210,7 @@ namespace Torvoza.Galtenix
 				Language.Language.GetLang("LANG_VIEW_OPTIONS"), "", new Resource_IDT_ROW(), 3, 2, 0, oMenu);
 			oToolbar.AppendItemAID(0x0410, new Resource_IDT_LOG(), oMenu);
 			oToolbar.AppendItemAID(0x0465, new Resource_IDT_DOCUMENT_NOTE_16(), oMenu);
-			oContextMenu = new ContextMenu(new __Usual[]{new __Array(new __Usual[0]), oProject, 2, 2});
+			oContextMenu = new ContextMenu(new __Usual[]{new __Array(new __Usual[0]), new __Usual(oProject), 2, 2});
 			oContextMenu.AddAIDAndRegister(0x046B, oMenu);
 			oContextMenu.AddItemAndRegister(Language.Language.GetLang("LANG_COPY_PART_OF_RFP_FROM"), new __Symbol("COPYPARTOFRFPFROM"), 
 				2, true, oMenu);
@@ -256,16 +256,16 @@ namespace Torvoza.Galtenix
 				nEquipmentButton = oToolbar.AppendItemParams(new __Symbol("EQUIPMENTINROOMBUTTON"), Language.Language.GetLang("LANG_EQUIPMENT_IN_ROOM"), 
 				"", new Resource_IDT_CUBES_YELLOW(), 2, 2, 0, oMenu);
 				RoomEquipmentMenu oEquipmentMenu;
-				oEquipmentMenu = new RoomEquipmentMenu(new __Usual[]{oProject, 2});
+				oEquipmentMenu = new RoomEquipmentMenu(new __Usual[]{new __Usual(oProject), 2});
 				// The menu is rebuilt against this window so its entries send commands that
 				// MenuCommand handles.
 				oEquipmentMenu.Rebuild(this, oMenu);
-				oContextMenu = new ContextMenu(new __Usual[]{oEquipmentMenu, oProject, 2, 3});
+				oContextMenu = new ContextMenu(new __Usual[]{oEquipmentMenu, new __Usual(oProject), 2, 3});
 				oToolbar.EnableButtonDropDown(nEquipmentButton, oContextMenu, true);
 			}
 			oToolbar.EnablePrintDropDown(0x0442, oMenu, (System.Collections.Generic.IList<JrxmlReportInfo>)aReports, 
 			JrxmlReportInfo.GetCustomRDSTemplateReports(this.oProject), true);
-			oContextMenu = new ContextMenu(new __Usual[]{new RfpViewFilterMenu(new __Usual[]{oProject, 2}), oProject, 2, 3});
+			oContextMenu = new ContextMenu(new __Usual[]{new RfpViewFilterMenu(new __Usual[]{new __Usual(oProject), 2}), new __Usual(oProject), 2, 3});
 			oToolbar.EnableButtonDropDown(nViewButton, oContextMenu, true);
 			// Next and previous menu entries are drawn last, after all toolbar items exist.
 			this._DrawNextPrevMenus(2);

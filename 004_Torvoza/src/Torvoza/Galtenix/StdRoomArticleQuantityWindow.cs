@@ -5,6 +5,7 @@ using Vulcan.Internal;
 using Vulcan.Runtime;
 using Vulcan.VO;
 using Vulcan;
+using Functions = VulcanRTFuncs.Functions;
 
 
 using Torvoza.Galtenix;

@@ -9,6 +9,7 @@ using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
 using static VulcanRTFuncs.Functions;
+using static VulcanVOWin32APILibrary.Functions;
 using Window = Vulcan.VO.Window;
 using WindowsFormsIntegration = System.Windows.Forms.Integration;
 
@@ -136,7 +137,7 @@ using Torvoza.Galtenix;
                 var oRoom = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(oItem);
 
                 // The equipment flag is passed as 1 or 0 rather than as a boolean.
-                return new RoomlistItemDesc(oRoom, oRoom.RoomFunctionNumber, oRoom.RFPType, oRoom.HasAnyEquipmentLists ? 1 : 0, oRoom.RoomSurfaceTreatmentType, 1);
+                return new __Usual(new RoomlistItemDesc(oRoom, oRoom.RoomFunctionNumber, oRoom.RFPType, oRoom.HasAnyEquipmentLists ? 1 : 0, oRoom.RoomSurfaceTreatmentType, 1));
             }
             else if (IsInstanceOf(__Usual.ToObject(oItem), "IFCSPACE"))
             {
@@ -203,7 +204,7 @@ using Torvoza.Galtenix;
                 oRoom = (Torvoza.Galtenix.Classes.Room)oRoomChooseDialog.ChoosenItem;
                 // The chosen room is loaded before linking, so the writer works on a fully loaded
                 // record.
-                oRoom.Load();
+                oRoom.Load(null);
 
                 oIfcWriter = new IFCRoomWriter(oProject);
                 oIfcWriter.LinkSpaceAndRoom(oIfcSpace, oRoom, false, true, true);

@@ -1,4 +1,5 @@
 using Torvoza.Galtenix.ProjectLibrary;
+using Torvoza.Galtenix.Classes;
 /// <summary>
 /// Room window; the sticky-note toolbar button is pressed and released in step with the note
 /// window.

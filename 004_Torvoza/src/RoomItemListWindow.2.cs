@@ -1,4 +1,5 @@
 using System;
+using ixlaVik;
 using System.Windows;
 
 using System.Net.Mail;

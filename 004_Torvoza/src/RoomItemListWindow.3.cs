@@ -1,4 +1,5 @@
 using System.Drawing;
+using Torvoza.Galtenix.DUOSViewer;
 
 public partial class RoomItemListWindow : RoomListAndTabWindow
 {

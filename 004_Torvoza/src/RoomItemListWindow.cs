@@ -1,6 +1,7 @@
 using System;
 using Vulcan;
 using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Library;
 
     public partial class RoomItemListWindow : RoomListAndTabWindow
     {
@@ -254,5 +255,39 @@ using Torvoza.Galtenix.Classes;
                 }
             }
             return Vulcan.__Usual._NIL;
+        }
+
+        // The holder of the query AddRoomToZone's room search block reads, and its two blocks (the
+        // decompiler's closure classes): ap gives a room's id, aq finds the room of the query's row.
+        internal sealed class bt
+        {
+            public SQLQuery oQuery;
+        }
+
+        internal sealed class ap : Vulcan.Codeblock
+        {
+            internal ap() : base(1)
+            {
+            }
+
+            public override Vulcan.__Usual Eval(params Vulcan.__Usual[] args)
+            {
+                return VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(Vulcan.Codeblock._BlockArg(args, 0)), "ID");
+            }
+        }
+
+        internal sealed class aq : Vulcan.Codeblock
+        {
+            private readonly bt oHolder;
+
+            internal aq(bt oHolder) : base(1)
+            {
+                this.oHolder = oHolder;
+            }
+
+            public override Vulcan.__Usual Eval(params Vulcan.__Usual[] args)
+            {
+                return (Vulcan.__Usual)(VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(Vulcan.Codeblock._BlockArg(args, 0)), "ID") == oHolder.oQuery.FieldGetByName("id"));
+            }
         }
     }

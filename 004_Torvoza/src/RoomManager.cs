@@ -7,6 +7,7 @@ using Torvoza.Galtenix.View;
 using Torvoza.Galtenix.ViewModel;
 using Torvoza.Wpf;
 using Torvoza.Galtenix.ProjectLibrary;
+using Torvoza.Galtenix;
 using GalteNix;
 using Vulcan;
 using Vulcan.VO;

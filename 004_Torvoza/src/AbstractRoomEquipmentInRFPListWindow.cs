@@ -16,6 +16,11 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
     protected Project oProject;
     protected AbstractRoom oRoom;
 
+    public AbstractRoomEquipmentInRFPListWindow(__Usual oOwner, __Usual oProject) : base(oOwner)
+    {
+        this.oProject = (Project)__Usual.ToObject(oProject);
+    }
+
     /// <summary>
     /// Hook for subclasses. DrawControls calls it after the fixed columns and before the image
     /// list, so extra columns appear after Comment.
@@ -34,7 +39,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
     public virtual void ArticleMenuOpenArticle(params __Usual[] a)
     {
         AbstractRoomArticleOccurrence oRAO;
-        ArticleManager oAM = oProject.ArticleManager;
+        ArticleManager oAM = (ArticleManager)oProject.ArticleManager;
         oRAO = (AbstractRoomArticleOccurrence)oListWindow.GetSelectedDBRecord();
         // Nothing is selected when the record is empty, and then no article is opened.
         if (!Functions.Empty((__Usual)(object)oRAO))
@@ -73,7 +78,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
         ((ListWindowCommon)oListWindow).ListView.ContextMenu = new ContextMenu((__Usual)(new __Array(new __Usual[] { (__Usual)(1069), (__Usual)(1387), (__Usual)(1320) })), (__Usual)(oProject), (__Usual)3, (__Usual)3);
         __Array aXTRASORTKEYCOLUMNFIRST = new __Array(new __Usual[] { new __Symbol("ARTICLENUMBER"), new __Symbol("NAME") });
         __Array aXTRASORTKEYCOLUMNLAST = new __Array(new __Usual[] { new __Symbol("RESPONSIBILITY"), new __Symbol("BUDGETGROUP"), new __Symbol("BIPTEXT") });
-        ArticleManager oAM = oProject.ArticleManager;
+        ArticleManager oAM = (ArticleManager)oProject.ArticleManager;
         oListWindow.AddSimpleColumn(Language.GetLang("LANG_ARTICLE_NO") + ":", (__Symbol)"ARTICLENUMBER", 12, "C", 1);
         oListWindow.AddSimpleColumn(Language.GetLang("LANG_NAME") + ":", (__Symbol)"NAME", 18, "C", 3);
         oListWindow.AddSimpleColumn(Language.GetLang("LANG_EQUIPMENT_LIST") + ":", (__Symbol)"EQUIPMENTLISTNAME", 15, "C", 1);
@@ -229,7 +234,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
         {
             return;
         }
-        RoomManager oRM = oProject.RoomManager;
+        RoomManager oRM = (RoomManager)oProject.RoomManager;
         oRM.OpenRoomArticleQuantityWindow(oRoom, (ListWindowCommon)null, oAO.ListType, false);
     } // OpenEquipmentList
 

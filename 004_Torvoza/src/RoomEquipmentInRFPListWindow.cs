@@ -152,10 +152,10 @@ public class RoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
 		oListWindow . AddSimpleColumn(Language.GetLang ("LANG_EXSITING_QUANTITY") + ":", (__Symbol) "EXISTINGQUANTITY", 8, "N", 4  ) ; 
 		
 		string oSQL = "article_room_quantity_data {0} ON (ps.room_id={0}.room_id AND ps.article_id={0}.article_id AND ps.quantity_id={0}.quantity_id AND {0}.flag_no=? AND {0}.group_no=? AND {0}.group_element_no=? AND {0}.field_no=?) " ;
-		__Array oColumns = DynamicDBRecordColumnBuilder.Build((__Usual)(object) oProject.ArticleInstanceWindowCache, oSQL, (__Symbol) "GETDYNDATA", (__Usual) "ad");
+		__Array oColumns = DynamicDBRecordColumnBuilder.Build(oProject.ArticleInstanceWindowCache, oSQL, (__Symbol) "GETDYNDATA", "ad");
 		oListWindow . AddColumns(oColumns) ;
 		
-		oColumns = OccurrenceSpecColumn .Build((__Usual)(object) oProject.ArticleTypeWindowCache) ;
+		oColumns = OccurrenceSpecColumn .Build(oProject.ArticleTypeWindowCache) ;
 		oListWindow . AddColumns(oColumns) ;
 		return ;
 		}
@@ -273,6 +273,11 @@ public class RelationRequirementsInRFPListWindow : TabDialogPage
 	
 	protected DBRecordListWindow2 oListWindow ;
 	protected Project oProject ;
+
+	public RelationRequirementsInRFPListWindow(Window oOwner, Project oProject) : base(oOwner)
+	{
+		this.oProject = oProject ;
+		}
 
 [ClipperCallingConvention(new string[] { })]
 	public override void DrawControls(params __Usual[] a)

@@ -33,7 +33,7 @@ public virtual void CopyPartOfRFPFrom() {
 }
 
 [ClipperCallingConvention()]
-public override void DrawDynamicTabDialog(params __Usual[] _) {
+public override void DrawDynamicTabDialog(params __Usual[] a) {
 	// The equipment tab is added only for equipment rights below 4 and only when the project
 	// preference is on; it must come before the base tabs are drawn.
 	if (oProject.User.EquipmentRights < 4 && oProject.AppData.GetPreferenceValueAsLogic("show-equipment-in-rfp")) {
@@ -52,7 +52,7 @@ public override void DrawDynamicTabDialog(params __Usual[] _) {
 }
 
 [ClipperCallingConvention()]
-public virtual void CopyRFP(params __Usual[] _) {
+public virtual void CopyRFP(params __Usual[] a) {
 	oRoomManager.CopyRFPTo((Room)oRoom!);
 }
 
@@ -62,7 +62,7 @@ public virtual DBItem CreateDbItemFromId(int nId) {
 }
 
 [ClipperCallingConvention()]
-public virtual void CopyRFPFrom(params __Usual[] _) {
+public virtual void CopyRFPFrom(params __Usual[] a) {
 	oRoomManager.CopyRFPFromUnique(oRoom!);
 	Load(oRoom!, false, true);
 }
@@ -161,7 +161,7 @@ public virtual bool Load(DBItem oItem, bool lSavingFirst, bool lForceReload) {
 			_ = Functions.Send(((Window)this).Menu, new __Symbol("ENABLEITEM"), 1090);
 			// Resetting the picker to today only happens for current data; in history mode the
 			// picker keeps the chosen date so the user sees which day is shown.
-			oDateTimePicker.SelectedDate = Functions.Today();
+			oDateTimePicker.SelectedDate = (DateTime)Functions.Today();
 		}
 		SQLQuery oSQLQuery = new SQLQuery(oProject.Connection, "SELECT min(to_char(time, 'YYYYMMDD')) FROM log_rfp_data_room WHERE room=?", new __Array(new __Usual[] { oRoom!.ID }), false);
 		// A failed log query makes Load return false even though the room data, caption and
@@ -271,7 +271,7 @@ void DrawToolbar(Project oProject, _Menu oMenu) {
 }
 
 [ClipperCallingConvention()]
-public virtual void EnableAccelerators(params __Usual[] _) {
+public virtual void EnableAccelerators(params __Usual[] a) {
 	((Window)this).Accelerator = __Usual.op_Implicit(new _Accelerator(4));
 }
 
@@ -291,7 +291,7 @@ public virtual void EditDerivedData() {
 	oODV.Title = Language.GetLang("LANG_DERIVED_VALUES");
 	var _viewModel = new OverwrittenDataViewModel(Utils.ObjectArrayToList<DynamicDerivedFieldData>((object[])Library.Functions.ToDotNetArray(_arrOdd)), oProject.RFPWindowCache, false);
 	WpfUtil.ShowModalDialog(oODV, _viewModel);
-	_ = oRoom.GetLastChangedRFP();
+	oRoom.GetLastChangedRFP();
 	// Reloads after the modal dialog so values overwritten there show up in the tabs.
 	Load(oRoom!, true, true);
 }
@@ -313,7 +313,7 @@ public __Usual EnableEquipmentForListType(AbstractRoom oAbstractRoom, EquipmentL
 }
 
 [ClipperCallingConvention()]
-public virtual void SetToolbarEquipmentRights(params __Usual[] _) {
+public virtual void SetToolbarEquipmentRights(params __Usual[] a) {
 	// With a dropdown menu (more than one list type) each type is enabled or disabled on its own;
 	// with a single list type only the plain toolbar button is disabled.
 	if (!Empty(__Usual.op_Implicit(oEqCM))) {
@@ -392,7 +392,7 @@ public override __Usual MenuInit(params __Usual[] aArgs) {
 }
 
 [ClipperCallingConvention()]
-public virtual void MarkRoom(params __Usual[] _) {
+public virtual void MarkRoom(params __Usual[] a) {
 	oRoomManager.MarkRooms(new __Array(new __Usual[] { __Usual.op_Implicit(oRoom) }));
 	// Marking a room closes the window, because a marked room can only be shown read-only.
 	_ = EndWindow();
@@ -405,7 +405,7 @@ public virtual void OpenRoomArticleQuantityWindow(EquipmentListType oListType) {
 public override AbstractRoom? Room => (AbstractRoom)oRoom!;
 
 [ClipperCallingConvention()]
-public override bool Save(params __Usual[] _) {
+public override bool Save(params __Usual[] a) {
 	bool result;
 	string? UpdatedBy = "";
 	bool lSaveConfirm = true;
@@ -432,7 +432,7 @@ public override bool Save(params __Usual[] _) {
 		else {
 			_ = base.Save();
 		}
-		_ = Room!.GetLastChangedRFP();
+		Room!.GetLastChangedRFP();
 		UpdateInfo((Room)Room!);
 		result = true;
 	}
@@ -440,12 +440,12 @@ public override bool Save(params __Usual[] _) {
 }
 
 [ClipperCallingConvention()]
-public virtual void ShowRFPLogWindow(params __Usual[] _) {
+public virtual void ShowRFPLogWindow(params __Usual[] a) {
 	oRoomManager.ShowRFPLog(oRoom!);
 }
 
 [ClipperCallingConvention()]
-public override void ShowRoomLogWindow(params __Usual[] _) {
+public override void ShowRoomLogWindow(params __Usual[] a) {
 	oRoomManager.ShowRoomLog(oRoom!);
 }
 

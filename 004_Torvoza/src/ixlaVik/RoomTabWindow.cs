@@ -197,11 +197,11 @@ namespace ixlaVik
                 {
                     this.SetReadOnly(false);
                 }
-                oHeading.TextValue = RT.IVarGet(__Usual.ToObject(e), "RoomFunctionNumber") + (__Usual)" - " + RT.IVarGet(__Usual.ToObject(e), "NAME");
+                oHeading.TextValue = RT.AsString(RT.IVarGet(__Usual.ToObject(e), "RoomFunctionNumber") + (__Usual)" - " + RT.IVarGet(__Usual.ToObject(e), "NAME"));
             }
             else
             {
-                oHeading.TextValue = RT.IVarGet(__Usual.ToObject(e), "RoomFunctionNumber") + (__Usual)" - " + RT.IVarGet(__Usual.ToObject(e), "NAME");
+                oHeading.TextValue = RT.AsString(RT.IVarGet(__Usual.ToObject(e), "RoomFunctionNumber") + (__Usual)" - " + RT.IVarGet(__Usual.ToObject(e), "NAME"));
             }
             Win32.LockWindowUpdate(null);
             return l;

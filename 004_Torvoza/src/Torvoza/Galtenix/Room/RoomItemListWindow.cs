@@ -145,17 +145,17 @@ using Torvoza.Galtenix;
                 if (!Empty(oIfcSpace.Room))
                 {
                     var oRoom = oIfcSpace.Room;
-                    return new RoomlistItemDesc(
+                    return new __Usual(new RoomlistItemDesc(
                         oRoom,
                         oRoom.RoomFunctionNumber,
                         oRoom.RFPType,
                         oRoom.HasAnyEquipmentLists ? 1 : 0,
                         oRoom.RoomSurfaceTreatmentType,
-                        1);
+                        1));
                 }
                 // A space without a room still gets a row, with no room, the function number read
                 // from the space, and every other column 0.
-                return new RoomlistItemDesc((object)null, IVarGet(oIfcSpace, "ROOMFUNCTIONNUMBER"), 0, 0, 0, 0);
+                return new __Usual(new RoomlistItemDesc((object)null, IVarGet(oIfcSpace, "ROOMFUNCTIONNUMBER"), 0, 0, 0, 0));
             }
             return base.GetListItemDesc(oItem, cDefaultName);
         }

@@ -4,6 +4,7 @@ using Torvoza.Galtenix;
 using Torvoza.Galtenix.Classes;
 using Microsoft.Win32;
 using Torvoza.Galtenix.Language;
+using Language = Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Windows;
 using Vulcan;
 using Vulcan.VO;
@@ -74,7 +75,7 @@ using Torvoza.Galtenix.WCF;
 					}
 					else
 					{
-						oRoom = (Room)aRooms[0];
+						oRoom = (Room)__Usual.ToObject(aRooms[0]);
 
 						// A single room qualifies when its RFP type, its surface treatment type or
 						// any one equipment list type is still 0.

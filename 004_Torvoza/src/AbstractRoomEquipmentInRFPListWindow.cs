@@ -275,7 +275,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
         return __Usual._NIL;
     } // Notify
 
-    public virtual bool Load(FieldDataManager oFieldDataManager, bool lForceReload)
+    public override bool Load(FieldDataManager oFieldDataManager, bool lForceReload)
     {
         // Before the controls are drawn there is no list window to fill. The return value is true
         // even then.

@@ -22,7 +22,7 @@ protected __VODate dDate;
 int nCopyPartOfRFPFromMenuId;//Menu Id för Kopiera del av RFP från...
 protected RoomEquipmentMenu? oEqCM;
 
-public virtual bool CheckListItemDesc(ListItemDesc oLID) {
+public override bool CheckListItemDesc(ListItemDesc oLID) {
 	bool Result = oLID.IncludeItem(1);
 	return Result;
 }
@@ -56,7 +56,7 @@ public virtual void CopyRFP(params __Usual[] a) {
 	oRoomManager.CopyRFPTo((Room)oRoom!);
 }
 
-public virtual DBItem CreateDbItemFromId(int nId) {
+public override DBItem CreateDbItemFromId(int nId) {
     var item = new Room(nId, oProject);
     return item;
 }
@@ -72,7 +72,7 @@ public virtual void CopyPartOfRFPTo() {
 }
 
 [ClipperCallingConvention("oDE")]
-public virtual __Usual DateTimeSelectionChanged(params __Usual[] aArgs) {
+public override __Usual DateTimeSelectionChanged(params __Usual[] aArgs) {
 	__Usual result;
 	__Usual oDE = default;
 	if (aArgs != null && aArgs.Length > 0) {
@@ -91,7 +91,7 @@ public virtual __Usual DateTimeSelectionChanged(params __Usual[] aArgs) {
 	return result;
 }
 
-public virtual bool Load(DBItem oItem, bool lSavingFirst, bool lForceReload) {
+public override bool Load(DBItem oItem, bool lSavingFirst, bool lForceReload) {
 	bool result;
 	bool lHistory = false;
 	if (oItem is IfcSpace) {
@@ -271,7 +271,7 @@ void DrawToolbar(Project oProject, _Menu oMenu) {
 }
 
 [ClipperCallingConvention()]
-public virtual void EnableAccelerators(params __Usual[] a) {
+public override void EnableAccelerators(params __Usual[] a) {
 	((Window)this).Accelerator = __Usual.op_Implicit(new _Accelerator(4));
 }
 

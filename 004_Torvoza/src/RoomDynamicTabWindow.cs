@@ -89,7 +89,7 @@ public class RoomDynamicTabWindow : DynamicTabWindow
 					{
 						// Choosing the active type again switches the filter off only for users
 						// with AdmRights 1; others get the same type re-applied.
-						if ((Vulcan.__Usual)oDynamicCacheFilter.ViewType == cView.Cargo)
+						if ((Vulcan.__Usual)oDynamicCacheFilter.ViewType == new Vulcan.__Usual(cView.Cargo))
 						{
 							lReset = oProject.User.AdmRights == 1;
 						}

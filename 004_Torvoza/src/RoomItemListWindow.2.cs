@@ -84,12 +84,12 @@ public virtual Vulcan.__Array GetSelectedIfcSpaces(bool lOnlyModelObjects) {
 			
 			if (__Usual.ToLogic( !VulcanRTFuncs.Functions.Empty((oRoom).IfcSpace))) {
 				
-				((aIfcs).Add((oRoom).IfcSpace))  ;
+				(aIfcs).Add((oRoom).IfcSpace);
 			}
 		}
 		else if (__Usual.ToLogic( IsInstanceOfUsual((aSelectedRooms)[(int)upCount-1], "IFCSPACE"))) {
 			
-			((aIfcs).Add((aSelectedRooms)[(int)upCount-1]))  ;
+			(aIfcs).Add((aSelectedRooms)[(int)upCount-1]);
 		}
 	}
 	 return_value = aIfcs;
@@ -232,7 +232,7 @@ public override string _BuildQuery(Torvoza.Galtenix.Classes.LevelItem oLevel, Vu
 		cFrom=" FROM room_function_structure f, room r ";
 		cWhere=" WHERE f.project_id = ? AND r.level=f.id ";
 		
-		((aWhereParams).Add(oProject.Number))  ;
+		(aWhereParams).Add(oProject.Number);
 		
 	} else if (__Usual.ToLogic(!VulcanRTFuncs.Functions.Empty(	aOnlyRooms))) {
 		//	We want a spesific list defined in aOnlyRooms
@@ -243,16 +243,16 @@ public override string _BuildQuery(Torvoza.Galtenix.Classes.LevelItem oLevel, Vu
 		cWhere=" WHERE r.id IN (? "+Replicate(",?",ALen( aOnlyRooms)-1)+")";
 		
 		for (uint upCount=1; upCount <= ALen( aOnlyRooms); upCount++) {
-			((aWhereParams).Add(aOnlyRooms[(int)upCount-1]))  ;
+			(aWhereParams).Add(aOnlyRooms[(int)upCount-1]);
 		}
 	} else {
 		
 		if (__Usual.ToLogic(IsInstanceOf(oLevel, "ZONE"))) {
 			
 			var oZone=(Torvoza.Galtenix.Classes.Zone)oLevel;
-			((aQueryParams).Add((oZone.ZoneType).Name))  ;
-			((aQueryParams).Add((oZone).Name))  ;
-			((aQueryParams).Add(oProject.Number))  ;
+			(aQueryParams).Add((oZone.ZoneType).Name);
+			(aQueryParams).Add((oZone).Name);
+			(aQueryParams).Add(oProject.Number);
 			
 			cFrom=" FROM room r JOIN rooms_in_zone(?,?,?) ON (r.id=rooms_in_zone)";
 			// The WHERE TRUE lets the deleted filter and the advanced search always append with "
@@ -263,7 +263,7 @@ public override string _BuildQuery(Torvoza.Galtenix.Classes.LevelItem oLevel, Vu
 			//	Normal level
 			cFrom=" FROM get_room_below_level(?) rid(rid int4), room r ";
 			cWhere=" WHERE rid.rid = r.id ";
-			((aQueryParams).Add((oLevel).ID))  ;
+			(aQueryParams).Add((oLevel).ID);
 		}
 	}
 	
@@ -490,7 +490,7 @@ public virtual Vulcan.__Array _GetRoomsFromQuery(string cQuery, Vulcan.__Array a
 	oQuery=new SQLQuery(oProject.Connection, cQuery, aParams, false);
 	
 	if (__Usual.ToLogic((oQuery).Success==false)) {
-		((oQuery).Close())  ;
+		(oQuery).Close();
 		 return_value = null;
 		return return_value;
 	}
@@ -503,16 +503,16 @@ public virtual Vulcan.__Array _GetRoomsFromQuery(string cQuery, Vulcan.__Array a
 	while (__Usual.ToLogic(!((oQuery).EOF))) {
 		Torvoza.Galtenix.Classes.Room oItem=new Torvoza.Galtenix.Classes.Room(__Usual.ToInt32(((oQuery).FieldGetByName("id"))), oProject, oQuery, true);
 		
-		((aTmp).Add(oItem))  ;
+		(aTmp).Add(oItem);
 		
 		//	Get the extra columns for the row as an array and put them into aExtraColData
 		Vulcan.__Array aExtraInfo=this._FillExtraDataForRow( oQuery);
 		
-		((aExtraColData).Add(aExtraInfo))  ;
+		(aExtraColData).Add(aExtraInfo);
 		(oQuery).Skip(1);
 	}
 	
-	((oQuery).Close())  ;
+	(oQuery).Close();
 	 return_value = aTmp;
 	return return_value;
 }

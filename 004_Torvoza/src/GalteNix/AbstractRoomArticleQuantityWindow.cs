@@ -65,7 +65,7 @@ namespace GalteNix
 		/// saves first and answer 3 cancels with false, leaving the window as it was. Any other
 		/// answer reloads, so unsaved edits are dropped.
 		/// </summary>
-		public virtual bool FillDataSavingFirst(__Usual oRoom)
+		public unsafe override bool FillDataSavingFirst(__Usual oRoom)
 		{
 			bool RetVal = true;
 			uint i;
@@ -154,7 +154,7 @@ namespace GalteNix
 		}
 
 		[ClipperCallingConvention("oControlEvent")]
-		public virtual __Usual ButtonClick(params __Usual[] oControlEventParams)
+		public override __Usual ButtonClick(params __Usual[] oControlEventParams)
 		{
 			__Usual RetVal = __Usual._NIL;
 			__Usual oControlEvent = oControlEventParams.Length>0 ? oControlEventParams[0] : __Usual._NIL;
@@ -617,7 +617,7 @@ namespace GalteNix
 		}
 
 		[ClipperCallingConvention("oEvent")]
-		public virtual __Usual MenuCommand(params __Usual[] aParams)
+		public override __Usual MenuCommand(params __Usual[] aParams)
 		{
 			__Usual RetVal = __Usual._NIL;
 			__Usual oEvent = aParams.Length>0 ? aParams[0] : __Usual._NIL; 

@@ -181,7 +181,7 @@ namespace Torvoza.Galtenix
 			lEdited = false;
 			return;
 		}
-		public virtual DBItem CreateDbItemFromId(Int32 nId)
+		public override DBItem CreateDbItemFromId(Int32 nId)
 		{
 			DBItem oItem;
 			oItem = new StandardRoom(nId, oProject);
@@ -272,7 +272,7 @@ namespace Torvoza.Galtenix
 			return;
 		}
 		[ClipperCallingConvention(new string[] { "l" })]
-		public virtual __Usual EndWindow(params __Usual[] a)
+		public override __Usual EndWindow(params __Usual[] a)
 		{
 			__Usual uResult;
 			__Usual uParam = __Usual._NIL;
@@ -288,7 +288,7 @@ namespace Torvoza.Galtenix
 			uResult = base.EndWindow(uParam);
 			return uResult;
 		}
-		public virtual Boolean Load(DBItem oItem, Boolean lSavingFirst, Boolean lForceReload)
+		public override Boolean Load(DBItem oItem, Boolean lSavingFirst, Boolean lForceReload)
 		{
 			Boolean lResult;
 			// Assigned before the base load so overrides called from it see the new room.

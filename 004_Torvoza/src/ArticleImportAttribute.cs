@@ -5,6 +5,10 @@ using Vulcan;
 [System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public  class ArticleImportAttribute : SimpleImportAttribute{
 
+    public ArticleImportAttribute(string cName, __Symbol symAssign, string cType, Project oProject) : base(cName, symAssign, cType, oProject)
+    {
+    }
+
     /// <summary>
     /// An empty cell or an unknown function number leaves the item unchanged and still returns
     /// true, so the row continues; the miss is only logged against this column.
@@ -25,7 +29,7 @@ public  class ArticleImportAttribute : SimpleImportAttribute{
             return fRV;
         }
         // Assign data to object
-        VulcanRTFuncs.Functions.IVarPut( oItem, symAssign, oArticle );
+        VulcanRTFuncs.Functions.IVarPut( oItem, symAssign, new __Usual(oArticle) );
         fRV=true;
         return fRV;
     }

@@ -9,8 +9,8 @@ using Torvoza.Galtenix.ViewModel.OverwrittenData;
 using Torvoza.Wpf;
 using Torvoza.Galtenix;
 using Torvoza.Galtenix.ViewModel;
-using Torvoza.Galtenix.IFC.View.ExportArticles;
-using Torvoza.Galtenix.IFC.ViewModel.ExportArticle;
+
+
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class ArticleWindow : Torvoza.Galtenix.ProjectLibrary.DynamicTabWindow

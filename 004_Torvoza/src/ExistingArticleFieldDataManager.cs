@@ -4,6 +4,10 @@ using Torvoza.Galtenix.Language;
 
 public class ExistingArticleFieldDataManager : Torvoza.Galtenix.Classes.FieldDataManager
 {
+	public ExistingArticleFieldDataManager(Project oProject) : base(oProject)
+	{
+	}
+
 	/// <summary>
 	/// Create a fielddata from existing article
 	/// </summary>

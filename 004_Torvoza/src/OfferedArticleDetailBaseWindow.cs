@@ -20,7 +20,7 @@ public class OfferedArticleDetailBaseWindow : DBItemDetailWindow
 		OfferedArticle oOA = (OfferedArticle)oItem;
 		// The alternative-to field is editable only when the article already has an
 		// AlternativeToId.
-		oAlternativeTo.Control.ReadOnly = !(!Functions.Empty(oOA.AlternativeToId));
+		((Edit)oAlternativeTo.Control).ReadOnly = !(!Functions.Empty(oOA.AlternativeToId));
 		return true;
 	}
 	[ClipperCallingConvention(new string[] { "sEvent", "oItem" })]

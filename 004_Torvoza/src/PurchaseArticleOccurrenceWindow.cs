@@ -12,7 +12,7 @@ public class PurchaseArticleOccurrenceWindow  : PurchaseOccurrenceWindow
 	public override __Usual ListViewSelectionChanged(params __Usual[] args)
 	{
 		// Several selected rows, or reselecting the last reported row, never notify the owner.
-		if (oListView.SelectedCount > 1 || oLastChangedItem == oListView.GetSelectedItem())
+		if (oListView.SelectedCount > 1 || (object)oLastChangedItem == __Usual.ToObject(oListView.GetSelectedItem()))
 		{
 			return __Usual._NIL;
 		}
@@ -27,14 +27,14 @@ public class PurchaseArticleOccurrenceWindow  : PurchaseOccurrenceWindow
 				// Pointer 5 is shown while the owner reacts, and pointer 6 is set again
 				// afterwards.
 				this.Pointer = new Pointer(5);
-				VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("AGGREGATEDOCCURRENCECHANGED"), oOccurrence);
+				VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("AGGREGATEDOCCURRENCECHANGED"), new __Usual(oOccurrence));
 				this.Pointer = new Pointer(6);
 			}
 		}
 		return __Usual._NIL;
 	}
 	
-	public override PurchaseOccurrenceInRoomWindow OccurrenceInItemWin
+	public virtual PurchaseOccurrenceInRoomWindow OccurrenceInItemWin
 	{
 		set { this.oOccurrenceInItemWin = value; }
 	}

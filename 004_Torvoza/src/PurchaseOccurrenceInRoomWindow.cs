@@ -12,7 +12,7 @@ public class PurchaseOccurrenceInRoomWindow : PurchaseOccurrenceWindow
 	#region GenCode
 	/// <inheritdoc />
 	[ClipperCallingConvention(new string[] { })]
-	public override void OpenRoomArticleQuantityWindow(params __Usual[] args)
+	public virtual void OpenRoomArticleQuantityWindow(params __Usual[] args)
 	{
 		PurchaseOccurrence oOccurrence = (PurchaseOccurrence)this.GetSelectedDBRecord();
 		if (oOccurrence != null && oOccurrence.Room != null)
@@ -29,7 +29,7 @@ public class PurchaseOccurrenceInRoomWindow : PurchaseOccurrenceWindow
 	{
 		// Rooms list their own occurrences; any other item is cast to an offered article, so other
 		// types fail.
-		if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ROOM"))
+		if (VulcanRTFuncs.Functions.IsInstanceOf(oItem, "ROOM"))
 		{
 			Torvoza.Galtenix.Classes.Room oRoom = (Torvoza.Galtenix.Classes.Room)oItem;
 			return oRoom.Occurrences;
@@ -41,7 +41,7 @@ public class PurchaseOccurrenceInRoomWindow : PurchaseOccurrenceWindow
 		}
 	}
 	
-	public override PurchaseArticleOccurrenceWindow ArticleWin
+	public virtual PurchaseArticleOccurrenceWindow ArticleWin
 	{
 		set { oArticleWin = value; }
 	}
@@ -92,7 +92,7 @@ public class PurchaseOccurrenceInRoomWindow : PurchaseOccurrenceWindow
 
 	/// <inheritdoc />
 	[ClipperCallingConvention(new string[] { })]
-	public override void ShowLog(params __Usual[] args)
+	public virtual void ShowLog(params __Usual[] args)
 	{
 		// Without a selected occurrence this does nothing.
 		PurchaseOccurrence oItem = (PurchaseOccurrence)this.GetSelectedDBRecord();
@@ -108,7 +108,7 @@ public class PurchaseOccurrenceInRoomWindow : PurchaseOccurrenceWindow
 
 	/// <inheritdoc />
 	[ClipperCallingConvention(new string[] { })]
-	public override void OpenPurchaseSummaryOccurrenceWindow(params __Usual[] args)
+	public virtual void OpenPurchaseSummaryOccurrenceWindow(params __Usual[] args)
 	{
 		Occurrence oPurchaseOccurrence = (Occurrence)this.GetSelectedDBRecord();
 		if (oPurchaseOccurrence != null)
@@ -129,7 +129,7 @@ public class PurchaseOccurrenceInRoomWindow : PurchaseOccurrenceWindow
 
 	/// <inheritdoc />
 	[ClipperCallingConvention(new string[] { })]
-	public override void UpdateAggregated(params __Usual[] args)
+	public virtual void UpdateAggregated(params __Usual[] args)
 	{
 		// Needs oArticleWin set through ArticleWin first; here it is called with no null check.
 		oArticleWin.ReloadSelectedItem();

@@ -46,7 +46,7 @@ public class TenderGroupStatisticsWindow : ListWindow
 				" ) base GROUP BY planned_priority, owner ORDER BY planned_priority";
 		// The two placeholders are filled in order: tender group ID, then project number.
 		oAnalyzeSQL = new SQLQuery(oProject.Connection, cSQL,new Vulcan.__Array(oItem.ID,oProject.Number));
-		this.FillListView(oAnalyzeSQL);
+		this.FillListView(new Vulcan.__Usual(oAnalyzeSQL));
 		// The query is closed right after the list view is filled; Load always returns true.
 		oAnalyzeSQL.Close();
         RetVal = true;

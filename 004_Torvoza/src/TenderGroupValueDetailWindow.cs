@@ -19,8 +19,8 @@ public class TenderGroupValueDetailWindow : DBItemDetailWindow
     [Vulcan.Internal.ClipperCallingConvention()]
     override public __Usual EditChange(params __Usual[] a)
     {
-        __Usual RetVal = null;
-        __Usual oControlEvent = a.Length > 0 ? a[0] : null;
+        __Usual RetVal = __Usual._NIL;
+        __Usual oControlEvent = a.Length > 0 ? a[0] : __Usual._NIL;
         // The base handler runs first, so the sum is set after the edited value is processed.
         base.EditChange(oControlEvent);
         // Reset value of Sum-field

@@ -47,7 +47,7 @@ public class TenderMainGroupStatisticsWindow : ListWindow
 				" ) base GROUP BY planned_priority, owner, tender_group ORDER BY 1,2";
 		// Parameters in order: tender group ID, then project number.
 		oAnalyzeSQL = new SQLQuery(oProject.Connection, cSQL,new Vulcan.__Array(oItem.ID,oProject.Number));
-		this.FillListView(oAnalyzeSQL);
+		this.FillListView(new Vulcan.__Usual(oAnalyzeSQL));
 		oAnalyzeSQL.Close();
         RetVal = true;
         return RetVal;

@@ -36,7 +36,7 @@ namespace galteNix
 					new Array(oTender.ID));
 				if (r.Success)
 				{
-					FillListView(r);
+					FillListView(new Vulcan.__Usual(r));
 				}
 				// A failed query still returns true and leaves the list unfilled.
 				r.Close();

@@ -79,14 +79,14 @@ namespace Torvoza.Galtenix.Classes
     {
         protected ListView oListView;
         protected __Array aItems = new __Array();
-        protected __Usual oProject;
+        protected Project oProject;
 
         /// <summary>(oOwner, oProject)</summary>
         [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
         protected ListWindowCommon(params __Usual[] a) : base(new __Usual[] { a != null && a.Length > 0 ? a[0] : __Usual._NIL })
         {
             if (a != null && a.Length > 1)
-                oProject = a[1];
+                oProject = __Usual.ToObject(a[1]) as Project;
             oListView = new ListView(new __Usual[] { this, 100, new Point(new __Usual[] { 0, 0 }), new Dimension(new __Usual[] { 300, 200 }) });
             // The list fills the window and follows its size.
             oListView.Surface.Dock = System.Windows.Forms.DockStyle.Fill;

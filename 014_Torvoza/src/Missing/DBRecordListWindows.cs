@@ -83,7 +83,7 @@ namespace Torvoza.Galtenix.Classes
 
         public virtual Project Project
         {
-            get { return __Usual.ToObject(oProject) as Project; }
+            get { return oProject; }
         }
 
         public virtual void SetProperties(DBRecordListWindowProperties oProperties)

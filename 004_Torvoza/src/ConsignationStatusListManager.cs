@@ -2,6 +2,7 @@ using Vulcan;
 using Vulcan.VO;
 
 using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix;
 using Torvoza.Galtenix.Language;
 
 /// <summary>
@@ -122,7 +123,7 @@ public class ConsignationStatusListManager
                 // Taking an item out of consignment means setting RECEIVED to false and saving it.
                 // Unlike SetStatus, the row is refreshed whether or not the save succeeded.
                 VulcanRTFuncs.Functions.IVarPut(item, "RECEIVED", false);
-                VulcanRTFuncs.Functions.Send(new __Usual[] { item, (__Usual)new __Symbol("SAVE") });
+                VulcanRTFuncs.Functions.Send(new __Usual[] { new __Usual(item), (__Usual)new __Symbol("SAVE") });
                 oListWin._UpdateItem((DBRecord)item, new __Symbol("UPDATE"));
             }
             this.oListWin.Pointer = new Vulcan.VO.Pointer(6);

@@ -25,7 +25,7 @@ public class OfferDetailWindow : DBItemDetailWindow
 			// Row zero is a blank entry with a null ID, so the combo can show "no contact"; Save
 			// treats an empty combo value as clearing the tender contact.
 			__Array arr = new __Array(new __Usual[0]);
-			Functions.AAdd(arr, new __Array(new __Usual[] { "", null }));
+			Functions.AAdd(arr, new __Array(new __Usual[] { "", __Usual._NIL }));
 			SupplierContact oTender = oOffer.TenderContact;
 			uint i;
 			checked
@@ -68,7 +68,7 @@ public class OfferDetailWindow : DBItemDetailWindow
 				}
 				else
 				{
-					oSLE.Value = null;
+					oSLE.Value = __Usual._NIL;
 				}
 			}
 

@@ -15,7 +15,7 @@ using Functions = VulcanRTFuncs.Functions;
 /// (oOwner, oProject)
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-public class MultipleDBItemDetailDialog : DialogWindow
+public class MultipleDBItemDetailDialog : ResizableDialog
 {
     protected Project oProject;
     protected DBRecord oItem;

@@ -127,6 +127,9 @@ public abstract class GUIElement
         if (oControl != null)
             oControl.Surface.Focus();
     }
+
+    /// <summary>The value the element takes when a multiple-edit check box enables it (e.g. a status combo's first option).</summary>
+    public __Usual DefaultEnableVal { get; set; }
 }
 
 /// <summary>A check box; its value is a logic.</summary>

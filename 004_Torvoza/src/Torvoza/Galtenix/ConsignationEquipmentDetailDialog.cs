@@ -18,6 +18,10 @@ namespace Torvoza.Galtenix
 		protected GUIElement oGE1;
 		protected GUIElement oGE2;
 
+		public ConsignationEquipmentDetailDialog(Vulcan.VO.Window oOwner, Torvoza.Galtenix.Classes.Project oProject) : base(new Vulcan.__Usual(oOwner), new Vulcan.__Usual(oProject))
+		{
+		}
+
 		[ClipperCallingConvention(new string[] { })]
 		override unsafe public void _DrawControls(params Vulcan.__Usual[] a)
 		{
@@ -50,13 +54,13 @@ namespace Torvoza.Galtenix
 				oDGUID.Add(new Vulcan.__Usual[]
 				{
 					Language.Language.GetLang("LANG_ALT_ID"),
-					oGE1
+					new Vulcan.__Usual(oGE1)
 				});				
 
 				oDGUID.Add(new Vulcan.__Usual[]
 				{
 					Language.Language.GetLang("LANG_SERIAL_NO"),
-					oGE2
+					new Vulcan.__Usual(oGE2)
 				});
 
 				this.Size = new VO.Dimension(340,380);
@@ -65,13 +69,13 @@ namespace Torvoza.Galtenix
 			{
 				oDGUID.Add(new Vulcan.__Usual[]
 				{
-					new GUIElementFixedText(new Vulcan.__Usual[]{Language.Language.GetLang("LANG_EDIT_MULTIPLE_DESC"),new VO.Dimension(280,40)})
+					new Vulcan.__Usual(new GUIElementFixedText(new Vulcan.__Usual[]{Language.Language.GetLang("LANG_EDIT_MULTIPLE_DESC"),new VO.Dimension(280,40)}))
 				});
 
 				//--Rita ut denna del
 				oBB = (VO.BoundingBox)Vulcan.__Usual.ToObject(this.Draw(new Vulcan.__Usual[] 
 				{
-					oDGUID,
+					new Vulcan.__Usual(oDGUID),
 					new VO.Point(10,VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(this.CanvasArea),"Height")-10) 
 				}));
 
@@ -108,7 +112,7 @@ namespace Torvoza.Galtenix
 
 			oBB = (VO.BoundingBox)Vulcan.__Usual.ToObject(this.Draw(new Vulcan.__Usual[] 
 			{
-				oDGUID,
+				new Vulcan.__Usual(oDGUID),
 				new VO.Point(10,nTop-10) 
 			}));
 

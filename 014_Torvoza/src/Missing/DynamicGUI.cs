@@ -22,6 +22,8 @@ public class DrawerProperties
     /// <summary>Caption over the drawer's rows; drawn as a heading line above them (DrawGroupLabelAsHeading).</summary>
     public string BorderLabel = "";
     public bool DrawGroupLabelAsHeading;
+    /// <summary>Frame the rows under BorderLabel; Draw puts the label as a heading line above them.</summary>
+    public bool DrawBorder;
 }
 
 /// <summary>
@@ -128,6 +130,34 @@ public abstract class GUIElement
             oControl.Surface.Focus();
     }
 
+    /// <summary>Makes the element read-only for good (a value the user may not change).</summary>
+    public virtual void SetAlwaysReadOnly(bool lReadOnly)
+    {
+        SetReadOnly(lReadOnly);
+    }
+
+    /// <summary>Makes the element editable again after Disable.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void Enable(params __Usual[] a)
+    {
+        SetReadOnly(false);
+    }
+
+    /// <summary>Shows the drawn control (nothing before Draw).</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void Show(params __Usual[] a)
+    {
+        if (oControl != null)
+            oControl.Show();
+    }
+
+    /// <summary>Hides the drawn control (nothing before Draw).</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void Hide(params __Usual[] a)
+    {
+        if (oControl != null)
+            oControl.Hide();
+    }
     /// <summary>The value the element takes when a multiple-edit check box enables it (e.g. a status combo's first option).</summary>
     public __Usual DefaultEnableVal { get; set; }
 }
@@ -595,6 +625,18 @@ public class DynamicGUIDrawer
             }
             return aValues;
         }
+    }
+
+    /// <summary>A row of one element without a label (e.g. a fixed text).</summary>
+    public virtual void Add(GUIElement oElement)
+    {
+        Add("", oElement);
+    }
+
+    /// <summary>Draw with the window and start point passed as usuals.</summary>
+    public virtual BoundingBox Draw(__Usual oWindow, __Usual oStart)
+    {
+        return Draw((Window)__Usual.ToObject(oWindow), (Point)__Usual.ToObject(oStart));
     }
 }
 

@@ -177,5 +177,48 @@ namespace Galtenix.Tests
             Assert.Equal(1, (int)record.Occurrences.Length);
             new SQLQuery(project.Connection, "DELETE FROM room_name_description WHERE name=?", new __Array(new __Usual[] { cName })).Close();
         }
+
+        /// <summary>
+        /// C12/C23: the log of one existing equipment (ExistingArticleManager.ShowLog's window) lists the change of
+        /// its comment that the table's trigger logged, with the old and new value, and no rows of other equipment.
+        /// </summary>
+        [Fact]
+        public void ExistingEquipmentLogListsItsOwnChanges()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var other = new ExistingArticle(new __Usual(project));
+            other.Comment = "other " + unique;
+            Assert.True(other.Save());
+            var equipment = new ExistingArticle(new __Usual(project));
+            equipment.Comment = "before " + unique;
+            Assert.True(equipment.Save());
+            equipment.Comment = "after " + unique;
+            Assert.True(equipment.Save());
+            other.Comment = "other changed " + unique;
+            Assert.True(other.Save());
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                var log = new global::LogViewWindowItem(shell, project, "ENUM_LOG_VIEW_TYPE_EXISTING_EQUIPMENT", equipment);
+                LogRecordNew change = null;
+                foreach (__Usual uRecord in log.Items)
+                {
+                    var record = (LogRecordNew)__Usual.ToObject(uRecord);
+                    Assert.DoesNotContain("other", record.NewValue ?? "");
+                    if (record.What == "comment") change = record;
+                }
+                Assert.NotNull(change);
+                Assert.Equal("before " + unique, change.OldValue);
+                Assert.Equal("after " + unique, change.NewValue);
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+            }
+        }
     }
 }

@@ -24,6 +24,8 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
     protected System.Windows.Forms.FlowLayoutPanel oWelcomePanel;
     // Module windows by name (ROOMVIEW, STANDARDROOM, ARTICLEVIEW …), so each opens only once.
     protected Dictionary<string, Window> aModules = new Dictionary<string, Window>();
+    // The pipe service the plug-ins call (RoomWindowManager), open while this window is.
+    protected System.ServiceModel.ServiceHost wcfServiceHost;
 
     public ProjectWindow(__Usual oOwner, AppControl oAppControl, Project oProject) : base(new __Usual[] { oOwner })
     {
@@ -47,10 +49,12 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
     }
 
     /// <summary>
-    /// Called once after Show: shows the welcome menu with the commands the user's rights allow.
+    /// Called once after Show: shows the welcome menu with the commands the user's rights allow,
+    /// and starts the pipe service the plug-ins call.
     /// </summary>
     public virtual void OnOpen()
     {
+        StartWcfService();
         oWelcome = new WelcomeWindowViewModel(oProject, this);
         oWelcomePanel = new System.Windows.Forms.FlowLayoutPanel();
         oWelcomePanel.Dock = System.Windows.Forms.DockStyle.Left;
@@ -72,6 +76,52 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
             oWelcomePanel.Controls.Add(oButton);
         }
         this.Form.Controls.Add(oWelcomePanel);
+    }
+
+    /// <summary>
+    /// Opens the pipe service (RoomWindowManager) the Revit and ArchiCAD plug-ins call to open a
+    /// room data sheet or an equipment window here. A second client already listening keeps the
+    /// address: this one then goes without it, as the Revit plug-in does with its own pipe.
+    /// </summary>
+    public virtual void StartWcfService()
+    {
+        if (wcfServiceHost != null)
+            return;
+        try
+        {
+            wcfServiceHost = new System.ServiceModel.ServiceHost(new RoomWindowManager(this), new Uri[] { new Uri(RoomWindowManager.BaseAddress) });
+            wcfServiceHost.AddServiceEndpoint(typeof(Torvoza.Galtenix.WCF.IModelToDbWcfProxy), new System.ServiceModel.NetNamedPipeBinding(), RoomWindowManager.EndpointName);
+            wcfServiceHost.Open();
+        }
+        catch (Exception oException)
+        {
+            // AddressAlreadyInUseException: another client owns the pipe; on a runtime without
+            // named pipe transport (Mono) the host cannot open. The client works on without it.
+            global::Library.Functions.DebugOutput("RoomWindowManager pipe service not started: " + oException.GetType().Name + ": " + oException.Message);
+            wcfServiceHost = null;
+        }
+    }
+
+    public virtual void StopWcfService()
+    {
+        if (wcfServiceHost != null && wcfServiceHost.State != System.ServiceModel.CommunicationState.Faulted)
+        {
+            wcfServiceHost.Close();
+        }
+        wcfServiceHost = null;
+    }
+
+    /// <summary>The pipe service host while it is open (null when it could not open).</summary>
+    public virtual System.ServiceModel.ServiceHost WcfServiceHost
+    {
+        get { return wcfServiceHost; }
+    }
+
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { "oEvent" })]
+    public override __Usual Close(params __Usual[] a)
+    {
+        StopWcfService();
+        return base.Close(a);
     }
 
     /// <summary>
@@ -107,18 +157,18 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
 
     public virtual void OpenStandardRoomWindow()
     {
-        _OpenModule("STANDARDROOM", () => new StandardRoomWindow(this, oProject));
+        _OpenModule("STANDARDROOM", () => new StandardRoomWindow(this, new __Usual(oProject)));
     }
 
     public virtual void OpenFunctionProgram()
     {
-        _OpenModule("FUNCTIONPROGRAM", () => new FunctionProgramTopWindow(this, oProject));
+        _OpenModule("FUNCTIONPROGRAM", () => new FunctionProgramTopWindow(this, new __Usual(oProject)));
     }
 
     /// <summary>Opens the function program at the given room level (graph module, IMainWindowMethods).</summary>
     public virtual void OpenFunctionProgram(AbstractRoomLevel oRoomLevel)
     {
-        FunctionProgramTopWindow oWin = (FunctionProgramTopWindow)_OpenModule("FUNCTIONPROGRAM", () => new FunctionProgramTopWindow(this, oProject));
+        FunctionProgramTopWindow oWin = (FunctionProgramTopWindow)_OpenModule("FUNCTIONPROGRAM", () => new FunctionProgramTopWindow(this, new __Usual(oProject)));
         if (oRoomLevel != null)
         {
             oWin.LevelItemChanged(oRoomLevel);
@@ -133,22 +183,22 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
 
     public virtual void OpenArticleViewWindow()
     {
-        _OpenModule("ARTICLEVIEW", () => new ArticleViewWindow(this, oProject));
+        _OpenModule("ARTICLEVIEW", () => new ArticleViewWindow(this, new __Usual(oProject)));
     }
 
     public virtual void OpenTIDA()
     {
-        _OpenModule("TIDA", () => new TdbViewWindow(this, oProject));
+        _OpenModule("TIDA", () => new TdbViewWindow(this, new __Usual(oProject)));
     }
 
     public virtual void OpenReportViewWindow()
     {
-        _OpenModule("REPORTVIEW", () => new ReportViewWindow(this, oProject));
+        _OpenModule("REPORTVIEW", () => new ReportViewWindow(this, new __Usual(oProject)));
     }
 
     public virtual void OpenPurchaseWindow()
     {
-        _OpenModule("PURCHASE", () => new PurchaseViewWindow(this, oProject));
+        _OpenModule("PURCHASE", () => new PurchaseViewWindow(this, new __Usual(oProject)));
     }
 
     /// <summary>Frees what closed windows left behind (welcome menu "run GC").</summary>
@@ -229,7 +279,7 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
 
     public virtual void OpenRoomEquipmentWindow(Room oRoom, EquipmentListType oListType, Article oArticle)
     {
-        AbstractRoomArticleQuantityWindow oWin = ((RoomManager)oProject.RoomManager).OpenRoomArticleQuantityWindow(oRoom, null, oListType, true);
+        GalteNix.AbstractRoomArticleQuantityWindow oWin = ((RoomManager)oProject.RoomManager).OpenRoomArticleQuantityWindow(oRoom, null, oListType, true);
         if (oWin != null && oArticle != null)
         {
             oWin.SelectOccurrences(oArticle);
@@ -238,7 +288,7 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
 
     public virtual void OpenRoomEquipmentWindow(Room oRoom, EquipmentListType oListType, int nArticleId, int nOccurrenceId)
     {
-        AbstractRoomArticleQuantityWindow oWin = ((RoomManager)oProject.RoomManager).OpenRoomArticleQuantityWindow(oRoom, null, oListType, true);
+        GalteNix.AbstractRoomArticleQuantityWindow oWin = ((RoomManager)oProject.RoomManager).OpenRoomArticleQuantityWindow(oRoom, null, oListType, true);
         if (oWin != null)
         {
             oWin.SelectOccurrence(nArticleId, nOccurrenceId);

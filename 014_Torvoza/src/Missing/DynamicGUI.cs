@@ -130,6 +130,19 @@ public abstract class GUIElement
             oControl.Surface.Focus();
     }
 
+    /// <summary>Makes the element read-only for good (a value the user may not change).</summary>
+    public virtual void SetAlwaysReadOnly(bool lReadOnly)
+    {
+        SetReadOnly(lReadOnly);
+    }
+
+    /// <summary>Makes the element editable again after Disable.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void Enable(params __Usual[] a)
+    {
+        SetReadOnly(false);
+    }
+
     /// <summary>Shows the drawn control (nothing before Draw).</summary>
     [ClipperCallingConvention(new string[] { })]
     public virtual void Show(params __Usual[] a)
@@ -610,6 +623,12 @@ public class DynamicGUIDrawer
             }
             return aValues;
         }
+    }
+
+    /// <summary>A row of one element without a label (e.g. a fixed text).</summary>
+    public virtual void Add(GUIElement oElement)
+    {
+        Add("", oElement);
     }
 
     /// <summary>Draw with the window and start point passed as usuals.</summary>

@@ -177,5 +177,33 @@ namespace Galtenix.Tests
             Assert.Equal(1, (int)record.Occurrences.Length);
             new SQLQuery(project.Connection, "DELETE FROM room_name_description WHERE name=?", new __Array(new __Usual[] { cName })).Close();
         }
+            /// <summary>
+        /// C22: an Excel export saved from the report window (NewExcelExportViewModel's OK, as
+        /// ReportViewWindow.EditExcelExport runs it) is stored with its export type's name, which
+        /// the report tree selects saved exports by; removing it deletes the row.
+        /// </summary>
+        [Fact]
+        public void SavedExcelExportIsStoredByTypeAndRemoved()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            string cName = "Export " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var oConfig = new Classes::Torvoza.Galtenix.Classes.Excel.ExportConfiguration(project, false, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Tender2Excel);
+            var oExport = new global::Torvoza.Galtenix.Classes.Excel.ExcelExport(1, oConfig);
+            var oViewModel = new global::Torvoza.Galtenix.ViewModel.NewExcelExportViewModel(oExport) { Name = cName, Description = "p004 test" };
+            Assert.True(oViewModel.Ok());
+            Assert.True(oViewModel.DialogResult == true);
+            Assert.False(oExport.IsNew);
+
+            var q = new SQLQuery(project.Connection, "SELECT type, description FROM excel_export_configuration WHERE id=? AND name=?", new __Array(new __Usual[] { oExport.ID, cName }));
+            Assert.False(q.EOF);
+            Assert.Equal("Tender2Excel", q.FieldGetStringByName("type"));
+            q.Close();
+
+            Assert.True(oExport.Remove());
+            q = new SQLQuery(project.Connection, "SELECT count(*) AS n FROM excel_export_configuration WHERE name=?", new __Array(new __Usual[] { cName }));
+            Assert.Equal(0, q.FieldGetIntByName("n"));
+            q.Close();
+        }
     }
 }

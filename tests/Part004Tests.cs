@@ -177,7 +177,8 @@ namespace Galtenix.Tests
             Assert.Equal(1, (int)record.Occurrences.Length);
             new SQLQuery(project.Connection, "DELETE FROM room_name_description WHERE name=?", new __Array(new __Usual[] { cName })).Close();
         }
-            /// <summary>
+
+        /// <summary>
         /// C22: an Excel export saved from the report window (NewExcelExportViewModel's OK, as
         /// ReportViewWindow.EditExcelExport runs it) is stored with its export type's name, which
         /// the report tree selects saved exports by; removing it deletes the row.

@@ -29,9 +29,9 @@ public class
     public override __Usual
         Get(string cFieldId, DBItem oForItem)
     {
-        if (!VulcanRTFuncs.Functions.IsInstanceOfUsual((__Usual)oForItem, "TDBCOMPONENT"))
+        if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(new __Usual(oForItem), "TDBCOMPONENT"))
         {
-            Library.Functions.DebugOutput((__Usual)"Error: Trying to get data for non component", (__Usual)oForItem);
+            Library.Functions.DebugOutput((__Usual)"Error: Trying to get data for non component", new __Usual(oForItem));
             return ((__Usual)"");
         }
         var loComp = (TdbComponent)oForItem;

@@ -16,7 +16,7 @@ public class
         // Each row must have a system_id column; the second constructor argument is an empty
         // string.
         return (DynamicFieldData)new TdbSystemFieldData(oIn, this.oProject,
-            (DBItem)new TdbSystem(((__Usual)oIn.FieldGetByName("system_id")), (__Usual)"", (__Usual)this.oProject));
+            (DBItem)new TdbSystem(((__Usual)oIn.FieldGetByName("system_id")), (__Usual)"", new __Usual(this.oProject)));
     } // Create
 
 } /* End of Class Definition */

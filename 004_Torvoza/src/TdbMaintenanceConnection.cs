@@ -12,6 +12,12 @@ public class TdbMaintenanceConnection : DBRecord {
 	/// Connection to the item
 	protected DBItem oItem;
 
+	/// A connection of the routine oMaintenance to the component or system oItem (new until saved).
+	public TdbMaintenanceConnection(DBItem oItem, TdbMaintenance oMaintenance, Project oProject) : base(0, oProject) {
+		this.oItem = oItem;
+		this.oMaintenance = oMaintenance;
+	}
+
 	/// <exclude />
 	/// Loading is not supported.
 	/// @s1 Always returns FALSE.
@@ -43,14 +49,14 @@ public class TdbMaintenanceConnection : DBRecord {
 		string cColumnName = "";
 		// The item type decides which link table and column are used. Any other type, or no item,
 		// saves nothing and returns false.
-		if (IsInstanceOfUsual(oItem, "TDBSYSTEM")) {
+		if (IsInstanceOfUsual(new Vulcan.__Usual(oItem), "TDBSYSTEM")) {
 			cTableName = "tdb_maintenance_system";
 			cColumnName = "system_id";
-		} else if (IsInstanceOfUsual(oItem, "TDBCOMPONENT")) {
+		} else if (IsInstanceOfUsual(new Vulcan.__Usual(oItem), "TDBCOMPONENT")) {
 			cTableName = "tdb_maintenance_component";
 			cColumnName = "component_id";
 		} else {
-			Library.Functions.DebugOutput("ERROR - empty item or not system or component", oItem);
+			Library.Functions.DebugOutput("ERROR - empty item or not system or component", new Vulcan.__Usual(oItem));
 			return false;
 		}
 		SQLQuery oQuery;

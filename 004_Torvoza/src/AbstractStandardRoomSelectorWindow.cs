@@ -59,14 +59,14 @@ public abstract partial class AbstractStandardRoomSelectorWindow : AbstractDBRec
             __Usual[] temp_5 = new __Usual[2];
             temp_5[0] = ((__Usual)(oRoom.RoomFunctionNumber));
             temp_5[1] = oItem;
-            result = ((__Usual)(new DBRecordListItemDesc(temp_5)));
+            result = new __Usual(new DBRecordListItemDesc(temp_5));
         }
         else
         {
             __Usual[] temp_6 = new __Usual[2];
             temp_6[0] = cDefaultName;
             temp_6[1] = oItem;
-            result = ((__Usual)(new DBRecordListItemDesc(temp_6)));
+            result = new __Usual(new DBRecordListItemDesc(temp_6));
         }
         return result;
     }
@@ -100,7 +100,7 @@ public abstract partial class AbstractStandardRoomSelectorWindow : AbstractDBRec
         __Usual result = default(__Usual);
         DBRecord oItem = default(DBRecord);
         oItem = this.GetSelectedDBRecord();
-        if (((VulcanRTFuncs.Functions.Empty(((__Usual)(oItem)))) == false))
+        if (((VulcanRTFuncs.Functions.Empty(new __Usual(oItem))) == false))
         {
             oSelectedStandardRoom = ((StandardRoom)(oItem));
             if ((VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(this.Owner), "CHANGEROOM") != false))
@@ -108,7 +108,7 @@ public abstract partial class AbstractStandardRoomSelectorWindow : AbstractDBRec
                 __Usual temp_9 = this.Owner;
                 string temp_10 = "ChangeRoom";
                 __Usual[] temp_11 = new __Usual[1];
-                temp_11[0] = ((__Usual)(oSelectedStandardRoom));
+                temp_11[0] = new __Usual(oSelectedStandardRoom);
                 VulcanRTFuncs.Functions.__InternalSend(temp_9, temp_10, temp_11);
             }
         }
@@ -136,7 +136,7 @@ public abstract partial class AbstractStandardRoomSelectorWindow : AbstractDBRec
     }
     
     [ClipperCallingConvention(new string[] {"oControl", "wKeyCode"})]
-    public virtual void OnKey(params __Usual[] a)
+    public override void OnKey(params __Usual[] a)
     {
         __Usual oControl = default(__Usual);
         __Usual wKeyCode = default(__Usual);
@@ -179,7 +179,7 @@ public abstract partial class AbstractStandardRoomSelectorWindow : AbstractDBRec
         oSearchRes = this._BuildQueryParts(((QueryPartsResult)(oAdvancedSearchRes)));
         string temp_21 = "SELECT * ";
         string temp_22;
-        if ((VulcanRTFuncs.Functions.Empty(((__Usual)(oSearchRes)))))
+        if ((VulcanRTFuncs.Functions.Empty(new __Usual(oSearchRes))))
         {
             temp_22 = "";
         }
@@ -188,12 +188,12 @@ public abstract partial class AbstractStandardRoomSelectorWindow : AbstractDBRec
             temp_22 = oSearchRes.SelectPart;
         }
         cQuery = temp_21 + temp_22 + " FROM standard_room r";
-        if ((((VulcanRTFuncs.Functions.Empty(((__Usual)(oSearchRes)))) == false) != false))
+        if ((((VulcanRTFuncs.Functions.Empty(new __Usual(oSearchRes))) == false) != false))
         {
             cQuery = cQuery + oSearchRes.FromPart;
             Library.Functions.AAppend(aParams, oSearchRes.FromParams);
         }
-        if ((((VulcanRTFuncs.Functions.Empty(((__Usual)(oSearchRes)))) == false) != false))
+        if ((((VulcanRTFuncs.Functions.Empty(new __Usual(oSearchRes))) == false) != false))
         {
             cQuery = cQuery + oSearchRes.LeftFromPart;
             Library.Functions.AAppend(aParams, oSearchRes.LeftFromParams);
@@ -208,7 +208,7 @@ public abstract partial class AbstractStandardRoomSelectorWindow : AbstractDBRec
             cQuery = cQuery + " WHERE r.template_type = ? ";
             VulcanRTFuncs.Functions.AAdd(aParams, ((__Usual)(this.TemplateType)));
         }
-        if ((((VulcanRTFuncs.Functions.Empty(((__Usual)(this.oZone)))) == false) != false))
+        if ((((VulcanRTFuncs.Functions.Empty(new __Usual(this.oZone))) == false) != false))
         {
             // Keeps only templates mapped to the chosen zone. The zone type text and label are
             // bound in that order.
@@ -269,7 +269,7 @@ public abstract partial class AbstractStandardRoomSelectorWindow : AbstractDBRec
         aExtraColData = new __Array(new __Usual[] {});
         aItems = new __Array(new __Usual[] {});
         cQuery = this._BuildQuery(null, null, null, aParams);
-        SQLQuery oQuery = new SQLQuery(oProject.Connection, cQuery, aParams);
+        SQLQuery oQuery = new SQLQuery(this.Project.Connection, cQuery, aParams);
         if ((((!(oQuery.Success)) ? 1 : 0) != 0))
         {
             ((cSQLSelect)(oQuery)).Close();
@@ -278,8 +278,8 @@ public abstract partial class AbstractStandardRoomSelectorWindow : AbstractDBRec
         }
         while ((((!(((cSQLSelect)(oQuery)).EOF)) ? 1 : 0) != 0))
         {
-            StandardRoom oRoom = new StandardRoom(oQuery, oProject);
-            VulcanRTFuncs.Functions.AAdd(aItems, ((__Usual)(oRoom)));
+            StandardRoom oRoom = new StandardRoom(oQuery, this.Project);
+            VulcanRTFuncs.Functions.AAdd(aItems, new __Usual(oRoom));
             __Array aExtraData = this._FillExtraDataForRow(oQuery);
             VulcanRTFuncs.Functions.AAdd(aExtraColData, ((__Usual)(aExtraData)));
             ((cSQLSelect)(oQuery)).Skip(1);

@@ -92,4 +92,10 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow
         __Array aRow = (__Array)aExtraColData[(int)nRow - 1];
         return oExtra.DataColIndex > Functions.ALen(aRow) ? __Usual._NIL : aRow[(int)oExtra.DataColIndex - 1];
     }
+
+    /// <summary>Key handling of the list (key and control); the kinds add their keys and call this.</summary>
+    [ClipperCallingConvention(new string[] { "oControl", "wKeyCode" })]
+    public virtual void OnKey(params __Usual[] a)
+    {
+    }
 }

@@ -27,6 +27,11 @@ public abstract partial class AbstractStandardRoomSelectorWindow : AbstractDBRec
     protected Zone oZone;
     
     public abstract string TemplateType { get; }
+
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    protected AbstractStandardRoomSelectorWindow(params __Usual[] a) : base(a)
+    {
+    }
     
     protected string cQuery;
     

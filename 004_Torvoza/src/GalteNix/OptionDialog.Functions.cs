@@ -14,6 +14,15 @@ namespace galteNix
 		protected Project oProject;
 		protected Report oReport;
 
+		/// <summary>The options of one report in a dialog of its own (JrxmlReportManager.RunReportShowDialog): its option page, which ends the dialog with 1 once the report is run.</summary>
+		public ReportOptionDialog(Window oOwner, Project oProject, Report oReport) : base(new __Usual[] { oOwner })
+		{
+			this.oProject = oProject;
+			this.oReport = oReport;
+			this.Caption = oReport.Name;
+			DrawCache(false);
+		}
+
 		public virtual void DrawCache(bool lShowOption)
 		{
 			// Any existing options window is hidden and dropped first, so only one is shown for

@@ -40,6 +40,34 @@ namespace Torvoza.Galtenix
 		protected Project oProject;
 		protected String cDefaultType;
 
+		public ZoneSelectorDialogWithCheckboxes(Window oOwner, Project oProject) : this(oOwner, oProject, "")
+		{
+		}
+
+		/// <summary>
+		/// The zones of one type with check boxes; with no cDefaultType the type is chosen in a combo
+		/// box of the zone types (the first at the start).
+		/// </summary>
+		public ZoneSelectorDialogWithCheckboxes(Window oOwner, Project oProject, String cDefaultType) : base(oOwner, Language.Language.GetLang("LANG_ZONES"))
+		{
+			this.oProject = oProject;
+			this.cDefaultType = cDefaultType;
+			CheckBoxes = true;
+			if (VulcanRTFuncs.Functions.Empty(cDefaultType))
+			{
+				oType = new Vulcan.VO.ComboBox(new __Usual[] { this, 101, new Point(new __Usual[] { 8, 8 }), new Dimension(new __Usual[] { 220, 24 }) });
+				SQLQuery l_oTypes = new SQLQuery(oProject.Connection, "SELECT name FROM zone_type ORDER BY name", new __Array(new __Usual[0]));
+				while (l_oTypes.Success && !l_oTypes.EOF)
+				{
+					oType.AddItem(l_oTypes.FieldGetByName("name"));
+					l_oTypes.Skip(1);
+				}
+				l_oTypes.Close();
+				oType.SelectItem(1);
+			}
+			FillZones(ZoneType);
+		}
+
 		// Methods
 		public virtual void FillZones(String cType)
 		{

@@ -8,6 +8,11 @@ using Torvoza.Galtenix.Language;
 
 public class OfferedArticleDetailBaseWindow : DBItemDetailWindow
 {
+	[ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+	public OfferedArticleDetailBaseWindow(params __Usual[] a) : base(a)
+	{
+	}
+
 	// Fields
 	protected GUIElement oAlternativeTo;
 	public DBRecordListWindowCommon oListWindow;

@@ -13,6 +13,18 @@ using Functions = VulcanRTFuncs.Functions;
 		#region  Protected  Fields
 		
 		protected PurchaseTabWindow oTabWindow;
+
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "oOwner", "oProject", "oTenderArticle" })]
+		public TenderArticleViewWindow(params __Usual[] a) : base(a)
+		{
+			oTabWindow = new PurchaseTabWindow(new __Usual(this), new __Usual(oProject));
+			oTabWindow.AppendDynamicTabs("tender_article", 4, 2);
+			SetPaneClient(oTabWindow, 1);
+			if (a != null && a.Length > 2)
+			{
+				FillDataSavingFirst(a[2]);
+			}
+		}
 		
 		#endregion
 		#region  Public  Methods
@@ -44,7 +56,7 @@ using Functions = VulcanRTFuncs.Functions;
 			DisableEnableToolBarItems();
 			return result;
 		}
-		public override void OpenPlannedArticle(params __Usual[] args)
+		public virtual void OpenPlannedArticle(params __Usual[] args)
 		{
 			ArticleManager manager = (ArticleManager)oProject.ArticleManager;
 			TenderArticle tenderArticle = (TenderArticle)oTabWindow.Item;
@@ -68,7 +80,7 @@ using Functions = VulcanRTFuncs.Functions;
 			}
 			return __Usual._NIL;
 		}
-		public override void OpenTenderArticleSpesification(params __Usual[] args)
+		public virtual void OpenTenderArticleSpesification(params __Usual[] args)
 		{
 			ArticleManager manager = (ArticleManager)oProject.ArticleManager;
 			TenderArticle tenderArticle = (TenderArticle)oTabWindow.Item;

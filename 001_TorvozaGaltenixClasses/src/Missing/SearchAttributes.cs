@@ -121,6 +121,33 @@ namespace Torvoza.Galtenix.Classes
         {
             return "";
         }
+
+        /// <summary>
+        /// "cAttribute operator ?" with the value added to aParams, as GetWhereCondition compares the
+        /// attribute's own expression: the kinds that build a sub-select compare a column of it.
+        /// </summary>
+        public virtual string BuildWhereCondition(__Array aParams, string cOperator, __Usual uValue, string cAttribute)
+        {
+            if (VulcanRTFuncs.Functions.InStr("IS NULL", cOperator) || VulcanRTFuncs.Functions.InStr("IS NOT NULL", cOperator))
+            {
+                return cAttribute + " " + cOperator;
+            }
+            string cExpression = cAttribute;
+            if (oOperatorClass != null && !VulcanRTFuncs.Functions.Empty(oOperatorClass.DefaultCoalesceVal))
+            {
+                cExpression = "COALESCE(" + cAttribute + ", " + oOperatorClass.DefaultCoalesceVal + ")";
+            }
+            if (VulcanRTFuncs.Functions.InStr("ILIKE", cOperator))
+            {
+                string cValue = VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.AsString(uValue)).Replace("*", "%");
+                VulcanRTFuncs.Functions.AAdd(aParams, cValue.Length != 0 ? "%" + cValue + "%" : cValue);
+            }
+            else
+            {
+                VulcanRTFuncs.Functions.AAdd(aParams, uValue);
+            }
+            return cExpression + " " + cOperator + " ?";
+        }
     }
 
     /// <summary>

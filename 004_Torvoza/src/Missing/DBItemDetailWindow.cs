@@ -88,4 +88,15 @@ public class DBItemDetailWindow : ChildAppWindow
         lHasChanged = true;
         return base.EditChange(a);
     }
+
+    /// <summary>Makes every drawn element read-only (or editable again).</summary>
+    public virtual void SetReadOnly(bool lReadOnly)
+    {
+        foreach (__Usual uElement in oDrawer.GUIElements ?? new __Array())
+        {
+            GUIElement oElement = __Usual.ToObject(uElement) as GUIElement;
+            if (oElement != null)
+                oElement.SetReadOnly(lReadOnly);
+        }
+    }
 }

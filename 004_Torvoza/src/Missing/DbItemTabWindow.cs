@@ -65,5 +65,27 @@ namespace Torvoza.Galtenix
         {
             return Save() && (oItem == null || oItem.Save());
         }
+
+        /// <summary>The item shown.</summary>
+        public virtual DBItem Item
+        {
+            get { return oItem; }
+        }
+
+        /// <summary>Selects the next tab (lNext) or the previous one, wrapping round.</summary>
+        public virtual void SelectNextTab(bool lNext)
+        {
+            int nCount = oTabControl.TabCount;
+            if (nCount == 0)
+                return;
+            int nCurrent = 1;
+            for (int i = 1; i <= nCount; i++)
+            {
+                if (string.Equals(oTabControl.GetTabPageSymName(i).ToString(), oTabControl.SelectedTab.ToString(), StringComparison.OrdinalIgnoreCase))
+                    nCurrent = i;
+            }
+            int nNew = lNext ? (nCurrent % nCount) + 1 : ((nCurrent + nCount - 2) % nCount) + 1;
+            oTabControl.SelectTab(oTabControl.GetTabPageSymName(nNew));
+        }
     }
 }

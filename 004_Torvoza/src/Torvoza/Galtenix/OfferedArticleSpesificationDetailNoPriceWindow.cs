@@ -8,6 +8,11 @@ using IFWindow = Vulcan.VO.Window;
 namespace Torvoza.Galtenix
 {
 	public class OfferedArticleSpesificationDetailNoPriceWindow : OfferedArticleDetailBaseWindow { 
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+		public OfferedArticleSpesificationDetailNoPriceWindow(params __Usual[] a) : base(a)
+		{
+		}
+
 
 		/// <summary>
 		/// After the base resize, the owner's pane size is set from its canvas width with a fixed

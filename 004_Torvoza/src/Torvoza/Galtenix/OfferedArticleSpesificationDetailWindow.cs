@@ -8,6 +8,11 @@ using IFWindow = Vulcan.VO.Window;
 namespace Torvoza.Galtenix
 {
 	public class OfferedArticleSpesificationDetailWindow : OfferedArticleDetailBaseWindow { 
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+		public OfferedArticleSpesificationDetailWindow(params __Usual[] a) : base(a)
+		{
+		}
+
 
 		/// <summary>
 		/// Same as the no-price variant: base resize first, then the owner's pane gets the canvas

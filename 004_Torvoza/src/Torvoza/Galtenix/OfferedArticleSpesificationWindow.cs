@@ -4,12 +4,30 @@ using Vulcan;
 using Library;
 using Vulcan.VO;
 using IFWindow = Vulcan.VO.Window;
+using Torvoza.Galtenix.ProjectLibrary;
 
 namespace Torvoza.Galtenix
 {
 	public class OfferedArticleSpesificationWindow : DynamicTabWindow { 
 
 		protected OfferedArticleDetailBaseWindow oDetailWindow;
+
+		// #NOPRICE shows the offered article without its prices.
+		public OfferedArticleSpesificationWindow(IFWindow oOwner, Project oProject, ListWindowCommon oListWindow, __Symbol symMode) : base(new __Usual(oOwner), new __Usual(oProject))
+		{
+			oFieldDataManager = new OfferedArticleFieldDataManager(oProject);
+			oWindowCache = oProject.ArticleTypeWindowCache;
+			if (string.Equals(symMode.ToString(), "NOPRICE", System.StringComparison.OrdinalIgnoreCase))
+				oDetailWindow = new OfferedArticleSpesificationDetailNoPriceWindow(new __Usual(this), new __Usual(oProject));
+			else
+				oDetailWindow = new OfferedArticleSpesificationDetailWindow(new __Usual(this), new __Usual(oProject));
+			Layout = new Dimension(new __Usual[] { 2, 1 });
+			SetPaneClient(oDetailWindow, 1);
+			nTabDialogPane = 2;
+			if (oListWindow != null)
+				ListWindow = oListWindow;
+			DrawDynamicTabDialog();
+		}
 
 		public override bool CheckListItemDesc( ListItemDesc oLID)
 		{ 

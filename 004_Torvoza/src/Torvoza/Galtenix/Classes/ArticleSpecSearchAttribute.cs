@@ -10,6 +10,11 @@ namespace Torvoza.Galtenix.Classes
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class ArticleSpecSearchAttribute : DynamicFieldSearchAttribute 
     {
+        public ArticleSpecSearchAttribute(Project oProject, string cName) : base(oProject, cName)
+        {
+            // The alias of the article data joined for the field (GetFromJoinClause).
+            cDynAliasPrefix = "article_spec_";
+        }
 
         // Instance Methods
         public override string GetFromJoinClause(__Array aParams)

@@ -13,6 +13,12 @@ namespace Torvoza.Galtenix.Classes
         
         protected string cTargetColumn, cVersionColumn;
 
+        public OccurrenceSpecSearchAttribute(Project oProject, string cName, string cTargetColumn, string cVersionColumn) : base(oProject, cName)
+        {
+            this.cTargetColumn = cTargetColumn;
+            this.cVersionColumn = cVersionColumn;
+        }
+
         // Instance Methods
         public override string GetWhereCondition(__Array aParams, string cOperator, __Usual uValue)
         {

@@ -10,6 +10,9 @@ namespace Torvoza.Galtenix.Classes
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class RoomArticleSpecSearchAttribute : DynamicFieldSearchAttribute 
     {
+        public RoomArticleSpecSearchAttribute(Project oProject, string cName) : base(oProject, cName)
+        {
+        }
 
         // Instance Methods
         public override string GetWhereCondition(__Array aParams, string cOperator, __Usual uValue)

@@ -1,7 +1,8 @@
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
+using Torvoza.Galtenix.Dialogs;
 
-public class ExistingArticleSpesificationWindow : DynamicTabWindow
+public class ExistingArticleSpesificationWindow : Torvoza.Galtenix.ProjectLibrary.DynamicTabWindow
 {
 	protected ExistingEquipmentDetailDialog oExistingEquipmentDetailDialog;
 

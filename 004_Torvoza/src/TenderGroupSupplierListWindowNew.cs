@@ -65,7 +65,7 @@ public class TenderGroupSupplierListWindowNew : SupplierTenderGroupRelationListW
         base.RefreshListView();
     }
 
-    public override bool Load(TenderGroup oItem, bool lForceReload)
+    public virtual bool Load(TenderGroup oItem, bool lForceReload)
     {
         bool RetVal = false;
 

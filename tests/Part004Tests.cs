@@ -177,5 +177,77 @@ namespace Galtenix.Tests
             Assert.Equal(1, (int)record.Occurrences.Length);
             new SQLQuery(project.Connection, "DELETE FROM room_name_description WHERE name=?", new __Array(new __Usual[] { cName })).Close();
         }
+
+        /// <summary>
+        /// C12/C23: the log of one existing equipment (ExistingArticleManager.ShowLog's window) lists the change of
+        /// its comment that the table's trigger logged, with the old and new value, and no rows of other equipment.
+        /// </summary>
+        [Fact]
+        public void ExistingEquipmentLogListsItsOwnChanges()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var other = new ExistingArticle(new __Usual(project));
+            other.Comment = "other " + unique;
+            Assert.True(other.Save());
+            var equipment = new ExistingArticle(new __Usual(project));
+            equipment.Comment = "before " + unique;
+            Assert.True(equipment.Save());
+            equipment.Comment = "after " + unique;
+            Assert.True(equipment.Save());
+            other.Comment = "other changed " + unique;
+            Assert.True(other.Save());
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                var log = new global::LogViewWindowItem(shell, project, "ENUM_LOG_VIEW_TYPE_EXISTING_EQUIPMENT", equipment);
+                LogRecordNew change = null;
+                foreach (__Usual uRecord in log.Items)
+                {
+                    var record = (LogRecordNew)__Usual.ToObject(uRecord);
+                    Assert.DoesNotContain("other", record.NewValue ?? "");
+                    if (record.What == "comment") change = record;
+                }
+                Assert.NotNull(change);
+                Assert.Equal("before " + unique, change.OldValue);
+                Assert.Equal("after " + unique, change.NewValue);
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+            }
+        }
+
+        /// <summary>
+        /// C22: an Excel export saved from the report window (NewExcelExportViewModel's OK, as
+        /// ReportViewWindow.EditExcelExport runs it) is stored with its export type's name, which
+        /// the report tree selects saved exports by; removing it deletes the row.
+        /// </summary>
+        [Fact]
+        public void SavedExcelExportIsStoredByTypeAndRemoved()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            string cName = "Export " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var oConfig = new Classes::Torvoza.Galtenix.Classes.Excel.ExportConfiguration(project, false, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Tender2Excel);
+            var oExport = new global::Torvoza.Galtenix.Classes.Excel.ExcelExport(1, oConfig);
+            var oViewModel = new global::Torvoza.Galtenix.ViewModel.NewExcelExportViewModel(oExport) { Name = cName, Description = "p004 test" };
+            Assert.True(oViewModel.Ok());
+            Assert.True(oViewModel.DialogResult == true);
+            Assert.False(oExport.IsNew);
+
+            var q = new SQLQuery(project.Connection, "SELECT type, description FROM excel_export_configuration WHERE id=? AND name=?", new __Array(new __Usual[] { oExport.ID, cName }));
+            Assert.False(q.EOF);
+            Assert.Equal("Tender2Excel", q.FieldGetStringByName("type"));
+            q.Close();
+
+            Assert.True(oExport.Remove());
+            q = new SQLQuery(project.Connection, "SELECT count(*) AS n FROM excel_export_configuration WHERE name=?", new __Array(new __Usual[] { cName }));
+            Assert.Equal(0, q.FieldGetIntByName("n"));
+            q.Close();
+        }
     }
 }

@@ -8,6 +8,11 @@ using Torvoza.Galtenix.Language;
 
 public class OfferedArticleDetailBaseWindow : DBItemDetailWindow
 {
+	[ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+	public OfferedArticleDetailBaseWindow(params __Usual[] a) : base(a)
+	{
+	}
+
 	// Fields
 	protected GUIElement oAlternativeTo;
 	public DBRecordListWindowCommon oListWindow;
@@ -20,7 +25,7 @@ public class OfferedArticleDetailBaseWindow : DBItemDetailWindow
 		OfferedArticle oOA = (OfferedArticle)oItem;
 		// The alternative-to field is editable only when the article already has an
 		// AlternativeToId.
-		oAlternativeTo.Control.ReadOnly = !(!Functions.Empty(oOA.AlternativeToId));
+		((Edit)oAlternativeTo.Control).ReadOnly = !(!Functions.Empty(oOA.AlternativeToId));
 		return true;
 	}
 	[ClipperCallingConvention(new string[] { "sEvent", "oItem" })]

@@ -98,4 +98,10 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow
     {
         get { return __Usual.ToObject(base.oProject) as Project; }
     }
+
+    /// <summary>Key handling of the list (key and control); the kinds add their keys and call this.</summary>
+    [ClipperCallingConvention(new string[] { "oControl", "wKeyCode" })]
+    public virtual void OnKey(params __Usual[] a)
+    {
+    }
 }

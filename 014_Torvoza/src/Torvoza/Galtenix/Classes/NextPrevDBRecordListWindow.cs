@@ -14,7 +14,7 @@ namespace Torvoza.Galtenix.Classes
 	public partial class NextPrevDBRecordListWindow : DBRecordListWindow
 	{
 		protected Torvoza.Galtenix.Classes.NextPrevContainer oContainer = null;
-		public override void _DrawNextPrevMenus(int nGroupRight)
+		public virtual void _DrawNextPrevMenus(int nGroupRight)
 		{
 			
 			if( Functions.Empty(this.ToolBar) )
@@ -60,14 +60,14 @@ namespace Torvoza.Galtenix.Classes
 			
 			return Vulcan.__Usual._NIL;
 		}	// ControlNotify
-		public override bool FillDataSavingFirst(Vulcan.__Usual xin)
+		public virtual bool FillDataSavingFirst(Vulcan.__Usual xin)
 		{
 			
 			// Always false, so this window never reports that a load occurred.
 			return false;
 		}	// FillDataSavingFirst
 		[ClipperCallingConvention(new string[] {})]
-		public override void DeleteViewWindowPointer(params Vulcan.__Usual[] args)
+		public virtual void DeleteViewWindowPointer(params Vulcan.__Usual[] args)
 		{
 			
 			// oContainer must exist here; it is created only by the ListWindow setter.
@@ -76,7 +76,7 @@ namespace Torvoza.Galtenix.Classes
 			this.DisableEnableToolBarItems();
 		}	// DeleteViewWindowPointer
 		[ClipperCallingConvention(new string[] {})]
-		public override void DisableEnableToolBarItems(params Vulcan.__Usual[] args)
+		public virtual void DisableEnableToolBarItems(params Vulcan.__Usual[] args)
 		{	
 			
 			// With a container, the toolbar state follows the list position; without one, both
@@ -96,7 +96,7 @@ namespace Torvoza.Galtenix.Classes
 			}		
 		}	// DisableEnableToolBarItems
 		[ClipperCallingConvention(new string[] {})]
-		public override void EnableAccelerators(params Vulcan.__Usual[] args)
+		public virtual void EnableAccelerators(params Vulcan.__Usual[] args)
 		{
 			
 			this.Accelerator = new _Accelerator(8);
@@ -104,7 +104,7 @@ namespace Torvoza.Galtenix.Classes
 			return;
 		}	// EnableAccelerators
 
-		public override Torvoza.Galtenix.Classes.ListWindowCommon ListWindow
+		public virtual Torvoza.Galtenix.Classes.ListWindowCommon ListWindow
 		{
 			get
 			{

@@ -37,7 +37,7 @@ public override void DrawDynamicTabDialog(params __Usual[] _) {
 	// The equipment tab is added only for equipment rights below 4 and only when the project
 	// preference is on; it must come before the base tabs are drawn.
 	if (oProject.User.EquipmentRights < 4 && oProject.AppData.GetPreferenceValueAsLogic("show-equipment-in-rfp")) {
-		oTabDialog.AppendTab(new RoomEquipmentInRFPListWindow(oTabDialog, oProject, false), Language.GetLang("LANG_EQUIPMENT"));
+		oTabDialog.AppendTab(new RoomEquipmentInRFPListWindow(oTabDialog, new __Usual(oProject), false), Language.GetLang("LANG_EQUIPMENT"));
 	}
 	oTabDialog.AppendTab(new RelationRequirementsInRFPListWindow(oTabDialog, oProject), Language.GetLang("LANG_RELATION_REQUIREMENTS"));
 	base.DrawDynamicTabDialog();
@@ -296,7 +296,7 @@ public virtual void EditDerivedData() {
 	Load(oRoom!, true, true);
 }
 
-public override __Usual EnableEquipmentForListType(AbstractRoom oAbstractRoom, EquipmentListType oListType) {
+public __Usual EnableEquipmentForListType(AbstractRoom oAbstractRoom, EquipmentListType oListType) {
 	__Usual result;
 	bool hasPermissonForListtype = true;
 	// Every responsibility of the list type must be permitted at level 1; one missing permission
@@ -347,8 +347,8 @@ public override __Usual MenuCommand(params __Usual[] aArgs) {
 		if (Functions.IVarGet(__Usual.ToObject(oEvent), "ItemId") > (__Usual)2048) {
 			if (IsInstanceOfUsual(Functions.IVarGet(__Usual.ToObject(oEvent), "HyperLabel"), "HYPERLABELWITHCARGO")) {
 				var oHL = (HyperLabelWithCargo)__Usual.ToObject(Functions.IVarGet(__Usual.ToObject(oEvent), "HyperLabel"));
-				if (IsInstanceOfUsual(oHL.Cargo, "EQUIPMENTLISTTYPE")) {
-					var oListType = (EquipmentListType)__Usual.ToObject(oHL.Cargo);
+				if (IsInstanceOfUsual(new __Usual(oHL.Cargo), "EQUIPMENTLISTTYPE")) {
+					var oListType = (EquipmentListType)__Usual.ToObject(new __Usual(oHL.Cargo));
 					OpenRoomArticleQuantityWindow(oListType);
 				}
 			}
@@ -449,7 +449,7 @@ public override void ShowRoomLogWindow(params __Usual[] _) {
 	oRoomManager.ShowRoomLog(oRoom!);
 }
 
-public override void UpdateInfo(Room oRoom) {
+public void UpdateInfo(Room oRoom) {
 	// Does nothing before the info window exists or before a room is loaded.
 	if (Empty(__Usual.op_Implicit(oInfoWindow)) || Empty(__Usual.op_Implicit(this.oRoom))) {
 		return;

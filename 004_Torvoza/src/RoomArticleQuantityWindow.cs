@@ -5,6 +5,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Vulcan;
 using Vulcan.VO;
+using GalteNix;
 public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
     protected Torvoza.Galtenix.WCF.IDbToModelWcfClient oRevitLink;
     public override void ArticleQuantityMenuNewQuantity(params __Usual[] a) {
@@ -62,7 +63,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
     /// Adds a planned occurrence for an existing piece of equipment and links the equipment to this
     /// room and to the new occurrence.
     /// </summary>
-    override public void AddExistingArticle(params __Usual[] a) {
+    virtual public void AddExistingArticle(params __Usual[] a) {
         ExistingEquipmentSelectDialog oDialog = new ExistingEquipmentSelectDialog(
                 this,
                 this.oProject,
@@ -97,7 +98,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
 
             oRAO.Quantity = 1;
 
-            this.oItemsListWindow.Add(oRAO);
+            this.oItemsListWindow.Add(new __Usual(oRAO));
 
             // The existing article is linked only after the occurrence has an ID from a successful
             // save, because AssignRoom needs oRAO.ID.
@@ -111,14 +112,14 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
                 return;
             }
 
-            this.FillDataSavingFirst(this.oItem);
+            this.FillDataSavingFirst(new __Usual(this.oItem));
         }
     }
     /// <summary>
     /// Links existing equipment chosen in a dialog, pre-filtered by the selected occurrence's
     /// article and room, to that occurrence.
     /// </summary>
-    override public void AssignExistingEquipmentToOccurrence(params __Usual[] a) {
+    virtual public void AssignExistingEquipmentToOccurrence(params __Usual[] a) {
         if (Functions.Empty(this.oItem)) {
             return;
         }
@@ -170,7 +171,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
 
             ea.Save();
 
-            this.FillDataSavingFirst(this.oItem);
+            this.FillDataSavingFirst(new __Usual(this.oItem));
         }
     }
     override public void CopyFrom(params __Usual[] a) {
@@ -180,7 +181,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
     /// Creates new existing-equipment data already bound to the selected occurrence's article and
     /// room, then opens it for editing. The list is reloaded only when the editor returns 1.
     /// </summary>
-    override public void AssignNewExistingEquipementToOccurrence(params __Usual[] a) {
+    virtual public void AssignNewExistingEquipementToOccurrence(params __Usual[] a) {
         Torvoza.Galtenix.Classes.RoomArticleOccurrence oRAO = (Torvoza.Galtenix.Classes.RoomArticleOccurrence)this.oItemsListWindow.GetSelectedDBRecord();
 
         if (Functions.Empty(oRAO)) {
@@ -193,7 +194,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
         }
         this.Pointer = new Pointer(5);
 
-        ExistingArticle ea = new ExistingArticle(this.oProject);
+        ExistingArticle ea = new ExistingArticle(new __Usual(this.oProject));
         ea.Article = oRAO.Article;
         ea.AssignRoom(oRAO.Room.ID, oRAO.ID);
 
@@ -205,7 +206,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
 
         if (oDialog.Result == 1) {
             this.Pointer = new Pointer(5);
-            this.FillDataSavingFirst(this.oItem);
+            this.FillDataSavingFirst(new __Usual(this.oItem));
             this.Pointer = new Pointer(6);
         }
     }
@@ -293,7 +294,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
         // Unsaved note text from the previous room is saved before the new room's note is loaded.
         // A successful save notifies the owner.
         if (this.oNoteWindow.Save()) {
-            Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("CURRENTROOMCORECHANGED"), oRoom);
+            Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("CURRENTROOMCORECHANGED"), new __Usual(oRoom));
         }
         this.oNoteWindow.Load(oRoom, false);
 
@@ -340,7 +341,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
             this.oBD.HideSaveButton();
         }
     }
-    override public __Usual DoGetListItemDesc(Torvoza.Galtenix.Classes.ArticleOccurrence oAO, String cDefaultName) {
+    virtual public __Usual DoGetListItemDesc(Torvoza.Galtenix.Classes.ArticleOccurrence oAO, String cDefaultName) {
         return new RoomArticleOccurrenceListItemDesc(oAO); 
     }
     /// <summary>
@@ -349,17 +350,17 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
     /// </summary>
     override public bool Save(params __Usual[] a) {
         if (this.oNoteWindow.Save()) {
-            Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("CURRENTROOMCORECHANGED"), this.oItem);
+            Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("CURRENTROOMCORECHANGED"), new __Usual(this.oItem));
         }
         return base.Save();
     }
-    override public void ShowInRevit(params __Usual[] a) {
+    virtual public void ShowInRevit(params __Usual[] a) {
         Torvoza.Galtenix.Classes.RoomArticleOccurrence oRAO = (Torvoza.Galtenix.Classes.RoomArticleOccurrence)this.oItemsListWindow.GetSelectedDBRecord();
         if (!Functions.Empty(this.oItem) && !Functions.Empty(oRAO) && !Functions.Empty(oRAO.Article)) {
             this.oRevitLink.SelectOccurrenceByQuantityId(this.oItem.ID, oRAO.Article.ID, oRAO.ID);
         }
     }
-    override public void BuildListView(params __Usual[] a) {
+    virtual public void BuildListView(params __Usual[] a) {
         this.PopulateImageList();
         this.oItemsListWindow.DeleteAllColumns();
         this.oItemsListWindow.ClearColumns();
@@ -410,7 +411,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
     /// room must have an equipment type above 0 for this list type.
     /// </summary>
     override public bool CheckListItemDesc(ListItemDesc oLID) {
-        if (Functions.IsInstanceOfUsual(oLID, "ROOMLISTITEMDESC")) {
+        if (Functions.IsInstanceOfUsual(new __Usual(oLID), "ROOMLISTITEMDESC")) {
             RoomlistItemDesc oRLID = (RoomlistItemDesc)oLID;
 
             if (oRLID.SkipChecksOnValidity) {
@@ -428,7 +429,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
     /// Switching needs level-2 permission on the article's responsibility, a room type other than
     /// 2, and a row that is either a main article or a sub-article that allows swapping.
     /// </summary>
-    override public bool PermissionsForSwitchArticle(Torvoza.Galtenix.Classes.RoomArticleOccurrence oAO, Torvoza.Galtenix.Classes.AbstractRoom oRoom) {
+    virtual public bool PermissionsForSwitchArticle(Torvoza.Galtenix.Classes.RoomArticleOccurrence oAO, Torvoza.Galtenix.Classes.AbstractRoom oRoom) {
         if (Functions.Empty(oAO)) {
             return false;
         }
@@ -556,23 +557,23 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
     /// </summary>
     override public bool FillDataSavingFirst(__Usual xItem) {
         if (Functions.IsNumeric(xItem)) {
-            return base.FillDataSavingFirst(new Torvoza.Galtenix.Classes.Room((int)xItem, this.oProject));
+            return base.FillDataSavingFirst(new __Usual(new Torvoza.Galtenix.Classes.Room((int)xItem, this.oProject)));
         }
         else if (Functions.IsInstanceOf(__Usual.ToObject(xItem), "ROOM")) {
             return base.FillDataSavingFirst(xItem);
         }
         else if (Functions.IsInstanceOf(__Usual.ToObject(xItem), "IFCSPACE") && !Functions.Empty(((Torvoza.Galtenix.Classes.IfcSpace)__Usual.ToObject(xItem)).Room)) {
-            return base.FillDataSavingFirst(((Torvoza.Galtenix.Classes.IfcSpace)__Usual.ToObject(xItem)).Room);
+            return base.FillDataSavingFirst(new __Usual(((Torvoza.Galtenix.Classes.IfcSpace)__Usual.ToObject(xItem)).Room));
         }
         else if (Functions.IsInstanceOf(__Usual.ToObject(xItem), "ROOMARTICLEOCCURRENCE")) {
             Torvoza.Galtenix.Classes.RoomArticleOccurrence oRAO = (Torvoza.Galtenix.Classes.RoomArticleOccurrence)__Usual.ToObject(xItem);
             this.oListType = oRAO.ListType;
-            return base.FillDataSavingFirst(oRAO.Room);
+            return base.FillDataSavingFirst(new __Usual(oRAO.Room));
         }
         else if (Functions.IsInstanceOf(__Usual.ToObject(xItem), "PURCHASEOCCURRENCE")) {
             Torvoza.Galtenix.Classes.PurchaseOccurrence oPO = (Torvoza.Galtenix.Classes.PurchaseOccurrence)__Usual.ToObject(xItem);
             this.oListType = oPO.ListType;
-            return base.FillDataSavingFirst(oPO.Room);
+            return base.FillDataSavingFirst(new __Usual(oPO.Room));
         }
         else if (Functions.IsInstanceOf(__Usual.ToObject(xItem), "IFCEQUIPMENTCHECKRESULT")) {
             // The room is read from the check result's oRoom field, and only a room with a
@@ -585,7 +586,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
         Library.Functions.DebugOutput("ERROR: Unable to load item", xItem);
         return false;
     }
-    override public int GetImageIndex(Torvoza.Galtenix.Classes.DBRecord oItem) {
+    virtual public int GetImageIndex(Torvoza.Galtenix.Classes.DBRecord oItem) {
         Torvoza.Galtenix.Classes.RoomArticleOccurrence oRAO = (Torvoza.Galtenix.Classes.RoomArticleOccurrence)oItem;
 
         // Status icons from 2 upward take priority. Below that, index 1 marks a comment and 99
@@ -614,7 +615,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
         }
         return aOccurrences;
     }
-    override public void OpenRuleRunWindow(params __Usual[] a) {
+    virtual public void OpenRuleRunWindow(params __Usual[] a) {
         RuleRunWindow oDialog;
 
         Torvoza.Galtenix.Classes.Room oRoom = (Torvoza.Galtenix.Classes.Room)this.oItem;
@@ -637,7 +638,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
     override public __Usual QueryClose(params __Usual[] a) {
         if (!Functions.Empty(this.oNoteWindow)) {
             this.oNoteWindow.Save();
-            Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("CURRENTROOMCORECHANGED"), this.oItem);
+            Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("CURRENTROOMCORECHANGED"), new __Usual(this.oItem));
         }
         return base.QueryClose();
     }
@@ -646,7 +647,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
     /// Moves the selected occurrences to another room chosen by the user, then reloads this room's
     /// list.
     /// </summary>
-    override public void MoveOccurrences() {
+    virtual public void MoveOccurrences() {
         __Array aSelected = this.oItemsListWindow.GetSelectedDBRecords();
         __Array aValid = new __Array(new __Usual[0]);
         bool bInvalid = false;
@@ -702,7 +703,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
             // Each occurrence is re-homed by changing only its room_id, so its article, quantity
             // id and any data keyed on those stay as they are. A failure is reported for that row,
             // and the loop carries on with the rest.
-            SQLQuery oUsersSQL = new SQLQuery(oProject.Connection, "UPDATE article_room_quantity SET room_id = ? WHERE room_id = ? AND article_id = ? AND quantity_id = ?", new __Array(new __Usual[] { oRoom.ID, ap.Room.ID, ap.Article.ID, ap.ID }), (object)null, false);
+            SQLQuery oUsersSQL = new SQLQuery(oProject.Connection, "UPDATE article_room_quantity SET room_id = ? WHERE room_id = ? AND article_id = ? AND quantity_id = ?", new __Array(new __Usual[] { oRoom.ID, ap.Room.ID, ap.Article.ID, ap.ID }), new __Usual((object)null), false);
 
             if (!oUsersSQL.Success) {
                 Library.Functions.InformationBox(Language.GetLang("LANG_ERROR"), String.Format(Language.GetLang("LANG_FAILED_TO_MOVE_OCCURRENCE"), ap.Article.ArticleNumber, ap.Room.RoomFunctionNumber, oRoom.RoomFunctionNumber), this);

@@ -98,4 +98,10 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow
     public virtual void OnKey(params __Usual[] a)
     {
     }
+
+    /// <summary>The project of the list as the kinds use it (oProject.User, .Connection …).</summary>
+    protected new Project oProject
+    {
+        get { return __Usual.ToObject(base.oProject) as Project; }
+    }
 }

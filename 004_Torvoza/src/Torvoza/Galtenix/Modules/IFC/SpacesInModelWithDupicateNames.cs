@@ -6,7 +6,7 @@ using VulcanRTFuncs;
 using Vulcan;
 using Vulcan.Internal;
 using Torvoza.Galtenix.ProjectLibrary.IFC;
-using Torvoza.Galtenix.Modules.RoomImport;
+using Torvoza.Galtenix.DUOSViewer;
 
 namespace Torvoza.Galtenix.Modules.IFC
 {
@@ -20,7 +20,7 @@ namespace Torvoza.Galtenix.Modules.IFC
         {
             get
             {
-                IfcRoomReader oReader = new IfcRoomReader(oProject);
+                IfcRoomReader oReader = new IfcRoomReader(new __Usual(oProject));
                 return oReader.GetSpacesWithDuplicateNames();
             }
         }

@@ -206,5 +206,45 @@ namespace Galtenix.Tests
             Assert.Equal(0, q.FieldGetIntByName("n"));
             q.Close();
         }
+
+        /// <summary>
+        /// C19: a maintenance routine connected to a TIDA system (TdbMaintenanceConnection saves the link
+        /// by the item's kind) lists the system among its occurrences; removing the connection unlinks it.
+        /// </summary>
+        [Fact]
+        public void MaintenanceRoutineListsTheSystemItIsConnectedTo()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            var manager = (Classes::TdbManager)project.TdbManager;
+            string number = "M" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var q = new SQLQuery(project.Connection, "INSERT INTO tdb_system_classification (name, system_number) VALUES (?, ?) RETURNING id", new __Array(new __Usual[] { "Test class", number }));
+            int classificationId = q.FieldGetIntByName("id");
+            q.Close();
+            var maintenance = new global::TdbMaintenance(0, project) { Name = "Routine " + number };
+            try
+            {
+                TdbSystem system = manager.CreateNewSystem("Heating " + number, null, classificationId);
+                Assert.True(maintenance.Save());
+                var connection = new global::TdbMaintenanceConnection(system, maintenance, project);
+                Assert.True(connection.Save());
+
+                var occurrences = maintenance.Occurrences;
+                Assert.Equal(1u, VulcanRTFuncs.Functions.ALen(occurrences));
+                var listed = (global::TdbMaintenanceConnection)__Usual.ToObject(occurrences.__GetElement(0));
+                Assert.Equal(system.ID, listed.Item.ID);
+
+                listed.Delete();
+                Assert.True(listed.Save());
+                Assert.Equal(0u, VulcanRTFuncs.Functions.ALen(maintenance.Occurrences));
+            }
+            finally
+            {
+                new SQLQuery(project.Connection, "DELETE FROM tdb_maintenance_system WHERE maintenance_id = ?", new __Array(new __Usual[] { maintenance.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM tdb_maintenance WHERE id = ?", new __Array(new __Usual[] { maintenance.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM tdb_system WHERE classification_id = ?", new __Array(new __Usual[] { classificationId })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM tdb_system_classification WHERE id = ?", new __Array(new __Usual[] { classificationId })).Close();
+            }
+        }
     }
 }

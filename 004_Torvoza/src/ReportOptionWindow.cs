@@ -7,6 +7,7 @@ using static VulcanRTFuncs.Functions;
 
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
+using Torvoza.Galtenix;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class ReportOptionWindow : DynamicFlagWindow {

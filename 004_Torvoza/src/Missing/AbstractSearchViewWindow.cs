@@ -101,8 +101,8 @@ namespace Torvoza.Galtenix.Classes
                     continue;
                 aPickedFields[n] = null;
                 AbstractSearchAttribute oAttribute = _RowAttribute(n);
-                // a dynamic field attribute asks which field (its picker dialog); none picked empties the row
-                if (oAttribute is DynamicFieldSearchAttribute)
+                // a dynamic field attribute without its field asks which field (its picker dialog); none picked empties the row
+                if (oAttribute is DynamicFieldSearchAttribute && ((DynamicFieldSearchAttribute)oAttribute).FieldCache == null)
                 {
                     aPickedFields[n] = ((DynamicFieldSearchAttribute)oAttribute).GetSearchAttribute(this);
                     oAttribute = aPickedFields[n];

@@ -16,6 +16,11 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
     protected Project oProject;
     protected AbstractRoom oRoom;
 
+    public AbstractRoomEquipmentInRFPListWindow(__Usual oOwner, __Usual oProject) : base(oOwner)
+    {
+        this.oProject = (Project)__Usual.ToObject(oProject);
+    }
+
     /// <summary>
     /// Hook for subclasses. DrawControls calls it after the fixed columns and before the image
     /// list, so extra columns appear after Comment.
@@ -34,14 +39,14 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
     public virtual void ArticleMenuOpenArticle(params __Usual[] a)
     {
         AbstractRoomArticleOccurrence oRAO;
-        ArticleManager oAM = oProject.ArticleManager;
+        ArticleManager oAM = (ArticleManager)oProject.ArticleManager;
         oRAO = (AbstractRoomArticleOccurrence)oListWindow.GetSelectedDBRecord();
         // Nothing is selected when the record is empty, and then no article is opened.
-        if (!Functions.Empty((__Usual)oRAO))
+        if (!Functions.Empty((__Usual)(object)oRAO))
         {
             // Room article occurrences open through the occurrence. Any other kind opens only its
             // bare article.
-            if (Functions.IsInstanceOfUsual((__Usual)oRAO, "ROOMARTICLEOCCURRENCE"))
+            if (Functions.IsInstanceOfUsual((__Usual)(object)oRAO, "ROOMARTICLEOCCURRENCE"))
             {
                 oAM.OpenArticleFromOccurrence((RoomArticleOccurrence)oRAO, (ListWindowCommon)oListWindow);
             }
@@ -60,7 +65,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
         {
             // Created once and reused on later redraws. Its columns are cleared below, so
             // redrawing never duplicates them.
-            oListWindow = new OccurrenceListWindow(this, oProject);
+            oListWindow = new OccurrenceListWindow(this, new __Usual(oProject));
         }
         oListWindow.ClearColumns();
         ((ListWindowCommon)oListWindow).DeleteAllColumns();
@@ -73,7 +78,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
         ((ListWindowCommon)oListWindow).ListView.ContextMenu = new ContextMenu((__Usual)(new __Array(new __Usual[] { (__Usual)(1069), (__Usual)(1387), (__Usual)(1320) })), (__Usual)(oProject), (__Usual)3, (__Usual)3);
         __Array aXTRASORTKEYCOLUMNFIRST = new __Array(new __Usual[] { new __Symbol("ARTICLENUMBER"), new __Symbol("NAME") });
         __Array aXTRASORTKEYCOLUMNLAST = new __Array(new __Usual[] { new __Symbol("RESPONSIBILITY"), new __Symbol("BUDGETGROUP"), new __Symbol("BIPTEXT") });
-        ArticleManager oAM = oProject.ArticleManager;
+        ArticleManager oAM = (ArticleManager)oProject.ArticleManager;
         oListWindow.AddSimpleColumn(Language.GetLang("LANG_ARTICLE_NO") + ":", (__Symbol)"ARTICLENUMBER", 12, "C", 1);
         oListWindow.AddSimpleColumn(Language.GetLang("LANG_NAME") + ":", (__Symbol)"NAME", 18, "C", 3);
         oListWindow.AddSimpleColumn(Language.GetLang("LANG_EQUIPMENT_LIST") + ":", (__Symbol)"EQUIPMENTLISTNAME", 15, "C", 1);
@@ -118,7 +123,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
     [ClipperCallingConvention(new string[] { "oMenu" })]
     public virtual __Usual DoMenuInit(params __Usual[] a)
     {
-        __Usual oMenu = null;
+        __Usual oMenu = __Usual._NIL;
         if (a != null && a.Length > 0)
         {
             oMenu = a[0];
@@ -126,7 +131,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
         // The menu is rebuilt for the current selection, so each item is enabled only when the
         // selected record has the data its action needs.
         ArticleOccurrence oAO = (ArticleOccurrence)oListWindow.GetSelectedDBRecord();
-        if (Functions.Empty((__Usual)oAO))
+        if (Functions.Empty((__Usual)(object)oAO))
         {
             Functions.__InternalSend(oMenu, "DisableItem", new __Usual[] { (__Usual)(1387) });
             Functions.__InternalSend(oMenu, "DisableItem", new __Usual[] { (__Usual)(1069) });
@@ -134,7 +139,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
         }
         else
         {
-            if (Functions.Empty((__Usual)oAO.ListType))
+            if (Functions.Empty((__Usual)(object)oAO.ListType))
             {
                 Functions.__InternalSend(oMenu, "DisableItem", new __Usual[] { (__Usual)(1387) });
             }
@@ -142,7 +147,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
             {
                 Functions.__InternalSend(oMenu, "EnableItem", new __Usual[] { (__Usual)(1387) });
             }
-            if (Functions.Empty((__Usual)oAO.Article))
+            if (Functions.Empty((__Usual)(object)oAO.Article))
             {
                 Functions.__InternalSend(oMenu, "DisableItem", new __Usual[] { (__Usual)(1069) });
             }
@@ -167,7 +172,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
     /// </summary>
     public virtual int GetImageIndex(DBRecord oItem)
     {
-        if (Functions.IsInstanceOfUsual((__Usual)oItem, "IFCROOMARTICLEOCCURRENCE"))
+        if (Functions.IsInstanceOfUsual((__Usual)(object)oItem, "IFCROOMARTICLEOCCURRENCE"))
         {
             IfcRoomArticleOccurrence oIFCAO = (IfcRoomArticleOccurrence)oItem;
             // Drawn IFC items: a quantity of 0 gives 2, a quantity that differs from the drawn
@@ -225,11 +230,11 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
         ArticleOccurrence oAO;
         oAO = (ArticleOccurrence)oListWindow.GetSelectedDBRecord();
         // Without a list type there is no equipment list to open.
-        if (Functions.Empty((__Usual)oAO) || Functions.Empty((__Usual)oAO.ListType))
+        if (Functions.Empty((__Usual)(object)oAO) || Functions.Empty((__Usual)(object)oAO.ListType))
         {
             return;
         }
-        RoomManager oRM = oProject.RoomManager;
+        RoomManager oRM = (RoomManager)oProject.RoomManager;
         oRM.OpenRoomArticleQuantityWindow(oRoom, (ListWindowCommon)null, oAO.ListType, false);
     } // OpenEquipmentList
 
@@ -237,7 +242,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
     {
         // The room is stored even when the load is refused, so a later Notify reload can use it.
         this.oRoom = oRoom;
-        if (Functions.Empty((__Usual)oListWindow) || Functions.Empty((__Usual)this.oRoom))
+        if (Functions.Empty((__Usual)oListWindow) || Functions.Empty((__Usual)(object)this.oRoom))
         {
             return false;
         }
@@ -252,7 +257,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
     [ClipperCallingConvention(new string[] { "sEvent", "uValue" })]
     public override __Usual Notify(params __Usual[] a)
     {
-        __Usual sEvent = null;
+        __Usual sEvent = __Usual._NIL;
         if (a != null && a.Length > 0)
         {
             sEvent = a[0];
@@ -275,7 +280,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
         // Before the controls are drawn there is no list window to fill. The return value is true
         // even then.
         base.Load(oFieldDataManager, false);
-        if (!lControlsDrawn || Functions.Empty((__Usual)oFieldDataManager) || Functions.Empty((__Usual)oFieldDataManager.Item))
+        if (!lControlsDrawn || Functions.Empty((__Usual)(object)oFieldDataManager) || Functions.Empty((__Usual)(object)oFieldDataManager.Item))
         {
             return true;
         }

@@ -96,7 +96,7 @@ namespace ixlaVik
             {
                 if (selection != __Usual._NIL)
                 {
-                    this.Load((DBItem)__Usual.ToObject(selection), false);
+                    this.Load(new __Usual((DBItem)__Usual.ToObject(selection)), false);
                 }
             }
             else if (selection != __Usual._NIL)
@@ -197,11 +197,11 @@ namespace ixlaVik
                 {
                     this.SetReadOnly(false);
                 }
-                oHeading.TextValue = RT.IVarGet(__Usual.ToObject(e), "RoomFunctionNumber") + (__Usual)" - " + RT.IVarGet(__Usual.ToObject(e), "NAME");
+                oHeading.TextValue = RT.AsString(RT.IVarGet(__Usual.ToObject(e), "RoomFunctionNumber") + (__Usual)" - " + RT.IVarGet(__Usual.ToObject(e), "NAME"));
             }
             else
             {
-                oHeading.TextValue = RT.IVarGet(__Usual.ToObject(e), "RoomFunctionNumber") + (__Usual)" - " + RT.IVarGet(__Usual.ToObject(e), "NAME");
+                oHeading.TextValue = RT.AsString(RT.IVarGet(__Usual.ToObject(e), "RoomFunctionNumber") + (__Usual)" - " + RT.IVarGet(__Usual.ToObject(e), "NAME"));
             }
             Win32.LockWindowUpdate(null);
             return l;

@@ -5,6 +5,7 @@ using Vulcan.Internal;
 using Vulcan.Runtime;
 using Vulcan.VO;
 using Vulcan;
+using Functions = VulcanRTFuncs.Functions;
 
 
 using Torvoza.Galtenix;
@@ -274,7 +275,7 @@ namespace Torvoza.Galtenix
             // before it is loaded.
             if (Functions.IsNumeric(xItem))
             {
-                functionResult = base.FillDataSavingFirst(new StandardRoom((Int32)xItem, this.oProject));
+                functionResult = base.FillDataSavingFirst(new __Usual(new StandardRoom((Int32)xItem, this.oProject)));
             }
             else
             {

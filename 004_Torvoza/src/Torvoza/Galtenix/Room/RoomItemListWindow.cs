@@ -9,6 +9,7 @@ using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
 using static VulcanRTFuncs.Functions;
+using static VulcanVOWin32APILibrary.Functions;
 using Window = Vulcan.VO.Window;
 using WindowsFormsIntegration = System.Windows.Forms.Integration;
 
@@ -136,7 +137,7 @@ using Torvoza.Galtenix;
                 var oRoom = (Torvoza.Galtenix.Classes.Room)__Usual.ToObject(oItem);
 
                 // The equipment flag is passed as 1 or 0 rather than as a boolean.
-                return new RoomlistItemDesc(oRoom, oRoom.RoomFunctionNumber, oRoom.RFPType, oRoom.HasAnyEquipmentLists ? 1 : 0, oRoom.RoomSurfaceTreatmentType, 1);
+                return new __Usual(new RoomlistItemDesc(oRoom, oRoom.RoomFunctionNumber, oRoom.RFPType, oRoom.HasAnyEquipmentLists ? 1 : 0, oRoom.RoomSurfaceTreatmentType, 1));
             }
             else if (IsInstanceOf(__Usual.ToObject(oItem), "IFCSPACE"))
             {
@@ -144,17 +145,17 @@ using Torvoza.Galtenix;
                 if (!Empty(oIfcSpace.Room))
                 {
                     var oRoom = oIfcSpace.Room;
-                    return new RoomlistItemDesc(
+                    return new __Usual(new RoomlistItemDesc(
                         oRoom,
                         oRoom.RoomFunctionNumber,
                         oRoom.RFPType,
                         oRoom.HasAnyEquipmentLists ? 1 : 0,
                         oRoom.RoomSurfaceTreatmentType,
-                        1);
+                        1));
                 }
                 // A space without a room still gets a row, with no room, the function number read
                 // from the space, and every other column 0.
-                return new RoomlistItemDesc((object)null, IVarGet(oIfcSpace, "ROOMFUNCTIONNUMBER"), 0, 0, 0, 0);
+                return new __Usual(new RoomlistItemDesc((object)null, IVarGet(oIfcSpace, "ROOMFUNCTIONNUMBER"), 0, 0, 0, 0));
             }
             return base.GetListItemDesc(oItem, cDefaultName);
         }
@@ -171,7 +172,7 @@ using Torvoza.Galtenix;
 
             // The type test comes before the empty test, so a non-space selection returns without
             // the second lookup.
-            if (!IsInstanceOfUsual(GetSelectedDBRecord(), "IFCSPACE"))
+            if (!IsInstanceOfUsual(new __Usual(GetSelectedDBRecord()), "IFCSPACE"))
             {
                 return;
             }
@@ -182,7 +183,7 @@ using Torvoza.Galtenix;
             }
             
             oIfcSpace = (Torvoza.Galtenix.Classes.IfcSpace)GetSelectedDBRecord();
-            oIfcRoomReader = new IfcRoomReader(oProject);
+            oIfcRoomReader = new IfcRoomReader(new __Usual(oProject));
             __Array aWhereClause = oIfcRoomReader.GetRoomWhereClauseData();
             // Room function numbers are excluded from the choice only when aWhereClause[1] holds
             // data; the list in aWhereClause[0] is spliced directly into the SQL NOT IN clause.
@@ -203,7 +204,7 @@ using Torvoza.Galtenix;
                 oRoom = (Torvoza.Galtenix.Classes.Room)oRoomChooseDialog.ChoosenItem;
                 // The chosen room is loaded before linking, so the writer works on a fully loaded
                 // record.
-                oRoom.Load();
+                oRoom.Load(null);
 
                 oIfcWriter = new IFCRoomWriter(oProject);
                 oIfcWriter.LinkSpaceAndRoom(oIfcSpace, oRoom, false, true, true);
@@ -548,11 +549,11 @@ using Torvoza.Galtenix;
                     }
                 }
             }
-            else if (IsInstanceOfUsual(oCurrentLevel, "ROOMLEVEL"))
+            else if (IsInstanceOfUsual(new __Usual(oCurrentLevel), "ROOMLEVEL"))
             {
                 cParameters += "&room-level-id=" + oCurrentLevel.ID;
             }
-            else if (IsInstanceOfUsual(oCurrentLevel, "ZONE"))
+            else if (IsInstanceOfUsual(new __Usual(oCurrentLevel), "ZONE"))
             {
                 var oZone = (Torvoza.Galtenix.Classes.Zone)oCurrentLevel;
                 // The zone name is wrapped in double quotes, while the zone type name is not.
@@ -577,11 +578,11 @@ using Torvoza.Galtenix;
             // A selected space yields its linked room, which may be empty; any other record yields
             // null, so callers must handle both.
             oDBRecord = GetSelectedDBRecord();
-            if (IsInstanceOfUsual(oDBRecord, "ROOM"))
+            if (IsInstanceOfUsual(new __Usual(oDBRecord), "ROOM"))
             {
                 oRoom = (Torvoza.Galtenix.Classes.Room)oDBRecord;
             }
-            else if (IsInstanceOfUsual(oDBRecord, "IFCSPACE"))
+            else if (IsInstanceOfUsual(new __Usual(oDBRecord), "IFCSPACE"))
             {
                 oIfcSpace = (Torvoza.Galtenix.Classes.IfcSpace)oDBRecord;
                 oRoom = oIfcSpace.Room;

@@ -93,15 +93,15 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow
         return oExtra.DataColIndex > Functions.ALen(aRow) ? __Usual._NIL : aRow[(int)oExtra.DataColIndex - 1];
     }
 
-    /// <summary>The project of the list as the kinds use it (oProject.User, .Connection …).</summary>
-    protected new Project oProject
-    {
-        get { return base.oProject; }
-    }
-
     /// <summary>Key handling of the list (key and control); the kinds add their keys and call this.</summary>
     [ClipperCallingConvention(new string[] { "oControl", "wKeyCode" })]
     public virtual void OnKey(params __Usual[] a)
     {
+    }
+
+    /// <summary>The project of the list as the kinds use it (oProject.User, .Connection …).</summary>
+    protected new Project oProject
+    {
+        get { return base.oProject; }
     }
 }

@@ -289,5 +289,48 @@ namespace Galtenix.Tests
                 new SQLQuery(project.Connection, "DELETE FROM tdb_system_classification WHERE id = ?", new __Array(new __Usual[] { classificationId })).Close();
             }
         }
+    
+
+        /// <summary>
+        /// C3: the purchase module window (ProjectWindow.OpenPurchaseWindow) shows each tender of the project under its
+        /// tender group, and no tender of another project.
+        /// </summary>
+        [Fact]
+        public void PurchaseViewWindowShowsTheProjectsTendersUnderTheirGroup()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            int nGroup = Insert(project, "INSERT INTO article_tender_structure (name, no) VALUES (?, 1) RETURNING level_id AS id", "Group " + unique);
+            int nTender = Insert(project, "INSERT INTO tender (name, tender_no, project_id, tender_structure_id) VALUES (?, '1', 1, ?) RETURNING tender_id AS id", "Tender " + unique, nGroup);
+            int nOther = Insert(project, "INSERT INTO tender (name, tender_no, project_id, tender_structure_id) VALUES (?, '2', -1, ?) RETURNING tender_id AS id", "Other " + unique, nGroup);
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                shell.Show();
+                var view = new global::PurchaseViewWindow(shell, new __Usual(project));
+                view.Show();
+                var oParent = (Vulcan.VO.TreeViewItem)__Usual.ToObject(view.TreeWindow.TreeView.GetParentItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nTender)));
+                Assert.Equal("TENDERGROUP" + nGroup, oParent.NameSym.ToString().ToUpperInvariant());
+                Assert.True(view.TreeWindow.TreeView.GetParentItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nOther)).IsNil);
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "DELETE FROM tender WHERE tender_id IN (?, ?)", new __Array(new __Usual[] { nTender, nOther })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article_tender_structure WHERE level_id=?", new __Array(new __Usual[] { nGroup })).Close();
+            }
+        }
+
+        private static int Insert(Project project, string cSql, params __Usual[] aValues)
+        {
+            var q = new SQLQuery(project.Connection, cSql, new __Array(aValues));
+            Assert.True(q.Success && !q.EOF);
+            int nId = q.FieldGetIntByName("id");
+            q.Close();
+            return nId;
+        }
     }
 }

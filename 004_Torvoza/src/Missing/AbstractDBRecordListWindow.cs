@@ -96,7 +96,7 @@ public abstract class AbstractDBRecordListWindow : DBRecordListWindow
     /// <summary>The project of the list as the kinds use it (oProject.User, .Connection …).</summary>
     protected new Project oProject
     {
-        get { return __Usual.ToObject(base.oProject) as Project; }
+        get { return base.oProject; }
     }
 
     /// <summary>Key handling of the list (key and control); the kinds add their keys and call this.</summary>

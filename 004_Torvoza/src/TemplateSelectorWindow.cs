@@ -5,6 +5,7 @@ using Vulcan.VO;
 using VulcanRTFuncs;
 using Torvoza.Galtenix;
 using Torvoza.Galtenix.Classes;
+using Language = Torvoza.Galtenix.Language;
 
 /// <summary>
 /// List of templates for one TemplateType, owned by a TemplateWindow; only code and name columns
@@ -32,7 +33,7 @@ public abstract class TemplateSelectorWindow : AbstractStandardRoomSelectorWindo
         return RetVal;
     }
 
-	public TemplateSelectorWindow(TemplateWindow oOwner, Project oProject) : base(oOwner, oProject, "")
+	public TemplateSelectorWindow(TemplateWindow oOwner, Project oProject) : base(oOwner, new __Usual(oProject), "")
 	{
 		this.oTemplateWin = oOwner;
 		DBRecordListWindowProperties oProperties = new DBRecordListWindowProperties();

@@ -5,6 +5,7 @@ using Vulcan.VO;
 using VulcanRTFuncs;
 using Torvoza.Galtenix;
 using Torvoza.Galtenix.Classes;
+using Language = Torvoza.Galtenix.Language;
 
 /// <summary>
 /// Split window that pairs a template list (oListWindow) with a detail pane; subclasses supply
@@ -77,7 +78,7 @@ public abstract class TemplateWindow : FixedSplitWindow
     public virtual void Edit(params __Usual[] nil)
     {
         // A null selection leaves the object empty, and the check below skips editing.
-        global::Torvoza.Galtenix.Classes.StandardRoom oSelectedTemplateRoom = (global::Torvoza.Galtenix.Classes.StandardRoom)__Usual.ToObject(this.oListWindow.GetSelectedDBRecord());
+        global::Torvoza.Galtenix.Classes.StandardRoom oSelectedTemplateRoom = (global::Torvoza.Galtenix.Classes.StandardRoom)this.oListWindow.GetSelectedDBRecord();
         if (!Functions.Empty(oSelectedTemplateRoom))
         {
             DynamicGUIDialog oEditTemplateDialog = new DynamicGUIDialog(this, 1, Language.Language.GetLang("LANG_EDIT"),

@@ -179,6 +179,48 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
+        /// C8/C23: the log of a room template (RoomManager opens it with ENUM_LOG_VIEW_TYPE_STANDARD_ROOM) lists the
+        /// rename its trigger logged, old and new name, and nothing of another template.
+        /// </summary>
+        [Fact]
+        public void RoomTemplateLogListsItsRename()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var other = new StandardRoom(0, project);
+            other.Name = "Other " + unique;
+            Assert.True(other.Save());
+            var template = new StandardRoom(0, project);
+            template.Name = "Template " + unique;
+            Assert.True(template.Save());
+            template.Name = "Renamed " + unique;
+            Assert.True(template.Save());
+            other.Name = "Other renamed " + unique;
+            Assert.True(other.Save());
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                var log = new global::LogViewWindowItem(shell, project, "ENUM_LOG_VIEW_TYPE_STANDARD_ROOM", template);
+                LogRecordNew rename = null;
+                foreach (__Usual uRecord in log.Items)
+                {
+                    var record = (LogRecordNew)__Usual.ToObject(uRecord);
+                    Assert.DoesNotContain("Other", record.NewValue ?? "");
+                    if (record.What == "name" && record.NewValue == "Renamed " + unique) rename = record;
+                }
+                Assert.NotNull(rename);
+                Assert.Equal("Template " + unique, rename.OldValue);
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+            }
+        }
+
+        /// <summary>
         /// C12/C23: the log of one existing equipment (ExistingArticleManager.ShowLog's window) lists the change of
         /// its comment that the table's trigger logged, with the old and new value, and no rows of other equipment.
         /// </summary>

@@ -60,6 +60,10 @@ public class LogViewWindowItem : DBRecordListWindow
                 return new LogRecordManager[] { new LogRecordManagerArticleData(uProject) };
             case "ENUM_LOG_VIEW_TYPE_EXISTING_EQUIPMENT":
                 return new LogRecordManager[] { new LogRecordManagerSimpleExistingEquipment(uProject) };
+            case "ENUM_LOG_VIEW_TYPE_STANDARD_ROOM":
+                if (cSubType == "")
+                    return new LogRecordManager[] { new LogRecordManagerSimpleStdRoomLogs(uProject) };
+                break;
             case "ENUM_LOG_VIEW_TYPE_ROOM":
                 if (cSubType == "")
                     return new LogRecordManager[] { new LogRecordManagerRoomHistory(uProject) };

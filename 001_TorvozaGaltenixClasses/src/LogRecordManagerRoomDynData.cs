@@ -15,6 +15,17 @@ namespace Torvoza.Galtenix.Classes
 		protected string cNewValueField;
 		protected string cFieldPrefixClause;
 
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "oProject" })]
+		public LogRecordManagerRoomDynData(params __Usual[] aArgs) : base(aArgs)
+		{
+			// The kinds name their dynamic tables (cDynTablePrefix) and log table; empty column
+			// expressions read the log's own old and new value.
+			cDynTablePrefix = "";
+			cOldValueField = "";
+			cNewValueField = "";
+			cFieldPrefixClause = "";
+		}
+
 		public override void BuildLogRecord(SQLQuery oQuery, string cLogTable, __Array aRes)
 		{
 			if (cLogTable != LogTableUnique)

@@ -67,6 +67,8 @@ public class LogViewWindowItem : DBRecordListWindow
             case "ENUM_LOG_VIEW_TYPE_ROOM":
                 if (cSubType == "")
                     return new LogRecordManager[] { new LogRecordManagerRoomHistory(uProject) };
+                if (cSubType == "ENUM_LOG_VIEW_SUB_TYPE_RFP")
+                    return new LogRecordManager[] { new LogRecordManagerRoomRFP(uProject) };
                 break;
         }
         return new LogRecordManager[0];

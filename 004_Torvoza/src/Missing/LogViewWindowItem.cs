@@ -69,6 +69,8 @@ public class LogViewWindowItem : DBRecordListWindow
                     return new LogRecordManager[] { new LogRecordManagerRoomHistory(uProject) };
                 if (cSubType == "ENUM_LOG_VIEW_SUB_TYPE_RFP")
                     return new LogRecordManager[] { new LogRecordManagerRoomRFP(uProject) };
+                if (cSubType == "ENUM_LOG_VIEW_SUB_TYPE_RST")
+                    return new LogRecordManager[] { new LogRecordManagerRoomRST(uProject) };
                 break;
         }
         return new LogRecordManager[0];

@@ -63,6 +63,18 @@ public class LogViewWindowItem : DBRecordListWindow
             case "ENUM_LOG_VIEW_TYPE_STANDARD_ROOM":
                 if (cSubType == "")
                     return new LogRecordManager[] { new LogRecordManagerSimpleStdRoomLogs(uProject) };
+                if (cSubType == "ENUM_LOG_VIEW_SUB_TYPE_RFP")
+                    return new LogRecordManager[] { new LogRecordManagerSimpleStdRoomRFPLogs(uProject) };
+                if (cSubType == "ENUM_LOG_VIEW_SUB_TYPE_RST")
+                    return new LogRecordManager[] { new LogRecordManagerSimpleStdRoomRSTLogs(uProject) };
+                if (cSubType.StartsWith("ENUM_LOG_VIEW_SUB_TYPE_EQUIPMENT"))
+                {
+                    // The sub type ends with the equipment list's id.
+                    int nListType;
+                    EquipmentListType oListType = int.TryParse(cSubType.Substring("ENUM_LOG_VIEW_SUB_TYPE_EQUIPMENT".Length), out nListType) ? oProject.RoomPreferencesManager.EquipmentListTypeByID(nListType) : null;
+                    if (oListType != null)
+                        return new LogRecordManager[] { new LogRecordManagerSimpleStdRoomEquipmentLogs(uProject, new __Usual(oListType)) };
+                }
                 break;
             case "ENUM_LOG_VIEW_TYPE_ROOM":
                 if (cSubType == "")

@@ -220,7 +220,7 @@ using Torvoza.Galtenix.Library;
                 if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit((object)room)))
                     break;
                 ifcRoomWriter.LinkSpaceAndRoom(ifcSpace, room, true, true, true);
-                ((ProgressDialog)progressBarDialog).AppendProgress(string.Concat(((AbstractRoom)room).RoomFunctionNumber, " - ", room.Name));
+                ((ProgressBarDialog)progressBarDialog).AppendProgress(string.Concat(((AbstractRoom)room).RoomFunctionNumber, " - ", room.Name));
                 // The position is set from the index, so it stays in step even after skipped
                 // records.
                 progressBarDialog.Position = checked(index + 1u);

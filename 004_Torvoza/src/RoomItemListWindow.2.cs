@@ -462,7 +462,7 @@ public virtual unsafe void AddRoom(params __Usual[] _p_aArgs) {
 			for (int nAt = 1 ; nAt <= nCount ; nAt ++ ) {
 				var oItem = (Vulcan.VO.ListViewItem)__Usual.ToObject(aAllItems[nAt - 1]);
 				if (__Usual.ToLogic(oItem.GetText((__Symbol)("ROOMFUNCTIONNUMBER")) == (oNewRoom).RoomFunctionNumber)) {
-					this.ListView.SelectItem(new __Usual[]{nAt});
+					this.ListView.SelectItem(nAt);
 				}
 			}
 		}

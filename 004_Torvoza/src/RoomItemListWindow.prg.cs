@@ -49,7 +49,7 @@ public partial class RoomItemListWindow : RoomListAndTabWindow
             }
             else if (uNameSym == (__Usual)new __Symbol("OPENPURCHASESUMMARYOCCURRENCEWINDOWLISTTYPE"))
             {
-                OpenPurchaseSummaryOccurrenceWindow((EquipmentListType)__Usual.ToObject(RT.IVarGet(oHyperLabel, "Cargo")));
+                OpenPurchaseSummaryOccurrenceWindow(new __Usual((EquipmentListType)__Usual.ToObject(RT.IVarGet(oHyperLabel, "Cargo"))));
             }
             else if (uNameSym == (__Usual)new __Symbol("CREATEUNIQUEEQUIPMENTLISTTYPE"))
             {

@@ -67,7 +67,7 @@ using Torvoza.Galtenix.Language;
 							this,
 							1,
 							Language.GetLang("LANG_IFC_PAIR_ROOM_AUTO"),
-							oDynamicGUIDrawer
+							new __Usual(oDynamicGUIDrawer)
 						);
 			dInput.Show(3);
 

@@ -177,5 +177,160 @@ namespace Galtenix.Tests
             Assert.Equal(1, (int)record.Occurrences.Length);
             new SQLQuery(project.Connection, "DELETE FROM room_name_description WHERE name=?", new __Array(new __Usual[] { cName })).Close();
         }
+
+        /// <summary>
+        /// C12/C23: the log of one existing equipment (ExistingArticleManager.ShowLog's window) lists the change of
+        /// its comment that the table's trigger logged, with the old and new value, and no rows of other equipment.
+        /// </summary>
+        [Fact]
+        public void ExistingEquipmentLogListsItsOwnChanges()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var other = new ExistingArticle(new __Usual(project));
+            other.Comment = "other " + unique;
+            Assert.True(other.Save());
+            var equipment = new ExistingArticle(new __Usual(project));
+            equipment.Comment = "before " + unique;
+            Assert.True(equipment.Save());
+            equipment.Comment = "after " + unique;
+            Assert.True(equipment.Save());
+            other.Comment = "other changed " + unique;
+            Assert.True(other.Save());
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                var log = new global::LogViewWindowItem(shell, project, "ENUM_LOG_VIEW_TYPE_EXISTING_EQUIPMENT", equipment);
+                LogRecordNew change = null;
+                foreach (__Usual uRecord in log.Items)
+                {
+                    var record = (LogRecordNew)__Usual.ToObject(uRecord);
+                    Assert.DoesNotContain("other", record.NewValue ?? "");
+                    if (record.What == "comment") change = record;
+                }
+                Assert.NotNull(change);
+                Assert.Equal("before " + unique, change.OldValue);
+                Assert.Equal("after " + unique, change.NewValue);
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+            }
+        }
+
+        /// <summary>
+        /// C22: an Excel export saved from the report window (NewExcelExportViewModel's OK, as
+        /// ReportViewWindow.EditExcelExport runs it) is stored with its export type's name, which
+        /// the report tree selects saved exports by; removing it deletes the row.
+        /// </summary>
+        [Fact]
+        public void SavedExcelExportIsStoredByTypeAndRemoved()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            string cName = "Export " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var oConfig = new Classes::Torvoza.Galtenix.Classes.Excel.ExportConfiguration(project, false, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Tender2Excel);
+            var oExport = new global::Torvoza.Galtenix.Classes.Excel.ExcelExport(1, oConfig);
+            var oViewModel = new global::Torvoza.Galtenix.ViewModel.NewExcelExportViewModel(oExport) { Name = cName, Description = "p004 test" };
+            Assert.True(oViewModel.Ok());
+            Assert.True(oViewModel.DialogResult == true);
+            Assert.False(oExport.IsNew);
+
+            var q = new SQLQuery(project.Connection, "SELECT type, description FROM excel_export_configuration WHERE id=? AND name=?", new __Array(new __Usual[] { oExport.ID, cName }));
+            Assert.False(q.EOF);
+            Assert.Equal("Tender2Excel", q.FieldGetStringByName("type"));
+            q.Close();
+
+            Assert.True(oExport.Remove());
+            q = new SQLQuery(project.Connection, "SELECT count(*) AS n FROM excel_export_configuration WHERE name=?", new __Array(new __Usual[] { cName }));
+            Assert.Equal(0, q.FieldGetIntByName("n"));
+            q.Close();
+        }
+
+        /// <summary>
+        /// C19: a maintenance routine connected to a TIDA system (TdbMaintenanceConnection saves the link
+        /// by the item's kind) lists the system among its occurrences; removing the connection unlinks it.
+        /// </summary>
+        [Fact]
+        public void MaintenanceRoutineListsTheSystemItIsConnectedTo()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            var manager = (Classes::TdbManager)project.TdbManager;
+            string number = "M" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var q = new SQLQuery(project.Connection, "INSERT INTO tdb_system_classification (name, system_number) VALUES (?, ?) RETURNING id", new __Array(new __Usual[] { "Test class", number }));
+            int classificationId = q.FieldGetIntByName("id");
+            q.Close();
+            var maintenance = new global::TdbMaintenance(0, project) { Name = "Routine " + number };
+            try
+            {
+                TdbSystem system = manager.CreateNewSystem("Heating " + number, null, classificationId);
+                Assert.True(maintenance.Save());
+                var connection = new global::TdbMaintenanceConnection(system, maintenance, project);
+                Assert.True(connection.Save());
+
+                var occurrences = maintenance.Occurrences;
+                Assert.Equal(1u, VulcanRTFuncs.Functions.ALen(occurrences));
+                var listed = (global::TdbMaintenanceConnection)__Usual.ToObject(occurrences.__GetElement(0));
+                Assert.Equal(system.ID, listed.Item.ID);
+
+                listed.Delete();
+                Assert.True(listed.Save());
+                Assert.Equal(0u, VulcanRTFuncs.Functions.ALen(maintenance.Occurrences));
+            }
+            finally
+            {
+                new SQLQuery(project.Connection, "DELETE FROM tdb_maintenance_system WHERE maintenance_id = ?", new __Array(new __Usual[] { maintenance.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM tdb_maintenance WHERE id = ?", new __Array(new __Usual[] { maintenance.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM tdb_system WHERE classification_id = ?", new __Array(new __Usual[] { classificationId })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM tdb_system_classification WHERE id = ?", new __Array(new __Usual[] { classificationId })).Close();
+            }
+        }
+    
+
+        /// <summary>
+        /// C3: the purchase module window (ProjectWindow.OpenPurchaseWindow) shows each tender of the project under its
+        /// tender group, and no tender of another project.
+        /// </summary>
+        [Fact]
+        public void PurchaseViewWindowShowsTheProjectsTendersUnderTheirGroup()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            int nGroup = Insert(project, "INSERT INTO article_tender_structure (name, no) VALUES (?, 1) RETURNING level_id AS id", "Group " + unique);
+            int nTender = Insert(project, "INSERT INTO tender (name, tender_no, project_id, tender_structure_id) VALUES (?, '1', 1, ?) RETURNING tender_id AS id", "Tender " + unique, nGroup);
+            int nOther = Insert(project, "INSERT INTO tender (name, tender_no, project_id, tender_structure_id) VALUES (?, '2', -1, ?) RETURNING tender_id AS id", "Other " + unique, nGroup);
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                shell.Show();
+                var view = new global::PurchaseViewWindow(shell, new __Usual(project));
+                view.Show();
+                var oParent = (Vulcan.VO.TreeViewItem)__Usual.ToObject(view.TreeWindow.TreeView.GetParentItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nTender)));
+                Assert.Equal("TENDERGROUP" + nGroup, oParent.NameSym.ToString().ToUpperInvariant());
+                Assert.True(view.TreeWindow.TreeView.GetParentItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nOther)).IsNil);
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "DELETE FROM tender WHERE tender_id IN (?, ?)", new __Array(new __Usual[] { nTender, nOther })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article_tender_structure WHERE level_id=?", new __Array(new __Usual[] { nGroup })).Close();
+            }
+        }
+
+        private static int Insert(Project project, string cSql, params __Usual[] aValues)
+        {
+            var q = new SQLQuery(project.Connection, cSql, new __Array(aValues));
+            Assert.True(q.Success && !q.EOF);
+            int nId = q.FieldGetIntByName("id");
+            q.Close();
+            return nId;
+        }
     }
 }

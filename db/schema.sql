@@ -804,6 +804,8 @@ CREATE TABLE log_article_room_quantity_actions (
     time timestamp DEFAULT now(),
     username text DEFAULT session_user
 );
+-- The room equipment log as the equipment-in-room log manager reads it (its actions are read from the table).
+CREATE VIEW log_article_room_quantity AS SELECT * FROM log_article_room_quantity_actions;
 
 CREATE TABLE log_article_std_room_quantity (
     id serial PRIMARY KEY,

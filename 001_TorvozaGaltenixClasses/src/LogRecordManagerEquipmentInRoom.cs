@@ -11,6 +11,18 @@ namespace Torvoza.Galtenix.Classes
 	{
 		protected EquipmentListType oListType;
 
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "oProject", "oListType" })]
+		public LogRecordManagerEquipmentInRoom(params __Usual[] aArgs) : base(aArgs)
+		{
+			// The room's equipment of one equipment list; the list's id keeps the rows of managers
+			// of other lists apart (LogTableUnique).
+			oListType = aArgs != null && aArgs.Length > 1 ? __Usual.ToObject(aArgs[1]) as EquipmentListType : null;
+			cLogName = Torvoza.Galtenix.Language.Language.GetLang("LANG_EQUIPMENT");
+			cLogTable = "log_article_room_quantity";
+			cLogUniqueId = oListType == null ? "" : oListType.Id.ToString();
+			cLogViewSubType = "ENUM_LOG_VIEW_SUB_TYPE_EQUIPMENT" + cLogUniqueId;
+		}
+
 		public override void BuildLogRecord(SQLQuery oQuery, string cLogTable, __Array aRes)
 		{
 			// The query tags rows with LogTableUnique, so managers sharing the same log table but

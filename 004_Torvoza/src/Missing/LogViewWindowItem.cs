@@ -83,6 +83,14 @@ public class LogViewWindowItem : DBRecordListWindow
                     return new LogRecordManager[] { new LogRecordManagerRoomRFP(uProject) };
                 if (cSubType == "ENUM_LOG_VIEW_SUB_TYPE_RST")
                     return new LogRecordManager[] { new LogRecordManagerRoomRST(uProject) };
+                if (cSubType.StartsWith("ENUM_LOG_VIEW_SUB_TYPE_EQUIPMENT"))
+                {
+                    // The sub type ends with the equipment list's id.
+                    int nRoomListType;
+                    EquipmentListType oRoomListType = int.TryParse(cSubType.Substring("ENUM_LOG_VIEW_SUB_TYPE_EQUIPMENT".Length), out nRoomListType) ? oProject.RoomPreferencesManager.EquipmentListTypeByID(nRoomListType) : null;
+                    if (oRoomListType != null)
+                        return new LogRecordManager[] { new LogRecordManagerEquipmentInRoom(uProject, new __Usual(oRoomListType)) };
+                }
                 break;
         }
         return new LogRecordManager[0];

@@ -37,6 +37,8 @@ public interface IExcelWrapper
     void CleanUpExcel();
 
     void Quit();
+    /// <summary>Starts Excel with a new workbook (the export wizard does before an export).</summary>
+    void StartExcel();
 }
 
 /// <summary>

@@ -43,6 +43,21 @@ namespace Torvoza.Galtenix.Excel
         private SplitButtonController oEditDeleteController;
         private SplitButtonController oNewController;
 
+        /// <summary>
+        /// The wizard of one export in the report window's right pane: the shared buttons and
+        /// texts (BuildWizardMainWindow); the kind adds its pages with BuildWizard.
+        /// </summary>
+        protected ExcelExportWizard(Window oOwner, Project oProject, ReportViewWindow oReportWindow) : base(new __Usual[] { oOwner })
+        {
+            this.oProject = oProject;
+            this.oReportWindow = oReportWindow;
+            this.oExcel = new ExcelWrapperVO();
+            this.EXCEL_COLUMN_LIMIT_PRE_VERSION_12 = 256;
+            this.EXCEL_COLUMN_LIMIT_VERSION_12 = 16384;
+            this.aSubWindows = new __Array();
+            this.BuildWizardMainWindow();
+        }
+
         public abstract ExportOptionWindow RestrictionWin { get; }
         public abstract bool ExporterCanNotRun { get; }
         public abstract ExcelExportGridListViewDialog ListView { get; }

@@ -14,6 +14,11 @@ using galteNix;
 
 public class JrxmlReportManager : ReportManager
 {
+    /// <summary>The project's report manager (GaltenixAppControl.InitManagers): runs the jrxml reports on the report server.</summary>
+    public JrxmlReportManager(Project oProject) : base(new __Usual(oProject))
+    {
+    }
+
     [ClipperCallingConvention(new string[] { })]
     public virtual __Array getSavedArticleSpecificationReports(params __Usual[] uParameters)
     {

@@ -11,6 +11,27 @@ public class ReportTreeWindow : LevelItemTreeWindow
 {
 	protected ReportViewWindow oReportViewWindow;
 	protected ReportLevel oCustomPDFLevel;
+
+	[Vulcan.Internal.ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+	public ReportTreeWindow(params __Usual[] a) : base(a)
+	{
+		oReportViewWindow = a != null && a.Length > 0 ? __Usual.ToObject(a[0]) as ReportViewWindow : null;
+	}
+
+	/// <summary>A new selection: the tree's own edit state (LevelItemChanged) and the report window's right pane.</summary>
+	[Vulcan.Internal.ClipperCallingConvention(new string[] { "oEvent" })]
+	public override __Usual TreeViewSelectionChanged(params __Usual[] a)
+	{
+		base.TreeViewSelectionChanged(a);
+		LevelItem oLevelItem = GetSelectedLevelItem();
+		if (oLevelItem != null)
+		{
+			LevelItemChanged(oLevelItem);
+			if (oReportViewWindow != null)
+				oReportViewWindow.LevelItemChanged(oLevelItem);
+		}
+		return __Usual._NIL;
+	}
 	public virtual void BuildReportTreeView()
 	{
 		bool oRoomEditing = false;

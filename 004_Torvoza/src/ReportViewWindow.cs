@@ -51,6 +51,19 @@ public class ReportViewWindow : FixedSplitWindow {
 	private bool lShowOption = false;
 	private IList<ExcelExportWizard> oExportWizards;
 
+	/// <summary>The report module window: the report tree (PDF, Excel, Word and other reports) on the left, the selected report's options or export wizard on the right. (oOwner, oProject)</summary>
+	[ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+	public ReportViewWindow(params Usual[] a) : base(a)
+	{
+		oProject = (Project)Usual.ToObject(a[1]);
+		Caption = Language.GetLang("LANG_REPORTS");
+		oExportWizards = new List<ExcelExportWizard>();
+		oReportLevelWindow = new ReportLevelWindow(this);
+		oTreeWindow = new ReportTreeWindow(this, new Usual(oProject));
+		oTreeWindow.BuildReportTreeView();
+		SetPaneClient(oTreeWindow, PANE.LEFT);
+	}
+
 public virtual void CreateReportCopy()
 {
 	var oReport = (Report)Vulcan.__Usual.ToObject(oTreeWindow.GetSelectedItem().Value);

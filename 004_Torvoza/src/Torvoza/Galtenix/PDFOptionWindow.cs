@@ -110,7 +110,7 @@ namespace Torvoza.Galtenix
             oTempBox.FieldCache = oFieldCache;
 
             // Each Add call creates one row. The label and its field are shown or hidden together.
-            oDrawer.Add((__Usual)new __Array(new __Usual[] { (__Usual)(object)oTempLabel, (__Usual)(object)oTempBox }));
+            oDrawer.Add((__Usual)new __Array(new __Usual[] { new __Usual(oTempLabel), new __Usual(oTempBox) }));
 
             //
             // Sub-title
@@ -125,7 +125,7 @@ namespace Torvoza.Galtenix
             oFieldCache.Label = "report-subtitle";
             oTempBox.FieldCache = oFieldCache;
 
-            oDrawer.Add((__Usual)new __Array(new __Usual[] { (__Usual)(object)oTempLabel, (__Usual)(object)oTempBox }));
+            oDrawer.Add((__Usual)new __Array(new __Usual[] { new __Usual(oTempLabel), new __Usual(oTempBox) }));
 
             //
             // Paper size
@@ -144,7 +144,7 @@ namespace Torvoza.Galtenix
             oFieldCache.Label = "paper-size";
             oTempComboBox.FieldCache = oFieldCache;
 
-            oDrawer.Add((__Usual)new __Array(new __Usual[] { (__Usual)(object)oTempLabel, (__Usual)(object)oTempComboBox }));
+            oDrawer.Add((__Usual)new __Array(new __Usual[] { new __Usual(oTempLabel), new __Usual(oTempComboBox) }));
 
             //
             // Output format
@@ -178,7 +178,7 @@ namespace Torvoza.Galtenix
             oFieldCache.Label = "output-format";
             oTempComboBox.FieldCache = oFieldCache;
 
-            oDrawer.Add((__Usual)new __Array(new __Usual[] { (__Usual)(object)oTempLabel, (__Usual)(object)oTempComboBox }));
+            oDrawer.Add((__Usual)new __Array(new __Usual[] { new __Usual(oTempLabel), new __Usual(oTempComboBox) }));
             // A reference to the format combo box is kept after oTempComboBox is reused for later
             // rows.
             oFormatGUIElement = (GUIElementComboBox)oTempComboBox;
@@ -210,7 +210,7 @@ namespace Torvoza.Galtenix
 
             // Landscape and front page share one row of four elements. ShowOptions handles rows of
             // any length.
-            oDrawer.Add((__Usual)new __Array(new __Usual[] { (__Usual)(object)oTempLabel, (__Usual)(object)oTempBox, (__Usual)(object)oTempLabel3, (__Usual)(object)oTempLabel2 }));
+            oDrawer.Add((__Usual)new __Array(new __Usual[] { new __Usual(oTempLabel), new __Usual(oTempBox), new __Usual(oTempLabel3), new __Usual(oTempLabel2) }));
 
             //
             // Hide selection option
@@ -226,12 +226,12 @@ namespace Torvoza.Galtenix
             oFieldCache.Type = "l";
             oTempBox.FieldCache = oFieldCache;
 
-            oDrawer.Add((__Usual)new __Array(new __Usual[] { (__Usual)(object)oTempLabel, (__Usual)(object)oTempBox }));
+            oDrawer.Add((__Usual)new __Array(new __Usual[] { new __Usual(oTempLabel), new __Usual(oTempBox) }));
 
             // The options block starts below the canvas area, 10 pixels plus a 106 pixel gap
             // lower. For example, a canvas bottom of 200 puts the first row at y = 316.
             __Usual nTop = global::VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "bottom") + (__Usual)10 + (__Usual)SpaceBetweenCheckBoxAndFirstLine;
-            oDrawer.Draw((__Usual)(object)this, (__Usual)(object)new Point((__Usual)10, nTop));
+            oDrawer.Draw(new __Usual(this), new __Usual(new Point((__Usual)10, nTop)));
             // ShowOptions walks these rows later, so this field must be set before the checkbox
             // state is applied.
             aMoreOptionsControls = oDrawer.GUIElements;
@@ -253,7 +253,7 @@ namespace Torvoza.Galtenix
             Point oCBPosition = new Point(
                 global::VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.Size), "Width") - (__Usual)checked(140u * (global::VulcanRTFuncs.Functions.ALen(aButtons) + 1u)),
                 (__Usual)10);
-            oCB = new CheckBox((__Usual)(object)this, (__Usual)(-1), (__Usual)(object)oCBPosition, (__Usual)(object)new Dimension((__Usual)80, (__Usual)20), (__Usual)Language.Language.GetLang("LANG_MORE_OPTIONS"));
+            oCB = new CheckBox(new __Usual(this), (__Usual)(-1), new __Usual(oCBPosition), new __Usual(new Dimension((__Usual)80, (__Usual)20)), (__Usual)Language.Language.GetLang("LANG_MORE_OPTIONS"));
             oCB.OwnerAlignment = (__Usual)CheckBoxAlignment;
             oCB.Show();
             // Setting Checked in code does not go through ButtonClick. ShowOptions is therefore
@@ -275,7 +275,7 @@ namespace Torvoza.Galtenix
             oReport.RunReport(oCurrentReport.ID, this);
             // The report runs first. Only then, and only when a dialog was registered through
             // DialogToCloseAfterGenerate, is that dialog ended with result 1.
-            if (!global::VulcanRTFuncs.Functions.Empty((__Usual)(object)oDialogToCloseAfterGenerate))
+            if (!global::VulcanRTFuncs.Functions.Empty(new __Usual(oDialogToCloseAfterGenerate)))
             {
                 oDialogToCloseAfterGenerate.EndDialog((__Usual)1);
             }
@@ -297,7 +297,7 @@ namespace Torvoza.Galtenix
             // The event's control is checked for emptiness before it is compared with oCB, so
             // events without a control are ignored.
             if (!global::VulcanRTFuncs.Functions.Empty(global::VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oControlEvent), "Control"))
-                && global::VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oControlEvent), "Control") == (__Usual)(object)oCB)
+                && global::VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oControlEvent), "Control") == new __Usual(oCB))
             {
                 if ((bool)oCB.Checked)
                 {
@@ -308,7 +308,7 @@ namespace Torvoza.Galtenix
                     ShowOptions(false);
                 }
 
-                if (!global::VulcanRTFuncs.Functions.Empty((__Usual)(object)oReportViewWindow))
+                if (!global::VulcanRTFuncs.Functions.Empty(new __Usual(oReportViewWindow)))
                 {
                     // The chosen visibility is passed back to the report view window, when one is
                     // set, so later dialogs open in the same state.
@@ -327,7 +327,7 @@ namespace Torvoza.Galtenix
             SearchViewWindowResult oTempResult;
             string cWherePartAsText = "";
 
-            oSearchWindow = new ArticleReportSearchViewWindow((__Usual)(object)this, (__Usual)(object)oProject);
+            oSearchWindow = new ArticleReportSearchViewWindow(new __Usual(this), new __Usual(oProject));
             oSearchWindow.Show((__Usual)3);
 
             // A result other than 1 leaves the previously stored filter unchanged.
@@ -335,7 +335,7 @@ namespace Torvoza.Galtenix
             {
                 oTempResult = oSearchWindow.SearchBuilderResult;
 
-                if (!global::VulcanRTFuncs.Functions.Empty((__Usual)(object)oTempResult))
+                if (!global::VulcanRTFuncs.Functions.Empty(new __Usual(oTempResult)))
                 {
                     cWherePartAsText = oTempResult.WherePartAsText;
                     // Any "&" inside the where clause is escaped as %26. The only unescaped "&" is
@@ -365,14 +365,14 @@ namespace Torvoza.Galtenix
             SearchViewWindowResult oTempResult;
             string cWherePartAsText = "";
 
-            oSearchWindow = new RfpReportSearchViewWindow((__Usual)(object)this, (__Usual)(object)oProject);
+            oSearchWindow = new RfpReportSearchViewWindow(new __Usual(this), new __Usual(oProject));
             oSearchWindow.Show((__Usual)3);
 
             if (oSearchWindow.Result == (__Usual)1)
             {
                 oTempResult = oSearchWindow.SearchBuilderResult;
 
-                if (!global::VulcanRTFuncs.Functions.Empty((__Usual)(object)oTempResult))
+                if (!global::VulcanRTFuncs.Functions.Empty(new __Usual(oTempResult)))
                 {
                     cWherePartAsText = oTempResult.WherePartAsText;
                     // Same escaping as the article filter, so the appended rds parameter stays
@@ -397,14 +397,14 @@ namespace Torvoza.Galtenix
             {
                 return;
             }
-            oSearchWindow = new RoomSurfaceTreatmentReportSearchViewWindow((__Usual)(object)this, (__Usual)(object)oProject);
+            oSearchWindow = new RoomSurfaceTreatmentReportSearchViewWindow(new __Usual(this), new __Usual(oProject));
             oSearchWindow.Show((__Usual)3);
 
             if (oSearchWindow.Result == (__Usual)1)
             {
                 oTempResult = oSearchWindow.SearchBuilderResult;
 
-                if (!global::VulcanRTFuncs.Functions.Empty((__Usual)(object)oTempResult))
+                if (!global::VulcanRTFuncs.Functions.Empty(new __Usual(oTempResult)))
                 {
                     cWherePartAsText = oTempResult.WherePartAsText;
                     cWherePartAsText = cWherePartAsText.Replace("&", "%26");
@@ -419,10 +419,10 @@ namespace Torvoza.Galtenix
         public virtual void SaveDesignFile()
         {
             // The pointer is switched while the save dialog is open and set back afterwards.
-            this.Pointer = (__Usual)(object)new Pointer((__Usual)5);
+            this.Pointer = new __Usual(new Pointer((__Usual)5));
 
             SaveAsDialog oSaveAsDlg;
-            oSaveAsDlg = new SaveAsDialog((__Usual)(object)this, (__Usual)"*.xfd");
+            oSaveAsDlg = new SaveAsDialog(new __Usual(this), (__Usual)"*.xfd");
             // A cancelled dialog or an empty file name skips saving. The pointer is still
             // restored.
             if ((bool)oSaveAsDlg.Show() && !global::VulcanRTFuncs.Functions.Empty(oSaveAsDlg.FileName))
@@ -430,24 +430,24 @@ namespace Torvoza.Galtenix
                 oCurrentReport.SaveDesignFile((string)oSaveAsDlg.FileName);
             }
 
-            this.Pointer = (__Usual)(object)new Pointer((__Usual)6);
+            this.Pointer = new __Usual(new Pointer((__Usual)6));
 
             return;
         }
 
         public virtual void SaveXslFile()
         {
-            this.Pointer = (__Usual)(object)new Pointer((__Usual)5);
+            this.Pointer = new __Usual(new Pointer((__Usual)5));
 
             SaveAsDialog oSaveAsDlg;
-            oSaveAsDlg = new SaveAsDialog((__Usual)(object)this, (__Usual)"*.xsl");
+            oSaveAsDlg = new SaveAsDialog(new __Usual(this), (__Usual)"*.xsl");
             // A cancelled dialog or an empty file name skips writing the stylesheet.
             if ((bool)oSaveAsDlg.Show() && !global::VulcanRTFuncs.Functions.Empty(oSaveAsDlg.FileName))
             {
                 oCurrentReport.SaveXslFile((string)oSaveAsDlg.FileName);
             }
 
-            this.Pointer = (__Usual)(object)new Pointer((__Usual)6);
+            this.Pointer = new __Usual(new Pointer((__Usual)6));
 
             return;
         }

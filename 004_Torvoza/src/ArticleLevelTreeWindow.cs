@@ -1,4 +1,5 @@
-public class ArticleLevelTreeWindow : Torvoza.Galtenix.GUI.AbstractLevelItemTreeWindow
+using Torvoza.Galtenix.Library;
+public class ArticleLevelTreeWindow : AbstractLevelItemTreeWindow
 {
     protected Torvoza.Galtenix.GUI.AbstractViewWindow oViewWindow;
 
@@ -13,7 +14,7 @@ public class ArticleLevelTreeWindow : Torvoza.Galtenix.GUI.AbstractLevelItemTree
         base.MenuInit(new Vulcan.__Usual[] { oME });
         if (VulcanRTFuncs.Functions.IsInstanceOfUsual(VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oME), "Menu"), "DYNAMICMENU"))
         {
-            Torvoza.Galtenix.ProjectLibrary.DynamicMenu oMenu = (Torvoza.Galtenix.ProjectLibrary.DynamicMenu)Vulcan.__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oME), "Menu"));
+            DynamicMenu oMenu = (DynamicMenu)Vulcan.__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oME), "Menu"));
             Torvoza.Galtenix.Classes.LevelItem oLevelItem = this.GetSelectedLevelItem();
             ((_Menu)oMenu).AppendItem(-1);
             ((_Menu)oMenu).AppendItem(1210);
@@ -21,7 +22,7 @@ public class ArticleLevelTreeWindow : Torvoza.Galtenix.GUI.AbstractLevelItemTree
 
             // Item 1310, and 1306 while the IFC levels are shown, are only offered when an article
             // level is selected.
-            if (VulcanRTFuncs.Functions.IsInstanceOfUsual((Vulcan.__Usual)oLevelItem, "ARTICLELEVEL"))
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new Vulcan.__Usual(oLevelItem), "ARTICLELEVEL"))
             {
                 ((_Menu)oMenu).AppendItem(1310);
                 ((Vulcan.VO.Menu)oMenu).EnableItem(1310);
@@ -42,7 +43,7 @@ public class ArticleLevelTreeWindow : Torvoza.Galtenix.GUI.AbstractLevelItemTree
 
             // The view filter entry is also limited to article levels, because SetViewFilter binds
             // its dialog to the selected level item.
-            if (VulcanRTFuncs.Functions.IsInstanceOfUsual((Vulcan.__Usual)oLevelItem, "ARTICLELEVEL"))
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new Vulcan.__Usual(oLevelItem), "ARTICLELEVEL"))
             {
                 ((_Menu)oMenu).Add(Torvoza.Galtenix.Language.Language.GetLang("LANG_VIEW_FILTER"), new Vulcan.__Symbol("SETVIEWFILTER"), 1, true, 1);
             }
@@ -50,9 +51,9 @@ public class ArticleLevelTreeWindow : Torvoza.Galtenix.GUI.AbstractLevelItemTree
         return Vulcan.__Usual._NIL;
     }
 
-    public override void AssignTenderGroup(params Vulcan.__Usual[] args)
+    public virtual void AssignTenderGroup(params Vulcan.__Usual[] args)
     {
-        Torvoza.Galtenix.ProjectLibrary.ArticleManager oArtMan = (Torvoza.Galtenix.ProjectLibrary.ArticleManager)oProject.ArticleManager;
+        Torvoza.Galtenix.Classes.ArticleManager oArtMan = (Torvoza.Galtenix.Classes.ArticleManager)oProject.ArticleManager;
         int iLevelID = this.GetSelectedLevelID();
 
         // An ID of 0 means no level is selected, so nothing is assigned.
@@ -73,11 +74,11 @@ public class ArticleLevelTreeWindow : Torvoza.Galtenix.GUI.AbstractLevelItemTree
 
     }
 
-    public override bool DoMove(Vulcan.__Array aObjects,Torvoza.Galtenix.Classes.LevelItem oToLevelItem)
+    public virtual bool DoMove(Vulcan.__Array aObjects,Torvoza.Galtenix.Classes.LevelItem oToLevelItem)
     {
         bool functionResult = false;
-        Torvoza.Galtenix.ProjectLibrary.ArticleManager oArtMan = (Torvoza.Galtenix.ProjectLibrary.ArticleManager)oProject.ArticleManager;
-        if (VulcanRTFuncs.Functions.IsInstanceOfUsual((Vulcan.__Usual)oToLevelItem, "ARTICLELEVEL"))
+        Torvoza.Galtenix.Classes.ArticleManager oArtMan = (Torvoza.Galtenix.Classes.ArticleManager)oProject.ArticleManager;
+        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new Vulcan.__Usual(oToLevelItem), "ARTICLELEVEL"))
         {
             // Only a target level with a positive ID accepts a move; any other target returns
             // false without asking.
@@ -131,10 +132,10 @@ public class ArticleLevelTreeWindow : Torvoza.Galtenix.GUI.AbstractLevelItemTree
         base.HideIFCLevels();
     }
 
-    public override void IfcExport(params Vulcan.__Usual[] args)
+    public virtual void IfcExport(params Vulcan.__Usual[] args)
     {
         Torvoza.Galtenix.Classes.LevelItem oLevelItem = this.GetSelectedLevelItem();
-        if (VulcanRTFuncs.Functions.IsInstanceOfUsual((Vulcan.__Usual)oLevelItem,"ARTICLELEVEL"))
+        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new Vulcan.__Usual(oLevelItem),"ARTICLELEVEL"))
         {
             Torvoza.Galtenix.Classes.ArticleLevel oLevel = (Torvoza.Galtenix.Classes.ArticleLevel)oLevelItem;
 
@@ -163,17 +164,17 @@ public class ArticleLevelTreeWindow : Torvoza.Galtenix.GUI.AbstractLevelItemTree
         }
     }
 
-    public override void PrintReport()
+    public virtual void PrintReport()
     {
         JrxmlReportManager oReportManager = (JrxmlReportManager)oProject.ReportManager;
 
         oReportManager.RunReportShowDialog(9);
     }
 
-    public override void IfcSync(params Vulcan.__Usual[] args)
+    public virtual void IfcSync(params Vulcan.__Usual[] args)
     {
         Torvoza.Galtenix.Classes.LevelItem oLevelItem = this.GetSelectedLevelItem();
-        if (VulcanRTFuncs.Functions.IsInstanceOfUsual((Vulcan.__Usual)oLevelItem,"ARTICLELEVEL"))
+        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new Vulcan.__Usual(oLevelItem),"ARTICLELEVEL"))
         {
             Torvoza.Galtenix.Classes.ArticleLevel oLevel = (Torvoza.Galtenix.Classes.ArticleLevel)oLevelItem;
 
@@ -182,7 +183,7 @@ public class ArticleLevelTreeWindow : Torvoza.Galtenix.GUI.AbstractLevelItemTree
             // After the sync, the owner is notified only if it handles LEVELITEMCHANGED.
             if (VulcanRTFuncs.Functions.IsMethod(Vulcan.__Usual.ToObject(this.Owner),"LEVELITEMCHANGED"))
             {
-                VulcanRTFuncs.Functions.Send(this.Owner ,new Vulcan.__Symbol("LEVELITEMCHANGED") ,(Vulcan.__Usual)oLevel ,Vulcan.__Usual._NIL ,(Vulcan.__Usual)this.GetSelectedItem());
+                VulcanRTFuncs.Functions.Send(this.Owner ,new Vulcan.__Symbol("LEVELITEMCHANGED") ,new Vulcan.__Usual(oLevel) ,Vulcan.__Usual._NIL ,(Vulcan.__Usual)this.GetSelectedItem());
             }
 
         }
@@ -204,16 +205,16 @@ public class ArticleLevelTreeWindow : Torvoza.Galtenix.GUI.AbstractLevelItemTree
 
     }
 
-    public override void SetViewFilter(params Vulcan.__Usual[] args)
+    public virtual void SetViewFilter(params Vulcan.__Usual[] args)
     {
-        Torvoza.Galtenix.GUI.DynamicGUIDrawer oDrw;
-        Torvoza.Galtenix.GUI.DynamicDrawerDBRecordDialog oDlg;
-        Torvoza.Galtenix.GUI.GUIElementDBItemContainer oDI;
-        Torvoza.Galtenix.GUI.GUIElementComboBox oViewCB;
+        DynamicGUIDrawer oDrw;
+        DynamicDrawerDBRecordDialog oDlg;
+        GUIElementDBItemContainer oDI;
+        GUIElementComboBox oViewCB;
         // The list starts with an empty entry so the combo box can clear the filter. If no view
         // types exist, the dialog is never shown.
         Vulcan.__Array ViewTypes = new Vulcan.__Array(new Vulcan.__Usual[]{""});
-        Torvoza.Galtenix.ProjectLibrary.ArticleManager oManager = (Torvoza.Galtenix.ProjectLibrary.ArticleManager)oProject.ArticleManager;
+        Torvoza.Galtenix.Classes.ArticleManager oManager = (Torvoza.Galtenix.Classes.ArticleManager)oProject.ArticleManager;
 
         System.Collections.Generic.List<string> oList = oManager.ArticleViewFilterManager.GetAllViewTypes();
         if (oList != null)
@@ -229,14 +230,14 @@ public class ArticleLevelTreeWindow : Torvoza.Galtenix.GUI.AbstractLevelItemTree
                     i = i + 1;
                 }
 
-                oDrw = new Torvoza.Galtenix.GUI.DynamicGUIDrawer();
-                oDI = new Torvoza.Galtenix.GUI.GUIElementDBItemContainer();
-                oViewCB = new Torvoza.Galtenix.GUI.GUIElementComboBox((Vulcan.__Usual)ViewTypes);
+                oDrw = new DynamicGUIDrawer();
+                oDI = new GUIElementDBItemContainer();
+                oViewCB = new GUIElementComboBox((Vulcan.__Usual)ViewTypes);
                 Vulcan.__Usual[] aEntry = new Vulcan.__Usual[2];
                 aEntry[0] = Torvoza.Galtenix.Language.Language.GetLang("LANG_VIEW_FILTER");
-                aEntry[1] = oDI.bind((Vulcan.__Usual)oViewCB, new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("VIEWTYPE"));
+                aEntry[1] = oDI.bind(new Vulcan.__Usual(oViewCB), new Vulcan.__Symbol("TEXTVALUE"), new Vulcan.__Symbol("VIEWTYPE"));
                 oDrw.Add(aEntry);
-                oDlg = new Torvoza.Galtenix.GUI.DynamicDrawerDBRecordDialog((Vulcan.__Usual)this ,(Vulcan.__Usual)oDrw ,(Vulcan.__Usual)oDI ,(Vulcan.__Usual)this.GetSelectedLevelItem() ,Torvoza.Galtenix.Language.Language.GetLang("LANG_VIEW_FILTER"));
+                oDlg = new DynamicDrawerDBRecordDialog((Vulcan.__Usual)this ,new Vulcan.__Usual(oDrw) ,new Vulcan.__Usual(oDI) ,new Vulcan.__Usual(this.GetSelectedLevelItem()) ,Torvoza.Galtenix.Language.Language.GetLang("LANG_VIEW_FILTER"));
                 // Listeners are notified only when the dialog returns 1.
                 if (oDlg.Show(3) == (Vulcan.__Usual)1)
                 {
@@ -254,7 +255,7 @@ public class ArticleLevelTreeWindow : Torvoza.Galtenix.GUI.AbstractLevelItemTree
 
         // Nothing is shown without an EDM connection, and the method returns early when the levels
         // are already shown, so the root node is never added twice.
-        if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oProject.EDM) || lShowIfcLevels)
+        if (VulcanRTFuncs.Functions.Empty(new Vulcan.__Usual(oProject.EDM)) || lShowIfcLevels)
         {
             return ;
         }
@@ -269,7 +270,7 @@ public class ArticleLevelTreeWindow : Torvoza.Galtenix.GUI.AbstractLevelItemTree
         Torvoza.Galtenix.Library.IfcConfiguration oIfcConfiguration = oEDM.Configuration;
         // If the configuration maps IfcElementType to a BIMID, the query lists type products;
         // otherwise it lists elements.
-        string sType = (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oIfcConfiguration.GetAttribute("IfcElementType","BIMID")) ? "IfcTypeProduct" : "IfcElement");
+        string sType = (!VulcanRTFuncs.Functions.Empty(new Vulcan.__Usual(oIfcConfiguration.GetAttribute("IfcElementType","BIMID"))) ? "IfcTypeProduct" : "IfcElement");
 
         edmiNET.edmiCOM.QueryResult oDbRecs = oEDM.ExecuteQuerySimple("galtenix" ,"GetTypeObjects" ,new Vulcan.__Array(new Vulcan.__Usual[]{sType}), false);
         if ((!oEDM.Success()) || (((edmiNET.edmiTable)oDbRecs).NumberOfRows == 0))
@@ -303,7 +304,7 @@ public class ArticleLevelTreeWindow : Torvoza.Galtenix.GUI.AbstractLevelItemTree
         base.ShowIFCLevels();
     }
 
-    public override Vulcan.__Usual TreeViewFocusChanged(params Vulcan.__Usual[] args)
+    public virtual Vulcan.__Usual TreeViewFocusChanged(params Vulcan.__Usual[] args)
     {
         Vulcan.__Usual oFocusChangeEvent = default(Vulcan.__Usual);
         if (args != null && args.Length > 1)
@@ -312,7 +313,7 @@ public class ArticleLevelTreeWindow : Torvoza.Galtenix.GUI.AbstractLevelItemTree
         }
 
         // Focus is forwarded only when both an event and a view window are present.
-        if (!VulcanRTFuncs.Functions.Empty(oFocusChangeEvent) && !VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oViewWindow))
+        if (!VulcanRTFuncs.Functions.Empty(oFocusChangeEvent) && !VulcanRTFuncs.Functions.Empty(new Vulcan.__Usual(oViewWindow)))
         {
             if ((bool)VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(oFocusChangeEvent),"GotFocus"))
             {
@@ -348,7 +349,7 @@ public class ArticleLevelTreeWindow : Torvoza.Galtenix.GUI.AbstractLevelItemTree
         return base.TreeViewSelectionChanged(oTreeViewSelectionEvent);
     }
 
-    public override Torvoza.Galtenix.GUI.AbstractViewWindow ViewWindow
+    public virtual Torvoza.Galtenix.GUI.AbstractViewWindow ViewWindow
     {
         set
         {
@@ -361,6 +362,8 @@ public class ArticleLevelTreeWindow : Torvoza.Galtenix.GUI.AbstractLevelItemTree
 public class ArticleNoteWindow : Torvoza.Galtenix.GUI.YellowLabelWindow
 {
     protected Torvoza.Galtenix.Classes.Article oArticle;
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { "oOwner", "oPoint", "oDimension" })]
+    public ArticleNoteWindow(params Vulcan.__Usual[] a) : base(a) { }
     public virtual Torvoza.Galtenix.Classes.Article Article
     {
         set
@@ -398,7 +401,7 @@ public class ArticleNS3420TabPage : Torvoza.Galtenix.GUI.NS3420TabPage
     public override bool Save(params Vulcan.__Usual[] args)
     {
         // With no manager there is nothing to save, and the page still reports success.
-        if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)oManager))
+        if (VulcanRTFuncs.Functions.Empty(new Vulcan.__Usual(oManager)))
         {
             return true;
         }

@@ -2,6 +2,7 @@ using System.Windows;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Forms;
+using Torvoza.Galtenix.GUI;
 using Torvoza.Galtenix.ProjectLibrary;
 using Library;
 using Torvoza.Galtenix.View.OverwrittenData;
@@ -20,11 +21,26 @@ public class ArticleWindow : Torvoza.Galtenix.ProjectLibrary.DynamicTabWindow
     protected ArticleNoteWindow oNoteWindow;
     protected ArticleManager oArticleManager;
     protected bool lDrawn;
+    protected Torvoza.Galtenix.Forms.ArticleToolBar oToolBar;
+
+	[Vulcan.Internal.ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+	public ArticleWindow(params Vulcan.__Usual[] a) : base(a)
+	{
+		this.oArticleManager = (ArticleManager)this.oProject.ArticleManager;
+		this.oFieldDataManager = new ArticleFieldDataManager(this.oProject);
+		this.oWindowCache = this.oProject.ArticleWindowCache;
+		this.oCoreWindow = new ArticleCoreWindow(this, new Vulcan.__Usual(this.oProject));
+		this.Layout = new Vulcan.VO.Dimension(1, 2);
+		this.SetPaneClient(this.oCoreWindow, 1);
+		this.SetPaneSize(new Vulcan.__Usual[] { new Vulcan.VO.Dimension(0, 130), 1 });
+		this.nTabDialogPane = 2;
+		this.ToolBar = new Torvoza.Galtenix.Forms.ArticleToolBar(this, new Vulcan.__Usual(this.oProject));
+	}
 
 
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override  void ArticleMenuShowArticleLogWindow(params Vulcan.__Usual[] _Ccp) 
+	public virtual  void ArticleMenuShowArticleLogWindow(params Vulcan.__Usual[] _Ccp) 
 	{
 		this.oArticleManager.ShowArticleLog(this.oArticle);
 	}
@@ -61,7 +77,7 @@ public class ArticleWindow : Torvoza.Galtenix.ProjectLibrary.DynamicTabWindow
 
 	
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override  void CopyFrom(params Vulcan.__Usual[] _Ccp) 
+	public virtual  void CopyFrom(params Vulcan.__Usual[] _Ccp) 
 	{
 		ArticleChooseDialog oChoose;
 		Torvoza.Galtenix.Classes.Article oArt;
@@ -94,7 +110,7 @@ public class ArticleWindow : Torvoza.Galtenix.ProjectLibrary.DynamicTabWindow
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override  void CopyTo(params Vulcan.__Usual[] _Ccp) 
+	public virtual  void CopyTo(params Vulcan.__Usual[] _Ccp) 
 	{
 		if (VulcanRTFuncs.Functions.Empty(this.oArticle)) {
 			return;
@@ -132,7 +148,7 @@ public class ArticleWindow : Torvoza.Galtenix.ProjectLibrary.DynamicTabWindow
 		this.Notify(new Vulcan.__Symbol("EDITED"));
 	}
 
-	public override void EditOverwrittenData()
+	public virtual void EditOverwrittenData()
 	{
 		// Unsaved edits must be resolved first, because the window reloads before and after the
 		// dialog; a refused save leaves everything untouched.
@@ -215,7 +231,7 @@ public class ArticleWindow : Torvoza.Galtenix.ProjectLibrary.DynamicTabWindow
 
 	
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override unsafe  void Redraw(params Vulcan.__Usual[] _Ccp) 
+	public virtual unsafe  void Redraw(params Vulcan.__Usual[] _Ccp) 
 	{
 		string strFlagID = "";
 		
@@ -232,7 +248,7 @@ public class ArticleWindow : Torvoza.Galtenix.ProjectLibrary.DynamicTabWindow
 		}
 		
 		oTabDialog.EndDialog(1);
-		this.oTabDialog = new Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog(this, this.oProject);
+		this.oTabDialog = new Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog(this, new Vulcan.__Usual(this.oProject));
 		this.DrawDynamicTabDialog();
 		if ( !(VulcanRTFuncs.Functions.Empty(strFlagID)) ) {
 			oTabDialog.SelectFlag(strFlagID);
@@ -253,10 +269,10 @@ public class ArticleWindow : Torvoza.Galtenix.ProjectLibrary.DynamicTabWindow
 		
 		// An offered article resolves to the planned article of its tender article; either link
 		// being empty aborts the load. An empty item keeps the current oArticle.
-		if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ARTICLE")) {
+		if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new Vulcan.__Usual(oItem), "ARTICLE")) {
 			oArticle = (Torvoza.Galtenix.Classes.Article) oItem;
 		} else {
-			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "OFFEREDARTICLE")) {
+			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new Vulcan.__Usual(oItem), "OFFEREDARTICLE")) {
 				Torvoza.Galtenix.Classes.OfferedArticle oOfferedArticle = (Torvoza.Galtenix.Classes.OfferedArticle) oItem;
                 if (VulcanRTFuncs.Functions.Empty(oOfferedArticle.TenderArticle))
                 {
@@ -419,7 +435,7 @@ public class ArticleWindow : Torvoza.Galtenix.ProjectLibrary.DynamicTabWindow
 
 	
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override  Vulcan.__Usual OpenYellowNote(params Vulcan.__Usual[] _Ccp) 
+	public virtual  Vulcan.__Usual OpenYellowNote(params Vulcan.__Usual[] _Ccp) 
 	{
 		// Acts as a toggle: opening shows the note near the bottom-right of the core window, 310
 		// by 100 pixels in from its corner, and hides the info panel; closing reverses both.
@@ -443,7 +459,7 @@ public class ArticleWindow : Torvoza.Galtenix.ProjectLibrary.DynamicTabWindow
 
 	
 
-	public override  void PrintCustomReport(Torvoza.Galtenix.Classes.JrxmlReportInfo oReport) 
+	public virtual  void PrintCustomReport(Torvoza.Galtenix.Classes.JrxmlReportInfo oReport) 
 	{
 		JrxmlReportManager oJrxmlReportManager;
 		
@@ -540,7 +556,7 @@ public class ArticleWindow : Torvoza.Galtenix.ProjectLibrary.DynamicTabWindow
 			} else {
 				if (!VulcanRTFuncs.Functions.Empty(this.ListWindow) && VulcanRTFuncs.Functions.IsMethod(this.ListWindow, "_UPDATEITEM"))
                 {
-					VulcanRTFuncs.Functions.Send(this.ListWindow, new Vulcan.__Symbol("_UPDATEITEM"), this.oArticle, new Vulcan.__Symbol("UPDATE"));
+					VulcanRTFuncs.Functions.Send(this.ListWindow, new Vulcan.__Symbol("_UPDATEITEM"), new Vulcan.__Usual(this.oArticle), new Vulcan.__Symbol("UPDATE"));
 				}
 			}
 		}

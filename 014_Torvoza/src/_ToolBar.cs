@@ -144,4 +144,8 @@ public class _ToolBar : Vulcan.VO.ToolBar
 	}
 	protected Torvoza.Galtenix.Classes.Project oProject;
 	protected int nPermissionGroup;
+	[ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
+	public _ToolBar(params __Usual[] a) : base(a)
+	{
+	}
 }

@@ -168,4 +168,10 @@ public class DynamicFlagWindow : TabDialogPage
 
     /// <summary>The buttons AppendButton put in the bottom row, left to right.</summary>
     protected __Array aButtons = new __Array();
+
+    /// <summary>The number of the page's flag ("" without a flag).</summary>
+    public virtual string FlagNo
+    {
+        get { return oFlag == null ? "" : Functions.AsString(oFlag.FlagNo); }
+    }
 }

@@ -209,11 +209,13 @@ public abstract class AbstractLevelItemTreeWindow : ChildAppWindow
     [ClipperCallingConvention(new string[] { })]
     public virtual void ShowIFCLevels(params __Usual[] a)
     {
+        lShowIfcLevels = true;
     }
 
     [ClipperCallingConvention(new string[] { })]
     public virtual void HideIFCLevels(params __Usual[] a)
     {
+        lShowIfcLevels = false;
     }
 
     /// <summary>The tree saves each change at once, so there is nothing left to save.</summary>
@@ -228,6 +230,9 @@ public abstract class AbstractLevelItemTreeWindow : ChildAppWindow
     {
         return __Usual.ToObject(oTreeView.GetSelectedItem()) as TreeViewItem;
     }
+
+    /// <summary>Whether the IFC model's levels are shown in the tree (ShowIFCLevels/HideIFCLevels).</summary>
+    protected bool lShowIfcLevels;
 }
 
 /// <summary>A tree of levels the caller fills with AddTopItemWithChilds (reports, a selection of levels).</summary>

@@ -52,5 +52,20 @@ namespace Torvoza.Galtenix.GUI
         {
             return true;
         }
+
+        /// <summary>The note's place in its owner's canvas (VO coordinates, from the bottom left).</summary>
+        public virtual Point Origin
+        {
+            get
+            {
+                int nHeight = this.Surface.Parent == null ? this.Surface.Height : this.Surface.Parent.ClientSize.Height;
+                return new Point(this.Surface.Left, nHeight - this.Surface.Bottom);
+            }
+            set
+            {
+                int nHeight = this.Surface.Parent == null ? 0 : this.Surface.Parent.ClientSize.Height;
+                this.Surface.Location = new System.Drawing.Point((int)value.X, Math.Max(0, nHeight - (int)value.Y - this.Surface.Height));
+            }
+        }
     }
 }

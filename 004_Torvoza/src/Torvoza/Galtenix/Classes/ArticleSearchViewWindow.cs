@@ -13,6 +13,12 @@ namespace Torvoza.Galtenix.Classes
 
         private bool lShowPurchaseData = false;
 
+        [ClipperCallingConvention(new string[] { "oOwner", "oProject", "lShowPurchaseData" })]
+        public ArticleSearchViewWindow(Window oOwner, Project oProject, bool lShowPurchaseData) : base(new __Usual(oOwner), new __Usual(oProject))
+        {
+            this.lShowPurchaseData = lShowPurchaseData;
+        }
+
         
 
         

@@ -73,4 +73,31 @@ public class _DropDownToolBar : _ToolBar
 	{
 		this.EnableButtonDropDown(nToolbarAIDToAddDropDown, (_Menu) new ContextMenu(oPrintSubMenu, oProject, 888, 888), true);
 	}
+	[ClipperCallingConvention(new string[] { "oProject", "nPermissionGroup" })]
+	public _DropDownToolBar(params Vulcan.__Usual[] a) : base()
+	{
+		this.oProject = a != null && a.Length > 0 ? Vulcan.__Usual.ToObject(a[0]) as Project : null;
+		this.nPermissionGroup = a != null && a.Length > 1 && a[1].IsNumeric ? (int) a[1] : 0;
+		this._aDropDownMenus = new __Array(new __Usual[0]);
+	}
+	public _DropDownToolBar(Project oProject, int nPermissionGroup) : this(new __Usual(oProject), nPermissionGroup)
+	{
+	}
+	/// <summary>
+	/// Gives the button of nItemID the drop-down oMenu (a row of _aDropDownMenus; a later call for
+	/// the same button replaces it). lWholeDropDown: the whole button opens the menu, not only its arrow.
+	/// </summary>
+	public virtual bool EnableButtonDropDown(int nItemID, Menu oMenu, bool lWholeDropDown)
+	{
+		for (int i = 0; i < (int) VulcanRTFuncs.Functions.ALen(this._aDropDownMenus); i = i + 1)
+		{
+			if (this._aDropDownMenus.__GetElement(new int[] { i, 0 }) == nItemID)
+			{
+				this._aDropDownMenus.__SetElement(new __Usual(oMenu), new int[] { i, 1 });
+				return true;
+			}
+		}
+		VulcanRTFuncs.Functions.AAdd(this._aDropDownMenus, new __Usual(new __Array(new __Usual[] { nItemID, new __Usual(oMenu), lWholeDropDown })));
+		return true;
+	}
 }

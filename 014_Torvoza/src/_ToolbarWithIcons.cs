@@ -68,4 +68,12 @@ public class _ToolbarWithIcons : _DropDownToolBar
 		this.AppendItem(new __Usual[] { 0 });
 	}
 	protected global::Vulcan.VO.ImageList oImageList;
+	[ClipperCallingConvention(new string[] { "oProject", "nPermissionGroup" })]
+	public _ToolbarWithIcons(params Vulcan.__Usual[] a) : base(a)
+	{
+		this.oImageList = new Vulcan.VO.ImageList(new __Usual[] { 0, new Vulcan.VO.Dimension(0x10, 0x10) });
+	}
+	public _ToolbarWithIcons(Project oProject, int nPermissionGroup) : this(new __Usual(oProject), nPermissionGroup)
+	{
+	}
 }

@@ -981,7 +981,13 @@ namespace Vulcan.VO
             SWF.ToolStripButton b = new SWF.ToolStripButton(cTitle.UsualType == __Usual.STRING ? (string)cTitle : "");
             object bmp = __Usual.ToObject(oBmp);
             if (bmp is Bitmap) b.Image = ((Bitmap)bmp).Value;
-            b.Click += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.MenuCommand(new MenuCommandEvent { ItemID = cmd }); };
+            b.Click += (s, e) =>
+            {
+                // A button with a drop-down menu (__GetButtonDropDownMenu) opens it instead.
+                ContextMenu m = __Usual.ToObject(__GetButtonDropDownMenu(new __Usual(Strip.Handle), cmd)) as ContextMenu;
+                if (m != null) { m.ShowAsPopup(Owner); return; }
+                Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.MenuCommand(new MenuCommandEvent { ItemID = cmd });
+            };
             _buttons[cmd] = b;
             Strip.Items.Add(b);
             return true;

@@ -11,10 +11,10 @@ using Functions = VulcanRTFuncs.Functions;
 /// (Project.Action(nAID): id, hyper label with the command name and caption, permission and
 /// permission group). An appended action is disabled when the user lacks its permission. Plain
 /// items can be added with Add (their ids come from Library's menu id counter). (oProject,
-/// nPermissionGroup)
+/// nPermissionGroup). A VO context menu, so it also goes where one is taken (a control's ContextMenu).
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-public class _Menu : Menu
+public class _Menu : Vulcan.VO.ContextMenu
 {
     protected Project oProject;
     protected int nPermissionGroup;

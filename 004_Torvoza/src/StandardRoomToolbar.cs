@@ -15,7 +15,7 @@ public partial class StandardRoomToolBar : _ToolbarWithIcons
 	private _Menu oMenu;
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void Populate(params __Usual[] args)
+	public virtual void Populate(params __Usual[] args)
 	{
 		AppendItemAID(1065, (ResourceID)new Resource_IDT_ADD(), this.oMenu);
 		AppendItemAID(1043, (ResourceID)new Resource_IDT_X(), this.oMenu);

@@ -444,6 +444,23 @@ namespace Vulcan.VO
             __Surface.Resize += (s, e) => Resize(new ResizeEvent { Size = new Dimension(__Surface.Width, __Surface.Height) });
         }
         protected virtual SWF.Control CreateSurface() { return new SWF.Control(); }
+        private ContextMenu _contextMenu;
+        private bool _contextMenuHooked;
+        /// <summary>The menu a right click on the control opens over its owner window (VO Control:ContextMenu).</summary>
+        public virtual ContextMenu ContextMenu
+        {
+            get { return _contextMenu; }
+            set
+            {
+                _contextMenu = value;
+                if (value != null && value.Owner.IsNil) value.Owner = Owner;
+                if (!_contextMenuHooked)
+                {
+                    _contextMenuHooked = true;
+                    __Surface.MouseUp += (s, e) => { if (e.Button == SWF.MouseButtons.Right && _contextMenu != null) _contextMenu.ShowAsPopup(_contextMenu.Owner); };
+                }
+            }
+        }
         // VO control event methods; focus changes of the WinForms control call FocusChange
         public virtual __Usual FocusChange(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual KeyDown(params __Usual[] a) { return __Usual._NIL; }

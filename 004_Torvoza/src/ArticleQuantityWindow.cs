@@ -75,7 +75,7 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
         oArticleOccurrence = (ArticleOccurrence)((DBRecordListWindowCommon)oItemsListWindow).GetSelectedDBRecord();
         // A sub-article window is only opened for a selected occurrence that has an article.
         if (!Functions.Empty((__Usual)(object)oArticleOccurrence) && !Functions.Empty((__Usual)(object)oArticleOccurrence.Article)) {
-            oSaqw = new SubArticleQuantityWindow(this.Owner, (__Usual)(object)oProject, oListType);
+            oSaqw = new SubArticleQuantityWindow(this.Owner, oProject, oListType);
             oSaqw.ListWindow = (ListWindowCommon)oItemsListWindow;
             oSaqw.FillData((DBItem)oArticleOccurrence.Article);
             oSaqw.Show();
@@ -533,5 +533,27 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
             oA.DELETED = false;
         }
         ((DBRecordListWindowCommon)oItemsListWindow).UpdateSelectedItems();
+    }
+    protected _Menu oMenu;
+    /// <summary>
+    /// Panes: 1 the owner's information (the subclass sets it), 2 the occurrence list, 3 the canvas
+    /// of the sum line and, with lUseButtonWindow, the save and close buttons.
+    /// </summary>
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject", "lUseButtonWindow", "oDim", "oListType" })]
+    public ArticleQuantityWindow(__Usual oOwner, __Usual oProject, __Usual lUseButtonWindow, __Usual oDim, EquipmentListType oListType)
+        : base(oOwner, oProject)
+    {
+        this.oListType = oListType;
+        this.oArticleManager = (ArticleManager)this.oProject.ArticleManager;
+        this.oItemsListWindow = new OccurrenceListWindow(this, oProject);
+        this.oListView = ((ListWindowCommon)this.oItemsListWindow).ListView;
+        this.SetPaneClient(this.oItemsListWindow, 2);
+        DialogWindow oCanvas = new DialogWindow(this, "IDD_DEFDLG", false);
+        oCanvas.Size = new Dimension(600, 50);
+        this.SetPaneClient(oCanvas, 3);
+        if (Functions.IsLogic(lUseButtonWindow) && (bool)lUseButtonWindow)
+            this.oBD = new SaveChangeListButtonDrawer(oCanvas, this.oProject);
+        if (!oDim.IsNil)
+            this.Size = (Dimension)__Usual.ToObject(oDim);
     }
 }

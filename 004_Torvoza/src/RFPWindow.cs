@@ -220,10 +220,10 @@ void DrawToolbar(Project oProject, _Menu oMenu) {
 	ToolBar = Functions.IVarGet(__Usual.ToObject(((Window)this).Menu), "Toolbar");
 	_ = oToolBar.AppendItemAID(1092, "", new Resource_IDT_NAV_LEFT_GREEN(), oMenu);
 	_ = oToolBar.AppendItemAID(1091, "", new Resource_IDT_NAV_RIGHT_GREEN(), oMenu);
-	_ = oToolBar.AppendSeperator();
+	oToolBar.AppendSeperator();
 	_ = oToolBar.AppendItemAID(1053, new Resource_IDT_DISC_BLUE(), oMenu);
 	int nCopyID = oToolBar.AppendItemParams(new __Symbol("NA"), Language.GetLang("LANG_COPY") + "...", "", new Resource_IDT_COPY(), 2, 2, 0, oMenu);
-	_ = oToolBar.AppendSeperator();
+	oToolBar.AppendSeperator();
 	_ = oToolBar.AppendItemAID(1090, new Resource_IDT_PRINTER(), null);
 	int nViewOptionsID = oToolBar.AppendItemParams(new __Symbol("NA"), Language.GetLang("LANG_VIEW_OPTIONS"), "", new Resource_IDT_ROW(), 3, 2, 0, oMenu);
 	_ = oToolBar.AppendItemAID(1040, new Resource_IDT_LOG(), oMenu);

@@ -6,6 +6,7 @@ using Torvoza.Galtenix.Language;
 using Vulcan;
 using Vulcan.VO;
 using GalteNix;
+using Torvoza.Galtenix.WindowsApp;
 public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
     protected Torvoza.Galtenix.WCF.IDbToModelWcfClient oRevitLink;
     public override void ArticleQuantityMenuNewQuantity(params __Usual[] a) {
@@ -715,5 +716,12 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
         this.Pointer = new Pointer(6);
         this.FillData(this.oItem);
 
+    }
+    /// <summary>The equipment of a room for oListType: its menu (equipment group 3) and tool bar.</summary>
+    public RoomArticleQuantityWindow(__Usual oOwner, Project oProject, EquipmentListType oListType)
+        : base(oOwner, new __Usual(oProject), true, __Usual._NIL, oListType) {
+        this.oMenu = new _Menu(new __Usual(oProject), 3);
+        this.Menu = this.oMenu;
+        DrawToolbar(this.oProject, this.oMenu);
     }
 }

@@ -33,6 +33,18 @@ public class RoomDynamicTabWindow : DynamicTabWindow
 		oInfoWindow = new InfoWindowDrawer((Vulcan.__Usual)(object)oTabDialog, (Vulcan.__Usual)(object)oPos);
 	}
 
+	/// <summary>
+	/// The room windows (requirements, template requirements): lAddPictures adds the pictures and
+	/// documents tab. Both callers pass true for the two logicals; the second is not read in the
+	/// window's code and is kept as lOption.
+	/// </summary>
+	public RoomDynamicTabWindow(Vulcan.VO.Window oOwner, Torvoza.Galtenix.Classes.Project oProject, bool lAddPictures, bool lOption)
+		: base(new Vulcan.__Usual(oOwner), new Vulcan.__Usual(oProject))
+	{
+		this.oRoomManager = (RoomManager)oProject.RoomManager;
+		this.lAddPictures = lAddPictures;
+	}
+
 	public virtual InfoWindowDrawer InfoWindow
 	{
 		get { return this.oInfoWindow; }

@@ -502,4 +502,11 @@ public class SubArticleQuantityWindow : ArticleQuantityWindow {
 		RetCode = Vulcan.__Usual._NIL;
 		return RetCode;
 	}
+	/// <summary>The sub-articles of an article occurrence for oListType: its menu (equipment group 3) and tool bar.</summary>
+	public SubArticleQuantityWindow(__Usual oOwner, Project oProject, EquipmentListType oListType)
+		: base(oOwner, new __Usual(oProject), true, __Usual._NIL, oListType) {
+		this.oMenu = new _Menu(new __Usual(oProject), 3);
+		this.Menu = this.oMenu;
+		DrawToolbar(this.oProject, this.oMenu);
+	}
 }

@@ -401,5 +401,8 @@ namespace Torvoza.Galtenix.ProjectLibrary
         public virtual void PrintReport()
         {
         }
+
+        /// <summary>Height of the tab control that the kinds set before drawing the tab dialog (0: not set).</summary>
+        protected int nTabControlHeight;
     }
 }

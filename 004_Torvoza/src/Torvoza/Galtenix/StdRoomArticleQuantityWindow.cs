@@ -315,5 +315,17 @@ namespace Torvoza.Galtenix
             // The report is limited to this room by its function number.
             reports.RunReport(this.nEquipmentListReportId, "&room-number=" + oRoom.RoomFunctionNumber);
         }
-    }
+            /// <summary>
+        /// The equipment of a room template for oListType: its menu (equipment group 3) and tool
+        /// bar. The caller's last logical (RoomManager passes false) is not read anywhere the
+        /// window's code shows; it is kept as lOption.
+        /// </summary>
+        public StdRoomArticleQuantityWindow(__Usual oOwner, Project oProject, __Usual lUseButtonWindow, EquipmentListType oListType, bool lOption)
+            : base(oOwner, new __Usual(oProject), lUseButtonWindow, __Usual._NIL, oListType)
+        {
+            this.oMenu = new _Menu(new __Usual(oProject), 3);
+            this.Menu = this.oMenu;
+            DrawToolbar(this.oProject, this.oMenu);
+        }
+}
 }

@@ -26,7 +26,7 @@ public class ItemFieldsSelectionButtonWindow : Vulcan.VO.DialogWindow
 	[ClipperCallingConvention(new string[] { })]
 	public virtual void DeSelectAll(params __Usual[] args)
 	{
-		((global::ListWindowCommon)this.oSelectionWin).DeselectAll();
+		((global::Torvoza.Galtenix.Classes.ListWindowCommon)this.oSelectionWin).DeselectAll();
 	}
 
 	[ClipperCallingConvention(new string[] { "oRE" })]
@@ -55,7 +55,7 @@ public class ItemFieldsSelectionButtonWindow : Vulcan.VO.DialogWindow
 	[ClipperCallingConvention(new string[] { })]
 	public virtual void SelectAll(params __Usual[] args)
 	{
-		((global::ListWindowCommon)this.oSelectionWin).SelectAll();
+		((global::Torvoza.Galtenix.Classes.ListWindowCommon)this.oSelectionWin).SelectAll();
 	}
 
 

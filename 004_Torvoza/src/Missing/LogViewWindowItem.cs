@@ -60,9 +60,37 @@ public class LogViewWindowItem : DBRecordListWindow
                 return new LogRecordManager[] { new LogRecordManagerArticleData(uProject) };
             case "ENUM_LOG_VIEW_TYPE_EXISTING_EQUIPMENT":
                 return new LogRecordManager[] { new LogRecordManagerSimpleExistingEquipment(uProject) };
+            case "ENUM_LOG_VIEW_TYPE_STANDARD_ROOM":
+                if (cSubType == "")
+                    return new LogRecordManager[] { new LogRecordManagerSimpleStdRoomLogs(uProject) };
+                if (cSubType == "ENUM_LOG_VIEW_SUB_TYPE_RFP")
+                    return new LogRecordManager[] { new LogRecordManagerSimpleStdRoomRFPLogs(uProject) };
+                if (cSubType == "ENUM_LOG_VIEW_SUB_TYPE_RST")
+                    return new LogRecordManager[] { new LogRecordManagerSimpleStdRoomRSTLogs(uProject) };
+                if (cSubType.StartsWith("ENUM_LOG_VIEW_SUB_TYPE_EQUIPMENT"))
+                {
+                    // The sub type ends with the equipment list's id.
+                    int nListType;
+                    EquipmentListType oListType = int.TryParse(cSubType.Substring("ENUM_LOG_VIEW_SUB_TYPE_EQUIPMENT".Length), out nListType) ? oProject.RoomPreferencesManager.EquipmentListTypeByID(nListType) : null;
+                    if (oListType != null)
+                        return new LogRecordManager[] { new LogRecordManagerSimpleStdRoomEquipmentLogs(uProject, new __Usual(oListType)) };
+                }
+                break;
             case "ENUM_LOG_VIEW_TYPE_ROOM":
                 if (cSubType == "")
                     return new LogRecordManager[] { new LogRecordManagerRoomHistory(uProject) };
+                if (cSubType == "ENUM_LOG_VIEW_SUB_TYPE_RFP")
+                    return new LogRecordManager[] { new LogRecordManagerRoomRFP(uProject) };
+                if (cSubType == "ENUM_LOG_VIEW_SUB_TYPE_RST")
+                    return new LogRecordManager[] { new LogRecordManagerRoomRST(uProject) };
+                if (cSubType.StartsWith("ENUM_LOG_VIEW_SUB_TYPE_EQUIPMENT"))
+                {
+                    // The sub type ends with the equipment list's id.
+                    int nRoomListType;
+                    EquipmentListType oRoomListType = int.TryParse(cSubType.Substring("ENUM_LOG_VIEW_SUB_TYPE_EQUIPMENT".Length), out nRoomListType) ? oProject.RoomPreferencesManager.EquipmentListTypeByID(nRoomListType) : null;
+                    if (oRoomListType != null)
+                        return new LogRecordManager[] { new LogRecordManagerEquipmentInRoom(uProject, new __Usual(oRoomListType)) };
+                }
                 break;
         }
         return new LogRecordManager[0];

@@ -185,7 +185,7 @@ public class StandardRoomWindow : global::FixedSplitWindow
 	}
 
 	[ClipperCallingConvention(new string[] { "sMethod", "oRoom" })]
-	public override void Notify(params __Usual[] args)
+	public override __Usual Notify(params __Usual[] args)
 	{
 		__Usual sMethod = default(__Usual);
 		if (args != null && args.Length > 0) sMethod = args[0];
@@ -194,6 +194,7 @@ public class StandardRoomWindow : global::FixedSplitWindow
 		{
 			this.oStandardRoomSelector.UpdateSelectedItems();
 		}
+		return __Usual._NIL;
 	}
 
 	[ClipperCallingConvention(new string[] { })]

@@ -374,5 +374,46 @@ namespace Galtenix.Tests
             q.Close();
             return nId;
         }
+        /// <summary>
+        /// C11: the article window ArticleManager opens (ArticleWindow) shows an article of project 1 (caption, core
+        /// pane) and saves a name changed in its core pane to the database.
+        /// </summary>
+        [Fact]
+        public void ArticleWindowShowsAndSavesAnArticle()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            var manager = new global::Torvoza.Galtenix.Classes.ArticleManager(project);
+            project.ArticleManager = manager;
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var ql = new SQLQuery(project.Connection, "INSERT INTO article_func_structure (name, no) VALUES (?, 1) RETURNING level_id", new __Array(new __Usual[] { "Level " + unique }));
+            int nLevel = ql.FieldGetIntByName("level_id");
+            ql.Close();
+            Assert.True(nLevel > 0);
+            var article = new Article(0, project);
+            article.ArticleFuncLevel = nLevel;
+            article.Name = "Article " + unique;
+            Assert.True(article.Save());
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                var window = new global::ArticleWindow(shell, new __Usual(project));
+                Assert.True(window.Load(article, false, true));
+                Assert.Equal(article.ArticleNumber + " - Article " + unique, window.Caption);
+                var core = (global::Torvoza.Galtenix.GUI.ArticleCoreWindow)__Usual.ToObject(window.GetPaneClient(1));
+                Assert.Equal("Article " + unique, core.GetArticleName());
+                core.SetArticleName("Renamed " + unique);
+                Assert.True(window.Save());
+                var q = new SQLQuery(project.Connection, "SELECT name FROM article WHERE article_id=?", new __Array(new __Usual[] { article.ID }));
+                Assert.Equal("Renamed " + unique, q.FieldGetStringByName("name"));
+                q.Close();
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+            }
+        }
     }
 }

@@ -8,9 +8,10 @@ using Vulcan.VO;
 namespace Torvoza.Galtenix.GUI
 {
     /// <summary>
-    /// The core pane of the article window (ArticleWindow): the article's number and name (edits),
-    /// its responsibility, and an info line with who changed it last and when. FillData shows an
-    /// article, Save writes number and name back and saves it, UpdateLastChanged refreshes the
+    /// The core pane of the article window (ArticleWindow): the article's number (the database
+    /// numbers articles, so it is shown read-only), its name (edit), its responsibility, and an
+    /// info line with who changed it last and when. FillData shows an article, Save writes a
+    /// changed name back and saves it, UpdateLastChanged refreshes the
     /// info line; the yellow note is laid over the info line (HideInfo/ShowInfo). The NS3420 page
     /// offers its text as the article name (Get/SetArticleName). (oOwner, oProject)
     /// </summary>
@@ -34,6 +35,7 @@ namespace Torvoza.Galtenix.GUI
             oProject = a != null && a.Length > 1 ? __Usual.ToObject(a[1]) as Project : null;
             oNumberLabel = new FixedText(new __Usual[] { this, 101, new Point(new __Usual[] { 10, 110 }), new Dimension(new __Usual[] { 110, 20 }), Torvoza.Galtenix.Language.Language.GetLang("LANG_ARTICLE_NUMBER") });
             oNumberSLE = new SingleLineEdit(new __Usual[] { this, 102, new Point(new __Usual[] { 125, 110 }), new Dimension(new __Usual[] { 150, 20 }) });
+            oNumberSLE.ReadOnly = true;
             oNameLabel = new FixedText(new __Usual[] { this, 103, new Point(new __Usual[] { 10, 85 }), new Dimension(new __Usual[] { 110, 20 }), Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME") });
             oNameSLE = new SingleLineEdit(new __Usual[] { this, 104, new Point(new __Usual[] { 125, 85 }), new Dimension(new __Usual[] { 400, 20 }) });
             oResponsibilityLabel = new FixedText(new __Usual[] { this, 105, new Point(new __Usual[] { 10, 60 }), new Dimension(new __Usual[] { 110, 20 }), Torvoza.Galtenix.Language.Language.GetLang("LANG_RESPONSIBILITY") });
@@ -78,7 +80,6 @@ namespace Torvoza.Galtenix.GUI
         public virtual void SetReadOnly(bool lValue)
         {
             lReadOnly = lValue;
-            oNumberSLE.ReadOnly = lValue;
             oNameSLE.ReadOnly = lValue;
         }
 
@@ -103,25 +104,15 @@ namespace Torvoza.Galtenix.GUI
             oNameSLE.TextValue = cName;
         }
 
-        /// <summary>Writes a changed number or name to the article and saves it; true when nothing had to be saved.</summary>
+        /// <summary>Writes a changed name to the article and saves it; true when nothing had to be saved.</summary>
         [ClipperCallingConvention(new string[] { })]
         public virtual bool Save(params __Usual[] a)
         {
             if (oArticle == null || lReadOnly)
                 return true;
-            bool lChanged = false;
-            if (!global::Library.Functions.StrEquals(oNumberSLE.TextValue, oArticle.ArticleNumber))
-            {
-                oArticle.ArticleNumber = oNumberSLE.TextValue;
-                lChanged = true;
-            }
-            if (!global::Library.Functions.StrEquals(oNameSLE.TextValue, oArticle.Name))
-            {
-                oArticle.Name = oNameSLE.TextValue;
-                lChanged = true;
-            }
-            if (!lChanged)
+            if (global::Library.Functions.StrEquals(oNameSLE.TextValue, oArticle.Name))
                 return true;
+            oArticle.Name = oNameSLE.TextValue;
             bool lOk = oArticle.Save();
             UpdateLastChanged();
             return lOk;

@@ -32,6 +32,11 @@ public class DynamicDrawerDBRecordDialog : DynamicGUIDialog
             oContainer.Item = oRecord;
     }
 
+    public DynamicDrawerDBRecordDialog(Window oOwner, DynamicGUIDrawer oDrawer, GUIElementDBItemContainer oContainer, object oRecord, string cCaption)
+        : this(new __Usual(oOwner), new __Usual(oDrawer), new __Usual(oContainer), new __Usual(oRecord), cCaption)
+    {
+    }
+
     public virtual GUIElementDBItemContainer Container
     {
         get { return oContainer; }

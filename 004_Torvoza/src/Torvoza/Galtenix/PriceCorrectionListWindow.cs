@@ -26,7 +26,7 @@ namespace Torvoza.Galtenix
 				// twice.
 				if ( VulcanRTFuncs.Functions.IsMethod( __Usual.ToObject(Owner), "NOTIFY") )
 				{
-					VulcanRTFuncs.Functions.Send(Owner, new __Symbol("NOTIFY"), new __Symbol("UPDATE"), oPC);
+					VulcanRTFuncs.Functions.Send(Owner, new __Symbol("NOTIFY"), new __Symbol("UPDATE"), new __Usual(oPC));
 				}
 			}
 		}
@@ -69,7 +69,7 @@ namespace Torvoza.Galtenix
 				{
 					if ( VulcanRTFuncs.Functions.IsMethod( __Usual.ToObject(Owner), "NOTIFY") )
 					{
-						VulcanRTFuncs.Functions.Send(Owner, new __Symbol("NOTIFY"), new __Symbol("UPDATE"), oPC);
+						VulcanRTFuncs.Functions.Send(Owner, new __Symbol("NOTIFY"), new __Symbol("UPDATE"), new __Usual(oPC));
 					}
 					result = oPC;
 				}

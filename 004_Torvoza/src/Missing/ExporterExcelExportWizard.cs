@@ -3,6 +3,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Excel;
 using Torvoza.Wpf.Controls;
 using Vulcan;
+using Vulcan.Internal;
 using Vulcan.VO;
 using Lang = Torvoza.Galtenix.Language.Language;
 
@@ -15,11 +16,40 @@ namespace Torvoza.Galtenix.Excel
     /// </summary>
     public class ExcelExportOptionWindow : ExportOptionWindow
     {
-        public ExcelExportOptionWindow(Window oOwner, Project oProject, string cHeader, string cDescription)
+        protected string cSpecificationMethod;
+
+        /// <summary>
+        /// cSpecificationMethod: the choose method of the export's specification restriction
+        /// (CHOOSEARTICLESPESEFICATION, CHOOSERFPSPESEFICATION, CHOOSEROOMSURFACETREATMENTSPESEFICATION) —
+        /// its search result becomes option "Specification", which the dynamic-data exporters restrict
+        /// by; "" for an export without one.
+        /// </summary>
+        public ExcelExportOptionWindow(Window oOwner, Project oProject, string cHeader, string cDescription, string cSpecificationMethod)
             : base(oOwner, oProject, null, new TabWindowDrawerProperties())
         {
             this.cHeader = cHeader;
             this.cDescription = cDescription;
+            this.cSpecificationMethod = cSpecificationMethod ?? "";
+            if (this.cSpecificationMethod.Length > 0)
+                DrawControls();
+        }
+
+        /// <summary>The specification row: its text (set by the choose method) and the button that runs the search.</summary>
+        [ClipperCallingConvention(new string[] { })]
+        public override void DrawControls(params __Usual[] a)
+        {
+            if (cSpecificationMethod.Length == 0)
+                return;
+            FieldCache oField = new FieldCache();
+            oField.Label = "Specification";
+            oField.CalculateFunction = cSpecificationMethod;
+            GUIElementText oText = new GUIElementText();
+            oText.FieldCache = oField;
+            GUIElementButton oButton = new GUIElementButton(new __Usual[] { cSpecificationMethod, 1, Lang.GetLang("LANG_CHOOSE"), "" });
+            DynamicGUIDrawer oDrawer = new DynamicGUIDrawer();
+            oDrawer.Add(new __Usual[] { Lang.GetLang("LANG_SPECIFICATION"), new __Array(new __Usual[] { new __Usual(oText), new __Usual(oButton) }) });
+            oDrawer.Draw(this, new Point(new __Usual[] { 10, (int)VulcanRTFuncs.Functions.IVarGet(this.CanvasArea, "Height") - 10 }));
+            oGUIElementCollection = new GUIElementCollection(new __Array(new __Usual[] { new __Usual(oText) }));
         }
     }
 
@@ -43,11 +73,17 @@ namespace Torvoza.Galtenix.Excel
             oExporter.BuildExportAttributes();
             var aColumns = new ObservableCollection<IAttributeDefinition>();
             oExporter.FillExportAttributeCollection(aColumns);
-            oRestrictionWin = new ExcelExportOptionWindow(this, oProject, Lang.GetLang("LANG_RESTRICTIONS"), Lang.GetLang("LANG_EXPORT_RESTRICTIONS_DESC"));
+            oRestrictionWin = new ExcelExportOptionWindow(this, oProject, Lang.GetLang("LANG_RESTRICTIONS"), Lang.GetLang("LANG_EXPORT_RESTRICTIONS_DESC"), _SpecificationMethod);
             oListView = new ExcelExportGridListViewDialog(this, oProject, aColumns);
             oListView.Header = Lang.GetLang("LANG_CHOOSE_FIELDS_TO_INCLUDE");
             oListView.Description = Lang.GetLang("LANG_CHOOSE_FIELDS_TO_INCLUDE_DESC");
             BuildWizard(new __Array(new __Usual[] { new __Usual(oRestrictionWin), new __Usual(oListView) }));
+        }
+
+        /// <summary>The choose method of the kind's specification restriction ("" for none; see ExcelExportOptionWindow).</summary>
+        protected virtual string _SpecificationMethod
+        {
+            get { return ""; }
         }
 
         /// <summary>The exporter of the kind, writing into oExcel.</summary>
@@ -104,6 +140,7 @@ namespace Torvoza.Galtenix.Excel
     public class Article2ExcelWizard : ExporterExcelExportWizard
     {
         public Article2ExcelWizard(Window oOwner, Project oProject, ReportViewWindow oReportWindow) : base(oOwner, oProject, oReportWindow, ExportType.Article2Excel) { }
+        protected override string _SpecificationMethod { get { return "CHOOSEARTICLESPESEFICATION"; } }
         protected override ExcelExporter _CreateExporter(Project oProject, IExcelWrapper oExcel) { return new ArticleExcelExporter(oProject, oExcel); }
     }
 
@@ -134,6 +171,7 @@ namespace Torvoza.Galtenix.Excel
     public class Room2ExcelWizard : ExporterExcelExportWizard
     {
         public Room2ExcelWizard(Window oOwner, Project oProject, ReportViewWindow oReportWindow) : base(oOwner, oProject, oReportWindow, ExportType.Room2Excel) { }
+        protected override string _SpecificationMethod { get { return "CHOOSERFPSPESEFICATION"; } }
         protected override ExcelExporter _CreateExporter(Project oProject, IExcelWrapper oExcel) { return new RoomExcelExporter(oProject, oExcel, oProject.RFPWindowCache); }
     }
 
@@ -152,6 +190,7 @@ namespace Torvoza.Galtenix.Excel
     public class RoomSurfaceTreatment2ExcelWizard : ExporterExcelExportWizard
     {
         public RoomSurfaceTreatment2ExcelWizard(Window oOwner, Project oProject, ReportViewWindow oReportWindow) : base(oOwner, oProject, oReportWindow, ExportType.RoomSurfaceTreatment2Excel) { }
+        protected override string _SpecificationMethod { get { return "CHOOSEROOMSURFACETREATMENTSPESEFICATION"; } }
         protected override ExcelExporter _CreateExporter(Project oProject, IExcelWrapper oExcel) { return new RoomSurfaceTreatmentExcelExporter(oProject, oExcel); }
     }
 

@@ -92,7 +92,7 @@ public class DBItemDetailWindow : ChildAppWindow
     /// <summary>Makes every drawn element read-only (or editable again).</summary>
     public virtual void SetReadOnly(bool lReadOnly)
     {
-        foreach (__Usual uElement in oDrawer.GUIElements ?? new __Array())
+        foreach (__Usual uElement in oDrawer.GUIElementsFlat ?? new __Array())
         {
             GUIElement oElement = __Usual.ToObject(uElement) as GUIElement;
             if (oElement != null)

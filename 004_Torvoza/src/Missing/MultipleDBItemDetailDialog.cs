@@ -106,9 +106,14 @@ public class MultipleDBItemDetailDialog : ResizableDialog
             return;
         foreach (__Usual uElement in aGUIElements)
         {
-            GUIElement oElement = __Usual.ToObject(uElement) as GUIElement;
-            if (oElement != null && oElement.Control != null)
-                oElement.Control.Surface.TextChanged += (s, e) => lHasChanged = true;
+            // a drawer's rows are arrays of elements
+            __Array aRow = Functions.IsArray(uElement) ? (__Array)uElement : new __Array(new __Usual[] { uElement });
+            foreach (__Usual uRowElement in aRow)
+            {
+                GUIElement oElement = __Usual.ToObject(uRowElement) as GUIElement;
+                if (oElement != null && oElement.Control != null)
+                    oElement.Control.Surface.TextChanged += (s, e) => lHasChanged = true;
+            }
         }
     }
 

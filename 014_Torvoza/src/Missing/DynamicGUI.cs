@@ -470,16 +470,21 @@ public class DynamicGUIDrawer
         set { oProperties = value ?? new DrawerProperties(); }
     }
 
-    /// <summary>The elements in the order they were added (those of a several-element row one by one).</summary>
+    /// <summary>The rows in the order they were added, each an array of its elements (as the VO drawer gives them:
+    /// callers index [row, column]; GUIElementCollection opens the rows).</summary>
     public virtual __Array GUIElements
     {
         get
         {
-            __Array aAll = new __Array();
+            __Array aRows = new __Array();
             for (int i = 0; i < Functions.ALen(aElements); i++)
+            {
+                __Array aRow = new __Array();
                 foreach (GUIElement o in _RowElements(i))
-                    Functions.AAdd(aAll, o);
-            return aAll;
+                    Functions.AAdd(aRow, o);
+                Functions.AAdd(aRows, aRow);
+            }
+            return aRows;
         }
     }
 
@@ -493,6 +498,13 @@ public class DynamicGUIDrawer
     [ClipperCallingConvention(new string[] { "cLabel", "oElement" })]
     public virtual void Add(params __Usual[] a)
     {
+        // Add({oElement, …}) alone: a row of elements without a label (the row brings its own FixedText)
+        if (a != null && a.Length == 1 && Functions.IsArray(a[0]))
+        {
+            Functions.AAdd(aLabels, "");
+            Functions.AAdd(aElements, a[0]);
+            return;
+        }
         string cLabel = a != null && a.Length > 0 && !a[0].IsNil ? Functions.AsString(a[0]) : "";
         __Usual uElement = a != null && a.Length > 1 ? a[1] : __Usual._NIL;
         if (Functions.IsArray(uElement))
@@ -618,7 +630,7 @@ public class DynamicGUIDrawer
         get
         {
             __Array aValues = new __Array();
-            foreach (__Usual uElement in GUIElements)
+            foreach (__Usual uElement in GUIElementsFlat)
             {
                 GUIElement oElement = (GUIElement)__Usual.ToObject(uElement);
                 Functions.AAdd(aValues, oElement.Value);
@@ -637,6 +649,19 @@ public class DynamicGUIDrawer
     public virtual BoundingBox Draw(__Usual oWindow, __Usual oStart)
     {
         return Draw((Window)__Usual.ToObject(oWindow), (Point)__Usual.ToObject(oStart));
+    }
+
+    /// <summary>The elements one by one, in the order they were added (the rows opened).</summary>
+    public virtual __Array GUIElementsFlat
+    {
+        get
+        {
+            __Array aAll = new __Array();
+            for (int i = 0; i < Functions.ALen(aElements); i++)
+                foreach (GUIElement o in _RowElements(i))
+                    Functions.AAdd(aAll, o);
+            return aAll;
+        }
     }
 }
 

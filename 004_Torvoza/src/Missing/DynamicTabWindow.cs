@@ -176,6 +176,13 @@ namespace Torvoza.Galtenix.ProjectLibrary
                         oElement.Value = oData.Value;
                 }
             }
+            // The fixed pages (pictures and documents …) show the same item.
+            for (int i = 1; i <= oTabControl.TabCount; i++)
+            {
+                TabDialogPage oFixedPage = __Usual.ToObject(oTabControl.GetTabPage(oTabControl.GetTabPageSymName(i))) as TabDialogPage;
+                if (oFixedPage != null && !(oFixedPage is DynamicFlagWindow))
+                    oFixedPage.Load(oFieldDataManager, true);
+            }
             return true;
         }
 

@@ -75,7 +75,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
         oProperties.cUniqueSavedListColumnsKey = Functions.Symbol2String((__Symbol)Functions.ClassName((object)this));
         oListWindow.SetProperties(oProperties);
         oListWindow.OwnerAlignment = (__Usual)(10);
-        ((ListWindowCommon)oListWindow).ListView.ContextMenu = new ContextMenu((__Usual)(new __Array(new __Usual[] { (__Usual)(1069), (__Usual)(1387), (__Usual)(1320) })), (__Usual)(oProject), (__Usual)3, (__Usual)3);
+        ((ListWindowCommon)oListWindow).ListView.ContextMenu = new ContextMenu((__Usual)(new __Array(new __Usual[] { (__Usual)(1069), (__Usual)(1387), (__Usual)(1320) })), new __Usual(oProject), (__Usual)3, (__Usual)3);
         __Array aXTRASORTKEYCOLUMNFIRST = new __Array(new __Usual[] { new __Symbol("ARTICLENUMBER"), new __Symbol("NAME") });
         __Array aXTRASORTKEYCOLUMNLAST = new __Array(new __Usual[] { new __Symbol("RESPONSIBILITY"), new __Symbol("BUDGETGROUP"), new __Symbol("BIPTEXT") });
         ArticleManager oAM = (ArticleManager)oProject.ArticleManager;

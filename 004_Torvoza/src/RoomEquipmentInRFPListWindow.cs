@@ -302,7 +302,7 @@ public class RelationRequirementsInRFPListWindow : TabDialogPage
 		oListWindow . OwnerAlignment = (__Usual) 10 ;
 		
 		// This list has no context menu.
-		oListWindow . ListView . ContextMenu = __Usual._NIL ;
+		oListWindow . ListView . ContextMenu = null ;
 		
 		oListWindow . AddAccessColumn(Language.GetLang("LANG_TYPE") + ":", (__Symbol) "DEFINITION", (__Symbol) "TYPE", 20, (__Usual) "C", 1  ) ;
 		oListWindow . AddAccessColumn(Language.GetLang("LANG_NAME") + ":", (__Symbol) "DEFINITION", (__Symbol) "NAME", 20, (__Usual) "C", 1  ) ;

@@ -1,5 +1,9 @@
 public class RoomPictureAndDocumentsTabPage : PictureAndDocumentsTabPage
 {
+	public RoomPictureAndDocumentsTabPage(Vulcan.__Usual oOwner, Vulcan.__Usual oProject) : base(oOwner, oProject)
+	{
+	}
+
 	/// <summary>
 	/// Only true is passed on, and only when RoomRights is above 2; a false value never makes the
 	/// tab writable.

@@ -1,6 +1,7 @@
 #region Using
 using Vulcan;
 using Vulcan.VO;
+using Torvoza.Galtenix.Classes;
 #endregion
 #region Defines
 #endregion

@@ -4,6 +4,7 @@ using Vulcan.VO;
 using Vulcan.Internal;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.WindowsApp;
 
 [StructLayout(LayoutKind.Auto,CharSet = CharSet.Auto)]
 public class SubArticleQuantityWindow : ArticleQuantityWindow {

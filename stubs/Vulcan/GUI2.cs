@@ -362,6 +362,8 @@ namespace Vulcan.VO
             if (w != null) { w.Form.TopLevel = false; w.Form.FormBorderStyle = SWF.FormBorderStyle.None; w.Form.Dock = SWF.DockStyle.Fill; p.Controls.Add(w.Form); w.Form.Show(); }
             return true;
         }
+        /// <summary>Lays the panes out again (VO does it when the tool bar's height changes).</summary>
+        public virtual void __ResizeSplitView() { oPanes.PerformLayout(); }
         public virtual __Usual GetPaneClient(__Usual nPane) { int n = (int)nPane; return n < 1 || n > _clients.Count ? __Usual._NIL : _clients[n - 1]; }
         /// <summary>SetPaneSize(oDimension, nPane): fixed height of the pane's row (when there are rows
         /// to share) and fixed width of its column (when there are columns to share).</summary>

@@ -10,6 +10,13 @@ namespace Torvoza.Galtenix
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public partial class StandardRoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
 	{
+		/// <summary>The equipment tab of a template's requirements (oOwner, oProject, oEventHandler as RoomEquipmentInRFPListWindow; the template window passes false).</summary>
+		[ClipperCallingConvention(new string[] { "oOwner", "oProject", "oEventHandler" })]
+		public StandardRoomEquipmentInRFPListWindow(params __Usual[] a)
+			: base(a != null && a.Length > 0 ? a[0] : __Usual._NIL, a != null && a.Length > 1 ? a[1] : __Usual._NIL)
+		{
+		}
+
 		[ClipperCallingConvention(new string[] { })]
 		public override void AddSpecialColumn(params __Usual[] a)
 		{

@@ -5,6 +5,7 @@ using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ProjectLibrary.IFC;
+using Torvoza.Galtenix.Browser;
 using Functions = Library.Functions;
 using RTFunctions = VulcanRTFuncs.Functions;
 using Win32Api = VulcanVOWin32APILibrary.Functions;

@@ -7,6 +7,7 @@ using global::Vulcan.VO;
 using global::Torvoza.Galtenix.Classes;
 using global::Torvoza.Galtenix.ProjectLibrary;
 using global::Torvoza.Galtenix.ProjectLibrary.IFC;
+using global::Torvoza.Galtenix.GUI;
 using Functions = global::VulcanRTFuncs.Functions;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]

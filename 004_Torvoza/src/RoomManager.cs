@@ -1986,6 +1986,36 @@ public class RoomManager: NewManager
         return;
     }
 
+    /// <summary>
+    /// Marks the rooms not marked yet as expired (delete_room: the room stays, shown as marked, and
+    /// UnmarkRooms reactivates it), after a confirmation naming the room or the count as
+    /// UnmarkRooms asks it. Needs room rights 2 or better (above 2 nothing is deleted); no reason
+    /// text is asked (the callers give none). True when rooms were marked.
+    /// </summary>
+    public virtual bool MarkRooms(__Array aRooms)
+    {
+        if (Functions.Empty(aRooms) || this.oProject.User.RoomRights > 2)
+            return false;
+        List<Room> oRoomsToMark = new List<Room>();
+        uint n = Functions.ALen(aRooms);
+        for (uint i = 1; i <= n; i++)
+        {
+            Room oRoom = __Usual.ToObject(aRooms.__GetElement((int)i - 1)) as Room;
+            if (oRoom != null && !oRoom.IsMarked)
+                oRoomsToMark.Add(oRoom);
+        }
+        if (oRoomsToMark.Count == 0)
+            return false;
+        String cConfirmMessage = oRoomsToMark.Count == 1
+            ? String.Format("{0} {1} - {2}?", Language.GetLang("LANG_CONFIRM_DELETE_ROOM"), oRoomsToMark[0].RoomFunctionNumber, oRoomsToMark[0].Name)
+            : String.Format("{0} {1} {2}?", Language.GetLang("LANG_CONFIRM_DELETE_ROOM"), oRoomsToMark.Count, Language.GetLang("LANG_ROOMS"));
+        if (!Library.Functions.YesNoWarningBox(Language.GetLang("LANG_DELETE_ROOM"), cConfirmMessage, this.oProject.ShellWindow))
+            return false;
+        foreach (Room oRoom in oRoomsToMark)
+            oRoom.Mark("");
+        return true;
+    }
+
     public virtual void UnmarkRooms(__Array aRooms)
     {
         if (Functions.Empty(aRooms))

@@ -52,4 +52,15 @@ public class OccurrenceListWindow : DBRecordListWindow2
         }
         return base.ListViewMouseButtonDoubleClick(a);
     }
+
+    /// <summary>Drops a sort by a column: the rows keep the order they are loaded in (RefreshListView redraws them).</summary>
+    public virtual void ClearSort()
+    {
+        System.Windows.Forms.ListView oLV = ListView == null ? null : ListView.Surface as System.Windows.Forms.ListView;
+        if (oLV != null)
+        {
+            oLV.ListViewItemSorter = null;
+            oLV.Sorting = System.Windows.Forms.SortOrder.None;
+        }
+    }
 }

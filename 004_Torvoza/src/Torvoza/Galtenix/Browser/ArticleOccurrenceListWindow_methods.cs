@@ -21,7 +21,7 @@ namespace Torvoza.Galtenix.Browser
 			// 240, so on an 800-wide canvas they start at x 680 and 560.
 			__Usual[] args = new __Usual[]{oOwner, (__Usual)(-1), new Point(IVarGet(__Usual.ToObject(oOwner.CanvasArea), "Width") - 120, 9), new Dimension((__Usual)100, (__Usual)20)}; 
 			this.oCloseButton = new PushButton(args); 
-			((Control)this.oCloseButton).HyperLabel = (__Usual)new HyperLabel((__Usual)new __Symbol("ENDWINDOW"), Torvoza.Galtenix.Language.Language.GetLang("LANG_CLOSE")); 
+			((Control)this.oCloseButton).HyperLabel = new HyperLabel((__Usual)new __Symbol("ENDWINDOW"), Torvoza.Galtenix.Language.Language.GetLang("LANG_CLOSE")); 
 			((Control)this.oCloseButton).OwnerAlignment = (__Usual)0x5080; 
 			((Control)this.oCloseButton).Show(); 
 			bool lCanEditEquipment = false;
@@ -34,7 +34,7 @@ namespace Torvoza.Galtenix.Browser
 			}
 			// The edit-rights flag is passed twice, so users without edit rights get both of these
 			// options turned off.
-			this.oSaveButtonController = new SaveChangeListSplitButtonController(oProject, "LastSaveUsingChangeListArticleQuantity", lDefaultForLastSaveUsingChangeListArticleQuantity, lCanEditEquipment, lCanEditEquipment); 
+			this.oSaveButtonController = new SaveChangeListSplitButtonController(new __Usual(oProject), "LastSaveUsingChangeListArticleQuantity", lDefaultForLastSaveUsingChangeListArticleQuantity, lCanEditEquipment, lCanEditEquipment); 
 			oSaveButtonController.Draw(oOwner, new Point(IVarGet(__Usual.ToObject(oOwner.CanvasArea), "Width") - 240, 15), new Dimension((__Usual)100, (__Usual)20)); 
 			((SplitButtonController)this.oSaveButtonController).OwnerAlignment = 0x4080;
 		}
@@ -144,12 +144,12 @@ namespace Torvoza.Galtenix.Browser
 					nEquipmentType = oOccursIn.EquipmentTypeFor(((Occurrence)oRecord).ListType); 
 				}
 
-				__Usual[] paramValue1 = new __Usual[] {oOccursIn, oOccursIn.RoomFunctionNumber, oOccursIn.RFPType, nEquipmentType, oOccursIn.RoomSurfaceTreatmentType, (__Usual)nID, true}; 
+				__Usual[] paramValue1 = new __Usual[] {new __Usual(oOccursIn), oOccursIn.RoomFunctionNumber, oOccursIn.RFPType, nEquipmentType, oOccursIn.RoomSurfaceTreatmentType, (__Usual)nID, true}; 
 				uResult = new __Usual(new RoomlistItemDesc(paramValue1)); 
 			}
 			else
 			{
-				uResult = new __Usual(new DBRecordListItemDesc(cDefaultName, ((Occurrence)oRecord).OccursIn)); 
+				uResult = new __Usual(new DBRecordListItemDesc(cDefaultName, new __Usual(((Occurrence)oRecord).OccursIn))); 
 			}
 
 			return uResult; 

@@ -19,7 +19,7 @@ namespace Torvoza.Galtenix.GUIDrawerClasses
 		[ClipperCallingConvention(new string[] {})]
 		public virtual void _DrawControls(params __Usual[] a)
 		{
-			var c = new DynamicGUIDrawer(new __Usual[] {});
+			var c = new DynamicGUIDrawer();
 			oContainer = new GUIElementDBItemContainer();
 			_AddControl(c, GetLang("LANG_QUANTITY"), new GUIElementNumeric(6, 0), new __Symbol("VALUE"), new __Symbol("QUANTITY"));
 			GUIElementComboBox oPriorityBox;
@@ -32,7 +32,7 @@ namespace Torvoza.Galtenix.GUIDrawerClasses
 			oOwner = oOwnerBox;
 			_AddControl(c, GetLang("LANG_COMMENT"), new GUIElementMultiLine(new __Array(170, 4), 2), new __Symbol("VALUE"), new __Symbol("COMMENT"));
 			oPriority.DefaultEnableVal = oProject.GetDefaultPriority();
-			var l = (BoundingBox)__Usual.ToObject(Draw(c, new Point(10, Functions.IVarGet(__Usual.ToObject(CanvasArea), "Height") - 10)));
+			var l = (BoundingBox)__Usual.ToObject(Draw(new __Usual(c), new Point(10, Functions.IVarGet(__Usual.ToObject(CanvasArea), "Height") - 10)));
 			// The notice sits just above the drawn controls' bottom edge, 45 pixels up and 40
 			// high, spanning their full width.
 			oHeader = new FixedText(this, -1, new Point(10, l.Bottom - 45, __Usual._NIL), new Dimension(l.Width, 40));

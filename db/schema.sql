@@ -231,7 +231,7 @@ CREATE TABLE article_flag (
 CREATE TABLE article_func_structure (
     level_id serial PRIMARY KEY,
     name text,
-    no integer,
+    no text,
     parent integer,
     view_type text
 );

@@ -375,8 +375,8 @@ namespace Galtenix.Tests
             return nId;
         }
         /// <summary>
-        /// C11: the article window ArticleManager opens (ArticleWindow) shows an article of project 1 (caption, core
-        /// pane) and saves a name changed in its core pane to the database.
+        /// C11: the article window ArticleManager opens (ArticleWindow) shows an article of project 1, in a new root
+        /// level ArticleManager adds (no parent), (caption, core pane) and saves a name changed in its core pane to the database.
         /// </summary>
         [Fact]
         public void ArticleWindowShowsAndSavesAnArticle()
@@ -386,10 +386,11 @@ namespace Galtenix.Tests
             var manager = new global::Torvoza.Galtenix.Classes.ArticleManager(project);
             project.ArticleManager = manager;
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            var ql = new SQLQuery(project.Connection, "INSERT INTO article_func_structure (name, no) VALUES (?, 1) RETURNING level_id", new __Array(new __Usual[] { "Level " + unique }));
-            int nLevel = ql.FieldGetIntByName("level_id");
-            ql.Close();
+            int nLevel = manager.AddLevelToDB("0", "Level " + unique, "1");
             Assert.True(nLevel > 0);
+            var ql = new SQLQuery(project.Connection, "SELECT count(*) AS n FROM article_func_structure WHERE level_id = ? AND parent IS NULL AND no = '1'", new __Array(new __Usual[] { nLevel }));
+            Assert.Equal(1, ql.FieldGetIntByName("n"));
+            ql.Close();
             var article = new Article(0, project);
             article.ArticleFuncLevel = nLevel;
             article.Name = "Article " + unique;

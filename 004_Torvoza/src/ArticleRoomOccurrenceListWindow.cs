@@ -20,7 +20,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 	public bool lFilterPurchaseData;
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void BuildIFCListView(params __Usual[] args)
+	public virtual void BuildIFCListView(params __Usual[] args)
 	{
 		aColumns = new __Array(new __Usual[0]);
 		oListView.DeleteAll();
@@ -77,7 +77,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 	/// <summary>
 	/// Move occurrences to other room.
 	/// </summary>
-	public override void MoveOccurrences()
+	public virtual void MoveOccurrences()
 	{
 		bool lImportedItemsSelected = false;
 		__Array aSelected, aSelectedDBRecords;
@@ -215,7 +215,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 		return nIndex;
 	}
 
-	public override __Array OccurrencesInRoomPlanned()
+	public virtual __Array OccurrencesInRoomPlanned()
 	{
 		__Array aRetVal;
 
@@ -265,7 +265,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 	}
 
 	/// <inheritdoc />
-	public override void RefreshListViewWith(Article oArticle)
+	public virtual void RefreshListViewWith(Article oArticle)
 	{
 		// Net and gross sums are computed over aItems after each refresh and shown in the owner's
 		// status bar. Empty entries are skipped.
@@ -340,7 +340,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 	/// Delete quantity on right click menu.
 	/// </summary>
 	[ClipperCallingConvention(new string[] { })]
-	public override void ArticleQuantityMenuDeleteQuantity(params __Usual[] args)
+	public virtual void ArticleQuantityMenuDeleteQuantity(params __Usual[] args)
 	{
 		this.Delete();
 	}
@@ -398,7 +398,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 
 	/// <inheritdoc />
 	[ClipperCallingConvention(new string[] { })]
-	public override void BuildNormalListView(params __Usual[] args)
+	public virtual void BuildNormalListView(params __Usual[] args)
 	{
 		aColumns = new __Array(new __Usual[0]);
 		oListView.DeleteAll();
@@ -545,7 +545,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 
 	/// <inheritdoc />
 	[ClipperCallingConvention(new string[] { })]
-	public override unsafe void ToggleIfcView(params __Usual[] args)
+	public virtual unsafe void ToggleIfcView(params __Usual[] args)
 	{
 		// LockWindowUpdate stops the list from repainting while columns are rebuilt. It must be
 		// released with null on every path.
@@ -568,7 +568,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 
 	/// <inheritdoc />
 	[ClipperCallingConvention(new string[] { })]
-	public override void IFCHighlightArticleSpaceOccurrences(params __Usual[] args)
+	public virtual void IFCHighlightArticleSpaceOccurrences(params __Usual[] args)
 	{
 		oView.IfcHighlightEquipmentInRoom(this.GetSelectedDBRecords());
 	}
@@ -586,7 +586,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 
 	/// <inheritdoc />
 	[ClipperCallingConvention(new string[] { })]
-	public override void SwitchArticle(params __Usual[] args)
+	public virtual void SwitchArticle(params __Usual[] args)
 	{
 		DBItem oOccurrence;
 		ArticleChooseDialog oChooseDialog = new ArticleChooseDialog(this, oProject, false, null, null, false);
@@ -599,7 +599,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 	}
 
 	/// <inheritdoc />
-	public override void DoSwitchArticleWith(Article oArticle)
+	public virtual void DoSwitchArticleWith(Article oArticle)
 	{
 		__Array aSelected = this.GetSelectedDBRecords();
 		int nSelected = (int)RTFunctions.ALen(aSelected);
@@ -622,7 +622,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void ArticleMenuNewChildArticle(params __Usual[] args)
+	public virtual void ArticleMenuNewChildArticle(params __Usual[] args)
 	{
 		Article oParent;
 		AbstractRoomArticleOccurrence oOcc = (AbstractRoomArticleOccurrence)this.GetSelectedDBRecord();

@@ -46,7 +46,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	protected string IFC_VIEW_MODE_ROOM_DETAIL;
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void _HidePanes(params __Usual[] a)
+	public virtual void _HidePanes(params __Usual[] a)
 	{
 		this.HidePane(4);
 		this.HidePane(5);
@@ -56,7 +56,7 @@ public class ArticleViewWindow : AbstractViewWindow
 		this.HidePane(9);
 	}
 
-	public override void IFCHighlightArticleDetails()
+	public virtual void IFCHighlightArticleDetails()
 	{
 		if (!this._StartIfcHighlight(this.IFC_VIEW_MODE_ARTICLE))
 		{
@@ -71,7 +71,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	/// room-detail mode never changes the view here. The new mode is stored even when the view was
 	/// left alone.
 	/// </summary>
-	public override bool _StartIfcHighlight(string nMode)
+	public virtual bool _StartIfcHighlight(string nMode)
 	{
 		if (Functions.Empty(this.oProject.EDM.Query))
 		{
@@ -98,7 +98,7 @@ public class ArticleViewWindow : AbstractViewWindow
 		return true;
 	}
 
-	public override bool SwitchIfcViewer()
+	public virtual bool SwitchIfcViewer()
 	{
 		if (base.SwitchIfcViewer())
 		{
@@ -123,7 +123,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	/// rooms give 12 occurrences and a progress range of 0..12. Items the user may not edit are
 	/// reported and skipped, and their rooms are not counted in the progress.
 	/// </summary>
-	public override void AddToRoom(EquipmentListType oListType)
+	public virtual void AddToRoom(EquipmentListType oListType)
 	{
 		// The filter gives the dialog a room expression tied to this list type. The id fills the
 		// "?" placeholder.
@@ -181,7 +181,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	/// hidden or there is no record, the occurrence, net and gross status fields are blanked
 	/// instead.
 	/// </summary>
-	public override void ArticleChanged(DBRecord oArticle)
+	public virtual void ArticleChanged(DBRecord oArticle)
 	{
 		if (this.lShowOccurrences && !Functions.Empty(oArticle))
 		{
@@ -234,7 +234,7 @@ public class ArticleViewWindow : AbstractViewWindow
 		return __Usual._NIL;
 	}
 
-	public override void ChangeSelectionTo(Article oArticle)
+	public virtual void ChangeSelectionTo(Article oArticle)
 	{
 		this.oListWindow.ChangeSelectionTo(oArticle);
 	}
@@ -255,7 +255,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void ArticleMenuNewArticle(params __Usual[] a)
+	public virtual void ArticleMenuNewArticle(params __Usual[] a)
 	{
 		Article oArticle;
 		Article oArticleSelected = this.oListWindow.GetSelectedArticle();
@@ -277,7 +277,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void ArticleMenuNewChildArticle(params __Usual[] a)
+	public virtual void ArticleMenuNewChildArticle(params __Usual[] a)
 	{
 		Article oParentArticle = this.oListWindow.GetSelectedArticle();
 		if (Functions.Empty(oParentArticle))
@@ -300,7 +300,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	/// Passes the selection on to the base class and the panes, and then to the 3D viewer according
 	/// to the highlight mode. The selection colour is never passed on; Color.Empty is always sent.
 	/// </summary>
-	public override void SelectedObjectsChanged(__Array aObjectsSelected, __Array aIfcObjectsSelected, object oSource, System.Drawing.Color oSelectionColor)
+	public virtual void SelectedObjectsChanged(__Array aObjectsSelected, __Array aIfcObjectsSelected, object oSource, System.Drawing.Color oSelectionColor)
 	{
 		base.SelectedObjectsChanged(aObjectsSelected, aIfcObjectsSelected, oSource, System.Drawing.Color.Empty);
 		if (Functions.ALen(aObjectsSelected) != 0 && (Functions.IsInstanceOfUsual(aObjectsSelected.__GetElement(0), "ARTICLE") || Functions.IsInstanceOfUsual(aObjectsSelected.__GetElement(0), "IFCELEMENTTYPE")))
@@ -375,7 +375,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	/// refusal changes nothing. Each old parent link is cleared and saved before the new one is
 	/// set. If that save fails, the list is reloaded and the remaining items are left unchanged.
 	/// </summary>
-	public override void ArticleMenuBecomeChildOfArticle()
+	public virtual void ArticleMenuBecomeChildOfArticle()
 	{
 		__Array aArticles = this.oListWindow.GetSelectedArticles();
 		int nArticles = checked((int) Functions.ALen(aArticles));
@@ -439,7 +439,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	/// Clears the parent of every selected item that has one. On the first failed save the list is
 	/// reloaded and the rest are left as they were.
 	/// </summary>
-	public override void ArticleMenuBecomeParentArticle()
+	public virtual void ArticleMenuBecomeParentArticle()
 	{
 		__Array aArticles = this.oListWindow.GetSelectedArticles();
 		if (Functions.Empty(aArticles))
@@ -466,7 +466,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void ArticleMenuOpenArticle(params __Usual[] a)
+	public virtual void ArticleMenuOpenArticle(params __Usual[] a)
 	{
 		Article oArticle = this.oListWindow.GetSelectedArticle();
 		if (!Functions.Empty(oArticle))
@@ -486,7 +486,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { "oControl", "wKeyCode" })]
-	public override __Usual OnKey(params __Usual[] a)
+	public virtual __Usual OnKey(params __Usual[] a)
 	{
 		__Usual wKeyCode = default(__Usual);
 		if (a != null && a.Length > 1)
@@ -503,7 +503,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void ArticleMenuShowArticleLogWindow(params __Usual[] a)
+	public virtual void ArticleMenuShowArticleLogWindow(params __Usual[] a)
 	{
 		this.oArticleManager.ShowArticleLog(this.oListWindow.GetSelectedArticle());
 	}
@@ -513,7 +513,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	/// item does nothing. The dialog lists only entries matching "article_permission &lt;= 2".
 	/// </summary>
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void CombineArticles(params __Usual[] a)
+	public virtual void CombineArticles(params __Usual[] a)
 	{
 		Article oArticleFrom = this.oListWindow.GetSelectedArticle();
 		if (!Functions.Empty(oArticleFrom))
@@ -535,14 +535,14 @@ public class ArticleViewWindow : AbstractViewWindow
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void ReconnectIfc(params __Usual[] a)
+	public virtual void ReconnectIfc(params __Usual[] a)
 	{
 		ArticleViewWindow SELF = this;
 		SELF.ConnectAndShowIfcData(!SELF.ShowIfcDataView);
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void OpenStdRoomOccurrenceListWindow(params __Usual[] a)
+	public virtual void OpenStdRoomOccurrenceListWindow(params __Usual[] a)
 	{
 		ArticleStdRoomOccurrenceListWindow oListWindow;
 		Article oArticle = this.oListWindow.GetSelectedArticle();
@@ -558,7 +558,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void IfcExport(params __Usual[] a)
+	public virtual void IfcExport(params __Usual[] a)
 	{
 		SaveAsDialog oDialog = new SaveAsDialog(this, "");
 		oDialog.DefExt = "IFC";
@@ -589,7 +589,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	/// Command 0x42A is enabled only for a leaf level node that is neither the NULL node nor the
 	/// SEARCH node.
 	/// </summary>
-	public override void DecideMenu(TreeViewItem oTVI)
+	public virtual void DecideMenu(TreeViewItem oTVI)
 	{
 		if (__Usual.__InexactEquals(oTVI.FirstChild, __Usual._NIL) && oTVI.NameSym != (__Usual) new __Symbol("NULL") && oTVI.NameSym != (__Usual) new __Symbol("SEARCH"))
 		{
@@ -613,13 +613,13 @@ public class ArticleViewWindow : AbstractViewWindow
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void Delete(params __Usual[] a)
+	public virtual void Delete(params __Usual[] a)
 	{
 		this.oListWindow.Delete();
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void EditRFP(params __Usual[] a)
+	public virtual void EditRFP(params __Usual[] a)
 	{
 		AbstractRoom oRoom = this.oOccurrenceWindow.GetSelectedRoom();
 		if (!Functions.Empty(oRoom))
@@ -632,7 +632,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	/// Re-sends the current selection when the IFC data view is turned on. The toolbar button
 	/// follows whether a model connection exists, not the toggle state.
 	/// </summary>
-	public override bool SwitchIfcDataView()
+	public virtual bool SwitchIfcDataView()
 	{
 		if (base.SwitchIfcDataView())
 		{
@@ -654,7 +654,7 @@ public class ArticleViewWindow : AbstractViewWindow
 		return false;
 	}
 
-	public override void IFCHighlightArticleSpaceOccurrences()
+	public virtual void IFCHighlightArticleSpaceOccurrences()
 	{
 		if (!this._StartIfcHighlight(this.IFC_VIEW_MODE_ROOMS))
 		{
@@ -664,7 +664,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void SwitchSubArticle(params __Usual[] a)
+	public virtual void SwitchSubArticle(params __Usual[] a)
 	{
 		if (this.lShowSubArticles)
 		{
@@ -683,7 +683,7 @@ public class ArticleViewWindow : AbstractViewWindow
 		this.ArticleChanged(this.oListWindow.GetSelectedArticle());
 	}
 
-	public override void IfcHighlightEquipmentInRoom(__Array aOccurrences)
+	public virtual void IfcHighlightEquipmentInRoom(__Array aOccurrences)
 	{
 		if (Functions.ALen(aOccurrences) != 0 && Functions.IsInstanceOfUsual(aOccurrences.__GetElement(0), "IFCROOMARTICLEOCCURRENCE"))
 		{
@@ -701,7 +701,7 @@ public class ArticleViewWindow : AbstractViewWindow
 		}
 	}
 
-	public override void IfcImportMenu()
+	public virtual void IfcImportMenu()
 	{
 		OpenDialog oDialog = new IfcOpenDialog(this);
 		oDialog.Show();
@@ -723,7 +723,7 @@ public class ArticleViewWindow : AbstractViewWindow
 		this.IfcImport(aFilePaths);
 	}
 
-	public override void IfcImport(__Array aFilePaths)
+	public virtual void IfcImport(__Array aFilePaths)
 	{
 		ArticleManager oManager = (ArticleManager) this.oProject.ArticleManager;
 		// The import needs a current level. With none, nothing is imported.
@@ -735,7 +735,7 @@ public class ArticleViewWindow : AbstractViewWindow
 		}
 	}
 
-	public override void IfcLevelChanged(__Symbol sType, string cType)
+	public virtual void IfcLevelChanged(__Symbol sType, string cType)
 	{
 		if (this.lShowIfcDataView)
 		{
@@ -812,7 +812,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	/// Moving onto the SEARCH node keeps the search results. Leaving it removes the node and
 	/// forgets the stored queries, so a later refresh reloads the level.
 	/// </summary>
-	public override void LevelItemChanged(LevelItem oLI, TreeViewItem oOldItem, TreeViewItem oNewItem)
+	public virtual void LevelItemChanged(LevelItem oLI, TreeViewItem oOldItem, TreeViewItem oNewItem)
 	{
 		this.Pointer = new Pointer(5);
 		if (!Functions.Empty(oNewItem))
@@ -844,7 +844,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void SwitchArticleOccurrence(params __Usual[] a)
+	public virtual void SwitchArticleOccurrence(params __Usual[] a)
 	{
 		if (this.lShowOccurrences)
 		{
@@ -1094,7 +1094,7 @@ public class ArticleViewWindow : AbstractViewWindow
 		return base.MenuInit(oMenuEvent);
 	}
 
-	public override void OccurrenceChanged(RoomArticleOccurrence oAO)
+	public virtual void OccurrenceChanged(RoomArticleOccurrence oAO)
 	{
 		if (this.lShowIfcDataView && Functions.IsInstanceOfUsual(oAO, "IFCROOMARTICLEOCCURRENCE"))
 		{
@@ -1109,7 +1109,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void SubArticleChanged(params __Usual[] a)
+	public virtual void SubArticleChanged(params __Usual[] a)
 	{
 	}
 
@@ -1203,7 +1203,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	/// Tab cycles through tree, list, occurrences and sub-items, skipping panes that are hidden.
 	/// </summary>
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { "oControl", "lNext" })]
-	public override __Usual OnTabKey(params __Usual[] a)
+	public virtual __Usual OnTabKey(params __Usual[] a)
 	{
 		__Usual oOldFocusedWindow = default(__Usual);
 		if (a != null && a.Length > 0)
@@ -1252,7 +1252,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void OpenRoomArticleQuantityWindow(params __Usual[] a)
+	public virtual void OpenRoomArticleQuantityWindow(params __Usual[] a)
 	{
 		AbstractRoom oRoom = this.oOccurrenceWindow.GetSelectedRoom();
 		RoomArticleOccurrence oOccurrence = (RoomArticleOccurrence) this.oOccurrenceWindow.GetSelectedDBRecord();
@@ -1263,7 +1263,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void OpenStdRoomArticleQuantityWindow(params __Usual[] a)
+	public virtual void OpenStdRoomArticleQuantityWindow(params __Usual[] a)
 	{
 		Room oRoom = null;
 		if (Functions.IsInstanceOfUsual(this.oOccurrenceWindow.GetSelectedRoom(), "ROOM"))
@@ -1275,7 +1275,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override __Usual OpenSubArticleQuantityWindow(params __Usual[] a)
+	public virtual __Usual OpenSubArticleQuantityWindow(params __Usual[] a)
 	{
 		Article oArticle = this.oListWindow.GetSelectedArticle();
 		if (Functions.Empty(oArticle))
@@ -1291,7 +1291,7 @@ public class ArticleViewWindow : AbstractViewWindow
 		return __Usual._NIL;
 	}
 
-	public override void PrintReport()
+	public virtual void PrintReport()
 	{
 		string cLevelID = "";
 		int _id = this.oTreeLevelWindow.GetSelectedLevelID();
@@ -1309,20 +1309,20 @@ public class ArticleViewWindow : AbstractViewWindow
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void SearchAdvanced(params __Usual[] a)
+	public virtual void SearchAdvanced(params __Usual[] a)
 	{
 		this._SearchAdvanced(null);
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void RefreshIfcLevels(params __Usual[] a)
+	public virtual void RefreshIfcLevels(params __Usual[] a)
 	{
 		this.oTreeLevelWindow.HideIFCLevels();
 		this.oTreeLevelWindow.ShowIFCLevels();
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void RefreshListView(params __Usual[] a)
+	public virtual void RefreshListView(params __Usual[] a)
 	{
 		// Re-runs whatever filled the list: the stored search on the SEARCH node, the level for
 		// level items, and otherwise the IFC node by its symbol.
@@ -1351,7 +1351,7 @@ public class ArticleViewWindow : AbstractViewWindow
 		}
 	}
 
-	public override void Search(string cSearch)
+	public virtual void Search(string cSearch)
 	{
 		this.oListWindow.ShowExtraCols(true);
 		this.oListWindow.Search(cSearch);
@@ -1359,7 +1359,7 @@ public class ArticleViewWindow : AbstractViewWindow
 		this.cLastSearchQuery = cSearch;
 	}
 
-	public override void _SearchAdvanced(SearchViewWindowResult oRes)
+	public virtual void _SearchAdvanced(SearchViewWindowResult oRes)
 	{
 		this.oListWindow.ShowExtraCols(true);
 		// A null result means the user cancelled, and the search node and stored search are then
@@ -1373,7 +1373,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override void UpdateSelectedArticles(params __Usual[] a)
+	public virtual void UpdateSelectedArticles(params __Usual[] a)
 	{
 		this.oListWindow.UpdateSelectedItems();
 	}

@@ -77,8 +77,8 @@ namespace Torvoza.Galtenix.Classes
 		public virtual int AddLevelToDB(string cParentItem, string cName, string cNumber)
 		{
 			int result;
-			// A parent that parses to zero is stored as an empty string, so root levels get an
-			// empty parent rather than "0".
+			// A parent that parses to zero is passed as an empty string, which the insert sends as
+			// NULL, so root levels get no parent rather than "0".
 			if (Functions.Val(cParentItem) == 0)
 			{
 				cParentItem = "";
@@ -105,7 +105,7 @@ namespace Torvoza.Galtenix.Classes
 					cNumber,
 					cName,
 					cParentItem
-				}), __Usual._NIL);
+				}), new __Array(new __Usual[] { false, false, false, true }));
 				if (!_SqlQ.Success)
 				{
 					_SqlQ.Close();

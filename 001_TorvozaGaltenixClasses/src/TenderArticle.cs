@@ -27,6 +27,22 @@ namespace Torvoza.Galtenix.Classes {
             : this((Project)Vulcan.__Usual.ToObject(a[0]), (global::SQLQuery)Vulcan.__Usual.ToObject(a[1]), (LevelItem)Vulcan.__Usual.ToObject(a[2]), a.Length > 3 && (bool)a[3]) {
         }
 
+        /// <summary>
+        /// The article nArticleId as a tender article of oTender; with lLoad the article's row is read,
+        /// and its tender_article row too when a tender is given (without one there is none to read).
+        /// </summary>
+        public TenderArticle(Project oProject, int nArticleId, LevelItem oTender, bool lLoad)
+            : base(nArticleId, oProject) {
+            this.oTender = (global::Torvoza.Galtenix.Classes.Tender)oTender;
+            if (lLoad) {
+                if (oTender == null) {
+                    base.Load(null);
+                } else {
+                    this.Load(null);
+                }
+            }
+        }
+
         
         protected global::Torvoza.Galtenix.Classes.Tender oTender;
         

@@ -5,6 +5,7 @@ using Vulcan.Internal;
 using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
+using Torvoza.Galtenix;
 
 public class OfferedArticleDetailViewWindow : NextPrevSplitWindow
 {
@@ -18,7 +19,7 @@ public class OfferedArticleDetailViewWindow : NextPrevSplitWindow
 
 	// Methods
 	[ClipperCallingConvention(new string[] { })]
-	public override void Copy(params __Usual[] _args)
+	public virtual void Copy(params __Usual[] _args)
 	{
 		// Keeps a reference to the current article, not a copy, so a later Paste takes its values
 		// at paste time.
@@ -53,7 +54,7 @@ public class OfferedArticleDetailViewWindow : NextPrevSplitWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void Paste(params __Usual[] _args)
+	public virtual void Paste(params __Usual[] _args)
 	{
 		if (!(Functions.Empty(this.oCopyItem)))
 		{
@@ -139,7 +140,7 @@ public class OfferedArticleDetailViewWindow : NextPrevSplitWindow
 		return lClose;
 	}
 	[ClipperCallingConvention(new string[] { })]
-	public override void Save(params __Usual[] _args)
+	public virtual void Save(params __Usual[] _args)
 	{
 		oDetailWindow.Save();
 	}

@@ -99,4 +99,38 @@ public class DBItemDetailWindow : ChildAppWindow
                 oElement.SetReadOnly(lReadOnly);
         }
     }
+    protected bool lIsModal;
+
+    /// <summary>The result EndDialog gave when the window ran as a dialog (ShowModal).</summary>
+    public virtual __Usual Result { get; protected set; }
+
+    /// <summary>True while the window runs as a modal dialog (ShowModal), false as a pane of a split window.</summary>
+    public virtual bool IsModal
+    {
+        get { return lIsModal; }
+    }
+
+    /// <summary>Runs the window as a modal dialog and returns the result EndDialog gave.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual __Usual ShowModal(params __Usual[] a)
+    {
+        lIsModal = true;
+        try
+        {
+            this.Form.ShowDialog();
+        }
+        finally
+        {
+            lIsModal = false;
+        }
+        return Result;
+    }
+
+    /// <summary>Ends the window run as a dialog with the result nResult.</summary>
+    [ClipperCallingConvention(new string[] { "nResult" })]
+    public virtual void EndDialog(params __Usual[] a)
+    {
+        Result = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
+        this.EndWindow();
+    }
 }

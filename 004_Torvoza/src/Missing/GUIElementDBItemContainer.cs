@@ -126,6 +126,8 @@ public class GUIElementDBItemContainer
                 continue;
             Control oControl = oBinding.oElement.Control;
             __Usual uValue = oControl == null ? oBinding.oElement.DefaultVal : Functions.IVarGet(oControl, oBinding.cControlProperty);
+            if (oControl != null && oBinding.oElement is GUIElementNumeric && string.Equals(oBinding.cControlProperty, "VALUE", StringComparison.OrdinalIgnoreCase))
+                uValue = oBinding.oElement.Value; // the edit holds text; the element gives the number typed
             Functions.IVarPut(oTarget, oBinding.cItemProperty, uValue);
         }
     }
@@ -143,5 +145,25 @@ public class GUIElementDBItemContainer
             return false;
         _SaveBindings();
         return !Functions.IsMethod(oItem, "SAVE") || (bool)Functions.__InternalSend(new __Usual(oItem), "Save");
+    }
+    /// <summary>
+    /// Shows the value of one bound property taken from oSource, not from Item (a pasted copy); a
+    /// later save writes it into Item.
+    /// </summary>
+    public virtual void ReLoadPropertyFromItem(object oSource, __Symbol symItemProperty)
+    {
+        if (oSource == null || !Functions.IsAccess(oSource, symItemProperty.ToString()))
+            return;
+        foreach (Binding oBinding in aBindings)
+        {
+            if (!string.Equals(oBinding.cItemProperty, symItemProperty.ToString(), StringComparison.OrdinalIgnoreCase))
+                continue;
+            __Usual uValue = Functions.IVarGet(oSource, oBinding.cItemProperty);
+            Control oControl = oBinding.oElement.Control;
+            if (oControl == null)
+                oBinding.oElement.DefaultVal = uValue;
+            else
+                Functions.IVarPut(oControl, oBinding.cControlProperty, uValue);
+        }
     }
 }

@@ -4,6 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using static VulcanRTFuncs.Functions;
 
 using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Language;
 
 using System.Runtime.InteropServices;
@@ -18,6 +19,11 @@ public class LifeTimeCostListWindow : DBRecordListWindow
 	protected OfferedArticle oOfferedArticle;
 	protected DynamicGUIDrawer oDialogDrawer;
 	protected GUIElementDBItemContainer oContainer;
+
+	[Vulcan.Internal.ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+	public LifeTimeCostListWindow(params __Usual[] a) : base(a)
+	{
+	}
 
 	public override void BuildListView(params __Usual[] args)
 	{
@@ -57,7 +63,7 @@ public class LifeTimeCostListWindow : DBRecordListWindow
 			n.AddItem(Language.GetLang("LANG_DELETE"), new __Symbol("DELETEALL"), 1, true);
 		}
 
-		oListView.ContextMenu = new __Usual(n);
+		oListView.ContextMenu = n;
 
 		aListViewColumFields = new __Array(new __Usual[] { "Year" });
 		aListViewColumNames = new __Array(new __Usual[] { Language.GetLang("LANG_YEAR") });

@@ -11,6 +11,22 @@ public class OfferedArticleDetailBaseWindow : DBItemDetailWindow
 	[ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
 	public OfferedArticleDetailBaseWindow(params __Usual[] a) : base(a)
 	{
+		// The offered article's fields (those Paste copies among them); the alternative-to number is
+		// made editable by Load only for an alternative.
+		Dimension oSTE = new Dimension(200, 20);
+		oDrawer.Add(new __Usual[] { Language.GetLang("LANG_SUPPLIER"), oContainer.bindOnlyRead(new GUIElementText(new __Usual[] { oSTE }), new __Symbol("TEXTVALUE"), new __Symbol("SUPPLIERNAME")) });
+		oDrawer.Add(new __Usual[] { Language.GetLang("LANG_ARTICLE_NO"), oContainer.bindOnlyRead(new GUIElementText(new __Usual[] { oSTE }), new __Symbol("TEXTVALUE"), new __Symbol("TENDERARTICLENUMBER")) });
+		oDrawer.Add(new __Usual[] { Language.GetLang("LANG_NAME"), oContainer.bind(new GUIElementText(new __Usual[] { oSTE }), new __Symbol("TEXTVALUE"), new __Symbol("NAME")) });
+		oDrawer.Add(new __Usual[] { Language.GetLang("LANG_MODEL"), oContainer.bind(new GUIElementText(new __Usual[] { oSTE }), new __Symbol("TEXTVALUE"), new __Symbol("MODELNAME")) });
+		oDrawer.Add(new __Usual[] { Language.GetLang("LANG_TYPE"), oContainer.bind(new GUIElementText(new __Usual[] { oSTE }), new __Symbol("TEXTVALUE"), new __Symbol("MODELNO")) });
+		oDrawer.Add(new __Usual[] { Language.GetLang("LANG_MANUFACTURER"), oContainer.bind(new GUIElementText(new __Usual[] { oSTE }), new __Symbol("TEXTVALUE"), new __Symbol("FABRICATE")) });
+		oDrawer.Add(new __Usual[] { Language.GetLang("LANG_PRICE"), oContainer.bind(new GUIElementNumeric(__Usual._NIL, __Usual._NIL, new priceFieldSpec()), new __Symbol("VALUE"), new __Symbol("PRICE")) });
+		if (oProject != null)
+			oDrawer.Add(new __Usual[] { Language.GetLang("LANG_CURRENCY"), oContainer.bind(new GUIElementComboBox(oProject.AppData.Currencies, 4), new __Symbol("TEXTVALUE"), new __Symbol("CURRENCY")) });
+		oDrawer.Add(new __Usual[] { Language.GetLang("LANG_CORRECTED_UNIT_PRICE"), oContainer.bindOnlyRead(new GUIElementNumeric(__Usual._NIL, __Usual._NIL, new priceFieldSpec()), new __Symbol("VALUE"), new __Symbol("CORRECTEDPRICE")) });
+		oAlternativeTo = new GUIElementText(new __Usual[] { oSTE });
+		oDrawer.Add(new __Usual[] { Language.GetLang("LANG_ALTERNATIVE_TO_NO"), oContainer.bind(oAlternativeTo, new __Symbol("TEXTVALUE"), new __Symbol("ALTERNATIVETONO")) });
+		oDrawer.Add(new __Usual[] { Language.GetLang("LANG_COMMENT"), oContainer.bind(new GUIElementMultiLine(new __Array(new __Usual[] { 200, 4 }), 2), new __Symbol("TEXTVALUE"), new __Symbol("COMMENT")) });
 	}
 
 	// Fields

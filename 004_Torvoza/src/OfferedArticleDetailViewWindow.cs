@@ -16,6 +16,41 @@ public class OfferedArticleDetailViewWindow : NextPrevSplitWindow
 	protected PartOfOfferedArticleListWindow oSubComponentsListWindow;
 	protected OfferedArticle oCopyItem;
 
+	/// <summary>
+	/// One offered article: its details (pane 1, 300 wide), price corrections (2), lifetime costs (3, hidden
+	/// when shown) and parts (4) side by side; tool bar save (1259), copy (1260), paste (1261), previous/next.
+	/// </summary>
+	[ClipperCallingConvention(new string[] { "oOwner", "oProject", "oOfferedArticle" })]
+	public OfferedArticleDetailViewWindow(params __Usual[] a) : base(a)
+	{
+		this.Caption = Language.GetLang("LANG_OFFERED_ARTICLE");
+		this.Layout = new Dimension(new __Usual[] { 4, 1 });
+		oDetailWindow = new OfferedArticleDetailWindow(new __Usual(this), new __Usual(oProject));
+		oPriceCorrectionListWindow = new PriceCorrectionListWindow(new __Usual(this), new __Usual(oProject));
+		oLifetimeCostListWindow = new LifeTimeCostListWindow(new __Usual(this), new __Usual(oProject));
+		oSubComponentsListWindow = new PartOfOfferedArticleListWindow(new __Usual(this), new __Usual(oProject));
+		this.SetPaneClient(oDetailWindow, 1);
+		this.SetPaneClient(oPriceCorrectionListWindow, 2);
+		this.SetPaneClient(oLifetimeCostListWindow, 3);
+		this.SetPaneClient(oSubComponentsListWindow, 4);
+		Vulcan.VO.ToolBar oBar = new Vulcan.VO.ToolBar(new __Usual[] { this });
+		oBar.AppendItem(new __Usual[] { 1259, 1259, __Usual._NIL, __Usual._NIL, Language.GetLang("LANG_SAVE") });
+		oBar.AppendItem(new __Usual[] { 1260, 1260, __Usual._NIL, __Usual._NIL, Language.GetLang("LANG_COPY") });
+		oBar.AppendItem(new __Usual[] { 1261, 1261, __Usual._NIL, __Usual._NIL, "Paste" });
+		this.ToolBar = oBar;
+		oBar.DisableItem(1261);
+		this._DrawNextPrevMenus(0);
+		if (a != null && a.Length > 2 && !a[2].IsNil)
+		{
+			this.FillDataSavingFirst(a[2]);
+		}
+	}
+
+	public OfferedArticleDetailViewWindow(Window oOwner, Project oProject, OfferedArticle oOfferedArticle)
+		: this(new __Usual(oOwner), new __Usual(oProject), new __Usual(oOfferedArticle))
+	{
+	}
+
 
 	// Methods
 	[ClipperCallingConvention(new string[] { })]

@@ -8,6 +8,11 @@ using Torvoza.Galtenix.Language;
 
 public class OfferedArticleDetailWindow : OfferedArticleDetailBaseWindow
 {
+	[ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+	public OfferedArticleDetailWindow(params __Usual[] a) : base(a)
+	{
+	}
+
 	// Methods
 	[ClipperCallingConvention(new string[] { })]
 	public virtual void Cancel(params __Usual[] _args)

@@ -95,6 +95,7 @@ public class GUIElementDBItemContainer
     {
         foreach (Binding oBinding in aBindings)
             _Show(oBinding);
+        _ShowMethodBindings();
     }
 
     /// <summary>Shows all bound properties of the item again (ReLoad).</summary>
@@ -120,6 +121,7 @@ public class GUIElementDBItemContainer
     {
         if (oTarget == null)
             return;
+        _SaveMethodBindings(oTarget);
         foreach (Binding oBinding in aBindings)
         {
             if (oBinding.lReadOnly || !Functions.IsAssign(oTarget, oBinding.cItemProperty))
@@ -164,6 +166,51 @@ public class GUIElementDBItemContainer
                 oBinding.oElement.DefaultVal = uValue;
             else
                 Functions.IVarPut(oControl, oBinding.cControlProperty, uValue);
+        }
+    }
+    protected List<Binding> aMethodBindings = new List<Binding>();
+    protected List<__Usual> aMethodParams = new List<__Usual>();
+
+    /// <summary>
+    /// Binds an element to a pair of methods of the item taking uParam: Get&lt;cMethod&gt;(uParam) gives
+    /// the value shown, Set&lt;cMethod&gt;(uParam, value) takes the value saved (e.g. the cost of one
+    /// cost type of a lifetime cost year: "CostForType", type).
+    /// </summary>
+    public virtual __Usual bindMethod(__Usual uElement, __Symbol symControlProperty, string cMethod, __Usual uParam)
+    {
+        GUIElement oElement = __Usual.ToObject(uElement) as GUIElement;
+        if (oElement != null)
+        {
+            aMethodBindings.Add(new Binding { oElement = oElement, cControlProperty = symControlProperty.ToString(), cItemProperty = cMethod });
+            aMethodParams.Add(uParam);
+        }
+        return uElement;
+    }
+
+    protected virtual void _ShowMethodBindings()
+    {
+        for (int i = 0; i < aMethodBindings.Count; i++)
+        {
+            Binding oBinding = aMethodBindings[i];
+            if (oItem == null || !Functions.IsMethod(oItem, "Get" + oBinding.cItemProperty))
+                continue;
+            __Usual uValue = Functions.Send(new __Usual(oItem), new __Symbol("Get" + oBinding.cItemProperty), aMethodParams[i]);
+            if (oBinding.oElement.Control == null)
+                oBinding.oElement.DefaultVal = uValue;
+            else
+                oBinding.oElement.Value = uValue;
+        }
+    }
+
+    protected virtual void _SaveMethodBindings(object oTarget)
+    {
+        for (int i = 0; i < aMethodBindings.Count; i++)
+        {
+            Binding oBinding = aMethodBindings[i];
+            if (!Functions.IsMethod(oTarget, "Set" + oBinding.cItemProperty))
+                continue;
+            __Usual uValue = oBinding.oElement.Control == null ? oBinding.oElement.DefaultVal : oBinding.oElement.Value;
+            Functions.Send(new __Usual(oTarget), new __Symbol("Set" + oBinding.cItemProperty), aMethodParams[i], uValue);
         }
     }
 }

@@ -14,6 +14,11 @@ namespace Torvoza.Galtenix
 
 		protected OfferedArticle oParentArticle;
 
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+		public PartOfOfferedArticleListWindow(params __Usual[] a) : base(a)
+		{
+		}
+
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { })] public override void AddMenuCommand( params __Usual[] a)
 		{ 
 			PartOfOfferedArticle oPOA;

@@ -9,6 +9,12 @@ namespace Torvoza.Galtenix
 {
 	public class PriceCorrectionListWindow : DBRecordListWindow { 
 
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+		public PriceCorrectionListWindow(params __Usual[] a) : base(a)
+		{
+		}
+
+
 		/// <summary>
 		/// Set by Load; Add needs it set first.
 		/// </summary>

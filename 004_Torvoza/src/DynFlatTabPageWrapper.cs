@@ -46,7 +46,7 @@ public class DynFlatTabPageWrapper : FixedSplitWindow
     [ClipperCallingConvention(new string[] { "oEvent" })]
     public override __Usual MenuCommand(params __Usual[] a)
     {
-        __Usual oEvent = null;
+        __Usual oEvent = __Usual._NIL;
         if (a != null && a.Length > 0)
         {
             oEvent = a[0];
@@ -80,7 +80,7 @@ public class DynFlatTabPageWrapper : FixedSplitWindow
     [ClipperCallingConvention(new string[] { "oEvent" })]
     public override __Usual QueryClose(params __Usual[] a)
     {
-        __Usual oEvent = null;
+        __Usual oEvent = __Usual._NIL;
         if (a != null && a.Length > 0)
         {
             oEvent = a[0];

@@ -4,6 +4,8 @@ using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
 using VulcanRTFuncs;
+using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Windows;
 
 /// <summary>
 /// Editing window for a single group element level: the element sub window sits at index 1 of
@@ -12,6 +14,8 @@ using VulcanRTFuncs;
 /// </summary>
 public class FunctionProgramElementFlatWindow : FlatFlagWindow
 {
+    public FunctionProgramElementFlatWindow(Window oOwner, Torvoza.Galtenix.Classes.Project oProject) : base(oOwner, oProject) { }
+
     /// <summary>
     /// Window height at the previous Resize, used to compute how much the element sub window must
     /// grow or shrink.
@@ -183,11 +187,11 @@ public class FunctionProgramElementFlatWindow : FlatFlagWindow
 
 
         Torvoza.Galtenix.Classes.FieldDataManagerWithGroupElementLimit oFDM;
-        if (Functions.IsInstanceOfUsual(oItem, "ROOMLEVEL"))
+        if (Functions.IsInstanceOfUsual(new __Usual(oItem), "ROOMLEVEL"))
         {
             oFDM = new Torvoza.Galtenix.Classes.RoomLevelFieldDataManager(oProject);
         }
-        else if (Functions.IsInstanceOfUsual(oItem, "ROOMLEVELTOPITEM"))
+        else if (Functions.IsInstanceOfUsual(new __Usual(oItem), "ROOMLEVELTOPITEM"))
         {
             oFDM = new Torvoza.Galtenix.Classes.ProjectFieldDataManager(oProject);
         }
@@ -208,7 +212,7 @@ public class FunctionProgramElementFlatWindow : FlatFlagWindow
         Torvoza.Galtenix.Classes.FlagCache oFlag = oGroup.Flag;
         // A fresh flag cache holding only a copy of this element's group, so the draw creates a
         // single sub window for this element.
-        Torvoza.Galtenix.Classes.FlagCache oFC = new Torvoza.Galtenix.Classes.FlagCache((__Usual)(object)null, (__Usual)(oFlag.Name), (__Usual)(oFlag.FlagNo), (__Usual)(true), (__Usual)(1), (__Usual)("")); // all is set inside
+        Torvoza.Galtenix.Classes.FlagCache oFC = new Torvoza.Galtenix.Classes.FlagCache(null, oFlag.Name, oFlag.FlagNo, true, 1, ""); // all is set inside
 
         Torvoza.Galtenix.Classes.GroupCache oGroupCopy = oFC.NewGroup();
 
@@ -219,7 +223,7 @@ public class FunctionProgramElementFlatWindow : FlatFlagWindow
         Functions.AAdd(oGroupCopy.Children, oGE); //must add group element cache - window cache only has group and flag, but render depends on values in group element cache
 
         // replace old flag caches with new one:
-        aFlagCaches = new __Array(oFC);
+        aFlagCaches = new __Array(new __Usual[] { new __Usual(oFC) });
 
         // Reset both panels before Load so that aSubWindows holds only the element sub window when
         // the count check below runs.
@@ -252,7 +256,7 @@ public class FunctionProgramElementFlatWindow : FlatFlagWindow
         {
             ShowPictureWindow(true);
         }
-        Caption = Torvoza.Galtenix.Language.Language.GetLang("LANG_FUNCTION_PROGRAM") + (__Usual)(": ") + (__Usual)(oGE.FullName);
+        Caption = Torvoza.Galtenix.Language.Language.GetLang("LANG_FUNCTION_PROGRAM") + ": " + oGE.FullName;
         // For a new level every control is flagged changed, so Save writes it even when nothing
         // was entered.
         if (oGELItem.IsNew)
@@ -262,7 +266,7 @@ public class FunctionProgramElementFlatWindow : FlatFlagWindow
             {
                 for (uint ptrCount = 1; ptrCount <= Functions.ALen((__Array)aControls[(int)(ptr - 1)]); ptrCount++)
                 {
-                    GUIElement oElement = (GUIElement)(((__Array)aControls[(int)(ptr - 1)]))[(int)(ptrCount - 1)];
+                    GUIElement oElement = (GUIElement)__Usual.ToObject((((__Array)aControls[(int)(ptr - 1)]))[(int)(ptrCount - 1)]);
                     oElement.ForceChanged = true; // triggers save to at least make group and element cache exist and get an ID, even if no values are set
                 }
             }
@@ -373,7 +377,7 @@ public class FunctionProgramElementFlatWindow : FlatFlagWindow
         {
             if (Functions.Empty(oNoteWin))
             {
-                oNoteWin = new YellowNoteTabPage(this, oProject);
+                oNoteWin = new YellowNoteTabPage(this, new __Usual(oProject));
                 oNoteWin.DrawControls();
             }
             _ShowSubWin(oNoteWin, 2);

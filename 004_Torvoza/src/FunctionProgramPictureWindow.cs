@@ -11,17 +11,19 @@ using Torvoza.Galtenix.Classes;
 /// </summary>
 public class FunctionProgramPictureWindow : PictureWindow
 {
+    public FunctionProgramPictureWindow(Window oOwner, Project oProject) : base(new __Usual(oOwner), new __Usual(oProject)) { }
+
     [ClipperCallingConvention(new string[] { })]
     public override void _UpdateImageStatusInTree(params __Usual[] args)
     {
 
         // Runs only when the owner handles NOTIFY and the item is a group element cache container
         // level; otherwise nothing is updated.
-        if (Functions.IsMethod(this.Owner, "NOTIFY") && Functions.IsInstanceOfUsual(oItem, "GROUPELEMENTCACHECONTAINERLEVEL"))
+        if (Functions.IsMethod(this.Owner, "NOTIFY") && Functions.IsInstanceOfUsual(new __Usual(oItem), "GROUPELEMENTCACHECONTAINERLEVEL"))
         {
             GroupElementCacheContainerLevel oGELCItem = (GroupElementCacheContainerLevel)oItem;
             oGELCItem.HasImages = Functions.ALen(aImages) != 0;
-            Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("UPDATETREELEVELITEM"), oGELCItem);
+            Functions.Send(this.Owner, new __Symbol("NOTIFY"), new __Symbol("UPDATETREELEVELITEM"), new __Usual(oGELCItem));
         }
 
 

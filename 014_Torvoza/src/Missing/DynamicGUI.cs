@@ -160,6 +160,8 @@ public abstract class GUIElement
     }
     /// <summary>The value the element takes when a multiple-edit check box enables it (e.g. a status combo's first option).</summary>
     public __Usual DefaultEnableVal { get; set; }
+    /// <summary>Set when the element must be written on the next save even if its value did not change (a new group element: FunctionProgramElementFlatWindow); the save clears it.</summary>
+    public bool ForceChanged { get; set; }
 }
 
 /// <summary>A check box; its value is a logic.</summary>

@@ -17,6 +17,7 @@ namespace Torvoza.Galtenix.Classes
 
         public virtual AbstractRoomLevel RoomLevelItem
         {
+            get { return this.oRoomLevelItem; }
             set { this.oRoomLevelItem = value; }
         }
 

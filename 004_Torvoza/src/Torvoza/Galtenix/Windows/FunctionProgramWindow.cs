@@ -12,6 +12,13 @@ namespace Torvoza.Galtenix.Windows
 	{
 		protected FunctionProgramTopWindow oTopWindow = null;
 
+		// The flags of the project's function program window cache, shown for the room level the top window loads.
+		public FunctionProgramWindow(FunctionProgramTopWindow oTopWindow, Project oProject) : base(oTopWindow, oProject)
+		{
+			this.oTopWindow = oTopWindow;
+			oWindowCache = oProject.FunctionProgramWindowCache;
+		}
+
 		/// <summary>
 		/// Finds the sub window for a flag by its position in aFlagCaches, so aSubWindows must be
 		/// kept in the same order as the flag caches. Returns null for an empty flag number, an

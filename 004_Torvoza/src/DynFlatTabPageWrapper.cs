@@ -16,6 +16,11 @@ public class DynFlatTabPageWrapper : FixedSplitWindow
     protected LevelItem oCurrentItem;
     protected bool lToolbarAdded;
 
+    [ClipperCallingConvention(new string[] { "oOwner" })]
+    public DynFlatTabPageWrapper(params __Usual[] a) : base(a)
+    {
+    }
+
     [ClipperCallingConvention()]
     public virtual void _AddToolbar(params __Usual[] a)
     {

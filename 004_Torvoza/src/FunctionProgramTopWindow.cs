@@ -4,6 +4,7 @@ using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Windows;
 using RT = VulcanRTFuncs.Functions;
 using Win32 = VulcanVOWin32APILibrary.Functions;
 using Lib = Library.Functions;
@@ -46,6 +47,16 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 
     protected __Usual symCurrentEditLayout;
 
+    /// <summary>The function program page of a room level's tab window: the requirement tree in pane 1, the editor in pane 2.</summary>
+    public FunctionProgramTopWindow(RoomViewTabWindow oOwner, Project oProject) : base(new __Usual(oOwner))
+    {
+        this.oProject = oProject;
+        this.oRoomTabWindow = oOwner;
+        this.lFirstLoad = true;
+        this.oFieldTreeWin = new FPFieldTreeSelectorWin(new __Usual(this), new __Usual(oProject));
+        this.SetPaneClient(oFieldTreeWin, 1);
+    }
+
     /// <summary>
     /// Runs on every Load, but the lToolbarAdded guard means the menu, toolbar and dropdowns are
     /// built only once per window.
@@ -61,7 +72,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 
         // Several toolbar buttons are tied to this menu, so menu commands and toolbar clicks come
         // through the same MenuCommand path.
-        _Menu oAddGEMenu = new _Menu(oProject, ADD_GROUP_ELEMENT_MENU_ID);
+        _Menu oAddGEMenu = new _Menu(new __Usual(oProject), ADD_GROUP_ELEMENT_MENU_ID);
 
         this.Menu = oAddGEMenu;
 
@@ -107,7 +118,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 
         this.ToolBar = oToolbar;
 
-        _Menu oAddFieldMenu = new _Menu(oProject, 2);
+        _Menu oAddFieldMenu = new _Menu(new __Usual(oProject), 2);
         // The add dropdown is filled lazily: MenuInit clears and rebuilds it each time it opens,
         // from the tree set in BuildAddMenuForItem by Load.
         this.oAddFieldDropDownMenu = new FPAddItemDynMenu(oProject, 2, oAddGEMenu);
@@ -132,7 +143,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
     /// dynamic filter rejects go under ChildrenNotAdded, not Children. Returns null when the cache
     /// is empty.
     /// </summary>
-    public override GUICacheContainerLevel _BuildLevelItemTreeFromCache(WindowCache oCache, DynamicCacheFilter oDynamicCacheFilter, AbstractRoomLevel oRoomLevelItem)
+    public virtual GUICacheContainerLevel _BuildLevelItemTreeFromCache(WindowCache oCache, DynamicCacheFilter oDynamicCacheFilter, AbstractRoomLevel oRoomLevelItem)
     {
         if (RT.Empty(oCache))
         {
@@ -433,9 +444,9 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
     /// </summary>
     public virtual void AddGroupElementsFromLevelItem(LevelItem oLevelItem)
     {
-        if (!RT.IsInstanceOfUsual(oLevelItem, "GROUPELEMENTCACHECONTAINERLEVEL"))
+        if (!RT.IsInstanceOfUsual(new __Usual(oLevelItem), "GROUPELEMENTCACHECONTAINERLEVEL"))
         {
-            Lib.DebugOutput("ERROR - unable to add group element from object other than GroupElementCacheContainerLevel! Got:", oLevelItem);
+            Lib.DebugOutput("ERROR - unable to add group element from object other than GroupElementCacheContainerLevel! Got:", new __Usual(oLevelItem));
             return;
         }
 
@@ -500,7 +511,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
         }
 
         RT.__InternalSend(ToolBar, "EnableItem", new __Usual[] { nRemoveFieldMenuId });
-        if (RT.IsInstanceOfUsual(oLevelItem, "GROUPELEMENTCACHECONTAINERLEVEL"))
+        if (RT.IsInstanceOfUsual(new __Usual(oLevelItem), "GROUPELEMENTCACHECONTAINERLEVEL"))
         {
             GroupElementCacheContainerLevel oCL = (GroupElementCacheContainerLevel)oLevelItem;
             this.EditGroupElementCacheLevel(oCL);
@@ -522,9 +533,9 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
     /// </summary>
     public virtual unsafe bool Load(DBItem oItem, bool lForceReload)
     {
-        if (!RT.IsInstanceOfUsual(oItem, "ABSTRACTROOMLEVEL"))
+        if (!RT.IsInstanceOfUsual(new __Usual(oItem), "ABSTRACTROOMLEVEL"))
         {
-            Lib.DebugOutput("ERROR - unknown item to load function program with", oItem);
+            Lib.DebugOutput("ERROR - unknown item to load function program with", new __Usual(oItem));
             return false;
         }
 
@@ -550,17 +561,17 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
         this.oCurrentItem = (LevelItem)oItem;
         GUICacheContainerLevel oCache;
         FieldDataManager oFieldDataManager;
-        if (RT.IsInstanceOfUsual(oItem, "ROOMLEVEL"))
+        if (RT.IsInstanceOfUsual(new __Usual(oItem), "ROOMLEVEL"))
         {
             oFieldDataManager = new RoomLevelFieldDataManager(oProject);
         }
-        else if (RT.IsInstanceOfUsual(oItem, "ROOMLEVELTOPITEM"))
+        else if (RT.IsInstanceOfUsual(new __Usual(oItem), "ROOMLEVELTOPITEM"))
         {
             oFieldDataManager = new ProjectFieldDataManager(oProject);
         }
         else
         {
-            Lib.DebugOutput("ERROR: Unknown item in load - aborting load", oItem);
+            Lib.DebugOutput("ERROR: Unknown item in load - aborting load", new __Usual(oItem));
             return false;
         }
         oFieldDataManager.Item = oItem;
@@ -583,7 +594,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
         if (!RT.Empty(this.oPreviosLoadedLI))
         {
             //Elementer er normalt først, men det kan være andre elementer også..
-            if (RT.IsInstanceOfUsual(oPreviosLoadedLI, "GROUPELEMENTCACHECONTAINERLEVEL"))
+            if (RT.IsInstanceOfUsual(new __Usual(oPreviosLoadedLI), "GROUPELEMENTCACHECONTAINERLEVEL"))
             {
                 GUICacheContainerLevel oNewGelevel = this.oFieldTreeWin.GetLevelItemFromWindowCache(oPreviosLoadedLI.GUICache);
                 if (!RT.Empty(oNewGelevel))
@@ -624,7 +635,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
                 HyperLabelWithCargo oHLwithC;
                 oHLwithC = (HyperLabelWithCargo)__Usual.ToObject(RT.IVarGet(__Usual.ToObject(oEvent), "HyperLabel"));
 
-                this.AddGroupElementsFromLevelItem((LevelItem)__Usual.ToObject(oHLwithC.Cargo));
+                this.AddGroupElementsFromLevelItem((LevelItem)oHLwithC.Cargo);
             }
         }
 
@@ -764,11 +775,11 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
     public virtual void Remove(WindowCacheObject oWC)
     {
         FlagCache oFlag;
-        if (RT.IsInstanceOfUsual(oWC, "GROUPCACHE"))
+        if (RT.IsInstanceOfUsual(new __Usual(oWC), "GROUPCACHE"))
         {
             oFlag = ((GroupCache)oWC).Flag;
         }
-        else if (RT.IsInstanceOfUsual(oWC, "FLAGCACHE"))
+        else if (RT.IsInstanceOfUsual(new __Usual(oWC), "FLAGCACHE"))
         {
             oFlag = (FlagCache)oWC;
         }
@@ -778,17 +789,17 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
         }
 
         FieldDataManagerWithGroupElementLimit oFieldDataManager;
-        if (RT.IsInstanceOfUsual(oCurrentItem, "ROOMLEVEL"))
+        if (RT.IsInstanceOfUsual(new __Usual(oCurrentItem), "ROOMLEVEL"))
         {
             oFieldDataManager = new RoomLevelFieldDataManager(oProject);
         }
-        else if (RT.IsInstanceOfUsual(oCurrentItem, "ROOMLEVELTOPITEM"))
+        else if (RT.IsInstanceOfUsual(new __Usual(oCurrentItem), "ROOMLEVELTOPITEM"))
         {
             oFieldDataManager = new ProjectFieldDataManager(oProject);
         }
         else
         {
-            Lib.DebugOutput("ERROR: Unknown item in load - aborting load", oCurrentItem);
+            Lib.DebugOutput("ERROR: Unknown item in load - aborting load", new __Usual(oCurrentItem));
             return;
         }
 
@@ -798,7 +809,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
         for (int i = 1; i <= nDataCount; i++)
         {
             DynamicFieldData oData = (DynamicFieldData)__Usual.ToObject(aFieldData.__GetElement(i - 1));
-            if (RT.IsInstanceOfUsual(oWC, "GROUPCACHE"))
+            if (RT.IsInstanceOfUsual(new __Usual(oWC), "GROUPCACHE"))
             {
                 GroupCache oGroupCache = (GroupCache)oWC;
                 if (oGroupCache.GroupNo != oData.GroupNo)

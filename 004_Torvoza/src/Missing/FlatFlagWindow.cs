@@ -325,7 +325,7 @@ public class FlatFlagWindow : ChildAppWindow
 
 /// <summary>
 /// One flag of a FlatFlagWindow: the flag's groups and their group elements (those the view filter
-/// includes), a row per field; with lDrawRemoveButton a group element gets a remove button that
+/// includes), a row per data field (a GUI field is a text line); with lDrawRemoveButton a group element gets a remove button that
 /// deletes its data and tells the owner (GroupElementCacheRemoved). (oOwner, oProject, oFlag,
 /// oFilter, nLabelWidth, lDrawRemoveButton)
 /// </summary>
@@ -398,8 +398,15 @@ public class FlatFlagSubWindow : DynamicFlagWindow
                 foreach (__Usual uField in oGEC.Fields)
                 {
                     FieldCache oField = (FieldCache)__Usual.ToObject(uField);
-                    if (!oField.IsGui || (oFilter != null && !oFilter.Include(oField)))
+                    if (oFilter != null && !oFilter.Include(oField))
                         continue;
+                    // A GUI field holds no data: its label is shown as a text line.
+                    if (oField.IsGui)
+                    {
+                        this.Form.Controls.Add(new System.Windows.Forms.Label { Text = oField.Label, Left = 10, Top = nY + 3, AutoSize = true });
+                        nY += 22;
+                        continue;
+                    }
                     GUIElement oGE = oField.Type == "l" ? new GUIElementLogical() : oField.Type == "N" ? new GUIElementNumeric() : oField.Type == "P" ? new GUIElementDateTimePicker() : (GUIElement)new GUIElementText();
                     oGE.FieldCache = oField;
                     this.Form.Controls.Add(new System.Windows.Forms.Label { Text = oField.Label, Left = 10, Top = nY + 3, Width = nLabelWidth });

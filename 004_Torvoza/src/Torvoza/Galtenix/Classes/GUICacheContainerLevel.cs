@@ -16,6 +16,13 @@ namespace Torvoza.Galtenix.Classes
         protected WindowCacheObject oGUICache;
         protected __Array aNotAddedChildren;
 
+        /// <summary>The tree node of a flag, group or group element of the window cache (named by its label).</summary>
+        public GUICacheContainerLevel(WindowCacheObject oGUICache, Project oProject) : base(0, oGUICache == null ? "" : oGUICache.Label, oProject)
+        {
+            this.oGUICache = oGUICache;
+            this.aNotAddedChildren = new __Array();
+        }
+
         public override LevelItem AppendChildNotAdded(LevelItem oItem)
         {
             // aNotAddedChildren must already exist, because it is not created here.
@@ -106,5 +113,17 @@ namespace Torvoza.Galtenix.Classes
             return lSuccess;
         }
 
+        /// <summary>Node id in the tree: the class and the cache object's flag/group/element numbers (the top level: the class).</summary>
+        public override string StrId
+        {
+            get
+            {
+                WindowCacheObject oCache = this.oGUICache;
+                string cId = "";
+                for (; oCache != null; oCache = oCache.Parent)
+                    cId = "_" + oCache.No + cId;
+                return Functions.AsString(Functions.ClassName(this)) + cId;
+            }
+        }
     }
 }

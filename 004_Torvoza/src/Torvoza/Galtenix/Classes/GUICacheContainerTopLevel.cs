@@ -12,6 +12,10 @@ namespace Torvoza.Galtenix.Classes
     /// </summary>
     public class GUICacheContainerTopLevel: GUICacheContainerLevel
     {
+        public GUICacheContainerTopLevel(Project oProject) : base(null, oProject)
+        {
+        }
+
         public override string Label
         {
             get 

@@ -15,6 +15,10 @@ namespace Torvoza.Galtenix.Classes
         protected AbstractRoomLevel oRoomLevelItem;
         protected bool lHasImages;
 
+        public GroupElementCacheContainerLevel(GroupElementCache oGroupElementCache, Project oProject) : base(oGroupElementCache, oProject)
+        {
+        }
+
         public virtual AbstractRoomLevel RoomLevelItem
         {
             get { return this.oRoomLevelItem; }

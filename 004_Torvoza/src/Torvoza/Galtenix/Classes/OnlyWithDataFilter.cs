@@ -12,6 +12,11 @@ namespace Torvoza.Galtenix.Classes
 
         protected FieldDataManager oFieldDataManager;
 
+        public OnlyWithDataFilter(Project oProject, FieldDataManager oFieldDataManager) : base(oProject)
+        {
+            this.oFieldDataManager = oFieldDataManager;
+        }
+
         public override bool Include(WindowCacheObject oWC)
         {
             if (!Functions.IsInstanceOfUsual(new __Usual(oWC), "GROUPELEMENTCACHE"))

@@ -3,6 +3,7 @@ using Vulcan.Internal;
 using Vulcan.Windows;
 using Vulcan.VO;
 using vo = Vulcan.VO;
+using Functions = VulcanRTFuncs.Functions;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 
@@ -40,7 +41,7 @@ namespace Torvoza.Galtenix.Windows
 			// Vulcan arrays are 1-based, so a position of 0 means no flag matched.
 			for (a = 1; a <= cnt; a++)
 			{
-				FlagCache oFC = (FlagCache)(object)aFlagCaches[a];
+				FlagCache oFC = (FlagCache)__Usual.ToObject(aFlagCaches[(int)a - 1]);
 
 				if(oFC.FlagNo == cFlagNo)
 				{
@@ -55,7 +56,7 @@ namespace Torvoza.Galtenix.Windows
 				return null;
 			}
 
-			oFSW = (FlatFlagSubWindow)aSubWindows[nSubWinNo];
+			oFSW = (FlatFlagSubWindow)__Usual.ToObject(aSubWindows[(int)nSubWinNo - 1]);
 
 			return oFSW;
 		}
@@ -85,14 +86,14 @@ namespace Torvoza.Galtenix.Windows
 		public override bool Load(DBItem oItem, bool lSavingFirst)
 		{
 			string cCaption = "";
-			if (Functions.IsInstanceOfUsual(oItem, "ROOMLEVEL"))
+			if (Functions.IsInstanceOfUsual(new __Usual(oItem), "ROOMLEVEL"))
 			{
 				RoomLevel oRL = (RoomLevel)oItem;
 				cCaption = oRL.FullNo + " - " + oRL.Name;
 				oFieldDataManager = new RoomLevelFieldDataManager(oProject);
 
 			}
-			else if (Functions.IsInstanceOfUsual(oItem, "ROOMLEVELTOPITEM"))
+			else if (Functions.IsInstanceOfUsual(new __Usual(oItem), "ROOMLEVELTOPITEM"))
 			{
 				cCaption = oItem.Name;
 				oFieldDataManager = new ProjectFieldDataManager(oProject);

@@ -415,5 +415,51 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
             }
         }
+
+        /// <summary>
+        /// C7: a function program element of a room level edited in its own window
+        /// (FunctionProgramElementFlatWindow, as FunctionProgramTopWindow opens it) saves its field into
+        /// function_program_data_function_structure; removing the element deletes the level's data.
+        /// </summary>
+        [Fact]
+        public void FunctionProgramElementIsSavedAndRemoved()
+        {
+            Project project = OpenProject("1");
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save());
+            var oFlag = new FlagCache(null, "Flag", "F" + unique, true, 1, "");
+            GroupCache oGroup = oFlag.NewGroup();
+            oGroup.GroupNo = "G1";
+            GroupElementCache oGE = oGroup.NewGroupElement();
+            oGE.GroupElementNo = "E1";
+            oGE.aFields = oGE.aFields ?? new __Array();
+            FieldCache oField = oGE.NewField();
+            oField.FieldNo = "1";
+            oField.Type = "C";
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            try
+            {
+                var win = new global::FunctionProgramElementFlatWindow(new Vulcan.VO.ShellWindow(), project);
+                var oLevel = new global::Torvoza.Galtenix.Classes.GroupElementCacheContainerLevel(oGE, project);
+                oLevel.RoomLevelItem = level;
+                Assert.True(win.EditGroupElementCacheLevel(oLevel, level));
+                var oSub = (global::FlatFlagSubWindow)__Usual.ToObject(win._GetSubWinForFlag(oFlag.FlagNo));
+                ((global::GUIElement)__Usual.ToObject(oSub.GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value = "text " + unique;
+                Assert.True(win.HasChanged);
+                Assert.True(win.Save());
+                var q = new SQLQuery(project.Connection, "SELECT text_data FROM function_program_data_function_structure WHERE level_id=? AND flag_no=?", new __Array(new __Usual[] { level.ID, oFlag.FlagNo }));
+                Assert.Equal("text " + unique, q.EOF ? null : q.FieldGetStringByName("text_data"));
+                q.Close();
+                Assert.True(win.RemoveCurrentGroupElement());
+                q = new SQLQuery(project.Connection, "SELECT count(*) AS n FROM function_program_data_function_structure WHERE level_id=?", new __Array(new __Usual[] { level.ID }));
+                Assert.Equal(0, q.FieldGetIntByName("n"));
+                q.Close();
+            }
+            finally
+            {
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+            }
+        }
     }
 }

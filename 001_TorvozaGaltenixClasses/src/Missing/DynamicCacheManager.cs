@@ -133,7 +133,7 @@ namespace Torvoza.Galtenix.Classes
                 string cPlacement = lUsePlacement ? global::Library.Functions.FromDBToString(oQuery.FieldGetByName("placement")) : "";
                 if (!(lPlacementNotNull && VulcanRTFuncs.Functions.Empty(cPlacement)))
                 {
-                    FlagCache oFlag = new FlagCache(oCache, _Str(oQuery, "flag_no"), _Str(oQuery, "name"),
+                    FlagCache oFlag = new FlagCache(oCache, _Str(oQuery, "name"), _Str(oQuery, "flag_no"),
                         global::Library.Functions.FromDBToLogic(oQuery.FieldGetByName("enable")),
                         global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("flag_position")), "flag");
                     oFlag.Placement = cPlacement;

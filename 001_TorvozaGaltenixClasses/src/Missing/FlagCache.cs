@@ -18,7 +18,7 @@ namespace Torvoza.Galtenix.Classes
         protected string cTemplate;
         public __Array aGroups = new __Array();
 
-        public FlagCache(WindowCache oWindowCache, string cFlagNo, string cName, bool lEnable, int nPosition, string cTemplate) : base(new __Usual[0])
+        public FlagCache(WindowCache oWindowCache, string cName, string cFlagNo, bool lEnable, int nPosition, string cTemplate) : base(new __Usual[0])
         {
             this.oWindowCache = oWindowCache;
             this.cFlagNo = cFlagNo;

@@ -110,7 +110,7 @@ public class FlatFlagWindow : ChildAppWindow
             foreach (__Usual uFlag in oWindowCache.Flags)
             {
                 FlagCache oFlag = __Usual.ToObject(uFlag) as FlagCache;
-                if (oFlag != null && oFlag.Enable && (oDynamicCacheFilter == null || oDynamicCacheFilter.Include(oFlag)))
+                if (oFlag != null && oFlag.Enable && _Shows(oDynamicCacheFilter, oFlag))
                     Functions.AAdd(aFlagCaches, oFlag);
             }
         }
@@ -118,6 +118,19 @@ public class FlatFlagWindow : ChildAppWindow
         foreach (FlatFlagSubWindow oSub in _FlagSubWindows())
             oSub.LoadValues(oFieldDataManager);
         return true;
+    }
+
+    /// <summary>Whether the filter shows oWC or something below it (a flag of a chosen group is drawn with that group only).</summary>
+    public static bool _Shows(IDynamicCacheFilter oFilter, WindowCacheObject oWC)
+    {
+        if (oFilter == null || oFilter.Include(oWC))
+            return true;
+        if (oWC is FieldCache || oWC.Children == null)
+            return false;
+        foreach (__Usual u in oWC.Children)
+            if (__Usual.ToObject(u) is WindowCacheObject oChild && _Shows(oFilter, oChild))
+                return true;
+        return false;
     }
 
     protected virtual System.Collections.Generic.List<FlatFlagSubWindow> _FlagSubWindows()
@@ -379,7 +392,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow
         foreach (__Usual uGroup in oFlag.Groups)
         {
             GroupCache oGroup = (GroupCache)__Usual.ToObject(uGroup);
-            if (oFilter != null && !oFilter.Include(oGroup))
+            if (!FlatFlagWindow._Shows(oFilter, oGroup))
                 continue;
             var oHeading = new System.Windows.Forms.Label { Text = oGroup.Label, Left = 10, Top = nY, AutoSize = true, Font = new System.Drawing.Font(System.Windows.Forms.Control.DefaultFont, System.Drawing.FontStyle.Bold) };
             this.Form.Controls.Add(oHeading);

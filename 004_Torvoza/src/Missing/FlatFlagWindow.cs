@@ -338,7 +338,8 @@ public class FlatFlagWindow : ChildAppWindow
 
 /// <summary>
 /// One flag of a FlatFlagWindow: the flag's groups and their group elements (those the view filter
-/// includes), a row per data field (a GUI field is a text line); with lDrawRemoveButton a group element gets a remove button that
+/// includes), a line per data field (a GUI field is a text line; the fields of a group element are one row of
+/// GUIElementCollection.GUIElements); with lDrawRemoveButton a group element gets a remove button that
 /// deletes its data and tells the owner (GroupElementCacheRemoved). (oOwner, oProject, oFlag,
 /// oFilter, nLabelWidth, lDrawRemoveButton)
 /// </summary>
@@ -350,6 +351,8 @@ public class FlatFlagSubWindow : DynamicFlagWindow
     protected bool lDrawRemoveButton;
     protected uint nPosition;
     protected FieldDataManager oManager;
+    /// <summary>Group elements removed from this sub window (not drawn again).</summary>
+    protected System.Collections.Generic.HashSet<GroupElementCache> oRemoved = new System.Collections.Generic.HashSet<GroupElementCache>();
     /// <summary>The group element of each drawn element.</summary>
     protected System.Collections.Generic.Dictionary<GUIElement, GroupElementCache> oElementOf = new System.Collections.Generic.Dictionary<GUIElement, GroupElementCache>();
 
@@ -400,7 +403,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow
             foreach (__Usual uElement in oGroup.Elements)
             {
                 GroupElementCache oGEC = (GroupElementCache)__Usual.ToObject(uElement);
-                if (oGEC.Fields == null || (oFilter != null && !oFilter.Include(oGEC)))
+                if (oGEC.Fields == null || oRemoved.Contains(oGEC) || (oFilter != null && !oFilter.Include(oGEC)))
                     continue;
                 if (lDrawRemoveButton)
                 {
@@ -408,6 +411,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow
                     oRemove.Click += (s, e) => { if (__RemoveGroupElementCache(oGEC)) (__Usual.ToObject(Owner) as FlatFlagWindow)?.GroupElementCacheRemoved(oGEC); };
                     this.Form.Controls.Add(oRemove);
                 }
+                __Array aRow = new __Array();
                 foreach (__Usual uField in oGEC.Fields)
                 {
                     FieldCache oField = (FieldCache)__Usual.ToObject(uField);
@@ -429,11 +433,13 @@ public class FlatFlagSubWindow : DynamicFlagWindow
                         oControl.Top = nY;
                         oControl.Left = 10 + nLabelWidth;
                     }
-                    Functions.AAdd(aRows, new __Array(new __Usual[] { new __Usual(oGE) }));
+                    Functions.AAdd(aRow, new __Usual(oGE));
                     oElementOf[oGE] = oGEC;
                     oByFieldNo[(oGEC.No ?? "") + "/" + (oField.No ?? "")] = oGE;
                     nY += 26;
                 }
+                if (Functions.ALen(aRow) != 0)
+                    Functions.AAdd(aRows, aRow);
             }
             nY += 6;
         }
@@ -528,20 +534,15 @@ public class FlatFlagSubWindow : DynamicFlagWindow
             }
             oManager.RemoveGroupElement(oGEC);
         }
-        __Array aRows = new __Array();
-        foreach (__Usual uRow in oGUIElementCollection.GUIElements)
-        {
-            GUIElement oElement = (GUIElement)__Usual.ToObject(((__Array)uRow)[0]);
-            if (aGone.Contains(oElement))
-            {
-                oElement.Hide();
-                oElementOf.Remove(oElement);
-            }
-            else
-                Functions.AAdd(aRows, uRow);
-        }
-        oGUIElementCollection = new GUIElementCollection(aRows);
-        this.Size = new Dimension(new __Usual[] { (int)Functions.IVarGet(this.Size, "Width"), (int)Functions.IVarGet(this.Size, "Height") - 26 * aGone.Count });
+        // Drawn again without the element; the values shown (edits not saved yet too) stay.
+        var oValues = new System.Collections.Generic.Dictionary<FieldCache, __Usual>();
+        foreach (GUIElement oElement in _Elements())
+            oValues[oElement.FieldCache] = oElement.Value;
+        oRemoved.Add(oGEC);
+        DrawControls();
+        foreach (GUIElement oElement in _Elements())
+            if (oValues.TryGetValue(oElement.FieldCache, out __Usual uValue))
+                oElement.Value = uValue;
         return true;
     }
 

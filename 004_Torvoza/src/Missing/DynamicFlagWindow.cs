@@ -141,7 +141,7 @@ public class DynamicFlagWindow : TabDialogPage
                 foreach (__Usual uField in aFields)
                 {
                     FieldCache oField = (FieldCache)__Usual.ToObject(uField);
-                    if (!oField.IsGui)
+                    if (oField.IsGui)
                         continue;
                     GUIElement oGE = oField.Type == "l" ? new GUIElementLogical() : oField.Type == "N" ? new GUIElementNumeric() : oField.Type == "P" ? new GUIElementDateTimePicker() : (GUIElement)new GUIElementText();
                     oGE.FieldCache = oField;

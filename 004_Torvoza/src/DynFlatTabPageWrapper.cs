@@ -16,6 +16,11 @@ public class DynFlatTabPageWrapper : FixedSplitWindow
     protected LevelItem oCurrentItem;
     protected bool lToolbarAdded;
 
+    [ClipperCallingConvention(new string[] { "oOwner" })]
+    public DynFlatTabPageWrapper(params __Usual[] a) : base(a)
+    {
+    }
+
     [ClipperCallingConvention()]
     public virtual void _AddToolbar(params __Usual[] a)
     {
@@ -46,7 +51,7 @@ public class DynFlatTabPageWrapper : FixedSplitWindow
     [ClipperCallingConvention(new string[] { "oEvent" })]
     public override __Usual MenuCommand(params __Usual[] a)
     {
-        __Usual oEvent = null;
+        __Usual oEvent = __Usual._NIL;
         if (a != null && a.Length > 0)
         {
             oEvent = a[0];
@@ -80,7 +85,7 @@ public class DynFlatTabPageWrapper : FixedSplitWindow
     [ClipperCallingConvention(new string[] { "oEvent" })]
     public override __Usual QueryClose(params __Usual[] a)
     {
-        __Usual oEvent = null;
+        __Usual oEvent = __Usual._NIL;
         if (a != null && a.Length > 0)
         {
             oEvent = a[0];

@@ -14,6 +14,10 @@ using Torvoza.Galtenix.Classes;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class ArticleStdRoomOccurrenceListWindow : ListWindow {
 	protected Torvoza.Galtenix.Classes.Project oProject;
+	[ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+	public ArticleStdRoomOccurrenceListWindow(params __Usual[] a) : base(a) {
+		oProject = a != null && a.Length > 1 ? __Usual.ToObject(a[1]) as Torvoza.Galtenix.Classes.Project : null;
+	}
 	public virtual void FillListViewFromID(int nArticleID) {
 		// A zero article ID leaves the list untouched, so rows from an earlier article remain.
 		if (!Functions.Empty(nArticleID)) {
@@ -25,7 +29,7 @@ public class ArticleStdRoomOccurrenceListWindow : ListWindow {
 			if (!query.Success) {
 				((cSQLSelect)query).Close();
 			} else {
-				FillListView((__Usual)((cSQLSelect)query));
+				FillListView(new __Usual((cSQLSelect)query));
 				((cSQLSelect)query).Close();
 			}
 		}
@@ -36,14 +40,14 @@ public class ArticleStdRoomOccurrenceListWindow : ListWindow {
 	[ClipperCallingConvention()]
 	public virtual void OpenRoomArticleQuantityWindow(params __Usual[] _p) {
 		Torvoza.Galtenix.Classes.StandardRoom room;
-		ListViewItem selectedItem = GetSelectedItem(new __Usual[0]);
+		Vulcan.VO.ListViewItem selectedItem = GetSelectedItem(new __Usual[0]);
 		// With no row selected, double-click and Enter do nothing.
 		if (Functions.Empty((__Usual)selectedItem)) {
 			return;
 		}
 		// Column values come back as text, so they are converted with Val.
-		int roomID = (int)Functions.Val((string)selectedItem.GetText(new __Usual[]{(__Usual)new __Symbol("ID")}));
-		EquipmentListType equipmentListType = oProject.RoomPreferencesManager.EquipmentListTypeByID((int)Functions.Val((string)selectedItem.GetText(new __Usual[]{(__Usual)new __Symbol("EQUIPMENT_LIST_TYPE_ID")})));
+		int roomID = (int)Functions.Val((string)selectedItem.GetText(new __Symbol("ID")));
+		EquipmentListType equipmentListType = oProject.RoomPreferencesManager.EquipmentListTypeByID((int)Functions.Val((string)selectedItem.GetText(new __Symbol("EQUIPMENT_LIST_TYPE_ID"))));
 		room = new Torvoza.Galtenix.Classes.StandardRoom(roomID, (Project)(object)oProject);
 		((RoomManager)oProject.RoomManager).OpenRoomArticleQuantityWindow((AbstractRoom)(object)room, (ListWindowCommon)(object)this, equipmentListType, true);
 	}

@@ -154,6 +154,9 @@ namespace Vulcan.VO
         public virtual __Usual Hide(params __Usual[] a) { __Surface.Hide(); return __Usual._NIL; }
         public virtual __Usual Enable() { __Surface.Enabled = true; return __Usual._NIL; }
         public virtual __Usual Disable() { __Surface.Enabled = false; return __Usual._NIL; }
+        // The decompiled code calls these as CLIPPER methods with the arguments in one array.
+        public __Usual Enable(__Usual[] a) { return Enable(); }
+        public __Usual Disable(__Usual[] a) { return Disable(); }
         public virtual bool IsVisible() { return __Surface.Visible; }
         public virtual bool IsEnabled() { return __Surface.Enabled; }
         public virtual __Usual SetFocus(params __Usual[] a) { __Surface.Focus(); return __Usual._NIL; }

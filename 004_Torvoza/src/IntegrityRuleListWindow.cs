@@ -66,7 +66,7 @@ public class IntegrityRuleListWindow : ListWindow {
 			// Only a dialog result of 1, set by either run button, starts the check; closing the
 			// dialog any other way runs nothing.
 			if (oDlg.Result == (Vulcan.__Usual)1)  {
-				oWindow = new RuleRunWindow(new Vulcan.__Usual[] { this.Owner, (object)oProject }) ;
+				oWindow = new RuleRunWindow(new Vulcan.__Usual[] { this.Owner, new Vulcan.__Usual(oProject) }) ;
 				// lReverse is false for a normal run and true when the rule is reversed.
 				oWindow.CheckProject(nID, oDlg.lReverse) ;
 			}

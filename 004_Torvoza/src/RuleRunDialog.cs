@@ -7,7 +7,7 @@ public class RuleRunDialog : Vulcan.VO.DialogWindow {
 	public bool lReverse;
 
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { "oEvent" })]
-	public override Vulcan.__Usual Dispatch(params Vulcan.__Usual[] _p) {
+	public override unsafe Vulcan.__Usual Dispatch(params Vulcan.__Usual[] _p) {
 		Vulcan.__Usual oEvent = default(Vulcan.__Usual);
 		if (_p != null && _p.Length > 0) {
 			oEvent = _p[0];

@@ -19,6 +19,18 @@ public class RuleRunWindow : ListWindow
 	/// <exclude />
 	protected Project oProject;
 
+	/// <summary>The rule results of a room or of all rooms (CheckRoom / CheckProject); a row's context menu is built from the row when it opens.</summary>
+	[ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+	public RuleRunWindow(params __Usual[] a) : base(a)
+	{
+		this.oProject = a != null && a.Length > 1 ? __Usual.ToObject(a[1]) as Project : null;
+		this.ListView.ContextMenu = new RuleRunWindowMenu(new __Usual(this.oProject), 3);
+	}
+
+	public RuleRunWindow(__Usual oOwner, Project oProject) : this(oOwner, new __Usual(oProject))
+	{
+	}
+
 	/// <exclude />
 	protected int nEditEquipmentAID;
 
@@ -79,7 +91,7 @@ public class RuleRunWindow : ListWindow
 			{
 				// Grouping by list type gives one row per equipment list the article occurs in for
 				// this room.
-				SQLQuery oSQL = new SQLQuery(this.oProject.Connection, "SELECT equipment_list_type_id FROM article_occurence('room', ?) WHERE article_id = ? GROUP BY equipment_list_type_id", new __Array(new __Usual[] { nRoomID, nArticleID }), (object) null, false);
+				SQLQuery oSQL = new SQLQuery(this.oProject.Connection, "SELECT equipment_list_type_id FROM article_occurence('room', ?) WHERE article_id = ? GROUP BY equipment_list_type_id", new __Array(new __Usual[] { nRoomID, nArticleID }), __Usual._NIL, false);
 				Boolean isFirstWindow = true;
 				if (oSQL.Success)
 				{
@@ -104,7 +116,7 @@ public class RuleRunWindow : ListWindow
 		SQLQuery oSQLSel2 = null;
 		// Wait cursor while the checks run; restored to the normal cursor at the end.
 		this.Pointer = new Pointer(5);
-		this.Caption = (__Usual)(Language.GetLang("LANG_RESULT_FOR") + " " + Language.GetLang("LANG_SMALL_RULE") + " " + AllTrim(Str(nRuleId)) + " " + Language.GetLang("LANG_ON_ALL_ROOMS") + " (" + Lower(lReverse ? Language.GetLang("LANG_OVERPROGRAMMED") : Language.GetLang("LANG_UNDERPROGRAMMED")) + ")");
+		this.Caption = (Language.GetLang("LANG_RESULT_FOR") + " " + Language.GetLang("LANG_SMALL_RULE") + " " + AllTrim(Str(nRuleId)) + " " + Language.GetLang("LANG_ON_ALL_ROOMS") + " (" + Lower(lReverse ? Language.GetLang("LANG_OVERPROGRAMMED") : Language.GetLang("LANG_UNDERPROGRAMMED")) + ")");
 		this.Show();
 		SQLQuery oSQLFunc = new SQLQuery(oProject.Connection, "SELECT id FROM room_function_structure WHERE parent IS NULL AND project_id=?", new __Array(new __Usual[] { oProject.Number }), false);
 		ProgressBarMLDialog oPBD = new ProgressBarMLDialog(this, 320, 200, false, true);
@@ -130,7 +142,7 @@ public class RuleRunWindow : ListWindow
 			oPBD.AppendProgress(AsString(oSQLSel2.RowCount) + " " + Language.GetLang("LANG_ERRORS_FOUND"));
 			// The false flag is passed on every level so each level's results are added to the
 			// same list.
-			FillListView(oSQLSel2, false);
+			FillListView(new __Usual(oSQLSel2), false);
 			VulcanVOGUIClasses.Functions.ApplicationExec(0x0001);
 			// On cancel the current level's rows are already shown; its query is closed after the
 			// loop.
@@ -162,7 +174,7 @@ public class RuleRunWindow : ListWindow
 	public virtual void CheckRoom(int nRoomId, string cRoomFuncNo)
 	{
 		this.Pointer = new Pointer(5);
-		this.Caption = (__Usual)(Language.GetLang("LANG_RESULT_FOR") + " " + Language.GetLang("LANG_SMALL_RULE") + ": " + Language.GetLang("LANG_ROOM") + " " + cRoomFuncNo);
+		this.Caption = (Language.GetLang("LANG_RESULT_FOR") + " " + Language.GetLang("LANG_SMALL_RULE") + ": " + Language.GetLang("LANG_ROOM") + " " + cRoomFuncNo);
 		SQLQuery oSel = new SQLQuery(oProject.Connection, "SELECT * FROM check_rules_in_room2(?) ORDER BY article_id", new __Array(new __Usual[] { nRoomId }), false);
 		// On failure the window is neither filled nor shown, and the wait cursor is not restored.
 		if (!oSel.Success)
@@ -171,7 +183,7 @@ public class RuleRunWindow : ListWindow
 		}
 		else
 		{
-			this.FillListView(oSel);
+			this.FillListView(new __Usual(oSel));
 			oSel.Close();
 			this.Show();
 			this.Pointer = new Pointer(6);
@@ -269,7 +281,7 @@ public class RuleRunWindow : ListWindow
 	private void CreateEditEquipmentSubMenuForEquipmentListsNew(RuleRunWindowMenu oMenu, List<EquipmentListType> equipmentListsForRoom)
 	{
 		// The submenu keeps the room's lists so DoBuildSubMenu can fill it when it opens.
-		oMenu.AppendItem(new RuleRunWindowSubContextMenu(oProject, 2, equipmentListsForRoom), 3, Language.GetLang("LANG_EQUIPMENT_LISTS"));
+		oMenu.AppendItem(new RuleRunWindowSubContextMenu(new __Usual(oProject), 2, equipmentListsForRoom), 3, Language.GetLang("LANG_EQUIPMENT_LISTS"));
 		oMenu.EnableSubMenu(Language.GetLang("LANG_EQUIPMENT_LISTS"), true);
 	}
 

@@ -140,4 +140,19 @@ public class _Menu : Vulcan.VO.ContextMenu
         }
         return false;
     }
+
+    /// <summary>
+    /// Adds the item cText for oCargo (its hyper label carries it; the window's MenuCommand reads
+    /// it from there): the command is symName with the kind of the cargo appended — LISTTYPE for
+    /// an equipment list type, as the menus' list type commands are named. Returns the item's id.
+    /// </summary>
+    public virtual int AppendItemFor(__Symbol symName, string cText, object oCargo, bool lEnabled, int nPermission)
+    {
+        __Symbol symCommand = oCargo is EquipmentListType ? new __Symbol((string)symName + "LISTTYPE") : symName;
+        int nID = Add(cText, symCommand, nPermission, lEnabled, nPermissionGroup);
+        HyperLabelWithCargo oHL = new HyperLabelWithCargo(symCommand, cText, __Usual._NIL, cText);
+        oHL.Cargo = oCargo;
+        RegisterItem(nID, oHL);
+        return nID;
+    }
 }

@@ -65,7 +65,7 @@ public abstract class RoomListAndTabWindow : AbstractDBRecordListWindow
         base.Add(oDBRecord);
 
         // Only DBItem records are passed to the tab window; the base list gets every record.
-        if (oDBRecord.EntityHasUsual("DBITEM"))
+        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new __Usual(oDBRecord), "DBITEM"))
         {
             var oNewItem = (DBItem)oDBRecord;
             oTabWindow.NewItemAdded(oNewItem);

@@ -41,7 +41,7 @@ public class RoomNameEditorViewWindow : FixedSplitWindow
             // rooms keep the new name and later ones keep the old.
             for (uint win = 1; win <= dwSelRoomCount; win++)
             {
-                var oRoom = (Room)__Usual.ToObject(rooms[win]);
+                var oRoom = (Room)__Usual.ToObject(rooms[(int)win - 1]);
                 oRoom.Name = name;
              
                 oRoom.Description = description;
@@ -133,7 +133,7 @@ public class RoomNameEditorViewWindow : FixedSplitWindow
         {
             // Only a name record retargets the description list; a description record changes only
             // the room list.
-            if (oName.EntityHasUsual("ROOMNAMERECORDNAME"))
+            if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new __Usual(oName), "ROOMNAMERECORDNAME"))
             {
                 oDescList.NameRec = (RoomNameRecordName)oName;
             }

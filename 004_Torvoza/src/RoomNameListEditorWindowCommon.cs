@@ -125,7 +125,7 @@ public class RoomNameListEditorWindowCommon : DBRecordListWindow2
                             query.Close();
                         }
 
-                        Remove(selectedItem);
+                        Remove(new __Usual(selectedItem));
 
                         // From here on the existing record gets the drawing name, is saved and is
                         // selected, instead of the removed one.
@@ -173,7 +173,7 @@ public class RoomNameListEditorWindowCommon : DBRecordListWindow2
 
             for (uint i = 1; i <= roomNamesCount; i++)
             {
-                var roomName = (RoomNameRecordCommon)__Usual.ToObject(roomNames[i]);
+                var roomName = (RoomNameRecordCommon)__Usual.ToObject(roomNames[(int)i - 1]);
                 if (roomName.NoOccurrences > 0)
                 {
                     sBody = sBody + "\r\n   " + roomName.Val + " - " + roomName.NoOccurrences.ToString() + " " + Language.GetLang("LANG_ROOMS");
@@ -200,8 +200,8 @@ public class RoomNameListEditorWindowCommon : DBRecordListWindow2
             {
                 for (uint i = 1; i <= roomNamesCount; i++)
                 {
-                    var roomName = (RoomNameRecordCommon)__Usual.ToObject(roomNames[i]);
-                    Remove(roomName);
+                    var roomName = (RoomNameRecordCommon)__Usual.ToObject(roomNames[(int)i - 1]);
+                    Remove(new __Usual(roomName));
                     // The cache is reset after each removal; if nothing is removed, it is never
                     // reset.
                     oProject.RoomPreferencesManager.InvalidateRoomNamesAndDescriptions();
@@ -237,8 +237,8 @@ public class RoomNameListEditorWindowCommon : DBRecordListWindow2
             {
                 __Array RecordValues = staticOutputDialog.Values;
 
-                newName = VulcanRTFuncs.Functions.AsString(RecordValues[1]).AllTrim();
-                cDrawingName = VulcanRTFuncs.Functions.AsString(RecordValues[2]).AllTrim();
+                newName = VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.AsString(RecordValues[1]));
+                cDrawingName = VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.AsString(RecordValues[2]));
 
                 if (VulcanRTFuncs.Functions.Empty(newName))
                 {
@@ -284,7 +284,7 @@ public class RoomNameListEditorWindowCommon : DBRecordListWindow2
 
         for (uint i = 1; i <= aCount; i++)
         {
-            RoomNameRecordCommon item = (RoomNameRecordCommon)__Usual.ToObject(aItems[i]);
+            RoomNameRecordCommon item = (RoomNameRecordCommon)__Usual.ToObject(aItems[(int)i - 1]);
 
             if (item.Val == cName)
             {

@@ -23,7 +23,7 @@ public partial class RoomNameListEditorWindowDesc : RoomNameListEditorWindowComm
     {
         // Every description belongs to a name, so without a selected name there is nothing to
         // attach a new description to.
-        if(Functions.Empty(__StaticCast<__Usual>(oNameRec)))
+        if(VulcanRTFuncs.Functions.Empty(new __Usual(oNameRec)))
         {
             __Usual[] __params0 = new __Usual[]{"ERROR empty name rec"};
             Library.Functions.DebugOutput(__params0);
@@ -31,15 +31,15 @@ public partial class RoomNameListEditorWindowDesc : RoomNameListEditorWindowComm
         }
 
         RoomNameRecordDesc oResult;
-        if(Functions.Empty(__StaticCast<__Usual>(oRecord)))
+        if(VulcanRTFuncs.Functions.Empty(new __Usual(oRecord)))
         {
             __Array oNames = _GetName("","");
             // A cancelled or blank entry from the name prompt adds nothing.
-            if(Functions.Empty(oNames) || Functions.Empty(oNames[0]))
+            if(VulcanRTFuncs.Functions.Empty(oNames) || VulcanRTFuncs.Functions.Empty(oNames[0]))
             {
                 return;
             }
-            oResult = new RoomNameRecordDesc(__StaticCast<__Usual>(oProject), oNames[0], oNames[1], 0);
+            oResult = new RoomNameRecordDesc(new __Usual(oProject), (string)oNames[0], (string)oNames[1], 0);
             // The new description takes the selected name, so the insert in Save writes this name
             // and description pair.
             oResult.Name = ((RoomNameRecordCommon)oNameRec).Val;
@@ -56,7 +56,7 @@ public partial class RoomNameListEditorWindowDesc : RoomNameListEditorWindowComm
         {
             // Cached names and descriptions are dropped so the next lookup reads the new row.
             oProject.RoomPreferencesManager.InvalidateRoomNamesAndDescriptions();
-            base.Add(oResult);
+            base.Add(new __Usual(oResult));
         }
     }
 
@@ -66,7 +66,7 @@ public partial class RoomNameListEditorWindowDesc : RoomNameListEditorWindowComm
         __Array aItems = new __Array();
 
         //Name
-        if(!Functions.Empty(__StaticCast<__Usual>(oNameRec)))
+        if(!VulcanRTFuncs.Functions.Empty(new __Usual(oNameRec)))
         {
             // The left joins keep descriptions that have no drawing name or no rooms; in that case
             // count(r.id) is 0, not 1.
@@ -91,15 +91,15 @@ public partial class RoomNameListEditorWindowDesc : RoomNameListEditorWindowComm
             {
                 RoomNameRecordDesc oItem = new RoomNameRecordDesc(
                         oProject
-                        , Functions.FromDBToString(oQuery.FieldGetByName("description"))
-                        , Functions.FromDBToString(oQuery.FieldGetByName("drawing_name"))
-                        , Functions.FromDBToInt(oQuery.FieldGetByName("no_occurrences"))
+                        , Library.Functions.FromDBToString(oQuery.FieldGetByName("description"))
+                        , Library.Functions.FromDBToString(oQuery.FieldGetByName("drawing_name"))
+                        , Library.Functions.FromDBToInt(oQuery.FieldGetByName("no_occurrences"))
                         );
                 oItem.Name = ((RoomNameRecordCommon)oNameRec).Val;
                 // Rows read from the database are marked as not new, so a later Save updates them
                 // instead of inserting them again.
                 oItem.IsNew = false;
-                Functions.AAdd(aItems, oItem);
+                VulcanRTFuncs.Functions.AAdd(aItems, oItem);
                 oQuery.Skip(1);
             }
             oQuery.Close();

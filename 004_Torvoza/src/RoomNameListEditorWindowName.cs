@@ -17,15 +17,15 @@ public partial class RoomNameListEditorWindowName : RoomNameListEditorWindowComm
     public virtual void Add(DBRecord oRecord)
     {
         RoomNameRecordName oResult;
-        if(Functions.Empty(__StaticCast<__Usual>(oRecord)))
+        if(VulcanRTFuncs.Functions.Empty(new __Usual(oRecord)))
         {
             // A cancelled or blank entry from the name prompt adds nothing.
             __Array oNames = _GetName("","");
-            if(Functions.Empty(oNames) || Functions.Empty(oNames[0]))
+            if(VulcanRTFuncs.Functions.Empty(oNames) || VulcanRTFuncs.Functions.Empty(oNames[0]))
             {
                 return;
             }
-            oResult = new RoomNameRecordName(__StaticCast<__Usual>(oProject), oNames[0], oNames[1], 0);
+            oResult = new RoomNameRecordName(new __Usual(oProject), (string)oNames[0], (string)oNames[1], 0);
             // A brand new name has no descriptions yet.
             oResult.NoDescs = 0;
                         
@@ -39,7 +39,7 @@ public partial class RoomNameListEditorWindowName : RoomNameListEditorWindowComm
         if(oResult.Save())
         {
             oProject.RoomPreferencesManager.InvalidateRoomNamesAndDescriptions();
-            base.Add(oResult);
+            base.Add(new __Usual(oResult));
         }
     }
 
@@ -78,15 +78,15 @@ public partial class RoomNameListEditorWindowName : RoomNameListEditorWindowComm
         {
             RoomNameRecordName oItem = new RoomNameRecordName(
                     oProject
-                    , Functions.FromDBToString(oQuery.FieldGetByName("name"))
-                    , Functions.FromDBToString(oQuery.FieldGetByName("drawing_name"))
-                    , Functions.FromDBToInt(oQuery.FieldGetByName("no_occurrences"))
+                    , Library.Functions.FromDBToString(oQuery.FieldGetByName("name"))
+                    , Library.Functions.FromDBToString(oQuery.FieldGetByName("drawing_name"))
+                    , Library.Functions.FromDBToInt(oQuery.FieldGetByName("no_occurrences"))
                     );
-            oItem.NoDescs = Functions.FromDBToInt(oQuery.FieldGetByName("no_descs"));
-            oItem.NoSimular = Functions.FromDBToInt(oQuery.FieldGetByName("no_simular"));
+            oItem.NoDescs = Library.Functions.FromDBToInt(oQuery.FieldGetByName("no_descs"));
+            oItem.NoSimular = Library.Functions.FromDBToInt(oQuery.FieldGetByName("no_simular"));
             // Loaded rows are marked as not new, so Save does not insert them again.
             oItem.IsNew = false;
-            Functions.AAdd(aItems, oItem);
+            VulcanRTFuncs.Functions.AAdd(aItems, oItem);
             oQuery.Skip(1);
         }
         oQuery.Close();

@@ -16,6 +16,26 @@ public partial class SelectRoomNameDialog : DynamicGUIDialog
     protected Torvoza.Galtenix.Classes.Project oProject;
     protected RoomManager oRoomManager;
 
+    /// <summary>
+    /// Chooses a room name and one of the descriptions allowed for it, for the rooms aRooms (the
+    /// room name editor renames them with the choice): the project's room names, the descriptions
+    /// of the chosen name (ListBoxSelect refills them); both start at the first room's.
+    /// </summary>
+    public SelectRoomNameDialog(Window oOwner, Torvoza.Galtenix.Classes.Project oProject, __Array aRooms) : base(new __Usual[] { oOwner })
+    {
+        this.oProject = oProject;
+        this.oRoomManager = (RoomManager)oProject.RoomManager;
+        this.Caption = Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_NAME");
+        Room oFirst = aRooms != null && aRooms.Length > 0 ? __Usual.ToObject(aRooms.__GetElement(0)) as Room : null;
+        string cName = oFirst == null ? "" : oFirst.Name;
+        oGERoomName = new GUIElementComboBox(oProject.RoomPreferencesManager.RoomNames, __Usual._NIL, new Dimension(200, 20), cName, false);
+        oGEDescription = new GUIElementComboBox(oProject.RoomPreferencesManager.PossibleDescriptions(cName), __Usual._NIL, new Dimension(200, 20), oFirst == null ? "" : oFirst.Description, false);
+        oDrawer = new DynamicGUIDrawer();
+        oDrawer.Add(Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME"), oGERoomName);
+        oDrawer.Add(Torvoza.Galtenix.Language.Language.GetLang("LANG_DESCRIPTION"), oGEDescription);
+        _Layout();
+    }
+
     
     public override __Usual ListBoxSelect(params __Usual[] a)
     {
@@ -24,14 +44,14 @@ public partial class SelectRoomNameDialog : DynamicGUIDialog
 
         base.ListBoxSelect(oCE);
         // Events without a source control are ignored.
-        if(Functions.Empty(oCE) || Functions.Empty(Functions.IVarGet(__Usual.ToObject(oCE), "Control")))
+        if(VulcanRTFuncs.Functions.Empty(oCE) || VulcanRTFuncs.Functions.Empty(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oCE), "Control")))
         {
             oReturn = __Usual._NIL;
             return oReturn;
         }
         // Choosing a room name fills the description list with the descriptions allowed for that
         // name.
-        if(Functions.IVarGet(__Usual.ToObject(oCE), "Control") == oGERoomName.Control)
+        if(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oCE), "Control") == oGERoomName.Control)
         {
             ((Vulcan.VO.ComboBox)oGEDescription.Control).FillUsing(oProject.RoomPreferencesManager.PossibleDescriptions((string)((Vulcan.VO.ComboBox)oGERoomName.Control).CurrentText));
         }

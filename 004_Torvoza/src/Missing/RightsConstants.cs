@@ -24,6 +24,12 @@ public static class ResponsibilityPermission
     public const int Write = RightsKey.WRITE;
 }
 
+/// <summary>The read-only level under the name the room name editors use (as RightsKey.READ_ONLY).</summary>
+public static class GaltenixUserRightType
+{
+    public const int GaltenixUserRightType_Read_Only = RightsKey.READ_ONLY;
+}
+
 /// <summary>The edit level of the user's equipment rights (as RightsKey.WRITE).</summary>
 public static class Rights
 {

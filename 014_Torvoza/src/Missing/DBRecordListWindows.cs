@@ -366,6 +366,19 @@ namespace Torvoza.Galtenix.Classes
             }
             return lFound;
         }
+
+        /// <summary>
+        /// Whether a write operation the properties allow (lEnabled, e.g. lEnableDelete) may run: the
+        /// user needs the properties' write permission in their permission group (none set: allowed).
+        /// </summary>
+        public virtual bool _CanUserDoWriteOperation(bool lEnabled)
+        {
+            if (!lEnabled)
+                return false;
+            if (oProperties.nPermissionGroup <= 0 || oProject == null || oProject.User == null)
+                return true;
+            return oProject.User.HasPermission(oProperties.nPermissionGroup, oProperties.nWritePermission);
+        }
     }
 }
 

@@ -15,8 +15,13 @@ namespace Torvoza.Galtenix.Classes
         protected AbstractRoomLevel oRoomLevelItem;
         protected bool lHasImages;
 
+        public GroupElementCacheContainerLevel(GroupElementCache oGroupElementCache, Project oProject) : base(oGroupElementCache, oProject)
+        {
+        }
+
         public virtual AbstractRoomLevel RoomLevelItem
         {
+            get { return this.oRoomLevelItem; }
             set { this.oRoomLevelItem = value; }
         }
 

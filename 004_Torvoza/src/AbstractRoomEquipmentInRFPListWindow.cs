@@ -32,7 +32,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
 
     public virtual __Usual DoGetListItemDesc(ArticleOccurrence oAO, string cDefaultName)
     {
-        return ((__Usual)new RoomArticleOccurrenceListItemDesc(oAO));
+        return (new __Usual(new RoomArticleOccurrenceListItemDesc(oAO)));
     } // DoGetListItemDesc
 
     [ClipperCallingConvention()]

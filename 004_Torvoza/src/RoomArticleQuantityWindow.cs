@@ -343,7 +343,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
         }
     }
     virtual public __Usual DoGetListItemDesc(Torvoza.Galtenix.Classes.ArticleOccurrence oAO, String cDefaultName) {
-        return new RoomArticleOccurrenceListItemDesc(oAO); 
+        return new __Usual(new RoomArticleOccurrenceListItemDesc(oAO)); 
     }
     /// <summary>
     /// The note is saved and announced before the equipment, so owners see the room change even if

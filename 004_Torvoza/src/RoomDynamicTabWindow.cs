@@ -30,7 +30,7 @@ public class RoomDynamicTabWindow : DynamicTabWindow
 		// The info window sits 110 above the canvas bottom, inside the 160 kept free, e.g. at y
 		// 590 on a 700-high canvas.
 		Vulcan.VO.Point oPos = new Vulcan.VO.Point((Vulcan.__Usual)0, VulcanRTFuncs.Functions.IVarGet(Vulcan.__Usual.ToObject(CanvasArea), "Height") - (Vulcan.__Usual)80 - (Vulcan.__Usual)30);
-		oInfoWindow = new InfoWindowDrawer((Vulcan.__Usual)(object)oTabDialog, (Vulcan.__Usual)(object)oPos);
+		oInfoWindow = new InfoWindowDrawer(new Vulcan.__Usual(oTabDialog), new Vulcan.__Usual(oPos));
 	}
 
 	/// <summary>

@@ -6,6 +6,7 @@ using Vulcan.VO;
 #endregion
 [System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 public class RoomSurfaceFlatWindow : SurfaceTreatmentFlatWindow{
+	public RoomSurfaceFlatWindow(Window oOwner, Torvoza.Galtenix.Classes.Project oProject) : base(oOwner, oProject){}
 	public override void DrawControls(int n){
 		base.DrawControls(this.nLabelWidth);
 		FlatPictureWindow pictureBox;
@@ -109,7 +110,7 @@ public class RoomSurfaceFlatWindow : SurfaceTreatmentFlatWindow{
 				this.oOwnerMenu.EnableItem(1090);
 				// The picker is reset to today only for the live view, so a history view keeps the
 				// chosen date.
-				oDateTimePicker.SelectedDate = VulcanRTFuncs.Functions.Today();
+				oDateTimePicker.SelectedDate = (System.DateTime)VulcanRTFuncs.Functions.Today();
 			}
 			SQLQuery oSQL;
 			// Finds the earliest logged change of this room, which is the first date for which

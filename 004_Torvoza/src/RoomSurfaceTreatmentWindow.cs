@@ -7,6 +7,7 @@ using Torvoza.Galtenix.Classes;
 #endregion
 [System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 public class RoomSurfaceTreatmentWindow : SurfaceTreatmentWindow{
+	public RoomSurfaceTreatmentWindow(Window oOwner, Project oProject) : base(oOwner, oProject){ this.SetFlatWindow(new RoomSurfaceFlatWindow(this, oProject)); }
 	public override bool CheckListItemDesc(ListItemDesc oLID){
 		bool RetVal;
 		// Only list items of kind 4 are included.
@@ -20,7 +21,7 @@ public class RoomSurfaceTreatmentWindow : SurfaceTreatmentWindow{
 	}
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
 	public override void DeleteRoomSurfaceTreatment(params __Usual[] o){
-		if (oRoomManager.DeleteRoomSurfaceTreatment(oRoom)){
+		if (oRoomManager.DeleteRoomSurfaceTreatment(new __Usual(oRoom))){
 			this.EndWindow();
 		}
 	}
@@ -53,7 +54,7 @@ public class RoomSurfaceTreatmentWindow : SurfaceTreatmentWindow{
 	public override bool Save(params __Usual[] o){
 		oFlatWindow.Save();
 		// Refreshes the last-changed data before the info panel and the reload read it.
-		Room.GetLastChangedRoomSurfaceTreatment();
+		oRoom.GetLastChangedRoomSurfaceTreatment();
 		oFlatWindow.UpdateInfo((Torvoza.Galtenix.Classes.AbstractRoom)oRoom);
 		return oFlatWindow.Load(oRoom, false);
 	}

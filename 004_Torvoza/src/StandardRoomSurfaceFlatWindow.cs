@@ -6,6 +6,7 @@ using Vulcan.VO;
 #endregion
 [System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 public class StandardRoomSurfaceFlatWindow : SurfaceTreatmentFlatWindow{
+	public StandardRoomSurfaceFlatWindow(Window oOwner, Torvoza.Galtenix.Classes.Project oProject) : base(oOwner, oProject){}
 	/// <summary>
 	/// Rights of 3 or more make the window read-only, so the remove and add buttons are switched
 	/// off before the base load draws the controls.
@@ -29,7 +30,7 @@ public class StandardRoomSurfaceFlatWindow : SurfaceTreatmentFlatWindow{
 			else {
 				// The caption and info panel are only refreshed after a successful base load with
 				// a room present.
-				this.Caption = (__Usual) (Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_SURFACE_TREATMENT") + " - " + oRoom.RoomFunctionNumber);
+				this.Caption = (Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_SURFACE_TREATMENT") + " - " + oRoom.RoomFunctionNumber);
 				base.UpdateInfo((Torvoza.Galtenix.Classes.AbstractRoom)oRoom);
 				if (oProject.User.RoomSurfaceTreatmentRights >= 3){
 					this.SetReadOnly(true);
@@ -47,8 +48,8 @@ public class StandardRoomSurfaceFlatWindow : SurfaceTreatmentFlatWindow{
 	}
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
 	public override bool Save(params __Usual[] o){
-		ProgressDialog dlg;
-		dlg = new ProgressDialog(this, 300, 100);
+		ProgressBarDialog dlg;
+		dlg = new ProgressBarDialog(new __Usual(this), 300, 100);
 		dlg.AppendProgress(Torvoza.Galtenix.Language.Language.GetLang("LANG_WAIT_WHILE_UPDATETIN_STD_RST"));
 		dlg.Pointer = new Pointer(5);
 		dlg.Show(3);

@@ -10,6 +10,7 @@ namespace GalteNix
 	using Classes = Torvoza.Galtenix.Classes;
 	using Language = Torvoza.Galtenix.Language.Language;
 	using Functions = VulcanRTFuncs.Functions;
+	using Torvoza.Galtenix.GUIDrawerClasses;
 
 	/// <summary>
 	/// Base window for the equipment list of a room or room template. It keeps the info header, the

@@ -26,6 +26,20 @@ public class ArticleChooseDialog : DBItemChooseDialog
         oList.Search("");
         Pointer = new Vulcan.VO.Pointer(6);
     }
+
+    /// <summary>
+    /// As above, offering only the articles for the equipment list type oListType (those whose
+    /// responsibility is one of the list type's responsibilities, all when it has none). lOption is
+    /// false in every caller; nothing in them tells what true would change.
+    /// </summary>
+    public ArticleChooseDialog(Window oOwner, Project oProject, bool lMultiple, string cWhereCondition, EquipmentListType oListType, bool lOption = false) : this(oOwner, oProject, lMultiple, cWhereCondition)
+    {
+        if (oListType == null)
+            return;
+        ArticleSearchListWindow oList = (ArticleSearchListWindow)oSearchWindow;
+        oList.ListType = oListType;
+        oList.Search("");
+    }
 }
 
 /// <summary>
@@ -58,8 +72,15 @@ public class ArticleSearchListWindow : DBRecordListWindow
         string cSelect = "SELECT a.*, n.name as nkkn_name, n.description as nkkn_description, tendergroup_name(a.tender_id) as tender_level_name, (select count(*) > 0 from article_file_map file where file.article_id = a.article_id) as has_docs, (SELECT count(*) FROM article_image img WHERE img.article_id=a.article_id) as image_count FROM article a LEFT JOIN nkkn_group n ON a.nkkn_group=n.code WHERE (a.article_func_no ILIKE ? OR a.name ILIKE ?)";
         if (!Functions.Empty(cWhereCondition))
             cSelect += " AND " + cWhereCondition;
+        __Array aParams = new __Array(new __Usual[] { cLike, cLike });
+        if (oListType != null)
+        {
+            cSelect += " AND ((SELECT count(*) FROM equipment_list_type_responsibility_map WHERE equipment_list_type_id = ?) = 0 OR a.responsibility IN (SELECT responsibility FROM equipment_list_type_responsibility_map WHERE equipment_list_type_id = ?))";
+            Functions.AAdd(aParams, oListType.Id);
+            Functions.AAdd(aParams, oListType.Id);
+        }
         DeleteAll();
-        SQLQuery oQuery = new SQLQuery(oProject.Connection, cSelect + " ORDER BY a.article_func_no, a.name", new __Array(new __Usual[] { cLike, cLike }));
+        SQLQuery oQuery = new SQLQuery(oProject.Connection, cSelect + " ORDER BY a.article_func_no, a.name", aParams);
         while (oQuery.Success && !oQuery.EOF)
         {
             Add(new Article(oQuery.FieldGetIntByName("article_id"), oProject, oQuery, true));
@@ -74,5 +95,14 @@ public class ArticleSearchListWindow : DBRecordListWindow
     {
         if (Functions.IsMethod(__Usual.ToObject(this.Owner), "OKBUTTON"))
             Functions.Send(this.Owner, new __Symbol("OKBUTTON"));
+    }
+
+    protected EquipmentListType oListType;
+
+    /// <summary>The equipment list type whose articles are offered (null: no such limit).</summary>
+    public virtual EquipmentListType ListType
+    {
+        get { return oListType; }
+        set { oListType = value; }
     }
 }

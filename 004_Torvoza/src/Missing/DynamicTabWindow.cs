@@ -269,6 +269,42 @@ namespace Torvoza.Galtenix.ProjectLibrary
             if (oOwnerWindow != null && Functions.IsMethod(oOwnerWindow, "EDITED"))
                 Functions.Send(new __Usual(oOwnerWindow), new __Symbol("EDITED"));
         }
+
+        /// <summary>Exports the fields of every tab (tab caption, then label and value) to Excel, as a ;-separated file.</summary>
+        [ClipperCallingConvention(new string[] { })]
+        public virtual void Export2Excel(params __Usual[] a)
+        {
+            string cFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Galtenix_" + System.DateTime.Now.Ticks + ".csv");
+            System.IO.File.WriteAllText(cFile, _ExportText("{0}\r\n", ";{0};{1}\r\n", false), System.Text.Encoding.UTF8);
+            System.Diagnostics.Process.Start(cFile);
+        }
+
+        /// <summary>Exports the fields of every tab to Word (a heading per tab, a line per field).</summary>
+        [ClipperCallingConvention(new string[] { })]
+        public virtual void Export2Word(params __Usual[] a)
+        {
+            string cFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Galtenix_" + System.DateTime.Now.Ticks + ".doc");
+            System.IO.File.WriteAllText(cFile, "<html><body>" + _ExportText("<h2>{0}</h2>", "<p><b>{0}</b>: {1}</p>", true) + "</body></html>", System.Text.Encoding.UTF8);
+            System.Diagnostics.Process.Start(cFile);
+        }
+
+        protected virtual string _ExportText(string cPageFormat, string cFieldFormat, bool lHtml)
+        {
+            var oText = new System.Text.StringBuilder();
+            System.Func<string, string> fText = c => lHtml ? System.Net.WebUtility.HtmlEncode(c ?? "") : (c ?? "").Replace(";", ",");
+            foreach (DynamicFlagWindow oPage in _FlagPages())
+            {
+                oText.AppendFormat(cPageFormat, fText(VulcanRTFuncs.Functions.AsString(oPage.Caption)));
+                if (oPage.GUIElementCollection != null)
+                    foreach (__Usual u in oPage.GUIElementCollection.GetGUIElementsFlatNoFixedText(false))
+                    {
+                        GUIElement oElement = (GUIElement)__Usual.ToObject(u);
+                        if (oElement.FieldCache != null)
+                            oText.AppendFormat(cFieldFormat, fText(oElement.FieldCache.Label), fText(VulcanRTFuncs.Functions.AsString(oElement.Value)));
+                    }
+            }
+            return oText.ToString();
+        }
     }
 
     /// <summary>

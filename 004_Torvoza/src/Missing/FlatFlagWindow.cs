@@ -405,11 +405,12 @@ public class FlatFlagSubWindow : DynamicFlagWindow
                 GroupElementCache oGEC = (GroupElementCache)__Usual.ToObject(uElement);
                 if (oGEC.Fields == null || oRemoved.Contains(oGEC) || (oFilter != null && !oFilter.Include(oGEC)))
                     continue;
+                GUIElementRemoveButton oRemove = null;
                 if (lDrawRemoveButton)
                 {
-                    var oRemove = new System.Windows.Forms.Button { Text = Torvoza.Galtenix.Language.Language.GetLang("LANG_DELETE"), Left = 10 + nLabelWidth + 310, Top = nY, Width = 80, Height = 22 };
-                    oRemove.Click += (s, e) => { if (__RemoveGroupElementCache(oGEC)) (__Usual.ToObject(Owner) as FlatFlagWindow)?.GroupElementCacheRemoved(oGEC); };
-                    this.Form.Controls.Add(oRemove);
+                    oRemove = new GUIElementRemoveButton(() => { if (__RemoveGroupElementCache(oGEC)) (__Usual.ToObject(Owner) as FlatFlagWindow)?.GroupElementCacheRemoved(oGEC); });
+                    System.Windows.Forms.Control oButton = oRemove.Draw(this, 0, new Point(new __Usual[] { 10 + nLabelWidth + 310, 0 }))?.Surface;
+                    if (oButton != null) { oButton.Left = 10 + nLabelWidth + 310; oButton.Top = nY; }
                 }
                 __Array aRow = new __Array();
                 foreach (__Usual uField in oGEC.Fields)
@@ -438,6 +439,9 @@ public class FlatFlagSubWindow : DynamicFlagWindow
                     oByFieldNo[(oGEC.No ?? "") + "/" + (oField.No ?? "")] = oGE;
                     nY += 26;
                 }
+                // the remove button ends its row (after the element's fields)
+                if (oRemove != null)
+                    Functions.AAdd(aRow, new __Usual(oRemove));
                 if (Functions.ALen(aRow) != 0)
                     Functions.AAdd(aRows, aRow);
             }
@@ -471,6 +475,7 @@ public class FlatFlagSubWindow : DynamicFlagWindow
         foreach (GUIElement oElement in _Elements())
         {
             DynamicFieldData oData = oManager.GetField(oElement.FieldCache);
+            oElement.DynamicFieldData = oData;
             if (oData == null)
                 oElement.Clear();
             else

@@ -357,6 +357,50 @@ namespace Torvoza.Galtenix.Classes
             aItems = new __Array();
             oListView.DeleteAll();
         }
+
+        /// <summary>Exports the list as shown (column titles, then the rows' texts) to Excel, as a ;-separated file opened by the program registered for it.</summary>
+        [ClipperCallingConvention(new string[] { })]
+        public virtual void Export2Excel(params __Usual[] a)
+        {
+            string cFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Galtenix_" + System.DateTime.Now.Ticks + ".csv");
+            var oText = new System.Text.StringBuilder();
+            foreach (string[] aRow in _ExportRows())
+                oText.Append(string.Join(";", System.Array.ConvertAll(aRow, c => "\"" + (c ?? "").Replace("\"", "\"\"") + "\""))).Append("\r\n");
+            System.IO.File.WriteAllText(cFile, oText.ToString(), System.Text.Encoding.UTF8);
+            System.Diagnostics.Process.Start(cFile);
+        }
+
+        /// <summary>Exports the list as shown to Word, as a table (column titles in the first row).</summary>
+        [ClipperCallingConvention(new string[] { })]
+        public virtual void Export2Word(params __Usual[] a)
+        {
+            string cFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Galtenix_" + System.DateTime.Now.Ticks + ".doc");
+            var oText = new System.Text.StringBuilder("<html><body><table border=\"1\">");
+            foreach (string[] aRow in _ExportRows())
+                oText.Append("<tr><td>").Append(string.Join("</td><td>", System.Array.ConvertAll(aRow, c => System.Net.WebUtility.HtmlEncode(c ?? "")))).Append("</td></tr>");
+            System.IO.File.WriteAllText(cFile, oText.Append("</table></body></html>").ToString(), System.Text.Encoding.UTF8);
+            System.Diagnostics.Process.Start(cFile);
+        }
+
+        /// <summary>The column titles, then one row of texts per list row.</summary>
+        protected virtual System.Collections.Generic.List<string[]> _ExportRows()
+        {
+            var aRows = new System.Collections.Generic.List<string[]>();
+            if (!(oListView?.Surface is System.Windows.Forms.ListView oList))
+                return aRows;
+            var aTitles = new string[oList.Columns.Count];
+            for (int i = 0; i < aTitles.Length; i++)
+                aTitles[i] = oList.Columns[i].Text;
+            aRows.Add(aTitles);
+            foreach (System.Windows.Forms.ListViewItem oItem in oList.Items)
+            {
+                var aRow = new string[aTitles.Length];
+                for (int i = 0; i < aRow.Length && i < oItem.SubItems.Count; i++)
+                    aRow[i] = oItem.SubItems[i].Text;
+                aRows.Add(aRow);
+            }
+            return aRows;
+        }
     }
 }
 

@@ -162,6 +162,12 @@ public abstract class GUIElement
     public __Usual DefaultEnableVal { get; set; }
     /// <summary>Set when the element must be written on the next save even if its value did not change (a new group element: FunctionProgramElementFlatWindow); the save clears it.</summary>
     public bool ForceChanged { get; set; }
+    /// <summary>The field data whose value the element shows (set when a flat flag window loads it; null when the item has none).</summary>
+    public virtual Torvoza.Galtenix.Classes.DynamicFieldData DynamicFieldData { get; set; }
+    public virtual bool IsReadOnly
+    {
+        get { return lReadOnly; }
+    }
 }
 
 /// <summary>A check box; its value is a logic.</summary>

@@ -1,5 +1,6 @@
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public class DynamicArticleQuantityDialog : _DialogWindow {
+    public DynamicArticleQuantityDialog(params Vulcan.__Usual[] a) : base(a) { }
 
     protected Torvoza.Galtenix.Classes.ArticleOccurrence oArticleOccurrence;
     protected Torvoza.Galtenix.Classes.Project oProject;

@@ -19,6 +19,7 @@ using Vulcan.VO;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public abstract class NewArticleQuantityDialog : MultipleDBItemDetailDialog {
+    public NewArticleQuantityDialog(params Vulcan.__Usual[] a) : base(a) { }
 
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
     public override void OK(params Vulcan.__Usual[] a) {

@@ -7,6 +7,7 @@ using Vulcan;
 using Vulcan.VO;
 using GalteNix;
 using Torvoza.Galtenix.WindowsApp;
+using Torvoza.Galtenix;
 public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
     protected Torvoza.Galtenix.WCF.IDbToModelWcfClient oRevitLink;
     public override void ArticleQuantityMenuNewQuantity(params __Usual[] a) {

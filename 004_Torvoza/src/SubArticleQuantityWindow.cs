@@ -5,6 +5,7 @@ using Vulcan.Internal;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.WindowsApp;
+using Torvoza.Galtenix.GUIDrawerClasses;
 
 [StructLayout(LayoutKind.Auto,CharSet = CharSet.Auto)]
 public class SubArticleQuantityWindow : ArticleQuantityWindow {

@@ -224,6 +224,35 @@ public class _DialogWindow : DialogWindow
     {
         this.EndDialog(1);
     }
+
+    /// <summary>The edits as elements with a Value (IVarPut(aElems[n], "Value", x) shows x as its text, a logical as .T./.F.).</summary>
+    protected __Array aElems
+    {
+        get
+        {
+            __Array aResult = new __Array();
+            foreach (SWF.TextBox oEdit in aEdits)
+                VulcanRTFuncs.Functions.AAdd(aResult, new __Usual(new _DialogWindowElement(oEdit)));
+            return aResult;
+        }
+    }
+}
+
+/// <summary>One edit of a _DialogWindow as an element with a Value (its text).</summary>
+public class _DialogWindowElement
+{
+    protected SWF.TextBox oEdit;
+
+    public _DialogWindowElement(SWF.TextBox oEdit)
+    {
+        this.oEdit = oEdit;
+    }
+
+    public virtual __Usual Value
+    {
+        get { return oEdit.Text; }
+        set { oEdit.Text = VulcanRTFuncs.Functions.AsString(value); }
+    }
 }
 
 /// <summary>

@@ -10,6 +10,7 @@ namespace Torvoza.Galtenix
 
     using Torvoza.Galtenix.Classes;
     using Torvoza.Galtenix.Language;
+    using Torvoza.Galtenix.Library;
 
     /// <summary>
     /// Dialog that lets the user search the project's existing equipment and pick one item; the
@@ -25,6 +26,36 @@ namespace Torvoza.Galtenix
         protected Torvoza.Galtenix.Classes.Article oArticle;
         protected Torvoza.Galtenix.Classes.Room oRoom;
         protected bool lEnterPressedOnSearch;
+
+        /// <summary>
+        /// The search box over the list of the project's existing equipment, OK/Cancel below. Given
+        /// an article (oArticle), it starts with the equipment of that article not placed in a room.
+        /// oRoom is the room the chosen equipment is meant for.
+        /// </summary>
+        public ExistingEquipmentSelectDialog(Vulcan.VO.Window oOwner, Torvoza.Galtenix.Classes.Project oProject, object oArticle, object oRoom) : base(new __Usual(oOwner), "IDD_DEFDLG", true)
+        {
+            this.oProject = oProject;
+            this.oArticle = oArticle as Torvoza.Galtenix.Classes.Article;
+            this.oRoom = oRoom as Torvoza.Galtenix.Classes.Room;
+            this.Caption = Language.Language.GetLang("LANG_EXISTING_EQUIPMENT");
+            this.oSearchSLE = new SearchSLE(new __Usual[] { this, 101, new Vulcan.VO.Point(new __Usual[] { 10, 10 }), new Vulcan.VO.Dimension(new __Usual[] { 300, 22 }) });
+            this.oListWin = new ExistingEquipmentSelectDialogListWin(new __Usual[] { this, new __Usual(oProject) });
+            this.oListWin.AddSimpleColumn(Language.Language.GetLang("LANG_NAME"), new __Symbol("Name"), 30, __Usual._NIL, 1);
+            this.oListWin.AddSimpleColumn(Language.Language.GetLang("LANG_REGISTRATION_NO"), new __Symbol("RegistrationNo"), 12, __Usual._NIL, 1);
+            this.oListWin.AddSimpleColumn(Language.Language.GetLang("LANG_ROOM"), new __Symbol("CurrentRoom"), 15, __Usual._NIL, 1);
+            this.oListWin.AddSimpleColumn(Language.Language.GetLang("LANG_STATUS"), new __Symbol("Status"), 12, __Usual._NIL, 1);
+            this.oListWin.BuildListView();
+            this.oListWin.Origin = new Vulcan.VO.Point(new __Usual[] { 10, 40 });
+            this.oListWin.Size = new Vulcan.VO.Dimension(new __Usual[] { 600, 300 });
+            this.oListWin.Show();
+            Vulcan.VO.PushButton oOK = new Vulcan.VO.PushButton(new __Usual[] { this, 1, new Vulcan.VO.Point(new __Usual[] { 440, 350 }), new Vulcan.VO.Dimension(new __Usual[] { 80, 24 }), Language.Language.GetLang("LANG_OK") });
+            oOK.HyperLabel = new Vulcan.VO.HyperLabel(new __Usual[] { new __Symbol("OK"), Language.Language.GetLang("LANG_OK") });
+            Vulcan.VO.PushButton oCancel = new Vulcan.VO.PushButton(new __Usual[] { this, 2, new Vulcan.VO.Point(new __Usual[] { 530, 350 }), new Vulcan.VO.Dimension(new __Usual[] { 80, 24 }), Language.Language.GetLang("LANG_CANCEL") });
+            oCancel.HyperLabel = new Vulcan.VO.HyperLabel(new __Usual[] { new __Symbol("CANCEL"), Language.Language.GetLang("LANG_CANCEL") });
+            this.Size = new Vulcan.VO.Dimension(new __Usual[] { 630, 420 });
+            if (this.oArticle != null)
+                this.Search(__Usual._NIL, this.oArticle.ArticleNumber);
+        }
 
         #region Methods
 
@@ -60,7 +91,7 @@ namespace Torvoza.Galtenix
             string p = "";
             Torvoza.Galtenix.Classes.ExistingArticle r;
             __Array x = new __Array(new __Usual[0]);
-            this.oPointer = new Vulcan.VO.Pointer(5);
+            this.Pointer = new Vulcan.VO.Pointer(5);
             // Remembers whether this search came from a control, so the Ok that the same Enter
             // press triggers is swallowed once instead of closing the dialog.
             this.lEnterPressedOnSearch = !((!VulcanRTFuncs.Functions.Empty(e))) ? false : true;
@@ -92,20 +123,20 @@ namespace Torvoza.Galtenix
             // and the list keeps its old items.
             if ((VulcanRTFuncs.Functions.Empty(l)))
             {
-                this.oPointer = new Vulcan.VO.Pointer(6);
+                this.Pointer = new Vulcan.VO.Pointer(6);
                 c = __Usual._NIL;
             }
             else
             {
                 while (!(((cSQLSelect) (l)).EOF))
                 {
-                    r = new Torvoza.Galtenix.Classes.ExistingArticle(oProject, __Usual._NIL, (l));
+                    r = new Torvoza.Galtenix.Classes.ExistingArticle(new __Usual(oProject), __Usual._NIL, new __Usual(l));
                     VulcanRTFuncs.Functions.AAdd(x, (r));
                     ((cSQLSelect) l).Skip((1));
                 }
                 ((cSQLSelect)l).Close();
                 ((DBRecordListWindowCommon)this.oListWin).Items = x;
-                this.oPointer = new Vulcan.VO.Pointer(6);
+                this.Pointer = new Vulcan.VO.Pointer(6);
                 // Focus goes to the list when there are hits so Enter picks one; with no hits it
                 // returns to the search box for a new term.
                 if (VulcanRTFuncs.Functions.ALen(x) != 0)

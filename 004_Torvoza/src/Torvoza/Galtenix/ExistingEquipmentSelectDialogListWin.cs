@@ -15,6 +15,7 @@ namespace Torvoza.Galtenix
     /// </summary>
     public class ExistingEquipmentSelectDialogListWin : DBRecordListWindow2
     {
+        public ExistingEquipmentSelectDialogListWin(params __Usual[] a) : base(a) { }
         #region Methods
 
         [ClipperCallingConvention(new string[] { })]

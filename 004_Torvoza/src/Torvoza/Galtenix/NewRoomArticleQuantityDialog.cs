@@ -15,6 +15,7 @@ namespace Torvoza.Galtenix
 
     public class NewRoomArticleQuantityDialog : NewArticleQuantityDialog
     {
+        public NewRoomArticleQuantityDialog(Window oOwner, Project oProject) : base(new __Usual(oOwner), new __Usual(oProject)) { }
         protected GUIElementNumeric oEQ;
         protected GUIElement oQuantity;
         protected GUIElement oPriority;

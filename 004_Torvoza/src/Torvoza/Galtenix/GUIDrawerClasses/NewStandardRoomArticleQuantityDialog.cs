@@ -12,6 +12,7 @@ namespace Torvoza.Galtenix.GUIDrawerClasses
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class NewStandardRoomArticleQuantityDialog : NewArticleQuantityDialog
 	{
+		public NewStandardRoomArticleQuantityDialog(Window oOwner, Project oProject) : base(new __Usual(oOwner), new __Usual(oProject)) { }
 		protected GUIElement oPriority;
 		protected GUIElement oOwner;
 		protected FixedText oHeader;

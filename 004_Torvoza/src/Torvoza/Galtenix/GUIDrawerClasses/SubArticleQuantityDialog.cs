@@ -10,6 +10,7 @@ namespace Torvoza.Galtenix.GUIDrawerClasses
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class SubArticleQuantityDialog : DynamicArticleQuantityDialog
 	{
+		public SubArticleQuantityDialog(params __Usual[] a) : base(a) { }
 		public override void FillData(ArticleOccurrence oAO)
 		{
 			var a = (SubArticleOccurrence)oAO;

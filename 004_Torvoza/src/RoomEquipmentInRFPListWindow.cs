@@ -253,7 +253,7 @@ public class RoomEquipmentInRFPListWindow : AbstractRoomEquipmentInRFPListWindow
 	{
         bool RetVal = default(bool);
 
-		IfcArticleReader oIfcArticleReader = new IfcArticleReader(  (__Usual)(object) oProject ) ;
+		IfcArticleReader oIfcArticleReader = new IfcArticleReader(  new __Usual(oProject) ) ;
 		
 		oListWindow . Items = oIfcArticleReader.GetRoomArticleOccurrence((DBItem)oRoom );
 			

@@ -11,6 +11,7 @@ namespace GalteNix
 	using Language = Torvoza.Galtenix.Language.Language;
 	using Functions = VulcanRTFuncs.Functions;
 	using Torvoza.Galtenix.GUIDrawerClasses;
+	using Torvoza.Galtenix;
 
 	/// <summary>
 	/// Base window for the equipment list of a room or room template. It keeps the info header, the

@@ -64,6 +64,72 @@ public class GUIElementCollection
             }
         }
     }
+
+    /// <summary>Several items are edited together: only the fields given a value are written to each (the empty ones keep every item's own value).</summary>
+    public virtual bool MultipleEditMode { get; set; }
+
+    /// <summary>Enables or disables the elements that depend on a check box (a logical's children) as the check boxes stand.</summary>
+    public virtual void UpdateEnableDisableByControls()
+    {
+        foreach (__Usual u in GetGUIElementsFlatNoFixedText(true))
+            if (__Usual.ToObject(u) is GUIElementLogical oLogical)
+                oLogical.EnableDisableChildren();
+    }
+
+    public virtual void SetReadOnly(bool lReadOnly)
+    {
+        foreach (__Usual u in GetGUIElementsFlatNoFixedText(true))
+            ((GUIElement)__Usual.ToObject(u)).SetReadOnly(lReadOnly);
+        if (!lReadOnly)
+            UpdateEnableDisableByControls();
+    }
+
+    /// <summary>Shows the values of aData (DynamicFieldData) in the elements of their fields; an element without data is emptied.</summary>
+    public virtual void LoadFromDynamicFieldData(__Array aData)
+    {
+        foreach (__Usual u in GetGUIElementsFlatNoFixedText(true))
+        {
+            GUIElement oElement = (GUIElement)__Usual.ToObject(u);
+            if (oElement.FieldCache == null)
+                continue;
+            DynamicFieldData oFound = null;
+            foreach (__Usual uData in aData ?? new __Array())
+                if (__Usual.ToObject(uData) is DynamicFieldData oData && oData.FieldNo == oElement.FieldCache.FieldNo
+                    && oData.GroupElementNo == oElement.FieldCache.GroupElement.GroupElementNo && oData.GroupNo == oElement.FieldCache.GroupElement.Group.GroupNo
+                    && oData.FlagNo == oElement.FieldCache.GroupElement.Group.Flag.FlagNo)
+                    oFound = oData;
+            oElement.DynamicFieldData = oFound;
+            if (oFound == null)
+                oElement.Clear();
+            else
+                oElement.Value = oFound.Value;
+        }
+        UpdateEnableDisableByControls();
+    }
+
+    /// <summary>Puts the elements' values into oManager (a value for a field without data makes its data; in MultipleEditMode empty ones are skipped).</summary>
+    public virtual void SaveToManager(FieldDataManager oManager)
+    {
+        foreach (__Usual u in GetGUIElementsFlatNoFixedText(true))
+        {
+            GUIElement oElement = (GUIElement)__Usual.ToObject(u);
+            if (oElement.FieldCache == null)
+                continue;
+            __Usual uValue = oElement.Value;
+            if (MultipleEditMode && Functions.Empty(uValue))
+                continue;
+            DynamicFieldData oData = oManager.GetField(oElement.FieldCache);
+            if (oData == null)
+            {
+                if (Functions.Empty(uValue))
+                    continue;
+                oData = oManager.Create(oElement.FieldCache);
+            }
+            else if (__Usual.__InexactEquals(oData.Value, uValue))
+                continue;
+            oData.Value = uValue;
+        }
+    }
 }
 
 /// <summary>

@@ -24,6 +24,22 @@ public class DrawerProperties
     public bool DrawGroupLabelAsHeading;
     /// <summary>Frame the rows under BorderLabel; Draw puts the label as a heading line above them.</summary>
     public bool DrawBorder;
+    protected __Array aColumnWidth;
+    /// <summary>Widths of the columns before the controls (a check box column, then the labels); the last one is the label width.</summary>
+    public __Array ColumnWidth
+    {
+        get { return aColumnWidth; }
+        set
+        {
+            aColumnWidth = value;
+            if (value != null && VulcanRTFuncs.Functions.ALen(value) != 0)
+                nLabelWidth = (int)value.__GetElement((int)VulcanRTFuncs.Functions.ALen(value) - 1);
+        }
+    }
+    /// <summary>Width of the whole group of rows (labels and controls), so that several drawers line up.</summary>
+    public int GroupWidth;
+    /// <summary>Owner alignment given to the last control of each row (it follows the window's width).</summary>
+    public int GroupWidthLastControlOwnerAlignment;
 }
 
 /// <summary>
@@ -669,6 +685,39 @@ public class DynamicGUIDrawer
                 foreach (GUIElement o in _RowElements(i))
                     Functions.AAdd(aAll, o);
             return aAll;
+        }
+    }
+
+    /// <summary>
+    /// Adds a row per data field of the flag oFlag (its groups and group elements, those the view
+    /// filter includes; GUI-only fields have no data and are left out), labelled with the field's
+    /// label and bound to its field cache. oOwner and lWithCheckBoxes are the dialog's: in a
+    /// multiple edit the collection of these elements is put into MultipleEditMode by the dialog.
+    /// </summary>
+    public virtual void AddFlagCache(Torvoza.Galtenix.Classes.FlagCache oFlag, Torvoza.Galtenix.ProjectLibrary.IDynamicCacheFilter oFilter, Window oOwner, bool lWithCheckBoxes)
+    {
+        if (oFlag == null || !oFlag.Enable || (oFilter != null && !oFilter.Include(oFlag)))
+            return;
+        foreach (__Usual uGroup in oFlag.Groups)
+        {
+            Torvoza.Galtenix.Classes.GroupCache oGroup = (Torvoza.Galtenix.Classes.GroupCache)__Usual.ToObject(uGroup);
+            if (oFilter != null && !oFilter.Include(oGroup))
+                continue;
+            foreach (__Usual uElement in oGroup.Elements)
+            {
+                Torvoza.Galtenix.Classes.GroupElementCache oGEC = (Torvoza.Galtenix.Classes.GroupElementCache)__Usual.ToObject(uElement);
+                if (oGEC.Fields == null || (oFilter != null && !oFilter.Include(oGEC)))
+                    continue;
+                foreach (__Usual uField in oGEC.Fields)
+                {
+                    Torvoza.Galtenix.Classes.FieldCache oField = (Torvoza.Galtenix.Classes.FieldCache)__Usual.ToObject(uField);
+                    if (oField.IsGui || (oFilter != null && !oFilter.Include(oField)))
+                        continue;
+                    GUIElement oGE = oField.Type == "l" ? new GUIElementLogical() : oField.Type == "N" ? new GUIElementNumeric() : oField.Type == "P" ? new GUIElementDateTimePicker() : (GUIElement)new GUIElementText();
+                    oGE.FieldCache = oField;
+                    Add(oField.Label, oGE);
+                }
+            }
         }
     }
 }

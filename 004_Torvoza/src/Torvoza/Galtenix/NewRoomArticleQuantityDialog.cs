@@ -119,7 +119,7 @@ namespace Torvoza.Galtenix
             __Usual lnMinWidthOuter = ouDim.Width + (Functions.IVarGet(__Usual.ToObject(this.Size), @"Width") - Functions.IVarGet(__Usual.ToObject(this.CanvasArea), @"Width")) + 20;
             this.Size = new Dimension(lnMinWidthOuter, Functions.IVarGet(__Usual.ToObject(this.Size), @"Height"));
 
-            BoundingBox boxSpace = (BoundingBox)__Usual.ToObject(this.Draw(oDrawer, new Point(10, Functions.IVarGet(__Usual.ToObject(this.CanvasArea), @"Height") - 10), (int)1, aLu));
+            BoundingBox boxSpace = (BoundingBox)__Usual.ToObject(this.Draw(new __Usual(oDrawer), new Point(10, Functions.IVarGet(__Usual.ToObject(this.CanvasArea), @"Height") - 10), (int)1, aLu));
             //  Y position
             int y = (int)boxSpace.Height;
 
@@ -139,7 +139,7 @@ namespace Torvoza.Galtenix
                 }
             }
 
-            boxSpace = (BoundingBox)__Usual.ToObject(this.Draw(dynDrawer, new Point(10, boxSpace.Bottom - 10), (int)1, aLu));
+            boxSpace = (BoundingBox)__Usual.ToObject(this.Draw(new __Usual(dynDrawer), new Point(10, boxSpace.Bottom - 10), (int)1, aLu));
 
             // An empty dynamic section has zero height, and then no 10-pixel gap is added.
             if (boxSpace.Height > 0)
@@ -214,7 +214,7 @@ namespace Torvoza.Galtenix
             bool result;
             // Without an item there is nothing to show, so the base load is skipped and the method
             // returns false.
-            if (oItem == __Usual._NIL)
+            if (oItem == null)
             {
                 result = false;
             }
@@ -237,7 +237,7 @@ namespace Torvoza.Galtenix
                     // oHeader is created in _DrawControlsOnLoad only for a single item with
                     // StatusIndex of 2 or more, so this path relies on Load being reached only for
                     // such a drawn item.
-                    this.oHeader.TextValue = (__Usual)Language.Language.GetLang("LANG_OCCURRENCE_IN_TENDER_TEXT");
+                    this.oHeader.TextValue = Language.Language.GetLang("LANG_OCCURRENCE_IN_TENDER_TEXT");
                 }
                 else
                 {
@@ -249,10 +249,10 @@ namespace Torvoza.Galtenix
                     {
                         this.oPriority.SetReadOnly(true);
                         this.oOwner.SetReadOnly(true);
-                        this.oHeader.TextValue = (__Usual)Language.Language.GetLang("LANG_OCCURRENCE_IN_TENDER_TEXT2");
+                        this.oHeader.TextValue = Language.Language.GetLang("LANG_OCCURRENCE_IN_TENDER_TEXT2");
                     }
                 }
-                this.Caption = (__Usual)(oOccurrence.Article.ArticleNumber + @" - " + oOccurrence.Article.Name);
+                this.Caption = (oOccurrence.Article.ArticleNumber + @" - " + oOccurrence.Article.Name);
                 this.oDynGUIElementCollection.SetReadOnly(!oOccurrence.IsOccurrenceDataEditable);
                 __Array aDynData = oOccurrence.OccurrenceFieldDataManager.GetAllData();
                 this.oDynGUIElementCollection.LoadFromDynamicFieldData(aDynData);

@@ -4,6 +4,7 @@ using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix;
 using Torvoza.Galtenix.Windows;
 using RT = VulcanRTFuncs.Functions;
 using Win32 = VulcanVOWin32APILibrary.Functions;

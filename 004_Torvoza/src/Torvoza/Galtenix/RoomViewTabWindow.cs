@@ -22,20 +22,20 @@ namespace Torvoza.Galtenix
         private RoomLevelAreaWindow oRoomLevelArea;
         private StandardRoomSelectorWindow oStdRoomListWindow;
 
-        public override RoomItemListWindow RoomListWindow {
+        public virtual RoomItemListWindow RoomListWindow {
             get {
                 return oRoomListWindow;
             }
         }
 
-        public override string CurrentLayout {
+        public virtual string CurrentLayout {
             get {
                 return cCurrentLayout;
             }
         }
 
 
-        public override void _SetRoomListOnlyLayout(params __Usual [] args)
+        public virtual void _SetRoomListOnlyLayout(params __Usual [] args)
         {
            // Alla skärmvyer ska stänga allt i Tabcontrollen som inte styrs via ZoneTypeTagList, RoomTypeTagList och RoomTagList
 	        if (_NeedToChangeLayout("RoomListOnly"))
@@ -44,12 +44,12 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override void ChildGotFocus(__Symbol symChildInFocus, object oSelectedObject)
+        public virtual void ChildGotFocus(__Symbol symChildInFocus, object oSelectedObject)
         {
             oViewWindow.ChildGotFocus(symChildInFocus, oSelectedObject);
         }
 
-        public override void  EditRFPNewWindow(params __Usual [] args)
+        public virtual void  EditRFPNewWindow(params __Usual [] args)
         {
             var oRoomMgr = (RoomManager)(oProject.RoomManager);
             oRoomMgr.EditRFP((AbstractRoom)(oStdRoomListWindow.GetSelectedDBRecord()), oStdRoomListWindow, true); // New window
@@ -57,7 +57,7 @@ namespace Torvoza.Galtenix
 
 
 
-        public override void OpenRoomArticleQuantityWindow(EquipmentListType oListType)
+        public virtual void OpenRoomArticleQuantityWindow(EquipmentListType oListType)
         {
             var oRoomMgr = (RoomManager)(oProject.RoomManager);
             var oStdRoom = (StandardRoom)(oStdRoomListWindow.GetSelectedDBRecord());
@@ -72,12 +72,12 @@ namespace Torvoza.Galtenix
 
         } // OpenRoomArticleQuantityWindow
 
-        public override void SelectIfcArticles(__Array oIfcArticles)
+        public virtual void SelectIfcArticles(__Array oIfcArticles)
         {
             oViewWindow.SelectIfcArticles(oIfcArticles);
         }
 
-        public override bool _NeedToChangeLayout(string cLayout)
+        public virtual bool _NeedToChangeLayout(string cLayout)
         {
             // Returns false when the requested layout is already current, so callers keep their
             // existing tab pages instead of building new ones on every Load.
@@ -105,7 +105,7 @@ namespace Torvoza.Galtenix
             }
         } // _NeedToChangeLayout
 
-        public override void _SetRoomLevelLayout(params __Usual [] args)
+        public virtual void _SetRoomLevelLayout(params __Usual [] args)
         {
             // Alla skärmvyer ska stänga allt i Tabcontrollen som inte styrs via ZoneTypeTagList, RoomTypeTagList och RoomTagList
             if (!(_NeedToChangeLayout("RoomLevel")))
@@ -145,7 +145,7 @@ namespace Torvoza.Galtenix
 
 
 
-        public override void _SetZoneLayout(params __Usual [] args)
+        public virtual void _SetZoneLayout(params __Usual [] args)
         {
             // Alla skärmvyer ska stänga allt i Tabcontrollen som inte styrs via ZoneTypeTagList, RoomTypeTagList och RoomTagList
             if (!(_NeedToChangeLayout("zone")))
@@ -160,7 +160,7 @@ namespace Torvoza.Galtenix
                 // EditRoomSurfaceTreatment, RemoveStandardRoomFromGroup and
                 // OpenRoomArticleQuantityWindow all read their selected record from it. Those
                 // calls rely on the zone layout having been set up first.
-                oStdRoomListWindow = new StandardRoomSelectorWindow(this, (Project)(oProject), true);
+                oStdRoomListWindow = new StandardRoomSelectorWindow(this, new __Usual(oProject), true);
                 oTabControl.AppendTab(new __Symbol("STANDARDROOMLIST"), Language.Language.GetLang("LANG_STANDARD_ROOMS"), oStdRoomListWindow, 0);
                 oTabControl.AppendTab(new __Symbol("RFPZONEDATA"), Language.Language.GetLang("LANG_RFP"), oRFPZoneData, 0);
 
@@ -169,14 +169,14 @@ namespace Torvoza.Galtenix
             }
         }
         
-        public override void RemoveStandardRoomFromGroup(params __Usual [] args)
+        public virtual void RemoveStandardRoomFromGroup(params __Usual [] args)
         {
             var oRoom = (StandardRoom)oStdRoomListWindow.GetSelectedDBRecord();
 
             oViewWindow.RemoveStandardRoomFromGroup(oRoom);
         }
         
-        public override void EditRFP(params __Usual [] args)
+        public virtual void EditRFP(params __Usual [] args)
         {
             var oRoomMgr = (RoomManager)(oProject.RoomManager);
 
@@ -184,7 +184,7 @@ namespace Torvoza.Galtenix
             oRoomMgr.EditRFP(oRoom, oStdRoomListWindow, false);
         }
         
-        public override void EditRoomSurfaceTreatment(params __Usual [] args)
+        public virtual void EditRoomSurfaceTreatment(params __Usual [] args)
         {
             var oRoomMgr = (RoomManager)(oProject.RoomManager);
 
@@ -192,7 +192,7 @@ namespace Torvoza.Galtenix
             oRoomMgr.EditRoomSurfaceTreatment(oRoom, oStdRoomListWindow, true); // New window
         }
 
-        public override void _SetZoneTypeLayout(params __Usual [] args)
+        public virtual void _SetZoneTypeLayout(params __Usual [] args)
         {
             // Alla skärmvyer ska stänga allt i Tabcontrollen som inte styrs via ZoneTypeTagList, RoomTypeTagList och RoomTagList
             if (!(_NeedToChangeLayout("zonetype")))
@@ -264,7 +264,7 @@ namespace Torvoza.Galtenix
                 {
                     // A zone top item hides the tab control and skips loading the list. The Show
                     // call further down is skipped for the same item so it stays hidden.
-                    TabControl.Hide();
+                    oTabControl.Hide();
                     lStandardList = false;
                 }
                 else if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ZONETYPE"))
@@ -328,7 +328,7 @@ namespace Torvoza.Galtenix
                     oViewWindow.UpdateRoomStatusBarInfo(null, false);
                 }
 
-                oHeading.TextValue = (__Usual)cHeader;
+                oHeading.TextValue = cHeader;
 
                 // Show FixedIcon
                 if (VulcanRTFuncs.Functions.Empty(oIcon))
@@ -343,7 +343,7 @@ namespace Torvoza.Galtenix
             }
         }
 
-        public override __Symbol CurrentTab{
+        public virtual __Symbol CurrentTab{
             get {
                 return (__Symbol) (oTabControl.SelectedTab);
             }
@@ -359,7 +359,7 @@ namespace Torvoza.Galtenix
 
         } // SetFocus
 
-        public override __Usual OnTabKey(params __Usual [] args)
+        public virtual __Usual OnTabKey(params __Usual [] args)
         {
             __Usual oControl = default(__Usual);
             __Usual lNext = default(__Usual);
@@ -377,12 +377,12 @@ namespace Torvoza.Galtenix
 
         } // OnTabKey
 
-        public override void SelectTabPage(string cTabName)
+        public virtual void SelectTabPage(string cTabName)
         {
             oTabControl.SelectTab(cTabName);
         }
 
-        public override void SetIfcViewer(IfcViewerWindow oViewer)
+        public virtual void SetIfcViewer(IfcViewerWindow oViewer)
         {
             // Tab pages are numbered from 1 to TabCount. Only pages that have an IFCVIEWER
             // property are given the viewer, so other pages are skipped without error.
@@ -391,12 +391,12 @@ namespace Torvoza.Galtenix
                 Window oTabPage = (Window)__Usual.ToObject(oTabControl.GetTabPage(i));
           
                 if ((VulcanRTFuncs.Functions.IsAssign((object) oTabPage, "IFCVIEWER")))
-                    VulcanRTFuncs.Functions.IVarPut((object) oTabPage, "IFCVIEWER", oViewer);
+                    VulcanRTFuncs.Functions.IVarPut((object) oTabPage, "IFCVIEWER", new __Usual(oViewer));
    
             }
         }
 
-        public override void ShowIfcData(bool lShow)
+        public virtual void ShowIfcData(bool lShow)
         {
             // Tab pages are numbered from 1 to TabCount. Only pages that have a SHOWIFCDATA
             // property receive the flag.
@@ -430,7 +430,7 @@ namespace Torvoza.Galtenix
             return new __Usual();
         }
 
-        public override void NotifyShowIfcPropertiesChanged()
+        public virtual void NotifyShowIfcPropertiesChanged()
         {
             if (oRoomLevelArea != null)
                 oRoomLevelArea.NotifyShowIfcPropertiesChanged();

@@ -95,7 +95,7 @@ public class
 
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {
     })]
-    public override void
+    public virtual void
         Clear(params __Usual[] a)
     {
         // Empties the items and then redraws, so the list view never shows removed records.
@@ -112,7 +112,7 @@ public class
 
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {
     })]
-    public override void
+    public virtual void
         Copy(params __Usual[] a)
     {
         // The menu copy makes one copy of each selected record.
@@ -212,7 +212,7 @@ public class
 
 
 
-    public override void
+    public virtual void
         UserViewTypeChanged(string cToType)
 
     {

@@ -40,7 +40,7 @@ public class
 
 
 
-    public override void
+    public virtual void
         UpdateItem(DBItem oItem)
     // Override UpdateItem so that the listview can be rebuilt on item save
     {
@@ -73,7 +73,7 @@ public class
             for (; i <= lnLen; i += 1)
             {
                 var loCol = ((DBRecordListColumn)__Usual.ToObject(this.aColumns.__GetElement(checked(i - 1))));
-                VulcanRTFuncs.Functions.AAdd(this.aOrgColumns, ((__Usual)loCol.Clone()));
+                VulcanRTFuncs.Functions.AAdd(this.aOrgColumns, new __Usual(loCol.Clone()));
             }
         }
 
@@ -90,7 +90,7 @@ public class
                     VulcanRTFuncs.Functions.Upper(VulcanRTFuncs.Functions.AsString((__Usual)loCol.NameSym)), 10U) ==
                  "GETDYNDATA"))
             {
-                VulcanRTFuncs.Functions.AAdd(laNew, ((__Usual)loCol));
+                VulcanRTFuncs.Functions.AAdd(laNew, new __Usual(loCol));
             }
         }
         this.aColumns = laNew;
@@ -111,7 +111,7 @@ public class
         base.BuildListView();
     }
 
-    public override void
+    public virtual void
         BuildListWindowFieldDataManager(DBRecord oItem)
     {
         // Base version does nothing; subclasses load the field data here.
@@ -120,17 +120,17 @@ public class
         return;
     }
 
-    public override void
+    public virtual unsafe void
         SetDynamicFieldCacheFilter(DynamicCacheFilter oFilter)
     {
         // The column list is cleared first, so an empty cache or filter leaves no dynamic columns.
         this.aDynFieldColums = new __Array(new __Usual[] {
             });
 
-        if (VulcanRTFuncs.Functions.Empty((__Usual)this.oWindowCache) || VulcanRTFuncs.Functions.Empty((__Usual)oFilter))
+        if (VulcanRTFuncs.Functions.Empty(this.oWindowCache) || VulcanRTFuncs.Functions.Empty(oFilter))
         {
             Library.Functions.DebugOutput((__Usual)"ERROR: Empty window cache or filter - not building dyn columns ",
-                (__Usual)oFilter, (__Usual)this.oWindowCache);
+                new __Usual(oFilter), new __Usual(this.oWindowCache));
         }
         else
         {

@@ -1,5 +1,6 @@
 using Vulcan;
 using Vulcan.VO;
+	using Torvoza.Galtenix;
 	using Torvoza.Galtenix.Classes;
 	using Torvoza.Galtenix.Language;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
@@ -50,7 +51,7 @@ public class TdbComponentTabWindow : TdbTabWindow
 		}
 	}
 	
-	public override void UserViewTypeChanged(string cToType) 
+	public virtual void UserViewTypeChanged(string cToType) 
 	{
 		
 		if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit((object)oTabControl)))
@@ -83,7 +84,7 @@ public class TdbComponentTabWindow : TdbTabWindow
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override bool SaveAll(params Vulcan.__Usual[] a) 
+	public override bool SaveAll() 
 	{
 		bool result;
 		result=base.SaveAll();

@@ -1,6 +1,7 @@
 using System;
 using Vulcan;
 using Vulcan.VO;
+using Torvoza.Galtenix;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ProjectLibrary;

@@ -87,5 +87,30 @@ namespace Torvoza.Galtenix
             int nNew = lNext ? (nCurrent % nCount) + 1 : ((nCurrent + nCount - 2) % nCount) + 1;
             oTabControl.SelectTab(oTabControl.GetTabPageSymName(nNew));
         }
+
+        /// <summary>Shows the item's heading (the kinds write their own text).</summary>
+        public virtual void LoadHeading(DBItem oItem)
+        {
+            oHeading.TextValue = oItem == null ? "" : oItem.ToString();
+        }
+
+        /// <summary>Hooks of the TDB kinds: read the specification / standard component pages again.</summary>
+        public virtual void ReloadSpesification(params __Usual[] args)
+        {
+        }
+
+        public virtual void ReloadStandardComponentData(params __Usual[] args)
+        {
+        }
+
+        /// <summary>Read-only or editable (the kinds pass it to their pages).</summary>
+        public virtual void SetReadOnly(bool lValue)
+        {
+        }
+
+        /// <summary>Opens the item's change log (the kinds name the log type).</summary>
+        public virtual void ShowFullLog(params __Usual[] args)
+        {
+        }
     }
 }

@@ -95,6 +95,7 @@ public class GUIElementDBItemContainer
     {
         foreach (Binding oBinding in aBindings)
             _Show(oBinding);
+        _ShowMethodBindings();
     }
 
     /// <summary>Shows all bound properties of the item again (ReLoad).</summary>
@@ -120,12 +121,15 @@ public class GUIElementDBItemContainer
     {
         if (oTarget == null)
             return;
+        _SaveMethodBindings(oTarget);
         foreach (Binding oBinding in aBindings)
         {
             if (oBinding.lReadOnly || !Functions.IsAssign(oTarget, oBinding.cItemProperty))
                 continue;
             Control oControl = oBinding.oElement.Control;
             __Usual uValue = oControl == null ? oBinding.oElement.DefaultVal : Functions.IVarGet(oControl, oBinding.cControlProperty);
+            if (oControl != null && oBinding.oElement is GUIElementNumeric && string.Equals(oBinding.cControlProperty, "VALUE", StringComparison.OrdinalIgnoreCase))
+                uValue = oBinding.oElement.Value; // the edit holds text; the element gives the number typed
             Functions.IVarPut(oTarget, oBinding.cItemProperty, uValue);
         }
     }
@@ -143,5 +147,70 @@ public class GUIElementDBItemContainer
             return false;
         _SaveBindings();
         return !Functions.IsMethod(oItem, "SAVE") || (bool)Functions.__InternalSend(new __Usual(oItem), "Save");
+    }
+    /// <summary>
+    /// Shows the value of one bound property taken from oSource, not from Item (a pasted copy); a
+    /// later save writes it into Item.
+    /// </summary>
+    public virtual void ReLoadPropertyFromItem(object oSource, __Symbol symItemProperty)
+    {
+        if (oSource == null || !Functions.IsAccess(oSource, symItemProperty.ToString()))
+            return;
+        foreach (Binding oBinding in aBindings)
+        {
+            if (!string.Equals(oBinding.cItemProperty, symItemProperty.ToString(), StringComparison.OrdinalIgnoreCase))
+                continue;
+            __Usual uValue = Functions.IVarGet(oSource, oBinding.cItemProperty);
+            Control oControl = oBinding.oElement.Control;
+            if (oControl == null)
+                oBinding.oElement.DefaultVal = uValue;
+            else
+                Functions.IVarPut(oControl, oBinding.cControlProperty, uValue);
+        }
+    }
+    protected List<Binding> aMethodBindings = new List<Binding>();
+    protected List<__Usual> aMethodParams = new List<__Usual>();
+
+    /// <summary>
+    /// Binds an element to a pair of methods of the item taking uParam: Get&lt;cMethod&gt;(uParam) gives
+    /// the value shown, Set&lt;cMethod&gt;(uParam, value) takes the value saved (e.g. the cost of one
+    /// cost type of a lifetime cost year: "CostForType", type).
+    /// </summary>
+    public virtual __Usual bindMethod(__Usual uElement, __Symbol symControlProperty, string cMethod, __Usual uParam)
+    {
+        GUIElement oElement = __Usual.ToObject(uElement) as GUIElement;
+        if (oElement != null)
+        {
+            aMethodBindings.Add(new Binding { oElement = oElement, cControlProperty = symControlProperty.ToString(), cItemProperty = cMethod });
+            aMethodParams.Add(uParam);
+        }
+        return uElement;
+    }
+
+    protected virtual void _ShowMethodBindings()
+    {
+        for (int i = 0; i < aMethodBindings.Count; i++)
+        {
+            Binding oBinding = aMethodBindings[i];
+            if (oItem == null || !Functions.IsMethod(oItem, "Get" + oBinding.cItemProperty))
+                continue;
+            __Usual uValue = Functions.Send(new __Usual(oItem), new __Symbol("Get" + oBinding.cItemProperty), aMethodParams[i]);
+            if (oBinding.oElement.Control == null)
+                oBinding.oElement.DefaultVal = uValue;
+            else
+                oBinding.oElement.Value = uValue;
+        }
+    }
+
+    protected virtual void _SaveMethodBindings(object oTarget)
+    {
+        for (int i = 0; i < aMethodBindings.Count; i++)
+        {
+            Binding oBinding = aMethodBindings[i];
+            if (!Functions.IsMethod(oTarget, "Set" + oBinding.cItemProperty))
+                continue;
+            __Usual uValue = oBinding.oElement.Control == null ? oBinding.oElement.DefaultVal : oBinding.oElement.Value;
+            Functions.Send(new __Usual(oTarget), new __Symbol("Set" + oBinding.cItemProperty), aMethodParams[i], uValue);
+        }
     }
 }

@@ -67,7 +67,7 @@ namespace Torvoza.Galtenix.Classes
     /// (DoOpen → Properties), Delete deletes the selected records.
     /// </summary>
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-    public abstract class DBRecordListWindowCommon : ListWindowCommon
+    public abstract partial class DBRecordListWindowCommon : ListWindowCommon
     {
         public const int VARTYPE_SIMPLE = 0;
         public const int VARTYPE_ACCESS = 1;
@@ -132,6 +132,8 @@ namespace Torvoza.Galtenix.Classes
         [ClipperCallingConvention(new string[] { })]
         public override void BuildListView(params __Usual[] a)
         {
+            if (aListViewColumFields != null)
+                _ColumnsFromListViewColumSpecs();
             if (Functions.ALen(aColumns) == 0)
             {
                 base.BuildListView(a);
@@ -367,9 +369,18 @@ namespace Torvoza.Galtenix.Classes
             return lFound;
         }
 
-        /// <summary>Whether a BuildListView reads the user's saved column settings (a list that rebuilds its dynamic
-        /// columns switches it off so the new column set is kept); the plain list has no saved settings.</summary>
-        public __Usual lReadColumnSettingsInBuild = true;
+        /// <summary>
+        /// Whether a write operation the properties allow (lEnabled, e.g. lEnableDelete) may run: the
+        /// user needs the properties' write permission in their permission group (none set: allowed).
+        /// </summary>
+        public virtual bool _CanUserDoWriteOperation(bool lEnabled)
+        {
+            if (!lEnabled)
+                return false;
+            if (oProperties.nPermissionGroup <= 0 || oProject == null || oProject.User == null)
+                return true;
+            return oProject.User.HasPermission(oProperties.nPermissionGroup, oProperties.nWritePermission);
+        }
     }
 }
 

@@ -67,15 +67,15 @@ public class
 
                         // A copy is only added to the list when it exists and Save succeeds; a
                         // failed copy is skipped and the loop goes on.
-                        if (!VulcanRTFuncs.Functions.Empty((__Usual)loCopy) &&
+                        if (!VulcanRTFuncs.Functions.Empty(new __Usual(loCopy)) &&
                             loCopy.Save())
                         {
-                            this.Add(loCopy);
+                            this.Add(new __Usual(loCopy));
 
                             // Only systems are also added to the view window as level items, and
                             // only when that window is set.
                             if (VulcanRTFuncs.Functions.IsInstanceOf(loCopy, "TDBSYSTEM") &&
-                                !VulcanRTFuncs.Functions.Empty((__Usual)this.oTdbViewWindow))
+                                !VulcanRTFuncs.Functions.Empty(new __Usual(this.oTdbViewWindow)))
                             {
                                 this.oTdbViewWindow.AddLevelItem((TdbLevelItem)loCopy);
                             } // if loCopy:IsInstanceOf( "TDBSYSTEM")
@@ -131,7 +131,7 @@ public class
     {
 
         // Unique and modified components get 1, standard components 2, everything else 3.
-        if (VulcanRTFuncs.Functions.IsInstanceOfUsual((__Usual)oItem, "TDBCOMPONENT"))
+        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new __Usual(oItem), "TDBCOMPONENT"))
         {
             var loComp = (TdbComponent)oItem;
             if (loComp.IsStandard)
@@ -192,7 +192,7 @@ public class
         }
 
         // An empty list passes too, so the owner is told when the selection is cleared.
-        if ((!VulcanRTFuncs.Functions.Empty((__Usual)loRecord) &&
+        if ((!VulcanRTFuncs.Functions.Empty(new __Usual(loRecord)) &&
             !object.ReferenceEquals(loRecord, this.oLastChangedItem)) ||
             this.oListView.ItemCount == 0)
         // Changed to allow clearing of selection
@@ -201,7 +201,7 @@ public class
             if (VulcanRTFuncs.Functions.IsMethod(__Usual.ToObject(this.Owner), "LISTSELECTIONCHANGED"))
             {
                 this.Pointer = new Vulcan.VO.Pointer(5);
-                VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("LISTSELECTIONCHANGED"), (__Usual)loRecord);
+                VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("LISTSELECTIONCHANGED"), new __Usual(loRecord));
                 this.Pointer = new Vulcan.VO.Pointer(6);
             }
         }
@@ -218,7 +218,7 @@ public class
     {
         // An empty view type turns the user view filter flag off; the filter is applied either way
         // and rebuilds the columns.
-        DynamicCacheFilter oFilter = new TdbUserViewCacheFilter((__Usual)this.oProject);
+        DynamicCacheFilter oFilter = new TdbUserViewCacheFilter(this.oProject);
 
         oFilter.SetViewType(cToType);
 

@@ -112,5 +112,20 @@ namespace Torvoza.Galtenix
         public virtual void ShowFullLog(params __Usual[] args)
         {
         }
+
+        /// <summary>The icon beside the heading that marks an item that cannot be edited (hidden until a kind shows it).</summary>
+        protected FixedIcon oFixedIcon
+        {
+            get
+            {
+                if (_oFixedIcon == null)
+                {
+                    _oFixedIcon = new FixedIcon(new __Usual[] { this, 102, new Point(new __Usual[] { 590, 560 }), new Dimension(new __Usual[] { 20, 20 }) });
+                    _oFixedIcon.Hide();
+                }
+                return _oFixedIcon;
+            }
+        }
+        private FixedIcon _oFixedIcon;
     }
 }

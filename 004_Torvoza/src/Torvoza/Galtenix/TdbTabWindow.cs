@@ -45,7 +45,7 @@ namespace Torvoza.Galtenix
                 if (oFlag != null)
                 {
                     DynamicFlagWindow oDynWindow = new TdbExtraDynamicFlagWindow(new __Usual(this), new __Usual(oProject), new __Usual(oFlag));
-                    oDynWindow.Size = new __Usual(new Dimension(600, 570));
+                    oDynWindow.Size = new Dimension(600, 570);
                     oDynWindow.SetReadOnly(lReadOnly);
 
                     // The tab symbol is built from the flag number, for example flag 7 gives

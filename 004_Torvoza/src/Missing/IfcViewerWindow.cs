@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+using System.Drawing;
+using Torvoza.Galtenix;
+using Vulcan;
+
+/// <summary>Told when the 3D viewer has loaded its model (TdbViewWindow, ArticleViewWindow highlight the selection then).</summary>
+public delegate void IfcViewerReady();
+
+/// <summary>
+/// The 3D pane of a module window: the Octaga viewer control with the project's IFC viewer model. Objects are named by
+/// their IFC GUIDs (strings in the arrays the windows pass). (oViewer)
+/// </summary>
+public class IfcViewerWindow
+{
+    protected OctagaViewerForm oViewer;
+
+    public IfcViewerWindow(OctagaViewerForm oViewer)
+    {
+        this.oViewer = oViewer;
+    }
+
+    private static List<string> _Guids(__Array aObjects)
+    {
+        var aGuids = new List<string>();
+        uint nLen = aObjects == null ? 0u : VulcanRTFuncs.Functions.ALen(aObjects);
+        for (uint n = 1; n <= nLen; n++)
+        {
+            __Usual uObj = aObjects.__GetElement((int)n - 1);
+            if (VulcanRTFuncs.Functions.IsString(uObj))
+                aGuids.Add(VulcanRTFuncs.Functions.AsString(uObj));
+        }
+        return aGuids;
+    }
+
+    /// <summary>The camera glides to a new view instead of jumping.</summary>
+    public virtual void SetAnimateNavigation()
+    {
+        oViewer.NavigationStyle = OctagaViewerForm.NavigationType.Examine;
+    }
+
+    /// <summary>Goes to a named view point ("Home").</summary>
+    public virtual void SetView(string cView)
+    {
+        oViewer.SetViewPoint(cView);
+    }
+
+    /// <summary>Calls fnReady when the viewer has loaded its model.</summary>
+    public virtual void SubscribeViewerReady(IfcViewerReady fnReady)
+    {
+        oViewer.ViewerReady += () => fnReady();
+    }
+
+    public virtual void ResetAllObjectColors()
+    {
+        oViewer.ResetAllBuildingColors();
+    }
+
+    public virtual void ColorAllObjects(Color oColor)
+    {
+        oViewer.ColorAllObjects(oColor);
+    }
+
+    /// <summary>Colours the objects; lZoom also turns the camera to them.</summary>
+    public virtual void HighlightObjects(__Array aObjects, Color oColor, bool lZoom)
+    {
+        oViewer.ColorObjects(_Guids(aObjects), oColor, lZoom);
+    }
+
+    /// <summary>Looks down on the objects from above.</summary>
+    public virtual void ZoomIfcObjectsFromTop(__Array aObjects)
+    {
+        oViewer.LookAtObjectsFromTop(_Guids(aObjects));
+    }
+}

@@ -1,0 +1,100 @@
+using System.Runtime.InteropServices;
+using Torvoza.Galtenix;
+using Torvoza.Galtenix.Classes;
+using Vulcan;
+using Vulcan.Internal;
+
+/// <summary>
+/// A module split window that can show the project's IFC model beside its lists (the TIDA window): the IFC data view
+/// (the lists show which items are linked to the model), the 3D viewer (oIfcViewer, on the project's viewer model) and
+/// the IFC property window are switched on and off (SwitchIfcDataView, SwitchIfcViewer, SwitchIfcPropertyWindow; each
+/// answers whether it switched). The project's IFC connection changes come in as NotifyIfcConnect/NotifyIfcDisconnect;
+/// without a connection nothing IFC is shown. (oOwner, oProject)
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class SplitWindowWithIfcPane : FixedSplitWindow
+{
+    protected Project oProject;
+    protected bool lShowIfcDataView;
+    protected bool lShowIFcViewer;
+    protected bool lShowIFcPropertyWindow;
+    protected IfcViewerWindow oIfcViewer;
+
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public SplitWindowWithIfcPane(params __Usual[] a) : base(a)
+    {
+        oProject = a != null && a.Length > 1 ? __Usual.ToObject(a[1]) as Project : null;
+        if (oProject != null)
+            oProject.IfcConnectionStatusChanged += _IfcConnectionStatusChanged;
+    }
+
+    private void _IfcConnectionStatusChanged(IfcConnectionStatusChangedType nStatus)
+    {
+        if (nStatus == IfcConnectionStatusChangedType.DisConnected)
+            NotifyIfcDisconnect();
+        else if (nStatus == IfcConnectionStatusChangedType.Connected || nStatus == IfcConnectionStatusChangedType.ReConnected)
+            NotifyIfcConnect();
+    }
+
+    /// <summary>Whether the project is connected to an IFC model.</summary>
+    protected virtual bool IfcConnected
+    {
+        get { return oProject != null && oProject.EDM != null && oProject.EDM.Configuration != null; }
+    }
+
+    /// <summary>The project got (again) an IFC connection.</summary>
+    public virtual void NotifyIfcConnect()
+    {
+    }
+
+    /// <summary>The IFC connection is gone: the IFC views are switched off.</summary>
+    public virtual void NotifyIfcDisconnect()
+    {
+        lShowIfcDataView = false;
+        lShowIFcViewer = false;
+        lShowIFcPropertyWindow = false;
+    }
+
+    /// <summary>The user asks to connect the project to its IFC model again (the kinds open their connection dialog).</summary>
+    public virtual void ReconnectIfc(params __Usual[] args)
+    {
+    }
+
+    /// <summary>Turns the IFC data view on or off; false (nothing switched) when turning on without a connection.</summary>
+    public virtual bool SwitchIfcDataView()
+    {
+        if (!lShowIfcDataView && !IfcConnected)
+            return false;
+        lShowIfcDataView = !lShowIfcDataView;
+        return true;
+    }
+
+    /// <summary>Turns the 3D viewer on (on the project's viewer model) or off; false when it cannot be shown.</summary>
+    public virtual bool SwitchIfcViewer()
+    {
+        if (!lShowIFcViewer)
+        {
+            if (!IfcConnected || string.IsNullOrEmpty(oProject.EDM.ViewerModelPath))
+                return false;
+            if (oIfcViewer == null)
+            {
+                OctagaViewerForm oViewer = new OctagaViewerForm();
+                oViewer.SetTargetModel(oProject.EDM.ViewerModelPath);
+                oIfcViewer = new IfcViewerWindow(oViewer);
+            }
+        }
+        lShowIFcViewer = !lShowIFcViewer;
+        return true;
+    }
+
+    /// <summary>Shows or hides the IFC property window.</summary>
+    public virtual void SwitchIfcPropertyWindow()
+    {
+        lShowIFcPropertyWindow = !lShowIFcPropertyWindow;
+    }
+
+    /// <summary>The selection changed (items and their IFC objects); the kinds mark them in their panes.</summary>
+    public virtual void SelectedObjectsChanged(__Array aObjectsSelected, __Array aIfcObjectsSelected, object oSource, System.Drawing.Color oSelectionColor)
+    {
+    }
+}

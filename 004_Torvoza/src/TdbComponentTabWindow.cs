@@ -14,13 +14,13 @@ public class TdbComponentTabWindow : TdbTabWindow
 
 		if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit((object)oItem)))
 		{
-			oHeading.TextValue=(Vulcan.__Usual)"";
+			oHeading.TextValue="";
 		}
 		else
 		{
 			TdbComponent oUnit=(TdbComponent)(object)oItem;
 			// The heading reads as "<component label>: <Number> - <Name>".
-			oHeading.TextValue=(Vulcan.__Usual)string.Concat((object)Language.GetLang("LANG_COMPONENT"), (object)": ", (object)oUnit.Number, (object)" - ", (object)oUnit.Name);
+			oHeading.TextValue=string.Concat((object)Language.GetLang("LANG_COMPONENT"), (object)": ", (object)oUnit.Number, (object)" - ", (object)oUnit.Name);
 		}
 	}
 	

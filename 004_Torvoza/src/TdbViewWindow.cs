@@ -88,7 +88,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
     private int nZoomInMenuId;
     private int nZoomOutMenuId;
 
-    public override void _AddTdbCompSysToolbar(_Menu oMenu, bool lShowIfcButtons)
+    public virtual void _AddTdbCompSysToolbar(_Menu oMenu, bool lShowIfcButtons)
     {
         SQLQuery oStmnt;
 
@@ -186,7 +186,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         oUserViewsCB.CurrentItemNo = 1;
     }
 
-    public override void Delete(params __Usual[] args)
+    public virtual void Delete(params __Usual[] args)
     {
         if (lStandardComponentListSelected)
         {
@@ -194,7 +194,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         }
     }
 
-    public override void MoveSystemsToOtherProject(params __Usual[] args)
+    public virtual void MoveSystemsToOtherProject(params __Usual[] args)
     {
         // move systems from oProject to another project
         DoMoveSystemToAnotherProject(true);
@@ -206,7 +206,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         ConnectAndShowIfcData(!ShowIfcDataView);
     }
 
-    public override void AddComponent(params __Usual[] args)
+    public virtual void AddComponent(params __Usual[] args)
     {
         _AddComponent(null);
     }
@@ -261,7 +261,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         }
     }
 
-    public override void _AddComponent(TdbAbstractSystem oSystem)
+    public virtual void _AddComponent(TdbAbstractSystem oSystem)
     {
         TdbComponent oComp;
         DBRecord oTdbRecord;
@@ -279,11 +279,11 @@ public class TdbViewWindow : SplitWindowWithIfcPane
             oTdbRecord = oListWindow.GetSelectedDBRecord();
             if (Rt.Empty(oTdbRecord)) { return; }
 
-            if (Rt.IsInstanceOfUsual(oTdbRecord, "TDBSYSTEM"))
+            if (Rt.IsInstanceOfUsual(new __Usual(oTdbRecord), "TDBSYSTEM"))
             {
                 oSystem = (TdbAbstractSystem)oTdbRecord;
             }
-            else if (Rt.IsInstanceOfUsual(oTdbRecord, "TDBCOMPONENT"))
+            else if (Rt.IsInstanceOfUsual(new __Usual(oTdbRecord), "TDBCOMPONENT"))
             {
                 oComp = (TdbComponent)oTdbRecord;
                 oSystem = oComp.System;
@@ -309,17 +309,17 @@ public class TdbViewWindow : SplitWindowWithIfcPane
             uint nLen = Rt.ALen(items);
             for (uint i = 1; i <= nLen; i++)
             {
-                oListWindow.Add((DBRecord)__Usual.ToObject(items.__GetElement((int)i - 1)));
+                oListWindow.Add(new __Usual((DBRecord)__Usual.ToObject(items.__GetElement((int)i - 1))));
             }
         }
     }
 
-    public override void AddLevelItem(TdbLevelItem oLevelItem)
+    public virtual void AddLevelItem(TdbLevelItem oLevelItem)
     {
         oNavWindow.AddLevelItem(oLevelItem);
     }
 
-    public override void AddStandardComponent(params __Usual[] args)
+    public virtual void AddStandardComponent(params __Usual[] args)
     {
         if (!lStandardComponentListSelected)
         {
@@ -336,13 +336,13 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         this.oListWindow.RefreshListView();
     }
 
-    public override void AddSystem(params __Usual[] args)
+    public virtual void AddSystem(params __Usual[] args)
     {
         // add system to oProject
         oNavWindow.AddSystem();
     }
 
-    public override void GetSystemsFromOtherProject(params __Usual[] args)
+    public virtual void GetSystemsFromOtherProject(params __Usual[] args)
     {
         DoMoveSystemToAnotherProject(false);
     }
@@ -367,7 +367,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
 
             if (oP.Number != oProject.Number)
             {
-                Rt.AAdd(aProjNames, new __Array(new __Usual[] { oP.Name, oP }));
+                Rt.AAdd(aProjNames, new __Array(new __Usual[] { oP.Name, new __Usual(oP) }));
             }
         }
 
@@ -376,9 +376,9 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         // Each choice is a pair of name and project, and this takes the project from the first
         // pair. The first other project is therefore selected by default.
         oGUIProj.DefaultVal = aProjNames.__GetElement(new int[] { 0, 1 });
-        oGuide.Add(new __Usual[] { Strings.GetLang("LANG_PROJECT"), oGUIProj });
+        oGuide.Add(new __Usual[] { Strings.GetLang("LANG_PROJECT"), new __Usual(oGUIProj) });
 
-        var oDl = new DynamicGUIDialog(this, 1, Strings.GetLang("LANG_CHOOSE_PROJECT"), oGuide);
+        var oDl = new DynamicGUIDialog(this, 1, Strings.GetLang("LANG_CHOOSE_PROJECT"), new __Usual(oGuide));
         oDl.Show(ShowCentered);
         // An empty value counts as a cancel, so callers only ever get a project or null.
         if (oDl.Result != DialogResultOk || Rt.Empty(oDl.Values.__GetElement(0)))
@@ -389,7 +389,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         return (Project)__Usual.ToObject(oDl.Values.__GetElement(0));
     }
 
-    public override void SearchAdvanced(params __Usual[] args)
+    public virtual void SearchAdvanced(params __Usual[] args)
     {
         _SearchAdvanced(null);
     }
@@ -415,7 +415,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         return aRet;
     }
 
-    public override bool SelectLevelItem(LevelItem oLevelItem)
+    public virtual bool SelectLevelItem(LevelItem oLevelItem)
     {
         bool lRet = oNavWindow.SelectLevelItem(oLevelItem);
         return lRet;
@@ -464,9 +464,9 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         oGuide.Add(new __Usual[] { "Velg hvilken kontrakt systemet og dets komponenter som flyttes skal få. Alle som flyttes får denne uavhengig av tidligere kontrakt." });
         var oGUIContracts = new GUIElementComboBox(aCont, ComboBoxFill);
         oGUIContracts.DefaultVal = sDef;
-        oGuide.Add(new __Usual[] { Strings.GetLang("LANG_CONTRACT"), oGUIContracts });
+        oGuide.Add(new __Usual[] { Strings.GetLang("LANG_CONTRACT"), new __Usual(oGUIContracts) });
 
-        var oDl = new DynamicGUIDialog(this, 1, Strings.GetLang("LANG_CHOOSE_CONTRACT"), oGuide);
+        var oDl = new DynamicGUIDialog(this, 1, Strings.GetLang("LANG_CHOOSE_CONTRACT"), new __Usual(oGuide));
         oDl.ElementAlignment = new __Array(new __Usual[] { 1 });
         oDl.Show(ShowCentered);
         // Cancelling the contract choice stops the move before any system has been changed.
@@ -518,7 +518,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         this.oListWindow.RefreshListView();
     }
 
-    public override void ChooseDefaultContractNo(params __Usual[] args)
+    public virtual void ChooseDefaultContractNo(params __Usual[] args)
     {
         var oManager = (TdbManager)oProject.TdbManager;
         DynamicGUIDialog oDl;
@@ -539,16 +539,16 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         oGuide.Add(new __Usual[] { Strings.GetLang("LANG_CHOOSE_CONTRACT_DESC") });
         var oGUIContracts = new GUIElementComboBox(aCont, ComboBoxFill);
         oGUIContracts.DefaultVal = cDefaultKontraktNr;
-        oGuide.Add(new __Usual[] { Strings.GetLang("LANG_CONTRACT"), oGUIContracts });
+        oGuide.Add(new __Usual[] { Strings.GetLang("LANG_CONTRACT"), new __Usual(oGUIContracts) });
 
         // without a shell window we are called from outside the main application window
         if (Rt.Empty(oProject.ShellWindow))
         {
-            oDl = new DynamicGUIDialog(Gui.GetAppObject(), 1, Strings.GetLang("LANG_CHOOSE_CONTRACT"), oGuide);
+            oDl = new DynamicGUIDialog(Gui.GetAppObject(), 1, Strings.GetLang("LANG_CHOOSE_CONTRACT"), new __Usual(oGuide));
         }
         else
         {
-            oDl = new DynamicGUIDialog(oProject.ShellWindow, 1, Strings.GetLang("LANG_CHOOSE_CONTRACT"), oGuide);
+            oDl = new DynamicGUIDialog(oProject.ShellWindow, 1, Strings.GetLang("LANG_CHOOSE_CONTRACT"), new __Usual(oGuide));
         }
 
         oDl.ElementAlignment = new __Array(new __Usual[] { 1 });
@@ -593,7 +593,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         }
     }
 
-    public override void FillListFromClassification(TdbSystemClassification oClassification, bool lIncludeComponents, bool lRecursive)
+    public virtual void FillListFromClassification(TdbSystemClassification oClassification, bool lIncludeComponents, bool lRecursive)
     {
         var aSys = new __Array(new __Usual[0]);
         var oCompSysArr = new __Array(new __Usual[0]);
@@ -604,7 +604,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
 
         // An object of the wrong type still clears the list and resets the pointer, so the window
         // never keeps stale rows or a wait cursor.
-        if (!Rt.IsInstanceOfUsual(oClassification, "TDBSYSTEMCLASSIFICATION"))
+        if (!Rt.IsInstanceOfUsual(new __Usual(oClassification), "TDBSYSTEMCLASSIFICATION"))
         {
             Lib.DebugOutput("ERROR: Object must be of type tdbSystemClassification");
             this.oListWindow.Items = oCompSysArr;
@@ -676,20 +676,20 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         this.Pointer = new Pointer(CursorDefault);
     }
 
-    public override void RemoveLevelItem(DBItem oItem)
+    public virtual void RemoveLevelItem(DBItem oItem)
     {
-        if (Rt.IsInstanceOfUsual(oItem, "TDBSYSTEM"))
+        if (Rt.IsInstanceOfUsual(new __Usual(oItem), "TDBSYSTEM"))
         {
             oNavWindow.DeleteLevelItem((TdbLevelItem)oItem);
         }
 
         if (this.oListWindow.ListView.ItemCount == 0)
         {
-            oTabWindow.Load(new __Usual[] { (object)null, true });
+            oTabWindow.Load(new __Usual[] { __Usual._NIL, true });
         }
     }
 
-    public override bool FakeDragEvent
+    public virtual bool FakeDragEvent
     {
         // Reading this property consumes the flag: the first read after it is set returns true and
         // clears it, and any further read returns false until it is set again.
@@ -721,7 +721,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         oSelf.UpdateIfcStatus(aObjectsSelected);
     }
 
-    public override bool IsStandardComponentView
+    public virtual bool IsStandardComponentView
     {
         get
         {
@@ -729,7 +729,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         }
     }
 
-    public override void LevelItemChanged(LevelItem oLI, TreeViewItem oOldTVI, TreeViewItem oNewTVI)
+    public virtual void LevelItemChanged(LevelItem oLI, TreeViewItem oOldTVI, TreeViewItem oNewTVI)
     {
         TdbSystemClassification oClass = null;
         TdbSystem oSys;
@@ -738,7 +738,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         // Both add actions start disabled. Only the tree item types handled below turn them on
         // again.
         this.lEnableAddSystem = lEnableAddComponent;
-        if (Rt.IsInstanceOfUsual(oLI, "TDBSYSTEMCLASSIFICATION"))
+        if (Rt.IsInstanceOfUsual(new __Usual(oLI), "TDBSYSTEMCLASSIFICATION"))
         {
             oClass = (TdbSystemClassification)oLI;
             // A classification that holds systems allows adding both systems and components. An
@@ -754,7 +754,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
             }
         }
 
-        if (Rt.IsInstanceOfUsual(oLI, "TDBFOLDER"))
+        if (Rt.IsInstanceOfUsual(new __Usual(oLI), "TDBFOLDER"))
         {
             // AddSystem is disabled in folderview.
             lEnableAddSystem = false;
@@ -783,7 +783,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
             }
         }
 
-        if (Rt.IsInstanceOfUsual(oLI, "TDBSYSTEMCLASSIFICATION"))
+        if (Rt.IsInstanceOfUsual(new __Usual(oLI), "TDBSYSTEMCLASSIFICATION"))
         {
             // clear search result.
             oNavWindow.RemoveSearchLevelFromSysTree();
@@ -791,7 +791,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
             oCompSysListWindow.ListFilledFromSearch = false;
             this.FillListFromClassification(oClass, true, false);
         }
-        else if (Rt.IsInstanceOfUsual(oLI, "TDBSYSTEM"))
+        else if (Rt.IsInstanceOfUsual(new __Usual(oLI), "TDBSYSTEM"))
         {
             // clear search result.
             oNavWindow.RemoveSearchLevelFromSysTree();
@@ -800,7 +800,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
             oSys = (TdbSystem)oLI;
             oSys.ClearComponents();
             // The system comes first in the list, followed by its freshly reloaded components.
-            var aComp = new __Array(new __Usual[] { oSys });
+            var aComp = new __Array(new __Usual[] { new __Usual(oSys) });
             Lib.AAppend(aComp, oSys.Components);
             this.lEnableAddSystem = true;
             lEnableAddComponent = true;
@@ -829,7 +829,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         }
     }
 
-    public override void OpenTdbMaintenanceWindow(params __Usual[] args)
+    public virtual void OpenTdbMaintenanceWindow(params __Usual[] args)
     {
         TdbMaintenanceView oView;
         var oManager = (TdbManager)oProject.TdbManager;
@@ -874,7 +874,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         return __Usual._NIL;
     }
 
-    public override __Usual OnKey(params __Usual[] args)
+    public virtual __Usual OnKey(params __Usual[] args)
     {
         __Usual wKeyCode = default(__Usual);
         if (args != null && args.Length > 1)
@@ -891,7 +891,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         return __Usual._NIL;
     }
 
-    public override __Array ListItems
+    public virtual __Array ListItems
     {
         set
         {
@@ -910,7 +910,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
     }
 
     // Something is clicked inside the list window, we need to know what to show in the details window
-    public override void ListSelectionChanged(DBRecord oItem)
+    public virtual void ListSelectionChanged(DBRecord oItem)
     {
         // The focused control is remembered because swapping and loading tab windows can take the
         // focus away. It is given back at the end.
@@ -919,7 +919,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         oTabWindow.QueryClose();
 
         // shows the correct tabpages whether we are looking at a standardcomponent, system or a component
-        if (Rt.IsInstanceOfUsual(oItem, "TDBSYSTEM"))
+        if (Rt.IsInstanceOfUsual(new __Usual(oItem), "TDBSYSTEM"))
         {
             if (!Rt.IsInstanceOfUsual(oTabWindow, "TDBSYSTEMTABWINDOW"))
             {
@@ -931,7 +931,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
                 oTabWindow.Show();
             }
         }
-        else if (Rt.IsInstanceOfUsual(oItem, "TDBCOMPONENT"))
+        else if (Rt.IsInstanceOfUsual(new __Usual(oItem), "TDBCOMPONENT"))
         {
             if (!Rt.IsInstanceOfUsual(oTabWindow, "TDBCOMPONENTTABWINDOW"))
             {
@@ -941,7 +941,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
                 oTabWindow.Show();
             }
         }
-        else if (Rt.IsInstanceOfUsual(oItem, "TDBSTANDARDCOMPONENT"))
+        else if (Rt.IsInstanceOfUsual(new __Usual(oItem), "TDBSTANDARDCOMPONENT"))
         {
             if (!Rt.IsInstanceOfUsual(oTabWindow, "TDBSTANDARDCOMPONENTTABWINDOW"))
             {
@@ -952,9 +952,9 @@ public class TdbViewWindow : SplitWindowWithIfcPane
             }
         }
 
-        oTabWindow.Load(new __Usual[] { oItem, false });
+        oTabWindow.Load(new __Usual[] { new __Usual(oItem), false });
 
-        if (Rt.IsInstanceOfUsual(oItem, "TDBSYSTEM") || Rt.IsInstanceOfUsual(oItem, "TDBCOMPONENT"))
+        if (Rt.IsInstanceOfUsual(new __Usual(oItem), "TDBSYSTEM") || Rt.IsInstanceOfUsual(new __Usual(oItem), "TDBCOMPONENT"))
         {
             // Adding a component needs a selected row in a non-empty list, because the target
             // system is taken from the selection.
@@ -982,13 +982,13 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         }
 
         // update IFC if connected
-        this.UpdateIfcStatus(new __Array(new __Usual[] { oItem }));
+        this.UpdateIfcStatus(new __Array(new __Usual[] { new __Usual(oItem) }));
 
         // Focus is only given back when the handler changed it and the earlier object can take
         // focus.
         if (xSender != Gui.GetFocusedObject() && !Rt.Empty(xSender) && Rt.IsMethod(xSender, "SETFOCUS"))
         {
-            Rt.Send(xSender, new __Symbol("SETFOCUS"));
+            Rt.Send(new __Usual(xSender), new __Symbol("SETFOCUS"));
         }
     }
 
@@ -1005,7 +1005,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         }
     }
 
-    public override void ListSelectionChangedMultiple(__Array aItems)
+    public virtual void ListSelectionChangedMultiple(__Array aItems)
     {
         if (!this.lSystemTreeSelected)
         {
@@ -1046,8 +1046,8 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         this.UpdateIfcStatus(aItems);
 
         // send to single tabwindows so they won't react to the other selected objects
-        oSystemTabWindow.Load(new __Usual[] { (object)null, false });
-        oComponentTabWindow.Load(new __Usual[] { (object)null, false });
+        oSystemTabWindow.Load(new __Usual[] { __Usual._NIL, false });
+        oComponentTabWindow.Load(new __Usual[] { __Usual._NIL, false });
         oMultipleComponentTabWindow.LoadMultiple(aItems);
     }
 
@@ -1069,7 +1069,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
             object oHyperLabel = __Usual.ToObject(Rt.IVarGet(__Usual.ToObject(oEvent), "HyperLabel"));
             if (Rt.IVarGet(oHyperLabel, "NameSym") == new __Symbol("SAVEDSEARCH"))
             {
-                this._SearchAdvanced((SearchViewWindowResult)__Usual.ToObject(((HyperLabelWithCargo)oHyperLabel).Cargo));
+                this._SearchAdvanced((SearchViewWindowResult)((HyperLabelWithCargo)oHyperLabel).Cargo);
             }
         }
 
@@ -1136,7 +1136,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
             // set focus back
             if (!Rt.Empty(xSender) && Rt.IsMethod(xSender, "SETFOCUS"))
             {
-                Rt.Send(xSender, new __Symbol("SETFOCUS"));
+                Rt.Send(new __Usual(xSender), new __Symbol("SETFOCUS"));
             }
         }
         else
@@ -1183,7 +1183,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         return liRet;
     }
 
-    public override void _SearchAdvanced(SearchViewWindowResult oRes)
+    public virtual void _SearchAdvanced(SearchViewWindowResult oRes)
     {
         // An advanced search is ignored outside the system tree view. With no given result, the
         // search dialog is shown, and cancelling it leaves the list as it is.
@@ -1324,7 +1324,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         }
         else if (sEvent == new __Symbol("LISTVIEWISEMPTY"))
         {
-            this.oTabWindow.Load(new __Usual[] { (object)null, false });
+            this.oTabWindow.Load(new __Usual[] { __Usual._NIL, false });
         }
         else if (sEvent == new __Symbol("NAVIGATIONTABCHANGED"))
         {
@@ -1428,7 +1428,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         return __Usual._NIL;
     }
 
-    public override __Usual OnTabKey(params __Usual[] args)
+    public virtual __Usual OnTabKey(params __Usual[] args)
     {
         __Usual oControl = default(__Usual);
         if (args != null && args.Length > 0)
@@ -1466,7 +1466,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         return lRet;
     }
 
-    public override bool Save(params __Usual[] args)
+    public virtual bool Save(params __Usual[] args)
     {
         // Without a tab window there is nothing to save, and false is returned.
         if (!Rt.Empty(this.oTabWindow))
@@ -1476,7 +1476,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         return false;
     }
 
-    public override void Search(string cSearch)
+    public virtual void Search(string cSearch)
     {
         // A search is not added to the tree when the system tree is hidden, because nothing would
         // show its result.
@@ -1505,7 +1505,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         }
     }
 
-    public override void ZoomOut()
+    public virtual void ZoomOut()
     {
         if (lShowIfcDataView && lShowIFcViewer)
         {
@@ -1513,19 +1513,19 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         }
     }
 
-    public override bool SelectStandardComponent(TdbStandardComponent oStdComp)
+    public virtual bool SelectStandardComponent(TdbStandardComponent oStdComp)
     {
         bool lRet = this.oNavWindow.SelectStandardComponent(oStdComp);
         if (lRet)
         {
-            this.oStandardComponentList.Items = new __Array(new __Usual[] { oStdComp });
+            this.oStandardComponentList.Items = new __Array(new __Usual[] { new __Usual(oStdComp) });
             this.oStandardComponentList.SetFocus();
         }
 
         return lRet;
     }
 
-    public override __Usual StartDrag(params __Usual[] args)
+    public virtual __Usual StartDrag(params __Usual[] args)
     {
         __Usual oWin = default(__Usual);
         __Usual aObjects = default(__Usual);
@@ -1548,10 +1548,10 @@ public class TdbViewWindow : SplitWindowWithIfcPane
             return this;
         }
 
-        return (object)null;
+        return __Usual._NIL;
     }
 
-    public override __Array StdListItems
+    public virtual __Array StdListItems
     {
         set
         {
@@ -1649,7 +1649,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
             for (uint n = 1; n <= nLen; n++)
             {
                 object oItem = __Usual.ToObject(aItems.__GetElement((int)n - 1));
-                if (Rt.IsInstanceOfUsual(oItem, "TDBCOMPONENT"))
+                if (Rt.IsInstanceOfUsual(new __Usual(oItem), "TDBCOMPONENT"))
                 {
                     var oComp = (TdbComponent)oItem;
                     // The list is replaced rather than added to for each component, so with
@@ -1658,12 +1658,12 @@ public class TdbViewWindow : SplitWindowWithIfcPane
                     aObjSel = oComp.IfcObjects;
                     aIfcObjectsToHighlight = aObjSel;
                 }
-                else if (Rt.IsInstanceOfUsual(oItem, "TDBSYSTEM"))
+                else if (Rt.IsInstanceOfUsual(new __Usual(oItem), "TDBSYSTEM"))
                 {
                     var oSystem = (TdbSystem)oItem;
                     if (!Rt.Empty(oSystem.IfcObject))
                     {
-                        aObjSel = new __Array(new __Usual[] { oSystem.IfcObject });
+                        aObjSel = new __Array(new __Usual[] { new __Usual(oSystem.IfcObject) });
                     }
 
                     // The objects of a system's components are only collected when the 3D viewer
@@ -1708,7 +1708,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         }
     }
 
-    public override void ZoomSelectedItem()
+    public virtual void ZoomSelectedItem()
     {
         if (this.lShowIfcDataView && this.lShowIFcViewer)
         {

@@ -127,5 +127,13 @@ namespace Torvoza.Galtenix
             }
         }
         private FixedIcon _oFixedIcon;
+
+        /// <summary>Objects dropped on the window (dragged from a list or tree): the current page takes them if it can.</summary>
+        public virtual void DropObjects(__Array aObjects)
+        {
+            object oPage = __Usual.ToObject(oTabControl.CurrentPage);
+            if (Functions.IsMethod(oPage, "DROPOBJECTS"))
+                Functions.Send(new __Usual(oPage), new __Symbol("DROPOBJECTS"), new __Usual(aObjects));
+        }
     }
 }

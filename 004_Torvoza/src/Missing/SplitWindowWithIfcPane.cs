@@ -3,6 +3,7 @@ using Torvoza.Galtenix;
 using Torvoza.Galtenix.Classes;
 using Vulcan;
 using Vulcan.Internal;
+using Vulcan.VO;
 
 /// <summary>
 /// A module split window that can show the project's IFC model beside its lists (the TIDA window): the IFC data view
@@ -19,6 +20,12 @@ public class SplitWindowWithIfcPane : FixedSplitWindow
     protected bool lShowIFcViewer;
     protected bool lShowIFcPropertyWindow;
     protected IfcViewerWindow oIfcViewer;
+    protected __Array aObjectsSelected;     // the items selected last (SelectedObjectsChanged)
+    // drag state: the window the drag started in, its objects and drag image; lDragFirst until the image entered this window
+    protected Window oDragWindow;
+    protected __Array aDragObjects;
+    protected ImageList oDragImageList;
+    protected bool lDragFirst;
 
     [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
     public SplitWindowWithIfcPane(params __Usual[] a) : base(a)
@@ -40,6 +47,18 @@ public class SplitWindowWithIfcPane : FixedSplitWindow
     protected virtual bool IfcConnected
     {
         get { return oProject != null && oProject.EDM != null && oProject.EDM.Configuration != null; }
+    }
+
+    /// <summary>Whether the IFC data view is on.</summary>
+    public virtual bool ShowIfcDataView
+    {
+        get { return lShowIfcDataView; }
+    }
+
+    /// <summary>The mouse pointer of the window (set to the hourglass while working).</summary>
+    protected Pointer oPointer
+    {
+        set { Pointer = value; }
     }
 
     /// <summary>The project got (again) an IFC connection.</summary>
@@ -96,5 +115,6 @@ public class SplitWindowWithIfcPane : FixedSplitWindow
     /// <summary>The selection changed (items and their IFC objects); the kinds mark them in their panes.</summary>
     public virtual void SelectedObjectsChanged(__Array aObjectsSelected, __Array aIfcObjectsSelected, object oSource, System.Drawing.Color oSelectionColor)
     {
+        this.aObjectsSelected = aObjectsSelected;
     }
 }

@@ -132,7 +132,7 @@ if(a != null && a.Length > 0 ) oE = a[0]; else oE=__Usual._NIL;
 
                   // Only a classification folder selection loads components; other selections
                   // leave the list unchanged.
-                  if ( VulcanRTFuncs.Functions.IsInstanceOfUsual( xRecord, "TDBCOMPONENTCLASSIFICATIONFOLDER" ) )
+                  if ( VulcanRTFuncs.Functions.IsInstanceOfUsual( new __Usual(xRecord), "TDBCOMPONENTCLASSIFICATIONFOLDER" ) )
                   {
                   oTdbComponentClassificationFolder = (TdbComponentClassificationFolder) xRecord;
             // The wait pointer covers the query; if the call throws it is not put back to the

@@ -19,10 +19,10 @@ public class TdbStandardComponentListWindow : AbstractTdbListWindow
                   // in at once.
                   TdbStandardComponent oStdComp = new TdbStandardComponent( 0 , oProject) ;
                   oStdComp.Editable = true;
-                  base.Add( oStdComp );
+                  base.Add( new __Usual(oStdComp) );
                   // The view window is told about the new component so it can react to the
                   // addition.
-                  oTdbViewWindow.Notify( (__Usual) new __Symbol("NEWSTANDARDCOMPONENTADDED") , oStdComp);
+                  oTdbViewWindow.Notify( (__Usual) new __Symbol("NEWSTANDARDCOMPONENTADDED") , new __Usual(oStdComp));
                   return;
 		}
 

@@ -75,7 +75,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 		{
 			return null;
 		}
-		return (TdbSystemClassification)oTVI.Value;
+		return (TdbSystemClassification)__Usual.ToObject(oTVI.Value);
 	}
 
 	public virtual void RefreshSystemTree()
@@ -105,7 +105,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 		{
 			oLI = oLI.Parent;
 		}
-		TdbSystem lpSystem = (TdbSystem)oLI.Factory.CreateChild(oLI, oProject, 2);
+		TdbSystem lpSystem = (TdbSystem)oLI.Factory.CreateChild(new __Usual(oLI), new __Usual(oProject), 2);
 		// An empty result from CreateChild means nothing was made, and the tree is left as it is.
 		if (lpSystem.Empty())
 		{
@@ -146,14 +146,14 @@ public class TdbSystemNavigationWindows : DialogWindow
 		{
 			oTdbViewWindow.Notify(new __Symbol("NAVIGATIONTABCHANGED"), new __Symbol("FOLDERTREE"));
 		}
-		result = nil;
+		result = __Usual._NIL;
 		return result;
 	}
 
 	[ClipperCallingConvention(new string[] { })]
 	public virtual void EndDragDrop(params dynamic[] a)
 	{
-		oSystemTreeWindow.TreeView.SelectItem(new dynamic[3] { nil, new __Symbol("DROPHIGHLIGHT"), false });
+		oSystemTreeWindow.TreeView.SelectItem(new dynamic[3] { __Usual._NIL, new __Symbol("DROPHIGHLIGHT"), false });
 	}
 
 	public virtual void DeleteLevelItem(TdbLevelItem oLevelItem)
@@ -184,11 +184,11 @@ public class TdbSystemNavigationWindows : DialogWindow
 		base.MouseButtonUp((object)oMouseEvent);
 		if (oTC.CurrentPage != oSystemTreeWindow)
 		{
-			result = nil;
+			result = __Usual._NIL;
 		}
 		else if (((object)aObjects).Empty())
 		{
-			result = nil;
+			result = __Usual._NIL;
 		}
 		else
 		{
@@ -199,24 +199,24 @@ public class TdbSystemNavigationWindows : DialogWindow
 			TreeViewItem oTVI;
 			if (!(oTVI = (TreeViewItem)oSystemTreeWindow.TreeView.GetItemAtPosition(new Point(nX, nY))).Empty())
 			{
-				oSystemTreeWindow.TreeView.SelectItem(nil, new __Symbol("DROPHIGHLIGHT"), false);
+				oSystemTreeWindow.TreeView.SelectItem(__Usual._NIL, new __Symbol("DROPHIGHLIGHT"), false);
 				uint nLen;
 				// Nothing is moved unless at least one object was dropped and the target node
 				// holds a LevelItem; an empty drop list or a non-level node just ends the drag.
 				if ((nLen = ((object)aObjects).ALen()) == 0 || !(oTVI.Value is LevelItem))
 				{
-					result = nil;
+					result = __Usual._NIL;
 				}
 				else
 				{
-					TdbLevelItem oLevelItem = (TdbLevelItem)oTVI.Value;
+					TdbLevelItem oLevelItem = (TdbLevelItem)__Usual.ToObject(oTVI.Value);
 					// A node without a parent is a root node, and only a system classification may
 					// be dropped there; the type check looks only at the first object, and the
 					// loop below ensures the others share its class.
 					if (oTVI.Parent.Empty() && !(aObjects[0] is TdbSystemClassification))
 					{
 						Library.Functions.InformationBox(Language.GetLang("LANG_ERROR"), Language.GetLang("LANG_ONLY_CLASSIFICATION_CAN_BE_MOVED_TO_ROOT"), this);
-						result = nil;
+						result = __Usual._NIL;
 					}
 					else
 					{
@@ -226,15 +226,15 @@ public class TdbSystemNavigationWindows : DialogWindow
 						// message.
 						if (oObj == oLevelItem)
 						{
-							result = nil;
+							result = __Usual._NIL;
 						}
 						else if (oObj is SearchLevelItem)
 						{
-							result = nil;
+							result = __Usual._NIL;
 						}
 						else if (oObj is LevelItem && (((LevelItem)oObj).Parent == oLevelItem || oLevelItem._IsAnyParent((LevelItem)oObj)))
 						{
-							result = nil;
+							result = __Usual._NIL;
 						}
 						else if (!(oObj is TdbSystem && oLevelItem is TdbSystem))
 						{
@@ -254,7 +254,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 										if (((object)aObjects[j - 2]).ClassName() != ((object)aObjects[j - 1]).ClassName())
 										{
 											Library.Functions.InformationBox(Language.GetLang("LANG_ERROR"), Language.GetLang("LANG_CAN_ONLY_MOVE_SAME_TYPE_OF_OBJECTS"), this);
-											return nil;
+											return __Usual._NIL;
 										}
 										j++;
 									}
@@ -270,7 +270,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 								cMsg += "\r\n" + Language.GetLang("LANG_CONFIRM_MOVE_2") + "\r\n" + "    " + oLevelItem.Number + " - " + oLevelItem.Name;
 								if (!Library.Functions.YesNoBox(Language.GetLang("LANG_CONFIRM_CONTINUE"), cMsg, this))
 								{
-									result = nil;
+									result = __Usual._NIL;
 								}
 								else
 								{
@@ -320,24 +320,24 @@ public class TdbSystemNavigationWindows : DialogWindow
 									// only leaves the loop.
 									oPB.EndDialog(1);
 									oSystemTreeWindow.TreeView.SelectItem(oTVI);
-									result = nil;
+									result = __Usual._NIL;
 								}
 							}
 							else
 							{
-								result = nil;
+								result = __Usual._NIL;
 							}
 						}
 						else
 						{
-							result = nil;
+							result = __Usual._NIL;
 						}
 					}
 				}
 			}
 			else
 			{
-				result = nil;
+				result = __Usual._NIL;
 			}
 		}
 		return result;
@@ -363,11 +363,11 @@ public class TdbSystemNavigationWindows : DialogWindow
 			// Outside the system tree, dragging never gets a drop target; the cursor is reset to
 			// the constant used for refused spots.
 			SetCursor(LoadCursor(null, (__Psz)(void*)32648u));
-			result = nil;
+			result = __Usual._NIL;
 		}
 		else if (((object)aObjects).Empty())
 		{
-			result = nil;
+			result = __Usual._NIL;
 		}
 		else
 		{
@@ -384,7 +384,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 			else
 			{
 				SetCursor(LoadCursor(null, (__Psz)(void*)32648u));
-				return nil;
+				return __Usual._NIL;
 			}
 			uint nLen;
 			__Symbol oDragType;
@@ -393,7 +393,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 				case 0u:
 					{
 						SetCursor(LoadCursor(null, (__Psz)(void*)32648u));
-						result = nil;
+						result = __Usual._NIL;
 						break;
 					}
 				default:
@@ -406,7 +406,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 							if (((object)aObjects[i - 1]).ClassName() != (string)oDragType)
 							{
 								SetCursor(LoadCursor(null, (__Psz)(void*)32648u));
-								return nil;
+								return __Usual._NIL;
 							}
 						}
 						// The 32512 cursor marks an allowed drop and 32648 everything else, so
@@ -415,20 +415,20 @@ public class TdbSystemNavigationWindows : DialogWindow
 						{
 							if (oDragType == new __Symbol("TDBSYSTEM"))
 							{
-								TdbSystemClassification lpSysClass = (TdbSystemClassification)oTVI.Value;
+								TdbSystemClassification lpSysClass = (TdbSystemClassification)__Usual.ToObject(oTVI.Value);
 								// Systems may go only under a classification that is empty or
 								// already holds systems.
 								if (!lpSysClass.HasChildren || lpSysClass.HasSystemChildren)
 								{
 									SetCursor(LoadCursor(null, (__Psz)(void*)32512u));
-									result = nil;
+									result = __Usual._NIL;
 									break;
 								}
 							}
-							else if (oDragType == new __Symbol("TDBSYSTEMCLASSIFICATION") && !(((TdbSystemClassification)oTVI.Value).FirstChild is TdbSystem))
+							else if (oDragType == new __Symbol("TDBSYSTEMCLASSIFICATION") && !(((TdbSystemClassification)__Usual.ToObject(oTVI.Value)).FirstChild is TdbSystem))
 							{
 								SetCursor(LoadCursor(null, (__Psz)(void*)32512u));
-								result = nil;
+								result = __Usual._NIL;
 								break;
 							}
 						}
@@ -437,18 +437,18 @@ public class TdbSystemNavigationWindows : DialogWindow
 							if (oDragType == new __Symbol("TDBCOMPONENT"))
 							{
 								SetCursor(LoadCursor(null, (__Psz)(void*)32512u));
-								result = nil;
+								result = __Usual._NIL;
 								break;
 							}
 						}
 						else if (oTVI.Value is TdbSystemTopItem && oDragType == new __Symbol("TDBSYSTEMCLASSIFICATION"))
 						{
 							SetCursor(LoadCursor(null, (__Psz)(void*)32512u));
-							result = nil;
+							result = __Usual._NIL;
 							break;
 						}
 						SetCursor(LoadCursor(null, (__Psz)(void*)32648u));
-						result = nil;
+						result = __Usual._NIL;
 						break;
 					}
 			}
@@ -466,7 +466,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 			lNext = a[1];
 		}
 		oTdbViewWindow.OnTabKey(this, lNext);
-		result = nil;
+		result = __Usual._NIL;
 		return result;
 	}
 

@@ -87,5 +87,53 @@ namespace Torvoza.Galtenix
             int nNew = lNext ? (nCurrent % nCount) + 1 : ((nCurrent + nCount - 2) % nCount) + 1;
             oTabControl.SelectTab(oTabControl.GetTabPageSymName(nNew));
         }
+
+        /// <summary>Shows the item's heading (the kinds write their own text).</summary>
+        public virtual void LoadHeading(DBItem oItem)
+        {
+            oHeading.TextValue = oItem == null ? "" : oItem.ToString();
+        }
+
+        /// <summary>Hooks of the TDB kinds: read the specification / standard component pages again.</summary>
+        public virtual void ReloadSpesification(params __Usual[] args)
+        {
+        }
+
+        public virtual void ReloadStandardComponentData(params __Usual[] args)
+        {
+        }
+
+        /// <summary>Read-only or editable (the kinds pass it to their pages).</summary>
+        public virtual void SetReadOnly(bool lValue)
+        {
+        }
+
+        /// <summary>Opens the item's change log (the kinds name the log type).</summary>
+        public virtual void ShowFullLog(params __Usual[] args)
+        {
+        }
+
+        /// <summary>The icon beside the heading that marks an item that cannot be edited (hidden until a kind shows it).</summary>
+        protected FixedIcon oFixedIcon
+        {
+            get
+            {
+                if (_oFixedIcon == null)
+                {
+                    _oFixedIcon = new FixedIcon(new __Usual[] { this, 102, new Point(new __Usual[] { 590, 560 }), new Dimension(new __Usual[] { 20, 20 }) });
+                    _oFixedIcon.Hide();
+                }
+                return _oFixedIcon;
+            }
+        }
+        private FixedIcon _oFixedIcon;
+
+        /// <summary>Objects dropped on the window (dragged from a list or tree): the current page takes them if it can.</summary>
+        public virtual void DropObjects(__Array aObjects)
+        {
+            object oPage = __Usual.ToObject(oTabControl.CurrentPage);
+            if (Functions.IsMethod(oPage, "DROPOBJECTS"))
+                Functions.Send(new __Usual(oPage), new __Symbol("DROPOBJECTS"), new __Usual(aObjects));
+        }
     }
 }

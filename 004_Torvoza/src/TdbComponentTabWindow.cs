@@ -1,5 +1,6 @@
 using Vulcan;
 using Vulcan.VO;
+	using Torvoza.Galtenix;
 	using Torvoza.Galtenix.Classes;
 	using Torvoza.Galtenix.Language;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
@@ -13,13 +14,13 @@ public class TdbComponentTabWindow : TdbTabWindow
 
 		if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit((object)oItem)))
 		{
-			oHeading.TextValue=(Vulcan.__Usual)"";
+			oHeading.TextValue="";
 		}
 		else
 		{
 			TdbComponent oUnit=(TdbComponent)(object)oItem;
 			// The heading reads as "<component label>: <Number> - <Name>".
-			oHeading.TextValue=(Vulcan.__Usual)string.Concat((object)Language.GetLang("LANG_COMPONENT"), (object)": ", (object)oUnit.Number, (object)" - ", (object)oUnit.Name);
+			oHeading.TextValue=string.Concat((object)Language.GetLang("LANG_COMPONENT"), (object)": ", (object)oUnit.Number, (object)" - ", (object)oUnit.Name);
 		}
 	}
 	
@@ -50,7 +51,7 @@ public class TdbComponentTabWindow : TdbTabWindow
 		}
 	}
 	
-	public override void UserViewTypeChanged(string cToType) 
+	public virtual void UserViewTypeChanged(string cToType) 
 	{
 		
 		if (VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit((object)oTabControl)))
@@ -83,7 +84,7 @@ public class TdbComponentTabWindow : TdbTabWindow
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public override bool SaveAll(params Vulcan.__Usual[] a) 
+	public override bool SaveAll() 
 	{
 		bool result;
 		result=base.SaveAll();

@@ -145,6 +145,7 @@ public class MultipleDBItemDetailDialog : ResizableDialog
 
     public virtual void SetReadOnly(bool lReadOnly)
     {
+        lIsReadOnly = lReadOnly;
         foreach (__Usual uBinding in aGUIElementBindings)
         {
             __Array aBinding = (__Array)uBinding;
@@ -219,4 +220,9 @@ public class MultipleDBItemDetailDialog : ResizableDialog
         lHasChanged = true;
         return base.EditChange(a);
     }
+
+    /// <summary>The kinds' own elements (rows drawn outside _AddControl, e.g. a check box with a chooser) that _PostDrawControls watches too.</summary>
+    protected __Array aGUIElements = new __Array();
+    /// <summary>Set by SetReadOnly.</summary>
+    protected bool lIsReadOnly;
 }

@@ -40,6 +40,16 @@ public class DrawerProperties
     public int GroupWidth;
     /// <summary>Owner alignment given to the last control of each row (it follows the window's width).</summary>
     public int GroupWidthLastControlOwnerAlignment;
+    /// <summary>Space between a border and the rows inside it.</summary>
+    public int BorderPadding;
+    /// <summary>Space left under a border's caption before the first row.</summary>
+    public int CaptionHeightBelowBorder;
+    /// <summary>Space between two rows (nRowGap).</summary>
+    public int VerticalSpacingBetweenRows
+    {
+        get { return nRowGap; }
+        set { nRowGap = value; }
+    }
 }
 
 /// <summary>
@@ -232,6 +242,13 @@ public class GUIElementLogical : GUIElement
             else
                 ((CheckBox)oControl).Checked = !value.IsNil && (bool)value;
         }
+    }
+
+    /// <summary>oElement is enabled only while this check box is checked.</summary>
+    public virtual void AddChild(GUIElement oElement)
+    {
+        Functions.AAdd(Children, new __Usual(oElement));
+        EnableDisableChildren();
     }
 }
 
@@ -454,22 +471,85 @@ public class GUIElementButton : GUIElement
         cCaption = a.Length > 2 && !a[2].IsNil ? Functions.AsString(a[2]) : "";
         cDescription = a.Length > 3 && !a[3].IsNil ? Functions.AsString(a[3]) : "";
         oSize = a.Length > 4 ? _SizeOf(a[4]) : null;
+        nType = a.Length > 1 && a[1].IsNumeric ? (int)a[1] : 0;
         if (oSize == null)
-            oSize = new Dimension(new __Usual[] { 80, 22 });
+            oSize = nType == 1 || nType == 2 ? new Dimension(new __Usual[] { 200, 20 }) : new Dimension(new __Usual[] { 80, 22 });
     }
 
     protected override Control _CreateControl(Window oOwner, int nID, Point oPoint, Dimension oDim)
     {
+        if (nType == 1 || nType == 2)
+            return _CreateChooser(oOwner, nID, oPoint, oDim);
         PushButton oButton = new PushButton(new __Usual[] { oOwner, nID, oPoint, oDim, cCaption });
         oButton.HyperLabel = new HyperLabel(new __Usual[] { new __Symbol(cMethod), cCaption, cDescription });
         return oButton;
     }
 
-    /// <summary>A button has no value.</summary>
+    /// <summary>A button has no value; a chooser's value is what its method chose (SetMethodResult).</summary>
     public override __Usual Value
     {
-        get { return __Usual._NIL; }
-        set { }
+        get { return nType == 1 || nType == 2 ? uResult : __Usual._NIL; }
+        set { if (nType == 1 || nType == 2) SetMethodResult(Functions.AsString(value), value); }
+    }
+
+    /// <summary>
+    /// nType 1 and 2 make a chooser: a read-only text showing the choice, a "..." button calling
+    /// cMethod and (1 only) an "X" button calling "Clear" + cMethod; the dialog's method puts its
+    /// choice in with SetMethodResult.
+    /// </summary>
+    protected int nType;
+    protected __Usual uResult = __Usual._NIL;
+    protected PushButton oSelectButton;
+    protected PushButton oClearButton;
+
+    protected virtual Control _CreateChooser(Window oOwner, int nID, Point oPoint, Dimension oDim)
+    {
+        int nWidth = (int)oDim.Width, nHeight = (int)oDim.Height, nButtons = nType == 1 ? 2 : 1;
+        SingleLineEdit oText = new SingleLineEdit(new __Usual[] { oOwner, nID, oPoint, new Dimension(new __Usual[] { System.Math.Max(20, nWidth - nButtons * 24), nHeight }) });
+        oText.ReadOnly = true;
+        oSelectButton = new PushButton(new __Usual[] { oOwner, -1, new Point(new __Usual[] { (int)oPoint.X + nWidth - nButtons * 22, oPoint.Y }), new Dimension(new __Usual[] { 20, nHeight }), "..." });
+        oSelectButton.HyperLabel = new HyperLabel(new __Usual[] { new __Symbol(cMethod), cCaption, cDescription });
+        if (nType == 1)
+        {
+            oClearButton = new PushButton(new __Usual[] { oOwner, -1, new Point(new __Usual[] { (int)oPoint.X + nWidth - 22, oPoint.Y }), new Dimension(new __Usual[] { 20, nHeight }), "X" });
+            oClearButton.HyperLabel = new HyperLabel(new __Usual[] { new __Symbol("Clear" + cMethod), Torvoza.Galtenix.Language.Language.GetLang("LANG_CLEAR"), "" });
+        }
+        if (!uResult.IsNil)
+            oText.TextValue = Functions.AsString(uResult);
+        return oText;
+    }
+
+    /// <summary>The chooser's "..." button (null before Draw or for a plain button).</summary>
+    public virtual PushButton SelectButton
+    {
+        get { return oSelectButton; }
+    }
+
+    /// <summary>The chooser's "X" button (type 1 only).</summary>
+    public virtual PushButton ClearButton
+    {
+        get { return oClearButton; }
+    }
+
+    /// <summary>What the chooser's method chose: cText is shown, uValue is the element's value.</summary>
+    public virtual void SetMethodResult(string cText, __Usual uValue)
+    {
+        uResult = uValue;
+        if (oControl != null)
+            oControl.TextValue = cText ?? "";
+    }
+
+    public override void SetReadOnly(bool lReadOnly)
+    {
+        this.lReadOnly = lReadOnly;
+        if (nType != 1 && nType != 2)
+        {
+            base.SetReadOnly(lReadOnly);
+            return;
+        }
+        // the text stays read-only (only the buttons choose); read-only disables the buttons
+        if (oSelectButton != null) { if (lReadOnly) oSelectButton.Disable(); else oSelectButton.Enable(); }
+        if (oClearButton != null) { if (lReadOnly) oClearButton.Disable(); else oClearButton.Enable(); }
     }
 }
 

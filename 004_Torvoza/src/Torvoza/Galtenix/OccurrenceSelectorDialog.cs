@@ -15,6 +15,15 @@ namespace Torvoza.Galtenix
     /// </summary>
     public class OccurrenceSelectorDialog : ListSelectorDialog 
     {
+        /// <summary>The rooms that plan the article nArticleID (room, name, quantity), one row per planned occurrence.</summary>
+        public OccurrenceSelectorDialog(Vulcan.VO.Window oOwner, Project oProject, int nArticleID) : base(new __Usual(oOwner), Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM"))
+        {
+            SQLQuery oQuery = new SQLQuery(oProject.Connection, "SELECT r.room_func_no, r.name, q.quantity, q.room_id, q.article_id, q.quantity_id FROM article_room_quantity q JOIN room r ON r.id = q.room_id WHERE q.article_id = ? AND NOT r.deleted ORDER BY r.room_func_no", new __Array(new __Usual[] { nArticleID }));
+            if (oQuery.Success)
+                this.FillListView(oQuery);
+            oQuery.Close();
+        }
+
     
         #region Methods
     

@@ -37,7 +37,7 @@ public class ExistingEquipmentDetailDialog : MultipleDBItemDetailDialog {
 		_AddControl(oDGUI, Language.Language.GetLang("LANG_PURCHASE_DATE"), new GUIElementDateTimePicker(), new __Symbol("SELECTEDDATE"), new __Symbol("PURCHASEDATE"));
 		_AddControl(oDGUI, Language.Language.GetLang("LANG_DIFFERENT_SPEC"), new GUIElementMultiLine(new __Array(new __Usual[] { 140, 2 }), 2), new __Symbol("TEXTVALUE"), new __Symbol("DIFFERENTSPECCOMMENT"));
 		_AddControl(oDGUI, Language.Language.GetLang("LANG_OTHER_COMMENT"), new GUIElementMultiLine(), new __Symbol("TEXTVALUE"), new __Symbol("COMMENT"));
-		oBB = (BoundingBox) __Usual.ToObject(Draw(oDGUI, new Point(10, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(CanvasArea), "Height") - 5)));
+		oBB = (BoundingBox) __Usual.ToObject(Draw(new __Usual(oDGUI), new Point(10, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(CanvasArea), "Height") - 5)));
 		
 		// Column 2
 		oDGUI = new DynamicGUIDrawer();
@@ -47,7 +47,7 @@ public class ExistingEquipmentDetailDialog : MultipleDBItemDetailDialog {
 		_AddControl(oDGUI, Language.Language.GetLang("LANG_UPGRADE_COST"), new GUIElementNumeric(7, 0, new priceFieldSpec(), new Dimension(60, 20)), new __Symbol("VALUE"), new __Symbol("UPGRADECOST"));
 		_AddControl(oDGUI, Language.Language.GetLang("LANG_VALUE"), new GUIElementNumeric(7, 0, new priceFieldSpec(), new Dimension(60, 20)), new __Symbol("VALUE"), new __Symbol("VALUE"));
 		// Each column starts 10 pixels right of the previous one's bounding box, at the same top.
-		oBB = (BoundingBox) __Usual.ToObject(Draw(oDGUI, new Point(oBB.Right + 10, oBB.Top)));
+		oBB = (BoundingBox) __Usual.ToObject(Draw(new __Usual(oDGUI), new Point(oBB.Right + 10, oBB.Top)));
 
 		// Present placement
 
@@ -66,7 +66,7 @@ public class ExistingEquipmentDetailDialog : MultipleDBItemDetailDialog {
 		_AddControl(oDGUI, Language.Language.GetLang("LANG_SECTION_LEVEL2"), new GUIElementText(), new __Symbol("TEXTVALUE"), new __Symbol("CURRENTLEVEL2"));
 		_AddControl(oDGUI, Language.Language.GetLang("LANG_CURRENT_ROOMNAME"), new GUIElementText(), new __Symbol("TEXTVALUE"), new __Symbol("CURRENTROOM"));
 
-		oBB = (BoundingBox) __Usual.ToObject(Draw(oDGUI, new Point(oBB.Right + 10, oBB.Top)));
+		oBB = (BoundingBox) __Usual.ToObject(Draw(new __Usual(oDGUI), new Point(oBB.Right + 10, oBB.Top)));
 
 		// Artikel och rumskoppling med checkboxes, eller ej.
 		oGEArticle = new GUIElementButton ("ChooseArticle", 1);
@@ -80,12 +80,12 @@ public class ExistingEquipmentDetailDialog : MultipleDBItemDetailDialog {
 		GUIElementLogical oGECheckBox = null;
 		if (lWithCheckBoxes) {
 			oGECheckBox = new GUIElementLogical();
-			oDGUI.Add(Language.Language.GetLang("LANG_ARTICLE"), new __Array(new __Usual[] { oGECheckBox, oGEArticle }));
+			oDGUI.Add(Language.Language.GetLang("LANG_ARTICLE"), new __Array(new __Usual[] { new __Usual(oGECheckBox), new __Usual(oGEArticle) }));
 		} else {
-			oDGUI.Add(new __Array(new __Usual[] { new GUIElementFixedText(Language.Language.GetLang("LANG_ARTICLE")), oGEArticle }));
+			oDGUI.Add(new __Array(new __Usual[] { new __Usual(new GUIElementFixedText(Language.Language.GetLang("LANG_ARTICLE"))), new __Usual(oGEArticle) }));
 			oGEArticleSpec = new GUIElementButton ("EditExistingArticleSpec", 2);
 			oDGUI.Add(Language.Language.GetLang("LANG_SPESIFICATION"), oGEArticleSpec);
-			oDGUI.Add(new __Array(new __Usual[] { new GUIElementFixedText(Language.Language.GetLang("LANG_ROOM")), oGERoom }));
+			oDGUI.Add(new __Array(new __Usual[] { new __Usual(new GUIElementFixedText(Language.Language.GetLang("LANG_ROOM"))), new __Usual(oGERoom) }));
 		}
 
 		oBB = oDGUI.Draw(this, new Point(oBB.Left, oBB.Bottom));
@@ -94,7 +94,7 @@ public class ExistingEquipmentDetailDialog : MultipleDBItemDetailDialog {
 		// child. This lets the checkbox govern whether the article is applied to the selected
 		// items.
 		if (lWithCheckBoxes) {
-			VulcanRTFuncs.Functions.AAdd(aGUIElements, new __Array(new __Usual[] { oGECheckBox, oGEArticle }));
+			VulcanRTFuncs.Functions.AAdd(aGUIElements, new __Array(new __Usual[] { new __Usual(oGECheckBox), new __Usual(oGEArticle) }));
 			oGECheckBox.AddChild(oGEArticle);
 		}
 		// The room is never typed in. It can only be set through ChooseRoom or cleared.
@@ -117,9 +117,9 @@ public class ExistingEquipmentDetailDialog : MultipleDBItemDetailDialog {
 				oGEArticle.SelectButton.Enable();
 			}
 		} else {
-			oGEArticle.Control.ReadOnly = true;
-			oGEArticleSpec.Control.ReadOnly = true;
-			oGERoom.Control.ReadOnly = true;
+			((SingleLineEdit)oGEArticle.Control).ReadOnly = true;
+			((SingleLineEdit)oGEArticleSpec.Control).ReadOnly = true;
+			((SingleLineEdit)oGERoom.Control).ReadOnly = true;
 			// Without an article, the room and the specification cannot be chosen. The article
 			// select button is enabled only when the dialog is editable.
 			if (VulcanRTFuncs.Functions.Empty(oGEArticle.Value)) {
@@ -148,7 +148,7 @@ public class ExistingEquipmentDetailDialog : MultipleDBItemDetailDialog {
 		}
 		// The article is reloaded so the permission checks below use its current responsibility.
 		if (oArticle != null) {
-			oArticle.Load();
+			oArticle.Load(null);
 		}
 		// With no article linked there is nothing to restrict, so both view and edit count as
 		// allowed.
@@ -319,7 +319,7 @@ public class ExistingEquipmentDetailDialog : MultipleDBItemDetailDialog {
 			if (oExistingArticle != null) {
 				// aItems is filled before Article is assigned, so the Article setter writes the
 				// article back to this one item.
-				aItems = new __Array(new __Usual[] { oExistingArticle });
+				aItems = new __Array(new __Usual[] { new __Usual(oExistingArticle) });
 				this.Article = oExistingArticle.Article;
 				this.Room = oExistingArticle.Room;
 				LoadExistingArticleSpecStatus(false);

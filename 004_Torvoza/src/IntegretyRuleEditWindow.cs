@@ -69,7 +69,7 @@ public class IntegretyRuleEditWindow : DataWindow
 		this.oDCF_article_field.TextValue = this.oArticleField.FieldGroupName;
 		// Rule controls are only configured once both fields are set; the RFP handler mirrors this
 		// check, so picking in either order ends here.
-		if (!Empty((__Usual)(object)this.oRFPField))
+		if (!Empty(new __Usual(this.oRFPField)))
 		{
 			this.BothFieldChoosen();
 		};
@@ -394,7 +394,7 @@ public class IntegretyRuleEditWindow : DataWindow
 			return;
 		};
 		this.oDCF_rfp_field.TextValue = this.oRFPField.FieldGroupName;
-		if (!Empty((__Usual)(object)this.oArticleField))
+		if (!Empty(new __Usual(this.oArticleField)))
 		{
 			this.BothFieldChoosen();
 		};

@@ -841,7 +841,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 			__InternalSend(((ChildAppWindow)this).ToolBar, "Hide");
 			__InternalSend(((ChildAppWindow)this).ToolBar, "Destroy");
 			oToolBar = null;
-			oImp.ToolBar = (__Usual)(object)null;
+			oImp.ToolBar = __Usual._NIL;
 
 			// Resizing lets the split view take the space the removed toolbar held.
 			this.__ResizeSplitView();
@@ -1219,7 +1219,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 				for (nCounter = 1; nCounter <= nLen; nCounter++)
 				{
-					__InternalSend(aRoomLevels.__GetElement((int)nCounter - 1), "Load", (__Usual)(object)null);
+					__InternalSend(aRoomLevels.__GetElement((int)nCounter - 1), "Load", __Usual._NIL);
 					this.UpdateLevelItem((Classes.LevelItem)__Usual.ToObject(aRoomLevels.__GetElement((int)nCounter - 1)));
 				}
 			}

@@ -359,7 +359,7 @@ public class TenderChooseOccurrencsDialog : ResizableDialog
         base.ListBoxSelect(oControlEvent);
 
         if (!VulcanRTFuncs.Functions.Empty(this.oGEOwner) && !VulcanRTFuncs.Functions.Empty(oControlEvent) &&
-            (__Usual)(object)this.oGEOwner.Control == VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oControlEvent), "Control"))
+            new __Usual(this.oGEOwner.Control) == VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oControlEvent), "Control"))
         {
             // The "no restriction" entry is stored as an empty owner. Any other entry is stored as
             // the owner name.

@@ -6,6 +6,17 @@ public class ExistingArticleSpesificationWindow : Torvoza.Galtenix.ProjectLibrar
 {
 	protected ExistingEquipmentDetailDialog oExistingEquipmentDetailDialog;
 
+	// The equipment's own specification (table existing_article_data) over the article window cache.
+	public ExistingArticleSpesificationWindow(Vulcan.VO.Window oOwner, Project oProject, ListWindowCommon oListWindow, ExistingEquipmentDetailDialog oDetailDialog) : base(new Vulcan.__Usual(oOwner), new Vulcan.__Usual(oProject))
+	{
+		oExistingEquipmentDetailDialog = oDetailDialog;
+		oFieldDataManager = new ExistingArticleFieldDataManager(oProject);
+		oWindowCache = oProject.ArticleTypeWindowCache;
+		if (oListWindow != null)
+			ListWindow = oListWindow;
+		DrawDynamicTabDialog();
+	}
+
 	/// <summary>
 	/// This metod is called when the user wants to close the window
 	/// </summary>

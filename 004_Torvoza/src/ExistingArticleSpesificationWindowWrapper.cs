@@ -5,6 +5,17 @@ public class ExistingArticleSpesificationWindowWrapper : ResizableDialog
 {
 	protected ExistingArticleSpesificationWindow oWin;
 
+	// The specification window over OK / Cancel.
+	public ExistingArticleSpesificationWindowWrapper(Vulcan.VO.Window oOwner, Project oProject, ListWindowCommon oListWindow, Torvoza.Galtenix.Dialogs.ExistingEquipmentDetailDialog oDetailDialog) : base(new Vulcan.__Usual(oOwner), "IDD_DEFDLG", true)
+	{
+		Size = new Vulcan.VO.Dimension(new Vulcan.__Usual[] { 800, 600 });
+		oWin = new ExistingArticleSpesificationWindow(this, oProject, oListWindow, oDetailDialog);
+		oWin.Origin = new Vulcan.VO.Point(new Vulcan.__Usual[] { 0, 40 });
+		oWin.Size = new Vulcan.VO.Dimension(new Vulcan.__Usual[] { 800, 520 });
+		oWin.Show();
+		new OKCancelButtonDrawer(this, Vulcan.__Usual._NIL, (int)CanvasArea.Width, 8);
+	}
+
 	/// <summary>
 	/// Metod called when window is closed
 	/// </summary>

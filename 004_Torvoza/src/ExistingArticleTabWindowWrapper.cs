@@ -1,10 +1,25 @@
 using System.Linq;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
+using Torvoza.Galtenix;
 
 public class ExistingArticleTabWindowWrapper : ResizableDialog
 {
 	protected ExistingArticleTabWindow oWin;
+
+	// The equipment's tab window over OK / Cancel; a new one (lNew) is saved on OK even unedited.
+	public ExistingArticleTabWindowWrapper(Vulcan.VO.Window oOwner, Project oProject, ExistingArticle oExistingArticle, bool lNew) : base(new Vulcan.__Usual(oOwner), "IDD_DEFDLG", true)
+	{
+		Size = new Vulcan.VO.Dimension(new Vulcan.__Usual[] { 800, 640 });
+		Caption = Language.GetLang("LANG_EXISTING_EQUIPMENT");
+		oWin = new ExistingArticleTabWindow(this, oProject, null);
+		oWin.Origin = new Vulcan.VO.Point(new Vulcan.__Usual[] { 0, 40 });
+		oWin.Size = new Vulcan.VO.Dimension(new Vulcan.__Usual[] { 800, 600 });
+		oWin.Load(new Vulcan.__Usual(oExistingArticle), true);
+		oWin.ForceChanged = lNew;
+		oWin.Show();
+		new OKCancelButtonDrawer(this, Vulcan.__Usual._NIL, (int)CanvasArea.Width, 8);
+	}
 
 	/// <summary>
 	/// Metod called when window is closed

@@ -36,6 +36,13 @@ public class MultipleDBItemDetailDialog : ResizableDialog
         this.Form.ClientSize = new System.Drawing.Size(640, 420);
     }
 
+    /// <summary>Edited since the last load or save (the owner may force it).</summary>
+    public virtual bool HasChanged
+    {
+        get { return lHasChanged; }
+        set { lHasChanged = value; }
+    }
+
     /// <summary>The kinds draw their rows here.</summary>
     [ClipperCallingConvention(new string[] { })]
     public virtual void _DrawControls(params __Usual[] a)

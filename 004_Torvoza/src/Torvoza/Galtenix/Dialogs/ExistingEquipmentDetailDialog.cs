@@ -14,6 +14,10 @@ public class ExistingEquipmentDetailDialog : MultipleDBItemDetailDialog {
 	protected ListWindowCommon oListWindow;
 	protected Article oArticle;
 
+	[ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+	public ExistingEquipmentDetailDialog(params __Usual[] a) : base(a) {
+	}
+
 	[ClipperCallingConvention(new string[] { })]
 	public override void _DrawControls(params __Usual[] args) {
 		DynamicGUIDrawer oDGUI;

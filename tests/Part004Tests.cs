@@ -462,5 +462,42 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
             }
         }
+        /// <summary>
+        /// C4 mark expired: RoomManager.MarkRooms asks first (No leaves the room as it is), Yes marks the room
+        /// deleted in the database; a room already marked is not asked about again.
+        /// </summary>
+        [Fact]
+        public void RoomManagerMarksRoomsExpiredOnlyWhenConfirmed()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save());
+            Room room = Room.Create(level);
+            room.Name = "Room " + unique;
+            Assert.True(room.Save());
+            var manager = new global::RoomManager(project);
+            var rooms = new __Array(new __Usual[] { new __Usual(room) });
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            try
+            {
+                VulcanVOGUIClasses.Functions.DialogAnswer = 7;
+                Assert.False(manager.MarkRooms(rooms));
+                Assert.False(room.IsMarked);
+                VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+                Assert.True(manager.MarkRooms(rooms));
+                Assert.True(room.IsMarked);
+                var q = new SQLQuery(project.Connection, "SELECT deleted FROM room WHERE id=?", new __Array(new __Usual[] { room.ID }));
+                Assert.True(q.FieldGetBoolByName("deleted"));
+                q.Close();
+                Assert.False(manager.MarkRooms(rooms));
+            }
+            finally
+            {
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+            }
+        }
     }
 }

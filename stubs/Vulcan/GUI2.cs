@@ -609,8 +609,10 @@ namespace Vulcan.VO
         }
         [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
         public DateTimePicker(params __Usual[] a) : base(a) { }
-        protected override SWF.Control CreateSurface() { return new SWF.DateTimePicker(); }
-        public virtual DateTime SelectedDate { get { return ((SWF.DateTimePicker)__Surface).Value; } set { ((SWF.DateTimePicker)__Surface).Value = value; } }
+        protected override SWF.Control CreateSurface() { SWF.DateTimePicker p = new SWF.DateTimePicker(); p.ValueChanged += (s, e) => lNoDate = false; return p; }
+        // NULL_DATE (before the control's range) stays "no date" until the user picks one.
+        private bool lNoDate;
+        public virtual DateTime SelectedDate { get { return lNoDate ? DateTime.MinValue : ((SWF.DateTimePicker)__Surface).Value; } set { lNoDate = value < SWF.DateTimePicker.MinimumDateTime; if (!lNoDate) ((SWF.DateTimePicker)__Surface).Value = value; } }
         public override __Usual Value { get { return new __VODate(SelectedDate); } set { SelectedDate = (DateTime)value; } }
         /// <summary>Display pattern (DTM_SETFORMAT: d, dd, MM, MMM, yy, yyyy, HH, mm …, the WinForms custom format letters).</summary>
         public virtual string Format

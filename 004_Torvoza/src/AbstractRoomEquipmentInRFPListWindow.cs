@@ -42,11 +42,11 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
         ArticleManager oAM = (ArticleManager)oProject.ArticleManager;
         oRAO = (AbstractRoomArticleOccurrence)oListWindow.GetSelectedDBRecord();
         // Nothing is selected when the record is empty, and then no article is opened.
-        if (!Functions.Empty((__Usual)(object)oRAO))
+        if (!Functions.Empty(new __Usual(oRAO)))
         {
             // Room article occurrences open through the occurrence. Any other kind opens only its
             // bare article.
-            if (Functions.IsInstanceOfUsual((__Usual)(object)oRAO, "ROOMARTICLEOCCURRENCE"))
+            if (Functions.IsInstanceOfUsual(new __Usual(oRAO), "ROOMARTICLEOCCURRENCE"))
             {
                 oAM.OpenArticleFromOccurrence((RoomArticleOccurrence)oRAO, (ListWindowCommon)oListWindow);
             }
@@ -131,7 +131,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
         // The menu is rebuilt for the current selection, so each item is enabled only when the
         // selected record has the data its action needs.
         ArticleOccurrence oAO = (ArticleOccurrence)oListWindow.GetSelectedDBRecord();
-        if (Functions.Empty((__Usual)(object)oAO))
+        if (Functions.Empty(new __Usual(oAO)))
         {
             Functions.__InternalSend(oMenu, "DisableItem", new __Usual[] { (__Usual)(1387) });
             Functions.__InternalSend(oMenu, "DisableItem", new __Usual[] { (__Usual)(1069) });
@@ -139,7 +139,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
         }
         else
         {
-            if (Functions.Empty((__Usual)(object)oAO.ListType))
+            if (Functions.Empty(new __Usual(oAO.ListType)))
             {
                 Functions.__InternalSend(oMenu, "DisableItem", new __Usual[] { (__Usual)(1387) });
             }
@@ -147,7 +147,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
             {
                 Functions.__InternalSend(oMenu, "EnableItem", new __Usual[] { (__Usual)(1387) });
             }
-            if (Functions.Empty((__Usual)(object)oAO.Article))
+            if (Functions.Empty(new __Usual(oAO.Article)))
             {
                 Functions.__InternalSend(oMenu, "DisableItem", new __Usual[] { (__Usual)(1069) });
             }
@@ -172,7 +172,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
     /// </summary>
     public virtual int GetImageIndex(DBRecord oItem)
     {
-        if (Functions.IsInstanceOfUsual((__Usual)(object)oItem, "IFCROOMARTICLEOCCURRENCE"))
+        if (Functions.IsInstanceOfUsual(new __Usual(oItem), "IFCROOMARTICLEOCCURRENCE"))
         {
             IfcRoomArticleOccurrence oIFCAO = (IfcRoomArticleOccurrence)oItem;
             // Drawn IFC items: a quantity of 0 gives 2, a quantity that differs from the drawn
@@ -230,7 +230,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
         ArticleOccurrence oAO;
         oAO = (ArticleOccurrence)oListWindow.GetSelectedDBRecord();
         // Without a list type there is no equipment list to open.
-        if (Functions.Empty((__Usual)(object)oAO) || Functions.Empty((__Usual)(object)oAO.ListType))
+        if (Functions.Empty(new __Usual(oAO)) || Functions.Empty(new __Usual(oAO.ListType)))
         {
             return;
         }
@@ -242,7 +242,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
     {
         // The room is stored even when the load is refused, so a later Notify reload can use it.
         this.oRoom = oRoom;
-        if (Functions.Empty((__Usual)oListWindow) || Functions.Empty((__Usual)(object)this.oRoom))
+        if (Functions.Empty((__Usual)oListWindow) || Functions.Empty(new __Usual(this.oRoom)))
         {
             return false;
         }
@@ -280,7 +280,7 @@ public class AbstractRoomEquipmentInRFPListWindow : TabDialogPage
         // Before the controls are drawn there is no list window to fill. The return value is true
         // even then.
         base.Load(oFieldDataManager, false);
-        if (!lControlsDrawn || Functions.Empty((__Usual)(object)oFieldDataManager) || Functions.Empty((__Usual)(object)oFieldDataManager.Item))
+        if (!lControlsDrawn || Functions.Empty(new __Usual(oFieldDataManager)) || Functions.Empty(new __Usual(oFieldDataManager.Item)))
         {
             return true;
         }

@@ -45,7 +45,7 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
         // and replaces it in the row only after a successful save.
         ArticleOccurrence oOa = (ArticleOccurrence)((DBRecordListWindowCommon)oItemsListWindow).GetSelectedDBRecord();
         oA = oOa.Article;
-        if (!Functions.Empty((__Usual)(object)oA)) {
+        if (!Functions.Empty(new __Usual(oA))) {
             oA2 = new Article(0, oProject);
             oA.CopyCoreDataTo(oA2);
             oA2.ParentArticle = oA;
@@ -69,12 +69,12 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
     public virtual void OpenSubArticleQuantityWindow() {
         ArticleOccurrence oArticleOccurrence;
         SubArticleQuantityWindow oSaqw;
-        if (Functions.Empty((__Usual)(object)oItem)) {
+        if (Functions.Empty(new __Usual(oItem))) {
             return;
         }
         oArticleOccurrence = (ArticleOccurrence)((DBRecordListWindowCommon)oItemsListWindow).GetSelectedDBRecord();
         // A sub-article window is only opened for a selected occurrence that has an article.
-        if (!Functions.Empty((__Usual)(object)oArticleOccurrence) && !Functions.Empty((__Usual)(object)oArticleOccurrence.Article)) {
+        if (!Functions.Empty(new __Usual(oArticleOccurrence)) && !Functions.Empty(new __Usual(oArticleOccurrence.Article))) {
             oSaqw = new SubArticleQuantityWindow(this.Owner, oProject, oListType);
             oSaqw.ListWindow = (ListWindowCommon)oItemsListWindow;
             oSaqw.FillData((DBItem)oArticleOccurrence.Article);
@@ -99,7 +99,7 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
             o = (Occurrence)__Usual.ToObject(aI.__GetElement((int)i - 1));
             // Stops at the first empty or read-only record and returns false, but records earlier
             // in the selection have already been removed or flagged.
-            if (Functions.Empty((__Usual)(object)o) || !o.Editable) {
+            if (Functions.Empty(new __Usual(o)) || !o.Editable) {
                 return false;
             }
             if (o.IsNew) {
@@ -157,7 +157,7 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
         oD.Show(new __Usual[] { 3 });
         oItem = oD.ChoosenItem;
         // The switch happens only when the dialog returns 1 and an article was chosen.
-        if (((DialogWindow)oD).Result == (__Usual)1 && !Functions.Empty((__Usual)(object)oItem)) {
+        if (((DialogWindow)oD).Result == (__Usual)1 && !Functions.Empty(new __Usual(oItem))) {
             DoSwitchArticleWith((Article)oItem);
         }
     }
@@ -178,14 +178,14 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
     [ClipperCallingConvention(new string[] { })]
     public virtual void ArticleMenuOpenArticle(params __Usual[] a) {
         ArticleOccurrence oOa;
-        if (Functions.Empty((__Usual)(object)oItem)) {
+        if (Functions.Empty(new __Usual(oItem))) {
             return;
         }
         oOa = (ArticleOccurrence)((DBRecordListWindowCommon)oItemsListWindow).GetSelectedDBRecord();
-        if (!Functions.Empty((__Usual)(object)oOa)) {
+        if (!Functions.Empty(new __Usual(oOa))) {
             // Room occurrences are opened through the occurrence itself; all others open their
             // article directly.
-            if (Functions.IsInstanceOfUsual((__Usual)(object)oOa, "ROOMARTICLEOCCURRENCE")) {
+            if (Functions.IsInstanceOfUsual(new __Usual(oOa), "ROOMARTICLEOCCURRENCE")) {
                 oArticleManager.OpenArticleFromOccurrence((RoomArticleOccurrence)oOa, (ListWindowCommon)oItemsListWindow);
             } else {
                 oArticleManager.OpenArticle(oOa.Article, (ListWindowCommon)oItemsListWindow);
@@ -204,7 +204,7 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
         if (Win32Functions.GetKeyState(17) < 0 && wKeyCode == (__Usual)80u) {
             PrintReport();
         } else if (wKeyCode == (__Usual)116u) {
-            FillDataSavingFirst((__Usual)(object)oItem);
+            FillDataSavingFirst(new __Usual(oItem));
         } else if (wKeyCode == (__Usual)65u) {
             // Users whose equipment rights are above 2 cannot add, delete, restore or save from
             // the keyboard.
@@ -257,10 +257,10 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
         ArticleOccurrence oQ;
         Article oArticle;
         uint cnt;
-        if (Functions.Empty((__Usual)(object)oItem)) {
+        if (Functions.Empty(new __Usual(oItem))) {
             return;
         }
-        this.Pointer = (__Usual)(object)new Pointer(new __Usual[] { 5 });
+        this.Pointer = new __Usual(new Pointer(new __Usual[] { 5 }));
         // Only articles with article_permission at most 2 are offered, and each chosen one must
         // also pass CheckRights.
         ArticleChooseDialog oD = new ArticleChooseDialog((Window)this, oProject, true, "article_permission <= 2", oListType);
@@ -268,19 +268,19 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
         // A result of 0 means the dialog was cancelled; the pointer set before it opened must be
         // put back on every exit path.
         if (((DialogWindow)oD).Result == (__Usual)0) {
-            this.Pointer = (__Usual)(object)new Pointer(new __Usual[] { 6 });
+            this.Pointer = new __Usual(new Pointer(new __Usual[] { 6 }));
             return;
         }
         aItems = oD.ChoosenItems;
         cnt = Functions.ALen(aItems);
         for (uint i = 1u; i <= cnt; i++) {
             oArticle = (Article)__Usual.ToObject(aItems.__GetElement((int)i - 1));
-            if ((bool)CheckRights(new __Usual[] { (__Usual)(object)oArticle })) {
+            if ((bool)CheckRights(new __Usual[] { new __Usual(oArticle) })) {
                 // The owning item decides which CreateOccurrence is used; any other item type is a
                 // programming error and throws.
-                if (Functions.IsInstanceOfUsual((__Usual)(object)oItem, "ARTICLE")) {
+                if (Functions.IsInstanceOfUsual(new __Usual(oItem), "ARTICLE")) {
                     oQ = ((Article)oItem).CreateOccurrence(oArticle, (Article)oItem, oListType);
-                } else if (Functions.IsInstanceOfUsual((__Usual)(object)oItem, "ABSTRACTROOM")) {
+                } else if (Functions.IsInstanceOfUsual(new __Usual(oItem), "ABSTRACTROOM")) {
                     oQ = ((AbstractRoom)oItem).CreateOccurrence(oArticle, (AbstractRoom)oItem, oListType);
                 } else {
                     throw new ApplicationException();
@@ -290,7 +290,7 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
                 ((DBRecordListWindowCommon)oItemsListWindow).Add(new __Usual(oQ));
             }
         }
-        this.Pointer = (__Usual)(object)new Pointer(new __Usual[] { 6 });
+        this.Pointer = new __Usual(new Pointer(new __Usual[] { 6 }));
     }
     [ClipperCallingConvention(new string[] { })]
     public virtual void ArticleQuantityMenuUndeleteQuantity(params __Usual[] a) {
@@ -318,7 +318,7 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
     public virtual void DeleteAll(params __Usual[] a) {
         uint cnt;
         ArticleOccurrence oA;
-        if (Functions.Empty((__Usual)(object)oItem)) {
+        if (Functions.Empty(new __Usual(oItem))) {
             return;
         }
         // Works on a clone because Remove shrinks the live Items array while the loop runs.
@@ -352,7 +352,7 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
             bool lN = false;
             for (int i = 1; i <= cnt; i++) {
                 o = (Occurrence)__Usual.ToObject(aOccs.__GetElement(i - 1));
-                if (!Functions.Empty((__Usual)(object)o) && (o.HasChanged || o.IsNew || o.IsDeleted)) {
+                if (!Functions.Empty(new __Usual(o)) && (o.HasChanged || o.IsNew || o.IsDeleted)) {
                     lN = true;
                 }
             }
@@ -374,7 +374,7 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
         }
         base.Resize(new __Usual[] { oRE });
         // Layout is skipped until both the list view and the toolbar exist.
-        if (!Functions.Empty((__Usual)(object)oListView) && !Functions.Empty(((ChildAppWindow)this).ToolBar)) {
+        if (!Functions.Empty(new __Usual(oListView)) && !Functions.Empty(((ChildAppWindow)this).ToolBar)) {
             if (lClosing) {
                 return __Usual._NIL;
             }
@@ -446,7 +446,7 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
         __Array aOccs;
         uint cnt;
 
-        if (Functions.Empty((__Usual)(object)oItem)) {
+        if (Functions.Empty(new __Usual(oItem))) {
             return false;
         }
         aOccs = OccurrenceObjects;
@@ -462,9 +462,9 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
         if (!lChanged) {
             return true;
         }
-        this.Pointer = (__Usual)(object)new Pointer(new __Usual[] { 5 });
+        this.Pointer = new __Usual(new Pointer(new __Usual[] { 5 }));
         bool lStartLog = false;
-        if (!Functions.Empty((__Usual)(object)oBD)) {
+        if (!Functions.Empty(new __Usual(oBD))) {
             bool lChangeList = oBD.SaveButtonController.SaveUsingChangeList;
             bool lLog = oBD.SaveButtonController.SaveUsingLogNote;
             // A change-list or log-note save must open its log before any record is written; if
@@ -472,7 +472,7 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
             if (lChangeList || lLog) {
                 oCLM = (ChangeListManager)oProject.ChangeListManager;
                 if (!oCLM.BeginLogToChangeList(lLog, (Window)this)) {
-                    this.Pointer = (__Usual)(object)new Pointer(new __Usual[] { 6 });
+                    this.Pointer = new __Usual(new Pointer(new __Usual[] { 6 }));
                     return false;
                 }
                 lStartLog = true;
@@ -516,13 +516,13 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
         // Reloading from the database drops any state the list still holds, including records left
         // unsaved after a failure.
         FillData(oItem);
-        this.Pointer = (__Usual)(object)new Pointer(new __Usual[] { 6 });
+        this.Pointer = new __Usual(new Pointer(new __Usual[] { 6 }));
         return true;
     }
     [ClipperCallingConvention(new string[] { })]
     public virtual void UndeleteSelectedQuantity(params __Usual[] a) {
         Occurrence oA;
-        if (Functions.Empty((__Usual)(object)oItem)) {
+        if (Functions.Empty(new __Usual(oItem))) {
             return;
         }
         __Array aSelected = ((DBRecordListWindowCommon)oItemsListWindow).GetSelectedDBRecords();

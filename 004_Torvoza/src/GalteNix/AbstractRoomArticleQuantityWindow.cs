@@ -109,7 +109,7 @@ namespace GalteNix
 			this.oMenu.EnableItem(1078);
 			this.oMenu.EnableItem(1213);
 			this.oMenu.EnableItem(1098);
-			if (!Functions.Empty((__Usual)(object)this.oBD))
+			if (!Functions.Empty(new __Usual(this.oBD)))
 			{
 				this.oBD.ShowSaveButton();
 			}
@@ -142,7 +142,7 @@ namespace GalteNix
 					Classes.AbstractRoomArticleOccurrence oOccurrence = (Classes.AbstractRoomArticleOccurrence)this.oItemsListWindow.GetDBRecord(oItem);
 					// All occurrences of the article are selected and every other row is
 					// deselected, including rows without an article.
-					if ((!Functions.Empty((__Usual)(object)oOccurrence.Article))&&(oOccurrence.Article.ID == oArticle.ID))
+					if ((!Functions.Empty(new __Usual(oOccurrence.Article)))&&(oOccurrence.Article.ID == oArticle.ID))
 					{
 						oItem.Selected = true;
 					}
@@ -179,7 +179,7 @@ namespace GalteNix
 						{
 							this.oProject.AppData.SetPreferenceValue("ShowSubArticlesInQuantityWin", "0");
 						}
-						if (!Functions.Empty((__Usual)(object)this.oItem))
+						if (!Functions.Empty(new __Usual(this.oItem)))
 						{
 							((ArticleQuantityWindow)this).FillData(this.oItem);
 						}
@@ -241,7 +241,7 @@ namespace GalteNix
 				{
 					Classes.AbstractRoomArticleOccurrence oOccurrence = (Classes.AbstractRoomArticleOccurrence)this.oItemsListWindow.GetDBRecord(oItem);
 					// Only the row matching both article and occurrence id stays selected.
-					if ((!Functions.Empty((__Usual)(object)oOccurrence.Article))&&(oOccurrence.Article.ID == nArticleId)&&(oOccurrence.ID == nOccurrenceId))
+					if ((!Functions.Empty(new __Usual(oOccurrence.Article)))&&(oOccurrence.Article.ID == nArticleId)&&(oOccurrence.ID == nOccurrenceId))
 					{
 						oItem.Selected = true;
 					}
@@ -264,12 +264,12 @@ namespace GalteNix
 		[ClipperCallingConvention]
 		public virtual void _CopyFromRoom(params __Usual[] aParams)
 		{
-			if (this.oRoomManager.CopyEquipmentFrom(new __Array(new __Usual[] { (__Usual)(object)this.oItem }), this, this.oListType))
+			if (this.oRoomManager.CopyEquipmentFrom(new __Array(new __Usual[] { new __Usual(this.oItem) }), this, this.oListType))
 			{
 				this.FillData(this.oItem);
 				// After a successful copy the shell is notified so other views of the current room
 				// refresh.
-				Functions.Send(new __Usual[] { (__Usual)this.oProject.ShellWindow, (__Usual)new __Symbol("NOTIFY"), (__Usual)new __Symbol("CURRENTROOMCORECHANGED"), (__Usual)(object)this.oItem });
+				Functions.Send(new __Usual[] { (__Usual)this.oProject.ShellWindow, (__Usual)new __Symbol("NOTIFY"), (__Usual)new __Symbol("CURRENTROOMCORECHANGED"), new __Usual(this.oItem) });
 			}
 		}
 
@@ -290,7 +290,7 @@ namespace GalteNix
 					oOccurrence = (Classes.AbstractRoomArticleOccurrence)__Usual.ToObject(Occurrences.__GetElement(i - 1));
 					if
 					(
-						Functions.Empty((__Usual)(object)oOccurrence)
+						Functions.Empty(new __Usual(oOccurrence))
 						||
 						(!oOccurrence.Editable && Functions.IsInstanceOfUsual(new __Usual(oOccurrence), "ROOMARTICLEOCCURRENCE") && !((Classes.RoomArticleOccurrence)oOccurrence).IsOccurrenceDataEditable)
 						||
@@ -354,7 +354,7 @@ namespace GalteNix
 		[ClipperCallingConvention]
 		public override void _Resize(params __Usual[] aParams)
 		{
-			if (Functions.Empty((__Usual)(object)this.oBD))
+			if (Functions.Empty(new __Usual(this.oBD)))
 			{
 				// Pane 1 is always 90 high and pane 2 takes the rest. With a button dialog, 40 and
 				// 10 more are taken and pane 3 is 50 high. A client height of 600 gives pane 2 a
@@ -373,7 +373,7 @@ namespace GalteNix
 		public override void DoMenuInit(_Menu oMenu)
 		{
 			Classes.AbstractRoom oAbstractRoom = (Classes.AbstractRoom)this.oItem;
-			if (!Functions.Empty((__Usual)(object)oAbstractRoom))
+			if (!Functions.Empty(new __Usual(oAbstractRoom)))
 			{
 				Classes.AbstractRoomArticleOccurrence oOccurrence;
 				if (Functions.IsInstanceOf(oMenu, "ARTICLEQUANTITYMENU") || Functions.IsInstanceOf(oMenu, "ARTICLESTDQUANTITYMENU"))
@@ -412,7 +412,7 @@ namespace GalteNix
 					{
 						// Level 2 responsibility permission on the article is needed for these
 						// items, the same level CheckRights requires.
-						if ((!Functions.Empty((__Usual)(object)((Classes.ArticleOccurrence)oOccurrence).Article))&&(this.oProject.User.HasResponsibilityPermission(((Classes.ArticleOccurrence)oOccurrence).Article.Responsibility, 2)))
+						if ((!Functions.Empty(new __Usual(((Classes.ArticleOccurrence)oOccurrence).Article)))&&(this.oProject.User.HasResponsibilityPermission(((Classes.ArticleOccurrence)oOccurrence).Article.Responsibility, 2)))
 						{
 							oMenu.EnableItem(1069);
 							oMenu.EnableItem(1097);
@@ -522,7 +522,7 @@ namespace GalteNix
 					showWarning = true;
 					continue;
 				}
-				if(Functions.IsInstanceOfUsual((__Usual)(object)oOccurrence, "ROOMARTICLEOCCURRENCE")) {
+				if(Functions.IsInstanceOfUsual(new __Usual(oOccurrence), "ROOMARTICLEOCCURRENCE")) {
 					var roomOcc = (RoomArticleOccurrence)oOccurrence;
 					// A room occurrence whose real existing quantity is above 1 is skipped in the
 					// same way.
@@ -556,7 +556,7 @@ namespace GalteNix
 		{
 			// With no room loaded there is nothing to save. The header and sums are refreshed only
 			// when the base save succeeds.
-			if (Functions.Empty((__Usual)(object)this.oItem))
+			if (Functions.Empty(new __Usual(this.oItem)))
 			{
 				return false;
 			}
@@ -601,10 +601,10 @@ namespace GalteNix
 			string functionNumber = oRoom.RoomFunctionNumber;
 			// Standard rooms are never cast to Room. An architect number "A7" becomes " (A7)", and
 			// an empty one adds nothing.
-			string archNumber = (!Functions.IsInstanceOfUsual((__Usual)(object)oRoom, "STANDARDROOM") && !Functions.Empty((__Usual)((Classes.Room)oRoom).ArcitectNumber) ? ((string)(" (" + ((Classes.Room)oRoom).ArcitectNumber) + ")") : (string)"");
+			string archNumber = (!Functions.IsInstanceOfUsual(new __Usual(oRoom), "STANDARDROOM") && !Functions.Empty((__Usual)((Classes.Room)oRoom).ArcitectNumber) ? ((string)(" (" + ((Classes.Room)oRoom).ArcitectNumber) + ")") : (string)"");
 
 			string description = typeName + separator + functionNumber + archNumber + " - " + oRoom.Name;
-			if (!Functions.IsInstanceOfUsual((__Usual)(object)oRoom, "STANDARDROOM"))
+			if (!Functions.IsInstanceOfUsual(new __Usual(oRoom), "STANDARDROOM"))
 			{
 				description+= ": " +oRoom.EquipmentTypeTextFor(this.oListType);
 			}
@@ -660,7 +660,7 @@ namespace GalteNix
 
 	    public virtual void PrintReport(Classes.JrxmlReportInfo oReport)
 		{
-			if (Functions.Empty((__Usual)(object)this.oItem))
+			if (Functions.Empty(new __Usual(this.oItem)))
 			{
 				return;
 			}

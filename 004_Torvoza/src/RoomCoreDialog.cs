@@ -518,7 +518,7 @@ public class RoomCoreDialog : RoomMulipleDBItemDetailDialog
 		return yResult;
 	}
 
-	public override void CheckRoomStatus(Room oRoom)
+	public virtual void CheckRoomStatus(Room oRoom)
 	{
 		// Room rights above 1 always make the dialog read-only; otherwise a marked room is
 		// read-only too.
@@ -774,7 +774,7 @@ public class RoomCoreDialog : RoomMulipleDBItemDetailDialog
 		return lResult;
 	}
 
-	public override unsafe void LoadMultiple(__Array aItems)
+	public override unsafe bool LoadMultiple(__Array aItems)
 	{
 		// The base load runs first, so the read-only state set here overrides anything it set.
 		base.LoadMultiple(aItems);
@@ -782,14 +782,15 @@ public class RoomCoreDialog : RoomMulipleDBItemDetailDialog
 		if (oProject.User.RoomRights > 1)
 		{
 			SetReadOnly(true);
-			return;
+			return true;
 		}
 		SetReadOnly(false);
 		VulcanVOWin32APILibrary.Functions.PostMessage(((Control)oDCF_room_name).Handle(), CB_SETEDITSEL, 0u, -1);
 		VulcanVOWin32APILibrary.Functions.PostMessage(((Control)oDCF_description).Handle(), CB_SETEDITSEL, 0u, -1);
+		return true;
 	}
 
-	public override void UpdateDescription(Room oRoom, string cName, bool lAddTemporaryDescriptions)
+	public virtual void UpdateDescription(Room oRoom, string cName, bool lAddTemporaryDescriptions)
 	{
 		// The description list is rebuilt only when the name differs from the one used last time;
 		// Load clears the cache first so each new item gets a rebuild.
@@ -823,12 +824,12 @@ public class RoomCoreDialog : RoomMulipleDBItemDetailDialog
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public override void SetFocusInDefaultControl(params __Usual[] a)
+	public virtual void SetFocusInDefaultControl(params __Usual[] a)
 	{
 		oGERoomName.SetFocus();
 	}
 
-	public override void UpdateDrawingName(Room oRoom)
+	public virtual void UpdateDrawingName(Room oRoom)
 	{
 		var lAutomaticDrawingName = true;
 		var cDrawingName = "";
@@ -901,4 +902,6 @@ public class RoomCoreDialog : RoomMulipleDBItemDetailDialog
 			return (__Usual)(Codeblock._BlockArg(a, 0) == (__Usual)oRoom.Description);
 		}
 	}
+
+	public RoomCoreDialog(params __Usual[] a) : base(a) { }
 }

@@ -52,7 +52,7 @@ public abstract class RoomListAndTabWindow : AbstractDBRecordListWindow
 
         // With no tab window there is nothing to ask, so the tab side counts as closable.
         bool tabCanClose = true;
-        if (oTabWindow.IsNotEmpty())
+        if (oTabWindow != null)
         {
             tabCanClose = (bool)oTabWindow.QueryClose(oEvent);
         }

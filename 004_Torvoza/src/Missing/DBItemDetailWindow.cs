@@ -133,4 +133,11 @@ public class DBItemDetailWindow : ChildAppWindow
         Result = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
         this.EndWindow();
     }
+
+    /// <summary>Puts the keyboard focus into the window (the kinds choose their default control).</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void SetFocusInDefaultControl(params __Usual[] a)
+    {
+        this.SetFocus();
+    }
 }

@@ -57,7 +57,7 @@ namespace ixlaVik
             if (this.lSingleView)
             {
                 selectedTab = (__Symbol)oSingleTab.SelectedTab;
-                selection = oRoomCoreDetailMulti.Item;
+                selection = new __Usual(oRoomCoreDetailMulti.Item);
             }
             else
             {
@@ -70,13 +70,13 @@ namespace ixlaVik
             // The new dialog goes in at position 1 with the same symbol, so lookups by DETAIL and
             // by index keep working.
             oSingleTab.InsertTab(1, new __Symbol("DETAIL"), Language.GetLang("LANG_ROOMCORE"),
-                new RoomCoreDialog(this, oProject, false, false), 0);
+                new RoomCoreDialog(this, new __Usual(oProject), false, false), 0);
 
             oSingleTab.SelectTab(selectedTab);
 
             oMultipleTab.DeleteTab(new __Symbol("DETAIL"));
             oMultipleTab.InsertTab(1, new __Symbol("DETAIL"), Language.GetLang("LANG_ROOMCORE"),
-                new RoomCoreDialog(this, oProject, true, false), 0);
+                new RoomCoreDialog(this, new __Usual(oProject), true, false), 0);
 
             oMultipleTab.SelectTab(selectedTab);
 

@@ -88,7 +88,7 @@ using Torvoza.Galtenix.Language;
 			ProgDialog.UnitSize = 1;
 			ProgDialog.Show(3);
 
-			ApplicationExec(1);
+			VulcanVOGUIClasses.Functions.ApplicationExec(1);
 
 			// SearchInAttribute is one of the fixed SQL expressions offered in the combo box, so
 			// its text is placed straight into the query and returned as link_key.
@@ -117,7 +117,7 @@ using Torvoza.Galtenix.Language;
 				{
 					oRoom = new Room((int)r.FieldGetByName("id"), oProject, r, true);
 					string strLinkKey =
-						Torvoza.Galtenix.Library.Functions.FromDBToString(r.FieldGetByName("link_key")).Upper();
+						global::Library.Functions.FromDBToString(r.FieldGetByName("link_key")).ToUpper();
 					// The row is read into the Room before skipping, because every continue below
 					// would otherwise leave the cursor on the same row.
 					r.Skip(1);
@@ -157,7 +157,7 @@ using Torvoza.Galtenix.Language;
 
 					// Room keys were upper-cased when loaded, so the space value is upper-cased
 					// too and matching ignores case.
-					var strLinkKey = sStringIfcSpace.Upper();
+					var strLinkKey = sStringIfcSpace.ToUpper();
 					//do not proceed if equals to the one in the list of duplicates
 					if (hasOccuranceOfSameLinkKey.Contains(strLinkKey))
 						continue;

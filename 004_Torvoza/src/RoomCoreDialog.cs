@@ -96,16 +96,16 @@ public class RoomCoreDialog : RoomMulipleDBItemDetailDialog
 			oLabelGE = new GUIElementFixedText($"{Language.GetLang("LANG_PLACEMENT")}:", __Usual._NIL, __Usual._NIL, __Usual._NIL, __Usual._NIL, 12);
 			oLabelGE.OwnerAlignment = 0;
 
-			d1.Add(new __Array(oLabelGE , oGE));
+			d1.Add(new __Array(new __Usual(oLabelGE), new __Usual(oGE)));
 
 			oGE = (GUIElement)__Usual.ToObject(oContainer.bindOnlyRead(new GUIElementFixedText(__Usual._NIL, new Dimension(nWidth, 12)), new __Symbol("TEXTVALUE"), new __Symbol("STATUSTEXT")));
 			oGE.OwnerAlignment = 1152u;
 
 			oLabelGE = new GUIElementFixedText($"{Language.GetLang("LANG_STATUS")}:", __Usual._NIL, __Usual._NIL, __Usual._NIL, __Usual._NIL, 12);
 			oLabelGE.OwnerAlignment = 0;
-			d1.Add(new __Array(oLabelGE , oGE));
+			d1.Add(new __Array(new __Usual(oLabelGE), new __Usual(oGE)));
 			aMargins = new Point(10, Functions.IVarGet(__Usual.ToObject(CanvasArea), "height") - 5);
-			e = (BoundingBox)__Usual.ToObject(Draw(d1, aMargins));
+			e = (BoundingBox)__Usual.ToObject(Draw(new __Usual(d1), aMargins));
 		}
 		else
 		{
@@ -124,7 +124,7 @@ public class RoomCoreDialog : RoomMulipleDBItemDetailDialog
 			oGE.OwnerAlignment = cComboBoxJustification;
 			GUIElement oLabelGE = new GUIElementFixedText(Language.GetLang("LANG_ROOM_FUNC_NO_LONG"));
 			oLabelGE.OwnerAlignment = 0;
-			d1.Add(new __Array(oLabelGE, oContainer.bindOnlyRead(oGE, new __Symbol("TEXTVALUE"), new __Symbol("ROOMFUNCTIONNUMBER"))));
+			d1.Add(new __Array(new __Usual(oLabelGE), oContainer.bindOnlyRead(oGE, new __Symbol("TEXTVALUE"), new __Symbol("ROOMFUNCTIONNUMBER"))));
 		}
 
 		// The preference picks the combo style, 5 or 6, and whether the binding uses TEXTVALUE or
@@ -191,7 +191,7 @@ public class RoomCoreDialog : RoomMulipleDBItemDetailDialog
 		nMaxLabelWidth = (int)d1.GetMaxLabelWidth((Window)this);
 		// The label column is no wider than the control width less spacing and 40.
 		oDrawerProperties.ColumnWidth = new __Array(Functions.Min(nReadOnlyWidth, nMaxLabelWidth));
-		e = (BoundingBox)__Usual.ToObject(Draw(d1, new Point(e.Left, e.Bottom - 10)));
+		e = (BoundingBox)__Usual.ToObject(Draw(new __Usual(d1), new Point(e.Left, e.Bottom - 10)));
 
 		oDCF_room_name = (ComboBox)oGERoomName.Control;
 		oDCF_description = (ComboBox)oGEDescription.Control;
@@ -224,13 +224,13 @@ public class RoomCoreDialog : RoomMulipleDBItemDetailDialog
 
 				oGE.OwnerAlignment = cDescriptionComboBoxJustification;
 				_AddControlBindMethod(d1, ((DBRecord)oZone).Name, oGE, new __Symbol("VALUE"), "Zone", ((DBRecord)oZone).Name, cClipListViewJustification);
-				Functions.AAdd(aZonesGE, new __Array(((DBRecord)oZone).Name, oGE));
+				Functions.AAdd(aZonesGE, new __Array(((DBRecord)oZone).Name, new __Usual(oGE)));
 			}
 
 			int maxValue = (int)d1.GetMaxLabelWidth((Window)this);
 			// Zone labels take at most two thirds of the control width less spacing.
 			oDrawerProperties.ColumnWidth = new __Array(Functions.Min(((nControlWidth - oDrawerProperties.HorizontalSpacingBetweenElements) * 2) / 3, maxValue));
-			e = (BoundingBox)__Usual.ToObject(Draw(d1, new Point(xMax, y)));
+			e = (BoundingBox)__Usual.ToObject(Draw(new __Usual(d1), new Point(xMax, y)));
 			nRoomsWidth =(int)( nRoomsWidth +(e.Width + 10));
 			iHeightOfControlsInRoomGroup = (int)Functions.Max(iHeightOfControlsInRoomGroup, e.Height);
 		}
@@ -298,7 +298,7 @@ public class RoomCoreDialog : RoomMulipleDBItemDetailDialog
 
 		nMaxLabelWidth = (int)d1.GetMaxLabelWidth((Window)this);
 		oDrawerProperties.ColumnWidth = new __Array(Functions.Min(nReadOnlyWidth,nMaxLabelWidth));
-		e = (BoundingBox)__Usual.ToObject(Draw(d1, new Point(xMax, y)));
+		e = (BoundingBox)__Usual.ToObject(Draw(new __Usual(d1), new Point(xMax, y)));
 
 		_PostDrawControls(aGUIElements);
 
@@ -667,7 +667,7 @@ public class RoomCoreDialog : RoomMulipleDBItemDetailDialog
 			{
 				// Each selected room is reloaded, the owner is told to refresh its selection, and
 				// then the dialog is filled again from the rooms.
-				Functions.ASend(aItems, "Load", new __Usual[] { (object)null });
+				Functions.ASend(aItems, "Load", new __Usual[] { __Usual._NIL });
 				Functions.Send(Owner, new __Symbol("NOTIFY"), new __Symbol("UPDATESELECTED"));
 				LoadMultiple(aItems);
 			}

@@ -306,7 +306,7 @@ public class RoomCoreDialog : RoomMulipleDBItemDetailDialog
 		// shared manager.
 		oRoomNameAndDescriptionEventHandler = new NotifyCollectionChangedEventHandler(RoomNamesAndDescriptionsChanged);
 
-		oProject.RoomPreferencesManager.CollectionChanged += oRoomNameAndDescriptionEventHandler;
+		oProject.RoomPreferencesManager.add_CollectionChanged(oRoomNameAndDescriptionEventHandler);
 
 		nRoomsWidth = (int)(nRoomsWidth + e.Width);
 		iHeightOfControlsInRoomGroup = (int)Functions.Max(iHeightOfControlsInRoomGroup, e.Height);
@@ -402,7 +402,7 @@ public class RoomCoreDialog : RoomMulipleDBItemDetailDialog
 		// alive and calling it after it has closed.
 		if (oRoomNameAndDescriptionEventHandler != null)
 		{
-			oProject.RoomPreferencesManager.CollectionChanged -= oRoomNameAndDescriptionEventHandler;
+			oProject.RoomPreferencesManager.remove_CollectionChanged(oRoomNameAndDescriptionEventHandler);
 			oRoomNameAndDescriptionEventHandler = null;
 		}
 
@@ -644,7 +644,7 @@ public class RoomCoreDialog : RoomMulipleDBItemDetailDialog
 				}
 
 			}
-			else if (((Control)oDCF_drawing_name).IsEditable == true)
+			else if ((bool)((Edit)oDCF_drawing_name).ReadOnly == false)
 			{
 				Library.Functions.InformationBox(Language.GetLang("LANG_WARNING"), Language.GetLang("LANG_WARNING_UPDATED_DRAWING_NAME_MULTIPLE"), (Window)this);
 				lUpdateMultipleItems = true;

@@ -506,8 +506,15 @@ namespace Vulcan.VO
         public virtual bool Pressed { get { return ((SWF.RadioButton)__Surface).Checked; } set { ((SWF.RadioButton)__Surface).Checked = value; } }
     }
 
+    /// <summary>VO's common base of list and combo boxes: finds an item by its text.</summary>
+    public abstract class BaseListBox : Control
+    {
+        public BaseListBox(params __Usual[] a) : base(a) { }
+        public abstract int FindItem(__Usual cText);
+    }
+
     /// <summary>List of display texts with a value each; positions count from 1.</summary>
-    public class ListBox : Control
+    public class ListBox : BaseListBox
     {
         protected readonly List<__Usual> _values = new List<__Usual>();
         [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
@@ -548,7 +555,7 @@ namespace Vulcan.VO
         public virtual bool DeleteItem(__Usual nPos) { int i = (int)nPos - 1; if (i < 0 || i >= Items.Count) return false; Items.RemoveAt(i); _values.RemoveAt(i); return true; }
         public virtual int ItemCount { get { return Items.Count; } }
         public virtual int CurrentItemNo { get { return Index + 1; } set { Index = value - 1; } }
-        public virtual string CurrentItem { get { return Index < 0 ? "" : Items[Index].ToString(); } }
+        public virtual string CurrentItem { get { return Index < 0 ? "" : Items[Index].ToString(); } set { Index = Items.IndexOf(value ?? ""); } }
         public virtual string GetItem(__Usual nPos) { int i = (int)nPos - 1; return i < 0 || i >= Items.Count ? "" : Items[i].ToString(); }
         public override __Usual Value
         {
@@ -556,7 +563,7 @@ namespace Vulcan.VO
             set { int i = _values.FindIndex(v => v == value); Index = i; }
         }
         public virtual bool SelectItem(__Usual nPos) { int i = (int)nPos - 1; if (i < 0 || i >= Items.Count) return false; Index = i; return true; }
-        public virtual int FindItem(__Usual cText) { int i = Items.IndexOf((string)cText); return i + 1; }
+        public override int FindItem(__Usual cText) { int i = Items.IndexOf((string)cText); return i + 1; }
     }
 
     public class ComboBox : ListBox

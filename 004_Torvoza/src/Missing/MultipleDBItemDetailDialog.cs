@@ -232,4 +232,20 @@ public class MultipleDBItemDetailDialog : ResizableDialog
     protected __Array aGUIElements = new __Array();
     /// <summary>Set by SetReadOnly.</summary>
     protected bool lIsReadOnly;
+
+    /// <summary>_AddControl with the drawer's label column nLabelWidth wide (NIL: as it is).</summary>
+    public virtual void _AddControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oElement, __Symbol symControl, __Symbol symItem, __Usual nLabelWidth)
+    {
+        if (!nLabelWidth.IsNil)
+            oDrawer.DrawerProperties.nLabelWidth = (int)nLabelWidth;
+        _AddControl(oDrawer, cLabel, oElement, symControl, symItem);
+    }
+
+    /// <summary>_AddReadOnlyControl with the drawer's label column nLabelWidth wide (NIL: as it is).</summary>
+    public virtual void _AddReadOnlyControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oElement, __Symbol symControl, __Symbol symItem, __Usual nLabelWidth)
+    {
+        if (!nLabelWidth.IsNil)
+            oDrawer.DrawerProperties.nLabelWidth = (int)nLabelWidth;
+        _AddReadOnlyControl(oDrawer, cLabel, oElement, symControl, symItem);
+    }
 }

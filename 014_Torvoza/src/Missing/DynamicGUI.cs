@@ -50,6 +50,14 @@ public class DrawerProperties
         get { return nRowGap; }
         set { nRowGap = value; }
     }
+    /// <summary>Space between the elements of a row (nLabelGap).</summary>
+    public int HorizontalSpacingBetweenElements
+    {
+        get { return nLabelGap; }
+        set { nLabelGap = value; }
+    }
+    /// <summary>Owner alignment of the group's border caption (it follows the window's size); NIL: none.</summary>
+    public __Usual GroupOwnerAlignment;
 }
 
 /// <summary>
@@ -701,7 +709,9 @@ public class DynamicGUIDrawer
         int nWidth = 0;
         if (!string.IsNullOrEmpty(oProperties.BorderLabel))
         {
-            new FixedText(new __Usual[] { oWindow, nNextID++, new Point(new __Usual[] { nLeft, nTop - oProperties.nRowHeight }), new Dimension(new __Usual[] { Math.Max(nLabelWidth, 8 * oProperties.BorderLabel.Length), oProperties.nRowHeight }), oProperties.BorderLabel });
+            FixedText oCaption = new FixedText(new __Usual[] { oWindow, nNextID++, new Point(new __Usual[] { nLeft, nTop - oProperties.nRowHeight }), new Dimension(new __Usual[] { Math.Max(nLabelWidth, 8 * oProperties.BorderLabel.Length), oProperties.nRowHeight }), oProperties.BorderLabel });
+            if (!oProperties.GroupOwnerAlignment.IsNil)
+                oCaption.OwnerAlignment = oProperties.GroupOwnerAlignment;
             nTop -= oProperties.nRowHeight + oProperties.nRowGap;
         }
         for (int i = 0; i < Functions.ALen(aElements); i++)

@@ -233,19 +233,59 @@ public class MultipleDBItemDetailDialog : ResizableDialog
     /// <summary>Set by SetReadOnly.</summary>
     protected bool lIsReadOnly;
 
-    /// <summary>_AddControl with the drawer's label column nLabelWidth wide (NIL: as it is).</summary>
-    public virtual void _AddControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oElement, __Symbol symControl, __Symbol symItem, __Usual nLabelWidth)
+    /// <summary>_AddControl whose label follows the window with the owner alignment uLabelAlignment (NIL or 0: a plain label).</summary>
+    public virtual void _AddControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oElement, __Symbol symControl, __Symbol symItem, __Usual uLabelAlignment)
     {
-        if (!nLabelWidth.IsNil)
-            oDrawer.DrawerProperties.nLabelWidth = (int)nLabelWidth;
-        _AddControl(oDrawer, cLabel, oElement, symControl, symItem);
+        GUIElementLogical oCheck = lWithCheckBoxes ? new GUIElementLogical() : null;
+        _AddRow(oDrawer, cLabel, uLabelAlignment, oElement, oCheck);
+        if (oCheck != null)
+            Functions.AAdd(aGUIElementBindings, new __Array(new __Usual[] { new __Usual(oCheck), new __Usual(oElement), symControl, symItem }));
+        else
+            oContainer.bind(oElement, symControl, symItem);
     }
 
-    /// <summary>_AddReadOnlyControl with the drawer's label column nLabelWidth wide (NIL: as it is).</summary>
-    public virtual void _AddReadOnlyControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oElement, __Symbol symControl, __Symbol symItem, __Usual nLabelWidth)
+    /// <summary>_AddReadOnlyControl whose label has the owner alignment uLabelAlignment (NIL or 0: a plain label).</summary>
+    public virtual void _AddReadOnlyControl(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oElement, __Symbol symControl, __Symbol symItem, __Usual uLabelAlignment)
     {
-        if (!nLabelWidth.IsNil)
-            oDrawer.DrawerProperties.nLabelWidth = (int)nLabelWidth;
-        _AddReadOnlyControl(oDrawer, cLabel, oElement, symControl, symItem);
+        _AddRow(oDrawer, cLabel, uLabelAlignment, oElement, null);
+        oContainer.bindOnlyRead(oElement, symControl, symItem);
+    }
+
+    /// <summary>
+    /// A row whose element shows Get&lt;cMethod&gt;(uParam) of the record and saves through Set&lt;cMethod&gt;(uParam, value)
+    /// (GUIElementDBItemContainer.bindMethod); the label has the owner alignment uLabelAlignment (NIL or 0: a plain label).
+    /// </summary>
+    public virtual void _AddControlBindMethod(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oElement, __Symbol symControl, string cMethod, __Usual uParam, __Usual uLabelAlignment = default(__Usual))
+    {
+        _AddRow(oDrawer, cLabel, uLabelAlignment, oElement, null);
+        oContainer.bindMethod(new __Usual(oElement), symControl, cMethod, uParam);
+    }
+
+    /// <summary>_AddControlBindMethod for a row that is only shown.</summary>
+    public virtual void _AddReadOnlyControlBindMethod(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oElement, __Symbol symControl, string cMethod, __Usual uParam, __Usual uLabelAlignment = default(__Usual))
+    {
+        _AddControlBindMethod(oDrawer, cLabel, oElement, symControl, cMethod, uParam, uLabelAlignment);
+        oElement.SetReadOnly(true);
+    }
+
+    /// <summary>Adds the row cLabel [oCheck] oElement; with an owner alignment the label is a FixedText element of the row.</summary>
+    protected virtual void _AddRow(DynamicGUIDrawer oDrawer, string cLabel, __Usual uLabelAlignment, GUIElement oElement, GUIElement oCheck)
+    {
+        __Array aRow = new __Array();
+        if (uLabelAlignment.IsNil || (uLabelAlignment.IsNumeric && (int)uLabelAlignment == 0))
+        {
+            if (oCheck != null)
+                Functions.AAdd(aRow, new __Usual(oCheck));
+            Functions.AAdd(aRow, new __Usual(oElement));
+            oDrawer.Add(new __Usual[] { cLabel, aRow });
+            return;
+        }
+        GUIElement oLabel = new GUIElementFixedText(cLabel);
+        oLabel.OwnerAlignment = uLabelAlignment;
+        Functions.AAdd(aRow, new __Usual(oLabel));
+        if (oCheck != null)
+            Functions.AAdd(aRow, new __Usual(oCheck));
+        Functions.AAdd(aRow, new __Usual(oElement));
+        oDrawer.Add(new __Usual[] { new __Usual(aRow) });
     }
 }

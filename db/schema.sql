@@ -2264,6 +2264,15 @@ CREATE TABLE tdb_user_view_type (
     type integer
 );
 
+-- The specification elements a TIDA user view type shows (TdbUserViewCacheFilter, the view filter of the TIDA window).
+CREATE TABLE tdb_user_view (
+    id serial PRIMARY KEY,
+    type text NOT NULL,
+    flag_no text,
+    group_no text,
+    group_element_no text
+);
+
 CREATE TABLE tender (
     tender_id serial PRIMARY KEY,
     budget_price numeric,

@@ -21,6 +21,14 @@ public class
 
     protected DBRecord oLastChangedItem = null;
 
+    /// <summary>(oOwner, oProject): a list of the TIDA window (the owner) with the dynamic columns of the TIDA window cache.</summary>
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public AbstractTdbListWindow(params __Usual[] a) : base(a)
+    {
+        oTdbViewWindow = a != null && a.Length > 0 ? __Usual.ToObject(a[0]) as TdbViewWindow : null;
+        this.WindowCache = this.oProject.TidaWindowCache;
+    }
+
     /// <summary>
     /// Copies every record nTimes; does nothing when the array is empty or the user's TdbRights is
     /// above 2.

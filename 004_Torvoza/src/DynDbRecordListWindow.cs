@@ -27,6 +27,11 @@ public class
 
     protected Torvoza.Galtenix.Classes.WindowCache oWindowCache;
 
+    [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { "oOwner", "oProject" })]
+    public DynDbRecordListWindow(params __Usual[] a) : base(a)
+    {
+    }
+
 
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {
     })]

@@ -12,6 +12,13 @@ public class
     ListWindowComponentFieldDataManager : ListWindowFieldDataManager
 {
 
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { "oProject", "oUniqueManager", "oStdManager" })]
+    public ListWindowComponentFieldDataManager(params __Usual[] a) : base(a)
+    {
+        this.oUniqueManager = a != null && a.Length > 1 ? __Usual.ToObject(a[1]) as ListWindowUniqueComponentFieldDataManager : null;
+        this.oStdManager = a != null && a.Length > 2 ? __Usual.ToObject(a[2]) as ListWindowStandardComponentFieldDataManager : null;
+    }
+
     protected ListWindowUniqueComponentFieldDataManager oUniqueManager;
 
     protected ListWindowStandardComponentFieldDataManager oStdManager;

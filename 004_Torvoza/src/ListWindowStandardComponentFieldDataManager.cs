@@ -11,6 +11,11 @@ public class
     ListWindowStandardComponentFieldDataManager : ListWindowFieldDataManager
 {
 
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { "oProject" })]
+    public ListWindowStandardComponentFieldDataManager(params __Usual[] a) : base(a)
+    {
+    }
+
     public override DynamicFieldData Create(SQLQuery oIn)
     {
         // Each row must have a standard_component_id column.

@@ -11,6 +11,11 @@ public class
     ListWindowSystemFieldDataManager : ListWindowFieldDataManager
 {
 
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { "oProject" })]
+    public ListWindowSystemFieldDataManager(params __Usual[] a) : base(a)
+    {
+    }
+
     public override DynamicFieldData Create(SQLQuery oIn)
     {
         // Each row must have a system_id column; the second constructor argument is an empty

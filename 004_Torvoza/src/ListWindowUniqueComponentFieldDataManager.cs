@@ -11,6 +11,11 @@ public class
     ListWindowUniqueComponentFieldDataManager : ListWindowFieldDataManager
 {
 
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { "oProject" })]
+    public ListWindowUniqueComponentFieldDataManager(params __Usual[] a) : base(a)
+    {
+    }
+
     public override DynamicFieldData Create(SQLQuery oIn)
     {
         // Each row must have a component_id column.

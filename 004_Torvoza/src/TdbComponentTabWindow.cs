@@ -7,6 +7,16 @@ using Vulcan.VO;
 public class TdbComponentTabWindow : TdbTabWindow
 {
 	protected bool lFirstShow;
+
+	/// <summary>(oOwner, oProject): the component's specification (SPEC) and its dynamic pages; the first show opens DETAIL if there is one.</summary>
+	[Vulcan.Internal.ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+	public TdbComponentTabWindow(params Vulcan.__Usual[] a) : base(a)
+	{
+		lFirstShow=true;
+		oTabControl.AppendTab((Vulcan.__Usual)new Vulcan.__Symbol("SPEC"), Language.GetLang("LANG_SPESIFICATION"), Vulcan.__Usual.op_Implicit((object)new TdbComponentDataWindow(this, Vulcan.__Usual.op_Implicit((object)oProject))), 0);
+		AppendDynamicTabs("component", 2);
+		AppendDynamicTabs("comp_and_sys", 2);
+	}
 	
 	
 	public override void LoadHeading(DBItem oItem) 

@@ -20,6 +20,17 @@ public class TdbListWindow : AbstractTdbListWindow
   private bool lShowIfcData;
   private TdbSystemClassification oClassification;
 
+  /// <summary>(oOwner, oProject): the systems and components of the chosen classification, system or search.</summary>
+  [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+  public TdbListWindow(params __Usual[] a) : base(a)
+  {
+    this.oChooseManager = new TdbComponentChooseManager(this, this.oProject);
+    this.AddSimpleColumnCON(Language.GetLang("LANG_NUMBER"), new __Symbol("Number"), 120);
+    this.AddSimpleColumnCON(Language.GetLang("LANG_NAME"), new __Symbol("Name"), 250);
+    this.AddSimpleColumnCON(Language.GetLang("LANG_CONTRACT"), new __Symbol("ContractNo"), 80);
+    this.BuildListView();
+  }
+
   /// <summary>
   /// Opens the component chooser. The defaults are all other components in this list, without the
   /// selected one. Returns the chosen items. Returns an empty array if the selection is not a
@@ -30,7 +41,7 @@ public class TdbListWindow : AbstractTdbListWindow
     __Array aResult;
     __Array aDefaultItems = new __Array(new __Usual[0]);
     DBRecord oDBRecord = this.GetSelectedDBRecord(new __Usual[0]);
-    if (!Functions.IsInstanceOfUsual((__Usual) oDBRecord, "TDBCOMPONENT"))
+    if (!Functions.IsInstanceOfUsual(new __Usual(oDBRecord), "TDBCOMPONENT"))
     {
       aResult = new __Array(new __Usual[0]);
     }
@@ -42,14 +53,14 @@ public class TdbListWindow : AbstractTdbListWindow
       {
         // The selected component is left out of the defaults so it can't be both source and
         // target.
-        if (Functions.IsInstanceOfUsual(this.aItems.__GetElement(checked (unchecked ((int) nPos) - 1)), "TDBCOMPONENT") && this.aItems.__GetElement(checked (unchecked ((int) nPos) - 1)) != (__Usual) oComponent)
+        if (Functions.IsInstanceOfUsual(this.aItems.__GetElement(checked (unchecked ((int) nPos) - 1)), "TDBCOMPONENT") && this.aItems.__GetElement(checked (unchecked ((int) nPos) - 1)) != new __Usual(oComponent))
           Functions.AAdd(aDefaultItems, this.aItems.__GetElement(checked (unchecked ((int) nPos) - 1)));
       }
       // The dialog is modal. Result 1 means the user confirmed.
-      TdbChooseComponentDialog componentDialog = new TdbChooseComponentDialog(new __Usual[2]{ (__Usual) this, (__Usual) this.oProject });
+      TdbChooseComponentDialog componentDialog = new TdbChooseComponentDialog(new __Usual[2]{ (__Usual) this, new __Usual(this.oProject) });
       ((TdbAbstractChooseComponentOrSystemDialog) componentDialog).DefaultItems = aDefaultItems;
       componentDialog.UseCheckBoxes = lMultipleSelect;
-      ((Window) componentDialog).Caption = (__Usual) cCaption;
+      ((Window) componentDialog).Caption = cCaption;
       ((ResizableDialog) componentDialog).Show(new __Usual[1]{ (__Usual) 3 });
       if (((DialogWindow) componentDialog).Result == (__Usual) 1)
         aResult = componentDialog.SelectedItems;
@@ -112,7 +123,7 @@ public class TdbListWindow : AbstractTdbListWindow
       {
         DBRecord oDBRecord = (DBRecord) __Usual.ToObject(aItems.__GetElement(checked (unchecked ((int) nPos) - 1)));
         if (oDBRecord.Editable)
-          Functions.AAdd(aEditable, (__Usual) oDBRecord);
+          Functions.AAdd(aEditable, new __Usual(oDBRecord));
         else
           cNotEditable = (string) ((__Usual) cNotEditable + (Functions.IVarGet(oDBRecord, (string) symAccessForId) + (__Usual) "\r\n"));
       }
@@ -126,7 +137,7 @@ public class TdbListWindow : AbstractTdbListWindow
         (__Usual) Language.GetLang("LANG_UNABLE_TO_EDIT_THE_FOLLOWING"),
         (__Usual) cNotEditable
       });
-      ((Edit) mlBoxOk.MLControl).ReadOnly = (__Usual) true;
+      ((Edit) mlBoxOk.MLControl).ReadOnly = true;
       ((Control) mlBoxOk.OKControl).SetFocus(new __Usual[0]);
       ((ResizableDialog) mlBoxOk).Show(new __Usual[1]{ (__Usual) 3 });
     }
@@ -148,7 +159,7 @@ public class TdbListWindow : AbstractTdbListWindow
         return;
       }
     }
-    TdbChooseSystemDialog chooseSystemDialog = new TdbChooseSystemDialog(new __Usual[2]{ (__Usual) this, (__Usual) this.oProject });
+    TdbChooseSystemDialog chooseSystemDialog = new TdbChooseSystemDialog(new __Usual[2]{ (__Usual) this, new __Usual(this.oProject) });
     ((ResizableDialog) chooseSystemDialog).Show(new __Usual[1]
     {
       (__Usual) 3
@@ -167,7 +178,7 @@ public class TdbListWindow : AbstractTdbListWindow
       bool lInList = Functions.AScan(new __Usual[2]
       {
         (__Usual) this.aItems,
-        (__Usual) oSystem
+        new __Usual(oSystem)
       }) != 0U;
       for (uint nPos = 1U; nPos <= nComponentCount; nPos = checked (nPos + 1U))
       {
@@ -240,7 +251,7 @@ public class TdbListWindow : AbstractTdbListWindow
   public virtual void CopyComponentSpesificationFrom(params __Usual[] a)
   {
     DBRecord oDBRecord = this.GetSelectedDBRecord(new __Usual[0]);
-    if (!Functions.IsInstanceOfUsual((__Usual) oDBRecord, "TDBCOMPONENT"))
+    if (!Functions.IsInstanceOfUsual(new __Usual(oDBRecord), "TDBCOMPONENT"))
       return;
     TdbComponent oFromComponent = (TdbComponent) oDBRecord;
     // Single selection. The chosen component is the source, and the selected component receives
@@ -300,9 +311,9 @@ public class TdbListWindow : AbstractTdbListWindow
     TdbSystem levelItem;
     // A component stands in for its system, so adding works on either kind of selection.
     DBRecord oDBRecord = this.GetSelectedDBRecord(new __Usual[0]);
-    if (Functions.IsInstanceOfUsual((__Usual) oDBRecord, "TDBSYSTEM"))
+    if (Functions.IsInstanceOfUsual(new __Usual(oDBRecord), "TDBSYSTEM"))
       levelItem = (TdbSystem) oDBRecord;
-    else if (Functions.IsInstanceOfUsual((__Usual) oDBRecord, "TDBCOMPONENT"))
+    else if (Functions.IsInstanceOfUsual(new __Usual(oDBRecord), "TDBCOMPONENT"))
     {
       TdbComponent oComponent = (TdbComponent) oDBRecord;
       levelItem = (TdbSystem) oComponent.System;
@@ -319,14 +330,14 @@ public class TdbListWindow : AbstractTdbListWindow
     // other records or when there is no view window.
     DBRecord oDBRecord = this.GetSelectedDBRecord(new __Usual[0]);
     TdbSystem oSystem = null;
-    if (Functions.IsInstanceOfUsual((__Usual) oDBRecord, "TDBSYSTEM"))
+    if (Functions.IsInstanceOfUsual(new __Usual(oDBRecord), "TDBSYSTEM"))
       oSystem = (TdbSystem) oDBRecord;
-    else if (Functions.IsInstanceOfUsual((__Usual) oDBRecord, "TDBCOMPONENT"))
+    else if (Functions.IsInstanceOfUsual(new __Usual(oDBRecord), "TDBCOMPONENT"))
     {
       TdbComponent oComponent = (TdbComponent) oDBRecord;
       oSystem = (TdbSystem) oComponent.System;
     }
-    if (Functions.Empty((__Usual) oSystem) || Functions.Empty((__Usual) this.oTdbViewWindow))
+    if (Functions.Empty(new __Usual(oSystem)) || Functions.Empty((__Usual) this.oTdbViewWindow))
       return;
     this.oTdbViewWindow.SelectLevelItem((LevelItem) oSystem);
   }
@@ -351,17 +362,17 @@ public class TdbListWindow : AbstractTdbListWindow
       return;
     // The unique and standard managers are passed into the component manager, which is the one
     // given to components.
-    ListWindowFieldDataManager uniqueDataManager = new ListWindowUniqueComponentFieldDataManager(new __Usual[1]{ (__Usual) this.oProject });
-    ListWindowFieldDataManager standardDataManager = new ListWindowStandardComponentFieldDataManager(new __Usual[1]{ (__Usual) this.oProject });
+    ListWindowFieldDataManager uniqueDataManager = new ListWindowUniqueComponentFieldDataManager(new __Usual[1]{ new __Usual(this.oProject) });
+    ListWindowFieldDataManager standardDataManager = new ListWindowStandardComponentFieldDataManager(new __Usual[1]{ new __Usual(this.oProject) });
     ListWindowFieldDataManager componentDataManager = new ListWindowComponentFieldDataManager(new __Usual[3]
     {
-      (__Usual) this.oProject,
-      (__Usual) uniqueDataManager,
-      (__Usual) standardDataManager
+      new __Usual(this.oProject),
+      new __Usual(uniqueDataManager),
+      new __Usual(standardDataManager)
     });
     ListWindowFieldDataManager systemDataManager = new ListWindowSystemFieldDataManager(new __Usual[1]
     {
-      (__Usual) this.oProject
+      new __Usual(this.oProject)
     });
     cSQLComponent = "SELECT d.*, f.type, 'tdb_data_componet' as tablename, FALSE as has_std_data, ''::text as std_text_data, NULL::numeric as std_numeric_data, NULL::bool as std_logical_data " + " FROM tdb_data_component d, tdb_component c, tdb_field f WHERE d.component_id=c.id" + " AND  f.flag_no=d.flag_no AND f.group_no=d.group_no" + " AND f.group_element_no=d.group_element_no AND f.field_no=d.field_no ";
     __Array aComponentParams = new __Array(new __Usual[0]);
@@ -402,7 +413,7 @@ public class TdbListWindow : AbstractTdbListWindow
         (__Usual) fieldCache.FieldNo
       }));
     }
-    if (Functions.IsInstanceOfUsual((__Usual) oItem, "TDBCOMPONENT"))
+    if (Functions.IsInstanceOfUsual(new __Usual(oItem), "TDBCOMPONENT"))
     {
       TdbComponent oUsed = (TdbComponent) oItem;
       lSingleComponent = true;
@@ -525,7 +536,7 @@ public class TdbListWindow : AbstractTdbListWindow
   {
     DBRecord oDBRecord = this.GetSelectedDBRecord(new __Usual[0]);
     string cConfirm = "";
-    if (!Functions.IsInstanceOfUsual((__Usual) oDBRecord, "TDBCOMPONENT"))
+    if (!Functions.IsInstanceOfUsual(new __Usual(oDBRecord), "TDBCOMPONENT"))
       return;
     TdbComponent oFromComponent = (TdbComponent) oDBRecord;
     __Array aItems = this._CopyComponentSpesification(true, Language.GetLang("LANG_COPY_COMPONENT_SPESIFICATION_TO"));
@@ -576,20 +587,20 @@ public class TdbListWindow : AbstractTdbListWindow
     __Array aLocations = ((TdbManager) this.oProject.TdbManager).Locations;
     if (Functions.Empty((__Usual) aLocations))
       return;
-    DynamicGUIDrawer guiDrawer = new DynamicGUIDrawer(new __Usual[0]);
+    DynamicGUIDrawer guiDrawer = new DynamicGUIDrawer();
     GUIElementComboBox guiElementComboBox = new GUIElementComboBox(new __Usual[2]
     {
       (__Usual) aLocations,
       (__Usual) 4
     });
     ((GUIElement) guiElementComboBox).DefaultVal = aLocations.__GetElement(new int[2]{ 0, 1 });
-    guiDrawer.Add(new __Usual[2]{ (__Usual) Language.GetLang("LANG_LOCATION_CODE"), (__Usual) guiElementComboBox });
+    guiDrawer.Add(new __Usual[2]{ (__Usual) Language.GetLang("LANG_LOCATION_CODE"), new __Usual(guiElementComboBox) });
     DynamicGUIDialog locationDialog = new DynamicGUIDialog(new __Usual[4]
     {
       (__Usual) this,
       (__Usual) 1,
       (__Usual) Language.GetLang("LANG_CHOOSE_LOCATION_CODE"),
-      (__Usual) guiDrawer
+      new __Usual(guiDrawer)
     });
     locationDialog.Show(new __Usual[1]{ (__Usual) 3 });
     if (((DialogWindow) locationDialog).Result != (__Usual) 1 || Functions.Empty(locationDialog.Values.__GetElement(0)))
@@ -600,11 +611,11 @@ public class TdbListWindow : AbstractTdbListWindow
     for (uint nPos = 1U; nPos <= nCount; nPos = checked (nPos + 1U))
     {
       DBRecord oDBRecord = (DBRecord) __Usual.ToObject(aRecords.__GetElement(checked (unchecked ((int) nPos) - 1)));
-      if (!Functions.IsInstanceOfUsual((__Usual) oDBRecord, "TDBSYSTEM"))
+      if (!Functions.IsInstanceOfUsual(new __Usual(oDBRecord), "TDBSYSTEM"))
         continue;
       // A failed Copy gives an empty result, and that system is skipped.
       TdbSystem oNewSystem = (TdbSystem) oDBRecord.Copy(new __Usual[0]);
-      if (Functions.Empty((__Usual) oNewSystem))
+      if (Functions.Empty(new __Usual(oNewSystem)))
         continue;
       ((TdbAbstractSystem) oNewSystem).RunNo = ((TdbAbstractSystem) (TdbSystem) oDBRecord).RunNo;
       oNewSystem.Location = cLocation;
@@ -625,11 +636,11 @@ public class TdbListWindow : AbstractTdbListWindow
     DBRecord oDBRecord = this.GetSelectedDBRecord(new __Usual[0]);
     __Array aParams = new __Array(new __Usual[0]);
     string cSQL = "";
-    if (!Functions.IsInstanceOfUsual((__Usual) oDBRecord, "TDBCOMPONENT"))
+    if (!Functions.IsInstanceOfUsual(new __Usual(oDBRecord), "TDBCOMPONENT"))
       return;
     TdbComponent oFromComponent = (TdbComponent) oDBRecord;
     TdbDynFieldSelectorDialog fieldSelectorDialog = new TdbDynFieldSelectorDialog(this, this.oProject);
-    ((Window) fieldSelectorDialog).Caption = (__Usual) Language.GetLang("LANG_CHOOSE_SPESIFICATION_TO_COPY");
+    ((Window) fieldSelectorDialog).Caption = Language.GetLang("LANG_CHOOSE_SPESIFICATION_TO_COPY");
     ((ResizableDialog) fieldSelectorDialog).Show(new __Usual[1]
     {
       (__Usual) 3
@@ -694,7 +705,7 @@ public class TdbListWindow : AbstractTdbListWindow
     __Array aComponents = this.GetSelectedEditableComponents(true);
     // Nothing is refreshed if the choose manager returns empty. Usually that means the user
     // cancelled.
-    if (Functions.Empty((__Usual) this.oChooseManager.ChooseStandardComponentForItems(aComponents)))
+    if (Functions.Empty(new __Usual(this.oChooseManager.ChooseStandardComponentForItems(aComponents))))
       return;
     this.Pointer = (__Usual) new Pointer((__Usual) 5);
     uint nCount = Functions.ALen(aComponents);
@@ -711,15 +722,15 @@ public class TdbListWindow : AbstractTdbListWindow
   public virtual void CreateStandardComponentFromUniqueComponent(params __Usual[] a)
   {
     DBRecord oDBRecord = this.GetSelectedDBRecord(new __Usual[0]);
-    if (!Functions.IsInstanceOfUsual((__Usual) oDBRecord, "TDBCOMPONENT"))
+    if (!Functions.IsInstanceOfUsual(new __Usual(oDBRecord), "TDBCOMPONENT"))
       return;
     TdbComponent oUnique = (TdbComponent) oDBRecord;
     TdbStandardComponent standardComponent = new TdbStandardComponent(0, this.oProject);
     TdbNewStandardComponentDetailDialog componentDetailDialog = new TdbNewStandardComponentDetailDialog(new __Usual[3]
     {
       (__Usual) this,
-      (__Usual) this.oProject,
-      (__Usual) standardComponent
+      new __Usual(this.oProject),
+      new __Usual(standardComponent)
     });
     ((DBRecord) standardComponent).Name = ((DBRecord) oUnique).Name;
     ((TdbAbstractComponent) standardComponent).Description = ((TdbAbstractComponent) oUnique).Description;
@@ -765,16 +776,16 @@ public class TdbListWindow : AbstractTdbListWindow
   {
     if (this.lShowIfcData)
     {
-      if (Functions.IsInstanceOfUsual((__Usual) oItem, "TDBCOMPONENT"))
+      if (Functions.IsInstanceOfUsual(new __Usual(oItem), "TDBCOMPONENT"))
       {
         TdbComponent tdbComponent = (TdbComponent) oItem;
         if (!Functions.Empty((__Usual) tdbComponent.IfcObjects) || tdbComponent.IfcGuids != null && tdbComponent.IfcGuids.Count > 0)
           return 4;
       }
-      else if (Functions.IsInstanceOfUsual((__Usual) oItem, "TDBSYSTEM"))
+      else if (Functions.IsInstanceOfUsual(new __Usual(oItem), "TDBSYSTEM"))
       {
         TdbSystem system = (TdbSystem) oItem;
-        if (!Functions.Empty((__Usual) system.IfcObject) || !Functions.Empty((__Usual) ((TdbLevelItem) system).Guid))
+        if (!Functions.Empty(new __Usual(system.IfcObject)) || !Functions.Empty((__Usual) ((TdbLevelItem) system).Guid))
           return 4;
       }
     }
@@ -813,14 +824,14 @@ public class TdbListWindow : AbstractTdbListWindow
   public virtual void GoToStandardComponent(params __Usual[] a)
   {
     DBRecord oDBRecord = this.GetSelectedDBRecord(new __Usual[0]);
-    if (!Functions.IsInstanceOfUsual((__Usual) oDBRecord, "TDBCOMPONENT"))
+    if (!Functions.IsInstanceOfUsual(new __Usual(oDBRecord), "TDBCOMPONENT"))
       return;
     TdbComponent tdbComponent1 = (TdbComponent) oDBRecord;
     // A unique component has no standard component to go to.
     if (tdbComponent1.IsUnique)
       return;
     TdbStandardComponent standardComponent = tdbComponent1.GetStandardComponent(new __Usual[0]);
-    if (Functions.Empty((__Usual) standardComponent))
+    if (Functions.Empty(new __Usual(standardComponent)))
       return;
     this.oTdbViewWindow.SelectStandardComponent(standardComponent);
   }
@@ -846,8 +857,8 @@ public class TdbListWindow : AbstractTdbListWindow
         {
           (__Usual) 1
         }));
-        listViewItem.Selected = (__Usual) true;
-        listViewItem.Focused = (__Usual) true;
+        listViewItem.Selected = true;
+        listViewItem.Focused = true;
         ((ListView) this.oListView).SetItemAttributes(new __Usual[1]{ (__Usual) listViewItem });
         if (Functions.ALen(value) == 1U)
           this.oTdbViewWindow.ListSelectionChanged((DBRecord) __Usual.ToObject(value.__GetElement(0)));
@@ -874,16 +885,16 @@ public class TdbListWindow : AbstractTdbListWindow
   {
     if (this.lShowIfcData)
     {
-      if (Functions.IsInstanceOfUsual((__Usual) oItem, "TDBCOMPONENT"))
+      if (Functions.IsInstanceOfUsual(new __Usual(oItem), "TDBCOMPONENT"))
       {
         TdbComponent tdbComponent = (TdbComponent) oItem;
-        if (!Functions.Empty((__Usual) tdbComponent.IfcGuids) && tdbComponent.IfcGuids.Count > 0 && (Functions.Empty((__Usual) tdbComponent.IfcObjects) || tdbComponent.IfcObjects.Count != tdbComponent.IfcGuids.Count))
+        if (!Functions.Empty(new __Usual(tdbComponent.IfcGuids)) && tdbComponent.IfcGuids.Count > 0 && (Functions.Empty((__Usual) tdbComponent.IfcObjects) || tdbComponent.IfcObjects.Count != tdbComponent.IfcGuids.Count))
           return 1;
       }
-      else if (Functions.IsInstanceOfUsual((__Usual) oItem, "TDBSYSTEM"))
+      else if (Functions.IsInstanceOfUsual(new __Usual(oItem), "TDBSYSTEM"))
       {
         TdbSystem system = (TdbSystem) oItem;
-        if (!Functions.Empty((__Usual) ((TdbLevelItem) system).Guid) && Functions.Empty((__Usual) system.IfcObject))
+        if (!Functions.Empty((__Usual) ((TdbLevelItem) system).Guid) && Functions.Empty(new __Usual(system.IfcObject)))
           return 1;
       }
     }
@@ -897,7 +908,7 @@ public class TdbListWindow : AbstractTdbListWindow
     TdbChooseComponentDialog componentDialog = new TdbChooseComponentDialog(new __Usual[2]
     {
       (__Usual) this,
-      (__Usual) this.oProject
+      new __Usual(this.oProject)
     });
     // Moves the model-file instance links of all selected components to one chosen component, then
     // clears the IFC cache on both sides.
@@ -917,14 +928,14 @@ public class TdbListWindow : AbstractTdbListWindow
           // Every selected record is cast to TdbComponent, so this assumes the selection holds
           // only components.
           TdbComponent oSelected = (TdbComponent) __Usual.ToObject(selectedDbRecords.__GetElement(checked (nSelectedPos - 1)));
-          if ((__Usual) oSelected == this.aItems.__GetElement(checked (nItemPos - 1)))
+          if (new __Usual(oSelected) == this.aItems.__GetElement(checked (nItemPos - 1)))
             lSelected = (__Usual) true;
         }
         if (!lSelected)
           Functions.AAdd(aDefaultItems, this.aItems.__GetElement(checked (nItemPos - 1)));
       }
     }
-    ((Window) componentDialog).Caption = (__Usual) Language.GetLang("LANG_CHOOSE_COMPONENT");
+    ((Window) componentDialog).Caption = Language.GetLang("LANG_CHOOSE_COMPONENT");
     ((TdbAbstractChooseComponentOrSystemDialog) componentDialog).DefaultItems = aDefaultItems;
     componentDialog.UseCheckBoxes = false;
     ((ResizableDialog) componentDialog).Show(new __Usual[1]
@@ -953,15 +964,15 @@ public class TdbListWindow : AbstractTdbListWindow
     tdbManager.ClearIfcCache(selectedDbRecords);
     tdbManager.ClearIfcCache(new __Array(new __Usual[1]
     {
-      (__Usual) oToComponent
+      new __Usual(oToComponent)
     }));
     // The list can only be rebuilt when it was filled from a classification. Otherwise the icons
     // update only as rows are redrawn.
-    if (Functions.Empty((__Usual) this.oClassification))
+    if (Functions.Empty(new __Usual(this.oClassification)))
       return;
     Functions.__InternalSend(this.Owner, "FillListFromClassification", new __Usual[3]
     {
-      (__Usual) this.oClassification,
+      new __Usual(this.oClassification),
       (__Usual) true,
       (__Usual) false
     });
@@ -1009,7 +1020,7 @@ public class TdbListWindow : AbstractTdbListWindow
     // The export is prepared before the progress dialog is shown, and it runs after Show returns.
     // The dialog is closed when it ends.
     tidaExporter.PrepareExport(aRecords, (IProgress) progressDialog);
-    ((Window) progressDialog).Caption = (__Usual) Language.GetLang("LANG_IFC_SYNC");
+    ((Window) progressDialog).Caption = Language.GetLang("LANG_IFC_SYNC");
     ((DialogWindow) progressDialog).Show(new __Usual[1]{ (__Usual) 3 });
     tidaExporter.DoExport(new __Usual[0]);
     ((DialogWindow) progressDialog).EndDialog(new __Usual[1]{ (__Usual) 1 });
@@ -1060,7 +1071,7 @@ public class TdbListWindow : AbstractTdbListWindow
         (__Usual) 1240
       });
     DBRecord oDBRecord = this.GetSelectedDBRecord(new __Usual[0]);
-    if (Functions.Empty((__Usual) oDBRecord))
+    if (Functions.Empty(new __Usual(oDBRecord)))
     {
       ((Menu) oMenu).DisableItem(new __Usual[1]
       {
@@ -1085,7 +1096,7 @@ public class TdbListWindow : AbstractTdbListWindow
       {
         (__Usual) 1231
       });
-      if (Functions.IsInstanceOfUsual((__Usual) oDBRecord, "TDBSYSTEM"))
+      if (Functions.IsInstanceOfUsual(new __Usual(oDBRecord), "TDBSYSTEM"))
         ((Menu) oMenu).EnableItem(new __Usual[1]
         {
           (__Usual) 1368
@@ -1097,7 +1108,7 @@ public class TdbListWindow : AbstractTdbListWindow
         });
     }
     // Item 1233 needs an editable selected record.
-    if (!Functions.Empty((__Usual) oDBRecord) && oDBRecord.Editable)
+    if (!Functions.Empty(new __Usual(oDBRecord)) && oDBRecord.Editable)
       ((Menu) oMenu).EnableItem(new __Usual[1]
       {
         (__Usual) 1233
@@ -1109,7 +1120,7 @@ public class TdbListWindow : AbstractTdbListWindow
       });
     // Items 1250 and 1289 need exactly one selected component. 1289 also needs it to have a
     // standard component.
-    if (Functions.IsInstanceOfUsual((__Usual) oDBRecord, "TDBCOMPONENT") && ((ListView) this.oListView).SelectedCount == (__Usual) 1)
+    if (Functions.IsInstanceOfUsual(new __Usual(oDBRecord), "TDBCOMPONENT") && ((ListView) this.oListView).SelectedCount == (__Usual) 1)
     {
       ((Menu) oMenu).EnableItem(new __Usual[1]
       {
@@ -1140,7 +1151,7 @@ public class TdbListWindow : AbstractTdbListWindow
     }
     // 1288 is changed only here. For anything but one editable component it keeps its previous
     // state.
-    if (Functions.IsInstanceOfUsual((__Usual) oDBRecord, "TDBCOMPONENT") && ((ListView) this.oListView).SelectedCount == (__Usual) 1 && oDBRecord.Editable)
+    if (Functions.IsInstanceOfUsual(new __Usual(oDBRecord), "TDBCOMPONENT") && ((ListView) this.oListView).SelectedCount == (__Usual) 1 && oDBRecord.Editable)
     {
       TdbComponent oComponent = (TdbComponent) oDBRecord;
       if (oComponent.IsUnique)
@@ -1155,7 +1166,7 @@ public class TdbListWindow : AbstractTdbListWindow
         });
     }
     // Item 1388 needs IFC data shown and a component with model objects or GUIDs.
-    if (this.lShowIfcData && Functions.IsInstanceOfUsual((__Usual) oDBRecord, "TDBCOMPONENT"))
+    if (this.lShowIfcData && Functions.IsInstanceOfUsual(new __Usual(oDBRecord), "TDBCOMPONENT"))
     {
       TdbComponent oComponent = (TdbComponent) oDBRecord;
       if (!Functions.Empty((__Usual) oComponent.IfcObjects) || oComponent.IfcGuids != null && oComponent.IfcGuids.Count > 0)
@@ -1174,7 +1185,7 @@ public class TdbListWindow : AbstractTdbListWindow
       {
         (__Usual) 1388
       });
-    if (Functions.IsInstanceOfUsual((__Usual) oDBRecord, "TDBCOMPONENT"))
+    if (Functions.IsInstanceOfUsual(new __Usual(oDBRecord), "TDBCOMPONENT"))
     {
       ((Menu) oMenu).EnableItem(new __Usual[1]
       {
@@ -1237,7 +1248,7 @@ public class TdbListWindow : AbstractTdbListWindow
   public virtual bool Remove(DBRecord oDBRecord)
   {
     TdbSystem oSystem = null;
-    bool lRemoved = base.Remove(oDBRecord);
+    bool lRemoved = base.Remove(new __Usual(oDBRecord));
     if (lRemoved)
     {
       if (Functions.IsInstanceOf(oDBRecord, "TDBSYSTEM"))
@@ -1272,14 +1283,14 @@ public class TdbListWindow : AbstractTdbListWindow
     // Records not shown in the list view are ignored, so a caller may pass any record.
     if (Functions.Empty(((ListView) this.oListView).Seek(new __Usual[2]
     {
-      (__Usual) oItem,
+      new __Usual(oItem),
       (__Usual) 1
     })))
       return;
     base.UpdateItem(oItem);
     // A system row also refreshes those of its components that are shown, because they can show
     // data from the system.
-    if (!Functions.IsInstanceOfUsual((__Usual) oItem, "TDBSYSTEM"))
+    if (!Functions.IsInstanceOfUsual(new __Usual(oItem), "TDBSYSTEM"))
       return;
     TdbSystem tdbSystem = (TdbSystem) oItem;
     __Array components = tdbSystem.Components;

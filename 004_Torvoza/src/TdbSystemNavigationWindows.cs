@@ -20,6 +20,22 @@ public class TdbSystemNavigationWindows : DialogWindow
 
 	protected TdbViewWindow oTdbViewWindow;
 
+	/// <summary>(oOwner, oProject): the navigation pane of the TIDA window: tabs with the system tree, the standard component classifications and the document folders.</summary>
+	[ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+	public TdbSystemNavigationWindows(params __Usual[] a) : base(new __Usual[] { a != null && a.Length > 0 ? a[0] : __Usual._NIL, __Usual._NIL, false })
+	{
+		oProject = a != null && a.Length > 1 ? __Usual.ToObject(a[1]) as Project : null;
+		oTdbViewWindow = a != null && a.Length > 0 ? __Usual.ToObject(a[0]) as TdbViewWindow : null;
+		oTC = new MyTabControl(this, 100, new Point(0, 0), new Dimension(260, 600));
+		oTC.Surface.Dock = DockStyle.Fill;
+		oSystemTreeWindow = new TdbSystemTreeWindow(this, new __Usual(oProject));
+		oStandardComponentWindow = new TdbNavigateStandardComponentWindow(this, new __Usual(oProject), new __Usual(oTdbViewWindow));
+		oFolderTreeWindow = new TdbFolderTreeWindow(this, new __Usual(oProject));
+		oTC.AppendTab(new __Symbol("SYSTEMTREE"), Language.GetLang("LANG_SYSTEM"), oSystemTreeWindow, 0);
+		oTC.AppendTab(new __Symbol("STANDARDCOMPONENTS"), Language.GetLang("LANG_STANDARD_COMPONENT"), oStandardComponentWindow, 0);
+		oTC.AppendTab(new __Symbol("FOLDERTREE"), Language.GetLang("LANG_FOLDER"), oFolderTreeWindow, 0);
+	}
+
 	public virtual void AddLevelItem(TdbLevelItem oLevelItem)
 	{
 		if (oLevelItem is TdbSystem)
@@ -52,7 +68,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 		oTVI = new TreeViewItem();
 		oTVI.Bold = true;
 		oTVI.NameSym = new __Symbol("SEARCH");
-		oTVI.Value = new SearchLevelItem(0, "Search", oProject);
+		oTVI.Value = new __Usual(new SearchLevelItem(0, "Search", new __Usual(oProject)));
 		oTVI.TextValue = Language.GetLang("LANG_SEARCH") + (cSearch.Empty() ? "" : " - '" + cSearch + "'");
 		oTVI.StateImageIndex = 3;
 		// Any older search node is removed first, so no more than one node named SEARCH stays
@@ -118,6 +134,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 	public virtual void BuildTreeViews()
 	{
 		oSystemTreeWindow.BuildTreeView();
+		oFolderTreeWindow.BuildTreeView();
 	}
 
 	[ClipperCallingConvention(new string[] { "oCNE" })]
@@ -131,7 +148,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 		}
 		// The base handler runs first, so SelectedTabPage already shows the new tab when the view
 		// is told.
-		base.TabSelect((object)oCNE);
+		base.TabSelect(new __Usual((object)oCNE));
 		if (oTC.SelectedTabPage == oSystemTreeWindow)
 		{
 			oTdbViewWindow.Notify(new __Symbol("NAVIGATIONTABCHANGED"), new __Symbol("SYSTEMTREE"));
@@ -153,7 +170,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 	[ClipperCallingConvention(new string[] { })]
 	public virtual void EndDragDrop(params dynamic[] a)
 	{
-		oSystemTreeWindow.TreeView.SelectItem(new dynamic[3] { __Usual._NIL, new __Symbol("DROPHIGHLIGHT"), false });
+		oSystemTreeWindow.TreeView.SelectItem(__Usual._NIL, new __Symbol("DROPHIGHLIGHT"), false);
 	}
 
 	public virtual void DeleteLevelItem(TdbLevelItem oLevelItem)
@@ -181,7 +198,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 			}
 		}
 		string cMsg = "";
-		base.MouseButtonUp((object)oMouseEvent);
+		base.MouseButtonUp(new __Usual((object)oMouseEvent));
 		if (oTC.CurrentPage != oSystemTreeWindow)
 		{
 			result = __Usual._NIL;
@@ -357,7 +374,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 				aObjects = a[1];
 			}
 		}
-		base.MouseDrag((object)oMouseEvent);
+		base.MouseDrag(new __Usual((object)oMouseEvent));
 		if (oTC.CurrentPage != oSystemTreeWindow)
 		{
 			// Outside the system tree, dragging never gets a drop target; the cursor is reset to

@@ -5,6 +5,7 @@ using Torvoza.Galtenix;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ProjectLibrary;
+using up_sync;
 using Rt = VulcanRTFuncs.Functions;
 using Lib = Library.Functions;
 using Gui = VulcanVOGUIClasses.Functions;
@@ -87,6 +88,52 @@ public class TdbViewWindow : SplitWindowWithIfcPane
 
     private int nZoomInMenuId;
     private int nZoomOutMenuId;
+
+    /// <summary>
+    /// (oOwner, oProject): three panes side by side: the navigation (system tree, standard components, folders), the
+    /// list of the chosen node and the details of the chosen item; the window opens on the system tree.
+    /// </summary>
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public TdbViewWindow(params __Usual[] a) : base(a)
+    {
+        this.Caption = "TIDA";
+        this.EnableStatusBar(true);
+        this.Layout = new Dimension(new __Usual[] { 3, 1 });
+        this.SetPaneSize(new __Usual[] { new Dimension(new __Usual[] { 260, 0 }), 1 });
+        this.SetPaneSize(new __Usual[] { new Dimension(new __Usual[] { 620, 0 }), 3 });
+        nDetailTabPane = 3;
+        lSystemTreeSelected = true;
+
+        var oMenu = new _Menu(new __Usual(oProject), 6);
+        foreach (int nAID in new int[] { MenuIdAddComponent, MenuIdAddSystem, MenuIdItemSelect, MenuIdFind, MenuIdNextTab, MenuIdPrevTab, MenuIdNextSystem, MenuIdPrevSystem })
+        {
+            oMenu.AppendItem(nAID);
+        }
+        this.Menu = oMenu;
+        _AddTdbCompSysToolbar(oMenu, false);
+
+        oCompSysListWindow = new TdbListWindow(this, new __Usual(oProject));
+        oListWindow = oCompSysListWindow;
+        oStandardComponentList = new TdbStandardComponentListWindow(this, new __Usual(oProject));
+        oFileList = new FileRecordListWindow(this, new __Usual(oProject));
+        oFolderList = new TdbFolderRecordListWindow(this, new __Usual(oProject));
+        oCurrentFileFolderList = oFileList;
+
+        oComponentTabWindow = new TdbComponentTabWindow(this, new __Usual(oProject));
+        oSystemTabWindow = new TdbSystemTabWindow(this, new __Usual(oProject));
+        oMultipleComponentTabWindow = new TdbMultipleElementsTabWindow(this, new __Usual(oProject));
+        oStandardComponentTabWindow = new TdbStandardComponentTabWindow(this, new __Usual(oProject));
+        oTabWindow = oSystemTabWindow;
+        oLastCompSysTabWin = oTabWindow;
+
+        oNavWindow = new TdbSystemNavigationWindows(this, new __Usual(oProject));
+        oNavWindow.TdbViewWindow = this;
+
+        this.SetPaneClient(oNavWindow, 1);
+        this.SetPaneClient(oListWindow, 2);
+        this.SetPaneClient(oTabWindow, nDetailTabPane);
+        oNavWindow.BuildTreeViews();
+    }
 
     public virtual void _AddTdbCompSysToolbar(_Menu oMenu, bool lShowIfcButtons)
     {
@@ -251,7 +298,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
                 // then try logging in if not successful
                 if (!lSucess)
                 {
-                    ((ProjectWindow)oProject.ShellWindow).IfcLogin();
+                    Rt.Send(new __Usual(oProject.ShellWindow), new __Symbol("IFCLOGIN"));
                 }
             }
         }

@@ -383,6 +383,8 @@ namespace Vulcan.VO
         }
         /// <summary>How the window follows its owner's size (OA_* value); kept as set, as with controls.</summary>
         public __Usual OwnerAlignment { get; set; }
+        /// <summary>The image list dragged from this window (a list or tree window starting a drag sets it); null when none.</summary>
+        public virtual ImageList DragImageList { get; set; }
     }
 
     public class DialogWindow : Window
@@ -652,6 +654,32 @@ namespace Vulcan.VO
             if (p == null) return null;
             SWF.TreeNode n = Tree.GetNodeAt((int)p.X, Tree.ClientSize.Height - (int)p.Y);
             return n == null ? null : n.Tag as TreeViewItem;
+        }
+        /// <summary>
+        /// SelectItem(uItem, symCode, lSelect): with #DROPHIGHLIGHT marks (lSelect true) or unmarks the drop target
+        /// (NIL: every item) without selecting it; otherwise selects (or, lSelect false, unselects) the item.
+        /// </summary>
+        public virtual bool SelectItem(__Usual uItem, __Usual symCode, __Usual lSelect)
+        {
+            bool lOn = lSelect.IsNil || (bool)lSelect;
+            if (!symCode.IsNil && string.Equals(symCode.ToString(), "DROPHIGHLIGHT", StringComparison.OrdinalIgnoreCase))
+            {
+                if (uItem.IsNil)
+                {
+                    var stack = new System.Collections.Generic.Stack<SWF.TreeNode>();
+                    foreach (SWF.TreeNode t in Tree.Nodes) stack.Push(t);
+                    while (stack.Count > 0) { SWF.TreeNode t = stack.Pop(); t.BackColor = System.Drawing.Color.Empty; foreach (SWF.TreeNode c in t.Nodes) stack.Push(c); }
+                    return true;
+                }
+                SWF.TreeNode d = Find(uItem);
+                if (d == null) return false;
+                d.BackColor = lOn ? System.Drawing.SystemColors.Highlight : System.Drawing.Color.Empty;
+                return true;
+            }
+            if (lOn) return SelectItem(uItem, symCode);
+            SWF.TreeNode n = Find(uItem);
+            if (n != null && Tree.SelectedNode == n) Tree.SelectedNode = null;
+            return n != null;
         }
     }
 

@@ -827,6 +827,8 @@ namespace Vulcan.VO
             List.Items[i].Selected = lSelect.IsNil || (bool)lSelect;
             return true;
         }
+        /// <summary>EnsureVisible(nItem, lPartialOK): scrolls the item into view (a partly visible item counts as visible).</summary>
+        public virtual bool EnsureVisible(__Usual nItem, __Usual lPartialOK) { return EnsureVisible(nItem); }
     }
 
     public class TabControl : Control

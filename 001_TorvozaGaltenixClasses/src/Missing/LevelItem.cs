@@ -473,5 +473,14 @@ namespace Torvoza.Galtenix.Classes
                 }
             }
         }
+
+        /// <summary>The first child item; null when the item has none.</summary>
+        public virtual LevelItem FirstChild
+        {
+            get
+            {
+                return VulcanRTFuncs.Functions.ALen(aChildren) == 0 ? null : __Usual.ToObject(aChildren.__GetElement(0)) as LevelItem;
+            }
+        }
     }
 }

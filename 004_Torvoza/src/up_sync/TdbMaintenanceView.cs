@@ -16,7 +16,11 @@ namespace up_sync
     /// </summary>
     public class TdbMaintenanceView : ListAndTabWindow
     {
-        public override void _FillListView(string cSearchQuery, bool lLimitToProject)
+        public TdbMaintenanceView(object oOwner, Project oProject, bool lFill = true) : base(new Usual(oOwner), new Usual(oProject), lFill)
+        {
+        }
+
+        public virtual void _FillListView(string cSearchQuery, bool lLimitToProject)
         {
             SQLQuery oSQLQuery;
             var oSearchManager = new SearchManager();
@@ -94,14 +98,14 @@ namespace up_sync
             oListView.SetFocus();
         }
 
-        public override void AddMenuCommand()
+        public virtual void AddMenuCommand()
         {
             // Id 0 marks a new, unsaved routine.
             var oMaintenance = new TdbMaintenance(0, oProject);
 			base.Add(oMaintenance);
         }
 
-        public override void OpenLog(params Usual[] args)
+        public virtual void OpenLog(params Usual[] args)
         {
             LogViewWindowItem oRapport;
             DBRecord oObj = this.GetSelectedDBRecord();
@@ -121,15 +125,15 @@ namespace up_sync
             _FillListView("", false);
         }
 
-        public override void ShowAllInProject(params Usual[] args)
+        public virtual void ShowAllInProject(params Usual[] args)
         {
             _FillListView("", true);
         }
 
-        public override void LoadMaintenance(TdbMaintenance oM)
+        public virtual void LoadMaintenance(TdbMaintenance oM)
         {
             // Shows just the single given routine, replacing whatever was listed before.
-            this.aItems = new Array(oM);
+            this.aItems = new Array(new Usual[] { new Usual(oM) });
             base.RefreshListView();
             oListView.SetFocus();
         }

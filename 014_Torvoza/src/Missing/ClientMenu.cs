@@ -155,4 +155,7 @@ public class _Menu : Vulcan.VO.ContextMenu
         RegisterItem(nID, oHL);
         return nID;
     }
+
+    /// <summary>The toolbar that goes with the menu (a window shows it with the menu).</summary>
+    public virtual __Usual Toolbar { get; set; }
 }

@@ -875,4 +875,7 @@ public class DynamicGUIDialog : DialogWindow
         this.EndDialog(0);
         return __Usual._NIL;
     }
+
+    /// <summary>The alignment of each element column (kept as the caller sets it; 1 = the elements span the dialog's width).</summary>
+    public virtual __Array ElementAlignment { get; set; }
 }

@@ -21,6 +21,17 @@ namespace Torvoza.Galtenix
 
         protected bool lIsReadOnly;
 
+        /// <summary>(oOwner, oProject): the item's tab pages with a Save and a Log button under them; the owner is the TdbViewWindow.</summary>
+        [Vulcan.Internal.ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+        public TdbTabWindow(params __Usual[] a) : base(a)
+        {
+            oTdbViewWindow = a != null && a.Length > 0 ? __Usual.ToObject(a[0]) as TdbViewWindow : null;
+            oSaveButton = new PushButton(new __Usual[] { this, 110, new Point(new __Usual[] { 420, 585 }), new Dimension(new __Usual[] { 80, 24 }), Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE") });
+            oSaveButton.HyperLabel = new HyperLabel(new __Usual[] { new __Symbol("SaveAll"), Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE") });
+            oLogButton = new PushButton(new __Usual[] { this, 111, new Point(new __Usual[] { 510, 585 }), new Dimension(new __Usual[] { 80, 24 }), Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG") });
+            oLogButton.HyperLabel = new HyperLabel(new __Usual[] { new __Symbol("ShowFullLog"), Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG") });
+        }
+
         public override void AppendDynamicTabs(string cPlacement, int nPermission)
         {
             // A user whose TdbRights value is greater than nPermission gets the extra tabs

@@ -15,6 +15,14 @@ public class TdbNavigateStandardComponentWindow : DBRecordListWindow
 protected TdbSearchStandardComponentWindow oSearchWin;
 protected TdbViewWindow oViewWindow;
 
+[ClipperCallingConvention(new string[] { "oOwner", "oProject", "oViewWindow" })]
+public TdbNavigateStandardComponentWindow(params __Usual[] a) : base(a)
+{
+                  oViewWindow = a != null && a.Length > 2 ? __Usual.ToObject( a[2] ) as TdbViewWindow : null;
+                  AddSimpleColumnCON( Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME"), new __Symbol("Name"), 220 );
+                  BuildListView();
+}
+
 [ClipperCallingConvention(new string[] { })]
 public virtual bool LoadClassificationsInUse(params __Usual[] a)
 {

@@ -13,6 +13,10 @@ namespace Torvoza.Galtenix.Classes
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class TdbSearchAdvancedViewWindow : AbstractSearchViewWindow
 {
+		public TdbSearchAdvancedViewWindow(Window oOwner, Project oProject) : base(new __Usual(oOwner), new __Usual(oProject))
+		{
+		}
+
 [ClipperCallingConvention(new string[] { })]
 		public override void BuildSearchFields(params __Usual[] a)
 		{

@@ -23,6 +23,13 @@ public class TdbSearchDynDataAttribute : DynamicFieldSearchAttribute
 
             protected string        cOnlyFlagNo;
 
+            /// <summary>(oProject, cName, cPlacementType, cOnlyFlagNo): a search on a TIDA specification field, chosen among the fields of the placement type (or only of the flag cOnlyFlagNo).</summary>
+            public TdbSearchDynDataAttribute(Project oProject, string cName, string cPlacementType, string cOnlyFlagNo) : base(oProject, cName)
+            {
+                  this.cPlacementType = cPlacementType;
+                  this.cOnlyFlagNo = cOnlyFlagNo;
+            }
+
 
 public override string GetFromJoinClause(__Array aParams)
 {
@@ -62,7 +69,7 @@ public override DynamicFieldSearchAttribute GetSearchAttribute(Window oOwnerWin)
 
                   DynamicFieldTreeSelectorDialog     oDialog;
 
-                  oDialog = new TdbFieldTreeSelectorDialog( oOwnerWin, oProject, (object) null, cPlacementType, cOnlyFlagNo );
+                  oDialog = new TdbFieldTreeSelectorDialog( oOwnerWin, new __Usual( oProject ), __Usual._NIL, cPlacementType, cOnlyFlagNo );
                   oDialog.Show( (__Usual) 3 );
 
                   // A field is chosen only with result 1 and a selected field cache; otherwise

@@ -12,6 +12,13 @@ namespace Torvoza.Galtenix.Classes
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class TdbStandardComponentListWindow : AbstractTdbListWindow
 {
+[ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+public TdbStandardComponentListWindow(params __Usual[] a) : base(a)
+{
+                  AddSimpleColumnCON( Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME"), new __Symbol("Name"), 250 );
+                  AddSimpleColumnCON( Torvoza.Galtenix.Language.Language.GetLang("LANG_PRODUCT_NAME"), new __Symbol("ProductName"), 200 );
+                  BuildListView();
+}
 [ClipperCallingConvention(new string[] { })]
 		public virtual void AddStandardComponent(params __Usual[] a)
 		{

@@ -1,0 +1,79 @@
+using System.Runtime.InteropServices;
+using Torvoza.Galtenix.Classes;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using Functions = VulcanRTFuncs.Functions;
+
+/// <summary>
+/// The document folder tree of TIDA (TdbViewWindow's folder view, and the source tree of the folder choice dialog):
+/// the folders of the folder top item's factory under one top item. Add / SelectLevelItem / double click are the
+/// hooks the choice dialog's tree uses (here they select the node). (oOwner, oProject)
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class TdbFolderTreeWindow : TdbTreeWindow
+{
+    protected TdbFolderTopItem oTopItem;
+
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public TdbFolderTreeWindow(params __Usual[] a) : base(a)
+    {
+    }
+
+    /// <summary>Reads the folders again and shows them.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public override void BuildTreeView(params __Usual[] a)
+    {
+        oTreeView.DeleteAll();
+        aTopLevelItems = new __Array();
+        oTopItem = new TdbFolderTopItem(0, Torvoza.Galtenix.Language.Language.GetLang("LANG_FOLDER"), new __Usual(oProject));
+        LevelItemFactory oFactory = oTopItem.Factory;
+        __Array aLevels = new __Array();
+        SQLQuery oQuery = new SQLQuery(oProject.Connection, oFactory.Query, oFactory.ProjectIDParam ? new __Array(new __Usual[] { oProject.Number }) : new __Array(), false);
+        if (oQuery.Success)
+        {
+            while (!oQuery.EOF)
+            {
+                LevelItem oLevel = oFactory.Create(oQuery, oProject);
+                if (oLevel != null)
+                    Functions.AAdd(aLevels, new __Usual(oLevel));
+                oQuery.Skip(1);
+            }
+        }
+        oQuery.Close();
+        LevelItem.BuildParentChildRelations(aLevels, oTopItem);
+        AddTopItemWithChilds(oTopItem);
+        oTreeView.Expand(Functions.String2Symbol(oTopItem.StrId));
+    }
+
+    public override void AddTopItemWithChilds(LevelItem oLevel)
+    {
+        if (Functions.AScan(aTopLevelItems, oLevel) == 0)
+            Functions.AAdd(aTopLevelItems, oLevel);
+        _AddLevelItem(oLevel, __Usual._NIL);
+        _AddChildren(oLevel);
+    }
+
+    /// <summary>Takes the selected folder (the choice dialog's tree passes it on).</summary>
+    public virtual void Add()
+    {
+        TreeViewItem oItem = GetSelectedItem();
+        if (oItem != null && __Usual.ToObject(oItem.Value) is LevelItem)
+            SelectLevelItem((LevelItem)__Usual.ToObject(oItem.Value));
+    }
+
+    /// <summary>Selects oLI's node.</summary>
+    public virtual void SelectLevelItem(LevelItem oLI)
+    {
+        if (oLI == null)
+            return;
+        oTreeView.Expand(Functions.String2Symbol(oLI.ParentStrId));
+        oTreeView.SelectItem(Functions.String2Symbol(oLI.StrId));
+    }
+
+    [ClipperCallingConvention(new string[] { "oCon", "wKeyCode" })]
+    public virtual __Usual OnKey(params __Usual[] a)
+    {
+        return __Usual._NIL;
+    }
+}

@@ -1,0 +1,31 @@
+using System.Runtime.InteropServices;
+using Torvoza.Galtenix;
+using Torvoza.Galtenix.Classes;
+using Vulcan;
+using Vulcan.Internal;
+
+/// <summary>
+/// The TIDA tab window of a standard component (detail pane of the standard component view): the specification pages
+/// ("spec" placement) under the heading "Standard component: name". (oOwner, oProject)
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class TdbStandardComponentTabWindow : TdbTabWindow
+{
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public TdbStandardComponentTabWindow(params __Usual[] a) : base(a)
+    {
+        AppendDynamicTabs("spec", 2);
+    }
+
+    public override void LoadHeading(DBItem oItem)
+    {
+        TdbStandardComponent oStdComp = oItem as TdbStandardComponent;
+        oHeading.TextValue = oStdComp == null ? "" : Torvoza.Galtenix.Language.Language.GetLang("LANG_STANDARD_COMPONENT") + ": " + oStdComp.Name;
+    }
+
+    /// <summary>A standard component was just made (the list's Add): it is shown here, read again from the database.</summary>
+    public virtual void NewStandardComponentAdded(DBItem oItem)
+    {
+        Load(new __Usual(oItem), true);
+    }
+}

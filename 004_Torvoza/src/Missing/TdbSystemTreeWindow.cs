@@ -1,0 +1,98 @@
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using Torvoza.Galtenix.Classes;
+using Vulcan;
+using Vulcan.Internal;
+using Functions = VulcanRTFuncs.Functions;
+
+/// <summary>
+/// The system tree of TdbViewWindow: the system classifications of TIDA (tdb_system_classification) under one top
+/// item, and under a classification the systems of the project in it, read when the classification is opened. A filter
+/// (system number pattern, "*" = any) limits the systems; a new filter is told to the TIDA window (TREEFILTERCHANGED).
+/// (oOwner, oProject)
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class TdbSystemTreeWindow : TdbTreeWindow
+{
+    protected string cFilter = "";
+    protected TdbSystemTopItem oTopItem;
+
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public TdbSystemTreeWindow(params __Usual[] a) : base(a)
+    {
+    }
+
+    /// <summary>Reads the classifications again (with the filter's system counts) and shows them.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public override void BuildTreeView(params __Usual[] a)
+    {
+        oTreeView.DeleteAll();
+        aTopLevelItems = new __Array();
+        oTopItem = new TdbSystemTopItem(0, Torvoza.Galtenix.Language.Language.GetLang("LANG_SYSTEM"), new __Usual(oProject));
+        TdbSystemClassificationLevelItemFactory oFactory = new TdbSystemClassificationLevelItemFactory();
+        oFactory.SystemFilter = cFilter != "";
+        __Array aParams = cFilter != ""
+            ? new __Array(new __Usual[] { oProject.Number, cFilter.Replace("*", "%") })
+            : new __Array(new __Usual[] { oProject.Number });
+        __Array aLevels = new __Array();
+        SQLQuery oQuery = new SQLQuery(oProject.Connection, oFactory.Query, aParams, false);
+        if (oQuery.Success)
+        {
+            while (!oQuery.EOF)
+            {
+                LevelItem oLevel = oFactory.Create(oQuery, oProject);
+                if (oLevel != null)
+                    Functions.AAdd(aLevels, new __Usual(oLevel));
+                oQuery.Skip(1);
+            }
+        }
+        oQuery.Close();
+        LevelItem.BuildParentChildRelations(aLevels, oTopItem);
+        AddTopItemWithChilds(oTopItem);
+        oTreeView.Expand(Functions.String2Symbol(oTopItem.StrId));
+    }
+
+    public override void AddTopItemWithChilds(LevelItem oLevel)
+    {
+        if (Functions.AScan(aTopLevelItems, oLevel) == 0)
+            Functions.AAdd(aTopLevelItems, oLevel);
+        _AddLevelItem(oLevel, __Usual._NIL);
+        _AddChildren(oLevel);
+    }
+
+    protected override bool _HasChildren(LevelItem oLevel)
+    {
+        TdbSystemClassification oClass = oLevel as TdbSystemClassification;
+        return oLevel.HasChildren || (oClass != null && oClass.HasSystemChildren);
+    }
+
+    /// <summary>The systems of a classification (only those matching the filter).</summary>
+    protected override void _ReadChildren(LevelItem oLevel)
+    {
+        TdbSystemClassification oClass = oLevel as TdbSystemClassification;
+        if (oClass == null || !oClass.HasSystemChildren || oClass.FirstChild is TdbSystemClassification)
+            return;
+        __Array aSystems = ((TdbManager)oProject.TdbManager).GetSystemsByClassification(oClass.ID, cFilter, false);
+        foreach (__Usual uSystem in aSystems)
+        {
+            TdbSystem oSystem = __Usual.ToObject(uSystem) as TdbSystem;
+            if (oSystem != null)
+                oClass.AppendChild(oSystem);
+        }
+    }
+
+    /// <summary>Sets the system filter and reads the tree again.</summary>
+    public virtual void SetFilter(string cFilter)
+    {
+        this.cFilter = cFilter ?? "";
+        BuildTreeView();
+        if (oTdbViewWindow != null)
+            oTdbViewWindow.Notify(new __Symbol("TREEFILTERCHANGED"), this.cFilter);
+    }
+
+    /// <summary>The system filter.</summary>
+    public virtual string Filter
+    {
+        get { return cFilter; }
+    }
+}

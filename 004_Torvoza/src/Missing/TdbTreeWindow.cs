@@ -1,0 +1,104 @@
+using System.Runtime.InteropServices;
+using Torvoza.Galtenix.Classes;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using Functions = VulcanRTFuncs.Functions;
+
+/// <summary>
+/// A tree of TIDA level items in the navigation pane of TdbViewWindow (systems, document folders). The tree is read one
+/// level at a time: an item with children gets a DummyLevelItem node until it is selected, then its children are read
+/// (_ReadChildren) and shown. A new selection is told to the owner (LevelItemChanged). (oOwner, oProject)
+/// </summary>
+[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
+public class TdbTreeWindow : LevelItemTreeWindow
+{
+    protected TdbViewWindow oTdbViewWindow;
+    protected TreeViewItem oLastTVI;
+
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public TdbTreeWindow(params __Usual[] a) : base(a)
+    {
+    }
+
+    /// <summary>The TIDA window the tree belongs to.</summary>
+    public virtual TdbViewWindow TdbViewWindow
+    {
+        get { return oTdbViewWindow; }
+        set { oTdbViewWindow = value; }
+    }
+
+    /// <summary>Children of oLevel not read yet (the kinds read them from the database); the item's own children by default.</summary>
+    protected virtual void _ReadChildren(LevelItem oLevel)
+    {
+    }
+
+    /// <summary>Whether oLevel has children to show (also those not read yet).</summary>
+    protected virtual bool _HasChildren(LevelItem oLevel)
+    {
+        return oLevel.HasChildren;
+    }
+
+    protected override void _AddChildren(LevelItem oLevel)
+    {
+        foreach (__Usual uChild in oLevel.Children)
+        {
+            LevelItem oChild = __Usual.ToObject(uChild) as LevelItem;
+            if (oChild == null)
+                continue;
+            _AddLevelItem(oChild, Functions.String2Symbol(oLevel.StrId));
+            if (_HasChildren(oChild))
+            {
+                DummyLevelItem oDummy = new DummyLevelItem(0, "", new __Usual(oProject));
+                TreeViewItem oItem = new TreeViewItem(new __Usual[] { Functions.String2Symbol("DUMMY_" + oChild.StrId), "" });
+                oItem.Value = new __Usual(oDummy);
+                oTreeView.AddItem(Functions.String2Symbol(oChild.StrId), oItem);
+            }
+        }
+    }
+
+    /// <summary>Shows the children of the item of oTVI in place of its placeholder node (once).</summary>
+    protected virtual void _ExpandItem(TreeViewItem oTVI)
+    {
+        LevelItem oLevel = __Usual.ToObject(oTVI.Value) as LevelItem;
+        if (oLevel == null)
+            return;
+        __Symbol symDummy = Functions.String2Symbol("DUMMY_" + oLevel.StrId);
+        if (__Usual.ToObject(oTreeView.GetItemAttributes(symDummy)) == null)
+            return;
+        oTreeView.DeleteItem(symDummy);
+        _ReadChildren(oLevel);
+        _AddChildren(oLevel);
+    }
+
+    [ClipperCallingConvention(new string[] { "oEvent" })]
+    public override __Usual TreeViewSelectionChanged(params __Usual[] a)
+    {
+        base.TreeViewSelectionChanged(a);
+        TreeViewItem oNew = a != null && a.Length > 0 ? __Usual.ToObject(Functions.IVarGet(__Usual.ToObject(a[0]), "NewTreeViewItem")) as TreeViewItem : null;
+        if (oNew == null)
+            return __Usual._NIL;
+        _ExpandItem(oNew);
+        TreeViewItem oOld = oLastTVI;
+        oLastTVI = oNew;
+        LevelItem oLevel = __Usual.ToObject(oNew.Value) as LevelItem;
+        if (oLevel != null && Functions.IsMethod(__Usual.ToObject(Owner), "LEVELITEMCHANGED"))
+            Functions.Send(Owner, new __Symbol("LEVELITEMCHANGED"), new __Usual(oLevel), new __Usual(oOld), new __Usual(oNew));
+        return __Usual._NIL;
+    }
+
+    /// <summary>The item of the selected node (null when none).</summary>
+    public virtual object GetSelectedValue()
+    {
+        TreeViewItem oItem = GetSelectedItem();
+        return oItem == null ? null : __Usual.ToObject(oItem.Value);
+    }
+
+    /// <summary>Shows the node's item again (its label).</summary>
+    public virtual void UpdateTreeViewItem(TreeViewItem oTVI)
+    {
+        LevelItem oLevel = oTVI == null ? null : __Usual.ToObject(oTVI.Value) as LevelItem;
+        if (oLevel != null)
+            UpdateLevelItem(oLevel);
+    }
+}

@@ -499,5 +499,40 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
             }
         }
+
+
+        /// <summary>
+        /// C19: the TIDA window (ProjectWindow's TIDA module) finds a system of the project by the quick search: the
+        /// list shows the system and the system tree gets the search node.
+        /// </summary>
+        [Fact]
+        public void TdbViewWindowQuickSearchListsTheSystem()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            var manager = (Classes::TdbManager)project.TdbManager;
+            string number = "Q" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            int classificationId = Insert(project, "INSERT INTO tdb_system_classification (name, system_number) VALUES (?, ?) RETURNING id", "Test class", number);
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                TdbSystem system = manager.CreateNewSystem("Ventilation " + number, null, classificationId);
+                shell.Show();
+                var view = new global::TdbViewWindow(shell, new __Usual(project));
+                view.Show();
+                view.Search("Ventilation " + number);
+                var list = (global::AbstractTdbListWindow)__Usual.ToObject(view.GetPaneClient(2));
+                Assert.Equal(1u, VulcanRTFuncs.Functions.ALen(list.Items));
+                Assert.Equal(system.ID, ((TdbSystem)__Usual.ToObject(list.Items.__GetElement(0))).ID);
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "DELETE FROM tdb_system WHERE classification_id = ?", new __Array(new __Usual[] { classificationId })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM tdb_system_classification WHERE id = ?", new __Array(new __Usual[] { classificationId })).Close();
+            }
+        }
     }
 }

@@ -110,7 +110,6 @@ public class TdbViewWindow : SplitWindowWithIfcPane
             oMenu.AppendItem(nAID);
         }
         this.Menu = oMenu;
-        _AddTdbCompSysToolbar(oMenu, false);
 
         oCompSysListWindow = new TdbListWindow(this, new __Usual(oProject));
         oListWindow = oCompSysListWindow;
@@ -132,6 +131,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         this.SetPaneClient(oNavWindow, 1);
         this.SetPaneClient(oListWindow, 2);
         this.SetPaneClient(oTabWindow, nDetailTabPane);
+        _AddTdbCompSysToolbar(oMenu, false);
         oNavWindow.BuildTreeViews();
     }
 

@@ -11,11 +11,16 @@ public class _ToolbarWithIcons : _DropDownToolBar
 {
 	/// <summary>
 	/// nAID carries the 1024 offset, and the action is looked up at nAID - 1024. The label and
-	/// tooltip come from that action.
+	/// tooltip come from that action; 0 when the table has no such action.
 	/// </summary>
 	public virtual int AppendItemAID(int nAID, global::Vulcan.VO.ResourceID oIconResourceId, _Menu oRegisterWithMenu)
 	{
 		Torvoza.Galtenix.Classes.Action oAction = this.oProject.Action(nAID - 1024);
+		// an action the table does not have is not appended (see AppData.InitActions)
+		if (oAction == null)
+		{
+			return 0;
+		}
 		int RetVal = AppendItemParams((global::Vulcan.__Symbol) oAction.HyperLabel.NameSym, VulcanRTFuncs.Functions.AsString(oAction.HyperLabel.HelpContext), oAction.TipText, oIconResourceId, oAction.Permission, oAction.PermissionGroup, nAID, oRegisterWithMenu);
 		return RetVal;
 	}
@@ -25,6 +30,11 @@ public class _ToolbarWithIcons : _DropDownToolBar
 	public virtual int AppendItemAID(int nAID, string cCustomText, global::Vulcan.VO.ResourceID oIconResourceId, _Menu oRegisterWithMenu)
 	{
 		Torvoza.Galtenix.Classes.Action oAction = this.oProject.Action(nAID - 1024);
+		// an action the table does not have is not appended (see AppData.InitActions)
+		if (oAction == null)
+		{
+			return 0;
+		}
 		int RetVal = AppendItemParams((global::Vulcan.__Symbol) oAction.HyperLabel.NameSym, cCustomText, oAction.TipText, oIconResourceId, oAction.Permission, oAction.PermissionGroup, nAID, oRegisterWithMenu);
 		return RetVal;
 	}

@@ -12,11 +12,17 @@ public delegate void IfcViewerReady();
 /// </summary>
 public class IfcViewerWindow
 {
-    protected OctagaViewerForm oViewer;
+    // kept as object: the viewer control is a WPF control, and the window (its fields) must load where WPF is missing
+    protected object oViewer;
 
     public IfcViewerWindow(OctagaViewerForm oViewer)
     {
         this.oViewer = oViewer;
+    }
+
+    protected OctagaViewerForm Viewer
+    {
+        get { return (OctagaViewerForm)oViewer; }
     }
 
     private static List<string> _Guids(__Array aObjects)
@@ -35,40 +41,40 @@ public class IfcViewerWindow
     /// <summary>The camera glides to a new view instead of jumping.</summary>
     public virtual void SetAnimateNavigation()
     {
-        oViewer.NavigationStyle = OctagaViewerForm.NavigationType.Examine;
+        Viewer.NavigationStyle = OctagaViewerForm.NavigationType.Examine;
     }
 
     /// <summary>Goes to a named view point ("Home").</summary>
     public virtual void SetView(string cView)
     {
-        oViewer.SetViewPoint(cView);
+        Viewer.SetViewPoint(cView);
     }
 
     /// <summary>Calls fnReady when the viewer has loaded its model.</summary>
     public virtual void SubscribeViewerReady(IfcViewerReady fnReady)
     {
-        oViewer.ViewerReady += () => fnReady();
+        Viewer.ViewerReady += () => fnReady();
     }
 
     public virtual void ResetAllObjectColors()
     {
-        oViewer.ResetAllBuildingColors();
+        Viewer.ResetAllBuildingColors();
     }
 
     public virtual void ColorAllObjects(Color oColor)
     {
-        oViewer.ColorAllObjects(oColor);
+        Viewer.ColorAllObjects(oColor);
     }
 
     /// <summary>Colours the objects; lZoom also turns the camera to them.</summary>
     public virtual void HighlightObjects(__Array aObjects, Color oColor, bool lZoom)
     {
-        oViewer.ColorObjects(_Guids(aObjects), oColor, lZoom);
+        Viewer.ColorObjects(_Guids(aObjects), oColor, lZoom);
     }
 
     /// <summary>Looks down on the objects from above.</summary>
     public virtual void ZoomIfcObjectsFromTop(__Array aObjects)
     {
-        oViewer.LookAtObjectsFromTop(_Guids(aObjects));
+        Viewer.LookAtObjectsFromTop(_Guids(aObjects));
     }
 }

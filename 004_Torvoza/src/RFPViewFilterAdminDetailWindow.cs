@@ -146,7 +146,7 @@ public class RFPViewFilterAdminDetailWindow : DynamicViewFilterAdminDetailWindow
 		oViewsCB.FillUsing((Vulcan.__Usual)aStd);
 
 		// Select first element
-		oViewsCB.CurrentItemNo = (Vulcan.__Usual)1;
+		oViewsCB.CurrentItemNo = 1;
 		return lRetOk;
 	}
 

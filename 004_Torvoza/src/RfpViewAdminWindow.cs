@@ -9,7 +9,7 @@ public class RfpViewAdminWindow : DynamicViewFilterAdminWindow
     [ClipperCallingConvention(new string[] { "oE" })]
     public override __Usual QueryClose(params __Usual[] a)
     {
-        __Usual oE = null;
+        __Usual oE = __Usual._NIL;
         if (a != null && a.Length > 0)
         {
             oE = a[0];
@@ -18,9 +18,9 @@ public class RfpViewAdminWindow : DynamicViewFilterAdminWindow
         // edits in the filter take effect in the RFP views.
         if ((bool)base.QueryClose(oE))
         {
-            if (!Functions.Empty((__Usual)oProject))
+            if (!Functions.Empty(new __Usual(oProject)))
             {
-                RoomManager oRM = oProject.RoomManager;
+                RoomManager oRM = (RoomManager)oProject.RoomManager;
                 oRM.LoadRfpViewFilter();
             }
             return (__Usual)true;

@@ -158,7 +158,7 @@ public class RoomLevelAreaViewModel : ViewModelBase, IMainAreaViewModel {
             oRoomLevel.RecursiveGetChildrenLevelsOfType(aParentsOfRoomLevel, new Vulcan.__Symbol("ROOMLEVEL"));
             // The loaded level is added to the list of its descendants, so only this subtree is
             // shown.
-            Library.Functions.APUsh(aParentsOfRoomLevel, oRoomLevel);
+            Library.Functions.APUsh(aParentsOfRoomLevel, new Vulcan.__Usual(oRoomLevel));
             aRoomLevelsToLoad = aParentsOfRoomLevel;
         }
         else {
@@ -1053,7 +1053,7 @@ public class RoomLevelAreaViewModel : ViewModelBase, IMainAreaViewModel {
     /// BimArea. Spaces that no level claims go to aIfcSpacesNotMatchingRooms.
     /// </summary>
     private void LoadBimAreas() {
-        IfcRoomReader oIfcReader = new IfcRoomReader(this.oProject);
+        IfcRoomReader oIfcReader = new IfcRoomReader(new Vulcan.__Usual(this.oProject));
         Vulcan.__Array aIfcSpaces = oIfcReader._GetAllSpacesInModel();
         String cCheckVectorZ = "";
         String cRoomFuncNoStart = "";

@@ -12,6 +12,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.ProjectLibrary.IFC;
 using Torvoza.MVVM;
 using Torvoza.RoomClient;
+using galteNix;
 
 public class ZoneTypeDetailViewModel : ViewModelBase, IMainAreaViewModel
 {
@@ -382,7 +383,7 @@ public class ZoneTypeDetailViewModel : ViewModelBase, IMainAreaViewModel
       oSQL.Skip(1);
     }
 
-    IfcRoomReader ir = new IfcRoomReader(oProject);
+    IfcRoomReader ir = new IfcRoomReader(new __Usual(oProject));
     
     // Index 0 of the list is always the ZoneTypeViewModel added first in RefreshListView, so the
     // type check skips it and every other item is cast to ZoneViewModel.
@@ -588,7 +589,7 @@ public class ZoneTypeDetailViewModel : ViewModelBase, IMainAreaViewModel
     for (int i = 0; i <= oAllZoneVMs.Count - 1; i++)
     {
       LevelItemAreaViewModel oLevelItemVM = (LevelItemAreaViewModel)oAllZoneVMs[i];
-      if (Functions.IsInstanceOfUsual(oLevelItemVM, "ZONEVIEWMODEL"))
+      if (Functions.IsInstanceOfUsual(new __Usual(oLevelItemVM), "ZONEVIEWMODEL"))
         ((ZoneViewModel)oLevelItemVM).Zone.PropertyChanged -= oZoneChangedEventHandler;
     }
   }
@@ -606,7 +607,7 @@ public class ZoneTypeDetailViewModel : ViewModelBase, IMainAreaViewModel
     if (oSelectedZoneType.IsNew && oSelectedZoneType.Save() == false)
       return;
 
-    __Usual[] pars = new __Usual[] {oProject.ShellWindow, oProject};
+    __Usual[] pars = new __Usual[] {new __Usual(oProject.ShellWindow), new __Usual(oProject)};
     RfpZoneAdminWindow oZoneSimpleAdmin = new RfpZoneAdminWindow(pars);
     oZoneSimpleAdmin.UserViewTypeChanged(oSelectedZoneType.Name);
     oZoneSimpleAdmin.HideSelect();
@@ -624,7 +625,7 @@ public class ZoneTypeDetailViewModel : ViewModelBase, IMainAreaViewModel
     {
       for (int i = 0; i <= oAllZoneVMs.Count - 1; i++)
       {
-        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oAllZoneVMs[i], "ZONEVIEWMODEL"))
+        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new __Usual(oAllZoneVMs[i]), "ZONEVIEWMODEL"))
           if ((Boolean)VulcanRTFuncs.Functions.IVarGet(oAllZoneVMs[i], "HasChanged"))
             ((LevelItemAreaViewModel)oAllZoneVMs[i]).Save();
       }

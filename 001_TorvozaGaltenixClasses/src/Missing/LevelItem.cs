@@ -473,5 +473,46 @@ namespace Torvoza.Galtenix.Classes
                 }
             }
         }
+
+        /// <summary>The item with id nId anywhere below this one (depth first); null when there is none.</summary>
+        public virtual LevelItem FindChildByID(int nId)
+        {
+            foreach (__Usual uChild in aChildren)
+            {
+                LevelItem oChild = __Usual.ToObject(uChild) as LevelItem;
+                if (oChild == null)
+                {
+                    continue;
+                }
+                if (oChild.ID == nId)
+                {
+                    return oChild;
+                }
+                LevelItem oFound = oChild.FindChildByID(nId);
+                if (oFound != null)
+                {
+                    return oFound;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>The direct children as a typed array.</summary>
+        public virtual LevelItem[] ChildrenArray
+        {
+            get
+            {
+                var aResult = new System.Collections.Generic.List<LevelItem>();
+                foreach (__Usual uChild in aChildren)
+                {
+                    LevelItem oChild = __Usual.ToObject(uChild) as LevelItem;
+                    if (oChild != null)
+                    {
+                        aResult.Add(oChild);
+                    }
+                }
+                return aResult.ToArray();
+            }
+        }
     }
 }

@@ -6,4 +6,7 @@
 public interface IMainAreaViewModel
 {
     void HandleSelectedLevelItemsChanged();
+
+    /// <summary>All rows of the area list (ZoneTypeViewModel sums the zone rows).</summary>
+    System.Collections.ArrayList LevelItemVMs { get; }
 }

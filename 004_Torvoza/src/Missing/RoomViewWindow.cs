@@ -14,7 +14,7 @@ using Functions = VulcanRTFuncs.Functions;
 /// programmed area (UpdateRoomStatusBarInfo, as the room lists call it).
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-public class RoomViewWindow : FixedSplitWindow
+public partial class RoomViewWindow : FixedSplitWindow
 {
     protected Project oProject;
     protected RoomViewTreeWindow oTreeWindow;

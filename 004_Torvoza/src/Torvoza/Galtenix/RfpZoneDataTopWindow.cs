@@ -26,12 +26,12 @@ namespace Torvoza.Galtenix
                 return;
 
             base.lToolbarAdded = true;
-            _Menu oMenu = new _Menu(__Usual.ToObject(this.oProject),
-            __Usual.ToObject(888));
-            this.Menu = __Usual.ToObject(oMenu);
+            _Menu oMenu = new _Menu(new __Usual(this.oProject),
+            new __Usual(888));
+            this.Menu = new __Usual(oMenu);
             
             bool lCanOverWrite = this.oProject.User.RoomRights <= 2;
-            _DropDownToolBar oTB = new _DropDownToolBar(__Usual.ToObject(oProject), __Usual.ToObject(2));
+            _DropDownToolBar oTB = new _DropDownToolBar(new __Usual(oProject), new __Usual(2));
 
             int nSavePos = 0;
             // The save button is added only when overwriting is allowed; otherwise nSavePos stays
@@ -39,10 +39,10 @@ namespace Torvoza.Galtenix
             if (lCanOverWrite)
                 nSavePos = oTB.AddItem("dummy text", "", new __Symbol("DUMMYMETHOD"), 3, 2, 14);
 
-            oTB.AppendItem(__Usual.ToObject(1090));
+            oTB.AppendItem(new __Usual(1090));
             oTB.AppendItemAndRegister(1040, oMenu);
             
-            this.ToolBar = __Usual.ToObject(oTB);
+            this.ToolBar = new __Usual(oTB);
 
             if (lCanOverWrite)
             {
@@ -161,7 +161,7 @@ namespace Torvoza.Galtenix
             // "&zone-type-selection=A&zone-selection=Z1". The values are added to the string as
             // they are, with no escaping.
             cParams = "&zone-type-selection=" + VulcanRTFuncs.Functions.AsString(oZone.ZoneTypeName) + "&zone-selection=" + VulcanRTFuncs.Functions.AsString(oZone.Name);
-			oReportManager = this.oProject.ReportManager;
+			oReportManager = (JrxmlReportManager)this.oProject.ReportManager;
 			oReportManager.RunReport(oReport.ReportID, cParams);
 
             return;
@@ -170,9 +170,9 @@ namespace Torvoza.Galtenix
         [ClipperCallingConventionAttribute(new string[] { })]
         public virtual void ShowRFPLogWindow(params __Usual[] a)
         {
-			if (!VulcanRTFuncs.Functions.Empty(__Usual.ToObject(this.oCurrentItem)))
+			if (!VulcanRTFuncs.Functions.Empty(new __Usual(this.oCurrentItem)))
             {
-				LogViewWindowItem oWindow = new LogViewWindowItem(__Usual.ToObject(this.oProject.ShellWindow), __Usual.ToObject(this.oProject), __Usual.ToObject("ENUM_LOG_VIEW_TYPE_ZONE"), __Usual.ToObject(this.oCurrentItem));
+				LogViewWindowItem oWindow = new LogViewWindowItem(new __Usual(this.oProject.ShellWindow), new __Usual(this.oProject), new __Usual("ENUM_LOG_VIEW_TYPE_ZONE"), new __Usual(this.oCurrentItem));
 				oWindow.Show();
 			}
 			return;

@@ -10,6 +10,10 @@ namespace Torvoza.Galtenix
 {
     public class RfpZoneFieldDataManager : FieldDataManager
     {
+        public RfpZoneFieldDataManager(Project oProject) : base(oProject)
+        {
+        }
+
         public override DynamicFieldData Create(SQLQuery oQuery)
         {
             DynamicFieldData oFD = this._Append((DynamicFieldData) new RfpZoneFieldData(oQuery, oProject, oItem));
@@ -27,7 +31,7 @@ namespace Torvoza.Galtenix
             __Array aReturn;
             // With no current item the method returns null instead of an empty array, so callers
             // must check for it.
-            if (VulcanRTFuncs.Functions.Empty(__Usual.ToObject(this.oItem)))
+            if (VulcanRTFuncs.Functions.Empty(new __Usual(this.oItem)))
             {
                 aReturn = null;
             }

@@ -10,6 +10,7 @@ using System.ServiceModel;
 using System.Runtime.InteropServices;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
+using Torvoza.Galtenix.Windows;
 namespace Torvoza.Galtenix
 {
 	// VIEW Window**

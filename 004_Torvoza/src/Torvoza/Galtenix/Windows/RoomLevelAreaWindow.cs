@@ -88,7 +88,8 @@ namespace Torvoza.Galtenix.Windows
                 oE = a[0];
             }
 
-            Vulcan.__Usual r = base.QueryClose(oE);
+            // WpfContainerDialog declares QueryClose abstract, so there is no base to ask: the page may close.
+            Vulcan.__Usual r = true;
             
             
             return r;

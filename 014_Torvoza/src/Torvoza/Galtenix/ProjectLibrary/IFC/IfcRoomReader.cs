@@ -288,5 +288,15 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
             }
             return aWithoutRooms;
         }
+
+        /// <summary>
+        /// The start of the function numbers of the rooms under the room level oLevel (levels down to
+        /// the depth the preference func_no_room_level_depth gives are numbered this way): the level's
+        /// full number (its number after its parents', e.g. "1.2").
+        /// </summary>
+        public virtual string GetRoomLevelQueryPrefix(RoomLevel oLevel)
+        {
+            return oLevel == null ? "" : Functions.AllTrim(oLevel.FullNo);
+        }
     }
 }

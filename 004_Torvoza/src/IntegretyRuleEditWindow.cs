@@ -46,6 +46,49 @@ public class IntegretyRuleEditWindow : DataWindow
 	protected global::Torvoza.Galtenix.Classes.FieldCache oRFPField;
 	protected global::Torvoza.Galtenix.Classes.FieldCache oArticleField;
 	protected RuleObject oRule;
+
+	[ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+	public IntegretyRuleEditWindow(params __Usual[] a) : base(new __Usual[] { a != null && a.Length > 0 ? a[0] : __Usual._NIL })
+	{
+		this.oProject = a != null && a.Length > 1 ? (global::Torvoza.Galtenix.Classes.Project)__Usual.ToObject(a[1]) : null;
+		this.Caption = Language.GetLang("LANG_RULE");
+		this.Form.ClientSize = new global::System.Drawing.Size(760, 600);
+		// Two field trees on top (room requirement left, equipment right), the chosen pair and the rule below.
+		this.oDCGB_RFP = new GroupBox(new __Usual[] { this, -1, new Point(8, 300), new Dimension(364, 292), "" });
+		this.oDCGB_ARTICLE = new GroupBox(new __Usual[] { this, -1, new Point(388, 300), new Dimension(364, 292), "" });
+		this.oRFPTreeWindow = new TreeWindow(new __Usual[] { this, new __Usual(this.oProject.RFPWindowCache), new __Symbol("RFPFIELDCHOOSEN"), new Point(16, 308), new Dimension(348, 264) });
+		this.oAritcleTreeWindow = new TreeWindow(new __Usual[] { this, new __Usual(this.oProject.ArticleWindowCache), new __Symbol("ARTICLEFIELDCHOOSEN"), new Point(396, 308), new Dimension(348, 264) });
+		this.oDCL_rfp_field = new FixedText(new __Usual[] { this, -1, new Point(8, 270), new Dimension(120, 20), "" });
+		this.oDCF_rfp_field = new SingleLineEdit(new __Usual[] { this, -1, new Point(132, 270), new Dimension(240, 20) });
+		this.oDCF_rfp_field.HyperLabel = new HyperLabel((__Usual)new __Symbol("F_RFP_FIELD"), "", "", "");
+		this.oDCF_rfp_field.ReadOnly = true;
+		this.oDCL_article_field = new FixedText(new __Usual[] { this, -1, new Point(388, 270), new Dimension(120, 20), "" });
+		this.oDCF_article_field = new SingleLineEdit(new __Usual[] { this, -1, new Point(512, 270), new Dimension(240, 20) });
+		this.oDCF_article_field.HyperLabel = new HyperLabel((__Usual)new __Symbol("F_ARTICLE_FIELD"), "", "", "");
+		this.oDCF_article_field.ReadOnly = true;
+		this.oDCCB_countdown = new global::Vulcan.VO.CheckBox(new __Usual[] { this, -1, new Point(8, 240), new Dimension(200, 20), "" });
+		this.oDCL_operator = new FixedText(new __Usual[] { this, -1, new Point(220, 240), new Dimension(80, 20), "" });
+		this.oDCF_operator = new global::Vulcan.VO.ComboBox(new __Usual[] { this, -1, new Point(304, 240), new Dimension(68, 20) });
+		this.oDCF_operator.HyperLabel = new HyperLabel((__Usual)new __Symbol("F_OPERATOR"), "", "", "");
+		// The comparisons the rule check knows (_rule_ok: required against present).
+		this.oDCF_operator.FillUsing(new __Array(new __Usual[] { ">=", ">", "=", "<=", "<" }));
+		this.oDCL_severity = new FixedText(new __Usual[] { this, -1, new Point(388, 240), new Dimension(120, 20), "" });
+		this.oDCCB_severity = new ComboBoxEx(new __Usual[] { this, -1, new Point(512, 240), new Dimension(68, 20) });
+		this.oDCCB_severity.HyperLabel = new HyperLabel((__Usual)new __Symbol("CB_SEVERITY"), "", "", "");
+		this.oDCCB_severity.FillUsing(new __Array(new __Usual[] { "1", "2", "3" }));
+		this.oDCL_text = new FixedText(new __Usual[] { this, -1, new Point(8, 210), new Dimension(364, 20), "" });
+		this.oDCML_text = new MultiLineEdit(new __Usual[] { this, -1, new Point(8, 50), new Dimension(364, 156) });
+		this.oDCML_text.HyperLabel = new HyperLabel((__Usual)new __Symbol("ML_TEXT"), "", "", "");
+		this.oDCL_text_reverse = new FixedText(new __Usual[] { this, -1, new Point(388, 210), new Dimension(364, 20), "" });
+		this.oDCML_text_revert = new MultiLineEdit(new __Usual[] { this, -1, new Point(388, 50), new Dimension(364, 156) });
+		this.oCCPB_OK = new PushButton(new __Usual[] { this, -1, new Point(488, 12), new Dimension(80, 24), "" });
+		this.oCCPB_OK.HyperLabel = new HyperLabel((__Usual)new __Symbol("PB_OK"), "", "", "");
+		this.oCCPB_CANCEL = new PushButton(new __Usual[] { this, -1, new Point(576, 12), new Dimension(80, 24), "" });
+		this.oCCPB_CANCEL.HyperLabel = new HyperLabel((__Usual)new __Symbol("PB_CANCEL"), "", "", "");
+		this.oCCPB_CLEAR = new PushButton(new __Usual[] { this, -1, new Point(664, 12), new Dimension(80, 24), "" });
+		this.oCCPB_CLEAR.HyperLabel = new HyperLabel((__Usual)new __Symbol("PB_CLEAR"), "", "", "");
+		this.PostInit();
+	}
 	[ClipperCallingConvention(new string[] { })]
 	public virtual void ArticleFieldChoosen(params __Usual[] a)
 	{
@@ -96,9 +139,9 @@ public class IntegretyRuleEditWindow : DataWindow
 		this.oRule = new RuleObject
 				(
 					__Usual._NIL
-					, this.oProject
-					, this.oRFPField
-					, this.oArticleField
+					, new __Usual(this.oProject)
+					, new __Usual(this.oRFPField)
+					, new __Usual(this.oArticleField)
 					, this.oDCF_operator.TextValue
 					, Val((string)this.oDCCB_severity.TextValue)
 					, this.oDCCB_countdown.Value
@@ -134,9 +177,9 @@ public class IntegretyRuleEditWindow : DataWindow
 				this.oRule = new RuleObject
 				(
 					__Usual._NIL
-					, this.oProject
-					, this.oRFPField
-					, this.oArticleField
+					, new __Usual(this.oProject)
+					, new __Usual(this.oRFPField)
+					, new __Usual(this.oArticleField)
 					, ""
 					, 3
 					, true
@@ -156,9 +199,9 @@ public class IntegretyRuleEditWindow : DataWindow
 				this.oRule = new RuleObject
 				(
 					__Usual._NIL
-					, this.oProject
-					, this.oRFPField
-					, this.oArticleField
+					, new __Usual(this.oProject)
+					, new __Usual(this.oRFPField)
+					, new __Usual(this.oArticleField)
 					, ""
 					, 3
 					, true
@@ -172,9 +215,9 @@ public class IntegretyRuleEditWindow : DataWindow
 				this.oRule = new RuleObject
 				(
 					__Usual._NIL
-					, this.oProject
-					, this.oRFPField
-					, this.oArticleField
+					, new __Usual(this.oProject)
+					, new __Usual(this.oRFPField)
+					, new __Usual(this.oArticleField)
 					, ""
 					, 3
 					, false
@@ -253,9 +296,9 @@ public class IntegretyRuleEditWindow : DataWindow
 				this.oRule = new RuleObject
 						(
 							__Usual._NIL
-							, this.oProject
-							, this.oRFPField
-							, this.oArticleField
+							, new __Usual(this.oProject)
+							, new __Usual(this.oRFPField)
+							, new __Usual(this.oArticleField)
 							, ""
 							, 3
 							, true
@@ -284,9 +327,9 @@ public class IntegretyRuleEditWindow : DataWindow
 					this.oRule = new RuleObject
 						(
 							__Usual._NIL
-							, this.oProject
-							, this.oRFPField
-							, this.oArticleField
+							, new __Usual(this.oProject)
+							, new __Usual(this.oRFPField)
+							, new __Usual(this.oArticleField)
 							, ""
 							, 3
 							, false
@@ -337,9 +380,9 @@ public class IntegretyRuleEditWindow : DataWindow
 			this.oRule = new RuleObject
 					(
 						__Usual._NIL
-						, this.oProject
-						, this.oRFPField
-						, this.oArticleField
+						, new __Usual(this.oProject)
+						, new __Usual(this.oRFPField)
+						, new __Usual(this.oArticleField)
 						, IVarGet(__Usual.ToObject(IVarGet(__Usual.ToObject(oCE), "Control")), "Value")
 						, 3
 						, false

@@ -6,17 +6,23 @@ public class IntegrityRuleListWindow : ListWindow {
 	#pragma warning disable 169
 	protected Torvoza.Galtenix.Classes.Project oProject;
 
+	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { "oOwner", "oProject" })]
+	public IntegrityRuleListWindow(params Vulcan.__Usual[] _p) : base(_p) {
+		oProject = _p != null && _p.Length > 1 ? Vulcan.__Usual.ToObject(_p[1]) as Torvoza.Galtenix.Classes.Project : null;
+		RefreshListView( ) ;
+	}
+
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
 	public override void Add(params Vulcan.__Usual[] _p) {
 		// Pointer 5 is set before slow work and 6 after it; both Add and Remove restore 6 only on
 		// their normal path.
-		this.Pointer = (object)new Vulcan.VO.Pointer(new Vulcan.__Usual[] { (Vulcan.__Usual)5 });
-		new ArticleRFPRuleEditWindow(new Vulcan.__Usual[] { this.Owner, (object)oProject }).Show();
-		this.Pointer = (object)new Vulcan.VO.Pointer(new Vulcan.__Usual[] { (Vulcan.__Usual)6 });
+		this.Pointer = new Vulcan.VO.Pointer(new Vulcan.__Usual[] { (Vulcan.__Usual)5 });
+		new IntegretyRuleEditWindow(new Vulcan.__Usual[] { this.Owner, new Vulcan.__Usual(oProject) }).Show();
+		this.Pointer = new Vulcan.VO.Pointer(new Vulcan.__Usual[] { (Vulcan.__Usual)6 });
 	}
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
 	public override void RefreshListView(params Vulcan.__Usual[] _p) {
-		this.Pointer = (object)new Vulcan.VO.Pointer(new Vulcan.__Usual[] { (Vulcan.__Usual)5 });
+		this.Pointer = new Vulcan.VO.Pointer(new Vulcan.__Usual[] { (Vulcan.__Usual)5 });
 		SQLQuery oQuery ;
 		// The localised yes and no words are merged into the SQL text as literals, so each single
 		// quote is doubled to keep the string literal closed; a missing text becomes an empty
@@ -30,9 +36,9 @@ public class IntegrityRuleListWindow : ListWindow {
 			oQuery.Close();
 		}
 		else {
-			this.Pointer = (object)new Vulcan.VO.Pointer(new Vulcan.__Usual[] { (Vulcan.__Usual)6 });
+			this.Pointer = new Vulcan.VO.Pointer(new Vulcan.__Usual[] { (Vulcan.__Usual)6 });
 			// The pointer is reset before filling, so it is already 6 while rows are added.
-			FillListView( new Vulcan.__Usual[] { (object)oQuery } ) ;
+			FillListView( new Vulcan.__Usual[] { new Vulcan.__Usual(oQuery) } ) ;
 			oQuery.Close();
 		}
 	}
@@ -61,8 +67,8 @@ public class IntegrityRuleListWindow : ListWindow {
 			RuleRunWindow oWindow ;
 			// Val turns a non-numeric ID text into 0, which then loads rule 0.
 			nID = (int)VulcanRTFuncs.Functions.Val( (string)oItem.GetText((Vulcan.__Usual)new Vulcan.__Symbol("ID"))) ;
-			oRuleObject = new RuleObject(new Vulcan.__Usual[] { (Vulcan.__Usual)nID, (object)oProject }) ;
-			oDlg = new RuleRunDialog(new Vulcan.__Usual[] { (object)this, (object)oRuleObject }) ;
+			oRuleObject = new RuleObject(new Vulcan.__Usual[] { (Vulcan.__Usual)nID, new Vulcan.__Usual(oProject) }) ;
+			oDlg = new RuleRunDialog(new Vulcan.__Usual[] { new Vulcan.__Usual(this), new Vulcan.__Usual(oRuleObject) }) ;
 			// Only a dialog result of 1, set by either run button, starts the check; closing the
 			// dialog any other way runs nothing.
 			if (oDlg.Result == (Vulcan.__Usual)1)  {
@@ -77,7 +83,7 @@ public class IntegrityRuleListWindow : ListWindow {
 		Vulcan.VO.ListViewItem oItem ;
 		int nID ;
 		SQLQuery oQuery ;
-		this.Pointer = (object)new Vulcan.VO.Pointer(new Vulcan.__Usual[] { (Vulcan.__Usual)5 });
+		this.Pointer = new Vulcan.VO.Pointer(new Vulcan.__Usual[] { (Vulcan.__Usual)5 });
 		oItem = GetSelectedItem( ) ;
 		if (VulcanRTFuncs.Functions.Empty( (object)oItem ))  {
 		}
@@ -88,7 +94,7 @@ public class IntegrityRuleListWindow : ListWindow {
 			// The delete result is not checked; the list is reloaded either way.
 			oQuery.Close();
 			RefreshListView( ) ;
-			this.Pointer = (object)new Vulcan.VO.Pointer(new Vulcan.__Usual[] { (Vulcan.__Usual)6 });
+			this.Pointer = new Vulcan.VO.Pointer(new Vulcan.__Usual[] { (Vulcan.__Usual)6 });
 		}
 		return true;
 	}

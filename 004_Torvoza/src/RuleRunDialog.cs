@@ -6,6 +6,26 @@ public class RuleRunDialog : Vulcan.VO.DialogWindow {
 	#pragma warning disable 169
 	public bool lReverse;
 
+	// The rule (what is checked, and its reverse) above a run button for each; shown modally at once.
+	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { "oOwner", "oRuleObject" })]
+	public RuleRunDialog(params Vulcan.__Usual[] _p) : base(new Vulcan.__Usual[] { _p != null && _p.Length > 0 ? _p[0] : Vulcan.__Usual._NIL })
+	{
+		RuleObject oRule = _p != null && _p.Length > 1 ? Vulcan.__Usual.ToObject(_p[1]) as RuleObject : null;
+		this.Caption = Torvoza.Galtenix.Language.Language.GetLang("LANG_RULE");
+		this.Form.ClientSize = new System.Drawing.Size(560, 260);
+		Vulcan.VO.MultiLineEdit oText = new Vulcan.VO.MultiLineEdit(new Vulcan.__Usual[] { this, -1, new Vulcan.VO.Point(8, 48), new Vulcan.VO.Dimension(268, 204) });
+		oText.TextValue = oRule == null ? "" : oRule.Evaluate();
+		oText.ReadOnly = true;
+		Vulcan.VO.MultiLineEdit oTextReverse = new Vulcan.VO.MultiLineEdit(new Vulcan.__Usual[] { this, -1, new Vulcan.VO.Point(284, 48), new Vulcan.VO.Dimension(268, 204) });
+		oTextReverse.TextValue = oRule == null ? "" : oRule.EvaluateRevert();
+		oTextReverse.ReadOnly = true;
+		Vulcan.VO.PushButton oUnder = new Vulcan.VO.PushButton(new Vulcan.__Usual[] { this, -1, new Vulcan.VO.Point(8, 12), new Vulcan.VO.Dimension(268, 24), Torvoza.Galtenix.Language.Language.GetLang("LANG_UNDERPROGRAMMED") });
+		oUnder.HyperLabel = new Vulcan.VO.HyperLabel(new Vulcan.__Usual[] { new Vulcan.__Symbol("RUNUNDER"), Torvoza.Galtenix.Language.Language.GetLang("LANG_UNDERPROGRAMMED") });
+		Vulcan.VO.PushButton oOver = new Vulcan.VO.PushButton(new Vulcan.__Usual[] { this, -1, new Vulcan.VO.Point(284, 12), new Vulcan.VO.Dimension(268, 24), Torvoza.Galtenix.Language.Language.GetLang("LANG_OVERPROGRAMMED") });
+		oOver.HyperLabel = new Vulcan.VO.HyperLabel(new Vulcan.__Usual[] { new Vulcan.__Symbol("RUNOVER"), Torvoza.Galtenix.Language.Language.GetLang("LANG_OVERPROGRAMMED") });
+		this.ShowModal();
+	}
+
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { "oEvent" })]
 	public override unsafe Vulcan.__Usual Dispatch(params Vulcan.__Usual[] _p) {
 		Vulcan.__Usual oEvent = default(Vulcan.__Usual);

@@ -17,6 +17,13 @@ namespace Torvoza.Galtenix
     {
         protected SaveDropDownMenu oSaveDDMenu;
 
+        public RfpZoneDataTopWindow(Window oOwner, Project oProject) : base(new __Usual(oOwner))
+        {
+            this.oProject = oProject;
+            this.oFlatWindow = new RfpZoneDataWindow(this, oProject);
+            this.SetPaneClient(oFlatWindow, 1);
+        }
+
         [ClipperCallingConventionAttribute( new string[] { })]
         public override void _AddToolbar(params __Usual[] a)
         {

@@ -11,6 +11,13 @@ namespace Torvoza.Galtenix
 {
     public class RfpZoneDataWindow : FlatFlagWindow
     {
+        public RfpZoneDataWindow(Window oOwner, Project oProject) : base(oOwner, oProject)
+        {
+            this.oWindowCache = oProject.RFPWindowCache;
+            this.oFieldDataManager = new RfpZoneFieldDataManager(oProject);
+            this.oDynamicCacheFilter = new RfpZoneViewFilter(oProject, this.oFieldDataManager);
+        }
+
         /// <summary>
         /// A base load that fails returns false before the read-only rule is applied.
         /// </summary>

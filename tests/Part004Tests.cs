@@ -122,6 +122,8 @@ namespace Galtenix.Tests
                 Assert.True(created.Save());
             }
             int nLevelId = level.ID, nRooms = 2;
+            // The actions of the menus and tool bars, as the login reads them.
+            project.AppData.InitActions();
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
             var shell = new Vulcan.VO.ShellWindow();
             try

@@ -159,7 +159,7 @@ public virtual void EnableRFPMenuSection(_Menu oMenu, int nRFPType) {
 }
 
 
-public virtual bool ShowIfcData {
+public override bool ShowIfcData {
 	set {
 		// The base state is set first; the tab window only follows when it exists, and the toolbar
 		// button's pressed state mirrors the value.
@@ -547,7 +547,7 @@ private void ConnectAndShowIfcData(bool lConnect) {
 			}
 			
 			if (__Usual.ToLogic((lConnected==false))) {
-				( (ProjectWindow) oProject.ShellWindow).IfcLogin();
+				VulcanRTFuncs.Functions.Send(new __Usual(oProject.ShellWindow), new __Symbol("IFCLOGIN"));
 			}
 		}
 	} else {
@@ -584,7 +584,7 @@ public virtual unsafe void _SwitchRoomCoreTab(__Symbol symNameToSelect, __Array 
 		// The tab window is created once, on first use, and stays attached to pane 2.
 		if (__Usual.ToLogic(VulcanRTFuncs.Functions.Empty(oTabWindow))) {
 			
-			oTabWindow=new RoomTabWindow(this, oProject, this, lShowIfcDataView);
+			oTabWindow=new RoomTabWindow(this, new __Usual(oProject), this, lShowIfcDataView);
 			this.SetPaneClient(new __Usual[]{oTabWindow, 2});
 		}
 		

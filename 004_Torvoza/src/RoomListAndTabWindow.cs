@@ -8,7 +8,7 @@ using ixlaVik;
 /// through Notify, and closing asks both parts.
 /// </summary>
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
-public abstract class RoomListAndTabWindow : AbstractDBRecordListWindow
+public abstract partial class RoomListAndTabWindow : AbstractDBRecordListWindow
 {
     protected RoomTabWindow         oTabWindow;
 

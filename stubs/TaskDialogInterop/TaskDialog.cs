@@ -51,6 +51,9 @@ namespace TaskDialogInterop
 
         /// <summary>Text of a check box below the buttons ("remember my choice"); none when empty.</summary>
         public string VerificationText { get; set; }
+
+        /// <summary>Handle of the window the dialog belongs to (none: it has no owner).</summary>
+        public System.IntPtr OwnerHandle { get; set; }
     }
 
     /// <summary>Which kind of button closed the dialog.</summary>
@@ -138,7 +141,10 @@ namespace TaskDialogInterop
                     panel.Controls.Add(verification);
                 }
                 form.Controls.Add(panel);
-                form.ShowDialog();
+                if (options.OwnerHandle != System.IntPtr.Zero)
+                    form.ShowDialog(new NativeWindowOwner(options.OwnerHandle));
+                else
+                    form.ShowDialog();
                 if (verification != null)
                 {
                     result.VerificationChecked = verification.Checked;
@@ -146,5 +152,12 @@ namespace TaskDialogInterop
             }
             return result;
         }
+    }
+
+    /// <summary>A window handle as the owner of a dialog.</summary>
+    internal class NativeWindowOwner : IWin32Window
+    {
+        public NativeWindowOwner(System.IntPtr hWnd) { Handle = hWnd; }
+        public System.IntPtr Handle { get; private set; }
     }
 }

@@ -827,6 +827,15 @@ namespace Vulcan.VO
             List.Items[i].Selected = lSelect.IsNil || (bool)lSelect;
             return true;
         }
+        /// <summary>All items in list order (an array of ListViewItem).</summary>
+        public virtual __Array GetAllItems()
+        {
+            __Array a = new __Array();
+            foreach (SWF.ListViewItem i in List.Items) { __Usual u = VoItem(i); if (!u.IsNil) VulcanRTFuncs.Functions.AAdd(a, u); }
+            return a;
+        }
+        /// <summary>EnsureVisible(nItem, lPartialOK): scrolls item nItem (from 1) into view (WinForms shows it whole either way).</summary>
+        public virtual bool EnsureVisible(__Usual nItem, __Usual lPartialOK) { return EnsureVisible(nItem); }
     }
 
     public class TabControl : Control

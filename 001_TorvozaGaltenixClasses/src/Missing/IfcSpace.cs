@@ -37,5 +37,31 @@ namespace Torvoza.Galtenix.Classes
             _Save(true);
             return true;
         }
+
+        protected System.Collections.Generic.Dictionary<string, Vulcan.__Usual> hProperties = new System.Collections.Generic.Dictionary<string, Vulcan.__Usual>(System.StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>
+        /// The value of the space's attribute named as in the IFC configuration (RoomFunctionNumber,
+        /// Name …), as the model reader gave it (SetProperty); Name and GlobalId are the space's own.
+        /// NIL when it was not read.
+        /// </summary>
+        public virtual Vulcan.__Usual GetProperty(Vulcan.__Symbol symAttribute)
+        {
+            string cAttribute = symAttribute.ToString();
+            Vulcan.__Usual uValue;
+            if (hProperties.TryGetValue(cAttribute, out uValue))
+                return uValue;
+            if (string.Equals(cAttribute, "Name", System.StringComparison.OrdinalIgnoreCase))
+                return cName;
+            if (string.Equals(cAttribute, "GlobalId", System.StringComparison.OrdinalIgnoreCase))
+                return cGUID;
+            return Vulcan.__Usual._NIL;
+        }
+
+        /// <summary>Keeps the value of the configured attribute cAttribute as read from the model.</summary>
+        public virtual void SetProperty(string cAttribute, Vulcan.__Usual uValue)
+        {
+            hProperties[cAttribute] = uValue;
+        }
     }
 }

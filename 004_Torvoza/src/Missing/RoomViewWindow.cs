@@ -8,17 +8,18 @@ using Functions = VulcanRTFuncs.Functions;
 
 /// <summary>
 /// The room module window (ProjectWindow.OpenRoomViewWindow, module ROOMVIEW): the project's
-/// room levels (room_function_structure) as a tree in the left pane, the rooms of the selected
-/// level in the right pane. The tree tells the window of a new selection (LevelItemChanged, as
-/// the room tree tab does); the status bar shows how many rooms are listed or selected and their
-/// programmed area (UpdateRoomStatusBarInfo, as the room lists call it).
+/// room levels (room_function_structure) as a tree in the left pane, the room list (the room
+/// schedule, RoomItemListWindow) of the selected level in the right pane. The tree tells the
+/// window of a new selection (LevelItemChanged, as the room tree tab does); the status bar shows
+/// how many rooms are listed or selected and their programmed area (UpdateRoomStatusBarInfo, as
+/// the room lists call it). An IFC module window (SplitWindowWithIfcPane): the list asks it to
+/// load searches, start drags and follow the selection.
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-public class RoomViewWindow : FixedSplitWindow
+public partial class RoomViewWindow : SplitWindowWithIfcPane
 {
-    protected Project oProject;
     protected RoomViewTreeWindow oTreeWindow;
-    protected RoomViewListWindow oRoomListWindow;
+    protected RoomItemListWindow oRoomListWindow;
     protected LevelItem oRootLevel;
     protected LevelItem oCurrentLevel;
 
@@ -32,11 +33,7 @@ public class RoomViewWindow : FixedSplitWindow
         this.SetPaneSize(new __Usual[] { new Dimension(new __Usual[] { 260, 0 }), 1 });
 
         oTreeWindow = new RoomViewTreeWindow(this, new __Usual(oProject));
-        oRoomListWindow = new RoomViewListWindow(this, new __Usual(oProject));
-        oRoomListWindow.AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_NO"), new __Symbol("RoomFunctionNumber"), 12, __Usual._NIL, 1);
-        oRoomListWindow.AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME"), new __Symbol("Name"), 30, __Usual._NIL, 1);
-        oRoomListWindow.AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_PROGRAMMED_SQM"), new __Symbol("ProgrammedSqm"), 10, __Usual._NIL, 1);
-        oRoomListWindow.BuildListView();
+        oRoomListWindow = new RoomItemListWindow(this, new __Usual(oProject), this);
         this.SetPaneClient(oTreeWindow, 1);
         this.SetPaneClient(oRoomListWindow, 2);
 
@@ -53,7 +50,7 @@ public class RoomViewWindow : FixedSplitWindow
         get { return oTreeWindow; }
     }
 
-    public virtual RoomViewListWindow RoomListWindow
+    public virtual RoomItemListWindow RoomListWindow
     {
         get { return oRoomListWindow; }
     }
@@ -91,26 +88,13 @@ public class RoomViewWindow : FixedSplitWindow
     }
 
     /// <summary>
-    /// A level was selected in the tree: lists the rooms of that level (not those marked deleted);
-    /// the top item lists none.
+    /// A level was selected in the tree: the room list loads the rooms below that level (not those
+    /// marked deleted, unless the list shows them); the top item lists none.
     /// </summary>
     public virtual void LevelItemChanged(LevelItem oLI)
     {
         oCurrentLevel = oLI;
-        oRoomListWindow.DeleteAll();
-        if (oLI is RoomLevel)
-        {
-            SQLQuery oQuery = new SQLQuery(oProject.Connection, Room.Query + " WHERE r.level=? AND NOT r.deleted ORDER BY r.no", new __Array(new __Usual[] { oLI.ID }));
-            if (oQuery.Success)
-            {
-                while (!oQuery.EOF)
-                {
-                    oRoomListWindow.Add(new Room(oQuery.FieldGetIntByName("id"), oProject, oQuery, true));
-                    oQuery.Skip(1);
-                }
-            }
-            oQuery.Close();
-        }
+        oRoomListWindow.Load(oLI, true);
         UpdateRoomStatusBarInfo(oRoomListWindow.Items, false);
     }
 
@@ -161,30 +145,6 @@ public class RoomViewTreeWindow : LevelItemTreeWindow
         LevelItem oLI = GetSelectedLevelItem();
         if (oLI != null && oViewWindow != null)
             oViewWindow.LevelItemChanged(oLI);
-        return __Usual._NIL;
-    }
-}
-
-/// <summary>The room list of the room module window: a new selection shows the selected rooms in the status bar.</summary>
-[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-public class RoomViewListWindow : DBRecordListWindow
-{
-    protected RoomViewWindow oViewWindow;
-
-    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
-    public RoomViewListWindow(params __Usual[] a) : base(a)
-    {
-        oViewWindow = __Usual.ToObject(a[0]) as RoomViewWindow;
-    }
-
-    [ClipperCallingConvention(new string[] { "oEvent" })]
-    public override __Usual ListViewSelectionChanged(params __Usual[] a)
-    {
-        if (oViewWindow != null)
-        {
-            __Array aSelected = GetSelectedDBRecords();
-            oViewWindow.UpdateRoomStatusBarInfo(Functions.ALen(aSelected) > 0 ? aSelected : Items, Functions.ALen(aSelected) > 0);
-        }
         return __Usual._NIL;
     }
 }

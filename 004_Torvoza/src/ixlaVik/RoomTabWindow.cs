@@ -12,7 +12,7 @@ using Lib = Library.Functions;
 namespace ixlaVik
 {
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-    public class RoomTabWindow : DbItemTabWindow
+    public partial class RoomTabWindow : DbItemTabWindow
     {
         protected MyTabControl oSingleTab;
         protected MyTabControl oMultipleTab;
@@ -182,6 +182,7 @@ namespace ixlaVik
 
             this.SetView(false);
             bool l = base.Load(e, i);
+            this._LoadPages(e, i);
             if (RT.Empty(e))
             {
                 oTabControl.Disable();
@@ -337,6 +338,7 @@ namespace ixlaVik
                     }
                 }
             }
+            lLastQueryCloseDialogFired = lChanged;
             lCanClose = (bool)base.QueryClose(e);
             // After a successful close of changed pages, the list row is refreshed, but only if
             // the item is still in that list.

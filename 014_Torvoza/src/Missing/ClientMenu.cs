@@ -36,9 +36,10 @@ public class _Menu : Vulcan.VO.ContextMenu
     /// <summary>The action of nAID in the application's table; null when there is none.</summary>
     protected virtual Torvoza.Galtenix.Classes.Action _Action(int nAID)
     {
-        if (oProject == null || nAID <= 0)
+        // The table holds the actions from id 1025 on (slot 1), as the tool bars read it.
+        if (oProject == null || nAID <= 1024)
             return null;
-        return oProject.Action(nAID);
+        return oProject.Action(nAID - 1024);
     }
 
     /// <summary>Whether the user may use the action (its permission in its group, else the menu's group).</summary>

@@ -16,6 +16,11 @@ namespace Torvoza.Galtenix
         public RoomItemListWindow oRoomListWindow;
         public ZoneType oZoneType;
 
+        [Vulcan.Internal.ClipperCallingConvention(new string[] { "oProject", "nPermissionGroup" })]
+        public ZoneSelectMenu(params __Usual[] a) : base(a)
+        {
+        }
+
         /// <summary>
         /// Adds one menu action for each zone of oZoneType. Each zone is also added as a child of
         /// the zone type, so running this more than once may add the same zone twice.
@@ -33,18 +38,18 @@ namespace Torvoza.Galtenix
                 Zone oZone = (Zone) Vulcan.__Usual.ToObject(aZones.__GetElement((int) n - 1));
                 this.oZoneType.AppendChild(oZone);
                 
-                HyperLabelWithCargo oHL_WC = new HyperLabelWithCargo(__Usual.ToObject(new __Symbol("ZONE")), __Usual.ToObject(oZone.Name), null, __Usual.ToObject(oZone.Name));
-                oHL_WC.Cargo = __Usual.ToObject(oZone); 
+                HyperLabelWithCargo oHL_WC = new HyperLabelWithCargo(new __Symbol("ZONE"), oZone.Name, __Usual._NIL, oZone.Name);
+                oHL_WC.Cargo = oZone; 
                 // Increasing the global MenuIDCounter gives every action a tag that is unique
                 // across menus; the item is then enabled by that tag.
                 int nNext = global::Library.Functions.MenuIDCounter + 1;
                 int nMIDC = nNext;
                 global::Library.Functions.MenuIDCounter = nMIDC;
                 int nTmpTag = nMIDC;
-                Torvoza.Galtenix.Classes.Action oAction = new Torvoza.Galtenix.Classes.Action(__Usual.ToObject(nTmpTag), __Usual.ToObject(132), __Usual.ToObject(0), __Usual.ToObject(""), __Usual.ToObject(1), __Usual.ToObject(2), __Usual.ToObject(oHL_WC));
+                Torvoza.Galtenix.Classes.Action oAction = new Torvoza.Galtenix.Classes.Action(nTmpTag, 132, 0, "", 1, 2, oHL_WC);
 
-                this.AppendItem(__Usual.ToObject(oAction));
-                this.EnableItem(__Usual.ToObject(nTmpTag));
+                this.AppendItem(oAction);
+                this.EnableItem(nTmpTag);
                 ++n;
             }
             return;

@@ -48,7 +48,7 @@ using Torvoza.Galtenix.Language;
 					);
 			((GUIElement)ddSearchInAttribute).DefaultVal = "r.room_func_no";
 
-			aIfcTemplateAttributes.AEvalA((_ar) => new __Array(_ar[(object)"AttributeName"], _ar[(object)"SelectStatement"]));
+			aIfcTemplateAttributes.AEvalA((_ar) => new __Array(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(_ar), "AttributeName"), _ar));
 			var ddIfcAttribute = new GUIElementComboBox(
 						aIfcTemplateAttributes,
 						4,

@@ -213,7 +213,7 @@ using Torvoza.Galtenix;
         }
 
         [ClipperCallingConvention(new string[] { "oControl", "wKeyCode" })]
-        public virtual void OnKeyDown(params __Usual[] a)
+        public override void OnKeyDown(params __Usual[] a)
         {
             __Usual oControl = default(__Usual);
             __Usual wKeyCode = default(__Usual);

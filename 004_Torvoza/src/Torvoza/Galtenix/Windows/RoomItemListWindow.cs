@@ -38,7 +38,7 @@ using Torvoza.Galtenix.WCF;
             // A room level or an active advanced search counts as a spatial-structure selection,
             // which enables the zone entries below.
             lSpatialStructureItemIsSelected = (this.oCurrentLevel is RoomLevel) || (this.oCurrentoAdvancedSearch != null);
-			lIfcSpaceItemIsSelected = this.GetSelectedIfcSpace().Length > 0;
+			lIfcSpaceItemIsSelected = this.GetSelectedIfcSpaces(true).Length > 0;
 
             if (lExportRFPButton)
 			{

@@ -235,6 +235,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                 oSpace.GUID = oQ.CellTextByName(n, "GlobalId");
                 oSpace.Name = oQ.CellTextByName(n, oIfcSpaceName.SelectAs);
                 string cKey = Functions.AllTrim(oQ.CellTextByName(n, oIfcSpaceRoomFunctionNumber.SelectAs));
+                oSpace.SetProperty(oIfcSpaceRoomFunctionNumber.AttributeName, cKey);
                 if (!hSpaces.ContainsKey(cKey))
                 {
                     hSpaces.Add(cKey, oSpace);
@@ -287,6 +288,50 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                 }
             }
             return aWithoutRooms;
+        }
+
+        /// <summary>The equipment check of the room: one result per article whose planned quantity differs from what its space holds in the model.</summary>
+        public virtual __Array CheckEquipment(Room oRoom)
+        {
+            return this._DoCheckEquipment(oRoom, null);
+        }
+
+        /// <summary>
+        /// The rooms of a room level (aRooms, read from the database) linked to their spaces, followed by
+        /// the model's spaces no room of the project carries whose function number begins with the
+        /// level's (the spaces that belong under the level).
+        /// </summary>
+        public virtual __Array ReadAndAssignSpacesToRoomsForLevel(RoomLevel oLevel, __Array aRooms)
+        {
+            __Array aResult = aRooms ?? new __Array();
+            Hashtable hSpaces = new Hashtable();
+            __Array aSpaces = this._ReadSpaces(hSpaces);
+            for (int i = 1; i <= Functions.ALen(aResult); i++)
+            {
+                Room oRoom = __Usual.ToObject(aResult.__GetElement(i - 1)) as Room;
+                if (oRoom == null)
+                {
+                    continue;
+                }
+                string cKey = Functions.AllTrim(oRoom.RoomFunctionNumber);
+                if (hSpaces.ContainsKey(cKey))
+                {
+                    IfcSpace oSpace = (IfcSpace)hSpaces[cKey];
+                    oRoom.IfcSpace = oSpace;
+                    oSpace.Room = oRoom;
+                }
+            }
+            string cPrefix = oLevel == null ? "" : Functions.AllTrim(oLevel.FullNo);
+            __Array aWithoutRooms = this._SpacesNotIn(aSpaces, this._GetProjectRoomFunctionNumbers());
+            for (int i = 1; i <= Functions.ALen(aWithoutRooms); i++)
+            {
+                IfcSpace oSpace = (IfcSpace)__Usual.ToObject(aWithoutRooms.__GetElement(i - 1));
+                if (cPrefix.Length == 0 || (this._SpaceKey(oSpace) ?? "").StartsWith(cPrefix, System.StringComparison.OrdinalIgnoreCase))
+                {
+                    Functions.AAdd(aResult, oSpace);
+                }
+            }
+            return aResult;
         }
     }
 }

@@ -1,0 +1,81 @@
+using Torvoza.Galtenix.Classes;
+using Vulcan;
+using Vulcan.VO;
+using Functions = VulcanRTFuncs.Functions;
+
+/// <summary>
+/// What the room list (RoomItemListWindow) and the room tab window (RoomViewTabWindow) ask of the
+/// room module window they sit in: searches to load, drags to start, the IFC status of the tree's
+/// levels, the model viewer to highlight in, focus and Tab keys to pass on. The tree window is
+/// asked by name, so any level tree the window hosts can take part.
+/// </summary>
+public partial class RoomViewWindow
+{
+    /// <summary>Lists the rooms the search finds (the quick search of the list or a saved / advanced one).</summary>
+    public virtual void LoadSearch(SearchViewWindowResult oSearch)
+    {
+        if (oSearch == null)
+            return;
+        oCurrentLevel = null;
+        oRoomListWindow.Load(oSearch, true);
+        UpdateRoomStatusBarInfo(oRoomListWindow.Items, false);
+    }
+
+    /// <summary>
+    /// A drag starts in oWindow (the room list) with aObjects (its selected records): this window
+    /// keeps them until the drop (the tree takes rooms moved to another level).
+    /// </summary>
+    public virtual void DoStartDrag(Window oWindow, __Array aObjects)
+    {
+        lDragFirst = true;
+        oDragWindow = oWindow;
+        aDragObjects = aObjects;
+    }
+
+    /// <summary>The rooms' links to model spaces changed: the tree shows the IFC status of the selected level and its parents again.</summary>
+    public virtual void UpdateIfcStatusForSelectedAndParentLevels()
+    {
+        if (oTreeWindow != null && Functions.IsMethod(oTreeWindow, "UPDATEIFCSTATUSFORSELECTEDANDPARENTLEVELS"))
+            Functions.Send(new __Usual(oTreeWindow), new __Symbol("UPDATEIFCSTATUSFORSELECTEDANDPARENTLEVELS"));
+    }
+
+    /// <summary>Highlights the selected rooms' model spaces in the model viewer (nothing without one).</summary>
+    public virtual void IFCHighliteDetail()
+    {
+        if (oIfcViewer == null || oRoomListWindow == null)
+            return;
+        SelectedObjectsChanged(oRoomListWindow.GetSelectedRooms(), oRoomListWindow.GetSelectedIfcSpaces(false), oRoomListWindow, System.Drawing.Color.Empty);
+    }
+
+    /// <summary>Model articles chosen in the room's equipment (passed up by the room list): they are marked as the selection in the model view.</summary>
+    public virtual void SelectIfcArticles(__Array aIfcArticles)
+    {
+        if (aIfcArticles != null)
+            SelectedObjectsChanged(aIfcArticles, aIfcArticles, oRoomListWindow, System.Drawing.Color.Empty);
+    }
+
+    /// <summary>A child (the list, a tab page) got the focus: the tree no longer has it.</summary>
+    public virtual void ChildGotFocus(__Symbol symChildInFocus, object oSelectedObject)
+    {
+    }
+
+    /// <summary>Tab in a child moves the focus to the other pane (lNext: forward).</summary>
+    public virtual void OnTabKey(__Usual oControl, __Usual lNext)
+    {
+        Window oFrom = __Usual.ToObject(oControl) as Window;
+        if (oFrom == oTreeWindow || oFrom == null)
+            oRoomListWindow.ListView.SetFocus();
+        else
+            oTreeWindow.TreeView.SetFocus();
+    }
+
+    /// <summary>The standard room is taken out of the zone shown (the zone's standard rooms, zone_std_room_map).</summary>
+    public virtual void RemoveStandardRoomFromGroup(StandardRoom oRoom)
+    {
+        Zone oZone = oCurrentLevel as Zone;
+        if (oZone == null || oRoom == null)
+            return;
+        if (oZone.RemoveRoom(oRoom))
+            LevelItemChanged(oZone);
+    }
+}

@@ -501,5 +501,54 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
             }
         }
+
+        /// <summary>
+        /// The room list's quick search (RoomItemListWindow.Search, loaded through the room module's LoadSearch):
+        /// it lists the project's rooms whose name (number, description …) contains the text, on every level,
+        /// and leaves out rooms marked deleted.
+        /// </summary>
+        [Fact]
+        public void RoomListQuickSearchFindsTheProjectsRoomsNotMarkedDeleted()
+        {
+            Project project = OpenProject("1");
+            project.AppData.InitActions();
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var aFound = new System.Collections.Generic.List<int>();
+            RoomLevel level = null;
+            for (int i = 0; i < 2; i++)
+            {
+                level = new RoomLevel(0, "Level " + i + " " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+                Assert.True(level.Save());
+                Room room = Room.Create(level);
+                room.Name = "Room " + i + " " + unique;
+                Assert.True(room.Save());
+                aFound.Add(room.ID);
+            }
+            Room marked = Room.Create(level);
+            marked.Name = "Marked " + unique;
+            Assert.True(marked.Save());
+            new SQLQuery(project.Connection, "UPDATE room SET deleted=TRUE WHERE id=?", new __Array(new __Usual[] { marked.ID })).Close();
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                shell.Show();
+                var view = new global::RoomViewWindow(shell, new __Usual(project));
+                view.Show();
+                view.RoomListWindow.Search(unique);
+                var aListed = new System.Collections.Generic.List<int>();
+                foreach (__Usual uRoom in view.RoomListWindow.Items)
+                    aListed.Add(((Room)__Usual.ToObject(uRoom)).ID);
+                Assert.Equal(2, aListed.Count);
+                Assert.Contains(aFound[0], aListed);
+                Assert.Contains(aFound[1], aListed);
+                Assert.DoesNotContain(marked.ID, aListed);
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+            }
+        }
     }
 }

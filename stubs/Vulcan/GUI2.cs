@@ -239,6 +239,13 @@ namespace Vulcan.VO
         public Point Position { get; set; }
         public int ButtonID { get; set; }
     }
+    /// <summary>The event of MenuInit: the menu about to open (Menu).</summary>
+    public class MenuInitEvent : Event
+    {
+        public MenuInitEvent(params __Usual[] a) : base(a) { }
+        public __Usual Menu { get; set; }
+    }
+
     public class MenuCommandEvent : Event
     {
         public MenuCommandEvent(params __Usual[] a) : base(a) { }
@@ -887,7 +894,7 @@ namespace Vulcan.VO
         public Menu(params __Usual[] a)
         {
             // VO asks the owner window to prepare the items (MenuInit) before the menu opens
-            oDrop.Opening += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.MenuInit(new Event()); };
+            oDrop.Opening += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.MenuInit(new MenuInitEvent { Menu = new __Usual(this) }); };
         }
         /// <summary>Gives the item its hyper label: its name is the command the click sends.</summary>
         public virtual bool RegisterItem(__Usual nItemID, __Usual oHyperLabel)

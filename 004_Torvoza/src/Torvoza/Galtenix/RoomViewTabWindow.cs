@@ -15,7 +15,7 @@ namespace Torvoza.Galtenix
 {
 	// VIEW Window**
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
-    public class RoomViewTabWindow : DbItemTabWindow
+    public partial class RoomViewTabWindow : DbItemTabWindow
     {
         protected RoomViewWindow oViewWindow;
         protected string cCurrentLayout;
@@ -309,10 +309,13 @@ namespace Torvoza.Galtenix
                     // Search results are loaded straight into the room list rather than through
                     // the base Load.
                     if (VulcanRTFuncs.Functions.Empty(oSearchResult))
+                    {
                         lReturn = base.Load(oItem, lForceReload);
+                        this._LoadPages(oItem, lForceReload);
+                    }
                     else
                     {
-                        lReturn = oRoomListWindow.Load(oSearchResult, lForceReload);
+                        lReturn = oRoomListWindow.Load(oSearchResult, __Usual.ToLogic(lForceReload));
                         // Empty oItem so reload works later
                         this.oItem = null;
                     }

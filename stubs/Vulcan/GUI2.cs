@@ -880,6 +880,8 @@ namespace Vulcan.VO
         public virtual __Usual CurrentPage { get { return SelectedTabPage; } }
         public virtual int TabCount { get { return _pages.Count; } }
         public virtual __Symbol GetTabPageSymName(__Usual nPos) { int i = (int)nPos - 1; return i < 0 || i >= _pages.Count ? default(__Symbol) : new __Symbol(_pages[i].Key); }
+        /// <summary>Selects every page once, first to last, so each is created and laid out (the last stays selected).</summary>
+        public virtual void SelectAll() { for (int i = 0; i < _pages.Count; i++) Tabs.SelectedIndex = i; }
     }
 
     // ---- menus, tool and status bars ----

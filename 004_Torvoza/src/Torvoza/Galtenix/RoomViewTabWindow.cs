@@ -312,7 +312,7 @@ namespace Torvoza.Galtenix
                         lReturn = base.Load(oItem, lForceReload);
                     else
                     {
-                        lReturn = oRoomListWindow.Load(oSearchResult, lForceReload);
+                        lReturn = oRoomListWindow.Load(oSearchResult, !lForceReload.IsNil && (bool)lForceReload);
                         // Empty oItem so reload works later
                         this.oItem = null;
                     }

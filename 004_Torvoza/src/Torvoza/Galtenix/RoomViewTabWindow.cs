@@ -315,7 +315,7 @@ namespace Torvoza.Galtenix
                     }
                     else
                     {
-                        lReturn = oRoomListWindow.Load(oSearchResult, __Usual.ToLogic(lForceReload));
+                        lReturn = oRoomListWindow.Load(oSearchResult, !lForceReload.IsNil && (bool)lForceReload);
                         // Empty oItem so reload works later
                         this.oItem = null;
                     }

@@ -10,6 +10,13 @@ public class QuickSearchWindow : Vulcan.VO.DialogWindow
 {
 	SearchSingleLineEdit oQuickSearch;
 
+	[ClipperCallingConvention(new string[] { "oOwner" })]
+	public QuickSearchWindow(params __Usual[] args) : base(new __Usual[] { args != null && args.Length > 0 ? args[0] : __Usual._NIL, __Usual._NIL, false })
+	{
+		this.oQuickSearch = new SearchSingleLineEdit(this, 100, new Point(2, 4), new Dimension(300, 22));
+		this.oQuickSearch.ToolTipText = Torvoza.Galtenix.Language.Language.GetLang("LANG_QUICK_SEARCH");
+	}
+
 
 
 

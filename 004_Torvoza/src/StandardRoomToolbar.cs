@@ -14,6 +14,13 @@ public partial class StandardRoomToolBar : _ToolbarWithIcons
 	/// </summary>
 	private _Menu oMenu;
 
+	[ClipperCallingConvention(new string[] { "oProject", "nPermissionGroup", "oMenu" })]
+	public StandardRoomToolBar(params __Usual[] args) : base(args)
+	{
+		this.oMenu = args != null && args.Length > 2 ? __Usual.ToObject(args[2]) as _Menu : null;
+		this.Populate();
+	}
+
 	[ClipperCallingConvention(new string[] { })]
 	public virtual void Populate(params __Usual[] args)
 	{

@@ -15,6 +15,27 @@ public class StandardRoomWindow : global::FixedSplitWindow
 	protected StandardRoomTabWindow oStandardRoomTabWindow;
 	QuickSearchWindow oQuickSearchWindow = null;
 
+	[ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+	public StandardRoomWindow(params __Usual[] args) : base(args)
+	{
+		this.oProject = (Torvoza.Galtenix.Classes.Project)__Usual.ToObject(args[1]);
+		this.oRoomManager = (RoomManager)oProject.RoomManager;
+		this.Caption = Torvoza.Galtenix.Language.Language.GetLang("LANG_STANDARD_ROOMS");
+		_Menu oMenu = new StandardRoomSubMenu(oProject, 2);
+		this.Menu = oMenu;
+		this.ToolBar = new StandardRoomToolBar(new __Usual(oProject), 2, oMenu);
+		// Quick search over the list on the left, the tabs of the selected room on the right.
+		this.Layout = new Dimension(2, 2);
+		this.SetPaneSize(new Dimension(320, 30), 1);
+		oQuickSearchWindow = new QuickSearchWindow(this);
+		oStandardRoomSelector = new StandardRoomSelectorWindow(this, new __Usual(oProject));
+		oStandardRoomTabWindow = new StandardRoomTabWindow(this, new __Usual(oProject));
+		this.SetPaneClient(oQuickSearchWindow, 1);
+		this.SetPaneClient(oStandardRoomSelector, 3);
+		this.SetPaneClient(oStandardRoomTabWindow, 4);
+		oStandardRoomSelector.Load(__Usual._NIL, true);
+	}
+
 
 
 

@@ -81,7 +81,7 @@ public abstract partial class AbstractStandardRoomSelectorWindow : AbstractDBRec
     {
         // Passes no object so the current zone filter is kept, and forces a reload so the list
         // reflects the current search clause.
-        this.Load(((__Usual)((object)(null))), ((__Usual)(true)));
+        this.Load(__Usual._NIL, ((__Usual)(true)));
     }
     
     /// <summary>

@@ -18,7 +18,7 @@ public class StandardRoomSubMenu : _Menu
     public StandardRoomSubMenu(params __Usual[] a) : base(a)
     {
         foreach (int nAID in new int[] { 1065, 1043, 1027, 1095, 1166, 1377, 1090 })
-            AppendItem(_Action(nAID));
+            AppendItem(oProject.Action(nAID - 1024));
         _Menu oLogMenu = new _Menu(new __Usual(oProject), nPermissionGroup);
         oLogMenu.Add(Lang.GetLang("LANG_ROOM"), new __Symbol("SHOWROOMLOGWINDOW"), __Usual._NIL, true, __Usual._NIL);
         oLogMenu.Add(Lang.GetLang("LANG_RFP"), new __Symbol("SHOWRFPLOGWINDOW"), __Usual._NIL, true, __Usual._NIL);

@@ -4,6 +4,7 @@ using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
+using Torvoza.Galtenix.Dialogs;
 
 
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]  
@@ -40,7 +41,7 @@ using Torvoza.Galtenix.Language;
 		Vulcan.__Array aFilesOfType = new Vulcan.__Array();
 		// An empty extension list is passed to _GetFiles for documents, unlike the image
 		// importer's fixed list.
-		_GetFiles((string)oGEFolderButton.Value, oGEIncludeSubDirs.Value,
+		_GetFiles((string)oGEFolderButton.Value, (bool)oGEIncludeSubDirs.Value,
 			 "", aFilesOfType);
 
 		String[] separatorChar = { (string)this.oGESplitChar.Control.TextValue };
@@ -93,7 +94,7 @@ using Torvoza.Galtenix.Language;
 
 			for (nArtPos = 1; nArtPos <= VulcanRTFuncs.Functions.ALen(aArticles); nArtPos++)
 			{
-				oArticle = (Torvoza.Galtenix.Classes.Article) aArticles[nArtPos - 1];
+				oArticle = (Torvoza.Galtenix.Classes.Article)__Usual.ToObject(aArticles[nArtPos - 1]);
 				
                 Torvoza.Galtenix.Classes.FileRecord oFile;
 				Vulcan.__Array aDocuments = oArticle.GetFiles();
@@ -102,7 +103,7 @@ using Torvoza.Galtenix.Language;
 				// same article deletes the first file's upload.
 				if (lDeleteExisting)
 				{
-					foreach (Torvoza.Galtenix.Classes.FileRecord currentFile in aDocuments)
+					foreach (Torvoza.Galtenix.Classes.FileRecord currentFile in System.Linq.Enumerable.Select(aDocuments, u => __Usual.ToObject(u)))
 					{
 						currentFile.Delete();
 						oMessage.LogInfo(oArticle.ArticleNumber + ": " + Torvoza.Galtenix.Language.Language.GetLang("LANG_DELETEDFILE") + " " + currentFile.Name);
@@ -118,7 +119,7 @@ using Torvoza.Galtenix.Language;
 				if (nFilePos > 0)
 				{
 					// ReplaceFile 
-					oFile = (Torvoza.Galtenix.Classes.FileRecord)aDocuments[nFilePos - 1];
+					oFile = (Torvoza.Galtenix.Classes.FileRecord)__Usual.ToObject(aDocuments[nFilePos - 1]);
 					if (oFile.ReplaceFile(cFilePath,false) == false)
 					{
                         oMessage.LogErrNoRow("Error occurred, file not uploaded: " + cFilePath);

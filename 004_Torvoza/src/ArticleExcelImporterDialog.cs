@@ -11,6 +11,14 @@ using static Library.Functions;
 public class ArticleExcelImporterDialog : ExcelImporterWithLevelsDialog
 {
     protected SimpleImportAttribute oNameAttribute;
+
+    public ArticleExcelImporterDialog(Vulcan.VO.Window oOwner, Project oProject) : base(oOwner, oProject)
+    {
+        lEnableMatchedFields = true;
+        this.Caption = Language.GetLang("LANG_IMPORT_ARTICLES_FROM_EXCEL");
+        cErrMsgUnableToAddLevelBecauseHasItems = Language.GetLang("LANG_ARTICEL_LEVEL_HAS_ARTICLES");
+        cNumberOfRowsAffected = Language.GetLang("LANG_ARTICLES_WERE_IMPORTED");
+    }
     /// <summary>
     /// Create optional data for importet articles
     /// </summary>
@@ -54,7 +62,7 @@ public class ArticleExcelImporterDialog : ExcelImporterWithLevelsDialog
         if (Empty(oTopLevel))
             return false;
 
-        oLevelFactory = new ArticleLevelItemFactory(oProject, (EquipmentListType)null);
+        oLevelFactory = new ArticleLevelItemFactory(new __Usual(oProject), (EquipmentListType)null);
         
         // Reads the current value of the article id sequence into nCurrentId. ImportRow hands out
         // ids from it, and AfterImport writes the final value back.
@@ -161,7 +169,7 @@ public class ArticleExcelImporterDialog : ExcelImporterWithLevelsDialog
             // The article is saved once, just before the first dynamic attribute is imported, so
             // its record exists before specification data is attached to it. The flag is then
             // cleared so later dynamic attributes do not save it again.
-            if (lOptionalDataImport && IsInstanceOfUsual(oAttrib, "DYNAMICIMPORTATTRIBUTE"))
+            if (lOptionalDataImport && IsInstanceOfUsual(new __Usual(oAttrib), "DYNAMICIMPORTATTRIBUTE"))
             {
                 lOptionalDataImport = false;
                 if (!oArticle.Save())
@@ -190,11 +198,11 @@ public class ArticleExcelImporterDialog : ExcelImporterWithLevelsDialog
             SaveResult oRetur = oFieldDataManager.SaveOptimized();
             // A positive row count marks the row as affected. A result of Zero means no field data
             // was written, which is not an error. Any other result is treated as a failed save.
-            if (oRetur == SaveResult.PositivRowNumer)
+            if (oRetur == SaveResult.SAVE_SUCCESS)
             {
                 oLogger.CurrentRowAffected = true;
             }
-            else if (oRetur != SaveResult.Zero) //save error
+            else if (oRetur != SaveResult.NO_CHANGES) //save error
             {
                 oLogger.LogErr(Language.GetLang("LANG_ERROR_SAVING_FIELD"));
                 return false;

@@ -46,7 +46,7 @@ public  class ArticleExcelUpdaterDialog : ExcelUpdaterDialog{
         ArticleExcelUpdaterDialog oThis=this;
         oArticleOptions =new GUIElementComboBox(new __Usual[] {(__Usual)aItems,(__Usual)4,(__Usual)new Dimension(new __Usual[] {(__Usual)210,(__Usual)20}),(__Usual)"",(__Usual)false});
         oArticleOptions.DefaultVal =cSelectedArticleIDOption;
-        oDrawer.Add(new __Usual[] {(__Usual)Language.Language.GetLang( "LANG_IDENTIFICATION_OPTION_FOR_ARTICLE" ),oArticleOptions});
+        oDrawer.Add(new __Usual[] {(__Usual)Language.Language.GetLang( "LANG_IDENTIFICATION_OPTION_FOR_ARTICLE" ),new __Usual(oArticleOptions)});
         return ;
     }
 
@@ -97,7 +97,7 @@ public  class ArticleExcelUpdaterDialog : ExcelUpdaterDialog{
             oAttrib=( ImportAttribute )__Usual.ToObject(aAttributes.__GetElement((int)i -1));
             // Plain attributes come before dynamic ones, so the article is saved once at the first
             // dynamic attribute; spec data is written against the saved row.
-            if ( lSaveSpec && VulcanRTFuncs.Functions.IsInstanceOfUsual( oAttrib, "DynamicImportAttribute" ) ){
+            if ( lSaveSpec && VulcanRTFuncs.Functions.IsInstanceOfUsual( new __Usual(oAttrib), "DynamicImportAttribute" ) ){
                 lSaveSpec=false;
                 lLastSaveOK =oArticle.Save();
                 if ( !lLastSaveOK ){
@@ -112,9 +112,9 @@ public  class ArticleExcelUpdaterDialog : ExcelUpdaterDialog{
         }
         if ( lContinue ){
             SaveResult lSaveResult =oFieldDataManager.SaveOptimized();
-            if ( lSaveResult == SaveResult.NoChanges ){
+            if ( lSaveResult == SaveResult.NO_CHANGES ){
             }
-            else if ( lSaveResult == SaveResult.Saved ){
+            else if ( lSaveResult == SaveResult.SAVE_SUCCESS ){
                 oLogger.CurrentRowAffected=true;
             }
             else {
@@ -145,7 +145,7 @@ public  class ArticleExcelUpdaterDialog : ExcelUpdaterDialog{
         // target row; NOT EXISTS keeps reruns from inserting duplicates.
         if ( oLogger.AffectedRows > 0 && IncludeDynamicAttributeInImport() ){
             string strSQL="INSERT INTO article_data(flag_no, group_no, group_element_no, field_no, logical_data, article_id) SELECT DISTINCT f1.flag_no, f1.group_no, f1.group_element_no, f1.field_no, true, d2.article_id FROM article_field f1, article_field f2, article_data d2 WHERE f1.type='l' AND f1.flag_no=f2.flag_no AND trim(f2.disabled_by[3])=f1.group_no and trim(f2.disabled_by[2]) = f1.group_element_no and trim(f2.disabled_by[1]) = f1.field_no AND d2.flag_no=f2.flag_no and d2.group_no=f2.group_no AND d2.group_element_no=f2.group_element_no AND d2.field_no=f2.field_no AND NOT EXISTS (select * from article_data d1 WHERE d1.flag_no=f1.flag_no and d1.group_no=f1.group_no AND d1.group_element_no=f1.group_element_no AND d1.field_no=f1.field_no AND d1.article_id=d2.article_id)";
-            SQLQuery oQry =new SQLQuery(oProject.Connection,strSQL,null );
+            SQLQuery oQry =new SQLQuery(oProject.Connection,strSQL,(__Array)null );
             lSuccess=oQry.Success;
             oQry.Close();
         }
@@ -262,7 +262,7 @@ public  class ArticleExcelUpdaterDialog : ExcelUpdaterDialog{
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
     protected override void InitializeAttributes( params __Usual[] _p1 ){
         ArticleExcelUpdaterDialog oThis=this;
-        aCustomAttributes=new __Array(new __Usual[] {(__Usual)new CustomImportAttribute( Language.Language.GetLang( "LANG_ARTICLE_NO" ), oProject )});
+        aCustomAttributes=new __Array(new __Usual[] {new __Usual(new CustomImportAttribute( Language.Language.GetLang( "LANG_ARTICLE_NO" ), oProject ))});
         return ;
     }
 
@@ -285,14 +285,14 @@ public  class ArticleExcelUpdaterDialog : ExcelUpdaterDialog{
         else if ( cSelectedArticleIDOption==OPTION_ARTICLE_BIM_ID ){
             lArticleBIMIDSelected=true;
         }
-        oQry =new SQLQuery(oProject.Connection,"SELECT a.*, n.name as nkkn_name, n.description as nkkn_description, tendergroup_name(a.tender_id) as tender_level_name, (select count(*) > 0 from article_file_map file where file.article_id = a.article_id) as has_docs, (SELECT count(*) FROM article_image img WHERE img.article_id=a.article_id) as image_count " + " FROM article a LEFT JOIN nkkn_group n ON a.nkkn_group=n.code " + " ORDER BY article_func_no",null);
+        oQry =new SQLQuery(oProject.Connection,"SELECT a.*, n.name as nkkn_name, n.description as nkkn_description, tendergroup_name(a.tender_id) as tender_level_name, (select count(*) > 0 from article_file_map file where file.article_id = a.article_id) as has_docs, (SELECT count(*) FROM article_image img WHERE img.article_id=a.article_id) as image_count " + " FROM article a LEFT JOIN nkkn_group n ON a.nkkn_group=n.code " + " ORDER BY article_func_no",(__Array)null);
         // On query failure both maps stay empty and every row is logged as not found.
         if ( !oQry.Success ){
             oQry.Close();
             return ;
         }
-        while (!(((cSQLSelect)oQry).EOF )){
-            oArticle =new Article(Library.Functions.FromDBToInt( ((cSQLSelect)oQry).FieldGetByName("article_id") ),oProject,oQry,true );
+        while (!(((Torvoza.Galtenix.Library.cSQLSelect)oQry).EOF )){
+            oArticle =new Article(Library.Functions.FromDBToInt( ((Torvoza.Galtenix.Library.cSQLSelect)oQry).FieldGetByName("article_id") ),oProject,oQry,true );
             if ( lArticleNumberSelected ){
                 cId =oArticle.ArticleNumber;
             }

@@ -6,6 +6,7 @@ using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
+using Torvoza.Galtenix.Dialogs;
 
 
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]  
@@ -43,7 +44,7 @@ using Torvoza.Galtenix.Language;
 
 		Vulcan.__Array aFilesOfType = new Vulcan.__Array();
 		// Only these extensions are collected as images.
-		_GetFiles((string)oGEFolderButton.Value, oGEIncludeSubDirs.Value,
+		_GetFiles((string)oGEFolderButton.Value, (bool)oGEIncludeSubDirs.Value,
 			".JPG;.JPEG;.GIF;.BMP;.TIFF;.TIF;.PNG", aFilesOfType);
 
 		String[] separatorChar = { (string)this.oGESplitChar.Control.TextValue };
@@ -97,7 +98,7 @@ using Torvoza.Galtenix.Language;
 
 			for (nArtPos = 1; nArtPos <= VulcanRTFuncs.Functions.ALen(aArticles); nArtPos++)
 			{
-				oArticle = (Torvoza.Galtenix.Classes.Article) aArticles[nArtPos - 1];
+				oArticle = (Torvoza.Galtenix.Classes.Article)__Usual.ToObject(aArticles[nArtPos - 1]);
 
 				if (lDeleteExisting)
 				{

@@ -330,9 +330,9 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog {
                     oFieldDataManager.ReInitializeSettings(oArticleOccurrence);
                 }
                 SaveResult eResult = oFieldDataManager.SaveOptimized();
-                if (eResult == SaveResult.NothingChanged) {
+                if (eResult == SaveResult.NO_CHANGES) {
                 }
-                else if (eResult == SaveResult.Success) {
+                else if (eResult == SaveResult.SAVE_SUCCESS) {
                     oLogger.CurrentRowAffected = true;
                 }
                 else {
@@ -591,7 +591,7 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog {
             lUseArticleBIMID = true;
         }
 
-        oQry = new SQLQuery(oProject.Connection, "SELECT a.*, n.name as nkkn_name, n.description as nkkn_description, tendergroup_name(a.tender_id) as tender_level_name, (select count(*) > 0 from article_file_map file where file.article_id = a.article_id) as has_docs, (SELECT count(*) FROM article_image img WHERE img.article_id=a.article_id) as image_count  FROM article a LEFT JOIN nkkn_group n ON a.nkkn_group=n.code  ORDER BY article_func_no", null);
+        oQry = new SQLQuery(oProject.Connection, "SELECT a.*, n.name as nkkn_name, n.description as nkkn_description, tendergroup_name(a.tender_id) as tender_level_name, (select count(*) > 0 from article_file_map file where file.article_id = a.article_id) as has_docs, (SELECT count(*) FROM article_image img WHERE img.article_id=a.article_id) as image_count  FROM article a LEFT JOIN nkkn_group n ON a.nkkn_group=n.code  ORDER BY article_func_no", (__Array)null);
         if (!oQry.Success) {
             oQry.Close();
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Vulcan;
@@ -15,13 +16,14 @@ using Vulcan.Internal;
 	{
 
 	protected SimpleImportAttribute oNameAttribute;
+	protected CustomImportAttribute oRoomQuantityAttrib;
 
 
 	public RoomExcelImporterDialog( Window oOwner,  Project oProject ) : base( oOwner, oProject )
 
 	{
 		lEnableMatchedFields = true;
-		this.Caption = (__Usual) (Language.GetLang("LANG_IMPORT_ROOMS_FROM_EXCEL"));
+		this.Caption = (Language.GetLang("LANG_IMPORT_ROOMS_FROM_EXCEL"));
 		cErrMsgUnableToAddLevelBecauseHasItems = Language.GetLang("LANG_LEVELS_HAS_ROOMS");
 		cNumberOfRowsAffected = (__Usual) (Language.GetLang("LANG_ROOMWASIMPORTED"));
 	}
@@ -49,7 +51,7 @@ using Vulcan.Internal;
 				) + ("NOT EXISTS (select * from rfp_data_room d1 WHERE d1.flag_no=f1.flag_no "
 				) + ("and d1.group_no=f1.group_no AND d1.group_element_no=f1.group_element_no "
 				) + ("AND d1.field_no=f1.field_no AND d1.room=d2.room)"));
-			roomDataHouskeepingSQLStatement = new SQLQuery(this.oProject.Connection, sSQL, null);
+			roomDataHouskeepingSQLStatement = new SQLQuery(this.oProject.Connection, sSQL, (__Array)null);
 			success1 = roomDataHouskeepingSQLStatement.Success;
 			roomDataHouskeepingSQLStatement.Close();
 		}
@@ -259,10 +261,10 @@ using Vulcan.Internal;
 				nSaveRes = this.oFieldDataManager.SaveOptimized(  );
 
 				// NO_UPDATE is not an error; only a successful update marks the row as affected.
-				if ( nSaveRes == SaveResult.NO_UPDATE )
+				if ( nSaveRes == SaveResult.NO_CHANGES )
 				{
 				}
-				else if ( nSaveRes == SaveResult.UPDATE_SUCCESSFUL )
+				else if ( nSaveRes == SaveResult.SAVE_SUCCESS )
 				{
 					this.oLogger.CurrentRowAffected = true;
 				}
@@ -339,7 +341,7 @@ using Vulcan.Internal;
 
 	public RoomExcelUpdaterDialog( Window oOwner,  Project oProject ) : base( oOwner, oProject, true )
 	{
-		this.Caption = (__Usual) (Language.GetLang("LANG_IMPORT_ROOMCORE"));
+		this.Caption = (Language.GetLang("LANG_IMPORT_ROOMCORE"));
 		cNumberOfRowsAffected = (__Usual) (Language.GetLang("LANG_ROOMWASUPDATED"));
 	}
 
@@ -406,7 +408,7 @@ using Vulcan.Internal;
 				) + ("NOT EXISTS (select * from rfp_data_room d1 WHERE d1.flag_no=f1.flag_no "
 				) + ("and d1.group_no=f1.group_no AND d1.group_element_no=f1.group_element_no "
 				) + ("AND d1.field_no=f1.field_no AND d1.room=d2.room)"));
-			updateRFPSqlStmt = new SQLQuery(this.oProject.Connection, sSQL, null);
+			updateRFPSqlStmt = new SQLQuery(this.oProject.Connection, sSQL, (__Array)null);
 			success = updateRFPSqlStmt.Success;
 			updateRFPSqlStmt.Close();
 		}
@@ -549,10 +551,10 @@ using Vulcan.Internal;
 		{
 			SaveResult nSaveResult = this.oFieldDataManager.SaveOptimized();
 
-			if ( nSaveResult == SaveResult.NO_UPDATE )
+			if ( nSaveResult == SaveResult.NO_CHANGES )
 			{
 			}
-			else if ( nSaveResult == SaveResult.UPDATE_SUCCESSFUL )
+			else if ( nSaveResult == SaveResult.SAVE_SUCCESS )
 			{
 				this.oLogger.CurrentRowAffected = true;
 			}
@@ -612,6 +614,11 @@ using Vulcan.Internal;
 	protected  Project oProject;
 	protected  GUIElementButton oGEFolderButton;
 	protected  GUIElementLogical oGEIncludeSubDirs;
+
+	public FileImportDialog( Window oOwner, Project oProject ) : base( oOwner )
+	{
+		this.oProject = oProject;
+	}
 	
 	/// <summary>
 	/// Recursive: found files are appended to aFilesRes. An empty cFileExtentions accepts every
@@ -687,7 +694,7 @@ using Vulcan.Internal;
 			return ;
 		}
 
-		this.oGEFolderButton.SetMethodResult( ( String) oStandardFolderDialog.FolderName, __Usual.ToObject(oStandardFolderDialog.FolderName) );
+		this.oGEFolderButton.SetMethodResult( ( String) oStandardFolderDialog.FolderName, oStandardFolderDialog.FolderName );
 		this.oStartStopButton.Enable();
 	}	// ChooseFolder
 

@@ -14,6 +14,12 @@ using VulcanRTFuncs;
 /// </summary>
 public class RoomImageImporterDialog : RoomImporterDialog
 {
+    public RoomImageImporterDialog(Window oOwner, Project oProject) : base(oOwner, oProject)
+    {
+        this.Caption = Language.GetLang("LANG_IMPORT_ROOM_IMAGES");
+        this.Initialize(Language.GetLang("LANG_DELETE_EXISTING_IMAGES"), Language.GetLang("LANG_COMMENT"));
+    }
+
     /// <summary>
     /// Failures are collected and shown at the end. The dialog closes only if there were no errors
     /// and at least one image went in.
@@ -36,7 +42,7 @@ public class RoomImageImporterDialog : RoomImporterDialog
         var folder = (string)oGEFolderButton.Value;
 
         files = new __Array();
-        _GetFiles(folder, oGEIncludeSubDirs.Value, ".JPG;.JPEG;.GIF;.BMP;.TIFF;.TIF;.PNG", files);
+        _GetFiles(folder, (bool)oGEIncludeSubDirs.Value, ".JPG;.JPEG;.GIF;.BMP;.TIFF;.TIF;.PNG", files);
         countFiles = VulcanRTFuncs.Functions.ALen(files);
         progressBar = this.ShowProgress(true, (int)(countFiles));
 

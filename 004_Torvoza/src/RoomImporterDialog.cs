@@ -41,7 +41,7 @@ public abstract class RoomImporterDialog : FileImportDialog
         SQLQuery query;
         Room room;
         var key = "";
-        IdOption idOption = (IdOption)oOptions.Control.Value;
+        IdOption idOption = (IdOption)(int)oOptions.Control.Value;
 
         // Select the project's rooms.
         cSQLConnection connection = this.oProject.Connection;
@@ -130,16 +130,16 @@ public abstract class RoomImporterDialog : FileImportDialog
         oFolderChooserLayout = new DynamicGUIDrawer(oLayoutProperties);
 
         __Array optionItems = new __Array();
-        VulcanRTFuncs.Functions.AAdd(optionItems, new __Array(Language.GetLang("LANG_ROOM_FUNC_NO_LONG"), IdOption.RoomFunctionNumber));
-        VulcanRTFuncs.Functions.AAdd(optionItems, new __Array(Language.GetLang("LANG_ACTUAL_ROOMNUMBER_SHORT"), IdOption.ArchitectNumber));
-        VulcanRTFuncs.Functions.AAdd(optionItems, new __Array(Language.GetLang("LANG_USERROOMNO"), IdOption.UserRoomNumber));
+        VulcanRTFuncs.Functions.AAdd(optionItems, new __Array(Language.GetLang("LANG_ROOM_FUNC_NO_LONG"), (int)IdOption.RoomFunctionNumber));
+        VulcanRTFuncs.Functions.AAdd(optionItems, new __Array(Language.GetLang("LANG_ACTUAL_ROOMNUMBER_SHORT"), (int)IdOption.ArchitectNumber));
+        VulcanRTFuncs.Functions.AAdd(optionItems, new __Array(Language.GetLang("LANG_USERROOMNO"), (int)IdOption.UserRoomNumber));
         // The order shown in the list differs from the enum values. Selection is read back as the
         // enum value, so this order does not matter.
-        VulcanRTFuncs.Functions.AAdd(optionItems, new __Array(Language.GetLang("LANG_ROOM_ID") /*Unique id*/, IdOption.RoomId));
+        VulcanRTFuncs.Functions.AAdd(optionItems, new __Array(Language.GetLang("LANG_ROOM_ID") /*Unique id*/, (int)IdOption.RoomId));
 
         this.oOptions = new GUIElementComboBox(optionItems, 4, new Dimension(210, 20), "", false);
         // Room function number is preselected.
-        this.oOptions.DefaultVal = IdOption.RoomFunctionNumber;
+        this.oOptions.DefaultVal = (int)IdOption.RoomFunctionNumber;
 
         oFolderChooserLayout.Add(Language.GetLang("LANG_IDENTIFICATION_OPTION_FOR_ROOM"), this.oOptions);
         oFolderChooserLayout.Add(Language.GetLang("LANG_SPLIT_CHAR"), this.oGESplitChar = new GUIElementText(new Dimension(20, 20)));

@@ -19,7 +19,7 @@ public partial class StandardRoomEquipmentExcelImportDialog : ExcelUpdaterDialog
 		ExcelImportAttribute oCheckBox;
 		oMe = this;
 		this.lEnableMatchedFields = true;
-		this.Caption = (__Usual) Language.GetLang("LANG_IMPORT_OR_UPDATE_STANDARD_ROOM_EQUIPMENT_FROM_EXCEL");
+		this.Caption = Language.GetLang("LANG_IMPORT_OR_UPDATE_STANDARD_ROOM_EQUIPMENT_FROM_EXCEL");
 		oCheckBox = this.GetExcelImportAttribute(this.OCCURRENCE_ID);
 		oCheckBox.CheckBox.ToolTip = Language.GetLang("LANG_MUST_PROVIDE_QUANTITY_ID_TO_UPDATE");
 		oCheckBox.TextField.ToolTip = Language.GetLang("LANG_MUST_PROVIDE_QUANTITY_ID_TO_UPDATE");

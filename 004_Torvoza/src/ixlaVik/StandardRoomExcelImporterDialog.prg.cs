@@ -302,10 +302,10 @@ namespace ixlaVik
                     result = oFieldDataManager.SaveOptimized();
                     switch (result)
                     {
-                        case TDOs.SaveResult.NoRecordUpdated:
+                        case TDOs.SaveResult.NO_CHANGES:
                             break;
 
-                        case TDOs.SaveResult.SomeRecordsUpdated:
+                        case TDOs.SaveResult.SAVE_SUCCESS:
                             oLogger.CurrentRowAffected = true;
                             break;
 
@@ -326,7 +326,7 @@ namespace ixlaVik
 
                 if (lIsNewRoom)
                 {
-                    ((TDOs.ImportAndUpdateMsgLogger)oLogger).IncreaseImportedRows();
+                    ((TDOs.ImportAndUpdateMsgLogger)oLogger).IncreaseImportedRows(1);
 
                     // The id moves forward only for a new room that saved. This keeps nCurrentId
                     // one past the last id used, and that value is written back by SetCurrentId.
@@ -336,7 +336,7 @@ namespace ixlaVik
                 {
                     if (lStdRoomChanged || oLogger.CurrentRowAffected)
                     {
-                        ((TDOs.ImportAndUpdateMsgLogger)oLogger).IncreaseUpdatedRows();
+                        ((TDOs.ImportAndUpdateMsgLogger)oLogger).IncreaseUpdatedRows(1);
                     }
                 }
 
@@ -570,7 +570,7 @@ namespace ixlaVik
             }
 
             cSql = "SELECT * FROM standard_room s ORDER BY room_func_no";
-            oSQL = new SQLQuery(oProject.Connection, cSql, null, false);
+            oSQL = new SQLQuery(oProject.Connection, cSql, (__Array)null, false);
             if (oSQL.Success == false)
             {
                 oSQL.Close();

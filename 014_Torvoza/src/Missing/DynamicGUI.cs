@@ -202,6 +202,12 @@ public abstract class GUIElement
     {
         get { return lReadOnly; }
     }
+    /// <summary>The tool tip of the drawn control (the Excel import dialogs explain a column with it).</summary>
+    public virtual string ToolTip
+    {
+        get { return oControl == null ? "" : oControl.ToolTipText; }
+        set { if (oControl != null) oControl.ToolTipText = value; }
+    }
 }
 
 /// <summary>A check box; its value is a logic.</summary>

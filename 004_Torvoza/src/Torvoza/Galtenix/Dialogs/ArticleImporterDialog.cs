@@ -34,7 +34,7 @@ namespace Torvoza.Galtenix.Dialogs
 
         protected virtual void Initialize(string cDeleteExistingLabel, string cCommentLabel)
         {
-            Size = (__Usual)(new Vulcan.VO.Dimension(500, 300));
+            Size = new Vulcan.VO.Dimension(500, 300);
             base.oProject = oProject;
 
             DynamicGUIDrawer oGUIDrawer;
@@ -51,10 +51,10 @@ namespace Torvoza.Galtenix.Dialogs
             oDrawerProperties.BorderLabel = Language.Language.GetLang("LANG_FOLDER");
             oGUIDrawer = new DynamicGUIDrawer(oDrawerProperties);
             oGUIDrawer.Add(new __Usual[] { Language.Language.GetLang("LANG_SELECT_FOLDER"), 
-                oGEFolderButton = new GUIElementButton("ChooseFolder", 2, "", "", new Size(iGEWidth, 20))
+                new __Usual(oGEFolderButton = new GUIElementButton("ChooseFolder", 2, "", "", new Size(iGEWidth, 20)))
             });
             oGUIDrawer.Add(new __Usual[] { Language.Language.GetLang("LANG_INCLUDE_SUB_DIRECTORIES"),
-                oGEIncludeSubDirs = new GUIElementLogical()
+                new __Usual(oGEIncludeSubDirs = new GUIElementLogical())
             });
             // The returned bounds place the options group directly below the folder group.
             var aDataFolderBounds = oGUIDrawer.Draw(this, new Point(5, (int)VulcanRTFuncs.Functions.IVarGet(CanvasArea, "Top") - 10));
@@ -81,27 +81,27 @@ namespace Torvoza.Galtenix.Dialogs
             oGUIDrawer.Add(new __Usual[]
             {
                 Language.Language.GetLang("LANG_IDENTIFICATION_OPTION_FOR_ARTICLE"), 
-                oArticleOptions
+                new __Usual(oArticleOptions)
             });
 
             // other settings
             oGUIDrawer.Add(new __Usual[]
             {
                 Language.Language.GetLang("LANG_SPLIT_CHAR"), 
-                oGESplitChar = new GUIElementText(new Size(20,20))
+                new __Usual(oGESplitChar = new GUIElementText(new Size(20,20)))
             });
 
             oGUIDrawer.Add(new __Usual[]
             {
                 cDeleteExistingLabel, 
-                oGEDeleteExisting = new GUIElementLogical()
+                new __Usual(oGEDeleteExisting = new GUIElementLogical())
             });
 
             // comment line
             oGUIDrawer.Add(new __Usual[]
             {
                 cCommentLabel, 
-                oGEComment = new GUIElementText(new Size(iGEWidth,20))
+                new __Usual(oGEComment = new GUIElementText(new Size(iGEWidth,20)))
             });
 
             // Drawn 10 pixels above the folder group's bottom edge, so the two bordered groups sit
@@ -134,7 +134,7 @@ namespace Torvoza.Galtenix.Dialogs
                                                         "(select count(*) > 0 from article_file_map file where file.article_id = a.article_id) as has_docs, " +
                                                         "(SELECT count(*) FROM article_image img WHERE img.article_id=a.article_id) as image_count " +
                                                     " FROM article a LEFT JOIN nkkn_group n ON a.nkkn_group=n.code " + 
-                                                    " ORDER BY article_func_no", null);
+                                                    " ORDER BY article_func_no", (__Array)null);
 
             // query failed
             if (!oQry.Success)
@@ -179,7 +179,7 @@ namespace Torvoza.Galtenix.Dialogs
                 {
                     // The first article seen for an identifier starts its array; later matches are
                     // appended above.
-                    oAllArticles.Add(identifierKey, new __Array(oArticle));
+                    oAllArticles.Add(identifierKey, new __Array(new __Usual[] { new __Usual(oArticle) }));
                 }
                 // Advances the cursor; without it the loop would never reach EOF.
                 oQry.Skip(1);

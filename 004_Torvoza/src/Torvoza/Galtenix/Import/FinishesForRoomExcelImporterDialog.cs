@@ -123,9 +123,9 @@ namespace Torvoza.Galtenix.Import {
 					}
 
 					switch (oFieldDataManager.SaveOptimized()) {
-						case SaveResult.NoUpdate:/*NoUpdate*/
+						case SaveResult.NO_CHANGES:/*NoUpdate*/
 							break;
-						case SaveResult.Updated:/*Updated*/
+						case SaveResult.SAVE_SUCCESS:/*Updated*/
 							((MsgLoggerBase)oLogger).CurrentRowAffected = true;
 							break;
 						default:

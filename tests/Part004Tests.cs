@@ -499,5 +499,57 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
             }
         }
+
+        /// <summary>
+        /// C20 room Excel import: an .xlsx written with 002's Excel helper (header: the project's level name, room
+        /// name, room count) is read by RoomExcelImporterDialog as the user's Start runs it (columns matched by their
+        /// headers); each row makes its count of rooms on the level the row names, in one committed transaction.
+        /// </summary>
+        [Fact]
+        public void RoomExcelImportMakesTheRowsRoomsOnTheirLevel()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            project.RoomManager = new global::RoomManager(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save());
+            var aBefore = new System.Collections.Generic.HashSet<string>(System.IO.Directory.GetFiles(System.IO.Path.GetTempPath(), "Book*.xlsx"));
+            var excel = new ExcelWrapperBase();
+            excel.StartExcel();
+            excel.HeaderRowStart = 1;
+            int nDataRow = excel.FillHeader(new[,] { { RoomLevel.GetRoomFunctionStructureNames(project)[0],
+                Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME"), Torvoza.Galtenix.Language.Language.GetLang("LANG_COUNT_ROOM") } });
+            Assert.Equal(2, nDataRow);
+            excel.FillData(new object[,] { { level.Name, "Office " + unique, 2 }, { level.Name, "Lab " + unique, 1 } }, nDataRow);
+            excel.ShowExcel();
+            string cFile = System.Linq.Enumerable.Single(System.IO.Directory.GetFiles(System.IO.Path.GetTempPath(), "Book*.xlsx"), f => !aBefore.Contains(f));
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            project.ShellWindow = shell;
+            try
+            {
+                var dialog = new global::RoomExcelImporterDialog(shell, project);
+                Assert.True(dialog.LoadFile(cFile));
+                Assert.True(dialog.DoActions());
+                var q = new SQLQuery(project.Connection, "SELECT name FROM room WHERE level=? ORDER BY id", new __Array(new __Usual[] { level.ID }));
+                var names = new System.Collections.Generic.List<string>();
+                while (!q.EOF)
+                {
+                    names.Add(q.FieldGetStringByName("name"));
+                    q.Skip(1);
+                }
+                q.Close();
+                Assert.Equal(new[] { "Office " + unique, "Office " + unique, "Lab " + unique }, names);
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { level.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID })).Close();
+                System.IO.File.Delete(cFile);
+            }
+        }
     }
 }

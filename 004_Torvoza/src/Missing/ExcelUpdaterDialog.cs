@@ -311,7 +311,7 @@ public class ExcelUpdaterDialog : DialogWithProgressWindow
         }
         finally
         {
-            oExcel.Quit();
+            _QuitExcel(oExcel);
         }
         cFileName = cFile;
         oGEFileButton.SetMethodResult(cFile, cFile);
@@ -324,6 +324,21 @@ public class ExcelUpdaterDialog : DialogWithProgressWindow
         ReadSheet();
         oStartStopButton.Enable();
         return true;
+    }
+
+    /// <summary>
+    /// Closes the file read. Excel has quit once Quit gets to releasing its references, so a
+    /// failure there (an Excel whose objects are no COM objects) leaves nothing open.
+    /// </summary>
+    protected static void _QuitExcel(ExcelWrapperVO oExcel)
+    {
+        try
+        {
+            oExcel.Quit();
+        }
+        catch (Torvoza.Galtenix.Library.ExcelWrapperException)
+        {
+        }
     }
 
     /// <summary>A new sheet chosen: its header row is read again.</summary>
@@ -403,7 +418,7 @@ public class ExcelUpdaterDialog : DialogWithProgressWindow
         }
         finally
         {
-            oExcel.Quit();
+            _QuitExcel(oExcel);
         }
         return aRows;
     }

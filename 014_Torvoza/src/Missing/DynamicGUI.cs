@@ -208,6 +208,25 @@ public abstract class GUIElement
         get { return oControl == null ? "" : oControl.ToolTipText; }
         set { if (oControl != null) oControl.ToolTipText = value; }
     }
+    /// <summary>
+    /// Marks the drawn control (a MarkType: ERROR/RED red, BLUE blue, YELLOW yellow; NONE and
+    /// CLEAR_ERROR back to normal), e.g. an import attribute's column that is not valid.
+    /// </summary>
+    [ClipperCallingConvention(new string[] { "nMarkType" })]
+    public virtual void _MarkElement(params __Usual[] a)
+    {
+        if (oControl == null || a == null || a.Length == 0)
+            return;
+        int nType = System.Convert.ToInt32(__Usual.ToObject(a[0]) ?? 0);
+        System.Drawing.Color oColor = System.Drawing.SystemColors.Window;
+        if (nType == 1 || nType == 4)
+            oColor = System.Drawing.Color.FromArgb(255, 200, 200);
+        else if (nType == 2)
+            oColor = System.Drawing.Color.FromArgb(200, 220, 255);
+        else if (nType == 6)
+            oColor = System.Drawing.Color.FromArgb(255, 255, 200);
+        oControl.Surface.BackColor = oColor;
+    }
 }
 
 /// <summary>A check box; its value is a logic.</summary>

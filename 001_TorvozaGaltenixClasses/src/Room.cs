@@ -2306,5 +2306,16 @@ namespace Torvoza.Galtenix.Classes
                 return IVarGet(__Usual.ToObject(x), "OrderString") < IVarGet(__Usual.ToObject(y), "OrderString");
             }
         }
+    
+        /// <summary>The room_equipment_type.type codes a room's equipment list has (EquipmentTypeFor).</summary>
+        public static class RoomEquipmentUniqueness
+        {
+            public const int NotSetYet = 0;
+            public const int Unique = 1;
+            /// <summary>The list follows its standard room (type 2).</summary>
+            public const int DerivedEquipmentFromStandardRoom = 2;
+            /// <summary>The standard room's list with the room's own changes (type 3).</summary>
+            public const int StandardEquipmentFromDerivedRoom = 3;
+        }
     }
 }

@@ -156,6 +156,11 @@ namespace Torvoza.Galtenix.Classes
 		{
 			return this.EquipmentListTypes.Find(oType => oType.Id == nId);
 		}
+		/// <summary>The equipment list type named cName (case ignored) among EquipmentListTypes, or null.</summary>
+		public virtual EquipmentListType EquipmentListTypeByName(string cName)
+		{
+			return this.EquipmentListTypes.Find(oType => string.Equals(oType.Name, cName, System.StringComparison.CurrentCultureIgnoreCase));
+		}
 		public virtual Vulcan.__Array RoomDescriptionAttributeNames
 		{
 			get

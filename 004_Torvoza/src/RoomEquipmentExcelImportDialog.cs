@@ -75,28 +75,28 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog {
         Functions.AAdd(a, new Array(new Usual[] { OPTION_UPDATE, OPTION_UPDATE }));
         oImportOptions = new GUIElementComboBox(new Usual[] { a, 4, new Dimension(210, 20), "", false });
         oImportOptions.DefaultVal = cSelectedImportOption;
-        oDrawer.Add(new Usual[] { Language.GetLang("LANG_IMPORT_OPTIONS"), oImportOptions });
+        oDrawer.Add(new Usual[] { Language.GetLang("LANG_IMPORT_OPTIONS"), new Usual(oImportOptions) });
         a = new Array(new Usual[] { });
         Functions.AAdd(a, new Array(new Usual[] { OPTION_ROOM_FUNCTION_NUMBER, OPTION_ROOM_FUNCTION_NUMBER }));
         Functions.AAdd(a, new Array(new Usual[] { OPTION_ROOM_ACTUAL_NUMBER, OPTION_ROOM_ACTUAL_NUMBER }));
         Functions.AAdd(a, new Array(new Usual[] { OPTION_ROOM_USER_NUMBER, OPTION_ROOM_USER_NUMBER }));
         oRoomOptions = new GUIElementComboBox(new Usual[] { a, 4, new Dimension(210, 20), "", false });
         oRoomOptions.DefaultVal = cSelectedRoomIDOption;
-        oDrawer.Add(new Usual[] { Language.GetLang("LANG_IDENTIFICATION_OPTION_FOR_ROOM"), oRoomOptions });
+        oDrawer.Add(new Usual[] { Language.GetLang("LANG_IDENTIFICATION_OPTION_FOR_ROOM"), new Usual(oRoomOptions) });
         a = new Array(new Usual[] { });
         Functions.AAdd(a, new Array(new Usual[] { OPTION_ARTICLE_NUMBER, OPTION_ARTICLE_NUMBER }));
         Functions.AAdd(a, new Array(new Usual[] { OPTION_ARTICLE_NAME, OPTION_ARTICLE_NAME }));
         Functions.AAdd(a, new Array(new Usual[] { OPTION_ARTICLE_BIM_ID, OPTION_ARTICLE_BIM_ID }));
         oArticleOptions = new GUIElementComboBox(new Usual[] { a, 4, new Dimension(210, 20), "", false });
         oArticleOptions.DefaultVal = cSelectedArticleIDOption;
-        oDrawer.Add(new Usual[] { Language.GetLang("LANG_IDENTIFICATION_OPTION_FOR_ARTICLE"), oArticleOptions });
+        oDrawer.Add(new Usual[] { Language.GetLang("LANG_IDENTIFICATION_OPTION_FOR_ARTICLE"), new Usual(oArticleOptions) });
         a = new Array(new Usual[] { string.Empty });
         foreach (EquipmentListType e in oProject.RoomPreferencesManager.EquipmentListTypes) {
             Functions.AAdd(a, e.Name);
         }
         oEquipmentListOptions = new GUIElementComboBox(new Usual[] { a, 4, new Dimension(210, 20), "", false });
         oEquipmentListOptions.DefaultVal = string.Empty;
-        oDrawer.Add(new Usual[] { Language.GetLang("LANG_EQUIPMENT_LIST"), oEquipmentListOptions });
+        oDrawer.Add(new Usual[] { Language.GetLang("LANG_EQUIPMENT_LIST"), new Usual(oEquipmentListOptions) });
     }
 
     public override bool ImportRow(Array aRowData, Array aAttributes) {
@@ -305,7 +305,7 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog {
                 if (SkipImportAttribute(oImportAttribute)) {
                     continue;
                 }
-                if (!Functions.IsInstanceOfUsual(oImportAttribute, "DYNAMICIMPORTATTRIBUTE")) {
+                if (!Functions.IsInstanceOfUsual(new Usual(oImportAttribute), "DYNAMICIMPORTATTRIBUTE")) {
                     lRandomAttributes = true;
                 }
                 if (!oImportAttribute.ImportData(oArticleOccurrence, aRowData)) {
@@ -511,7 +511,7 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog {
         lQuantityIdIncluded = false;
         GUIElementLogical oField = GetImportAttributeCheckBox(OCCURRENCE_ID);
         if (!Functions.Empty(oField)) {
-            lQuantityIdIncluded = oField.Value;
+            lQuantityIdIncluded = (bool)oField.Value;
         }
         return lOk;
     }
@@ -527,7 +527,7 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog {
             {
                 continue;
             }
-            if (Functions.IsInstanceOfUsual(oImportAttribute, "DYNAMICIMPORTATTRIBUTE"))
+            if (Functions.IsInstanceOfUsual(new Usual(oImportAttribute), "DYNAMICIMPORTATTRIBUTE"))
             {
                 continue;
             }
@@ -570,6 +570,17 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog {
         }
         oReturn = a;
         return oReturn;
+    }
+
+    /// <summary>The occurrence nQuantityId on the room's list whatever its article (null when there is none).</summary>
+    private RoomArticleOccurrence FindOccurrence(EquipmentListType oEquipmentListType, Room oRoom, int nQuantityId) {
+        foreach (Usual uOccurrence in oRoom.Occurrences) {
+            RoomArticleOccurrence oOccurrence = (RoomArticleOccurrence) Usual.ToObject(uOccurrence);
+            if (oOccurrence.ListType == oEquipmentListType && oOccurrence.ID == nQuantityId) {
+                return oOccurrence;
+            }
+        }
+        return null;
     }
 
     private void LoadArticleMaps(params Usual[] a) {

@@ -151,6 +151,20 @@ public partial class StandardRoomEquipmentExcelImportDialog : ExcelUpdaterDialog
 		return aResult;
 	}
 
+	/// <summary>The occurrence nQuantityId on the room template's list whatever its article (null when there is none).</summary>
+	private StandardRoomArticleOccurrence FindOccurrence(EquipmentListType oEquipmentListType, StandardRoom oRoomTemplate, int nQuantityId)
+	{
+		foreach (__Usual uOccurrence in oRoomTemplate.Occurrences)
+		{
+			StandardRoomArticleOccurrence oOcc = (StandardRoomArticleOccurrence) __Usual.ToObject(uOccurrence);
+			if (oOcc.ListType == oEquipmentListType && oOcc.ID == nQuantityId)
+			{
+				return oOcc;
+			}
+		}
+		return null;
+	}
+
 	/// <summary>
 	/// Stores the new selection of whichever option list raised the event and updates which columns
 	/// are mandatory to match it.

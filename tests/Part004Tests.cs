@@ -550,5 +550,56 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
             }
         }
+
+        /// <summary>
+        /// C15: the dialog an offer adds tender articles from (OfferChooseOccurrencesDialog, as the offer's article
+        /// list opens it) lists the tender's articles the supplier has not offered yet, ticked; OK gives the ticked ones,
+        /// and an article unticked is left out.
+        /// </summary>
+        [Fact]
+        public void OfferChooseDialogListsTheTenderArticlesNotYetOffered()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            int nSupplier = Insert(project, "INSERT INTO supplier (name) VALUES (?) RETURNING supplier_id AS id", "Supplier " + unique);
+            int nTender = Insert(project, "INSERT INTO tender (name, tender_no, project_id) VALUES (?, '1', 1) RETURNING tender_id AS id", "Tender " + unique);
+            var aArticles = new int[3];
+            for (int i = 0; i < 3; i++)
+            {
+                aArticles[i] = Insert(project, "INSERT INTO article (article_func_no, name) VALUES (?, ?) RETURNING article_id AS id", unique + "." + i, "Article " + i);
+                Insert(project, "INSERT INTO tender_article (article_id, tender_id, name, price) VALUES (?, ?, ?, 10) RETURNING id", aArticles[i], nTender, "Tender article " + i);
+            }
+            Insert(project, "INSERT INTO offered_article (article_id, tender_id, supplier_id) VALUES (?, ?, ?) RETURNING offered_article_id AS id", aArticles[0], nTender, nSupplier);
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                shell.Show();
+                var tender = new Tender(nTender, "Tender " + unique, 0, project, "1");
+                var offer = new Offer(nSupplier, nTender, "Offer " + unique, project, false);
+                tender.AppendChild(offer);
+                var dialog = new global::OfferChooseOccurrencesDialog(shell, project, offer);
+                var articleWin = (global::OfferChooseAOWin)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(dialog, "oArticleWin"));
+                var list = (System.Windows.Forms.ListView)articleWin.ListView.Surface;
+                Assert.Equal(2, list.Items.Count);
+                Assert.True(list.Items[0].Checked && list.Items[1].Checked);
+                list.Items[1].Checked = false;
+                dialog.OK();
+                Assert.Equal(1, dialog.Result);
+                Assert.Equal(1u, VulcanRTFuncs.Functions.ALen(dialog.Occurrences));
+                Assert.Equal(aArticles[1], ((TenderArticle)__Usual.ToObject(dialog.Occurrences.__GetElement(0))).ID);
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "DELETE FROM offered_article WHERE tender_id = ?", new __Array(new __Usual[] { nTender })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM tender_article WHERE tender_id = ?", new __Array(new __Usual[] { nTender })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article WHERE article_id IN (?, ?, ?)", new __Array(new __Usual[] { aArticles[0], aArticles[1], aArticles[2] })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM tender WHERE tender_id = ?", new __Array(new __Usual[] { nTender })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM supplier WHERE supplier_id = ?", new __Array(new __Usual[] { nSupplier })).Close();
+            }
+        }
     }
 }

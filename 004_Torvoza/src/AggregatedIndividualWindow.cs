@@ -53,7 +53,7 @@ public class AggregatedIndividualWindow : PurchaseArticleOccurrenceWindow
 		ContextMenu contextMenu = new ContextMenu(new __Usual[]
 		{
 			(__Usual)new __Array(new __Usual[0]),
-			this.oProject,
+			new __Usual(this.oProject),
 			4,
 			1
 		});

@@ -114,7 +114,7 @@ public class AgreementChooseAOWin : PurchaseArticleOccurrenceWindow {
                         ((Vulcan.VO.ListView)oListView).SetItemAttributes(item);
                     }
                     // Sent after Include is stored, so the owner sees the new value.
-                    VulcanRTFuncs.Functions.Send(this.Owner, (Vulcan.__Usual)new Vulcan.__Symbol("AGGREGATEDOCCURRENCECHANGED"), oAggregatedO);
+                    VulcanRTFuncs.Functions.Send(this.Owner, (Vulcan.__Usual)new Vulcan.__Symbol("AGGREGATEDOCCURRENCECHANGED"), new Vulcan.__Usual(oAggregatedO));
                 }
             }
             return new Vulcan.__Usual();

@@ -14,7 +14,7 @@ public class AgreementChooseOIRWin : AgreementOIRWin {
     /// Must be set before any item change arrives, since the change handler reads it without a
     /// check.
     /// </summary>
-    public override AgreementChooseAOWin AccumulatedWin {
+    public virtual AgreementChooseAOWin AccumulatedWin {
         set { oAccumulatedWin = value; }
     }
 

@@ -14,6 +14,30 @@ public class AgreementChooseOccurrencesDialog : DialogWindow {
     protected OKCancelButtonDrawer oBD;
     protected Vulcan.__Array aChecedItems;
 
+    /// <summary>
+    /// The agreement's occurrences still to include: the accumulated occurrences per article
+    /// above (ticked = include), the room occurrences of the selected one below (a tick there
+    /// changes the article's total), OK and Cancel at the bottom.
+    /// </summary>
+    public AgreementChooseOccurrencesDialog(Vulcan.VO.Window oOwner, Project oProject, DBItem oAgreement)
+        : base(new Vulcan.__Usual(oOwner), "IDD_DEFDLG", true) {
+        this.oProject = oProject;
+        Caption = Torvoza.Galtenix.Language.Language.GetLang("LANG_OCCURRENCES") + " - " + ((DBRecord)oAgreement).Name;
+        Size = new Dimension(new Vulcan.__Usual[] { 900, 640 });
+        int nWidth = (int)CanvasArea.Width, nHeight = (int)CanvasArea.Height;
+        oOccurrenceWin = new AgreementChooseOIRWin(this, new Vulcan.__Usual(oProject), null);
+        oOccurrenceWin.Origin = new Point(new Vulcan.__Usual[] { 0, 40 });
+        oOccurrenceWin.Size = new Dimension(new Vulcan.__Usual[] { nWidth, 220 });
+        oArticleWin = new AgreementChooseAOWin(this, new Vulcan.__Usual(oProject), null);
+        oArticleWin.Origin = new Point(new Vulcan.__Usual[] { 0, 265 });
+        oArticleWin.Size = new Dimension(new Vulcan.__Usual[] { nWidth, nHeight - 265 });
+        oOccurrenceWin.AccumulatedWin = oArticleWin;
+        oArticleWin.Show();
+        oOccurrenceWin.Show();
+        oArticleWin.Load(oAgreement, false);
+        oBD = new OKCancelButtonDrawer(this, Vulcan.__Usual._NIL, nWidth, 8);
+    }
+
 
 
 

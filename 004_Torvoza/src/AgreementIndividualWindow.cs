@@ -10,10 +10,15 @@ using VulcanRTFuncs;
 /// </summary>
 public class AgreementIndividualWindow : IndividualWindow
 {
+	public AgreementIndividualWindow(__Usual oOwner, __Usual oProject, EquipmentListType oListType)
+		: base(oOwner, oProject, oListType)
+	{
+	}
+
 	[ClipperCallingConvention(new string[0])]
 	public override void Delete(params __Usual[] a)
 	{
-		__Usual levelItem = oLevelItem;
+		__Usual levelItem = new __Usual(oLevelItem);
 		// Reads Locked by name at run time, so the level item must expose that property.
 		if (Functions.IVarGet(__Usual.ToObject(levelItem), "Locked"))
 		{
@@ -27,7 +32,7 @@ public class AgreementIndividualWindow : IndividualWindow
 
 	public override DBRecord Properties(DBRecord oItem)
 	{
-		__Usual levelItem = oLevelItem;
+		__Usual levelItem = new __Usual(oLevelItem);
 		if (Functions.IVarGet(__Usual.ToObject(levelItem), "Locked"))
 		{
 			Library.Functions.InformationBox(Language.GetLang("LANG_AGREEMENT_IS_LOCKED"), Language.GetLang("LANG_AGREEMENT_IS_LOCKED_DESC"), this);

@@ -12,6 +12,28 @@ public class IndividualWindow : PurchaseOccurrenceInRoomWindow
 {
 	protected Torvoza.Galtenix.Classes.LevelItem oLevelItem;
 	protected int nRemoveMenuId;
+
+	/// <summary>
+	/// One row per individual: its number, alternative id, serial number, bar code and note
+	/// (Properties edits them); the context menu opens (1151) or edits (1153) the selected one and
+	/// removes the individuals of the level item (MenuInit enables these).
+	/// </summary>
+	public IndividualWindow(__Usual oOwner, __Usual oProject, EquipmentListType oListType)
+		: base(oOwner, oProject, oListType)
+	{
+		aListViewColumFields = new __Array(new __Usual[] { "No", "AlternativID", "SerialNo", "BarCode", "Note" });
+		aListViewColumNames = new __Array(new __Usual[] {
+			Language.GetLang("LANG_INDIVIDUAL") + ":",
+			Language.GetLang("LANG_ALT_ID") + ":",
+			Language.GetLang("LANG_SERIAL_NO") + ":",
+			Language.GetLang("LANG_BARCODE") + ":",
+			Language.GetLang("LANG_NOTE") + ":" });
+		aListViewColumWidth = new __Array(new __Usual[] { 10, 12, 12, 12, 20 });
+		BuildListView();
+		ContextMenu oMenu = new ContextMenu(new __Array(new __Usual[] { 1151, 1153 }), (Project)__Usual.ToObject(oProject), 4, 1);
+		nRemoveMenuId = oMenu.AddItem(Language.GetLang("LANG_REMOVE_INDIVIDUALS"), new __Symbol("REMOVEINDIVIDUALS"), 1, false);
+		oListView.ContextMenu = oMenu;
+	}
 	
 	#region GenCode
 	/// <inheritdoc />
@@ -83,7 +105,7 @@ public class IndividualWindow : PurchaseOccurrenceInRoomWindow
 		oGuiElement.DefaultVal = oIndividual.Note;
 		oGuiDrawer.Add(Language.GetLang("LANG_NOTE") + ":", oGuiElement);
 
-		DynamicGUIDialog oDlg = new DynamicGUIDialog(this, 1, Language.GetLang("LANG_EDIT"), oGuiDrawer);
+		DynamicGUIDialog oDlg = new DynamicGUIDialog(this, 1, Language.GetLang("LANG_EDIT"), new __Usual(oGuiDrawer));
 		
 		// Users whose tender rights are above 1 may view the fields but not change them.
 		if (oProject.User.TenderRights > 1)

@@ -20,6 +20,25 @@ public class OfferChooseOccurrencesDialog : DialogWindow
 
 	protected __Array aChecedItems;
 
+	/// <summary>
+	/// The tender's occurrences the offer can take (OfferChooseAOWin, all ticked at first) above
+	/// OK and Cancel; OK keeps the ticked ones.
+	/// </summary>
+	public OfferChooseOccurrencesDialog(Window oOwner, Project oProject, DBItem oOffer)
+		: base(new __Usual(oOwner), "IDD_DEFDLG", true)
+	{
+		this.oProject = oProject;
+		this.oOffer = (Offer)oOffer;
+		Caption = Torvoza.Galtenix.Language.Language.GetLang("LANG_OCCURRENCES") + " - " + ((DBRecord)oOffer).Name;
+		Size = new Dimension(new __Usual[] { 700, 500 });
+		oArticleWin = new OfferChooseAOWin(this, new __Usual(oProject), null);
+		oArticleWin.Origin = new Point(new __Usual[] { 0, 40 });
+		oArticleWin.Size = new Dimension(new __Usual[] { (int)CanvasArea.Width, (int)CanvasArea.Height - 40 });
+		oArticleWin.Show();
+		oArticleWin.Load(oOffer, false);
+		oBD = new OKCancelButtonDrawer(this, __Usual._NIL, (int)CanvasArea.Width, 8);
+	}
+
 	public virtual __Usual Cancel(params __Usual[] args)
 	{
 		this.EndDialog(0);

@@ -17,6 +17,32 @@ public class OrderOIRWin : PurchaseOccurrenceInRoomWindow
 
     protected Order oOrder;
 
+    /// <summary>
+    /// One row per room the ordered article occurs in: the room (number, name), the quantity and
+    /// the owner (Properties edits both), the status.
+    /// </summary>
+    public OrderOIRWin(__Usual oOwner, __Usual oProject, EquipmentListType oListType)
+        : base(oOwner, oProject, oListType)
+    {
+        this.aListViewColumFields = new __Array(new __Usual[] {
+            new __Array(new __Usual[] { 2, new __Symbol("ROOM"), "RoomFunctionNumber" }),
+            new __Array(new __Usual[] { 2, new __Symbol("ROOM"), "Name" }),
+            "Quantity", "Owner", "Status" });
+        this.aListViewColumNames = new __Array(new __Usual[] {
+            Language.GetLang("LANG_ROOM_FUNC_NO") + ":",
+            Language.GetLang("LANG_ROOM") + ":",
+            Language.GetLang("LANG_QUANTITY") + ":",
+            Language.GetLang("LANG_OWNER") + ":",
+            Language.GetLang("LANG_STATUS") + ":" });
+        this.aListViewColumWidth = new __Array(new __Usual[] { 10, 20, 9, 10, 10 });
+        this.aListViewColumType = new __Array(new __Usual[] { "", "", "I", "", "" });
+        this.BuildListView();
+
+        // The ids MenuInit enables by the selection: open, properties, change room placement, the
+        // room's equipment list.
+        this.oListView.ContextMenu = new ContextMenu(new __Array(new __Usual[] { IDM_OPEN, IDM_DEFAULT_MENU_PROPERTIES, IDM_CHANGE_ROOM_PLACEMENT, IDM_LISTS_SHOW_ARTICLES }), (Project)__Usual.ToObject(oProject), 4, 1);
+    }
+
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
     public virtual void ChangeRoomPlacement(params __Usual[] args)
     {
@@ -125,7 +151,7 @@ public class OrderOIRWin : PurchaseOccurrenceInRoomWindow
         if (!VulcanRTFuncs.Functions.IsInstanceOf(oItem, "OFFEREDARTICLE"))
         {
             VulcanRTFuncs.Functions.QOut("TenderGroupOIRWin:GetOccurrenceObjectsFromItem() item is not a tenderarticle");
-            VulcanRTFuncs.Functions.QOut(oItem);
+            VulcanRTFuncs.Functions.QOut(new __Usual(oItem));
             aRes = new __Array(new __Usual[0]);
         }
         else
@@ -167,7 +193,7 @@ public class OrderOIRWin : PurchaseOccurrenceInRoomWindow
             oMenu = (_Menu)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oMenuInitEvent), "Menu"));
             if (oMenu != null)
             {
-                if (VulcanRTFuncs.Functions.IsInstanceOfUsual(GetSelectedDBRecord(), "PURCHASEOCCURRENCE"))
+                if (VulcanRTFuncs.Functions.IsInstanceOf(GetSelectedDBRecord(), "PURCHASEOCCURRENCE"))
                 {
                     PurchaseOccurrence oOcc = (PurchaseOccurrence)GetSelectedDBRecord();
                     if (VulcanRTFuncs.Functions.Empty(oOcc.ListType))
@@ -244,7 +270,7 @@ public class OrderOIRWin : PurchaseOccurrenceInRoomWindow
                     oElem.DefaultVal = oOcc.Owner;
                     oDrawer.Add(Language.GetLang("LANG_OWNER"), oElem);
 
-                    oDlg = new DynamicGUIDialog(this, 1, Language.GetLang("LANG_EDIT"), oDrawer);
+                    oDlg = new DynamicGUIDialog(this, 1, Language.GetLang("LANG_EDIT"), new __Usual(oDrawer));
                     oDlg.Show();
                     if (oDlg.Result == 1)
                     {

@@ -7,6 +7,15 @@ public class PurchaseArticleOccurrenceWindow  : PurchaseOccurrenceWindow
 {
 	protected Torvoza.Galtenix.Classes.DBRecord oLastChangedItem;
 	protected PurchaseOccurrenceInRoomWindow oOccurrenceInItemWin;
+
+	/// <summary>
+	/// (oOwner, oProject, uCaption, uOption, oListType): the kinds pass NIL or "" / false as the two
+	/// middle arguments, which nothing here reads.
+	/// </summary>
+	public PurchaseArticleOccurrenceWindow(__Usual oOwner, __Usual oProject, __Usual uCaption, __Usual uOption, Torvoza.Galtenix.Classes.EquipmentListType oListType) : base(oOwner, oProject)
+	{
+		this.oListType = oListType;
+	}
 	#region GenCode
 	[ClipperCallingConvention(new string[] { "oEvent" })]
 	public override __Usual ListViewSelectionChanged(params __Usual[] args)

@@ -1,10 +1,16 @@
 using Vulcan;
+using Torvoza.Galtenix.Classes;
 
 /// <summary>
 /// The PurchaseExportSplitWindow class.
 /// </summary>
 public class PurchaseExportSplitWindow : FixedSplitWindow, IExport2Excel, IExport2Word
 {
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { "oOwner" })]
+    public PurchaseExportSplitWindow(params __Usual[] a) : base(a)
+    {
+    }
+
     public virtual bool Export2Excel()
     {
         ExcelWriter oWriter;
@@ -26,7 +32,7 @@ public class PurchaseExportSplitWindow : FixedSplitWindow, IExport2Excel, IExpor
     /// <summary>
     /// Exports the first pane holding a list window, checking pane 1 before pane 2.
     /// </summary>
-    public override bool DoExport2Excel(ExcelListWriter oWriter, int nHeaderStyle)
+    public virtual bool DoExport2Excel(ExcelListWriter oWriter, int nHeaderStyle)
     {
         ListWindowCommon oWin = null;
         if (VulcanRTFuncs.Functions.IsInstanceOfUsual(GetPaneClient(1), "LISTWINDOWCOMMON"))
@@ -54,7 +60,7 @@ public class PurchaseExportSplitWindow : FixedSplitWindow, IExport2Excel, IExpor
         }
     }
 
-    public override bool DoExport2Word(WordListWriter oWriter, int nHeaderStyle)
+    public virtual bool DoExport2Word(WordListWriter oWriter, int nHeaderStyle)
     {
         ListWindowCommon oWin = null;
         if (VulcanRTFuncs.Functions.IsInstanceOfUsual(GetPaneClient(1), "LISTWINDOWCOMMON"))

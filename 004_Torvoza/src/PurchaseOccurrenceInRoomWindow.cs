@@ -8,6 +8,11 @@ public class PurchaseOccurrenceInRoomWindow : PurchaseOccurrenceWindow
 {
 	protected PurchaseArticleOccurrenceWindow oArticleWin;
 
+	public PurchaseOccurrenceInRoomWindow(__Usual oOwner, __Usual oProject, EquipmentListType oListType) : base(oOwner, oProject)
+	{
+		this.oListType = oListType;
+	}
+
 
 	#region GenCode
 	/// <inheritdoc />

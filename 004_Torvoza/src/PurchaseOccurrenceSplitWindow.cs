@@ -12,6 +12,12 @@ public class PurchaseOccurrenceSplitWindow : PurchaseExportSplitWindow
     protected LevelItem oItem;
     protected Vulcan.VO.Window oRealOwner;
 
+    /// <summary>(oOwner): the kinds put their article list and occurrence list in the panes.</summary>
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { "oOwner" })]
+    public PurchaseOccurrenceSplitWindow(params __Usual[] a) : base(a)
+    {
+    }
+
     /// <summary>
     /// Keeps the occurrence pane in step with the aggregate selection; null clears it with a forced
     /// reload.

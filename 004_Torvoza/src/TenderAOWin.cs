@@ -186,7 +186,7 @@ public class TenderChooseAOWin : PurchaseArticleOccurrenceWindow
                 // follows the row the user is working on.
                 if (p1.Selected)
                 {
-                    VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("AGGREGATEDOCCURRENCECHANGED"), o);
+                    VulcanRTFuncs.Functions.Send(this.Owner, new __Symbol("AGGREGATEDOCCURRENCECHANGED"), new __Usual(o));
                 }
             }
         }

@@ -5,12 +5,39 @@ using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Classes;
-using Library = global::Library;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TenderOIRWin : PurchaseOccurrenceInRoomWindow
 {
     protected int nSwapBuyOptionValuesMenuId;
+
+    /// <summary>
+    /// One row per room the tender article occurs in: the room (number, name), the quantity to buy
+    /// and as option (SwapBuyOptionValues swaps them), the owner (Properties edits it).
+    /// </summary>
+    public TenderOIRWin(__Usual oOwner, __Usual oProject, EquipmentListType oListType)
+        : base(oOwner, oProject, oListType)
+    {
+        this.aListViewColumFields = new __Array(new __Usual[] {
+            new __Array(new __Usual[] { 2, new __Symbol("ROOM"), "RoomFunctionNumber" }),
+            new __Array(new __Usual[] { 2, new __Symbol("ROOM"), "Name" }),
+            "Quantity", "QuantityOption", "Owner" });
+        this.aListViewColumNames = new __Array(new __Usual[] {
+            Language.GetLang("LANG_ROOM_FUNC_NO") + ":",
+            Language.GetLang("LANG_ROOM") + ":",
+            Language.GetLang("LANG_QUANTITY") + ":",
+            Language.GetLang("LANG_QUANTITY_OPTION") + ":",
+            Language.GetLang("LANG_OWNER") + ":" });
+        this.aListViewColumWidth = new __Array(new __Usual[] { 10, 20, 9, 9, 10 });
+        this.aListViewColumType = new __Array(new __Usual[] { "", "", "I", "I", "" });
+        this.BuildListView();
+
+        // Open (1151), delete (1142), the room's equipment list (1076; MenuInit enables these by
+        // the selection) and the swap of quantity and option.
+        ContextMenu oM = new ContextMenu(new __Array(new __Usual[] { 1151, 1142, 1076 }), (Project)__Usual.ToObject(oProject), 4, 1);
+        this.nSwapBuyOptionValuesMenuId = oM.AddItem(Language.GetLang("LANG_SWAP_BUY_OPTION_VALUES"), new __Symbol("SWAPBUYOPTIONVALUES"), 1, true);
+        this.oListView.ContextMenu = oM;
+    }
 
     [ClipperCallingConvention(new string[] { })]
     public override void Delete(params __Usual[] a)
@@ -62,7 +89,7 @@ public class TenderOIRWin : PurchaseOccurrenceInRoomWindow
             Library.Functions.InformationBox(Language.GetLang("LANG_TENDER_IS_LOCKED"), Language.GetLang("LANG_TENDER_IS_LOCKED"), this);
             return null;
         }
-        DynamicGUIDrawer dynamicGUIDrawer = new DynamicGUIDrawer(new __Usual[0]);
+        DynamicGUIDrawer dynamicGUIDrawer = new DynamicGUIDrawer();
         GUIElement gUIElement = new GUIElementComboBox(new __Usual[]
         {
             this.oProject.ArticleOwner,
@@ -73,14 +100,14 @@ public class TenderOIRWin : PurchaseOccurrenceInRoomWindow
         dynamicGUIDrawer.Add(new __Usual[]
         {
             Language.GetLang("LANG_OWNER"),
-            gUIElement
+            new __Usual(gUIElement)
         });
         DynamicGUIDialog dynamicGUIDialog = new DynamicGUIDialog(new __Usual[]
         {
             this,
             1,
             Language.GetLang("LANG_EDIT"),
-            dynamicGUIDrawer
+            new __Usual(dynamicGUIDrawer)
         });
         dynamicGUIDialog.Show(new __Usual[0]);
         // Only an OK result (1) saves. On cancel the occurrence is still returned, unchanged.
@@ -108,11 +135,11 @@ public class TenderOIRWin : PurchaseOccurrenceInRoomWindow
         // function number.
         TenderOccurrence oItem = (TenderOccurrence) __Usual.ToObject((a != null && a.Length > 0) ? a[0] : __Usual._NIL);
         Room room = (Room)oItem.OccursIn;
-        return new DBRecordListItemDesc(new __Usual[]
+        return new __Usual(new DBRecordListItemDesc(new __Usual[]
         {
             room.RoomFunctionNumber,
-            room
-        });
+            new __Usual(room)
+        }));
     }
 
     /// <summary>
@@ -126,7 +153,7 @@ public class TenderOIRWin : PurchaseOccurrenceInRoomWindow
             return ((TenderArticle)oItem).Occurrences;
         }
         global::VulcanRTFuncs.Functions.QOut("TenderGroupOIRWin:GetOccurrenceObjectsFromItem() item is not a tenderarticle");
-        global::VulcanRTFuncs.Functions.QOut(oItem);
+        global::VulcanRTFuncs.Functions.QOut(new __Usual(oItem));
         return new __Array(new __Usual[0]);
     }
 
@@ -136,7 +163,7 @@ public class TenderOIRWin : PurchaseOccurrenceInRoomWindow
         Menu menu = (Menu)__Usual.ToObject(global::VulcanRTFuncs.Functions.IVarGet((a != null && a.Length > 0) ? a[0] : __Usual._NIL, "MENU"));
         // Item 1076 is enabled only when the selected purchase occurrence has a non-empty
         // ListType.
-        if (global::VulcanRTFuncs.Functions.IsInstanceOfUsual(this.GetSelectedDBRecord(new __Usual[0]), "PURCHASEOCCURRENCE"))
+        if (global::VulcanRTFuncs.Functions.IsInstanceOf(this.GetSelectedDBRecord(new __Usual[0]), "PURCHASEOCCURRENCE"))
         {
             if (global::VulcanRTFuncs.Functions.Empty(((PurchaseOccurrence)this.GetSelectedDBRecord(new __Usual[0])).ListType))
             {
@@ -155,7 +182,7 @@ public class TenderOIRWin : PurchaseOccurrenceInRoomWindow
         }
         // The selection-dependent items below are set only when the window shows a tender article.
         // Otherwise their state is left as it was.
-        if (!global::VulcanRTFuncs.Functions.IsInstanceOfUsual(this.oItem, "TENDERARTICLE"))
+        if (!global::VulcanRTFuncs.Functions.IsInstanceOf(this.oItem, "TENDERARTICLE"))
         {
             return __Usual._NIL;
         }

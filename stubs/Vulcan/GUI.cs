@@ -426,6 +426,13 @@ namespace Vulcan.VO
         public virtual __Usual Value { get { return TextValue; } set { TextValue = (string)value ?? ""; } }
         public virtual string TextValue { get { return __Surface.Text; } set { __Surface.Text = value ?? ""; } }
         public virtual string CurrentText { get { return __Surface.Text; } set { __Surface.Text = value ?? ""; } }
+        private uint _windowExStyle;
+        /// <summary>The control's extended window style bits (WS_EX_), on or off; kept, returned (a WinForms control draws its own border).</summary>
+        public uint SetExStyle(__Usual kExStyle, __Usual lEnable = default(__Usual))
+        {
+            _windowExStyle = lEnable.IsNil || (bool)lEnable ? _windowExStyle | (uint)kExStyle : _windowExStyle & ~(uint)kExStyle;
+            return _windowExStyle;
+        }
 
         [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "cText", "kStyle" })]
         public Control(params __Usual[] a)

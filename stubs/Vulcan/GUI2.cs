@@ -726,19 +726,22 @@ namespace Vulcan.VO
         public const uint LVS_EX_GRIDLINES = 0x1, LVS_EX_CHECKBOXES = 0x4, LVS_EX_TRACKSELECT = 0x8, LVS_EX_HEADERDRAGDROP = 0x10, LVS_EX_FULLROWSELECT = 0x20;
         private uint _exStyle = LVS_EX_FULLROWSELECT;
         /// <summary>Extended list view styles (LVS_EX_), on or off; those WinForms has take effect, all are kept.</summary>
-        public virtual uint SetExStyle(__Usual kExStyle, __Usual lEnable = default(__Usual))
+        public new virtual uint SetExStyle(__Usual kExStyle, __Usual lEnable = default(__Usual))
         {
             uint k = (uint)kExStyle;
             bool on = lEnable.IsNil || (bool)lEnable;
             _exStyle = on ? _exStyle | k : _exStyle & ~k;
-            List.GridLines = (_exStyle & LVS_EX_GRIDLINES) != 0;
-            List.CheckBoxes = (_exStyle & LVS_EX_CHECKBOXES) != 0;
-            List.HotTracking = (_exStyle & LVS_EX_TRACKSELECT) != 0;
-            List.AllowColumnReorder = (_exStyle & LVS_EX_HEADERDRAGDROP) != 0;
-            List.FullRowSelect = (_exStyle & LVS_EX_FULLROWSELECT) != 0;
+            // Only the styles given change (check boxes switched on elsewhere stay on).
+            if ((k & LVS_EX_GRIDLINES) != 0) List.GridLines = on;
+            if ((k & LVS_EX_CHECKBOXES) != 0) List.CheckBoxes = on;
+            if ((k & LVS_EX_TRACKSELECT) != 0) List.HotTracking = on;
+            if ((k & LVS_EX_HEADERDRAGDROP) != 0) List.AllowColumnReorder = on;
+            if ((k & LVS_EX_FULLROWSELECT) != 0) List.FullRowSelect = on;
             return _exStyle;
         }
         public virtual uint GetExStyle() { return _exStyle; }
+        /// <summary>Whether the rows have check boxes.</summary>
+        public virtual bool CheckBoxes { get { return List.CheckBoxes; } set { List.CheckBoxes = value; } }
         /// <summary>Scrolls by the dimension's rows (Height, in items); WinForms offers no horizontal scrolling of a list view.</summary>
         public virtual void Scroll(__Usual oDimension)
         {

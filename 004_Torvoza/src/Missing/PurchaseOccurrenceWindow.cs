@@ -62,4 +62,92 @@ public class PurchaseOccurrenceWindow : DBRecordListWindow
         oRecord.Load(null);
         this._UpdateItem(oRecord, new __Symbol("UPDATE"));
     }
+
+    /// <summary>The equipment list the occurrences belong to (given by the kinds' constructors).</summary>
+    protected EquipmentListType oListType;
+
+    /// <summary>
+    /// With check boxes (EnableCheckBoxes): the variable of the row's record that its check box
+    /// shows and sets (e.g. "Include"); empty = the boxes start as DefaultCheckBoxValue.
+    /// </summary>
+    protected string cCheckBoxValueField = "";
+
+    /// <summary>Whether a row's check box starts ticked when no cCheckBoxValueField is given.</summary>
+    public virtual bool DefaultCheckBoxValue { get; set; }
+
+    /// <summary>Reads the item's occurrences again and lists them (after occurrences were added).</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void Refresh(params __Usual[] a)
+    {
+        Load(oItem, true);
+    }
+
+    protected override void _FillRow(ListViewItem oLVI, ListItemDesc oLID)
+    {
+        base._FillRow(oLVI, oLID);
+        if (((System.Windows.Forms.ListView)oListView.Surface).CheckBoxes)
+        {
+            object oRecord = oLID.Item;
+            oLVI.Checked = !string.IsNullOrEmpty(cCheckBoxValueField) && oRecord != null && Functions.IsAccess(oRecord, cCheckBoxValueField)
+                ? (bool)Functions.IVarGet(oRecord, cCheckBoxValueField)
+                : DefaultCheckBoxValue;
+        }
+    }
+
+    /// <summary>Ticks (l) or clears every row's check box, and the rows' cCheckBoxValueField with it.</summary>
+    public virtual void _SelectAll(bool l)
+    {
+        for (int i = 1; i <= oListView.ItemCount; i++)
+        {
+            ListViewItem oLVI = __Usual.ToObject(oListView.GetItemAttributes(i)) as ListViewItem;
+            if (oLVI == null)
+                continue;
+            object oRecord = _ItemOf(oLVI);
+            if (!string.IsNullOrEmpty(cCheckBoxValueField) && oRecord != null && Functions.IsAccess(oRecord, cCheckBoxValueField))
+                Functions.IVarPut(oRecord, cCheckBoxValueField, l);
+            oLVI.Checked = l;
+            oListView.SetItemAttributes(oLVI);
+        }
+    }
+
+    /// <summary>Writes every row again from its record (another list changed them).</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void UpdateAllItems(params __Usual[] a)
+    {
+        for (int i = 1; i <= oListView.ItemCount; i++)
+        {
+            ListViewItem oLVI = __Usual.ToObject(oListView.GetItemAttributes(i)) as ListViewItem;
+            DBRecord oRecord = oLVI == null ? null : _ItemOf(oLVI) as DBRecord;
+            if (oRecord != null)
+                _UpdateItem(oRecord, new __Symbol("UPDATE"));
+        }
+    }
+
+    /// <summary>
+    /// Delete with the caller's warning text: after Yes each selected record is marked deleted and
+    /// saved, and a deleted one leaves the list (as Delete does with its own text).
+    /// </summary>
+    public virtual void _Delete(string cWarning)
+    {
+        __Array aSelected = GetSelectedDBRecords();
+        if (!oProperties.lEnableDelete || Functions.ALen(aSelected) == 0)
+            return;
+        if ((int)new WarningBox(new __Usual[] { this, Torvoza.Galtenix.Language.Language.GetLang("LANG_DELETE"), cWarning }).Show() != 6)
+            return;
+        foreach (__Usual uRecord in aSelected)
+        {
+            DBRecord oRecord = (DBRecord)__Usual.ToObject(uRecord);
+            oRecord.Delete();
+            if (oRecord.Save())
+                Remove(new __Usual(oRecord));
+            else
+                oRecord.Undelete();
+        }
+    }
+
+    /// <summary>The window this list lies in (VO's oParent: the owner).</summary>
+    protected virtual object oParent
+    {
+        get { return __Usual.ToObject(Owner); }
+    }
 }

@@ -401,6 +401,18 @@ namespace Torvoza.Galtenix.Classes
             }
             return aRows;
         }
+
+        /// <summary>Writes the list as shown (column titles, then the rows) into an Excel writer (a split window's export of its list pane).</summary>
+        public virtual bool DoExport2Excel(ExcelListWriter oWriter, int nHeaderStyle)
+        {
+            return oWriter.WriteList(_ExportRows(), nHeaderStyle);
+        }
+
+        /// <summary>Writes the list as shown into a Word writer.</summary>
+        public virtual bool DoExport2Word(WordListWriter oWriter, int nHeaderStyle)
+        {
+            return oWriter.WriteList(_ExportRows(), nHeaderStyle);
+        }
     }
 }
 

@@ -15,8 +15,9 @@ namespace Torvoza.Galtenix.Classes
     {
         /// <summary>
         /// Columns given as parallel arrays (set before BuildListView): a field is the name of a
-        /// variable of the record (e.g. "Year") or {1, #Method, uParam} (a method of the record
-        /// called with uParam); names are the headings, types the formats ("N", "Price", …;
+        /// variable of the record (e.g. "Year"), {1, #Method, uParam} (a method of the record
+        /// called with uParam) or {2, #Object, "Var"} (a variable of an object the record gives,
+        /// e.g. {2, #ITEM, "Name"}); names are the headings, types the formats ("N", "Price", …;
         /// default "C"), widths in characters (default 10).
         /// </summary>
         protected __Array aListViewColumFields;
@@ -37,7 +38,9 @@ namespace Torvoza.Galtenix.Classes
                 string cType = uType.IsNil ? "C" : Functions.AsString(uType);
                 int nWidth = uWidth.IsNumeric ? (int)uWidth : 10;
                 __Array aField = __Usual.ToObject(uField) as __Array;
-                if (aField != null)
+                if (aField != null && (int)aField.__GetElement(0) == 2)
+                    AddAccessColumn(cName, new __Symbol(Functions.AsString(aField.__GetElement(1))), new __Symbol(Functions.AsString(aField.__GetElement(2))), nWidth, cType, 1);
+                else if (aField != null)
                     AddMethodColumn(cName, new __Symbol(Functions.AsString(aField.__GetElement(1))), Functions.ALen(aField) > 2 ? aField.__GetElement(2) : __Usual._NIL, nWidth, cType, 1);
                 else
                     AddSimpleColumn(cName, new __Symbol(Functions.AsString(uField)), nWidth, cType, 1);

@@ -875,4 +875,22 @@ public class DynamicGUIDialog : DialogWindow
         this.EndDialog(0);
         return __Usual._NIL;
     }
+
+    /// <summary>Shows the values only (a user without write rights): every element read-only, OK disabled.</summary>
+    public virtual void SetReadOnly(bool lReadOnly)
+    {
+        if (oDrawer != null)
+        {
+            foreach (__Usual uRow in oDrawer.GUIElements)
+                foreach (__Usual uElement in (__Array)__Usual.ToObject(uRow))
+                    ((GUIElement)__Usual.ToObject(uElement)).SetReadOnly(lReadOnly);
+        }
+        if (oOKButton != null)
+        {
+            if (lReadOnly)
+                oOKButton.Disable();
+            else
+                oOKButton.Enable();
+        }
+    }
 }

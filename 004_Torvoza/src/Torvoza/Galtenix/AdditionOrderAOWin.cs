@@ -3,13 +3,14 @@ using Torvoza.Galtenix.Classes;
 using Vulcan;
 using Library;
 using Vulcan.VO;
+using Torvoza.Galtenix.PurchaseArticleOccurrenceChooser;
 using IFWindow = Vulcan.VO.Window;
 
 namespace Torvoza.Galtenix
 {
 	public class AdditionOrderAOWin : OrderAOWin { 
 
-		[Vulcan.Internal.ClipperCallingConvention(new string[] { })] public override void AddOccurrence( params __Usual[] a)
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { })] public virtual void AddOccurrence( params __Usual[] a)
 		{ 
 			AdditionOrder oIAO;
 			AdditionOrderOccurrenceAccumulated oAcc;

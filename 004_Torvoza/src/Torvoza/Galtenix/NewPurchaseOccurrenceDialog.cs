@@ -41,7 +41,7 @@ namespace Torvoza.Galtenix
         [ClipperCallingConventionAttribute(new string[] { })]
         public virtual void Cancel(params __Usual[] a)
         {
-            this.EndDialog(__Usual.ToObject(0));
+            this.EndDialog(new __Usual(0));
             return;
         }
 
@@ -49,30 +49,30 @@ namespace Torvoza.Galtenix
         public virtual void ChooseRoom(params __Usual[] a)
         {
             RoomChooseDialog oDlg = new RoomChooseDialog(this, this.oProject, false);
-            this.Pointer = new Pointer(__Usual.ToObject(6));
-            oDlg.Show(__Usual.ToObject(3));
-            this.Pointer = new Pointer(__Usual.ToObject(5));
-            if (oDlg.Result == __Usual.ToObject(1))
+            this.Pointer = new Pointer(new __Usual(6));
+            oDlg.Show(new __Usual(3));
+            this.Pointer = new Pointer(new __Usual(5));
+            if (oDlg.Result == new __Usual(1))
             {
                 Room oRoom = (Room) oDlg.ChoosenItem;
-                if (!VulcanRTFuncs.Functions.Empty(__Usual.ToObject(oRoom)))
+                if (!VulcanRTFuncs.Functions.Empty(new __Usual(oRoom)))
                 {
                     this.nRoomId = ((DBRecord) oRoom).ID;
-                    this.oRoomFuncNoSLE.TextValue = __Usual.ToObject(((AbstractRoom) oRoom).RoomFunctionNumber);
+                    this.oRoomFuncNoSLE.TextValue = ((AbstractRoom) oRoom).RoomFunctionNumber;
                 }
             }
-            this.Pointer = new Pointer(__Usual.ToObject(6));
+            this.Pointer = new Pointer(new __Usual(6));
         }
 
         [ClipperCallingConventionAttribute(new string[] { })]
         public virtual void ChooseOfferedArticle(params __Usual[] a)
         {
-            OfferedArticleChooseDialog oDlg = new OfferedArticleChooseDialog(__Usual.ToObject(this), __Usual.ToObject(this.oProject), __Usual.ToObject(this.Offer));
-            oDlg.Show(__Usual.ToObject(3));
-            if (oDlg.Result == __Usual.ToObject(1))
+            OfferedArticleChooseDialog oDlg = new OfferedArticleChooseDialog(new __Usual(this), new __Usual(this.oProject), new __Usual(this.Offer));
+            oDlg.Show(new __Usual(3));
+            if (oDlg.Result == new __Usual(1))
             {
                 OfferedArticle oOA = (OfferedArticle) oDlg.ChoosenOfferedArticle;
-                if (!VulcanRTFuncs.Functions.Empty(__Usual.ToObject(oOA)))
+                if (!VulcanRTFuncs.Functions.Empty(new __Usual(oOA)))
                 {
                     this.oOAContainer.Item = (DBRecord) oOA;
                 }
@@ -85,7 +85,7 @@ namespace Torvoza.Galtenix
             global::Library.Functions.ErrorMsgBox(Language.Language.GetLang("LANG_ERROR"), "NewPurchaseOccurrenceDialog:Ok() must be overwritten", this);
             // Closes with result 0 so that a caller never treats the base Ok as a successful
             // entry.
-            this.EndDialog(__Usual.ToObject(0));
+            this.EndDialog(new __Usual(0));
             return;
         }
 
@@ -108,9 +108,9 @@ namespace Torvoza.Galtenix
             // NewOfferedArticleDialog.
             OfferedArticle oOfferedArticle = new OfferedArticle(0, this.oProject, this.Offer, (Article) null);
 
-            NewOfferedArticleDialog oNOfferedArticleDialog = new NewOfferedArticleDialog(__Usual.ToObject(this), __Usual.ToObject(this.oProject),  __Usual.ToObject(oOfferedArticle));
-            oNOfferedArticleDialog.Show(__Usual.ToObject(3));
-            if (oNOfferedArticleDialog.Result == __Usual.ToObject(1))
+            NewOfferedArticleDialog oNOfferedArticleDialog = new NewOfferedArticleDialog(new __Usual(this), new __Usual(this.oProject),  new __Usual(oOfferedArticle));
+            oNOfferedArticleDialog.Show(new __Usual(3));
+            if (oNOfferedArticleDialog.Result == new __Usual(1))
             {
                 // The new offered article is kept only on OK; on cancel it is dropped and the
                 // current selection stays.
@@ -134,12 +134,12 @@ namespace Torvoza.Galtenix
         {
             bool lRetVal;
             // A room ID of 0 counts as empty, so 0 can never be a valid room here.
-            if (VulcanRTFuncs.Functions.Empty(__Usual.ToObject(this.nRoomId)))
+            if (VulcanRTFuncs.Functions.Empty(new __Usual(this.nRoomId)))
             {
                 global::Library.Functions.InformationBox(Language.Language.GetLang("LANG_ERROR"), Language.Language.GetLang("LANG_YOU_MUST_CHOOSE_A_ROOM"), this);
                 lRetVal = false;
             }
-            else if (VulcanRTFuncs.Functions.Empty(__Usual.ToObject(this.oOAContainer.Item)))
+            else if (VulcanRTFuncs.Functions.Empty(new __Usual(this.oOAContainer.Item)))
             {
                 global::Library.Functions.InformationBox(Language.Language.GetLang("LANG_ERROR"), Language.Language.GetLang("LANG_YOU_MUST_CHOOSE_AN_OFFERED_ARTICLE_OR_NEW"), this);
                 lRetVal = false;

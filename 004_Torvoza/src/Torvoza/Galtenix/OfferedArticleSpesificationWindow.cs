@@ -12,8 +12,8 @@ namespace Torvoza.Galtenix
 
 		protected OfferedArticleDetailBaseWindow oDetailWindow;
 
-		// #NOPRICE shows the offered article without its prices.
-		public OfferedArticleSpesificationWindow(IFWindow oOwner, Project oProject, ListWindowCommon oListWindow, __Symbol symMode) : base(new __Usual(oOwner), new __Usual(oProject))
+		// #NOPRICE shows the offered article without its prices; without a mode it shows them.
+		public OfferedArticleSpesificationWindow(IFWindow oOwner, Project oProject, ListWindowCommon oListWindow, __Symbol symMode = default(__Symbol)) : base(new __Usual(oOwner), new __Usual(oProject))
 		{
 			oFieldDataManager = new OfferedArticleFieldDataManager(oProject);
 			oWindowCache = oProject.ArticleTypeWindowCache;

@@ -41,7 +41,7 @@ namespace Torvoza.Galtenix.Classes
 			ConsignationEquipmentWindow oEquipment = (ConsignationEquipmentWindow) this.oOccurrenceWin;
 			// The order has to be set before the base load runs, because loading the occurrences
 			// reads Order to find consignation equipment.
-			oEquipment.Order = (__Usual) oLI;
+			oEquipment.Order = new __Usual(oLI);
 			result = base.Load((LevelItem) oLI, lForceReload);
 			return result;
 		}

@@ -171,7 +171,7 @@ namespace Torvoza.Galtenix.PurchaseArticleOccurrenceChooser{
 				oItem=a[0];
 			var oOOA=(OrderOccurrenceAccumulated)__Usual.ToObject(oItem);
 			var oOfferedArticle=(OfferedArticle)oOOA.OfferedArticle;
-			uReturn=new DBRecordListItemDesc(oOfferedArticle.TenderArticleNumber,oOfferedArticle);
+			uReturn=new __Usual(new DBRecordListItemDesc(oOfferedArticle.TenderArticleNumber,oOfferedArticle));
 			return uReturn;
 		}
 		#endregion
@@ -208,13 +208,13 @@ namespace Torvoza.Galtenix.PurchaseArticleOccurrenceChooser{
 		#region METHOD
 		public virtual void OpenOfferedArticle(params __Usual[] a) 
 		{
-			Torvoza.Galtenix.OfferedArticleDetailViewWindow oDOV;
+			global::OfferedArticleDetailViewWindow oDOV;
 			OrderOccurrenceAccumulated oOOA;
 			DBRecord oRecord=GetSelectedDBRecord();
 			if(oRecord==null)
 				return;
 			oOOA=(OrderOccurrenceAccumulated)oRecord;
-			oDOV=new Torvoza.Galtenix.OfferedArticleDetailViewWindow(oProject.ShellWindow,oProject,oOOA.OfferedArticle);
+			oDOV=new global::OfferedArticleDetailViewWindow(oProject.ShellWindow,oProject,oOOA.OfferedArticle);
 			oDOV.ListWindow=this;
 			oDOV.Show();
 		}

@@ -13,6 +13,30 @@ using Torvoza.Galtenix.Library;
 public class TenderGroupOIRWin : PurchaseOccurrenceInRoomWindow
     { 
     protected RoomManager oManager;
+
+    /// <summary>
+    /// The occurrences in rooms of an article of a tender group: one row per room (number, name)
+    /// with the quantity and the owner; the room's equipment list (1076, MenuInit enables it) opens
+    /// through the room manager.
+    /// </summary>
+    public TenderGroupOIRWin(__Usual oOwner, __Usual oProject, EquipmentListType oListType)
+        : base(oOwner, oProject, oListType)
+    {
+        oManager = (RoomManager)this.oProject.RoomManager;
+        this.aListViewColumFields = new __Array(new __Usual[] {
+            new __Array(new __Usual[] { 2, new __Symbol("ROOM"), "RoomFunctionNumber" }),
+            new __Array(new __Usual[] { 2, new __Symbol("ROOM"), "Name" }),
+            "Quantity", "Owner" });
+        this.aListViewColumNames = new __Array(new __Usual[] {
+            Language.GetLang("LANG_ROOM_FUNC_NO") + ":",
+            Language.GetLang("LANG_ROOM") + ":",
+            Language.GetLang("LANG_QUANTITY") + ":",
+            Language.GetLang("LANG_OWNER") + ":" });
+        this.aListViewColumWidth = new __Array(new __Usual[] { 10, 20, 9, 10 });
+        this.aListViewColumType = new __Array(new __Usual[] { "", "", "I", "" });
+        this.BuildListView();
+        this.oListView.ContextMenu = new ContextMenu(new __Array(new __Usual[] { 1076 }), this.oProject, 4, 1);
+    }
     [Vulcan.Internal.ClipperCallingConvention()]
     public override void Delete(params __Usual[] a)
     {
@@ -22,7 +46,7 @@ public class TenderGroupOIRWin : PurchaseOccurrenceInRoomWindow
     {
         // Only room article occurrences with a list type open anything; any other selection or an
         // empty list type does nothing.
-        if ((bool)Functions.IsInstanceOfUsual(this.GetSelectedDBRecord(), "ROOMARTICLEOCCURRENCE"))
+        if ((bool)Functions.IsInstanceOf(this.GetSelectedDBRecord(), "ROOMARTICLEOCCURRENCE"))
         {
             RoomArticleOccurrence oMainOccurrence = (RoomArticleOccurrence)this.GetSelectedDBRecord();
             if ((bool)!Functions.Empty(oMainOccurrence.ListType))
@@ -35,14 +59,14 @@ public class TenderGroupOIRWin : PurchaseOccurrenceInRoomWindow
     [Vulcan.Internal.ClipperCallingConvention()]
     public virtual __Usual GetListItemDesc(params __Usual[] a)
     {
-        __Usual RetVal = null;
-        __Usual oItem = a.Length > 0 ? a[0] : null;
-        __Usual cDefaultName = a.Length > 1 ? a[1] : null;
+        __Usual RetVal = __Usual._NIL;
+        __Usual oItem = a.Length > 0 ? a[0] : __Usual._NIL;
+        __Usual cDefaultName = a.Length > 1 ? a[1] : __Usual._NIL;
         // The item is cast to RoomArticleOccurrence without a check, so every list item must be
         // one; the row is labelled with its room's function number.
-        RoomArticleOccurrence oOccurrence = (RoomArticleOccurrence)oItem;
+        RoomArticleOccurrence oOccurrence = (RoomArticleOccurrence)__Usual.ToObject(oItem);
         Room oRoom = (Room)oOccurrence.OccursIn;
-        RetVal = new DBRecordListItemDesc(oRoom.RoomFunctionNumber, oRoom);
+        RetVal = new __Usual(new DBRecordListItemDesc(oRoom.RoomFunctionNumber, oRoom));
         return RetVal;
     }
 
@@ -56,8 +80,8 @@ public class TenderGroupOIRWin : PurchaseOccurrenceInRoomWindow
         {
             if (!Functions.Empty(oRAOccurrence.Room))
             {
-                oRAOccurrence.Room.Load();
-                oManager.OpenRoomArticleQuantityWindow(oRAOccurrence.Room, (ListWindowCommon)this, oRAOccurrence.ListType);
+                oRAOccurrence.Room.Load(null);
+                oManager.OpenRoomArticleQuantityWindow(oRAOccurrence.Room, (ListWindowCommon)this, oRAOccurrence.ListType, false);
             }
 
         }
@@ -70,12 +94,12 @@ public class TenderGroupOIRWin : PurchaseOccurrenceInRoomWindow
         // item.
         TenderGroup oTenderGroup = (TenderGroup)((PurchaseOccurrenceWindow)this.oArticleWin).Item;
         Vulcan.__Array RetVal;
-        if ((bool)Functions.IsInstanceOfUsual(oItem, "ARTICLE"))
+        if ((bool)Functions.IsInstanceOf(oItem, "ARTICLE"))
         {
             Article oArticle = (Article)oItem;
-            RetVal = oArticle.OccurrencesInRoom(oTenderGroup.ID);
+            RetVal = oArticle.OccurrencesInRoom(oTenderGroup.ID, oListType);
         }
-        else if ((bool)Functions.IsInstanceOfUsual(oItem, "OFFEREDARTICLE"))
+        else if ((bool)Functions.IsInstanceOf(oItem, "OFFEREDARTICLE"))
         {
             OfferedArticle oOfferedArticle = (OfferedArticle)oItem;
             RetVal = oOfferedArticle.OccurrencesInRoom(oTenderGroup.ID);
@@ -91,14 +115,14 @@ public class TenderGroupOIRWin : PurchaseOccurrenceInRoomWindow
     [Vulcan.Internal.ClipperCallingConvention()]
     public virtual __Usual MenuInit(params __Usual[] a)
     {
-        __Usual RetVal = null;
-        __Usual oMenuInitEvent = a.Length > 0 ? a[0] : null;
+        __Usual RetVal = __Usual._NIL;
+        __Usual oMenuInitEvent = a.Length > 0 ? a[0] : __Usual._NIL;
         if (!Functions.Empty(oMenuInitEvent))
         {
             _Menu oMenu = (_Menu)__Usual.ToObject(Functions.IVarGet(__Usual.ToObject(oMenuInitEvent), "Menu"));
             // Menu item 1076 is the quantity list command; it is enabled only when the selected
             // occurrence has a list type, matching what DoOpen allows.
-            if ((bool)Functions.IsInstanceOfUsual(this.GetSelectedDBRecord(), "ROOMARTICLEOCCURRENCE"))
+            if ((bool)Functions.IsInstanceOf(this.GetSelectedDBRecord(), "ROOMARTICLEOCCURRENCE"))
             {
                 RoomArticleOccurrence oMainOccurrence = (RoomArticleOccurrence)this.GetSelectedDBRecord();
                 if (Functions.Empty(oMainOccurrence.ListType))

@@ -98,4 +98,10 @@ public class ContextMenu : _Menu
     {
         return AppendSeperator();
     }
+
+    /// <summary>The menu the items go into (VO's oMenu of a context menu): this one.</summary>
+    protected virtual Menu oMenu
+    {
+        get { return this; }
+    }
 }

@@ -20,6 +20,23 @@ namespace Torvoza.Galtenix.Classes
 		protected ConsignationStatusListManager oStatusManager;
 		
 		public __Usual  Order;
+
+		/// <summary>
+		/// The consignment of an ordered article per room and individual (columns of SetColumns);
+		/// the context menu changes the quantity received (3001), the room placement (1203), prints
+		/// labels (3003), removes from the consignment (3002, 1142) and sets a status (the
+		/// ConsignationMenu's status items, also Ctrl + digit, through the status manager).
+		/// </summary>
+		public ConsignationEquipmentWindow(__Usual oOwner, __Usual oProject, EquipmentListType oListType)
+			: base(oOwner, oProject, oListType)
+		{
+			this.SetColumns();
+			this.BuildListView();
+			ConsignationMenu oMenu = new ConsignationMenu(new __Array(new __Usual[] { 3001, 1203, 3003, 3002, 1142 }), new __Usual(this.oProject), 7, 1);
+			oMenu.AddStatusMenus();
+			this.oListView.ContextMenu = oMenu;
+			this.oStatusManager = new ConsignationStatusListManager(new __Usual(this.oProject), new __Usual(this), new __Usual(oMenu.StatusMenuIdMap));
+		}
 		
 		[ClipperCallingConvention(new string[] { })]
 		public virtual void ChangeQuantity(params __Usual[] a)
@@ -28,7 +45,7 @@ namespace Torvoza.Galtenix.Classes
 			// an empty selection or an item not yet received leaves the method without showing the
 			// dialog.
 			ConsignationOrderEquipment oCOR = (ConsignationOrderEquipment) this.GetSelectedDBRecord();
-			if (Functions.Empty((__Usual) oCOR) || !oCOR.Received)
+			if (Functions.Empty(new __Usual(oCOR)) || !oCOR.Received)
 			{
 				return;
 			}
@@ -73,7 +90,7 @@ namespace Torvoza.Galtenix.Classes
 				OfferedArticle oArticle = (OfferedArticle) oItem;
 				if (!Functions.Empty((__Usual) this.Order))
 				{
-					aReturn = oArticle.GetConsignationOrderEquipment((Order) ((__Usual) this.Order));
+					aReturn = oArticle.GetConsignationOrderEquipment((Order) __Usual.ToObject(this.Order));
 				}
 				else
 				{
@@ -142,10 +159,10 @@ namespace Torvoza.Galtenix.Classes
 				// it.
 				if (uLen == 1u)
 				{
-                    oCOR = (ConsignationOrderEquipment) ((__Usual) this.GetSelectedDBRecord());
+                    oCOR = (ConsignationOrderEquipment) this.GetSelectedDBRecord();
                     // Quantity can be changed only for a received item with no individual set,
                     // which matches the check in ChangeQuantity.
-                    bool bTest = oCOR.Received && Functions.Empty((__Usual) oCOR.Individ);
+                    bool bTest = oCOR.Received && Functions.Empty(new __Usual(oCOR.Individ));
 					if (bTest)
 					{
 						oMenu.EnableItem(new __Usual[]{3001});
@@ -185,10 +202,10 @@ namespace Torvoza.Galtenix.Classes
 			string cSQL = "";
 			string cTable = "";
 			oCOR = (ConsignationOrderEquipment) this.GetSelectedDBRecord();
-            if (Functions.Empty((__Usual)oCOR))
+            if (Functions.Empty(new __Usual(oCOR)))
 				return;
 			// Moving an item that has an individual needs an extra confirmation from the user.
-			if (!Functions.Empty((__Usual) oCOR.Individ) && !global::Library.Functions.YesNoBox(Language.Language.GetLang("LANG_WARNING"), Language.Language.GetLang("LANG_PLACEMENT_INDIVIDUAL"), this))
+			if (!Functions.Empty(new __Usual(oCOR.Individ)) && !global::Library.Functions.YesNoBox(Language.Language.GetLang("LANG_WARNING"), Language.Language.GetLang("LANG_PLACEMENT_INDIVIDUAL"), this))
                 return;
 			global::Library.Functions.DebugOutput();
 			oRCD = new RoomChooseDialog((Vulcan.VO.Window) this.oParent, this.oProject, false);
@@ -200,14 +217,14 @@ namespace Torvoza.Galtenix.Classes
 			this.Pointer = new Pointer(5);
 			if (oRCD.Result == 1)
 			{
-				oRoom = (Room) ((__Usual) oRCD.ChoosenItem);
-				if (!Functions.Empty((__Usual) oRoom))
+				oRoom = (Room) oRCD.ChoosenItem;
+				if (!Functions.Empty(new __Usual(oRoom)))
 				{
                     if (global::Library.Functions.YesNoBox("", Language.Language.GetLang("LANG_CONFIRM_MOVE_ROOM_OCCURRENCE") + oRoom.RoomFunctionNumber + "\r\n" + "\r\n" + Language.Language.GetLang("LANG_CONFIRM_CONTINUE"), this))
 					{
 						// Addition orders keep their occurrences in a separate table, so the table
 						// name is chosen from the order type.
-						if (Functions.IsInstanceOfUsual((__Usual) oCOR.Order, "ADDITIONORDER"))
+						if (Functions.IsInstanceOf(oCOR.Order, "ADDITIONORDER"))
 						{
 							cTable = "addition_order_occurrence";
 						}
@@ -252,7 +269,6 @@ namespace Torvoza.Galtenix.Classes
 			__Usual oControl = (__Usual) ((a != null && a.Length > 0) ? a[0] : __Usual._NIL);
 			__Usual wKeyCode = (__Usual) ((a != null && a.Length > 1) ? a[1] : __Usual._NIL);
 			
-			base.OnKey((__Usual) oControl, (__Usual) wKeyCode);
             if (this.oStatusManager.OnKey((__Usual)wKeyCode))
 			{
 				this.UpdateAggregated(new __Usual[0]);
@@ -266,7 +282,7 @@ namespace Torvoza.Galtenix.Classes
 			int uLen = checked((int) Functions.ALen((__Usual) aRecords));
 			if (uLen != 0)
 			{
-				Functions.__InternalSend((__Usual) this.oProject.ConsignationManager,"printLabels", aRecords, this);
+				Functions.__InternalSend(new __Usual(this.oProject.ConsignationManager),"printLabels", aRecords, new __Usual(this));
 			}
 		}
 		

@@ -17,6 +17,12 @@ namespace Torvoza.Galtenix.Classes
 	public class ConsignationMenu : ContextMenu
 	{
 		protected HashMap oHM;
+
+		/// <summary>(aItems, oProject, nPermissionGroup, nPermission) as a ContextMenu; AddStatusMenus adds the status items.</summary>
+		[ClipperCallingConvention(new string[] { "aItems", "oProject", "nPermissionGroup", "nPermission" })]
+		public ConsignationMenu(params __Usual[] a) : base(a)
+		{
+		}
 		
 		[ClipperCallingConvention(new string[] { })]
 		public virtual void AddStatusMenus(params __Usual[] a)

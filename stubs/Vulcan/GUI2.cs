@@ -239,6 +239,13 @@ namespace Vulcan.VO
         public Point Position { get; set; }
         public int ButtonID { get; set; }
     }
+    /// <summary>The event of MenuInit: the menu about to open (Menu).</summary>
+    public class MenuInitEvent : Event
+    {
+        public MenuInitEvent(params __Usual[] a) : base(a) { }
+        public __Usual Menu { get; set; }
+    }
+
     public class MenuCommandEvent : Event
     {
         public MenuCommandEvent(params __Usual[] a) : base(a) { }
@@ -719,19 +726,22 @@ namespace Vulcan.VO
         public const uint LVS_EX_GRIDLINES = 0x1, LVS_EX_CHECKBOXES = 0x4, LVS_EX_TRACKSELECT = 0x8, LVS_EX_HEADERDRAGDROP = 0x10, LVS_EX_FULLROWSELECT = 0x20;
         private uint _exStyle = LVS_EX_FULLROWSELECT;
         /// <summary>Extended list view styles (LVS_EX_), on or off; those WinForms has take effect, all are kept.</summary>
-        public virtual uint SetExStyle(__Usual kExStyle, __Usual lEnable = default(__Usual))
+        public new virtual uint SetExStyle(__Usual kExStyle, __Usual lEnable = default(__Usual))
         {
             uint k = (uint)kExStyle;
             bool on = lEnable.IsNil || (bool)lEnable;
             _exStyle = on ? _exStyle | k : _exStyle & ~k;
-            List.GridLines = (_exStyle & LVS_EX_GRIDLINES) != 0;
-            List.CheckBoxes = (_exStyle & LVS_EX_CHECKBOXES) != 0;
-            List.HotTracking = (_exStyle & LVS_EX_TRACKSELECT) != 0;
-            List.AllowColumnReorder = (_exStyle & LVS_EX_HEADERDRAGDROP) != 0;
-            List.FullRowSelect = (_exStyle & LVS_EX_FULLROWSELECT) != 0;
+            // Only the styles given change (check boxes switched on elsewhere stay on).
+            if ((k & LVS_EX_GRIDLINES) != 0) List.GridLines = on;
+            if ((k & LVS_EX_CHECKBOXES) != 0) List.CheckBoxes = on;
+            if ((k & LVS_EX_TRACKSELECT) != 0) List.HotTracking = on;
+            if ((k & LVS_EX_HEADERDRAGDROP) != 0) List.AllowColumnReorder = on;
+            if ((k & LVS_EX_FULLROWSELECT) != 0) List.FullRowSelect = on;
             return _exStyle;
         }
         public virtual uint GetExStyle() { return _exStyle; }
+        /// <summary>Whether the rows have check boxes.</summary>
+        public virtual bool CheckBoxes { get { return List.CheckBoxes; } set { List.CheckBoxes = value; } }
         /// <summary>Scrolls by the dimension's rows (Height, in items); WinForms offers no horizontal scrolling of a list view.</summary>
         public virtual void Scroll(__Usual oDimension)
         {
@@ -827,7 +837,14 @@ namespace Vulcan.VO
             List.Items[i].Selected = lSelect.IsNil || (bool)lSelect;
             return true;
         }
-        /// <summary>EnsureVisible(nItem, lPartialOK): scrolls the item into view (a partly visible item counts as visible).</summary>
+        /// <summary>All items in list order (an array of ListViewItem).</summary>
+        public virtual __Array GetAllItems()
+        {
+            __Array a = new __Array();
+            foreach (SWF.ListViewItem i in List.Items) { __Usual u = VoItem(i); if (!u.IsNil) VulcanRTFuncs.Functions.AAdd(a, u); }
+            return a;
+        }
+        /// <summary>EnsureVisible(nItem, lPartialOK): scrolls item nItem (from 1) into view (WinForms shows it whole either way).</summary>
         public virtual bool EnsureVisible(__Usual nItem, __Usual lPartialOK) { return EnsureVisible(nItem); }
     }
 
@@ -866,6 +883,8 @@ namespace Vulcan.VO
         public virtual __Usual CurrentPage { get { return SelectedTabPage; } }
         public virtual int TabCount { get { return _pages.Count; } }
         public virtual __Symbol GetTabPageSymName(__Usual nPos) { int i = (int)nPos - 1; return i < 0 || i >= _pages.Count ? default(__Symbol) : new __Symbol(_pages[i].Key); }
+        /// <summary>Selects every page once, first to last, so each is created and laid out (the last stays selected).</summary>
+        public virtual void SelectAll() { for (int i = 0; i < _pages.Count; i++) Tabs.SelectedIndex = i; }
     }
 
     // ---- menus, tool and status bars ----
@@ -880,7 +899,7 @@ namespace Vulcan.VO
         public Menu(params __Usual[] a)
         {
             // VO asks the owner window to prepare the items (MenuInit) before the menu opens
-            oDrop.Opening += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.MenuInit(new Event()); };
+            oDrop.Opening += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.MenuInit(new MenuInitEvent { Menu = new __Usual(this) }); };
         }
         /// <summary>Gives the item its hyper label: its name is the command the click sends.</summary>
         public virtual bool RegisterItem(__Usual nItemID, __Usual oHyperLabel)

@@ -543,8 +543,15 @@ namespace Galtenix.Tests
                 Assert.Contains(aFound[0], aListed);
                 Assert.Contains(aFound[1], aListed);
                 Assert.DoesNotContain(marked.ID, aListed);
-    }
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+            }
+        }
 
+        /// <summary>
         /// C20 room Excel import: an .xlsx written with 002's Excel helper (header: the project's level name, room
         /// name, room count) is read by RoomExcelImporterDialog as the user's Start runs it (columns matched by their
         /// headers); each row makes its count of rooms on the level the row names, in one committed transaction.
@@ -590,8 +597,6 @@ namespace Galtenix.Tests
             {
                 shell.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-    }
-
                 new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { level.ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID })).Close();
                 System.IO.File.Delete(cFile);
@@ -646,6 +651,40 @@ namespace Galtenix.Tests
                 new SQLQuery(project.Connection, "DELETE FROM article WHERE article_id IN (?, ?, ?)", new __Array(new __Usual[] { aArticles[0], aArticles[1], aArticles[2] })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM tender WHERE tender_id = ?", new __Array(new __Usual[] { nTender })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM supplier WHERE supplier_id = ?", new __Array(new __Usual[] { nSupplier })).Close();
+            }
+        }
+
+        /// <summary>
+        /// C19: the TIDA window (ProjectWindow's TIDA module) finds a system of the project by the quick search: the
+        /// list shows the system and the system tree gets the search node.
+        /// </summary>
+        [Fact]
+        public void TdbViewWindowQuickSearchListsTheSystem()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            var manager = (Classes::TdbManager)project.TdbManager;
+            string number = "Q" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            int classificationId = Insert(project, "INSERT INTO tdb_system_classification (name, system_number) VALUES (?, ?) RETURNING id", "Test class", number);
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                TdbSystem system = manager.CreateNewSystem("Ventilation " + number, null, classificationId);
+                shell.Show();
+                var view = new global::TdbViewWindow(shell, new __Usual(project));
+                view.Show();
+                view.Search("Ventilation " + number);
+                var list = (global::AbstractTdbListWindow)__Usual.ToObject(view.GetPaneClient(2));
+                Assert.Equal(1u, VulcanRTFuncs.Functions.ALen(list.Items));
+                Assert.Equal(system.ID, ((TdbSystem)__Usual.ToObject(list.Items.__GetElement(0))).ID);
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "DELETE FROM tdb_system WHERE classification_id = ?", new __Array(new __Usual[] { classificationId })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM tdb_system_classification WHERE id = ?", new __Array(new __Usual[] { classificationId })).Close();
             }
         }
     }

@@ -903,7 +903,6 @@ public class DynamicGUIDialog : DialogWindow
 
     /// <summary>The alignment of each element column (kept as the caller sets it; 1 = the elements span the dialog's width).</summary>
     public virtual __Array ElementAlignment { get; set; }
-    }
 
     /// <summary>Shows the values only (a user without write rights): every element read-only, OK disabled.</summary>
     public virtual void SetReadOnly(bool lReadOnly)

@@ -499,5 +499,66 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
             }
         }
+
+        /// <summary>
+        /// C11 article tree and search: the articles module (ArticleViewWindow, opened as ProjectWindow opens it)
+        /// lists the articles of the level selected in its tree, not those of another level; a quick search lists the
+        /// matching articles under a temporary SEARCH node, which goes when a level is selected again.
+        /// </summary>
+        [Fact]
+        public void ArticleModuleListsTheArticlesOfTheSelectedLevelAndSearches()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            var manager = new global::Torvoza.Galtenix.Classes.ArticleManager(project);
+            project.ArticleManager = manager;
+            project.RoomManager = new global::RoomManager(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            int nLevel = manager.AddLevelToDB("0", "Level " + unique, "1");
+            int nOther = manager.AddLevelToDB("0", "Other " + unique, "2");
+            var aArticles = new Article[3];
+            for (int i = 0; i < 3; i++)
+            {
+                aArticles[i] = new Article(0, project);
+                aArticles[i].ArticleFuncLevel = i < 2 ? nLevel : nOther;
+                aArticles[i].Name = (i == 1 ? "Chair " : "Table ") + unique;
+                Assert.True(aArticles[i].Save());
+            }
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                shell.Show();
+                var view = new global::ArticleViewWindow(shell, new __Usual(project));
+                view.Show();
+                var tree = (Vulcan.VO.TreeView)view.GetPaneClient(1).Send(new __Symbol("TreeView"));
+                var list = (global::ArticleListWindow)__Usual.ToObject(view.GetPaneClient(2));
+                Assert.True(tree.SelectItem(VulcanRTFuncs.Functions.String2Symbol("ArticleLevel" + nLevel)));
+                Assert.Equal(new[] { "Chair " + unique, "Table " + unique }, Names(list));
+                view.Search("chair " + unique);
+                Assert.Equal(new[] { "Chair " + unique }, Names(list));
+                Assert.False(tree.GetItemAttributes(new __Symbol("SEARCH")).IsNil);
+                Assert.True(tree.SelectItem(VulcanRTFuncs.Functions.String2Symbol("ArticleLevel" + nOther)));
+                Assert.Equal(new[] { "Table " + unique }, Names(list));
+                Assert.True(tree.GetItemAttributes(new __Symbol("SEARCH")).IsNil);
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                foreach (Article article in aArticles)
+                    new SQLQuery(project.Connection, "DELETE FROM article WHERE article_id=?", new __Array(new __Usual[] { article.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article_func_structure WHERE level_id IN (?, ?)", new __Array(new __Usual[] { nLevel, nOther })).Close();
+            }
+        }
+
+        private static string[] Names(global::ArticleListWindow list)
+        {
+            var aNames = new System.Collections.Generic.List<string>();
+            foreach (__Usual uItem in list.Items)
+                aNames.Add(((Article)__Usual.ToObject(uItem)).Name);
+            aNames.Sort(StringComparer.Ordinal);
+            return aNames.ToArray();
+        }
     }
 }

@@ -3,6 +3,11 @@ public class ArticleLevelTreeWindow : AbstractLevelItemTreeWindow
 {
     protected Torvoza.Galtenix.GUI.AbstractViewWindow oViewWindow;
 
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public ArticleLevelTreeWindow(params Vulcan.__Usual[] a) : base(a)
+    {
+    }
+
     public override Vulcan.__Usual MenuInit(params Vulcan.__Usual[] args)
     {
         Vulcan.__Usual oME = default(Vulcan.__Usual);

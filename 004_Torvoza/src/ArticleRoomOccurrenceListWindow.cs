@@ -6,6 +6,10 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.ProjectLibrary.IFC;
 using Torvoza.Galtenix.Browser;
+using Torvoza.Galtenix.ProjectLibrary.ArticleVisitor;
+using Torvoza.Galtenix.GUIDrawerClasses;
+using Torvoza.Galtenix.WindowsApp;
+using NewRoomArticleQuantityDialog = Torvoza.Galtenix.NewRoomArticleQuantityDialog;
 using Functions = Library.Functions;
 using RTFunctions = VulcanRTFuncs.Functions;
 using Win32Api = VulcanVOWin32APILibrary.Functions;
@@ -18,6 +22,11 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 {
 	protected bool lShowIfc;
 	public bool lFilterPurchaseData;
+
+	[ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+	public ArticleRoomOccurrenceListWindow(params __Usual[] args) : base(args)
+	{
+	}
 
 	[ClipperCallingConvention(new string[] { })]
 	public virtual void BuildIFCListView(params __Usual[] args)
@@ -62,9 +71,9 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 				HyperLabelWithCargo oHL = (HyperLabelWithCargo)__Usual.ToObject(RTFunctions.IVarGet(__Usual.ToObject(oEvent), "HyperLabel"));
 				if (oHL.NameSym == (__Usual)new __Symbol("SWITCHARTICLEWITH"))
 				{
-					if (RTFunctions.IsInstanceOfUsual(oHL.Cargo, "ARTICLE"))
+					if (RTFunctions.IsInstanceOfUsual(new __Usual(oHL.Cargo), "ARTICLE"))
 					{
-						Article oArticle = (Article)__Usual.ToObject(oHL.Cargo);
+						Article oArticle = (Article)oHL.Cargo;
 						this.DoSwitchArticleWith(oArticle);
 					}
 				}
@@ -140,7 +149,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 			// are not.
 			SQLQuery oSQLQuery = new SQLQuery(oProject.Connection,
 				"UPDATE article_room_quantity SET room_id = ? WHERE room_id = ? AND article_id = ? AND quantity_id = ?",
-				new __Array(new __Usual[] { oNewRoom.ID, oRAO.Room.ID, oRAO.Article.ID, oRAO.ID }), (object)null, false);
+				new __Array(new __Usual[] { oNewRoom.ID, oRAO.Room.ID, oRAO.Article.ID, oRAO.ID }), __Usual._NIL, false);
 			if (!oSQLQuery.Success)
 			{
 				Functions.InformationBox(Language.GetLang("LANG_ERROR"), string.Format(Language.GetLang("LANG_FAILED_TO_MOVE_OCCURRENCE"), oRAO.Article.ArticleNumber, oRAO.Room.RoomFunctionNumber, oNewRoom.RoomFunctionNumber), this);
@@ -155,7 +164,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 	public override int GetImageIndex(DBRecord oItem)
 	{
 		// special handling of ifc items
-		if (RTFunctions.IsInstanceOfUsual(oItem, "IFCROOMARTICLEOCCURRENCE"))
+		if (RTFunctions.IsInstanceOfUsual(new __Usual(oItem), "IFCROOMARTICLEOCCURRENCE"))
 		{
 			IfcRoomArticleOccurrence oIFCRAO = (IfcRoomArticleOccurrence)oItem;
 			// Room ID 0 means the model element has no room, shown as missing data with image
@@ -273,7 +282,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 		int sumCounted = 0;
 		if (this.lShowIfc)
 		{
-			IfcArticleReader oReader = new IfcArticleReader(oProject);
+			IfcArticleReader oReader = new IfcArticleReader(new __Usual(oProject));
 			if (RTFunctions.Empty(oArticle))
 			{
 				aItems = oReader.GetArticleOccurrencePlanned(oIfcElementType);
@@ -479,7 +488,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 			oAO = (AbstractRoomArticleOccurrence)__Usual.ToObject(aSelectedQS.__GetElement(i - 1));
 			// A read-only RoomArticleOccurrence can still be edited when its occurrence data is
 			// editable. For other types, only an empty row blocks editing.
-			if (RTFunctions.Empty(oAO) || (!oAO.Editable && RTFunctions.IsInstanceOfUsual(oAO, "ROOMARTICLEOCCURRENCE") && !((RoomArticleOccurrence)oAO).IsOccurrenceDataEditable))
+			if (RTFunctions.Empty(oAO) || (!oAO.Editable && RTFunctions.IsInstanceOfUsual(new __Usual(oAO), "ROOMARTICLEOCCURRENCE") && !((RoomArticleOccurrence)oAO).IsOccurrenceDataEditable))
 			{
 				Functions.InformationBox(Language.GetLang("LANG_CHANGE_OCCURRENCE"), Language.GetLang("LANG_OCCURRENCE_NOT_EDITABLE"), this);
 				return false;
@@ -579,7 +588,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 	{
 		if (!RTFunctions.Empty(this.Owner) && RTFunctions.IsMethod(__Usual.ToObject(this.Owner), "OCCURRENCECHANGED"))
 		{
-			RTFunctions.Send(this.Owner, new __Symbol("OCCURRENCECHANGED"), this.GetSelectedDBRecord());
+			RTFunctions.Send(this.Owner, new __Symbol("OCCURRENCECHANGED"), new __Usual(this.GetSelectedDBRecord()));
 		}
 		return __Usual._NIL;
 	}
@@ -635,7 +644,7 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 			// The list rows are switched to the child article only if saving it succeeded.
 			if (oNewArticle.Save())
 			{
-				ArticleWindow oArticleWindow = new ArticleWindow(oProject.ShellWindow, oProject);
+				ArticleWindow oArticleWindow = new ArticleWindow(oProject.ShellWindow, new __Usual(oProject));
 				oArticleWindow.Load(oNewArticle, false, true);
 				oArticleWindow.Show();
 				this.DoSwitchArticleWith(oNewArticle);

@@ -8,6 +8,10 @@ using global::Torvoza.Galtenix.Classes;
 using global::Torvoza.Galtenix.ProjectLibrary;
 using global::Torvoza.Galtenix.ProjectLibrary.IFC;
 using global::Torvoza.Galtenix.GUI;
+using global::Torvoza.Galtenix.ProjectLibrary.ArticleVisitor;
+using OfferedArticleSpesificationWindow = global::Torvoza.Galtenix.OfferedArticleSpesificationWindow;
+using EDMIConnection = global::Torvoza.Galtenix.Library.EDMIConnection;
+using static global::Torvoza.Galtenix.Library.EDMIConnectionVO;
 using Functions = global::VulcanRTFuncs.Functions;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
@@ -98,7 +102,7 @@ public class ArticleViewWindow : AbstractViewWindow
 		return true;
 	}
 
-	public virtual bool SwitchIfcViewer()
+	public override bool SwitchIfcViewer()
 	{
 		if (base.SwitchIfcViewer())
 		{
@@ -198,9 +202,9 @@ public class ArticleViewWindow : AbstractViewWindow
 		{
 			// The sub-item pane is filled only for Article records. For other record types, such
 			// as IFC element types, it keeps its previous contents.
-			if (Functions.IsInstanceOfUsual(oArticle, "ARTICLE"))
+			if (Functions.IsInstanceOfUsual(new __Usual(oArticle), "ARTICLE"))
 			{
-				this.oSubArticleWindow.FillDataSavingFirst((Article) oArticle);
+				this.oSubArticleWindow.FillDataSavingFirst(new __Usual((Article) oArticle));
 			}
 		}
 		else if (!Functions.Empty(this.StatusBar))
@@ -300,7 +304,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	/// Passes the selection on to the base class and the panes, and then to the 3D viewer according
 	/// to the highlight mode. The selection colour is never passed on; Color.Empty is always sent.
 	/// </summary>
-	public virtual void SelectedObjectsChanged(__Array aObjectsSelected, __Array aIfcObjectsSelected, object oSource, System.Drawing.Color oSelectionColor)
+	public override void SelectedObjectsChanged(__Array aObjectsSelected, __Array aIfcObjectsSelected, object oSource, System.Drawing.Color oSelectionColor)
 	{
 		base.SelectedObjectsChanged(aObjectsSelected, aIfcObjectsSelected, oSource, System.Drawing.Color.Empty);
 		if (Functions.ALen(aObjectsSelected) != 0 && (Functions.IsInstanceOfUsual(aObjectsSelected.__GetElement(0), "ARTICLE") || Functions.IsInstanceOfUsual(aObjectsSelected.__GetElement(0), "IFCELEMENTTYPE")))
@@ -352,7 +356,7 @@ public class ArticleViewWindow : AbstractViewWindow
 						{
 							Library.Functions.AAppend(arrayGuids, oOccurrence.IfcElements);
 						}
-						else if (Functions.IsInstanceOfUsual(oOccurrence.Room, "ROOM"))
+						else if (Functions.IsInstanceOfUsual(new __Usual(oOccurrence.Room), "ROOM"))
 						{
 							Room oRoom = (Room) oOccurrence.Room;
 							IfcSpace oSpace = oRoom.IfcSpace;
@@ -535,7 +539,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	}
 
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-	public virtual void ReconnectIfc(params __Usual[] a)
+	public override void ReconnectIfc(params __Usual[] a)
 	{
 		ArticleViewWindow SELF = this;
 		SELF.ConnectAndShowIfcData(!SELF.ShowIfcDataView);
@@ -550,7 +554,7 @@ public class ArticleViewWindow : AbstractViewWindow
 		{
 			return;
 		}
-		oListWindow = new ArticleStdRoomOccurrenceListWindow(this.Owner, this.oProject);
+		oListWindow = new ArticleStdRoomOccurrenceListWindow(this.Owner, new __Usual(this.oProject));
 		Library.Functions.CenterWin(oListWindow);
 		oListWindow.FillListViewFromID(oArticle.ID);
 		oListWindow.Caption = Torvoza.Galtenix.Language.Language.GetLang("LANG_STD_OCCURENCES") + ", " + Torvoza.Galtenix.Language.Language.GetLang("LANG_ARTICLE") + ": " + this.oListWindow.GetSelectedArticle().ArticleNumber;
@@ -632,7 +636,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	/// Re-sends the current selection when the IFC data view is turned on. The toolbar button
 	/// follows whether a model connection exists, not the toggle state.
 	/// </summary>
-	public virtual bool SwitchIfcDataView()
+	public override bool SwitchIfcDataView()
 	{
 		if (base.SwitchIfcDataView())
 		{
@@ -688,7 +692,7 @@ public class ArticleViewWindow : AbstractViewWindow
 		if (Functions.ALen(aOccurrences) != 0 && Functions.IsInstanceOfUsual(aOccurrences.__GetElement(0), "IFCROOMARTICLEOCCURRENCE"))
 		{
 			IfcRoomArticleOccurrence oOccurrenceSelected = (IfcRoomArticleOccurrence) __Usual.ToObject(aOccurrences.__GetElement(0));
-			if (Functions.IsInstanceOfUsual(oOccurrenceSelected.Room, "ROOM"))
+			if (Functions.IsInstanceOfUsual(new __Usual(oOccurrenceSelected.Room), "ROOM"))
 			{
 				Room oRoom = (Room) oOccurrenceSelected.Room;
 				IfcSpace oSpace = oRoom.IfcSpace;
@@ -729,7 +733,7 @@ public class ArticleViewWindow : AbstractViewWindow
 		// The import needs a current level. With none, nothing is imported.
 		if (!Functions.Empty(this.nCurrentLevel))
 		{
-			IfcArticleReader action = new IfcArticleReader(this.oProject);
+			IfcArticleReader action = new IfcArticleReader(new __Usual(this.oProject));
 			action.ImportArticles(this.nCurrentLevel, aFilePaths, this, oManager.BudgetGroups, this.oProject.ArticleResponsibility);
 			this.LevelItemChanged(this.oTreeLevelWindow.GetSelectedLevelItem(), null, null);
 		}
@@ -741,7 +745,7 @@ public class ArticleViewWindow : AbstractViewWindow
 		{
 			this.oListWindow.ShowExtraCols(false);
 			this.Pointer = new Pointer(5);
-			IfcArticleReader action = new IfcArticleReader(this.oProject);
+			IfcArticleReader action = new IfcArticleReader(new __Usual(this.oProject));
 			// For the "all" node the list is left as it is. Only the count in the status bar is
 			// updated.
 			if (sType != new __Symbol("IFC_ARTICLES_IN_IFC_ALL"))
@@ -798,7 +802,7 @@ public class ArticleViewWindow : AbstractViewWindow
 				}
 				if (!lSuccess)
 				{
-					((ProjectWindow) this.oProject.ShellWindow).IfcLogin();
+					Functions.__InternalSend(new __Usual(this.oProject.ShellWindow), "IfcLogin");
 				}
 			}
 		}
@@ -812,7 +816,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	/// Moving onto the SEARCH node keeps the search results. Leaving it removes the node and
 	/// forgets the stored queries, so a later refresh reloads the level.
 	/// </summary>
-	public virtual void LevelItemChanged(LevelItem oLI, TreeViewItem oOldItem, TreeViewItem oNewItem)
+	public override void LevelItemChanged(LevelItem oLI, TreeViewItem oOldItem, TreeViewItem oNewItem)
 	{
 		this.Pointer = new Pointer(5);
 		if (!Functions.Empty(oNewItem))
@@ -878,7 +882,7 @@ public class ArticleViewWindow : AbstractViewWindow
 			if (Functions.IVarGet(__Usual.ToObject(Functions.IVarGet(__Usual.ToObject(oEvent), "HyperLabel")), "NameSym") == (__Usual) new __Symbol("SAVEDSEARCH"))
 			{
 				HyperLabelWithCargo wArt = (HyperLabelWithCargo) __Usual.ToObject(Functions.IVarGet(__Usual.ToObject(oEvent), "HyperLabel"));
-				this._SearchAdvanced((SearchViewWindowResult) __Usual.ToObject(wArt.Cargo));
+				this._SearchAdvanced((SearchViewWindowResult) wArt.Cargo);
 			}
 		}
 		return base.MenuCommand(oEvent);
@@ -1059,7 +1063,7 @@ public class ArticleViewWindow : AbstractViewWindow
 				Menu3.EnableItem(1310);
 			}
 			LevelItem oLevelItem = this.oTreeLevelWindow.GetSelectedLevelItem();
-			if (Functions.IsInstanceOfUsual(oLevelItem, "ARTICLELEVEL") && !oLevelItem.HasChildren)
+			if (Functions.IsInstanceOfUsual(new __Usual(oLevelItem), "ARTICLELEVEL") && !oLevelItem.HasChildren)
 			{
 				Menu3.EnableItem(1311);
 			}
@@ -1073,18 +1077,18 @@ public class ArticleViewWindow : AbstractViewWindow
 				{
 					Menu3.EnableItem(1306);
 				}
-				if ((!Functions.Empty(oArticle) && !Functions.Empty(oArticle.IfcElementTypes)) || Functions.IsInstanceOfUsual(oDBRecord, "IFCELEMENTTYPE"))
+				if ((!Functions.Empty(oArticle) && !Functions.Empty(oArticle.IfcElementTypes)) || Functions.IsInstanceOfUsual(new __Usual(oDBRecord), "IFCELEMENTTYPE"))
 				{
 					Menu3.EnableItem(1318);
 					Menu3.EnableItem(1317);
 					Menu3.EnableItem(1185);
 					Menu3.EnableItem(1188);
 				}
-				if (!Functions.Empty(oArticle) || Functions.IsInstanceOfUsual(oDBRecord, "IFCELEMENTTYPE"))
+				if (!Functions.Empty(oArticle) || Functions.IsInstanceOfUsual(new __Usual(oDBRecord), "IFCELEMENTTYPE"))
 				{
 					Menu3.EnableItem(1353);
 				}
-				if (Functions.IsInstanceOfUsual(oDBRecord, "IFCELEMENTTYPE") && Functions.Empty(oArticle))
+				if (Functions.IsInstanceOfUsual(new __Usual(oDBRecord), "IFCELEMENTTYPE") && Functions.Empty(oArticle))
 				{
 					Menu3.EnableItem(1308);
 					Menu3.EnableItem(1307);
@@ -1096,10 +1100,10 @@ public class ArticleViewWindow : AbstractViewWindow
 
 	public virtual void OccurrenceChanged(RoomArticleOccurrence oAO)
 	{
-		if (this.lShowIfcDataView && Functions.IsInstanceOfUsual(oAO, "IFCROOMARTICLEOCCURRENCE"))
+		if (this.lShowIfcDataView && Functions.IsInstanceOfUsual(new __Usual(oAO), "IFCROOMARTICLEOCCURRENCE"))
 		{
 			IfcRoomArticleOccurrence oOccurrence = (IfcRoomArticleOccurrence) oAO;
-			this.SelectedObjectsChanged(new __Array(new __Usual[] { oOccurrence }), oOccurrence.IfcElements, this, System.Drawing.Color.Empty);
+			this.SelectedObjectsChanged(new __Array(new __Usual[] { new __Usual(oOccurrence) }), oOccurrence.IfcElements, this, System.Drawing.Color.Empty);
 			return;
 		}
 		if (this.lShowIfcDataView)
@@ -1124,9 +1128,9 @@ public class ArticleViewWindow : AbstractViewWindow
 		for (uint i = 1; i <= nItems; i = checked(i + 1))
 		{
 			DBItem oItem = (DBItem) __Usual.ToObject(aForArticlesOrTypes.__GetElement(checked((int) i - 1)));
-			if (Functions.IsInstanceOfUsual(oItem, "ARTICLE") || Functions.IsInstanceOfUsual(oItem, "IFCELEMENTTYPE"))
+			if (Functions.IsInstanceOfUsual(new __Usual(oItem), "ARTICLE") || Functions.IsInstanceOfUsual(new __Usual(oItem), "IFCELEMENTTYPE"))
 			{
-				IfcArticleReader oActionReader = new IfcArticleReader(this.oProject);
+				IfcArticleReader oActionReader = new IfcArticleReader(new __Usual(this.oProject));
 				__Array arrayOccurences = oActionReader.GetArticleOccurrencePlanned(oItem);
 				uint nOccurrences = Functions.ALen(arrayOccurences);
 				for (uint i2 = 1; i2 <= nOccurrences; i2 = checked(i2 + 1))
@@ -1155,7 +1159,7 @@ public class ArticleViewWindow : AbstractViewWindow
 		{
 			return "";
 		}
-		if (Functions.IsInstanceOfUsual(oForArticlesOrType, "ARTICLE"))
+		if (Functions.IsInstanceOfUsual(new __Usual(oForArticlesOrType), "ARTICLE"))
 		{
 			Article oArticle = (Article) oForArticlesOrType;
 			if (Functions.ALen(oArticle.IfcElementTypes) != 0)
@@ -1163,7 +1167,7 @@ public class ArticleViewWindow : AbstractViewWindow
 				oForArticlesOrType = __Usual.ToObject(oArticle.IfcElementTypes.__GetElement(0));
 			}
 		}
-		if (Functions.IsInstanceOfUsual(oForArticlesOrType, "IFCELEMENTTYPE"))
+		if (Functions.IsInstanceOfUsual(new __Usual(oForArticlesOrType), "IFCELEMENTTYPE"))
 		{
 			oElementType = (IfcElementType) oForArticlesOrType;
 		}
@@ -1266,7 +1270,7 @@ public class ArticleViewWindow : AbstractViewWindow
 	public virtual void OpenStdRoomArticleQuantityWindow(params __Usual[] a)
 	{
 		Room oRoom = null;
-		if (Functions.IsInstanceOfUsual(this.oOccurrenceWindow.GetSelectedRoom(), "ROOM"))
+		if (Functions.IsInstanceOfUsual(new __Usual(this.oOccurrenceWindow.GetSelectedRoom()), "ROOM"))
 		{
 			oRoom = (Room) this.oOccurrenceWindow.GetSelectedRoom();
 		}
@@ -1376,5 +1380,72 @@ public class ArticleViewWindow : AbstractViewWindow
 	public virtual void UpdateSelectedArticles(params __Usual[] a)
 	{
 		this.oListWindow.UpdateSelectedItems();
+	}
+
+	/// <summary>
+	/// The articles module (oOwner, oProject): the article level tree (pane 1) beside the article
+	/// list (pane 2); under the list the article's occurrences in rooms (pane 5) and its sub
+	/// articles (pane 8), each switched on and off (SwitchArticleOccurrence, SwitchSubArticle);
+	/// the article menu, a tool bar with the quick search field (F3 brings the user there) and
+	/// the status bar's counts.
+	/// </summary>
+	[Vulcan.Internal.ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+	public ArticleViewWindow(params __Usual[] a) : base(a)
+	{
+		this.IFC_VIEW_MODE_ARTICLE = "ARTICLE";
+		this.IFC_VIEW_MODE_ROOMS = "ROOMS";
+		this.IFC_VIEW_MODE_ROOM_DETAIL = "ROOM_DETAIL";
+		this.nIfcHighlightMode = "";
+		this.cLastSearchQuery = "";
+		this.oArticleManager = (ArticleManager) this.oProject.ArticleManager;
+		this.oRoomManager = (RoomManager) this.oProject.RoomManager;
+		this.Caption = Torvoza.Galtenix.Language.Language.GetLang("LANG_ARTICLES");
+		this.EnableStatusBar(true);
+		this.oImages = new ImageList(new __Usual[] { 2, new Dimension(new __Usual[] { 16, 16 }) });
+
+		// 3 x 3 panes: tree | list | (IFC) on top, the occurrences and sub articles under the list
+		// (the window opens big enough for the fixed top row and the two rows under it)
+		this.Size = new Dimension(1000, 700);
+		this.Layout = new Dimension(new __Usual[] { 3, 3 });
+		this.nOccPane = 5;
+		this.nSubarticlePane = 8;
+		this.SetPaneSize(new __Usual[] { new Dimension(new __Usual[] { 0, 320 }), 3 });
+		this.SetPaneSize(new __Usual[] { new Dimension(new __Usual[] { 260, 320 }), 1 });
+
+		ArticleLevelTreeWindow oTree = new ArticleLevelTreeWindow(this, new __Usual(this.oProject));
+		oTree.ViewWindow = this;
+		this.oTreeLevelWindow = oTree;
+		LevelItem oTop = this.oArticleManager.BuildLevelTree();
+		if (oTop != null)
+		{
+			oTree.AddTopItemWithChilds(oTop);
+			oTree.TreeView.Expand(Functions.String2Symbol(oTop.StrId));
+		}
+		this.oListWindow = new ArticleListWindow(this, new __Usual(this.oProject));
+		this.oOccurrenceWindow = new ArticleRoomOccurrenceListWindow(this, new __Usual(this.oProject));
+		this.oSubArticleWindow = new SubArticleQuantityWindow(this, this.oProject, null);
+		this.oSubArticleWindow.ListWindow = this.oListWindow;
+		this.SetPaneClient(this.oTreeLevelWindow, 1);
+		this.SetPaneClient(this.oListWindow, 2);
+		this.SetPaneClient(this.oOccurrenceWindow, this.nOccPane);
+		this.SetPaneClient(this.oSubArticleWindow, this.nSubarticlePane);
+
+		// the article menu: the window's and the list's context menu
+		this.Menu = new ArticleMenu(new __Usual(this.oProject), 2);
+		this.oListWindow.ListView.ContextMenu = new ArticleMenu(new __Usual(this.oProject), 2);
+		this.oNewArticleToolbarSubMenu = new _Menu(new __Usual(this.oProject), 2);
+		this.oNewArticleToolbarSubMenu.AppendItem(new __Usual(1373), new __Usual(new HyperLabel(new __Usual[] { new __Symbol("ARTICLEMENUNEWCHILDARTICLE"), Torvoza.Galtenix.Language.Language.GetLang("LANG_NEW_CHILD_ARTICLE") })));
+
+		_ToolbarWithIcons oToolBar = new _ToolbarWithIcons(this.oProject, 2);
+		foreach (int nAID in new int[] { 0x42A, 0x425, 0x448, 0x55A })
+		{
+			oToolBar.AppendItem(nAID);
+		}
+		oToolBar.EnableButtonDropDown(0x42A, this.oNewArticleToolbarSubMenu, false);
+		this.ToolBar = oToolBar;
+		this.oSLE = new SearchSingleLineEdit(this, -1, new Point(0, 0), new Dimension(20, 150));
+		this.oSLE.ToolTipText = Torvoza.Galtenix.Language.Language.GetLang("LANG_PRESS_ENTER_TO_SEARCH") + "\r\n" + Torvoza.Galtenix.Language.Language.GetLang("LANG_SEARCH_IN_NAME_OR_NUMBER");
+		this.oSLE.SetCueBanner(Torvoza.Galtenix.Language.Language.GetLang("LANG_F3_BRINGS_YOU_HERE"));
+		oToolBar.AddBand(new __Symbol("SEARCHBAND"), this.oSLE, -1, 80, 20, Torvoza.Galtenix.Language.Language.GetLang("LANG_QUICK_SEARCH"));
 	}
 }

@@ -16,6 +16,10 @@ public class _ToolbarWithIcons : _DropDownToolBar
 	public virtual int AppendItemAID(int nAID, global::Vulcan.VO.ResourceID oIconResourceId, _Menu oRegisterWithMenu)
 	{
 		Torvoza.Galtenix.Classes.Action oAction = this.oProject.Action(nAID - 1024);
+		if (oAction == null)
+		{
+			return 0;	// an action the table has not is not appended (AppData.InitActions)
+		}
 		int RetVal = AppendItemParams((global::Vulcan.__Symbol) oAction.HyperLabel.NameSym, VulcanRTFuncs.Functions.AsString(oAction.HyperLabel.HelpContext), oAction.TipText, oIconResourceId, oAction.Permission, oAction.PermissionGroup, nAID, oRegisterWithMenu);
 		return RetVal;
 	}
@@ -25,6 +29,10 @@ public class _ToolbarWithIcons : _DropDownToolBar
 	public virtual int AppendItemAID(int nAID, string cCustomText, global::Vulcan.VO.ResourceID oIconResourceId, _Menu oRegisterWithMenu)
 	{
 		Torvoza.Galtenix.Classes.Action oAction = this.oProject.Action(nAID - 1024);
+		if (oAction == null)
+		{
+			return 0;	// an action the table has not is not appended (AppData.InitActions)
+		}
 		int RetVal = AppendItemParams((global::Vulcan.__Symbol) oAction.HyperLabel.NameSym, cCustomText, oAction.TipText, oIconResourceId, oAction.Permission, oAction.PermissionGroup, nAID, oRegisterWithMenu);
 		return RetVal;
 	}

@@ -598,7 +598,9 @@ namespace Vulcan.VO
         [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
         public TreeView(params __Usual[] a) : base(a)
         {
-            Tree.AfterSelect += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.TreeViewSelectionChanged(new TreeViewSelectionEvent { Control = this, NewTreeViewItem = e.Node == null ? __Usual._NIL : (__Usual)(TreeViewItem)e.Node.Tag }); };
+            // the node selected before (OldTreeViewItem of the event)
+            SWF.TreeNode oOld = null;
+            Tree.AfterSelect += (s, e) => { SWF.TreeNode o = oOld; oOld = e.Node; Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.TreeViewSelectionChanged(new TreeViewSelectionEvent { Control = this, NewTreeViewItem = e.Node == null ? __Usual._NIL : (__Usual)(TreeViewItem)e.Node.Tag, OldTreeViewItem = o == null || o.Tag == null ? __Usual._NIL : new __Usual((TreeViewItem)o.Tag) }); };
             Tree.NodeMouseDoubleClick += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.TreeViewMouseButtonDoubleClick(new ControlNotifyEvent { Control = this }); };
         }
         public virtual bool Expand(__Usual uItem) { SWF.TreeNode n = Find(uItem); if (n != null) n.Expand(); return n != null; }

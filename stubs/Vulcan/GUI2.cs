@@ -955,6 +955,8 @@ namespace Vulcan.VO
             foreach (SWF.ToolStripItem x in oDrop.Items.Cast<SWF.ToolStripItem>().ToArray()) ms.Items.Add(x);
             return ms;
         }
+        /// <summary>The tool bar that goes with the menu (VO shows it on the window the menu is set to).</summary>
+        public virtual ToolBar ToolBar { get; set; }
     }
 
     public class ContextMenu : Menu

@@ -10,18 +10,18 @@ namespace Torvoza.Galtenix.GUI
     /// <summary>
     /// A module window with a level tree beside a list (the articles module): the tree tells it
     /// when it gets the focus (TreeWindowGotFocus), so the window knows whether its commands act
-    /// on the selected level or on the selected list rows (TreeWindowHasFocus). (oOwner, oProject)
+    /// on the selected level or on the selected list rows (TreeWindowHasFocus); the tree's new
+    /// selection comes in as LevelItemChanged. The IFC panes come from SplitWindowWithIfcPane.
+    /// (oOwner, oProject)
     /// </summary>
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-    public class AbstractViewWindow : FixedSplitWindow
+    public class AbstractViewWindow : SplitWindowWithIfcPane
     {
-        protected Project oProject;
         protected bool lTreeWindowHasFocus;
 
         [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
         public AbstractViewWindow(params __Usual[] a) : base(a)
         {
-            oProject = a != null && a.Length > 1 ? __Usual.ToObject(a[1]) as Project : null;
         }
 
         /// <summary>Whether the tree had the focus last (else the list).</summary>
@@ -35,6 +35,40 @@ namespace Torvoza.Galtenix.GUI
         public virtual void TreeWindowGotFocus(params __Usual[] a)
         {
             lTreeWindowHasFocus = true;
+        }
+
+        /// <summary>The level tree of the window (the kinds create it in their constructors).</summary>
+        protected AbstractLevelItemTreeWindow oTreeLevelWindow;
+
+        /// <summary>The tree's selection changed: oLI is the selected level (null on a node that is no level).</summary>
+        public virtual void LevelItemChanged(LevelItem oLI, TreeViewItem oOldItem, TreeViewItem oNewItem)
+        {
+        }
+
+        /// <summary>
+        /// Shows a search's result as the temporary node #SEARCH at the top of the tree (named after
+        /// the search) and selects it; a second search renames the node. The kinds take the node
+        /// away when another node is selected.
+        /// </summary>
+        public virtual void _AddSearchLevel(AbstractLevelItemTreeWindow oTree, string cName)
+        {
+            __Symbol symSearch = new __Symbol("SEARCH");
+            TreeView oTreeView = oTree.TreeView;
+            TreeViewItem oItem = __Usual.ToObject(oTreeView.GetItemAttributes(symSearch)) as TreeViewItem;
+            string cText = Torvoza.Galtenix.Language.Language.GetLang("LANG_SEARCH") + ": " + cName;
+            if (oItem == null)
+            {
+                oItem = new TreeViewItem(new __Usual[] { symSearch, cText });
+                oItem.NameSym = symSearch;
+                oItem.TextValue = cText;
+                oTreeView.AddItem(__Usual._NIL, oItem);
+            }
+            else
+            {
+                oItem.TextValue = cText;
+                oTreeView.SetItemAttributes(oItem);
+            }
+            oTreeView.SelectItem(symSearch);
         }
     }
 }

@@ -71,4 +71,52 @@ public class IfcViewerWindow
     {
         oViewer.LookAtObjectsFromTop(_Guids(aObjects));
     }
+
+    /// <summary>The GUIDs of the objects: GUID strings, or IFC objects (their GUID).</summary>
+    private static List<string> _ObjectGuids(__Array aObjects)
+    {
+        var aGuids = new List<string>();
+        int nLen = aObjects == null ? 0 : aObjects.Length;
+        for (int n = 0; n < nLen; n++)
+        {
+            object oObj = __Usual.ToObject(aObjects.__GetElement(n));
+            Torvoza.Galtenix.Classes.IfcRoot oRoot = oObj as Torvoza.Galtenix.Classes.IfcRoot;
+            if (oRoot != null)
+                oObj = oRoot.GUID;
+            if (oObj is string && ((string)oObj).Length > 0)
+                aGuids.Add((string)oObj);
+        }
+        return aGuids;
+    }
+
+    /// <summary>Marks the objects (GUIDs or IFC objects) in the selection colour; the rest keep their colours reset.</summary>
+    public virtual void HighlightObjects(__Array aObjects)
+    {
+        oViewer.ResetAllBuildingColors();
+        oViewer.ColorObjects(_ObjectGuids(aObjects), SystemColors.Highlight, false);
+    }
+
+    /// <summary>Shows only the objects of the GUIDs; every other object is hidden.</summary>
+    public virtual void ShowOnlyGuids(string[] aGuids)
+    {
+        oViewer.HideAllObjects();
+        oViewer.ShowObjects(aGuids);
+    }
+
+    /// <summary>Turns the camera to the object.</summary>
+    public virtual void Zoom(string cGuid)
+    {
+        oViewer.LookAtObject(cGuid);
+    }
+
+    /// <summary>Looks at the object (a room's space) from above and shows only it (lShowAll: the whole model stays shown).</summary>
+    public virtual void ZoomDetailsAndClip(string cGuid, bool lShowAll)
+    {
+        if (!lShowAll)
+        {
+            oViewer.HideAllObjects();
+            oViewer.ShowObjects(new[] { cGuid });
+        }
+        oViewer.LookAtObjectsFromTop(new[] { cGuid });
+    }
 }

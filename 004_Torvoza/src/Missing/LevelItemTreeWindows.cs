@@ -13,7 +13,7 @@ using Functions = VulcanRTFuncs.Functions;
 /// The subclasses build their trees (BuildTreeView) and give the editing commands.
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-public abstract class AbstractLevelItemTreeWindow : ChildAppWindow
+public abstract partial class AbstractLevelItemTreeWindow : ChildAppWindow
 {
     protected TreeView oTreeView;
     protected Project oProject;

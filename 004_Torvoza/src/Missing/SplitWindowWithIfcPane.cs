@@ -116,5 +116,8 @@ public class SplitWindowWithIfcPane : FixedSplitWindow
     public virtual void SelectedObjectsChanged(__Array aObjectsSelected, __Array aIfcObjectsSelected, object oSource, System.Drawing.Color oSelectionColor)
     {
         this.aObjectsSelected = aObjectsSelected;
+        this.aIfcSelectedObjects = aIfcObjectsSelected;
     }
+
+    protected __Array aIfcSelectedObjects;  // the IFC objects of the selection (SelectedObjectsChanged)
 }

@@ -33,12 +33,13 @@ public class _Menu : Vulcan.VO.ContextMenu
         get { return oProject; }
     }
 
-    /// <summary>The action of nAID in the application's table; null when there is none.</summary>
+    /// <summary>The action of the menu id nAID in the application's table; null when there is none.</summary>
     protected virtual Torvoza.Galtenix.Classes.Action _Action(int nAID)
     {
-        if (oProject == null || nAID <= 0)
+        // menu ids of actions are 1024 above their place in the table (as the tool bars read it)
+        if (oProject == null || nAID <= 1024)
             return null;
-        return oProject.Action(nAID);
+        return oProject.Action(nAID - 1024);
     }
 
     /// <summary>Whether the user may use the action (its permission in its group, else the menu's group).</summary>

@@ -17,6 +17,14 @@ namespace Torvoza.Galtenix.Browser
 		protected IfcElementType oIfcElementType; 
 		protected AbstractRoom oCurrentRoom; 
 		protected ArticleViewWindow oView; 
+
+		/// <summary>The occurrences of the article in the article module (oOwner: the module window, oView).</summary>
+		[ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+		protected ArticleOccurrenceListWindow(params __Usual[] a) : base(a)
+		{
+			this.oView = a != null && a.Length > 0 ? __Usual.ToObject(a[0]) as ArticleViewWindow : null;
+		}
+
 		public override int GetItemIndexByQueryResult(SQLQuery oQuery) 
 		{
 			return 0; 

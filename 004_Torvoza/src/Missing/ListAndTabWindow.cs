@@ -24,12 +24,6 @@ public class ListAndTabWindow : DBRecordListWindow
             ShowAll();
     }
 
-    /// <summary>The mouse pointer of the window (the hourglass while reading).</summary>
-    protected Pointer oPointer
-    {
-        set { Pointer = value; }
-    }
-
     /// <summary>Lists the rows matching cSearch (the kinds run their query).</summary>
     public virtual void Search(string cSearch)
     {

@@ -122,17 +122,17 @@ namespace up_sync
                 string cSQL =   "SELECT m.*, tdb_get_maintenance_used(m.id) AS used_for FROM tdb_maintenance m ";
                 // The class name picks the link table: tdb_maintenance_system for systems,
                 // tdb_maintenance_component for components. Any other item type is refused.
-                if (Functions.IsInstanceOfUsual(oItem, "TDBSYSTEM"))
+                if (Functions.IsInstanceOfUsual(new __Usual(oItem), "TDBSYSTEM"))
                 {
                     cSQL += " JOIN tdb_maintenance_system sys_m ON (m.id = sys_m.maintenance_id) WHERE sys_m.system_id = ? ";
                 }
-                else if (Functions.IsInstanceOfUsual(oItem, "TDBCOMPONENT"))
+                else if (Functions.IsInstanceOfUsual(new __Usual(oItem), "TDBCOMPONENT"))
                 {
                     cSQL += " JOIN tdb_maintenance_component comp_m ON (m.id = comp_m.maintenance_id) WHERE comp_m.component_id = ? ";
                 }
                 else
                 {
-                    Library.Functions.DebugOutput((Usual)"ERROR - wrong item: ", oItem);
+                    Library.Functions.DebugOutput((Usual)"ERROR - wrong item: ", new __Usual(oItem));
                     this.Items = new Array();
                     return  false;
                 }

@@ -79,9 +79,9 @@ public virtual bool Load(DBItem oItem,bool lSavingFirst)
                         oStdComp = null;
                         lRetVal = true;
                   }
-                  else if ( ! VulcanRTFuncs.Functions.IsInstanceOfUsual( oItem, "TDBSTANDARDCOMPONENT" ) )
+                  else if ( ! VulcanRTFuncs.Functions.IsInstanceOfUsual( new __Usual(oItem), "TDBSTANDARDCOMPONENT" ) )
                   {
-                        global::Library.Functions.DebugOutput( "ERROR: not a TdbStandardComponent!", oItem );
+                        global::Library.Functions.DebugOutput( "ERROR: not a TdbStandardComponent!", new __Usual(oItem) );
                         oStdComp = null;
                   lRetVal = false;
                   }
@@ -107,7 +107,7 @@ public virtual bool Remove(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
 			  {
 				  return true ;
 			  }
-			  return base.Remove( oDBRecord ) ;
+			  return base.Remove( new __Usual(oDBRecord) ) ;
 }
 
 

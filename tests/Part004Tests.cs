@@ -505,7 +505,8 @@ namespace Galtenix.Tests
         /// <summary>
         /// The room list's quick search (RoomItemListWindow.Search, loaded through the room module's LoadSearch):
         /// it lists the project's rooms whose name (number, description …) contains the text, on every level,
-        /// and leaves out rooms marked deleted.
+        /// and leaves out rooms marked deleted. Editing a listed room (EditRoom) opens the room tab window under
+        /// the list with that room.
         /// </summary>
         [Fact]
         public void RoomListQuickSearchFindsTheProjectsRoomsNotMarkedDeleted()
@@ -528,6 +529,11 @@ namespace Galtenix.Tests
             marked.Name = "Marked " + unique;
             Assert.True(marked.Save());
             new SQLQuery(project.Connection, "UPDATE room SET deleted=TRUE WHERE id=?", new __Array(new __Usual[] { marked.ID })).Close();
+            // The managers the login gives the project (GaltenixAppControl.InitManagers).
+            project.RoomManager = new global::RoomManager(project);
+            project.ArticleManager = new Torvoza.Galtenix.Classes.ArticleManager(project);
+            project.ChangeListManager = new Torvoza.Galtenix.Classes.ChangeListManager(project);
+            project.ReportManager = new global::JrxmlReportManager(project);
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
             var shell = new Vulcan.VO.ShellWindow();
             try
@@ -543,6 +549,10 @@ namespace Galtenix.Tests
                 Assert.Contains(aFound[0], aListed);
                 Assert.Contains(aFound[1], aListed);
                 Assert.DoesNotContain(marked.ID, aListed);
+                view.RoomListWindow.ListView.SelectItem(1);
+                view.RoomListWindow.EditRoom();
+                Assert.NotNull(view.RoomListWindow.TabWindow);
+                Assert.Equal(((Room)__Usual.ToObject(view.RoomListWindow.Items[0])).ID, view.RoomListWindow.TabWindow.Item.ID);
             }
             finally
             {

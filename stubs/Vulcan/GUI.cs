@@ -383,6 +383,8 @@ namespace Vulcan.VO
         }
         /// <summary>How the window follows its owner's size (OA_* value); kept as set, as with controls.</summary>
         public __Usual OwnerAlignment { get; set; }
+        /// <summary>The image list dragged from this window (a list or tree window starting a drag sets it); null when none.</summary>
+        public virtual ImageList DragImageList { get; set; }
     }
 
     public class DialogWindow : Window
@@ -426,6 +428,13 @@ namespace Vulcan.VO
         public virtual __Usual Value { get { return TextValue; } set { TextValue = (string)value ?? ""; } }
         public virtual string TextValue { get { return __Surface.Text; } set { __Surface.Text = value ?? ""; } }
         public virtual string CurrentText { get { return __Surface.Text; } set { __Surface.Text = value ?? ""; } }
+        private uint _windowExStyle;
+        /// <summary>The control's extended window style bits (WS_EX_), on or off; kept, returned (a WinForms control draws its own border).</summary>
+        public uint SetExStyle(__Usual kExStyle, __Usual lEnable = default(__Usual))
+        {
+            _windowExStyle = lEnable.IsNil || (bool)lEnable ? _windowExStyle | (uint)kExStyle : _windowExStyle & ~(uint)kExStyle;
+            return _windowExStyle;
+        }
 
         [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "cText", "kStyle" })]
         public Control(params __Usual[] a)
@@ -598,7 +607,9 @@ namespace Vulcan.VO
         [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
         public TreeView(params __Usual[] a) : base(a)
         {
-            Tree.AfterSelect += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.TreeViewSelectionChanged(new TreeViewSelectionEvent { Control = this, NewTreeViewItem = e.Node == null ? __Usual._NIL : (__Usual)(TreeViewItem)e.Node.Tag }); };
+            // the node selected before (OldTreeViewItem of the event)
+            SWF.TreeNode oOld = null;
+            Tree.AfterSelect += (s, e) => { SWF.TreeNode o = oOld; oOld = e.Node; Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.TreeViewSelectionChanged(new TreeViewSelectionEvent { Control = this, NewTreeViewItem = e.Node == null ? __Usual._NIL : (__Usual)(TreeViewItem)e.Node.Tag, OldTreeViewItem = o == null || o.Tag == null ? __Usual._NIL : new __Usual((TreeViewItem)o.Tag) }); };
             Tree.NodeMouseDoubleClick += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.TreeViewMouseButtonDoubleClick(new ControlNotifyEvent { Control = this }); };
         }
         public virtual bool Expand(__Usual uItem) { SWF.TreeNode n = Find(uItem); if (n != null) n.Expand(); return n != null; }
@@ -652,6 +663,32 @@ namespace Vulcan.VO
             if (p == null) return null;
             SWF.TreeNode n = Tree.GetNodeAt((int)p.X, Tree.ClientSize.Height - (int)p.Y);
             return n == null ? null : n.Tag as TreeViewItem;
+        }
+        /// <summary>
+        /// SelectItem(uItem, symCode, lSelect): with #DROPHIGHLIGHT marks (lSelect true) or unmarks the drop target
+        /// (NIL: every item) without selecting it; otherwise selects (or, lSelect false, unselects) the item.
+        /// </summary>
+        public virtual bool SelectItem(__Usual uItem, __Usual symCode, __Usual lSelect)
+        {
+            bool lOn = lSelect.IsNil || (bool)lSelect;
+            if (!symCode.IsNil && string.Equals(symCode.ToString(), "DROPHIGHLIGHT", StringComparison.OrdinalIgnoreCase))
+            {
+                if (uItem.IsNil)
+                {
+                    var stack = new System.Collections.Generic.Stack<SWF.TreeNode>();
+                    foreach (SWF.TreeNode t in Tree.Nodes) stack.Push(t);
+                    while (stack.Count > 0) { SWF.TreeNode t = stack.Pop(); t.BackColor = System.Drawing.Color.Empty; foreach (SWF.TreeNode c in t.Nodes) stack.Push(c); }
+                    return true;
+                }
+                SWF.TreeNode d = Find(uItem);
+                if (d == null) return false;
+                d.BackColor = lOn ? System.Drawing.SystemColors.Highlight : System.Drawing.Color.Empty;
+                return true;
+            }
+            if (lOn) return SelectItem(uItem, symCode);
+            SWF.TreeNode n = Find(uItem);
+            if (n != null && Tree.SelectedNode == n) Tree.SelectedNode = null;
+            return n != null;
         }
     }
 

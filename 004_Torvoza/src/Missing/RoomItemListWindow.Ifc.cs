@@ -31,10 +31,16 @@ public partial class RoomItemListWindow
         if (oProject != null)
             oManager = (RoomManager)oProject.RoomManager;
         lShowDeletedRooms = false;
-        AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_NO"), new __Symbol("RoomFunctionNumber"), 12, "C", 1);
-        AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME"), new __Symbol("Name"), 30, "C", 1);
-        AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_DESCRIPTION"), new __Symbol("Description"), 30, "C", 1);
-        AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_PROGRAMMED_SQM"), new __Symbol("ProgrammedSqm"), 10, "N", 1);
+        // The column layout the user saves is kept under the class name.
+        DBRecordListWindowProperties oProperties = new DBRecordListWindowProperties();
+        oProperties.cUniqueSavedListColumnsKey = Functions.AsString(Functions.ClassName(this));
+        SetProperties(oProperties);
+        AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_FUNC_NO"), new __Symbol("ROOMFUNCTIONNUMBER"), 10, "C", 1);
+        AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_ACTUAL_ROOMNUMBER"), new __Symbol("ARCITECTNUMBER"), 10, "C", 3);
+        AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME"), new __Symbol("NAME"), 20, "C", 3);
+        AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_DESCRIPTION"), new __Symbol("DESCRIPTION"), 20, "C", 3);
+        AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_USERROOMNO"), new __Symbol("USERROOMNUMBER"), 10, "C", 4);
+        AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_PROGRAMMED_SQM"), new __Symbol("PROGRAMMEDSQM"), 8, "N", 3);
         BuildListView();
         MultipleSelect = true;
         // The room menu is built anew each time it opens (MenuInit: _DoBuildMenu, _EnableDisableMenu).

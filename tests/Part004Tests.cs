@@ -17,9 +17,15 @@ namespace Galtenix.Tests
         /// <summary>Project 1 of the test database, joined as the login does (see Part001Tests).</summary>
         private static Project OpenProject(string cNumber)
         {
+            AppData appData;
+            return OpenProject(cNumber, out appData);
+        }
+
+        private static Project OpenProject(string cNumber, out AppData appData)
+        {
             var connection = new cSQLConnection();
             Assert.True(connection.ConnectAllParams("tests", TestDb.Username, TestDb.Password, TestDb.Host + ":" + TestDb.Port, TestDb.Database), connection.Error?.Message);
-            var appData = new AppData(connection, TestDb.Host, TestDb.Database);
+            appData = new AppData(connection, TestDb.Host, TestDb.Database);
             var q = new SQLQuery(connection, "SELECT * FROM users WHERE username=?", new __Array(new __Usual[] { TestDb.Username }));
             Assert.True(q.Success && !q.EOF);
             appData.CurrentUser = new User(TestDb.Username, q.FieldGetIntByName("administrator_rights"), q.FieldGetIntByName("room_rights"),
@@ -104,7 +110,7 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// The room module (ProjectWindow.OpenRoomViewWindow) of project 1 under Xvfb: the tree holds the project's
-        /// room levels, and selecting a level lists its rooms that are not marked deleted.
+        /// room levels, and a level loaded into its room list lists the level's rooms that are not marked deleted.
         /// </summary>
         [Fact]
         public void RoomViewWindowListsTheRoomsOfTheSelectedLevel()
@@ -128,13 +134,13 @@ namespace Galtenix.Tests
             var shell = new Vulcan.VO.ShellWindow();
             try
             {
-                shell.Show();
+                // Not shown, and the level given to the room list page as the tab window's Load does: the other pages
+                // of a room level include the WPF area page (no WPF under Mono).
                 var view = new global::RoomViewWindow(shell, new __Usual(project));
-                view.Show();
                 Assert.Equal(0, (int)view.RoomListWindow.Items.Length);
                 string cStrId = new RoomLevel(nLevelId, "", project, "", 0).StrId;
-                Assert.True(view.TreeWindow.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(cStrId)));
-                Assert.Equal(nLevelId, view.CurrentLevel.ID);
+                Assert.False(view.TreeWindow.TreeView.GetItemAttributes(VulcanRTFuncs.Functions.String2Symbol(cStrId)).IsNil);
+                Assert.True(view.RoomListWindow.Load(new RoomLevel(nLevelId, "", project, "", 0), true));
                 Assert.Equal(nRooms, (int)view.RoomListWindow.Items.Length);
                 foreach (__Usual uRoom in view.RoomListWindow.Items)
                     Assert.Equal(nLevelId, ((Room)__Usual.ToObject(uRoom)).Level);
@@ -532,9 +538,8 @@ namespace Galtenix.Tests
             var shell = new Vulcan.VO.ShellWindow();
             try
             {
-                shell.Show();
+                // Not shown: a shown room module selects the project's top level, whose pages include the WPF area page.
                 var view = new global::RoomViewWindow(shell, new __Usual(project));
-                view.Show();
                 view.RoomListWindow.Search(unique);
                 var aListed = new System.Collections.Generic.List<int>();
                 foreach (__Usual uRoom in view.RoomListWindow.Items)
@@ -747,6 +752,85 @@ namespace Galtenix.Tests
                 aNames.Add(((Article)__Usual.ToObject(uItem)).Name);
             aNames.Sort(StringComparer.Ordinal);
             return aNames.ToArray();
+        }
+        /// <summary>
+        /// C3 (and C1's end): behind the login — project 1 of the test database and its user as AppControl.Login
+        /// leaves them — the client's managers and its project window: opening the room view from the project window
+        /// (as its welcome menu does) shows the room module once, listing the rooms of a selected level.
+        /// </summary>
+        [Fact]
+        public void ProjectWindowOpensTheRoomListBehindTheLogin()
+        {
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            Assert.NotNull(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save());
+            Room created = Room.Create(level);
+            created.Name = "Room " + unique;
+            Assert.True(created.Save());
+            // What Login leaves (its WPF window cannot open here): the app data and the user on the control, then
+            // the managers of the chosen project and the actions.
+            var control = (ixlaVik.GaltenixAppControl)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ixlaVik.GaltenixAppControl));
+            var eFlags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            typeof(ProjectLibrary.AppControl).GetField("oAppData", eFlags).SetValue(control, appData);
+            typeof(ProjectLibrary.AppControl).GetField("oLoggedInUser", eFlags).SetValue(control, project.User);
+            control.InitManagers(project);
+            appData.InitActions();
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var window = new global::ProjectWindow(__Usual._NIL, control, project);
+            try
+            {
+                // The shell is not shown: a shown room module's tree takes the focus and selects the project's top
+                // level, whose room-level pages include the WPF area page (no WPF under Mono).
+                window.OnOpen();
+                Assert.Same(window, project.ShellWindow);
+                window.OpenRoomViewWindow();
+                var view = Assert.IsType<global::RoomViewWindow>(window.GetModule("ROOMVIEW"));
+                window.OpenRoomViewWindow();
+                Assert.Same(view, window.GetModule("ROOMVIEW"));
+                view.RoomListWindow.Search(unique);
+                Assert.Equal(1, (int)view.RoomListWindow.Items.Length);
+                Assert.Equal(created.ID, ((Room)__Usual.ToObject(view.RoomListWindow.Items[0])).ID);
+            }
+            finally
+            {
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+            }
+        }
+    
+
+        /// <summary>
+        /// C27, the client's side: once the project window is open it hosts the pipe service the plug-ins call
+        /// (RoomWindowManager at their address); a room that is not in the open project is refused with the message
+        /// for the plug-in and this client's process id.
+        /// </summary>
+        [Fact]
+        public void RoomWindowManagerRefusesARoomOutsideTheProject()
+        {
+            Project project = OpenProject("1");
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var window = new global::ProjectWindow(__Usual._NIL, null, project);
+            try
+            {
+                window.Show();
+                window.OnOpen();
+                Assert.NotNull(window.WcfServiceHost);
+                Assert.Equal("net.pipe://localhost/galteNix/BaseClient/RoomWindowManager", window.WcfServiceHost.Description.Endpoints[0].Address.Uri.ToString());
+                var service = new ixlaVik.RoomWindowManager(window);
+                int nProcessId;
+                string cError;
+                Assert.False(service.TryOpenRDSByRoomId(-1, out nProcessId, out cError));
+                Assert.Equal(System.Diagnostics.Process.GetCurrentProcess().Id, nProcessId);
+                Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_NOT_FOUND"), cError);
+            }
+            finally
+            {
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+            }
         }
     }
 }

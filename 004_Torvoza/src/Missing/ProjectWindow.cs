@@ -160,18 +160,24 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
         _OpenModule("STANDARDROOM", () => new StandardRoomWindow(this, new __Usual(oProject)));
     }
 
+    /// <summary>
+    /// The function program is the FUNCTIONPROGRAM page that the room module shows for a room level:
+    /// opens the room module on the project's top level (or on oRoomLevel, from the graph module,
+    /// IMainWindowMethods) and turns to that page.
+    /// </summary>
     public virtual void OpenFunctionProgram()
     {
-        _OpenModule("FUNCTIONPROGRAM", () => new FunctionProgramTopWindow(this, new __Usual(oProject)));
+        OpenFunctionProgram(null);
     }
 
-    /// <summary>Opens the function program at the given room level (graph module, IMainWindowMethods).</summary>
     public virtual void OpenFunctionProgram(AbstractRoomLevel oRoomLevel)
     {
-        FunctionProgramTopWindow oWin = (FunctionProgramTopWindow)_OpenModule("FUNCTIONPROGRAM", () => new FunctionProgramTopWindow(this, new __Usual(oProject)));
-        if (oRoomLevel != null)
+        RoomViewWindow oWin = (RoomViewWindow)_OpenModule("ROOMVIEW", () => new RoomViewWindow(this, new __Usual(oProject)));
+        TreeView oTree = oWin.TreeWindow.TreeView;
+        __Usual uItem = oRoomLevel != null ? new __Usual(VulcanRTFuncs.Functions.String2Symbol(oRoomLevel.StrId)) : oTree.GetRootItem();
+        if (oTree.SelectItem(uItem))
         {
-            oWin.LevelItemChanged(oRoomLevel);
+            oWin.TabWindow.SelectTabPage("FUNCTIONPROGRAM");
         }
     }
 

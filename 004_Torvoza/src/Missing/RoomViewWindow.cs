@@ -20,6 +20,7 @@ public partial class RoomViewWindow : SplitWindowWithIfcPane
 {
     protected RoomViewTreeWindow oTreeWindow;
     protected RoomItemListWindow oRoomListWindow;
+    protected Torvoza.Galtenix.RoomViewTabWindow oTabWindow;
     protected LevelItem oRootLevel;
     protected LevelItem oCurrentLevel;
 
@@ -33,9 +34,10 @@ public partial class RoomViewWindow : SplitWindowWithIfcPane
         this.SetPaneSize(new __Usual[] { new Dimension(new __Usual[] { 260, 0 }), 1 });
 
         oTreeWindow = new RoomViewTreeWindow(this, new __Usual(oProject));
-        oRoomListWindow = new RoomItemListWindow(this, new __Usual(oProject), this);
+        oTabWindow = new Torvoza.Galtenix.RoomViewTabWindow(this, new __Usual(oProject), this);
+        oRoomListWindow = oTabWindow.RoomListWindow;
         this.SetPaneClient(oTreeWindow, 1);
-        this.SetPaneClient(oRoomListWindow, 2);
+        this.SetPaneClient(oTabWindow, 2);
 
         BuildLevelTree();
     }
@@ -48,6 +50,12 @@ public partial class RoomViewWindow : SplitWindowWithIfcPane
     public virtual RoomViewTreeWindow TreeWindow
     {
         get { return oTreeWindow; }
+    }
+
+    /// <summary>The right pane: the room list and, for a room level, its function program, pictures and area pages.</summary>
+    public virtual Torvoza.Galtenix.RoomViewTabWindow TabWindow
+    {
+        get { return oTabWindow; }
     }
 
     public virtual RoomItemListWindow RoomListWindow
@@ -88,14 +96,13 @@ public partial class RoomViewWindow : SplitWindowWithIfcPane
     }
 
     /// <summary>
-    /// A level was selected in the tree: the room list loads the rooms below that level (not those
-    /// marked deleted, unless the list shows them); the top item lists none.
+    /// A level was selected in the tree: the tab window loads it, its room list the rooms below that
+    /// level (not those marked deleted, unless the list shows them), with the level's own pages.
     /// </summary>
     public virtual void LevelItemChanged(LevelItem oLI)
     {
         oCurrentLevel = oLI;
-        oRoomListWindow.Load(oLI, true);
-        UpdateRoomStatusBarInfo(oRoomListWindow.Items, false);
+        oTabWindow.Load(new __Usual(oLI), true);
     }
 
     /// <summary>

@@ -11,13 +11,18 @@ using Library;
 /// </summary>
 public class AbstractDependentListWindow : RoomItemListWindow
 {
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public AbstractDependentListWindow(params __Usual[] a) : base(a)
+    {
+    }
+
     public virtual void ChangeRoom(StandardRoom oRoom)
     {
         Library.Functions.ErrorMsgBox("", "AbstractDependentListWindow:ChangeRoom() Must be overwritten by subclasses", this);
 		return;
     }
 
-    public override __Array GetExtraDataFor(Torvoza.Galtenix.Classes.Room oRoom, SQLQuery oQuery)
+    public virtual __Array GetExtraDataFor(Torvoza.Galtenix.Classes.Room oRoom, SQLQuery oQuery)
     {
         __Array RetVal = null;
         // this method is intended to be overridden by subclasses

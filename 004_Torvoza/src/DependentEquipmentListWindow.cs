@@ -17,11 +17,18 @@ public partial class DependentEquipmentListWindow : AbstractDependentListWindow
     /// the extra columns and deletion, so it must be set before any of them run.
     /// </summary>
     private EquipmentListType oListType;
+
+    public DependentEquipmentListWindow(__Usual oOwner, __Usual oProject, EquipmentListType oListType) : base(oOwner, oProject)
+    {
+        this.oListType = oListType;
+        this.AddAdditionalColumns();
+        this.BuildListView();
+    }
     
     public override void ChangeRoom(StandardRoom oRoom)
     {
         // An empty template leaves the current list untouched rather than clearing it.
-        if ((((!(VulcanRTFuncs.Functions.Empty(((__Usual)(oRoom))))) ? 1 : 0) != 0))
+        if ((((!(VulcanRTFuncs.Functions.Empty(new __Usual(oRoom)))) ? 1 : 0) != 0))
         {
             // One row per room that uses the template and has an equipment list of this window's
             // type. Parameters are the template ID, then the list type ID.
@@ -29,7 +36,7 @@ public partial class DependentEquipmentListWindow : AbstractDependentListWindow
             // On failure the list is not refilled, but the query is still closed.
             if ((oQuery.Success != false))
             {
-                base.FillListView(((__Usual)(oQuery)));
+                base.FillListView(new __Usual(oQuery));
             }
             ((cSQLSelect)(oQuery)).Close();
         }
@@ -49,7 +56,7 @@ public partial class DependentEquipmentListWindow : AbstractDependentListWindow
     public override __Usual CanSeeEquipmentType(SQLQuery oQuery)
     {
         __Usual result = default(__Usual);
-        result = ((__Usual)((((!(VulcanRTFuncs.Functions.Empty(((__Usual)(this.oProject.RoomPreferencesManager.EquipmentListTypeByID (oQuery.FieldGetIntByName ("equipment_list_type_id")))))))) ? 1 : 0) != 0));
+        result = ((__Usual)((((!(VulcanRTFuncs.Functions.Empty(new __Usual(this.oProject.RoomPreferencesManager.EquipmentListTypeByID (oQuery.FieldGetIntByName ("equipment_list_type_id"))))))) ? 1 : 0) != 0));
         return result;
     }
     

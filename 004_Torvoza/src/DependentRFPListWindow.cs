@@ -10,15 +10,19 @@ using global::Torvoza.Galtenix.Language;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 public partial class DependentRFPListWindow : AbstractDependentListWindow
 {
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public DependentRFPListWindow(params __Usual[] a) : base(a)
+    {
+    }
     
     public override void ChangeRoom(StandardRoom oRoom)
     {
-        if ((((!(VulcanRTFuncs.Functions.Empty(((__Usual)(oRoom))))) ? 1 : 0) != 0))
+        if ((((!(VulcanRTFuncs.Functions.Empty(new __Usual(oRoom)))) ? 1 : 0) != 0))
         {
             // Lists every room whose room requirements were created from this template. Unlike the
             // equipment window, the list is refilled even when the query did not succeed.
             SQLQuery oQuery = new SQLQuery(this.oProject.Connection, "SELECT r.id, r.name, r.created, r.created_by, r.rfp_created, r.rfp_created_by, r.equipment_created, r.equipment_created_by, r.room_func_no, r.level, r.no, r.rfp_type, r.rfp_standard_room, r.drawing_no, r.drawing_name, r.arcitect_no, r.user_room_no, r.programmed_sqm, r.actual_sqm, r.deleted, r.description, r.room_note,  r.treatment_circumference, r.treatment_height, r.room_surface_treatment_type, r.room_surface_treatment_created, r.room_surface_treatment_created_by, r.room_surface_treatment_standard_room, r.wall_area_deduction, room_rfp_type(r.id), room_surface_treatment_type(r.id) as room_surface_treatment_type_text, (SELECT room_function_structure.gross_net_factor FROM room_function_structure WHERE room_function_structure.id = r.level) as gross_net_factor, (SELECT count(*)>0 FROM room_equipment_type WHERE room_id=r.id) as hasanyequipmentlists , p.name as project_name, room_surface_treatment_type, room_surface_treatment_type(r.id) as room_surface_treatment_status, '' AS guid FROM room r JOIN room_function_structure fs ON r.level=fs.id JOIN project p ON fs.project_id=p.id WHERE rfp_standard_room=? ORDER BY room_func_no", new __Array(new __Usual[] {((__Usual)(((DBRecord)(oRoom)).ID))}));
-            base.FillListView(((__Usual)(oQuery)));
+            base.FillListView(new __Usual(oQuery));
             ((cSQLSelect)(oQuery)).Close();
         }
     }

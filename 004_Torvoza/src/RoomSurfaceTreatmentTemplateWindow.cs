@@ -41,7 +41,7 @@ public class RoomSurfaceTreatmentTemplateWindow : TemplateWindow
 			else
 			{
                 this.SetPaneClient(oRSTWin, 2);
-                oRSTWin.Load((Torvoza.Galtenix.Classes.DBItem)__Usual.ToObject(oItem), true);
+                oRSTWin.Load((Torvoza.Galtenix.Classes.AbstractRoom)__Usual.ToObject(oItem), true);
 			}
 			this.oListWindow.SetFocus();
 			// Assigned on every call, so oRSTWin always points at this window's list, including
@@ -118,11 +118,11 @@ public class RoomSurfaceTreatmentTemplateWindow : TemplateWindow
 			// A new window is opened on each call; this local shadows the oDependentListWindow
 			// field, which stays unchanged.
 			DependentRoomSurfaceTreatmentListWindow oDependentListWindow = new DependentRoomSurfaceTreatmentListWindow(this.Owner, this.oProject); 
-			global::Torvoza.Galtenix.Classes.StandardRoom oSelectedTemplateRoom = (global::Torvoza.Galtenix.Classes.StandardRoom)__Usual.ToObject(this.oListWindow.GetSelectedDBRecord());
+			global::Torvoza.Galtenix.Classes.StandardRoom oSelectedTemplateRoom = (global::Torvoza.Galtenix.Classes.StandardRoom)this.oListWindow.GetSelectedDBRecord();
 			oDependentListWindow.ChangeRoom(oSelectedTemplateRoom);
             oDependentListWindow.Size = new Dimension(800, 400);
 			// The caption reads as "<label>: <code> - <name>" from the selected template.
-			oDependentListWindow.Caption = Language.Language.GetLang("LANG_ROOM_SURFACE_TREATMENT_DEPENDENT_ROOMS") + ": " + oSelectedTemplateRoom.RoomFunctionNumber + " - " + oSelectedTemplateRoom.Name;
+			oDependentListWindow.Caption = Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_SURFACE_TREATMENT_DEPENDENT_ROOMS") + ": " + oSelectedTemplateRoom.RoomFunctionNumber + " - " + oSelectedTemplateRoom.Name;
 			oDependentListWindow.Show();
 			this.Pointer = new Pointer(6);
 		}

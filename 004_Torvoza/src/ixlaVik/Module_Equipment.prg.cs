@@ -1,4 +1,5 @@
 using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix;
 using System.Windows.Forms;
 
 using VO = Vulcan.VO;

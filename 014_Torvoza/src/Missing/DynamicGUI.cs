@@ -202,6 +202,31 @@ public abstract class GUIElement
     {
         get { return lReadOnly; }
     }
+    /// <summary>The tool tip of the drawn control (the Excel import dialogs explain a column with it).</summary>
+    public virtual string ToolTip
+    {
+        get { return oControl == null ? "" : oControl.ToolTipText; }
+        set { if (oControl != null) oControl.ToolTipText = value; }
+    }
+    /// <summary>
+    /// Marks the drawn control (a MarkType: ERROR/RED red, BLUE blue, YELLOW yellow; NONE and
+    /// CLEAR_ERROR back to normal), e.g. an import attribute's column that is not valid.
+    /// </summary>
+    [ClipperCallingConvention(new string[] { "nMarkType" })]
+    public virtual void _MarkElement(params __Usual[] a)
+    {
+        if (oControl == null || a == null || a.Length == 0)
+            return;
+        int nType = System.Convert.ToInt32(__Usual.ToObject(a[0]) ?? 0);
+        System.Drawing.Color oColor = System.Drawing.SystemColors.Window;
+        if (nType == 1 || nType == 4)
+            oColor = System.Drawing.Color.FromArgb(255, 200, 200);
+        else if (nType == 2)
+            oColor = System.Drawing.Color.FromArgb(200, 220, 255);
+        else if (nType == 6)
+            oColor = System.Drawing.Color.FromArgb(255, 255, 200);
+        oControl.Surface.BackColor = oColor;
+    }
 }
 
 /// <summary>A check box; its value is a logic.</summary>
@@ -874,5 +899,27 @@ public class DynamicGUIDialog : DialogWindow
     {
         this.EndDialog(0);
         return __Usual._NIL;
+    }
+
+    /// <summary>The alignment of each element column (kept as the caller sets it; 1 = the elements span the dialog's width).</summary>
+    public virtual __Array ElementAlignment { get; set; }
+    }
+
+    /// <summary>Shows the values only (a user without write rights): every element read-only, OK disabled.</summary>
+    public virtual void SetReadOnly(bool lReadOnly)
+    {
+        if (oDrawer != null)
+        {
+            foreach (__Usual uRow in oDrawer.GUIElements)
+                foreach (__Usual uElement in (__Array)__Usual.ToObject(uRow))
+                    ((GUIElement)__Usual.ToObject(uElement)).SetReadOnly(lReadOnly);
+        }
+        if (oOKButton != null)
+        {
+            if (lReadOnly)
+                oOKButton.Disable();
+            else
+                oOKButton.Enable();
+        }
     }
 }

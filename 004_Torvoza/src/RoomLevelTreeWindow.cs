@@ -9,7 +9,6 @@ using Vulcan.VO;
 using Library;
 using Torvoza.Galtenix.ProjectLibrary;
 using Torvoza.Galtenix.Classes;
-using Classes = Torvoza.Galtenix.Classes;
 using Language = Torvoza.Galtenix.Language;
 
 using TaskDialogInterop;
@@ -92,7 +91,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 		if (!(Empty(((ChildAppWindow)this).ToolBar)))
 		{
-			Classes.LevelItem oLevelItem = (Classes.LevelItem)this.GetSelectedLevelItem();
+			global::Torvoza.Galtenix.Classes.LevelItem oLevelItem = (global::Torvoza.Galtenix.Classes.LevelItem)this.GetSelectedLevelItem();
 
 			if (IsInstanceOfUsual((__Usual)oLevelItem, "ROOMLEVEL")
 				|| IsInstanceOfUsual((__Usual)oLevelItem, "ROOMLEVELTOPITEM")
@@ -196,8 +195,8 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 	[ClipperCallingConvention(new string[] { })]
 	public override void AddLevel(params __Usual[] a)
 	{
-		Classes.LevelItem oItem;
-		Classes.IfcSpatialStructureElementContainer oNewContainer;
+		global::Torvoza.Galtenix.Classes.LevelItem oItem;
+		global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer oNewContainer;
 
 		oItem = this.GetSelectedLevelItem();
 		oNewContainer = default(IfcSpatialStructureElementContainer);
@@ -207,24 +206,24 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 			oNewContainer = (IfcSpatialStructureElementContainer)oItem;
 			// A container wraps one or more spatial elements; the first child stands in as the
 			// parent for the new element.
-			oItem = (Classes.LevelItem)__Usual.ToObject(oNewContainer.ChildElements.__GetElement(0));
+			oItem = (global::Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject(oNewContainer.ChildElements.__GetElement(0));
 		}
 
 		// The next IFC level follows the fixed order project, site, building, storey; a storey or
 		// any other item gets no IFC child here.
 		if (IsInstanceOfUsual((__Usual)oItem, "IFCPROJECT"))
 		{
-			IfcAddLevel(oNewContainer, (Classes.IfcSpatialStructureElement)oItem, "IFCSITE");
+			IfcAddLevel(oNewContainer, (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement)oItem, "IFCSITE");
 		}
 		else
 			if (IsInstanceOfUsual((__Usual)oItem, "IFCSITE"))
 		{
-			IfcAddLevel(oNewContainer, (Classes.IfcSpatialStructureElement)oItem, "IFCBUILDING");
+			IfcAddLevel(oNewContainer, (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement)oItem, "IFCBUILDING");
 		}
 		else
 			if (IsInstanceOfUsual((__Usual)oItem, "IFCBUILDING"))
 		{
-			IfcAddLevel(oNewContainer, (Classes.IfcSpatialStructureElement)oItem, "IFCBUILDINGSTOREY");
+			IfcAddLevel(oNewContainer, (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement)oItem, "IFCBUILDINGSTOREY");
 		}
 		else
 			if (IsInstanceOfUsual((__Usual)oItem, "ABSTRACTROOMLEVEL"))
@@ -235,7 +234,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 	#region functions
 
-	public override bool _CreateRoomsFromSelectedSpaces(__Array aObjects, RoomLevel oLevel)
+	public virtual bool _CreateRoomsFromSelectedSpaces(__Array aObjects, RoomLevel oLevel)
 	{
 		bool lReturn;
 
@@ -530,7 +529,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 		((FixedSplitWindow)oDialog).Show();
 	}
 
-	public override bool _MoveSelectedItemsToSpatialStructure(__Array aObjects, Classes.IfcSpatialStructureElement oLevel)
+	public virtual bool _MoveSelectedItemsToSpatialStructure(__Array aObjects, global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement oLevel)
 	{
 		bool lReturn;
 		bool lRetVal;
@@ -580,7 +579,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 	}
 
-	public override bool DoMove(__Array aObjects, Classes.LevelItem oToLevelItem)
+	public virtual bool DoMove(__Array aObjects, global::Torvoza.Galtenix.Classes.LevelItem oToLevelItem)
 	{
 		bool lReturn;
 
@@ -612,15 +611,15 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 		else
 			if (IsInstanceOfUsual((__Usual)oToLevelItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
 		{
-			Classes.IfcSpatialStructureElementContainer oContainer = (Classes.IfcSpatialStructureElementContainer)oToLevelItem;
-			lDone = this._MoveSelectedItemsToSpatialStructure(aObjects, (Classes.IfcSpatialStructureElement)__Usual.ToObject(oContainer.ChildElements.__GetElement(0)));
+			global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer oContainer = (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)oToLevelItem;
+			lDone = this._MoveSelectedItemsToSpatialStructure(aObjects, (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement)__Usual.ToObject(oContainer.ChildElements.__GetElement(0)));
 		}
 		lReturn = lDone;
 
 		return lReturn;
 	}
 
-	public override bool _MoveSelectedRoomsToFunctionStructure(__Array aObjects, RoomLevel oLevel)
+	public virtual bool _MoveSelectedRoomsToFunctionStructure(__Array aObjects, RoomLevel oLevel)
 	{
 		bool lReturn;
 
@@ -763,16 +762,16 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 	[ClipperCallingConvention(new string[] { })]
 	public virtual void AddLevel2(params __Usual[] a)
 	{
-		Classes.LevelItem oLevelItem = this.GetSelectedLevelItem();
-		Classes.IfcSpatialStructureElementContainer oContainer = default(IfcSpatialStructureElementContainer);
+		global::Torvoza.Galtenix.Classes.LevelItem oLevelItem = this.GetSelectedLevelItem();
+		global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer oContainer = default(IfcSpatialStructureElementContainer);
 
 		if (IsInstanceOfUsual((__Usual)oLevelItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
 		{
 			oContainer = (IfcSpatialStructureElementContainer)oLevelItem;
-			oLevelItem = (Classes.LevelItem)__Usual.ToObject(oContainer.ChildElements.__GetElement(0));
+			oLevelItem = (global::Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject(oContainer.ChildElements.__GetElement(0));
 		}
 
-		IfcAddLevel(oContainer, (Classes.IfcSpatialStructureElement)oLevelItem, Symbol2String((__Symbol)VulcanRTFuncs.Functions.ClassName(oLevelItem)));
+		IfcAddLevel(oContainer, (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement)oLevelItem, Symbol2String((__Symbol)VulcanRTFuncs.Functions.ClassName(oLevelItem)));
 	}
 
 	[ClipperCallingConvention(new string[] { })]
@@ -792,7 +791,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 	[ClipperCallingConvention(new string[] { })]
 	public override void DeleteLevelItem(params __Usual[] a)
 	{
-		Classes.LevelItem oItem;
+		global::Torvoza.Galtenix.Classes.LevelItem oItem;
 
 		oItem = this.GetSelectedLevelItem();
 
@@ -851,8 +850,8 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 	public virtual void FixEquipment()
 	{
-		Classes.LevelItem oItem;
-		Classes.IfcSpatialStructureElementContainer oContainer;
+		global::Torvoza.Galtenix.Classes.LevelItem oItem;
+		global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer oContainer;
 
 		oItem = this.GetSelectedLevelItem();
 		if (Empty((__Usual)oItem))
@@ -866,13 +865,13 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 			try
 			{
-				oContainer = (Classes.IfcSpatialStructureElementContainer)oItem;
+				oContainer = (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)oItem;
 
-				Classes.IfcSpatialStructureElement oSpatialElement;
+				global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement oSpatialElement;
 
 				for (int i = 1; i <= (int)ALen(oContainer.ChildElements); i++)
 				{
-					oSpatialElement = (Classes.IfcSpatialStructureElement)__Usual.ToObject(oContainer.ChildElements.__GetElement(i - 1));
+					oSpatialElement = (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement)__Usual.ToObject(oContainer.ChildElements.__GetElement(i - 1));
 					// Equipment containment is fixed for each spatial element of the container;
 					// the viewer model is reloaded once afterwards.
 					oProject.EDM.ExecuteQuerySimpleWithSession("galtenix", "fix_equipment_containment", new __Array((__Usual)oSpatialElement.ID), false /* lIfc */);
@@ -909,7 +908,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 		}
 	}
 
-	public override void IfcAddLevel(Classes.IfcSpatialStructureElementContainer oContainer, Classes.IfcSpatialStructureElement oParent, string cType)
+	public virtual void IfcAddLevel(global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer oContainer, global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement oParent, string cType)
 	{
 		DynamicGUIDialog oDialog;
 		__Array aValues;
@@ -941,7 +940,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 		if (!(Empty((__Usual)oNewObject)))
 		{
-			Classes.IfcSpatialStructureElementContainer oNewContainer;
+			global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer oNewContainer;
 
 			// An existing child container with the same label is reused, so elements of equal
 			// label share one tree node.
@@ -952,7 +951,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 				// The counter is post-incremented, so each new container takes the current value
 				// and the next one gets a fresh id.
 				int nContainerID = nContainerCounter++;
-				oNewContainer = new Classes.IfcSpatialStructureElementContainer(nContainerID, oContainer.GetChildClassName(), oNewObject.Label, oProject);
+				oNewContainer = new global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer(nContainerID, oContainer.GetChildClassName(), oNewObject.Label, oProject);
 				oNewContainer.ParentStrId = oContainer.StrId;
 				this.AddLevelItem(oNewContainer);
 			}
@@ -970,7 +969,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 	[ClipperCallingConvention(new string[] { })]
 	public virtual void IfcDeleteObject(params __Usual[] a)
 	{
-		Classes.IfcSpatialStructureElementContainer oContainer;
+		global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer oContainer;
 
 		oContainer = this.GetSelectedElementContainer();
 
@@ -979,9 +978,9 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 			return;
 		}
 
-		Classes.IfcSpatialStructureElement oNewObject;
+		global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement oNewObject;
 
-		oNewObject = (Classes.IfcSpatialStructureElement)__Usual.ToObject(oContainer.ChildElements.__GetElement(0));
+		oNewObject = (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement)__Usual.ToObject(oContainer.ChildElements.__GetElement(0));
 
 		if (!(Library.Functions.YesNoBox(Language.Language.GetLang("LANG_DELETE"), Language.Language.GetLang("LANG_CONFIRM_DELETE") + " " + oNewObject.Name, this)))
 		{
@@ -996,7 +995,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 		// and the rest stay in the container.
 		while(!(Empty((__Usual)(oContainer.ChildElements))))
 		{
-			oNewObject = (Classes.IfcSpatialStructureElement)__Usual.ToObject(oContainer.ChildElements.__GetElement(0));
+			oNewObject = (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement)__Usual.ToObject(oContainer.ChildElements.__GetElement(0));
 			if (oIfcWriter.DeleteIfcObject(oNewObject))
 			{
 				oContainer.RemoveChildElement(oNewObject);
@@ -1024,10 +1023,10 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 	}
 	public virtual void IfcEditObject()
 	{
-		Classes.LevelItem oLevelItem = this.GetSelectedLevelItem();
+		global::Torvoza.Galtenix.Classes.LevelItem oLevelItem = this.GetSelectedLevelItem();
 		if (!(Empty((__Usual)oLevelItem)) && IsInstanceOfUsual((__Usual)oLevelItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
 		{
-			Classes.IfcSpatialStructureElementContainer oSelectedContainer = (Classes.IfcSpatialStructureElementContainer)oLevelItem;
+			global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer oSelectedContainer = (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)oLevelItem;
 
 			if (!(Empty((__Usual)oSelectedContainer.ChildElements)))
 			{
@@ -1048,8 +1047,8 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 	[ClipperCallingConvention(new string[] { })]
 	public virtual void IfcSync(params __Usual[] a)
 	{
-		Classes.LevelItem oLevelItem;
-		Classes.AbstractRoomLevel oLevel;
+		global::Torvoza.Galtenix.Classes.LevelItem oLevelItem;
+		global::Torvoza.Galtenix.Classes.AbstractRoomLevel oLevel;
 
 		__Array aRoomLevels = new __Array();
 
@@ -1068,7 +1067,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 		oIfcWriter = new IFCRoomWriter(oProject);
 
-		oLevel = (Classes.AbstractRoomLevel)oLevelItem;
+		oLevel = (global::Torvoza.Galtenix.Classes.AbstractRoomLevel)oLevelItem;
 		if (IsInstanceOfUsual((__Usual)oLevelItem, "ROOMLEVELTOPITEM"))
 		{
 			// The top item syncs the whole project and then refreshes every level in the tree.
@@ -1125,7 +1124,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 			oMenu.AppendItem((__Usual)1210);
 			oMenu.EnableItem((__Usual)1210);
-			Classes.LevelItem oItem = this.GetSelectedLevelItem();
+			global::Torvoza.Galtenix.Classes.LevelItem oItem = this.GetSelectedLevelItem();
 			if (lShowIfcLevels)
 			{
 				oMenu.CheckItem((__Usual)1210);
@@ -1165,14 +1164,14 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 	[ClipperCallingConvention(new string[] { })]
 	public override void RenameLevel(params __Usual[] a)
 	{
-		Classes.LevelItem oItem = this.GetSelectedLevelItem();
-		Classes.RoomLevel oLevel;
+		global::Torvoza.Galtenix.Classes.LevelItem oItem = this.GetSelectedLevelItem();
+		global::Torvoza.Galtenix.Classes.RoomLevel oLevel;
 
 		string cOldName = "";
 
 		if (IsInstanceOf(oItem, "ROOMLEVEL"))
 		{
-			oLevel = (Classes.RoomLevel)oItem;
+			oLevel = (global::Torvoza.Galtenix.Classes.RoomLevel)oItem;
 
 			// Levels deeper than this preference are renamed without the warning and without
 			// refreshing their children.
@@ -1220,7 +1219,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 				for (nCounter = 1; nCounter <= nLen; nCounter++)
 				{
 					__InternalSend(aRoomLevels.__GetElement((int)nCounter - 1), "Load", __Usual._NIL);
-					this.UpdateLevelItem((Classes.LevelItem)__Usual.ToObject(aRoomLevels.__GetElement((int)nCounter - 1)));
+					this.UpdateLevelItem((global::Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject(aRoomLevels.__GetElement((int)nCounter - 1)));
 				}
 			}
 		}
@@ -1229,7 +1228,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 	[ClipperCallingConvention(new string[] { })]
 	public virtual void EditInline(params __Usual[] a)
 	{
-		Classes.LevelItem oItem = (Classes.LevelItem)this.GetSelectedLevelItem();
+		global::Torvoza.Galtenix.Classes.LevelItem oItem = (global::Torvoza.Galtenix.Classes.LevelItem)this.GetSelectedLevelItem();
 
 		if (IsInstanceOfUsual((__Usual)oItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
 		{
@@ -1269,7 +1268,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 			this._UpdateIfcStatusForLevels(aLevelItems, aZones);
 
-			Classes.LevelItem oCompareItem = new IfcInfoLevelItem(Language.Language.GetLang("LANG_IFC_COMPARE_DB_AND_MODEL"), oProject, "IfcCompareLevelItem");
+			global::Torvoza.Galtenix.Classes.LevelItem oCompareItem = new IfcInfoLevelItem(Language.Language.GetLang("LANG_IFC_COMPARE_DB_AND_MODEL"), oProject, "IfcCompareLevelItem");
 
 			oCompareItem.AppendChild(new RoomsInDbNotInModel(Language.Language.GetLang("LANG_ROOMS_ONLY_IN_DB"), oProject, "RoomsInDbNotInModel"));
 			oCompareItem.AppendChild(new SpacesInModelNotInDb(Language.Language.GetLang("LANG_ROOMS_ONLY_IN_MODEL"), oProject, "SpacesInModelNotInDb"));
@@ -1283,13 +1282,13 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 	[ClipperCallingConvention(new string[] { })]
 	public virtual void UpdateIfcStatusForSelectedAndParentLevels(params __Usual[] a)
 	{
-		Classes.LevelItem oItem = this.GetSelectedLevelItem();
+		global::Torvoza.Galtenix.Classes.LevelItem oItem = this.GetSelectedLevelItem();
 		if (!(IsInstanceOfUsual((__Usual)oItem, "ABSTRACTROOMLEVEL")))
 		{
 			return;
 		}
 
-		Classes.AbstractRoomLevel oLSelected = (Classes.AbstractRoomLevel)oItem;
+		global::Torvoza.Galtenix.Classes.AbstractRoomLevel oLSelected = (global::Torvoza.Galtenix.Classes.AbstractRoomLevel)oItem;
 
 		__Array aRoomLevels = new __Array();
 

@@ -1457,8 +1457,8 @@ CREATE TABLE rfp_data_zone (
     logical_data boolean,
     numeric_data numeric,
     text_data text,
-    zone integer,
-    zone_type integer
+    zone text,
+    zone_type text
 );
 CREATE INDEX ON rfp_data_zone (flag_no, group_no, group_element_no, field_no);
 

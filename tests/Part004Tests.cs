@@ -687,5 +687,54 @@ namespace Galtenix.Tests
                 new SQLQuery(project.Connection, "DELETE FROM tdb_system_classification WHERE id = ?", new __Array(new __Usual[] { classificationId })).Close();
             }
         }
+
+
+        /// <summary>
+        /// C6 zone requirements: the RFP page of a zone (RfpZoneDataTopWindow's RfpZoneDataWindow) shows only the
+        /// RFP group elements its zone type has in rfp_zone_view (RfpZoneAdminWindow's rows), and a value typed
+        /// there is saved into rfp_data_zone under the zone type and zone names.
+        /// </summary>
+        [Fact]
+        public void ZoneRequirementsShowTheZoneTypesElementsAndSave()
+        {
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            string cFlag = "ZF" + unique, cType = "ZT" + unique, cZone = "Z" + unique;
+            var admin = OpenProject("1");
+            Action<string, object[]> exec = (sql, args) => new SQLQuery(admin.Connection, sql, new __Array(Array.ConvertAll(args, a => a is int ? (__Usual)(int)a : (__Usual)(string)a))).Close();
+            exec("INSERT INTO rfp_flag (flag_no, name, flag_position) VALUES (?,?,1)", new object[] { cFlag, "Zone flag" });
+            exec("INSERT INTO rfp_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", new object[] { cFlag });
+            foreach (string cElement in new[] { "1", "2" })
+            {
+                exec("INSERT INTO rfp_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1',?,?,?)", new object[] { cFlag, cElement, "Element " + cElement, int.Parse(cElement) });
+                exec("INSERT INTO rfp_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1',?,'1',?,'C',1)", new object[] { cFlag, cElement, "Field " + cElement });
+            }
+            exec("INSERT INTO rfp_zone_view (type, flag_no, group_no, group_element_no) VALUES (?,?,'1','1')", new object[] { cType, cFlag });
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            try
+            {
+                Project project = OpenProject("1");
+                var zoneType = new ZoneType(0, cType, new __Usual(project));
+                var zone = new Zone(0, cZone, cType, project);
+                zoneType.AppendChild(zone);
+                var win = new global::Torvoza.Galtenix.RfpZoneDataWindow(new Vulcan.VO.ShellWindow(), project);
+                Assert.True(win.Load(zone, false));
+                var oSub = (global::FlatFlagSubWindow)__Usual.ToObject(win._GetSubWinForFlag(cFlag));
+                __Array aElements = oSub.GUIElementCollection.GetGUIElementsFlatNoFixedText(true);
+                Assert.Equal(1u, VulcanRTFuncs.Functions.ALen(aElements));
+                ((global::GUIElement)__Usual.ToObject(aElements[0])).Value = "zone value " + unique;
+                Assert.True(win.Save());
+                var q = new SQLQuery(project.Connection, "SELECT group_element_no, text_data FROM rfp_data_zone WHERE zone_type=? AND zone=? AND flag_no=?", new __Array(new __Usual[] { cType, cZone, cFlag }));
+                Assert.False(q.EOF);
+                Assert.Equal("1", q.FieldGetStringByName("group_element_no"));
+                Assert.Equal("zone value " + unique, q.FieldGetStringByName("text_data"));
+                q.Close();
+            }
+            finally
+            {
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                foreach (string cTable in new[] { "rfp_data_zone", "rfp_field", "rfp_group_element", "rfp_group", "rfp_flag", "rfp_zone_view" })
+                    exec("DELETE FROM " + cTable + " WHERE flag_no=?", new object[] { cFlag });
+            }
+        }
     }
 }

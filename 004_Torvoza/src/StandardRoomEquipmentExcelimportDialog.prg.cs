@@ -47,11 +47,11 @@ public partial class StandardRoomEquipmentExcelImportDialog : ExcelUpdaterDialog
 		VulcanFunctions.AAdd(aTmp, (__Usual) new __Array(new __Usual[] { this.OPTION_UPDATE, this.OPTION_UPDATE }));
 		oMe = this;
 		oMe.oImportOptions = new GUIElementComboBox((__Usual) aTmp, 4,
-				(__Usual) (object) new Dimension(210, 20), "",
+				new __Usual(new Dimension(210, 20)), "",
 				false);
 		this.oImportOptions.DefaultVal = (__Usual) this.cSelectedImportOption;
 		oDrawer.Add(Language.GetLang("LANG_IMPORT_OPTIONS"),
-				(__Usual) (object) this.oImportOptions);
+				new __Usual(this.oImportOptions));
 		aTmp = new __Array(new __Usual[] {  });
 		VulcanFunctions.AAdd(aTmp, (__Usual) new __Array(new __Usual[] {
 			this.OPTION_ROOM_CODE,
@@ -61,11 +61,11 @@ public partial class StandardRoomEquipmentExcelImportDialog : ExcelUpdaterDialog
 			this.OPTION_ROOM_NAME }));
 		oMe = this;
 		oMe.oRoomOptions = new GUIElementComboBox((__Usual) aTmp, 4,
-				(__Usual) (object) new Dimension(210, 20), "",
+				new __Usual(new Dimension(210, 20)), "",
 				false);
 		this.oRoomOptions.DefaultVal = (__Usual) this.cSelectedRoomIDOption;
 		oDrawer.Add(Language.GetLang("LANG_IDENTIFICATION_OPTION_FOR_ROOM"),
-				(__Usual) (object) this.oRoomOptions);
+				new __Usual(this.oRoomOptions));
 		aTmp = new __Array(new __Usual[] {  });
 		VulcanFunctions.AAdd(aTmp, (__Usual) new __Array(new __Usual[] {
 			this.OPTION_ARTICLE_NUMBER,
@@ -78,11 +78,11 @@ public partial class StandardRoomEquipmentExcelImportDialog : ExcelUpdaterDialog
 			this.OPTION_ARTICLE_BIM_ID }));
 		oMe = this;
 		oMe.oArticleOptions = new GUIElementComboBox((__Usual) aTmp, 4,
-				(__Usual) (object) new Dimension(210, 20), "",
+				new __Usual(new Dimension(210, 20)), "",
 				false);
 		this.oArticleOptions.DefaultVal = (__Usual) this.cSelectedArticleIDOption;
 		oDrawer.Add(Language.GetLang("LANG_IDENTIFICATION_OPTION_FOR_ARTICLE"),
-				(__Usual) (object) this.oArticleOptions);
+				new __Usual(this.oArticleOptions));
 		// The leading empty item means no fixed list, so the list is read from each row.
 		aTmp = new __Array(new __Usual[] { string.Empty });
 		foreach (EquipmentListType eli in this.oProject.RoomPreferencesManager.EquipmentListTypes)
@@ -92,11 +92,11 @@ public partial class StandardRoomEquipmentExcelImportDialog : ExcelUpdaterDialog
 
 		oMe = this;
 		oMe.oEquipmentListOptions = new GUIElementComboBox((__Usual) aTmp, 4,
-				(__Usual) (object) new Dimension(210, 20), "",
+				new __Usual(new Dimension(210, 20)), "",
 				false);
 		this.oEquipmentListOptions.DefaultVal = (__Usual) string.Empty;
 		oDrawer.Add(Language.GetLang("LANG_EQUIPMENT_LIST"),
-				(__Usual) (object) this.oEquipmentListOptions);
+				new __Usual(this.oEquipmentListOptions));
 		return;
 	}
 
@@ -140,11 +140,11 @@ public partial class StandardRoomEquipmentExcelImportDialog : ExcelUpdaterDialog
 			{
 				if (nQuantityId <= 0)
 				{
-					VulcanFunctions.AAdd(aResult, (__Usual) (object) oOcc);
+					VulcanFunctions.AAdd(aResult, new __Usual(oOcc));
 				}
 				else if (oOcc.ID == nQuantityId)
 				{
-					VulcanFunctions.AAdd(aResult, (__Usual) (object) oOcc);
+					VulcanFunctions.AAdd(aResult, new __Usual(oOcc));
 				}
 			}
 		}
@@ -780,37 +780,37 @@ public partial class StandardRoomEquipmentExcelImportDialog : ExcelUpdaterDialog
 		oOccurrenceIDAttribute = new SimpleImportAttribute(this.OCCURRENCE_ID,
 				new __Symbol("OCCURRENCEID"), "IP", this.oProject);
 		oOccurrenceIDAttribute.IsMandatory = false;
-		VulcanFunctions.AAdd(aAttributes, (__Usual) (object) oOccurrenceIDAttribute);
+		VulcanFunctions.AAdd(aAttributes, new __Usual(oOccurrenceIDAttribute));
 		this.oQuantityIdAttribute = oOccurrenceIDAttribute;
 		oRoomCodeAttribute = new SimpleImportAttribute(Language.GetLang("LANG_CODE"), new __Symbol("CODE"),
 				"C", this.oProject);
 		oRoomCodeAttribute.IsMandatory = false;
-		VulcanFunctions.AAdd(aAttributes, (__Usual) (object) oRoomCodeAttribute);
+		VulcanFunctions.AAdd(aAttributes, new __Usual(oRoomCodeAttribute));
 		this.oRoomCodeAttribute = oRoomCodeAttribute;
 		oRoomNameAttribute = new SimpleImportAttribute(Language.GetLang("LANG_ROOMNAME"), new __Symbol("NAME"),
 				"C", this.oProject);
 		oRoomNameAttribute.IsMandatory = false;
-		VulcanFunctions.AAdd(aAttributes, (__Usual) (object) oRoomNameAttribute);
+		VulcanFunctions.AAdd(aAttributes, new __Usual(oRoomNameAttribute));
 		this.oRoomNameAttribute = oRoomNameAttribute;
 		oArticleNumberAttribute = new SimpleImportAttribute(Language.GetLang("LANG_ARTICLE_NO"),
 				new __Symbol("ARTICLENUMBER"), "C", this.oProject);
 		oArticleNumberAttribute.IsMandatory = false;
-		VulcanFunctions.AAdd(aAttributes, (__Usual) (object) oArticleNumberAttribute);
+		VulcanFunctions.AAdd(aAttributes, new __Usual(oArticleNumberAttribute));
 		this.oArticleNumberAttribute = oArticleNumberAttribute;
 		oArticleNameAttribute = new SimpleImportAttribute(Language.GetLang("LANG_ARTICLE_NAME"),
 				new __Symbol("NAME"), "C", this.oProject);
 		oArticleNameAttribute.IsMandatory = false;
-		VulcanFunctions.AAdd(aAttributes, (__Usual) (object) oArticleNameAttribute);
+		VulcanFunctions.AAdd(aAttributes, new __Usual(oArticleNameAttribute));
 		this.oArticleNameAttribute = oArticleNameAttribute;
 		oBimID = new SimpleImportAttribute(Language.GetLang("LANG_BIM_ID"), new __Symbol("_BIMID"),
 				"C", this.oProject);
 		oBimID.IsMandatory = false;
-		VulcanFunctions.AAdd(aAttributes, (__Usual) (object) oBimID);
+		VulcanFunctions.AAdd(aAttributes, new __Usual(oBimID));
 		this.oArticleBIMIDAttribute = oBimID;
 		oArticleQuantityAttribute = new SimpleImportAttribute(Language.GetLang("LANG_QUANTITY"),
 				new __Symbol("QUANTITY"), "IP", this.oProject);
 		oArticleQuantityAttribute.IsMandatory = false;
-		VulcanFunctions.AAdd(aAttributes, (__Usual) (object) oArticleQuantityAttribute);
+		VulcanFunctions.AAdd(aAttributes, new __Usual(oArticleQuantityAttribute));
 		this.oArticleQuantityAttribute = oArticleQuantityAttribute;
 		// Priorities offer only the second element of each pair as a choice, while owners offer
 		// the first.
@@ -818,24 +818,24 @@ public partial class StandardRoomEquipmentExcelImportDialog : ExcelUpdaterDialog
 		oOccurrencePriorityAttribute = new SimpleImportAttribute(Language.GetLang("LANG_PRIORITY"),
 				new __Symbol("PRIORITY"), "SO", this.oProject, aPriorities);
 		oOccurrencePriorityAttribute.IsMandatory = false;
-		VulcanFunctions.AAdd(aAttributes, (__Usual) (object) oOccurrencePriorityAttribute);
+		VulcanFunctions.AAdd(aAttributes, new __Usual(oOccurrencePriorityAttribute));
 		this.oOccurrencePriorityAttribute = oOccurrencePriorityAttribute;
 		aBuildings = VulcanFunctions.AEvalA(VulcanFunctions.AClone(this.oProject.ArticleOwner), new FirstElementBlock());
 		oOccurrenceOwnerAttribute = new SimpleImportAttribute(Language.GetLang("LANG_OWNER"),
 				new __Symbol("OWNER"), "SO", this.oProject, aBuildings);
 		oOccurrenceOwnerAttribute.IsMandatory = false;
-		VulcanFunctions.AAdd(aAttributes, (__Usual) (object) oOccurrenceOwnerAttribute);
+		VulcanFunctions.AAdd(aAttributes, new __Usual(oOccurrenceOwnerAttribute));
 		oOccurrenceCommentAttribute = new SimpleImportAttribute(Language.GetLang("LANG_COMMENT"),
 				new __Symbol("COMMENT"), "C", this.oProject);
 		oOccurrenceCommentAttribute.IsMandatory = false;
-		VulcanFunctions.AAdd(aAttributes, (__Usual) (object) oOccurrenceCommentAttribute);
+		VulcanFunctions.AAdd(aAttributes, new __Usual(oOccurrenceCommentAttribute));
 		oEquipmentListAttribute = new SimpleImportAttribute(
 				Language.GetLang("LANG_EQUIPMENT_LIST"), new __Symbol("COMMENT"), "C",
 				this.oProject);
 		// The equipment list column is mandatory by default; the mandatory flag is turned off when
 		// a fixed list is chosen.
 		oEquipmentListAttribute.IsMandatory = true;
-		VulcanFunctions.AAdd(aAttributes, (__Usual) (object) oEquipmentListAttribute);
+		VulcanFunctions.AAdd(aAttributes, new __Usual(oEquipmentListAttribute));
 		this.oEquipmentListAttribute = oEquipmentListAttribute;
 
 		return aAttributes;

@@ -383,6 +383,12 @@ namespace Vulcan.VO
         }
         /// <summary>How the window follows its owner's size (OA_* value); kept as set, as with controls.</summary>
         public __Usual OwnerAlignment { get; set; }
+        /// <summary>
+        /// While set, a list or combo box's selection set by the program is not reported to the window
+        /// (ListBoxSelect): VO reports only the user's choice, so a window filling and presetting its
+        /// boxes while it is built gets no ListBoxSelect for them.
+        /// </summary>
+        public bool SuppressSelectEvents { get; set; }
     }
 
     public class DialogWindow : Window

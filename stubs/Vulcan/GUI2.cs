@@ -524,7 +524,7 @@ namespace Vulcan.VO
         }
         protected virtual void Hook()
         {
-            EventHandler h = (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListBoxSelect(new ControlEvent { Control = this }); };
+            EventHandler h = (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null && !w.SuppressSelectEvents) w.ListBoxSelect(new ControlEvent { Control = this }); };
             if (__Surface is SWF.ComboBox) ((SWF.ComboBox)__Surface).SelectedIndexChanged += h;
             else ((SWF.ListBox)__Surface).SelectedIndexChanged += h;
         }

@@ -57,7 +57,16 @@ public class ExcelUpdaterDialog : DialogWithProgressWindow
             this.aDynDataAttributes = DynamicImportAttributeBuilder.Build(oWindowCache, oFieldDataManager, oProject);
             this.HandleDynDataAttributesCreated();
         }
-        this._DrawControls();
+        // presetting the boxes while the dialog is built is no choice of the user's
+        this.SuppressSelectEvents = true;
+        try
+        {
+            this._DrawControls();
+        }
+        finally
+        {
+            this.SuppressSelectEvents = false;
+        }
     }
 
     /// <summary>The logger of the run (a MsgLogger counting the affected rows); the kinds give their own.</summary>
@@ -318,9 +327,11 @@ public class ExcelUpdaterDialog : DialogWithProgressWindow
         __Array aSheets = new __Array();
         foreach (string cSheet in aSheetNames)
             Functions.AAdd(aSheets, new __Array(new __Usual[] { cSheet, cSheet }));
+        this.SuppressSelectEvents = true;
         ((ComboBox)oGESheet.Control).FillUsing(aSheets);
         if (aSheetNames.Length > 0)
             oGESheet.Value = aSheetNames[0];
+        this.SuppressSelectEvents = false;
         ReadSheet();
         oStartStopButton.Enable();
         return true;

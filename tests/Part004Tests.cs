@@ -122,6 +122,8 @@ namespace Galtenix.Tests
                 Assert.True(created.Save());
             }
             int nLevelId = level.ID, nRooms = 2;
+            // The actions of the menus and tool bars, as the login reads them.
+            project.AppData.InitActions();
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
             var shell = new Vulcan.VO.ShellWindow();
             try
@@ -501,6 +503,55 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
+        /// The room list's quick search (RoomItemListWindow.Search, loaded through the room module's LoadSearch):
+        /// it lists the project's rooms whose name (number, description …) contains the text, on every level,
+        /// and leaves out rooms marked deleted.
+        /// </summary>
+        [Fact]
+        public void RoomListQuickSearchFindsTheProjectsRoomsNotMarkedDeleted()
+        {
+            Project project = OpenProject("1");
+            project.AppData.InitActions();
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var aFound = new System.Collections.Generic.List<int>();
+            RoomLevel level = null;
+            for (int i = 0; i < 2; i++)
+            {
+                level = new RoomLevel(0, "Level " + i + " " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+                Assert.True(level.Save());
+                Room room = Room.Create(level);
+                room.Name = "Room " + i + " " + unique;
+                Assert.True(room.Save());
+                aFound.Add(room.ID);
+            }
+            Room marked = Room.Create(level);
+            marked.Name = "Marked " + unique;
+            Assert.True(marked.Save());
+            new SQLQuery(project.Connection, "UPDATE room SET deleted=TRUE WHERE id=?", new __Array(new __Usual[] { marked.ID })).Close();
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                shell.Show();
+                var view = new global::RoomViewWindow(shell, new __Usual(project));
+                view.Show();
+                view.RoomListWindow.Search(unique);
+                var aListed = new System.Collections.Generic.List<int>();
+                foreach (__Usual uRoom in view.RoomListWindow.Items)
+                    aListed.Add(((Room)__Usual.ToObject(uRoom)).ID);
+                Assert.Equal(2, aListed.Count);
+                Assert.Contains(aFound[0], aListed);
+                Assert.Contains(aFound[1], aListed);
+                Assert.DoesNotContain(marked.ID, aListed);
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+            }
+        }
+
+        /// <summary>
         /// C20 room Excel import: an .xlsx written with 002's Excel helper (header: the project's level name, room
         /// name, room count) is read by RoomExcelImporterDialog as the user's Start runs it (columns matched by their
         /// headers); each row makes its count of rooms on the level the row names, in one committed transaction.
@@ -550,6 +601,152 @@ namespace Galtenix.Tests
                 new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID })).Close();
                 System.IO.File.Delete(cFile);
             }
+        }
+
+        /// <summary>
+        /// C15: the dialog an offer adds tender articles from (OfferChooseOccurrencesDialog, as the offer's article
+        /// list opens it) lists the tender's articles the supplier has not offered yet, ticked; OK gives the ticked ones,
+        /// and an article unticked is left out.
+        /// </summary>
+        [Fact]
+        public void OfferChooseDialogListsTheTenderArticlesNotYetOffered()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            int nSupplier = Insert(project, "INSERT INTO supplier (name) VALUES (?) RETURNING supplier_id AS id", "Supplier " + unique);
+            int nTender = Insert(project, "INSERT INTO tender (name, tender_no, project_id) VALUES (?, '1', 1) RETURNING tender_id AS id", "Tender " + unique);
+            var aArticles = new int[3];
+            for (int i = 0; i < 3; i++)
+            {
+                aArticles[i] = Insert(project, "INSERT INTO article (article_func_no, name) VALUES (?, ?) RETURNING article_id AS id", unique + "." + i, "Article " + i);
+                Insert(project, "INSERT INTO tender_article (article_id, tender_id, name, price) VALUES (?, ?, ?, 10) RETURNING id", aArticles[i], nTender, "Tender article " + i);
+            }
+            Insert(project, "INSERT INTO offered_article (article_id, tender_id, supplier_id) VALUES (?, ?, ?) RETURNING offered_article_id AS id", aArticles[0], nTender, nSupplier);
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                shell.Show();
+                var tender = new Tender(nTender, "Tender " + unique, 0, project, "1");
+                var offer = new Offer(nSupplier, nTender, "Offer " + unique, project, false);
+                tender.AppendChild(offer);
+                var dialog = new global::OfferChooseOccurrencesDialog(shell, project, offer);
+                var articleWin = (global::OfferChooseAOWin)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(dialog, "oArticleWin"));
+                var list = (System.Windows.Forms.ListView)articleWin.ListView.Surface;
+                Assert.Equal(2, list.Items.Count);
+                Assert.True(list.Items[0].Checked && list.Items[1].Checked);
+                list.Items[1].Checked = false;
+                dialog.OK();
+                Assert.Equal(1, dialog.Result);
+                Assert.Equal(1u, VulcanRTFuncs.Functions.ALen(dialog.Occurrences));
+                Assert.Equal(aArticles[1], ((TenderArticle)__Usual.ToObject(dialog.Occurrences.__GetElement(0))).ID);
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "DELETE FROM offered_article WHERE tender_id = ?", new __Array(new __Usual[] { nTender })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM tender_article WHERE tender_id = ?", new __Array(new __Usual[] { nTender })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article WHERE article_id IN (?, ?, ?)", new __Array(new __Usual[] { aArticles[0], aArticles[1], aArticles[2] })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM tender WHERE tender_id = ?", new __Array(new __Usual[] { nTender })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM supplier WHERE supplier_id = ?", new __Array(new __Usual[] { nSupplier })).Close();
+            }
+        }
+
+        /// <summary>
+        /// C19: the TIDA window (ProjectWindow's TIDA module) finds a system of the project by the quick search: the
+        /// list shows the system and the system tree gets the search node.
+        /// </summary>
+        [Fact]
+        public void TdbViewWindowQuickSearchListsTheSystem()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            var manager = (Classes::TdbManager)project.TdbManager;
+            string number = "Q" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            int classificationId = Insert(project, "INSERT INTO tdb_system_classification (name, system_number) VALUES (?, ?) RETURNING id", "Test class", number);
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                TdbSystem system = manager.CreateNewSystem("Ventilation " + number, null, classificationId);
+                shell.Show();
+                var view = new global::TdbViewWindow(shell, new __Usual(project));
+                view.Show();
+                view.Search("Ventilation " + number);
+                var list = (global::AbstractTdbListWindow)__Usual.ToObject(view.GetPaneClient(2));
+                Assert.Equal(1u, VulcanRTFuncs.Functions.ALen(list.Items));
+                Assert.Equal(system.ID, ((TdbSystem)__Usual.ToObject(list.Items.__GetElement(0))).ID);
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "DELETE FROM tdb_system WHERE classification_id = ?", new __Array(new __Usual[] { classificationId })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM tdb_system_classification WHERE id = ?", new __Array(new __Usual[] { classificationId })).Close();
+            }
+        }
+
+        /// <summary>
+        /// C11 article tree and search: the articles module (ArticleViewWindow, opened as ProjectWindow opens it)
+        /// lists the articles of the level selected in its tree, not those of another level; a quick search lists the
+        /// matching articles under a temporary SEARCH node, which goes when a level is selected again.
+        /// </summary>
+        [Fact]
+        public void ArticleModuleListsTheArticlesOfTheSelectedLevelAndSearches()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            var manager = new global::Torvoza.Galtenix.Classes.ArticleManager(project);
+            project.ArticleManager = manager;
+            project.RoomManager = new global::RoomManager(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            int nLevel = manager.AddLevelToDB("0", "Level " + unique, "1");
+            int nOther = manager.AddLevelToDB("0", "Other " + unique, "2");
+            var aArticles = new Article[3];
+            for (int i = 0; i < 3; i++)
+            {
+                aArticles[i] = new Article(0, project);
+                aArticles[i].ArticleFuncLevel = i < 2 ? nLevel : nOther;
+                aArticles[i].Name = (i == 1 ? "Chair " : "Table ") + unique;
+                Assert.True(aArticles[i].Save());
+            }
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                shell.Show();
+                var view = new global::ArticleViewWindow(shell, new __Usual(project));
+                view.Show();
+                var tree = (Vulcan.VO.TreeView)view.GetPaneClient(1).Send(new __Symbol("TreeView"));
+                var list = (global::ArticleListWindow)__Usual.ToObject(view.GetPaneClient(2));
+                Assert.True(tree.SelectItem(VulcanRTFuncs.Functions.String2Symbol("ArticleLevel" + nLevel)));
+                Assert.Equal(new[] { "Chair " + unique, "Table " + unique }, Names(list));
+                view.Search("chair " + unique);
+                Assert.Equal(new[] { "Chair " + unique }, Names(list));
+                Assert.False(tree.GetItemAttributes(new __Symbol("SEARCH")).IsNil);
+                Assert.True(tree.SelectItem(VulcanRTFuncs.Functions.String2Symbol("ArticleLevel" + nOther)));
+                Assert.Equal(new[] { "Table " + unique }, Names(list));
+                Assert.True(tree.GetItemAttributes(new __Symbol("SEARCH")).IsNil);
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                foreach (Article article in aArticles)
+                    new SQLQuery(project.Connection, "DELETE FROM article WHERE article_id=?", new __Array(new __Usual[] { article.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article_func_structure WHERE level_id IN (?, ?)", new __Array(new __Usual[] { nLevel, nOther })).Close();
+            }
+        }
+
+        private static string[] Names(global::ArticleListWindow list)
+        {
+            var aNames = new System.Collections.Generic.List<string>();
+            foreach (__Usual uItem in list.Items)
+                aNames.Add(((Article)__Usual.ToObject(uItem)).Name);
+            aNames.Sort(StringComparer.Ordinal);
+            return aNames.ToArray();
         }
     }
 }

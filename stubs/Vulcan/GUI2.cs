@@ -239,6 +239,13 @@ namespace Vulcan.VO
         public Point Position { get; set; }
         public int ButtonID { get; set; }
     }
+    /// <summary>The event of MenuInit: the menu about to open (Menu).</summary>
+    public class MenuInitEvent : Event
+    {
+        public MenuInitEvent(params __Usual[] a) : base(a) { }
+        public __Usual Menu { get; set; }
+    }
+
     public class MenuCommandEvent : Event
     {
         public MenuCommandEvent(params __Usual[] a) : base(a) { }
@@ -524,13 +531,16 @@ namespace Vulcan.VO
         }
         protected virtual void Hook()
         {
-            EventHandler h = (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null && !w.SuppressSelectEvents) w.ListBoxSelect(new ControlEvent { Control = this }); };
+            EventHandler h = (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null && !w.SuppressSelectEvents && !_lSettingIndex) w.ListBoxSelect(new ControlEvent { Control = this }); };
             if (__Surface is SWF.ComboBox) ((SWF.ComboBox)__Surface).SelectedIndexChanged += h;
             else ((SWF.ListBox)__Surface).SelectedIndexChanged += h;
         }
         protected override SWF.Control CreateSurface() { return new SWF.ListBox(); }
         protected virtual System.Collections.IList Items { get { return ((SWF.ListBox)__Surface).Items; } }
-        protected virtual int Index { get { return ((SWF.ListControl)__Surface).SelectedIndex; } set { ((SWF.ListControl)__Surface).SelectedIndex = value; } }
+        protected virtual int Index { get { return ((SWF.ListControl)__Surface).SelectedIndex; } set { _lSettingIndex = true; try { ((SWF.ListControl)__Surface).SelectedIndex = value; } finally { _lSettingIndex = false; } } }
+        // A selection made by the program (CurrentItemNo, CurrentItem, Value, SelectItem) is not
+        // reported to the owner as ListBoxSelect: VO reports only the user's choice.
+        private bool _lSettingIndex;
         /// <summary>Adds cItem with uValue (default the text) at nPos (default the end); returns the position.</summary>
         public virtual int AddItem(__Usual cItem, __Usual nPos = default(__Usual), __Usual uValue = default(__Usual))
         {
@@ -719,19 +729,22 @@ namespace Vulcan.VO
         public const uint LVS_EX_GRIDLINES = 0x1, LVS_EX_CHECKBOXES = 0x4, LVS_EX_TRACKSELECT = 0x8, LVS_EX_HEADERDRAGDROP = 0x10, LVS_EX_FULLROWSELECT = 0x20;
         private uint _exStyle = LVS_EX_FULLROWSELECT;
         /// <summary>Extended list view styles (LVS_EX_), on or off; those WinForms has take effect, all are kept.</summary>
-        public virtual uint SetExStyle(__Usual kExStyle, __Usual lEnable = default(__Usual))
+        public new virtual uint SetExStyle(__Usual kExStyle, __Usual lEnable = default(__Usual))
         {
             uint k = (uint)kExStyle;
             bool on = lEnable.IsNil || (bool)lEnable;
             _exStyle = on ? _exStyle | k : _exStyle & ~k;
-            List.GridLines = (_exStyle & LVS_EX_GRIDLINES) != 0;
-            List.CheckBoxes = (_exStyle & LVS_EX_CHECKBOXES) != 0;
-            List.HotTracking = (_exStyle & LVS_EX_TRACKSELECT) != 0;
-            List.AllowColumnReorder = (_exStyle & LVS_EX_HEADERDRAGDROP) != 0;
-            List.FullRowSelect = (_exStyle & LVS_EX_FULLROWSELECT) != 0;
+            // Only the styles given change (check boxes switched on elsewhere stay on).
+            if ((k & LVS_EX_GRIDLINES) != 0) List.GridLines = on;
+            if ((k & LVS_EX_CHECKBOXES) != 0) List.CheckBoxes = on;
+            if ((k & LVS_EX_TRACKSELECT) != 0) List.HotTracking = on;
+            if ((k & LVS_EX_HEADERDRAGDROP) != 0) List.AllowColumnReorder = on;
+            if ((k & LVS_EX_FULLROWSELECT) != 0) List.FullRowSelect = on;
             return _exStyle;
         }
         public virtual uint GetExStyle() { return _exStyle; }
+        /// <summary>Whether the rows have check boxes.</summary>
+        public virtual bool CheckBoxes { get { return List.CheckBoxes; } set { List.CheckBoxes = value; } }
         /// <summary>Scrolls by the dimension's rows (Height, in items); WinForms offers no horizontal scrolling of a list view.</summary>
         public virtual void Scroll(__Usual oDimension)
         {
@@ -827,6 +840,15 @@ namespace Vulcan.VO
             List.Items[i].Selected = lSelect.IsNil || (bool)lSelect;
             return true;
         }
+        /// <summary>All items in list order (an array of ListViewItem).</summary>
+        public virtual __Array GetAllItems()
+        {
+            __Array a = new __Array();
+            foreach (SWF.ListViewItem i in List.Items) { __Usual u = VoItem(i); if (!u.IsNil) VulcanRTFuncs.Functions.AAdd(a, u); }
+            return a;
+        }
+        /// <summary>EnsureVisible(nItem, lPartialOK): scrolls item nItem (from 1) into view (WinForms shows it whole either way).</summary>
+        public virtual bool EnsureVisible(__Usual nItem, __Usual lPartialOK) { return EnsureVisible(nItem); }
     }
 
     public class TabControl : Control
@@ -864,6 +886,8 @@ namespace Vulcan.VO
         public virtual __Usual CurrentPage { get { return SelectedTabPage; } }
         public virtual int TabCount { get { return _pages.Count; } }
         public virtual __Symbol GetTabPageSymName(__Usual nPos) { int i = (int)nPos - 1; return i < 0 || i >= _pages.Count ? default(__Symbol) : new __Symbol(_pages[i].Key); }
+        /// <summary>Selects every page once, first to last, so each is created and laid out (the last stays selected).</summary>
+        public virtual void SelectAll() { for (int i = 0; i < _pages.Count; i++) Tabs.SelectedIndex = i; }
     }
 
     // ---- menus, tool and status bars ----
@@ -878,7 +902,7 @@ namespace Vulcan.VO
         public Menu(params __Usual[] a)
         {
             // VO asks the owner window to prepare the items (MenuInit) before the menu opens
-            oDrop.Opening += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.MenuInit(new Event()); };
+            oDrop.Opening += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.MenuInit(new MenuInitEvent { Menu = new __Usual(this) }); };
         }
         /// <summary>Gives the item its hyper label: its name is the command the click sends.</summary>
         public virtual bool RegisterItem(__Usual nItemID, __Usual oHyperLabel)
@@ -955,6 +979,8 @@ namespace Vulcan.VO
             foreach (SWF.ToolStripItem x in oDrop.Items.Cast<SWF.ToolStripItem>().ToArray()) ms.Items.Add(x);
             return ms;
         }
+        /// <summary>The tool bar that goes with the menu (VO shows it on the window the menu is set to).</summary>
+        public virtual ToolBar ToolBar { get; set; }
     }
 
     public class ContextMenu : Menu

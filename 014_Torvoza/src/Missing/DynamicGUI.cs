@@ -900,4 +900,25 @@ public class DynamicGUIDialog : DialogWindow
         this.EndDialog(0);
         return __Usual._NIL;
     }
+
+    /// <summary>The alignment of each element column (kept as the caller sets it; 1 = the elements span the dialog's width).</summary>
+    public virtual __Array ElementAlignment { get; set; }
+
+    /// <summary>Shows the values only (a user without write rights): every element read-only, OK disabled.</summary>
+    public virtual void SetReadOnly(bool lReadOnly)
+    {
+        if (oDrawer != null)
+        {
+            foreach (__Usual uRow in oDrawer.GUIElements)
+                foreach (__Usual uElement in (__Array)__Usual.ToObject(uRow))
+                    ((GUIElement)__Usual.ToObject(uElement)).SetReadOnly(lReadOnly);
+        }
+        if (oOKButton != null)
+        {
+            if (lReadOnly)
+                oOKButton.Disable();
+            else
+                oOKButton.Enable();
+        }
+    }
 }

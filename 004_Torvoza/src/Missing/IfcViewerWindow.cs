@@ -12,11 +12,17 @@ public delegate void IfcViewerReady();
 /// </summary>
 public class IfcViewerWindow
 {
-    protected OctagaViewerForm oViewer;
+    // kept as object: the viewer control is a WPF control, and the window (its fields) must load where WPF is missing
+    protected object oViewer;
 
     public IfcViewerWindow(OctagaViewerForm oViewer)
     {
         this.oViewer = oViewer;
+    }
+
+    protected OctagaViewerForm Viewer
+    {
+        get { return (OctagaViewerForm)oViewer; }
     }
 
     private static List<string> _Guids(__Array aObjects)
@@ -35,41 +41,41 @@ public class IfcViewerWindow
     /// <summary>The camera glides to a new view instead of jumping.</summary>
     public virtual void SetAnimateNavigation()
     {
-        oViewer.NavigationStyle = OctagaViewerForm.NavigationType.Examine;
+        Viewer.NavigationStyle = OctagaViewerForm.NavigationType.Examine;
     }
 
     /// <summary>Goes to a named view point ("Home").</summary>
     public virtual void SetView(string cView)
     {
-        oViewer.SetViewPoint(cView);
+        Viewer.SetViewPoint(cView);
     }
 
     /// <summary>Calls fnReady when the viewer has loaded its model.</summary>
     public virtual void SubscribeViewerReady(IfcViewerReady fnReady)
     {
-        oViewer.ViewerReady += () => fnReady();
+        Viewer.ViewerReady += () => fnReady();
     }
 
     public virtual void ResetAllObjectColors()
     {
-        oViewer.ResetAllBuildingColors();
+        Viewer.ResetAllBuildingColors();
     }
 
     public virtual void ColorAllObjects(Color oColor)
     {
-        oViewer.ColorAllObjects(oColor);
+        Viewer.ColorAllObjects(oColor);
     }
 
     /// <summary>Colours the objects; lZoom also turns the camera to them.</summary>
     public virtual void HighlightObjects(__Array aObjects, Color oColor, bool lZoom)
     {
-        oViewer.ColorObjects(_Guids(aObjects), oColor, lZoom);
+        Viewer.ColorObjects(_Guids(aObjects), oColor, lZoom);
     }
 
     /// <summary>Looks down on the objects from above.</summary>
     public virtual void ZoomIfcObjectsFromTop(__Array aObjects)
     {
-        oViewer.LookAtObjectsFromTop(_Guids(aObjects));
+        Viewer.LookAtObjectsFromTop(_Guids(aObjects));
     }
 
     /// <summary>The GUIDs of the objects: GUID strings, or IFC objects (their GUID).</summary>
@@ -92,21 +98,21 @@ public class IfcViewerWindow
     /// <summary>Marks the objects (GUIDs or IFC objects) in the selection colour; the rest keep their colours reset.</summary>
     public virtual void HighlightObjects(__Array aObjects)
     {
-        oViewer.ResetAllBuildingColors();
-        oViewer.ColorObjects(_ObjectGuids(aObjects), SystemColors.Highlight, false);
+        Viewer.ResetAllBuildingColors();
+        Viewer.ColorObjects(_ObjectGuids(aObjects), SystemColors.Highlight, false);
     }
 
     /// <summary>Shows only the objects of the GUIDs; every other object is hidden.</summary>
     public virtual void ShowOnlyGuids(string[] aGuids)
     {
-        oViewer.HideAllObjects();
-        oViewer.ShowObjects(aGuids);
+        Viewer.HideAllObjects();
+        Viewer.ShowObjects(aGuids);
     }
 
     /// <summary>Turns the camera to the object.</summary>
     public virtual void Zoom(string cGuid)
     {
-        oViewer.LookAtObject(cGuid);
+        Viewer.LookAtObject(cGuid);
     }
 
     /// <summary>Looks at the object (a room's space) from above and shows only it (lShowAll: the whole model stays shown).</summary>
@@ -114,9 +120,9 @@ public class IfcViewerWindow
     {
         if (!lShowAll)
         {
-            oViewer.HideAllObjects();
-            oViewer.ShowObjects(new[] { cGuid });
+            Viewer.HideAllObjects();
+            Viewer.ShowObjects(new[] { cGuid });
         }
-        oViewer.LookAtObjectsFromTop(new[] { cGuid });
+        Viewer.LookAtObjectsFromTop(new[] { cGuid });
     }
 }

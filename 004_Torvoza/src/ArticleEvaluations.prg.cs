@@ -66,7 +66,7 @@ using Functions = VulcanRTFuncs.Functions;
 			oGFT = new GUIElementFixedText(Language.GetLang("LANG_EVALUATION_TABLE") + ": ", new Dimension(300, 20));
 			drawer.Add(oGFT);
 			BoundingBox box = (BoundingBox)__Usual.ToObject(Draw(
-				drawer,
+				new __Usual(drawer),
 				new Point(10, Functions.IVarGet(__Usual.ToObject(CanvasArea), "height") - 10),
 				1,
 				new __Array(new __Usual[] { 3 })
@@ -74,10 +74,10 @@ using Functions = VulcanRTFuncs.Functions;
 			drawer = new DynamicGUIDrawer(properties);
 			drawer.Add(
 				new __Array(new __Usual[] {
-					new GUIElementFixedText(Language.GetLang("LANG_CRITERIA"), __Usual._NIL, __Usual._NIL, true),
-					new GUIElementFixedText(Language.GetLang("LANG_VALUE"), __Usual._NIL, __Usual._NIL, true),
-					new GUIElementFixedText(Language.GetLang("LANG_WEIGHT"), __Usual._NIL, __Usual._NIL, true),
-					new GUIElementFixedText(Language.GetLang("LANG_COMMENT"), __Usual._NIL, __Usual._NIL, true)
+					new __Usual(new GUIElementFixedText(Language.GetLang("LANG_CRITERIA"), __Usual._NIL, __Usual._NIL, true)),
+					new __Usual(new GUIElementFixedText(Language.GetLang("LANG_VALUE"), __Usual._NIL, __Usual._NIL, true)),
+					new __Usual(new GUIElementFixedText(Language.GetLang("LANG_WEIGHT"), __Usual._NIL, __Usual._NIL, true)),
+					new __Usual(new GUIElementFixedText(Language.GetLang("LANG_COMMENT"), __Usual._NIL, __Usual._NIL, true))
 				})
 				);
 			count = Functions.ALen(aRecords);
@@ -94,19 +94,19 @@ using Functions = VulcanRTFuncs.Functions;
 				weightElement.SetReadOnly(true);
 				GUIElement commentElement = new GUIElementMultiLine(__Usual._NIL, __Usual._NIL, __Usual._NIL, Language.GetLang("LANG_PRESS_F2_FOR_EXPAND_EDITING"));
 				commentElement.DefaultVal = record.Comment;
-				Functions.AAdd(aControls, new __Array(new __Usual[] { valueElement, weightElement, commentElement }));
+				Functions.AAdd(aControls, new __Array(new __Usual[] { new __Usual(valueElement), new __Usual(weightElement), new __Usual(commentElement) }));
 				drawer.Add(
 					new __Array(new __Usual[] {
-						new GUIElementFixedText(((DBRecord)record).Name),
-						valueElement,
-						weightElement,
-						commentElement
+						new __Usual(new GUIElementFixedText(((DBRecord)record).Name)),
+						new __Usual(valueElement),
+						new __Usual(weightElement),
+						new __Usual(commentElement)
 					})
 					);
 				index += 1u;
 			}
 			box = (BoundingBox)__Usual.ToObject(Draw(
-				drawer,
+				new __Usual(drawer),
 				new Point(10, box.Bottom - 10),
 				1,
 				new __Array(new __Usual[] { 4 })
@@ -187,7 +187,7 @@ using Functions = VulcanRTFuncs.Functions;
 			if (count > 0) {
 				CalculateSum();
 				oOfferedArticle.EvaluationSum = nSum;
-				Functions.Send(Owner, new __Symbol("NOTIFY"), new __Symbol("UPDATE"), oItem);
+				Functions.Send(Owner, new __Symbol("NOTIFY"), new __Symbol("UPDATE"), new __Usual(oItem));
 			}
 			return base.Save();
 		}

@@ -39,7 +39,7 @@ public class EquipmentTemplateSelectorWindow : TemplateSelectorWindow
         // The permission flag must be computed before the menu is built, because it is passed into
         // the menu.
         this.Menu = new EquipmentTemplateContextMenu(this.oProject, 2, this.lHasLimitedPermission);
-        this.ListView.ContextMenu = this.Menu;
+        this.ListView.ContextMenu = (Vulcan.VO.ContextMenu)__Usual.ToObject(this.Menu);
         this.ToolBar = Functions.IVarGet(this.Menu, "Toolbar");
         this.cQuery = "SELECT * FROM standard_room WHERE template_type='E' AND equipment_list_type_id = ? ORDER BY room_func_no";
         this.PopulateImageList();

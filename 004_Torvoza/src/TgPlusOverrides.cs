@@ -15,11 +15,11 @@ public class TdbStandardComponentDataWindow : TdbDataWindow
 
         // Rejects any item that is not a standard component; an empty item fails without logging,
         // so clearing the window stays quiet.
-        if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "TDBSTANDARDCOMPONENT"))
+        if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(new __Usual(oItem), "TDBSTANDARDCOMPONENT"))
         {
             if (!VulcanRTFuncs.Functions.Empty(oItem))
             {
-                Library.Functions.DebugOutput("ERROR: not a TdbStandardComponent!", oItem);
+                Library.Functions.DebugOutput("ERROR: not a TdbStandardComponent!", new __Usual(oItem));
             }
             return false;
         }
@@ -65,11 +65,11 @@ public class TdbSystemDataWindow : TdbDataWindow
         TdbSystem oSys;
 
         // Rejects any item that is not a system; an empty item fails without logging.
-        if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "TDBSYSTEM"))
+        if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(new __Usual(oItem), "TDBSYSTEM"))
         {
             if (!VulcanRTFuncs.Functions.Empty(oItem))
             {
-                Library.Functions.DebugOutput("ERROR: not a TdbSystem!", oItem);
+                Library.Functions.DebugOutput("ERROR: not a TdbSystem!", new __Usual(oItem));
             }
             return false;
         }
@@ -311,7 +311,7 @@ public class TdbTypeFilter : DynamicCacheFilter
         bool lReturn;
         GroupElementCache oGroupEl;
 
-        if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(oWC, "GROUPELEMENTCACHE"))
+        if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(new __Usual(oWC), "GROUPELEMENTCACHE"))
         {
             Library.Functions.DebugOutput("ERROR: Cache object is not GroupElementCache - not including");
             lReturn = false;

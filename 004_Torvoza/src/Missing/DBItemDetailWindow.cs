@@ -140,4 +140,15 @@ public class DBItemDetailWindow : ChildAppWindow
     {
         this.SetFocus();
     }
+
+    /// <summary>Draw(oDrawer, oPoint[, nType, aLu]): draws the drawer's rows from oPoint down; returns the box they take.</summary>
+    [ClipperCallingConvention(new string[] { "oDrawer", "oPoint", "nType", "aLu" })]
+    public virtual __Usual Draw(params __Usual[] a)
+    {
+        DynamicGUIDrawer oRowsDrawer = a != null && a.Length > 0 ? __Usual.ToObject(a[0]) as DynamicGUIDrawer : null;
+        Point oPoint = a != null && a.Length > 1 ? __Usual.ToObject(a[1]) as Point : null;
+        if (oRowsDrawer == null)
+            return __Usual._NIL;
+        return oRowsDrawer.Draw(this, oPoint ?? new Point(new __Usual[] { 10, this.CanvasArea.Height - 5 }));
+    }
 }

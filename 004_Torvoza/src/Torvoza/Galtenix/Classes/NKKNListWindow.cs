@@ -17,6 +17,31 @@ namespace Torvoza.Galtenix.Classes
         protected Project oProject;
         protected PushButton oRefButton;
 
+        /// <summary>
+        /// The NKKN group dialog (oOwner, oProject): a search field with its search button (the default while the
+        /// field has the focus), show all, the code/name/description/reference list, the selected group's description
+        /// and a button to the group its reference names.
+        /// </summary>
+        [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+        public NKKNListWindow(params __Usual[] a) : base(new __Usual[] { a != null && a.Length > 0 ? a[0] : __Usual._NIL, Language.Language.GetLang("LANG_NKKN") })
+        {
+            oProject = a != null && a.Length > 1 ? __Usual.ToObject(a[1]) as Project : null;
+            this.Form.ClientSize = new System.Drawing.Size(420, 380);
+            oSLE = new SingleLineEdit(new __Usual[] { this, 10, new Point(new __Usual[] { 8, 8 }), new Dimension(new __Usual[] { 140, 24 }) });
+            PushButton oSearch = new PushButton(new __Usual[] { this, (int)DLG_PB_PLACE.DEFAULT, new Point(new __Usual[] { 152, 8 }), new Dimension(new __Usual[] { 44, 24 }), Language.Language.GetLang("LANG_SEARCH") });
+            oSearch.HyperLabel = new HyperLabel(new __Usual[] { new __Symbol("Search"), Language.Language.GetLang("LANG_SEARCH") });
+            PushButton oAll = new PushButton(new __Usual[] { this, 4, new Point(new __Usual[] { 198, 8 }), new Dimension(new __Usual[] { 44, 24 }), Language.Language.GetLang("LANG_ALL") });
+            oAll.HyperLabel = new HyperLabel(new __Usual[] { new __Symbol("ShowAll"), Language.Language.GetLang("LANG_ALL") });
+            oListView.AddColumn(new ListViewColumn(new __Usual[] { 10, new HyperLabel(new __Usual[] { new __Symbol("code"), Language.Language.GetLang("LANG_CODE") }) }));
+            oListView.AddColumn(new ListViewColumn(new __Usual[] { 30, new HyperLabel(new __Usual[] { new __Symbol("name"), Language.Language.GetLang("LANG_NAME") }) }));
+            oListView.AddColumn(new ListViewColumn(new __Usual[] { 30, new HyperLabel(new __Usual[] { new __Symbol("description"), Language.Language.GetLang("LANG_DESCRIPTION") }) }));
+            oListView.AddColumn(new ListViewColumn(new __Usual[] { 10, new HyperLabel(new __Usual[] { new __Symbol("reference"), Language.Language.GetLang("LANG_REFERENCE") }) }));
+            oDesc = new FixedText(new __Usual[] { this, 5, new Point(new __Usual[] { 8, 316 }), new Dimension(new __Usual[] { 300, 56 }), "" });
+            oRefButton = new PushButton(new __Usual[] { this, 6, new Point(new __Usual[] { 316, 316 }), new Dimension(new __Usual[] { 96, 24 }), Language.Language.GetLang("LANG_REFERENCE") });
+            oRefButton.HyperLabel = new HyperLabel(new __Usual[] { new __Symbol("ShowReference"), Language.Language.GetLang("LANG_REFERENCE") });
+            oRefButton.Disable();
+        }
+
        
 
 
@@ -56,9 +81,9 @@ namespace Torvoza.Galtenix.Classes
             String Reference="";
             ListViewItemEvent oLVIE =(ListViewItemEvent)__Usual.ToObject(oListViewItemEvent);
 
-            oDesc.TextValue = oLVIE.ListViewItem.GetText(String2Symbol("description"));
+            oDesc.TextValue = ((ListViewItem)__Usual.ToObject(oLVIE.ListViewItem)).GetText(String2Symbol("description"));
 
-            Reference = AllTrim((string)oLVIE.ListViewItem.GetText(String2Symbol("reference")));
+            Reference = AllTrim((string)((ListViewItem)__Usual.ToObject(oLVIE.ListViewItem)).GetText(String2Symbol("reference")));
 
             // A blank reference or the text "0" both count as having no reference, and the
             // reference button is disabled.

@@ -38,7 +38,7 @@ public class TenderGroupSupplierListWindowNew : SupplierTenderGroupRelationListW
                 // Selected supplier IDs come back as strings and are converted with Val;
                 // __GetElement is zero-based while the loop runs from 1.
                 int iSupplierID = (int)Functions.Val((String)selected.__GetElement(i - 1));
-                Supplier oSupplier = new Supplier(oProject, iSupplierID);
+                Supplier oSupplier = new Supplier(new __Usual(oProject), iSupplierID);
                 TenderGroupSupplierRelation oRelation;
                 oRelation = new TenderGroupSupplierRelation(oTenderGroup, oSupplier);
                 // A contact person is asked for only when the supplier has contacts.

@@ -6,7 +6,6 @@ using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
-using Library = global::Library;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TenderSendtListWindow : ListWindow
@@ -22,7 +21,7 @@ public class TenderSendtListWindow : ListWindow
         SelectSupplierDialog selectSupplierDialog = new SelectSupplierDialog(new __Usual[]
         {
             this,
-            this.oProject
+            new __Usual(this.oProject)
         });
         // Checkboxes are driven by the "checked" column of the query below.
         selectSupplierDialog.CheckBoxes = true;
@@ -225,14 +224,14 @@ public class TenderSendtListWindow : ListWindow
         // The supplier id comes back from the list as a string and is converted with Val.
         Supplier supplier = new Supplier(new __Usual[]
         {
-            this.oProject,
+            new __Usual(this.oProject),
             global::VulcanRTFuncs.Functions.Val((string)selectedItem.GetValue(new __Symbol("SUPPLIER_ID")))
         });
         SimpleSupplierDialog simpleSupplierDialog = new SimpleSupplierDialog(new __Usual[]
         {
             this,
-            this.oProject,
-            supplier,
+            new __Usual(this.oProject),
+            new __Usual(supplier),
             true
         });
         simpleSupplierDialog.Load(supplier, true);
@@ -269,7 +268,7 @@ public class TenderSendtListWindow : ListWindow
             {
                 this.FillListView(new __Usual[]
                 {
-                    sQLQuery
+                    new __Usual(sQLQuery)
                 });
                 // Returns true only when the query succeeded and the list was filled.
                 result = true;

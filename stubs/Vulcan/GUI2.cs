@@ -711,6 +711,14 @@ namespace Vulcan.VO
             return List.Items.Count;
         }
         public virtual bool DeleteAll() { List.Items.Clear(); foreach (ListViewColumn c in _columns) c.__ValueList = new __Array(); return true; }
+        /// <summary>Removes the item at position nItem (from 1).</summary>
+        public virtual bool DeleteItem(params __Usual[] a)
+        {
+            int i = a != null && a.Length > 0 && a[0].IsNumeric ? (int)a[0] - 1 : -1;
+            if (i < 0 || i >= List.Items.Count) return false;
+            List.Items.RemoveAt(i);
+            return true;
+        }
         /// <summary>Inserts the item before position nItem (from 1; past the end = at the end); returns its position.</summary>
         public virtual int InsertItem(__Usual oItem, __Usual nItem = default(__Usual))
         {

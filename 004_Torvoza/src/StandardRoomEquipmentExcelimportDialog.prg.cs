@@ -19,7 +19,7 @@ public partial class StandardRoomEquipmentExcelImportDialog : ExcelUpdaterDialog
 		ExcelImportAttribute oCheckBox;
 		oMe = this;
 		this.lEnableMatchedFields = true;
-		this.Caption = (__Usual) Language.GetLang("LANG_IMPORT_OR_UPDATE_STANDARD_ROOM_EQUIPMENT_FROM_EXCEL");
+		this.Caption = Language.GetLang("LANG_IMPORT_OR_UPDATE_STANDARD_ROOM_EQUIPMENT_FROM_EXCEL");
 		oCheckBox = this.GetExcelImportAttribute(this.OCCURRENCE_ID);
 		oCheckBox.CheckBox.ToolTip = Language.GetLang("LANG_MUST_PROVIDE_QUANTITY_ID_TO_UPDATE");
 		oCheckBox.TextField.ToolTip = Language.GetLang("LANG_MUST_PROVIDE_QUANTITY_ID_TO_UPDATE");
@@ -149,6 +149,20 @@ public partial class StandardRoomEquipmentExcelImportDialog : ExcelUpdaterDialog
 			}
 		}
 		return aResult;
+	}
+
+	/// <summary>The occurrence nQuantityId on the room template's list whatever its article (null when there is none).</summary>
+	private StandardRoomArticleOccurrence FindOccurrence(EquipmentListType oEquipmentListType, StandardRoom oRoomTemplate, int nQuantityId)
+	{
+		foreach (__Usual uOccurrence in oRoomTemplate.Occurrences)
+		{
+			StandardRoomArticleOccurrence oOcc = (StandardRoomArticleOccurrence) __Usual.ToObject(uOccurrence);
+			if (oOcc.ListType == oEquipmentListType && oOcc.ID == nQuantityId)
+			{
+				return oOcc;
+			}
+		}
+		return null;
 	}
 
 	/// <summary>

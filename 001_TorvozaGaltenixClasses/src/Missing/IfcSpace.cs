@@ -55,7 +55,38 @@ namespace Torvoza.Galtenix.Classes
                 return cName;
             if (string.Equals(cAttribute, "GlobalId", System.StringComparison.OrdinalIgnoreCase))
                 return cGUID;
-            return Vulcan.__Usual._NIL;
+            // Not given by the reader (e.g. #ACTUALSQM): read from the model by the space's GlobalId, once.
+            uValue = _ReadPropertyFromModel(cAttribute);
+            hProperties[cAttribute] = uValue;
+            return uValue;
+        }
+
+        /// <summary>
+        /// The attribute cAttribute as the project's IFC configuration names it for IfcSpace, read from
+        /// the model by the space's GlobalId: a number when the configuration types it as one (areas),
+        /// else the text; NIL without a model, such an entry or a value.
+        /// </summary>
+        protected virtual Vulcan.__Usual _ReadPropertyFromModel(string cAttribute)
+        {
+            Torvoza.Galtenix.Library.EDMIConnection oConnection = oProject == null ? null : oProject.EDM;
+            if (oConnection == null || oConnection.Configuration == null || oConnection.Query == null || string.IsNullOrEmpty(cGUID))
+                return Vulcan.__Usual._NIL;
+            Torvoza.Galtenix.Library.IfcConfigurationAttribute oAttribute = oConnection.Configuration.GetAttribute("IfcSpace", cAttribute);
+            if (oAttribute == null)
+                return Vulcan.__Usual._NIL;
+            edmiNET.edmiCOM.QueryResult oQ = oConnection.Query.SelectInstances("IfcSpace", oAttribute.GetEdmiSelect(""), "GlobalId = '" + cGUID.Replace("'", "''") + "'", 0, 0);
+            if (!oConnection.Success() || oQ.NumberOfRows == 0)
+                return Vulcan.__Usual._NIL;
+            string cValue = oQ.CellTextByName(0, oAttribute.SelectAs);
+            if (cValue == null)
+                return Vulcan.__Usual._NIL;
+            return _IsNumericType(oAttribute.DataType) ? new Vulcan.__Usual(new Vulcan.__VOFloat((double)VulcanRTFuncs.Functions.Val(cValue))) : (Vulcan.__Usual)cValue;
+        }
+
+        private static bool _IsNumericType(string cDataType)
+        {
+            string c = (cDataType ?? "").Trim().ToUpperInvariant();
+            return c == "N" || c == "F" || c.StartsWith("NUM") || c.StartsWith("FLOAT") || c.StartsWith("DOUBLE") || c.StartsWith("DEC") || c.StartsWith("REAL");
         }
 
         /// <summary>Keeps the value of the configured attribute cAttribute as read from the model.</summary>

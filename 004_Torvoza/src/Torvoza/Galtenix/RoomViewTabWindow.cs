@@ -10,11 +10,12 @@ using System.ServiceModel;
 using System.Runtime.InteropServices;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
+using Torvoza.Galtenix.Windows;
 namespace Torvoza.Galtenix
 {
 	// VIEW Window**
 	[StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
-    public class RoomViewTabWindow : DbItemTabWindow
+    public partial class RoomViewTabWindow : DbItemTabWindow
     {
         protected RoomViewWindow oViewWindow;
         protected string cCurrentLayout;
@@ -308,10 +309,13 @@ namespace Torvoza.Galtenix
                     // Search results are loaded straight into the room list rather than through
                     // the base Load.
                     if (VulcanRTFuncs.Functions.Empty(oSearchResult))
+                    {
                         lReturn = base.Load(oItem, lForceReload);
+                        this._LoadPages(oItem, lForceReload);
+                    }
                     else
                     {
-                        lReturn = oRoomListWindow.Load(oSearchResult, lForceReload);
+                        lReturn = oRoomListWindow.Load(oSearchResult, !lForceReload.IsNil && (bool)lForceReload);
                         // Empty oItem so reload works later
                         this.oItem = null;
                     }

@@ -9,6 +9,11 @@ namespace Torvoza.Galtenix
 {
 	public class AdditionOrderArticleSplitWindow : OrderOccurrenceSplitWindow { 
 
+		/// <summary>The order lists over an addition order (OrderOIRWin reads an addition order's occurrences).</summary>
+		public AdditionOrderArticleSplitWindow(IFWindow oOwner, Project oProject, EquipmentListType oListType) : base(oOwner, oProject, oListType)
+		{
+		}
+
 		public override bool Load( LevelItem oLI,  bool lForceReload)
 		{ 
 			bool result = default;

@@ -682,6 +682,8 @@ namespace Vulcan.VO
         public bool Checked { get { return Item.Checked; } set { Item.Checked = value; } }
         public bool Focused { get { return Item.Focused; } set { Item.Focused = value; } }
         public int StateImageIndex { get { return Item.StateImageIndex + 1; } set { Item.StateImageIndex = value - 1; } }
+        /// <summary>Whether the row is drawn in bold (VO ListViewItem:Bold).</summary>
+        public bool Bold { get { return Item.Font != null && Item.Font.Bold; } set { Item.Font = new SD.Font(Item.Font ?? SWF.Control.DefaultFont, value ? SD.FontStyle.Bold : SD.FontStyle.Regular); } }
     }
 
     public partial class ListView

@@ -63,13 +63,13 @@ namespace up_sync
 					var aSCs = pickDlg.SelectedItems;
 					for (uint n = 1; n <= aSCs.ALen(); n++)
 					{
-						var oConn = new TdbMaintenanceConnection(aSCs[(int)n - 1], oMaitenance, oProject);
+						var oConn = new TdbMaintenanceConnection((DBItem)Usual.ToObject(aSCs[(int)n - 1]), oMaitenance, oProject);
 						if (oConn.Save())
 						{
 							// Each link takes its Editable flag from the chosen system or
 							// component, and MenuInit uses that flag to enable deletion.
 							oConn.Editable = (bool)Functions.IVarGet(Usual.ToObject(aSCs[(int)n - 1]), "Editable");
-							this.Add(oConn);
+							this.Add(new __Usual(oConn));
 						}
 					}
 				}
@@ -110,7 +110,7 @@ namespace up_sync
 			int nRet;
 			// Rows that are not connections get image 0; connection rows use the image of the
 			// linked system or component.
-			if (!Functions.IsInstanceOfUsual(oItem, "TDBMAINTENANCECONNECTION"))
+			if (!Functions.IsInstanceOfUsual(new __Usual(oItem), "TDBMAINTENANCECONNECTION"))
 			{
 				nRet = 0;
 			}
@@ -168,9 +168,9 @@ namespace up_sync
 			}
 			else
 			{
-				if (!Functions.IsInstanceOfUsual(oItem, "TDBMAINTENANCE"))
+				if (!Functions.IsInstanceOfUsual(new __Usual(oItem), "TDBMAINTENANCE"))
 				{
-					Library.Functions.DebugOutput((Usual)"ERROR: not a maintenance object", oItem);
+					Library.Functions.DebugOutput((Usual)"ERROR: not a maintenance object", new __Usual(oItem));
 					lRet = false;
 				}
 				else

@@ -20,7 +20,7 @@ public class TdbStandardComponentOccurrenceListWindow : TdbChooseComponentListWi
                   Torvoza.Galtenix.Classes.DBRecord xRecord = GetSelectedDBRecord( );
 
                   // Only TdbComponent rows have a SystemID; any other selection does nothing.
-                  if ( ! VulcanRTFuncs.Functions.IsInstanceOfUsual( xRecord, "TDBCOMPONENT" ) )
+                  if ( ! VulcanRTFuncs.Functions.IsInstanceOfUsual( new __Usual(xRecord), "TDBCOMPONENT" ) )
                   {
                         return;
                   }
@@ -59,9 +59,9 @@ public override bool Load(DBItem oItem,bool lSavingFirst)
                         Items = new __Array(new __Usual[] {});
                         lRetVal = true;
                   }
-                  else if ( ! VulcanRTFuncs.Functions.IsInstanceOfUsual( oItem, "TDBSTANDARDCOMPONENT" ) )
+                  else if ( ! VulcanRTFuncs.Functions.IsInstanceOfUsual( new __Usual(oItem), "TDBSTANDARDCOMPONENT" ) )
                   {
-                       global::Library.Functions.DebugOutput( "ERROR: not a TdbStandardComponent!", oItem );
+                       global::Library.Functions.DebugOutput( "ERROR: not a TdbStandardComponent!", new __Usual(oItem) );
                   lRetVal = false;
                   }
                   else

@@ -80,10 +80,10 @@ public class TdbMaintenanceDetailDialog : MultipleDBItemDetailDialog
         {
             oDrawer.Add(
                     new __Array(
-                        oGECurrentIntervalTypeDesc, new GUIElementFixedText("", new Dimension(13, 20)),
-                        oGEIntervalTypeCalender,
-                        oGEIntervalTypeAction,
-                        oGEIntervalTypeHours
+                        new __Usual(oGECurrentIntervalTypeDesc), new __Usual(new GUIElementFixedText("", new Dimension(13, 20))),
+                        new __Usual(oGEIntervalTypeCalender),
+                        new __Usual(oGEIntervalTypeAction),
+                        new __Usual(oGEIntervalTypeHours)
                         )
                );
             _AddOnlyToBindings(oGEIntervalTypeLogic, oGEIntervalTypeCalender, new __Symbol("VALUE")            , new __Symbol("MAINTENANCEINTERVALASTEXT"));
@@ -94,10 +94,10 @@ public class TdbMaintenanceDetailDialog : MultipleDBItemDetailDialog
         {
             oDrawer.Add(
                     new __Array(
-                        oGECurrentIntervalTypeDesc,
-                        oGEIntervalTypeCalender,
-                        oGEIntervalTypeAction,
-                        oGEIntervalTypeHours
+                        new __Usual(oGECurrentIntervalTypeDesc),
+                        new __Usual(oGEIntervalTypeCalender),
+                        new __Usual(oGEIntervalTypeAction),
+                        new __Usual(oGEIntervalTypeHours)
                         )
                );
             oContainer.bind(oGEIntervalTypeCalender   , new __Symbol("VALUE")            , new __Symbol("MAINTENANCEINTERVALASTEXT"));
@@ -125,23 +125,23 @@ public class TdbMaintenanceDetailDialog : MultipleDBItemDetailDialog
             oDrawer.Add(
                     Torvoza.Galtenix.Language.Language.GetLang("LANG_DURATION_HOUR_MINUTES"),
                     new __Array(
-                        oGE,
-                        oGEHour,
-                        new GUIElementFixedText(":"),
-                        oGEMinutes
+                        new __Usual(oGE),
+                        new __Usual(oGEHour),
+                        new __Usual(new GUIElementFixedText(":")),
+                        new __Usual(oGEMinutes)
                        )
                );
-            VulcanRTFuncs.Functions.AAdd(aGUIElementBindings, new __Array(oGE, oGEHour, new __Symbol("VALUE")   , new __Symbol("DURATIONHOURS")));
-            VulcanRTFuncs.Functions.AAdd(aGUIElementBindings, new __Array(oGE, oGEMinutes, new __Symbol("VALUE"), new __Symbol("DURATIONMINUTES")));
+            VulcanRTFuncs.Functions.AAdd(aGUIElementBindings, new __Array(new __Usual(oGE), new __Usual(oGEHour), new __Symbol("VALUE")   , new __Symbol("DURATIONHOURS")));
+            VulcanRTFuncs.Functions.AAdd(aGUIElementBindings, new __Array(new __Usual(oGE), new __Usual(oGEMinutes), new __Symbol("VALUE"), new __Symbol("DURATIONMINUTES")));
         }
         else
         {
             oDrawer.Add(
                     Torvoza.Galtenix.Language.Language.GetLang("LANG_DURATION_HOUR_MINUTES"),
                     new __Array(
-                        oGEHour,
-                        new GUIElementFixedText(":"),
-                        oGEMinutes
+                        new __Usual(oGEHour),
+                        new __Usual(new GUIElementFixedText(":")),
+                        new __Usual(oGEMinutes)
                        )
                );
         }
@@ -176,7 +176,7 @@ public class TdbMaintenanceDetailDialog : MultipleDBItemDetailDialog
 
 
         // Drawing starts 5 pixels below the top of the canvas area and 10 pixels from the left.
-        Draw(oDrawer, new Vulcan.VO.Point(10, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height") - 5));
+        Draw(new __Usual(oDrawer), new Vulcan.VO.Point(10, VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.CanvasArea), "Height") - 5));
 
         _PostDrawControls(aGUIElements);
 
@@ -224,7 +224,7 @@ public class TdbMaintenanceDetailDialog : MultipleDBItemDetailDialog
         {
             // Rejects records of any other type. A null item skips the interval setup and is
             // passed on to the base Load.
-            Library.Functions.DebugOutput("WARNING - not of type TdbMaintenance!", oItem);
+            Library.Functions.DebugOutput("WARNING - not of type TdbMaintenance!", new __Usual(oItem));
             return false;
         }
 

@@ -496,6 +496,18 @@ namespace Vulcan.VO
             get { return _tip == null ? "" : _tip.GetToolTip(__Surface); }
             set { if (_tip == null) _tip = new SWF.ToolTip(); _tip.SetToolTip(__Surface, value ?? ""); }
         }
+        /// <summary>The size of the control (VO Control:Size).</summary>
+        public virtual Dimension Size
+        {
+            get { return new Dimension(__Surface.Width, __Surface.Height); }
+            set { __Surface.Size = new SD.Size((int)value.Width, (int)value.Height); }
+        }
+        /// <summary>Where the control is: its lower left corner in the owner's canvas coordinates (y up), as VO Control:Origin.</summary>
+        public virtual Point Origin
+        {
+            get { int h = __Surface.Parent == null ? 0 : __Surface.Parent.ClientSize.Height; return new Point(__Surface.Left, h - __Surface.Bottom); }
+            set { int h = __Surface.Parent == null ? 0 : __Surface.Parent.ClientSize.Height; __Surface.Location = new SD.Point((int)value.X, h - (int)value.Y - __Surface.Height); }
+        }
     }
 
     public class PushButton : Control

@@ -130,6 +130,33 @@ public class GUIElementCollection
             oData.Value = uValue;
         }
     }
+
+    /// <summary>The element whose control is oControl (also a label); null when none is.</summary>
+    public virtual GUIElement GetGUIElementFromControl(Control oControl)
+    {
+        if (oControl == null)
+            return null;
+        __Array aFlat = new __Array();
+        _AddFlatAll(aFlat, aGUIElements);
+        foreach (__Usual u in aFlat)
+        {
+            GUIElement oElement = __Usual.ToObject(u) as GUIElement;
+            if (oElement != null && oElement.ContainsControl(oControl))
+                return oElement;
+        }
+        return null;
+    }
+
+    private static void _AddFlatAll(__Array aFlat, __Array aFrom)
+    {
+        foreach (__Usual u in aFrom)
+        {
+            if (Functions.IsArray(u))
+                _AddFlatAll(aFlat, (__Array)u);
+            else if (__Usual.ToObject(u) is GUIElement)
+                Functions.AAdd(aFlat, u);
+        }
+    }
 }
 
 /// <summary>

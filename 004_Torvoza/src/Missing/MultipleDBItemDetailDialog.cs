@@ -102,6 +102,7 @@ public class MultipleDBItemDetailDialog : ResizableDialog
         Point oPoint = a.Length > 1 ? __Usual.ToObject(a[1]) as Point : null;
         if (oDrawer == null)
             return __Usual._NIL;
+        aGUIElements = oDrawer.GUIElements;
         return oDrawer.Draw(this, oPoint ?? new Point(new __Usual[] { 10, this.CanvasArea.Height - 5 }));
     }
 
@@ -287,5 +288,29 @@ public class MultipleDBItemDetailDialog : ResizableDialog
             Functions.AAdd(aRow, new __Usual(oCheck));
         Functions.AAdd(aRow, new __Usual(oElement));
         oDrawer.Add(new __Usual[] { new __Usual(aRow) });
+    }
+
+    /// <summary>_AddControl that gives the row's check box (editing several records; null otherwise), so that more elements can be saved under it (_AddOnlyToBindings).</summary>
+    public virtual GUIElementLogical _AddControl2(DynamicGUIDrawer oDrawer, string cLabel, GUIElement oElement, __Symbol symControl, __Symbol symItem)
+    {
+        GUIElementLogical oCheck = lWithCheckBoxes ? new GUIElementLogical() : null;
+        _AddRow(oDrawer, cLabel, __Usual._NIL, oElement, oCheck);
+        _AddOnlyToBindings(oCheck, oElement, symControl, symItem);
+        return oCheck;
+    }
+
+    /// <summary>Binds oElement (already drawn) to the record's symItem; with a check box (oCheck) it is saved only when the box is ticked.</summary>
+    public virtual void _AddOnlyToBindings(GUIElementLogical oCheck, GUIElement oElement, __Symbol symControl, __Symbol symItem)
+    {
+        if (oCheck != null)
+            Functions.AAdd(aGUIElementBindings, new __Array(new __Usual[] { new __Usual(oCheck), new __Usual(oElement), symControl, symItem }));
+        else
+            oContainer.bind(oElement, symControl, symItem);
+    }
+
+    /// <summary>The drawn elements (rows opened) as a collection (e.g. to find the element of a control).</summary>
+    protected GUIElementCollection oGUIElementCollection
+    {
+        get { return new GUIElementCollection(aGUIElements); }
     }
 }

@@ -227,6 +227,18 @@ public abstract class GUIElement
             oColor = System.Drawing.Color.FromArgb(255, 255, 200);
         oControl.Surface.BackColor = oColor;
     }
+
+    /// <summary>Where the control is (canvas coordinates of its owner); null before it is drawn.</summary>
+    public virtual Point Origin
+    {
+        get { return Control == null ? null : Control.Origin; }
+    }
+
+    /// <summary>Whether oControl is this element's control.</summary>
+    public virtual bool ContainsControl(Control oControl)
+    {
+        return oControl != null && oControl == Control;
+    }
 }
 
 /// <summary>A check box; its value is a logic.</summary>

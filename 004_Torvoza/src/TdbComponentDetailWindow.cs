@@ -206,7 +206,7 @@ public class TdbComponentDetailWindow : TdbItemDetailWindow
 					oGESupplier.SetReadOnly(true);
 					oGEManufacturer.SetReadOnly(true);
 				}
-				oGERoom.Control.ToolTipText=(Vulcan.__Usual)comp.RoomFuncNoAndArchitectNo;
+				oGERoom.Control.ToolTipText=comp.RoomFuncNoAndArchitectNo;
 				
 			}
 			result=true;

@@ -295,6 +295,12 @@ public class GUIElementLogical : GUIElement
         Functions.AAdd(Children, new __Usual(oElement));
         EnableDisableChildren();
     }
+
+    /// <summary>The check box was clicked (oEvent: the click, may be null): the elements that depend on it follow its value.</summary>
+    public virtual void Click(object oEvent)
+    {
+        EnableDisableChildren();
+    }
 }
 
 /// <summary>

@@ -700,6 +700,7 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 new SQLQuery(project.Connection, "DELETE FROM tdb_system WHERE classification_id = ?", new __Array(new __Usual[] { classificationId })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM tdb_system_classification WHERE id = ?", new __Array(new __Usual[] { classificationId })).Close();
+                project.Connection.Close();
             }
         }
 

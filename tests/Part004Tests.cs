@@ -849,6 +849,12 @@ namespace Galtenix.Tests
                 var view = Assert.IsType<global::RoomViewWindow>(window.GetModule("ROOMVIEW"));
                 window.OpenRoomViewWindow();
                 Assert.Same(view, window.GetModule("ROOMVIEW"));
+                // A closing module tells the shell, which then opens a new one.
+                window.OpenArticleViewWindow();
+                var articles = window.GetModule("ARTICLEVIEW");
+                Assert.True((bool)articles.QueryClose());
+                window.OpenArticleViewWindow();
+                Assert.NotSame(articles, window.GetModule("ARTICLEVIEW"));
                 view.RoomListWindow.Search(unique);
                 Assert.Equal(1, (int)view.RoomListWindow.Items.Length);
                 Assert.Equal(created.ID, ((Room)__Usual.ToObject(view.RoomListWindow.Items[0])).ID);

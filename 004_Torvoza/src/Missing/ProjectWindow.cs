@@ -49,6 +49,22 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
     }
 
     /// <summary>
+    /// The standard-room and article modules tell their closing here (false), so that the next
+    /// Open… makes a new window.
+    /// </summary>
+    public virtual bool StandardRoomWindowIsActive
+    {
+        get { return GetModule("STANDARDROOM") != null; }
+        set { if (!value) aModules.Remove("STANDARDROOM"); }
+    }
+
+    public virtual bool ArticleViewIsActive
+    {
+        get { return GetModule("ARTICLEVIEW") != null; }
+        set { if (!value) aModules.Remove("ARTICLEVIEW"); }
+    }
+
+    /// <summary>
     /// Called once after Show: shows the welcome menu with the commands the user's rights allow,
     /// and starts the pipe service the plug-ins call.
     /// </summary>
@@ -75,6 +91,13 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
             };
             oWelcomePanel.Controls.Add(oButton);
         }
+        // The settings (SettingsWindow, a child of this window: its Close refreshes the open modules).
+        var oSettingsButton = new System.Windows.Forms.Button();
+        oSettingsButton.Text = Language.GetLang("LANG_PREFERENCES");
+        oSettingsButton.Width = 200;
+        oSettingsButton.Height = 32;
+        oSettingsButton.Click += (s, e) => OpenSettingsWindow();
+        oWelcomePanel.Controls.Add(oSettingsButton);
         this.Form.Controls.Add(oWelcomePanel);
     }
 
@@ -185,6 +208,12 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
     public virtual void OpenDrawingModule()
     {
         _OpenModule("DRAWING", () => new WpfChildWindow(new __Usual[] { this, new __Usual(new Torvoza.Galtenix.Graph.View.MainView(new Torvoza.Galtenix.Graph.ViewModel.MainViewModel(oProject))) }));
+    }
+
+    /// <summary>The settings (003's settings dialog, WPF) in a child window; closing it refreshes the open modules (RefreshSettings).</summary>
+    public virtual void OpenSettingsWindow()
+    {
+        _OpenModule("SETTINGS", () => new SettingsWindow(new __Usual[] { this, new __Usual(new Torvoza.Galtenix.Settings.ViewModel.SettingsDialogViewModel(oProject).View) }));
     }
 
     public virtual void OpenArticleViewWindow()

@@ -724,5 +724,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
         this.oMenu = new _Menu(new __Usual(oProject), 3);
         this.Menu = this.oMenu;
         DrawToolbar(this.oProject, this.oMenu);
+        // The pipe to the Revit plug-in (an occurrence shown in the model: ShowInRevit).
+        this.oRevitLink = new Torvoza.Galtenix.WCF.DbToRevitWcfClient();
     }
 }

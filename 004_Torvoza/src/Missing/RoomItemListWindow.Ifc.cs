@@ -30,6 +30,9 @@ public partial class RoomItemListWindow
         oRoomViewWindow = a != null && a.Length > 2 ? __Usual.ToObject(a[2]) as RoomViewWindow : null;
         if (oProject != null)
             oManager = (RoomManager)oProject.RoomManager;
+        // The pipes to the CAD plug-ins (a room shown in the model: ShowInRevit, ShowRoomInArchiCAD).
+        oRevitLink = new Torvoza.Galtenix.WCF.DbToRevitWcfClient();
+        oArchiCadLink = new Torvoza.Galtenix.WCF.DbToArchiCadWcfClient();
         lShowDeletedRooms = false;
         // The column layout the user saves is kept under the class name.
         DBRecordListWindowProperties oProperties = new DBRecordListWindowProperties();

@@ -748,5 +748,62 @@ namespace Galtenix.Tests
             aNames.Sort(StringComparer.Ordinal);
             return aNames.ToArray();
         }
+
+        /// <summary>
+        /// C20 room updater: RoomExcelUpdaterDialog does not start without its mandatory function number column; with
+        /// the columns chosen it finds the room of each row by its function number and renames it; a row whose number no
+        /// room has is logged and skipped, and the run is still committed.
+        /// </summary>
+        [Fact]
+        public void RoomExcelUpdaterRenamesTheRoomOfTheFunctionNumber()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            project.RoomManager = new global::RoomManager(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save());
+            Room room = Room.Create(level);
+            room.Name = "Old " + unique;
+            Assert.True(room.Save());
+            new SQLQuery(project.Connection, "UPDATE room SET room_func_no=? WHERE id=?", new __Array(new __Usual[] { "F" + unique, room.ID })).Close();
+            var aBefore = new System.Collections.Generic.HashSet<string>(System.IO.Directory.GetFiles(System.IO.Path.GetTempPath(), "Book*.xlsx"));
+            var excel = new ExcelWrapperBase();
+            excel.StartExcel();
+            excel.HeaderRowStart = 1;
+            int nDataRow = excel.FillHeader(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_FUNC_NO"), Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME") } });
+            excel.FillData(new object[,] { { "NONE" + unique, "Other " + unique }, { "F" + unique, "New " + unique } }, nDataRow);
+            excel.ShowExcel();
+            string cFile = System.Linq.Enumerable.Single(System.IO.Directory.GetFiles(System.IO.Path.GetTempPath(), "Book*.xlsx"), f => !aBefore.Contains(f));
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            project.ShellWindow = shell;
+            try
+            {
+                var dialog = new global::RoomExcelUpdaterDialog(shell, project);
+                Assert.True(dialog.LoadFile(cFile));
+                // the updater matches no headers: the user picks the columns
+                Assert.False(dialog.DoActions());
+                foreach (var mapping in new[] { Tuple.Create("LANG_ROOM_FUNC_NO", "A"), Tuple.Create("LANG_ROOMNAME", "B") })
+                {
+                    var row = dialog.GetExcelImportAttribute(Torvoza.Galtenix.Language.Language.GetLang(mapping.Item1));
+                    row.CheckBox.Value = true;
+                    row.TextField.Value = mapping.Item2;
+                }
+                Assert.True(dialog.DoActions());
+                var q = new SQLQuery(project.Connection, "SELECT name FROM room WHERE level=?", new __Array(new __Usual[] { level.ID }));
+                Assert.Equal(1, q.RowCount);
+                Assert.Equal("New " + unique, q.FieldGetStringByName("name"));
+                q.Close();
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { level.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID })).Close();
+                System.IO.File.Delete(cFile);
+            }
+        }
     }
 }

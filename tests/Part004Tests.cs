@@ -965,5 +965,55 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
             }
         }
+
+        /// <summary>
+        /// C8 (C3's standard room entry): the project window opens the standard room module once; its list finds the
+        /// test's standard room by the quick search, choosing it shows it in the tab window, and closing the module tells
+        /// the project window it is gone (StandardRoomWindowIsActive).
+        /// </summary>
+        [Fact]
+        public void StandardRoomModuleListsAndShowsTheTemplate()
+        {
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            Assert.NotNull(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var room = new StandardRoom(0, project);
+            room.RoomFunctionNumber = "S" + unique;
+            room.Name = "Template " + unique;
+            Assert.True(room.Save());
+            var control = (ixlaVik.GaltenixAppControl)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ixlaVik.GaltenixAppControl));
+            var eFlags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            typeof(ProjectLibrary.AppControl).GetField("oAppData", eFlags).SetValue(control, appData);
+            typeof(ProjectLibrary.AppControl).GetField("oLoggedInUser", eFlags).SetValue(control, project.User);
+            control.InitManagers(project);
+            appData.InitActions();
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var window = new global::ProjectWindow(__Usual._NIL, control, project);
+            try
+            {
+                window.OnOpen();
+                window.Show();
+                window.OpenStandardRoomWindow();
+                var module = Assert.IsType<global::StandardRoomWindow>(window.GetModule("STANDARDROOM"));
+                Assert.True(window.StandardRoomWindowIsActive);
+                module.Search(unique);
+                var list = (global::StandardRoomSelectorWindow)__Usual.ToObject(module.GetPaneClient(3));
+                Assert.Equal(1, (int)list.Items.Length);
+                var listed = (StandardRoom)__Usual.ToObject(list.Items[0]);
+                Assert.Equal(room.ID, listed.ID);
+                module.ChangeRoom(listed);
+                Assert.Same(listed, ((global::StandardRoomTabWindow)__Usual.ToObject(module.GetPaneClient(4))).Item);
+                module.Form.Close();
+                System.Windows.Forms.Application.DoEvents();
+                Assert.False(window.StandardRoomWindowIsActive);
+            }
+            finally
+            {
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "DELETE FROM standard_room WHERE id=?", new __Array(new __Usual[] { room.ID })).Close();
+            }
+        }
     }
 }

@@ -34,6 +34,10 @@ public class StandardRoomWindow : global::FixedSplitWindow
 		this.SetPaneClient(oStandardRoomSelector, 3);
 		this.SetPaneClient(oStandardRoomTabWindow, 4);
 		oStandardRoomSelector.Load(__Usual._NIL, true);
+		if ( IsAssign(__Usual.ToObject(this.Owner), "StandardRoomWindowIsActive") )
+		{
+			IVarPut(__Usual.ToObject(this.Owner), "StandardRoomWindowIsActive", true);
+		}
 	}
 
 

@@ -1086,6 +1086,20 @@ namespace Vulcan.VO
             _bands[symName.ToString()] = host;
             return true;
         }
+        /// <summary>ShowBand(nBand, lShow): shows or hides the nBand-th band (from 1, in the order on the tool bar) with its label; false when there is no such band.</summary>
+        public virtual bool ShowBand(__Usual nBand, __Usual lShow)
+        {
+            bool lOn = lShow.IsNil || (bool)lShow;
+            int n = 0;
+            for (int i = 0; i < Strip.Items.Count; i++)
+            {
+                if (!(Strip.Items[i] is SWF.ToolStripControlHost) || ++n != (int)nBand) continue;
+                Strip.Items[i].Visible = lOn;
+                if (i > 0 && Strip.Items[i - 1] is SWF.ToolStripLabel) Strip.Items[i - 1].Visible = lOn;
+                return true;
+            }
+            return false;
+        }
     }
 
     public class StatusBar : Control

@@ -7,8 +7,8 @@ using Functions = VulcanRTFuncs.Functions;
 
 /// <summary>
 /// A tree of TIDA level items in the navigation pane of TdbViewWindow (systems, document folders). The tree is read one
-/// level at a time: an item with children gets a DummyLevelItem node until it is selected, then its children are read
-/// (_ReadChildren) and shown. A new selection is told to the owner (LevelItemChanged). (oOwner, oProject)
+/// level at a time: an item with children gets a DummyLevelItem node until it is selected or opened, then its children
+/// are read (_ReadChildren) and shown. A new selection is told to the owner (LevelItemChanged). (oOwner, oProject)
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbTreeWindow : LevelItemTreeWindow
@@ -19,6 +19,13 @@ public class TdbTreeWindow : LevelItemTreeWindow
     [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
     public TdbTreeWindow(params __Usual[] a) : base(a)
     {
+        // opening a node (by the user or by Expand) reads its children too
+        ((System.Windows.Forms.TreeView)oTreeView.Surface).BeforeExpand += (s, e) =>
+        {
+            TreeViewItem oTVI = e.Node == null ? null : e.Node.Tag as TreeViewItem;
+            if (oTVI != null)
+                _ExpandItem(oTVI);
+        };
     }
 
     /// <summary>The TIDA window the tree belongs to.</summary>

@@ -352,7 +352,4 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
     {
         ((ArticleManager)oProject.ArticleManager).OpenArticle(oArticle, null);
     }
-
-    /// <summary>True while the standard room window is open (it sets the flag when made and clears it when it closes).</summary>
-    public virtual bool StandardRoomWindowIsActive { get; set; }
 }

@@ -22,6 +22,7 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
     protected AppControl oAppControl;
     protected WelcomeWindowViewModel oWelcome;
     protected System.Windows.Forms.FlowLayoutPanel oWelcomePanel;
+    protected System.Windows.Forms.MenuStrip oMainMenu;
     // Module windows by name (ROOMVIEW, STANDARDROOM, ARTICLEVIEW …), so each opens only once.
     protected Dictionary<string, Window> aModules = new Dictionary<string, Window>();
     // The pipe service the plug-ins call (RoomWindowManager), open while this window is.
@@ -99,6 +100,39 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
         oSettingsButton.Click += (s, e) => OpenSettingsWindow();
         oWelcomePanel.Controls.Add(oSettingsButton);
         this.Form.Controls.Add(oWelcomePanel);
+        _BuildFileMenu();
+    }
+
+    /// <summary>
+    /// The shell's File menu: the import dialogs (oOwner, oProject) of rooms, templates, equipment,
+    /// articles and finishes from Excel, and of room and article pictures and documents, each opened
+    /// on the project under its own caption.
+    /// </summary>
+    protected virtual void _BuildFileMenu()
+    {
+        var aImports = new List<KeyValuePair<string, Func<Window>>>
+        {
+            new KeyValuePair<string, Func<Window>>("LANG_IMPORT_ROOMS_FROM_EXCEL", () => new RoomExcelImporterDialog(this, oProject)),
+            new KeyValuePair<string, Func<Window>>("LANG_IMPORT_ROOMCORE", () => new RoomExcelUpdaterDialog(this, oProject)),
+            new KeyValuePair<string, Func<Window>>("LANG_IMPORT_ROOM_IMAGES", () => new RoomImageImporterDialog(this, oProject)),
+            new KeyValuePair<string, Func<Window>>("LANG_IMPORT_OR_UPDATE_STANDARD_ROOMS_FROM_EXCEL", () => new StandardRoomExcelImporterDialog(this, oProject)),
+            new KeyValuePair<string, Func<Window>>("LANG_IMPORT_OR_UPDATE_ROOM_EQUIPMENT_FROM_EXCEL", () => new RoomEquipmentExcelImportDialog(this, oProject)),
+            new KeyValuePair<string, Func<Window>>("LANG_IMPORT_OR_UPDATE_STANDARD_ROOM_EQUIPMENT_FROM_EXCEL", () => new StandardRoomEquipmentExcelImportDialog(this, oProject)),
+            new KeyValuePair<string, Func<Window>>("LANG_IMPORT_FINISHES_FOR_ROOM_FROM_EXCEL", () => new Torvoza.Galtenix.Import.FinishesForRoomExcelImporterDialog(this, oProject)),
+            new KeyValuePair<string, Func<Window>>("LANG_IMPORT_ARTICLES_FROM_EXCEL", () => new ArticleExcelImporterDialog(this, oProject)),
+            new KeyValuePair<string, Func<Window>>("LANG_UPDATE_ARTICLES_FROM_EXCEL", () => new ArticleExcelUpdaterDialog(this, oProject)),
+            new KeyValuePair<string, Func<Window>>("LANG_IMPORT_ARTICLE_IMAGES", () => new ArticleImageImporterDialog(this, oProject)),
+            new KeyValuePair<string, Func<Window>>("LANG_IMPORT_ARTICLE_DOCUMENTS", () => new ArticleDocumentImporterDialog(this, oProject)),
+        };
+        var oFileMenu = new System.Windows.Forms.ToolStripMenuItem(Language.GetLang("LANG_FILE"));
+        foreach (var oImport in aImports)
+        {
+            Func<Window> fnCreate = oImport.Value;
+            oFileMenu.DropDownItems.Add(Language.GetLang(oImport.Key), null, (s, e) => fnCreate().Show());
+        }
+        oMainMenu = new System.Windows.Forms.MenuStrip();
+        oMainMenu.Items.Add(oFileMenu);
+        this.Form.Controls.Add(oMainMenu);
     }
 
     /// <summary>

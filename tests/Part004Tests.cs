@@ -807,5 +807,61 @@ namespace Galtenix.Tests
             aNames.Sort(StringComparer.Ordinal);
             return aNames.ToArray();
         }
+
+
+        /// <summary>
+        /// C13 rule edit: in the integrity rule window (IntegretyRuleEditWindow, IntegrityRuleListWindow's Add) the
+        /// room requirement field and the equipment field are chosen in the two field trees, then operator and
+        /// severity; OK stores the rule in rfp_article_constraint.
+        /// </summary>
+        [Fact]
+        public void IntegrityRuleIsMadeFromTheTwoChosenFields()
+        {
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            string cRfpFlag = "RF" + unique, cArticleFlag = "AF" + unique;
+            var admin = OpenProject("1");
+            Action<string, string> exec = (sql, flag) => new SQLQuery(admin.Connection, sql, new __Array(new __Usual[] { flag })).Close();
+            foreach (var pair in new[] { new[] { "rfp", cRfpFlag }, new[] { "article", cArticleFlag } })
+            {
+                exec("INSERT INTO " + pair[0] + "_flag (flag_no, name, flag_position) VALUES (?,'Flag',1)", pair[1]);
+                exec("INSERT INTO " + pair[0] + "_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", pair[1]);
+                exec("INSERT INTO " + pair[0] + "_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1','1','Element',1)", pair[1]);
+                exec("INSERT INTO " + pair[0] + "_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Count','N',1)", pair[1]);
+            }
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            try
+            {
+                Project project = OpenProject("1");
+                var win = new global::IntegretyRuleEditWindow(new __Usual(new Vulcan.VO.ShellWindow()), new __Usual(project));
+                var trees = new System.Collections.Generic.List<System.Windows.Forms.TreeView>();
+                Action<System.Windows.Forms.Control> find = null;
+                find = c => { if (c is System.Windows.Forms.TreeView) trees.Add((System.Windows.Forms.TreeView)c); foreach (System.Windows.Forms.Control child in c.Controls) find(child); };
+                win.Show();
+                find(win.Form);
+                Assert.Equal(2, trees.Count);
+                // The room requirement tree first, the equipment tree second; the window reads the chosen nodes.
+                foreach (var pick in new[] { Tuple.Create(trees[0], cRfpFlag), Tuple.Create(trees[1], cArticleFlag) })
+                    pick.Item1.SelectedNode = System.Linq.Enumerable.Single(System.Linq.Enumerable.Cast<System.Windows.Forms.TreeNode>(pick.Item1.Nodes), n => ((FlagCache)n.Tag).FlagNo == pick.Item2).Nodes[0].Nodes[0].Nodes[0];
+                win.RFPFieldChoosen();
+                win.ArticleFieldChoosen();
+                win.F_operator = "<=";
+                win.FIELDPUT(new __Symbol("CB_SEVERITY"), "2");
+                win.PB_Ok();
+                var q = new SQLQuery(project.Connection, "SELECT rfp_field_no, article_flag_no, operator, severity FROM rfp_article_constraint WHERE rfp_flag_no=?", new __Array(new __Usual[] { cRfpFlag }));
+                Assert.False(q.EOF);
+                Assert.Equal(cArticleFlag, q.FieldGetStringByName("article_flag_no"));
+                Assert.Equal("<=", q.FieldGetStringByName("operator"));
+                Assert.Equal(2, q.FieldGetIntByName("severity"));
+                q.Close();
+            }
+            finally
+            {
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                exec("DELETE FROM rfp_article_constraint WHERE rfp_flag_no=?", cRfpFlag);
+                foreach (var pair in new[] { new[] { "rfp", cRfpFlag }, new[] { "article", cArticleFlag } })
+                    foreach (string cTable in new[] { "_field", "_group_element", "_group", "_flag" })
+                        exec("DELETE FROM " + pair[0] + cTable + " WHERE flag_no=?", pair[1]);
+            }
+        }
     }
 }

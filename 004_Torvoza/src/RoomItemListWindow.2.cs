@@ -547,7 +547,7 @@ private void ConnectAndShowIfcData(bool lConnect) {
 			}
 			
 			if (__Usual.ToLogic((lConnected==false))) {
-				VulcanRTFuncs.Functions.Send(new __Usual(oProject.ShellWindow), new __Symbol("IFCLOGIN"));
+				( (ProjectWindow) oProject.ShellWindow).IfcLogin();
 			}
 		}
 	} else {

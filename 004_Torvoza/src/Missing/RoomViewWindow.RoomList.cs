@@ -11,14 +11,13 @@ using Functions = VulcanRTFuncs.Functions;
 /// </summary>
 public partial class RoomViewWindow
 {
-    /// <summary>Lists the rooms the search finds (the quick search of the list or a saved / advanced one).</summary>
+    /// <summary>Lists the rooms the search finds (the quick search of the list or a saved / advanced one): the tab window shows the room list alone with the search as heading.</summary>
     public virtual void LoadSearch(SearchViewWindowResult oSearch)
     {
         if (oSearch == null)
             return;
         oCurrentLevel = null;
-        oRoomListWindow.Load(oSearch, true);
-        UpdateRoomStatusBarInfo(oRoomListWindow.Items, false);
+        oTabWindow.Load(new __Usual(oSearch), true);
     }
 
     /// <summary>

@@ -866,6 +866,8 @@ namespace Galtenix.Tests
                 foreach (var pair in new[] { new[] { "rfp", cRfpFlag }, new[] { "article", cArticleFlag } })
                     foreach (string cTable in new[] { "_field", "_group_element", "_group", "_flag" })
                         exec("DELETE FROM " + pair[0] + cTable + " WHERE flag_no=?", pair[1]);
+            }
+        }
 
         /// <summary>
         /// C3 (and C1's end): behind the login — project 1 of the test database and its user as AppControl.Login

@@ -714,8 +714,9 @@ namespace Galtenix.Tests
         {
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
             string cFlag = "ZF" + unique, cType = "ZT" + unique, cZone = "Z" + unique;
-            var admin = OpenProject("1");
-            Action<string, object[]> exec = (sql, args) => new SQLQuery(admin.Connection, sql, new __Array(Array.ConvertAll(args, a => a is int ? (__Usual)(int)a : (__Usual)(string)a))).Close();
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            Action<string, object[]> exec = (sql, args) => new SQLQuery(project.Connection, sql, new __Array(Array.ConvertAll(args, a => a is int ? (__Usual)(int)a : (__Usual)(string)a))).Close();
             exec("INSERT INTO rfp_flag (flag_no, name, flag_position) VALUES (?,?,1)", new object[] { cFlag, "Zone flag" });
             exec("INSERT INTO rfp_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", new object[] { cFlag });
             foreach (string cElement in new[] { "1", "2" })
@@ -727,7 +728,7 @@ namespace Galtenix.Tests
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
             try
             {
-                Project project = OpenProject("1");
+                appData.InvalidateRFPWindowCache();
                 var zoneType = new ZoneType(0, cType, new __Usual(project));
                 var zone = new Zone(0, cZone, cType, project);
                 zoneType.AppendChild(zone);
@@ -824,8 +825,9 @@ namespace Galtenix.Tests
         {
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
             string cRfpFlag = "RF" + unique, cArticleFlag = "AF" + unique;
-            var admin = OpenProject("1");
-            Action<string, string> exec = (sql, flag) => new SQLQuery(admin.Connection, sql, new __Array(new __Usual[] { flag })).Close();
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            Action<string, string> exec = (sql, flag) => new SQLQuery(project.Connection, sql, new __Array(new __Usual[] { flag })).Close();
             foreach (var pair in new[] { new[] { "rfp", cRfpFlag }, new[] { "article", cArticleFlag } })
             {
                 exec("INSERT INTO " + pair[0] + "_flag (flag_no, name, flag_position) VALUES (?,'Flag',1)", pair[1]);
@@ -836,7 +838,8 @@ namespace Galtenix.Tests
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
             try
             {
-                Project project = OpenProject("1");
+                appData.InvalidateRFPWindowCache();
+                appData.InvalidateArticleWindowCache();
                 var win = new global::IntegretyRuleEditWindow(new __Usual(new Vulcan.VO.ShellWindow()), new __Usual(project));
                 var trees = new System.Collections.Generic.List<System.Windows.Forms.TreeView>();
                 Action<System.Windows.Forms.Control> find = null;

@@ -12,6 +12,10 @@ using Functions = Library.Functions;
 public class ChangeEvaluationMatrixDialog : TableEditorDialog
 {
     protected TenderArticle oTA;
+
+    public ChangeEvaluationMatrixDialog(Window oOwner, Project oProject, DBItem oItem) : base(new __Usual(oOwner), new __Usual(oProject), new __Usual(oItem))
+    {
+    }
     [ClipperCallingConvention]
     public override void Add(params __Usual[] a)
     {
@@ -58,7 +62,7 @@ public class ChangeEvaluationMatrixDialog : TableEditorDialog
         SQLQuery oQ = new SQLQuery(this.oProject.Connection,"SELECT t.name as tender_name, ta.name, a.article_func_no, ta.tender_id, ta.article_id FROM tender_article ta, tender t, article a WHERE ta.tender_id=t.tender_id AND ta.article_id=a.article_id AND EXISTS (SELECT * FROM tender_article_evaluation_matrix_criteria e WHERE ta.tender_id=e.tender_id AND ta.article_id=e.article_id) ORDER BY t.name, a.article_func_no;");
         if (oQ.Success)
         {
-            oDialog = new ListSelectorDialog(this, this.oProject);
+            oDialog = new ListSelectorDialog(this, new __Usual(this.oProject));
             // The id columns get empty headings and zero width so they are hidden yet still
             // readable from the selected item.
             oDialog.ListViewColumFields = (__Array) new __Usual[5]
@@ -139,8 +143,8 @@ public class ChangeEvaluationMatrixDialog : TableEditorDialog
             oQ.Close();
         else
         {
-            ListSelectorDialog oDialog = new ListSelectorDialog(this, this.oProject, (__Usual) 300, (__Usual) 400);
-            oDialog.Caption = (__Usual) Language.GetLang("LANG_REPORT_TENDER_ARTICLES");
+            ListSelectorDialog oDialog = new ListSelectorDialog(this, new __Usual(this.oProject), (__Usual) 300, (__Usual) 400);
+            oDialog.Caption = Language.GetLang("LANG_REPORT_TENDER_ARTICLES");
             // Check boxes allow several target articles to be chosen at once.
             oDialog.CheckBoxes = true;
             oDialog.ListViewColumFields = (__Array) new __Usual[3]
@@ -209,7 +213,7 @@ public class ChangeEvaluationMatrixDialog : TableEditorDialog
         {
             // An empty sum, meaning no criteria rows, is treated like a total weight below one and
             // also asks for confirmation.
-            if (VulcanRTFuncs.Functions.Empty(((cSQLSelect) oQ).FieldGet((__Usual) 1)) || ((cSQLSelect) oQ).FieldGetDecimal((__Usual) 1) < (Decimal) iMatrixWeight)
+            if (VulcanRTFuncs.Functions.Empty(((cSQLSelect) oQ).FieldGet(1)) || ((cSQLSelect) oQ).FieldGetDecimal(1) < (Decimal) iMatrixWeight)
             {
                 if (!Functions.YesNoBox(Language.GetLang("LANG_CONFIRM"), Language.GetLang("LANG_ERROR_EVALUTION_WEIGHT_TO_LOW"), this))
                     return __Usual._NIL;

@@ -11,14 +11,14 @@ using Functions = VulcanRTFuncs.Functions;
 /// GetSelectedItem is the chosen row; OK ends with 1, Cancel with 0.
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-public class ListSelectorDialog : DialogWindow
+public class ListSelectorDialog : ResizableDialog
 {
     protected ListView oListView;
 
     [ClipperCallingConvention(new string[] { "oOwner", "cCaption" })]
     public ListSelectorDialog(params __Usual[] a) : base(new __Usual[] { a != null && a.Length > 0 ? a[0] : __Usual._NIL })
     {
-        if (a != null && a.Length > 1 && !a[1].IsNil)
+        if (a != null && a.Length > 1 && Functions.IsString(a[1]))
             this.Caption = Functions.AsString(a[1]);
         this.Form.ClientSize = new System.Drawing.Size(420, 320);
         oListView = new ListView(new __Usual[] { this, 100, new Point(new __Usual[] { 8, 44 }), new Dimension(new __Usual[] { 404, 268 }) });
@@ -154,5 +154,52 @@ public class ListSelectorDialog : DialogWindow
         if (oQuery.Success)
             FillListView(oQuery);
         oQuery.Close();
+    }
+
+    // The (oOwner, oProject[, nWidth, nHeight]) callers name their columns before filling:
+    // ListViewColumFields (query fields), ListViewColumNames (headings), ListViewColumWidth (0 = hidden), BuildListView.
+    protected __Array aColumnFields = new __Array();
+    protected __Array aColumnNames = new __Array();
+    protected __Array aColumnWidths = new __Array();
+
+    public virtual __Array ListViewColumFields
+    {
+        get { return aColumnFields; }
+        set { aColumnFields = value ?? new __Array(); }
+    }
+
+    public virtual __Array ListViewColumNames
+    {
+        get { return aColumnNames; }
+        set { aColumnNames = value ?? new __Array(); }
+    }
+
+    public virtual __Array ListViewColumWidth
+    {
+        get { return aColumnWidths; }
+        set { aColumnWidths = value ?? new __Array(); }
+    }
+
+    /// <summary>Makes one column per field of ListViewColumFields (its heading and width; width 0 keeps it out of sight).</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void BuildListView(params __Usual[] a)
+    {
+        oListView.DeleteAllColumns();
+        for (int i = 0; i < (int)Functions.ALen(aColumnFields); i++)
+        {
+            string cField = Functions.AsString(aColumnFields.__GetElement(i));
+            string cName = i < (int)Functions.ALen(aColumnNames) ? Functions.AsString(aColumnNames.__GetElement(i)) : cField;
+            int nWidth = i < (int)Functions.ALen(aColumnWidths) && aColumnWidths.__GetElement(i).IsNumeric ? (int)aColumnWidths.__GetElement(i) : 16;
+            oListView.AddColumn(new ListViewColumn(new __Usual[] { nWidth, new HyperLabel(new __Usual[] { new __Symbol(cField), cName }) }));
+        }
+    }
+
+    /// <summary>The values (as text) of one field (column symbol) of the chosen rows.</summary>
+    public virtual __Array GetSelectedValues(__Symbol symField)
+    {
+        __Array aValues = new __Array();
+        foreach (ListViewItem oLVI in _ChosenRows())
+            Functions.AAdd(aValues, Functions.AsString(oLVI.GetValue(symField)));
+        return aValues;
     }
 }

@@ -857,6 +857,9 @@ public class DynamicGUIDialog : DialogWindow
         if (a.Length > 2 && !a[2].IsNil)
             this.Caption = Functions.AsString(a[2]);
         oDrawer = a.Length > 3 ? __Usual.ToObject(a[3]) as DynamicGUIDrawer : null;
+        // The plain form (oOwner, nType, cCaption, aLabels, aTypes, aValues, l, aWidths): one row per label.
+        if (oDrawer == null && a.Length > 4 && Functions.IsArray(a[3]))
+            oDrawer = _DrawerFromArrays(a);
         if (oDrawer != null)
             _Layout();
     }
@@ -920,5 +923,36 @@ public class DynamicGUIDialog : DialogWindow
             else
                 oOKButton.Enable();
         }
+    }
+
+    /// <summary>
+    /// The rows of the plain form: label i with an element of type aTypes[i] ("l" check box, "N" number,
+    /// "M" several lines, else text) starting with aValues[i]; aWidths[i] (when given) is its width.
+    /// </summary>
+    protected virtual DynamicGUIDrawer _DrawerFromArrays(__Usual[] a)
+    {
+        __Array aLabels = (__Array)a[3];
+        __Array aTypes = Functions.IsArray(a[4]) ? (__Array)a[4] : new __Array();
+        __Array aStart = a.Length > 5 && Functions.IsArray(a[5]) ? (__Array)a[5] : new __Array();
+        __Array aWidths = a.Length > 7 && Functions.IsArray(a[7]) ? (__Array)a[7] : new __Array();
+        DynamicGUIDrawer oNew = new DynamicGUIDrawer();
+        for (int i = 0; i < (int)Functions.ALen(aLabels); i++)
+        {
+            string cType = i < (int)Functions.ALen(aTypes) ? Functions.AsString(aTypes.__GetElement(i)) : "C";
+            int nWidth = i < (int)Functions.ALen(aWidths) && aWidths.__GetElement(i).IsNumeric && (int)aWidths.__GetElement(i) > 0 ? (int)aWidths.__GetElement(i) : 200;
+            GUIElement oElement;
+            if (cType == "l" || cType == "L")
+                oElement = new GUIElementLogical();
+            else if (cType == "N")
+                oElement = new GUIElementNumeric(new __Usual[] { 12, 2, __Usual._NIL, new __Usual(new Dimension(new __Usual[] { nWidth, 20 })) });
+            else if (cType == "M")
+                oElement = new GUIElementMultiLine(new __Usual[] { new __Usual(new __Array(new __Usual[] { nWidth })) });
+            else
+                oElement = new GUIElementText(new __Usual[] { new __Usual(new Dimension(new __Usual[] { nWidth, 20 })), cType });
+            if (i < (int)Functions.ALen(aStart))
+                oElement.DefaultVal = aStart.__GetElement(i);
+            oNew.Add(Functions.AsString(aLabels.__GetElement(i)), oElement);
+        }
+        return oNew;
     }
 }

@@ -14,6 +14,17 @@ public class RoomSurfaceTreatmentTemplateWindow : TemplateWindow
 	protected StandardRoomSurfaceTreatmentWindow oRSTWin;
 	protected DependentRoomSurfaceTreatmentListWindow oDependentListWindow;
 
+	/// <summary>The template list in pane 1, the chosen template's surface treatment in pane 2.</summary>
+	public RoomSurfaceTreatmentTemplateWindow(Window oOwner, global::Torvoza.Galtenix.Classes.Project oProject) : base(oOwner, oProject)
+	{
+		this.oListWindow = new ixlaVik.RoomSurfaceTreatmentTemplateSelectorWindow(this, oProject);
+		this.SetPaneClient(new __Usual(this.oListWindow), 1);
+		this.oListWindow.Show();
+		this.oRSTWin = new StandardRoomSurfaceTreatmentWindow(this, oProject);
+		this.Caption = Torvoza.Galtenix.Language.Language.GetLang("LANG_TEMPLATES") + " - " + Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_SURFACE_TREATMENT");
+		this.ChangeRoom(new __Usual(this.oListWindow.GetSelectedDBRecord()));
+	}
+
 	[ClipperCallingConvention(new string[] { "oItem" })]
 	public override __Usual ChangeRoom(params __Usual[] a)
 	{

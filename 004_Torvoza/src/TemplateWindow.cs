@@ -16,6 +16,14 @@ public abstract class TemplateWindow : FixedSplitWindow
     protected TemplateSelectorWindow oListWindow;
     protected Torvoza.Galtenix.Classes.Project oProject;
 
+    /// <summary>The template list goes in pane 1, the kind's editor in pane 2 (the kinds make both).</summary>
+    public TemplateWindow(Vulcan.VO.Window oOwner, Torvoza.Galtenix.Classes.Project oProject) : base(new __Usual(oOwner), new __Usual(oProject))
+    {
+        this.oProject = oProject;
+        this.Layout = new Dimension(new __Usual[] { 2, 1 });
+        this.SetPaneSize(new __Usual[] { new Dimension(new __Usual[] { 320, 0 }), 1 });
+    }
+
     [ClipperCallingConvention(new string[] { "oArticle", "oWin" })]
     public virtual __Usual ArticleMenuOpenArticle(params __Usual[] a)
     {

@@ -55,20 +55,20 @@ namespace ixlaVik
                 base(oOwner, oProject)
         {
             this.oEquipmentListType = oEquipmentListType;
-            this.oListWindow = new Torvoza.Galtenix.Classes.EquipmentTemplateSelectorWindow(this, oProject, oEquipmentListType);
-            this.SetPaneClient((__Usual)this.oListWindow, 1);
-            ((FixedSplitWindow)this.oListWindow).Show();
-            this.oQuantityWin = new Torvoza.Galtenix.Classes.StdRoomArticleQuantityWindow(this, oProject, true, oEquipmentListType, true);
+            this.oListWindow = new global::EquipmentTemplateSelectorWindow(this, oProject, oEquipmentListType);
+            this.SetPaneClient(new __Usual(this.oListWindow), 1);
+            this.oListWindow.Show();
+            this.oQuantityWin = new Torvoza.Galtenix.StdRoomArticleQuantityWindow(new __Usual(this), oProject, true, oEquipmentListType, true);
             // ChangeRoom can only run after this assignment. The initial call at the end of the
             // constructor relies on both windows already being in place.
             this.oQuantityWin.ListWindow = (ListWindowCommon) this.oListWindow;
             ((VO.SplitWindow)this.oQuantityWin).Background = (__Usual) Library.Functions.GetSysBrush(15u);
-            this.SetPaneClient((__Usual)this.oQuantityWin, 2);
+            this.SetPaneClient(new __Usual(this.oQuantityWin), 2);
             ((FixedSplitWindow)this.oQuantityWin).Show();
-            this.Caption = (__Usual) (Torvoza.Galtenix.Language.Language.GetLang("LANG_TEMPLATES") + " - " + oEquipmentListType.Name);
+            this.Caption = (Torvoza.Galtenix.Language.Language.GetLang("LANG_TEMPLATES") + " - " + oEquipmentListType.Name);
             // Loads whatever the list selects at start-up. If the list is empty, pane 2 shows the
             // default dialog.
-            this.ChangeRoom((__Usual)((DBRecordListWindowCommon)this.oListWindow).GetSelectedDBRecord());
+            this.ChangeRoom(new __Usual(((DBRecordListWindowCommon)this.oListWindow).GetSelectedDBRecord()));
             return;
         }
         
@@ -77,20 +77,20 @@ namespace ixlaVik
         {
             // Only a selected template can have dependent rooms, so with no selection the cursor
             // is left unchanged and no window opens.
-            if (!(Empty((__Usual) ((DBRecordListWindowCommon)this.oListWindow).GetSelectedDBRecord()))) {
+            if (!(Empty(new __Usual(((DBRecordListWindowCommon)this.oListWindow).GetSelectedDBRecord())))) {
                 // The pointer is set to 5 before building the window and reset to 6 after it is
                 // shown. An exception in between would leave pointer 5 set.
                 this.Pointer = (__Usual)new VO.Pointer((__Usual)5);
-                DependentEquipmentListWindow oWin = new DependentEquipmentListWindow(this.Owner, (__Usual)this.oProject, this.oEquipmentListType);
+                DependentEquipmentListWindow oWin = new DependentEquipmentListWindow(this.Owner, new __Usual(this.oProject), this.oEquipmentListType);
                 // The cast assumes the equipment selector only yields StandardRoom records. Any
                 // other record type would throw here.
                 StandardRoom oRoom = (StandardRoom) ((DBRecordListWindowCommon)this.oListWindow).GetSelectedDBRecord();
                 oWin.ChangeRoom(oRoom);
-                oWin.Size = (__Usual)new VO.Dimension((__Usual)800, (__Usual)400);
+                oWin.Size = new VO.Dimension((__Usual)800, (__Usual)400);
                 // The caption is the localized prefix, then the room function number and name,
                 // e.g. "...: 1.02 - Office".
-                oWin.Caption = (__Usual)(Torvoza.Galtenix.Language.Language.GetLang("LANG_EQUIPMENT_DEPENDENT_ROOMS") + ": " + oRoom.RoomFunctionNumber + " - " + oRoom.Name);
-                ((FixedSplitWindow)oWin).Show();
+                oWin.Caption = (Torvoza.Galtenix.Language.Language.GetLang("LANG_EQUIPMENT_DEPENDENT_ROOMS") + ": " + oRoom.RoomFunctionNumber + " - " + oRoom.Name);
+                oWin.Show();
                 this.Pointer = (__Usual)new VO.Pointer((__Usual)6);
             }
             return;
@@ -122,13 +122,17 @@ namespace ixlaVik
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
     public class RFPTemplateSelectorWindow : global::TemplateSelectorWindow
     {
+        public RFPTemplateSelectorWindow(global::TemplateWindow oOwner, Torvoza.Galtenix.Classes.Project oProject) : base(oOwner, oProject)
+        {
+        }
+
         // Methods
         public virtual void CopyRDSTemplate()
         {
             // Copying needs both a selected template and room rights equal to 1. Any other rights
             // value makes this a silent no-op.
-            if (!(Empty((__Usual) ((TemplateSelectorWindow) this).oSelectedStandardRoom)) && this.oProject.User.RoomRights == 1) {
-            this.CopyTemplate(((Torvoza.Galtenix.Classes.DBRecord) ((TemplateSelectorWindow) this).oSelectedStandardRoom).ID, ((Torvoza.Galtenix.Classes.DBRecord) ((TemplateSelectorWindow) this).oSelectedStandardRoom).Name); }
+            if (!(Empty(new __Usual(this.oSelectedStandardRoom))) && this.oProject.User.RoomRights == 1) {
+            this.CopyTemplate(((Torvoza.Galtenix.Classes.DBRecord) this.oSelectedStandardRoom).ID, ((Torvoza.Galtenix.Classes.DBRecord) this.oSelectedStandardRoom).Name); }
             return;
         }
         
@@ -173,7 +177,7 @@ namespace ixlaVik
             oMenu = (_Menu)__Usual.ToObject(IVarGet(__Usual.ToObject(oME), "Menu"));
             // Item 1128 stays enabled with or without a selection. The other four items need a
             // selected record.
-            if (!(Empty((__Usual) this.GetSelectedDBRecord()))) {
+            if (!(Empty(new __Usual(this.GetSelectedDBRecord())))) {
             ((VO.Menu)oMenu).EnableItem(
             (__Usual)1128);
             ((VO.Menu)oMenu).EnableItem(
@@ -240,6 +244,18 @@ namespace ixlaVik
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
     public class RFPTemplateWindow : global::TemplateWindow
     {
+        /// <summary>The template list in pane 1, the chosen template's requirement sheet (as RoomManager opens a template's) in pane 2.</summary>
+        public RFPTemplateWindow(VO.Window oOwner, Torvoza.Galtenix.Classes.Project oProject) : base(oOwner, oProject)
+        {
+            this.oListWindow = new RFPTemplateSelectorWindow(this, oProject);
+            this.SetPaneClient(new __Usual(this.oListWindow), 1);
+            this.oListWindow.Show();
+            this.oRFPWin = new RFPStandardWindow(this, oProject, 5, true);
+            this.SetPaneClient(new __Usual(this.oRFPWin), 2);
+            this.Caption = Torvoza.Galtenix.Language.Language.GetLang("LANG_TEMPLATES") + " - " + Torvoza.Galtenix.Language.Language.GetLang("LANG_RFP");
+            this.ChangeRoom(new __Usual(((DBRecordListWindowCommon)this.oListWindow).GetSelectedDBRecord()));
+        }
+
         // Methods
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "oItem" })]
         public override __Usual ChangeRoom(params __Usual[] a)
@@ -353,7 +369,7 @@ namespace ixlaVik
             if (IsInstanceOfUsual(IVarGet(__Usual.ToObject(oEvent), "Menu"), "RFPVIEWFILTERMENU")) {
                 Torvoza.Galtenix.Classes.RfpViewFilterMenu cMenu;
                 cMenu = (Torvoza.Galtenix.Classes.RfpViewFilterMenu)__Usual.ToObject(IVarGet(__Usual.ToObject(oEvent), "Menu"));
-                cMenu.Rebuild((Torvoza.Galtenix.Classes.DynamicTabWindow) this.oRFPWin);
+                cMenu.Rebuild((Torvoza.Galtenix.ProjectLibrary.DynamicTabWindow) this.oRFPWin);
             }
             result = base.MenuInit(oEvent);
             return result;
@@ -372,16 +388,16 @@ namespace ixlaVik
         public override void OpenDependentRooms(params __Usual[] a)
         {
             // Works like the equipment variant, but the dependent-room window takes no list type.
-            if (!(Empty((__Usual) ((DBRecordListWindowCommon) this.oListWindow).GetSelectedDBRecord()))) {
+            if (!(Empty(new __Usual(((DBRecordListWindowCommon) this.oListWindow).GetSelectedDBRecord())))) {
                 this.Pointer = (__Usual)new VO.Pointer((__Usual)5);
-                Torvoza.Galtenix.Classes.DependentRFPListWindow oWin;
-                oWin = new Torvoza.Galtenix.Classes.DependentRFPListWindow(this.Owner, (__Usual) this.oProject);
+                global::DependentRFPListWindow oWin;
+                oWin = new global::DependentRFPListWindow(this.Owner, new __Usual(this.oProject));
                 Torvoza.Galtenix.Classes.StandardRoom oRoom;
                 oRoom = (Torvoza.Galtenix.Classes.StandardRoom)((DBRecordListWindowCommon) this.oListWindow).GetSelectedDBRecord();
                 oWin.ChangeRoom(oRoom);
-                oWin.Size = (__Usual)new VO.Dimension((__Usual)800, (__Usual)400);
-                oWin.Caption = (__Usual)(Torvoza.Galtenix.Language.Language.GetLang("LANG_RFP_DEPENDENT_ROOMS") + ": " + oRoom.RoomFunctionNumber + " - " + oRoom.Name);
-                ((FixedSplitWindow)oWin).Show();
+                oWin.Size = new VO.Dimension((__Usual)800, (__Usual)400);
+                oWin.Caption = (Torvoza.Galtenix.Language.Language.GetLang("LANG_RFP_DEPENDENT_ROOMS") + ": " + oRoom.RoomFunctionNumber + " - " + oRoom.Name);
+                oWin.Show();
                 this.Pointer = (__Usual)new VO.Pointer((__Usual)6);
             }
             return;
@@ -413,12 +429,16 @@ namespace ixlaVik
     [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
     public class RoomSurfaceTreatmentTemplateSelectorWindow : global::TemplateSelectorWindow
     {
+        public RoomSurfaceTreatmentTemplateSelectorWindow(global::TemplateWindow oOwner, Torvoza.Galtenix.Classes.Project oProject) : base(oOwner, oProject)
+        {
+        }
+
         // Methods
         public virtual void CopyCoveringTemplate()
         {
             // Surface treatments need rights value 2, unlike room sheets, which need 1.
-            if (!(Empty((__Usual) ((TemplateSelectorWindow) this).oSelectedStandardRoom)) && this.oProject.User.RoomSurfaceTreatmentRights == 2) {
-            this.CopyTemplate(((Torvoza.Galtenix.Classes.DBRecord) ((TemplateSelectorWindow) this).oSelectedStandardRoom).ID, ((Torvoza.Galtenix.Classes.DBRecord) ((TemplateSelectorWindow) this).oSelectedStandardRoom).Name); }
+            if (!(Empty(new __Usual(this.oSelectedStandardRoom))) && this.oProject.User.RoomSurfaceTreatmentRights == 2) {
+            this.CopyTemplate(((Torvoza.Galtenix.Classes.DBRecord) this.oSelectedStandardRoom).ID, ((Torvoza.Galtenix.Classes.DBRecord) this.oSelectedStandardRoom).Name); }
             return;
         }
         

@@ -50,26 +50,26 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 			// The loop is 1-based like the runtime's arrays, hence the index minus one.
 			oObject = (DBRecord)__Usual.ToObject(aObjects.__GetElement((int)nCounter - 1));
 
-			if (IsInstanceOfUsual((__Usual)oObject, "ROOM"))
+			if (IsInstanceOfUsual(new __Usual(oObject), "ROOM"))
 			{
 				oRoom = (Room)oObject;
 
 				// With lOnlyWithoutSpace set, only rooms not yet linked to a model space are
 				// returned.
-				if ((!(lOnlyWithoutSpace)) || (Empty((__Usual)(oRoom.IfcSpace))))
+				if ((!(lOnlyWithoutSpace)) || (Empty(new __Usual((oRoom.IfcSpace)))))
 				{
-					AAdd(aReturn, (__Usual)(oObject));
+					AAdd(aReturn, new __Usual((oObject)));
 				}
 			}
 			else
-			if (IsInstanceOfUsual((__Usual)oObject, "IFCSPACE"))
+			if (IsInstanceOfUsual(new __Usual(oObject), "IFCSPACE"))
 			{
 				oIfcSpace = (IfcSpace)oObject;
 				// A space counts only through its linked room, and never when only unlinked rooms
 				// are wanted; spaces without a room are skipped.
-				if ((!(lOnlyWithoutSpace)) && (!(Empty((__Usual)(oIfcSpace.Room)))))
+				if ((!(lOnlyWithoutSpace)) && (!(Empty(new __Usual((oIfcSpace.Room))))))
 				{
-					AAdd(aReturn, (__Usual)oIfcSpace.Room);
+					AAdd(aReturn, new __Usual(oIfcSpace.Room));
 
 				}
 			}
@@ -93,13 +93,13 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 		{
 			global::Torvoza.Galtenix.Classes.LevelItem oLevelItem = (global::Torvoza.Galtenix.Classes.LevelItem)this.GetSelectedLevelItem();
 
-			if (IsInstanceOfUsual((__Usual)oLevelItem, "ROOMLEVEL")
-				|| IsInstanceOfUsual((__Usual)oLevelItem, "ROOMLEVELTOPITEM")
-				|| IsInstanceOfUsual((__Usual)oLevelItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+			if (IsInstanceOfUsual(new __Usual(oLevelItem), "ROOMLEVEL")
+				|| IsInstanceOfUsual(new __Usual(oLevelItem), "ROOMLEVELTOPITEM")
+				|| IsInstanceOfUsual(new __Usual(oLevelItem), "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
 			{
 				// The container case sits inside the outer check only to share it; command 1306 is
 				// disabled for containers and for every other non-room-level item.
-				if (IsInstanceOfUsual((__Usual)oLevelItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+				if (IsInstanceOfUsual(new __Usual(oLevelItem), "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
 					__InternalSend(((ChildAppWindow)this).ToolBar, "DisableItem", (__Usual)1306, (__Usual)oMenu);
 				else
 					__InternalSend(((ChildAppWindow)this).ToolBar, "EnableItem", (__Usual)1306, (__Usual)oMenu);
@@ -146,7 +146,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 		{
 			if ((!(Empty(this.Owner))) && IsMethod(__Usual.ToObject(this.Owner), "CHILDGOTFOCUS"))
 			{
-				Send(this.Owner, (__Usual)new __Symbol("CHILDGOTFOCUS"), (__Usual)new __Symbol("TREE"), (__Usual)this.GetSelectedLevelItem());
+				Send(this.Owner, (__Usual)new __Symbol("CHILDGOTFOCUS"), (__Usual)new __Symbol("TREE"), new __Usual(this.GetSelectedLevelItem()));
 			}
 
 		}
@@ -181,7 +181,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 			{
 				oRoom = (Room)__Usual.ToObject(aRooms.__GetElement((int)nCounter - 1));
 
-				if (!(Empty((__Usual)oRoom)))
+				if (!(Empty(new __Usual(oRoom))))
 				{
 					// The dialog's first value is passed as a flag and the second as a string to
 					// every copy; the same choice applies to all selected rooms.
@@ -201,7 +201,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 		oItem = this.GetSelectedLevelItem();
 		oNewContainer = default(IfcSpatialStructureElementContainer);
 
-		if (IsInstanceOfUsual((__Usual)oItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+		if (IsInstanceOfUsual(new __Usual(oItem), "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
 		{
 			oNewContainer = (IfcSpatialStructureElementContainer)oItem;
 			// A container wraps one or more spatial elements; the first child stands in as the
@@ -211,22 +211,22 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 		// The next IFC level follows the fixed order project, site, building, storey; a storey or
 		// any other item gets no IFC child here.
-		if (IsInstanceOfUsual((__Usual)oItem, "IFCPROJECT"))
+		if (IsInstanceOfUsual(new __Usual(oItem), "IFCPROJECT"))
 		{
 			IfcAddLevel(oNewContainer, (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement)oItem, "IFCSITE");
 		}
 		else
-			if (IsInstanceOfUsual((__Usual)oItem, "IFCSITE"))
+			if (IsInstanceOfUsual(new __Usual(oItem), "IFCSITE"))
 		{
 			IfcAddLevel(oNewContainer, (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement)oItem, "IFCBUILDING");
 		}
 		else
-			if (IsInstanceOfUsual((__Usual)oItem, "IFCBUILDING"))
+			if (IsInstanceOfUsual(new __Usual(oItem), "IFCBUILDING"))
 		{
 			IfcAddLevel(oNewContainer, (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement)oItem, "IFCBUILDINGSTOREY");
 		}
 		else
-			if (IsInstanceOfUsual((__Usual)oItem, "ABSTRACTROOMLEVEL"))
+			if (IsInstanceOfUsual(new __Usual(oItem), "ABSTRACTROOMLEVEL"))
 		{
 			base.AddLevel();
 		}
@@ -282,7 +282,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 				// A failed room creation stops the whole run; rooms already created and linked are
 				// kept.
-				if (Empty((__Usual)oRoom))
+				if (Empty(new __Usual(oRoom)))
 				{
 					oProgressBar.EndDialog((__Usual)1);
 					lReturn = false;
@@ -333,7 +333,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 		{
 			oNewParentLevel = (Torvoza.Galtenix.Classes.AbstractRoomLevel)__Usual.ToObject(aLevels.__GetElement(0));
 
-			if (IsInstanceOfUsual((__Usual)oNewParentLevel, "ROOMLEVEL"))
+			if (IsInstanceOfUsual(new __Usual(oNewParentLevel), "ROOMLEVEL"))
 			{
 				// The query returns the level's id only when no room sits directly on it, so an
 				// empty result means the chosen target already holds rooms and may not receive
@@ -372,7 +372,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 		while(true)
 		{
 			// check if number is already set in a level
-			if (IsInstanceOfUsual((__Usual)oNewParentLevel, "RoomLevelTopItem"))
+			if (IsInstanceOfUsual(new __Usual(oNewParentLevel), "RoomLevelTopItem"))
 			{
 				oQuery = new SQLQuery(oProject.Connection, "SELECT * FROM room_function_structure WHERE parent IS NULL AND project_id=? AND no=?", new __Array((__Usual)oNewParentLevel.Project.Number, (__Usual)oLevel.Number), (__Usual)new __Array((__Usual)false /* lWriteAccess */, (__Usual)false /* lUseDataBaseSpecifics */));
 			}
@@ -446,7 +446,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 		else
 		{
 			// set Parent levelitem
-			if (IsInstanceOfUsual((__Usual)oNewParentLevel, "RoomLevelTopItem"))
+			if (IsInstanceOfUsual(new __Usual(oNewParentLevel), "RoomLevelTopItem"))
 			{
 				// Zero marks a root level, which is what a move onto the top item means.
 				oLevel.ParentID = 0;
@@ -502,15 +502,15 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 			if (IsInstanceOfUsual(aObjects.__GetElement((int)nCounter - 1), "ROOM") && (!(lOnlyModelObjects)))
 			{
 				oRoom = (Room)__Usual.ToObject(aObjects.__GetElement((int)nCounter - 1));
-				if (!(Empty((__Usual)(oRoom.IfcSpace))))
-					AAdd(aReturn, (__Usual)oRoom.IfcSpace);
+				if (!(Empty(new __Usual((oRoom.IfcSpace)))))
+					AAdd(aReturn, new __Usual(oRoom.IfcSpace));
 			}
 			else
 				if (IsInstanceOfUsual(aObjects.__GetElement((int)nCounter - 1), "IFCSPACE"))
 			{
 				oIfcSpace = (IfcSpace)__Usual.ToObject(aObjects.__GetElement((int)nCounter - 1));
-				if ((!(lOnlyModelObjects)) || (Empty((__Usual)(oIfcSpace.Room))))
-					AAdd(aReturn, (__Usual)oIfcSpace);
+				if ((!(lOnlyModelObjects)) || (Empty(new __Usual((oIfcSpace.Room)))))
+					AAdd(aReturn, new __Usual(oIfcSpace));
 			}
 		}
 		return aReturn;
@@ -585,7 +585,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 		bool lDone = false;
 
-		if (IsInstanceOfUsual((__Usual)oToLevelItem, "ROOMLEVEL"))
+		if (IsInstanceOfUsual(new __Usual(oToLevelItem), "ROOMLEVEL"))
 		{
 			RoomLevel oRoomLevel = (RoomLevel)oToLevelItem;
 
@@ -609,7 +609,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 			}
 		}
 		else
-			if (IsInstanceOfUsual((__Usual)oToLevelItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+			if (IsInstanceOfUsual(new __Usual(oToLevelItem), "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
 		{
 			global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer oContainer = (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)oToLevelItem;
 			lDone = this._MoveSelectedItemsToSpatialStructure(aObjects, (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement)__Usual.ToObject(oContainer.ChildElements.__GetElement(0)));
@@ -668,7 +668,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 				{
 					oRoom = (Room)__Usual.ToObject(aRooms.__GetElement((int)nCounter - 1));
 
-					if (!(Empty((__Usual)oRoom)))
+					if (!(Empty(new __Usual(oRoom))))
 					{
 						oRoomManager.MoveRoom(oRoom.ID, lID);
 					}
@@ -704,9 +704,9 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 		// The spatial structure is read from the model only once, while the cache is empty and a
 		// model connection exists.
-		if (Empty((__Usual)aIfcProjects) && !Empty((__Usual)this.oProject.EDM))
+		if (Empty((__Usual)aIfcProjects) && !Empty(new __Usual(this.oProject.EDM)))
 		{
-			IfcRoomReader oReader = new IfcRoomReader(this.oProject);
+			IfcRoomReader oReader = new IfcRoomReader(new __Usual(this.oProject));
 			aIfcProjects = oReader.GetSpatialStructure();
 
 			if (!(Empty((__Usual)aIfcProjects)))
@@ -765,7 +765,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 		global::Torvoza.Galtenix.Classes.LevelItem oLevelItem = this.GetSelectedLevelItem();
 		global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer oContainer = default(IfcSpatialStructureElementContainer);
 
-		if (IsInstanceOfUsual((__Usual)oLevelItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+		if (IsInstanceOfUsual(new __Usual(oLevelItem), "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
 		{
 			oContainer = (IfcSpatialStructureElementContainer)oLevelItem;
 			oLevelItem = (global::Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject(oContainer.ChildElements.__GetElement(0));
@@ -795,11 +795,11 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 		oItem = this.GetSelectedLevelItem();
 
-		if (IsInstanceOfUsual((__Usual)oItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+		if (IsInstanceOfUsual(new __Usual(oItem), "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
 		{
 			IfcDeleteObject();
 		}
-		else if (IsInstanceOfUsual((__Usual)oItem, "ROOMLEVEL"))
+		else if (IsInstanceOfUsual(new __Usual(oItem), "ROOMLEVEL"))
 		{
 			if (oProject.User.RoomRights == 1)
 			{
@@ -854,12 +854,12 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 		global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer oContainer;
 
 		oItem = this.GetSelectedLevelItem();
-		if (Empty((__Usual)oItem))
+		if (Empty(new __Usual(oItem)))
 		{
 			return;
 		}
 
-		if (IsInstanceOfUsual((__Usual)oItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+		if (IsInstanceOfUsual(new __Usual(oItem), "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
 		{
 			this.Pointer = new Pointer((__Usual)5);
 
@@ -938,7 +938,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 		oNewObject = oParent.CreateChild(cType, cName, cDescription);
 
-		if (!(Empty((__Usual)oNewObject)))
+		if (!(Empty(new __Usual(oNewObject))))
 		{
 			global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer oNewContainer;
 
@@ -946,7 +946,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 			// label share one tree node.
 			oNewContainer = oContainer.FindChildContainer(oNewObject.Label);
 
-			if (Empty((__Usual)oNewContainer))
+			if (Empty(new __Usual(oNewContainer)))
 			{
 				// The counter is post-incremented, so each new container takes the current value
 				// and the next one gets a fresh id.
@@ -973,7 +973,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 		oContainer = this.GetSelectedElementContainer();
 
-		if (Empty((__Usual)oContainer))
+		if (Empty(new __Usual(oContainer)))
 		{
 			return;
 		}
@@ -1024,7 +1024,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 	public virtual void IfcEditObject()
 	{
 		global::Torvoza.Galtenix.Classes.LevelItem oLevelItem = this.GetSelectedLevelItem();
-		if (!(Empty((__Usual)oLevelItem)) && IsInstanceOfUsual((__Usual)oLevelItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+		if (!(Empty(new __Usual(oLevelItem))) && IsInstanceOfUsual(new __Usual(oLevelItem), "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
 		{
 			global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer oSelectedContainer = (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)oLevelItem;
 
@@ -1054,7 +1054,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 		oLevelItem = this.GetSelectedLevelItem();
 
-		if (!(IsInstanceOfUsual((__Usual)oLevelItem, "ABSTRACTROOMLEVEL")))
+		if (!(IsInstanceOfUsual(new __Usual(oLevelItem), "ABSTRACTROOMLEVEL")))
 		{
 			Library.Functions.DebugOutput("ERROR: Not a room level - not adding");
 			return;
@@ -1063,12 +1063,12 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 		__Array aIfcZones;
 		IFCRoomWriter oIfcWriter;
 
-		IfcRoomReader oIfcReader = new IfcRoomReader(this.oProject);
+		IfcRoomReader oIfcReader = new IfcRoomReader(new __Usual(this.oProject));
 
 		oIfcWriter = new IFCRoomWriter(oProject);
 
 		oLevel = (global::Torvoza.Galtenix.Classes.AbstractRoomLevel)oLevelItem;
-		if (IsInstanceOfUsual((__Usual)oLevelItem, "ROOMLEVELTOPITEM"))
+		if (IsInstanceOfUsual(new __Usual(oLevelItem), "ROOMLEVELTOPITEM"))
 		{
 			// The top item syncs the whole project and then refreshes every level in the tree.
 			oIfcWriter.IfcSyncProject();
@@ -1076,14 +1076,14 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 		}
 		else
 		{
-			AAdd(aRoomLevels, (__Usual)oLevel);
+			AAdd(aRoomLevels, new __Usual(oLevel));
 
 			// Syncing a level also syncs all its room-level ancestors and descendants, so parent
 			// and child zones stay consistent.
 			oLevelItem = oLevelItem.Parent;
-			while (IsInstanceOfUsual((__Usual)oLevelItem, "ROOMLEVEL"))
+			while (IsInstanceOfUsual(new __Usual(oLevelItem), "ROOMLEVEL"))
 			{
-				AAdd(aRoomLevels, (__Usual)oLevelItem);
+				AAdd(aRoomLevels, new __Usual(oLevelItem));
 				oLevelItem = oLevelItem.Parent;
 			}
 
@@ -1102,7 +1102,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 		if (IsMethod(__Usual.ToObject(this.Owner), "LEVELITEMCHANGED"))
 		{
-			Send(this.Owner, (__Usual)new __Symbol("LEVELITEMCHANGED"), (__Usual)oLevel);
+			Send(this.Owner, (__Usual)new __Symbol("LEVELITEMCHANGED"), new __Usual(oLevel));
 		}
 
 	}
@@ -1132,14 +1132,14 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 			if (lShowIfcLevels)
 			{
-				if (IsInstanceOfUsual((__Usual)oItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+				if (IsInstanceOfUsual(new __Usual(oItem), "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
 				{
 					oMenu.AppendItem((__Usual)1188);
 					oMenu.EnableItem((__Usual)1188);
 					oMenu.EnableItem((__Usual)1354);
 				}
 				else
-					if (IsInstanceOfUsual((__Usual)oItem, "ABSTRACTROOMLEVEL"))
+					if (IsInstanceOfUsual(new __Usual(oItem), "ABSTRACTROOMLEVEL"))
 				{
 					oMenu.AppendItem((__Usual)1306);
 					oMenu.EnableItem((__Usual)1306);
@@ -1184,7 +1184,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 			uint nCounter, nLen;
 			bool lMembers = false;
 
-			aRoomLevels = new __Array((__Usual)oLevel);
+			aRoomLevels = new __Array(new __Usual(oLevel));
 			oLevel.RecursiveGetChildrenLevelsOfType(aRoomLevels, new __Symbol("ROOMLEVEL"));
 
 			// Stops at the first level in the subtree that has members.
@@ -1230,7 +1230,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 	{
 		global::Torvoza.Galtenix.Classes.LevelItem oItem = (global::Torvoza.Galtenix.Classes.LevelItem)this.GetSelectedLevelItem();
 
-		if (IsInstanceOfUsual((__Usual)oItem, "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
+		if (IsInstanceOfUsual(new __Usual(oItem), "IFCSPATIALSTRUCTUREELEMENTCONTAINER"))
 		{
 			this.IfcEditObject();
 		}
@@ -1257,11 +1257,11 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 	public override void ShowIFCLevels(params __Usual[] a)
 	{
 		// The IFC view is built only once and only when a model connection exists.
-		if (!Empty((__Usual)(this.oProject.EDM)) && !lShowIfcLevels)
+		if (!Empty(new __Usual((this.oProject.EDM))) && !lShowIfcLevels)
 		{
 			((SplitWindow)this).ToolBar = new RoomLevelTreeWindowIfcToolbar(this, oProject, this.oProject.ShellWindow.Menu);
 
-			IfcRoomReader oIfcReader = new IfcRoomReader(oProject);
+			IfcRoomReader oIfcReader = new IfcRoomReader(new __Usual(oProject));
 
 			__Array aZones = oIfcReader.GetFunctionalZones();
 			__Array aLevelItems = this.GetLevelItems();
@@ -1283,7 +1283,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 	public virtual void UpdateIfcStatusForSelectedAndParentLevels(params __Usual[] a)
 	{
 		global::Torvoza.Galtenix.Classes.LevelItem oItem = this.GetSelectedLevelItem();
-		if (!(IsInstanceOfUsual((__Usual)oItem, "ABSTRACTROOMLEVEL")))
+		if (!(IsInstanceOfUsual(new __Usual(oItem), "ABSTRACTROOMLEVEL")))
 		{
 			return;
 		}
@@ -1292,22 +1292,22 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 
 		__Array aRoomLevels = new __Array();
 
-		if (!(Empty((__Usual)oLSelected)))
+		if (!(Empty(new __Usual(oLSelected))))
 		{
-			AAdd(aRoomLevels, (__Usual)oLSelected);
+			AAdd(aRoomLevels, new __Usual(oLSelected));
 			oItem = oLSelected.Parent;
 			// Unlike IfcSync, ancestors are collected while they are any abstract room level, so
 			// the top item is included too.
-			while (IsInstanceOfUsual((__Usual)oItem, "ABSTRACTROOMLEVEL"))
+			while (IsInstanceOfUsual(new __Usual(oItem), "ABSTRACTROOMLEVEL"))
 			{
-				AAdd(aRoomLevels, (__Usual)oItem);
+				AAdd(aRoomLevels, new __Usual(oItem));
 				oItem = oItem.Parent;
 			}
 
 			oLSelected.RecursiveGetChildrenLevelsOfType(aRoomLevels, new __Symbol("ROOMLEVEL"));
 
 			// read all zones from current model
-			IfcRoomReader oIfcReader = new IfcRoomReader(oProject);
+			IfcRoomReader oIfcReader = new IfcRoomReader(new __Usual(oProject));
 			__Array aReturn = oIfcReader.GetFunctionalZones();
 
 			this._UpdateIfcStatusForLevels(aRoomLevels, aReturn);

@@ -1079,5 +1079,48 @@ namespace Galtenix.Tests
                         exec("DELETE FROM " + pair[0] + cTable + " WHERE flag_no=?", pair[1]);
             }
         }
+
+
+        /// <summary>
+        /// C8 dependent rooms: a template's "dependent rooms" list (DependentRFPListWindow, as RFPTemplateWindow opens it)
+        /// lists the rooms whose requirements were made from that template and no other room.
+        /// </summary>
+        [Fact]
+        public void TemplatesDependentRoomsAreTheRoomsMadeFromIt()
+        {
+            Project project = OpenProject("1");
+            project.RoomManager = new global::RoomManager(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var template = new StandardRoom(0, project);
+            template.Name = "Template " + unique;
+            Assert.True(template.Save());
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save());
+            Room derived = Room.Create(level);
+            derived.Name = "Derived " + unique;
+            Assert.True(derived.Save());
+            Room other = Room.Create(level);
+            other.Name = "Other " + unique;
+            Assert.True(other.Save());
+            new SQLQuery(project.Connection, "UPDATE room SET rfp_standard_room=?, rfp_type='2' WHERE id=?", new __Array(new __Usual[] { template.ID, derived.ID })).Close();
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                var win = new global::DependentRFPListWindow(new __Usual(shell), new __Usual(project));
+                win.ChangeRoom(template);
+                var names = new System.Collections.Generic.List<string>();
+                foreach (__Usual uRoom in win.Items)
+                    names.Add(((Room)__Usual.ToObject(uRoom)).Name);
+                Assert.Equal(new[] { "Derived " + unique }, names);
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { level.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID })).Close();
+            }
+        }
     }
 }

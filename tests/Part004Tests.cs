@@ -891,5 +891,83 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
             }
         }
+
+        /// <summary>
+        /// The room list's IFC data view (ShowIfcData) on a room level: the level's rooms are listed linked to the
+        /// model spaces with their function number, followed by the model's spaces no room carries whose number
+        /// is under the level's number (not those of other levels); the row images tell a linked room (8), a room
+        /// without a space (its requirement type + 1) and a space without a room (7).
+        /// </summary>
+        [Fact]
+        public void RoomListIfcDataViewListsTheLevelsRoomsWithTheirSpacesAndTheLevelsSpacesWithoutRooms()
+        {
+            Project project = OpenProject("1");
+            project.AppData.InitActions();
+            string cNo = new Random().Next(100000, 999999).ToString();
+            var level = new RoomLevel(0, "Level " + cNo, project, cNo, 0);
+            Assert.True(level.Save());
+            int nLinked = Insert(project, "INSERT INTO room (level, room_func_no, name) VALUES (?, ?, ?) RETURNING id", level.ID, cNo + "01", "Lab");
+            int nAlone = Insert(project, "INSERT INTO room (level, room_func_no, name) VALUES (?, ?, ?) RETURNING id", level.ID, cNo + "02", "Office");
+            string cIfc = "ISO-10303-21;\nHEADER;\nFILE_DESCRIPTION((''),'2;1');\nFILE_NAME('m.ifc','2020-01-01T00:00:00',(''),(''),'','','');\nFILE_SCHEMA(('IFC2X3'));\nENDSEC;\nDATA;\n" +
+                "#1=IFCOWNERHISTORY($,$,$,.ADDED.,$,$,$,1217620436);\n" +
+                "#10=IFCSPACE('1aB2cD3eF4gH5iJ6kL7mN8',#1,'" + cNo + "01',$,$,$,$,'Lab space',.ELEMENT.,.INTERNAL.,$);\n" +
+                "#11=IFCSPACE('2aB2cD3eF4gH5iJ6kL7mN8',#1,'" + cNo + "99',$,$,$,$,'Store',.ELEMENT.,.INTERNAL.,$);\n" +
+                "#12=IFCSPACE('3aB2cD3eF4gH5iJ6kL7mN8',#1,'X" + cNo + "',$,$,$,$,'Elsewhere',.ELEMENT.,.INTERNAL.,$);\nENDSEC;\nEND-ISO-10303-21;\n";
+            string cStore = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "p004ifc-" + Guid.NewGuid().ToString("N"));
+            string cConfig = "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                // A model with the three spaces, and the project's session on it with a configuration reading the
+                // function number from the space's Name.
+                var oConfiguration = new IfcConfiguration(cConfig, project.Connection);
+                oConfiguration.AddAttribute(new IfcConfigurationAttribute("RoomFunctionNumber", "CORE", "Name", false, "String", "IfcSpace"));
+                oConfiguration.AddAttribute(new IfcConfigurationAttribute("Name", "CORE", "LongName", false, "String", "IfcSpace"));
+                Assert.True(oConfiguration.Save(project.Connection));
+                Environment.SetEnvironmentVariable("EDMI_STANDIN_HOME", cStore);
+                var oQuery = new edmiNET.edmiCOM.RemoteQuery();
+                oQuery.InitialiseForTCP("galtenix_admin", "galtenix", "galtenix", 9090, "localhost", "galteNix");
+                var oAdmin = new edmiNET.edmiCOM.RemoteAdmin();
+                oAdmin.UseRemoteQuerySettings(oQuery);
+                oAdmin.CreateRepository("Workspace");
+                oQuery.CreateModel("Workspace", "Model", "IFC2X3");
+                string cFile = System.IO.Path.Combine(cStore, "spaces.ifc");
+                System.IO.File.WriteAllText(cFile, cIfc);
+                oQuery.SetQueryArgumentString(1, "Workspace", edmiNET.EDMIVBLib.tagSdaiPrimitiveType.eSdaiSTRING);
+                oQuery.SetQueryArgumentString(2, "Model", edmiNET.EDMIVBLib.tagSdaiPrimitiveType.eSdaiSTRING);
+                oQuery.SetQueryArgumentString(3, cFile, edmiNET.EDMIVBLib.tagSdaiPrimitiveType.eSdaiSTRING);
+                Assert.Equal(0, oQuery.ExecuteQuery("IFCSegmentFunctions", "MergeSegments", "", 0, "", 0, 0).GetLastError);
+                oQuery.Repository = "Workspace";
+                oQuery.Model = "Model";
+                project.EDM = new EDMIConnection(new EDMIQueryExecInfo { Username = TestDb.Username }) { Query = oQuery, ConnectionType = EDMConnectionType.ModelServer, Configuration = IfcConfiguration.GetConfiguration(project.Connection, cConfig) };
+
+                var list = new global::RoomItemListWindow(shell, new __Usual(project), __Usual._NIL);
+                list.ShowIfcData = true;
+                Assert.True(list.Load(new RoomLevel(level.ID, "", project, "", 0), true));
+                Assert.Equal(3, (int)list.Items.Length);
+                var oLab = (Room)__Usual.ToObject(list.Items[0]);
+                var oOffice = (Room)__Usual.ToObject(list.Items[1]);
+                var oStore = (IfcSpace)__Usual.ToObject(list.Items[2]);
+                Assert.Equal(nLinked, oLab.ID);
+                Assert.Equal("Lab space", oLab.IfcSpace.Name);
+                Assert.Equal(nAlone, oOffice.ID);
+                Assert.Null(oOffice.IfcSpace);
+                Assert.Equal("Store", oStore.Name);
+                Assert.Null(oStore.Room);
+                Assert.Equal(8, list.GetImageIndex(oLab));
+                Assert.Equal(oOffice.RFPType + 1, list.GetImageIndex(oOffice));
+                Assert.Equal(7, list.GetImageIndex(oStore));
+            }
+            finally
+            {
+                project.EDM = null;
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                Environment.SetEnvironmentVariable("EDMI_STANDIN_HOME", null);
+                if (System.IO.Directory.Exists(cStore)) System.IO.Directory.Delete(cStore, true);
+                IfcConfiguration.DeleteConfiguration(cConfig, project.Connection);
+            }
+        }
     }
 }

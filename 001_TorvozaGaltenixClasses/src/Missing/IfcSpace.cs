@@ -94,5 +94,15 @@ namespace Torvoza.Galtenix.Classes
         {
             hProperties[cAttribute] = uValue;
         }
+
+        /// <summary>The room function number the space carries in the model (its configured RoomFunctionNumber attribute); "" when none.</summary>
+        public virtual string RoomFunctionNumber
+        {
+            get
+            {
+                Vulcan.__Usual uValue = GetProperty(new Vulcan.__Symbol("RoomFunctionNumber"));
+                return uValue.IsNil ? "" : VulcanRTFuncs.Functions.AsString(uValue);
+            }
+        }
     }
 }

@@ -22,6 +22,7 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
     protected AppControl oAppControl;
     protected WelcomeWindowViewModel oWelcome;
     protected System.Windows.Forms.FlowLayoutPanel oWelcomePanel;
+    protected System.Windows.Forms.MenuStrip oMainMenu;
     // Module windows by name (ROOMVIEW, STANDARDROOM, ARTICLEVIEW …), so each opens only once.
     protected Dictionary<string, Window> aModules = new Dictionary<string, Window>();
     // The pipe service the plug-ins call (RoomWindowManager), open while this window is.
@@ -46,6 +47,22 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
     {
         Window oWin;
         return aModules.TryGetValue(cName, out oWin) ? oWin : null;
+    }
+
+    /// <summary>
+    /// The standard-room and article modules tell their closing here (false), so that the next
+    /// Open… makes a new window.
+    /// </summary>
+    public virtual bool StandardRoomWindowIsActive
+    {
+        get { return GetModule("STANDARDROOM") != null; }
+        set { if (!value) aModules.Remove("STANDARDROOM"); }
+    }
+
+    public virtual bool ArticleViewIsActive
+    {
+        get { return GetModule("ARTICLEVIEW") != null; }
+        set { if (!value) aModules.Remove("ARTICLEVIEW"); }
     }
 
     /// <summary>
@@ -75,7 +92,47 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
             };
             oWelcomePanel.Controls.Add(oButton);
         }
+        // The settings (SettingsWindow, a child of this window: its Close refreshes the open modules).
+        var oSettingsButton = new System.Windows.Forms.Button();
+        oSettingsButton.Text = Language.GetLang("LANG_PREFERENCES");
+        oSettingsButton.Width = 200;
+        oSettingsButton.Height = 32;
+        oSettingsButton.Click += (s, e) => OpenSettingsWindow();
+        oWelcomePanel.Controls.Add(oSettingsButton);
         this.Form.Controls.Add(oWelcomePanel);
+        _BuildFileMenu();
+    }
+
+    /// <summary>
+    /// The shell's File menu: the import dialogs (oOwner, oProject) of rooms, templates, equipment,
+    /// articles and finishes from Excel, and of room and article pictures and documents, each opened
+    /// on the project under its own caption.
+    /// </summary>
+    protected virtual void _BuildFileMenu()
+    {
+        var aImports = new List<KeyValuePair<string, Func<Window>>>
+        {
+            new KeyValuePair<string, Func<Window>>("LANG_IMPORT_ROOMS_FROM_EXCEL", () => new RoomExcelImporterDialog(this, oProject)),
+            new KeyValuePair<string, Func<Window>>("LANG_IMPORT_ROOMCORE", () => new RoomExcelUpdaterDialog(this, oProject)),
+            new KeyValuePair<string, Func<Window>>("LANG_IMPORT_ROOM_IMAGES", () => new RoomImageImporterDialog(this, oProject)),
+            new KeyValuePair<string, Func<Window>>("LANG_IMPORT_OR_UPDATE_STANDARD_ROOMS_FROM_EXCEL", () => new StandardRoomExcelImporterDialog(this, oProject)),
+            new KeyValuePair<string, Func<Window>>("LANG_IMPORT_OR_UPDATE_ROOM_EQUIPMENT_FROM_EXCEL", () => new RoomEquipmentExcelImportDialog(this, oProject)),
+            new KeyValuePair<string, Func<Window>>("LANG_IMPORT_OR_UPDATE_STANDARD_ROOM_EQUIPMENT_FROM_EXCEL", () => new StandardRoomEquipmentExcelImportDialog(this, oProject)),
+            new KeyValuePair<string, Func<Window>>("LANG_IMPORT_FINISHES_FOR_ROOM_FROM_EXCEL", () => new Torvoza.Galtenix.Import.FinishesForRoomExcelImporterDialog(this, oProject)),
+            new KeyValuePair<string, Func<Window>>("LANG_IMPORT_ARTICLES_FROM_EXCEL", () => new ArticleExcelImporterDialog(this, oProject)),
+            new KeyValuePair<string, Func<Window>>("LANG_UPDATE_ARTICLES_FROM_EXCEL", () => new ArticleExcelUpdaterDialog(this, oProject)),
+            new KeyValuePair<string, Func<Window>>("LANG_IMPORT_ARTICLE_IMAGES", () => new ArticleImageImporterDialog(this, oProject)),
+            new KeyValuePair<string, Func<Window>>("LANG_IMPORT_ARTICLE_DOCUMENTS", () => new ArticleDocumentImporterDialog(this, oProject)),
+        };
+        var oFileMenu = new System.Windows.Forms.ToolStripMenuItem(Language.GetLang("LANG_FILE"));
+        foreach (var oImport in aImports)
+        {
+            Func<Window> fnCreate = oImport.Value;
+            oFileMenu.DropDownItems.Add(Language.GetLang(oImport.Key), null, (s, e) => fnCreate().Show());
+        }
+        oMainMenu = new System.Windows.Forms.MenuStrip();
+        oMainMenu.Items.Add(oFileMenu);
+        this.Form.Controls.Add(oMainMenu);
     }
 
     /// <summary>
@@ -185,6 +242,12 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
     public virtual void OpenDrawingModule()
     {
         _OpenModule("DRAWING", () => new WpfChildWindow(new __Usual[] { this, new __Usual(new Torvoza.Galtenix.Graph.View.MainView(new Torvoza.Galtenix.Graph.ViewModel.MainViewModel(oProject))) }));
+    }
+
+    /// <summary>The settings (003's settings dialog, WPF) in a child window; closing it refreshes the open modules (RefreshSettings).</summary>
+    public virtual void OpenSettingsWindow()
+    {
+        _OpenModule("SETTINGS", () => new SettingsWindow(new __Usual[] { this, new __Usual(new Torvoza.Galtenix.Settings.ViewModel.SettingsDialogViewModel(oProject).View) }));
     }
 
     public virtual void OpenArticleViewWindow()

@@ -227,6 +227,18 @@ public abstract class GUIElement
             oColor = System.Drawing.Color.FromArgb(255, 255, 200);
         oControl.Surface.BackColor = oColor;
     }
+
+    /// <summary>Where the control is (canvas coordinates of its owner); null before it is drawn.</summary>
+    public virtual Point Origin
+    {
+        get { return Control == null ? null : Control.Origin; }
+    }
+
+    /// <summary>Whether oControl is this element's control.</summary>
+    public virtual bool ContainsControl(Control oControl)
+    {
+        return oControl != null && oControl == Control;
+    }
 }
 
 /// <summary>A check box; its value is a logic.</summary>
@@ -281,6 +293,12 @@ public class GUIElementLogical : GUIElement
     public virtual void AddChild(GUIElement oElement)
     {
         Functions.AAdd(Children, new __Usual(oElement));
+        EnableDisableChildren();
+    }
+
+    /// <summary>The check box was clicked (oEvent: the click, may be null): the elements that depend on it follow its value.</summary>
+    public virtual void Click(object oEvent)
+    {
         EnableDisableChildren();
     }
 }

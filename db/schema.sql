@@ -1369,7 +1369,7 @@ CREATE TABLE report_saved (
     query text,
     query_text text,
     report_id integer,
-    type integer,
+    type text,
     username text DEFAULT session_user,
     where_part text
 );

@@ -20,7 +20,7 @@ public class AggregatedIndividualWindow : PurchaseArticleOccurrenceWindow
 	/// Empty override, so delete does nothing in this window.
 	/// </summary>
 	[ClipperCallingConvention(new string[0])]
-	public virtual void Delete(params __Usual[] a)
+	public override void Delete(params __Usual[] a)
 	{
 	}
 
@@ -64,7 +64,7 @@ public class AggregatedIndividualWindow : PurchaseArticleOccurrenceWindow
 	}
 
 	[ClipperCallingConvention(new[] { "oMenuInitEvent" })]
-	public virtual __Usual MenuInit(params __Usual[] a)
+	public override __Usual MenuInit(params __Usual[] a)
 	{
 		__Usual oMenuInitEvent = default(__Usual);
 		// The event arrives as an optional first argument; missing or empty means nothing changes.

@@ -26,7 +26,7 @@ public class AgreementAggregatedIndividualWindow : AggregatedIndividualWindow
 		}
 	}
 
-	public virtual int GetImageIndex(DBRecord oItem)
+	public override int GetImageIndex(DBRecord oItem)
 	{
 		int result;
 		AgreementOccurrenceAccumulated agreementOccurrenceAccumulated = (AgreementOccurrenceAccumulated)oItem;

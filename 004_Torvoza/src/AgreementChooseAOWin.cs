@@ -69,7 +69,7 @@ public class AgreementChooseAOWin : PurchaseArticleOccurrenceWindow {
     /// Flag is held across the base call so the mass check or uncheck does not send one change
     /// notice per row.
     /// </summary>
-    public virtual void _SelectAll(bool l) {
+    public override void _SelectAll(bool l) {
         lListUpdating = true;
         base._SelectAll(l);
         lListUpdating = false;
@@ -77,7 +77,7 @@ public class AgreementChooseAOWin : PurchaseArticleOccurrenceWindow {
 
 
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-    public virtual void Delete(params Vulcan.__Usual[] acs) {
+    public override void Delete(params Vulcan.__Usual[] acs) {
         // this window may not be closed by the user
         return;
     }
@@ -88,7 +88,7 @@ public class AgreementChooseAOWin : PurchaseArticleOccurrenceWindow {
     /// that row and notifies the owner.
     /// </summary>
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { "oEvent" })]
-    public virtual Vulcan.__Usual ListViewItemChanged(params Vulcan.__Usual[] a) {
+    public override Vulcan.__Usual ListViewItemChanged(params Vulcan.__Usual[] a) {
         Vulcan.__Usual oEvent = (a != null && a.Length >= 1) ? a[0] : Vulcan.__Usual._NIL;
         {
             base.ListViewItemChanged(oEvent);
@@ -127,7 +127,7 @@ public class AgreementChooseAOWin : PurchaseArticleOccurrenceWindow {
     /// checkboxes from being read back as user edits.
     /// </summary>
     [Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-    public virtual void UpdateAllItems(params Vulcan.__Usual[] acs) {
+    public override void UpdateAllItems(params Vulcan.__Usual[] acs) {
         lListUpdating = true;
         base.UpdateAllItems();
         lListUpdating = false;
@@ -154,7 +154,7 @@ public class AgreementChooseAOWin : PurchaseArticleOccurrenceWindow {
     /// Lists the agreement's occurrences to include; the item must be an Agreement, else the cast
     /// throws.
     /// </summary>
-    public virtual bool Load(DBItem oItem, bool lForceReload) {
+    public override bool Load(DBItem oItem, bool lForceReload) {
         {
             this.Pointer = new Vulcan.VO.Pointer(5);
             this.oItem = oItem;

@@ -49,7 +49,7 @@ public class IndividualWindow : PurchaseOccurrenceInRoomWindow
 	}
 	
 	/// <inheritdoc />
-	public virtual void DoOpen(Torvoza.Galtenix.Classes.DBRecord oItem)
+	public override void DoOpen(Torvoza.Galtenix.Classes.DBRecord oItem)
 	{
 		Properties(oItem);
 	}
@@ -77,7 +77,7 @@ public class IndividualWindow : PurchaseOccurrenceInRoomWindow
 	/// Edits the selected individual, not the argument passed in; with nothing selected it returns
 	/// null and opens no dialog.
 	/// </summary>
-	public virtual Torvoza.Galtenix.Classes.DBRecord Properties(Torvoza.Galtenix.Classes.DBRecord oItem)
+	public override Torvoza.Galtenix.Classes.DBRecord Properties(Torvoza.Galtenix.Classes.DBRecord oItem)
 	{
 		ArticleIndividual oIndividual = (ArticleIndividual)GetSelectedDBRecord();
 		if (oIndividual == null)
@@ -136,7 +136,7 @@ public class IndividualWindow : PurchaseOccurrenceInRoomWindow
 	
 	/// <inheritdoc />
 	[ClipperCallingConvention(new string[] { "oMenuInitEvent" })]
-	public virtual __Usual MenuInit(params __Usual[] args)
+	public override __Usual MenuInit(params __Usual[] args)
 	{
 		__Usual oMenuInitEvent = default(__Usual);
 		if (args != null && args.Length > 0)

@@ -32,7 +32,7 @@ public class OfferChooseAOWin : PurchaseArticleOccurrenceWindow
 		BuildListView();
 	}
 
-	public virtual bool Load(DBItem oItem, bool lForceReload)
+	public override bool Load(DBItem oItem, bool lForceReload)
 	{
 		bool lSuccess;
 

@@ -14,7 +14,7 @@ public class OrderAggregatedIndividualWindow : AggregatedIndividualWindow
 	/// <summary>
 	/// Overrride of GetImageIndex method: Returns different index for icon depending on if all are individuals
 	/// </summary>
-	public virtual int GetImageIndex(DBRecord oItem)
+	public override int GetImageIndex(DBRecord oItem)
 	{
 		OrderOccurrenceAccumulated oOrderOccurrence;
 		

@@ -99,7 +99,7 @@ public class OrderOIRWin : PurchaseOccurrenceInRoomWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
-    public virtual void PropertiesMenuCommand(params __Usual[] args)
+    public override void PropertiesMenuCommand(params __Usual[] args)
     {
         Properties((DBRecord)null);
     }
@@ -122,7 +122,7 @@ public class OrderOIRWin : PurchaseOccurrenceInRoomWindow
         }
     }
 
-    public virtual void DoOpen(DBRecord oItem)
+    public override void DoOpen(DBRecord oItem)
     {
         // Opening needs TenderRights of 1 or less, which is looser than the check in Delete.
         if (oProject.User.TenderRights <= 1)
@@ -179,7 +179,7 @@ public class OrderOIRWin : PurchaseOccurrenceInRoomWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention(new string[] { "oMenuInitEvent" })]
-    public virtual __Usual MenuInit(params __Usual[] args)
+    public override __Usual MenuInit(params __Usual[] args)
     {
         __Usual oMenuInitEvent = default(__Usual);
         if (args != null && args.Length > 0)
@@ -230,7 +230,7 @@ public class OrderOIRWin : PurchaseOccurrenceInRoomWindow
         return __Usual._NIL;
     }
 
-    public virtual DBRecord Properties(DBRecord oItem)
+    public override DBRecord Properties(DBRecord oItem)
     {
         // A locked order returns null without opening the editor.
         if (oOrder.Locked)

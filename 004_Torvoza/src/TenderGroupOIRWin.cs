@@ -42,7 +42,7 @@ public class TenderGroupOIRWin : PurchaseOccurrenceInRoomWindow
     {
     }
 
-    public virtual void DoOpen(DBRecord oItem)
+    public override void DoOpen(DBRecord oItem)
     {
         // Only room article occurrences with a list type open anything; any other selection or an
         // empty list type does nothing.
@@ -113,7 +113,7 @@ public class TenderGroupOIRWin : PurchaseOccurrenceInRoomWindow
         return RetVal;
     }
     [Vulcan.Internal.ClipperCallingConvention()]
-    public virtual __Usual MenuInit(params __Usual[] a)
+    public override __Usual MenuInit(params __Usual[] a)
     {
         __Usual RetVal = __Usual._NIL;
         __Usual oMenuInitEvent = a.Length > 0 ? a[0] : __Usual._NIL;

@@ -62,7 +62,7 @@ public class TenderOIRWin : PurchaseOccurrenceInRoomWindow
     /// Only users whose TenderRights equal exactly 1 may open the edit dialog; any other value
     /// ignores the open request.
     /// </summary>
-    public virtual void DoOpen(DBRecord oItem)
+    public override void DoOpen(DBRecord oItem)
     {
         if (this.oProject.User.TenderRights != 1)
         {
@@ -75,7 +75,7 @@ public class TenderOIRWin : PurchaseOccurrenceInRoomWindow
     /// Edits only the owner of the selected occurrence. The oItem argument is ignored and the
     /// current list selection is used instead.
     /// </summary>
-    public virtual DBRecord Properties(DBRecord oItem)
+    public override DBRecord Properties(DBRecord oItem)
     {
         TenderOccurrence tenderOccurrence = (TenderOccurrence)this.GetSelectedDBRecord(new __Usual[0]);
         if (global::VulcanRTFuncs.Functions.Empty(tenderOccurrence))
@@ -158,7 +158,7 @@ public class TenderOIRWin : PurchaseOccurrenceInRoomWindow
     }
 
     [ClipperCallingConvention(new string[] { "oME" })]
-    public virtual __Usual MenuInit(params __Usual[] a)
+    public override __Usual MenuInit(params __Usual[] a)
     {
         Menu menu = (Menu)__Usual.ToObject(global::VulcanRTFuncs.Functions.IVarGet((a != null && a.Length > 0) ? a[0] : __Usual._NIL, "MENU"));
         // Item 1076 is enabled only when the selected purchase occurrence has a non-empty

@@ -101,7 +101,7 @@ namespace Torvoza.Galtenix.Classes
 		}
 		
 		[ClipperCallingConvention(new string[] { "oMCE" })]
-		public virtual __Usual MenuCommand(params __Usual[] a)
+		public override __Usual MenuCommand(params __Usual[] a)
 		{
 			__Usual result;
 			__Usual oEvent = (__Usual) ((a != null && a.Length > 0) ? a[0] : __Usual._NIL);
@@ -118,7 +118,7 @@ namespace Torvoza.Galtenix.Classes
 		}
 		
 		[ClipperCallingConvention(new string[] { "oEvent" })]
-		public virtual __Usual MenuInit(params __Usual[] a)
+		public override __Usual MenuInit(params __Usual[] a)
 		{
 			__Usual result;
 			__Usual oEvent = (__Usual) ((a != null && a.Length > 0) ? a[0] : __Usual._NIL);
@@ -258,7 +258,7 @@ namespace Torvoza.Galtenix.Classes
 			this.RemoveFromConsignation();
 		}
 		
-		public virtual void DoOpen(DBRecord oItem)
+		public override void DoOpen(DBRecord oItem)
 		{
 			this.DoOpenMenuCommand();
 		}

@@ -58,7 +58,7 @@ namespace Torvoza.Galtenix.PurchaseArticleOccurrenceChooser{
 		
 		#region METHOD
 
-		public virtual void AddMenuCommand(params __Usual[] a) 
+		public override void AddMenuCommand(params __Usual[] a) 
 		{
 			OrderChooseOccurrencsDialog oOCD;
 			__Array oResult;
@@ -112,7 +112,7 @@ namespace Torvoza.Galtenix.PurchaseArticleOccurrenceChooser{
 
 		#region METHOD
 
-		public virtual void Delete(params __Usual[] a) 
+		public override void Delete(params __Usual[] a) 
 		{
 			var oOrder=(Order)oItem;
 			if(oOrder.Locked)
@@ -131,7 +131,7 @@ namespace Torvoza.Galtenix.PurchaseArticleOccurrenceChooser{
 		/// The record argument is ignored. The specification for the selected row is opened
 		/// instead.
 		/// </summary>
-		public virtual void DoOpen(DBRecord oItem) 
+		public override void DoOpen(DBRecord oItem) 
 		{	
 			OpenOfferedArticleSpesification();	
 		}
@@ -177,7 +177,7 @@ namespace Torvoza.Galtenix.PurchaseArticleOccurrenceChooser{
 		#endregion
 		#region METHOD
 
-		public virtual __Usual MenuInit(params __Usual[] a) 
+		public override __Usual MenuInit(params __Usual[] a) 
 		{
 			__Usual uReturn,oME=default(__Usual);
 			if(a!=null && a.Length>0)

@@ -531,13 +531,16 @@ namespace Vulcan.VO
         }
         protected virtual void Hook()
         {
-            EventHandler h = (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListBoxSelect(new ControlEvent { Control = this }); };
+            EventHandler h = (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null && !w.SuppressSelectEvents && !_lSettingIndex) w.ListBoxSelect(new ControlEvent { Control = this }); };
             if (__Surface is SWF.ComboBox) ((SWF.ComboBox)__Surface).SelectedIndexChanged += h;
             else ((SWF.ListBox)__Surface).SelectedIndexChanged += h;
         }
         protected override SWF.Control CreateSurface() { return new SWF.ListBox(); }
         protected virtual System.Collections.IList Items { get { return ((SWF.ListBox)__Surface).Items; } }
-        protected virtual int Index { get { return ((SWF.ListControl)__Surface).SelectedIndex; } set { ((SWF.ListControl)__Surface).SelectedIndex = value; } }
+        protected virtual int Index { get { return ((SWF.ListControl)__Surface).SelectedIndex; } set { _lSettingIndex = true; try { ((SWF.ListControl)__Surface).SelectedIndex = value; } finally { _lSettingIndex = false; } } }
+        // A selection made by the program (CurrentItemNo, CurrentItem, Value, SelectItem) is not
+        // reported to the owner as ListBoxSelect: VO reports only the user's choice.
+        private bool _lSettingIndex;
         /// <summary>Adds cItem with uValue (default the text) at nPos (default the end); returns the position.</summary>
         public virtual int AddItem(__Usual cItem, __Usual nPos = default(__Usual), __Usual uValue = default(__Usual))
         {

@@ -16,6 +16,23 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class ConsignationOccurrenceSplitWindow : PurchaseOccurrenceSplitWindow
 	{
+		/// <summary>
+		/// An order's consignment: the articles (ConsignationArticleWindow) above, the equipment of
+		/// the selected one per room and individual (ConsignationEquipmentWindow) below.
+		/// </summary>
+		public ConsignationOccurrenceSplitWindow(Window oOwner, Project oProject, EquipmentListType oListType) : base(oOwner)
+		{
+			this.oProject = oProject;
+			this.oRealOwner = oOwner;
+			this.Layout = new Dimension(new __Usual[] { 1, 2 });
+			this.oArticleWin = new ConsignationArticleWindow(new __Usual(this), new __Usual(oProject), oListType);
+			this.oOccurrenceWin = new ConsignationEquipmentWindow(new __Usual(this), new __Usual(oProject), oListType);
+			this.oArticleWin.OccurrenceInItemWin = this.oOccurrenceWin;
+			this.oOccurrenceWin.ArticleWin = this.oArticleWin;
+			this.SetPaneClient(this.oArticleWin, 1);
+			this.SetPaneClient(this.oOccurrenceWin, 2);
+		}
+
 		[ClipperCallingConvention(new string[] { "oFocusChangeEvent" })]
 		public override __Usual FocusChange(params __Usual[] a)
 		{

@@ -414,7 +414,8 @@ public class ExcelUpdaterDialog : DialogWithProgressWindow
             if (!Functions.Empty(cSheet))
                 oExcel.SetActiveSheet(cSheet);
             int nLastRow = nToRow > 0 ? nToRow : oExcel.GetUsedRows();
-            int nLastCol = Math.Max(1, oExcel.GetUsedCols());
+            // a range of one cell is no row array for the reader: at least two columns are read
+            int nLastCol = Math.Max(2, oExcel.GetUsedCols());
             for (int nRow = nFromRow; nRow <= nLastRow; nRow++)
             {
                 __Array aRow = new __Array();

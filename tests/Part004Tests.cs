@@ -891,5 +891,75 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
             }
         }
+
+        /// <summary>
+        /// C6 the room list's requirements sub menu (RFPCreationMenu, from the client's action table, InitActions): for
+        /// a selected room whose requirements come from a standard room it offers "derived" but not "standard"; choosing
+        /// "derived" runs the room list's CreateDerivedRFP through its MenuCommand, which (confirmed) makes the room's
+        /// requirements derived from that standard room.
+        /// </summary>
+        [Fact]
+        public void RoomListRequirementsMenuMakesTheSelectedRoomsRequirementsDerived()
+        {
+            Project project = OpenProject("1");
+            project.AppData.InitActions();
+            project.RoomManager = new global::RoomManager(project);
+            project.ReportManager = new global::JrxmlReportManager(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var template = new StandardRoom(0, project);
+            template.Name = "Template " + unique;
+            Assert.True(template.Save());
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save());
+            Room room = Room.Create(level);
+            room.Name = "Room " + unique;
+            Assert.True(room.Save());
+            room.CreateStandardRFP(template.ID);
+            Assert.Equal(2, room.RFPType);
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                var list = new global::RoomViewWindow(shell, new __Usual(project)).RoomListWindow;
+                Assert.True(list.Load(new RoomLevel(level.ID, "", project, "", 0), true));
+                // The list view's window exists (as when shown), so that its selection can be read.
+                Assert.NotEqual(IntPtr.Zero, list.ListView.Surface.Handle);
+                list.ListView.SelectItem(1);
+                // The menu opens: the list builds it (MenuInit), then the requirements sub menu opens.
+                var menu = (global::_Menu)list.ListView.ContextMenu;
+                list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                System.Windows.Forms.ToolStripMenuItem rfp = null;
+                foreach (System.Windows.Forms.ToolStripItem item in menu.Items)
+                    if (item.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_RFP")) rfp = (System.Windows.Forms.ToolStripMenuItem)item;
+                Assert.NotNull(rfp);
+                rfp.DropDown.Show(0, 0);
+                System.Windows.Forms.ToolStripItem derived = null, standard = null;
+                foreach (System.Windows.Forms.ToolStripItem item in rfp.DropDownItems)
+                {
+                    if (item.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_CHANGE_RFP_TO_DERIVED_FROM_STANDARD")) derived = item;
+                    if (item.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_CHANGE_RFP_TO_STANDARD_FROM_DERIVED")) standard = item;
+                }
+                rfp.DropDown.Close();
+                Assert.Equal(6, rfp.DropDownItems.Count);
+                Assert.True(derived.Enabled);
+                Assert.False(standard.Enabled);
+                derived.PerformClick();
+                var q = new SQLQuery(project.Connection, "SELECT rfp_type, rfp_standard_room FROM room WHERE id=?", new __Array(new __Usual[] { room.ID }));
+                Assert.Equal(3, q.FieldGetIntByName("rfp_type"));
+                Assert.Equal(template.ID, q.FieldGetIntByName("rfp_standard_room"));
+                q.Close();
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+                foreach (string cSql in new[] { "DELETE FROM rfp_data_room WHERE room=?", "DELETE FROM room WHERE id=?" })
+                    new SQLQuery(project.Connection, cSql, new __Array(new __Usual[] { room.ID }), false).Close();
+                new SQLQuery(project.Connection, "DELETE FROM standard_room WHERE id=?", new __Array(new __Usual[] { template.ID }), false).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID }), false).Close();
+            }
+        }
     }
 }

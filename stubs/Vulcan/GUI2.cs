@@ -933,6 +933,10 @@ namespace Vulcan.VO
                 Menu sub = (Menu)o;
                 foreach (SWF.ToolStripItem x in sub.oDrop.Items.Cast<SWF.ToolStripItem>().ToArray()) mi.DropDownItems.Add(x);
                 foreach (var kv in sub._items) _items[kv.Key] = kv.Value;
+                // As in VO, the sub menu's items command the window of the menu it is in, and that
+                // window prepares the sub menu (MenuInit with the sub menu) when it opens.
+                sub._parent = this;
+                mi.DropDown.Opening += (s, e) => { Window w = sub.OwnerWindow; if (w != null) w.MenuInit(new MenuInitEvent { Menu = new __Usual(sub) }); };
             }
             else if (xNewItem.IsNumeric)
             {
@@ -947,7 +951,7 @@ namespace Vulcan.VO
         }
         protected virtual void Command(int nItemID)
         {
-            Window w = __Usual.ToObject(Owner) as Window;
+            Window w = OwnerWindow;
             HyperLabel hl;
             __Symbol sym = _labels.TryGetValue(nItemID, out hl) ? hl.NameSym : default(__Symbol);
             if (w != null) w.MenuCommand(new MenuCommandEvent { ItemID = nItemID, NameSym = sym, Menu = this, HyperLabel = hl == null ? __Usual._NIL : (__Usual)hl });
@@ -989,6 +993,9 @@ namespace Vulcan.VO
         }
         /// <summary>The tool bar that goes with the menu (VO shows it on the window the menu is set to).</summary>
         public virtual ToolBar ToolBar { get; set; }
+        private Menu _parent;
+        /// <summary>The window the menu belongs to: its owner, else (a sub menu) that of the menu it is in.</summary>
+        public Window OwnerWindow { get { return __Usual.ToObject(Owner) as Window ?? (_parent == null ? null : _parent.OwnerWindow); } }
     }
 
     public class ContextMenu : Menu

@@ -3,14 +3,87 @@ namespace Torvoza.Galtenix.Classes
     public partial class AppData
     {
         /// <summary>
+        /// The client's actions the code names by id (menus and tool bars append them by id: slot
+        /// nID - 1024): id, permission level needed (1 admin … 3 read), permission group (1 adm, 2 room,
+        /// 3 equipment, 4 tender, 5 surface treatment, 6 tdb, 7 consignation; 0: the group of the menu
+        /// that shows it), the command (the window method its menu item calls; "" for items the
+        /// windows' MenuCommand handles by id) and the language key of its caption and tool tip.
+        /// Ids the code does not tie to one command are left out (Action(n) gives null, the item is
+        /// not appended).
+        /// </summary>
+        protected static readonly object[][] aActionTable = new object[][]
+        {
+            // the room list's "open with" items (RoomItemListWindow, StandardRoomWindow)
+            new object[] { 1027, 3, 2, "EditRFP", "LANG_OPEN_RDS_WINDOW" },
+            new object[] { 1041, 3, 2, "EditRoom", "LANG_ROOM" },
+            new object[] { 1166, 3, 5, "EditRoomSurfaceTreatment", "LANG_ROOM_SURFACE_TREATMENT" },
+            // the room list's requirements sub menu (RFPCreationMenu; EnableRFPMenuSection)
+            new object[] { 1035, 2, 2, "CreateUniqueRFP", "LANG_CHANGE_RFP_TO_UNIQUE" },
+            new object[] { 1036, 2, 2, "CreateStandardRFP", "LANG_CHANGE_RFP_TO_STANDARD_FROM_DERIVED" },
+            new object[] { 1037, 2, 2, "CreateDerivedRFP", "LANG_CHANGE_RFP_TO_DERIVED_FROM_STANDARD" },
+            new object[] { 1038, 2, 2, "CreateCopiedRFP", "LANG_CHANGE_RFP_TO_SAME_AS_ROOM" },
+            new object[] { 1039, 2, 2, "DeleteRFP", "LANG_DELETE_RFP" },
+            new object[] { 1267, 3, 2, "EditStdRFP", "LANG_STANDARD_ROOM" },
+            // the room list's surface treatment sub menu (RoomSurfaceTreatmentCreationMenu; EnableFinishesMenuSelection)
+            new object[] { 1167, 2, 5, "CreateUniqueRoomSurfaceTreatment", "LANG_CHANGE_ROOM_SURFACE_TREATMENT_TO_UNIQUE" },
+            new object[] { 1168, 2, 5, "CreateStandardRoomSurfaceTreatment", "LANG_CHANGE_ROOM_SURFACE_TREATMENT_TO_STANDARD_FROM_DERIVED" },
+            new object[] { 1169, 2, 5, "CreateDerivedRoomSurfaceTreatment", "LANG_CHANGE_ROOM_SURFACE_TREATMENT_TO_DERIVED_FROM_STANDARD" },
+            new object[] { 1170, 2, 5, "CreateCopiedRoomSurfaceTreatment", "LANG_COPY" },
+            new object[] { 1171, 2, 5, "DeleteRoomSurfaceTreatment", "LANG_DELETE" },
+            new object[] { 1269, 3, 5, "EditStdRoomSurfaceTreatment", "LANG_STANDARD_ROOM" },
+            // the room list's menu and tool bar
+            new object[] { 1059, 2, 2, "AddRoom", "LANG_ADD_ROOM" },
+            new object[] { 1050, 2, 2, "MarkRoom", "LANG_DELETE" },
+            new object[] { 1051, 2, 2, "UnmarkRoom", "LANG_REACTIVATE_ROOM" },
+            new object[] { 1125, 3, 0, "OpenYellowNote", "LANG_NOTE" },
+            new object[] { 1376, 3, 2, "ShowRoomInArchiCAD", "LANG_MODEL" },
+            new object[] { 1385, 3, 2, "ShowInRevit", "LANG_MODEL" },
+            new object[] { 1313, 2, 2, "IfcCreateRoomFromSpace", "LANG_IFC_CREATE_ROOM" },
+            new object[] { 1314, 3, 2, "IfcAssignSpaceToRoom", "LANG_ASSIGN_TO_EXISTING" },
+            new object[] { 1337, 3, 2, "IfcAssignSpaceToRoomsAutomatic", "LANG_IFC_PAIR_ROOM_AUTO" },
+            new object[] { 1315, 3, 2, "IfcCreateSpaceFromRooms", "LANG_IFC_CREATE_NEW_SPACES_IN_MODEL" },
+            new object[] { 1317, 3, 2, "IfcEditObject", "LANG_IFC_EDIT_OBJECT" },
+            new object[] { 1318, 3, 2, "IfcDeleteObject", "LANG_IFC_DELETE_OBJECT" },
+            // the model (IFC) view buttons (TdbViewWindow MenuIdIfc / MenuIdView3D / MenuIdToolSettings, the room list)
+            new object[] { 1370, 3, 0, "SwitchIfcDataView", "LANG_MODELSTORE" },
+            new object[] { 1186, 3, 0, "SwitchIfcViewer", "LANG_MODEL" },
+            new object[] { 1351, 3, 0, "SwitchIfcPropertyWindow", "LANG_DETAILS" },
+            // TIDA (TdbViewWindow)
+            new object[] { 1230, 2, 6, "AddComponent", "LANG_COMPONENT" },
+            new object[] { 1240, 2, 6, "AddSystem", "LANG_SYSTEM" },
+            new object[] { 1301, 3, 6, "OpenTdbMaintenanceWindow", "LANG_TIDA_MAINTENANCE" },
+            // next / previous record and tab (handled by id: NextPrevContainer, TdbViewWindow.MenuCommand)
+            new object[] { 1091, 3, 0, "", "LANG_NEXT" },
+            new object[] { 1092, 3, 0, "", "LANG_PREVIOUS" },
+            new object[] { 1123, 3, 0, "", "LANG_NEXT" },
+            new object[] { 1124, 3, 0, "", "LANG_PREVIOUS" },
+            // the room data sheet (RFPWindow, RoomDynamicTabWindow, RfpZoneDataTopWindow) and the equipment lists
+            new object[] { 1053, 2, 2, "Save", "LANG_SAVE" },
+            new object[] { 1262, 2, 3, "Save", "LANG_SAVE" },
+            new object[] { 1040, 3, 2, "ShowRFPLogWindow", "LANG_LOG" },
+            new object[] { 1131, 2, 2, "CopyRFPFrom", "LANG_COPY" },
+            new object[] { 1093, 2, 2, "CopyRFP", "LANG_COPY_TO" },
+            new object[] { 1212, 2, 3, "CopyFromRoom", "LANG_COPY_EQUIPMENT_FROM_ROOM" },
+            // the standard room module (StandardRoomToolBar, StandardRoomWindow)
+            new object[] { 1065, 2, 2, "AddStandardRoom", "LANG_ADD" },
+            new object[] { 1043, 2, 2, "Delete", "LANG_DELETE" },
+        };
+
+        /// <summary>
         /// Sets up the action table (400 slots, 1-based, read by Action(n)) after the managers are
-        /// built. The client's table of actions (ids, labels, bitmaps, permissions) is not in the
-        /// sources, so the slots start empty: Action(n) gives null and the menus and tool bars skip
-        /// those items (an unknown action is not appended).
+        /// built: the actions of aActionTable, each in slot nID - 1024; the other slots stay empty.
         /// </summary>
         public virtual void InitActions()
         {
             this.aActions = Vulcan.__Array.__ArrayNew(400);
+            foreach (object[] aRow in aActionTable)
+            {
+                int nID = (int)aRow[0];
+                string cCaption = Torvoza.Galtenix.Language.Language.GetLang((string)aRow[4]) ?? "";
+                var oHyperLabel = new Vulcan.VO.HyperLabel(new Vulcan.__Symbol((string)aRow[3]), cCaption, cCaption, cCaption);
+                // Bitmap 132 and position 0, as the client's other actions (GalteNixMenus).
+                this.aActions.__SetElement(new Vulcan.__Usual(new Action(nID, 132, 0, cCaption, (int)aRow[1], (int)aRow[2], new Vulcan.__Usual(oHyperLabel))), nID - 1024 - 1);
+            }
         }
     }
 }

@@ -67,8 +67,11 @@ public class _Menu : Vulcan.VO.ContextMenu
     {
         if (oItem is Torvoza.Galtenix.Classes.Action)
             return AppendItem((Torvoza.Galtenix.Classes.Action)oItem);
+        // Two arguments, so that the call goes to AppendItem(xNewItem, xNewItemDef), not back here.
         if (oItem is int)
-            return AppendItem(new __Usual((int)oItem));
+            return AppendItem(new __Usual((int)oItem), default(__Usual));
+        if (oItem is __Usual)
+            return AppendItem((__Usual)oItem, default(__Usual));
         return base.AppendItem(new __Usual(oItem));
     }
 
@@ -102,7 +105,7 @@ public class _Menu : Vulcan.VO.ContextMenu
 
     public virtual bool AddAID(int nAID)
     {
-        return AppendItem(new __Usual(nAID));
+        return AppendItem(new __Usual(nAID), default(__Usual));
     }
 
     /// <summary>Gives the item nAID the hyper label of its action (its command), without adding an item.</summary>

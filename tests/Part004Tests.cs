@@ -1271,5 +1271,69 @@ namespace Galtenix.Tests
                 new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID }), false).Close();
             }
         }
+
+        /// <summary>
+        /// C14: the purchase module opened as ProjectWindow does (OpenPurchaseWindow): choosing a tender in its tree
+        /// shows the tender's occurrences page in the tab window — the tender article placed in a room above
+        /// (TenderAOWin, with its tendered quantity) and, once that row is chosen, the room below (TenderOIRWin).
+        /// </summary>
+        [Fact]
+        public void PurchaseModuleShowsTheOccurrencesOfTheChosenTender()
+        {
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            Assert.NotNull(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save());
+            Room room = Room.Create(level);
+            room.Name = "Room " + unique;
+            room.RoomFunctionNumber = "R" + unique;
+            Assert.True(room.Save());
+            int nGroup = Insert(project, "INSERT INTO article_tender_structure (name, no) VALUES (?, 1) RETURNING level_id AS id", "Group " + unique);
+            int nTender = Insert(project, "INSERT INTO tender (name, tender_no, project_id, tender_structure_id) VALUES (?, '1', 1, ?) RETURNING tender_id AS id", "Tender " + unique, nGroup);
+            int nArticle = Insert(project, "INSERT INTO article (article_func_no, name, price) VALUES (?, ?, 10) RETURNING article_id AS id", unique, "Article " + unique);
+            Insert(project, "INSERT INTO tender_article (article_id, tender_id, name, price) VALUES (?, ?, ?, 10) RETURNING id", nArticle, nTender, "Tender article " + unique);
+            int nOccurrence = Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, 3) RETURNING quantity_id AS id", nArticle, room.ID);
+            Insert(project, "INSERT INTO tender_occurrence (occurrence_id, tender_id, room_id, quantity, quantity_option) VALUES (?, ?, ?, 3, 0) RETURNING id", nOccurrence, nTender, room.ID);
+            var control = (ixlaVik.GaltenixAppControl)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ixlaVik.GaltenixAppControl));
+            var eFlags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            typeof(ProjectLibrary.AppControl).GetField("oAppData", eFlags).SetValue(control, appData);
+            typeof(ProjectLibrary.AppControl).GetField("oLoggedInUser", eFlags).SetValue(control, project.User);
+            control.InitManagers(project);
+            appData.InitActions();
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var window = new global::ProjectWindow(__Usual._NIL, control, project);
+            try
+            {
+                window.OnOpen();
+                window.OpenPurchaseWindow();
+                var view = Assert.IsType<global::PurchaseViewWindow>(window.GetModule("PURCHASE"));
+                // The tree's window exists (as when shown), so that a selection is reported.
+                Assert.NotEqual(IntPtr.Zero, view.TreeWindow.TreeView.Surface.Handle);
+                Assert.True(view.TreeWindow.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nTender)));
+                var page = Assert.IsType<global::TenderOccurrenceSplitWindow>(view.TabWindow.OccurrenceSplitWindow);
+                Assert.Equal(nTender, view.TabWindow.Item.ID);
+                var aggregated = (Occurrence)__Usual.ToObject(Assert.Single(page.ArticleWin.Items));
+                Assert.Equal(nArticle, ((DBRecord)aggregated.Item).ID);
+                Assert.Equal(3, (int)VulcanRTFuncs.Functions.IVarGet(aggregated, "Quantity"));
+                Assert.NotEqual(IntPtr.Zero, page.ArticleWin.ListView.Surface.Handle);
+                page.ArticleWin.ListView.SelectItem(1);
+                var inRoom = (DBRecord)__Usual.ToObject(Assert.Single(page.OccurrenceWin.Items));
+                Assert.Equal(room.ID, ((DBRecord)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(inRoom, "Room"))).ID);
+            }
+            finally
+            {
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                foreach (string cSql in new[] { "DELETE FROM tender_occurrence WHERE tender_id=?", "DELETE FROM tender_article WHERE tender_id=?", "DELETE FROM tender WHERE tender_id=?" })
+                    new SQLQuery(project.Connection, cSql, new __Array(new __Usual[] { nTender }), false).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article_room_quantity WHERE article_id=?", new __Array(new __Usual[] { nArticle }), false).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article WHERE article_id=?", new __Array(new __Usual[] { nArticle }), false).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article_tender_structure WHERE level_id=?", new __Array(new __Usual[] { nGroup }), false).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room WHERE id=?", new __Array(new __Usual[] { room.ID }), false).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID }), false).Close();
+            }
+        }
     }
 }

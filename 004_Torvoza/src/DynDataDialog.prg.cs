@@ -10,7 +10,7 @@ using static VulcanRTFuncs.Functions;
 using Functions = VulcanRTFuncs.Functions;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-public class PurchaseTabWindow : DbItemTabWindow
+public partial class PurchaseTabWindow : DbItemTabWindow
 {
 	[ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
 	public PurchaseTabWindow(params __Usual[] a) : base(a)
@@ -87,6 +87,7 @@ public class PurchaseTabWindow : DbItemTabWindow
 
 		// The item must load before the base window loads, otherwise false is returned.
 		bool lSuccess = base.Load(uItem, lForceReload);
+		lSuccess = _LoadOccurrencePage(oItem, lForceReload) && lSuccess;
 
 		// Update window heading
 		oHeading.TextValue = AsString(IVarGet(__Usual.ToObject(uItem), "TypeText") + ": " + IVarGet(__Usual.ToObject(uItem), "Label"));

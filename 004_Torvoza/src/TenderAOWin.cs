@@ -13,7 +13,7 @@ public class TenderAOWin : PurchaseArticleOccurrenceWindow
 {
 
     [ClipperCallingConvention(new string[] {})]
-    public virtual void AddMenuCommand(params __Usual[] a)
+    public override void AddMenuCommand(params __Usual[] a)
     {
         Tender oTender = (Torvoza.Galtenix.Classes.Tender)this.oItem;
 
@@ -65,7 +65,7 @@ public class TenderAOWin : PurchaseArticleOccurrenceWindow
     }
 
     [ClipperCallingConvention(new string[] {})]
-    public virtual void Delete(params __Usual[] a)
+    public override void Delete(params __Usual[] a)
     {
         Tender oTender = (Torvoza.Galtenix.Classes.Tender)this.oItem;
 
@@ -119,7 +119,7 @@ public class TenderAOWin : PurchaseArticleOccurrenceWindow
 public class TenderChooseAOWin : PurchaseArticleOccurrenceWindow
 {
     [ClipperCallingConvention(new string[] { })]
-    public virtual void Delete(params __Usual[] a)
+    public override void Delete(params __Usual[] a)
     {
         //kan ikke sletting
     }
@@ -164,7 +164,7 @@ public class TenderChooseAOWin : PurchaseArticleOccurrenceWindow
     }
 
     [ClipperCallingConvention(new string[] { "oEvent" })]
-    public virtual __Usual ListViewItemChanged(params __Usual[] a)
+    public override __Usual ListViewItemChanged(params __Usual[] a)
     {
         __Usual uEvent = a != null && a.Length > 0 ? a[0] : default(__Usual);
 
@@ -194,7 +194,7 @@ public class TenderChooseAOWin : PurchaseArticleOccurrenceWindow
         return __Usual._NIL;
     }
 
-    public virtual bool Load(DBItem oItem, bool lForceReload)
+    public override bool Load(DBItem oItem, bool lForceReload)
     {
         // The reload is skipped when the same item is already loaded, unless the caller forces it.
         // The filter changes in the dialog always force it.
@@ -221,7 +221,7 @@ public class TenderChooseAOWin : PurchaseArticleOccurrenceWindow
 }
 
 
-public class TenderChooseOccurrencsDialog : ResizableDialog
+public partial class TenderChooseOccurrencsDialog : ResizableDialog
 {
     protected Project oProject;
 
@@ -465,7 +465,7 @@ public class TenderChooseOIRWin : TenderOIRWin
     }
 
     [ClipperCallingConvention(new string[] { "oEvent" })]
-    public virtual __Usual ListViewItemChanged(params __Usual[] a)
+    public override __Usual ListViewItemChanged(params __Usual[] a)
     {
         __Usual oEvent = a != null && a.Length > 0 ? a[0] : default(__Usual);
 

@@ -16,7 +16,7 @@ using System.Data.SqlTypes;
 		/// </summary>
 		public virtual void ChangeEvaluationMatrix(params __Usual[] args)
 		{
-			ChangeEvaluationMatrixDialog dialog = new ChangeEvaluationMatrixDialog(oProject.ShellWindow, oProject, oItem);
+			ChangeEvaluationMatrixDialog dialog = new ChangeEvaluationMatrixDialog(oProject.ShellWindow, oProject, (DBItem)oItem);
 			dialog.Show(3);
 		}
 

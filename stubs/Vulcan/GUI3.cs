@@ -23,4 +23,28 @@ namespace Vulcan.VO
         }
         private Icon _icon;
     }
+
+    /// <summary>A group box holding radio buttons (VO RadioButtonGroup): TextValue is the caption of the pressed
+    /// button lying inside the group's frame (VO groups the owner's buttons by position).</summary>
+    public class RadioButtonGroup : GroupBox
+    {
+        [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "cText" })]
+        public RadioButtonGroup(params __Usual[] a) : base(a) { }
+        public override string TextValue
+        {
+            get
+            {
+                SWF.Control oParent = __Surface.Parent;
+                if (oParent != null)
+                    foreach (SWF.Control oControl in oParent.Controls)
+                    {
+                        SWF.RadioButton oButton = oControl as SWF.RadioButton;
+                        if (oButton != null && oButton.Checked && __Surface.Bounds.Contains(oButton.Bounds))
+                            return oButton.Text;
+                    }
+                return "";
+            }
+            set { base.TextValue = value; }
+        }
+    }
 }

@@ -139,6 +139,7 @@ CREATE TABLE article_existing_equipment (
     barcode text,
     comment text,
     created timestamp,
+    created_by text DEFAULT session_user,
     current_building text,
     current_level_1 text,
     current_level_2 text,

@@ -10,6 +10,7 @@ namespace Torvoza.Galtenix
 
     using Torvoza.Galtenix.Classes;
     using Torvoza.Galtenix.Language;
+    using Torvoza.Galtenix.Library;
 
     /// <summary>
     /// Project window listing existing equipment, with a checkbox that controls whether the full
@@ -24,16 +25,34 @@ namespace Torvoza.Galtenix
         protected __Usual lAllowClose;
         #endregion
 
+        /// <summary>
+        /// The existing equipment of the project (oOwner, oProject): the search line, the "show all" check box (the
+        /// list stays empty until it is checked or a search is made; the status bar shows listed/total), the list;
+        /// an .xls file dropped on the window is imported.
+        /// </summary>
+        [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+        public ExistingEquipmentView(params __Usual[] a) : base(new __Usual[] { a != null && a.Length > 0 ? a[0] : __Usual._NIL, a != null && a.Length > 1 ? a[1] : __Usual._NIL, false })
+        {
+            this.oManager = (ExistingArticleManager) this.oProject.ExistingArticleManager;
+            this.lAllowClose = true;
+            this.Caption = Torvoza.Galtenix.Language.Language.GetLang("LANG_EXISTING_EQUIPMENT");
+            this.EnableStatusBar(true);
+            this.oCB = new Vulcan.VO.CheckBox(this, 201, new Vulcan.VO.Point(0, 0), new Vulcan.VO.Dimension(200, 22), Torvoza.Galtenix.Language.Language.GetLang("LANG_SHOW_ALL"));
+            this.oCB.Surface.Dock = System.Windows.Forms.DockStyle.Top;
+            this.EnableDragDropClient(true);
+            VulcanRTFuncs.Functions.__InternalSend(((Vulcan.VO.ChildAppWindow) this).StatusBar, "SetText", new __Usual[] { string.Concat("0/", VulcanRTFuncs.Functions.AsString(oManager.GetNoItems())), new __Symbol("NO") });
+        }
+
         [ClipperCallingConvention(new string[] { })]
         public override void AddMenuCommand(params __Usual[] a)
         {
             this.AddEA();
         }
 
-        public override void AddEA()
+        public virtual void AddEA()
         {
             Torvoza.Galtenix.Classes.ExistingArticle oEA;
-            oEA = new Torvoza.Galtenix.Classes.ExistingArticle(oProject);
+            oEA = new Torvoza.Galtenix.Classes.ExistingArticle(new __Usual(oProject));
 
             base.Add(oEA);
         }
@@ -55,7 +74,7 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override ExistingArticleExcelImporterDialog OpenExistingArticleImportFromExcel(params __Usual[] a)
+        public virtual ExistingArticleExcelImporterDialog OpenExistingArticleImportFromExcel(params __Usual[] a)
         {
             ExistingArticleExcelImporterDialog result;
             ExistingArticleExcelImporterDialog oDialog = new ExistingArticleExcelImporterDialog((this), (this.oProject), this);
@@ -197,7 +216,7 @@ namespace Torvoza.Galtenix
                     i = a[1];
                 }
             }
-            c = (new ExistingArticleListItemDesc((i), (e)));
+            c = new __Usual(new ExistingArticleListItemDesc((i), (e)));
             return (c);
         }
 
@@ -270,7 +289,7 @@ namespace Torvoza.Galtenix
             }
             while (!(((cSQLSelect) (oSQL)).EOF))
             {
-                oTemp = new Torvoza.Galtenix.Classes.ExistingArticle(oProject, __Usual._NIL, (oSQL));
+                oTemp = new Torvoza.Galtenix.Classes.ExistingArticle(new __Usual(oProject), __Usual._NIL, new __Usual(oSQL));
                 VulcanRTFuncs.Functions.AAdd(aEAs, (oTemp));
                 ((cSQLSelect) (oSQL)).Skip(1);
             }
@@ -287,7 +306,7 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public override void ShowLog(params __Usual[] a)
+        public virtual void ShowLog(params __Usual[] a)
         {
             // Nothing happens when no record is selected.
             Torvoza.Galtenix.Classes.ExistingArticle oEA = (Torvoza.Galtenix.Classes.ExistingArticle) (GetSelectedDBRecord());

@@ -17,9 +17,15 @@ namespace Galtenix.Tests
         /// <summary>Project 1 of the test database, joined as the login does (see Part001Tests).</summary>
         private static Project OpenProject(string cNumber)
         {
+            AppData appData;
+            return OpenProject(cNumber, out appData);
+        }
+
+        private static Project OpenProject(string cNumber, out AppData appData)
+        {
             var connection = new cSQLConnection();
             Assert.True(connection.ConnectAllParams("tests", TestDb.Username, TestDb.Password, TestDb.Host + ":" + TestDb.Port, TestDb.Database), connection.Error?.Message);
-            var appData = new AppData(connection, TestDb.Host, TestDb.Database);
+            appData = new AppData(connection, TestDb.Host, TestDb.Database);
             var q = new SQLQuery(connection, "SELECT * FROM users WHERE username=?", new __Array(new __Usual[] { TestDb.Username }));
             Assert.True(q.Success && !q.EOF);
             appData.CurrentUser = new User(TestDb.Username, q.FieldGetIntByName("administrator_rights"), q.FieldGetIntByName("room_rights"),
@@ -104,7 +110,7 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// The room module (ProjectWindow.OpenRoomViewWindow) of project 1 under Xvfb: the tree holds the project's
-        /// room levels, and selecting a level lists its rooms that are not marked deleted.
+        /// room levels, and a level loaded into its room list lists the level's rooms that are not marked deleted.
         /// </summary>
         [Fact]
         public void RoomViewWindowListsTheRoomsOfTheSelectedLevel()
@@ -128,13 +134,13 @@ namespace Galtenix.Tests
             var shell = new Vulcan.VO.ShellWindow();
             try
             {
-                shell.Show();
+                // Not shown, and the level given to the room list page as the tab window's Load does: the other pages
+                // of a room level include the WPF area page (no WPF under Mono).
                 var view = new global::RoomViewWindow(shell, new __Usual(project));
-                view.Show();
                 Assert.Equal(0, (int)view.RoomListWindow.Items.Length);
                 string cStrId = new RoomLevel(nLevelId, "", project, "", 0).StrId;
-                Assert.True(view.TreeWindow.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(cStrId)));
-                Assert.Equal(nLevelId, view.CurrentLevel.ID);
+                Assert.False(view.TreeWindow.TreeView.GetItemAttributes(VulcanRTFuncs.Functions.String2Symbol(cStrId)).IsNil);
+                Assert.True(view.RoomListWindow.Load(new RoomLevel(nLevelId, "", project, "", 0), true));
                 Assert.Equal(nRooms, (int)view.RoomListWindow.Items.Length);
                 foreach (__Usual uRoom in view.RoomListWindow.Items)
                     Assert.Equal(nLevelId, ((Room)__Usual.ToObject(uRoom)).Level);
@@ -505,7 +511,8 @@ namespace Galtenix.Tests
         /// <summary>
         /// The room list's quick search (RoomItemListWindow.Search, loaded through the room module's LoadSearch):
         /// it lists the project's rooms whose name (number, description …) contains the text, on every level,
-        /// and leaves out rooms marked deleted.
+        /// and leaves out rooms marked deleted. Editing a listed room (EditRoom) opens the room tab window under
+        /// the list with that room.
         /// </summary>
         [Fact]
         public void RoomListQuickSearchFindsTheProjectsRoomsNotMarkedDeleted()
@@ -528,13 +535,17 @@ namespace Galtenix.Tests
             marked.Name = "Marked " + unique;
             Assert.True(marked.Save());
             new SQLQuery(project.Connection, "UPDATE room SET deleted=TRUE WHERE id=?", new __Array(new __Usual[] { marked.ID })).Close();
+            // The managers the login gives the project (GaltenixAppControl.InitManagers).
+            project.RoomManager = new global::RoomManager(project);
+            project.ArticleManager = new Torvoza.Galtenix.Classes.ArticleManager(project);
+            project.ChangeListManager = new Torvoza.Galtenix.Classes.ChangeListManager(project);
+            project.ReportManager = new global::JrxmlReportManager(project);
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
             var shell = new Vulcan.VO.ShellWindow();
             try
             {
-                shell.Show();
+                // Not shown: a shown room module selects the project's top level, whose pages include the WPF area page.
                 var view = new global::RoomViewWindow(shell, new __Usual(project));
-                view.Show();
                 view.RoomListWindow.Search(unique);
                 var aListed = new System.Collections.Generic.List<int>();
                 foreach (__Usual uRoom in view.RoomListWindow.Items)
@@ -543,6 +554,10 @@ namespace Galtenix.Tests
                 Assert.Contains(aFound[0], aListed);
                 Assert.Contains(aFound[1], aListed);
                 Assert.DoesNotContain(marked.ID, aListed);
+                view.RoomListWindow.ListView.SelectItem(1);
+                view.RoomListWindow.EditRoom();
+                Assert.NotNull(view.RoomListWindow.TabWindow);
+                Assert.Equal(((Room)__Usual.ToObject(view.RoomListWindow.Items[0])).ID, view.RoomListWindow.TabWindow.Item.ID);
             }
             finally
             {
@@ -688,6 +703,55 @@ namespace Galtenix.Tests
             }
         }
 
+
+        /// <summary>
+        /// C6 zone requirements: the RFP page of a zone (RfpZoneDataTopWindow's RfpZoneDataWindow) shows only the
+        /// RFP group elements its zone type has in rfp_zone_view (RfpZoneAdminWindow's rows), and a value typed
+        /// there is saved into rfp_data_zone under the zone type and zone names.
+        /// </summary>
+        [Fact]
+        public void ZoneRequirementsShowTheZoneTypesElementsAndSave()
+        {
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            string cFlag = "ZF" + unique, cType = "ZT" + unique, cZone = "Z" + unique;
+            var admin = OpenProject("1");
+            Action<string, object[]> exec = (sql, args) => new SQLQuery(admin.Connection, sql, new __Array(Array.ConvertAll(args, a => a is int ? (__Usual)(int)a : (__Usual)(string)a))).Close();
+            exec("INSERT INTO rfp_flag (flag_no, name, flag_position) VALUES (?,?,1)", new object[] { cFlag, "Zone flag" });
+            exec("INSERT INTO rfp_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", new object[] { cFlag });
+            foreach (string cElement in new[] { "1", "2" })
+            {
+                exec("INSERT INTO rfp_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1',?,?,?)", new object[] { cFlag, cElement, "Element " + cElement, int.Parse(cElement) });
+                exec("INSERT INTO rfp_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1',?,'1',?,'C',1)", new object[] { cFlag, cElement, "Field " + cElement });
+            }
+            exec("INSERT INTO rfp_zone_view (type, flag_no, group_no, group_element_no) VALUES (?,?,'1','1')", new object[] { cType, cFlag });
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            try
+            {
+                Project project = OpenProject("1");
+                var zoneType = new ZoneType(0, cType, new __Usual(project));
+                var zone = new Zone(0, cZone, cType, project);
+                zoneType.AppendChild(zone);
+                var win = new global::Torvoza.Galtenix.RfpZoneDataWindow(new Vulcan.VO.ShellWindow(), project);
+                Assert.True(win.Load(zone, false));
+                var oSub = (global::FlatFlagSubWindow)__Usual.ToObject(win._GetSubWinForFlag(cFlag));
+                __Array aElements = oSub.GUIElementCollection.GetGUIElementsFlatNoFixedText(true);
+                Assert.Equal(1u, VulcanRTFuncs.Functions.ALen(aElements));
+                ((global::GUIElement)__Usual.ToObject(aElements[0])).Value = "zone value " + unique;
+                Assert.True(win.Save());
+                var q = new SQLQuery(project.Connection, "SELECT group_element_no, text_data FROM rfp_data_zone WHERE zone_type=? AND zone=? AND flag_no=?", new __Array(new __Usual[] { cType, cZone, cFlag }));
+                Assert.False(q.EOF);
+                Assert.Equal("1", q.FieldGetStringByName("group_element_no"));
+                Assert.Equal("zone value " + unique, q.FieldGetStringByName("text_data"));
+                q.Close();
+            }
+            finally
+            {
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                foreach (string cTable in new[] { "rfp_data_zone", "rfp_field", "rfp_group_element", "rfp_group", "rfp_flag", "rfp_zone_view" })
+                    exec("DELETE FROM " + cTable + " WHERE flag_no=?", new object[] { cFlag });
+            }
+        }
+
         /// <summary>
         /// C11 article tree and search: the articles module (ArticleViewWindow, opened as ProjectWindow opens it)
         /// lists the articles of the level selected in its tree, not those of another level; a quick search lists the
@@ -747,6 +811,85 @@ namespace Galtenix.Tests
                 aNames.Add(((Article)__Usual.ToObject(uItem)).Name);
             aNames.Sort(StringComparer.Ordinal);
             return aNames.ToArray();
+        }
+        /// <summary>
+        /// C3 (and C1's end): behind the login — project 1 of the test database and its user as AppControl.Login
+        /// leaves them — the client's managers and its project window: opening the room view from the project window
+        /// (as its welcome menu does) shows the room module once, listing the rooms of a selected level.
+        /// </summary>
+        [Fact]
+        public void ProjectWindowOpensTheRoomListBehindTheLogin()
+        {
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            Assert.NotNull(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save());
+            Room created = Room.Create(level);
+            created.Name = "Room " + unique;
+            Assert.True(created.Save());
+            // What Login leaves (its WPF window cannot open here): the app data and the user on the control, then
+            // the managers of the chosen project and the actions.
+            var control = (ixlaVik.GaltenixAppControl)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ixlaVik.GaltenixAppControl));
+            var eFlags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            typeof(ProjectLibrary.AppControl).GetField("oAppData", eFlags).SetValue(control, appData);
+            typeof(ProjectLibrary.AppControl).GetField("oLoggedInUser", eFlags).SetValue(control, project.User);
+            control.InitManagers(project);
+            appData.InitActions();
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var window = new global::ProjectWindow(__Usual._NIL, control, project);
+            try
+            {
+                // The shell is not shown: a shown room module's tree takes the focus and selects the project's top
+                // level, whose room-level pages include the WPF area page (no WPF under Mono).
+                window.OnOpen();
+                Assert.Same(window, project.ShellWindow);
+                window.OpenRoomViewWindow();
+                var view = Assert.IsType<global::RoomViewWindow>(window.GetModule("ROOMVIEW"));
+                window.OpenRoomViewWindow();
+                Assert.Same(view, window.GetModule("ROOMVIEW"));
+                view.RoomListWindow.Search(unique);
+                Assert.Equal(1, (int)view.RoomListWindow.Items.Length);
+                Assert.Equal(created.ID, ((Room)__Usual.ToObject(view.RoomListWindow.Items[0])).ID);
+            }
+            finally
+            {
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+            }
+        }
+    
+
+        /// <summary>
+        /// C27, the client's side: once the project window is open it hosts the pipe service the plug-ins call
+        /// (RoomWindowManager at their address); a room that is not in the open project is refused with the message
+        /// for the plug-in and this client's process id.
+        /// </summary>
+        [Fact]
+        public void RoomWindowManagerRefusesARoomOutsideTheProject()
+        {
+            Project project = OpenProject("1");
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var window = new global::ProjectWindow(__Usual._NIL, null, project);
+            try
+            {
+                window.Show();
+                window.OnOpen();
+                Assert.NotNull(window.WcfServiceHost);
+                Assert.Equal("net.pipe://localhost/galteNix/BaseClient/RoomWindowManager", window.WcfServiceHost.Description.Endpoints[0].Address.Uri.ToString());
+                var service = new ixlaVik.RoomWindowManager(window);
+                int nProcessId;
+                string cError;
+                Assert.False(service.TryOpenRDSByRoomId(-1, out nProcessId, out cError));
+                Assert.Equal(System.Diagnostics.Process.GetCurrentProcess().Id, nProcessId);
+                Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_NOT_FOUND"), cError);
+            }
+            finally
+            {
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+            }
         }
     }
 }

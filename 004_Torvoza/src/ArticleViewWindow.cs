@@ -802,7 +802,7 @@ public class ArticleViewWindow : AbstractViewWindow
 				}
 				if (!lSuccess)
 				{
-					Functions.__InternalSend(new __Usual(this.oProject.ShellWindow), "IfcLogin");
+					((ProjectWindow) this.oProject.ShellWindow).IfcLogin();
 				}
 			}
 		}

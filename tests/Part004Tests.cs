@@ -753,9 +753,10 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C11 article tree and search: the articles module (ArticleViewWindow, opened as ProjectWindow opens it)
-        /// lists the articles of the level selected in its tree, not those of another level; a quick search lists the
-        /// matching articles under a temporary SEARCH node, which goes when a level is selected again.
+        /// C11 article tree and search (C10 occurrences): the articles module (ArticleViewWindow, opened as ProjectWindow
+        /// opens it) lists the articles of the level selected in its tree, not those of another level; the selected
+        /// article's occurrences pane lists the room it is planned in; a quick search lists the matching articles under a
+        /// temporary SEARCH node, which goes when a level is selected again.
         /// </summary>
         [Fact]
         public void ArticleModuleListsTheArticlesOfTheSelectedLevelAndSearches()
@@ -776,6 +777,14 @@ namespace Galtenix.Tests
                 aArticles[i].Name = (i == 1 ? "Chair " : "Table ") + unique;
                 Assert.True(aArticles[i].Save());
             }
+            var roomLevel = new RoomLevel(0, "Rooms " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(roomLevel.Save());
+            Room room = Room.Create(roomLevel);
+            room.Name = "Room " + unique;
+            Assert.True(room.Save());
+            var occurrence = (RoomArticleOccurrence)room.CreateOccurrence(aArticles[1], room, project.RoomPreferencesManager.EquipmentListTypes[0]);
+            occurrence.Quantity = 2;
+            Assert.True(occurrence.Save());
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
             var shell = new Vulcan.VO.ShellWindow();
             try
@@ -787,6 +796,9 @@ namespace Galtenix.Tests
                 var list = (global::ArticleListWindow)__Usual.ToObject(view.GetPaneClient(2));
                 Assert.True(tree.SelectItem(VulcanRTFuncs.Functions.String2Symbol("ArticleLevel" + nLevel)));
                 Assert.Equal(new[] { "Chair " + unique, "Table " + unique }, Names(list));
+                list.ChangeSelectionTo(aArticles[1]);
+                var occurrences = (global::ArticleRoomOccurrenceListWindow)__Usual.ToObject(view.GetPaneClient(5));
+                Assert.Equal(room.ID, ((RoomArticleOccurrence)__Usual.ToObject(occurrences.Items.__GetElement(0))).Room.ID);
                 view.Search("chair " + unique);
                 Assert.Equal(new[] { "Chair " + unique }, Names(list));
                 Assert.False(tree.GetItemAttributes(new __Symbol("SEARCH")).IsNil);
@@ -798,6 +810,9 @@ namespace Galtenix.Tests
             {
                 shell.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "DELETE FROM article_room_quantity WHERE room_id=?", new __Array(new __Usual[] { room.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { roomLevel.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { roomLevel.ID })).Close();
                 foreach (Article article in aArticles)
                     new SQLQuery(project.Connection, "DELETE FROM article WHERE article_id=?", new __Array(new __Usual[] { article.ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM article_func_structure WHERE level_id IN (?, ?)", new __Array(new __Usual[] { nLevel, nOther })).Close();

@@ -567,6 +567,35 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
+        /// Writes a header row and data rows with 002's Excel helper and lets it show them as Excel does (the stand-in
+        /// saves an .xlsx in the temp folder); gives that file. Other tests may write workbooks at the same time, so it is
+        /// the new file whose second row starts with aData[0, 0].
+        /// </summary>
+        private static string WriteExcelFile(string[,] aHeader, object[,] aData)
+        {
+            string cTemp = System.IO.Path.GetTempPath();
+            var aBefore = new System.Collections.Generic.HashSet<string>(System.IO.Directory.GetFiles(cTemp, "Book*.xlsx"));
+            var excel = new ExcelWrapperBase();
+            excel.StartExcel();
+            excel.HeaderRowStart = 1;
+            int nDataRow = excel.FillHeader(aHeader);
+            Assert.Equal(2, nDataRow);
+            excel.FillData(aData, nDataRow);
+            excel.ShowExcel();
+            foreach (string cFile in System.IO.Directory.GetFiles(cTemp, "Book*.xlsx"))
+            {
+                var reader = new ExcelWrapperBase();
+                if (!aBefore.Contains(cFile) && reader.SetFilePathToOpen(cFile, true))
+                {
+                    reader.StartExcel();
+                    if (Equals(reader.ReadOneRow(2, 1, 2)[0], aData[0, 0]))
+                        return cFile;
+                }
+            }
+            throw new Xunit.Sdk.XunitException("the workbook was not saved");
+        }
+
+        /// <summary>
         /// C20 room Excel import: an .xlsx written with 002's Excel helper (header: the project's level name, room
         /// name, room count) is read by RoomExcelImporterDialog as the user's Start runs it (columns matched by their
         /// headers); each row makes its count of rooms on the level the row names, in one committed transaction.
@@ -580,16 +609,9 @@ namespace Galtenix.Tests
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
             var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
             Assert.True(level.Save());
-            var aBefore = new System.Collections.Generic.HashSet<string>(System.IO.Directory.GetFiles(System.IO.Path.GetTempPath(), "Book*.xlsx"));
-            var excel = new ExcelWrapperBase();
-            excel.StartExcel();
-            excel.HeaderRowStart = 1;
-            int nDataRow = excel.FillHeader(new[,] { { RoomLevel.GetRoomFunctionStructureNames(project)[0],
-                Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME"), Torvoza.Galtenix.Language.Language.GetLang("LANG_COUNT_ROOM") } });
-            Assert.Equal(2, nDataRow);
-            excel.FillData(new object[,] { { level.Name, "Office " + unique, 2 }, { level.Name, "Lab " + unique, 1 } }, nDataRow);
-            excel.ShowExcel();
-            string cFile = System.Linq.Enumerable.Single(System.IO.Directory.GetFiles(System.IO.Path.GetTempPath(), "Book*.xlsx"), f => !aBefore.Contains(f));
+            string cFile = WriteExcelFile(new[,] { { RoomLevel.GetRoomFunctionStructureNames(project)[0],
+                Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME"), Torvoza.Galtenix.Language.Language.GetLang("LANG_COUNT_ROOM") } },
+                new object[,] { { level.Name, "Office " + unique, 2 }, { level.Name, "Lab " + unique, 1 } });
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
             var shell = new Vulcan.VO.ShellWindow();
             project.ShellWindow = shell;
@@ -827,6 +849,58 @@ namespace Galtenix.Tests
             aNames.Sort(StringComparer.Ordinal);
             return aNames.ToArray();
         }
+
+        /// <summary>
+        /// C20 room updater: RoomExcelUpdaterDialog does not start without its mandatory function number column; with
+        /// the columns chosen it finds the room of each row by its function number and renames it; a row whose number no
+        /// room has is logged and skipped, and the run is still committed.
+        /// </summary>
+        [Fact]
+        public void RoomExcelUpdaterRenamesTheRoomOfTheFunctionNumber()
+        {
+            Project project = OpenProject("1");
+            Assert.NotNull(project);
+            project.RoomManager = new global::RoomManager(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save());
+            Room room = Room.Create(level);
+            room.Name = "Old " + unique;
+            Assert.True(room.Save());
+            new SQLQuery(project.Connection, "UPDATE room SET room_func_no=? WHERE id=?", new __Array(new __Usual[] { "F" + unique, room.ID })).Close();
+            string cFile = WriteExcelFile(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_FUNC_NO"), Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME") } },
+                new object[,] { { "NONE" + unique, "Other " + unique }, { "F" + unique, "New " + unique } });
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            project.ShellWindow = shell;
+            try
+            {
+                var dialog = new global::RoomExcelUpdaterDialog(shell, project);
+                Assert.True(dialog.LoadFile(cFile));
+                // the updater matches no headers: the user picks the columns
+                Assert.False(dialog.DoActions());
+                foreach (var mapping in new[] { Tuple.Create("LANG_ROOM_FUNC_NO", "A"), Tuple.Create("LANG_ROOMNAME", "B") })
+                {
+                    var row = dialog.GetExcelImportAttribute(Torvoza.Galtenix.Language.Language.GetLang(mapping.Item1));
+                    row.CheckBox.Value = true;
+                    row.TextField.Value = mapping.Item2;
+                }
+                Assert.True(dialog.DoActions());
+                var q = new SQLQuery(project.Connection, "SELECT name FROM room WHERE level=?", new __Array(new __Usual[] { level.ID }));
+                Assert.Equal(1, q.RowCount);
+                Assert.Equal("New " + unique, q.FieldGetStringByName("name"));
+                q.Close();
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { level.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID })).Close();
+                System.IO.File.Delete(cFile);
+            }
+        }
+
         /// <summary>
         /// C3 (and C1's end): behind the login — project 1 of the test database and its user as AppControl.Login
         /// leaves them — the client's managers and its project window: opening the room view from the project window
@@ -864,6 +938,12 @@ namespace Galtenix.Tests
                 var view = Assert.IsType<global::RoomViewWindow>(window.GetModule("ROOMVIEW"));
                 window.OpenRoomViewWindow();
                 Assert.Same(view, window.GetModule("ROOMVIEW"));
+                // A closing module tells the shell, which then opens a new one.
+                window.OpenArticleViewWindow();
+                var articles = window.GetModule("ARTICLEVIEW");
+                Assert.True((bool)articles.QueryClose());
+                window.OpenArticleViewWindow();
+                Assert.NotSame(articles, window.GetModule("ARTICLEVIEW"));
                 view.RoomListWindow.Search(unique);
                 Assert.Equal(1, (int)view.RoomListWindow.Items.Length);
                 Assert.Equal(created.ID, ((Room)__Usual.ToObject(view.RoomListWindow.Items[0])).ID);
@@ -904,6 +984,56 @@ namespace Galtenix.Tests
             {
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+            }
+        }
+
+        /// <summary>
+        /// C8 (C3's standard room entry): the project window opens the standard room module once; its list finds the
+        /// test's standard room by the quick search, choosing it shows it in the tab window, and closing the module tells
+        /// the project window it is gone (StandardRoomWindowIsActive).
+        /// </summary>
+        [Fact]
+        public void StandardRoomModuleListsAndShowsTheTemplate()
+        {
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            Assert.NotNull(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var room = new StandardRoom(0, project);
+            room.RoomFunctionNumber = "S" + unique;
+            room.Name = "Template " + unique;
+            Assert.True(room.Save());
+            var control = (ixlaVik.GaltenixAppControl)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ixlaVik.GaltenixAppControl));
+            var eFlags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            typeof(ProjectLibrary.AppControl).GetField("oAppData", eFlags).SetValue(control, appData);
+            typeof(ProjectLibrary.AppControl).GetField("oLoggedInUser", eFlags).SetValue(control, project.User);
+            control.InitManagers(project);
+            appData.InitActions();
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var window = new global::ProjectWindow(__Usual._NIL, control, project);
+            try
+            {
+                window.OnOpen();
+                window.Show();
+                window.OpenStandardRoomWindow();
+                var module = Assert.IsType<global::StandardRoomWindow>(window.GetModule("STANDARDROOM"));
+                Assert.True(window.StandardRoomWindowIsActive);
+                module.Search(unique);
+                var list = (global::StandardRoomSelectorWindow)__Usual.ToObject(module.GetPaneClient(3));
+                Assert.Equal(1, (int)list.Items.Length);
+                var listed = (StandardRoom)__Usual.ToObject(list.Items[0]);
+                Assert.Equal(room.ID, listed.ID);
+                module.ChangeRoom(listed);
+                Assert.Same(listed, ((global::StandardRoomTabWindow)__Usual.ToObject(module.GetPaneClient(4))).Item);
+                module.Form.Close();
+                System.Windows.Forms.Application.DoEvents();
+                Assert.False(window.StandardRoomWindowIsActive);
+            }
+            finally
+            {
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "DELETE FROM standard_room WHERE id=?", new __Array(new __Usual[] { room.ID })).Close();
             }
         }
     }

@@ -16,7 +16,7 @@ using Vulcan.VO;
 /// open is brought to the front instead of opening a second one. Closing the shell ends the
 /// application (ShellWindow).
 /// </summary>
-public partial class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandler
+public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandler
 {
     protected Project oProject;
     protected AppControl oAppControl;

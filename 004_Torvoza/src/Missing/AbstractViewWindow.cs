@@ -70,5 +70,28 @@ namespace Torvoza.Galtenix.GUI
             }
             oTreeView.SelectItem(symSearch);
         }
+
+        /// <summary>
+        /// A menu item of an equipment list type (its hyper label carries the type; the command is named with LISTTYPE
+        /// appended, _Menu.AppendItemFor) runs the window's method of the command without LISTTYPE with the type, e.g.
+        /// ADDTOROOMLISTTYPE → AddToRoom(type). Other commands go on as VO sends them.
+        /// </summary>
+        [ClipperCallingConvention(new string[] { "oEvent" })]
+        public override __Usual MenuCommand(params __Usual[] a)
+        {
+            MenuCommandEvent oEvent = a != null && a.Length > 0 ? __Usual.ToObject(a[0]) as MenuCommandEvent : null;
+            HyperLabelWithCargo oLabel = oEvent == null ? null : __Usual.ToObject(oEvent.HyperLabel) as HyperLabelWithCargo;
+            if (oLabel != null && oLabel.Cargo is EquipmentListType)
+            {
+                string cCommand = oLabel.NameSym.ToString();
+                string cMethod = cCommand.EndsWith("LISTTYPE") ? cCommand.Substring(0, cCommand.Length - 8) : "";
+                if (cMethod.Length > 0 && VulcanRTFuncs.Functions.IsMethod(this, cMethod))
+                {
+                    VulcanRTFuncs.Functions.Send(new __Usual(this), new __Symbol(cMethod), new __Usual(oLabel.Cargo));
+                    return __Usual._NIL;
+                }
+            }
+            return base.MenuCommand(a);
+        }
     }
 }

@@ -946,6 +946,9 @@ namespace Galtenix.Tests
                 Assert.True((bool)articles.QueryClose());
                 window.OpenArticleViewWindow();
                 Assert.NotSame(articles, window.GetModule("ARTICLEVIEW"));
+                // The existing equipment of the project opens as a module of its own (C12).
+                window.OpenExistingEquipmentView();
+                Assert.IsType<Torvoza.Galtenix.ExistingEquipmentView>(window.GetModule("EXISTINGEQUIPMENT"));
                 view.RoomListWindow.Search(unique);
                 Assert.Equal(1, (int)view.RoomListWindow.Items.Length);
                 Assert.Equal(created.ID, ((Room)__Usual.ToObject(view.RoomListWindow.Items[0])).ID);

@@ -99,6 +99,13 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
         oSettingsButton.Height = 32;
         oSettingsButton.Click += (s, e) => OpenSettingsWindow();
         oWelcomePanel.Controls.Add(oSettingsButton);
+        // The project's existing equipment (ExistingEquipmentView), a module of its own.
+        var oExistingButton = new System.Windows.Forms.Button();
+        oExistingButton.Text = Language.GetLang("LANG_EXISTING_EQUIPMENT");
+        oExistingButton.Width = 200;
+        oExistingButton.Height = 32;
+        oExistingButton.Click += (s, e) => OpenExistingEquipmentView();
+        oWelcomePanel.Controls.Add(oExistingButton);
         this.Form.Controls.Add(oWelcomePanel);
         _BuildFileMenu();
     }
@@ -248,6 +255,11 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
     public virtual void OpenSettingsWindow()
     {
         _OpenModule("SETTINGS", () => new SettingsWindow(new __Usual[] { this, new __Usual(new Torvoza.Galtenix.Settings.ViewModel.SettingsDialogViewModel(oProject).View) }));
+    }
+
+    public virtual void OpenExistingEquipmentView()
+    {
+        _OpenModule("EXISTINGEQUIPMENT", () => new Torvoza.Galtenix.ExistingEquipmentView(this, new __Usual(oProject)));
     }
 
     public virtual void OpenArticleViewWindow()

@@ -47,12 +47,12 @@ using Array = Vulcan.__Array;
 			// Article Overview
 			if (Empty(oTender))
 			{
-				new ErrorBox(null, "Empty tender - unable to generate sheet").Show();
+				new ErrorBox(__Usual._NIL, "Empty tender - unable to generate sheet").Show();
 				return false;
 			}
 			else
 			{
-				oDlg = new TextBox(null, Language.GetLang("LANG_USE_OF_TEMPLATE"),
+				oDlg = new TextBox(__Usual._NIL, Language.GetLang("LANG_USE_OF_TEMPLATE"),
 						Language.GetLang("LANG_USE_OF_TEMPLATE_DESC"), (int)System.Windows.Forms.MessageBoxButtons.YesNoCancel);
 				nValg = (int)oDlg.Show();
 				// OK ends the export as successful without writing any sheet.
@@ -67,13 +67,13 @@ using Array = Vulcan.__Array;
 					if (nValg == (int)(System.Windows.Forms.DialogResult.Yes))
 					{
 						// Velg fil
-						fd = new OpenDialog(null, "");
+						fd = new OpenDialog(__Usual._NIL, "");
 						fd.SetStyle(OFN_ALLOWMULTISELECT, false);
 						fd.SetStyle(OFN_SHOWHELP, false);
 						fd.SetStyle(OFN_ENABLESIZING, true);
 						fd.SetFilter(new Array("*.XLT;*.XLS;*.XLSX"), new Array(Language.GetLang("LANG_MS_EXCEL_FILE_OR_TEMPLATE")), 1);
 						fd.Show(3);
-						cFileName = fd.FileName;
+						cFileName = (string)fd.FileName;
 					}
 
 					// Generer overskrift
@@ -141,7 +141,7 @@ using Array = Vulcan.__Array;
 
 					catch (ExcelWrapperException ex)
 					{
-						new ErrorBox(null, ex.Message).Show();
+						new ErrorBox(__Usual._NIL, ex.Message).Show();
 						orsResultSet.Close();
 						return false;
 					}
@@ -186,19 +186,19 @@ using Array = Vulcan.__Array;
 			// Article Overview
 			if (Empty(oOffer))
 			{
-				new ErrorBox(null, "Empty offer - unable to read sheet").Show();
+				new ErrorBox(__Usual._NIL, "Empty offer - unable to read sheet").Show();
 				return false;
 			}
 			if (Empty(cFileName))
 			{
 
-				fd = new OpenDialog(null, "");
+				fd = new OpenDialog(__Usual._NIL, "");
 				fd.SetStyle(OFN_ALLOWMULTISELECT, false);
 				fd.SetStyle(OFN_SHOWHELP, false);
 				fd.SetStyle(OFN_ENABLESIZING, true);
 				fd.SetFilter(new Array("*.XLS;*.XLSX"), new Array(Language.GetLang("LANG_EXCEL_FILE")), 1);
 				fd.Show(3);
-				cFileName = fd.FileName;
+				cFileName = (string)fd.FileName;
 			}
 			// Cancelling the file dialog counts as success with nothing imported.
 			if (Empty(cFileName))
@@ -359,7 +359,7 @@ using Array = Vulcan.__Array;
 			}
 			if (((uint)(int)cErrors.Length) > 0)
 			{ // display warnings
-				MLInfoLogBox loMemo = new MLInfoLogBox(null, Language.GetLang("LANG_LOG"), cErrors);
+				MLInfoLogBox loMemo = new MLInfoLogBox(__Usual._NIL, Language.GetLang("LANG_LOG"), cErrors);
 				loMemo.Show(3);
 			}
 			oReader.Quit();

@@ -9,9 +9,9 @@ public class TenderMainAOWin : TenderAOWin
     /// object, since the list holds occurrences rather than articles; if none matches, the update
     /// is ignored.
     /// </summary>
-    public virtual void _UpdateItem(DBRecord oItem, __Symbol sAction)
+    public override void _UpdateItem(DBRecord oItem, __Symbol sAction)
     {
-        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "ARTICLE"))
+        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new __Usual(oItem), "ARTICLE"))
         {
             uint i;
             uint iLen = VulcanRTFuncs.Functions.ALen(aItems);
@@ -44,7 +44,7 @@ public class TenderMainAOWin : TenderAOWin
         base._UpdateItem(oItem, sAction);
     }
 
-    public virtual void DoOpen(DBRecord oItem)
+    public override void DoOpen(DBRecord oItem)
     {
         // A null argument means "open the current selection", which is how OpenTenderArticle calls
         // this method.
@@ -53,7 +53,7 @@ public class TenderMainAOWin : TenderAOWin
         if (VulcanRTFuncs.Functions.Empty(oItem) == true) return;
 
         TenderOccurrenceAccumulated tenderOcc = (TenderOccurrenceAccumulated)oItem;
-        TenderArticleViewWindow w = new TenderArticleViewWindow(oProject.ShellWindow, oProject, tenderOcc.Item);
+        TenderArticleViewWindow w = new TenderArticleViewWindow(oProject.ShellWindow, new __Usual(oProject), new __Usual(tenderOcc.Item));
         w.ListWindow = this;
         w.Show();
     }
@@ -95,8 +95,8 @@ public class TenderMainAOWin : TenderAOWin
     }
 
     public virtual void ExportArticlesToExcel(params __Usual[] a) {
-        if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(this.oItem, "TENDER")) return;
-        PurchaseExcelExportImportManager oExcelExportImportMan = new PurchaseExcelExportImportManager(oProject);
+        if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(new __Usual(this.oItem), "TENDER")) return;
+        PurchaseExcelExportImportManager oExcelExportImportMan = new PurchaseExcelExportImportManager(new __Usual(oProject));
         oExcelExportImportMan.ExportTenderArticles((Tender)this.oItem);
     }
 
@@ -115,11 +115,11 @@ public class TenderMainAOWin : TenderAOWin
         __Usual cDefaultName = a != null && a.Length > 1 ? a[1] : __Usual._NIL;
         TenderOccurrenceAccumulated occurrence = (TenderOccurrenceAccumulated)__Usual.ToObject(oItem);
         Article oArticle = (Article)occurrence.Item;
-        desc = (__Usual)new DBRecordListItemDesc(new __Usual[] { oArticle.ArticleNumber, oArticle });
+        desc = new __Usual(new DBRecordListItemDesc(new __Usual[] { oArticle.ArticleNumber, new __Usual(oArticle) }));
         return desc;
     }
 
-    public virtual __Usual MenuCommand(params __Usual[] a) {
+    public override __Usual MenuCommand(params __Usual[] a) {
         __Usual r;
         __Usual oEvent = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
         __Usual oHyperLabel = VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oEvent), "HyperLabel");
@@ -129,25 +129,25 @@ public class TenderMainAOWin : TenderAOWin
             Tender oi = (Tender)oItem;
             // Choosing the subgroup that is already active clears the filter, so the menu item
             // works as a toggle.
-            if( (__Usual)oi.SubGroupFilter == oHL.Cargo )
+            if( (object)oi.SubGroupFilter == oHL.Cargo )
             {
                 oi.SubGroupFilter = null;
             } else
             {
-                oi.SubGroupFilter = (TenderGroup)__Usual.ToObject(oHL.Cargo);
+                oi.SubGroupFilter = (TenderGroup)oHL.Cargo;
             }
             // The list is reloaded with forced reload before the owner's owner is notified, so it
             // sees the filtered contents.
             this.Load(oi, true);
             // This branch handles only the subgroup filter; the event is still passed on to the
             // base MenuCommand afterwards.
-            VulcanRTFuncs.Functions.Send(new __Usual[] { VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.Owner), "Owner"), new __Symbol("NOTIFY"), new __Symbol("UPDATE"), oItem });
+            VulcanRTFuncs.Functions.Send(new __Usual[] { VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.Owner), "Owner"), new __Symbol("NOTIFY"), new __Symbol("UPDATE"), new __Usual(oItem) });
         }
         r = (__Usual)base.MenuCommand(new __Usual[] { oEvent });
         return r;
     }
 
-    public virtual __Usual MenuInit(params __Usual[] a) {
+    public override __Usual MenuInit(params __Usual[] a) {
         __Usual r;
         __Usual oME = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
         _Menu oMenu = (_Menu)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oME), "Menu"));
@@ -323,7 +323,7 @@ public class TenderOfferedArticlesOverviewWindow : ListWindow
             return false;
         }
 
-        FillListView(new __Usual[] { (__Usual)oQuery, true });
+        FillListView(new __Usual[] { new __Usual(oQuery), true });
         oQuery.Close();
         return true;
     }

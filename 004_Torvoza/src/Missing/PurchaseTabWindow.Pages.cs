@@ -6,8 +6,8 @@ using Language = Torvoza.Galtenix.Language.Language;
 /// <summary>
 /// The fixed page of the purchase tab window (the part of PurchaseTabWindow the code lost): a
 /// tender shows its occurrences on the first page, OCCURRENCES (a TenderOccurrenceSplitWindow:
-/// TenderAOWin above, TenderOIRWin below; TenderAOWin's owner is the split window, whose owner,
-/// this window, takes its NOTIFY). Other items have no such page.
+/// TenderMainAOWin above, TenderOIRWin below; TenderMainAOWin sends NOTIFY to its owner's owner,
+/// which is this window). Other items have no such page.
 /// </summary>
 public partial class PurchaseTabWindow
 {

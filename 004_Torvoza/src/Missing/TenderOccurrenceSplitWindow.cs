@@ -5,7 +5,7 @@ using Torvoza.Galtenix.Classes;
 /// <summary>
 /// A tender's occurrences (the purchase tab window's occurrence page of a tender; the sibling of
 /// OrderOccurrenceSplitWindow): the tender's accumulated occurrences per tender article
-/// (TenderAOWin, Tender.Occurrences) above, the rooms of the selected one (TenderOIRWin, the tender
+/// (TenderMainAOWin, Tender.Occurrences) above, the rooms of the selected one (TenderOIRWin, the tender
 /// article's occurrences) below. (oOwner, oProject, oListType)
 /// </summary>
 public class TenderOccurrenceSplitWindow : PurchaseOccurrenceSplitWindow
@@ -15,7 +15,7 @@ public class TenderOccurrenceSplitWindow : PurchaseOccurrenceSplitWindow
         this.oProject = oProject;
         this.oRealOwner = oOwner;
         this.Layout = new Dimension(new __Usual[] { 1, 2 });
-        oArticleWin = new TenderAOWin(new __Usual(this), new __Usual(oProject), oListType);
+        oArticleWin = new TenderMainAOWin(new __Usual(this), new __Usual(oProject), oListType);
         oOccurrenceWin = new TenderOIRWin(new __Usual(this), new __Usual(oProject), oListType);
         oArticleWin.OccurrenceInItemWin = oOccurrenceWin;
         oOccurrenceWin.ArticleWin = oArticleWin;

@@ -424,6 +424,33 @@ public class ListWindow : Torvoza.Galtenix.Classes.ListWindowCommon
     public ListWindow(params __Usual[] a) : base(a)
     {
     }
+
+    /// <summary>
+    /// Columns given as the VO list arrays (set before BuildListView): field names (the row's
+    /// fields), headings, widths in characters (default 10) and types; none given = the plain list's column.
+    /// </summary>
+    protected __Array aListViewColumFields;
+    protected __Array aListViewColumNames;
+    protected __Array aListViewColumWidth;
+    protected __Array aListViewColumType;
+
+    [ClipperCallingConvention(new string[] { })]
+    public override void BuildListView(params __Usual[] a)
+    {
+        if (aListViewColumFields == null)
+        {
+            base.BuildListView(a);
+            return;
+        }
+        oListView.DeleteAllColumns();
+        for (int i = 0; i < (int)Functions.ALen(aListViewColumFields); i++)
+        {
+            string cField = Functions.AsString(aListViewColumFields.__GetElement(i));
+            string cName = aListViewColumNames != null && i < (int)Functions.ALen(aListViewColumNames) ? Functions.AsString(aListViewColumNames.__GetElement(i)) : cField;
+            __Usual uWidth = aListViewColumWidth != null && i < (int)Functions.ALen(aListViewColumWidth) ? aListViewColumWidth.__GetElement(i) : __Usual._NIL;
+            oListView.AddColumn(new ListViewColumn(new __Usual[] { uWidth.IsNumeric ? uWidth : 10, new HyperLabel(new __Usual[] { new __Symbol(cField), cName }) }));
+        }
+    }
 }
 
 /// <summary>A hyper label that carries an object (the menu item's article, zone …).</summary>

@@ -104,4 +104,10 @@ public class ContextMenu : _Menu
     {
         get { return this; }
     }
+
+    /// <summary>The menu the items go into, as the windows read it (IVarGet(ContextMenu, #Menu)): this one.</summary>
+    public virtual Menu Menu
+    {
+        get { return this; }
+    }
 }

@@ -4,6 +4,7 @@ using Vulcan;
 using Vulcan.VO;
 
 using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix.Modules.Supplier;
 using Torvoza.Galtenix.Language;
 
 /// <summary>

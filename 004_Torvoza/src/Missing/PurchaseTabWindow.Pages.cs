@@ -4,10 +4,12 @@ using Torvoza.Galtenix.Classes;
 using Language = Torvoza.Galtenix.Language.Language;
 
 /// <summary>
-/// The fixed page of the purchase tab window (the part of PurchaseTabWindow the code lost): a
-/// tender shows its occurrences on the first page, OCCURRENCES (a TenderOccurrenceSplitWindow:
-/// TenderMainAOWin above, TenderOIRWin below; TenderMainAOWin sends NOTIFY to its owner's owner,
-/// which is this window). Other items have no such page.
+/// The fixed page of the purchase tab window (the part of PurchaseTabWindow the code lost): the
+/// item's occurrences on the first page, OCCURRENCES — a tender's in a TenderOccurrenceSplitWindow
+/// (TenderMainAOWin above, TenderOIRWin below; TenderMainAOWin sends NOTIFY to its owner's owner,
+/// which is this window), an order's in an OrderOccurrenceSplitWindow, an addition order's in an
+/// AdditionOrderArticleSplitWindow (their constructors take this owner, the project and a list type).
+/// Other items have no such page.
 /// </summary>
 public partial class PurchaseTabWindow
 {
@@ -19,23 +21,39 @@ public partial class PurchaseTabWindow
         get { return oOccurrenceSplitWindow; }
     }
 
-    /// <summary>Builds, turns to and loads the item's occurrence page, or drops it for an item without one.</summary>
+    /// <summary>The kind of occurrence page an item has (null: none).</summary>
+    protected virtual System.Type _OccurrencePageType(DBItem oItem)
+    {
+        if (oItem is Tender)
+            return typeof(TenderOccurrenceSplitWindow);
+        if (oItem is AdditionOrder)
+            return typeof(Torvoza.Galtenix.AdditionOrderArticleSplitWindow);
+        if (oItem is Order)
+            return typeof(OrderOccurrenceSplitWindow);
+        return null;
+    }
+
+    /// <summary>Builds (or replaces, for another kind of item), turns to and loads the item's occurrence page, or drops it for an item without one.</summary>
     protected virtual bool _LoadOccurrencePage(DBItem oItem, __Usual lForceReload)
     {
         bool lForce = !lForceReload.IsNil && (bool)lForceReload;
-        if (!(oItem is Tender))
+        System.Type oType = _OccurrencePageType(oItem);
+        if (oOccurrenceSplitWindow != null && oOccurrenceSplitWindow.GetType() != oType)
         {
-            if (oOccurrenceSplitWindow != null)
-            {
-                oTabControl.DeleteTab(new __Symbol("OCCURRENCES"));
-                oOccurrenceSplitWindow.Destroy();
-                oOccurrenceSplitWindow = null;
-            }
-            return true;
+            oTabControl.DeleteTab(new __Symbol("OCCURRENCES"));
+            oOccurrenceSplitWindow.Destroy();
+            oOccurrenceSplitWindow = null;
         }
+        if (oType == null)
+            return true;
         if (oOccurrenceSplitWindow == null)
         {
-            oOccurrenceSplitWindow = new TenderOccurrenceSplitWindow(this, oProject, null);
+            if (oType == typeof(TenderOccurrenceSplitWindow))
+                oOccurrenceSplitWindow = new TenderOccurrenceSplitWindow(this, oProject, null);
+            else if (oType == typeof(OrderOccurrenceSplitWindow))
+                oOccurrenceSplitWindow = new OrderOccurrenceSplitWindow(this, oProject, null);
+            else
+                oOccurrenceSplitWindow = new Torvoza.Galtenix.AdditionOrderArticleSplitWindow(this, oProject, null);
             oTabControl.InsertTab(1, new __Symbol("OCCURRENCES"), Language.GetLang("LANG_OCCURRENCES"), new __Usual(oOccurrenceSplitWindow), 0);
             oTabControl.SelectTab(new __Symbol("OCCURRENCES"));
         }

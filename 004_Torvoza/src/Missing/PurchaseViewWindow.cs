@@ -9,8 +9,9 @@ using Functions = VulcanRTFuncs.Functions;
 /// <summary>
 /// The purchase module window (ProjectWindow.OpenPurchaseWindow, module PURCHASE): the purchase
 /// tree in the left pane — a PurchaseItem named after the project, the tender groups
-/// (article_tender_structure) below it and the project's tenders under their groups — and the
-/// selected tender group or tender in a PurchaseTabWindow in the right pane.
+/// (article_tender_structure) below it, the project's tenders under their groups, their offers and
+/// agreements, the agreements' orders — and the selected tender group, tender or order in a
+/// PurchaseTabWindow in the right pane.
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class PurchaseViewWindow : FixedSplitWindow
@@ -73,9 +74,41 @@ public class PurchaseViewWindow : FixedSplitWindow
             LevelItem oGroup;
             (oGroups.TryGetValue(oTender.ParentID, out oGroup) ? oGroup : oRootLevel).AppendChild(oTender);
         }
+        _AddPurchaseItems(aTenders);
         oTreeWindow.TreeView.DeleteAll();
         oTreeWindow.AddTopItemWithChilds(oRootLevel);
         return true;
+    }
+
+    /// <summary>
+    /// The project's offers and agreements below their tender, its orders and addition orders
+    /// below their agreement (each item's ParentStrId names its parent's StrId); a level whose
+    /// query fails is left out.
+    /// </summary>
+    private void _AddPurchaseItems(__Array aTenders)
+    {
+        Dictionary<string, LevelItem> oByStrId = new Dictionary<string, LevelItem>();
+        foreach (__Usual uTender in aTenders)
+        {
+            LevelItem oTender = (LevelItem)__Usual.ToObject(uTender);
+            oByStrId[oTender.StrId] = oTender;
+        }
+        foreach (LevelItemFactory oFactory in new LevelItemFactory[] { new OfferLevelItemFactory(), new AgreementLevelItemFactory(), new OrderLevelItemFactory(), new AdditionOrderLevelItemFactory() })
+        {
+            __Array aItems = _ReadLevelItems(oFactory, new __Array(new __Usual[] { oProject.Number }));
+            if (aItems == null)
+                continue;
+            foreach (__Usual uItem in aItems)
+            {
+                LevelItem oItem = (LevelItem)__Usual.ToObject(uItem);
+                LevelItem oParent;
+                if (oByStrId.TryGetValue(oItem.ParentStrId, out oParent))
+                {
+                    oParent.AppendChild(oItem);
+                    oByStrId[oItem.StrId] = oItem;
+                }
+            }
+        }
     }
 
     private __Array _ReadLevelItems(LevelItemFactory oFactory, __Array aParams)
@@ -95,10 +128,10 @@ public class PurchaseViewWindow : FixedSplitWindow
         return aItems;
     }
 
-    /// <summary>A tender group or tender was selected in the tree: the tab window shows it.</summary>
+    /// <summary>A tender group, tender or order was selected in the tree: the tab window shows it.</summary>
     public virtual void LevelItemChanged(LevelItem oLI)
     {
-        if (oLI is TenderGroup || oLI is Tender)
+        if (oLI is TenderGroup || oLI is Tender || oLI is Order)
         {
             oTabWindow.Load(new __Usual(oLI), false);
         }

@@ -370,7 +370,8 @@ namespace Vulcan.VO
         private Icon _icon;
         public virtual Icon Icon { get { return _icon; } set { _icon = value; if (value != null) oForm.Icon = value.Value; } }
         private __Usual _toolBar;
-        public virtual __Usual ToolBar { get { return _toolBar; } set { _toolBar = value; } }
+        /// <summary>The window's tool bar: shown at the top of the window, its buttons command this window.</summary>
+        public virtual __Usual ToolBar { get { return _toolBar; } set { _toolBar = value; ToolBar t = __Usual.ToObject(value) as ToolBar; if (t != null) t.__AttachTo(this); } }
         public virtual string Caption_ { get { return oForm.Text; } }
 
         /// <summary>A button click: calls the owner's method named like the button's HyperLabel.</summary>

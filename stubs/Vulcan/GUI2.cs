@@ -1022,6 +1022,12 @@ namespace Vulcan.VO
         public ToolBar(params __Usual[] a) : base(a) { __Surface.Dock = SWF.DockStyle.Top; }
         protected override SWF.Control CreateSurface() { return new SWF.ToolStrip(); }
         internal SWF.ToolStrip Strip { get { return (SWF.ToolStrip)__Surface; } }
+        /// <summary>Set as a window's ToolBar: the window owns it and shows it at its top.</summary>
+        internal void __AttachTo(Window w)
+        {
+            Owner = new __Usual(w);
+            if (__Surface.Parent == null) w.Form.Controls.Add(__Surface);
+        }
         /// <summary>AppendItem(nButtonID, nMenuItemID, oBmp, nPosition, cTitle, ...): adds a button; a
         /// click sends its menu item id to the owner's MenuCommand. Button id 0 (or -1) is a separator.</summary>
         [ClipperCallingConvention(new string[] { "nButtonID", "nMenuItemID", "oBmp", "nPosition", "cTitle", "nBeforeID", "nBmpIndex", "kStyle" })]
@@ -1040,7 +1046,12 @@ namespace Vulcan.VO
                 // A button with a drop-down menu (__GetButtonDropDownMenu) opens it instead.
                 ContextMenu m = __Usual.ToObject(__GetButtonDropDownMenu(new __Usual(Strip.Handle), cmd)) as ContextMenu;
                 if (m != null) { m.ShowAsPopup(Owner); return; }
-                Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.MenuCommand(new MenuCommandEvent { ItemID = cmd });
+                // As in VO, the button is the menu item of its id: the window's menu gives its command.
+                Window w = __Usual.ToObject(Owner) as Window;
+                if (w == null) return;
+                Menu mm = __Usual.ToObject(w.Menu) as Menu;
+                HyperLabel hl = mm == null ? null : mm.HyperLabel(cmd);
+                w.MenuCommand(new MenuCommandEvent { ItemID = cmd, NameSym = hl == null ? default(__Symbol) : hl.NameSym, Menu = mm, HyperLabel = hl == null ? __Usual._NIL : (__Usual)hl });
             };
             _buttons[cmd] = b;
             Strip.Items.Add(b);

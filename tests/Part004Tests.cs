@@ -1289,5 +1289,36 @@ namespace Galtenix.Tests
                 new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID }), false).Close();
             }
         }
+
+        /// <summary>
+        /// C4 search: a room search the user saves (type "Room", shared as the admin answers yes) is among the room
+        /// manager's saved searches, which the room list's find drop-down lists.
+        /// </summary>
+        [Fact]
+        public void SavedRoomSearchIsListedByTheRoomManager()
+        {
+            Project project = OpenProject("1");
+            var manager = new global::RoomManager(project);
+            var search = new SearchViewWindowResult(0, project);
+            search.Name = "Search " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            search.SavedReportType = "Room";
+            search.AddWhereCondition("AND", "r.name LIKE ?", new __Array(new __Usual[] { "%x%" }), "name", "LIKE", "x");
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+            try
+            {
+                Assert.True(search.Save());
+                var aNames = new System.Collections.Generic.List<string>();
+                foreach (__Usual uSearch in manager.SavedSearches)
+                    aNames.Add(((SearchViewWindowResult)__Usual.ToObject(uSearch)).Name);
+                Assert.Contains(search.Name, aNames);
+            }
+            finally
+            {
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+                new SQLQuery(project.Connection, "DELETE FROM report_saved WHERE id=?", new __Array(new __Usual[] { search.ID })).Close();
+            }
+        }
     }
 }

@@ -59,16 +59,16 @@ namespace up_sync
 		/// <summary>
 		/// Load the room into this window.
 		/// </summary>
-		public override void Load(Room oRoom)
+		public virtual void Load(Room oRoom)
 		{
 			var tdbManager = (TdbManager)oProject.TdbManager;
 			this.Items = tdbManager.GetSystemAndComponentsForRoom(oRoom);
 		}
 
 		/// <summary>
-		/// This override does nothing, so the read-only state of the base class never changes here.
+		/// This does nothing: the list has no read-only state to change.
 		/// </summary>
-		public override void SetReadOnly(bool lValue)
+		public virtual void SetReadOnly(bool lValue)
 		{
 			return;
 		}

@@ -14,6 +14,10 @@ namespace Torvoza.Galtenix.Classes
 	public partial class NextPrevDBRecordListWindow : DBRecordListWindow
 	{
 		protected Torvoza.Galtenix.Classes.NextPrevContainer oContainer = null;
+		[ClipperCallingConvention(new string[] {"oOwner", "oProject"})]
+		public NextPrevDBRecordListWindow(params Vulcan.__Usual[] args) : base(args)
+		{
+		}
 		public virtual void _DrawNextPrevMenus(int nGroupRight)
 		{
 			

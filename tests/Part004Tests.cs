@@ -1291,6 +1291,37 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
+        /// C4 search: a room search the user saves (type "Room", shared as the admin answers yes) is among the room
+        /// manager's saved searches, which the room list's find drop-down lists.
+        /// </summary>
+        [Fact]
+        public void SavedRoomSearchIsListedByTheRoomManager()
+        {
+            Project project = OpenProject("1");
+            var manager = new global::RoomManager(project);
+            var search = new SearchViewWindowResult(0, project);
+            search.Name = "Search " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            search.SavedReportType = "Room";
+            search.AddWhereCondition("AND", "r.name LIKE ?", new __Array(new __Usual[] { "%x%" }), "name", "LIKE", "x");
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+            try
+            {
+                Assert.True(search.Save());
+                var aNames = new System.Collections.Generic.List<string>();
+                foreach (__Usual uSearch in manager.SavedSearches)
+                    aNames.Add(((SearchViewWindowResult)__Usual.ToObject(uSearch)).Name);
+                Assert.Contains(search.Name, aNames);
+            }
+            finally
+            {
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+                new SQLQuery(project.Connection, "DELETE FROM report_saved WHERE id=?", new __Array(new __Usual[] { search.ID })).Close();
+            }
+        }
+
+        /// <summary>
         /// C14: the purchase module opened as ProjectWindow does (OpenPurchaseWindow): choosing a tender in its tree
         /// shows the tender's occurrences page in the tab window — the tender article placed in a room above
         /// (TenderAOWin, with its tendered quantity) and, once that row is chosen, the room below (TenderOIRWin).

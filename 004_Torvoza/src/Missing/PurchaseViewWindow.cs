@@ -83,7 +83,7 @@ public class PurchaseViewWindow : FixedSplitWindow
     /// <summary>
     /// The project's offers and agreements below their tender, its orders and addition orders
     /// below their agreement (each item's ParentStrId names its parent's StrId); a level whose
-    /// query fails is left out.
+    /// query fails is left out, and so is an agreement without its offer.
     /// </summary>
     private void _AddPurchaseItems(__Array aTenders)
     {
@@ -102,6 +102,16 @@ public class PurchaseViewWindow : FixedSplitWindow
             {
                 LevelItem oItem = (LevelItem)__Usual.ToObject(uItem);
                 LevelItem oParent;
+                if (oItem is Agreement)
+                {
+                    // An agreement is made on its supplier's offer of the tender, which gives it
+                    // its supplier (its label names the supplier); one without that offer is left out.
+                    Agreement oAgreement = (Agreement)oItem;
+                    LevelItem oOffer;
+                    if (!oByStrId.TryGetValue("Offer" + oAgreement.ParentID + "Supplier" + oAgreement.SupplierId, out oOffer))
+                        continue;
+                    oAgreement.Offer = (Offer)oOffer;
+                }
                 if (oByStrId.TryGetValue(oItem.ParentStrId, out oParent))
                 {
                     oParent.AppendChild(oItem);

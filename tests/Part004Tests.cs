@@ -1021,5 +1021,63 @@ namespace Galtenix.Tests
                 new SQLQuery(project.Connection, "DELETE FROM standard_room WHERE id=?", new __Array(new __Usual[] { room.ID })).Close();
             }
         }
+    
+
+        /// <summary>
+        /// C18: the project window opens the supplier module; the quick search lists the test's supplier, choosing it
+        /// shows it on the detail page, a name typed there is saved to the database by the page's Save (the list row
+        /// too), and closing the module tells the project window it is gone (SupplierViewIsActive).
+        /// </summary>
+        [Fact]
+        public void SupplierModuleSavesTheEditedSupplier()
+        {
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            Assert.NotNull(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var supplier = new Supplier(new __Usual[] { new __Usual(project) });
+            supplier.Name = "Supplier " + unique;
+            Assert.True(supplier.Save());
+            var control = (ixlaVik.GaltenixAppControl)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ixlaVik.GaltenixAppControl));
+            var eFlags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            typeof(ProjectLibrary.AppControl).GetField("oAppData", eFlags).SetValue(control, appData);
+            typeof(ProjectLibrary.AppControl).GetField("oLoggedInUser", eFlags).SetValue(control, project.User);
+            control.InitManagers(project);
+            appData.InitActions();
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var window = new global::ProjectWindow(__Usual._NIL, control, project);
+            try
+            {
+                window.OnOpen();
+                window.OpenSupplierViewWindow();
+                var view = Assert.IsType<global::SupplierViewWindow>(window.GetModule("SUPPLIERVIEW"));
+                view.oSLE.TextValue = unique;
+                view.Search(unique);
+                var list = (global::SupplierListWindow)__Usual.ToObject(view.GetPaneClient(1));
+                Assert.Equal(1, (int)list.Items.Length);
+                var listed = (Supplier)__Usual.ToObject(list.Items[0]);
+                Assert.Equal(supplier.ID, listed.ID);
+                // What choosing the row does (the list's selection under Mono needs a shown list).
+                Assert.True(view.Load(listed));
+                var detail = (global::SupplierDetailTabWindow)__Usual.ToObject(view.GetPaneClient(2));
+                Assert.Same(listed, detail.Supplier);
+                var name = (global::GUIElement)typeof(global::SupplierDetailTabWindow).GetField("oName", eFlags).GetValue(detail);
+                Assert.Equal("Supplier " + unique, (string)name.Value);
+                name.Value = "Edited " + unique;
+                Assert.True(detail.Save());
+                var q = new SQLQuery(project.Connection, "SELECT name FROM supplier WHERE supplier_id=?", new __Array(new __Usual[] { supplier.ID }));
+                Assert.Equal("Edited " + unique, q.FieldGetStringByName("name"));
+                q.Close();
+                Assert.Equal("Edited " + unique, ((Vulcan.VO.ListViewItem)__Usual.ToObject(list.ListView.GetItemAttributes(1))).GetText(new __Symbol("NAME")));
+                Assert.True((bool)view.QueryClose());
+                Assert.False(window.SupplierViewIsActive);
+            }
+            finally
+            {
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "DELETE FROM supplier WHERE supplier_id=?", new __Array(new __Usual[] { supplier.ID })).Close();
+            }
+        }
     }
 }

@@ -6,6 +6,11 @@ using VulcanRTFuncs;
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
 public class SupplierTenderGroupRelationListWndow : DBRecordListWindow
 {
+	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { "oOwner", "oProject" })]
+	public SupplierTenderGroupRelationListWndow(params Vulcan.__Usual[] a) : base(a)
+	{
+	}
+
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
 	public override void Delete(params Vulcan.__Usual[] args)
 	{

@@ -10,8 +10,26 @@ public class SupplierViewWindow : FixedSplitWindow
 	public OneBandSearchSLE oSLE;
 	protected Project oProject;
 
+	/// <summary>
+	/// The supplier module (ProjectWindow.OpenSupplierViewWindow): the quick search on top, the
+	/// supplier list on the left and the chosen supplier's pages on the right. (oOwner, oProject)
+	/// </summary>
+	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { "oOwner", "oProject" })]
+	public SupplierViewWindow(params Vulcan.__Usual[] a) : base(a)
+	{
+		oProject = (Project)Vulcan.__Usual.ToObject(a[1]);
+		this.Caption = Torvoza.Galtenix.Language.Language.GetLang("LANG_SUPPLIER");
+		this.Layout = new Vulcan.VO.Dimension(new Vulcan.__Usual[] { 2, 1 });
+		this.SetPaneSize(new Vulcan.__Usual[] { new Vulcan.VO.Dimension(new Vulcan.__Usual[] { 320, 0 }), 1 });
+		oSLE = new OneBandSearchSLE(this);
+		oListWindow = new SupplierListWindow(this, new Vulcan.__Usual(oProject));
+		oDetailWindow = new SupplierDetailTabWindow(this, new Vulcan.__Usual(oProject));
+		this.SetPaneClient(oListWindow, 1);
+		this.SetPaneClient(oDetailWindow, 2);
+	}
+
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-	public override void Add(params Vulcan.__Usual[] args)
+	public virtual void Add(params Vulcan.__Usual[] args)
 	{
 		// The new supplier is only loaded into the detail pane. It reaches the list later through
 		// SupplierChanged, once IsNew is handled there.
@@ -21,14 +39,14 @@ public class SupplierViewWindow : FixedSplitWindow
 		// the page.
 		if (oDetailWindow.TabControl.SelectedTab != (Vulcan.__Usual)new Vulcan.__Symbol("DETAIL"))
 		{
-			oDetailWindow.TabControl.SelectTab(new Vulcan.__Usual[] { (Vulcan.__Usual)new Vulcan.__Symbol("DETAIL") });
+			oDetailWindow.TabControl.SelectTab(new Vulcan.__Symbol("DETAIL"));
 		}
 
 		this.Load(oSup);
 		Functions.__InternalSend(oDetailWindow.TabControl.CurrentPage, "SetFocus", new Vulcan.__Usual[0]);
 	}
 
-	public override void AddSupplier(Supplier oS)
+	public virtual void AddSupplier(Supplier oS)
 	{
 		oListWindow.Add(oS);
 	}
@@ -37,7 +55,7 @@ public class SupplierViewWindow : FixedSplitWindow
 	/// The record shown in the detail pane is saved before the next one replaces it, so switching
 	/// rows never drops edits. Returns false while no detail window exists.
 	/// </summary>
-	public override bool Load(DBItem oItem)
+	public virtual bool Load(DBItem oItem)
 	{
 		// save detail item
 		if (!Functions.Empty(Vulcan.__Usual.op_Implicit((object)oDetailWindow)))
@@ -62,12 +80,12 @@ public class SupplierViewWindow : FixedSplitWindow
 	}
 
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] {})]
-	public override void Remove(params Vulcan.__Usual[] args)
+	public virtual void Remove(params Vulcan.__Usual[] args)
 	{
 		oListWindow.Delete(new Vulcan.__Usual[0]);
 	}
 
-	public override void SupplierChanged(Supplier oSupplier)
+	public virtual void SupplierChanged(Supplier oSupplier)
 	{
 		// New suppliers are added as list rows, and existing ones only have their row updated.
 		// This keeps a saved new record from being shown twice.
@@ -81,7 +99,7 @@ public class SupplierViewWindow : FixedSplitWindow
 		}
 	}
 
-	public override void Search(string cSearch)
+	public virtual void Search(string cSearch)
 	{
 		// The search text is not passed on here; the list's own refresh decides the rows.
 		oListWindow.RefreshListView(new Vulcan.__Usual[0]);

@@ -92,6 +92,16 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
             };
             oWelcomePanel.Controls.Add(oButton);
         }
+        // The suppliers (SupplierViewWindow), with the purchase rights the purchase module needs.
+        if (oProject.User.TenderRights <= 3)
+        {
+            var oSupplierButton = new System.Windows.Forms.Button();
+            oSupplierButton.Text = Language.GetLang("LANG_SUPPLIER");
+            oSupplierButton.Width = 200;
+            oSupplierButton.Height = 32;
+            oSupplierButton.Click += (s, e) => OpenSupplierViewWindow();
+            oWelcomePanel.Controls.Add(oSupplierButton);
+        }
         // The settings (SettingsWindow, a child of this window: its Close refreshes the open modules).
         var oSettingsButton = new System.Windows.Forms.Button();
         oSettingsButton.Text = Language.GetLang("LANG_PREFERENCES");
@@ -385,5 +395,18 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
     public virtual void OpenArticleWindow(Article oArticle)
     {
         ((ArticleManager)oProject.ArticleManager).OpenArticle(oArticle, null);
+    }
+
+    /// <summary>The supplier module (suppliers and their tender groups).</summary>
+    public virtual void OpenSupplierViewWindow()
+    {
+        _OpenModule("SUPPLIERVIEW", () => new SupplierViewWindow(this, new __Usual(oProject)));
+    }
+
+    /// <summary>The supplier module tells its closing here (false), as the standard-room and article modules do.</summary>
+    public virtual bool SupplierViewIsActive
+    {
+        get { return GetModule("SUPPLIERVIEW") != null; }
+        set { if (!value) aModules.Remove("SUPPLIERVIEW"); }
     }
 }

@@ -682,6 +682,8 @@ namespace Vulcan.VO
         public bool Checked { get { return Item.Checked; } set { Item.Checked = value; } }
         public bool Focused { get { return Item.Focused; } set { Item.Focused = value; } }
         public int StateImageIndex { get { return Item.StateImageIndex + 1; } set { Item.StateImageIndex = value - 1; } }
+        /// <summary>Whether the row is drawn in bold (VO ListViewItem:Bold).</summary>
+        public bool Bold { get { return Item.Font != null && Item.Font.Bold; } set { Item.Font = new SD.Font(Item.Font ?? SWF.Control.DefaultFont, value ? SD.FontStyle.Bold : SD.FontStyle.Regular); } }
     }
 
     public partial class ListView
@@ -1083,6 +1085,20 @@ namespace Vulcan.VO
             Strip.Items.Insert(pos, host);
             _bands[symName.ToString()] = host;
             return true;
+        }
+        /// <summary>ShowBand(nBand, lShow): shows or hides the nBand-th band (from 1, in the order on the tool bar) with its label; false when there is no such band.</summary>
+        public virtual bool ShowBand(__Usual nBand, __Usual lShow)
+        {
+            bool lOn = lShow.IsNil || (bool)lShow;
+            int n = 0;
+            for (int i = 0; i < Strip.Items.Count; i++)
+            {
+                if (!(Strip.Items[i] is SWF.ToolStripControlHost) || ++n != (int)nBand) continue;
+                Strip.Items[i].Visible = lOn;
+                if (i > 0 && Strip.Items[i - 1] is SWF.ToolStripLabel) Strip.Items[i - 1].Visible = lOn;
+                return true;
+            }
+            return false;
         }
     }
 

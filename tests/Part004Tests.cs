@@ -737,8 +737,9 @@ namespace Galtenix.Tests
         {
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
             string cFlag = "ZF" + unique, cType = "ZT" + unique, cZone = "Z" + unique;
-            var admin = OpenProject("1");
-            Action<string, object[]> exec = (sql, args) => new SQLQuery(admin.Connection, sql, new __Array(Array.ConvertAll(args, a => a is int ? (__Usual)(int)a : (__Usual)(string)a))).Close();
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            Action<string, object[]> exec = (sql, args) => new SQLQuery(project.Connection, sql, new __Array(Array.ConvertAll(args, a => a is int ? (__Usual)(int)a : (__Usual)(string)a))).Close();
             exec("INSERT INTO rfp_flag (flag_no, name, flag_position) VALUES (?,?,1)", new object[] { cFlag, "Zone flag" });
             exec("INSERT INTO rfp_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", new object[] { cFlag });
             foreach (string cElement in new[] { "1", "2" })
@@ -750,7 +751,7 @@ namespace Galtenix.Tests
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
             try
             {
-                Project project = OpenProject("1");
+                appData.InvalidateRFPWindowCache();
                 var zoneType = new ZoneType(0, cType, new __Usual(project));
                 var zone = new Zone(0, cZone, cType, project);
                 zoneType.AppendChild(zone);
@@ -974,6 +975,84 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
+        /// The room list's IFC data view (ShowIfcData) on a room level: the level's rooms are listed linked to the
+        /// model spaces with their function number, followed by the model's spaces no room carries whose number
+        /// is under the level's number (not those of other levels); the row images tell a linked room (8), a room
+        /// without a space (its requirement type + 1) and a space without a room (7).
+        /// </summary>
+        [Fact]
+        public void RoomListIfcDataViewListsTheLevelsRoomsWithTheirSpacesAndTheLevelsSpacesWithoutRooms()
+        {
+            Project project = OpenProject("1");
+            project.AppData.InitActions();
+            string cNo = new Random().Next(100000, 999999).ToString();
+            var level = new RoomLevel(0, "Level " + cNo, project, cNo, 0);
+            Assert.True(level.Save());
+            int nLinked = Insert(project, "INSERT INTO room (level, room_func_no, name) VALUES (?, ?, ?) RETURNING id", level.ID, cNo + "01", "Lab");
+            int nAlone = Insert(project, "INSERT INTO room (level, room_func_no, name) VALUES (?, ?, ?) RETURNING id", level.ID, cNo + "02", "Office");
+            string cIfc = "ISO-10303-21;\nHEADER;\nFILE_DESCRIPTION((''),'2;1');\nFILE_NAME('m.ifc','2020-01-01T00:00:00',(''),(''),'','','');\nFILE_SCHEMA(('IFC2X3'));\nENDSEC;\nDATA;\n" +
+                "#1=IFCOWNERHISTORY($,$,$,.ADDED.,$,$,$,1217620436);\n" +
+                "#10=IFCSPACE('1aB2cD3eF4gH5iJ6kL7mN8',#1,'" + cNo + "01',$,$,$,$,'Lab space',.ELEMENT.,.INTERNAL.,$);\n" +
+                "#11=IFCSPACE('2aB2cD3eF4gH5iJ6kL7mN8',#1,'" + cNo + "99',$,$,$,$,'Store',.ELEMENT.,.INTERNAL.,$);\n" +
+                "#12=IFCSPACE('3aB2cD3eF4gH5iJ6kL7mN8',#1,'X" + cNo + "',$,$,$,$,'Elsewhere',.ELEMENT.,.INTERNAL.,$);\nENDSEC;\nEND-ISO-10303-21;\n";
+            string cStore = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "p004ifc-" + Guid.NewGuid().ToString("N"));
+            string cConfig = "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                // A model with the three spaces, and the project's session on it with a configuration reading the
+                // function number from the space's Name.
+                var oConfiguration = new IfcConfiguration(cConfig, project.Connection);
+                oConfiguration.AddAttribute(new IfcConfigurationAttribute("RoomFunctionNumber", "CORE", "Name", false, "String", "IfcSpace"));
+                oConfiguration.AddAttribute(new IfcConfigurationAttribute("Name", "CORE", "LongName", false, "String", "IfcSpace"));
+                Assert.True(oConfiguration.Save(project.Connection));
+                Environment.SetEnvironmentVariable("EDMI_STANDIN_HOME", cStore);
+                var oQuery = new edmiNET.edmiCOM.RemoteQuery();
+                oQuery.InitialiseForTCP("galtenix_admin", "galtenix", "galtenix", 9090, "localhost", "galteNix");
+                var oAdmin = new edmiNET.edmiCOM.RemoteAdmin();
+                oAdmin.UseRemoteQuerySettings(oQuery);
+                oAdmin.CreateRepository("Workspace");
+                oQuery.CreateModel("Workspace", "Model", "IFC2X3");
+                string cFile = System.IO.Path.Combine(cStore, "spaces.ifc");
+                System.IO.File.WriteAllText(cFile, cIfc);
+                oQuery.SetQueryArgumentString(1, "Workspace", edmiNET.EDMIVBLib.tagSdaiPrimitiveType.eSdaiSTRING);
+                oQuery.SetQueryArgumentString(2, "Model", edmiNET.EDMIVBLib.tagSdaiPrimitiveType.eSdaiSTRING);
+                oQuery.SetQueryArgumentString(3, cFile, edmiNET.EDMIVBLib.tagSdaiPrimitiveType.eSdaiSTRING);
+                Assert.Equal(0, oQuery.ExecuteQuery("IFCSegmentFunctions", "MergeSegments", "", 0, "", 0, 0).GetLastError);
+                oQuery.Repository = "Workspace";
+                oQuery.Model = "Model";
+                project.EDM = new EDMIConnection(new EDMIQueryExecInfo { Username = TestDb.Username }) { Query = oQuery, ConnectionType = EDMConnectionType.ModelServer, Configuration = IfcConfiguration.GetConfiguration(project.Connection, cConfig) };
+
+                var list = new global::RoomItemListWindow(shell, new __Usual(project), __Usual._NIL);
+                list.ShowIfcData = true;
+                Assert.True(list.Load(new RoomLevel(level.ID, "", project, "", 0), true));
+                Assert.Equal(3, (int)list.Items.Length);
+                var oLab = (Room)__Usual.ToObject(list.Items[0]);
+                var oOffice = (Room)__Usual.ToObject(list.Items[1]);
+                var oStore = (IfcSpace)__Usual.ToObject(list.Items[2]);
+                Assert.Equal(nLinked, oLab.ID);
+                Assert.Equal("Lab space", oLab.IfcSpace.Name);
+                Assert.Equal(nAlone, oOffice.ID);
+                Assert.Null(oOffice.IfcSpace);
+                Assert.Equal("Store", oStore.Name);
+                Assert.Null(oStore.Room);
+                Assert.Equal(8, list.GetImageIndex(oLab));
+                Assert.Equal(oOffice.RFPType + 1, list.GetImageIndex(oOffice));
+                Assert.Equal(7, list.GetImageIndex(oStore));
+            }
+            finally
+            {
+                project.EDM = null;
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                Environment.SetEnvironmentVariable("EDMI_STANDIN_HOME", null);
+                if (System.IO.Directory.Exists(cStore)) System.IO.Directory.Delete(cStore, true);
+                IfcConfiguration.DeleteConfiguration(cConfig, project.Connection);
+            }
+        }
+
+        /// <summary>
         /// C8 (C3's standard room entry): the project window opens the standard room module once; its list finds the
         /// test's standard room by the quick search, choosing it shows it in the tab window, and closing the module tells
         /// the project window it is gone (StandardRoomWindowIsActive).
@@ -1022,7 +1101,106 @@ namespace Galtenix.Tests
                 new SQLQuery(project.Connection, "DELETE FROM standard_room WHERE id=?", new __Array(new __Usual[] { room.ID })).Close();
             }
         }
-    
+
+        /// <summary>
+        /// C13 rule edit: in the integrity rule window (IntegretyRuleEditWindow, IntegrityRuleListWindow's Add) the
+        /// room requirement field and the equipment field are chosen in the two field trees, then operator and
+        /// severity; OK stores the rule in rfp_article_constraint.
+        /// </summary>
+        [Fact]
+        public void IntegrityRuleIsMadeFromTheTwoChosenFields()
+        {
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            string cRfpFlag = "RF" + unique, cArticleFlag = "AF" + unique;
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            Action<string, string> exec = (sql, flag) => new SQLQuery(project.Connection, sql, new __Array(new __Usual[] { flag })).Close();
+            foreach (var pair in new[] { new[] { "rfp", cRfpFlag }, new[] { "article", cArticleFlag } })
+            {
+                exec("INSERT INTO " + pair[0] + "_flag (flag_no, name, flag_position) VALUES (?,'Flag',1)", pair[1]);
+                exec("INSERT INTO " + pair[0] + "_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", pair[1]);
+                exec("INSERT INTO " + pair[0] + "_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1','1','Element',1)", pair[1]);
+                exec("INSERT INTO " + pair[0] + "_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Count','N',1)", pair[1]);
+            }
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            try
+            {
+                appData.InvalidateRFPWindowCache();
+                appData.InvalidateArticleWindowCache();
+                var win = new global::IntegretyRuleEditWindow(new __Usual(new Vulcan.VO.ShellWindow()), new __Usual(project));
+                var trees = new System.Collections.Generic.List<System.Windows.Forms.TreeView>();
+                Action<System.Windows.Forms.Control> find = null;
+                find = c => { if (c is System.Windows.Forms.TreeView) trees.Add((System.Windows.Forms.TreeView)c); foreach (System.Windows.Forms.Control child in c.Controls) find(child); };
+                win.Show();
+                find(win.Form);
+                Assert.Equal(2, trees.Count);
+                // The room requirement tree first, the equipment tree second; the window reads the chosen nodes.
+                foreach (var pick in new[] { Tuple.Create(trees[0], cRfpFlag), Tuple.Create(trees[1], cArticleFlag) })
+                    pick.Item1.SelectedNode = System.Linq.Enumerable.Single(System.Linq.Enumerable.Cast<System.Windows.Forms.TreeNode>(pick.Item1.Nodes), n => ((FlagCache)n.Tag).FlagNo == pick.Item2).Nodes[0].Nodes[0].Nodes[0];
+                win.RFPFieldChoosen();
+                win.ArticleFieldChoosen();
+                win.F_operator = "<=";
+                win.FIELDPUT(new __Symbol("CB_SEVERITY"), "2");
+                win.PB_Ok();
+                var q = new SQLQuery(project.Connection, "SELECT rfp_field_no, article_flag_no, operator, severity FROM rfp_article_constraint WHERE rfp_flag_no=?", new __Array(new __Usual[] { cRfpFlag }));
+                Assert.False(q.EOF);
+                Assert.Equal(cArticleFlag, q.FieldGetStringByName("article_flag_no"));
+                Assert.Equal("<=", q.FieldGetStringByName("operator"));
+                Assert.Equal(2, q.FieldGetIntByName("severity"));
+                q.Close();
+            }
+            finally
+            {
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                exec("DELETE FROM rfp_article_constraint WHERE rfp_flag_no=?", cRfpFlag);
+                foreach (var pair in new[] { new[] { "rfp", cRfpFlag }, new[] { "article", cArticleFlag } })
+                    foreach (string cTable in new[] { "_field", "_group_element", "_group", "_flag" })
+                        exec("DELETE FROM " + pair[0] + cTable + " WHERE flag_no=?", pair[1]);
+            }
+        }
+
+
+        /// <summary>
+        /// C8 dependent rooms: a template's "dependent rooms" list (DependentRFPListWindow, as RFPTemplateWindow opens it)
+        /// lists the rooms whose requirements were made from that template and no other room.
+        /// </summary>
+        [Fact]
+        public void TemplatesDependentRoomsAreTheRoomsMadeFromIt()
+        {
+            Project project = OpenProject("1");
+            project.RoomManager = new global::RoomManager(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var template = new StandardRoom(0, project);
+            template.Name = "Template " + unique;
+            Assert.True(template.Save());
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save());
+            Room derived = Room.Create(level);
+            derived.Name = "Derived " + unique;
+            Assert.True(derived.Save());
+            Room other = Room.Create(level);
+            other.Name = "Other " + unique;
+            Assert.True(other.Save());
+            new SQLQuery(project.Connection, "UPDATE room SET rfp_standard_room=?, rfp_type='2' WHERE id=?", new __Array(new __Usual[] { template.ID, derived.ID })).Close();
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                var win = new global::DependentRFPListWindow(new __Usual(shell), new __Usual(project));
+                win.ChangeRoom(template);
+                var names = new System.Collections.Generic.List<string>();
+                foreach (__Usual uRoom in win.Items)
+                    names.Add(((Room)__Usual.ToObject(uRoom)).Name);
+                Assert.Equal(new[] { "Derived " + unique }, names);
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { level.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID })).Close();
+            }
+        }
 
         /// <summary>
         /// C18: the project window opens the supplier module; the quick search lists the test's supplier, choosing it

@@ -1204,8 +1204,9 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// C18: the project window opens the supplier module; the quick search lists the test's supplier, choosing it
-        /// shows it on the detail page, a name typed there is saved to the database by the page's Save (the list row
-        /// too), and closing the module tells the project window it is gone (SupplierViewIsActive).
+        /// shows it on the detail page and its tender group on the tender group page, a name typed there is saved to the
+        /// database by the page's Save (the list row too), and closing the module tells the project window it is gone
+        /// (SupplierViewIsActive).
         /// </summary>
         [Fact]
         public void SupplierModuleSavesTheEditedSupplier()
@@ -1217,6 +1218,10 @@ namespace Galtenix.Tests
             var supplier = new Supplier(new __Usual[] { new __Usual(project) });
             supplier.Name = "Supplier " + unique;
             Assert.True(supplier.Save());
+            var group = new SQLQuery(project.Connection, "INSERT INTO article_tender_structure (name, depth, parent, no) VALUES (?, 1, 0, 1) RETURNING level_id", new __Array(new __Usual[] { "Group " + unique }));
+            int nGroup = group.FieldGetIntByName("level_id");
+            group.Close();
+            new SQLQuery(project.Connection, "INSERT INTO supplier_tendergroup_map (supplier_id, tender_group_id, supplier_contact) VALUES (?, ?, 0)", new __Array(new __Usual[] { supplier.ID, nGroup })).Close();
             var control = (ixlaVik.GaltenixAppControl)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ixlaVik.GaltenixAppControl));
             var eFlags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
             typeof(ProjectLibrary.AppControl).GetField("oAppData", eFlags).SetValue(control, appData);
@@ -1240,6 +1245,9 @@ namespace Galtenix.Tests
                 Assert.True(view.Load(listed));
                 var detail = (global::SupplierDetailTabWindow)__Usual.ToObject(view.GetPaneClient(2));
                 Assert.Same(listed, detail.Supplier);
+                var groups = (global::SupplierTenderGroupRelationListWndow)__Usual.ToObject(detail.TabControl.GetTabPage(new __Symbol("TENDERGROUPS")));
+                Assert.Equal(1, groups.ListView.ItemCount);
+                Assert.Equal("Group " + unique, ((Vulcan.VO.ListViewItem)__Usual.ToObject(groups.ListView.GetItemAttributes(1))).GetText(new __Symbol("TENDERGROUP_NAME")));
                 var name = (global::GUIElement)typeof(global::SupplierDetailTabWindow).GetField("oName", eFlags).GetValue(detail);
                 Assert.Equal("Supplier " + unique, (string)name.Value);
                 name.Value = "Edited " + unique;
@@ -1255,6 +1263,8 @@ namespace Galtenix.Tests
             {
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "DELETE FROM supplier_tendergroup_map WHERE tender_group_id=?", new __Array(new __Usual[] { nGroup })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article_tender_structure WHERE level_id=?", new __Array(new __Usual[] { nGroup })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM supplier WHERE supplier_id=?", new __Array(new __Usual[] { supplier.ID })).Close();
             }
         }

@@ -777,9 +777,10 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C11 article tree and search: the articles module (ArticleViewWindow, opened as ProjectWindow opens it)
-        /// lists the articles of the level selected in its tree, not those of another level; a quick search lists the
-        /// matching articles under a temporary SEARCH node, which goes when a level is selected again.
+        /// C11 article tree and search (C10 occurrences): the articles module (ArticleViewWindow, opened as ProjectWindow
+        /// opens it) lists the articles of the level selected in its tree, not those of another level; the selected
+        /// article's occurrences pane lists the room it is planned in; a quick search lists the matching articles under a
+        /// temporary SEARCH node, which goes when a level is selected again.
         /// </summary>
         [Fact]
         public void ArticleModuleListsTheArticlesOfTheSelectedLevelAndSearches()
@@ -800,6 +801,14 @@ namespace Galtenix.Tests
                 aArticles[i].Name = (i == 1 ? "Chair " : "Table ") + unique;
                 Assert.True(aArticles[i].Save());
             }
+            var roomLevel = new RoomLevel(0, "Rooms " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(roomLevel.Save());
+            Room room = Room.Create(roomLevel);
+            room.Name = "Room " + unique;
+            Assert.True(room.Save());
+            var occurrence = (RoomArticleOccurrence)room.CreateOccurrence(aArticles[1], room, project.RoomPreferencesManager.EquipmentListTypes[0]);
+            occurrence.Quantity = 2;
+            Assert.True(occurrence.Save());
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
             var shell = new Vulcan.VO.ShellWindow();
             try
@@ -811,6 +820,9 @@ namespace Galtenix.Tests
                 var list = (global::ArticleListWindow)__Usual.ToObject(view.GetPaneClient(2));
                 Assert.True(tree.SelectItem(VulcanRTFuncs.Functions.String2Symbol("ArticleLevel" + nLevel)));
                 Assert.Equal(new[] { "Chair " + unique, "Table " + unique }, Names(list));
+                list.ChangeSelectionTo(aArticles[1]);
+                var occurrences = (global::ArticleRoomOccurrenceListWindow)__Usual.ToObject(view.GetPaneClient(5));
+                Assert.Equal(room.ID, ((RoomArticleOccurrence)__Usual.ToObject(occurrences.Items.__GetElement(0))).Room.ID);
                 view.Search("chair " + unique);
                 Assert.Equal(new[] { "Chair " + unique }, Names(list));
                 Assert.False(tree.GetItemAttributes(new __Symbol("SEARCH")).IsNil);
@@ -822,6 +834,9 @@ namespace Galtenix.Tests
             {
                 shell.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "DELETE FROM article_room_quantity WHERE room_id=?", new __Array(new __Usual[] { room.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { roomLevel.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { roomLevel.ID })).Close();
                 foreach (Article article in aArticles)
                     new SQLQuery(project.Connection, "DELETE FROM article WHERE article_id=?", new __Array(new __Usual[] { article.ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM article_func_structure WHERE level_id IN (?, ?)", new __Array(new __Usual[] { nLevel, nOther })).Close();
@@ -1199,6 +1214,76 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { level.ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID })).Close();
+            }
+        }
+
+        /// <summary>
+        /// C6 the room list's requirements sub menu (RFPCreationMenu, from the client's action table, InitActions): for
+        /// a selected room whose requirements come from a standard room it offers "derived" but not "standard"; choosing
+        /// "derived" runs the room list's CreateDerivedRFP through its MenuCommand, which (confirmed) makes the room's
+        /// requirements derived from that standard room.
+        /// </summary>
+        [Fact]
+        public void RoomListRequirementsMenuMakesTheSelectedRoomsRequirementsDerived()
+        {
+            Project project = OpenProject("1");
+            project.AppData.InitActions();
+            project.RoomManager = new global::RoomManager(project);
+            project.ReportManager = new global::JrxmlReportManager(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var template = new StandardRoom(0, project);
+            template.Name = "Template " + unique;
+            Assert.True(template.Save());
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save());
+            Room room = Room.Create(level);
+            room.Name = "Room " + unique;
+            Assert.True(room.Save());
+            room.CreateStandardRFP(template.ID);
+            Assert.Equal(2, room.RFPType);
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                var list = new global::RoomViewWindow(shell, new __Usual(project)).RoomListWindow;
+                Assert.True(list.Load(new RoomLevel(level.ID, "", project, "", 0), true));
+                // The list view's window exists (as when shown), so that its selection can be read.
+                Assert.NotEqual(IntPtr.Zero, list.ListView.Surface.Handle);
+                list.ListView.SelectItem(1);
+                // The menu opens: the list builds it (MenuInit), then the requirements sub menu opens.
+                var menu = (global::_Menu)list.ListView.ContextMenu;
+                list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                System.Windows.Forms.ToolStripMenuItem rfp = null;
+                foreach (System.Windows.Forms.ToolStripItem item in menu.Items)
+                    if (item.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_RFP")) rfp = (System.Windows.Forms.ToolStripMenuItem)item;
+                Assert.NotNull(rfp);
+                rfp.DropDown.Show(0, 0);
+                System.Windows.Forms.ToolStripItem derived = null, standard = null;
+                foreach (System.Windows.Forms.ToolStripItem item in rfp.DropDownItems)
+                {
+                    if (item.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_CHANGE_RFP_TO_DERIVED_FROM_STANDARD")) derived = item;
+                    if (item.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_CHANGE_RFP_TO_STANDARD_FROM_DERIVED")) standard = item;
+                }
+                rfp.DropDown.Close();
+                Assert.Equal(6, rfp.DropDownItems.Count);
+                Assert.True(derived.Enabled);
+                Assert.False(standard.Enabled);
+                derived.PerformClick();
+                var q = new SQLQuery(project.Connection, "SELECT rfp_type, rfp_standard_room FROM room WHERE id=?", new __Array(new __Usual[] { room.ID }));
+                Assert.Equal(3, q.FieldGetIntByName("rfp_type"));
+                Assert.Equal(template.ID, q.FieldGetIntByName("rfp_standard_room"));
+                q.Close();
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+                foreach (string cSql in new[] { "DELETE FROM rfp_data_room WHERE room=?", "DELETE FROM room WHERE id=?" })
+                    new SQLQuery(project.Connection, cSql, new __Array(new __Usual[] { room.ID }), false).Close();
+                new SQLQuery(project.Connection, "DELETE FROM standard_room WHERE id=?", new __Array(new __Usual[] { template.ID }), false).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID }), false).Close();
             }
         }
 

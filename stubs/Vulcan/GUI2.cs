@@ -684,6 +684,16 @@ namespace Vulcan.VO
         public int StateImageIndex { get { return Item.StateImageIndex + 1; } set { Item.StateImageIndex = value - 1; } }
         /// <summary>Whether the row is drawn in bold (VO ListViewItem:Bold).</summary>
         public bool Bold { get { return Item.Font != null && Item.Font.Bold; } set { Item.Font = new SD.Font(Item.Font ?? SWF.Control.DefaultFont, value ? SD.FontStyle.Bold : SD.FontStyle.Regular); } }
+        /// <summary>Puts the texts set before the item was in a list (SetText then had no columns to find) into their columns' cells.</summary>
+        internal void __PlaceTexts()
+        {
+            foreach (KeyValuePair<string, string> kv in _texts.ToArray())
+            {
+                int i = Col(kv.Key);
+                while (Item.SubItems.Count <= i) Item.SubItems.Add("");
+                Item.SubItems[i].Text = kv.Value;
+            }
+        }
     }
 
     public partial class ListView
@@ -710,6 +720,7 @@ namespace Vulcan.VO
         {
             ListViewItem it = (ListViewItem)__Usual.ToObject(oItem);
             it.Owner = this;
+            it.__PlaceTexts();
             foreach (ListViewColumn c in _columns) c.__ValueList.Add(it.GetValue(c.NameSym.ToString()));
             List.Items.Add(it.Item);
             it.ValueIndex = List.Items.Count;
@@ -731,6 +742,7 @@ namespace Vulcan.VO
             if (i < 0 || i >= List.Items.Count) return AddItem(oItem);
             ListViewItem it = (ListViewItem)__Usual.ToObject(oItem);
             it.Owner = this;
+            it.__PlaceTexts();
             foreach (ListViewColumn c in _columns) c.__ValueList.Add(it.GetValue(c.NameSym.ToString()));
             it.ValueIndex = _columns.Count > 0 ? _columns[0].__ValueList.Length : List.Items.Count + 1;
             List.Items.Insert(i, it.Item);
@@ -1086,6 +1098,8 @@ namespace Vulcan.VO
             if (c.Surface.Parent != null) c.Surface.Parent.Controls.Remove(c.Surface);
             if (nMinWidth.IsNumeric) c.Surface.Width = Math.Max(c.Surface.Width, (int)nMinWidth);
             if (nMinHeight.IsNumeric) c.Surface.Height = Math.Max(c.Surface.Height, (int)nMinHeight);
+            // The band keeps the control's width (Mono sizes a hosted control to its preferred size, a few pixels for an edit).
+            c.Surface.MinimumSize = new SD.Size(c.Surface.Width, 0);
             SWF.ToolStripControlHost host = new SWF.ToolStripControlHost(c.Surface);
             int pos = nPos.IsNumeric && (int)nPos >= 0 ? Math.Min((int)nPos, Strip.Items.Count) : Strip.Items.Count;
             if (cText.UsualType == __Usual.STRING && ((string)cText).Length > 0) Strip.Items.Insert(pos++, new SWF.ToolStripLabel((string)cText));

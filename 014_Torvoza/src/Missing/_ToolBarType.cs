@@ -1,7 +1,8 @@
 /// <summary>
-/// The kinds of the client's drop-down tool bars, given where a _DropDownToolBar takes its
-/// permission group: Next is the previous/next tool bar of the list windows that step through
-/// another list (NextPrevDBRecordListWindow), whose buttons every user may use (group 888).
+/// The kinds of the client's tool bars, given where a tool bar takes its permission group
+/// (_DropDownToolBar(oProject, nPermissionGroup)). Next: the back/forward bar of the next/previous
+/// windows, whose buttons only move through a list the user already sees, so its group is the one
+/// _ToolBar._PermissionAddItem always allows (888).
 /// </summary>
 public static class _ToolBarType
 {

@@ -1322,6 +1322,73 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
+        /// C18: the project window opens the supplier module; the quick search lists the test's supplier, choosing it
+        /// shows it on the detail page and its tender group on the tender group page, a name typed there is saved to the
+        /// database by the page's Save (the list row too), and closing the module tells the project window it is gone
+        /// (SupplierViewIsActive).
+        /// </summary>
+        [Fact]
+        public void SupplierModuleSavesTheEditedSupplier()
+        {
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            Assert.NotNull(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var supplier = new Supplier(new __Usual[] { new __Usual(project) });
+            supplier.Name = "Supplier " + unique;
+            Assert.True(supplier.Save());
+            var group = new SQLQuery(project.Connection, "INSERT INTO article_tender_structure (name, depth, parent, no) VALUES (?, 1, 0, 1) RETURNING level_id", new __Array(new __Usual[] { "Group " + unique }));
+            int nGroup = group.FieldGetIntByName("level_id");
+            group.Close();
+            new SQLQuery(project.Connection, "INSERT INTO supplier_tendergroup_map (supplier_id, tender_group_id, supplier_contact) VALUES (?, ?, 0)", new __Array(new __Usual[] { supplier.ID, nGroup })).Close();
+            var control = (ixlaVik.GaltenixAppControl)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ixlaVik.GaltenixAppControl));
+            var eFlags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            typeof(ProjectLibrary.AppControl).GetField("oAppData", eFlags).SetValue(control, appData);
+            typeof(ProjectLibrary.AppControl).GetField("oLoggedInUser", eFlags).SetValue(control, project.User);
+            control.InitManagers(project);
+            appData.InitActions();
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var window = new global::ProjectWindow(__Usual._NIL, control, project);
+            try
+            {
+                window.OnOpen();
+                window.OpenSupplierViewWindow();
+                var view = Assert.IsType<global::SupplierViewWindow>(window.GetModule("SUPPLIERVIEW"));
+                view.oSLE.TextValue = unique;
+                view.Search(unique);
+                var list = (global::SupplierListWindow)__Usual.ToObject(view.GetPaneClient(1));
+                Assert.Equal(1, (int)list.Items.Length);
+                var listed = (Supplier)__Usual.ToObject(list.Items[0]);
+                Assert.Equal(supplier.ID, listed.ID);
+                // What choosing the row does (the list's selection under Mono needs a shown list).
+                Assert.True(view.Load(listed));
+                var detail = (global::SupplierDetailTabWindow)__Usual.ToObject(view.GetPaneClient(2));
+                Assert.Same(listed, detail.Supplier);
+                var groups = (global::SupplierTenderGroupRelationListWndow)__Usual.ToObject(detail.TabControl.GetTabPage(new __Symbol("TENDERGROUPS")));
+                Assert.Equal(1, groups.ListView.ItemCount);
+                Assert.Equal("Group " + unique, ((Vulcan.VO.ListViewItem)__Usual.ToObject(groups.ListView.GetItemAttributes(1))).GetText(new __Symbol("TENDERGROUP_NAME")));
+                var name = (global::GUIElement)typeof(global::SupplierDetailTabWindow).GetField("oName", eFlags).GetValue(detail);
+                Assert.Equal("Supplier " + unique, (string)name.Value);
+                name.Value = "Edited " + unique;
+                Assert.True(detail.Save());
+                var q = new SQLQuery(project.Connection, "SELECT name FROM supplier WHERE supplier_id=?", new __Array(new __Usual[] { supplier.ID }));
+                Assert.Equal("Edited " + unique, q.FieldGetStringByName("name"));
+                q.Close();
+                Assert.Equal("Edited " + unique, ((Vulcan.VO.ListViewItem)__Usual.ToObject(list.ListView.GetItemAttributes(1))).GetText(new __Symbol("NAME")));
+                Assert.True((bool)view.QueryClose());
+                Assert.False(window.SupplierViewIsActive);
+            }
+            finally
+            {
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "DELETE FROM supplier_tendergroup_map WHERE tender_group_id=?", new __Array(new __Usual[] { nGroup })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article_tender_structure WHERE level_id=?", new __Array(new __Usual[] { nGroup })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM supplier WHERE supplier_id=?", new __Array(new __Usual[] { supplier.ID })).Close();
+            }
+        }
+
+        /// <summary>
         /// C14: the purchase module opened as ProjectWindow does (OpenPurchaseWindow): choosing a tender in its tree
         /// shows the tender's occurrences page in the tab window — the tender article placed in a room above
         /// (TenderAOWin, with its tendered quantity) and, once that row is chosen, the room below (TenderOIRWin).

@@ -87,7 +87,7 @@ public partial class PurchaseTabWindow : DbItemTabWindow
 
 		// The item must load before the base window loads, otherwise false is returned.
 		bool lSuccess = base.Load(uItem, lForceReload);
-		lSuccess = _LoadOccurrencePage(oItem, lForceReload) && lSuccess;
+		lSuccess = _LoadPurchasePages(oItem, lForceReload) && lSuccess;
 
 		// Update window heading
 		oHeading.TextValue = AsString(IVarGet(__Usual.ToObject(uItem), "TypeText") + ": " + IVarGet(__Usual.ToObject(uItem), "Label"));

@@ -8,7 +8,7 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-public class TenderSendtListWindow : ListWindow
+public partial class TenderSendtListWindow : ListWindow
 {
     protected Project oProject;
 

@@ -8,7 +8,7 @@ using static Vulcan.__Usual;
 
 namespace galteNix
 {
-	public class TenderAnnouncmentListWindow : DBRecordListWindow
+	public partial class TenderAnnouncmentListWindow : DBRecordListWindow
 	{
 		protected Tender oTender;
 		public override void Add(DBRecord oItem)

@@ -8,7 +8,7 @@ using static Vulcan.__Usual;
 
 namespace galteNix
 {
-	public class TenderAnnouncmentWindow : ExportSplitWindow
+	public partial class TenderAnnouncmentWindow : ExportSplitWindow
 	{
 		protected TenderAnnouncmentListWindow oAnnouncments;
 		protected TenderSendtListWindow oSentTo;

@@ -4,12 +4,13 @@ using Torvoza.Galtenix.Classes;
 using Language = Torvoza.Galtenix.Language.Language;
 
 /// <summary>
-/// The fixed page of the purchase tab window (the part of PurchaseTabWindow the code lost): the
+/// The fixed pages of the purchase tab window (the part of PurchaseTabWindow the code lost): the
 /// item's occurrences on the first page, OCCURRENCES — a tender's in a TenderOccurrenceSplitWindow
 /// (TenderMainAOWin above, TenderOIRWin below; TenderMainAOWin sends NOTIFY to its owner's owner,
 /// which is this window), an order's in an OrderOccurrenceSplitWindow, an addition order's in an
 /// AdditionOrderArticleSplitWindow (their constructors take this owner, the project and a list type).
-/// Other items have no such page.
+/// Other items have no such page. A tender also has the page ANNOUNCEMENT (TenderAnnouncmentWindow:
+/// its announcements and the suppliers it was sent to; its Load takes a tender).
 /// </summary>
 public partial class PurchaseTabWindow
 {
@@ -58,5 +59,35 @@ public partial class PurchaseTabWindow
             oTabControl.SelectTab(new __Symbol("OCCURRENCES"));
         }
         return oOccurrenceSplitWindow.Load((LevelItem)oItem, lForce);
+    }
+
+    protected galteNix.TenderAnnouncmentWindow oAnnouncementWindow;
+
+    /// <summary>The announcement page of the tender shown (null for other items).</summary>
+    public virtual galteNix.TenderAnnouncmentWindow AnnouncementWindow
+    {
+        get { return oAnnouncementWindow; }
+    }
+
+    /// <summary>The item's fixed pages: its occurrence page, and a tender's announcement page (dropped for other items).</summary>
+    protected virtual bool _LoadPurchasePages(DBItem oItem, __Usual lForceReload)
+    {
+        bool lSuccess = _LoadOccurrencePage(oItem, lForceReload);
+        if (!(oItem is Tender))
+        {
+            if (oAnnouncementWindow != null)
+            {
+                oTabControl.DeleteTab(new __Symbol("ANNOUNCEMENT"));
+                oAnnouncementWindow.Destroy();
+                oAnnouncementWindow = null;
+            }
+            return lSuccess;
+        }
+        if (oAnnouncementWindow == null)
+        {
+            oAnnouncementWindow = new galteNix.TenderAnnouncmentWindow(this, new __Usual(oProject));
+            oTabControl.InsertTab(2, new __Symbol("ANNOUNCEMENT"), Language.GetLang("LANG_SENDT"), new __Usual(oAnnouncementWindow), 0);
+        }
+        return oAnnouncementWindow.Load((Tender)oItem, !lForceReload.IsNil && (bool)lForceReload) && lSuccess;
     }
 }

@@ -7,7 +7,8 @@ using Language = Torvoza.Galtenix.Language.Language;
 /// The fixed pages of the purchase tab window (the part of PurchaseTabWindow the code lost): the
 /// item's occurrences on the first page, OCCURRENCES — a tender's in a TenderOccurrenceSplitWindow
 /// (TenderMainAOWin above, TenderOIRWin below; TenderMainAOWin sends NOTIFY to its owner's owner,
-/// which is this window), an order's in an OrderOccurrenceSplitWindow, an addition order's in an
+/// which is this window), a tender group's in a TenderGroupOccurrenceSplitWindow, an order's in an
+/// OrderOccurrenceSplitWindow, an addition order's in an
 /// AdditionOrderArticleSplitWindow (their constructors take this owner, the project and a list type).
 /// Other items have no such page. A tender also has the page ANNOUNCEMENT (TenderAnnouncmentWindow:
 /// its announcements and the suppliers it was sent to; its Load takes a tender).
@@ -27,6 +28,8 @@ public partial class PurchaseTabWindow
     {
         if (oItem is Tender)
             return typeof(TenderOccurrenceSplitWindow);
+        if (oItem is TenderGroup)
+            return typeof(TenderGroupOccurrenceSplitWindow);
         if (oItem is AdditionOrder)
             return typeof(Torvoza.Galtenix.AdditionOrderArticleSplitWindow);
         if (oItem is Order)
@@ -51,6 +54,8 @@ public partial class PurchaseTabWindow
         {
             if (oType == typeof(TenderOccurrenceSplitWindow))
                 oOccurrenceSplitWindow = new TenderOccurrenceSplitWindow(this, oProject, null);
+            else if (oType == typeof(TenderGroupOccurrenceSplitWindow))
+                oOccurrenceSplitWindow = new TenderGroupOccurrenceSplitWindow(this, oProject, null);
             else if (oType == typeof(OrderOccurrenceSplitWindow))
                 oOccurrenceSplitWindow = new OrderOccurrenceSplitWindow(this, oProject, null);
             else

@@ -37,7 +37,7 @@ public class ConsignationDetailWindow : DBItemDetailWindow
 	}
 }
 
-public class ConsignationEquipmentSearchOptionWindow : DialogWindow
+public partial class ConsignationEquipmentSearchOptionWindow : DialogWindow
 {
     protected GUIElementDBItemContainer oContainer;
     protected ConsignationEquipmentSearchWindow oSearchWin;
@@ -72,7 +72,7 @@ public class ConsignationEquipmentSearchOptionWindow : DialogWindow
     }
 }
 
-public class ConsignationEquipmentSearchWindow : ConsignationEquipmentWindow
+public partial class ConsignationEquipmentSearchWindow : ConsignationEquipmentWindow
 {
     protected ConsignationEquipmentSearchOptionWindow oOptionWindow;
 
@@ -243,7 +243,7 @@ public class ConsignationOrderListWindow : LevelItemListWindow
     public override int GetImageIndex(DBRecord oItem)
     {
         // Addition orders get image 2 and every other item gets image 1.
-        if (VulcanRTFuncs.Functions.IsInstanceOfUsual((__Usual)oItem, "ADDITIONORDER"))
+        if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new __Usual(oItem), "ADDITIONORDER"))
         {
             return 2;
         }
@@ -313,7 +313,7 @@ public class ConsignationTabWindow : PurchaseTabWindow
         if (!VulcanRTFuncs.Functions.Empty(oItem) && VulcanRTFuncs.Functions.IsInstanceOf(__Usual.ToObject(oItem), "ORDER"))
         {
             LevelItem oOrder = (LevelItem)__Usual.ToObject(oItem);
-            ((TextControl)this.oHeading).TextValue = (__Usual)string.Concat(oOrder.TypeText, ": ", oOrder.Label);
+            ((TextControl)this.oHeading).TextValue = string.Concat(oOrder.TypeText, ": ", oOrder.Label);
         }
         return __Usual._NIL;
     }

@@ -14,7 +14,7 @@ using Functions = VulcanRTFuncs.Functions;
 namespace Torvoza.Galtenix.Classes
 {
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-	public class ConsignationOccurrenceTopWindow : DialogWindow
+	public partial class ConsignationOccurrenceTopWindow : DialogWindow
 	{
 		protected Project oProject;
 		
@@ -29,13 +29,13 @@ namespace Torvoza.Galtenix.Classes
 			{
 				return;
 			}
-			if (Functions.Empty((__Usual) this.oArticleWin.Order))
+			if (Functions.Empty(new __Usual(this.oArticleWin.Order)))
 			{
 				return;
 			}
             ConsignationEquipmentDetailDialog oDlg = new ConsignationEquipmentDetailDialog(this, this.oProject);
             // All equipment of the order is edited at once through a single accumulated record.
-            oDlg.LoadMultiple(new __Array(new __Usual[] { new ConsignationOrderLevelEquipmentAccumulated(__Usual._NIL, (Order)this.oArticleWin.Order, this.oProject) }));
+            oDlg.LoadMultiple(new __Array(new __Usual[] { new __Usual(new ConsignationOrderLevelEquipmentAccumulated(__Usual._NIL, (Order)this.oArticleWin.Order, this.oProject)) }));
 			oDlg.Show(3);
 			if (oDlg.Result == 1)
 			{

@@ -106,6 +106,43 @@ namespace Galtenix.Tests
                 Assert.False(File.Exists(Path.Combine(service.Folder, project.DatabaseName, "room_file", listed.ID.ToString())));
             }
         }
+        /// <summary>C24 in the client: the item's "pictures and documents" page adds a document (upload) and lists it.</summary>
+        [Fact]
+        public void DocumentsPageUploadsAndListsTheRoomsDocument()
+        {
+            using (var service = new FileServiceProcess())
+            {
+                System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false;
+                Project project = Part001Tests.OpenProject("1");
+                project.AppData.SetPreferenceValue("fileservice-url", service.Url);
+                project.FileServiceManager = new FileServiceManager(project);
+                string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+                var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+                Assert.True(level.Save(), "level");
+                Room room = Room.Create(level);
+                string source = Path.Combine(service.Folder, "note-" + unique + ".txt");
+                Directory.CreateDirectory(service.Folder);
+                File.WriteAllText(source, "note " + unique);
+                VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+                var shell = new Vulcan.VO.ShellWindow();
+                try
+                {
+                    var page = new global::PictureAndDocumentsTabPage(shell, project);
+                    page.Item = room;
+                    Assert.True(page.AddDocument(source));
+                    var file = (FileRecord001)__Usual.ToObject(room.GetFiles().__GetElement(0));
+                    Assert.Equal("note-" + unique + ".txt", file.Name);
+                    file.Delete();
+                    Assert.True(file.Save());
+                }
+                finally
+                {
+                    shell.Form.Close();
+                    VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                }
+            }
+        }
+
             [Fact]
         public void ArticleFamilyFileUploadedAndDownloaded()
         {

@@ -30,6 +30,53 @@ public class PictureAndDocumentsTabPage : TabDialogPage
         this.Form.Controls.Add(oSplit);
         oPictureList = _NewList(oSplit.Panel1, new string[] { "NOTE", "USER", "TIME" }, new string[] { "LANG_NOTE", "LANG_USER", "LANG_DATE" });
         oDocumentList = _NewList(oSplit.Panel2, new string[] { "NAME", "TYPE", "SIZE", "REVISION", "UPLOADEDBY" }, new string[] { "LANG_NAME", "LANG_TYPE", "LANG_SIZE", "LANG_REVISION", "LANG_UPLOADED_BY" });
+        // The documents' menu: add a file (uploaded to the file service), open one, delete one.
+        var oMenu = new System.Windows.Forms.ContextMenuStrip();
+        var oAdd = oMenu.Items.Add(Torvoza.Galtenix.Language.Language.GetLang("LANG_ADD"), null, (s, e) =>
+        {
+            var oDialog = new System.Windows.Forms.OpenFileDialog();
+            if (oDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                AddDocument(oDialog.FileName);
+        });
+        oMenu.Items.Add(Torvoza.Galtenix.Language.Language.GetLang("LANG_OPEN"), null, (s, e) => OpenDocument());
+        var oDelete = oMenu.Items.Add(Torvoza.Galtenix.Language.Language.GetLang("LANG_DELETE"), null, (s, e) => DeleteDocument());
+        oMenu.Opening += (s, e) => { oAdd.Enabled = !lReadOnly && oItem != null; oDelete.Enabled = !lReadOnly; };
+        oDocumentList.Surface.ContextMenuStrip = oMenu;
+    }
+
+    /// <summary>The document selected in the list; null when none is.</summary>
+    public virtual FileRecord SelectedDocument
+    {
+        get { return __Usual.ToObject(oDocumentList.GetSelectedItem()) is ListViewItem oLVI ? __Usual.ToObject(oLVI.Value) as FileRecord : null; }
+    }
+
+    /// <summary>Uploads cFile as a new document of the item and lists it; false when the upload fails.</summary>
+    public virtual bool AddDocument(string cFile)
+    {
+        bool lOk = oItem.NewFile().UploadFile(cFile, true);
+        Refresh();
+        return lOk;
+    }
+
+    /// <summary>Downloads the selected document and opens it with its program.</summary>
+    public virtual void OpenDocument()
+    {
+        FileRecord oFile = SelectedDocument;
+        string cPath = oFile == null ? null : oFile._DownloadFile(false);
+        if (!string.IsNullOrEmpty(cPath))
+            System.Diagnostics.Process.Start(cPath);
+    }
+
+    /// <summary>Deletes the selected document (its file on the file service too) and lists the rest.</summary>
+    public virtual bool DeleteDocument()
+    {
+        FileRecord oFile = SelectedDocument;
+        if (oFile == null)
+            return false;
+        oFile.Delete();
+        bool lOk = oFile.Save();
+        Refresh();
+        return lOk;
     }
 
     public PictureAndDocumentsTabPage(Window oOwner, Project oProject) : this(new __Usual(oOwner), new __Usual(oProject))

@@ -1391,7 +1391,7 @@ namespace Galtenix.Tests
         /// <summary>
         /// C14: the purchase module opened as ProjectWindow does (OpenPurchaseWindow): choosing a tender in its tree
         /// shows the tender's occurrences page in the tab window — the tender article placed in a room above
-        /// (TenderAOWin, with its tendered quantity) and, once that row is chosen, the room below (TenderOIRWin).
+        /// (TenderMainAOWin, with its tendered quantity) and, once that row is chosen, the room below (TenderOIRWin).
         /// </summary>
         [Fact]
         public void PurchaseModuleShowsTheOccurrencesOfTheChosenTender()

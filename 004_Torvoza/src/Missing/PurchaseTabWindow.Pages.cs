@@ -11,7 +11,8 @@ using Language = Torvoza.Galtenix.Language.Language;
 /// OrderOccurrenceSplitWindow, an addition order's in an
 /// AdditionOrderArticleSplitWindow (their constructors take this owner, the project and a list type).
 /// Other items have no such page. A tender also has the page ANNOUNCEMENT (TenderAnnouncmentWindow:
-/// its announcements and the suppliers it was sent to; its Load takes a tender).
+/// its announcements and the suppliers it was sent to; its Load takes a tender), a tender group the
+/// page SUPPLIERS (TenderGroupSupplierListWindowNew; its Load takes a tender group).
 /// </summary>
 public partial class PurchaseTabWindow
 {
@@ -74,10 +75,40 @@ public partial class PurchaseTabWindow
         get { return oAnnouncementWindow; }
     }
 
-    /// <summary>The item's fixed pages: its occurrence page, and a tender's announcement page (dropped for other items).</summary>
+    protected TenderGroupSupplierListWindowNew oSupplierWindow;
+
+    /// <summary>The supplier page of the tender group shown (null for other items).</summary>
+    public virtual TenderGroupSupplierListWindowNew SupplierWindow
+    {
+        get { return oSupplierWindow; }
+    }
+
+    /// <summary>A tender group's supplier page (dropped for other items).</summary>
+    protected virtual bool _LoadSupplierPage(DBItem oItem, __Usual lForceReload)
+    {
+        if (!(oItem is TenderGroup))
+        {
+            if (oSupplierWindow != null)
+            {
+                oTabControl.DeleteTab(new __Symbol("SUPPLIERS"));
+                oSupplierWindow.Destroy();
+                oSupplierWindow = null;
+            }
+            return true;
+        }
+        if (oSupplierWindow == null)
+        {
+            oSupplierWindow = new TenderGroupSupplierListWindowNew(this, new __Usual(oProject));
+            oTabControl.InsertTab(2, new __Symbol("SUPPLIERS"), Language.GetLang("LANG_POSSIBLE_SUPPLIERS"), new __Usual(oSupplierWindow), 0);
+        }
+        return oSupplierWindow.Load((TenderGroup)oItem, !lForceReload.IsNil && (bool)lForceReload);
+    }
+
+    /// <summary>The item's fixed pages: its occurrence page, a tender's announcement page and a tender group's supplier page (dropped for other items).</summary>
     protected virtual bool _LoadPurchasePages(DBItem oItem, __Usual lForceReload)
     {
         bool lSuccess = _LoadOccurrencePage(oItem, lForceReload);
+        lSuccess = _LoadSupplierPage(oItem, lForceReload) && lSuccess;
         if (!(oItem is Tender))
         {
             if (oAnnouncementWindow != null)

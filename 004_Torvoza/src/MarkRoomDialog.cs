@@ -9,7 +9,7 @@ using Torvoza.Galtenix.Language;
 /// <summary>
 /// The MarkRoomDialog FormWindow.
 /// </summary>
-public class MarkRoomDialog : DynamicGUIDialog
+public partial class MarkRoomDialog : DynamicGUIDialog
 {
     protected GUIElementLogical oGE;
     protected GUIElementMultiLine oGE2;

@@ -13,9 +13,12 @@ using Language = Torvoza.Galtenix.Language;
 
 using TaskDialogInterop;
 using Torvoza.Galtenix.ProjectLibrary.IFC;
+using Torvoza.Galtenix.DUOSViewer;
+using Torvoza.Galtenix.Modules.IFC;
+using Torvoza.Galtenix.Library;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
+public partial class RoomLevelTreeWindow : LevelItemTreeWindow
 {
 	#region Members
 
@@ -535,7 +538,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 		bool lRetVal;
 
 		__Array aObj;
-		EDMIConnection oEdmc;
+		Torvoza.Galtenix.Library.EDMIConnection oEdmc;
 
 		IFCRoomWriter oIfcLinker;
 
@@ -1036,7 +1039,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 				if (oSelectedContainer.CheckIfUpdateLabel())
 				{
 					TreeViewItem tv = this.GetSelectedItem();
-					tv.TextValue = (__Usual)oSelectedContainer.Label;
+					tv.TextValue = oSelectedContainer.Label;
 					oTreeView.SetItemAttributes(tv);
 				}
 
@@ -1259,7 +1262,7 @@ public partial class RoomLevelTreeWindow : AbstractLevelItemTreeWindow
 		// The IFC view is built only once and only when a model connection exists.
 		if (!Empty(new __Usual((this.oProject.EDM))) && !lShowIfcLevels)
 		{
-			((SplitWindow)this).ToolBar = new RoomLevelTreeWindowIfcToolbar(this, oProject, this.oProject.ShellWindow.Menu);
+			this.ToolBar = new __Usual(new RoomLevelTreeWindowIfcToolbar(this, oProject, this.oProject.ShellWindow.Menu));
 
 			IfcRoomReader oIfcReader = new IfcRoomReader(new __Usual(oProject));
 

@@ -54,6 +54,9 @@ namespace TaskDialogInterop
 
         /// <summary>Handle of the window the dialog belongs to (none: it has no owner).</summary>
         public System.IntPtr OwnerHandle { get; set; }
+
+        /// <summary>Command links, one under the other below the content (their result is CommandButtonResult).</summary>
+        public string[] CommandButtons { get; set; }
     }
 
     /// <summary>Which kind of button closed the dialog.</summary>
@@ -72,6 +75,9 @@ namespace TaskDialogInterop
     {
         /// <summary>Index of the custom button pressed; null when the dialog was closed otherwise.</summary>
         public int? CustomButtonResult { get; internal set; }
+
+        /// <summary>Index of the command link pressed; null when the dialog was closed otherwise.</summary>
+        public int? CommandButtonResult { get; internal set; }
 
         /// <summary>The button that closed the dialog; None when it was closed otherwise.</summary>
         public TaskDialogSimpleResult Result { get; internal set; }
@@ -107,6 +113,15 @@ namespace TaskDialogInterop
                 if (!string.IsNullOrEmpty(options.ExpandedInfo))
                 {
                     panel.Controls.Add(new Label { Text = options.ExpandedInfo, AutoSize = true, MaximumSize = new Size(420, 0) });
+                }
+
+                string[] commandButtons = options.CommandButtons ?? new string[0];
+                for (int i = 0; i < commandButtons.Length; i++)
+                {
+                    int index = i;
+                    Button command = new Button { Text = commandButtons[i], AutoSize = true, TextAlign = ContentAlignment.MiddleLeft };
+                    command.Click += (s, e) => { result.CommandButtonResult = index; result.Result = TaskDialogSimpleResult.Custom; form.Close(); };
+                    panel.Controls.Add(command);
                 }
 
                 FlowLayoutPanel buttons = new FlowLayoutPanel { AutoSize = true };

@@ -2,12 +2,13 @@ using System.Runtime.InteropServices;
 using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
+using ixlaVik;
 using static VulcanRTFuncs.Functions;
 
 namespace galteNix
 {
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-	public class RoomTreeTab : DialogWindow
+	public partial class RoomTreeTab : DialogWindow
 	{
 		protected MyTabControl oTabControl;
 
@@ -58,7 +59,7 @@ namespace galteNix
 					oSearchNode.Bold = true;
 					oSearchNode.NameSym = new __Symbol("SEARCH");
 
-					oSearchNode.Value = new SearchLevelItem(0, "Search", (object)null);
+					oSearchNode.Value = new __Usual(new SearchLevelItem(0, "Search", __Usual._NIL));
 					oSearchNode.TextValue = Torvoza.Galtenix.Language.Language.GetLang("LANG_SEARCH") + (!Empty(cWhereDescription) ? " - '" + cWhereDescription + "'" : "");
 					oSearchNode.StateImageIndex = 3; // light bulb icon for search
 
@@ -213,7 +214,7 @@ namespace galteNix
 				oLevelItem = args[0];
 			}
 
-			__Usual uSelectedLevelItem = GetSelectedLevelItem();
+			__Usual uSelectedLevelItem = new __Usual(GetSelectedLevelItem());
 
 			// Passes the update to the main window only when it concerns the item selected in this
 			// panel.
@@ -250,7 +251,7 @@ namespace galteNix
 				// Only pages that have an IFCVIEWER property get the viewer; the rest are skipped.
 				if (IsAssign(oWin, "IFCVIEWER"))
 				{
-					IVarPut(oWin, "IFCVIEWER", oViewer);
+					IVarPut(oWin, "IFCVIEWER", new __Usual(oViewer));
 				}
 			}
 		}

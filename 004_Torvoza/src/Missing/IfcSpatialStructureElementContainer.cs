@@ -46,5 +46,43 @@ namespace Torvoza.Galtenix.Classes
         {
             return false;
         }
+    
+        /// <summary>The container below this one labelled cLabel (the kind below's objects of that name); null when none.</summary>
+        public virtual IfcSpatialStructureElementContainer FindChildContainer(string cLabel)
+        {
+            foreach (__Usual uChild in aChildren)
+            {
+                IfcSpatialStructureElementContainer oChild = __Usual.ToObject(uChild) as IfcSpatialStructureElementContainer;
+                if (oChild != null && oChild.Label == cLabel)
+                    return oChild;
+            }
+            return null;
+        }
+
+        /// <summary>Takes oElement out of the level (it was deleted from the model).</summary>
+        public virtual void RemoveChildElement(IfcObject oElement)
+        {
+            uint nPos = VulcanRTFuncs.Functions.AScan(aChildElements, new __Usual(oElement));
+            if (nPos > 0)
+            {
+                VulcanRTFuncs.Functions.ADel(aChildElements, nPos);
+                VulcanRTFuncs.Functions.ASize(aChildElements, VulcanRTFuncs.Functions.ALen(aChildElements) - 1);
+            }
+        }
+
+        /// <summary>
+        /// After its objects were edited: takes the first object's name as the level's label when it
+        /// changed. True when the label changed (the tree shows it again).
+        /// </summary>
+        public virtual bool CheckIfUpdateLabel()
+        {
+            if (VulcanRTFuncs.Functions.ALen(aChildElements) == 0)
+                return false;
+            LevelItem oFirst = __Usual.ToObject(aChildElements.__GetElement(0)) as LevelItem;
+            if (oFirst == null || oFirst.Name == cName)
+                return false;
+            cName = oFirst.Name;
+            return true;
+        }
     }
 }

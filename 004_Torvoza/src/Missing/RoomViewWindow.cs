@@ -7,10 +7,10 @@ using Vulcan.VO;
 using Functions = VulcanRTFuncs.Functions;
 
 /// <summary>
-/// The room module window (ProjectWindow.OpenRoomViewWindow, module ROOMVIEW): the project's
-/// room levels (room_function_structure) as a tree in the left pane, the room list (the room
-/// schedule, RoomItemListWindow) of the selected level in the right pane. The tree tells the
-/// window of a new selection (LevelItemChanged, as the room tree tab does); the status bar shows
+/// The room module window (ProjectWindow.OpenRoomViewWindow, module ROOMVIEW): the room tree tab
+/// (galteNix.RoomTreeTab: the project's room levels, room_function_structure, and the zones) in the
+/// left pane, the room list (the room schedule, RoomItemListWindow) of the selected level in the
+/// right pane. The tab tells the window of a new selection (LevelItemChanged); the status bar shows
 /// how many rooms are listed or selected and their programmed area (UpdateRoomStatusBarInfo, as
 /// the room lists call it). An IFC module window (SplitWindowWithIfcPane): the list asks it to
 /// load searches, start drags and follow the selection.
@@ -18,7 +18,8 @@ using Functions = VulcanRTFuncs.Functions;
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public partial class RoomViewWindow : SplitWindowWithIfcPane
 {
-    protected RoomViewTreeWindow oTreeWindow;
+    protected galteNix.RoomTreeTab oTreeTab;
+    protected RoomLevelTreeWindow oTreeWindow;
     protected RoomItemListWindow oRoomListWindow;
     protected Torvoza.Galtenix.RoomViewTabWindow oTabWindow;
     protected LevelItem oRootLevel;
@@ -33,13 +34,15 @@ public partial class RoomViewWindow : SplitWindowWithIfcPane
         this.Layout = new Dimension(new __Usual[] { 2, 1 });
         this.SetPaneSize(new __Usual[] { new Dimension(new __Usual[] { 260, 0 }), 1 });
 
-        oTreeWindow = new RoomViewTreeWindow(this, new __Usual(oProject));
+        oTreeTab = new galteNix.RoomTreeTab(this, new __Usual(oProject), this);
+        oTreeWindow = oTreeTab.RoomLevelTreeWindow;
+        // The tree pane first: showing it selects the top level before the right pane exists (LevelItemChanged only keeps it).
+        this.SetPaneClient(oTreeTab, 1);
         oTabWindow = new Torvoza.Galtenix.RoomViewTabWindow(this, new __Usual(oProject), this);
         oRoomListWindow = oTabWindow.RoomListWindow;
-        this.SetPaneClient(oTreeWindow, 1);
         this.SetPaneClient(oTabWindow, 2);
 
-        BuildLevelTree();
+        oRootLevel = oTreeWindow.TopLevelItem;
     }
 
     public virtual Project Project
@@ -47,7 +50,8 @@ public partial class RoomViewWindow : SplitWindowWithIfcPane
         get { return oProject; }
     }
 
-    public virtual RoomViewTreeWindow TreeWindow
+    /// <summary>The room level tree (page ROOMLEVELS of the tree tab).</summary>
+    public virtual RoomLevelTreeWindow TreeWindow
     {
         get { return oTreeWindow; }
     }
@@ -69,30 +73,14 @@ public partial class RoomViewWindow : SplitWindowWithIfcPane
     }
 
     /// <summary>
-    /// Reads the project's room levels (RoomLevelItemSimpleFactory, rooms counted per level) and
-    /// shows them under a top item named after the project. False when the query fails.
+    /// Reads the project's room levels again (RoomLevelTreeWindow.BuildTreeView: rooms counted per
+    /// level, under a top item named after the project). False when no top item was shown.
     /// </summary>
     public virtual bool BuildLevelTree()
     {
-        RoomLevelItemSimpleFactory oFactory = new RoomLevelItemSimpleFactory(oProject);
-        SQLQuery oQuery = new SQLQuery(oProject.Connection, oFactory.Query, new __Array(new __Usual[] { oProject.Number }));
-        if (!oQuery.Success)
-        {
-            oQuery.Close();
-            return false;
-        }
-        __Array aLevels = new __Array();
-        while (!oQuery.EOF)
-        {
-            Functions.AAdd(aLevels, oFactory.Create(oQuery, oProject));
-            oQuery.Skip(1);
-        }
-        oQuery.Close();
-        oRootLevel = new RoomLevelTopItem(0, oProject.Name, oProject);
-        LevelItem.BuildParentChildRelations(aLevels, oRootLevel);
-        oTreeWindow.TreeView.DeleteAll();
-        oTreeWindow.AddTopItemWithChilds(oRootLevel);
-        return true;
+        oTreeWindow.BuildTreeView();
+        oRootLevel = oTreeWindow.TopLevelItem;
+        return !oTreeWindow.TreeView.GetItemAttributes(Functions.String2Symbol(oRootLevel.StrId)).IsNil;
     }
 
     /// <summary>
@@ -102,7 +90,8 @@ public partial class RoomViewWindow : SplitWindowWithIfcPane
     public virtual void LevelItemChanged(LevelItem oLI)
     {
         oCurrentLevel = oLI;
-        oTabWindow.Load(new __Usual(oLI), true);
+        if (oTabWindow != null)
+            oTabWindow.Load(new __Usual(oLI), true);
     }
 
     /// <summary>
@@ -130,28 +119,5 @@ public partial class RoomViewWindow : SplitWindowWithIfcPane
     [ClipperCallingConvention(new string[] { })]
     public virtual void TreeWindowGotFocus(params __Usual[] a)
     {
-    }
-}
-
-/// <summary>The room level tree of the room module window: a selection goes to the window's LevelItemChanged.</summary>
-[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-public class RoomViewTreeWindow : LevelItemTreeWindow
-{
-    protected RoomViewWindow oViewWindow;
-
-    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
-    public RoomViewTreeWindow(params __Usual[] a) : base(a)
-    {
-        oViewWindow = __Usual.ToObject(a[0]) as RoomViewWindow;
-    }
-
-    [ClipperCallingConvention(new string[] { "oEvent" })]
-    public override __Usual TreeViewSelectionChanged(params __Usual[] a)
-    {
-        base.TreeViewSelectionChanged(a);
-        LevelItem oLI = GetSelectedLevelItem();
-        if (oLI != null && oViewWindow != null)
-            oViewWindow.LevelItemChanged(oLI);
-        return __Usual._NIL;
     }
 }

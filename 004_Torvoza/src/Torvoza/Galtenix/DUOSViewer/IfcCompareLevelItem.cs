@@ -12,7 +12,7 @@ namespace Torvoza.Galtenix.DUOSViewer
     /// <summary>
     /// Level item for comparing database data with the model; it has no child items.
     /// </summary>
-    public class IfcCompareLevelItem : IfcInfoLevelItem
+    public partial class IfcCompareLevelItem : IfcInfoLevelItem
     {
         public virtual __Array Items
         {

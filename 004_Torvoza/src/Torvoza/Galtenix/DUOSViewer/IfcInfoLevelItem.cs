@@ -12,7 +12,7 @@ namespace Torvoza.Galtenix.DUOSViewer
     /// Info-only level item, labelled by its name. Load and Save do nothing and always return
     /// false.
     /// </summary>
-    public class IfcInfoLevelItem : LevelItem
+    public partial class IfcInfoLevelItem : LevelItem
     {
         public override string Label
         {

@@ -10,7 +10,7 @@ using Torvoza.Galtenix.DUOSViewer;
 
 namespace Torvoza.Galtenix.Modules.IFC {
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-    public class RoomsInDbNotInModel : IfcCompareLevelItem
+    public partial class RoomsInDbNotInModel : IfcCompareLevelItem
     {
         /// <summary>
         /// The list is read fresh on every get, so each access builds a new reader and queries the

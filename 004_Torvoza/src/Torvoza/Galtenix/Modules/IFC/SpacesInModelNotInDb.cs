@@ -11,7 +11,7 @@ using Torvoza.Galtenix.DUOSViewer;
 namespace Torvoza.Galtenix.Modules.IFC
 {
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-    public class SpacesInModelNotInDb : IfcCompareLevelItem
+    public partial class SpacesInModelNotInDb : IfcCompareLevelItem
     {
         /// <summary>
         /// Each get builds a new reader and queries again, so callers should keep the result rather

@@ -11,7 +11,7 @@ using Torvoza.Galtenix.DUOSViewer;
 namespace Torvoza.Galtenix.Modules.IFC
 {
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-    public class SpacesInModelWithDupicateNames : IfcCompareLevelItem
+    public partial class SpacesInModelWithDupicateNames : IfcCompareLevelItem
     {
         /// <summary>
         /// Read fresh on each get; nothing is cached, so repeated reads repeat the query.

@@ -1030,5 +1030,11 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                     Functions.IVarGet(o, "FieldNo") == (__Usual)oFC.FieldNo;
             }
         }
+
+        /// <summary>The project whose model the reader reads.</summary>
+        public virtual Project Project
+        {
+            get { return oProject; }
+        }
     }
 }

@@ -1,0 +1,124 @@
+using System.Runtime.InteropServices;
+using Torvoza.Galtenix.Classes;
+using Vulcan;
+using Vulcan.Internal;
+using Vulcan.VO;
+using Functions = VulcanRTFuncs.Functions;
+
+/// <summary>
+/// What the room level tree (the function structure of the room module, page ROOMLEVELS of
+/// RoomTreeTab) lost with the rest of its file: the constructor (oOwner, oProject) that reads the
+/// project's room levels (room_function_structure) under a top item named after the project
+/// (oTopLevelItem; BuildTreeView reads them again), the IFC tool bar's menu and tool bar fields,
+/// the viewer the owner pushes (IfcViewer), the selected model container, and the properties dialog
+/// of a level (number and name; CopyOrMoveLevel asks for a free number with it).
+/// </summary>
+public partial class RoomLevelTreeWindow
+{
+    protected LevelItem oTopLevelItem;
+    protected __Usual oMenu = __Usual._NIL;
+    protected ToolBar oToolBar;
+    protected __Usual oIfcViewer = __Usual._NIL;
+
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public RoomLevelTreeWindow(params __Usual[] a) : base(a)
+    {
+        oRoomManager = oProject.RoomManager as RoomManager;
+        aIfcProjects = new __Array();
+        oTopLevelItem = new RoomLevelTopItem(0, oProject.Name, oProject);
+        BuildTreeView();
+    }
+
+    /// <summary>
+    /// Reads the project's room levels (RoomLevelItemSimpleFactory, rooms counted per level) below
+    /// oTopLevelItem and shows them, the top item expanded.
+    /// </summary>
+    [ClipperCallingConvention(new string[] { })]
+    public override void BuildTreeView(params __Usual[] a)
+    {
+        oTreeView.DeleteAll();
+        aTopLevelItems = new __Array();
+        if (oTopLevelItem == null)
+            oTopLevelItem = new RoomLevelTopItem(0, oProject.Name, oProject);
+        RoomLevelItemSimpleFactory oFactory = new RoomLevelItemSimpleFactory(oProject);
+        SQLQuery oQuery = new SQLQuery(oProject.Connection, oFactory.Query, new __Array(new __Usual[] { oProject.Number }));
+        if (oQuery.Success)
+        {
+            __Array aLevels = new __Array();
+            while (!oQuery.EOF)
+            {
+                Functions.AAdd(aLevels, oFactory.Create(oQuery, oProject));
+                oQuery.Skip(1);
+            }
+            LevelItem.BuildParentChildRelations(aLevels, oTopLevelItem);
+        }
+        oQuery.Close();
+        AddTopItemWithChilds(oTopLevelItem);
+        oTreeView.Expand(Functions.String2Symbol(oTopLevelItem.StrId));
+    }
+
+    /// <summary>The project's top item (the function structure's root).</summary>
+    public virtual LevelItem TopLevelItem
+    {
+        get { return oTopLevelItem; }
+    }
+
+    /// <summary>The model viewer the room module shows (the context menu offers to hide it); the owner sets it.</summary>
+    public virtual IfcViewerWindow IfcViewer
+    {
+        get { return __Usual.ToObject(oIfcViewer) as IfcViewerWindow; }
+        set { oIfcViewer = value == null ? __Usual._NIL : new __Usual(value); }
+    }
+
+    /// <summary>The window itself: VO's implementation object, which holds the tool bar.</summary>
+    protected virtual RoomLevelTreeWindow oImp
+    {
+        get { return this; }
+    }
+
+    /// <summary>Lays the tree out again after the tool bar came or went.</summary>
+    public virtual void __ResizeSplitView()
+    {
+        this.Form.PerformLayout();
+    }
+
+    /// <summary>Adds oLevel's node under its parent level's node (at the top when it has none).</summary>
+    public virtual TreeViewItem _AddLevelItem(LevelItem oLevel)
+    {
+        return _AddLevelItem(oLevel, oLevel.Parent == null ? __Usual._NIL : (__Usual)Functions.String2Symbol(oLevel.Parent.StrId));
+    }
+
+    /// <summary>The selected model container (sites, buildings or storeys of one name); null when another node is selected.</summary>
+    public virtual IfcSpatialStructureElementContainer GetSelectedElementContainer()
+    {
+        return GetSelectedLevelItem() as IfcSpatialStructureElementContainer;
+    }
+
+    /// <summary>
+    /// The properties of the room level oLevel: number and name. OK takes them into the level and,
+    /// with lSave, saves it (the tree shows it again); false when cancelled, the number is empty or
+    /// the save fails.
+    /// </summary>
+    public virtual bool Properties(RoomLevel oLevel, bool lSave)
+    {
+        DynamicGUIDialog oDialog = new DynamicGUIDialog(this, 1, Torvoza.Galtenix.Language.Language.GetLang("LANG_PROPERTIES"),
+            new __Array(new __Usual[] { Torvoza.Galtenix.Language.Language.GetLang("LANG_NUMBER"), Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME") }),
+            new __Array(new __Usual[] { "C", "C" }), new __Array(new __Usual[] { oLevel.Number, oLevel.Name }), true, new __Array(new __Usual[] { 250, 250 }));
+        oDialog.Show(3);
+        if (oDialog.Result != (__Usual)1)
+            return false;
+        __Array aValues = oDialog.Values;
+        string cNumber = Functions.AllTrim(Functions.AsString(aValues.__GetElement(0)));
+        if (cNumber == "")
+            return false;
+        oLevel.Number = cNumber;
+        oLevel.Name = Functions.AllTrim(Functions.AsString(aValues.__GetElement(1)));
+        oLevel.HasChanged = true;
+        if (!lSave)
+            return true;
+        if (!oLevel.Save())
+            return false;
+        UpdateLevelItem(oLevel);
+        return true;
+    }
+}

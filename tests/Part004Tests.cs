@@ -777,9 +777,10 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C11 article tree and search: the articles module (ArticleViewWindow, opened as ProjectWindow opens it)
-        /// lists the articles of the level selected in its tree, not those of another level; a quick search lists the
-        /// matching articles under a temporary SEARCH node, which goes when a level is selected again.
+        /// C11 article tree and search (C10 occurrences): the articles module (ArticleViewWindow, opened as ProjectWindow
+        /// opens it) lists the articles of the level selected in its tree, not those of another level; the selected
+        /// article's occurrences pane lists the room it is planned in; a quick search lists the matching articles under a
+        /// temporary SEARCH node, which goes when a level is selected again.
         /// </summary>
         [Fact]
         public void ArticleModuleListsTheArticlesOfTheSelectedLevelAndSearches()
@@ -800,6 +801,14 @@ namespace Galtenix.Tests
                 aArticles[i].Name = (i == 1 ? "Chair " : "Table ") + unique;
                 Assert.True(aArticles[i].Save());
             }
+            var roomLevel = new RoomLevel(0, "Rooms " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(roomLevel.Save());
+            Room room = Room.Create(roomLevel);
+            room.Name = "Room " + unique;
+            Assert.True(room.Save());
+            var occurrence = (RoomArticleOccurrence)room.CreateOccurrence(aArticles[1], room, project.RoomPreferencesManager.EquipmentListTypes[0]);
+            occurrence.Quantity = 2;
+            Assert.True(occurrence.Save());
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
             var shell = new Vulcan.VO.ShellWindow();
             try
@@ -811,6 +820,9 @@ namespace Galtenix.Tests
                 var list = (global::ArticleListWindow)__Usual.ToObject(view.GetPaneClient(2));
                 Assert.True(tree.SelectItem(VulcanRTFuncs.Functions.String2Symbol("ArticleLevel" + nLevel)));
                 Assert.Equal(new[] { "Chair " + unique, "Table " + unique }, Names(list));
+                list.ChangeSelectionTo(aArticles[1]);
+                var occurrences = (global::ArticleRoomOccurrenceListWindow)__Usual.ToObject(view.GetPaneClient(5));
+                Assert.Equal(room.ID, ((RoomArticleOccurrence)__Usual.ToObject(occurrences.Items.__GetElement(0))).Room.ID);
                 view.Search("chair " + unique);
                 Assert.Equal(new[] { "Chair " + unique }, Names(list));
                 Assert.False(tree.GetItemAttributes(new __Symbol("SEARCH")).IsNil);
@@ -822,6 +834,9 @@ namespace Galtenix.Tests
             {
                 shell.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "DELETE FROM article_room_quantity WHERE room_id=?", new __Array(new __Usual[] { room.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { roomLevel.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { roomLevel.ID })).Close();
                 foreach (Article article in aArticles)
                     new SQLQuery(project.Connection, "DELETE FROM article WHERE article_id=?", new __Array(new __Usual[] { article.ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM article_func_structure WHERE level_id IN (?, ?)", new __Array(new __Usual[] { nLevel, nOther })).Close();
@@ -931,6 +946,9 @@ namespace Galtenix.Tests
                 Assert.True((bool)articles.QueryClose());
                 window.OpenArticleViewWindow();
                 Assert.NotSame(articles, window.GetModule("ARTICLEVIEW"));
+                // The existing equipment of the project opens as a module of its own (C12).
+                window.OpenExistingEquipmentView();
+                Assert.IsType<Torvoza.Galtenix.ExistingEquipmentView>(window.GetModule("EXISTINGEQUIPMENT"));
                 view.RoomListWindow.Search(unique);
                 Assert.Equal(1, (int)view.RoomListWindow.Items.Length);
                 Assert.Equal(created.ID, ((Room)__Usual.ToObject(view.RoomListWindow.Items[0])).ID);
@@ -1199,6 +1217,174 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { level.ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID })).Close();
+            }
+        }
+
+        /// <summary>
+        /// C6 the room list's requirements sub menu (RFPCreationMenu, from the client's action table, InitActions): for
+        /// a selected room whose requirements come from a standard room it offers "derived" but not "standard"; choosing
+        /// "derived" runs the room list's CreateDerivedRFP through its MenuCommand, which (confirmed) makes the room's
+        /// requirements derived from that standard room.
+        /// </summary>
+        [Fact]
+        public void RoomListRequirementsMenuMakesTheSelectedRoomsRequirementsDerived()
+        {
+            Project project = OpenProject("1");
+            project.AppData.InitActions();
+            project.RoomManager = new global::RoomManager(project);
+            project.ReportManager = new global::JrxmlReportManager(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var template = new StandardRoom(0, project);
+            template.Name = "Template " + unique;
+            Assert.True(template.Save());
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save());
+            Room room = Room.Create(level);
+            room.Name = "Room " + unique;
+            Assert.True(room.Save());
+            room.CreateStandardRFP(template.ID);
+            Assert.Equal(2, room.RFPType);
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                var list = new global::RoomViewWindow(shell, new __Usual(project)).RoomListWindow;
+                Assert.True(list.Load(new RoomLevel(level.ID, "", project, "", 0), true));
+                // The list view's window exists (as when shown), so that its selection can be read.
+                Assert.NotEqual(IntPtr.Zero, list.ListView.Surface.Handle);
+                list.ListView.SelectItem(1);
+                // The menu opens: the list builds it (MenuInit), then the requirements sub menu opens.
+                var menu = (global::_Menu)list.ListView.ContextMenu;
+                list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                System.Windows.Forms.ToolStripMenuItem rfp = null;
+                foreach (System.Windows.Forms.ToolStripItem item in menu.Items)
+                    if (item.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_RFP")) rfp = (System.Windows.Forms.ToolStripMenuItem)item;
+                Assert.NotNull(rfp);
+                rfp.DropDown.Show(0, 0);
+                System.Windows.Forms.ToolStripItem derived = null, standard = null;
+                foreach (System.Windows.Forms.ToolStripItem item in rfp.DropDownItems)
+                {
+                    if (item.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_CHANGE_RFP_TO_DERIVED_FROM_STANDARD")) derived = item;
+                    if (item.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_CHANGE_RFP_TO_STANDARD_FROM_DERIVED")) standard = item;
+                }
+                rfp.DropDown.Close();
+                Assert.Equal(6, rfp.DropDownItems.Count);
+                Assert.True(derived.Enabled);
+                Assert.False(standard.Enabled);
+                derived.PerformClick();
+                var q = new SQLQuery(project.Connection, "SELECT rfp_type, rfp_standard_room FROM room WHERE id=?", new __Array(new __Usual[] { room.ID }));
+                Assert.Equal(3, q.FieldGetIntByName("rfp_type"));
+                Assert.Equal(template.ID, q.FieldGetIntByName("rfp_standard_room"));
+                q.Close();
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+                foreach (string cSql in new[] { "DELETE FROM rfp_data_room WHERE room=?", "DELETE FROM room WHERE id=?" })
+                    new SQLQuery(project.Connection, cSql, new __Array(new __Usual[] { room.ID }), false).Close();
+                new SQLQuery(project.Connection, "DELETE FROM standard_room WHERE id=?", new __Array(new __Usual[] { template.ID }), false).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID }), false).Close();
+            }
+        }
+
+        /// <summary>
+        /// C4 search: a room search the user saves (type "Room", shared as the admin answers yes) is among the room
+        /// manager's saved searches, which the room list's find drop-down lists.
+        /// </summary>
+        [Fact]
+        public void SavedRoomSearchIsListedByTheRoomManager()
+        {
+            Project project = OpenProject("1");
+            var manager = new global::RoomManager(project);
+            var search = new SearchViewWindowResult(0, project);
+            search.Name = "Search " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            search.SavedReportType = "Room";
+            search.AddWhereCondition("AND", "r.name LIKE ?", new __Array(new __Usual[] { "%x%" }), "name", "LIKE", "x");
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+            try
+            {
+                Assert.True(search.Save());
+                var aNames = new System.Collections.Generic.List<string>();
+                foreach (__Usual uSearch in manager.SavedSearches)
+                    aNames.Add(((SearchViewWindowResult)__Usual.ToObject(uSearch)).Name);
+                Assert.Contains(search.Name, aNames);
+            }
+            finally
+            {
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+                new SQLQuery(project.Connection, "DELETE FROM report_saved WHERE id=?", new __Array(new __Usual[] { search.ID })).Close();
+            }
+        }
+
+        /// <summary>
+        /// C18: the project window opens the supplier module; the quick search lists the test's supplier, choosing it
+        /// shows it on the detail page and its tender group on the tender group page, a name typed there is saved to the
+        /// database by the page's Save (the list row too), and closing the module tells the project window it is gone
+        /// (SupplierViewIsActive).
+        /// </summary>
+        [Fact]
+        public void SupplierModuleSavesTheEditedSupplier()
+        {
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            Assert.NotNull(project);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var supplier = new Supplier(new __Usual[] { new __Usual(project) });
+            supplier.Name = "Supplier " + unique;
+            Assert.True(supplier.Save());
+            var group = new SQLQuery(project.Connection, "INSERT INTO article_tender_structure (name, depth, parent, no) VALUES (?, 1, 0, 1) RETURNING level_id", new __Array(new __Usual[] { "Group " + unique }));
+            int nGroup = group.FieldGetIntByName("level_id");
+            group.Close();
+            new SQLQuery(project.Connection, "INSERT INTO supplier_tendergroup_map (supplier_id, tender_group_id, supplier_contact) VALUES (?, ?, 0)", new __Array(new __Usual[] { supplier.ID, nGroup })).Close();
+            var control = (ixlaVik.GaltenixAppControl)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ixlaVik.GaltenixAppControl));
+            var eFlags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            typeof(ProjectLibrary.AppControl).GetField("oAppData", eFlags).SetValue(control, appData);
+            typeof(ProjectLibrary.AppControl).GetField("oLoggedInUser", eFlags).SetValue(control, project.User);
+            control.InitManagers(project);
+            appData.InitActions();
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var window = new global::ProjectWindow(__Usual._NIL, control, project);
+            try
+            {
+                window.OnOpen();
+                window.OpenSupplierViewWindow();
+                var view = Assert.IsType<global::SupplierViewWindow>(window.GetModule("SUPPLIERVIEW"));
+                view.oSLE.TextValue = unique;
+                view.Search(unique);
+                var list = (global::SupplierListWindow)__Usual.ToObject(view.GetPaneClient(1));
+                Assert.Equal(1, (int)list.Items.Length);
+                var listed = (Supplier)__Usual.ToObject(list.Items[0]);
+                Assert.Equal(supplier.ID, listed.ID);
+                // What choosing the row does (the list's selection under Mono needs a shown list).
+                Assert.True(view.Load(listed));
+                var detail = (global::SupplierDetailTabWindow)__Usual.ToObject(view.GetPaneClient(2));
+                Assert.Same(listed, detail.Supplier);
+                var groups = (global::SupplierTenderGroupRelationListWndow)__Usual.ToObject(detail.TabControl.GetTabPage(new __Symbol("TENDERGROUPS")));
+                Assert.Equal(1, groups.ListView.ItemCount);
+                Assert.Equal("Group " + unique, ((Vulcan.VO.ListViewItem)__Usual.ToObject(groups.ListView.GetItemAttributes(1))).GetText(new __Symbol("TENDERGROUP_NAME")));
+                var name = (global::GUIElement)typeof(global::SupplierDetailTabWindow).GetField("oName", eFlags).GetValue(detail);
+                Assert.Equal("Supplier " + unique, (string)name.Value);
+                name.Value = "Edited " + unique;
+                Assert.True(detail.Save());
+                var q = new SQLQuery(project.Connection, "SELECT name FROM supplier WHERE supplier_id=?", new __Array(new __Usual[] { supplier.ID }));
+                Assert.Equal("Edited " + unique, q.FieldGetStringByName("name"));
+                q.Close();
+                Assert.Equal("Edited " + unique, ((Vulcan.VO.ListViewItem)__Usual.ToObject(list.ListView.GetItemAttributes(1))).GetText(new __Symbol("NAME")));
+                Assert.True((bool)view.QueryClose());
+                Assert.False(window.SupplierViewIsActive);
+            }
+            finally
+            {
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "DELETE FROM supplier_tendergroup_map WHERE tender_group_id=?", new __Array(new __Usual[] { nGroup })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article_tender_structure WHERE level_id=?", new __Array(new __Usual[] { nGroup })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM supplier WHERE supplier_id=?", new __Array(new __Usual[] { supplier.ID })).Close();
             }
         }
     }

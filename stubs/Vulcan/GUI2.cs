@@ -684,6 +684,16 @@ namespace Vulcan.VO
         public int StateImageIndex { get { return Item.StateImageIndex + 1; } set { Item.StateImageIndex = value - 1; } }
         /// <summary>Whether the row is drawn in bold (VO ListViewItem:Bold).</summary>
         public bool Bold { get { return Item.Font != null && Item.Font.Bold; } set { Item.Font = new SD.Font(Item.Font ?? SWF.Control.DefaultFont, value ? SD.FontStyle.Bold : SD.FontStyle.Regular); } }
+        /// <summary>Puts the texts set before the item was in a list (SetText then had no columns to find) into their columns' cells.</summary>
+        internal void __PlaceTexts()
+        {
+            foreach (KeyValuePair<string, string> kv in _texts.ToArray())
+            {
+                int i = Col(kv.Key);
+                while (Item.SubItems.Count <= i) Item.SubItems.Add("");
+                Item.SubItems[i].Text = kv.Value;
+            }
+        }
     }
 
     public partial class ListView
@@ -710,6 +720,7 @@ namespace Vulcan.VO
         {
             ListViewItem it = (ListViewItem)__Usual.ToObject(oItem);
             it.Owner = this;
+            it.__PlaceTexts();
             foreach (ListViewColumn c in _columns) c.__ValueList.Add(it.GetValue(c.NameSym.ToString()));
             List.Items.Add(it.Item);
             it.ValueIndex = List.Items.Count;
@@ -731,6 +742,7 @@ namespace Vulcan.VO
             if (i < 0 || i >= List.Items.Count) return AddItem(oItem);
             ListViewItem it = (ListViewItem)__Usual.ToObject(oItem);
             it.Owner = this;
+            it.__PlaceTexts();
             foreach (ListViewColumn c in _columns) c.__ValueList.Add(it.GetValue(c.NameSym.ToString()));
             it.ValueIndex = _columns.Count > 0 ? _columns[0].__ValueList.Length : List.Items.Count + 1;
             List.Items.Insert(i, it.Item);
@@ -935,6 +947,10 @@ namespace Vulcan.VO
                 Menu sub = (Menu)o;
                 foreach (SWF.ToolStripItem x in sub.oDrop.Items.Cast<SWF.ToolStripItem>().ToArray()) mi.DropDownItems.Add(x);
                 foreach (var kv in sub._items) _items[kv.Key] = kv.Value;
+                // As in VO, the sub menu's items command the window of the menu it is in, and that
+                // window prepares the sub menu (MenuInit with the sub menu) when it opens.
+                sub._parent = this;
+                mi.DropDown.Opening += (s, e) => { Window w = sub.OwnerWindow; if (w != null) w.MenuInit(new MenuInitEvent { Menu = new __Usual(sub) }); };
             }
             else if (xNewItem.IsNumeric)
             {
@@ -949,7 +965,7 @@ namespace Vulcan.VO
         }
         protected virtual void Command(int nItemID)
         {
-            Window w = __Usual.ToObject(Owner) as Window;
+            Window w = OwnerWindow;
             HyperLabel hl;
             __Symbol sym = _labels.TryGetValue(nItemID, out hl) ? hl.NameSym : default(__Symbol);
             if (w != null) w.MenuCommand(new MenuCommandEvent { ItemID = nItemID, NameSym = sym, Menu = this, HyperLabel = hl == null ? __Usual._NIL : (__Usual)hl });
@@ -991,6 +1007,9 @@ namespace Vulcan.VO
         }
         /// <summary>The tool bar that goes with the menu (VO shows it on the window the menu is set to).</summary>
         public virtual ToolBar ToolBar { get; set; }
+        private Menu _parent;
+        /// <summary>The window the menu belongs to: its owner, else (a sub menu) that of the menu it is in.</summary>
+        public Window OwnerWindow { get { return __Usual.ToObject(Owner) as Window ?? (_parent == null ? null : _parent.OwnerWindow); } }
     }
 
     public class ContextMenu : Menu
@@ -1015,6 +1034,12 @@ namespace Vulcan.VO
         public ToolBar(params __Usual[] a) : base(a) { __Surface.Dock = SWF.DockStyle.Top; }
         protected override SWF.Control CreateSurface() { return new SWF.ToolStrip(); }
         internal SWF.ToolStrip Strip { get { return (SWF.ToolStrip)__Surface; } }
+        /// <summary>Set as a window's ToolBar: the window owns it and shows it at its top.</summary>
+        internal void __AttachTo(Window w)
+        {
+            Owner = new __Usual(w);
+            if (__Surface.Parent == null) w.Form.Controls.Add(__Surface);
+        }
         /// <summary>AppendItem(nButtonID, nMenuItemID, oBmp, nPosition, cTitle, ...): adds a button; a
         /// click sends its menu item id to the owner's MenuCommand. Button id 0 (or -1) is a separator.</summary>
         [ClipperCallingConvention(new string[] { "nButtonID", "nMenuItemID", "oBmp", "nPosition", "cTitle", "nBeforeID", "nBmpIndex", "kStyle" })]
@@ -1033,7 +1058,12 @@ namespace Vulcan.VO
                 // A button with a drop-down menu (__GetButtonDropDownMenu) opens it instead.
                 ContextMenu m = __Usual.ToObject(__GetButtonDropDownMenu(new __Usual(Strip.Handle), cmd)) as ContextMenu;
                 if (m != null) { m.ShowAsPopup(Owner); return; }
-                Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.MenuCommand(new MenuCommandEvent { ItemID = cmd });
+                // As in VO, the button is the menu item of its id: the window's menu gives its command.
+                Window w = __Usual.ToObject(Owner) as Window;
+                if (w == null) return;
+                Menu mm = __Usual.ToObject(w.Menu) as Menu;
+                HyperLabel hl = mm == null ? null : mm.HyperLabel(cmd);
+                w.MenuCommand(new MenuCommandEvent { ItemID = cmd, NameSym = hl == null ? default(__Symbol) : hl.NameSym, Menu = mm, HyperLabel = hl == null ? __Usual._NIL : (__Usual)hl });
             };
             _buttons[cmd] = b;
             Strip.Items.Add(b);
@@ -1079,6 +1109,8 @@ namespace Vulcan.VO
             if (c.Surface.Parent != null) c.Surface.Parent.Controls.Remove(c.Surface);
             if (nMinWidth.IsNumeric) c.Surface.Width = Math.Max(c.Surface.Width, (int)nMinWidth);
             if (nMinHeight.IsNumeric) c.Surface.Height = Math.Max(c.Surface.Height, (int)nMinHeight);
+            // The band keeps the control's width (Mono sizes a hosted control to its preferred size, a few pixels for an edit).
+            c.Surface.MinimumSize = new SD.Size(c.Surface.Width, 0);
             SWF.ToolStripControlHost host = new SWF.ToolStripControlHost(c.Surface);
             int pos = nPos.IsNumeric && (int)nPos >= 0 ? Math.Min((int)nPos, Strip.Items.Count) : Strip.Items.Count;
             if (cText.UsualType == __Usual.STRING && ((string)cText).Length > 0) Strip.Items.Insert(pos++, new SWF.ToolStripLabel((string)cText));

@@ -92,6 +92,16 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
             };
             oWelcomePanel.Controls.Add(oButton);
         }
+        // The suppliers (SupplierViewWindow), with the purchase rights the purchase module needs.
+        if (oProject.User.TenderRights <= 3)
+        {
+            var oSupplierButton = new System.Windows.Forms.Button();
+            oSupplierButton.Text = Language.GetLang("LANG_SUPPLIER");
+            oSupplierButton.Width = 200;
+            oSupplierButton.Height = 32;
+            oSupplierButton.Click += (s, e) => OpenSupplierViewWindow();
+            oWelcomePanel.Controls.Add(oSupplierButton);
+        }
         // The settings (SettingsWindow, a child of this window: its Close refreshes the open modules).
         var oSettingsButton = new System.Windows.Forms.Button();
         oSettingsButton.Text = Language.GetLang("LANG_PREFERENCES");
@@ -99,6 +109,13 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
         oSettingsButton.Height = 32;
         oSettingsButton.Click += (s, e) => OpenSettingsWindow();
         oWelcomePanel.Controls.Add(oSettingsButton);
+        // The project's existing equipment (ExistingEquipmentView), a module of its own.
+        var oExistingButton = new System.Windows.Forms.Button();
+        oExistingButton.Text = Language.GetLang("LANG_EXISTING_EQUIPMENT");
+        oExistingButton.Width = 200;
+        oExistingButton.Height = 32;
+        oExistingButton.Click += (s, e) => OpenExistingEquipmentView();
+        oWelcomePanel.Controls.Add(oExistingButton);
         this.Form.Controls.Add(oWelcomePanel);
         _BuildFileMenu();
     }
@@ -250,6 +267,11 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
         _OpenModule("SETTINGS", () => new SettingsWindow(new __Usual[] { this, new __Usual(new Torvoza.Galtenix.Settings.ViewModel.SettingsDialogViewModel(oProject).View) }));
     }
 
+    public virtual void OpenExistingEquipmentView()
+    {
+        _OpenModule("EXISTINGEQUIPMENT", () => new Torvoza.Galtenix.ExistingEquipmentView(this, new __Usual(oProject)));
+    }
+
     public virtual void OpenArticleViewWindow()
     {
         _OpenModule("ARTICLEVIEW", () => new ArticleViewWindow(this, new __Usual(oProject)));
@@ -385,5 +407,18 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
     public virtual void OpenArticleWindow(Article oArticle)
     {
         ((ArticleManager)oProject.ArticleManager).OpenArticle(oArticle, null);
+    }
+
+    /// <summary>The supplier module (suppliers and their tender groups).</summary>
+    public virtual void OpenSupplierViewWindow()
+    {
+        _OpenModule("SUPPLIERVIEW", () => new SupplierViewWindow(this, new __Usual(oProject)));
+    }
+
+    /// <summary>The supplier module tells its closing here (false), as the standard-room and article modules do.</summary>
+    public virtual bool SupplierViewIsActive
+    {
+        get { return GetModule("SUPPLIERVIEW") != null; }
+        set { if (!value) aModules.Remove("SUPPLIERVIEW"); }
     }
 }

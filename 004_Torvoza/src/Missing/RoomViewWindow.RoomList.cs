@@ -6,8 +6,8 @@ using Functions = VulcanRTFuncs.Functions;
 /// <summary>
 /// What the room list (RoomItemListWindow) and the room tab window (RoomViewTabWindow) ask of the
 /// room module window they sit in: searches to load, drags to start, the IFC status of the tree's
-/// levels, the model viewer to highlight in, focus and Tab keys to pass on. The tree window is
-/// asked by name, so any level tree the window hosts can take part.
+/// levels (the tree tab: room levels and zones), the model viewer to highlight in, focus and Tab
+/// keys to pass on.
 /// </summary>
 public partial class RoomViewWindow
 {
@@ -34,8 +34,8 @@ public partial class RoomViewWindow
     /// <summary>The rooms' links to model spaces changed: the tree shows the IFC status of the selected level and its parents again.</summary>
     public virtual void UpdateIfcStatusForSelectedAndParentLevels()
     {
-        if (oTreeWindow != null && Functions.IsMethod(oTreeWindow, "UPDATEIFCSTATUSFORSELECTEDANDPARENTLEVELS"))
-            Functions.Send(new __Usual(oTreeWindow), new __Symbol("UPDATEIFCSTATUSFORSELECTEDANDPARENTLEVELS"));
+        if (oTreeTab != null)
+            oTreeTab.UpdateIfcStatusForSelectedAndParentLevels();
     }
 
     /// <summary>Highlights the selected rooms' model spaces in the model viewer (nothing without one).</summary>
@@ -62,7 +62,7 @@ public partial class RoomViewWindow
     public virtual void OnTabKey(__Usual oControl, __Usual lNext)
     {
         Window oFrom = __Usual.ToObject(oControl) as Window;
-        if (oFrom == oTreeWindow || oFrom == null)
+        if (oFrom == oTreeWindow || oFrom == oTreeTab || oFrom == null)
             oRoomListWindow.ListView.SetFocus();
         else
             oTreeWindow.TreeView.SetFocus();

@@ -84,5 +84,14 @@ namespace Torvoza.Galtenix.Classes
             cName = oFirst.Name;
             return true;
         }
+    
+        /// <summary>On the first top container the reader makes: the id the next container made in the tree takes.</summary>
+        public virtual int ContainerCounter
+        {
+            get { return nContainerCounter; }
+            set { nContainerCounter = value; }
+        }
+
+        private int nContainerCounter;
     }
 }

@@ -9,7 +9,7 @@ using Torvoza.Galtenix.Language;
 /// <summary>
 /// Modal chooser; ChoosenOfferedArticle is only set when the user confirms with OK.
 /// </summary>
-public class OfferedArticleChooseDialog : Vulcan.VO.DialogWindow
+public partial class OfferedArticleChooseDialog : Vulcan.VO.DialogWindow
 {
 	// Fields
 	protected Project oProject;

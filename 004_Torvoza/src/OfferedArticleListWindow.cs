@@ -1,6 +1,7 @@
 using Library;
 using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Classes;
+using Torvoza.Galtenix;
 using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
@@ -11,11 +12,11 @@ using static VulcanRTFuncs.Functions;
 using static VulcanVOGUIClasses.Functions;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
+public partial class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
 {
     protected bool lUseInDialog;
     [ClipperCallingConvention(new string[] { })]
-    public virtual void AddMenuCommand(params __Usual[] paramList)
+    public override void AddMenuCommand(params __Usual[] paramList)
     {
         Offer tmpOffer = (Offer)oItem;
         // An offer that is not approved can only be added to after the user confirms the question;
@@ -55,7 +56,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
             oPBDlg.EndDialog(1);
         }
     }
-    public virtual void DoOpen(DBRecord oItem)
+    public override void DoOpen(DBRecord oItem)
     {
         // No detail window opens in dialog use or when nothing is given, so selecting a row there
         // only chooses it.
@@ -64,7 +65,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
         }
         else
         {
-            OfferedArticleDetailViewWindow oWindow = new OfferedArticleDetailViewWindow(oProject.ShellWindow, oProject, oItem);
+            OfferedArticleDetailViewWindow oWindow = new OfferedArticleDetailViewWindow(oProject.ShellWindow, oProject, (OfferedArticle)oItem);
             oWindow.ListWindow = this;
             oWindow.Show();
         }
@@ -151,11 +152,11 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
         // A missing file name becomes an empty string before it reaches the import manager.
         Default(ref cFileName, "");
         // The error box does not return, so the cast below still runs when oItem is not an offer.
-        if (!IsInstanceOfUsual((__Usual)oItem, "OFFER"))
+        if (!IsInstanceOfUsual(new __Usual(oItem), "OFFER"))
         {
             new ErrorBox(__Usual._NIL, "Not an valid offer - unable to import offered articles").Show();
         }
-        PurchaseExcelExportImportManager oManager = new PurchaseExcelExportImportManager(this.oProject);
+        PurchaseExcelExportImportManager oManager = new PurchaseExcelExportImportManager(new __Usual(this.oProject));
         Offer offer = (Offer)this.oItem;
         oManager.ImportOfferedArticles(offer, (string)cFileName);
         // Refresh redraws the list after the import so the imported articles show.
@@ -185,7 +186,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
         : base(oOwner, oProject, __Usual._NIL, __Usual._NIL, oListType)
     {
         Default(ref lUseInDialog, false);
-        this.lUseInDialog = lUseInDialog;
+        this.lUseInDialog = (bool)lUseInDialog;
         // The five column arrays are matched by position and must keep the same length, twelve
         // here, and the same order.
         this.aListViewColumFields = new __Array("TenderArticleNumber", "TenderArticleName", "TenderArticleBimId",
@@ -238,7 +239,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
         }       
     }
     [ClipperCallingConvention(new string[] { "oItem", "cDefaultName" })]
-    public virtual __Usual GetListItemDesc(params __Usual[] paramList)
+    public override __Usual GetListItemDesc(params __Usual[] paramList)
     {
         __Usual oItem = paramList == null || paramList.Length <= 0x0 ? default(__Usual) : paramList[0];
         // The second argument is read only when at least two are passed; otherwise cDefaultName
@@ -249,15 +250,15 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
             var oOfferedArticle = (OfferedArticle)__Usual.ToObject(oItem);
             // Offered articles are labelled by their tender article number, other items by the
             // default name given.
-            return new DBRecordListItemDesc(oOfferedArticle.TenderArticleNumber, oItem);
+            return new __Usual(new DBRecordListItemDesc(oOfferedArticle.TenderArticleNumber, oItem));
         }
         else
         {
-            return new DBRecordListItemDesc(cDefaultName, oItem);
+            return new __Usual(new DBRecordListItemDesc(cDefaultName, oItem));
         }
     }
     [ClipperCallingConvention(new string[] { "oEvent" })]
-    public virtual __Usual MenuCommand(params __Usual[] paramList)
+    public override __Usual MenuCommand(params __Usual[] paramList)
     {
         __Usual oEvent = paramList == null || paramList.Length <= 0x0 ? default(__Usual) : paramList[0];
         __Usual result;
@@ -269,19 +270,19 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
             var oTender = offer.Tender;
             // Choosing the subgroup that is already the filter clears it, so the same menu entry
             // switches the filter on and off.
-            if ((__Usual)oTender.SubGroupFilter == oItem.Cargo)
+            if ((object)oTender.SubGroupFilter == oItem.Cargo)
             {
                 oTender.SubGroupFilter = null;
             }
             else
             {
-                oTender.SubGroupFilter = (TenderGroup)__Usual.ToObject(oItem.Cargo);
+                oTender.SubGroupFilter = (TenderGroup)oItem.Cargo;
             }
 
             this.Load(this.oItem, true);
             // After reloading, the owner of the owner window is told the tender changed, so any
             // other view of the same tender can follow the new filter.
-            Send(IVarGet(__Usual.ToObject(this.Owner), "Owner"), (__Usual)new __Symbol("NOTIFY"), (__Usual)new __Symbol("UPDATE"), oTender);
+            Send(new __Usual(IVarGet(__Usual.ToObject(this.Owner), "Owner")), (__Usual)new __Symbol("NOTIFY"), (__Usual)new __Symbol("UPDATE"), new __Usual(oTender));
         }
         // Every menu command, including the subgroup filter, is still passed to the base class.
         result = base.MenuCommand(oEvent);
@@ -289,7 +290,7 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
     }
 
     [ClipperCallingConvention(new string[] { "oME" })]
-    public virtual __Usual MenuInit(params __Usual[] paramList)
+    public override __Usual MenuInit(params __Usual[] paramList)
     {
         __Usual oME = paramList == null || paramList.Length <= 0x0 ? default(__Usual) : paramList[0];
         _Menu oMenu = (_Menu)__Usual.ToObject(IVarGet(__Usual.ToObject(oME), "Menu"));
@@ -338,13 +339,13 @@ public class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
         else
         {
             TenderArticleViewWindow oSpesAdd = new TenderArticleViewWindow(oProject.ShellWindow, 
-                oProject, 
-                currentArticle.TenderArticle);
+                new __Usual(oProject), 
+                new __Usual(currentArticle.TenderArticle));
             oSpesAdd.ListWindow = this;
             oSpesAdd.Show();
         }
     }
-    public virtual DBRecord Properties(DBRecord oItem)
+    public override DBRecord Properties(DBRecord oItem)
     {
         // With no item given, the selected row is opened and returned instead.
         if (Empty(oItem))

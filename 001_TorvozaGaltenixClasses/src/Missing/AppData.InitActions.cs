@@ -67,6 +67,11 @@ namespace Torvoza.Galtenix.Classes
             // the standard room module (StandardRoomToolBar, StandardRoomWindow)
             new object[] { 1065, 2, 2, "AddStandardRoom", "LANG_ADD" },
             new object[] { 1043, 2, 2, "Delete", "LANG_DELETE" },
+            // the offer's article list (OfferedArticleListWindow: MNI_OPEN, MNI_ADDTO, MNI_OPENOFFEREDARTICLE, MNI_OPENTENDERARTICLE)
+            new object[] { 1398, 3, 4, "DoOpenMenuCommand", "LANG_OPEN" },
+            new object[] { 1399, 2, 4, "AddMenuCommand", "LANG_ADD" },
+            new object[] { 1401, 3, 4, "OpenOfferedArticleSpesification", "LANG_SPESIFICATION" },
+            new object[] { 1402, 3, 4, "OpenTenderArticle", "LANG_TENDER_ARTICLE" },
         };
 
         /// <summary>

@@ -9,7 +9,7 @@ using Vulcan.VO;
 /// and Position set the bar directly; AdvanceAndProgress moves it on by UnitSize and shows the
 /// step's text. It stays open, without blocking, until EndDialog or DoClose.
 /// </summary>
-public class ProgressBarDialog : DialogWindow, Torvoza.Galtenix.Classes.IProgress
+public partial class ProgressBarDialog : DialogWindow, Torvoza.Galtenix.Classes.IProgress
 {
     protected SWF.ProgressBar oProgressBar;
     protected SWF.Label oText;

@@ -40,7 +40,7 @@ namespace Torvoza.Galtenix
 
 		public AdditionOrderAOWin( __Usual oOwner,  __Usual oProject,  EquipmentListType oListType) : base(oOwner, oProject, oListType)
 		{ 
-			FastSortListView oLV = oListView;
+			FastSortListView oLV = (FastSortListView)oListView;
 			oLV.ContextMenu = new ContextMenu(new __Array(new __Usual[] { 1206, 1151 }), oProject, 4, 1);
 		}
 
@@ -62,7 +62,7 @@ namespace Torvoza.Galtenix
 			oAcc = (OrderOccurrenceAccumulated)__Usual.ToObject(ooAcc);
 			oArticle = (OfferedArticle)oAcc.OfferedArticle;
 			// Rows are labelled with the tender article number.
-			result = new DBRecordListItemDesc(oArticle.TenderArticleNumber, oArticle);
+			result = new __Usual(new DBRecordListItemDesc(oArticle.TenderArticleNumber, oArticle));
 			return result;
 		}
 	}

@@ -16,7 +16,7 @@ namespace Torvoza.Galtenix
     /// Base dialog for new purchase occurrences; AddQuantityElements, Ok and Offer only report an
     /// error here and are expected to be overridden.
     /// </summary>
-    public class NewPurchaseOccurrenceDialog : DialogWindow
+    public partial class NewPurchaseOccurrenceDialog : DialogWindow
     {
         protected Project oProject;
         protected int nRoomId;

@@ -17,8 +17,8 @@ namespace Torvoza.Galtenix.Modules.Purchase {
 		/// The occurrence list is matched by offered article, so an offered-article update is
 		/// mapped to its accumulated row first.
 		/// </summary>
-		public virtual void _UpdateItem(DBRecord oItem, __Symbol sAction) {
-			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(oItem, "OFFEREDARTICLE")) {
+		public override void _UpdateItem(DBRecord oItem, __Symbol sAction) {
+			if (VulcanRTFuncs.Functions.IsInstanceOfUsual(new __Usual(oItem), "OFFEREDARTICLE")) {
 
 				AgreementOccurrenceAccumulated oAgreementOccurrenceAccumulated = null;
 				uint i;
@@ -41,7 +41,7 @@ namespace Torvoza.Galtenix.Modules.Purchase {
 		}
 
 		[ClipperCallingConvention(new string[] { })]
-		public virtual void AddMenuCommand(params __Usual[] a) {
+		public override void AddMenuCommand(params __Usual[] a) {
             // The dialog is shown modally, then the pointer switches to a wait cursor while
             // occurrences are saved.
             AgreementChooseOccurrencesDialog oDialog = new AgreementChooseOccurrencesDialog(this, oProject, oItem);
@@ -78,7 +78,7 @@ namespace Torvoza.Galtenix.Modules.Purchase {
 		}
 
         [ClipperCallingConvention(new string[] { })]
-        public virtual void Delete(params __Usual[] a) {
+        public override void Delete(params __Usual[] a) {
             // The window's item is the agreement; a locked agreement refuses deletion with a
             // message instead.
             Agreement oAgreement = (Agreement)oItem;
@@ -93,7 +93,7 @@ namespace Torvoza.Galtenix.Modules.Purchase {
         /// <summary>
         /// With no item given, the current selection is used; nothing opens when neither exists.
         /// </summary>
-        public virtual void DoOpen(DBRecord oItem) {
+        public override void DoOpen(DBRecord oItem) {
             if (VulcanRTFuncs.Functions.Empty(oItem)) {
                 oItem = GetSelectedDBRecord();
                 if (VulcanRTFuncs.Functions.Empty(oItem)) {
@@ -220,12 +220,12 @@ namespace Torvoza.Galtenix.Modules.Purchase {
 			// its offered article.
 			AgreementOccurrenceAccumulated oOccurrence = (AgreementOccurrenceAccumulated)__Usual.ToObject(oItem);
             OfferedArticle oppArticle = (OfferedArticle)oOccurrence.OfferedArticle;
-            u = new DBRecordListItemDesc(oppArticle.TenderArticleNumber, oppArticle);
+            u = new __Usual(new DBRecordListItemDesc(oppArticle.TenderArticleNumber, oppArticle));
             return u;
         }
 
         [ClipperCallingConvention(new string[] { "oMenuInitEvent" })]
-        public virtual __Usual MenuInit(params __Usual[] a) {
+        public override __Usual MenuInit(params __Usual[] a) {
             __Usual u, oMenuInitEvent = default(__Usual);
             if (a != null && a.Length > 0) {
                 oMenuInitEvent = a[0];

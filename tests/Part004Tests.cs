@@ -956,6 +956,7 @@ namespace Galtenix.Tests
             }
             finally
             {
+                window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
             }
@@ -988,6 +989,7 @@ namespace Galtenix.Tests
             }
             finally
             {
+                window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
             }
@@ -1115,6 +1117,7 @@ namespace Galtenix.Tests
             }
             finally
             {
+                window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 new SQLQuery(project.Connection, "DELETE FROM standard_room WHERE id=?", new __Array(new __Usual[] { room.ID })).Close();
@@ -1381,6 +1384,7 @@ namespace Galtenix.Tests
             }
             finally
             {
+                window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 new SQLQuery(project.Connection, "DELETE FROM supplier_tendergroup_map WHERE tender_group_id=?", new __Array(new __Usual[] { nGroup })).Close();
@@ -1441,6 +1445,7 @@ namespace Galtenix.Tests
             }
             finally
             {
+                window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 foreach (string cSql in new[] { "DELETE FROM tender_occurrence WHERE tender_id=?", "DELETE FROM tender_article WHERE tender_id=?", "DELETE FROM tender WHERE tender_id=?" })

@@ -34,7 +34,7 @@ public class RFPViewFilterAdminDetailWindow : DynamicViewFilterAdminDetailWindow
 		// Dialog spec: owner, mode, caption, field labels, field kinds (one character field, two
 		// logical fields) and initial values, in that order.
 		Vulcan.__Usual[] aStd = new Vulcan.__Usual[6];
-		aStd[0] = (Vulcan.__Usual)(object)this;
+		aStd[0] = new Vulcan.__Usual(this);
 		aStd[1] = (Vulcan.__Usual)1;
 		aStd[2] = (Vulcan.__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_VIEW_FILTER");
 		aStd[3] = (Vulcan.__Usual)new Vulcan.__Array(new Vulcan.__Usual[] {
@@ -159,7 +159,7 @@ public class RFPViewFilterAdminDetailWindow : DynamicViewFilterAdminDetailWindow
 		string cName = "";
 
 		Vulcan.__Usual[] aStd = new Vulcan.__Usual[5];
-		aStd[0] = (Vulcan.__Usual)(object)this;
+		aStd[0] = new Vulcan.__Usual(this);
 		aStd[1] = (Vulcan.__Usual)1;
 		aStd[2] = (Vulcan.__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_NEW_USER_VIEW_TYPE");
 		aStd[3] = (Vulcan.__Usual)new Vulcan.__Array(new Vulcan.__Usual[] {

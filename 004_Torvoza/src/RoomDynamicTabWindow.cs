@@ -19,7 +19,7 @@ public class RoomDynamicTabWindow : DynamicTabWindow
 		if (lAddPictures) //user has rights to type
 		{
 			// The pictures tab is added before base drawing so it is laid out with the other tabs.
-			oTabDialog.AppendTab(new RoomPictureAndDocumentsTabPage((Vulcan.__Usual)(object)oTabDialog, (Vulcan.__Usual)(object)oProject), Torvoza.Galtenix.Language.Language.GetLang("LANG_PICTURES_AND_DOCUMENTS"));
+			oTabDialog.AppendTab(new RoomPictureAndDocumentsTabPage(new Vulcan.__Usual(oTabDialog), new Vulcan.__Usual(oProject)), Torvoza.Galtenix.Language.Language.GetLang("LANG_PICTURES_AND_DOCUMENTS"));
 		}
 
 		// Tab height leaves 160 below the tabs; with a canvas 700 high the tabs get 540.
@@ -52,7 +52,7 @@ public class RoomDynamicTabWindow : DynamicTabWindow
 
 	public virtual void Export2Excel()
 	{
-		if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)(object)oTabDialog))
+		if (!VulcanRTFuncs.Functions.Empty(new Vulcan.__Usual(oTabDialog)))
 		{
 			oTabDialog.Export2Excel();
 		}
@@ -97,7 +97,7 @@ public class RoomDynamicTabWindow : DynamicTabWindow
 				if (_QuerySave())
 				{
 					bool lReset = false;
-					if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)(object)oDynamicCacheFilter))
+					if (!VulcanRTFuncs.Functions.Empty(new Vulcan.__Usual(oDynamicCacheFilter)))
 					{
 						// Choosing the active type again switches the filter off only for users
 						// with AdmRights 1; others get the same type re-applied.
@@ -117,7 +117,7 @@ public class RoomDynamicTabWindow : DynamicTabWindow
 					}
 					else
 					{
-						RfpViewFilter oDynamicFilter = new RfpViewFilter((Vulcan.__Usual)(object)oProject);
+						RfpViewFilter oDynamicFilter = new RfpViewFilter(new Vulcan.__Usual(oProject));
 
 						oDynamicFilter.SetViewType((string)cView.Cargo);
 						this.DynamicCacheFilter = oDynamicFilter;
@@ -138,7 +138,7 @@ public class RoomDynamicTabWindow : DynamicTabWindow
 	public virtual void PrintReport(Torvoza.Galtenix.Classes.JrxmlReportInfo oReport)
 	{
 		// Reports need a room; without one nothing runs.
-		if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)(object)oRoom))
+		if (VulcanRTFuncs.Functions.Empty(new Vulcan.__Usual(oRoom)))
 		{
 			return;
 		}
@@ -160,7 +160,7 @@ public class RoomDynamicTabWindow : DynamicTabWindow
 			// All room reports take the room as argument
 			cPars += "&room-number=" + oRoom.RoomFunctionNumber;
 
-			if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)(object)oDynamicCacheFilter))
+			if (!VulcanRTFuncs.Functions.Empty(new Vulcan.__Usual(oDynamicCacheFilter)))
 			{
 				// The filter type goes in only when a filter is active, so reports run unfiltered
 				// otherwise.
@@ -173,7 +173,7 @@ public class RoomDynamicTabWindow : DynamicTabWindow
 
 	public virtual void Export2Word()
 	{
-		if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)(object)oTabDialog))
+		if (!VulcanRTFuncs.Functions.Empty(new Vulcan.__Usual(oTabDialog)))
 		{
 			oTabDialog.Export2Word();
 		}
@@ -181,7 +181,7 @@ public class RoomDynamicTabWindow : DynamicTabWindow
 
 	public virtual void OpenYellowNote(params Vulcan.__Usual[] parms)
 	{
-		if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)(object)oNoteWindow))
+		if (!VulcanRTFuncs.Functions.Empty(new Vulcan.__Usual(oNoteWindow)))
 		{
 			if ((bool)oNoteWindow.IsVisible())
 			{
@@ -215,17 +215,17 @@ public class RoomDynamicTabWindow : DynamicTabWindow
 			oEvent = parms[0];
 		}
 
-		if (!VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)(object)oNoteWindow))
+		if (!VulcanRTFuncs.Functions.Empty(new Vulcan.__Usual(oNoteWindow)))
 		{
 			// On window close the note is saved and the shell is told the current room changed so
 			// other views refresh.
 			oNoteWindow.Save();
 
 			VulcanRTFuncs.Functions.Send(
-				(Vulcan.__Usual)(object)oProject.ShellWindow,
+				new Vulcan.__Usual(oProject.ShellWindow),
 				(Vulcan.__Usual)new Vulcan.__Symbol("NOTIFY"),
 				(Vulcan.__Usual)new Vulcan.__Symbol("CURRENTROOMCORECHANGED"),
-				(Vulcan.__Usual)(object)Room);
+				new Vulcan.__Usual(Room));
 		}
 
 		return base.QueryClose(oEvent);

@@ -14,7 +14,7 @@ public class RoomYellowNoteWindow : YellowLabelWindow
 		{
 			// With no room loaded the note never counts as changed, so Save and QueryClose do
 			// nothing.
-			return !VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)(object)oRoom)
+			return !VulcanRTFuncs.Functions.Empty(new Vulcan.__Usual(oRoom))
 				&& !Library.Functions.StrEquals((string)oMLE.TextValue, oRoom.Note);
 		}
 	}
@@ -40,7 +40,7 @@ public class RoomYellowNoteWindow : YellowLabelWindow
 
 	public virtual bool Load(Torvoza.Galtenix.Classes.AbstractRoom oRoom, bool lForceReload)
 	{
-		if (VulcanRTFuncs.Functions.Empty((Vulcan.__Usual)(object)oRoom))
+		if (VulcanRTFuncs.Functions.Empty(new Vulcan.__Usual(oRoom)))
 		{
 			oMLE.TextValue = "";
 			return false;

@@ -248,13 +248,15 @@ namespace VulcanRTFuncs
                             callArgs[i] = i < args.Length ? FromUsual(args[i], ps[i].ParameterType) : ps[i].DefaultValue;
                     }
                     catch (Exception e) when (e is InvalidCastException || e is FormatException) { continue; }
+                    // An overload whose parameters do not take these objects is not the one called.
+                    if (callArgs.Where((c, i) => c != null && !ps[i].ParameterType.IsInstanceOfType(c) && !ps[i].ParameterType.IsByRef).Any()) continue;
                 }
                 else continue;
                 try
                 {
                     return ToUsual(m.Invoke(o, callArgs));
                 }
-                catch (TargetInvocationException e) { throw e.InnerException; }
+                catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
             }
             // an ACCESS called like a method
             if (args.Length == 0)

@@ -16,6 +16,9 @@ public class RoomMulipleDBItemDetailDialog : MultipleDBItemDetailDialog
     {
         lWithCheckBoxes = a != null && a.Length > 2 && VulcanRTFuncs.Functions.IsLogic(a[2]) && (bool)a[2];
         lIsReadOnly = a != null && a.Length > 3 && VulcanRTFuncs.Functions.IsLogic(a[3]) && (bool)a[3];
+        // The room page's rows exist once it is made: its Load fills their lists (names,
+        // descriptions) before the base Load.
+        _DrawOnce();
     }
 
     /// <summary>The room loaded (the first one when several are).</summary>

@@ -1495,5 +1495,52 @@ namespace Galtenix.Tests
                 new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { nLevelId })).Close();
             }
         }
+    
+
+        /// <summary>
+        /// The offer's article list (OfferedArticleListWindow, with its context menu as in the purchase module) lists the
+        /// offer's offered article under its tender article's number; the menu's default item is the open action (1398),
+        /// whose command is the window's DoOpenMenuCommand.
+        /// </summary>
+        [Fact]
+        public void OfferedArticleListListsTheOffersOfferedArticle()
+        {
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            Assert.NotNull(project);
+            appData.InitActions();
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            int nGroup = Insert(project, "INSERT INTO article_tender_structure (name, no) VALUES (?, 1) RETURNING level_id AS id", "Group " + unique);
+            int nTender = Insert(project, "INSERT INTO tender (name, tender_no, project_id, tender_structure_id) VALUES (?, '1', 1, ?) RETURNING tender_id AS id", "Tender " + unique, nGroup);
+            int nArticle = Insert(project, "INSERT INTO article (article_func_no, name, price) VALUES (?, ?, 10) RETURNING article_id AS id", unique, "Article " + unique);
+            Insert(project, "INSERT INTO tender_article (article_id, tender_id, name, price) VALUES (?, ?, ?, 10) RETURNING id", nArticle, nTender, "Tender article " + unique);
+            int nSupplier = Insert(project, "INSERT INTO supplier (name) VALUES (?) RETURNING supplier_id AS id", "Supplier " + unique);
+            int nOffered = Insert(project, "INSERT INTO offered_article (supplier_id, tender_id, article_id, article_name, price, currency) VALUES (?, ?, ?, ?, 8, 'NOK') RETURNING offered_article_id AS id", nSupplier, nTender, nArticle, "Offered " + unique);
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var shell = new Vulcan.VO.ShellWindow();
+            try
+            {
+                var list = new global::OfferedArticleListWindow(shell, new __Usual(project), false, null);
+                // The offer hangs under its tender, as in the purchase module's tree.
+                var offer = new Offer(nSupplier, nTender, "Offer " + unique, project, false);
+                new Tender(nTender, "Tender " + unique, nGroup, project, "1").AppendChild(offer);
+                list.Load(offer, true);
+                var offered = (OfferedArticle)__Usual.ToObject(Assert.Single(list.Items));
+                Assert.Equal(nOffered, offered.ID);
+                Assert.Equal(unique, offered.TenderArticleNumber);
+                Assert.Equal("DOOPENMENUCOMMAND", list.ListView.ContextMenu.HyperLabel(1398).NameSym.ToString().ToUpper());
+            }
+            finally
+            {
+                shell.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "DELETE FROM offered_article WHERE offered_article_id=?", new __Array(new __Usual[] { nOffered }), false).Close();
+                new SQLQuery(project.Connection, "DELETE FROM supplier WHERE supplier_id=?", new __Array(new __Usual[] { nSupplier }), false).Close();
+                foreach (string cSql in new[] { "DELETE FROM tender_article WHERE tender_id=?", "DELETE FROM tender WHERE tender_id=?" })
+                    new SQLQuery(project.Connection, cSql, new __Array(new __Usual[] { nTender }), false).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article WHERE article_id=?", new __Array(new __Usual[] { nArticle }), false).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article_tender_structure WHERE level_id=?", new __Array(new __Usual[] { nGroup }), false).Close();
+            }
+        }
     }
 }

@@ -87,8 +87,8 @@ public class _Menu : Vulcan.VO.ContextMenu
         if (xNewItem.IsNumeric && (int)xNewItem > 0 && (xNewItemDef.IsNil || xNewItemDef.IsNumeric))
         {
             Torvoza.Galtenix.Classes.Action oAction = _Action((int)xNewItem);
-            if (oAction != null)
-                return AppendItem(oAction);
+            // An action the table does not hold is not appended (as the tool bars skip it).
+            return oAction != null && AppendItem(oAction);
         }
         if (xNewItem.IsNumeric && (int)xNewItem == -1)
             return AppendSeperator();

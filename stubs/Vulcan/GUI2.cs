@@ -899,7 +899,8 @@ namespace Vulcan.VO
             _pages.Insert(i, new KeyValuePair<string, __Usual>(((string)symTabName ?? "").ToUpperInvariant(), oPage));
             return true;
         }
-        private int IndexOf(__Usual symTab) { string n = ((string)symTab ?? "").ToUpperInvariant(); return _pages.FindIndex(p => p.Key == n); }
+        /// <summary>The page's index from its symbol, or from its position (1 for the first), as VO takes either.</summary>
+        private int IndexOf(__Usual symTab) { if (symTab.IsNumeric) { int k = (int)symTab - 1; return k >= 0 && k < _pages.Count ? k : -1; } string n = ((string)symTab ?? "").ToUpperInvariant(); return _pages.FindIndex(p => p.Key == n); }
         public virtual bool SelectTab(__Usual symTab) { int i = IndexOf(symTab); if (i < 0) return false; Tabs.SelectedIndex = i; return true; }
         public virtual bool DeleteTab(__Usual symTab) { int i = IndexOf(symTab); if (i < 0) return false; Tabs.TabPages.RemoveAt(i); _pages.RemoveAt(i); return true; }
         public virtual __Usual GetTabPage(__Usual symTab) { int i = IndexOf(symTab); return i < 0 ? __Usual._NIL : _pages[i].Value; }

@@ -63,14 +63,22 @@ namespace ixlaVik
             get { return lLastQueryCloseDialogFired; }
         }
 
-        /// <summary>Gives every page of the current view that loads items the item (the base only keeps it).</summary>
+        /// <summary>
+        /// Gives every page of the current view the item (the base only keeps it): the pictures page
+        /// shows its pictures and documents, the equipment page loads from the room, the others Load it.
+        /// </summary>
         protected virtual void _LoadPages(__Usual uItem, __Usual lForceReload)
         {
+            bool lForce = !lForceReload.IsNil && (bool)lForceReload;
             for (int i = 1; i <= oTabControl.TabCount; i++)
             {
                 object oPage = __Usual.ToObject(oTabControl.GetTabPage(i));
-                if (oPage != null && RT.IsMethod(oPage, "LOAD"))
-                    RT.Send(new __Usual(oPage), new __Symbol("LOAD"), uItem, lForceReload.IsNil ? (__Usual)false : lForceReload);
+                if (oPage is PictureAndDocumentsTabPage)
+                    ((PictureAndDocumentsTabPage)oPage).Item = __Usual.ToObject(uItem) as DBItem;
+                else if (oPage is AbstractRoomEquipmentInRFPListWindow)
+                    ((AbstractRoomEquipmentInRFPListWindow)oPage).LoadFromItem(__Usual.ToObject(uItem) as AbstractRoom, lForce);
+                else if (oPage != null && RT.IsMethod(oPage, "LOAD"))
+                    RT.Send(new __Usual(oPage), new __Symbol("LOAD"), uItem, lForce);
             }
         }
     }

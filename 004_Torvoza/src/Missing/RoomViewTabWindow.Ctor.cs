@@ -32,6 +32,8 @@ namespace Torvoza.Galtenix
                 object oPage = __Usual.ToObject(oTabControl.GetTabPage(i));
                 if (oPage == oRoomListWindow)
                     oRoomListWindow.Load(__Usual.ToObject(uItem) as DBRecord, lForce);
+                else if (oPage is PictureAndDocumentsTabPage)
+                    ((PictureAndDocumentsTabPage)oPage).Item = __Usual.ToObject(uItem) as DBItem;
                 else if (oPage != null && RT.IsMethod(oPage, "LOAD"))
                     RT.Send(new __Usual(oPage), new __Symbol("LOAD"), uItem, lForce);
             }

@@ -513,7 +513,7 @@ namespace Galtenix.Tests
         /// The room list's quick search (RoomItemListWindow.Search, loaded through the room module's LoadSearch):
         /// it lists the project's rooms whose name (number, description …) contains the text, on every level,
         /// and leaves out rooms marked deleted. Editing a listed room (EditRoom) opens the room tab window under
-        /// the list with that room.
+        /// the list with that room, shown on its detail page.
         /// </summary>
         [Fact]
         public void RoomListQuickSearchFindsTheProjectsRoomsNotMarkedDeleted()
@@ -559,6 +559,10 @@ namespace Galtenix.Tests
                 view.RoomListWindow.EditRoom();
                 Assert.NotNull(view.RoomListWindow.TabWindow);
                 Assert.Equal(((Room)__Usual.ToObject(view.RoomListWindow.Items[0])).ID, view.RoomListWindow.TabWindow.Item.ID);
+                // The tab window's detail page (RoomCoreDialog) shows that room.
+                var oTabs = (Vulcan.VO.TabControl)typeof(Torvoza.Galtenix.DbItemTabWindow).GetField("oTabControl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view.RoomListWindow.TabWindow);
+                var core = (global::RoomCoreDialog)__Usual.ToObject(oTabs.GetTabPage(new __Symbol("DETAIL")));
+                Assert.Equal(view.RoomListWindow.TabWindow.Item.ID, core.Item.ID);
             }
             finally
             {

@@ -80,44 +80,33 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
         oWelcomePanel.Padding = new System.Windows.Forms.Padding(8);
         foreach (WelcomeWindowCommand oCommand in oWelcome.Commands)
         {
-            var oButton = new System.Windows.Forms.Button();
-            oButton.Text = oCommand.Title;
-            oButton.Width = 200;
-            oButton.Height = 32;
             Torvoza.MVVM.DelegateCommand oDelegate = oCommand.Command;
-            oButton.Click += (s, e) =>
+            _AddWelcomeButton(oCommand.Title, () =>
             {
                 if (oDelegate.CanExecute(null))
                     oDelegate.Execute(null);
-            };
-            oWelcomePanel.Controls.Add(oButton);
+            });
         }
         // The suppliers (SupplierViewWindow), with the purchase rights the purchase module needs.
         if (oProject.User.TenderRights <= 3)
-        {
-            var oSupplierButton = new System.Windows.Forms.Button();
-            oSupplierButton.Text = Language.GetLang("LANG_SUPPLIER");
-            oSupplierButton.Width = 200;
-            oSupplierButton.Height = 32;
-            oSupplierButton.Click += (s, e) => OpenSupplierViewWindow();
-            oWelcomePanel.Controls.Add(oSupplierButton);
-        }
+            _AddWelcomeButton(Language.GetLang("LANG_SUPPLIER"), OpenSupplierViewWindow);
         // The settings (SettingsWindow, a child of this window: its Close refreshes the open modules).
-        var oSettingsButton = new System.Windows.Forms.Button();
-        oSettingsButton.Text = Language.GetLang("LANG_PREFERENCES");
-        oSettingsButton.Width = 200;
-        oSettingsButton.Height = 32;
-        oSettingsButton.Click += (s, e) => OpenSettingsWindow();
-        oWelcomePanel.Controls.Add(oSettingsButton);
+        _AddWelcomeButton(Language.GetLang("LANG_PREFERENCES"), OpenSettingsWindow);
         // The project's existing equipment (ExistingEquipmentView), a module of its own.
-        var oExistingButton = new System.Windows.Forms.Button();
-        oExistingButton.Text = Language.GetLang("LANG_EXISTING_EQUIPMENT");
-        oExistingButton.Width = 200;
-        oExistingButton.Height = 32;
-        oExistingButton.Click += (s, e) => OpenExistingEquipmentView();
-        oWelcomePanel.Controls.Add(oExistingButton);
+        _AddWelcomeButton(Language.GetLang("LANG_EXISTING_EQUIPMENT"), OpenExistingEquipmentView);
         this.Form.Controls.Add(oWelcomePanel);
         _BuildFileMenu();
+    }
+
+    /// <summary>A button of the welcome panel that runs fnOpen.</summary>
+    protected virtual void _AddWelcomeButton(string cTitle, System.Action fnOpen)
+    {
+        var oButton = new System.Windows.Forms.Button();
+        oButton.Text = cTitle;
+        oButton.Width = 200;
+        oButton.Height = 32;
+        oButton.Click += (s, e) => fnOpen();
+        oWelcomePanel.Controls.Add(oButton);
     }
 
     /// <summary>

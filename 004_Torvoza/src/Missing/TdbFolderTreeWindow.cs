@@ -28,30 +28,7 @@ public class TdbFolderTreeWindow : TdbTreeWindow
         aTopLevelItems = new __Array();
         oTopItem = new TdbFolderTopItem(0, Torvoza.Galtenix.Language.Language.GetLang("LANG_FOLDER"), new __Usual(oProject));
         LevelItemFactory oFactory = oTopItem.Factory;
-        __Array aLevels = new __Array();
-        SQLQuery oQuery = new SQLQuery(oProject.Connection, oFactory.Query, oFactory.ProjectIDParam ? new __Array(new __Usual[] { oProject.Number }) : new __Array(), false);
-        if (oQuery.Success)
-        {
-            while (!oQuery.EOF)
-            {
-                LevelItem oLevel = oFactory.Create(oQuery, oProject);
-                if (oLevel != null)
-                    Functions.AAdd(aLevels, new __Usual(oLevel));
-                oQuery.Skip(1);
-            }
-        }
-        oQuery.Close();
-        LevelItem.BuildParentChildRelations(aLevels, oTopItem);
-        AddTopItemWithChilds(oTopItem);
-        oTreeView.Expand(Functions.String2Symbol(oTopItem.StrId));
-    }
-
-    public override void AddTopItemWithChilds(LevelItem oLevel)
-    {
-        if (Functions.AScan(aTopLevelItems, oLevel) == 0)
-            Functions.AAdd(aTopLevelItems, oLevel);
-        _AddLevelItem(oLevel, __Usual._NIL);
-        _AddChildren(oLevel);
+        _ShowLevels(oTopItem, oFactory, oFactory.ProjectIDParam ? new __Array(new __Usual[] { oProject.Number }) : new __Array());
     }
 
     /// <summary>Takes the selected folder (the choice dialog's tree passes it on).</summary>

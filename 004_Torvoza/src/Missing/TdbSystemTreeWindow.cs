@@ -34,30 +34,7 @@ public class TdbSystemTreeWindow : TdbTreeWindow
         __Array aParams = cFilter != ""
             ? new __Array(new __Usual[] { oProject.Number, cFilter.Replace("*", "%") })
             : new __Array(new __Usual[] { oProject.Number });
-        __Array aLevels = new __Array();
-        SQLQuery oQuery = new SQLQuery(oProject.Connection, oFactory.Query, aParams, false);
-        if (oQuery.Success)
-        {
-            while (!oQuery.EOF)
-            {
-                LevelItem oLevel = oFactory.Create(oQuery, oProject);
-                if (oLevel != null)
-                    Functions.AAdd(aLevels, new __Usual(oLevel));
-                oQuery.Skip(1);
-            }
-        }
-        oQuery.Close();
-        LevelItem.BuildParentChildRelations(aLevels, oTopItem);
-        AddTopItemWithChilds(oTopItem);
-        oTreeView.Expand(Functions.String2Symbol(oTopItem.StrId));
-    }
-
-    public override void AddTopItemWithChilds(LevelItem oLevel)
-    {
-        if (Functions.AScan(aTopLevelItems, oLevel) == 0)
-            Functions.AAdd(aTopLevelItems, oLevel);
-        _AddLevelItem(oLevel, __Usual._NIL);
-        _AddChildren(oLevel);
+        _ShowLevels(oTopItem, oFactory, aParams);
     }
 
     protected override bool _HasChildren(LevelItem oLevel)

@@ -35,6 +35,35 @@ public class TdbTreeWindow : LevelItemTreeWindow
         set { oTdbViewWindow = value; }
     }
 
+    /// <summary>Reads the levels of oFactory (query parameters aParams) below oTopItem and shows them, the top item opened.</summary>
+    protected virtual void _ShowLevels(LevelItem oTopItem, LevelItemFactory oFactory, __Array aParams)
+    {
+        __Array aLevels = new __Array();
+        SQLQuery oQuery = new SQLQuery(oProject.Connection, oFactory.Query, aParams, false);
+        if (oQuery.Success)
+        {
+            while (!oQuery.EOF)
+            {
+                LevelItem oLevel = oFactory.Create(oQuery, oProject);
+                if (oLevel != null)
+                    Functions.AAdd(aLevels, new __Usual(oLevel));
+                oQuery.Skip(1);
+            }
+        }
+        oQuery.Close();
+        LevelItem.BuildParentChildRelations(aLevels, oTopItem);
+        AddTopItemWithChilds(oTopItem);
+        oTreeView.Expand(Functions.String2Symbol(oTopItem.StrId));
+    }
+
+    public override void AddTopItemWithChilds(LevelItem oLevel)
+    {
+        if (Functions.AScan(aTopLevelItems, oLevel) == 0)
+            Functions.AAdd(aTopLevelItems, oLevel);
+        _AddLevelItem(oLevel, __Usual._NIL);
+        _AddChildren(oLevel);
+    }
+
     /// <summary>Children of oLevel not read yet (the kinds read them from the database); the item's own children by default.</summary>
     protected virtual void _ReadChildren(LevelItem oLevel)
     {

@@ -55,25 +55,7 @@ public class TreeWindow : ChildAppWindow
             FlagCache oFlag = __Usual.ToObject(uFlag) as FlagCache;
             if (oFlag == null)
                 continue;
-            System.Windows.Forms.TreeNode oFlagNode = oTree.Nodes.Add(oFlag.Label ?? oFlag.FlagNo);
-            oFlagNode.Tag = oFlag;
-            foreach (__Usual uGroup in oFlag.Groups ?? new __Array())
-            {
-                GroupCache oGroup = (GroupCache)__Usual.ToObject(uGroup);
-                System.Windows.Forms.TreeNode oGroupNode = oFlagNode.Nodes.Add(oGroup.Label ?? oGroup.GroupNo);
-                oGroupNode.Tag = oGroup;
-                foreach (__Usual uElement in oGroup.Elements ?? new __Array())
-                {
-                    GroupElementCache oElement = (GroupElementCache)__Usual.ToObject(uElement);
-                    System.Windows.Forms.TreeNode oElementNode = oGroupNode.Nodes.Add(oElement.Label ?? oElement.GroupElementNo);
-                    oElementNode.Tag = oElement;
-                    foreach (__Usual uField in oElement.Fields ?? new __Array())
-                    {
-                        FieldCache oField = (FieldCache)__Usual.ToObject(uField);
-                        oElementNode.Nodes.Add(new System.Windows.Forms.TreeNode(oField.Label ?? oField.No) { Tag = oField });
-                    }
-                }
-            }
+            DynamicFieldTreeSelectorDialog.AddFlagNode(oTree.Nodes, oFlag);
         }
     }
 

@@ -72,24 +72,29 @@ public class DynamicFieldTreeSelectorDialog : DialogWindow
         oTree.Nodes.Clear();
         foreach (__Usual uFlag in GetFlags())
         {
-            FlagCache oFlag = (FlagCache)__Usual.ToObject(uFlag);
-            System.Windows.Forms.TreeNode oFlagNode = oTree.Nodes.Add(oFlag.Label ?? oFlag.FlagNo);
-            oFlagNode.Tag = oFlag;
-            foreach (__Usual uGroup in oFlag.Groups ?? new __Array())
+            AddFlagNode(oTree.Nodes, (FlagCache)__Usual.ToObject(uFlag));
+        }
+    }
+
+    /// <summary>A flag under oNodes with its groups, their elements and the elements' fields, each node tagged with its cache.</summary>
+    public static void AddFlagNode(System.Windows.Forms.TreeNodeCollection oNodes, FlagCache oFlag)
+    {
+        System.Windows.Forms.TreeNode oFlagNode = oNodes.Add(oFlag.Label ?? oFlag.FlagNo);
+        oFlagNode.Tag = oFlag;
+        foreach (__Usual uGroup in oFlag.Groups ?? new __Array())
+        {
+            GroupCache oGroup = (GroupCache)__Usual.ToObject(uGroup);
+            System.Windows.Forms.TreeNode oGroupNode = oFlagNode.Nodes.Add(oGroup.Label ?? oGroup.GroupNo);
+            oGroupNode.Tag = oGroup;
+            foreach (__Usual uElement in oGroup.Elements ?? new __Array())
             {
-                GroupCache oGroup = (GroupCache)__Usual.ToObject(uGroup);
-                System.Windows.Forms.TreeNode oGroupNode = oFlagNode.Nodes.Add(oGroup.Label ?? oGroup.GroupNo);
-                oGroupNode.Tag = oGroup;
-                foreach (__Usual uElement in oGroup.Elements ?? new __Array())
+                GroupElementCache oElement = (GroupElementCache)__Usual.ToObject(uElement);
+                System.Windows.Forms.TreeNode oElementNode = oGroupNode.Nodes.Add(oElement.Label ?? oElement.GroupElementNo);
+                oElementNode.Tag = oElement;
+                foreach (__Usual uField in oElement.Fields ?? new __Array())
                 {
-                    GroupElementCache oElement = (GroupElementCache)__Usual.ToObject(uElement);
-                    System.Windows.Forms.TreeNode oElementNode = oGroupNode.Nodes.Add(oElement.Label ?? oElement.GroupElementNo);
-                    oElementNode.Tag = oElement;
-                    foreach (__Usual uField in oElement.Fields ?? new __Array())
-                    {
-                        FieldCache oField = (FieldCache)__Usual.ToObject(uField);
-                        oElementNode.Nodes.Add(new System.Windows.Forms.TreeNode(oField.Label ?? oField.No) { Tag = oField });
-                    }
+                    FieldCache oField = (FieldCache)__Usual.ToObject(uField);
+                    oElementNode.Nodes.Add(new System.Windows.Forms.TreeNode(oField.Label ?? oField.No) { Tag = oField });
                 }
             }
         }

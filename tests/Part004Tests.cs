@@ -10,7 +10,7 @@ using SQLQuery = Classes::SQLQuery;
 namespace Galtenix.Tests
 {
     [Collection("EDM store")] // the room list's IFC data-view test sets EDMI_STANDIN_HOME, which is process-wide
-    public class Part004Tests
+    public partial class Part004Tests
     {
         private static readonly NpgsqlConnectionStringBuilder TestDb = new NpgsqlConnectionStringBuilder(
             Environment.GetEnvironmentVariable("GALTENIX_TEST_DB") ?? "Host=localhost;Port=5432;Database=galtenix;Username=galtenix_admin;Password=galtenix");
@@ -43,6 +43,22 @@ namespace Galtenix.Tests
                     return project;
             }
             return null;
+        }
+
+        /// <summary>
+        /// The project window as Login leaves it (its WPF window cannot open here): the app data and the user on the
+        /// control, then the managers of the chosen project and the actions; dialogs answer DialogAnswer.
+        /// </summary>
+        private static global::ProjectWindow ProjectWindowBehindTheLogin(AppData appData, Project project)
+        {
+            var control = (ixlaVik.GaltenixAppControl)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ixlaVik.GaltenixAppControl));
+            var eFlags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            typeof(ProjectLibrary.AppControl).GetField("oAppData", eFlags).SetValue(control, appData);
+            typeof(ProjectLibrary.AppControl).GetField("oLoggedInUser", eFlags).SetValue(control, project.User);
+            control.InitManagers(project);
+            appData.InitActions();
+            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            return new global::ProjectWindow(__Usual._NIL, control, project);
         }
 
         private static string Description(Project project, int nRoomId)
@@ -930,16 +946,7 @@ namespace Galtenix.Tests
             Room created = Room.Create(level);
             created.Name = "Room " + unique;
             Assert.True(created.Save());
-            // What Login leaves (its WPF window cannot open here): the app data and the user on the control, then
-            // the managers of the chosen project and the actions.
-            var control = (ixlaVik.GaltenixAppControl)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ixlaVik.GaltenixAppControl));
-            var eFlags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-            typeof(ProjectLibrary.AppControl).GetField("oAppData", eFlags).SetValue(control, appData);
-            typeof(ProjectLibrary.AppControl).GetField("oLoggedInUser", eFlags).SetValue(control, project.User);
-            control.InitManagers(project);
-            appData.InitActions();
-            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
-            var window = new global::ProjectWindow(__Usual._NIL, control, project);
+            var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
                 // The shell is not shown: a shown room module's tree takes the focus and selects the project's top
@@ -1098,14 +1105,7 @@ namespace Galtenix.Tests
             room.RoomFunctionNumber = "S" + unique;
             room.Name = "Template " + unique;
             Assert.True(room.Save());
-            var control = (ixlaVik.GaltenixAppControl)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ixlaVik.GaltenixAppControl));
-            var eFlags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-            typeof(ProjectLibrary.AppControl).GetField("oAppData", eFlags).SetValue(control, appData);
-            typeof(ProjectLibrary.AppControl).GetField("oLoggedInUser", eFlags).SetValue(control, project.User);
-            control.InitManagers(project);
-            appData.InitActions();
-            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
-            var window = new global::ProjectWindow(__Usual._NIL, control, project);
+            var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
                 window.OnOpen();
@@ -1354,14 +1354,7 @@ namespace Galtenix.Tests
             int nGroup = group.FieldGetIntByName("level_id");
             group.Close();
             new SQLQuery(project.Connection, "INSERT INTO supplier_tendergroup_map (supplier_id, tender_group_id, supplier_contact) VALUES (?, ?, 0)", new __Array(new __Usual[] { supplier.ID, nGroup })).Close();
-            var control = (ixlaVik.GaltenixAppControl)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ixlaVik.GaltenixAppControl));
-            var eFlags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-            typeof(ProjectLibrary.AppControl).GetField("oAppData", eFlags).SetValue(control, appData);
-            typeof(ProjectLibrary.AppControl).GetField("oLoggedInUser", eFlags).SetValue(control, project.User);
-            control.InitManagers(project);
-            appData.InitActions();
-            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
-            var window = new global::ProjectWindow(__Usual._NIL, control, project);
+            var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
                 window.OnOpen();
@@ -1380,7 +1373,7 @@ namespace Galtenix.Tests
                 var groups = (global::SupplierTenderGroupRelationListWndow)__Usual.ToObject(detail.TabControl.GetTabPage(new __Symbol("TENDERGROUPS")));
                 Assert.Equal(1, groups.ListView.ItemCount);
                 Assert.Equal("Group " + unique, ((Vulcan.VO.ListViewItem)__Usual.ToObject(groups.ListView.GetItemAttributes(1))).GetText(new __Symbol("TENDERGROUP_NAME")));
-                var name = (global::GUIElement)typeof(global::SupplierDetailTabWindow).GetField("oName", eFlags).GetValue(detail);
+                var name = (global::GUIElement)typeof(global::SupplierDetailTabWindow).GetField("oName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(detail);
                 Assert.Equal("Supplier " + unique, (string)name.Value);
                 name.Value = "Edited " + unique;
                 Assert.True(detail.Save());
@@ -1426,14 +1419,7 @@ namespace Galtenix.Tests
             Insert(project, "INSERT INTO tender_article (article_id, tender_id, name, price) VALUES (?, ?, ?, 10) RETURNING id", nArticle, nTender, "Tender article " + unique);
             int nOccurrence = Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, 3) RETURNING quantity_id AS id", nArticle, room.ID);
             Insert(project, "INSERT INTO tender_occurrence (occurrence_id, tender_id, room_id, quantity, quantity_option) VALUES (?, ?, ?, 3, 0) RETURNING id", nOccurrence, nTender, room.ID);
-            var control = (ixlaVik.GaltenixAppControl)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ixlaVik.GaltenixAppControl));
-            var eFlags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-            typeof(ProjectLibrary.AppControl).GetField("oAppData", eFlags).SetValue(control, appData);
-            typeof(ProjectLibrary.AppControl).GetField("oLoggedInUser", eFlags).SetValue(control, project.User);
-            control.InitManagers(project);
-            appData.InitActions();
-            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
-            var window = new global::ProjectWindow(__Usual._NIL, control, project);
+            var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
                 window.OnOpen();

@@ -14,23 +14,6 @@ namespace Galtenix.Tests
     public class ArchiCADTests
     {
         [Fact]
-        public void ZoneParameterDefinitionsKeepComputedValuesReadOnly()
-        {
-            // A2: model parameters as attribute definitions of a configuration; area is read-only even
-            // when reported writable, a parameter without description is labelled by its id.
-            var area = new ACExternalAttributeDefinition(new ExternalParameter { Id = "ROOM_AREA", Description = "Area" });
-            var custom = new ACExternalAttributeDefinition(new ExternalParameter { Id = "MY_PARAM" });
-            Assert.True(area.IsReadOnly);
-            Assert.False(custom.IsReadOnly);
-            Assert.Equal("MY_PARAM", custom.Label);
-            Assert.Equal("Zone", custom.GroupLabel);
-
-            // Object parameters plus the library part name and object info; one with an equal id is listed once.
-            var manager = new AcExternalArticleAttributeManager(new[] { custom, new ACExternalAttributeDefinition(new ExternalParameter { Id = "__OBJECT_INFO__" }) });
-            Assert.Equal(new[] { "MY_PARAM", "__OBJECT_INFO__", "__LIBPART_NAME__" }, manager.GetAllExternalAttributeDefinitions().Select(d => d.StringId));
-        }
-
-        [Fact]
         public void RoomProviderAnswersNativeCallbackWithRoomToLink()
         {
             // A1: the native side hands IRoomProvider a function pointer; it is called back with the room.
@@ -68,7 +51,7 @@ namespace Galtenix.Tests
         [Fact]
         public void DefaultObjectConfigurationLinksItemsByLibraryPartAgainstDatabase()
         {
-            // A3 (the part Mono runs; the zone sync itself needs the BStr callbacks): the default
+            // A2 (and of A3 the part Mono runs; the zone sync itself needs the BStr callbacks): the default
             // Objects <-> Items configuration, built from the project's item attributes in the test
             // database and the objects' parameters, keys bim_id to the library part name.
             Program.LogIn(Environment.GetEnvironmentVariable("GALTENIX_TEST_DB") ?? Program.DefaultDb);

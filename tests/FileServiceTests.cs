@@ -60,8 +60,10 @@ namespace Galtenix.Tests
             }
         }
 
+        /// <summary>C24 in the client: the item's "pictures and documents" page adds a document (upload) and
+        /// lists it; the listed document downloads, is replaced by a second revision and is deleted with its file.</summary>
         [Fact]
-        public void RoomDocumentUploadedListedDownloadedReplacedAndDeleted()
+        public void DocumentsPageUploadsTheRoomsDocumentWhichDownloadsIsReplacedAndDeleted()
         {
             using (var service = new FileServiceProcess())
             {
@@ -77,63 +79,36 @@ namespace Galtenix.Tests
                 Assert.True(level.Save(), "level");
                 Room room = Room.Create(level);
                 string source = Path.Combine(service.Folder, "plan-" + unique + ".txt");
+                Directory.CreateDirectory(service.Folder);
                 byte[] content = new byte[150000];
                 new Random(1).NextBytes(content);
                 File.WriteAllBytes(source, content);
-
-                FileRecord001 file = room.NewFile();
-                Assert.True(file.UploadFile(source, false), "upload");
-                __Array files = room.GetFiles();
-                Assert.Equal(1, (int)files.Count);
-                var listed = (FileRecord001)__Usual.ToObject(files.__GetElement(0));
-                Assert.Equal("plan-" + unique + ".txt", listed.Name);
-                Assert.Equal(1, listed.revision);
-                string copy = Path.Combine(service.Folder, "copy-" + unique + ".txt");
-                Assert.True(listed.SaveAS(copy), "download");
-                Assert.Equal(content, File.ReadAllBytes(copy));
-
-                byte[] replacement = System.Text.Encoding.UTF8.GetBytes("second revision " + unique);
-                File.WriteAllBytes(source, replacement);
-                Assert.True(listed.ReplaceFile(source, false), "replace");
-                Assert.Equal(2, listed.revision);
-                string copy2 = Path.Combine(service.Folder, "copy2-" + unique + ".txt");
-                Assert.True(listed.SaveAS(copy2), "download replaced");
-                Assert.Equal(replacement, File.ReadAllBytes(copy2));
-
-                listed.Delete();
-                Assert.True(listed.Save(), "delete");
-                Assert.Equal(0, (int)room.GetFiles().Count);
-                Assert.False(File.Exists(Path.Combine(service.Folder, project.DatabaseName, "room_file", listed.ID.ToString())));
-            }
-        }
-        /// <summary>C24 in the client: the item's "pictures and documents" page adds a document (upload) and lists it.</summary>
-        [Fact]
-        public void DocumentsPageUploadsAndListsTheRoomsDocument()
-        {
-            using (var service = new FileServiceProcess())
-            {
-                System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false;
-                Project project = Part001Tests.OpenProject("1");
-                project.AppData.SetPreferenceValue("fileservice-url", service.Url);
-                project.FileServiceManager = new FileServiceManager(project);
-                string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-                var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
-                Assert.True(level.Save(), "level");
-                Room room = Room.Create(level);
-                string source = Path.Combine(service.Folder, "note-" + unique + ".txt");
-                Directory.CreateDirectory(service.Folder);
-                File.WriteAllText(source, "note " + unique);
                 VulcanVOGUIClasses.Functions.SuppressDialogs = true;
                 var shell = new Vulcan.VO.ShellWindow();
                 try
                 {
                     var page = new global::PictureAndDocumentsTabPage(shell, project);
                     page.Item = room;
-                    Assert.True(page.AddDocument(source));
-                    var file = (FileRecord001)__Usual.ToObject(room.GetFiles().__GetElement(0));
-                    Assert.Equal("note-" + unique + ".txt", file.Name);
-                    file.Delete();
-                    Assert.True(file.Save());
+                    Assert.True(page.AddDocument(source), "upload");
+                    var listed = (FileRecord001)__Usual.ToObject(room.GetFiles().__GetElement(0));
+                    Assert.Equal("plan-" + unique + ".txt", listed.Name);
+                    Assert.Equal(1, listed.revision);
+                    string copy = Path.Combine(service.Folder, "copy-" + unique + ".txt");
+                    Assert.True(listed.SaveAS(copy), "download");
+                    Assert.Equal(content, File.ReadAllBytes(copy));
+
+                    byte[] replacement = System.Text.Encoding.UTF8.GetBytes("second revision " + unique);
+                    File.WriteAllBytes(source, replacement);
+                    Assert.True(listed.ReplaceFile(source, false), "replace");
+                    Assert.Equal(2, listed.revision);
+                    string copy2 = Path.Combine(service.Folder, "copy2-" + unique + ".txt");
+                    Assert.True(listed.SaveAS(copy2), "download replaced");
+                    Assert.Equal(replacement, File.ReadAllBytes(copy2));
+
+                    listed.Delete();
+                    Assert.True(listed.Save(), "delete");
+                    Assert.Equal(0, (int)room.GetFiles().Count);
+                    Assert.False(File.Exists(Path.Combine(service.Folder, project.DatabaseName, "room_file", listed.ID.ToString())));
                 }
                 finally
                 {
@@ -143,7 +118,7 @@ namespace Galtenix.Tests
             }
         }
 
-            [Fact]
+        [Fact]
         public void ArticleFamilyFileUploadedAndDownloaded()
         {
             // 002 Article: the first upload stores the family file (".rfa" added) and links it to

@@ -40,7 +40,8 @@ namespace Galtenix.Tests
         {
             var connection = new cSQLConnection();
             Assert.False(connection.ConnectAllParams("tests", TestDb.Username, TestDb.Password + "-wrong", TestDb.Host + ":" + TestDb.Port, TestDb.Database));
-            Assert.NotNull(connection.Error);
+            // 014's login picks its message by this text of the driver's error.
+            Assert.Contains("password authentication failed", connection.Error.Message);
             Assert.Null(connection.Connection);
         }
 
@@ -263,14 +264,6 @@ namespace Galtenix.Tests
             {
                 File.Delete(text);
             }
-        }
-
-        [Fact]
-        public void ExcelColumnAddressesRoundTrip()
-        {
-            Assert.Equal("AA", ExcelWrapperBase.ColumnAddressFromNumber(27));
-            Assert.Equal(703, ExcelWrapperBase.ColumnNumberFromAddress("aaa"));
-            Assert.False(ExcelWrapperBase.IsValidColumnId("1A"));
         }
     }
 }

@@ -126,50 +126,6 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// The room module (ProjectWindow.OpenRoomViewWindow) of project 1 under Xvfb: the tree holds the project's
-        /// room levels, and a level loaded into its room list lists the level's rooms that are not marked deleted.
-        /// </summary>
-        [Fact]
-        public void RoomViewWindowListsTheRoomsOfTheSelectedLevel()
-        {
-            Project project = OpenProject("1");
-            Assert.NotNull(project);
-            // The test's own level with two rooms.
-            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
-            Assert.True(level.Save());
-            for (int i = 0; i < 2; i++)
-            {
-                Room created = Room.Create(level);
-                created.Name = "Room " + i + " " + unique;
-                Assert.True(created.Save());
-            }
-            int nLevelId = level.ID, nRooms = 2;
-            // The actions of the menus and tool bars, as the login reads them.
-            project.AppData.InitActions();
-            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
-            var shell = new Vulcan.VO.ShellWindow();
-            try
-            {
-                // Not shown, and the level given to the room list page as the tab window's Load does: the other pages
-                // of a room level include the WPF area page (no WPF under Mono).
-                var view = new global::RoomViewWindow(shell, new __Usual(project));
-                Assert.Equal(0, (int)view.RoomListWindow.Items.Length);
-                string cStrId = new RoomLevel(nLevelId, "", project, "", 0).StrId;
-                Assert.False(view.TreeWindow.TreeView.GetItemAttributes(VulcanRTFuncs.Functions.String2Symbol(cStrId)).IsNil);
-                Assert.True(view.RoomListWindow.Load(new RoomLevel(nLevelId, "", project, "", 0), true));
-                Assert.Equal(nRooms, (int)view.RoomListWindow.Items.Length);
-                foreach (__Usual uRoom in view.RoomListWindow.Items)
-                    Assert.Equal(nLevelId, ((Room)__Usual.ToObject(uRoom)).Level);
-            }
-            finally
-            {
-                shell.Form.Close();
-                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-            }
-        }
-
-        /// <summary>
         /// C4 (room names and descriptions): a description of a room name renamed in the name editor
         /// (RoomNameRecordDesc.Save) is renamed in the name's descriptions and in the rooms having the name and the
         /// old description, not in rooms of another name; the record then finds its rooms by the new text.

@@ -18,7 +18,7 @@ namespace Torvoza.Galtenix.ArchiCAD.Classes
         {
             return new List<AttributeConfigurationElement>
             {
-                AddElement("bim_id", "__LIBPART_NAME__", AttributeConfigurationElementDirection.Key)
+                AddElement("bim_id", "__LIBPART_NAME__", AttributeConfigurationElementDirection.TO_IFC)
             };
         }
     }

@@ -18,7 +18,7 @@ namespace Torvoza.Galtenix.ArchiCAD.Classes
         {
             return new List<AttributeConfigurationElement>
             {
-                AddElement("unique_quantity_id", "__ZONE_USERDATA__", AttributeConfigurationElementDirection.Key)
+                AddElement("unique_quantity_id", "__ZONE_USERDATA__", AttributeConfigurationElementDirection.TO_IFC)
             };
         }
     }

@@ -21,9 +21,9 @@ namespace Torvoza.Galtenix.Revit.Classes
         {
             List<AttributeConfigurationElement> elements = new List<AttributeConfigurationElement>
                                                                {
-                AddElement("full_room_level_no", "BuiltInParameter.ROOM_NUMBER", AttributeConfigurationElementDirection.ToGaltenix),
-                AddElement("name", "BuiltInParameter.ROOM_NAME", AttributeConfigurationElementDirection.Key),
-                AddElement("designed_gross_area", "BuiltInParameter.ROOM_AREA", AttributeConfigurationElementDirection.ToGaltenix)
+                AddElement("full_room_level_no", "BuiltInParameter.ROOM_NUMBER", AttributeConfigurationElementDirection.PUSH_TO_GALTENIX),
+                AddElement("name", "BuiltInParameter.ROOM_NAME", AttributeConfigurationElementDirection.BI_DIRECTIONAL),
+                AddElement("designed_gross_area", "BuiltInParameter.ROOM_AREA", AttributeConfigurationElementDirection.ExternalToGaltenix)
                                                                };
             return elements;
         }

@@ -5,8 +5,8 @@ using Torvoza.Galtenix.Classes.Item;
 namespace Torvoza.Galtenix.Revit.Classes
 {
     /// <summary>
-    /// Default article mappings to type parameters: the galteNix id is the key that links a type to
-    /// its item, item number and name go from galteNix to the type.
+    /// Default article mappings to type parameters: the id is only pushed to the database, while
+    /// item number and name sync both ways.
     /// </summary>
     internal class DefaultArticleAttributeConfiguration : DefaultAttributeConfiguration
     {
@@ -19,9 +19,9 @@ namespace Torvoza.Galtenix.Revit.Classes
         {
             var elements = new List<AttributeConfigurationElement>();
            
-            elements.Add(AddElement("article_id", "galteNix Id", AttributeConfigurationElementDirection.Key));
-            elements.Add(AddElement("article_func_no", "galteNix Item no", AttributeConfigurationElementDirection.ToExternalApplication));
-            elements.Add(AddElement("name", "galteNix Item name", AttributeConfigurationElementDirection.ToExternalApplication));
+            elements.Add(AddElement("article_id", "galteNix Id", AttributeConfigurationElementDirection.PUSH_TO_GALTENIX));
+            elements.Add(AddElement("article_func_no", "galteNix Item no", AttributeConfigurationElementDirection.BI_DIRECTIONAL));
+            elements.Add(AddElement("name", "galteNix Item name", AttributeConfigurationElementDirection.BI_DIRECTIONAL));
             return elements;
         }
     }

@@ -32,17 +32,17 @@ namespace Torvoza.Galtenix.Revit.Classes
 
             // The external ids use the "BuiltInParameter.NAME" form for built-in room parameters;
             // other strings are parameter names.
-            list.Add(this.AddElement("room_func_no", "BuiltInParameter.ROOM_NUMBER", AttributeConfigurationElementDirection.Key));
+            list.Add(this.AddElement("room_func_no", "BuiltInParameter.ROOM_NUMBER", AttributeConfigurationElementDirection.Both));
             // Measured and geometric values only flow from the model into the database.
-            list.Add(AddElement("arcitect_no", "Geographical Room No", AttributeConfigurationElementDirection.ToGaltenix));
-            list.Add(AddElement("actual_sqm", "BuiltInParameter.ROOM_AREA", AttributeConfigurationElementDirection.ToGaltenix));
-            list.Add(AddElement("treatment_circumference", "BuiltInParameter.ROOM_PERIMETER", AttributeConfigurationElementDirection.ToGaltenix));
-            list.Add(AddElement("treatment_height", "GaltenixExtraAttribute.ROOM_HEIGHT", AttributeConfigurationElementDirection.ToGaltenix));
+            list.Add(AddElement("arcitect_no", "Geographical Room No", AttributeConfigurationElementDirection.ExternalToGaltenix));
+            list.Add(AddElement("actual_sqm", "BuiltInParameter.ROOM_AREA", AttributeConfigurationElementDirection.ExternalToGaltenix));
+            list.Add(AddElement("treatment_circumference", "BuiltInParameter.ROOM_PERIMETER", AttributeConfigurationElementDirection.ExternalToGaltenix));
+            list.Add(AddElement("treatment_height", "GaltenixExtraAttribute.ROOM_HEIGHT", AttributeConfigurationElementDirection.ExternalToGaltenix));
             // Planning values only flow from the database into the model.
-            list.Add(AddElement("programmed_sqm", "Program Area", AttributeConfigurationElementDirection.ToExternalApplication));
-            list.Add(AddElement("full_room_level_no_and_name", "BuiltInParameter.ROOM_DEPARTMENT", AttributeConfigurationElementDirection.ToExternalApplication));
-            list.Add(AddElement("drawing_name_or_full_name", "BuiltInParameter.ROOM_NAME", AttributeConfigurationElementDirection.ToExternalApplication));
-            list.Add(AddElement("room_note", "BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS", AttributeConfigurationElementDirection.ToExternalApplication));
+            list.Add(AddElement("programmed_sqm", "Program Area", AttributeConfigurationElementDirection.GaltenixToExternal));
+            list.Add(AddElement("full_room_level_no_and_name", "BuiltInParameter.ROOM_DEPARTMENT", AttributeConfigurationElementDirection.GaltenixToExternal));
+            list.Add(AddElement("drawing_name_or_full_name", "BuiltInParameter.ROOM_NAME", AttributeConfigurationElementDirection.GaltenixToExternal));
+            list.Add(AddElement("room_note", "BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS", AttributeConfigurationElementDirection.GaltenixToExternal));
 
             //add custom attributes
             foreach (var item in AvailableGaltenixAttributeDefinitions)
@@ -54,7 +54,7 @@ namespace Torvoza.Galtenix.Revit.Classes
                     DbExternalSelectAttributeDefinition dDef = (DbExternalSelectAttributeDefinition)item;
                     if (dDef.IncludeInDefaultConfiguration)
                     {
-                        list.Add(AddElement(item.StringId, item.Label, AttributeConfigurationElementDirection.ToExternalApplication));
+                        list.Add(AddElement(item.StringId, item.Label, AttributeConfigurationElementDirection.GaltenixToExternal));
                     }
                 }
 
@@ -62,7 +62,7 @@ namespace Torvoza.Galtenix.Revit.Classes
                 // database to the model.
                 if (item is Torvoza.Galtenix.Classes.RoomDescriptionExternalAttributeDefinition)
                 {
-                    list.Add(AddElement(item.StringId, item.Label, AttributeConfigurationElementDirection.ToExternalApplication));
+                    list.Add(AddElement(item.StringId, item.Label, AttributeConfigurationElementDirection.GaltenixToExternal));
                 }
             }
 

@@ -24,7 +24,7 @@ namespace Torvoza.Galtenix.Revit.Classes
             // The room function number flows only from the database into the model; the external
             // side is addressed by the "BuiltInParameter." prefix that
             // RevitExternalAttributeDefinition builds its StringId with.
-            returnList.Add(AddElement("room_func_no", "BuiltInParameter.ROOM_NUMBER", AttributeConfigurationElementDirection.ToExternalApplication));
+            returnList.Add(AddElement("room_func_no", "BuiltInParameter.ROOM_NUMBER", AttributeConfigurationElementDirection.GaltenixToExternal));
             
             return returnList;
         }

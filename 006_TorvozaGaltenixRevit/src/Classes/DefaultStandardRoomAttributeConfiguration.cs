@@ -21,8 +21,8 @@ namespace Torvoza.Galtenix.Revit.Classes
         {
             var elements = new List<AttributeConfigurationElement>();
 
-            elements.Add(AddElement("room_func_no", "BuiltInParameter.ROOM_NUMBER", AttributeConfigurationElementDirection.ToGaltenix));
-            elements.Add(AddElement("name", "BuiltInParameter.ROOM_NAME", AttributeConfigurationElementDirection.Key));
+            elements.Add(AddElement("room_func_no", "BuiltInParameter.ROOM_NUMBER", AttributeConfigurationElementDirection.PUSH_TO_GALTENIX));
+            elements.Add(AddElement("name", "BuiltInParameter.ROOM_NAME", AttributeConfigurationElementDirection.BI_DIRECTIONAL));
             return elements;
         }
     }

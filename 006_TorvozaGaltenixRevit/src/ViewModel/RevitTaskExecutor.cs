@@ -85,8 +85,13 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             // failure in any step before the final commit rolls back the database side too.
             try
             {
-                // start a transaction on the galtenix connection (throws when it cannot)
-                CSProject.CurrentInstance.Connection.BeginTransaction();
+                // see if we can start a transaction on the galtenix connection
+                if (!CSProject.CurrentInstance.Connection.BeginTransaction())
+                {
+                    // No Revit transaction has been started yet, so there is nothing in the model
+                    // to undo.
+                    return false;
+                }
 
                 try
                 {
@@ -168,8 +173,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 }
 
                 // commit the galtenix part
-                CSProject.CurrentInstance.Connection.Commit();
-                return true;
+                return CSProject.CurrentInstance.Connection.Commit();
             }
             catch (Exception)
             {

@@ -34,12 +34,16 @@ namespace Torvoza.Galtenix.Addins.Classes
         ToExternalApplication = 1, // Galtenix -> External
         ToGaltenix = 2, // External -> Galtenix
 
-        // Names 006's default configurations use: the link element (PUSH_TO_GALTENIX - the only
-        // element of the occurrence configuration, which matches on a key - and Both) and the
-        // one-way directions.
+        // The names 005's and 006's default configurations use. Each configuration needs exactly one
+        // Key: the link element (TO_IFC, PUSH_TO_GALTENIX, Both) is it, so the "both ways" names of
+        // the other elements write the database's value to the model.
+        TO_IFC = Key,
         PUSH_TO_GALTENIX = Key,
         Both = Key,
+        BIDIRECTIONAL = ToExternalApplication,
+        BI_DIRECTIONAL = ToExternalApplication,
         GaltenixToExternal = ToExternalApplication,
+        TO_APPLICATION = ToGaltenix,
         ExternalToGaltenix = ToGaltenix
     }
 }

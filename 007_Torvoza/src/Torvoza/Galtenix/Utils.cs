@@ -99,7 +99,7 @@ namespace Torvoza.Galtenix
         /// </summary>
         public static string GetdRofusTempPath()
         {
-            string cPath = Path.Combine(Path.GetTempPath(), "dRofus");
+            string cPath = Path.Combine(Path.GetTempPath(), "galteNix");
             Directory.CreateDirectory(cPath);
             return cPath;
         }

@@ -8,33 +8,25 @@ using Vulcan.VO;
 namespace Torvoza.Galtenix.GUI
 {
     /// <summary>
-    /// A module window with a level tree beside a list (the articles module): the tree tells it
-    /// when it gets the focus (TreeWindowGotFocus), so the window knows whether its commands act
-    /// on the selected level or on the selected list rows (TreeWindowHasFocus); the tree's new
-    /// selection comes in as LevelItemChanged. The IFC panes come from SplitWindowWithIfcPane.
+    /// A module window with a level tree beside a list (the articles module), over
+    /// SplitWindowWithIfcPane: the kinds create the tree (oTreeLevelWindow) and take its new
+    /// selection in LevelItemChanged; a search's result is shown as a #SEARCH node at the top of the
+    /// tree (_AddSearchLevel); a menu item of an equipment list type runs the window's method with
+    /// the type (MenuCommand). The tree's focus notice (TreeWindowGotFocus) asks nothing here.
     /// (oOwner, oProject)
     /// </summary>
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class AbstractViewWindow : SplitWindowWithIfcPane
     {
-        protected bool lTreeWindowHasFocus;
-
         [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
         public AbstractViewWindow(params __Usual[] a) : base(a)
         {
         }
 
-        /// <summary>Whether the tree had the focus last (else the list).</summary>
-        public virtual bool TreeWindowHasFocus
-        {
-            get { return lTreeWindowHasFocus; }
-        }
-
-        /// <summary>The level tree got the focus.</summary>
+        /// <summary>The level tree got the focus (ArticleLevelTreeWindow tells it); nothing to do here.</summary>
         [ClipperCallingConvention(new string[] { })]
         public virtual void TreeWindowGotFocus(params __Usual[] a)
         {
-            lTreeWindowHasFocus = true;
         }
 
         /// <summary>The level tree of the window (the kinds create it in their constructors).</summary>

@@ -78,6 +78,7 @@ namespace Galtenix.Tests
             try
             {
                 RevitRoom revitRoom = ModelWithRoom("R" + unique);
+                revitRoom.Perimeter = 100;
                 var data = new RevitIdelingCommandData(revitRoom.Document);
                 List<Torvoza.Galtenix.Addins.Classes.AttributeConfiguration> configurations;
                 Assert.True(new RoomAttributeConfigurationBuilder().TryGetAllValidConfigurations(RevitExternalRoomAttributeManager.Create(data), out configurations));
@@ -93,9 +94,12 @@ namespace Galtenix.Tests
                 var transaction = new Transaction(revitRoom.Document, "sync");
                 transaction.Start();
                 configuration.CreateInstanceSharedParameters(RevitExternalRoomAttributeManager.Create(data).Category, revitRoom.Document);
-                manager.SyncItemData(linked.GaltenixItem, linked.ExternalElement, false, false, false);
+                manager.SyncItemData(linked.GaltenixItem, linked.ExternalElement, true, false, false);
                 transaction.Commit();
                 Assert.Equal("Office " + unique, revitRoom.get_Parameter(BuiltInParameter.ROOM_NAME).AsString());
+                // the model's perimeter (feet) is saved in the room's row, in the project's unit
+                Assert.Equal(100 * new ProjectUnitConversions().RevitToGaltenixLengthFactor,
+                    (decimal)Scalar(project, "SELECT treatment_circumference FROM room WHERE id = :id", new NpgsqlParameter("id", roomId)));
 
                 // a model room with another number stays unmatched
                 match = manager.SyncMatch(dbRooms, new[] { ModelWithRoom("X" + unique) }, data);

@@ -32,6 +32,11 @@ namespace Autodesk.Revit.DB
             get { return Location == null ? 0 : area; }
             set { area = value; var p = get_Parameter(BuiltInParameter.ROOM_AREA); if (p != null) p.SetQuiet(value); }
         }
+        /// <summary>Perimeter, Volume and UnboundedHeight as the model sets them; a room's or space's ROOM_PERIMETER,
+        /// ROOM_VOLUME and ROOM_HEIGHT parameters give them.</summary>
+        public double Perimeter { get; set; }
+        public double Volume { get; set; }
+        public double UnboundedHeight { get; set; }
         public Level Level { get { return Document == null ? null : Document.GetElement(LevelId) as Level; } }
 
         /// <summary>Boundary loops of the element (empty when unplaced).</summary>
@@ -64,7 +69,8 @@ namespace Autodesk.Revit.DB
                     BuiltInParameter.ROOM_FINISH_CEILING, BuiltInParameter.ROOM_FINISH_FLOOR, BuiltInParameter.ROOM_FINISH_WALL })
                     e.AddParameter(Parameter.BuiltIn(id, ParameterType.Text, BuiltInParameterGroup.PG_IDENTITY_DATA, StorageType.String));
                 foreach (var id in new[] { BuiltInParameter.ROOM_PERIMETER, BuiltInParameter.ROOM_VOLUME, BuiltInParameter.ROOM_HEIGHT })
-                    e.AddParameter(Parameter.BuiltIn(id, ParameterType.Length, BuiltInParameterGroup.PG_GEOMETRY, StorageType.Double, 0.0, true));
+                    e.AddParameter(Parameter.BuiltIn(id, ParameterType.Length, BuiltInParameterGroup.PG_GEOMETRY, StorageType.Double, 0.0, true)).Computed =
+                        () => id == BuiltInParameter.ROOM_PERIMETER ? e.Perimeter : id == BuiltInParameter.ROOM_VOLUME ? e.Volume : e.UnboundedHeight;
                 foreach (var id in new[] { BuiltInParameter.ROOM_UPPER_OFFSET, BuiltInParameter.ROOM_LOWER_OFFSET })
                     e.AddParameter(Parameter.BuiltIn(id, ParameterType.Length, BuiltInParameterGroup.PG_CONSTRAINTS, StorageType.Double, 0.0));
                 e.AddParameter(Parameter.BuiltIn(BuiltInParameter.ROOM_UPPER_LEVEL, ParameterType.Invalid, BuiltInParameterGroup.PG_CONSTRAINTS, StorageType.ElementId, level == null ? ElementId.InvalidElementId : level.Id));
@@ -191,8 +197,6 @@ namespace Autodesk.Revit.DB.Architecture
 {
     public class Room : SpatialElement
     {
-        public double UnboundedHeight { get; set; }
-        public double Volume { get; set; }
         public Level UpperLimit { get; set; }
         public double LimitOffset { get; set; }
         public double BaseOffset { get; set; }
@@ -216,8 +220,6 @@ namespace Autodesk.Revit.DB.Mechanical
 {
     public class Space : SpatialElement
     {
-        public double UnboundedHeight { get; set; }
-        public double Volume { get; set; }
         public Level UpperLimit { get; set; }
         public double LimitOffset { get; set; }
         public double BaseOffset { get; set; }

@@ -7,13 +7,26 @@ namespace Galtenix.Tests
     public class LanguageTests
     {
         [Fact]
-        public void KeysTheCodeUsesHaveEnglishTexts()
+        public void EveryKeyTheSourcesNameHasAText()
         {
-            // L2: literal keys from several folders, a settings column label ("LANG_" + column
-            // name) and a preference label ("default-currency" -> LANG_DEFAULT_CURRENCY).
-            Assert.Equal("Change password", Language.GetLang("LANG_CHANGE_PASSWORD"));
-            Assert.Equal("Yes", Language.GetLang("LANG_YES"));
-            Assert.Equal("No", Language.GetLang("LANG_ANSWER_NO"));
+            // L2: every literal "LANG_…" key of the programs' sources (not the prefixes of keys built at run
+            // time); tests/bin/ lies two folders under the sources.
+            string root = System.IO.Path.GetFullPath(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(LanguageTests).Assembly.Location), "..", ".."));
+            var missing = new System.Collections.Generic.SortedSet<string>();
+            foreach (string file in System.IO.Directory.EnumerateFiles(root, "*.cs", System.IO.SearchOption.AllDirectories))
+            {
+                if (file.Contains("/tests/") || file.Contains("/obj/")) continue;
+                foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(System.IO.File.ReadAllText(file), "\"(LANG_[A-Z0-9_]*[A-Z0-9])\""))
+                    if (Language.GetLang(m.Groups[1].Value) == null) missing.Add(m.Groups[1].Value);
+            }
+            Assert.Empty(missing);
+        }
+
+        [Fact]
+        public void KeysBuiltAtRunTimeHaveEnglishTexts()
+        {
+            // A settings column label ("LANG_" + column name) and a preference label
+            // ("default-currency" -> LANG_DEFAULT_CURRENCY).
             Assert.Equal("Name", Language.GetLang("LANG_NAME"));
             Assert.Equal("Default currency", Language.GetLang("LANG_DEFAULT_CURRENCY"));
         }

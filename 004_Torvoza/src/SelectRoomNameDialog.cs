@@ -25,7 +25,7 @@ public partial class SelectRoomNameDialog : DynamicGUIDialog
     {
         this.oProject = oProject;
         this.oRoomManager = (RoomManager)oProject.RoomManager;
-        this.Caption = Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_NAME");
+        this.Caption = Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME");
         Room oFirst = aRooms != null && aRooms.Length > 0 ? __Usual.ToObject(aRooms.__GetElement(0)) as Room : null;
         string cName = oFirst == null ? "" : oFirst.Name;
         oGERoomName = new GUIElementComboBox(oProject.RoomPreferencesManager.RoomNames, __Usual._NIL, new Dimension(200, 20), cName, false);

@@ -50,7 +50,7 @@ namespace Torvoza.Galtenix.Classes
     /// <summary>The circumference of the room's surface treatment; kept on the room itself.</summary>
     public class RoommeasurementCircumference : Roommeasurement
     {
-        public RoommeasurementCircumference(Room oRoom) : base(0, Torvoza.Galtenix.Language.Language.GetLang("LANG_TREATMENT_CIRCUMFERENCE"), oRoom.TreatmentCircumference, oRoom)
+        public RoommeasurementCircumference(Room oRoom) : base(0, Torvoza.Galtenix.Language.Language.GetLang("LANG_CIRCUMFERENCE"), oRoom.TreatmentCircumference, oRoom)
         {
         }
 

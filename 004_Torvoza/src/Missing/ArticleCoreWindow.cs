@@ -33,7 +33,7 @@ namespace Torvoza.Galtenix.GUI
         public ArticleCoreWindow(params __Usual[] a) : base(new __Usual[] { a != null && a.Length > 0 ? a[0] : __Usual._NIL })
         {
             oProject = a != null && a.Length > 1 ? __Usual.ToObject(a[1]) as Project : null;
-            oNumberLabel = new FixedText(new __Usual[] { this, 101, new Point(new __Usual[] { 10, 110 }), new Dimension(new __Usual[] { 110, 20 }), Torvoza.Galtenix.Language.Language.GetLang("LANG_ARTICLE_NUMBER") });
+            oNumberLabel = new FixedText(new __Usual[] { this, 101, new Point(new __Usual[] { 10, 110 }), new Dimension(new __Usual[] { 110, 20 }), Torvoza.Galtenix.Language.Language.GetLang("LANG_ARTICLE_NO") });
             oNumberSLE = new SingleLineEdit(new __Usual[] { this, 102, new Point(new __Usual[] { 125, 110 }), new Dimension(new __Usual[] { 150, 20 }) });
             oNumberSLE.ReadOnly = true;
             oNameLabel = new FixedText(new __Usual[] { this, 103, new Point(new __Usual[] { 10, 85 }), new Dimension(new __Usual[] { 110, 20 }), Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME") });

@@ -23,7 +23,7 @@ public class ArticleListWindow : DBRecordListWindow
         AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME"), new __Symbol("Name"), 30, __Usual._NIL, 1);
         // the article columns an IFC element type has not (ShowExtraCols)
         AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_RESPONSIBILITY"), new __Symbol("Responsibility"), 10, __Usual._NIL, 1);
-        AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_BUDGET_GROUP"), new __Symbol("BudgetGroup"), 10, __Usual._NIL, 1);
+        AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_BUDGETGROUP"), new __Symbol("BudgetGroup"), 10, __Usual._NIL, 1);
         AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_PRICE"), new __Symbol("Price"), 10, "N", 1);
         oProperties.lEnableDelete = true;
         BuildListView();

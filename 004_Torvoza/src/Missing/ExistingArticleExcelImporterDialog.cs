@@ -37,8 +37,8 @@ public class ExistingArticleExcelImporterDialog : ExcelUpdaterDialog
             { "LANG_NAME", "Name", "C" }, { "LANG_CODE", "ArticleCode", "C" }, { "LANG_MODEL", "Model", "C" },
             { "LANG_MANUFACTURER", "Manufacture", "C" }, { "LANG_SUPPLIER", "Supplier", "C" },
             { "LANG_REGISTRATION_NO", "RegistrationNo", "C" }, { "LANG_STATUS", "Status", "C" },
-            { "LANG_CURRENT_BUILDING", "CurrentBuilding", "C" }, { "LANG_CURRENT_ROOM", "CurrentRoom", "C" },
-            { "LANG_LEVEL_1", "CurrentLevel1", "C" }, { "LANG_LEVEL_2", "CurrentLevel2", "C" }, { "LANG_LEVEL_3", "CurrentLevel3", "C" },
+            { "LANG_CURRENT_BUILDING", "CurrentBuilding", "C" }, { "LANG_CURRENT_ROOMNAME", "CurrentRoom", "C" },
+            { "LANG_CURRENT_LEVEL1", "CurrentLevel1", "C" }, { "LANG_CURRENT_LEVEL2", "CurrentLevel2", "C" }, { "LANG_CURRENT_LEVEL3", "CurrentLevel3", "C" },
             { "LANG_PRICE", "Price", "N" }, { "LANG_VALUE", "Value", "N" }, { "LANG_COMMENT", "Comment", "C" } };
         for (int i = 0; i < aColumns.GetLength(0); i++)
         {

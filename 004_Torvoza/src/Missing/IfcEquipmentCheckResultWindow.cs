@@ -21,7 +21,7 @@ public class IfcEquipmentCheckResultWindow : ChildAppWindow
     private static readonly string[,] aColumns = new string[,]
     {
         { "ROOM_FUNC_NO", "LANG_ROOM_FUNC_NO" }, { "ROOM_NAME", "LANG_ROOMNAME" },
-        { "ARTICLE_FUNC_NO", "LANG_ARTICLE_NUMBER" }, { "ARTICLE_NAME", "LANG_NAME" },
+        { "ARTICLE_FUNC_NO", "LANG_ARTICLE_NO" }, { "ARTICLE_NAME", "LANG_NAME" },
         { "GALTENIX_QUANTITY", "LANG_QUANTITY" }, { "BIM_QUANTITY", "LANG_IFC" }, { "SEVERITY_TEXT", "LANG_STATUS" }
     };
 

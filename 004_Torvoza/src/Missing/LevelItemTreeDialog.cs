@@ -157,6 +157,6 @@ public class TdbSystemClassificationTreeDialog : LevelItemTreeDialog
     protected override LevelItem _BuildLevels(__Array aLevels)
     {
         _ReadLevels(new TdbSystemClassificationLevelItemFactory(), aLevels, oProject.Number);
-        return new TdbSystemTopItem(new __Usual[] { 0, Lang.GetLang("LANG_TDB_SYSTEM_CLASSIFICATION"), new __Usual(oProject) });
+        return new TdbSystemTopItem(new __Usual[] { 0, Lang.GetLang("LANG_SYSTEM_CLASSIFICATION"), new __Usual(oProject) });
     }
 }

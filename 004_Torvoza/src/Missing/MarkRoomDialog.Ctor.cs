@@ -18,7 +18,7 @@ public partial class MarkRoomDialog
     [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
     public MarkRoomDialog(params __Usual[] a) : base(new __Usual[] { a != null && a.Length > 0 ? a[0] : __Usual._NIL, 1,
         Torvoza.Galtenix.Language.Language.GetLang("LANG_COPY"),
-        new __Usual(new __Array(new __Usual[] { Torvoza.Galtenix.Language.Language.GetLang("LANG_MARK_ROOM"), Torvoza.Galtenix.Language.Language.GetLang("LANG_TEXT") })),
+        new __Usual(new __Array(new __Usual[] { Torvoza.Galtenix.Language.Language.GetLang("LANG_DELETE_ROOM"), Torvoza.Galtenix.Language.Language.GetLang("LANG_TEXT") })),
         new __Usual(new __Array(new __Usual[] { "L", "M" })), new __Usual(new __Array(new __Usual[] { false, "" })), true,
         new __Usual(new __Array(new __Usual[] { 250, 250 })) })
     {

@@ -28,8 +28,8 @@ public class PictureAndDocumentsTabPage : TabDialogPage
         oProject = a != null && a.Length > 1 ? __Usual.ToObject(a[1]) as Project : null;
         System.Windows.Forms.SplitContainer oSplit = new System.Windows.Forms.SplitContainer { Dock = System.Windows.Forms.DockStyle.Fill, Orientation = System.Windows.Forms.Orientation.Horizontal };
         this.Form.Controls.Add(oSplit);
-        oPictureList = _NewList(oSplit.Panel1, new string[] { "NOTE", "USER", "TIME" }, new string[] { "LANG_NOTE", "LANG_USER", "LANG_DATE" });
-        oDocumentList = _NewList(oSplit.Panel2, new string[] { "NAME", "TYPE", "SIZE", "REVISION", "UPLOADEDBY" }, new string[] { "LANG_NAME", "LANG_TYPE", "LANG_SIZE", "LANG_REVISION", "LANG_UPLOADED_BY" });
+        oPictureList = _NewList(oSplit.Panel1, new string[] { "NOTE", "USER", "TIME" }, new string[] { "LANG_NOTE", "LANG_USERNAME", "LANG_DATE" });
+        oDocumentList = _NewList(oSplit.Panel2, new string[] { "NAME", "TYPE", "SIZE", "REVISION", "UPLOADEDBY" }, new string[] { "LANG_NAME", "LANG_TYPE", "LANG_SIZE", "LANG_REVISION", "LANG_CREATED_BY" });
         // The documents' menu: add a file (uploaded to the file service), open one, delete one.
         var oMenu = new System.Windows.Forms.ContextMenuStrip();
         var oAdd = oMenu.Items.Add(Torvoza.Galtenix.Language.Language.GetLang("LANG_ADD"), null, (s, e) =>

@@ -329,7 +329,7 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
         }
         if (!lSuccess)
         {
-            new ErrorBox(this, Language.GetLang("LANG_IFC_CONNECTION_FAILED")).Show();
+            new ErrorBox(this, Language.GetLang("LANG_UNABLE_TO_CONNECT")).Show();
         }
         return lSuccess;
     }

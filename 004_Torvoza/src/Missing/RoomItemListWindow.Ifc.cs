@@ -43,7 +43,7 @@ public partial class RoomItemListWindow
         AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME"), new __Symbol("NAME"), 20, "C", 3);
         AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_DESCRIPTION"), new __Symbol("DESCRIPTION"), 20, "C", 3);
         AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_USERROOMNO"), new __Symbol("USERROOMNUMBER"), 10, "C", 4);
-        AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_PROGRAMMED_SQM"), new __Symbol("PROGRAMMEDSQM"), 8, "N", 3);
+        AddSimpleColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_PROG_SQM"), new __Symbol("PROGRAMMEDSQM"), 8, "N", 3);
         BuildListView();
         MultipleSelect = true;
         // The room menu is built anew each time it opens (MenuInit: _DoBuildMenu, _EnableDisableMenu).

@@ -8,7 +8,7 @@ using Torvoza.Galtenix.Classes;
 /// </summary>
 public class TdbContractSelectorDialog : ListSelectorDialog
 {
-    public TdbContractSelectorDialog(Window oOwner, Project oProject) : base(oOwner, Torvoza.Galtenix.Language.Language.GetLang("LANG_TDB_CONTRACT"))
+    public TdbContractSelectorDialog(Window oOwner, Project oProject) : base(oOwner, Torvoza.Galtenix.Language.Language.GetLang("LANG_CONTRACT"))
     {
         _FillFromQuery(oProject, "SELECT no, name FROM tdb_contract WHERE project_id=? ORDER BY no", new __Usual(oProject.Number));
     }

@@ -386,7 +386,7 @@ BEGIN
 END $$;
 CREATE FUNCTION get_room_surface_treatment(p_room integer)
 RETURNS TABLE (room integer, flag_no text, group_no text, group_element_no text, field_no text,
-               numeric_data numeric, logical_data boolean, text_data text, html_data text, table_name text)
+               numeric_data numeric, logical_data boolean, text_data text, html_data text, tablename text)
 LANGUAGE sql STABLE AS $$
   SELECT d.room, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data, 'room_surface_treatment_data_room'
   FROM room_surface_treatment_data_room d WHERE d.room = p_room
@@ -399,7 +399,7 @@ LANGUAGE sql STABLE AS $$
 $$;
 CREATE FUNCTION get_room_surface_treatment(p_room integer, p_time timestamp)
 RETURNS TABLE (room integer, flag_no text, group_no text, group_element_no text, field_no text,
-               numeric_data numeric, logical_data boolean, text_data text, html_data text, table_name text)
+               numeric_data numeric, logical_data boolean, text_data text, html_data text, tablename text)
 LANGUAGE sql STABLE AS $$
   SELECT DISTINCT ON (l.flag_no, l.group_no, l.group_element_no, l.field_no)
          l.room, l.flag_no, l.group_no, l.group_element_no, l.field_no, l.numeric_data, l.logical_data, l.text_data, l.html_data, 'log_room_surface_treatment_data_room'
@@ -750,11 +750,11 @@ BEGIN
 END $$;
 CREATE FUNCTION get_existing_article_data(p_id integer)
 RETURNS TABLE (existing_article_id integer, flag_no text, group_no text, group_element_no text, field_no text,
-               numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
-  SELECT existing_article_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data
+               numeric_data numeric, logical_data boolean, text_data text, html_data text, tablename text) LANGUAGE sql STABLE AS $$
+  SELECT existing_article_id, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data, 'existing_article_data'
   FROM existing_article_data WHERE existing_article_id = p_id
   UNION ALL
-  SELECT p_id, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data
+  SELECT p_id, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data, 'article_data'
   FROM article_existing_equipment e JOIN article_data d ON d.article_id = e.article_id
   WHERE e.id = p_id AND NOT EXISTS (SELECT 1 FROM existing_article_data x WHERE x.existing_article_id = p_id
         AND (x.flag_no, x.group_no, x.group_element_no, x.field_no) = (d.flag_no, d.group_no, d.group_element_no, d.field_no))
@@ -762,11 +762,11 @@ $$;
 -- the offered article's own data over the article's data
 CREATE FUNCTION get_offered_article_data2(p_oa integer)
 RETURNS TABLE (offered_article_id integer, flag_no text, group_no text, group_element_no text, field_no text,
-               numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
-  SELECT d.offered_article_id, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data
+               numeric_data numeric, logical_data boolean, text_data text, html_data text, tablename text) LANGUAGE sql STABLE AS $$
+  SELECT d.offered_article_id, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data, 'offered_article_data'
   FROM offered_article_data d WHERE d.offered_article_id = p_oa
   UNION ALL
-  SELECT p_oa, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data
+  SELECT p_oa, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data, 'article_data'
   FROM offered_article oa JOIN article_data d ON d.article_id = oa.article_id
   WHERE oa.offered_article_id = p_oa AND NOT EXISTS (SELECT 1 FROM offered_article_data x WHERE x.offered_article_id = p_oa
         AND (x.flag_no, x.group_no, x.group_element_no, x.field_no) = (d.flag_no, d.group_no, d.group_element_no, d.field_no))
@@ -774,7 +774,7 @@ $$;
 -- only the fields the supplier fills in
 CREATE FUNCTION get_offered_article_data(p_oa integer)
 RETURNS TABLE (offered_article_id integer, flag_no text, group_no text, group_element_no text, field_no text,
-               numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
+               numeric_data numeric, logical_data boolean, text_data text, html_data text, tablename text) LANGUAGE sql STABLE AS $$
   SELECT * FROM get_offered_article_data2(p_oa) g
   WHERE EXISTS (SELECT 1 FROM offered_article_limited l WHERE l.flag_no = g.flag_no AND l.group_no = g.group_no
                 AND l.group_element_no = g.group_element_no AND l.field_no = g.field_no)
@@ -1037,11 +1037,11 @@ END $$;
 -- a component's data: its own rows, else (not unique) its standard component's rows
 CREATE FUNCTION tdb_component_data(p_component integer)
 RETURNS TABLE (component_id integer, flag_no text, group_no text, group_element_no text, field_no text,
-               numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
-  SELECT d.component_id, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data
+               numeric_data numeric, logical_data boolean, text_data text, html_data text, tablename text) LANGUAGE sql STABLE AS $$
+  SELECT d.component_id, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data, 'tdb_data_component'
   FROM tdb_data_component d WHERE d.component_id = p_component
   UNION ALL
-  SELECT p_component, s.flag_no, s.group_no, s.group_element_no, s.field_no, s.numeric_data, s.logical_data, s.text_data, s.html_data
+  SELECT p_component, s.flag_no, s.group_no, s.group_element_no, s.field_no, s.numeric_data, s.logical_data, s.text_data, s.html_data, 'tdb_data_standard_component'
   FROM tdb_component c JOIN tdb_data_standard_component s ON s.standard_component_id = c.standard_component_id
   WHERE c.id = p_component AND c.is_unique IS NOT TRUE
     AND NOT EXISTS (SELECT 1 FROM tdb_data_component d WHERE d.component_id = p_component AND (d.flag_no, d.group_no, d.group_element_no, d.field_no)

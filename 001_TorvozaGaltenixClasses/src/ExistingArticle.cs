@@ -841,8 +841,7 @@ namespace Torvoza.Galtenix.Classes
 				oRoom = new Room((int)oQuery.FieldGetByName("room_id"), oProject);
 				oRoom.RoomFunctionNumber = Functions.FromDBToString(oQuery.FieldGetByName("room_func_no"));
 				oRoom.Name = Functions.FromDBToString(oQuery.FieldGetByName("room_name"));
-				// These columns are read from the query passed in. The select in LoadFromDB does
-				// not name them apart from e.*.
+				// LoadFromDB's select does not name these columns: they read as empty there.
 				oRoom.ArcitectNumber = Functions.FromDBToString(oQuery.FieldGetByName("arcitect_no"));
 				oRoom.UserRoomNumber = Functions.FromDBToString(oQuery.FieldGetByName("user_room_no"));
 			}

@@ -115,6 +115,28 @@ public class SQLQuery : cSQLSelect
     }
 
     /// <summary>
+    /// A column the query does not select reads as NIL (the typed readers: empty value), as the
+    /// VO SQL classes read it; at EOF it throws as cSQLSelect does.
+    /// </summary>
+    public override __Usual FieldGetByName(string cName)
+    {
+        if (!this.EOF && !this.Table.Columns.Contains(cName))
+        {
+            return __Usual._NIL;
+        }
+        return base.FieldGetByName(cName);
+    }
+
+    public override DateTime FieldGetDateTimeByName(string cName)
+    {
+        if (!this.EOF && !this.Table.Columns.Contains(cName))
+        {
+            return DateTime.MinValue;
+        }
+        return base.FieldGetDateTimeByName(cName);
+    }
+
+    /// <summary>
     /// The current row's values in column order; with lNames each one as {name, value}.
     /// </summary>
     public virtual __Array GetAllFields(bool lNames)

@@ -496,6 +496,14 @@ namespace GalteNix
 			this.oInfoDialog.Size = new Dimension(600,90);
 			this.oInfoWindow = new InfoWindowDrawer(this.oInfoDialog, new Point(0,5));
 			this.SetPaneClient(this.oInfoDialog, 1);
+			// The room's note takes the info text's place when shown (OpenYellowNote); it starts hidden.
+			this.oNoteWindow = new RoomYellowNoteWindow(this.oInfoDialog, new Point(0,5), new Dimension(600,50));
+			this.oNoteWindow.Hide();
+			// "Sub articles" under the info text, set from the preference its click saves; its clicks come to this
+			// window (ButtonClick).
+			this.oShowSubArticlesCB = new CheckBox(this, -1, new Point(5,60), new Dimension(200,20), Language.GetLang("LANG_SUB_ARTICLES"));
+			this.oShowSubArticlesCB.Surface.Parent = this.oInfoDialog.Surface;
+			this.oShowSubArticlesCB.Value = (__Usual)(this.oProject.AppData.GetPreferenceValue("ShowSubArticlesInQuantityWin") == (__Usual)"1");
 			Vulcan.VO.Window oCanvas = (Vulcan.VO.Window)__Usual.ToObject(this.GetPaneClient(3));
 			// The sum line sits 46 above the bottom of pane 3 and is 237 narrower than it. A
 			// 600×50 canvas gives y = 4 and a width of 363.

@@ -139,6 +139,28 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
         oMainMenu = new System.Windows.Forms.MenuStrip();
         oMainMenu.Items.Add(oFileMenu);
         this.Form.Controls.Add(oMainMenu);
+        // The integrity rules between requirements and equipment (IntegrityRuleListWindow) and the user's own
+        // preferences (AppControl.EditAppPrefs: confirm on exit, language, registry resets).
+        oFileMenu.DropDownItems.Add(new System.Windows.Forms.ToolStripSeparator());
+        oFileMenu.DropDownItems.Add(Language.GetLang("LANG_RULE"), null, (s, e) => OpenIntegrityRuleListWindow());
+        oFileMenu.DropDownItems.Add(Language.GetLang("LANG_PREFERENCES"), null, (s, e) => oAppControl.EditAppPrefs(oProject));
+    }
+
+    /// <summary>The rule list, a module of its own; the rule edit window it opens tells this window (Notify RULECHANGED).</summary>
+    public virtual void OpenIntegrityRuleListWindow()
+    {
+        _OpenModule("INTEGRITYRULES", () => new IntegrityRuleListWindow(this, new __Usual(oProject)));
+    }
+
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { "kNotification", "uDescription" })]
+    public override __Usual Notify(params __Usual[] a)
+    {
+        IntegrityRuleListWindow oRules = GetModule("INTEGRITYRULES") as IntegrityRuleListWindow;
+        if (a != null && a.Length > 0 && a[0] == (__Usual)new __Symbol("RULECHANGED") && oRules != null)
+        {
+            oRules.RuleChanged();
+        }
+        return base.Notify(a);
     }
 
     /// <summary>

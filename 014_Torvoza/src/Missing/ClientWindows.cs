@@ -293,19 +293,20 @@ namespace Torvoza.Galtenix.Classes
 
         /// <summary>
         /// Lists the rows of a query: each row becomes an item (the array of its field values)
-        /// and a list row whose cells are the fields of the same name as the columns. With
-        /// lBuildColumns (default: when the list has no columns yet) one column per field is made
-        /// first. False when no query is given.
+        /// and a list row whose cells are the fields of the same name as the columns; a list
+        /// without columns gets one column per field first. lDeleteOld (default true) clears the
+        /// rows shown; false adds the rows to them (RuleRunWindow, level by level). False when no
+        /// query is given.
         /// </summary>
-        [ClipperCallingConvention(new string[] { "oQuery", "lBuildColumns" })]
+        [ClipperCallingConvention(new string[] { "oQuery", "lDeleteOld" })]
         public virtual __Usual FillListView(params __Usual[] a)
         {
             Torvoza.Galtenix.Library.cSQLSelect oQuery = a != null && a.Length > 0 ? __Usual.ToObject(a[0]) as Torvoza.Galtenix.Library.cSQLSelect : null;
             if (oQuery == null)
                 return false;
-            bool lBuildColumns = a.Length > 1 && !a[1].IsNil ? (bool)a[1] : oListView.ColumnCount == 0;
+            bool lDeleteOld = a.Length < 2 || a[1].IsNil || (bool)a[1];
             int nFields = oQuery.FCount;
-            if (lBuildColumns)
+            if (oListView.ColumnCount == 0)
             {
                 oListView.DeleteAllColumns();
                 for (int i = 1; i <= nFields; i++)
@@ -314,8 +315,11 @@ namespace Torvoza.Galtenix.Classes
                     oListView.AddColumn(new ListViewColumn(new __Usual[] { 16, new HyperLabel(new __Usual[] { new __Symbol(cField), cField }) }));
                 }
             }
-            aItems = new __Array();
-            oListView.DeleteAll();
+            if (lDeleteOld)
+            {
+                aItems = new __Array();
+                oListView.DeleteAll();
+            }
             oQuery.GoTop();
             while (!oQuery.EOF)
             {

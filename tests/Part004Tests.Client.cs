@@ -1,0 +1,169 @@
+extern alias Classes;
+using System;
+using System.Linq;
+using Classes::Torvoza.Galtenix.Classes;
+using Vulcan;
+using Xunit;
+using SWF = System.Windows.Forms;
+using SQLQuery = Classes::SQLQuery;
+
+namespace Galtenix.Tests
+{
+    public partial class Part004Tests
+    {
+        private static void Exec(Project project, string cSql, params __Usual[] aValues)
+        {
+            var q = new SQLQuery(project.Connection, cSql, new __Array(aValues), false);
+            Assert.True(q.Success, q.Error?.Message);
+            q.Close();
+        }
+
+        /// <summary>A room of a new top-level room level of the project.</summary>
+        private static Room NewRoom(Project project, string unique)
+        {
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save());
+            Room room = Room.Create(level);
+            room.Name = "Room " + unique;
+            Assert.True(room.Save());
+            return room;
+        }
+
+        /// <summary>The shell's File menu item of that caption.</summary>
+        private static SWF.ToolStripItem ShellMenuItem(global::ProjectWindow window, string cLangKey)
+        {
+            var oMenu = window.Form.Controls.OfType<SWF.MenuStrip>().Single();
+            var oFile = (SWF.ToolStripMenuItem)oMenu.Items[0];
+            return oFile.DropDownItems.Cast<SWF.ToolStripItem>().Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang(cLangKey));
+        }
+
+        /// <summary>While fnRun runs, a modal dialog (a form shown modally) is given to fnAnswer, which ends it.</summary>
+        private static void AnswerModal(System.Action fnRun, System.Action<SWF.Form> fnAnswer)
+        {
+            var timer = new SWF.Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                SWF.Form f = SWF.Application.OpenForms.Cast<SWF.Form>().LastOrDefault(x => x.Modal);
+                if (f == null) return;
+                timer.Stop();
+                fnAnswer(f);
+            };
+            timer.Start();
+            try { fnRun(); } finally { timer.Stop(); timer.Dispose(); }
+        }
+
+        /// <summary>
+        /// C9: a room's finishes, saved in the surface treatment window the room list's "open with" item opens
+        /// (RoomManager.EditRoomSurfaceTreatment), are shown again when the room's finishes are loaded anew.
+        /// </summary>
+        [Fact]
+        public void RoomFinishesAreSavedAndShownAgain()
+        {
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            Room room = NewRoom(project, unique);
+            string cFlag = "S" + unique;
+            Exec(project, "INSERT INTO room_surface_treatment_flag (flag_no, name, flag_position) VALUES (?,'Flag',1)", cFlag);
+            Exec(project, "INSERT INTO room_surface_treatment_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", cFlag);
+            Exec(project, "INSERT INTO room_surface_treatment_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1','1','Element',1)", cFlag);
+            Exec(project, "INSERT INTO room_surface_treatment_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Floor','C',1)", cFlag);
+            room.CreateUniqueRoomSurfaceTreatment();
+            Exec(project, "INSERT INTO room_surface_treatment_data_room (room, flag_no, group_no, group_element_no, field_no, text_data) VALUES (?,?,'1','1','1','Pine')", room.ID, cFlag);
+            var manager = new RoomSurfaceTreatmentFieldDataManager(project);
+            manager.Item = room;
+            var data = (DynamicFieldData)__Usual.ToObject(manager.Get(cFlag).__GetElement(0));
+            Assert.Equal("Pine", (string)data.Value);
+            data.Value = "Oak " + unique;
+            Assert.True(manager.Save());
+            var again = new RoomSurfaceTreatmentFieldDataManager(project);
+            again.Item = room;
+            var shown = (DynamicFieldData)__Usual.ToObject(again.Get(cFlag).__GetElement(0));
+            Assert.Equal("Oak " + unique, (string)shown.Value);
+        }
+        /// <summary>
+        /// C12: an existing item assigned to a room loads again (ExistingArticle.LoadFromDB, whose query does not
+        /// select the room's architect number that Load reads: it reads as empty) with its room.
+        /// </summary>
+        [Fact]
+        public void ExistingItemAssignedToARoomLoadsAgain()
+        {
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            Project project = OpenProject("1");
+            Room room = NewRoom(project, unique);
+            int nId = Insert(project, "INSERT INTO article_existing_equipment (article_name, project_id, room_id) VALUES (?,?,?) RETURNING id", "Item " + unique, 1, room.ID);
+            var item = new ExistingArticle(new __Usual(project), nId);
+            Assert.True(item.LoadFromDB());
+            Assert.Equal(room.ID, item.Room.ID);
+            Assert.Equal("", item.Room.ArcitectNumber);
+        }
+
+        /// <summary>C2: the shell's File menu opens the user's preferences (AppControl.EditAppPrefs, AppPrefsDialog).</summary>
+        [Fact]
+        public void ShellMenuOpensThePreferences()
+        {
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            var window = ProjectWindowBehindTheLogin(appData, project);
+            try
+            {
+                window.OnOpen();
+                string cShown = null;
+                AnswerModal(() => ShellMenuItem(window, "LANG_PREFERENCES").PerformClick(), f => { cShown = f.Text; f.Close(); });
+                Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_PREFERENCES"), cShown);
+            }
+            finally
+            {
+                window.Close();
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+            }
+        }
+
+        /// <summary>
+        /// C13: the shell's File menu opens the rule list, which lists a rule; the rule edit window opened from it
+        /// leaves later child windows working; running the rule over all rooms (RuleRunWindow.CheckProject, as the
+        /// list's run dialog starts it) lists the room whose requirement the equipment does not meet.
+        /// </summary>
+        [Fact]
+        public void RuleListOpensFromTheShellAndItsRunListsTheBreakingRoom()
+        {
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            string cRfpFlag = "RR" + unique, cArticleFlag = "AR" + unique;
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            foreach (var pair in new[] { new[] { "rfp", cRfpFlag }, new[] { "article", cArticleFlag } })
+            {
+                Exec(project, "INSERT INTO " + pair[0] + "_flag (flag_no, name, flag_position) VALUES (?,'Flag',1)", pair[1]);
+                Exec(project, "INSERT INTO " + pair[0] + "_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", pair[1]);
+                Exec(project, "INSERT INTO " + pair[0] + "_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1','1','Element',1)", pair[1]);
+                Exec(project, "INSERT INTO " + pair[0] + "_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Count','N',1)", pair[1]);
+            }
+            int nRule = Insert(project, "INSERT INTO rfp_article_constraint (rfp_flag_no, rfp_group_no, rfp_group_element_no, rfp_field_no, article_flag_no, article_group_no, article_group_element_no, article_field_no, count_down, operator, severity) VALUES (?,'1','1','1',?,'1','1','1',false,'>=',1) RETURNING id", cRfpFlag, cArticleFlag);
+            Room room = NewRoom(project, unique);
+            Exec(project, "INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data) VALUES (?,?,'1','1','1',2)", room.ID, cRfpFlag);
+            var window = ProjectWindowBehindTheLogin(appData, project);
+            try
+            {
+                window.OnOpen();
+                ShellMenuItem(window, "LANG_RULE").PerformClick();
+                var list = Assert.IsType<global::IntegrityRuleListWindow>(window.GetModule("INTEGRITYRULES"));
+                Assert.Contains(nRule, list.Items.Cast<__Usual>().Select(r => (int)((__Array)r).__GetElement(3)));
+                list.Add();
+                window.OpenArticleViewWindow();
+                Assert.NotNull(window.GetModule("ARTICLEVIEW"));
+                var run = new global::RuleRunWindow(new __Usual(window), project);
+                run.CheckProject(nRule, false);
+                Assert.Contains(room.ID, run.Items.Cast<__Usual>().Select(r => (int)((__Array)r).__GetElement(0)));
+            }
+            finally
+            {
+                window.Close();
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                Exec(project, "DELETE FROM rfp_article_constraint WHERE id=?", nRule);
+            }
+        }
+    }
+}
+

@@ -1385,8 +1385,8 @@ CREATE TABLE requirement_definition (
     stroke_color text,
     stroke_dash_style text,
     stroke_thickness numeric,
-    type integer,
-    user_defined boolean DEFAULT false,
+    type text,
+    user_defined boolean DEFAULT true,
     weight integer
 );
 
@@ -2103,19 +2103,19 @@ CREATE TABLE tdb_group_element (
 
 CREATE TABLE tdb_ifc_import_component_attribute_configuration (
     id serial PRIMARY KEY,
-    comp_configuration integer,
+    comp_configuration boolean,
     field_no text,
     flag_no text,
     group_element_no text,
     group_no text,
     ifc_attribute text,
     tdb_attribute text,
-    type integer
+    type text
 );
 
 CREATE TABLE tdb_ifc_import_component_configuration (
     id serial PRIMARY KEY,
-    configuration integer,
+    configuration boolean,
     ifc_classes text
 );
 

@@ -53,13 +53,19 @@ namespace Galtenix.Tests
             TdbImportConfiguration configuration = builder.CreateNewItem();
             configuration.Name = "Config " + unique;
             configuration.Domain = "VVS";
+            TdbImportComponentConfiguration component = configuration.NewComponentConfiguration();
+            component.IfcClasses.Add("IfcFlowTerminal");
+            component.NewInstanceAttributeConfiguration().IfcAttribute = "Pset_" + unique + ".Code";
             Assert.True(configuration.HasChanged);
             Assert.True(configuration.Save());
 
-            // The import window lists all configurations by label "domain: name".
+            // The import window lists all configurations by label "domain: name"; a configuration
+            // reads its component configurations and their attribute mappings back.
             TdbImportConfiguration loaded = new TdbImportConfigurationBuilder(project).GetAllItems().Single(c => c.Name == "Config " + unique);
             Assert.Equal("VVS: Config " + unique, loaded.Label);
             Assert.False(loaded.HasChanged);
+            TdbImportComponentConfiguration loadedComponent = loaded.ComponentConfigurations.First(c => c.InstanceAttributes.Any(a => a.IfcAttribute == "Pset_" + unique + ".Code"));
+            Assert.Contains("IfcFlowTerminal", loadedComponent.IfcClasses);
 
             loaded.IsDeleted = true;
             Assert.True(loaded.Save());

@@ -109,6 +109,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         {
             oMenu.AppendItem(nAID);
         }
+        oMenu.Add(Strings.GetLang("LANG_IFC_IMPORT"), new __Symbol("IMPORTSYSTEMSFROMIFC"), 2, true, 6);
         this.Menu = oMenu;
 
         oCompSysListWindow = new TdbListWindow(this, new __Usual(oProject));
@@ -874,6 +875,25 @@ public class TdbViewWindow : SplitWindowWithIfcPane
         {
             Rt.Send(this.Menu, new __Symbol("DISABLEITEM"), MenuIdAddComponent);
         }
+    }
+
+    /// <summary>
+    /// The TIDA IFC import (009, WPF) over the project's model connection, in a child window of the
+    /// shell as the drawing module is; without a connection it connects (or asks for the login) first.
+    /// </summary>
+    public virtual void ImportSystemsFromIfc(params __Usual[] args)
+    {
+        if (Rt.Empty(oProject.EDM))
+        {
+            ConnectAndShowIfcData(true);
+        }
+        if (Rt.Empty(oProject.EDM) || oProject.EDM.Query == null)
+        {
+            return;
+        }
+        var oView = new Torvoza.Galtenix.Tida.IfcImport.View.TidaImportView();
+        oView.DataContext = new Torvoza.Galtenix.Tida.IfcImport.ViewModel.TidaImportViewModel(oProject, oProject.EDM.Query);
+        new WpfChildWindow(new __Usual[] { oProject.ShellWindow, new __Usual(oView) }).Show();
     }
 
     public virtual void OpenTdbMaintenanceWindow(params __Usual[] args)

@@ -1,0 +1,8 @@
+namespace Torvoza.Edm.IfcClasses
+{
+	// supertypes: IfcElement
+
+	public class IfcDistributionElement : IfcElement
+	{
+	}
+}

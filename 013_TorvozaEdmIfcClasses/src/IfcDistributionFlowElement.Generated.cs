@@ -1,0 +1,8 @@
+namespace Torvoza.Edm.IfcClasses
+{
+	// supertypes: IfcDistributionElement
+
+	public class IfcDistributionFlowElement : IfcDistributionElement
+	{
+	}
+}

@@ -1,0 +1,8 @@
+namespace Torvoza.Edm.IfcClasses
+{
+	// supertypes: IfcDistributionFlowElement
+
+	public class IfcFlowSegment : IfcDistributionFlowElement
+	{
+	}
+}

@@ -1,0 +1,8 @@
+namespace Torvoza.Edm.IfcClasses
+{
+	// supertypes: IfcRepresentationContext
+
+	public class IfcGeometricRepresentationContext : IfcRepresentationContext
+	{
+	}
+}

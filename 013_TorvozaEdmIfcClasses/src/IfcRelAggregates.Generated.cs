@@ -1,0 +1,8 @@
+namespace Torvoza.Edm.IfcClasses
+{
+	// supertypes: IfcRelDecomposes
+
+	public class IfcRelAggregates : IfcRelDecomposes
+	{
+	}
+}

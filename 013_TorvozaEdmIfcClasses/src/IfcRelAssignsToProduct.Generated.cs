@@ -1,0 +1,8 @@
+namespace Torvoza.Edm.IfcClasses
+{
+	// supertypes: IfcRelAssigns
+
+	public class IfcRelAssignsToProduct : IfcRelAssigns
+	{
+	}
+}

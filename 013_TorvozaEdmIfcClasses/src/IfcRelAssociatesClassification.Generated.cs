@@ -1,0 +1,8 @@
+namespace Torvoza.Edm.IfcClasses
+{
+	// supertypes: IfcRelAssociates
+
+	public class IfcRelAssociatesClassification : IfcRelAssociates
+	{
+	}
+}

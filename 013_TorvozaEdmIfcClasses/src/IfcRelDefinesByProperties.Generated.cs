@@ -1,0 +1,8 @@
+namespace Torvoza.Edm.IfcClasses
+{
+	// supertypes: IfcRelDefines
+
+	public class IfcRelDefinesByProperties : IfcRelDefines
+	{
+	}
+}

@@ -1,0 +1,8 @@
+namespace Torvoza.Edm.IfcClasses
+{
+	// supertypes: IfcSpatialStructureElement
+
+	public class IfcSpace : IfcSpatialStructureElement
+	{
+	}
+}

@@ -1,0 +1,8 @@
+namespace Torvoza.Edm.IfcClasses
+{
+	// supertypes: IfcSpatialStructureElementType
+
+	public class IfcSpaceType : IfcSpatialStructureElementType
+	{
+	}
+}

@@ -1,0 +1,8 @@
+namespace Torvoza.Edm.IfcClasses
+{
+	// supertypes: IfcElementType
+
+	public abstract class IfcSpatialStructureElementType : IfcElementType
+	{
+	}
+}

@@ -1,0 +1,8 @@
+namespace Torvoza.Edm.IfcClasses
+{
+	// supertypes: IfcGroup
+
+	public class IfcZone : IfcGroup
+	{
+	}
+}

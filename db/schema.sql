@@ -2103,7 +2103,7 @@ CREATE TABLE tdb_group_element (
 
 CREATE TABLE tdb_ifc_import_component_attribute_configuration (
     id serial PRIMARY KEY,
-    comp_configuration boolean,
+    comp_configuration boolean DEFAULT true,
     field_no text,
     flag_no text,
     group_element_no text,
@@ -2115,7 +2115,7 @@ CREATE TABLE tdb_ifc_import_component_attribute_configuration (
 
 CREATE TABLE tdb_ifc_import_component_configuration (
     id serial PRIMARY KEY,
-    configuration boolean,
+    configuration boolean DEFAULT true,
     ifc_classes text
 );
 

@@ -82,14 +82,11 @@ END-ISO-10303-21;
         }
 
         [Fact]
-        public void MissingInstanceGivesNullAndMissingQuerySchemaIsReported()
+        public void MissingInstanceGivesNullAndMissingQueryFunctionIsReported()
         {
             var command = EdmCommand.CreateCommand(query);
             Assert.Null(command.GetInstance(999));
-
-            var wall = IfcObjectStore.GetInstance(query).GetAllWithSubtypes<IfcElement>().Single();
-            var e = Assert.Throws<ApplicationException>(() => wall.AllExProperties);
-            Assert.Equal(11268, ((EdmCommandException)e.InnerException).Code);
+            Assert.Equal(11268, Assert.Throws<EdmCommandException>(() => command.ExecuteQuery("galtenix", "GetTypeObjects", "IFCWALLTYPE")).Code);
         }
     }
 }

@@ -1,10 +1,11 @@
 // Stand-in for the EDM model server client (edmiNET / edmiNET.edmiCOM / edmiNET.EDMIVBLib, no registry
 // serves it). The "server" is a local folder (env EDMI_STANDIN_HOME, default <temp>/edmiNET-store):
 // <folder>/<repository>/<model>/<segment>.ifc. Instance queries answer from the parsed IFC files
-// (StepModel.cs). It holds no query schemas: a server-side query function answers with error 11268,
-// as a server without that query schema does; only the model server's own segment functions
-// (IFCSegmentFunctions) are held. It takes no licence key as valid, so what needs an EDM licence
-// (local databases, defining schemas) is refused with a licence error.
+// (StepModel.cs). It holds the query functions the code calls (QueryFunctions.cs): the segment
+// functions (IFCSegmentFunctions), version_info and the writers' functions (galtenix) and
+// getAllProperties (torvoza_edm), each working on the parsed model; any other query function
+// answers with error 11268, as a server without it does. It takes no licence key as valid, so what
+// needs an EDM licence (local databases, defining schemas) is refused with a licence error.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -309,7 +310,7 @@ namespace edmiNET.edmiCOM
         {
             ClearError();
             ServerObject = new ServerInfo { Hostname = hostName, Port = port, UserName = userName, GroupName = groupName, Password = password, Application = application };
-            Directory.CreateDirectory(StoreFolder);
+            Directory.CreateDirectory(Path.Combine(StoreFolder, "DataRepository")); // the server's own repository
             Connected = true;
         }
 
@@ -394,8 +395,13 @@ namespace edmiNET.edmiCOM
                 return Meta(Directory.GetDirectories(StoreFolder).Select(Path.GetFileName), condition, null);
             if (string.Equals(entity, "EDM_MODEL", StringComparison.OrdinalIgnoreCase))
                 return Meta(Directory.GetDirectories(StoreFolder).SelectMany(r => Directory.GetDirectories(r).Select(m => Path.GetFileName(r) + "/" + Path.GetFileName(m))), condition, "Repository");
+            if (string.Equals(entity, "EDM_QUERY_SCHEMA", StringComparison.OrdinalIgnoreCase))
+            {
+                var name = Regex.Match(condition ?? string.Empty, @"^\W*NAME\s*=\s*'([^']*)'", RegexOptions.IgnoreCase);
+                return Meta(RemoteQuery.QuerySchemas.Where(n => !name.Success || string.Equals(n, name.Groups[1].Value, StringComparison.OrdinalIgnoreCase)), null, null);
+            }
             if (entity != null && entity.StartsWith("EDM_", StringComparison.OrdinalIgnoreCase))
-                return new QueryResult(); // dictionary entities the stand-in holds no instances of (query schemas, users ...)
+                return new QueryResult(); // dictionary entities the stand-in holds no instances of (users ...)
             if (!CheckModel()) return Failed();
             if (Ifc2x3Schema.Find(entity) == null)
             {
@@ -407,14 +413,22 @@ namespace edmiNET.edmiCOM
             var chosen = stepModel.Instances.Values
                 .Where(i => subtypes ? Ifc2x3Schema.IsSubtypeOf(i.Type, entity) : string.Equals(i.Type, entity, StringComparison.OrdinalIgnoreCase))
                 .OrderBy(i => i.Id).ToList();
-            List<Func<StepInstance, bool>> tests;
-            if (!ParseCondition(stepModel, condition, out tests)) return Failed();
-            chosen = chosen.Where(i => tests.All(t => t(i))).ToList();
+            Func<StepInstance, bool> test;
+            try
+            {
+                test = string.IsNullOrWhiteSpace(condition) ? (i => true) : Condition(stepModel, condition);
+            }
+            catch (FormatException)
+            {
+                SetError(ErrorCondition, "Syntax error in condition: " + condition);
+                return Failed();
+            }
+            chosen = chosen.Where(test).ToList();
             List<string> names;
             if (string.IsNullOrWhiteSpace(attributes))
                 names = subtypes ? chosen.SelectMany(i => StepModel.AllAttributes(i.Type)).Distinct(StringComparer.OrdinalIgnoreCase).ToList() : StepModel.AllAttributes(entity);
             else
-                names = attributes.Split(',').Select(a => a.Trim()).ToList();
+                names = SplitTop(attributes, ",").Select(a => a.Trim()).ToList();
             var table = Table(stepModel, chosen, names, !string.IsNullOrWhiteSpace(attributes));
             if (!string.IsNullOrEmpty(OrderBy)) table.SortBy(OrderBy);
             return table;
@@ -430,15 +444,16 @@ namespace edmiNET.edmiCOM
             var result = new QueryResult();
             // An item "path->alias" reads the path (attributes joined by '.', followed through
             // references) into a column labelled alias.
-            var paths = names.Select(n => n.Contains("->") ? n.Substring(0, n.IndexOf("->")).Trim() : n).ToList();
-            result.labels.AddRange(names.Select(n => n.Contains("->") ? n.Substring(n.IndexOf("->") + 2).Trim() : n));
+            var paths = names.Select(n => n.Contains("->") ? n.Substring(0, n.LastIndexOf("->")).Trim() : n).ToList();
+            result.labels.AddRange(names.Select(n => n.Contains("->") ? n.Substring(n.LastIndexOf("->") + 2).Trim() : n));
+            var values = paths.Select(p => Operand(stepModel, p)).ToList();
             foreach (var inst in instances)
             {
                 var cells = new Cell[names.Count];
                 for (int c = 0; c < names.Count; c++)
                 {
-                    var v = PathValue(stepModel, inst, paths[c].Split('.'));
-                    if (v == null && strict && !paths[c].Contains(".") && !StepModel.AllAttributes(inst.Type).Contains(paths[c], StringComparer.OrdinalIgnoreCase))
+                    var v = values[c](inst);
+                    if (v == null && strict && paths[c].IndexOfAny(new[] { '.', '[', '(' }) < 0 && !StepModel.AllAttributes(inst.Type).Contains(paths[c], StringComparer.OrdinalIgnoreCase))
                     {
                         SetError(ErrorUnknownAttribute, "Attribute " + names[c] + " is not an attribute of " + inst.Type + ".");
                         return Failed();
@@ -475,59 +490,132 @@ namespace edmiNET.edmiCOM
             return result;
         }
 
-        /// <summary>Conditions of the form (Attr = 'text') or (Attr.Attr = number), joined by AND.</summary>
-        private bool ParseCondition(StepModel stepModel, string condition, out List<Func<StepInstance, bool>> tests)
+        /// <summary>
+        /// The test of a condition: comparisons (=, &lt;&gt;, !=) of a path or of exists(path),
+        /// xpfinstanceidtointeger(path), xpfGetInstanceTypeName(path) with a literal ('text',
+        /// number, .ENUM., TRUE, FALSE), joined by AND and OR, in parentheses. FormatException when
+        /// it is none of these.
+        /// </summary>
+        internal static Func<StepInstance, bool> Condition(StepModel m, string condition)
         {
-            tests = new List<Func<StepInstance, bool>>();
-            if (string.IsNullOrWhiteSpace(condition)) return true;
-            foreach (var part in Regex.Split(condition, @"\s+AND\s+", RegexOptions.IgnoreCase))
+            var c = condition.Trim();
+            var parts = SplitTop(c, " OR ");
+            if (parts.Count > 1)
             {
-                var m = Regex.Match(part.Trim().Trim('(', ')').Trim(), @"^([A-Za-z_][\w.]*)\s*(=|<>|!=)\s*(?:'((?:[^']|'')*)'|([-+\d.eE]+)|(\.\w+\.))$");
-                if (!m.Success)
+                var tests = parts.Select(p => Condition(m, p)).ToList();
+                return i => tests.Any(t => t(i));
+            }
+            parts = SplitTop(c, " AND ");
+            if (parts.Count > 1)
+            {
+                var tests = parts.Select(p => Condition(m, p)).ToList();
+                return i => tests.All(t => t(i));
+            }
+            if (Wrapped(c))
+                return Condition(m, c.Substring(1, c.Length - 2));
+            foreach (var op in new[] { "<>", "!=", "=" })
+            {
+                parts = SplitTop(c, op);
+                if (parts.Count != 2) continue;
+                var left = Operand(m, parts[0].Trim());
+                var lit = Regex.Match(parts[1].Trim(), @"^(?:'((?:[^']|'')*)'|([-+\d.eE]+)|\.(\w+)\.|(TRUE|FALSE))$", RegexOptions.IgnoreCase);
+                if (!lit.Success) throw new FormatException(condition);
+                var text = lit.Groups[1].Success ? lit.Groups[1].Value.Replace("''", "'") : lit.Groups[2].Success ? lit.Groups[2].Value
+                    : lit.Groups[3].Success ? lit.Groups[3].Value : lit.Groups[4].Value.Substring(0, 1).ToUpperInvariant();
+                bool equal = op == "=";
+                return i => Matches(left(i), text) == equal;
+            }
+            throw new FormatException(condition);
+        }
+
+        /// <summary>The value of a path (attributes joined by '.', an aggregate step indexed by [n] or [xpfIndex('condition')], self) or of a function of one.</summary>
+        internal static Func<StepInstance, StepValue> Operand(StepModel m, string expression)
+        {
+            var f = Regex.Match(expression, @"^(exists|xpfinstanceidtointeger|xpfGetInstanceTypeName)\s*\((.*)\)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            if (f.Success)
+            {
+                var path = Operand(m, f.Groups[2].Value.Trim());
+                switch (f.Groups[1].Value.ToLowerInvariant())
                 {
-                    SetError(ErrorCondition, "Syntax error in condition: " + condition);
-                    return false;
+                    case "exists": return i => { var v = path(i); return new StepValue { Kind = 'E', Text = v != null && v.Kind != '$' ? "T" : "F" }; };
+                    case "xpfinstanceidtointeger": return i => { var v = path(i); return v != null && v.Kind == '#' ? new StepValue { Kind = 'I', Integer = v.Integer } : null; };
+                    default: return i => { var v = path(i); StepInstance t; return v != null && v.Kind == '#' && m.Instances.TryGetValue((int)v.Integer, out t) ? new StepValue { Kind = 'S', Text = t.Type.ToUpperInvariant() } : null; };
                 }
-                var path = m.Groups[1].Value.Split('.');
-                bool equal = m.Groups[2].Value == "=";
-                string text = m.Groups[3].Success ? m.Groups[3].Value.Replace("''", "'") : m.Groups[4].Success ? m.Groups[4].Value : m.Groups[5].Value.Trim('.');
-                tests.Add(inst => Matches(stepModel, inst, path, text) == equal);
+            }
+            var steps = new List<Func<StepInstance, StepValue>>();
+            foreach (var step in SplitTop(expression, "."))
+            {
+                var s = Regex.Match(step.Trim(), @"^(\w+)(?:\[\s*(?:(\d+)|xpfIndex\s*\(\s*'((?:[^']|'')*)'\s*\))\s*\])?$", RegexOptions.IgnoreCase);
+                if (!s.Success) throw new FormatException(expression);
+                var name = s.Groups[1].Value;
+                var member = s.Groups[2].Success ? int.Parse(s.Groups[2].Value) : 0;
+                var test = s.Groups[3].Success ? Condition(m, s.Groups[3].Value.Replace("''", "'")) : null;
+                steps.Add(i =>
+                {
+                    var v = string.Equals(name, "self", StringComparison.OrdinalIgnoreCase) ? new StepValue { Kind = '#', Integer = i.Id } : m.AnyAttribute(i, name);
+                    if (v == null || (member == 0 && test == null)) return v;
+                    if (v.Kind != 'L') return null;
+                    var items = test == null ? v.Items : v.Items.Where(x => x.Kind == '#' && m.Instances.ContainsKey((int)x.Integer) && test(m.Instances[(int)x.Integer])).ToList();
+                    return items.Skip(Math.Max(member, 1) - 1).FirstOrDefault();
+                });
+            }
+            return inst =>
+            {
+                StepValue v = null;
+                for (int i = 0; i < steps.Count; i++)
+                {
+                    if (inst == null) return null;
+                    v = steps[i](inst);
+                    if (v == null) return null;
+                    StepInstance next;
+                    inst = v.Kind == '#' && m.Instances.TryGetValue((int)v.Integer, out next) ? next : null;
+                }
+                return v;
+            };
+        }
+
+        /// <summary>True when text is one expression in parentheses: its first '(' closes at its end.</summary>
+        private static bool Wrapped(string text)
+        {
+            if (!text.StartsWith("(") || !text.EndsWith(")")) return false;
+            int depth = 0;
+            bool quoted = false;
+            for (int i = 0; i < text.Length - 1; i++)
+            {
+                if (text[i] == '\'') quoted = !quoted;
+                else if (!quoted && text[i] == '(') depth++;
+                else if (!quoted && text[i] == ')' && --depth == 0) return false;
             }
             return true;
         }
 
-        /// <summary>The value at the end of path from inst (null when a step is unset or not an instance).</summary>
-        private static StepValue PathValue(StepModel stepModel, StepInstance inst, string[] path)
+        /// <summary>Splits text at separator where it is outside quotes, brackets and parentheses.</summary>
+        internal static List<string> SplitTop(string text, string separator)
         {
-            StepValue v = null;
-            for (int i = 0; i < path.Length; i++)
+            var parts = new List<string>();
+            int depth = 0, start = 0;
+            bool quoted = false;
+            for (int i = 0; i < text.Length; i++)
             {
-                if (inst == null) return null;
-                v = stepModel.AnyAttribute(inst, path[i]);
-                if (v == null) return null;
-                if (i < path.Length - 1)
+                char c = text[i];
+                if (c == '\'') quoted = !quoted;
+                else if (quoted) continue;
+                else if (c == '(' || c == '[') depth++;
+                else if (c == ')' || c == ']') depth--;
+                else if (depth == 0 && string.Compare(text, i, separator, 0, separator.Length, StringComparison.OrdinalIgnoreCase) == 0)
                 {
-                    StepInstance next;
-                    inst = v.Kind == '#' && stepModel.Instances.TryGetValue((int)v.Integer, out next) ? next : null;
+                    parts.Add(text.Substring(start, i - start));
+                    i += separator.Length - 1;
+                    start = i + 1;
                 }
             }
-            return v;
+            parts.Add(text.Substring(start));
+            return parts;
         }
 
-        private static bool Matches(StepModel stepModel, StepInstance inst, string[] path, string text)
+        private static bool Matches(StepValue v, string text)
         {
-            StepValue v = null;
-            for (int i = 0; i < path.Length; i++)
-            {
-                if (inst == null) return false;
-                v = stepModel.AnyAttribute(inst, path[i]);
-                if (v == null) return false;
-                if (i < path.Length - 1)
-                {
-                    StepInstance next;
-                    inst = v.Kind == '#' && stepModel.Instances.TryGetValue((int)v.Integer, out next) ? next : null;
-                }
-            }
+            if (v == null) return false;
             switch (v.Kind)
             {
                 case 'S':
@@ -543,7 +631,7 @@ namespace edmiNET.edmiCOM
     }
 
     /// <summary>The query object: instances, aggregates, query functions, models and files.</summary>
-    public class RemoteQuery : edmiCOMapi
+    public partial class RemoteQuery : edmiCOMapi
     {
         private readonly Dictionary<int, object> arguments = new Dictionary<int, object>();
         private readonly Dictionary<string, Tuple<string, bool>> fileMappings = new Dictionary<string, Tuple<string, bool>>(StringComparer.OrdinalIgnoreCase);
@@ -627,8 +715,8 @@ namespace edmiNET.edmiCOM
         }
 
         /// <summary>
-        /// Runs a query function of a query schema. The stand-in holds only the model server's
-        /// segment functions; any other schema is missing (error 11268).
+        /// Runs a query function of a query schema: one the stand-in holds (Functions), on the
+        /// current model; any other answers with error 11268.
         /// </summary>
         public QueryResult ExecuteQuery(string schema, string function, string returnValue, long options1, string a1, long options2, long options3)
         {
@@ -636,21 +724,14 @@ namespace edmiNET.edmiCOM
             var args = Enumerable.Range(1, arguments.Count == 0 ? 0 : arguments.Keys.Max()).Select(i => arguments.ContainsKey(i) ? arguments[i] : null).ToList();
             arguments.Clear();
             if (!CheckConnected()) return Failed();
-            if (!string.Equals(schema, "IFCSegmentFunctions", StringComparison.OrdinalIgnoreCase))
-            {
+            Func<RemoteQuery, List<object>, QueryResult> handler;
+            if (!QuerySchemas.Contains(schema ?? string.Empty, StringComparer.OrdinalIgnoreCase))
                 SetError(ErrorQuerySchemaNotFound, "Query schema " + schema + " does not exist.");
-                return Failed();
-            }
-            switch ((function ?? string.Empty).ToUpperInvariant())
-            {
-                case "MERGESEGMENTS": return MergeSegment(Convert.ToString(args[0]), Convert.ToString(args[1]), Convert.ToString(args[2]));
-                case "GETSEGMENTS": return Segments();
-                case "DELETESEGMENT": return DeleteSegment(Convert.ToInt32(args[0]), Convert.ToInt32(args[1]));
-                case "EXPORTSEGMENT": return ExportSegment(Convert.ToInt32(args[0]), Convert.ToInt32(args[1]));
-                default:
-                    SetError(ErrorQuerySchemaNotFound, "Query function " + function + " does not exist in " + schema + ".");
-                    return Failed();
-            }
+            else if (!Functions.TryGetValue(schema + "." + function, out handler))
+                SetError(ErrorQuerySchemaNotFound, "Query function " + function + " does not exist in " + schema + ".");
+            else
+                return handler(this, args);
+            return Failed();
         }
 
         /// <summary>Stores the file as segment (named after the file) of the model, replacing a segment of that name.</summary>
@@ -682,7 +763,7 @@ namespace edmiNET.edmiCOM
             return new QueryResult();
         }
 
-        private QueryResult Segments()
+        internal QueryResult Segments()
         {
             if (!CheckModel()) return Failed();
             var result = new QueryResult();
@@ -710,7 +791,7 @@ namespace edmiNET.edmiCOM
             return files[segmentId - 1];
         }
 
-        private QueryResult DeleteSegment(int segmentId, int containerId)
+        internal QueryResult DeleteSegment(int segmentId, int containerId)
         {
             if (!CheckModel()) return Failed();
             var file = SegmentFile(segmentId, containerId);
@@ -719,7 +800,7 @@ namespace edmiNET.edmiCOM
             return new QueryResult();
         }
 
-        private QueryResult ExportSegment(int segmentId, int containerId)
+        internal QueryResult ExportSegment(int segmentId, int containerId)
         {
             if (!CheckModel()) return Failed();
             var file = SegmentFile(segmentId, containerId);
@@ -781,29 +862,9 @@ namespace edmiNET.edmiCOM
               .Append(Path.GetFileName(filePath)).Append("','").Append(DateTime.Now.ToString("s", CultureInfo.InvariantCulture))
               .Append("',(''),(''),'','','');\nFILE_SCHEMA(('IFC2X3'));\nENDSEC;\nDATA;\n");
             foreach (var inst in stepModel.Instances.Values.OrderBy(i => i.Id))
-            {
-                sb.Append('#').Append(inst.Id).Append('=').Append(inst.Type.ToUpperInvariant()).Append('(');
-                sb.Append(string.Join(",", inst.Values.Select(Write))).Append(");\n");
-            }
+                sb.Append(StepModel.Line(inst, -1));
             sb.Append("ENDSEC;\nEND-ISO-10303-21;\n");
             File.WriteAllText(filePath, sb.ToString(), Encoding.GetEncoding("ISO-8859-1"));
-        }
-
-        private static string Write(StepValue v)
-        {
-            string s;
-            switch (v.Kind)
-            {
-                case 'S': s = "'" + v.Text.Replace("'", "''") + "'"; break;
-                case 'E': s = "." + v.Text + "."; break;
-                case 'I': s = v.Integer.ToString(CultureInfo.InvariantCulture); break;
-                case 'R': s = v.Real.ToString(CultureInfo.InvariantCulture) + (v.Real == decimal.Truncate(v.Real) ? "." : string.Empty); break;
-                case '#': s = "#" + v.Integer.ToString(CultureInfo.InvariantCulture); break;
-                case 'L': s = "(" + string.Join(",", v.Items.Select(Write)) + ")"; break;
-                case '*': s = "*"; break;
-                default: s = "$"; break;
-            }
-            return v.TypeName != null ? v.TypeName + "(" + s + ")" : s;
         }
     }
 
@@ -899,9 +960,10 @@ namespace edmiNET
         {
             var folder = Path.Combine(edmiCOMapi.StoreFolder, Repository, ModelName);
             var tmp = Path.Combine(Path.GetTempPath(), segmentName + ".ifc");
-            File.Copy(filePath, tmp, true);
+            bool copy = !string.Equals(Path.GetFullPath(filePath), Path.GetFullPath(tmp), StringComparison.Ordinal);
+            if (copy) File.Copy(filePath, tmp, true);
             var result = Query.MergeSegment(Repository, ModelName, tmp);
-            File.Delete(tmp);
+            if (copy) File.Delete(tmp);
             message = result.GetLastError == 0 ? string.Format("Uploaded '{0}' as segment '{1}'", filePath, segmentName) : result.GetLastErrorText;
             return result.GetLastError == 0 && Directory.Exists(folder);
         }

@@ -1,7 +1,8 @@
 // Stand-in for the EDM model server client (edmiNET, no registry serves it): the model store part.
 // Each model is a folder of IFC (STEP, ISO-10303-21) files, one file per segment; this file parses
 // the DATA section and answers instance, attribute, reference and aggregate queries from it, with
-// attribute names from a small IFC2x3 schema table (Ifc2x3Schema.txt).
+// attribute names from a small IFC2x3 schema table (Ifc2x3Schema.txt). The query functions that
+// change the model add and change instances here and write the changed segment files back.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -122,16 +123,27 @@ namespace edmiNET
 
         public readonly Dictionary<int, StepInstance> Instances = new Dictionary<int, StepInstance>();
         public readonly Dictionary<int, List<StepValue>> Aggregates = new Dictionary<int, List<StepValue>>();
+        private readonly List<string> files = new List<string>();
+        private readonly List<string> headers = new List<string>();
+        private readonly HashSet<int> changed = new HashSet<int>();
         private readonly Dictionary<string, int> inverseAggregates = new Dictionary<string, int>();
         private int nextAggregate = FirstAggregateId;
 
         private static readonly Dictionary<string, Tuple<string, StepModel>> cache = new Dictionary<string, Tuple<string, StepModel>>();
 
-        /// <summary>Segment files of a model folder in the order they were stored.</summary>
+        /// <summary>
+        /// Segment files of a model folder in the order they were stored; the order is kept in the
+        /// folder's file ".order" (a rewritten file would otherwise move to the end).
+        /// </summary>
         public static List<string> SegmentFiles(string folder)
         {
             if (!Directory.Exists(folder)) return new List<string>();
-            return Directory.GetFiles(folder, "*.ifc").OrderBy(f => File.GetCreationTimeUtc(f)).ThenBy(f => f, StringComparer.Ordinal).ToList();
+            var orderFile = Path.Combine(folder, ".order");
+            var found = Directory.GetFiles(folder, "*.ifc").OrderBy(f => File.GetCreationTimeUtc(f)).ThenBy(f => f, StringComparer.Ordinal).Select(Path.GetFileName).ToList();
+            var kept = File.Exists(orderFile) ? File.ReadAllLines(orderFile).Where(found.Contains).ToList() : new List<string>();
+            var order = kept.Concat(found.Except(kept)).ToList();
+            if (!order.SequenceEqual(kept)) File.WriteAllLines(orderFile, order);
+            return order.Select(f => Path.Combine(folder, f)).ToList();
         }
 
         /// <summary>Parses the folder again when a segment file was added, removed or changed.</summary>
@@ -145,6 +157,7 @@ namespace edmiNET
                 if (cache.TryGetValue(folder, out hit) && hit.Item1 == stamp)
                     return hit.Item2;
                 var model = new StepModel();
+                model.files.AddRange(files);
                 for (int i = 0; i < files.Count; i++)
                     model.Parse(File.ReadAllText(files[i], Encoding.GetEncoding("ISO-8859-1")), i);
                 model.NumberAggregates();
@@ -158,6 +171,7 @@ namespace edmiNET
             int data = text.IndexOf("DATA;", StringComparison.OrdinalIgnoreCase);
             if (data < 0) throw new FormatException("No DATA section");
             int pos = data + 5;
+            headers.Add(text.Substring(0, pos));
             while (true)
             {
                 SkipSpace(text, ref pos);
@@ -235,7 +249,13 @@ namespace edmiNET
             char c = t[p];
             if (c == '$') { p++; return new StepValue { Kind = '$' }; }
             if (c == '*') { p++; return new StepValue { Kind = '*' }; }
-            if (c == '#') { p++; return new StepValue { Kind = '#', Integer = segment * SegmentIdStep + ReadInteger(t, ref p) }; }
+            if (c == '#')
+            {
+                // A reference to another segment's instance is written with its model-wide id.
+                p++;
+                long id = ReadInteger(t, ref p);
+                return new StepValue { Kind = '#', Integer = id >= SegmentIdStep ? id : segment * SegmentIdStep + id };
+            }
             if (c == '(') return new StepValue { Kind = 'L', Items = ReadList(t, ref p, segment) };
             if (c == '.')
             {
@@ -376,12 +396,86 @@ namespace edmiNET
             return new StepValue { Kind = 'L', Integer = aggId, Items = Aggregates[aggId] };
         }
 
-        private static bool Refers(StepValue v, int id)
+        internal static bool Refers(StepValue v, int id)
         {
             if (v == null) return false;
             if (v.Kind == '#') return v.Integer == id;
             if (v.Kind == 'L') return v.Items.Any(i => Refers(i, id));
             return false;
+        }
+
+        /// <summary>A new instance of type in segment (its explicit attributes unset, then values in order).</summary>
+        public StepInstance Add(string type, int segment, params StepValue[] values)
+        {
+            int id = Instances.Keys.Where(k => k / SegmentIdStep == segment).DefaultIfEmpty(segment * SegmentIdStep).Max() + 1;
+            var inst = new StepInstance { Id = id, Type = Ifc2x3Schema.ProperName(type), Segment = segment, Values = new List<StepValue>(values) };
+            while (inst.Values.Count < Ifc2x3Schema.ExplicitAttributes(type).Count) inst.Values.Add(new StepValue { Kind = '$' });
+            Instances[id] = inst;
+            changed.Add(segment);
+            return inst;
+        }
+
+        /// <summary>Sets an explicit attribute of an instance.</summary>
+        public void Set(StepInstance inst, string name, StepValue value)
+        {
+            int i = Ifc2x3Schema.ExplicitAttributes(inst.Type).FindIndex(a => string.Equals(a, name, StringComparison.OrdinalIgnoreCase));
+            inst.Values[i] = value ?? new StepValue { Kind = '$' };
+            changed.Add(inst.Segment);
+        }
+
+        public void Remove(StepInstance inst)
+        {
+            Instances.Remove(inst.Id);
+            changed.Add(inst.Segment);
+        }
+
+        /// <summary>Writes the changed segments back to their files (a model without one gets a segment named after the folder).</summary>
+        public void Save(string folder)
+        {
+            if (files.Count == 0 && changed.Count > 0)
+            {
+                files.Add(Path.Combine(folder, Path.GetFileName(folder) + ".ifc"));
+                headers.Add("ISO-10303-21;\nHEADER;\nFILE_DESCRIPTION(('ViewDefinition [CoordinationView]'),'2;1');\nFILE_NAME('"
+                    + Path.GetFileName(files[0]) + "','" + DateTime.Now.ToString("s", CultureInfo.InvariantCulture) + "',(''),(''),'','','');\nFILE_SCHEMA(('IFC2X3'));\nENDSEC;\nDATA;");
+            }
+            foreach (int segment in changed)
+            {
+                var sb = new StringBuilder(headers[segment]).Append('\n');
+                foreach (var inst in Instances.Values.Where(i => i.Segment == segment).OrderBy(i => i.Id))
+                    sb.Append(Line(inst, segment));
+                sb.Append("ENDSEC;\nEND-ISO-10303-21;\n");
+                File.WriteAllText(files[segment], sb.ToString(), Encoding.GetEncoding("ISO-8859-1"));
+            }
+            Forget(folder);
+        }
+
+        /// <summary>The folder is parsed again on the next Load.</summary>
+        public static void Forget(string folder)
+        {
+            lock (cache) cache.Remove(folder);
+        }
+
+        /// <summary>One DATA line; references to instances of segment (-1: none) are written with their ids in it.</summary>
+        public static string Line(StepInstance inst, int segment)
+        {
+            return "#" + (segment < 0 ? inst.Id : inst.Id % SegmentIdStep) + "=" + inst.Type.ToUpperInvariant() + "(" + string.Join(",", inst.Values.Select(v => Write(v, segment))) + ");\n";
+        }
+
+        private static string Write(StepValue v, int segment)
+        {
+            string s;
+            switch (v.Kind)
+            {
+                case 'S': s = "'" + string.Concat(v.Text.Select(c => c == '\'' ? "''" : c == '\\' ? "\\\\" : c > 126 ? "\\X2\\" + ((int)c).ToString("X4") + "\\X0\\" : c.ToString())) + "'"; break;
+                case 'E': s = "." + v.Text + "."; break;
+                case 'I': s = v.Integer.ToString(CultureInfo.InvariantCulture); break;
+                case 'R': s = v.Real.ToString(CultureInfo.InvariantCulture) + (v.Real == decimal.Truncate(v.Real) ? "." : string.Empty); break;
+                case '#': s = "#" + (v.Integer / SegmentIdStep == segment ? v.Integer % SegmentIdStep : v.Integer).ToString(CultureInfo.InvariantCulture); break;
+                case 'L': s = "(" + string.Join(",", v.Items.Select(i => Write(i, segment))) + ")"; break;
+                case '*': s = "*"; break;
+                default: s = "$"; break;
+            }
+            return v.TypeName != null ? v.TypeName + "(" + s + ")" : s;
         }
 
         /// <summary>Explicit attributes then inverse attributes of an entity, in schema order.</summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Xml;
 using Vulcan;
 using edmiNET.edmiCOM;
@@ -117,13 +118,17 @@ namespace Torvoza.Galtenix.Library
             return oText.ToString();
         }
 
-        /// <summary>A value as text; nil as no text; {"LIST", array} (or an array) as its items.</summary>
+        /// <summary>A value as text; nil as no text; {"LIST", array} (or an array, also a database array column) as its items.</summary>
         private static void _WriteValue(XmlWriter oXml, __Usual uValue)
         {
             if (uValue.IsNil)
             {
                 oXml.WriteAttributeString("null", "true");
                 return;
+            }
+            if (__Usual.ToObject(uValue) is System.Array)
+            {
+                uValue = new __Array(((System.Array)__Usual.ToObject(uValue)).Cast<object>().Select(o => new __Usual(o)).ToArray());
             }
             if (VulcanRTFuncs.Functions.IsArray(uValue))
             {

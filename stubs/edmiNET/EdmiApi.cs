@@ -443,7 +443,7 @@ namespace edmiNET.edmiCOM
         {
             var result = new QueryResult();
             // An item "path->alias" reads the path (attributes joined by '.', followed through
-            // references) into a column labelled alias.
+            // references, see Operand) into a column labelled alias.
             var paths = names.Select(n => n.Contains("->") ? n.Substring(0, n.LastIndexOf("->")).Trim() : n).ToList();
             result.labels.AddRange(names.Select(n => n.Contains("->") ? n.Substring(n.LastIndexOf("->") + 2).Trim() : n));
             var values = paths.Select(p => Operand(stepModel, p)).ToList();

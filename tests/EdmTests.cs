@@ -114,6 +114,8 @@ END-ISO-10303-21;
             Assert.Equal(spaces, zone.IsGroupedBy.RelatedObjects.Cast<IfcSpace>());
             Assert.Same(zone, spaces[1].HasAssignments.OfType<IfcRelAssignsToGroup>().Single().RelatingGroup);
             Assert.IsType<IfcRelDefinesByProperties>(spaces[0].IsDefinedBy.Single());
+            // its properties, from the server's getAllProperties, keyed "set.name"
+            Assert.Equal("Office", Convert.ToString(spaces[0].GetExProperty("Pset_SpaceCommon.Category").Value));
 
             var wall = (IfcWallStandardCase)objectStore.GetAllWithSubtypes<IfcElement>().Single();
             Assert.Equal("W-01", wall.Tag.ToString());

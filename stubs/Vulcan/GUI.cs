@@ -304,6 +304,7 @@ namespace Vulcan.VO
         public virtual __Usual ListViewColumnClick(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual TreeViewSelectionChanged(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual TreeViewMouseButtonDoubleClick(params __Usual[] a) { return __Usual._NIL; }
+        public virtual __Usual TreeViewMouseButtonDown(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual Activate(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual FocusChange(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual EditFocusChange(params __Usual[] a) { return __Usual._NIL; }
@@ -630,6 +631,15 @@ namespace Vulcan.VO
             SWF.TreeNode oOld = null;
             Tree.AfterSelect += (s, e) => { SWF.TreeNode o = oOld; oOld = e.Node; Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.TreeViewSelectionChanged(new TreeViewSelectionEvent { Control = this, NewTreeViewItem = e.Node == null ? __Usual._NIL : (__Usual)(TreeViewItem)e.Node.Tag, OldTreeViewItem = o == null || o.Tag == null ? __Usual._NIL : new __Usual((TreeViewItem)o.Tag) }); };
             Tree.NodeMouseDoubleClick += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.TreeViewMouseButtonDoubleClick(new ControlNotifyEvent { Control = this }); };
+            // A button pressed over the tree: a right click selects the item under the mouse first (the
+            // owner's context menu, shown when the button is let go, acts on the selection).
+            Tree.MouseDown += (s, e) =>
+            {
+                SWF.TreeNode n = Tree.GetNodeAt(e.Location);
+                if (n != null && e.Button == SWF.MouseButtons.Right) Tree.SelectedNode = n;
+                Window w = __Usual.ToObject(Owner) as Window;
+                if (w != null) w.TreeViewMouseButtonDown(new TreeViewMouseEvent { Control = this, TreeViewItem = n == null ? __Usual._NIL : (__Usual)(TreeViewItem)n.Tag, IsLeftButton = e.Button == SWF.MouseButtons.Left, IsRightButton = e.Button == SWF.MouseButtons.Right });
+            };
         }
         public virtual bool Expand(__Usual uItem) { SWF.TreeNode n = Find(uItem); if (n != null) n.Expand(); return n != null; }
         public virtual bool Collapse(__Usual uItem) { SWF.TreeNode n = Find(uItem); if (n != null) n.Collapse(); return n != null; }

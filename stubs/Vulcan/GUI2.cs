@@ -197,6 +197,14 @@ namespace Vulcan.VO
         public __Usual NewTreeViewItem { get; set; }
         public __Usual OldTreeViewItem { get; set; }
     }
+    /// <summary>A mouse button pressed on a tree view: the item under the mouse (NIL: none) and which button.</summary>
+    public class TreeViewMouseEvent : ControlNotifyEvent
+    {
+        public TreeViewMouseEvent(params __Usual[] a) : base(a) { }
+        public __Usual TreeViewItem { get; set; }
+        public bool IsLeftButton { get; set; }
+        public bool IsRightButton { get; set; }
+    }
     public class ResizeEvent : Event
     {
         public ResizeEvent(params __Usual[] a) : base(a) { }

@@ -21,6 +21,15 @@ namespace Torvoza.Galtenix.Classes
         {
         }
 
+        /// <summary>Makes the node's child levels (RoomLevelItemFactory: a room level under the node's id, 0 for the project's top item).</summary>
+        public override LevelItemFactory Factory
+        {
+            get
+            {
+                return oFactory ?? new RoomLevelItemFactory(oProject);
+            }
+        }
+
         public virtual string Color
         {
             get

@@ -72,6 +72,31 @@ namespace Torvoza.Galtenix.Classes
             new object[] { 1399, 2, 4, "AddMenuCommand", "LANG_ADD" },
             new object[] { 1401, 3, 4, "OpenOfferedArticleSpesification", "LANG_SPESIFICATION" },
             new object[] { 1402, 3, 4, "OpenTenderArticle", "LANG_TENDER_ARTICLE" },
+            // the level trees' context menus (LevelItem.ContextMenuAIDs; AbstractLevelItemTreeWindow sends a command
+            // the tree window lacks to the module window holding it)
+            // the room tree (RoomLevelTreeWindow; RoomLevel, RoomLevelTopItem)
+            new object[] { 1032, 2, 2, "AddLevel", "LANG_NEW" },
+            new object[] { 1033, 2, 2, "RenameLevel", "LANG_RENAME_LEVEL" },
+            new object[] { 1062, 2, 2, "DeleteLevelItem", "LANG_DELETE" },
+            new object[] { 1393, 2, 2, "MoveLevel", "LANG_MOVE" },
+            new object[] { 1394, 2, 2, "CopyLevel", "LANG_COPY" },
+            new object[] { 1352, 1, 2, "DeleteAllLevels", "LANG_DELETE_ALL" },
+            // the purchase tree (PurchaseViewWindow; PurchaseItem, TenderGroup, Tender, Offer, Agreement, Order)
+            new object[] { 1139, 2, 4, "NewTender", "LANG_TENDER" },
+            new object[] { 1141, 2, 4, "NewTenderGroup", "LANG_TENDER_GROUP" },
+            new object[] { 1189, 2, 4, "NewSubgroup", "LANG_SUBGROUP" },
+            new object[] { 1158, 2, 4, "NewOffer", "LANG_ADD_OFFER" },
+            new object[] { 1159, 2, 4, "NewAgreement", "LANG_AGREEMENT" },
+            new object[] { 1142, 3, 4, "ShowLog", "LANG_LOG" },
+            new object[] { 1140, 2, 4, "DeleteLevelItem", "LANG_DELETE" },
+            // the TIDA folder tree (TdbFolderTreeWindow; TdbFolderTopItem, TdbFileFolder) and its group trees (TdbGroupByFolder)
+            new object[] { 1280, 2, 6, "AddLevel", "LANG_NEW" },
+            new object[] { 1271, 3, 6, "BuildTreeView", "LANG_REFRESH" },
+            // the report tree (ReportViewWindow; Report, ExcelExport)
+            new object[] { 1133, 3, 0, "CreateReportCopy", "LANG_MAKE_COPY" },
+            new object[] { 1134, 3, 0, "EditCurrentReport", "LANG_EDIT" },
+            new object[] { 1367, 3, 0, "EditExcelExport", "LANG_EDIT" },
+            new object[] { 1366, 3, 0, "DeleteLevelItem", "LANG_DELETE" },
         };
 
         /// <summary>

@@ -154,7 +154,10 @@ public abstract partial class AbstractLevelItemTreeWindow : ChildAppWindow
         return oLevel == null ? 0 : oLevel.ID;
     }
 
-    /// <summary>Adds a child to the selected level (the level's factory makes it) and selects it.</summary>
+    /// <summary>
+    /// Adds a child to the selected level (the level's factory makes it; one it leaves unsaved, as a
+    /// room level, gets its number and name asked as PurchaseItemFactory asks them) and selects it.
+    /// </summary>
     [ClipperCallingConvention(new string[] { })]
     public virtual void AddLevel(params __Usual[] a)
     {
@@ -162,8 +165,25 @@ public abstract partial class AbstractLevelItemTreeWindow : ChildAppWindow
         if (oParent == null || oParent.Factory == null)
             return;
         LevelItem oChild = oParent.Factory.CreateChild(new __Usual[] { new __Usual(oParent), new __Usual(oProject) });
-        if (oChild != null)
-            AddLevelItem(oChild);
+        if (oChild == null || (oChild.IsNew && !_AskNumberAndName(oChild)))
+            return;
+        oParent.AppendChild(oChild);
+        AddLevelItem(oChild);
+    }
+
+    /// <summary>Asks the new level's number and name (the number is needed) and saves it; false when cancelled or not saved.</summary>
+    protected virtual bool _AskNumberAndName(LevelItem oLevel)
+    {
+        _DialogWindow oDialog = new _DialogWindow(new __Usual[] { new __Usual(this), 2, Torvoza.Galtenix.Language.Language.GetLang("LANG_ADD_LEVEL"),
+            new __Array(new __Usual[] { Torvoza.Galtenix.Language.Language.GetLang("LANG_NUMBER"), Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME") }),
+            new __Array(new __Usual[] { "C", "C" }), new __Array(new __Usual[] { "", "" }), __Usual._NIL,
+            new __Array(new __Usual[] { 50, 120 }), new __Array(new __Usual[] { 100, 100 }) });
+        oDialog.Show();
+        if ((int)oDialog.Result != 1)
+            return false;
+        Functions.IVarPut(oLevel, "Number", Functions.AllTrim(Functions.AsString(oDialog.Values.__GetElement(0))));
+        oLevel.Name = Functions.AllTrim(Functions.AsString(oDialog.Values.__GetElement(1)));
+        return oLevel.Save();
     }
 
     /// <summary>Deletes the selected level (LevelItem.Remove) and its tree item.</summary>

@@ -14,7 +14,7 @@ using Functions = VulcanRTFuncs.Functions;
 /// PurchaseTabWindow in the right pane.
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-public class PurchaseViewWindow : FixedSplitWindow
+public partial class PurchaseViewWindow : FixedSplitWindow
 {
     protected Project oProject;
     protected PurchaseViewTreeWindow oTreeWindow;

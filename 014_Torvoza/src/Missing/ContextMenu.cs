@@ -66,6 +66,30 @@ public class ContextMenu : _Menu
         return lAdded;
     }
 
+    /// <summary>
+    /// Appends the action nAID captioned cCaption (NIL or "": the action's own caption), disabled
+    /// when lEnabled is false or the user lacks the action's permission; as a level item's
+    /// ContextMenuAIDs entry {nAID, cCaption, lEnabled} gives it.
+    /// </summary>
+    public virtual bool AddAID(int nAID, __Usual uCaption, bool lEnabled)
+    {
+        Torvoza.Galtenix.Classes.Action oAction = _Action(nAID);
+        if (oAction == null)
+            return false;
+        string cCaption = uCaption.UsualType == __Usual.STRING ? (string)uCaption : "";
+        if (cCaption == "")
+            AppendItem(oAction);
+        else
+        {
+            base.AppendItem(new __Usual(nAID), new __Usual(new HyperLabel(new __Usual[] { oAction.HyperLabel.NameSym, cCaption, cCaption, cCaption })));
+            if (!_Allowed(oAction))
+                DisableItem(nAID);
+        }
+        if (!lEnabled)
+            DisableItem(nAID);
+        return true;
+    }
+
     /// <summary>Adds the plain item cText (command symName) in the menu's group; returns its id.</summary>
     public virtual int AddItem(string cText, __Symbol symName, int nPermission, bool lEnabled)
     {

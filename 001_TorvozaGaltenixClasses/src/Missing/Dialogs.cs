@@ -148,7 +148,7 @@ public class _DialogWindow : DialogWindow
     protected SWF.TextBox[] aEdits = new SWF.TextBox[0];
 
     [ClipperCallingConvention(new string[] { "oOwner", "nMode", "cCaption", "aLabels", "aTypes", "aValues", "uOption", "aLabelWidths", "aEditWidths" })]
-    public _DialogWindow(params __Usual[] args) : base(args ?? new __Usual[0])
+    public _DialogWindow(params __Usual[] args) : base(args == null || args.Length == 0 ? new __Usual[0] : new __Usual[] { args[0] })
     {
         args = args ?? new __Usual[0];
         oForm.Text = args.Length > 2 && !args[2].IsNil ? (string)args[2] : "";

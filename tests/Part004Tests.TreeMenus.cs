@@ -1,0 +1,133 @@
+extern alias Classes;
+using System;
+using System.Linq;
+using Classes::Torvoza.Galtenix.Classes;
+using Vulcan;
+using Xunit;
+using SWF = System.Windows.Forms;
+using SQLQuery = Classes::SQLQuery;
+
+namespace Galtenix.Tests
+{
+    public partial class Part004Tests
+    {
+        /// <summary>A right click on the node of strId (the tree view selects it), then the menu's item nAID is chosen.</summary>
+        private static void ChooseFromTreeMenu(global::AbstractLevelItemTreeWindow tree, string strId, int nAID)
+        {
+            var swfTree = (SWF.TreeView)tree.TreeView.Surface;
+            Assert.NotEqual(IntPtr.Zero, swfTree.Handle);
+            Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(strId)));
+            var node = swfTree.SelectedNode;
+            var at = new System.Drawing.Point(node.Bounds.Left + 2, node.Bounds.Top + node.Bounds.Height / 2);
+            typeof(SWF.Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(swfTree, new object[] { new SWF.MouseEventArgs(SWF.MouseButtons.Right, 1, at.X, at.Y, 0) });
+            Assert.Same(node, swfTree.SelectedNode);
+            var menu = tree.TreeView.ContextMenu;
+            Assert.NotNull(menu);
+            string caption = menu.HyperLabel(nAID).Caption;
+            var item = menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == caption);
+            Assert.True(item.Enabled, caption);
+            item.PerformClick();
+        }
+
+        /// <summary>Answers the next modal dialog the program opens: fill gets its form once it is shown.</summary>
+        private static void WhenDialogOpens(Action<SWF.Form> fill)
+        {
+            EventHandler onIdle = null;
+            onIdle = (s, e) =>
+            {
+                foreach (SWF.Form form in SWF.Application.OpenForms)
+                {
+                    if (form.Modal && form.Visible)
+                    {
+                        SWF.Application.Idle -= onIdle;
+                        fill(form);
+                        return;
+                    }
+                }
+            };
+            SWF.Application.Idle += onIdle;
+        }
+
+        private static System.Collections.Generic.IEnumerable<SWF.Control> AllControls(SWF.Control parent)
+        {
+            foreach (SWF.Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (SWF.Control d in AllControls(c))
+                    yield return d;
+            }
+        }
+
+        /// <summary>The number-and-name dialog (_DialogWindow) is answered with cNo and cName.</summary>
+        private static void WhenNumberAndNameAsked(string cNo, string cName)
+        {
+            WhenDialogOpens(form =>
+            {
+                var edits = form.Controls.OfType<SWF.TextBox>().ToArray();
+                edits[0].Text = cNo;
+                edits[1].Text = cName;
+                ((SWF.Button)form.AcceptButton).PerformClick();
+            });
+        }
+
+        private static int Count(Project project, string cSql, params __Usual[] aValues)
+        {
+            var q = new SQLQuery(project.Connection, cSql, new __Array(aValues));
+            int n = q.FieldGetIntByName("n");
+            q.Close();
+            return n;
+        }
+
+        /// <summary>
+        /// C5: the room tree's context menu (the room module's RoomLevelTreeWindow, here owned by the project window:
+        /// selecting a level in the room module loads its WPF area page, which Mono lacks) makes a level under the
+        /// project's top item and one under that level (number and name asked), renames the level in the tree and
+        /// deletes the sub level.
+        /// </summary>
+        [Fact]
+        public void RoomTreeMenuMakesRenamesAndDeletesLevels()
+        {
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            string no = new Random().Next(1000, 999999).ToString();
+            // A second level kind, so that a level can have sub levels.
+            int nName = Insert(project, "INSERT INTO room_function_structure_name (name, no, project_id) VALUES (?, 99, 1) RETURNING id", "Kind " + unique);
+            RoomLevel.RemoveCachedRoomFunctionStructureNames();
+            var window = ProjectWindowBehindTheLogin(appData, project);
+            try
+            {
+                window.OnOpen();
+                var tree = new global::RoomLevelTreeWindow(window, new __Usual(project));
+                WhenNumberAndNameAsked(no, "Level " + unique);
+                ChooseFromTreeMenu(tree, tree.TopLevelItem.StrId, 1032);
+                var level = Assert.IsType<RoomLevel>(tree.GetSelectedLevelItem());
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM room_function_structure WHERE id=? AND no=? AND parent IS NULL", level.ID, int.Parse(no)));
+                WhenNumberAndNameAsked("1", "Sub " + unique);
+                ChooseFromTreeMenu(tree, level.StrId, 1032);
+                var sub = Assert.IsType<RoomLevel>(tree.GetSelectedLevelItem());
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM room_function_structure WHERE id=? AND parent=?", sub.ID, level.ID));
+
+                ChooseFromTreeMenu(tree, level.StrId, 1033);
+                var swfTree = (SWF.TreeView)tree.TreeView.Surface;
+                typeof(SWF.TreeView).GetMethod("OnAfterLabelEdit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(swfTree, new object[] { new SWF.NodeLabelEditEventArgs(swfTree.SelectedNode, "Renamed " + unique) });
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM room_function_structure WHERE id=? AND name=?", level.ID, "Renamed " + unique));
+
+                ChooseFromTreeMenu(tree, sub.StrId, 1062);
+                Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM room_function_structure WHERE id=?", sub.ID));
+                Assert.True(tree.TreeView.GetItemAttributes(VulcanRTFuncs.Functions.String2Symbol(sub.StrId)).IsNil);
+            }
+            finally
+            {
+                window.Close();
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE name IN (?, ?, ?)", new __Array(new __Usual[] { "Sub " + unique, "Level " + unique, "Renamed " + unique }), false).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room_function_structure_name WHERE id=?", new __Array(new __Usual[] { nName }), false).Close();
+                RoomLevel.RemoveCachedRoomFunctionStructureNames();
+            }
+        }
+    }
+}

@@ -129,5 +129,72 @@ namespace Galtenix.Tests
                 RoomLevel.RemoveCachedRoomFunctionStructureNames();
             }
         }
+
+        /// <summary>The supplier list dialog is answered with the row of cName.</summary>
+        private static void WhenSupplierAsked(string cName)
+        {
+            WhenDialogOpens(form =>
+            {
+                var list = AllControls(form).OfType<SWF.ListView>().Single();
+                list.Items.Cast<SWF.ListViewItem>().First(i => i.SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Any(x => x.Text == cName)).Selected = true;
+                AllControls(form).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+            });
+        }
+
+        /// <summary>
+        /// C14–C16: in the purchase module opened from the project window, the purchase tree's context menu makes a
+        /// tender group under the project's item, a subgroup and a tender in the group (numbered from it), an offer of
+        /// the chosen supplier, an agreement on the offer and an order of the agreement, and deletes the order.
+        /// </summary>
+        [Fact]
+        public void PurchaseTreeMenuMakesGroupsTenderOfferAgreementAndOrder()
+        {
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            int nSupplier = Insert(project, "INSERT INTO supplier (name) VALUES (?) RETURNING supplier_id AS id", "Supplier " + unique);
+            var window = ProjectWindowBehindTheLogin(appData, project);
+            int nGroup = 0, nTender = 0;
+            try
+            {
+                window.OnOpen();
+                window.OpenPurchaseWindow();
+                var tree = ((global::PurchaseViewWindow)window.GetModule("PURCHASE")).TreeWindow;
+                WhenNumberAndNameAsked("81", "Group " + unique);
+                ChooseFromTreeMenu(tree, "PurchaseItem", 1141);
+                var group = Assert.IsType<TenderGroup>(tree.GetSelectedLevelItem());
+                nGroup = group.ID;
+                WhenNumberAndNameAsked("82", "Subgroup " + unique);
+                ChooseFromTreeMenu(tree, group.StrId, 1189);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_tender_structure WHERE parent=? AND type='S'", nGroup));
+                ChooseFromTreeMenu(tree, group.StrId, 1139);
+                var tender = Assert.IsType<Tender>(tree.GetSelectedLevelItem());
+                nTender = tender.ID;
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tender WHERE tender_id=? AND tender_structure_id=? AND tender_no<>''", nTender, nGroup));
+                WhenSupplierAsked("Supplier " + unique);
+                ChooseFromTreeMenu(tree, tender.StrId, 1158);
+                var offer = Assert.IsType<Offer>(tree.GetSelectedLevelItem());
+                Assert.Equal(nSupplier, offer.SupplierID);
+                ChooseFromTreeMenu(tree, offer.StrId, 1159);
+                var agreement = Assert.IsType<Agreement>(tree.GetSelectedLevelItem());
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM agreement WHERE tender_id=? AND supplier_id=?", nTender, nSupplier));
+                ChooseFromTreeMenu(tree, agreement.StrId, 1141);
+                var order = Assert.IsType<Order>(tree.GetSelectedLevelItem());
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tender_order WHERE order_id=? AND agreement_id=?", order.ID, agreement.ID));
+                ChooseFromTreeMenu(tree, order.StrId, 1140);
+                Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM tender_order WHERE order_id=?", order.ID));
+            }
+            finally
+            {
+                window.Close();
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                foreach (string cSql in new[] { "DELETE FROM tender_order WHERE tender_id=?", "DELETE FROM agreement WHERE tender_id=?", "DELETE FROM offer WHERE tender_id=?", "DELETE FROM tender WHERE tender_id=?" })
+                    new SQLQuery(project.Connection, cSql, new __Array(new __Usual[] { nTender }), false).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article_tender_structure WHERE parent=?", new __Array(new __Usual[] { nGroup }), false).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article_tender_structure WHERE level_id=?", new __Array(new __Usual[] { nGroup }), false).Close();
+                new SQLQuery(project.Connection, "DELETE FROM supplier WHERE supplier_id=?", new __Array(new __Usual[] { nSupplier }), false).Close();
+            }
+        }
     }
 }

@@ -27,12 +27,14 @@ namespace Galtenix.Tests
             string caption = menu.HyperLabel(nAID).Caption;
             var item = menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == caption);
             Assert.True(item.Enabled, caption);
+            SWF.Application.DoEvents();
             item.PerformClick();
         }
 
         /// <summary>Answers the next modal dialog the program opens: fill gets its form once it is shown.</summary>
         private static void WhenDialogOpens(Action<SWF.Form> fill)
         {
+            SWF.Application.DoEvents();
             EventHandler onIdle = null;
             onIdle = (s, e) =>
             {

@@ -183,6 +183,9 @@ namespace Galtenix.Tests
                 ChooseFromTreeMenu(tree, agreement.StrId, 1141);
                 var order = Assert.IsType<Order>(tree.GetSelectedLevelItem());
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tender_order WHERE order_id=? AND agreement_id=?", order.ID, agreement.ID));
+                ChooseFromTreeMenu(tree, order.StrId, 1142);
+                var log = window.Form.MdiChildren.Last(f => f.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG"));
+                Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_ORDER"), AllControls(log).OfType<SWF.ListView>().Single().Items[0].SubItems[2].Text);
                 ChooseFromTreeMenu(tree, order.StrId, 1140);
                 Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM tender_order WHERE order_id=?", order.ID));
             }
@@ -191,11 +194,45 @@ namespace Galtenix.Tests
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                foreach (string cSql in new[] { "DELETE FROM tender_order WHERE tender_id=?", "DELETE FROM agreement WHERE tender_id=?", "DELETE FROM offer WHERE tender_id=?", "DELETE FROM tender WHERE tender_id=?" })
+                foreach (string cSql in new[] { "DELETE FROM tender_order_log WHERE tender_id=?", "DELETE FROM tender_order WHERE tender_id=?", "DELETE FROM agreement WHERE tender_id=?", "DELETE FROM offer WHERE tender_id=?", "DELETE FROM tender WHERE tender_id=?" })
                     new SQLQuery(project.Connection, cSql, new __Array(new __Usual[] { nTender }), false).Close();
                 new SQLQuery(project.Connection, "DELETE FROM article_tender_structure WHERE parent=?", new __Array(new __Usual[] { nGroup }), false).Close();
                 new SQLQuery(project.Connection, "DELETE FROM article_tender_structure WHERE level_id=?", new __Array(new __Usual[] { nGroup }), false).Close();
                 new SQLQuery(project.Connection, "DELETE FROM supplier WHERE supplier_id=?", new __Array(new __Usual[] { nSupplier }), false).Close();
+            }
+        }
+
+        /// <summary>
+        /// C19: in the TIDA module opened from the project window, the folder tree's context menu makes a folder under
+        /// the tree's top item and one in that folder.
+        /// </summary>
+        [Fact]
+        public void TidaFolderTreeMenuMakesFolders()
+        {
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            var window = ProjectWindowBehindTheLogin(appData, project);
+            int nFolder = 0;
+            try
+            {
+                window.OnOpen();
+                window.OpenTIDA();
+                var nav = __Usual.ToObject(((global::TdbViewWindow)window.GetModule("TIDA")).GetPaneClient(1));
+                var tree = (global::TdbFolderTreeWindow)typeof(global::TdbSystemNavigationWindows).GetField("oFolderTreeWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(nav);
+                ChooseFromTreeMenu(tree, "TopItem", 1280);
+                var folder = Assert.IsType<TdbFileFolder>(tree.GetSelectedLevelItem());
+                nFolder = folder.ID;
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tdb_file_folder WHERE folder_id=? AND parent_folder IS NULL AND project_id=?", nFolder, project.Number));
+                ChooseFromTreeMenu(tree, folder.StrId, 1280);
+                var sub = Assert.IsType<TdbFileFolder>(tree.GetSelectedLevelItem());
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tdb_file_folder WHERE folder_id=? AND parent_folder=?", sub.ID, nFolder));
+            }
+            finally
+            {
+                window.Close();
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                new SQLQuery(project.Connection, "DELETE FROM tdb_file_folder WHERE folder_id=? OR parent_folder=?", new __Array(new __Usual[] { nFolder, nFolder }), false).Close();
             }
         }
     }

@@ -11,6 +11,11 @@ namespace Torvoza.Galtenix.Classes
     {
 		protected string cFlagPlacement;
 
+        [Vulcan.Internal.ClipperCallingConvention(new string[] { "oProject" })]
+        public LogRecordManagerSimplePurchase(params __Usual[] aArgs) : base(aArgs)
+        {
+        }
+
         public override __Array DynFlagsForLog 
         {
     	    get 

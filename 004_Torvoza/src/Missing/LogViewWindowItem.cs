@@ -76,6 +76,9 @@ public class LogViewWindowItem : DBRecordListWindow
                         return new LogRecordManager[] { new LogRecordManagerSimpleStdRoomEquipmentLogs(uProject, new __Usual(oListType)) };
                 }
                 break;
+            case "ENUM_LOG_VIEW_TYPE_PURCHASE":
+                // Of the purchase items only the order has a log table (tender_order_log).
+                return new LogRecordManager[] { new LogRecordManagerSimpleOrder(uProject) };
             case "ENUM_LOG_VIEW_TYPE_ROOM":
                 if (cSubType == "")
                     return new LogRecordManager[] { new LogRecordManagerRoomHistory(uProject) };

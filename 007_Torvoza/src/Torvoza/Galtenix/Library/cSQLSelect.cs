@@ -121,6 +121,13 @@ namespace Torvoza.Galtenix.Library
                 {
                     int pos = cQuery.IndexOf("?");
                     cQuery = cQuery.Remove(pos, 1);
+                    // A NULL tested with IS goes into the text, as the old driver wrote it ("parent_folder IS ?": IS NULL).
+                    if ((__Usual.ToObject(aParams.__GetElement(i - 1)) ?? DBNull.Value) is DBNull && cQuery.Substring(0, pos).TrimEnd().EndsWith(" IS", StringComparison.OrdinalIgnoreCase))
+                    {
+                        cQuery = cQuery.Insert(pos, "NULL ");
+                        i = i + 1;
+                        continue;
+                    }
                     cQuery = cQuery.Insert(pos, string.Concat(":", i.ToString(), " "));
                     NpgsqlParameter param = new NpgsqlParameter();
                     param.ParameterName = i.ToString();

@@ -103,7 +103,7 @@ namespace Torvoza.Galtenix.Library
         /// <summary>
         /// Each "?" after the first character becomes ":n " and binds aParams element n-1. For
         /// example, "a=? and b=?" becomes "a=:1  and b=:2 ". A "?" at index 0 is never replaced,
-        /// because the loop requires IndexOf &gt; 0.
+        /// because the loop requires IndexOf &gt; 0. A NULL after IS is written as NULL.
         /// </summary>
         public virtual bool Execute(string cQuery, __Array aParams)
         {

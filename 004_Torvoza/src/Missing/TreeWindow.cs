@@ -30,7 +30,9 @@ public class TreeWindow : ChildAppWindow
         Window oOwner = a.Length > 0 ? __Usual.ToObject(a[0]) as Window : null;
         if (oOwner != null)
         {
-            // Sits in the owner's canvas as one of its controls.
+            // Sits in the owner's canvas as one of its controls, not as a window the owner owns (WinForms takes an
+            // owned form out of its parent when the owner lets it go, as the owner closes).
+            this.Form.Owner = null;
             this.Form.TopLevel = false;
             this.Form.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
             Point oPoint = a.Length > 3 ? __Usual.ToObject(a[3]) as Point : null;
@@ -66,10 +68,10 @@ public class TreeWindow : ChildAppWindow
             Functions.Send(new __Usual(oOwner), symChosen);
     }
 
-    /// <summary>The object of the chosen node (a FieldCache, GroupElementCache …); NIL when none is chosen.</summary>
+    /// <summary>The field (FieldCache) of the chosen node; NIL when none or a flag, group or element node is chosen.</summary>
     public virtual __Usual GetSelectedValue()
     {
-        object oValue = oTree.SelectedNode == null ? null : oTree.SelectedNode.Tag;
+        object oValue = oTree.SelectedNode == null ? null : oTree.SelectedNode.Tag as FieldCache;
         return oValue == null ? __Usual._NIL : new __Usual(oValue);
     }
 }

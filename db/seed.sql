@@ -17,7 +17,7 @@ INSERT INTO article_room_priority (priority) VALUES ('1');
 -- The project's area unit: "SF" is square feet, an empty value square meters (the Revit options read it).
 INSERT INTO preferences (name, value) VALUES ('area-unit', '');
 -- The report server (AppData.ReportServerName; port 8180): the stand-in stubs/ReportServer on this machine.
-INSERT INTO preferences (name, value) VALUES ('report-server', 'localhost');
+INSERT INTO preferences (name, value) VALUES ('report-server', 'http://localhost');
 
 INSERT INTO room_function_structure_name (name, no, project_id) VALUES ('Function', 0, 1);
 INSERT INTO article_func_structure_name (level_id, name, no) VALUES (0, 'Group', 0);

@@ -121,8 +121,8 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C13: the shell's File menu opens the rule list, which lists a rule; the rule edit window opened from it
-        /// leaves later child windows working; running the rule over all rooms (RuleRunWindow.CheckProject, as the
+        /// C13: the shell's File menu opens the rule list, which lists a rule; the rule edit window opened from it (shown,
+        /// with its field trees) leaves later child windows working; running the rule over all rooms (RuleRunWindow.CheckProject, as the
         /// list's run dialog starts it) lists the room whose requirement the equipment does not meet.
         /// </summary>
         [Fact]
@@ -145,6 +145,7 @@ namespace Galtenix.Tests
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
+                window.Show();
                 window.OnOpen();
                 ShellMenuItem(window, "LANG_RULE").PerformClick();
                 var list = Assert.IsType<global::IntegrityRuleListWindow>(window.GetModule("INTEGRITYRULES"));
@@ -159,7 +160,7 @@ namespace Galtenix.Tests
             finally
             {
                 window.Close();
-                window.Form.Close();
+                window.Form.Dispose(); // a shown shell's close ends the thread's message loop (ShellWindow), which later tests' dialogs need
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 Exec(project, "DELETE FROM rfp_article_constraint WHERE id=?", nRule);
             }

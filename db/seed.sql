@@ -16,6 +16,9 @@ INSERT INTO article_room_priority (priority) VALUES ('1');
 
 -- The project's area unit: "SF" is square feet, an empty value square meters (the Revit options read it).
 INSERT INTO preferences (name, value) VALUES ('area-unit', '');
+-- The database's language (AppControl.CheckLanguage reports a value it does not know, an empty one too, as
+-- unsupported) and the default currency (OfferedArticle.Save makes no offered article without it).
+INSERT INTO preferences (name, value) VALUES ('language', 'en'), ('default-currency', 'NOK');
 
 INSERT INTO room_function_structure_name (name, no, project_id) VALUES ('Function', 0, 1);
 INSERT INTO article_func_structure_name (level_id, name, no) VALUES (0, 'Group', 0);

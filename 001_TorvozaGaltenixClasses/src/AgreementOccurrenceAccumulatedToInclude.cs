@@ -7,16 +7,13 @@ namespace Torvoza.Galtenix.Classes
     {
         public AgreementOccurrenceAccumulatedToInclude(DBItem oItem, DBItem oOccursIn, Project oProject) : base(oItem, oOccursIn, oProject)
         {
+            aRoomOccurrences = new Vulcan.__Array(new Vulcan.__Usual[0]);
         }
 
         protected bool lInclude;
 
         protected Vulcan.__Array aRoomOccurrences;
 
-        /// <summary>
-        /// aRoomOccurrences is never set in this class, so it must be assigned before rooms are
-        /// added or counted.
-        /// </summary>
         public virtual void AddRoomOccurrence(AgreementOccurrenceForPurchase oAOR)
         {
             VulcanRTFuncs.Functions.AAdd(aRoomOccurrences, Vulcan.__Usual.op_Implicit((object)oAOR));

@@ -4,6 +4,7 @@ namespace Torvoza.Galtenix.Classes
 	{
         public TenderOccurrenceForPurchaseAccumulated(DBItem oItem, DBItem oOccursIn, Project oProject) : base(oItem, oOccursIn, oProject)
         {
+            aRoomOccurrences = new Vulcan.__Array(new Vulcan.__Usual[0]);
         }
 
 		protected Vulcan.__Array aRoomOccurrences;

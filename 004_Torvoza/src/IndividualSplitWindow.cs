@@ -5,7 +5,7 @@ using Vulcan;
 using Vulcan.Internal;
 using Vulcan.VO;
 
-public class IndividualSplitWindow : PurchaseOccurrenceSplitWindow
+public partial class IndividualSplitWindow : PurchaseOccurrenceSplitWindow
 {
 	/// <summary>
 	/// The occurrence window gets the level item first, and reload is always forced so the split

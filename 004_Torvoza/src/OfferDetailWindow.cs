@@ -7,7 +7,7 @@ using VulcanRTFuncs;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 
-public class OfferDetailWindow : DBItemDetailWindow
+public partial class OfferDetailWindow : DBItemDetailWindow
 {
 	// Fields
 	protected GUIElementComboBox oContactList;

@@ -8,7 +8,7 @@ using System.Data.SqlTypes;
 using Functions = VulcanRTFuncs.Functions;
 
 [StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
-	public class TenderArticleOfferedArticlesEvaluationWindow : PurchaseExportSplitWindow
+	public partial class TenderArticleOfferedArticlesEvaluationWindow : PurchaseExportSplitWindow
 	{
 		#region  Protected  Fields
 		

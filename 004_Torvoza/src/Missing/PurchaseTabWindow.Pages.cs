@@ -8,11 +8,14 @@ using Language = Torvoza.Galtenix.Language.Language;
 /// item's occurrences on the first page, OCCURRENCES — a tender's in a TenderOccurrenceSplitWindow
 /// (TenderMainAOWin above, TenderOIRWin below; TenderMainAOWin sends NOTIFY to its owner's owner,
 /// which is this window), a tender group's in a TenderGroupOccurrenceSplitWindow, an order's in an
-/// OrderOccurrenceSplitWindow, an addition order's in an
+/// OrderOccurrenceSplitWindow, an agreement's in an AgreementArticleSplitWindow, an addition order's in an
 /// AdditionOrderArticleSplitWindow (their constructors take this owner, the project and a list type).
 /// Other items have no such page. A tender also has the page ANNOUNCEMENT (TenderAnnouncmentWindow:
 /// its announcements and the suppliers it was sent to; its Load takes a tender), a tender group the
-/// page SUPPLIERS (TenderGroupSupplierListWindowNew; its Load takes a tender group).
+/// page SUPPLIERS (TenderGroupSupplierListWindowNew; its Load takes a tender group). An agreement and
+/// an order also have the page INDIVIDUALS (IndividualSplitWindow); an offer has the pages
+/// OFFEREDARTICLES (OfferedArticleListWindow) and OFFER (OfferDetailWindow) instead of the
+/// occurrence page, a tender article the page EVALUATION (TenderArticleOfferedArticlesEvaluationWindow).
 /// </summary>
 public partial class PurchaseTabWindow
 {
@@ -31,6 +34,8 @@ public partial class PurchaseTabWindow
             return typeof(TenderOccurrenceSplitWindow);
         if (oItem is TenderGroup)
             return typeof(TenderGroupOccurrenceSplitWindow);
+        if (oItem is Agreement)
+            return typeof(Torvoza.Galtenix.Modules.Purchase.AgreementArticleSplitWindow);
         if (oItem is AdditionOrder)
             return typeof(Torvoza.Galtenix.AdditionOrderArticleSplitWindow);
         if (oItem is Order)
@@ -59,6 +64,8 @@ public partial class PurchaseTabWindow
                 oOccurrenceSplitWindow = new TenderGroupOccurrenceSplitWindow(this, oProject, null);
             else if (oType == typeof(OrderOccurrenceSplitWindow))
                 oOccurrenceSplitWindow = new OrderOccurrenceSplitWindow(this, oProject, null);
+            else if (oType == typeof(Torvoza.Galtenix.Modules.Purchase.AgreementArticleSplitWindow))
+                oOccurrenceSplitWindow = new Torvoza.Galtenix.Modules.Purchase.AgreementArticleSplitWindow(this, oProject, null);
             else
                 oOccurrenceSplitWindow = new Torvoza.Galtenix.AdditionOrderArticleSplitWindow(this, oProject, null);
             oTabControl.InsertTab(1, new __Symbol("OCCURRENCES"), Language.GetLang("LANG_OCCURRENCES"), new __Usual(oOccurrenceSplitWindow), 0);
@@ -104,10 +111,110 @@ public partial class PurchaseTabWindow
         return oSupplierWindow.Load((TenderGroup)oItem, !lForceReload.IsNil && (bool)lForceReload);
     }
 
-    /// <summary>The item's fixed pages: its occurrence page, a tender's announcement page and a tender group's supplier page (dropped for other items).</summary>
+    protected IndividualSplitWindow oIndividualWindow;
+    protected bool lAgreementIndividuals;
+
+    /// <summary>The individuals page of the agreement or order shown (null for other items).</summary>
+    public virtual IndividualSplitWindow IndividualWindow
+    {
+        get { return oIndividualWindow; }
+    }
+
+    /// <summary>An agreement's or an order's individuals page (dropped for other items, and rebuilt for the other of the two).</summary>
+    protected virtual bool _LoadIndividualPage(DBItem oItem, __Usual lForceReload)
+    {
+        bool lAgreement = oItem is Agreement;
+        bool lHasPage = lAgreement || (oItem is Order && !(oItem is AdditionOrder));
+        if (oIndividualWindow != null && (!lHasPage || lAgreement != lAgreementIndividuals))
+        {
+            oTabControl.DeleteTab(new __Symbol("INDIVIDUALS"));
+            oIndividualWindow.Destroy();
+            oIndividualWindow = null;
+        }
+        if (!lHasPage)
+            return true;
+        if (oIndividualWindow == null)
+        {
+            oIndividualWindow = new IndividualSplitWindow(this, oProject, null, lAgreement);
+            lAgreementIndividuals = lAgreement;
+            oTabControl.InsertTab(2, new __Symbol("INDIVIDUALS"), Language.GetLang("LANG_INDIVIDUALS"), new __Usual(oIndividualWindow), 0);
+        }
+        return oIndividualWindow.Load((LevelItem)oItem, true);
+    }
+
+    protected OfferedArticleListWindow oOfferedArticleWindow;
+    protected OfferDetailWindow oOfferDetailWindow;
+
+    /// <summary>The offered articles of the offer shown (null for other items).</summary>
+    public virtual OfferedArticleListWindow OfferedArticleWindow
+    {
+        get { return oOfferedArticleWindow; }
+    }
+
+    /// <summary>An offer's pages: its offered articles and its details (dropped for other items).</summary>
+    protected virtual bool _LoadOfferPages(DBItem oItem, __Usual lForceReload)
+    {
+        if (!(oItem is Offer))
+        {
+            if (oOfferedArticleWindow != null)
+            {
+                oTabControl.DeleteTab(new __Symbol("OFFEREDARTICLES"));
+                oTabControl.DeleteTab(new __Symbol("OFFER"));
+                oOfferedArticleWindow.Destroy();
+                oOfferDetailWindow.Destroy();
+                oOfferedArticleWindow = null;
+                oOfferDetailWindow = null;
+            }
+            return true;
+        }
+        if (oOfferedArticleWindow == null)
+        {
+            oOfferedArticleWindow = new OfferedArticleListWindow(new __Usual(this), new __Usual(oProject), false, null);
+            oTabControl.InsertTab(1, new __Symbol("OFFEREDARTICLES"), Language.GetLang("LANG_OFFERED_ARTICLES"), new __Usual(oOfferedArticleWindow), 0);
+            oOfferDetailWindow = new OfferDetailWindow(this, new __Usual(oProject));
+            oTabControl.InsertTab(2, new __Symbol("OFFER"), Language.GetLang("LANG_OFFER"), new __Usual(oOfferDetailWindow), 0);
+            oTabControl.SelectTab(new __Symbol("OFFEREDARTICLES"));
+        }
+        bool lForce = !lForceReload.IsNil && (bool)lForceReload;
+        return oOfferedArticleWindow.Load(oItem, lForce) & oOfferDetailWindow.Load((DBRecord)oItem, lForce);
+    }
+
+    protected TenderArticleOfferedArticlesEvaluationWindow oEvaluationWindow;
+
+    /// <summary>The evaluation page of the tender article shown (null for other items).</summary>
+    public virtual TenderArticleOfferedArticlesEvaluationWindow EvaluationWindow
+    {
+        get { return oEvaluationWindow; }
+    }
+
+    /// <summary>A tender article's evaluation page: its offered articles and their evaluation matrix (dropped for other items).</summary>
+    protected virtual bool _LoadEvaluationPage(DBItem oItem, __Usual lForceReload)
+    {
+        if (!(oItem is TenderArticle))
+        {
+            if (oEvaluationWindow != null)
+            {
+                oTabControl.DeleteTab(new __Symbol("EVALUATION"));
+                oEvaluationWindow.Destroy();
+                oEvaluationWindow = null;
+            }
+            return true;
+        }
+        if (oEvaluationWindow == null)
+        {
+            oEvaluationWindow = new TenderArticleOfferedArticlesEvaluationWindow(this, oProject);
+            oTabControl.InsertTab(1, new __Symbol("EVALUATION"), Language.GetLang("LANG_EVALUATION"), new __Usual(oEvaluationWindow), 0);
+        }
+        return oEvaluationWindow.Load(oItem, !lForceReload.IsNil && (bool)lForceReload);
+    }
+
+    /// <summary>The item's fixed pages: its occurrence page, an offer's, an agreement's or order's and a tender article's pages, a tender's announcement page and a tender group's supplier page (dropped for other items).</summary>
     protected virtual bool _LoadPurchasePages(DBItem oItem, __Usual lForceReload)
     {
         bool lSuccess = _LoadOccurrencePage(oItem, lForceReload);
+        lSuccess = _LoadOfferPages(oItem, lForceReload) && lSuccess;
+        lSuccess = _LoadIndividualPage(oItem, lForceReload) && lSuccess;
+        lSuccess = _LoadEvaluationPage(oItem, lForceReload) && lSuccess;
         lSuccess = _LoadSupplierPage(oItem, lForceReload) && lSuccess;
         if (!(oItem is Tender))
         {

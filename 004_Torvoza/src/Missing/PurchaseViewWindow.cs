@@ -10,7 +10,7 @@ using Functions = VulcanRTFuncs.Functions;
 /// The purchase module window (ProjectWindow.OpenPurchaseWindow, module PURCHASE): the purchase
 /// tree in the left pane — a PurchaseItem named after the project, the tender groups
 /// (article_tender_structure) below it, the project's tenders under their groups, their offers and
-/// agreements, the agreements' orders — and the selected tender group, tender or order in a
+/// agreements, the agreements' orders — and the selected tender group, tender, offer, agreement or order in a
 /// PurchaseTabWindow in the right pane.
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
@@ -138,10 +138,10 @@ public class PurchaseViewWindow : FixedSplitWindow
         return aItems;
     }
 
-    /// <summary>A tender group, tender or order was selected in the tree: the tab window shows it.</summary>
+    /// <summary>A tender group, tender, offer, agreement or order was selected in the tree: the tab window shows it.</summary>
     public virtual void LevelItemChanged(LevelItem oLI)
     {
-        if (oLI is TenderGroup || oLI is Tender || oLI is Order)
+        if (oLI is TenderGroup || oLI is Tender || oLI is Offer || oLI is Agreement || oLI is Order)
         {
             oTabWindow.Load(new __Usual(oLI), false);
         }

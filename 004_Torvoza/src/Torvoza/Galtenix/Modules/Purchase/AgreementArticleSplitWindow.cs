@@ -9,7 +9,7 @@ using Torvoza.Galtenix.Modules.Purchase;
 namespace Torvoza.Galtenix.Modules.Purchase
 {
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-    public class AgreementArticleSplitWindow : PurchaseOccurrenceSplitWindow
+    public partial class AgreementArticleSplitWindow : PurchaseOccurrenceSplitWindow
     {
 
         public override bool Load(LevelItem oLI, bool lForceReload)

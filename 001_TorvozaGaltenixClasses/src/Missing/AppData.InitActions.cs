@@ -72,6 +72,9 @@ namespace Torvoza.Galtenix.Classes
             new object[] { 1399, 2, 4, "AddMenuCommand", "LANG_ADD" },
             new object[] { 1401, 3, 4, "OpenOfferedArticleSpesification", "LANG_SPESIFICATION" },
             new object[] { 1402, 3, 4, "OpenTenderArticle", "LANG_TENDER_ARTICLE" },
+            // the consignment's equipment list (ConsignationEquipmentWindow: room placement, log; its 3001-3003 lie past the table)
+            new object[] { 1203, 1, 0, "ChangeRoomPlacement", "LANG_CHOOSE_ROOM_FOR_NEW_PLACEMENT" },
+            new object[] { 1142, 3, 0, "ShowLog", "LANG_LOG" },
         };
 
         /// <summary>

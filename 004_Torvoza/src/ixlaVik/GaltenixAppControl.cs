@@ -82,6 +82,7 @@ namespace ixlaVik
             oProject.TdbManager = new TdbManager(oProject);
             oProject.FileServiceManager = new FileServiceManager(oProject);
             oProject.ChangeListManager = new ChangeListManager(oProject);
+            oProject.ConsignationManager = new ConsignationManager(oProject);
         }
 
         /// <summary>

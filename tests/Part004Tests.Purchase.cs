@@ -59,5 +59,75 @@ namespace Galtenix.Tests
                 Sql(project, "DELETE FROM article_tender_structure WHERE level_id=?", nGroup);
             }
         }
+
+        /// <summary>
+        /// C16: in the shown purchase module, choosing an agreement shows its occurrences (AgreementArticleSplitWindow),
+        /// choosing its order shows the order's occurrence page and individuals page, where generating the individuals
+        /// of the chosen article makes one per ordered piece.
+        /// </summary>
+        [Fact]
+        public void PurchaseModuleShowsTheAgreementAndMakesTheOrdersIndividuals()
+        {
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save());
+            Room room = Room.Create(level);
+            room.Name = "Room " + unique;
+            room.RoomFunctionNumber = "R" + unique;
+            Assert.True(room.Save());
+            int nGroup = Insert(project, "INSERT INTO article_tender_structure (name, no) VALUES (?, 1) RETURNING level_id AS id", "Group " + unique);
+            int nTender = Insert(project, "INSERT INTO tender (name, tender_no, project_id, tender_structure_id) VALUES (?, '1', 1, ?) RETURNING tender_id AS id", "Tender " + unique, nGroup);
+            int nArticle = Insert(project, "INSERT INTO article (article_func_no, name, price) VALUES (?, ?, 10) RETURNING article_id AS id", unique, "Article " + unique);
+            Insert(project, "INSERT INTO tender_article (article_id, tender_id, name, price) VALUES (?, ?, ?, 10) RETURNING id", nArticle, nTender, "Tender article " + unique);
+            int nOccurrence = Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, 2) RETURNING quantity_id AS id", nArticle, room.ID);
+            Insert(project, "INSERT INTO tender_occurrence (occurrence_id, tender_id, room_id, quantity, quantity_option) VALUES (?, ?, ?, 2, 0) RETURNING id", nOccurrence, nTender, room.ID);
+            int nSupplier = Insert(project, "INSERT INTO supplier (name) VALUES (?) RETURNING supplier_id AS id", "Supplier " + unique);
+            Insert(project, "INSERT INTO offer (supplier_id, tender_id, no) VALUES (?, ?, 1) RETURNING offer_id AS id", nSupplier, nTender);
+            int nOffered = Insert(project, "INSERT INTO offered_article (supplier_id, tender_id, article_id, article_name, price, currency) VALUES (?, ?, ?, ?, 8, 'NOK') RETURNING offered_article_id AS id", nSupplier, nTender, nArticle, "Offered " + unique);
+            int nAgreement = Insert(project, "INSERT INTO agreement (tender_id, supplier_id, name, no) VALUES (?, ?, ?, '1') RETURNING agreement_id AS id", nTender, nSupplier, "Agreement " + unique);
+            Insert(project, "INSERT INTO agreement_occurrence (occurrence_id, agreement_id, tender_id, quantity, quantity_option, room_id, offered_article_id) VALUES (?, ?, ?, 2, 0, ?, ?) RETURNING id", nOccurrence, nAgreement, nTender, room.ID, nOffered);
+            int nOrder = Insert(project, "INSERT INTO tender_order (agreement_id, tender_id, name, no) VALUES (?, ?, ?, '1') RETURNING order_id AS id", nAgreement, nTender, "Order " + unique);
+            Insert(project, "INSERT INTO order_occurrence (occurrence_id, agreement_id, order_id, tender_id, quantity, room_id, offered_article_id) VALUES (?, ?, ?, ?, 2, ?, ?) RETURNING id", nOccurrence, nAgreement, nOrder, nTender, room.ID, nOffered);
+            var window = ProjectWindowBehindTheLogin(appData, project);
+            try
+            {
+                window.OnOpen();
+                window.OpenPurchaseWindow();
+                var view = (global::PurchaseViewWindow)window.GetModule("PURCHASE");
+                var tree = view.TreeWindow.TreeView;
+                Assert.NotEqual(IntPtr.Zero, tree.Surface.Handle);
+                Assert.True(tree.SelectItem(VulcanRTFuncs.Functions.String2Symbol(new Agreement(nAgreement, nSupplier, nTender, "1", "", project).StrId)));
+                var agreementPage = Assert.IsType<Torvoza.Galtenix.Modules.Purchase.AgreementArticleSplitWindow>(view.TabWindow.OccurrenceSplitWindow);
+                Assert.Single(agreementPage.ArticleWin.Items);
+                var order = (Order)__Usual.ToObject(Assert.Single(((LevelItem)view.TabWindow.Item).Children));
+                Assert.True(tree.SelectItem(VulcanRTFuncs.Functions.String2Symbol(order.StrId)));
+                Assert.IsType<global::OrderOccurrenceSplitWindow>(view.TabWindow.OccurrenceSplitWindow);
+                var individuals = view.TabWindow.IndividualWindow.ArticleWin;
+                Assert.Single(individuals.Items);
+                Assert.NotEqual(IntPtr.Zero, individuals.ListView.Surface.Handle);
+                individuals.ListView.SelectItem(1);
+                VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+                ((global::AggregatedIndividualWindow)individuals).GenerateIndividuals();
+                Assert.Equal(2, Insert(project, "SELECT count(*) AS id FROM article_individual WHERE occurrence_id=?", nOccurrence));
+            }
+            finally
+            {
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+                window.Close();
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                Sql(project, "DELETE FROM article_individual WHERE occurrence_id=?", nOccurrence);
+                foreach (string cSql in new[] { "DELETE FROM order_occurrence WHERE tender_id=?", "DELETE FROM tender_order WHERE tender_id=?", "DELETE FROM agreement_occurrence WHERE tender_id=?", "DELETE FROM agreement WHERE tender_id=?", "DELETE FROM offered_article WHERE tender_id=?", "DELETE FROM offer WHERE tender_id=?", "DELETE FROM tender_occurrence WHERE tender_id=?", "DELETE FROM tender_article WHERE tender_id=?", "DELETE FROM tender WHERE tender_id=?" })
+                    Sql(project, cSql, nTender);
+                Sql(project, "DELETE FROM supplier WHERE supplier_id=?", nSupplier);
+                Sql(project, "DELETE FROM article_room_quantity WHERE article_id=?", nArticle);
+                Sql(project, "DELETE FROM article WHERE article_id=?", nArticle);
+                Sql(project, "DELETE FROM article_tender_structure WHERE level_id=?", nGroup);
+                Sql(project, "DELETE FROM room WHERE id=?", room.ID);
+                Sql(project, "DELETE FROM room_function_structure WHERE id=?", level.ID);
+            }
+        }
     }
 }

@@ -18,6 +18,9 @@ INSERT INTO article_room_priority (priority) VALUES ('1');
 INSERT INTO preferences (name, value) VALUES ('area-unit', '');
 -- The report server (AppData.ReportServerName; port 8180): the stand-in stubs/ReportServer on this machine.
 INSERT INTO preferences (name, value) VALUES ('report-server', 'http://localhost');
+-- The database's language (AppControl.CheckLanguage reports a value it does not know, an empty one too, as
+-- unsupported) and the default currency (OfferedArticle.Save makes no offered article without it).
+INSERT INTO preferences (name, value) VALUES ('language', 'en'), ('default-currency', 'NOK');
 
 INSERT INTO room_function_structure_name (name, no, project_id) VALUES ('Function', 0, 1);
 INSERT INTO article_func_structure_name (level_id, name, no) VALUES (0, 'Group', 0);

@@ -87,7 +87,7 @@ namespace Torvoza.Galtenix.Classes
             new object[] { 1189, 2, 4, "NewSubgroup", "LANG_SUBGROUP" },
             new object[] { 1158, 2, 4, "NewOffer", "LANG_ADD_OFFER" },
             new object[] { 1159, 2, 4, "NewAgreement", "LANG_AGREEMENT" },
-            new object[] { 1142, 3, 4, "ShowLog", "LANG_LOG" },
+            new object[] { 1142, 3, 0, "ShowLog", "LANG_LOG" },
             new object[] { 1140, 2, 4, "DeleteLevelItem", "LANG_DELETE" },
             // the TIDA folder tree (TdbFolderTreeWindow; TdbFolderTopItem, TdbFileFolder) and its group trees (TdbGroupByFolder)
             new object[] { 1280, 2, 6, "AddLevel", "LANG_NEW" },
@@ -97,6 +97,8 @@ namespace Torvoza.Galtenix.Classes
             new object[] { 1134, 3, 0, "EditCurrentReport", "LANG_EDIT" },
             new object[] { 1367, 3, 0, "EditExcelExport", "LANG_EDIT" },
             new object[] { 1366, 3, 0, "DeleteLevelItem", "LANG_DELETE" },
+            // the consignment's equipment list (ConsignationEquipmentWindow: room placement (its log: 1142 above); its 3001-3003 lie past the table)
+            new object[] { 1203, 1, 0, "ChangeRoomPlacement", "LANG_CHOOSE_ROOM_FOR_NEW_PLACEMENT" },
         };
 
         /// <summary>

@@ -36,13 +36,14 @@ public class RoomDynamicTabWindow : DynamicTabWindow
 	/// <summary>
 	/// The room windows (requirements, template requirements): lAddPictures adds the pictures and
 	/// documents tab. Both callers pass true for the two logicals; the second is not read in the
-	/// window's code and is kept as lOption.
+	/// window's code and is kept as lOption. Both show the room requirement (RFP) fields.
 	/// </summary>
 	public RoomDynamicTabWindow(Vulcan.VO.Window oOwner, Torvoza.Galtenix.Classes.Project oProject, bool lAddPictures, bool lOption)
 		: base(new Vulcan.__Usual(oOwner), new Vulcan.__Usual(oProject))
 	{
 		this.oRoomManager = (RoomManager)oProject.RoomManager;
 		this.lAddPictures = lAddPictures;
+		this.oWindowCache = oProject.RFPWindowCache;
 	}
 
 	public virtual InfoWindowDrawer InfoWindow

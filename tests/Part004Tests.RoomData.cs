@@ -1,0 +1,75 @@
+extern alias Classes;
+using System;
+using Classes::Torvoza.Galtenix.Classes;
+using Vulcan;
+using Xunit;
+using SQLQuery = Classes::SQLQuery;
+
+namespace Galtenix.Tests
+{
+    public partial class Part004Tests
+    {
+        /// <summary>
+        /// C6 room data sheet: from the project window's room module, the room list's "room data sheet" command on the
+        /// selected room opens its RFP window (with its equipment page, whose requirement definitions hold WPF colours
+        /// and dash styles); a value typed into a field of the sheet is saved into rfp_data_room.
+        /// </summary>
+        [Fact]
+        public void RoomDataSheetOpensFromTheRoomListAndSavesARequirement()
+        {
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            string cFlag = "RF" + unique;
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            Action<string, object[]> exec = (sql, args) => new SQLQuery(project.Connection, sql, new __Array(Array.ConvertAll(args, a => a is int ? (__Usual)(int)a : (__Usual)(string)a))).Close();
+            exec("INSERT INTO rfp_flag (flag_no, name, flag_position) VALUES (?,?,1)", new object[] { cFlag, "Room flag" });
+            exec("INSERT INTO rfp_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", new object[] { cFlag });
+            exec("INSERT INTO rfp_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1','1','Element',1)", new object[] { cFlag });
+            exec("INSERT INTO rfp_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Field','C',1)", new object[] { cFlag });
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save());
+            Room room = Room.Create(level);
+            room.Name = "Room " + unique;
+            Assert.True(room.Save());
+            appData.InvalidateRFPWindowCache();
+            appData.SetPreferenceValueAsLogic("show-equipment-in-rfp", true);
+            var window = ProjectWindowBehindTheLogin(appData, project);
+            VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+            try
+            {
+                window.OnOpen();
+                window.OpenRoomViewWindow();
+                var list = ((global::RoomViewWindow)window.GetModule("ROOMVIEW")).RoomListWindow;
+                list.Search(unique);
+                Assert.NotEqual(IntPtr.Zero, list.ListView.Surface.Handle);
+                list.ListView.SelectItem(1);
+                list.EditRFP();
+                // The sheet is a child window of the shell (its form an MDI child).
+                global::RFPWindow rds = null;
+                var fromSurface = typeof(Vulcan.VO.GuiObject).GetMethod("FromSurface", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+                foreach (System.Windows.Forms.Form form in window.Form.MdiChildren)
+                    rds = rds ?? fromSurface.Invoke(null, new object[] { form }) as global::RFPWindow;
+                Assert.NotNull(rds);
+                Assert.Equal(room.ID, rds.Room.ID);
+                var tabs = (global::Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog)__Usual.ToObject(rds.GetPaneClient(1));
+                __Array aElements = tabs.GetFlagPage(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true);
+                ((global::GUIElement)__Usual.ToObject(aElements[0])).Value = "room value " + unique;
+                Assert.True(rds.Save());
+                var q = new SQLQuery(project.Connection, "SELECT text_data FROM rfp_data_room WHERE room=? AND flag_no=?", new __Array(new __Usual[] { room.ID, cFlag }));
+                Assert.Equal("room value " + unique, q.FieldGetStringByName("text_data"));
+                q.Close();
+            }
+            finally
+            {
+                window.Close();
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+                foreach (string cTable in new[] { "rfp_data_room", "rfp_field", "rfp_group_element", "rfp_group", "rfp_flag" })
+                    exec("DELETE FROM " + cTable + " WHERE flag_no=?", new object[] { cFlag });
+                exec("DELETE FROM room WHERE id=?", new object[] { room.ID });
+                exec("DELETE FROM room_function_structure WHERE id=?", new object[] { level.ID });
+            }
+        }
+    }
+}

@@ -632,7 +632,7 @@ namespace Galtenix.Tests
             Assert.True(level.Save());
             string cFile = WriteExcelFile(new[,] { { RoomLevel.GetRoomFunctionStructureNames(project)[0],
                 Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME"), Torvoza.Galtenix.Language.Language.GetLang("LANG_COUNT_ROOM") } },
-                new object[,] { { level.Name, "Office " + unique, 2 }, { level.Name, "Lab " + unique, 1 } });
+                new object[,] { { level.Name, "Office " + unique, 2 }, { level.Name, "Lab " + unique, 1 }, { "New " + unique, "Store " + unique, 1 } });
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
             var shell = new Vulcan.VO.ShellWindow();
             project.ShellWindow = shell;
@@ -650,13 +650,18 @@ namespace Galtenix.Tests
                 }
                 q.Close();
                 Assert.Equal(new[] { "Office " + unique, "Office " + unique, "Lab " + unique }, names);
+                // A level the project does not have is made (under the top) with its row's rooms.
+                q = new SQLQuery(project.Connection, "SELECT r.name FROM room r JOIN room_function_structure f ON f.id=r.level WHERE f.name=? AND f.project_id=?", new __Array(new __Usual[] { "New " + unique, project.Number }));
+                Assert.Equal("Store " + unique, q.FieldGetStringByName("name"));
+                q.Close();
             }
             finally
             {
                 shell.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { level.ID })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room WHERE level IN (SELECT id FROM room_function_structure WHERE name=?)", new __Array(new __Usual[] { "New " + unique })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=? OR name=?", new __Array(new __Usual[] { level.ID, "New " + unique })).Close();
                 System.IO.File.Delete(cFile);
             }
         }
@@ -924,7 +929,8 @@ namespace Galtenix.Tests
                 shell.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { level.ID })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room WHERE level IN (SELECT id FROM room_function_structure WHERE name=?)", new __Array(new __Usual[] { "New " + unique })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=? OR name=?", new __Array(new __Usual[] { level.ID, "New " + unique })).Close();
                 System.IO.File.Delete(cFile);
             }
         }

@@ -28,7 +28,7 @@ namespace Galtenix.Tests
     [Collection("FileService")]
     public class FileServiceTests
     {
-        private sealed class FileServiceProcess : IDisposable
+        internal sealed class FileServiceProcess : IDisposable
         {
             public readonly string Url;
             public readonly string Folder = Path.Combine(Path.GetTempPath(), "galtenix-files-" + Guid.NewGuid().ToString("N"));
@@ -65,10 +65,6 @@ namespace Galtenix.Tests
         {
             using (var service = new FileServiceProcess())
             {
-                // The download's progress dialog would install a WinForms synchronization context
-                // on this thread, which has no message loop: the service calls' completions
-                // posted to it would never run.
-                System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false;
                 Project project = Part001Tests.OpenProject("1");
                 project.AppData.SetPreferenceValue("fileservice-url", service.Url);
                 project.FileServiceManager = new FileServiceManager(project);
@@ -112,7 +108,6 @@ namespace Galtenix.Tests
         {
             using (var service = new FileServiceProcess())
             {
-                System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false;
                 Project project = Part001Tests.OpenProject("1");
                 project.AppData.SetPreferenceValue("fileservice-url", service.Url);
                 project.FileServiceManager = new FileServiceManager(project);

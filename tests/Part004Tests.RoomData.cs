@@ -71,5 +71,60 @@ namespace Galtenix.Tests
                 exec("DELETE FROM room_function_structure WHERE id=?", new object[] { level.ID });
             }
         }
+
+        /// <summary>
+        /// C24: a document added on a room's "pictures and documents" page (the room list's tab window, upload with its
+        /// progress dialog, so this thread has the WinForms synchronization context) is replaced through the file
+        /// service: ReplaceFile gives revision 2.
+        /// </summary>
+        [Fact]
+        public void RoomDocumentAddedOnItsPageIsReplacedAsRevisionTwo()
+        {
+            using (var service = new FileServiceTests.FileServiceProcess())
+            {
+                AppData appData;
+                Project project = OpenProject("1", out appData);
+                appData.SetPreferenceValue("fileservice-url", service.Url);
+                string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+                var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+                Assert.True(level.Save());
+                Room room = Room.Create(level);
+                room.Name = "Room " + unique;
+                Assert.True(room.Save());
+                string cSource = System.IO.Path.Combine(System.IO.Directory.CreateDirectory(service.Folder).FullName, "plan-" + unique + ".txt");
+                System.IO.File.WriteAllText(cSource, "first " + unique);
+                var window = ProjectWindowBehindTheLogin(appData, project);
+                try
+                {
+                    window.OnOpen();
+                    window.OpenRoomViewWindow();
+                    var list = ((global::RoomViewWindow)window.GetModule("ROOMVIEW")).RoomListWindow;
+                    list.Search(unique);
+                    Assert.NotEqual(IntPtr.Zero, list.ListView.Surface.Handle);
+                    list.ListView.SelectItem(1);
+                    list.EditRoom();
+                    var oTabs = (Vulcan.VO.TabControl)typeof(Torvoza.Galtenix.DbItemTabWindow).GetField("oTabControl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list.TabWindow);
+                    var page = (global::PictureAndDocumentsTabPage)__Usual.ToObject(oTabs.GetTabPage(new __Symbol("PICTUREANDDOCUMENT")));
+                    Assert.True(page.AddDocument(cSource));
+                    var file = (FileRecord)__Usual.ToObject(room.GetFiles().__GetElement(0));
+                    // Random bytes do not compress: the upload takes many calls.
+                    var aContent = new byte[1 << 20];
+                    new Random().NextBytes(aContent);
+                    System.IO.File.WriteAllBytes(cSource, aContent);
+                    Assert.True(file.ReplaceFile(cSource));
+                    Assert.Equal(2, file.revision);
+                    file.Delete();
+                    Assert.True(file.Save());
+                }
+                finally
+                {
+                    window.Close();
+                    window.Form.Close();
+                    VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                    new SQLQuery(project.Connection, "DELETE FROM room WHERE id=?", new __Array(new __Usual[] { room.ID })).Close();
+                    new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID })).Close();
+                }
+            }
+        }
     }
 }

@@ -31,6 +31,7 @@ namespace Torvoza.Galtenix.Fileservice
                 return false;
             }
             FileDeletePortType service = FileServiceClient.CreateChannel<FileDeletePortType>(project, "FileDelete");
+            using (FileServiceClient.WithoutSynchronizationContext())
             try
             {
                 return service.delete(new deleteRequest(project.DatabaseName, fileTable, fileId)).@return;

@@ -31,6 +31,7 @@ namespace Torvoza.Galtenix.Fileservice
             {
                 var compressed = new MemoryStream();
                 FileDownloadPortType service = FileServiceClient.CreateChannel<FileDownloadPortType>(project, "FileDownload");
+                using (FileServiceClient.WithoutSynchronizationContext())
                 try
                 {
                     string handle = service.start(new startRequest(project.DatabaseName, fileTable, fileId)).@return;

@@ -33,6 +33,31 @@ namespace Torvoza.Galtenix.Fileservice
             return factory.CreateChannel();
         }
 
+        /// <summary>
+        /// Leaves the thread's synchronization context until disposed: Mono's WCF client finishes a
+        /// synchronous call through it, and a WinForms thread waiting in the call (the progress
+        /// dialogs install such a context) never runs it, so the call timed out.
+        /// </summary>
+        public static IDisposable WithoutSynchronizationContext()
+        {
+            return new ContextScope();
+        }
+
+        private sealed class ContextScope : IDisposable
+        {
+            private readonly System.Threading.SynchronizationContext context = System.Threading.SynchronizationContext.Current;
+
+            public ContextScope()
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(null);
+            }
+
+            public void Dispose()
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(context);
+            }
+        }
+
         /// <summary>Closes a channel, or aborts it when it is faulted.</summary>
         public static void Close(object channel)
         {

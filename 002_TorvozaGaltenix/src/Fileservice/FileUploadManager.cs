@@ -51,6 +51,7 @@ namespace Torvoza.Galtenix.Fileservice
 
                 fileId = isNew ? InsertFileRow(name, fileTable, size, compressed.Length) : UpdateFileRow(fileId, name, fileTable, size, compressed.Length);
                 FileUploadPortType service = FileServiceClient.CreateChannel<FileUploadPortType>(project, "FileUpload");
+                using (FileServiceClient.WithoutSynchronizationContext())
                 try
                 {
                     string handle = isNew

@@ -511,8 +511,9 @@ CREATE TABLE equipment_list_type (
     responsibility text
 );
 
+-- No id column: the code's "array(SELECT responsibility FROM equipment_list_type_responsibility_map
+-- WHERE equipment_list_type_id=id)" means the list type's id.
 CREATE TABLE equipment_list_type_responsibility_map (
-    id serial PRIMARY KEY,
     equipment_list_type_id integer,
     responsibility text
 );

@@ -126,5 +126,66 @@ namespace Galtenix.Tests
                 }
             }
         }
+
+        /// <summary>
+        /// C10: the File menu's room equipment import (RoomEquipmentExcelImportDialog, as the shell makes it) adds the
+        /// sheet's article to the room on the equipment list type the row names, and the room's equipment page (the room
+        /// list's tab window) lists it on that list.
+        /// </summary>
+        [Fact]
+        public void RoomEquipmentImportAddsTheArticleOnItsListTypeAndTheEquipmentPageListsIt()
+        {
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save());
+            Room room = Room.Create(level);
+            room.Name = "Room " + unique;
+            Assert.True(room.Save());
+            new SQLQuery(project.Connection, "UPDATE room SET room_func_no=? WHERE id=?", new __Array(new __Usual[] { "F" + unique, room.ID })).Close();
+            var q = new SQLQuery(project.Connection, "INSERT INTO article (article_func_no, name) VALUES (?, ?) RETURNING article_id", new __Array(new __Usual[] { "A" + unique, "Lamp " + unique }));
+            int nArticle = q.FieldGetIntByName("article_id");
+            q.Close();
+            q = new SQLQuery(project.Connection, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", new __Array(new __Usual[] { "List " + unique }));
+            int nListType = q.FieldGetIntByName("id");
+            q.Close();
+            string cFile = WriteExcelFile(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_FUNC_NO"), Torvoza.Galtenix.Language.Language.GetLang("LANG_ARTICLE_NO"),
+                Torvoza.Galtenix.Language.Language.GetLang("LANG_EQUIPMENT_LIST") } },
+                new object[,] { { "F" + unique, "A" + unique, "List " + unique } });
+            var window = ProjectWindowBehindTheLogin(appData, project);
+            try
+            {
+                window.OnOpen();
+                var dialog = new global::RoomEquipmentExcelImportDialog(window, project);
+                Assert.True(dialog.LoadFile(cFile));
+                Assert.True(dialog.DoActions());
+                window.OpenRoomViewWindow();
+                var list = ((global::RoomViewWindow)window.GetModule("ROOMVIEW")).RoomListWindow;
+                list.Search(unique);
+                Assert.NotEqual(IntPtr.Zero, list.ListView.Surface.Handle);
+                list.ListView.SelectItem(1);
+                list.EditRoom();
+                var oTabs = (Vulcan.VO.TabControl)typeof(Torvoza.Galtenix.DbItemTabWindow).GetField("oTabControl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list.TabWindow);
+                var page = (global::AbstractRoomEquipmentInRFPListWindow)__Usual.ToObject(oTabs.GetTabPage(new __Symbol("EQUIPMENT")));
+                var items = ((global::Torvoza.Galtenix.Classes.DBRecordListWindowCommon)typeof(global::AbstractRoomEquipmentInRFPListWindow).GetField("oListWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(page)).Items;
+                Assert.Equal(1, (int)items.Count);
+                var occurrence = (ArticleOccurrence)__Usual.ToObject(items.__GetElement(0));
+                Assert.Equal(nArticle, occurrence.Article.ID);
+                Assert.Equal(nListType, occurrence.ListType.Id);
+            }
+            finally
+            {
+                window.Close();
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                foreach (string cSql in new[] { "DELETE FROM article_room_quantity WHERE room_id=?", "DELETE FROM room_equipment_type WHERE room_id=?", "DELETE FROM room WHERE id=?" })
+                    new SQLQuery(project.Connection, cSql, new __Array(new __Usual[] { room.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article WHERE article_id=?", new __Array(new __Usual[] { nArticle })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM equipment_list_type WHERE id=?", new __Array(new __Usual[] { nListType })).Close();
+                System.IO.File.Delete(cFile);
+            }
+        }
     }
 }

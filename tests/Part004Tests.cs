@@ -618,27 +618,26 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// C20 room Excel import: an .xlsx written with 002's Excel helper (header: the project's level name, room
-        /// name, room count) is read by RoomExcelImporterDialog as the user's Start runs it (columns matched by their
-        /// headers); each row makes its count of rooms on the level the row names, in one committed transaction.
+        /// name, room count) is read by RoomExcelImporterDialog (as the project window's File menu makes it) as the
+        /// user's Start runs it (columns matched by their headers); each row makes its count of rooms on the level the
+        /// row names, a level the project does not have made first, in one committed transaction.
         /// </summary>
         [Fact]
         public void RoomExcelImportMakesTheRowsRoomsOnTheirLevel()
         {
-            Project project = OpenProject("1");
-            Assert.NotNull(project);
-            project.RoomManager = new global::RoomManager(project);
+            AppData appData;
+            Project project = OpenProject("1", out appData);
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
             var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
             Assert.True(level.Save());
             string cFile = WriteExcelFile(new[,] { { RoomLevel.GetRoomFunctionStructureNames(project)[0],
                 Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME"), Torvoza.Galtenix.Language.Language.GetLang("LANG_COUNT_ROOM") } },
                 new object[,] { { level.Name, "Office " + unique, 2 }, { level.Name, "Lab " + unique, 1 }, { "New " + unique, "Store " + unique, 1 } });
-            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
-            var shell = new Vulcan.VO.ShellWindow();
-            project.ShellWindow = shell;
+            var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
-                var dialog = new global::RoomExcelImporterDialog(shell, project);
+                window.OnOpen();
+                var dialog = new global::RoomExcelImporterDialog(window, project);
                 Assert.True(dialog.LoadFile(cFile));
                 Assert.True(dialog.DoActions());
                 var q = new SQLQuery(project.Connection, "SELECT name FROM room WHERE level=? ORDER BY id", new __Array(new __Usual[] { level.ID }));
@@ -657,7 +656,8 @@ namespace Galtenix.Tests
             }
             finally
             {
-                shell.Form.Close();
+                window.Close();
+                window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { level.ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM room WHERE level IN (SELECT id FROM room_function_structure WHERE name=?)", new __Array(new __Usual[] { "New " + unique })).Close();

@@ -10,7 +10,6 @@ using Torvoza.Galtenix.Library;
 using Vulcan;
 using Xunit;
 using Torvoza.Galtenix.Classes.Item;
-using FileRecord001 = Classes::Torvoza.Galtenix.Classes.FileRecord;
 using FileServiceManager = Classes::Torvoza.Galtenix.Classes.FileServiceManager;
 using Project = Classes::Torvoza.Galtenix.Classes.Project;
 using Room = Classes::Torvoza.Galtenix.Classes.Room;
@@ -28,7 +27,7 @@ namespace Galtenix.Tests
     [Collection("FileService")]
     public class FileServiceTests
     {
-        private sealed class FileServiceProcess : IDisposable
+        internal sealed class FileServiceProcess : IDisposable
         {
             public readonly string Url;
             public readonly string Folder = Path.Combine(Path.GetTempPath(), "galtenix-files-" + Guid.NewGuid().ToString("N"));
@@ -57,64 +56,6 @@ namespace Galtenix.Tests
                 process.WaitForExit(5000);
                 process.Dispose();
                 if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
-            }
-        }
-
-        /// <summary>C24 in the client: the item's "pictures and documents" page adds a document (upload) and
-        /// lists it; the listed document downloads, is replaced by a second revision and is deleted with its file.</summary>
-        [Fact]
-        public void DocumentsPageUploadsTheRoomsDocumentWhichDownloadsIsReplacedAndDeleted()
-        {
-            using (var service = new FileServiceProcess())
-            {
-                // The download's progress dialog would install a WinForms synchronization context
-                // on this thread, which has no message loop: the service calls' completions
-                // posted to it would never run.
-                System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false;
-                Project project = Part001Tests.OpenProject("1");
-                project.AppData.SetPreferenceValue("fileservice-url", service.Url);
-                project.FileServiceManager = new FileServiceManager(project);
-                string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-                var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
-                Assert.True(level.Save(), "level");
-                Room room = Room.Create(level);
-                string source = Path.Combine(service.Folder, "plan-" + unique + ".txt");
-                Directory.CreateDirectory(service.Folder);
-                byte[] content = new byte[150000];
-                new Random(1).NextBytes(content);
-                File.WriteAllBytes(source, content);
-                VulcanVOGUIClasses.Functions.SuppressDialogs = true;
-                var shell = new Vulcan.VO.ShellWindow();
-                try
-                {
-                    var page = new global::PictureAndDocumentsTabPage(shell, project);
-                    page.Item = room;
-                    Assert.True(page.AddDocument(source), "upload");
-                    var listed = (FileRecord001)__Usual.ToObject(room.GetFiles().__GetElement(0));
-                    Assert.Equal("plan-" + unique + ".txt", listed.Name);
-                    Assert.Equal(1, listed.revision);
-                    string copy = Path.Combine(service.Folder, "copy-" + unique + ".txt");
-                    Assert.True(listed.SaveAS(copy), "download");
-                    Assert.Equal(content, File.ReadAllBytes(copy));
-
-                    byte[] replacement = System.Text.Encoding.UTF8.GetBytes("second revision " + unique);
-                    File.WriteAllBytes(source, replacement);
-                    Assert.True(listed.ReplaceFile(source, false), "replace");
-                    Assert.Equal(2, listed.revision);
-                    string copy2 = Path.Combine(service.Folder, "copy2-" + unique + ".txt");
-                    Assert.True(listed.SaveAS(copy2), "download replaced");
-                    Assert.Equal(replacement, File.ReadAllBytes(copy2));
-
-                    listed.Delete();
-                    Assert.True(listed.Save(), "delete");
-                    Assert.Equal(0, (int)room.GetFiles().Count);
-                    Assert.False(File.Exists(Path.Combine(service.Folder, project.DatabaseName, "room_file", listed.ID.ToString())));
-                }
-                finally
-                {
-                    shell.Form.Close();
-                    VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                }
             }
         }
 

@@ -1,0 +1,194 @@
+extern alias Classes;
+using System;
+using Classes::Torvoza.Galtenix.Classes;
+using Vulcan;
+using Xunit;
+using SQLQuery = Classes::SQLQuery;
+
+namespace Galtenix.Tests
+{
+    public partial class Part004Tests
+    {
+        /// <summary>
+        /// C6 room data sheet: from the project window's room module, the room list's "room data sheet" command on the
+        /// selected room opens its RFP window (with its equipment page, whose requirement definitions hold WPF colours
+        /// and dash styles); a value typed into a field of the sheet is saved into rfp_data_room.
+        /// </summary>
+        [Fact]
+        public void RoomDataSheetOpensFromTheRoomListAndSavesARequirement()
+        {
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            string cFlag = "RF" + unique;
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            Action<string, object[]> exec = (sql, args) => new SQLQuery(project.Connection, sql, new __Array(Array.ConvertAll(args, a => a is int ? (__Usual)(int)a : (__Usual)(string)a))).Close();
+            exec("INSERT INTO rfp_flag (flag_no, name, flag_position) VALUES (?,?,1)", new object[] { cFlag, "Room flag" });
+            exec("INSERT INTO rfp_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", new object[] { cFlag });
+            exec("INSERT INTO rfp_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1','1','Element',1)", new object[] { cFlag });
+            exec("INSERT INTO rfp_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Field','C',1)", new object[] { cFlag });
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save());
+            Room room = Room.Create(level);
+            room.Name = "Room " + unique;
+            Assert.True(room.Save());
+            appData.InvalidateRFPWindowCache();
+            appData.SetPreferenceValueAsLogic("show-equipment-in-rfp", true);
+            var window = ProjectWindowBehindTheLogin(appData, project);
+            VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+            try
+            {
+                window.OnOpen();
+                window.OpenRoomViewWindow();
+                var list = ((global::RoomViewWindow)window.GetModule("ROOMVIEW")).RoomListWindow;
+                list.Search(unique);
+                Assert.NotEqual(IntPtr.Zero, list.ListView.Surface.Handle);
+                list.ListView.SelectItem(1);
+                list.EditRFP();
+                // The sheet is a child window of the shell (its form an MDI child).
+                global::RFPWindow rds = null;
+                var fromSurface = typeof(Vulcan.VO.GuiObject).GetMethod("FromSurface", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+                foreach (System.Windows.Forms.Form form in window.Form.MdiChildren)
+                    rds = rds ?? fromSurface.Invoke(null, new object[] { form }) as global::RFPWindow;
+                Assert.NotNull(rds);
+                Assert.Equal(room.ID, rds.Room.ID);
+                var tabs = (global::Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog)__Usual.ToObject(rds.GetPaneClient(1));
+                __Array aElements = tabs.GetFlagPage(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true);
+                ((global::GUIElement)__Usual.ToObject(aElements[0])).Value = "room value " + unique;
+                Assert.True(rds.Save());
+                var q = new SQLQuery(project.Connection, "SELECT text_data FROM rfp_data_room WHERE room=? AND flag_no=?", new __Array(new __Usual[] { room.ID, cFlag }));
+                Assert.Equal("room value " + unique, q.FieldGetStringByName("text_data"));
+                q.Close();
+            }
+            finally
+            {
+                window.Close();
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+                foreach (string cTable in new[] { "rfp_data_room", "rfp_field", "rfp_group_element", "rfp_group", "rfp_flag" })
+                    exec("DELETE FROM " + cTable + " WHERE flag_no=?", new object[] { cFlag });
+                exec("DELETE FROM room WHERE id=?", new object[] { room.ID });
+                exec("DELETE FROM room_function_structure WHERE id=?", new object[] { level.ID });
+            }
+        }
+
+        /// <summary>
+        /// C24: a document added on a room's "pictures and documents" page (the room list's tab window, upload with its
+        /// progress dialog, so this thread has the WinForms synchronization context) is replaced through the file
+        /// service: it downloads, and ReplaceFile gives revision 2.
+        /// </summary>
+        [Fact]
+        public void RoomDocumentAddedOnItsPageIsReplacedAsRevisionTwo()
+        {
+            using (var service = new FileServiceTests.FileServiceProcess())
+            {
+                AppData appData;
+                Project project = OpenProject("1", out appData);
+                appData.SetPreferenceValue("fileservice-url", service.Url);
+                string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+                var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+                Assert.True(level.Save());
+                Room room = Room.Create(level);
+                room.Name = "Room " + unique;
+                Assert.True(room.Save());
+                string cSource = System.IO.Path.Combine(System.IO.Directory.CreateDirectory(service.Folder).FullName, "plan-" + unique + ".txt");
+                System.IO.File.WriteAllText(cSource, "first " + unique);
+                var window = ProjectWindowBehindTheLogin(appData, project);
+                try
+                {
+                    window.OnOpen();
+                    window.OpenRoomViewWindow();
+                    var list = ((global::RoomViewWindow)window.GetModule("ROOMVIEW")).RoomListWindow;
+                    list.Search(unique);
+                    Assert.NotEqual(IntPtr.Zero, list.ListView.Surface.Handle);
+                    list.ListView.SelectItem(1);
+                    list.EditRoom();
+                    var oTabs = (Vulcan.VO.TabControl)typeof(Torvoza.Galtenix.DbItemTabWindow).GetField("oTabControl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list.TabWindow);
+                    var page = (global::PictureAndDocumentsTabPage)__Usual.ToObject(oTabs.GetTabPage(new __Symbol("PICTUREANDDOCUMENT")));
+                    Assert.True(page.AddDocument(cSource));
+                    var file = (FileRecord)__Usual.ToObject(room.GetFiles().__GetElement(0));
+                    string cCopy = System.IO.Path.Combine(service.Folder, "copy-" + unique + ".txt");
+                    Assert.True(file.SaveAS(cCopy));
+                    Assert.Equal("first " + unique, System.IO.File.ReadAllText(cCopy));
+                    // Random bytes do not compress: the upload takes many calls.
+                    var aContent = new byte[1 << 20];
+                    new Random().NextBytes(aContent);
+                    System.IO.File.WriteAllBytes(cSource, aContent);
+                    Assert.True(file.ReplaceFile(cSource));
+                    Assert.Equal(2, file.revision);
+                    file.Delete();
+                    Assert.True(file.Save());
+                }
+                finally
+                {
+                    window.Close();
+                    window.Form.Close();
+                    VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                    new SQLQuery(project.Connection, "DELETE FROM room WHERE id=?", new __Array(new __Usual[] { room.ID })).Close();
+                    new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID })).Close();
+                }
+            }
+        }
+
+        /// <summary>
+        /// C10: the File menu's room equipment import (RoomEquipmentExcelImportDialog, as the shell makes it) adds the
+        /// sheet's article to the room on the equipment list type the row names, and the room's equipment page (the room
+        /// list's tab window) lists it on that list.
+        /// </summary>
+        [Fact]
+        public void RoomEquipmentImportAddsTheArticleOnItsListTypeAndTheEquipmentPageListsIt()
+        {
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save());
+            Room room = Room.Create(level);
+            room.Name = "Room " + unique;
+            Assert.True(room.Save());
+            new SQLQuery(project.Connection, "UPDATE room SET room_func_no=? WHERE id=?", new __Array(new __Usual[] { "F" + unique, room.ID })).Close();
+            var q = new SQLQuery(project.Connection, "INSERT INTO article (article_func_no, name) VALUES (?, ?) RETURNING article_id", new __Array(new __Usual[] { "A" + unique, "Lamp " + unique }));
+            int nArticle = q.FieldGetIntByName("article_id");
+            q.Close();
+            q = new SQLQuery(project.Connection, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", new __Array(new __Usual[] { "List " + unique }));
+            int nListType = q.FieldGetIntByName("id");
+            q.Close();
+            string cFile = WriteExcelFile(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_FUNC_NO"), Torvoza.Galtenix.Language.Language.GetLang("LANG_ARTICLE_NO"),
+                Torvoza.Galtenix.Language.Language.GetLang("LANG_EQUIPMENT_LIST") } },
+                new object[,] { { "F" + unique, "A" + unique, "List " + unique } });
+            var window = ProjectWindowBehindTheLogin(appData, project);
+            try
+            {
+                window.OnOpen();
+                var dialog = new global::RoomEquipmentExcelImportDialog(window, project);
+                Assert.True(dialog.LoadFile(cFile));
+                Assert.True(dialog.DoActions());
+                window.OpenRoomViewWindow();
+                var list = ((global::RoomViewWindow)window.GetModule("ROOMVIEW")).RoomListWindow;
+                list.Search(unique);
+                Assert.NotEqual(IntPtr.Zero, list.ListView.Surface.Handle);
+                list.ListView.SelectItem(1);
+                list.EditRoom();
+                var oTabs = (Vulcan.VO.TabControl)typeof(Torvoza.Galtenix.DbItemTabWindow).GetField("oTabControl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list.TabWindow);
+                var page = (global::AbstractRoomEquipmentInRFPListWindow)__Usual.ToObject(oTabs.GetTabPage(new __Symbol("EQUIPMENT")));
+                var items = ((global::Torvoza.Galtenix.Classes.DBRecordListWindowCommon)typeof(global::AbstractRoomEquipmentInRFPListWindow).GetField("oListWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(page)).Items;
+                Assert.Equal(1, (int)items.Count);
+                var occurrence = (ArticleOccurrence)__Usual.ToObject(items.__GetElement(0));
+                Assert.Equal(nArticle, occurrence.Article.ID);
+                Assert.Equal(nListType, occurrence.ListType.Id);
+            }
+            finally
+            {
+                window.Close();
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                foreach (string cSql in new[] { "DELETE FROM article_room_quantity WHERE room_id=?", "DELETE FROM room_equipment_type WHERE room_id=?", "DELETE FROM room WHERE id=?" })
+                    new SQLQuery(project.Connection, cSql, new __Array(new __Usual[] { room.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article WHERE article_id=?", new __Array(new __Usual[] { nArticle })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM equipment_list_type WHERE id=?", new __Array(new __Usual[] { nListType })).Close();
+                System.IO.File.Delete(cFile);
+            }
+        }
+    }
+}

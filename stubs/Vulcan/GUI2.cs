@@ -903,9 +903,11 @@ namespace Vulcan.VO
         private int IndexOf(__Usual symTab) { if (symTab.IsNumeric) { int k = (int)symTab - 1; return k >= 0 && k < _pages.Count ? k : -1; } string n = ((string)symTab ?? "").ToUpperInvariant(); return _pages.FindIndex(p => p.Key == n); }
         public virtual bool SelectTab(__Usual symTab) { int i = IndexOf(symTab); if (i < 0) return false; Tabs.SelectedIndex = i; return true; }
         public virtual bool DeleteTab(__Usual symTab) { int i = IndexOf(symTab); if (i < 0) return false; Tabs.TabPages.RemoveAt(i); _pages.RemoveAt(i); return true; }
-        public virtual __Usual GetTabPage(__Usual symTab) { int i = IndexOf(symTab); return i < 0 ? __Usual._NIL : _pages[i].Value; }
+        /// <summary>As VO: the page's window; NIL for no page or one whose window is not created (a page given as anything but a window).</summary>
+        private __Usual PageWindow(int i) { return i < 0 || !(__Usual.ToObject(_pages[i].Value) is Window) ? __Usual._NIL : _pages[i].Value; }
+        public virtual __Usual GetTabPage(__Usual symTab) { return PageWindow(IndexOf(symTab)); }
         public virtual __Symbol SelectedTab { get { int i = Tabs.SelectedIndex; return i < 0 ? default(__Symbol) : new __Symbol(_pages[i].Key); } }
-        public virtual __Usual SelectedTabPage { get { int i = Tabs.SelectedIndex; return i < 0 ? __Usual._NIL : _pages[i].Value; } }
+        public virtual __Usual SelectedTabPage { get { return PageWindow(Tabs.SelectedIndex); } }
         public virtual __Usual CurrentPage { get { return SelectedTabPage; } }
         public virtual int TabCount { get { return _pages.Count; } }
         public virtual __Symbol GetTabPageSymName(__Usual nPos) { int i = (int)nPos - 1; return i < 0 || i >= _pages.Count ? default(__Symbol) : new __Symbol(_pages[i].Key); }

@@ -47,14 +47,14 @@ namespace Torvoza.Galtenix
             return oItem != null;
         }
 
-        /// <summary>Saves each page that can save (a page answering Save with false stops it).</summary>
+        /// <summary>Saves each page that can save, tab pages and detail dialogs alike (a page answering Save with false stops it).</summary>
         [ClipperCallingConvention(new string[] { })]
         public virtual bool Save(params __Usual[] a)
         {
             for (int i = 1; i <= oTabControl.TabCount; i++)
             {
-                TabDialogPage oPage = __Usual.ToObject(oTabControl.GetTabPage(oTabControl.GetTabPageSymName(i))) as TabDialogPage;
-                if (oPage != null && !oPage.Save())
+                __Usual uPage = oTabControl.GetTabPage(oTabControl.GetTabPageSymName(i));
+                if (Functions.IsMethod(__Usual.ToObject(uPage), "SAVE") && !(bool)Functions.Send(uPage, new __Symbol("SAVE")))
                     return false;
             }
             return true;

@@ -94,7 +94,7 @@ public class MultipleDBItemDetailDialog : ResizableDialog
         _AddReadOnlyControl(oDrawer, cLabel, oElement, new __Symbol(cControl), new __Symbol(cItem));
     }
 
-    /// <summary>Draw(oDrawer, oPoint): draws the drawer's rows from oPoint down; returns the box they take.</summary>
+    /// <summary>Draw(oDrawer, oPoint): draws the drawer's rows from oPoint down (its elements join aGUIElements); returns the box they take.</summary>
     [ClipperCallingConvention(new string[] { "oDrawer", "oPoint", "nType", "aLu" })]
     public virtual __Usual Draw(params __Usual[] a)
     {
@@ -102,7 +102,8 @@ public class MultipleDBItemDetailDialog : ResizableDialog
         Point oPoint = a.Length > 1 ? __Usual.ToObject(a[1]) as Point : null;
         if (oDrawer == null)
             return __Usual._NIL;
-        aGUIElements = oDrawer.GUIElements;
+        foreach (__Usual uRow in oDrawer.GUIElements)
+            Functions.AAdd(aGUIElements, uRow);
         return oDrawer.Draw(this, oPoint ?? new Point(new __Usual[] { 10, this.CanvasArea.Height - 5 }));
     }
 
@@ -227,6 +228,14 @@ public class MultipleDBItemDetailDialog : ResizableDialog
     {
         lHasChanged = true;
         return base.EditChange(a);
+    }
+
+    /// <summary>A choice in a list or combo box (the kinds then act on it when HasChanged).</summary>
+    [ClipperCallingConvention(new string[] { "oControlEvent" })]
+    public override __Usual ListBoxSelect(params __Usual[] a)
+    {
+        lHasChanged = true;
+        return base.ListBoxSelect(a);
     }
 
     /// <summary>The kinds' own elements (rows drawn outside _AddControl, e.g. a check box with a chooser) that _PostDrawControls watches too.</summary>

@@ -944,7 +944,7 @@ public class DynamicGUIDialog : DialogWindow
     }
 
     /// <summary>
-    /// The rows of the plain form: label i with an element of type aTypes[i] ("l" check box, "N" number,
+    /// The rows of the plain form: label i with an element of type aTypes[i] ("l" check box, "N" number, "I" whole number,
     /// "M" several lines, else text) starting with aValues[i]; aWidths[i] (when given) is its width.
     /// </summary>
     protected virtual DynamicGUIDrawer _DrawerFromArrays(__Usual[] a)
@@ -961,14 +961,14 @@ public class DynamicGUIDialog : DialogWindow
             GUIElement oElement;
             if (cType == "l" || cType == "L")
                 oElement = new GUIElementLogical();
-            else if (cType == "N")
-                oElement = new GUIElementNumeric(new __Usual[] { 12, 2, __Usual._NIL, new __Usual(new Dimension(new __Usual[] { nWidth, 20 })) });
+            else if (cType == "N" || cType == "I")
+                oElement = new GUIElementNumeric(new __Usual[] { 12, cType == "I" ? 0 : 2, __Usual._NIL, new __Usual(new Dimension(new __Usual[] { nWidth, 20 })) });
             else if (cType == "M")
                 oElement = new GUIElementMultiLine(new __Usual[] { new __Usual(new __Array(new __Usual[] { nWidth })) });
             else
                 oElement = new GUIElementText(new __Usual[] { new __Usual(new Dimension(new __Usual[] { nWidth, 20 })), cType });
             if (i < (int)Functions.ALen(aStart))
-                oElement.DefaultVal = aStart.__GetElement(i);
+                oElement.DefaultVal = oElement is GUIElementNumeric && Functions.IsString(aStart.__GetElement(i)) ? Functions.Val((string)aStart.__GetElement(i)) : aStart.__GetElement(i);
             oNew.Add(Functions.AsString(aLabels.__GetElement(i)), oElement);
         }
         return oNew;

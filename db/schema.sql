@@ -2521,7 +2521,9 @@ CREATE TABLE zone (
     color text,
     description text,
     name text,
-    zone_type text
+    zone_type text,
+    created timestamp DEFAULT now(),
+    created_by text DEFAULT session_user
 );
 
 CREATE TABLE zone_room_map (
@@ -2543,7 +2545,9 @@ CREATE TABLE zone_type (
     classification_type text,
     classification_url text,
     description text,
-    name text
+    name text,
+    created timestamp DEFAULT now(),
+    created_by text DEFAULT session_user
 );
 
 -- sequences under the names the client takes ids from (nextval('<name>'))

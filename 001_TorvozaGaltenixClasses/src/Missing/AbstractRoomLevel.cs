@@ -21,6 +21,19 @@ namespace Torvoza.Galtenix.Classes
         {
         }
 
+        /// <summary>The factory of the node's child levels (RoomLevelItemFactory: a new room level under the node).</summary>
+        public override LevelItemFactory Factory
+        {
+            get
+            {
+                return oFactory ?? (oFactory = new RoomLevelItemFactory(oProject));
+            }
+            set
+            {
+                oFactory = value;
+            }
+        }
+
         public virtual string Color
         {
             get

@@ -154,7 +154,10 @@ public abstract partial class AbstractLevelItemTreeWindow : ChildAppWindow
         return oLevel == null ? 0 : oLevel.ID;
     }
 
-    /// <summary>Adds a child to the selected level (the level's factory makes it) and selects it.</summary>
+    /// <summary>
+    /// Adds a child to the selected level (the level's factory makes it; the tree kind completes
+    /// it, _CompleteNewLevel) under that level and selects it.
+    /// </summary>
     [ClipperCallingConvention(new string[] { })]
     public virtual void AddLevel(params __Usual[] a)
     {
@@ -162,8 +165,17 @@ public abstract partial class AbstractLevelItemTreeWindow : ChildAppWindow
         if (oParent == null || oParent.Factory == null)
             return;
         LevelItem oChild = oParent.Factory.CreateChild(new __Usual[] { new __Usual(oParent), new __Usual(oProject) });
-        if (oChild != null)
-            AddLevelItem(oChild);
+        if (oChild == null || !_CompleteNewLevel(oChild))
+            return;
+        if (oChild.Parent == null)
+            oParent.AppendChild(oChild);
+        AddLevelItem(oChild);
+    }
+
+    /// <summary>Completes a new child before it is shown (the room tree asks its number and name and saves it); false drops it.</summary>
+    protected virtual bool _CompleteNewLevel(LevelItem oChild)
+    {
+        return true;
     }
 
     /// <summary>Deletes the selected level (LevelItem.Remove) and its tree item.</summary>

@@ -94,6 +94,12 @@ public partial class RoomLevelTreeWindow
         return GetSelectedLevelItem() as IfcSpatialStructureElementContainer;
     }
 
+    /// <summary>A new room level (AddLevel) gets its number and name in the properties dialog and is saved there.</summary>
+    protected override bool _CompleteNewLevel(LevelItem oChild)
+    {
+        return oChild is RoomLevel && Properties((RoomLevel)oChild, true);
+    }
+
     /// <summary>
     /// The properties of the room level oLevel: number and name. OK takes them into the level and,
     /// with lSave, saves it (the tree shows it again); false when cancelled, the number is empty or

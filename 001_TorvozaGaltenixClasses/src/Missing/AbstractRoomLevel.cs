@@ -21,12 +21,16 @@ namespace Torvoza.Galtenix.Classes
         {
         }
 
-        /// <summary>Makes the node's child levels (RoomLevelItemFactory: a room level under the node's id, 0 for the project's top item).</summary>
+        /// <summary>The factory of the node's child levels (RoomLevelItemFactory: a new room level under the node).</summary>
         public override LevelItemFactory Factory
         {
             get
             {
-                return oFactory ?? new RoomLevelItemFactory(oProject);
+                return oFactory ?? (oFactory = new RoomLevelItemFactory(oProject));
+            }
+            set
+            {
+                oFactory = value;
             }
         }
 

@@ -121,9 +121,10 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C13: the shell's File menu opens the rule list, which lists a rule; the rule edit window opened from it (shown,
-        /// with its field trees) leaves later child windows working; running the rule over all rooms (RuleRunWindow.CheckProject, as the
-        /// list's run dialog starts it) lists the room whose requirement the equipment does not meet.
+        /// C13: the shell's File menu opens the rule list, which lists a rule; the rule edit window its Add opens (with its
+        /// field trees) leaves later child windows working; running the rule from the list (Properties, its run dialog
+        /// answered "underprogrammed") opens the run window over all rooms, which lists the room whose requirement the
+        /// equipment does not meet.
         /// </summary>
         [Fact]
         public void RuleListOpensFromTheShellAndItsRunListsTheBreakingRoom()
@@ -149,18 +150,20 @@ namespace Galtenix.Tests
                 window.OnOpen();
                 ShellMenuItem(window, "LANG_RULE").PerformClick();
                 var list = Assert.IsType<global::IntegrityRuleListWindow>(window.GetModule("INTEGRITYRULES"));
-                Assert.Contains(nRule, list.Items.Cast<__Usual>().Select(r => (int)((__Array)r).__GetElement(3)));
+                int nRow = list.Items.Cast<__Usual>().Select(r => (int)((__Array)r).__GetElement(3)).ToList().IndexOf(nRule);
+                Assert.True(nRow >= 0);
                 list.Add();
-                window.OpenArticleViewWindow();
-                Assert.NotNull(window.GetModule("ARTICLEVIEW"));
-                var run = new global::RuleRunWindow(new __Usual(window), project);
-                run.CheckProject(nRule, false);
+                list.ListView.SelectItem(nRow + 1);
+                string cUnder = Torvoza.Galtenix.Language.Language.GetLang("LANG_UNDERPROGRAMMED");
+                AnswerModal(() => list.Properties(), f => f.Controls.OfType<SWF.Button>().Single(b => b.Text == cUnder).PerformClick());
+                var fromSurface = typeof(Vulcan.VO.GuiObject).GetMethod("FromSurface", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+                var run = window.Form.MdiChildren.Select(f => fromSurface.Invoke(null, new object[] { f })).OfType<global::RuleRunWindow>().Single();
                 Assert.Contains(room.ID, run.Items.Cast<__Usual>().Select(r => (int)((__Array)r).__GetElement(0)));
             }
             finally
             {
                 window.Close();
-                window.Form.Dispose(); // a shown shell's close ends the thread's message loop (ShellWindow), which later tests' dialogs need
+                window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 Exec(project, "DELETE FROM rfp_article_constraint WHERE id=?", nRule);
             }

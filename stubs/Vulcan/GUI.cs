@@ -797,9 +797,15 @@ namespace VulcanVOGUIClasses
             if (!nMode.IsNil && (int)nMode == EXECWHILEEVENT)
                 System.Windows.Forms.Application.DoEvents();
             else
-                System.Windows.Forms.Application.Run();
+            {
+                nExecLoops++;
+                try { System.Windows.Forms.Application.Run(); }
+                finally { nExecLoops--; }
+            }
             return Vulcan.__Usual._NIL;
         }
+        /// <summary>How many ApplicationExec message loops run (the loop a closed shell window ends).</summary>
+        internal static int nExecLoops;
         public static Vulcan.VO.App GetAppObject() { return Vulcan.VO.App.Current; }
         /// <summary>The VO window or control that has the keyboard focus, or null.</summary>
         public static Vulcan.VO.VObject GetFocusedObject()

@@ -302,8 +302,9 @@ namespace Vulcan.VO
         {
             oForm.IsMdiContainer = true;
             oForm.WindowState = SWF.FormWindowState.Maximized;
-            // the application ends with its shell window
-            oForm.FormClosed += (s, e) => SWF.Application.ExitThread();
+            // the application's Exec loop ends with its shell window; with none running there is nothing to end (Mono's
+            // ExitThread would leave a quit message queued that ends the next modal dialog at once)
+            oForm.FormClosed += (s, e) => { if (VulcanVOGUIClasses.Functions.nExecLoops > 0) SWF.Application.ExitThread(); };
         }
         public virtual __Usual GetActiveChild()
         {

@@ -52,9 +52,15 @@ namespace Galtenix.Tests
             try { fnRun(); } finally { timer.Stop(); timer.Dispose(); }
         }
 
+        /// <summary>The VO window or control of a WinForms surface.</summary>
+        private static object FromSurface(SWF.Control c)
+        {
+            return typeof(Vulcan.VO.GuiObject).GetMethod("FromSurface", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { c });
+        }
+
         /// <summary>
-        /// C9: a room's finishes, saved in the surface treatment window the room list's "open with" item opens
-        /// (RoomManager.EditRoomSurfaceTreatment), are shown again when the room's finishes are loaded anew.
+        /// C9: a room's finishes, changed in the surface treatment window that the shown room list's "Open..." drop-down
+        /// opens (1166, EditRoomSurfaceTreatment) and saved with its tool bar, are shown again when the window opens anew.
         /// </summary>
         [Fact]
         public void RoomFinishesAreSavedAndShownAgain()
@@ -70,16 +76,39 @@ namespace Galtenix.Tests
             Exec(project, "INSERT INTO room_surface_treatment_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Floor','C',1)", cFlag);
             room.CreateUniqueRoomSurfaceTreatment();
             Exec(project, "INSERT INTO room_surface_treatment_data_room (room, flag_no, group_no, group_element_no, field_no, text_data) VALUES (?,?,'1','1','1','Pine')", room.ID, cFlag);
-            var manager = new RoomSurfaceTreatmentFieldDataManager(project);
-            manager.Item = room;
-            var data = (DynamicFieldData)__Usual.ToObject(manager.Get(cFlag).__GetElement(0));
-            Assert.Equal("Pine", (string)data.Value);
-            data.Value = "Oak " + unique;
-            Assert.True(manager.Save());
-            var again = new RoomSurfaceTreatmentFieldDataManager(project);
-            again.Item = room;
-            var shown = (DynamicFieldData)__Usual.ToObject(again.Get(cFlag).__GetElement(0));
-            Assert.Equal("Oak " + unique, (string)shown.Value);
+            appData.InvalidateRoomSurfaceTreatmentWindowCache();
+            var window = ProjectWindowBehindTheLogin(appData, project);
+            try
+            {
+                window.Show();
+                window.OnOpen();
+                window.OpenRoomViewWindow();
+                var list = ((global::RoomViewWindow)window.GetModule("ROOMVIEW")).RoomListWindow;
+                list.Search(unique);
+                list.ListView.SelectItem(1);
+                string cOpenWith = ((Vulcan.VO.Menu)__Usual.ToObject(list.Menu)).HyperLabel(1166).Caption;
+                Func<global::SurfaceTreatmentWindow> fnOpen = () =>
+                {
+                    list.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.OfType<SWF.ToolStripButton>()).Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OPEN") + "...").PerformClick();
+                    var aDropDowns = (__Array)typeof(global::_DropDownToolBar).GetField("_aDropDownMenus", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(__Usual.ToObject(list.ToolBar));
+                    aDropDowns.Cast<__Usual>().SelectMany(r => ((Vulcan.VO.Menu)__Usual.ToObject(((__Array)r).__GetElement(1))).Items.Cast<SWF.ToolStripItem>()).Single(i => i.Text == cOpenWith).PerformClick();
+                    return (global::SurfaceTreatmentWindow)FromSurface(window.Form.ActiveMdiChild);
+                };
+                Func<global::SurfaceTreatmentWindow, global::GUIElement> fnField = w => (global::GUIElement)__Usual.ToObject(
+                    ((global::FlatFlagWindow)__Usual.ToObject(w.GetPaneClient(2)))._GetSubWinForFlag(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0]);
+                var finishes = fnOpen();
+                Assert.Equal("Pine", (string)fnField(finishes).Value);
+                fnField(finishes).Value = "Oak " + unique;
+                finishes.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.ToolTipText == ((Vulcan.VO.Menu)__Usual.ToObject(finishes.Menu)).HyperLabel(1053).Caption).PerformClick();
+                finishes.Form.Close();
+                Assert.Equal("Oak " + unique, (string)fnField(fnOpen()).Value);
+            }
+            finally
+            {
+                window.Close();
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+            }
         }
         /// <summary>
         /// C12: an existing item assigned to a room loads again (ExistingArticle.LoadFromDB, whose query does not
@@ -156,8 +185,7 @@ namespace Galtenix.Tests
                 list.ListView.SelectItem(nRow + 1);
                 string cUnder = Torvoza.Galtenix.Language.Language.GetLang("LANG_UNDERPROGRAMMED");
                 AnswerModal(() => list.Properties(), f => f.Controls.OfType<SWF.Button>().Single(b => b.Text == cUnder).PerformClick());
-                var fromSurface = typeof(Vulcan.VO.GuiObject).GetMethod("FromSurface", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-                var run = window.Form.MdiChildren.Select(f => fromSurface.Invoke(null, new object[] { f })).OfType<global::RuleRunWindow>().Single();
+                var run = window.Form.MdiChildren.Select(FromSurface).OfType<global::RuleRunWindow>().Single();
                 Assert.Contains(room.ID, run.Items.Cast<__Usual>().Select(r => (int)((__Array)r).__GetElement(0)));
             }
             finally

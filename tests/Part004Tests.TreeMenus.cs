@@ -61,15 +61,15 @@ namespace Galtenix.Tests
             }
         }
 
-        /// <summary>The number-and-name dialog (_DialogWindow) is answered with cNo and cName.</summary>
-        private static void WhenNumberAndNameAsked(string cNo, string cName)
+        /// <summary>The next modal dialog gets the texts aTexts in its text fields (in order), then its OK button is pressed.</summary>
+        private static void AnswerNextDialog(params string[] aTexts)
         {
             WhenDialogOpens(form =>
             {
                 var edits = form.Controls.OfType<SWF.TextBox>().ToArray();
-                edits[0].Text = cNo;
-                edits[1].Text = cName;
-                ((SWF.Button)form.AcceptButton).PerformClick();
+                for (int i = 0; i < aTexts.Length; i++)
+                    edits[i].Text = aTexts[i];
+                (form.AcceptButton as SWF.Button ?? form.Controls.OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK"))).PerformClick();
             });
         }
 
@@ -83,30 +83,34 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// C5: the room tree's context menu (the room module's RoomLevelTreeWindow, here owned by the project window:
-        /// selecting a level in the room module loads its WPF area page, which Mono lacks) makes a level under the
-        /// project's top item and one under that level (number and name asked), renames the level in the tree and
-        /// deletes the sub level.
+        /// selecting a level in the room module loads its WPF area page, which Mono lacks) makes the first level of an
+        /// empty project under its top item and one under that level (number and name asked in the level's properties
+        /// dialog), renames the level in the tree and deletes the sub level.
         /// </summary>
         [Fact]
         public void RoomTreeMenuMakesRenamesAndDeletesLevels()
         {
-            AppData appData;
-            Project project = OpenProject("1", out appData);
+            // A new project, with no level yet, and its two level kinds, so that a level can have sub levels.
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            string no = new Random().Next(1000, 999999).ToString();
-            // A second level kind, so that a level can have sub levels.
-            int nName = Insert(project, "INSERT INTO room_function_structure_name (name, no, project_id) VALUES (?, 99, 1) RETURNING id", "Kind " + unique);
+            Project setup = OpenProject("1");
+            int nProject = Insert(setup, "INSERT INTO project (name, constructor) VALUES (?, '') RETURNING id", "Empty " + unique);
+            new SQLQuery(setup.Connection, "INSERT INTO user_project_map (username, project_id) VALUES (?, ?)", new __Array(new __Usual[] { TestDb.Username, nProject })).Close();
+            Insert(setup, "INSERT INTO room_function_structure_name (name, no, project_id) VALUES ('Function', 0, ?) RETURNING id", nProject);
+            Insert(setup, "INSERT INTO room_function_structure_name (name, no, project_id) VALUES (?, 99, ?) RETURNING id", "Kind " + unique, nProject);
             RoomLevel.RemoveCachedRoomFunctionStructureNames();
+            AppData appData;
+            Project project = OpenProject(nProject.ToString(), out appData);
+            string no = "10";
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
                 window.OnOpen();
                 var tree = new global::RoomLevelTreeWindow(window, new __Usual(project));
-                WhenNumberAndNameAsked(no, "Level " + unique);
+                AnswerNextDialog(no, "Level " + unique);
                 ChooseFromTreeMenu(tree, tree.TopLevelItem.StrId, 1032);
                 var level = Assert.IsType<RoomLevel>(tree.GetSelectedLevelItem());
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM room_function_structure WHERE id=? AND no=? AND parent IS NULL", level.ID, int.Parse(no)));
-                WhenNumberAndNameAsked("1", "Sub " + unique);
+                AnswerNextDialog("1", "Sub " + unique);
                 ChooseFromTreeMenu(tree, level.StrId, 1032);
                 var sub = Assert.IsType<RoomLevel>(tree.GetSelectedLevelItem());
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM room_function_structure WHERE id=? AND parent=?", sub.ID, level.ID));
@@ -127,7 +131,7 @@ namespace Galtenix.Tests
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE name IN (?, ?, ?)", new __Array(new __Usual[] { "Sub " + unique, "Level " + unique, "Renamed " + unique }), false).Close();
-                new SQLQuery(project.Connection, "DELETE FROM room_function_structure_name WHERE id=?", new __Array(new __Usual[] { nName }), false).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room_function_structure_name WHERE project_id=?", new __Array(new __Usual[] { nProject }), false).Close();
                 RoomLevel.RemoveCachedRoomFunctionStructureNames();
             }
         }
@@ -162,11 +166,11 @@ namespace Galtenix.Tests
                 window.OnOpen();
                 window.OpenPurchaseWindow();
                 var tree = ((global::PurchaseViewWindow)window.GetModule("PURCHASE")).TreeWindow;
-                WhenNumberAndNameAsked("81", "Group " + unique);
+                AnswerNextDialog("81", "Group " + unique);
                 ChooseFromTreeMenu(tree, "PurchaseItem", 1141);
                 var group = Assert.IsType<TenderGroup>(tree.GetSelectedLevelItem());
                 nGroup = group.ID;
-                WhenNumberAndNameAsked("82", "Subgroup " + unique);
+                AnswerNextDialog("82", "Subgroup " + unique);
                 ChooseFromTreeMenu(tree, group.StrId, 1189);
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_tender_structure WHERE parent=? AND type='S'", nGroup));
                 ChooseFromTreeMenu(tree, group.StrId, 1139);

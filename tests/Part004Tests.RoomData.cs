@@ -154,8 +154,8 @@ namespace Galtenix.Tests
             int nListType = q.FieldGetIntByName("id");
             q.Close();
             string cFile = WriteExcelFile(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_FUNC_NO"), Torvoza.Galtenix.Language.Language.GetLang("LANG_ARTICLE_NO"),
-                Torvoza.Galtenix.Language.Language.GetLang("LANG_EQUIPMENT_LIST") } },
-                new object[,] { { "F" + unique, "A" + unique, "List " + unique } });
+                Torvoza.Galtenix.Language.Language.GetLang("LANG_EQUIPMENT_LIST"), Torvoza.Galtenix.Language.Language.GetLang("LANG_QUANTITY") } },
+                new object[,] { { "F" + unique, "A" + unique, "List " + unique, 3 } });
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
@@ -176,6 +176,7 @@ namespace Galtenix.Tests
                 var occurrence = (ArticleOccurrence)__Usual.ToObject(items.__GetElement(0));
                 Assert.Equal(nArticle, occurrence.Article.ID);
                 Assert.Equal(nListType, occurrence.ListType.Id);
+                Assert.Equal(3, (int)occurrence.Quantity);
             }
             finally
             {

@@ -176,6 +176,7 @@ namespace VulcanRTFuncs
             if (t == typeof(__Symbol)) return (__Symbol)u;
             if (t == typeof(IntPtr)) return (IntPtr)u;
             if (t.IsEnum) return Enum.ToObject(t, (long)u);
+            if (v is __VOFloat && (t.IsPrimitive || t == typeof(decimal))) return Convert.ChangeType((double)u, t, CultureInfo.InvariantCulture);
             if (v is IConvertible) return Convert.ChangeType(v, t, CultureInfo.InvariantCulture);
             return v;
         }

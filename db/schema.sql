@@ -2550,6 +2550,8 @@ CREATE TABLE zone_type (
 ALTER SEQUENCE article_tender_structure_level_id_seq RENAME TO article_tender_structure_id_seq;
 ALTER SEQUENCE article_func_structure_level_id_seq RENAME TO article_func_structure_id_seq;
 ALTER SEQUENCE article_room_quantity_quantity_id_seq RENAME TO article_room_quantity_seq;
+-- the id of an occurrence made in an agreement or an addition order (AgreementOccurrence.Save, AdditionOrderOccurrence.Save)
+CREATE SEQUENCE purchase_occurrence_occurrence_id_seq;
 
 -- ---------------------------------------------------------------------------------------------
 -- ifccfg: named IFC configurations (002 IfcConfiguration; 003 IfcConfigurationManager and EDM

@@ -5,6 +5,12 @@ namespace Torvoza.Galtenix.Classes
 	{
 		public ConsignationManager(Project oProject) : base(oProject)
 		{
+			// The consignment module's caches (ConsignationOrderLevelItemFactory) and the order status types, read once.
+			this.oTenders = new global::HashMap(32u);
+			this.oAgreements = new global::HashMap(32u);
+			this.oOrders = new global::HashMap(32u);
+			this.oSuppliers = new global::HashMap(32u);
+			this.aConsignationOrderStatusOptions = new Vulcan.__Array();
 		}
 
 		///<summary>Internal property holder for <see cref="ConsignationEquipmentStatusOptions"/></summary>

@@ -12,6 +12,10 @@ namespace Torvoza.Galtenix.Classes
 	public class ConsignationOrderLevelItemFactory : Torvoza.Galtenix.Classes.LevelItemFactory
 	{
 		protected string cWhere;
+		/// <summary>The consignment's orders of oProject (its ConsignationManager caches their tenders, agreements and suppliers).</summary>
+		public ConsignationOrderLevelItemFactory(Torvoza.Galtenix.Classes.Project oProject) : base(oProject)
+		{
+		}
 		public override Torvoza.Galtenix.Classes.LevelItem Create(global::SQLQuery oQuery, Torvoza.Galtenix.Classes.Project oProject)
 		{
 			Torvoza.Galtenix.Classes.LevelItem oOutput;

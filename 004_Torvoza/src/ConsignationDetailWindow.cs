@@ -238,7 +238,7 @@ public partial class ConsignationEquipmentSearchWindow : ConsignationEquipmentWi
 
 }
 
-public class ConsignationOrderListWindow : LevelItemListWindow
+public partial class ConsignationOrderListWindow : LevelItemListWindow
 {
     public override int GetImageIndex(DBRecord oItem)
     {
@@ -268,7 +268,7 @@ public class ConsignationSupplierWindow : AbstractSupplierWindow
     }
 }
 
-public class ConsignationTabWindow : PurchaseTabWindow
+public partial class ConsignationTabWindow : PurchaseTabWindow
 {
     [Vulcan.Internal.ClipperCallingConvention(new string[] { "oItem", "lForceReload" })]
     public override bool Load(params __Usual[] a)

@@ -90,6 +90,9 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
         // The suppliers (SupplierViewWindow), with the purchase rights the purchase module needs.
         if (oProject.User.TenderRights <= 3)
             _AddWelcomeButton(Language.GetLang("LANG_SUPPLIER"), OpenSupplierViewWindow);
+        // The consignment (ConsignationViewWindow), with consignation rights.
+        if (oProject.User.ConsignationRights <= 3)
+            _AddWelcomeButton(Language.GetLang("LANG_CONSIGNATION"), OpenConsignationWindow);
         // The settings (SettingsWindow, a child of this window: its Close refreshes the open modules).
         _AddWelcomeButton(Language.GetLang("LANG_PREFERENCES"), OpenSettingsWindow);
         // The project's existing equipment (ExistingEquipmentView), a module of its own.
@@ -301,6 +304,12 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
     public virtual void OpenPurchaseWindow()
     {
         _OpenModule("PURCHASE", () => new PurchaseViewWindow(this, new __Usual(oProject)));
+    }
+
+    /// <summary>The consignment module: the locked orders and their equipment's receipt.</summary>
+    public virtual void OpenConsignationWindow()
+    {
+        _OpenModule("CONSIGNATION", () => new ConsignationViewWindow(this, new __Usual(oProject)));
     }
 
     /// <summary>Frees what closed windows left behind (welcome menu "run GC").</summary>

@@ -84,7 +84,7 @@ public partial class ConsignationOrderListWindow
     {
         oViewWindow = a != null && a.Length > 0 ? __Usual.ToObject(a[0]) as ConsignationViewWindow : null;
         aListViewColumFields = new __Array(new __Usual[] { "No", "Label", "DeliveryDate" });
-        aListViewColumNames = new __Array(new __Usual[] { Language.GetLang("LANG_ORDER"), Language.GetLang("LANG_NAME"), Language.GetLang("LANG_DELIVERY_DATE") });
+        aListViewColumNames = new __Array(new __Usual[] { Language.GetLang("LANG_ORDER"), Language.GetLang("LANG_NAME"), Language.GetLang("LANG_DELIVERYDATE") });
         aListViewColumWidth = new __Array(new __Usual[] { 6, 20, 10 });
         aListViewColumType = new __Array(new __Usual[] { "", "", "D" });
         BuildListView();

@@ -103,8 +103,7 @@ namespace Galtenix.Tests
                     Assert.NotEqual(IntPtr.Zero, list.ListView.Surface.Handle);
                     list.ListView.SelectItem(1);
                     list.EditRoom();
-                    var oTabs = (Vulcan.VO.TabControl)typeof(Torvoza.Galtenix.DbItemTabWindow).GetField("oTabControl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list.TabWindow);
-                    var page = (global::PictureAndDocumentsTabPage)__Usual.ToObject(oTabs.GetTabPage(new __Symbol("PICTUREANDDOCUMENT")));
+                    var page = (global::PictureAndDocumentsTabPage)RoomTabPage(list, "PICTUREANDDOCUMENT");
                     Assert.True(page.AddDocument(cSource));
                     var file = (FileRecord)__Usual.ToObject(room.GetFiles().__GetElement(0));
                     string cCopy = System.IO.Path.Combine(service.Folder, "copy-" + unique + ".txt");
@@ -169,8 +168,7 @@ namespace Galtenix.Tests
                 Assert.NotEqual(IntPtr.Zero, list.ListView.Surface.Handle);
                 list.ListView.SelectItem(1);
                 list.EditRoom();
-                var oTabs = (Vulcan.VO.TabControl)typeof(Torvoza.Galtenix.DbItemTabWindow).GetField("oTabControl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list.TabWindow);
-                var page = (global::AbstractRoomEquipmentInRFPListWindow)__Usual.ToObject(oTabs.GetTabPage(new __Symbol("EQUIPMENT")));
+                var page = (global::AbstractRoomEquipmentInRFPListWindow)RoomTabPage(list, "EQUIPMENT");
                 var items = ((global::Torvoza.Galtenix.Classes.DBRecordListWindowCommon)typeof(global::AbstractRoomEquipmentInRFPListWindow).GetField("oListWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(page)).Items;
                 Assert.Equal(1, (int)items.Count);
                 var occurrence = (ArticleOccurrence)__Usual.ToObject(items.__GetElement(0));

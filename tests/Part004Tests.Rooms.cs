@@ -40,8 +40,7 @@ namespace Galtenix.Tests
                 var room = (Room)__Usual.ToObject(list.Items[0]);
                 list.ListView.SelectItem(1);
                 Assert.Same(room, list.GetSelectedRoom());
-                var oTabs = (Vulcan.VO.TabControl)typeof(Torvoza.Galtenix.DbItemTabWindow).GetField("oTabControl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list.TabWindow);
-                var core = (global::RoomCoreDialog)__Usual.ToObject(oTabs.GetTabPage(new __Symbol("DETAIL")));
+                var core = (global::RoomCoreDialog)RoomTabPage(list, "DETAIL");
                 Assert.Equal(room.ID, core.Item.ID);
                 var name = (Vulcan.VO.ComboBox)typeof(global::RoomCoreDialog).GetField("oDCF_room_name", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(core);
                 name.CurrentText = "Renamed " + unique;

@@ -61,6 +61,13 @@ namespace Galtenix.Tests
             return new global::ProjectWindow(__Usual._NIL, control, project);
         }
 
+        /// <summary>The page of that name of the room list's tab window (DbItemTabWindow's tab control).</summary>
+        private static object RoomTabPage(global::RoomItemListWindow list, string cPage)
+        {
+            var oTabs = (Vulcan.VO.TabControl)typeof(Torvoza.Galtenix.DbItemTabWindow).GetField("oTabControl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list.TabWindow);
+            return __Usual.ToObject(oTabs.GetTabPage(new __Symbol(cPage)));
+        }
+
         private static string Description(Project project, int nRoomId)
         {
             var q = new SQLQuery(project.Connection, "SELECT description FROM room WHERE id=?", new __Array(new __Usual[] { nRoomId }));
@@ -532,8 +539,7 @@ namespace Galtenix.Tests
                 Assert.NotNull(view.RoomListWindow.TabWindow);
                 Assert.Equal(((Room)__Usual.ToObject(view.RoomListWindow.Items[0])).ID, view.RoomListWindow.TabWindow.Item.ID);
                 // The tab window's detail page (RoomCoreDialog) shows that room.
-                var oTabs = (Vulcan.VO.TabControl)typeof(Torvoza.Galtenix.DbItemTabWindow).GetField("oTabControl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view.RoomListWindow.TabWindow);
-                var core = (global::RoomCoreDialog)__Usual.ToObject(oTabs.GetTabPage(new __Symbol("DETAIL")));
+                var core = (global::RoomCoreDialog)RoomTabPage(view.RoomListWindow, "DETAIL");
                 Assert.Equal(view.RoomListWindow.TabWindow.Item.ID, core.Item.ID);
             }
             finally

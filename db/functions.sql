@@ -535,7 +535,7 @@ LANGUAGE sql STABLE AS $$
          (SELECT count(*) FROM order_occurrence x WHERE x.occurrence_id = q.quantity_id),
          (SELECT count(*) FROM consignation_equipment x WHERE x.occurrence_id = q.quantity_id),
          (SELECT count(*) FROM article_individual x WHERE x.occurrence_id = q.quantity_id),
-         (SELECT count(*) FROM consignation_equipment x WHERE x.occurrence_id = q.quantity_id AND x.received IS TRUE)::numeric,
+         (SELECT count(*) FROM consignation_equipment x WHERE x.occurrence_id = q.quantity_id AND x.received IS NOT NULL)::numeric,
          (COALESCE(q.quantity, 0) - COALESCE(q.existing_quantity, 0)) * a.price,
          (COALESCE(q.quantity, 0) - COALESCE(q.existing_quantity, 0))::numeric,
          q.room_id, q.moved_from_room, ag.room_id,

@@ -431,13 +431,14 @@ CREATE TABLE change_list (
 CREATE TABLE consignation_equipment (
     id serial PRIMARY KEY,
     comment text,
-    followup text,
+    followup boolean,
     followup_by text,
     followup_deadline timestamp,
     individual_id integer,
     occurrence_id integer,
     quantity integer,
-    received boolean DEFAULT false,
+    received timestamp DEFAULT now(),
+    received_by text DEFAULT session_user,
     status text
 );
 

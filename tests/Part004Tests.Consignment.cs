@@ -13,8 +13,8 @@ namespace Galtenix.Tests
     {
         /// <summary>
         /// C17: the shell's consignment entry opens the consignment module, which lists the locked orders; choosing
-        /// one shows its consignment page (its articles over their equipment). Listing the equipment and saving its
-        /// receipt waits for the ConsignationManager's lost queries (OrderAccumulatedQuery, EquipmentOrderQuery).
+        /// one shows its consignment page: its article, and the article's equipment, whose context menu sets a status
+        /// (the equipment is received with the ordered quantity).
         /// </summary>
         [Fact]
         public void ConsignmentModuleShowsTheChosenOrdersConsignment()
@@ -56,6 +56,30 @@ namespace Galtenix.Tests
                 orders.ListView.SelectItem(nRow);
                 Assert.IsType<global::Torvoza.Galtenix.Classes.ConsignationOccurrenceSplitWindow>(view.TabWindow.OccurrenceSplitWindow);
                 Assert.Equal(nOrder, ((Order)view.TabWindow.Item).ID);
+                // The page lists the order's article; choosing it lists its equipment in the room.
+                var split = view.TabWindow.OccurrenceSplitWindow;
+                var articles = (global::ConsignationArticleWindow)__Usual.ToObject(split.GetPaneClient(1));
+                var equipment = (global::Torvoza.Galtenix.Classes.ConsignationEquipmentWindow)__Usual.ToObject(split.GetPaneClient(2));
+                Assert.NotEqual(IntPtr.Zero, articles.ListView.Surface.Handle);
+                Assert.NotEqual(IntPtr.Zero, equipment.ListView.Surface.Handle);
+                var article = Assert.IsType<ConsignationOrderEquipmentAccumulated>(__Usual.ToObject(Assert.Single(articles.Items.Cast<__Usual>())));
+                Assert.Equal(nOffered, article.OfferedArticle.ID);
+                Assert.Equal(2, article.OrderedQuantity);
+                articles.ListView.SelectItem(1);
+                var row = Assert.IsType<ConsignationOrderEquipment>(__Usual.ToObject(Assert.Single(equipment.Items.Cast<__Usual>())));
+                Assert.Equal(room.ID, row.Room.ID);
+                Assert.False(row.Received);
+                // The equipment's context menu sets the status: the row is received with the ordered quantity.
+                equipment.ListView.SelectItem(1);
+                var menu = (global::_Menu)equipment.ListView.ContextMenu;
+                equipment.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                string cStatusItem = Torvoza.Galtenix.Language.Language.GetLang("LANG_SET_STATUS_TO") + ": Delivered " + unique + "\t";
+                menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text.StartsWith(cStatusItem)).PerformClick();
+                var q = new SQLQuery(project.Connection, "SELECT quantity, status FROM consignation_equipment WHERE occurrence_id=?", new __Array(new __Usual[] { nOccurrence }));
+                Assert.Equal(2, q.FieldGetIntByName("quantity"));
+                Assert.Equal("Delivered " + unique, (string)q.FieldGetByName("status"));
+                q.Close();
+                Assert.Equal("Delivered " + unique, ((ConsignationOrderEquipmentAccumulated)__Usual.ToObject(articles.Items.Cast<__Usual>().Single())).CommonStatus);
             }
             finally
             {

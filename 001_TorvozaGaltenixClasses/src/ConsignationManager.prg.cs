@@ -11,6 +11,36 @@ namespace Torvoza.Galtenix.Classes
 			this.oOrders = new global::HashMap(32u);
 			this.oSuppliers = new global::HashMap(32u);
 			this.aConsignationOrderStatusOptions = new Vulcan.__Array();
+			// An order's (oc: order_occurrence or addition_order_occurrence) equipment: one row per room
+			// occurrence and individual, with its consignation_equipment row (ce) if received. The queries
+			// end where a WHERE can follow; order_id, agreement_id and offered_article_id are only oc's.
+			this._cEquipmentSelectPart = "SELECT oc.occurrence_id, oc.occurrence_id AS quantity_id, oc.room_id, r.name, r.room_func_no, r.arcitect_no, r.user_room_no, art.article_func_no, art.bim_id, " +
+				"ce.id, ce.received, ce.received_by, ce.quantity, CASE WHEN ai.individual_id IS NULL THEN oc.quantity ELSE 1 END AS ordered_quantity, oc.owner, ce.followup, ce.followup_by, ce.followup_deadline, ce.status, ce.comment, " +
+				"ai.individual_id, ai.no AS ai_no, ai.barcode, ai.note, art.article_func_no||'.'||ai.no AS article_individual_no, ai.alt_id, ai.serial_no ";
+			this._cEquipmentOrderFromPart = " FROM order_occurrence oc ";
+			this._cEquipmentAdditionOrderFromPart = " FROM addition_order_occurrence oc ";
+			this._cEquipmentFromPart = " JOIN room r ON r.id = oc.room_id JOIN article_room_quantity q ON q.quantity_id = oc.occurrence_id LEFT JOIN article art ON art.article_id = q.article_id " +
+				" LEFT JOIN article_individual ai ON (oc.occurrence_id = ai.occurrence_id) " +
+				" LEFT JOIN consignation_equipment ce ON (ce.occurrence_id = oc.occurrence_id AND (ce.individual_id = ai.individual_id OR ce.individual_id IS NULL AND ai.individual_id IS NULL)) ";
+			this.cEquipmentOrderQuery = this._cEquipmentSelectPart + this._cEquipmentOrderFromPart + this._cEquipmentFromPart;
+			this.cEquipmentAdditionOrderQuery = this._cEquipmentSelectPart + this._cEquipmentAdditionOrderFromPart + this._cEquipmentFromPart;
+			// The search (ConsignationEquipmentFilter's aliases: o order, a agreement, s supplier, r room, art article, ce).
+			this._cEquipmentSearchSelectPart = ", oc.order_id, oc.offered_article_id, art.article_id, art.name AS planned_article_name, oa.article_no, oa.article_name, oa.article_model, oa.fabricate, " +
+				"a_part_of.article_func_no||COALESCE('.'||oa_part_of.alternative_no,'') AS part_of_func_no ";
+			this._cEquipmentSearchFromPart = " JOIN tender_order o ON o.order_id = oc.order_id JOIN agreement a ON a.agreement_id = oc.agreement_id LEFT JOIN supplier s ON s.supplier_id = a.supplier_id " +
+				" JOIN offered_article oa ON oa.offered_article_id = oc.offered_article_id LEFT JOIN offered_article oa_part_of ON (oa.part_of = oa_part_of.offered_article_id) LEFT JOIN article a_part_of ON (oa_part_of.article_id = a_part_of.article_id) ";
+			this.cEquipmentOrderSearchQuery = this._cEquipmentSelectPart + this._cEquipmentSearchSelectPart + this._cEquipmentOrderFromPart + this._cEquipmentFromPart + this._cEquipmentSearchFromPart;
+			this.cEquipmentAdditionOrderSearchQuery = this._cEquipmentSelectPart + this._cEquipmentSearchSelectPart + this._cEquipmentAdditionOrderFromPart + this._cEquipmentFromPart + this._cEquipmentSearchFromPart;
+			// An order's equipment summed per offered article (BuildAccumulated, ConsignationOrderEquipmentAccumulated.Load):
+			// the order id is the parameter, the Single queries add the offered article's.
+			this._cEquipmentAccumulatedSelectPart1 = "SELECT oa.offered_article_id, oa.article_id, art.name, art.article_func_no, art.bim_id, oa.article_no, oa.article_name, oa.article_model, oa.fabricate, " +
+				"a_part_of.article_func_no||COALESCE('.'||oa_part_of.alternative_no,'') AS part_of_func_no, ";
+			this._cEquipmentAccumulatedSelectPart2 = "sum(ce.quantity) AS quantity_received, sum(CASE WHEN ai.individual_id IS NULL THEN oc.quantity ELSE 1 END) AS quantity_ordered, count(ce.id) AS received_count, count(*) AS order_count, ";
+			this._cEquipmentAccumulatedSelectPart3 = "bool_or(ce.followup) AS any_followup, CASE WHEN min(ce.status) = max(ce.status) THEN min(ce.status) END AS common_status ";
+			this._cEquipmentAccumulatedFromPart = " JOIN offered_article oa ON oa.offered_article_id = oc.offered_article_id LEFT JOIN offered_article oa_part_of ON (oa.part_of = oa_part_of.offered_article_id) LEFT JOIN article a_part_of ON (oa_part_of.article_id = a_part_of.article_id) WHERE oc.order_id=? ";
+			this._cEquipmentAccumulatedGroupOrderPart = " GROUP BY oa.offered_article_id, art.name, art.article_func_no, art.bim_id, a_part_of.article_func_no, oa_part_of.alternative_no ORDER BY art.article_func_no, oa.article_no ";
+			this.cOrderEquipmentAccumulatedQuery = this._cEquipmentAccumulatedSelectPart1 + this._cEquipmentAccumulatedSelectPart2 + this._cEquipmentAccumulatedSelectPart3 + this._cEquipmentOrderFromPart + this._cEquipmentFromPart + this._cEquipmentAccumulatedFromPart;
+			this.cAdditionOrderEquipmentAccumulatedQuery = this._cEquipmentAccumulatedSelectPart1 + this._cEquipmentAccumulatedSelectPart2 + this._cEquipmentAccumulatedSelectPart3 + this._cEquipmentAdditionOrderFromPart + this._cEquipmentFromPart + this._cEquipmentAccumulatedFromPart;
 		}
 
 		///<summary>Internal property holder for <see cref="ConsignationEquipmentStatusOptions"/></summary>

@@ -273,10 +273,9 @@ CREATE TABLE article_image (
 );
 
 CREATE TABLE article_individual (
-    id serial PRIMARY KEY,
+    individual_id serial PRIMARY KEY,
     alt_id integer,
     barcode text,
-    individual_id integer,
     no integer,
     note text,
     occurrence_id integer,

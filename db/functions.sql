@@ -596,13 +596,14 @@ LANGUAGE sql STABLE AS $$
                         UNION SELECT level_id FROM article_tender_structure WHERE tendergroup_id(level_id, type, parent) = t.tender_structure_id)
     AND NOT EXISTS (SELECT 1 FROM tender_occurrence o WHERE o.occurrence_id = q.quantity_id)
 $$;
--- puts an occurrence (p_qid, room p_room, article p_article) into tender p_tender
-CREATE FUNCTION move_to_tender(p_qid integer, p_room integer, p_article integer, p_tender integer, p_quantity numeric,
-                               p_quantity_option numeric, p_owner text) RETURNS boolean LANGUAGE plpgsql AS $$
+-- puts an occurrence (p_qid, room p_room, article p_article) into tender p_tender (the arguments in
+-- TenderOccurrenceForPurchaseAccumulated.SaveForPurchase's order)
+CREATE FUNCTION move_to_tender(p_qid integer, p_room integer, p_article integer, p_quantity numeric,
+                               p_quantity_option numeric, p_tender integer, p_owner text) RETURNS boolean LANGUAGE plpgsql AS $$
 BEGIN
   DELETE FROM tender_occurrence WHERE occurrence_id = p_qid;
-  INSERT INTO tender_occurrence (occurrence_id, tender_id, quantity, quantity_option, owner)
-  VALUES (p_qid, p_tender, p_quantity, p_quantity_option, p_owner);
+  INSERT INTO tender_occurrence (occurrence_id, tender_id, room_id, quantity, quantity_option, owner)
+  VALUES (p_qid, p_tender, p_room, p_quantity, p_quantity_option, p_owner);
   INSERT INTO tender_article (tender_id, article_id)
   SELECT p_tender, p_article WHERE NOT EXISTS (SELECT 1 FROM tender_article WHERE tender_id = p_tender AND article_id = p_article);
   RETURN true;

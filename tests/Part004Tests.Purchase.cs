@@ -1,9 +1,11 @@
 extern alias Classes;
 using System;
+using System.Linq;
 using Classes::Torvoza.Galtenix.Classes;
 using Vulcan;
 using Xunit;
 using SQLQuery = Classes::SQLQuery;
+using SWF = System.Windows.Forms;
 
 namespace Galtenix.Tests
 {
@@ -12,6 +14,68 @@ namespace Galtenix.Tests
         private static void Sql(Project project, string cSql, params __Usual[] aValues)
         {
             new SQLQuery(project.Connection, cSql, new __Array(aValues), false).Close();
+        }
+
+        /// <summary>
+        /// C14: in the shown purchase module, the chosen tender's page adds the articles of rooms (its article list's
+        /// add command opens the dialog of the equipment still to buy; the row ticked and OK) as tender articles, and
+        /// lists them.
+        /// </summary>
+        [Fact]
+        public void PurchaseModuleAddsArticlesOfRoomsToTheChosenTender()
+        {
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save());
+            Room room = Room.Create(level);
+            room.Name = "Room " + unique;
+            room.RoomFunctionNumber = "R" + unique;
+            Assert.True(room.Save());
+            int nGroup = Insert(project, "INSERT INTO article_tender_structure (name, no) VALUES (?, 1) RETURNING level_id AS id", "Group " + unique);
+            int nTender = Insert(project, "INSERT INTO tender (name, tender_no, project_id, tender_structure_id) VALUES (?, '1', 1, ?) RETURNING tender_id AS id", "Tender " + unique, nGroup);
+            int nArticle = Insert(project, "INSERT INTO article (article_func_no, name, price, tender_id) VALUES (?, ?, 10, ?) RETURNING article_id AS id", unique, "Article " + unique, nGroup);
+            Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, 2) RETURNING quantity_id AS id", nArticle, room.ID);
+            var window = ProjectWindowBehindTheLogin(appData, project);
+            try
+            {
+                window.OnOpen();
+                window.OpenPurchaseWindow();
+                var view = (global::PurchaseViewWindow)window.GetModule("PURCHASE");
+                Assert.NotEqual(IntPtr.Zero, view.TreeWindow.TreeView.Surface.Handle);
+                Assert.True(view.TreeWindow.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nTender)));
+                var page = Assert.IsType<global::TenderOccurrenceSplitWindow>(view.TabWindow.OccurrenceSplitWindow).ArticleWin;
+                Assert.Empty(page.Items);
+                var menu = (global::_Menu)page.ListView.ContextMenu;
+                page.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                var add = menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1207).Caption);
+                Assert.True(add.Enabled);
+                WhenDialogOpens(form =>
+                {
+                    var list = form.OwnedForms.SelectMany(AllControls).OfType<SWF.ListView>().Single(l => l.Items.Count > 0 && l.Items[0].Text == unique);
+                    list.Items[0].Checked = true;
+                    AllControls(form).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
+                add.PerformClick();
+                Assert.Equal(1, Insert(project, "SELECT count(*) AS id FROM tender_article WHERE tender_id=? AND article_id=?", nTender, nArticle));
+                var listed = (TenderOccurrenceAccumulated)__Usual.ToObject(Assert.Single(page.Items));
+                Assert.Equal(nArticle, listed.TenderArticle.ID);
+                Assert.Equal(1, page.ListView.ItemCount);
+            }
+            finally
+            {
+                window.Close();
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                foreach (string cSql in new[] { "DELETE FROM tender_occurrence WHERE tender_id=?", "DELETE FROM tender_article WHERE tender_id=?", "DELETE FROM tender WHERE tender_id=?" })
+                    Sql(project, cSql, nTender);
+                Sql(project, "DELETE FROM article_room_quantity WHERE article_id=?", nArticle);
+                Sql(project, "DELETE FROM article WHERE article_id=?", nArticle);
+                Sql(project, "DELETE FROM article_tender_structure WHERE level_id=?", nGroup);
+                Sql(project, "DELETE FROM room WHERE id=?", room.ID);
+                Sql(project, "DELETE FROM room_function_structure WHERE id=?", level.ID);
+            }
         }
 
         /// <summary>

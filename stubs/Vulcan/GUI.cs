@@ -751,6 +751,8 @@ namespace Vulcan.VO
             List.View = SWF.View.Details;
             List.FullRowSelect = true;
             List.ItemSelectionChanged += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListViewItemChanged(new ListViewItemEvent { Control = this, ListViewItem = e.Item == null ? __Usual._NIL : (__Usual)(e.Item.Tag as ListViewItem) }); };
+            // A check box's state change is an item change too (LVN_ITEMCHANGED), as VO sends it.
+            List.ItemChecked += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListViewItemChanged(new ListViewItemEvent { Control = this, ListViewItem = e.Item == null ? __Usual._NIL : (__Usual)(e.Item.Tag as ListViewItem) }); };
             List.DoubleClick += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListViewMouseButtonDoubleClick(new ListViewItemEvent { Control = this, ListViewItem = GetSelectedItem() }); };
             List.BeforeLabelEdit += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.ListViewItemEdit(new ListViewEditEvent { Control = this, ListViewItem = (__Usual)(List.Items[e.Item].Tag as ListViewItem), EditBeginning = true }); };
             List.AfterLabelEdit += (s, e) =>

@@ -72,6 +72,8 @@ namespace Torvoza.Galtenix.Classes
             new object[] { 1399, 2, 4, "AddMenuCommand", "LANG_ADD" },
             new object[] { 1401, 3, 4, "OpenOfferedArticleSpesification", "LANG_SPESIFICATION" },
             new object[] { 1402, 3, 4, "OpenTenderArticle", "LANG_TENDER_ARTICLE" },
+            // the tender's article list (TenderMainAOWin: add articles of rooms, enabled while the tender is not locked)
+            new object[] { 1207, 2, 4, "AddMenuCommand", "LANG_ADD" },
             // the level trees' context menus (LevelItem.ContextMenuAIDs; AbstractLevelItemTreeWindow sends a command
             // the tree window lacks to the module window holding it)
             // the room tree (RoomLevelTreeWindow; RoomLevel, RoomLevelTopItem)

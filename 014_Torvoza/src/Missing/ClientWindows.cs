@@ -158,10 +158,18 @@ namespace Torvoza.Galtenix.Classes
         protected virtual void _FillRow(ListViewItem oLVI, ListItemDesc oLID)
         {
             oLVI.SetText(oLID.TextValue, new __Symbol("NAME"));
-            // The row's object is kept as the row's own value (not a column's), its description
-            // under #ITEM (the next/previous containers read it there).
-            oLVI.Value = new __Usual(oLID.Item);
+            // The row's object is kept as the row's own value, its description under #ITEM (the
+            // next/previous containers read it there).
+            _SetRowObject(oLVI, oLID.Item);
             oLVI.SetValue(new __Usual(oLID), new __Symbol("ITEM"));
+        }
+
+        /// <summary>Keeps the row's object as its value and as its first column's value (the windows read it there).</summary>
+        protected void _SetRowObject(ListViewItem oLVI, object oItem)
+        {
+            oLVI.Value = new __Usual(oItem);
+            if (oListView.ColumnCount > 0)
+                oLVI.SetValue(new __Usual(oItem), ((ListViewColumn)__Usual.ToObject(oListView.GetColumn(1))).NameSym);
         }
 
         protected virtual int _AddRow(object oItem)

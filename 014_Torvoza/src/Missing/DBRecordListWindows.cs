@@ -206,7 +206,7 @@ namespace Torvoza.Galtenix.Classes
             int nImage = GetImageIndex(oRecord);
             if (nImage > 0)
                 oLVI.ImageIndex = nImage;
-            oLVI.Value = new __Usual(oRecord);
+            _SetRowObject(oLVI, oRecord);
             oLVI.SetValue(new __Usual(oLID), new __Symbol("ITEM"));
         }
 

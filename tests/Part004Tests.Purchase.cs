@@ -108,6 +108,20 @@ namespace Galtenix.Tests
                 var offered = (OfferedArticle)__Usual.ToObject(Assert.Single(view.TabWindow.OfferedArticleWindow.Items));
                 Assert.Equal(nOffered, offered.ID);
                 Assert.Equal(10.0, (double)offered.CorrectedPrice);
+                // The row's tender article (menu 1402) opens with its evaluation page: the offered articles with their
+                // corrected price, the selected one's evaluation matrix below.
+                var offers = view.TabWindow.OfferedArticleWindow;
+                Assert.NotEqual(IntPtr.Zero, offers.ListView.Surface.Handle);
+                offers.ListView.SelectItem(1);
+                var menu = (global::_Menu)offers.ListView.ContextMenu;
+                offers.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1402).Caption).PerformClick();
+                var evaluation = SWF.Application.OpenForms.Cast<SWF.Form>().ToArray().SelectMany(f => new[] { f }.Concat(AllControls(f)))
+                    .Select(c => VulcanVOGUIClasses.Functions.__WCGetControlByHandle((int)c.Handle)).OfType<global::TenderArticleOfferedArticlesEvaluationWindow>().First();
+                var evaluated = (OfferedArticle)__Usual.ToObject(Assert.Single(evaluation.OfferedArticleWindow.Items));
+                Assert.Equal(nOffered, evaluated.ID);
+                Assert.Equal(10.0, (double)evaluated.CorrectedPrice);
+                Assert.Same(evaluated, Assert.IsType<global::OfferedArticleEvaluationMatrixWindow>(evaluation.EvaluationWindow).Item);
             }
             finally
             {

@@ -867,6 +867,8 @@ namespace Vulcan.VO
         {
             int i = (int)nItem - 1;
             if (i < 0 || i >= List.Items.Count) return false;
+            // A VO control has its window from its creation on; WinForms keeps no selection without one.
+            if (!List.IsHandleCreated) { IntPtr h = List.Handle; }
             List.Items[i].Selected = lSelect.IsNil || (bool)lSelect;
             return true;
         }

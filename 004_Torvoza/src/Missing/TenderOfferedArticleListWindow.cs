@@ -1,4 +1,5 @@
 using Vulcan;
+using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
 using Language = Torvoza.Galtenix.Language.Language;
 
@@ -28,6 +29,22 @@ public class TenderOfferedArticleListWindow : PurchaseArticleOccurrenceWindow
         this.aListViewColumWidth = new __Array(16, 8, 16, 10, 8, 11, 11, 11, 10);
         this.aListViewColumType = new __Array("", "", "", "", "", "Price", "Price", "Price", "");
         this.BuildListView();
+    }
+
+    /// <summary>
+    /// Lists them with the first (cheapest) selected: the owner makes its evaluation matrix after this
+    /// load and gives it the selection itself (TenderArticleOfferedArticlesEvaluationWindow.Load), so
+    /// this selection is not reported to it.
+    /// </summary>
+    public override bool Load(DBItem oItem, bool lForceReload)
+    {
+        bool lLoaded = base.Load(oItem, lForceReload);
+        if (oListView.ItemCount > 0)
+        {
+            oLastChangedItem = _ItemOf(__Usual.ToObject(oListView.GetItemAttributes(1)) as ListViewItem) as DBRecord;
+            oListView.SelectItem(1);
+        }
+        return lLoaded;
     }
 
     /// <summary>The tender article's offered articles.</summary>

@@ -116,7 +116,7 @@ namespace Galtenix.Tests
                 var menu = (global::_Menu)offers.ListView.ContextMenu;
                 offers.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
                 menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1402).Caption).PerformClick();
-                var evaluation = SWF.Application.OpenForms.Cast<SWF.Form>().ToArray().SelectMany(f => new[] { f }.Concat(AllControls(f)))
+                var evaluation = SWF.Application.OpenForms.Cast<SWF.Form>().ToArray().SelectMany(f => new[] { f }.Concat(AllControls(f))).Where(c => !c.IsDisposed)
                     .Select(c => VulcanVOGUIClasses.Functions.__WCGetControlByHandle((int)c.Handle)).OfType<global::TenderArticleOfferedArticlesEvaluationWindow>().First();
                 var evaluated = (OfferedArticle)__Usual.ToObject(Assert.Single(evaluation.OfferedArticleWindow.Items));
                 Assert.Equal(nOffered, evaluated.ID);

@@ -1,5 +1,6 @@
 extern alias Classes;
 using System;
+using System.Linq;
 using Classes::Torvoza.Galtenix.Classes;
 using Vulcan;
 using Xunit;
@@ -131,11 +132,12 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// C10: the File menu's room equipment import (RoomEquipmentExcelImportDialog, as the shell makes it) adds the
-        /// sheet's article to the room on the equipment list type the row names, and the room's equipment page (the room
-        /// list's tab window) lists it on that list.
+        /// sheet's article to the room on the equipment list type the row names; the room's equipment page (the room
+        /// list's tab window) lists it, and its context menu's equipment list (1387 on that row) adds a second article
+        /// chosen in the quantity window, which the page then lists on that list type.
         /// </summary>
         [Fact]
-        public void RoomEquipmentImportAddsTheArticleOnItsListTypeAndTheEquipmentPageListsIt()
+        public void RoomEquipmentPageAddsAnArticleOnTheListTypeOfItsImportedOne()
         {
             AppData appData;
             Project project = OpenProject("1", out appData);
@@ -152,6 +154,8 @@ namespace Galtenix.Tests
             q = new SQLQuery(project.Connection, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", new __Array(new __Usual[] { "List " + unique }));
             int nListType = q.FieldGetIntByName("id");
             q.Close();
+            var added = new Article(0, project) { Name = "Chair " + unique };
+            Assert.True(added.Save());
             string cFile = WriteExcelFile(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_FUNC_NO"), Torvoza.Galtenix.Language.Language.GetLang("LANG_ARTICLE_NO"),
                 Torvoza.Galtenix.Language.Language.GetLang("LANG_EQUIPMENT_LIST"), Torvoza.Galtenix.Language.Language.GetLang("LANG_QUANTITY") } },
                 new object[,] { { "F" + unique, "A" + unique, "List " + unique, 3 } });
@@ -169,12 +173,29 @@ namespace Galtenix.Tests
                 list.ListView.SelectItem(1);
                 list.EditRoom();
                 var page = (global::AbstractRoomEquipmentInRFPListWindow)RoomTabPage(list, "EQUIPMENT");
-                var items = ((global::Torvoza.Galtenix.Classes.DBRecordListWindowCommon)typeof(global::AbstractRoomEquipmentInRFPListWindow).GetField("oListWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(page)).Items;
-                Assert.Equal(1, (int)items.Count);
-                var occurrence = (ArticleOccurrence)__Usual.ToObject(items.__GetElement(0));
+                var occurrences = (global::Torvoza.Galtenix.Classes.DBRecordListWindowCommon)typeof(global::AbstractRoomEquipmentInRFPListWindow).GetField("oListWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(page);
+                Assert.Equal(1, (int)occurrences.Items.Count);
+                var occurrence = (ArticleOccurrence)__Usual.ToObject(occurrences.Items.__GetElement(0));
                 Assert.Equal(nArticle, occurrence.Article.ID);
                 Assert.Equal(nListType, occurrence.ListType.Id);
                 Assert.Equal(3, (int)occurrence.Quantity);
+                occurrences.ListView.SelectItem(1);
+                var menu = (global::_Menu)occurrences.ListView.ContextMenu;
+                occurrences.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                menu.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1387).Caption).PerformClick();
+                var fromSurface = typeof(Vulcan.VO.GuiObject).GetMethod("FromSurface", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+                var quantities = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Select(f => fromSurface.Invoke(null, new object[] { f })).OfType<global::OccurrenceListWindow>().Select(o => __Usual.ToObject(o.Owner)).OfType<global::RoomArticleQuantityWindow>().Single();
+                AnswerModal(() => quantities.ArticleQuantityMenuNewQuantity(), f =>
+                {
+                    var dialog = (global::DBItemChooseDialog)fromSurface.Invoke(null, new object[] { f });
+                    typeof(global::DBItemChooseDialog).GetField("aChoosenItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(dialog, new __Array(new __Usual[] { new __Usual(added) }));
+                    dialog.EndDialog(1);
+                });
+                Assert.True(quantities.Save());
+                // The page loads the room again, as the tab window's Load does when the room is shown.
+                page.LoadFromItem((AbstractRoom)list.GetSelectedRoom(), true);
+                var listed = Enumerable.Range(0, (int)occurrences.Items.Count).Select(i => (ArticleOccurrence)__Usual.ToObject(occurrences.Items.__GetElement(i))).Single(o => o.Article.ID == added.ID);
+                Assert.Equal(nListType, listed.ListType.Id);
             }
             finally
             {
@@ -184,7 +205,7 @@ namespace Galtenix.Tests
                 foreach (string cSql in new[] { "DELETE FROM article_room_quantity WHERE room_id=?", "DELETE FROM room_equipment_type WHERE room_id=?", "DELETE FROM room WHERE id=?" })
                     new SQLQuery(project.Connection, cSql, new __Array(new __Usual[] { room.ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM article WHERE article_id=?", new __Array(new __Usual[] { nArticle })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article WHERE article_id IN (?, ?)", new __Array(new __Usual[] { nArticle, added.ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM equipment_list_type WHERE id=?", new __Array(new __Usual[] { nListType })).Close();
                 System.IO.File.Delete(cFile);
             }

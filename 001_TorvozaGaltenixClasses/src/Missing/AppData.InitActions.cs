@@ -64,6 +64,8 @@ namespace Torvoza.Galtenix.Classes
             new object[] { 1131, 2, 2, "CopyRFPFrom", "LANG_COPY" },
             new object[] { 1093, 2, 2, "CopyRFP", "LANG_COPY_TO" },
             new object[] { 1212, 2, 3, "CopyFromRoom", "LANG_COPY_EQUIPMENT_FROM_ROOM" },
+            // the room data sheet's equipment page (AbstractRoomEquipmentInRFPListWindow: the selected row's equipment list)
+            new object[] { 1387, 3, 3, "OpenEquipmentList", "LANG_EQUIPMENT_LIST" },
             // the standard room module (StandardRoomToolBar, StandardRoomWindow)
             new object[] { 1065, 2, 2, "AddStandardRoom", "LANG_ADD" },
             new object[] { 1043, 2, 2, "Delete", "LANG_DELETE" },

@@ -22,12 +22,7 @@ namespace Galtenix.Tests
             AppData appData;
             Project project = OpenProject("1", out appData);
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
-            Assert.True(level.Save());
-            Room room = Room.Create(level);
-            room.Name = "Room " + unique;
-            room.RoomFunctionNumber = "R" + unique;
-            Assert.True(room.Save());
+            Room room = NewRoom(project, unique);
             int nTender = Insert(project, "INSERT INTO tender (name, tender_no, project_id) VALUES (?, '1', 1) RETURNING tender_id AS id", "Tender " + unique);
             int nArticle = Insert(project, "INSERT INTO article (article_func_no, name, price) VALUES (?, ?, 10) RETURNING article_id AS id", unique, "Article " + unique);
             Insert(project, "INSERT INTO tender_article (article_id, tender_id, name, price) VALUES (?, ?, ?, 10) RETURNING id", nArticle, nTender, "Tender article " + unique);
@@ -94,7 +89,7 @@ namespace Galtenix.Tests
                 Sql(project, "DELETE FROM article_room_quantity WHERE article_id=?", nArticle);
                 Sql(project, "DELETE FROM article WHERE article_id=?", nArticle);
                 Sql(project, "DELETE FROM room WHERE id=?", room.ID);
-                Sql(project, "DELETE FROM room_function_structure WHERE id=?", level.ID);
+                Sql(project, "DELETE FROM room_function_structure WHERE id=?", room.Level);
             }
         }
     }

@@ -27,12 +27,7 @@ namespace Galtenix.Tests
             AppData appData;
             Project project = OpenProject("1", out appData);
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
-            Assert.True(level.Save());
-            Room room = Room.Create(level);
-            room.Name = "Room " + unique;
-            room.RoomFunctionNumber = "R" + unique;
-            Assert.True(room.Save());
+            Room room = NewRoom(project, unique);
             int nGroup = Insert(project, "INSERT INTO article_tender_structure (name, no) VALUES (?, 1) RETURNING level_id AS id", "Group " + unique);
             int nTender = Insert(project, "INSERT INTO tender (name, tender_no, project_id, tender_structure_id) VALUES (?, '1', 1, ?) RETURNING tender_id AS id", "Tender " + unique, nGroup);
             int nArticle = Insert(project, "INSERT INTO article (article_func_no, name, price, tender_id) VALUES (?, ?, 10, ?) RETURNING article_id AS id", unique, "Article " + unique, nGroup);
@@ -74,7 +69,7 @@ namespace Galtenix.Tests
                 Sql(project, "DELETE FROM article WHERE article_id=?", nArticle);
                 Sql(project, "DELETE FROM article_tender_structure WHERE level_id=?", nGroup);
                 Sql(project, "DELETE FROM room WHERE id=?", room.ID);
-                Sql(project, "DELETE FROM room_function_structure WHERE id=?", level.ID);
+                Sql(project, "DELETE FROM room_function_structure WHERE id=?", room.Level);
             }
         }
 
@@ -149,12 +144,7 @@ namespace Galtenix.Tests
             AppData appData;
             Project project = OpenProject("1", out appData);
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
-            Assert.True(level.Save());
-            Room room = Room.Create(level);
-            room.Name = "Room " + unique;
-            room.RoomFunctionNumber = "R" + unique;
-            Assert.True(room.Save());
+            Room room = NewRoom(project, unique);
             int nGroup = Insert(project, "INSERT INTO article_tender_structure (name, no) VALUES (?, 1) RETURNING level_id AS id", "Group " + unique);
             int nTender = Insert(project, "INSERT INTO tender (name, tender_no, project_id, tender_structure_id) VALUES (?, '1', 1, ?) RETURNING tender_id AS id", "Tender " + unique, nGroup);
             int nArticle = Insert(project, "INSERT INTO article (article_func_no, name, price) VALUES (?, ?, 10) RETURNING article_id AS id", unique, "Article " + unique);
@@ -204,7 +194,7 @@ namespace Galtenix.Tests
                 Sql(project, "DELETE FROM article WHERE article_id=?", nArticle);
                 Sql(project, "DELETE FROM article_tender_structure WHERE level_id=?", nGroup);
                 Sql(project, "DELETE FROM room WHERE id=?", room.ID);
-                Sql(project, "DELETE FROM room_function_structure WHERE id=?", level.ID);
+                Sql(project, "DELETE FROM room_function_structure WHERE id=?", room.Level);
             }
         }
     }

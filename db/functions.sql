@@ -165,9 +165,10 @@ CREATE FUNCTION articles_below_tender_group(p_level integer) RETURNS SETOF recor
   SELECT a.article_id FROM article a JOIN down ON a.tender_id = down.level_id
 $$;
 
-CREATE FUNCTION create_tender_no(p_parent integer) RETURNS text LANGUAGE sql AS $$
-  SELECT COALESCE((SELECT tender_no FROM tender WHERE tender_id = p_parent) || '.', '')
-         || (SELECT count(*) + 1 FROM tender WHERE parent IS NOT DISTINCT FROM p_parent)::text
+-- the next number of a tender of tender group p_group (Tender.Save): the group's number, a dot, the count
+CREATE FUNCTION create_tender_no(p_group integer) RETURNS text LANGUAGE sql AS $$
+  SELECT COALESCE(tendergroup_no(p_group) || '.', '')
+         || (SELECT count(*) + 1 FROM tender WHERE tender_structure_id = p_group)::text
 $$;
 CREATE FUNCTION create_agreement_no(p_tender integer) RETURNS text LANGUAGE sql AS $$
   SELECT COALESCE((SELECT tender_no FROM tender WHERE tender_id = p_tender), '') || '-'
@@ -604,8 +605,9 @@ BEGIN
   DELETE FROM tender_occurrence WHERE occurrence_id = p_qid;
   INSERT INTO tender_occurrence (occurrence_id, tender_id, room_id, quantity, quantity_option, owner)
   VALUES (p_qid, p_tender, p_room, p_quantity, p_quantity_option, p_owner);
-  INSERT INTO tender_article (tender_id, article_id)
-  SELECT p_tender, p_article WHERE NOT EXISTS (SELECT 1 FROM tender_article WHERE tender_id = p_tender AND article_id = p_article);
+  INSERT INTO tender_article (tender_id, article_id, name, price)
+  SELECT p_tender, p_article, a.name, a.price FROM article a
+  WHERE a.article_id = p_article AND NOT EXISTS (SELECT 1 FROM tender_article WHERE tender_id = p_tender AND article_id = p_article);
   RETURN true;
 END $$;
 CREATE FUNCTION remove_individuals_for_occurrence(p_occurrence integer) RETURNS integer LANGUAGE plpgsql AS $$
@@ -1238,6 +1240,10 @@ CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON tdb_component FOR 
 CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON tdb_standard_component FOR EACH ROW EXECUTE FUNCTION _log_change('tdb_standard_component_log', 'standard_component_id=id');
 CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON tender_order FOR EACH ROW
   EXECUTE FUNCTION _log_change('tender_order_log', 'order_id=order_id', 'agreement_id=agreement_id', 'tender_id=tender_id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON tender FOR EACH ROW EXECUTE FUNCTION _log_change('tender_log', 'tender_id=tender_id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON article_tender_structure FOR EACH ROW EXECUTE FUNCTION _log_change('tender_group_log', 'level_id=level_id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON offer FOR EACH ROW EXECUTE FUNCTION _log_change('offer_log', 'offer_id=offer_id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON agreement FOR EACH ROW EXECUTE FUNCTION _log_change('agreement_log', 'agreement_id=agreement_id');
 CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON article_room_quantity FOR EACH ROW
   EXECUTE FUNCTION _log_change('log_article_room_quantity_actions', 'room_id=room_id', 'article_id=article_id', 'equipment_list_type_id=equipment_list_type_id', 'quantity_id=quantity_id');
 CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON article_std_room_quantity FOR EACH ROW

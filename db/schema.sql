@@ -28,6 +28,19 @@ CREATE TABLE agreement (
     created_by text DEFAULT session_user
 );
 
+CREATE TABLE agreement_log (
+    id serial PRIMARY KEY,
+    action text,
+    agreement_id integer,
+    change_list integer,
+    field text,
+    new_value text,
+    note text,
+    old_value text,
+    time timestamp DEFAULT now(),
+    username text DEFAULT session_user
+);
+
 CREATE TABLE agreement_article (
     id serial PRIMARY KEY,
     agreement_id integer,
@@ -1016,6 +1029,19 @@ CREATE TABLE offer (
     tender_id integer,
     created timestamp DEFAULT now(),
     created_by text DEFAULT session_user
+);
+
+CREATE TABLE offer_log (
+    id serial PRIMARY KEY,
+    action text,
+    change_list integer,
+    field text,
+    new_value text,
+    note text,
+    offer_id integer,
+    old_value text,
+    time timestamp DEFAULT now(),
+    username text DEFAULT session_user
 );
 
 CREATE TABLE offer_data (
@@ -2380,6 +2406,32 @@ CREATE TABLE tender_group_data (
     text_data text
 );
 CREATE INDEX ON tender_group_data (flag_no, group_no, group_element_no, field_no);
+
+CREATE TABLE tender_group_log (
+    id serial PRIMARY KEY,
+    action text,
+    change_list integer,
+    field text,
+    level_id integer,
+    new_value text,
+    note text,
+    old_value text,
+    time timestamp DEFAULT now(),
+    username text DEFAULT session_user
+);
+
+CREATE TABLE tender_log (
+    id serial PRIMARY KEY,
+    action text,
+    change_list integer,
+    field text,
+    new_value text,
+    note text,
+    old_value text,
+    tender_id integer,
+    time timestamp DEFAULT now(),
+    username text DEFAULT session_user
+);
 
 CREATE TABLE tender_occurrence (
     id serial PRIMARY KEY,

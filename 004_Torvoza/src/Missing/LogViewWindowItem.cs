@@ -77,8 +77,9 @@ public class LogViewWindowItem : DBRecordListWindow
                 }
                 break;
             case "ENUM_LOG_VIEW_TYPE_PURCHASE":
-                // Of the purchase items only the order has a log table (tender_order_log).
-                return new LogRecordManager[] { new LogRecordManagerSimpleOrder(uProject) };
+                // Each purchase item's manager; the one whose LimitToObject takes the item lists its log.
+                return new LogRecordManager[] { new LogRecordManagerSimpleTenderGroup(uProject), new LogRecordManagerSimpleTender(uProject),
+                    new LogRecordManagerSimpleOffer(uProject), new LogRecordManagerSimpleAgreement(uProject), new LogRecordManagerSimpleOrder(uProject) };
             case "ENUM_LOG_VIEW_TYPE_ROOM":
                 if (cSubType == "")
                     return new LogRecordManager[] { new LogRecordManagerRoomHistory(uProject) };

@@ -18,8 +18,8 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// C14: in the shown purchase module, the chosen tender's page adds the articles of rooms (its article list's
-        /// add command opens the dialog of the equipment still to buy; the row ticked and OK) as tender articles, and
-        /// lists them.
+        /// add command opens the dialog of the equipment still to buy; the row ticked and OK) as tender articles named
+        /// as the articles, and lists them.
         /// </summary>
         [Fact]
         public void PurchaseModuleAddsArticlesOfRoomsToTheChosenTender()
@@ -53,9 +53,9 @@ namespace Galtenix.Tests
                     AllControls(form).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
                 });
                 add.PerformClick();
-                Assert.Equal(1, Insert(project, "SELECT count(*) AS id FROM tender_article WHERE tender_id=? AND article_id=?", nTender, nArticle));
+                Assert.Equal(1, Insert(project, "SELECT count(*) AS id FROM tender_article WHERE tender_id=? AND article_id=? AND name=?", nTender, nArticle, "Article " + unique));
                 var listed = (TenderOccurrenceAccumulated)__Usual.ToObject(Assert.Single(page.Items));
-                Assert.Equal(nArticle, listed.TenderArticle.ID);
+                Assert.Equal("Article " + unique, listed.TenderArticle.Name);
                 Assert.Equal(1, page.ListView.ItemCount);
             }
             finally

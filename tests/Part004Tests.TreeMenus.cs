@@ -148,9 +148,10 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C14–C16: in the purchase module opened from the project window, the purchase tree's context menu makes a
-        /// tender group under the project's item, a subgroup and a tender in the group (numbered from it), an offer of
-        /// the chosen supplier, an agreement on the offer and an order of the agreement, and deletes the order.
+        /// C14–C16, C23: in the purchase module opened from the project window, the purchase tree's context menu makes
+        /// a tender group under the project's item, a subgroup and two tenders in the group (numbered from it), an offer
+        /// of the chosen supplier, an agreement on the offer and an order of the agreement, shows each one's log with
+        /// its making, and deletes the order.
         /// </summary>
         [Fact]
         public void PurchaseTreeMenuMakesGroupsTenderOfferAgreementAndOrder()
@@ -176,7 +177,8 @@ namespace Galtenix.Tests
                 ChooseFromTreeMenu(tree, group.StrId, 1139);
                 var tender = Assert.IsType<Tender>(tree.GetSelectedLevelItem());
                 nTender = tender.ID;
-                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tender WHERE tender_id=? AND tender_structure_id=? AND tender_no<>''", nTender, nGroup));
+                ChooseFromTreeMenu(tree, group.StrId, 1139);
+                Assert.Equal(2, Count(project, "SELECT count(DISTINCT tender_no) AS n FROM tender WHERE tender_structure_id=? AND tender_no IN ('81.1', '81.2')", nGroup));
                 WhenSupplierAsked("Supplier " + unique);
                 ChooseFromTreeMenu(tree, tender.StrId, 1158);
                 var offer = Assert.IsType<Offer>(tree.GetSelectedLevelItem());
@@ -187,9 +189,12 @@ namespace Galtenix.Tests
                 ChooseFromTreeMenu(tree, agreement.StrId, 1141);
                 var order = Assert.IsType<Order>(tree.GetSelectedLevelItem());
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tender_order WHERE order_id=? AND agreement_id=?", order.ID, agreement.ID));
-                ChooseFromTreeMenu(tree, order.StrId, 1142);
-                var log = window.Form.MdiChildren.Last(f => f.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG"));
-                Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_ORDER"), AllControls(log).OfType<SWF.ListView>().Single().Items[0].SubItems[2].Text);
+                foreach (var logged in new (LevelItem, string)[] { (group, "LANG_TENDER_GROUP"), (tender, "LANG_TENDER"), (offer, "LANG_OFFER"), (agreement, "LANG_AGREEMENT"), (order, "LANG_ORDER") })
+                {
+                    ChooseFromTreeMenu(tree, logged.Item1.StrId, 1142);
+                    var log = window.Form.MdiChildren.Last(f => f.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG"));
+                    Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang(logged.Item2), AllControls(log).OfType<SWF.ListView>().Single().Items[0].SubItems[2].Text);
+                }
                 ChooseFromTreeMenu(tree, order.StrId, 1140);
                 Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM tender_order WHERE order_id=?", order.ID));
             }
@@ -200,6 +205,7 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 foreach (string cSql in new[] { "DELETE FROM tender_order_log WHERE tender_id=?", "DELETE FROM tender_order WHERE tender_id=?", "DELETE FROM agreement WHERE tender_id=?", "DELETE FROM offer WHERE tender_id=?", "DELETE FROM tender WHERE tender_id=?" })
                     new SQLQuery(project.Connection, cSql, new __Array(new __Usual[] { nTender }), false).Close();
+                new SQLQuery(project.Connection, "DELETE FROM tender WHERE tender_structure_id=?", new __Array(new __Usual[] { nGroup }), false).Close();
                 new SQLQuery(project.Connection, "DELETE FROM article_tender_structure WHERE parent=?", new __Array(new __Usual[] { nGroup }), false).Close();
                 new SQLQuery(project.Connection, "DELETE FROM article_tender_structure WHERE level_id=?", new __Array(new __Usual[] { nGroup }), false).Close();
                 new SQLQuery(project.Connection, "DELETE FROM supplier WHERE supplier_id=?", new __Array(new __Usual[] { nSupplier }), false).Close();

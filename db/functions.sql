@@ -74,6 +74,9 @@ CREATE VIEW level_sqm_sum AS
          (SELECT count(*) FROM room r JOIN below b ON r.level = b.id WHERE b.top = l.id AND r.deleted IS NOT TRUE)::integer AS no_rooms
   FROM room_function_structure l;
 
+-- the articles as the article log (LogRecordManagerArticleData) joins them
+CREATE VIEW article_all_view AS SELECT * FROM article;
+
 -- ---------------------------------------------------------------- trees and numbers
 CREATE FUNCTION room_level_depth(p_level integer) RETURNS integer LANGUAGE sql STABLE AS $$
   WITH RECURSIVE up(id, parent, d) AS (
@@ -135,6 +138,48 @@ CREATE FUNCTION get_article_below_level(p_level integer) RETURNS SETOF record LA
     SELECT p_level UNION ALL SELECT f.level_id FROM article_func_structure f JOIN down ON f.parent = down.level_id)
   SELECT a.article_id FROM article a JOIN down ON a.level_id = down.level_id
 $$;
+
+-- Function numbers (README "Database") for a row saved without one, and anew on a level change (a
+-- room's level, or its no set to NULL as RoomManager.MoveRoom does; an article's level or parent).
+CREATE FUNCTION _room_func_no() RETURNS trigger LANGUAGE plpgsql AS $$
+DECLARE l integer;
+BEGIN
+  IF TG_OP = 'INSERT' AND COALESCE(NEW.room_func_no, '') <> '' THEN RETURN NEW; END IF;
+  IF TG_OP = 'UPDATE' AND NEW.level IS NOT DISTINCT FROM OLD.level AND NEW.no IS NOT NULL THEN RETURN NEW; END IF;
+  WITH RECURSIVE up(id, parent, d) AS (
+    SELECT id, parent, 0 FROM room_function_structure WHERE id = NEW.level
+    UNION ALL SELECT f.id, f.parent, up.d + 1 FROM room_function_structure f JOIN up ON f.id = up.parent)
+  SELECT id INTO l FROM up WHERE room_level_depth(id) <= COALESCE(NULLIF(get_preference('func_no_room_level_depth'), '')::integer, 2) ORDER BY d LIMIT 1;
+  WITH RECURSIVE down(id) AS (SELECT l UNION ALL SELECT f.id FROM room_function_structure f JOIN down ON f.parent = down.id)
+  SELECT COALESCE(max(r.no), 0) + 1 INTO NEW.no FROM room r JOIN down ON r.level = down.id WHERE r.id <> NEW.id;
+  NEW.room_func_no := full_room_level_no(l) || '.' || NEW.no;
+  RETURN NEW;
+END $$;
+CREATE TRIGGER func_no BEFORE INSERT OR UPDATE OF level, no ON room FOR EACH ROW EXECUTE FUNCTION _room_func_no();
+CREATE FUNCTION _article_func_no() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+  IF TG_OP = 'INSERT' AND COALESCE(NEW.article_func_no, '') <> '' THEN RETURN NEW; END IF;
+  IF TG_OP = 'UPDATE' AND NEW.level_id IS NOT DISTINCT FROM OLD.level_id AND NEW.parent_id IS NOT DISTINCT FROM OLD.parent_id THEN RETURN NEW; END IF;
+  IF NEW.parent_id IS NULL THEN
+    NEW.child_number := NULL;
+    SELECT COALESCE(max(no), 0) + 1 INTO NEW.no FROM article WHERE level_id = NEW.level_id AND article_id <> NEW.article_id;
+    NEW.article_func_no := full_article_level_no(NEW.level_id) || '.' || NEW.no;
+  ELSE
+    NEW.no := NULL;
+    SELECT COALESCE(max(child_number), 0) + 1 INTO NEW.child_number FROM article WHERE parent_id = NEW.parent_id AND article_id <> NEW.article_id;
+    NEW.article_func_no := (SELECT article_func_no FROM article WHERE article_id = NEW.parent_id) || '.' || NEW.child_number;
+  END IF;
+  RETURN NEW;
+END $$;
+CREATE TRIGGER func_no BEFORE INSERT OR UPDATE OF level_id, parent_id ON article FOR EACH ROW EXECUTE FUNCTION _article_func_no();
+CREATE FUNCTION _standard_room_func_no() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+  IF COALESCE(NEW.room_func_no, '') = '' THEN
+    NEW.room_func_no := COALESCE(get_preference('func_no_std_room_prefix'), '') || COALESCE(get_preference('func_no_std_room_seperator'), '') || NEW.id;
+  END IF;
+  RETURN NEW;
+END $$;
+CREATE TRIGGER func_no BEFORE INSERT ON standard_room FOR EACH ROW EXECUTE FUNCTION _standard_room_func_no();
 
 CREATE FUNCTION tender_structure_level_depth(p_level integer) RETURNS integer LANGUAGE sql STABLE AS $$
   WITH RECURSIVE up(level_id, parent, d) AS (
@@ -707,7 +752,7 @@ BEGIN
   SELECT * INTO r FROM article WHERE article_id = p_article;
   IF NOT FOUND THEN RETURN NULL; END IF;
   r.article_id := nextval('article_article_id_seq');
-  r.name := r.name || ' (copy)';
+  r.name := r.name || ' (copy)'; r.article_func_no := NULL; r.no := NULL; r.child_number := NULL;
   INSERT INTO article SELECT r.*;
   n := r.article_id;
   PERFORM copy_article_spec(p_article, n);
@@ -803,6 +848,7 @@ BEGIN
   SELECT * INTO r FROM room WHERE id = p_room;
   IF NOT FOUND THEN RETURN NULL; END IF;
   r.id := nextval('room_id_seq'); r.level := COALESCE(p_level, r.level); r.created := now(); r.created_by := session_user; r.deleted := false;
+  r.room_func_no := NULL; r.no := NULL;
   INSERT INTO room SELECT r.*;
   n := r.id;
   INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
@@ -820,7 +866,7 @@ CREATE FUNCTION copy_standard_room(p_std integer) RETURNS integer LANGUAGE plpgs
 DECLARE n integer;
 BEGIN
   INSERT INTO standard_room (name, description, room_func_no, room_note, programmed_sqm, template_type, equipment_list_type_id, project_id)
-  SELECT name || ' (copy)', description, room_func_no, room_note, programmed_sqm, template_type, equipment_list_type_id, project_id
+  SELECT name || ' (copy)', description, NULL, room_note, programmed_sqm, template_type, equipment_list_type_id, project_id
   FROM standard_room WHERE id = p_std RETURNING id INTO n;
   INSERT INTO rfp_data_std_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
   SELECT n, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data FROM rfp_data_std_room WHERE room = p_std;
@@ -1233,6 +1279,7 @@ END $$;
 CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON room FOR EACH ROW EXECUTE FUNCTION _log_change('log_room', 'room=id');
 CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON standard_room FOR EACH ROW EXECUTE FUNCTION _log_change('log_standard_room', 'room=id');
 CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON article FOR EACH ROW EXECUTE FUNCTION _log_change('log_article', 'article_id=article_id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON article_data FOR EACH ROW EXECUTE FUNCTION _log_change('log_article', 'article_id=article_id');
 CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON article_existing_equipment FOR EACH ROW EXECUTE FUNCTION _log_change('log_existing_article', 'existing_article=id');
 CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON tdb_component FOR EACH ROW EXECUTE FUNCTION _log_change('tdb_component_log', 'component_id=id');
 CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON tdb_standard_component FOR EACH ROW EXECUTE FUNCTION _log_change('tdb_standard_component_log', 'standard_component_id=id');

@@ -784,9 +784,17 @@ CREATE TABLE log_article (
     article_id integer,
     change_list integer,
     field text,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
+    html_data text,
+    logical_data boolean,
     new_value text,
     note text,
+    numeric_data numeric,
     old_value text,
+    text_data text,
     time timestamp DEFAULT now(),
     username text DEFAULT session_user
 );

@@ -1771,7 +1771,7 @@ public class RoomManager: NewManager
     public virtual void MoveRoom(/*_n */int nRoomID, /*_n */int nLevelID)
     {
         // Only administrators with AdmRights 1 can move. The no column is reset to NULL, so the
-        // room loses its number in the new level.
+        // database gives the room a new number in the new level.
         if (nRoomID > 0 && nLevelID > 0 && this.oProject.User.AdmRights == 1)
         {
             var oQuery = new SQLQuery(this.oProject.Connection, "UPDATE room SET level=?, no=NULL WHERE id=?",

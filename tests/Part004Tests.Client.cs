@@ -18,14 +18,13 @@ namespace Galtenix.Tests
             q.Close();
         }
 
-        /// <summary>A room (function number "R" + unique) of a new top-level room level of the project.</summary>
+        /// <summary>A room of a new top-level room level of the project.</summary>
         private static Room NewRoom(Project project, string unique)
         {
             var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
             Assert.True(level.Save());
             Room room = Room.Create(level);
             room.Name = "Room " + unique;
-            room.RoomFunctionNumber = "R" + unique;
             Assert.True(room.Save());
             return room;
         }

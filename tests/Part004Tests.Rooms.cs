@@ -13,8 +13,8 @@ namespace Galtenix.Tests
         /// C4 from the shown project window's room module: the room list (given the test's level as the module's tab
         /// window gives it; the shown module cannot load a level's pages, whose area page is WPF) adds a room through
         /// its AddRoom command, which is selected and shown on the room tab window's detail page; a name chosen there
-        /// is saved by the save button; CopyRoom (count 1) lists a second room; MarkRoom marks the selected room expired
-        /// and takes it off the list.
+        /// is saved by the save button; CopyRoom (count 1) lists a second room; the two have the level's number and their
+        /// own (1, 2); MarkRoom marks the selected room expired and takes it off the list.
         /// </summary>
         [Fact]
         public void RoomListAddsRenamesCopiesAndMarksARoom()
@@ -51,6 +51,8 @@ namespace Galtenix.Tests
                 AnswerNextDialog("1");
                 list.CopyRoom();
                 Assert.Equal(2, (int)list.Items.Length);
+                Assert.Equal(level.FullNo + ".2", ((Room)__Usual.ToObject(list.Items[1])).RoomFunctionNumber);
+                Assert.Equal(level.FullNo + ".1 - Renamed " + unique, room.Label);
                 VulcanVOGUIClasses.Functions.DialogAnswer = 6;
                 list.ListView.SelectItem(1);
                 var marked = list.GetSelectedRoom();

@@ -563,6 +563,7 @@ namespace Galtenix.Tests
             excel.HeaderRowStart = 1;
             int nDataRow = excel.FillHeader(aHeader);
             Assert.Equal(2, nDataRow);
+            excel.FormatColumns(new[] { "C" }, 0, nDataRow, aData.GetLength(0)); // the first column as text, as the exports write codes
             excel.FillData(aData, nDataRow);
             excel.ShowExcel();
             foreach (string cFile in System.IO.Directory.GetFiles(cTemp, "Book*.xlsx"))
@@ -768,13 +769,15 @@ namespace Galtenix.Tests
         /// C11 article tree and search (C10 occurrences): the articles module (ArticleViewWindow, opened as ProjectWindow
         /// opens it) lists the articles of the level selected in its tree, not those of another level; the selected
         /// article's occurrences pane lists the room it is planned in; a quick search lists the matching articles under a
-        /// temporary SEARCH node, which goes when a level is selected again.
+        /// temporary SEARCH node, which goes when a level is selected again. The level's articles have numbers under
+        /// its number; a new child article its parent's and its child number; its rename in the article window that
+        /// opens is listed in the article log that window's menu opens (C23).
         /// </summary>
         [Fact]
         public void ArticleModuleListsTheArticlesOfTheSelectedLevelAndSearches()
         {
-            Project project = OpenProject("1");
-            Assert.NotNull(project);
+            AppData appData;
+            Project project = OpenProject("1", out appData);
             var manager = new global::Torvoza.Galtenix.Classes.ArticleManager(project);
             project.ArticleManager = manager;
             project.RoomManager = new global::RoomManager(project);
@@ -800,13 +803,13 @@ namespace Galtenix.Tests
             var occurrence = (RoomArticleOccurrence)room.CreateOccurrence(aArticles[1], room, project.RoomPreferencesManager.EquipmentListTypeByName("List " + unique));
             occurrence.Quantity = 2;
             Assert.True(occurrence.Save());
-            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
-            var shell = new Vulcan.VO.ShellWindow();
+            var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
-                shell.Show();
-                var view = new global::ArticleViewWindow(shell, new __Usual(project));
-                view.Show();
+                window.OnOpen();
+                window.Show();
+                window.OpenArticleViewWindow();
+                var view = (global::ArticleViewWindow)window.GetModule("ARTICLEVIEW");
                 var tree = (Vulcan.VO.TreeView)view.GetPaneClient(1).Send(new __Symbol("TreeView"));
                 var list = (global::ArticleListWindow)__Usual.ToObject(view.GetPaneClient(2));
                 Assert.True(tree.SelectItem(VulcanRTFuncs.Functions.String2Symbol("ArticleLevel" + nLevel)));
@@ -820,17 +823,29 @@ namespace Galtenix.Tests
                 Assert.True(tree.SelectItem(VulcanRTFuncs.Functions.String2Symbol("ArticleLevel" + nOther)));
                 Assert.Equal(new[] { "Table " + unique }, Names(list));
                 Assert.True(tree.GetItemAttributes(new __Symbol("SEARCH")).IsNil);
+                Assert.True(tree.SelectItem(VulcanRTFuncs.Functions.String2Symbol("ArticleLevel" + nLevel)));
+                Assert.Equal("1.1 1.2", ((Article)__Usual.ToObject(list.Items[0])).ArticleNumber + " " + ((Article)__Usual.ToObject(list.Items[1])).ArticleNumber);
+                list.ChangeSelectionTo(aArticles[1]);
+                view.ArticleMenuNewChildArticle();
+                var article = (global::ArticleWindow)FromSurface(window.Form.ActiveMdiChild);
+                Assert.Equal("1.2.1 - Chair " + unique, article.Caption);
+                ((global::Torvoza.Galtenix.GUI.ArticleCoreWindow)__Usual.ToObject(article.GetPaneClient(1))).SetArticleName("Stool " + unique);
+                Assert.True(article.Save());
+                article.ArticleMenuShowArticleLogWindow();
+                var log = (global::LogViewWindowItem)FromSurface(window.Form.ActiveMdiChild);
+                var rename = (LogRecordNew)__Usual.ToObject(log.Items[0]);
+                Assert.Equal("update - name: Chair " + unique + " > Stool " + unique, rename.What + ": " + rename.OldValue + " > " + rename.NewValue);
             }
             finally
             {
-                shell.Form.Close();
+                window.Close();
+                window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 new SQLQuery(project.Connection, "DELETE FROM article_room_quantity WHERE room_id=?", new __Array(new __Usual[] { room.ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM room_equipment_type WHERE room_id=?", new __Array(new __Usual[] { room.ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { roomLevel.ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { roomLevel.ID })).Close();
-                foreach (Article article in aArticles)
-                    new SQLQuery(project.Connection, "DELETE FROM article WHERE article_id=?", new __Array(new __Usual[] { article.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article WHERE level_id IN (?, ?)", new __Array(new __Usual[] { nLevel, nOther })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM article_func_structure WHERE level_id IN (?, ?)", new __Array(new __Usual[] { nLevel, nOther })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM equipment_list_type WHERE id=?", new __Array(new __Usual[] { nListType })).Close();
             }
@@ -862,9 +877,8 @@ namespace Galtenix.Tests
             Room room = Room.Create(level);
             room.Name = "Old " + unique;
             Assert.True(room.Save());
-            new SQLQuery(project.Connection, "UPDATE room SET room_func_no=? WHERE id=?", new __Array(new __Usual[] { "F" + unique, room.ID })).Close();
             string cFile = WriteExcelFile(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_FUNC_NO"), Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME") } },
-                new object[,] { { "NONE" + unique, "Other " + unique }, { "F" + unique, "New " + unique } });
+                new object[,] { { "NONE" + unique, "Other " + unique }, { room.RoomFunctionNumber, "New " + unique } });
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
             var shell = new Vulcan.VO.ShellWindow();
             project.ShellWindow = shell;

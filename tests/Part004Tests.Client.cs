@@ -197,49 +197,6 @@ namespace Galtenix.Tests
                 Exec(project, "DELETE FROM rfp_article_constraint WHERE id=?", nRule);
             }
         }
-        /// <summary>
-        /// C10: the shell opens the quantity window of a room (OpenRoomEquipmentWindow: RoomManager, a unique list made
-        /// as confirmed), its "new quantity" adds the article chosen in the article dialog, and Save stores it.
-        /// </summary>
-        [Fact]
-        public void QuantityWindowOpensForARoomAndAddsAQuantity()
-        {
-            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            AppData appData;
-            Project project = OpenProject("1", out appData);
-            Room room = NewRoom(project, unique);
-            var article = new Article(0, project);
-            article.Name = "Article " + unique;
-            Assert.True(article.Save());
-            Insert(project, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", "List " + unique);
-            var window = ProjectWindowBehindTheLogin(appData, project);
-            VulcanVOGUIClasses.Functions.DialogAnswer = 6;
-            try
-            {
-                var oListType = project.RoomPreferencesManager.EquipmentListTypeByName("List " + unique);
-                var quantities = ((global::RoomManager)project.RoomManager).OpenRoomArticleQuantityWindow(room, null, oListType, true);
-                Assert.NotNull(quantities);
-                var fromSurface = typeof(Vulcan.VO.GuiObject).GetMethod("FromSurface", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-                AnswerModal(() => quantities.ArticleQuantityMenuNewQuantity(), f =>
-                {
-                    var dialog = (global::DBItemChooseDialog)fromSurface.Invoke(null, new object[] { f });
-                    typeof(global::DBItemChooseDialog).GetField("aChoosenItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(dialog, new __Array(new __Usual[] { new __Usual(article) }));
-                    dialog.EndDialog(1);
-                });
-                Assert.True(quantities.Save());
-                var q = new SQLQuery(project.Connection, "SELECT quantity FROM article_room_quantity WHERE room_id=? AND article_id=?", new __Array(new __Usual[] { room.ID, article.ID }));
-                Assert.False(q.EOF);
-                Assert.Equal(1, q.FieldGetIntByName("quantity"));
-                q.Close();
-            }
-            finally
-            {
-                window.Close();
-                window.Form.Close();
-                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
-            }
-        }
     }
 }
 

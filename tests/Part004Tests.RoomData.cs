@@ -131,10 +131,11 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C10: the File menu's room equipment import (RoomEquipmentExcelImportDialog, as the shell makes it) adds the
+        /// C10: the room equipment import dialog (RoomEquipmentExcelImportDialog over the shown project window) adds the
         /// sheet's article to the room on the equipment list type the row names; the room's equipment page (the room
-        /// list's tab window) lists it, and its context menu's equipment list (1387 on that row) adds a second article
-        /// chosen in the quantity window, which the page then lists on that list type.
+        /// list's tab window) lists it; its context menu's 1387 opens the quantity window, whose tool bar adds an article
+        /// (1077) the page then lists on that list type, copies the list to a room (1213), deletes a row (1078), copies
+        /// the list back (1098) and opens the log (1082).
         /// </summary>
         [Fact]
         public void RoomEquipmentPageAddsAnArticleOnTheListTypeOfItsImportedOne()
@@ -148,14 +149,11 @@ namespace Galtenix.Tests
             room.Name = "Room " + unique;
             Assert.True(room.Save());
             new SQLQuery(project.Connection, "UPDATE room SET room_func_no=? WHERE id=?", new __Array(new __Usual[] { "F" + unique, room.ID })).Close();
-            var q = new SQLQuery(project.Connection, "INSERT INTO article (article_func_no, name) VALUES (?, ?) RETURNING article_id", new __Array(new __Usual[] { "A" + unique, "Lamp " + unique }));
-            int nArticle = q.FieldGetIntByName("article_id");
-            q.Close();
-            q = new SQLQuery(project.Connection, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", new __Array(new __Usual[] { "List " + unique }));
-            int nListType = q.FieldGetIntByName("id");
-            q.Close();
+            int nArticle = Insert(project, "INSERT INTO article (article_func_no, name) VALUES (?, ?) RETURNING article_id AS id", "A" + unique, "Lamp " + unique);
+            int nListType = Insert(project, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", "List " + unique);
             var added = new Article(0, project) { Name = "Chair " + unique };
             Assert.True(added.Save());
+            Room room2 = NewRoom(project, "2" + unique);
             string cFile = WriteExcelFile(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_FUNC_NO"), Torvoza.Galtenix.Language.Language.GetLang("LANG_ARTICLE_NO"),
                 Torvoza.Galtenix.Language.Language.GetLang("LANG_EQUIPMENT_LIST"), Torvoza.Galtenix.Language.Language.GetLang("LANG_QUANTITY") } },
                 new object[,] { { "F" + unique, "A" + unique, "List " + unique, 3 } });
@@ -183,15 +181,29 @@ namespace Galtenix.Tests
                 var menu = (global::_Menu)occurrences.ListView.ContextMenu;
                 occurrences.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
                 menu.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1387).Caption).PerformClick();
-                var fromSurface = typeof(Vulcan.VO.GuiObject).GetMethod("FromSurface", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-                var quantities = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Select(f => fromSurface.Invoke(null, new object[] { f })).OfType<global::OccurrenceListWindow>().Select(o => __Usual.ToObject(o.Owner)).OfType<global::RoomArticleQuantityWindow>().Single();
-                AnswerModal(() => quantities.ArticleQuantityMenuNewQuantity(), f =>
+                var quantities = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Select(FromSurface).OfType<global::OccurrenceListWindow>().Select(o => __Usual.ToObject(o.Owner)).OfType<global::RoomArticleQuantityWindow>().Single();
+                var bar = quantities.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.Cast<System.Windows.Forms.ToolStripItem>());
+                bar.Single(i => i.Text.EndsWith("...")).PerformClick();
+                var aDropDowns = (__Array)typeof(global::_DropDownToolBar).GetField("_aDropDownMenus", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(__Usual.ToObject(quantities.ToolBar));
+                bar = bar.Concat(aDropDowns.Cast<__Usual>().SelectMany(r => ((Vulcan.VO.Menu)__Usual.ToObject(((__Array)r).__GetElement(1))).Items.Cast<System.Windows.Forms.ToolStripItem>())).ToList();
+                // Chooses nAID; its chooser dialog is answered with oChosen.
+                Action<int, DBItem> choose = (nAID, oChosen) => AnswerModal(() => bar.First(i => i.Text == ((Vulcan.VO.Menu)__Usual.ToObject(quantities.Menu)).HyperLabel(nAID).Caption).PerformClick(), f =>
                 {
-                    var dialog = (global::DBItemChooseDialog)fromSurface.Invoke(null, new object[] { f });
-                    typeof(global::DBItemChooseDialog).GetField("aChoosenItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(dialog, new __Array(new __Usual[] { new __Usual(added) }));
+                    var dialog = (global::DBItemChooseDialog)FromSurface(f);
+                    typeof(global::DBItemChooseDialog).GetField("aChoosenItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(dialog, new __Array(new __Usual[] { new __Usual(oChosen) }));
                     dialog.EndDialog(1);
                 });
+                choose(1077, added);
                 Assert.True(quantities.Save());
+                VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+                choose(1213, room2);
+                choose(1078, null);
+                Assert.True(quantities.Save());
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_room_quantity WHERE room_id=?", room.ID));
+                choose(1098, room2);
+                Assert.Equal(2, Count(project, "SELECT count(*) AS n FROM article_room_quantity WHERE room_id=?", room.ID));
+                choose(1082, null);
+                Assert.Contains(window.Form.MdiChildren.Select(FromSurface), w => w is global::LogViewWindowItem);
                 // The page loads the room again, as the tab window's Load does when the room is shown.
                 page.LoadFromItem((AbstractRoom)list.GetSelectedRoom(), true);
                 var listed = Enumerable.Range(0, (int)occurrences.Items.Count).Select(i => (ArticleOccurrence)__Usual.ToObject(occurrences.Items.__GetElement(i))).Single(o => o.Article.ID == added.ID);
@@ -202,9 +214,10 @@ namespace Galtenix.Tests
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                foreach (string cSql in new[] { "DELETE FROM article_room_quantity WHERE room_id=?", "DELETE FROM room_equipment_type WHERE room_id=?", "DELETE FROM room WHERE id=?" })
-                    new SQLQuery(project.Connection, cSql, new __Array(new __Usual[] { room.ID })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID })).Close();
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+                foreach (string cSql in new[] { "article_room_quantity WHERE room_id", "room_equipment_type WHERE room_id", "room WHERE id" })
+                    Exec(project, "DELETE FROM " + cSql + " IN (?, ?)", room.ID, room2.ID);
+                Exec(project, "DELETE FROM room_function_structure WHERE id IN (?, ?)", level.ID, room2.Level);
                 new SQLQuery(project.Connection, "DELETE FROM article WHERE article_id IN (?, ?)", new __Array(new __Usual[] { nArticle, added.ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM equipment_list_type WHERE id=?", new __Array(new __Usual[] { nListType })).Close();
                 System.IO.File.Delete(cFile);

@@ -1,5 +1,6 @@
 extern alias Classes;
 using System;
+using System.Linq;
 using Classes::Torvoza.Galtenix.Classes;
 using Vulcan;
 using Xunit;
@@ -13,8 +14,8 @@ namespace Galtenix.Tests
         /// C4 from the shown project window's room module: the room list (given the test's level as the module's tab
         /// window gives it; the shown module cannot load a level's pages, whose area page is WPF) adds a room through
         /// its AddRoom command, which is selected and shown on the room tab window's detail page; a name chosen there
-        /// is saved by the save button; CopyRoom (count 1) lists a second room; MarkRoom marks the selected room expired
-        /// and takes it off the list.
+        /// is saved by the save button; the list's menu item "copy room" (1294, CopyRoom; count 1) lists a second room;
+        /// MarkRoom marks the selected room expired and takes it off the list.
         /// </summary>
         [Fact]
         public void RoomListAddsRenamesCopiesAndMarksARoom()
@@ -49,7 +50,9 @@ namespace Galtenix.Tests
                 Assert.Equal("Renamed " + unique, q.FieldGetStringByName("name"));
                 q.Close();
                 AnswerNextDialog("1");
-                list.CopyRoom();
+                var menu = (global::_Menu)list.ListView.ContextMenu;
+                list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                menu.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1294).Caption).PerformClick();
                 Assert.Equal(2, (int)list.Items.Length);
                 VulcanVOGUIClasses.Functions.DialogAnswer = 6;
                 list.ListView.SelectItem(1);

@@ -208,7 +208,7 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// C19: in the TIDA module opened from the project window, the folder tree's context menu makes a folder under
-        /// the tree's top item and one in that folder.
+        /// the tree's top item and one in that folder, renames that one in the tree (1282) and deletes it (1281).
         /// </summary>
         [Fact]
         public void TidaFolderTreeMenuMakesFolders()
@@ -230,6 +230,13 @@ namespace Galtenix.Tests
                 ChooseFromTreeMenu(tree, folder.StrId, 1280);
                 var sub = Assert.IsType<TdbFileFolder>(tree.GetSelectedLevelItem());
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tdb_file_folder WHERE folder_id=? AND parent_folder=?", sub.ID, nFolder));
+                ChooseFromTreeMenu(tree, sub.StrId, 1282);
+                var swfTree = (SWF.TreeView)tree.TreeView.Surface;
+                typeof(SWF.TreeView).GetMethod("OnAfterLabelEdit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(swfTree, new object[] { new SWF.NodeLabelEditEventArgs(swfTree.SelectedNode, "Renamed") });
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tdb_file_folder WHERE folder_id=? AND name='Renamed'", sub.ID));
+                ChooseFromTreeMenu(tree, sub.StrId, 1281);
+                Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM tdb_file_folder WHERE folder_id=?", sub.ID));
             }
             finally
             {

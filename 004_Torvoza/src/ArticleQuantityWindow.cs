@@ -483,13 +483,13 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
         // open.
         aOccs = OccurrenceObjects;
         cnt = Functions.ALen(aOccs);
-        // Deleted records are removed first and all others are saved in list order; the first
-        // failure stops the loop, so later records stay unsaved and the change-list log is rolled
-        // back below.
+        // Deleted records are deleted (their Save) and taken off the list first, and all others are
+        // saved in list order; the first failure stops the loop, so later records stay unsaved and
+        // the change-list log is rolled back below.
         for (uint i = 1u; i <= cnt; i++) {
             oOcc = (Occurrence)__Usual.ToObject(aOccs.__GetElement((int)i - 1));
             if (oOcc.IsDeleted) {
-                if (((DBRecordListWindowCommon)oItemsListWindow).Remove(new __Usual(oOcc))) {
+                if (oOcc.Save() && ((DBRecordListWindowCommon)oItemsListWindow).Remove(new __Usual(oOcc))) {
                     // Remove takes the record out of the live Items array, so the remaining
                     // elements shift down by one; stepping the index and the count back keeps the
                     // next record from being skipped and the loop from reading past the end.

@@ -103,6 +103,26 @@ namespace Torvoza.Galtenix.Classes
             new object[] { 1366, 3, 0, "DeleteLevelItem", "LANG_DELETE" },
             // the consignment's equipment list (ConsignationEquipmentWindow: room placement (its log: 1142 above); its 3001-3003 lie past the table)
             new object[] { 1203, 1, 0, "ChangeRoomPlacement", "LANG_CHOOSE_ROOM_FOR_NEW_PLACEMENT" },
+            // the room list's copy (enabled on one selected room), the room's log (the room list, StandardRoomToolBar)
+            new object[] { 1294, 2, 2, "CopyRoom", "LANG_COPY_ROOM" },
+            new object[] { 1055, 3, 2, "ShowRoomLogWindow", "LANG_LOG" },
+            // the article's log (ArticleWindow's tool bar; the article menu's 1056)
+            new object[] { 1056, 3, 0, "ArticleMenuShowArticleLogWindow", "LANG_LOG" },
+            // a room's equipment list (the occurrence lists' 1076), the IFC view's default (ArticleRoomOccurrenceListWindow)
+            new object[] { 1076, 3, 3, "OpenRoomArticleQuantityWindow", "LANG_EQUIPMENT_LIST" },
+            new object[] { 1353, 3, 3, "IFCHighlightArticleSpaceOccurrences", "LANG_IFC_HIGHLIGHT_ARTICLE_SPACES" },
+            // the quantity windows (Room/StdRoom/SubArticleQuantityWindow: tool bar and copy drop-down)
+            new object[] { 1077, 2, 3, "ArticleQuantityMenuNewQuantity", "LANG_ADD" },
+            new object[] { 1078, 2, 3, "ArticleQuantityMenuDeleteQuantity", "LANG_DELETE" },
+            new object[] { 1082, 3, 3, "LogMenuShowQuantityLogWindow", "LANG_LOG" },
+            new object[] { 1098, 2, 3, "CopyFrom", "LANG_COPY" },
+            new object[] { 1213, 2, 3, "CopyTo", "LANG_COPY_TO" },
+            // print (the windows' PrintReport; the tool bars' print button opens its report drop-down), the RFP's derived values (RFPWindow)
+            new object[] { 1090, 3, 0, "PrintReport", "LANG_REPORTS" },
+            new object[] { 1379, 3, 2, "EditDerivedData", "LANG_DERIVED_VALUES" },
+            // a TIDA folder's edit and delete (TdbFileFolder; TdbFolderTreeWindow)
+            new object[] { 1282, 2, 6, "RenameLevel", "LANG_EDIT" },
+            new object[] { 1281, 2, 6, "DeleteLevelItem", "LANG_DELETE" },
         };
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace Torvoza.Galtenix.Forms
     /// The tool bar of the article window (ArticleWindow): previous/next article (1092/1091),
     /// copy the specification from/to other articles (1115/1116, enabled when the user may write
     /// the article's responsibility), the yellow note (1125, pressed while it is open), the parent
-    /// article (1378, enabled when the article has one), the article log (1055) and print (1090).
+    /// article (1378, enabled when the article has one), the article log (1056) and print (1090).
     /// The items take their texts and rights from the project's actions. (oOwner, oProject, oMenu)
     /// </summary>
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
@@ -30,7 +30,7 @@ namespace Torvoza.Galtenix.Forms
         [ClipperCallingConvention(new string[] { })]
         public virtual void Populate(params __Usual[] a)
         {
-            foreach (int nAID in new int[] { 1092, 1091, 1115, 1116, 1125, 1378, 1055 })
+            foreach (int nAID in new int[] { 1092, 1091, 1115, 1116, 1125, 1378, 1056 })
             {
                 if (oMenu != null)
                     AppendItemAndRegister(nAID, oMenu);

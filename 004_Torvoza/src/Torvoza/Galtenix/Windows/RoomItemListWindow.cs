@@ -286,7 +286,7 @@ using Torvoza.Galtenix.WCF;
                     oMenu.AppendItem(1048); //'-Remove Selected From List
                 }
 
-                oMenu.AppendItem(1294);  //'--Sort
+                oMenu.AppendItem(1294);  //'--Copy room
                 oMenu.AppendItem(1125); //'--EXPAND/COLLAPSE
             }
 

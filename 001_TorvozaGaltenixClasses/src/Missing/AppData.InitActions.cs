@@ -123,6 +123,15 @@ namespace Torvoza.Galtenix.Classes
             // a TIDA folder's edit and delete (TdbFileFolder; TdbFolderTreeWindow)
             new object[] { 1282, 2, 6, "RenameLevel", "LANG_EDIT" },
             new object[] { 1281, 2, 6, "DeleteLevelItem", "LANG_DELETE" },
+            // the article tree (ArticleLevelTreeWindow; ArticleLevel, ArticleLevelTopItem): new, edit, delete a level
+            new object[] { 1054, 2, 3, "AddLevel", "LANG_NEW" },
+            new object[] { 1063, 2, 3, "RenameLevel", "LANG_RENAME_LEVEL" },
+            new object[] { 1064, 2, 3, "DeleteLevelItem", "LANG_DELETE" },
+            // an occurrence's article (the room equipment page, the tender page), the switch-article menu's new child
+            // article, the module windows' find button (SearchDropDownMenu, TdbViewWindow.MenuIdFind)
+            new object[] { 1069, 3, 3, "ArticleMenuOpenArticle", "LANG_ARTICLE" },
+            new object[] { 1373, 2, 3, "ArticleMenuNewChildArticle", "LANG_NEW_CHILD_ARTICLE" },
+            new object[] { 1292, 3, 0, "SearchAdvanced", "LANG_SEARCH" },
         };
 
         /// <summary>

@@ -290,7 +290,7 @@ using Torvoza.Galtenix.WCF;
                 oMenu.AppendItem(1125); //'--EXPAND/COLLAPSE
             }
 
-            oMenu.AppendItem(1292); //'--Help
+            oMenu.AppendItem(1292); //'--Search
             oMenu.EnableItem(1292);
 
             oMenu.AppendItem(1320); //'-Close Window

@@ -52,6 +52,8 @@ namespace Galtenix.Tests
                     rds = rds ?? fromSurface.Invoke(null, new object[] { form }) as global::RFPWindow;
                 Assert.NotNull(rds);
                 Assert.Equal(room.ID, rds.Room.ID);
+                // Its tool bar shows the derived values (1379).
+                Assert.Contains(rds.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.Cast<System.Windows.Forms.ToolStripItem>()), i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_DERIVED_VALUES"));
                 var tabs = (global::Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog)__Usual.ToObject(rds.GetPaneClient(1));
                 __Array aElements = tabs.GetFlagPage(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true);
                 ((global::GUIElement)__Usual.ToObject(aElements[0])).Value = "room value " + unique;

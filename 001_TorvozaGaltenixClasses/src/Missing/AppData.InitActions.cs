@@ -123,8 +123,8 @@ namespace Torvoza.Galtenix.Classes
             // a TIDA folder's edit and delete (TdbFileFolder; TdbFolderTreeWindow)
             new object[] { 1282, 2, 6, "RenameLevel", "LANG_EDIT" },
             new object[] { 1281, 2, 6, "DeleteLevelItem", "LANG_DELETE" },
-            // the article tree (ArticleLevelTreeWindow; ArticleLevel, ArticleLevelTopItem): new, edit, delete a level
-            new object[] { 1054, 2, 3, "AddLevel", "LANG_NEW" },
+            // the article tree (ArticleLevelTreeWindow; ArticleLevel): rename, delete a level (its new level, 1054, would
+            // stay unsaved: the tree does not complete a new level as the room tree does)
             new object[] { 1063, 2, 3, "RenameLevel", "LANG_RENAME_LEVEL" },
             new object[] { 1064, 2, 3, "DeleteLevelItem", "LANG_DELETE" },
             // an occurrence's article (the room equipment page, the tender page), the switch-article menu's new child

@@ -286,11 +286,11 @@ using Torvoza.Galtenix.WCF;
                     oMenu.AppendItem(1048); //'-Remove Selected From List
                 }
 
-                oMenu.AppendItem(1294);  //'--Sort
+                oMenu.AppendItem(1294);  //'--Copy room
                 oMenu.AppendItem(1125); //'--EXPAND/COLLAPSE
             }
 
-            oMenu.AppendItem(1292); //'--Help
+            oMenu.AppendItem(1292); //'--Search
             oMenu.EnableItem(1292);
 
             oMenu.AppendItem(1320); //'-Close Window

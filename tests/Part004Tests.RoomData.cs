@@ -150,7 +150,6 @@ namespace Galtenix.Tests
             Room room = Room.Create(level);
             room.Name = "Room " + unique;
             Assert.True(room.Save());
-            new SQLQuery(project.Connection, "UPDATE room SET room_func_no=? WHERE id=?", new __Array(new __Usual[] { "F" + unique, room.ID })).Close();
             int nArticle = Insert(project, "INSERT INTO article (article_func_no, name) VALUES (?, ?) RETURNING article_id AS id", "A" + unique, "Lamp " + unique);
             int nListType = Insert(project, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", "List " + unique);
             var added = new Article(0, project) { Name = "Chair " + unique };
@@ -158,7 +157,7 @@ namespace Galtenix.Tests
             Room room2 = NewRoom(project, "2" + unique);
             string cFile = WriteExcelFile(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_FUNC_NO"), Torvoza.Galtenix.Language.Language.GetLang("LANG_ARTICLE_NO"),
                 Torvoza.Galtenix.Language.Language.GetLang("LANG_EQUIPMENT_LIST"), Torvoza.Galtenix.Language.Language.GetLang("LANG_QUANTITY") } },
-                new object[,] { { "F" + unique, "A" + unique, "List " + unique, 3 } });
+                new object[,] { { room.RoomFunctionNumber, "A" + unique, "List " + unique, 3 } });
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
@@ -168,7 +167,7 @@ namespace Galtenix.Tests
                 Assert.True(dialog.DoActions());
                 window.OpenRoomViewWindow();
                 var list = ((global::RoomViewWindow)window.GetModule("ROOMVIEW")).RoomListWindow;
-                list.Search(unique);
+                list.Search(room.Name);
                 Assert.NotEqual(IntPtr.Zero, list.ListView.Surface.Handle);
                 list.ListView.SelectItem(1);
                 list.EditRoom();

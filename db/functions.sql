@@ -566,6 +566,24 @@ LANGUAGE sql STABLE AS $$
           WHEN 'article-only-room' THEN q.article_id = p_id
           WHEN 'all-only-room' THEN true
           ELSE false END
+  UNION ALL
+  -- a room's standard or derived list (room_equipment_type 2, 3) is its standard room's rows
+  SELECT s.quantity_id, s.quantity_id, s.quantity_id, ret.room_id, s.article_id, s.equipment_list_type_id,
+         s.quantity::numeric, s.quantity::numeric, NULL::numeric, s.priority, s.owner,
+         NULL::integer, NULL::numeric, NULL::numeric, NULL::integer, NULL::numeric, NULL::numeric, NULL::integer,
+         NULL::numeric, NULL::numeric, 0::bigint, 0::bigint, 0::bigint, 0::numeric,
+         COALESCE(s.quantity, 0) * a.price, COALESCE(s.quantity, 0)::numeric,
+         ret.room_id, NULL::integer, NULL::integer, NULL::integer, NULL::integer,
+         'article_std_room_quantity'::text, NULL::integer, NULL::integer, NULL::integer,
+         false, false, s.comment, (SELECT count(*) FROM article_sub_article x WHERE x.parent_id = s.article_id)::integer,
+         NULL::numeric, s.quantity::numeric, NULL::numeric
+  FROM room_equipment_type ret
+  JOIN article_std_room_quantity s ON s.room_id = ret.standard_room_id AND s.equipment_list_type_id = ret.equipment_list_type_id
+  JOIN room r ON r.id = ret.room_id
+  JOIN room_function_structure f ON f.id = r.level
+  JOIN article a ON a.article_id = s.article_id
+  WHERE ret.type IN (2, 3) AND p_mode IN ('room', 'room-with-moved') AND ret.room_id = p_id
+    AND (p_project IS NULL OR f.project_id = p_project) AND (p_list IS NULL OR s.equipment_list_type_id = p_list)
 $$;
 -- without a list type: mode, id, project
 CREATE FUNCTION purchase_occurrence(p_mode text, p_id integer, p_project integer)

@@ -6,7 +6,9 @@ using Vulcan.VO;
 #endregion
 [System.Runtime.InteropServices.StructLayoutAttribute(System.Runtime.InteropServices.LayoutKind.Auto, CharSet=System.Runtime.InteropServices.CharSet.Auto)]
 public class StandardRoomSurfaceFlatWindow : SurfaceTreatmentFlatWindow{
-	public StandardRoomSurfaceFlatWindow(Window oOwner, Torvoza.Galtenix.Classes.Project oProject) : base(oOwner, oProject){}
+	public StandardRoomSurfaceFlatWindow(Window oOwner, Torvoza.Galtenix.Classes.Project oProject) : base(oOwner, oProject){
+		oFieldDataManager = new Torvoza.Galtenix.Classes.StdRoomSurfaceTreatmentFieldDataManager(oProject);
+	}
 	/// <summary>
 	/// Rights of 3 or more make the window read-only, so the remove and add buttons are switched
 	/// off before the base load draws the controls.

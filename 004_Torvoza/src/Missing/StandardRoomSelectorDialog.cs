@@ -5,8 +5,8 @@ using Vulcan.VO;
 
 /// <summary>
 /// Picks standard rooms (standard_room rows without a template type; columns number, name, id):
-/// only those of the given equipment list types (their equipment_list_type_id) when
-/// aEquipmentListTypes is given, only those with requirement (RFP) data when lRfp, only those
+/// only those with equipment of the given equipment list types when aEquipmentListTypes is
+/// given, only those with requirement (RFP) data when lRfp, only those
 /// with surface treatment data when lRst. GetSelectedItem is the chosen row (GetText(#ID) its id),
 /// GetSelectedItemsString the numbers of the chosen (checked) rows. The callers' first two
 /// logicals (report options, equipment copy) leave the list as it is here: what they select is
@@ -21,7 +21,7 @@ public class StandardRoomSelectorDialog : ListSelectorDialog
         List<__Usual> aParams = new List<__Usual>();
         if (aEquipmentListTypes != null && aEquipmentListTypes.Count > 0)
         {
-            cSQL += " AND s.equipment_list_type_id IN (" + string.Join(",", aEquipmentListTypes.ConvertAll(o => "?")) + ")";
+            cSQL += " AND EXISTS (SELECT 1 FROM article_std_room_quantity q WHERE q.room_id = s.id AND q.equipment_list_type_id IN (" + string.Join(",", aEquipmentListTypes.ConvertAll(o => "?")) + "))";
             foreach (EquipmentListType oListType in aEquipmentListTypes)
                 aParams.Add(oListType.Id);
         }

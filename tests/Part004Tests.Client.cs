@@ -60,6 +60,107 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
+        /// C8 from the shown project window: a template added in the standard room module gets a requirement and a finish
+        /// (its data sheet and surface treatment window) and equipment (its equipment list's new quantity); the room list's
+        /// menus give a room that template (requirements 1036, surface treatment 1168, the list type's "Create standard",
+        /// each choosing it in the standard room chooser), and the room has all three. The template's dependent rooms
+        /// (DependentRFPListWindow) list the room; its requirements menu then offers "derived", not "standard", and
+        /// (confirmed) makes them derived.
+        /// </summary>
+        [Fact]
+        public void RoomTakesATemplatesRequirementsFinishesAndEquipment()
+        {
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8), cFlag = "T" + unique;
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            Room room = NewRoom(project, unique);
+            foreach (string k in new[] { "rfp", "room_surface_treatment" })
+            {
+                Exec(project, "INSERT INTO " + k + "_flag (flag_no, name, flag_position) VALUES (?,'Flag',1)", cFlag);
+                Exec(project, "INSERT INTO " + k + "_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", cFlag);
+                Exec(project, "INSERT INTO " + k + "_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1','1','Element',1)", cFlag);
+                Exec(project, "INSERT INTO " + k + "_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Field','C',1)", cFlag);
+            }
+            var article = new Article(0, project) { Name = "Article " + unique };
+            Assert.True(article.Save());
+            Insert(project, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", "List " + unique);
+            appData.InvalidateRFPWindowCache();
+            appData.InvalidateRoomSurfaceTreatmentWindowCache();
+            var window = ProjectWindowBehindTheLogin(appData, project);
+            VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+            try
+            {
+                window.Show();
+                window.OnOpen();
+                var oListType = project.RoomPreferencesManager.EquipmentListTypeByName("List " + unique);
+                window.OpenStandardRoomWindow();
+                var module = (global::StandardRoomWindow)window.GetModule("STANDARDROOM");
+                module.AddStandardRoom();
+                var template = (StandardRoom)((global::StandardRoomSelectorWindow)__Usual.ToObject(module.GetPaneClient(3))).GetSelectedDBRecord();
+                module.EditRFP();
+                var rds = (global::RoomDynamicTabWindow)FromSurface(window.Form.ActiveMdiChild);
+                ((global::GUIElement)__Usual.ToObject(((global::Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog)__Usual.ToObject(rds.GetPaneClient(1))).GetFlagPage(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value = "Need " + unique;
+                Assert.True(rds.Save());
+                module.EditRoomSurfaceTreatment();
+                var finishes = (global::SurfaceTreatmentWindow)FromSurface(window.Form.ActiveMdiChild);
+                ((global::GUIElement)__Usual.ToObject(((global::FlatFlagWindow)__Usual.ToObject(finishes.GetPaneClient(2)))._GetSubWinForFlag(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value = "Oak " + unique;
+                Assert.True(finishes.Save());
+                module.OpenRoomArticleQuantityWindow(oListType);
+                var quantities = (GalteNix.AbstractRoomArticleQuantityWindow)FromSurface(window.Form.ActiveMdiChild);
+                AnswerModal(() => quantities.ArticleQuantityMenuNewQuantity(), f =>
+                {
+                    var dialog = (global::DBItemChooseDialog)FromSurface(f);
+                    typeof(global::DBItemChooseDialog).GetField("aChoosenItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(dialog, new __Array(new __Usual[] { new __Usual(article) }));
+                    dialog.EndDialog(1);
+                });
+                Assert.True(quantities.Save());
+                window.OpenRoomViewWindow();
+                var list = ((global::RoomViewWindow)window.GetModule("ROOMVIEW")).RoomListWindow;
+                list.Search(unique);
+                list.ListView.SelectItem(1);
+                var menu = (global::_Menu)list.ListView.ContextMenu;
+                // Item nItem of the room menu's sub menu cCaption, as the menu and then the sub menu open.
+                Func<string, int, SWF.ToolStripItem> fnItem = (cCaption, nItem) =>
+                {
+                    list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                    var sub = menu.Items.OfType<SWF.ToolStripMenuItem>().Single(i => i.Text == cCaption);
+                    sub.DropDown.Show(0, 0);
+                    sub.DropDown.Close();
+                    return sub.DropDownItems[nItem];
+                };
+                string cRfp = Torvoza.Galtenix.Language.Language.GetLang("LANG_RFP");
+                foreach (string cMenu in new[] { cRfp, Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_SURFACE_TREATMENT"), oListType.Name })
+                {
+                    WhenDialogOpens(f =>
+                    {
+                        AllControls(f).OfType<SWF.ListView>().Single().Items.Cast<SWF.ListViewItem>().Single(r => r.SubItems[2].Text == template.ID.ToString()).Selected = true;
+                        AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                    });
+                    fnItem(cMenu, 1).PerformClick();
+                }
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM get_rfp2(?) WHERE text_data=?", room.ID, "Need " + unique));
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM get_room_surface_treatment(?) WHERE text_data=?", room.ID, "Oak " + unique));
+                Assert.Equal(article.ID, ((ArticleOccurrence)__Usual.ToObject(room.GetArticleOccurrences(true, null, oListType)[0])).Article.ID);
+                var dependents = new global::DependentRFPListWindow(new __Usual(window), new __Usual(project));
+                dependents.ChangeRoom(template);
+                Assert.Equal(room.ID, ((Room)__Usual.ToObject(dependents.Items.Cast<__Usual>().Single())).ID);
+                Assert.False(fnItem(cRfp, 1).Enabled);
+                fnItem(cRfp, 2).PerformClick();
+                Assert.Equal(3, Count(project, "SELECT rfp_type AS n FROM room WHERE id=?", room.ID));
+            }
+            finally
+            {
+                window.Close();
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+                foreach (string k in new[] { "rfp", "room_surface_treatment" })
+                    foreach (string t in new[] { "_field", "_group_element", "_group", "_flag" })
+                        Exec(project, "DELETE FROM " + k + t + " WHERE flag_no=?", cFlag);
+            }
+        }
+
+        /// <summary>
         /// C9: a room's finishes, changed in the surface treatment window that the shown room list's "Open..." drop-down
         /// opens (1166, EditRoomSurfaceTreatment) and saved with its tool bar, are shown again when the window opens anew.
         /// </summary>
@@ -238,107 +339,6 @@ namespace Galtenix.Tests
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
-            }
-        }
-
-        /// <summary>
-        /// C8 from the shown project window: a template added in the standard room module gets a requirement and a finish
-        /// (its data sheet and surface treatment window) and equipment (its equipment list's new quantity); the room list's
-        /// menus give a room that template (requirements 1036, surface treatment 1168, the list type's "Create standard",
-        /// each choosing it in the standard room chooser), and the room has all three. The template's dependent rooms
-        /// (DependentRFPListWindow) list the room; its requirements menu then offers "derived", not "standard", and
-        /// (confirmed) makes them derived.
-        /// </summary>
-        [Fact]
-        public void RoomTakesATemplatesRequirementsFinishesAndEquipment()
-        {
-            string unique = Guid.NewGuid().ToString("N").Substring(0, 8), cFlag = "T" + unique;
-            AppData appData;
-            Project project = OpenProject("1", out appData);
-            Room room = NewRoom(project, unique);
-            foreach (string k in new[] { "rfp", "room_surface_treatment" })
-            {
-                Exec(project, "INSERT INTO " + k + "_flag (flag_no, name, flag_position) VALUES (?,'Flag',1)", cFlag);
-                Exec(project, "INSERT INTO " + k + "_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", cFlag);
-                Exec(project, "INSERT INTO " + k + "_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1','1','Element',1)", cFlag);
-                Exec(project, "INSERT INTO " + k + "_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Field','C',1)", cFlag);
-            }
-            var article = new Article(0, project) { Name = "Article " + unique };
-            Assert.True(article.Save());
-            Insert(project, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", "List " + unique);
-            appData.InvalidateRFPWindowCache();
-            appData.InvalidateRoomSurfaceTreatmentWindowCache();
-            var window = ProjectWindowBehindTheLogin(appData, project);
-            VulcanVOGUIClasses.Functions.DialogAnswer = 6;
-            try
-            {
-                window.Show();
-                window.OnOpen();
-                var oListType = project.RoomPreferencesManager.EquipmentListTypeByName("List " + unique);
-                window.OpenStandardRoomWindow();
-                var module = (global::StandardRoomWindow)window.GetModule("STANDARDROOM");
-                module.AddStandardRoom();
-                var template = (StandardRoom)((global::StandardRoomSelectorWindow)__Usual.ToObject(module.GetPaneClient(3))).GetSelectedDBRecord();
-                module.EditRFP();
-                var rds = (global::RoomDynamicTabWindow)FromSurface(window.Form.ActiveMdiChild);
-                ((global::GUIElement)__Usual.ToObject(((global::Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog)__Usual.ToObject(rds.GetPaneClient(1))).GetFlagPage(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value = "Need " + unique;
-                Assert.True(rds.Save());
-                module.EditRoomSurfaceTreatment();
-                var finishes = (global::SurfaceTreatmentWindow)FromSurface(window.Form.ActiveMdiChild);
-                ((global::GUIElement)__Usual.ToObject(((global::FlatFlagWindow)__Usual.ToObject(finishes.GetPaneClient(2)))._GetSubWinForFlag(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value = "Oak " + unique;
-                Assert.True(finishes.Save());
-                module.OpenRoomArticleQuantityWindow(oListType);
-                var quantities = (GalteNix.AbstractRoomArticleQuantityWindow)FromSurface(window.Form.ActiveMdiChild);
-                AnswerModal(() => quantities.ArticleQuantityMenuNewQuantity(), f =>
-                {
-                    var dialog = (global::DBItemChooseDialog)FromSurface(f);
-                    typeof(global::DBItemChooseDialog).GetField("aChoosenItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(dialog, new __Array(new __Usual[] { new __Usual(article) }));
-                    dialog.EndDialog(1);
-                });
-                Assert.True(quantities.Save());
-                window.OpenRoomViewWindow();
-                var list = ((global::RoomViewWindow)window.GetModule("ROOMVIEW")).RoomListWindow;
-                list.Search(unique);
-                list.ListView.SelectItem(1);
-                var menu = (global::_Menu)list.ListView.ContextMenu;
-                // Item nItem of the room menu's sub menu cCaption, as the menu and then the sub menu open.
-                Func<string, int, SWF.ToolStripItem> fnItem = (cCaption, nItem) =>
-                {
-                    list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
-                    var sub = menu.Items.OfType<SWF.ToolStripMenuItem>().Single(i => i.Text == cCaption);
-                    sub.DropDown.Show(0, 0);
-                    sub.DropDown.Close();
-                    return sub.DropDownItems[nItem];
-                };
-                string cRfp = Torvoza.Galtenix.Language.Language.GetLang("LANG_RFP");
-                foreach (string cMenu in new[] { cRfp, Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_SURFACE_TREATMENT"), oListType.Name })
-                {
-                    WhenDialogOpens(f =>
-                    {
-                        AllControls(f).OfType<SWF.ListView>().Single().Items.Cast<SWF.ListViewItem>().Single(r => r.SubItems[2].Text == template.ID.ToString()).Selected = true;
-                        AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
-                    });
-                    fnItem(cMenu, 1).PerformClick();
-                }
-                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM get_rfp2(?) WHERE text_data=?", room.ID, "Need " + unique));
-                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM get_room_surface_treatment(?) WHERE text_data=?", room.ID, "Oak " + unique));
-                Assert.Equal(article.ID, ((ArticleOccurrence)__Usual.ToObject(room.GetArticleOccurrences(true, null, oListType)[0])).Article.ID);
-                var dependents = new global::DependentRFPListWindow(new __Usual(window), new __Usual(project));
-                dependents.ChangeRoom(template);
-                Assert.Equal(room.ID, ((Room)__Usual.ToObject(dependents.Items.Cast<__Usual>().Single())).ID);
-                Assert.False(fnItem(cRfp, 1).Enabled);
-                fnItem(cRfp, 2).PerformClick();
-                Assert.Equal(3, Count(project, "SELECT rfp_type AS n FROM room WHERE id=?", room.ID));
-            }
-            finally
-            {
-                window.Close();
-                window.Form.Close();
-                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
-                foreach (string k in new[] { "rfp", "room_surface_treatment" })
-                    foreach (string t in new[] { "_field", "_group_element", "_group", "_flag" })
-                        Exec(project, "DELETE FROM " + k + t + " WHERE flag_no=?", cFlag);
             }
         }
     }

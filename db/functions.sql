@@ -566,6 +566,38 @@ LANGUAGE sql STABLE AS $$
           WHEN 'article-only-room' THEN q.article_id = p_id
           WHEN 'all-only-room' THEN true
           ELSE false END
+  UNION ALL
+  -- an occurrence made in an agreement (AgreementOccurrence.Save: an occurrence_id of its own from
+  -- purchase_occurrence_occurrence_id_seq, no room quantity row, not tendered)
+  SELECT ag.occurrence_id, NULL, ag.occurrence_id, ag.room_id, oa.article_id, NULL,
+         NULL, NULL, NULL, NULL, ag.owner,
+         ag.tender_id, NULL, NULL,
+         ag.agreement_id, ag.quantity::numeric, ag.quantity_option::numeric, ag.offered_article_id,
+         (SELECT sum(quantity) FROM addition_order_occurrence x WHERE x.occurrence_id = ag.occurrence_id)::numeric,
+         (SELECT sum(quantity) FROM order_occurrence x WHERE x.occurrence_id = ag.occurrence_id)::numeric,
+         (SELECT count(*) FROM order_occurrence x WHERE x.occurrence_id = ag.occurrence_id),
+         (SELECT count(*) FROM consignation_equipment x WHERE x.occurrence_id = ag.occurrence_id),
+         (SELECT count(*) FROM article_individual x WHERE x.occurrence_id = ag.occurrence_id),
+         (SELECT count(*) FROM consignation_equipment x WHERE x.occurrence_id = ag.occurrence_id AND x.received IS NOT NULL)::numeric,
+         NULL, NULL, NULL, NULL, ag.room_id,
+         (SELECT max(x.room_id) FROM order_occurrence x WHERE x.occurrence_id = ag.occurrence_id),
+         (SELECT max(x.room_id) FROM addition_order_occurrence x WHERE x.occurrence_id = ag.occurrence_id),
+         'agreement_occurrence'::text, NULL, NULL, NULL, true, false, NULL, NULL, NULL, NULL, NULL
+  FROM agreement_occurrence ag
+  JOIN offered_article oa ON oa.offered_article_id = ag.offered_article_id
+  JOIN room r ON r.id = ag.room_id
+  JOIN room_function_structure f ON f.id = r.level
+  WHERE NOT EXISTS (SELECT 1 FROM article_room_quantity q WHERE q.quantity_id = ag.occurrence_id)
+    AND (p_project IS NULL OR f.project_id = p_project) AND p_list IS NULL
+    AND (r.deleted IS NOT TRUE OR p_mode = 'room-with-moved')
+    AND CASE p_mode
+          WHEN 'room' THEN ag.room_id = p_id
+          WHEN 'room-with-moved' THEN ag.room_id = p_id
+          WHEN 'agreement' THEN ag.agreement_id = p_id
+          WHEN 'order' THEN EXISTS (SELECT 1 FROM order_occurrence o WHERE o.occurrence_id = ag.occurrence_id AND o.order_id = p_id)
+          WHEN 'article-only-room' THEN oa.article_id = p_id
+          WHEN 'all-only-room' THEN true
+          ELSE false END
 $$;
 -- without a list type: mode, id, project
 CREATE FUNCTION purchase_occurrence(p_mode text, p_id integer, p_project integer)
@@ -631,7 +663,8 @@ CREATE FUNCTION create_agreement_individuals(p_oa integer, p_agreement integer, 
   SELECT _create_individuals(p_oa, p_tender, 'agreement_occurrence|agreement_id = ($3)[1]', ARRAY[p_agreement])
 $$;
 CREATE FUNCTION create_order_individuals(p_oa integer, p_order integer, p_agreement integer, p_tender integer) RETURNS integer LANGUAGE sql AS $$
-  SELECT _create_individuals(p_oa, p_tender, 'order_occurrence|order_id = ($3)[1] AND agreement_id = ($3)[2]', ARRAY[p_order, p_agreement])
+  -- an order occurrence's offered article is its agreement occurrence's (OrderOccurrenceAccumulatedToInclude.Save copies the rest)
+  SELECT _create_individuals(p_oa, p_tender, '(SELECT o.occurrence_id, o.quantity, o.owner, o.order_id, o.agreement_id, o.tender_id, a.offered_article_id FROM order_occurrence o JOIN agreement_occurrence a USING (occurrence_id, agreement_id)) x|order_id = ($3)[1] AND agreement_id = ($3)[2]', ARRAY[p_order, p_agreement])
 $$;
 CREATE FUNCTION create_addition_order_individuals(p_oa integer, p_order integer, p_agreement integer, p_tender integer) RETURNS integer LANGUAGE sql AS $$
   SELECT _create_individuals(p_oa, p_tender, 'addition_order_occurrence|order_id = ($3)[1] AND agreement_id = ($3)[2]', ARRAY[p_order, p_agreement])

@@ -2555,8 +2555,10 @@ CREATE TABLE zone_type (
 ALTER SEQUENCE article_tender_structure_level_id_seq RENAME TO article_tender_structure_id_seq;
 ALTER SEQUENCE article_func_structure_level_id_seq RENAME TO article_func_structure_id_seq;
 ALTER SEQUENCE article_room_quantity_quantity_id_seq RENAME TO article_room_quantity_seq;
--- the id of an occurrence made in an agreement or an addition order (AgreementOccurrence.Save, AdditionOrderOccurrence.Save)
+-- the id of an occurrence made in an agreement or an addition order (AgreementOccurrence.Save, AdditionOrderOccurrence.Save);
+-- the room occurrences take theirs from it too, so that purchase_occurrence's occurrence_id names one occurrence
 CREATE SEQUENCE purchase_occurrence_occurrence_id_seq;
+ALTER TABLE article_room_quantity ALTER quantity_id SET DEFAULT nextval('purchase_occurrence_occurrence_id_seq');
 
 -- ---------------------------------------------------------------------------------------------
 -- ifccfg: named IFC configurations (002 IfcConfiguration; 003 IfcConfigurationManager and EDM

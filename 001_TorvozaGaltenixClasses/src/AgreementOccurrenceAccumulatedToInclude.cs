@@ -14,9 +14,11 @@ namespace Torvoza.Galtenix.Classes
 
         protected Vulcan.__Array aRoomOccurrences;
 
+        /// <summary>The room starts as included as its article (Agreement.OccurrencesToAgreement includes the article first).</summary>
         public virtual void AddRoomOccurrence(AgreementOccurrenceForPurchase oAOR)
         {
             VulcanRTFuncs.Functions.AAdd(aRoomOccurrences, Vulcan.__Usual.op_Implicit((object)oAOR));
+            oAOR.SetInclude(lInclude);
         }
 
         public virtual Vulcan.__Array AlternativeChildren

@@ -403,6 +403,7 @@ namespace Torvoza.Galtenix.Classes
         public OrderOccurrenceAccumulatedToInclude(params Vulcan.__Usual[] a)
             : base((DBItem)Vulcan.__Usual.ToObject(a[0]), (DBItem)Vulcan.__Usual.ToObject(a[1]), (Project)Vulcan.__Usual.ToObject(a[2]))
         {
+            aOccurrences = new Vulcan.__Array(new Vulcan.__Usual[0]);
         }
 
         protected Vulcan.__Array aOccurrences;

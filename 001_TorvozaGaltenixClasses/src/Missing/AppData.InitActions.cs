@@ -76,6 +76,18 @@ namespace Torvoza.Galtenix.Classes
             new object[] { 1402, 3, 4, "OpenTenderArticle", "LANG_TENDER_ARTICLE" },
             // the tender's article list (TenderMainAOWin: add articles of rooms, enabled while the tender is not locked)
             new object[] { 1207, 2, 4, "AddMenuCommand", "LANG_ADD" },
+            // the tender page's export of its articles for the suppliers (TenderMainAOWin, always enabled)
+            new object[] { 1265, 3, 4, "ExportArticlesToExcel", "LANG_EXPORT_TO_EXCEL" },
+            // the agreement's and the order's article lists (AgreementArticleAggregatedOccurrenceWindow, OrderAOWin and
+            // their addition order kinds, AdditionOrderOIRWin): the specification (OrderAOWin's default), open (needs a
+            // selection), add the chosen occurrences (agreement 1204, order 1205), a new occurrence (AddOccurrence; the
+            // agreement's and 1204 are disabled while it is locked), the addition order room list's default (properties)
+            new object[] { 1283, 3, 4, "OpenOfferedArticleSpesification", "LANG_SPESIFICATION" },
+            new object[] { 1151, 3, 4, "DoOpenMenuCommand", "LANG_OPEN" },
+            new object[] { 1204, 2, 4, "AddMenuCommand", "LANG_ADD" },
+            new object[] { 1205, 2, 4, "AddMenuCommand", "LANG_ADD" },
+            new object[] { 1206, 2, 4, "AddOccurrence", "LANG_NEW" },
+            new object[] { 1246, 2, 4, "PropertiesMenuCommand", "LANG_PROPERTIES" },
             // the level trees' context menus (LevelItem.ContextMenuAIDs; AbstractLevelItemTreeWindow sends a command
             // the tree window lacks to the module window holding it)
             // the room tree (RoomLevelTreeWindow; RoomLevel, RoomLevelTopItem)

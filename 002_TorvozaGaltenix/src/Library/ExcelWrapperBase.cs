@@ -424,20 +424,21 @@ namespace Torvoza.Galtenix.Library
             if (this.worksheet != null)
             {
                 // References are released from the innermost object outward: sheet, then
-                // workbooks, then the application.
-                Marshal.ReleaseComObject(this.worksheet);
+                // workbooks, then the application. Only COM objects have references to release
+                // (the Excel stand-in's objects are plain .NET objects).
+                if (Marshal.IsComObject(this.worksheet)) Marshal.ReleaseComObject(this.worksheet);
                 this.worksheet = null;
             }
 
             if (this.workbooks != null)
             {
-                Marshal.ReleaseComObject(this.workbooks);
+                if (Marshal.IsComObject(this.workbooks)) Marshal.ReleaseComObject(this.workbooks);
                 this.workbooks = null;
             }
 
             if (this.excelApp != null)
             {
-                Marshal.ReleaseComObject(this.excelApp);
+                if (Marshal.IsComObject(this.excelApp)) Marshal.ReleaseComObject(this.excelApp);
                 this.excelApp = null;
             }
         }

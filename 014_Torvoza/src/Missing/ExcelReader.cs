@@ -59,7 +59,7 @@ public class ExcelReader
         }
         foreach (object oCell in aCells)
         {
-            VulcanRTFuncs.Functions.AAdd(aRow, oCell == null ? __Usual._NIL : (__Usual)oCell);
+            VulcanRTFuncs.Functions.AAdd(aRow, oCell == null ? __Usual._NIL : new __Usual(oCell));
         }
         return aRow;
     }

@@ -95,13 +95,15 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C15/C16, offer to order in the shown purchase module: the tender page's export (1265) writes the tender's
-        /// articles for the suppliers; the supplier's file, priced, dropped on the page of the offer (made in the tree)
-        /// fills it; the agreement page's add (1204) takes the offered articles' tendered occurrences, the order page's
-        /// add (1205) orders them, and its individuals page makes one individual per ordered piece.
+        /// C14–C17, offer to consignment in the shown purchase module: the tender page lists its articles (the chosen
+        /// one's room below) and exports them for the suppliers (1265); the supplier's file, priced, dropped on the page
+        /// of the offer (made in the tree) fills it, a row's tender article (1402) opens its evaluation page; the
+        /// agreement page's add (1204) takes the offered articles' tendered occurrences, the order page's add (1205)
+        /// orders them, its individuals page makes one individual per ordered piece; the locked order's consignment
+        /// page (the shell's consignment module) sets an article's equipment received through its status menu.
         /// </summary>
         [Fact]
-        public void PurchaseModuleTakesTheSuppliersFileToTheOrdersIndividuals()
+        public void PurchaseModuleTakesTheSuppliersFileOnToTheConsignment()
         {
             AppData appData;
             Project project = OpenProject("1", out appData);
@@ -117,6 +119,7 @@ namespace Galtenix.Tests
                 Insert(project, "INSERT INTO tender_occurrence (occurrence_id, tender_id, room_id, quantity, quantity_option) VALUES (?, ?, ?, ?, 0) RETURNING id", nOccurrence, nTender, room.ID, i);
             }
             int nSupplier = Insert(project, "INSERT INTO supplier (name) VALUES (?) RETURNING supplier_id AS id", "Supplier " + unique);
+            int nStatus = Insert(project, "INSERT INTO consignation_equipment_status_option (position, status) VALUES (1, ?) RETURNING id", "Delivered " + unique);
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
@@ -126,7 +129,12 @@ namespace Galtenix.Tests
                 var tree = view.TreeWindow;
                 Assert.NotEqual(IntPtr.Zero, tree.TreeView.Surface.Handle);
                 Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nTender)));
-                var tenderPage = ((global::TenderOccurrenceSplitWindow)view.TabWindow.OccurrenceSplitWindow).ArticleWin;
+                var tenderSplit = (global::TenderOccurrenceSplitWindow)view.TabWindow.OccurrenceSplitWindow;
+                var tenderPage = tenderSplit.ArticleWin;
+                Assert.NotEqual(IntPtr.Zero, tenderPage.ListView.Surface.Handle);
+                tenderPage.ListView.SelectItem(2);
+                Assert.Equal(2, (int)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(tenderPage.Items[1]), "Quantity"));
+                Assert.Equal(room.ID, ((DBRecord)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(Assert.Single(tenderSplit.OccurrenceWin.Items)), "Room"))).ID);
                 // The export asks for a template (No: a new workbook), which the Excel stand-in saves in the temp folder.
                 var aBefore = System.IO.Directory.GetFiles(System.IO.Path.GetTempPath(), "Book*.xlsx");
                 VulcanVOGUIClasses.Functions.DialogAnswer = 7;
@@ -146,6 +154,16 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.DialogAnswer = 6;
                 offers.Drop(new Vulcan.VO.DragEvent(new[] { book.FullName }));
                 Assert.Equal(new[] { 8.0, 9.0 }, offers.Items.Cast<__Usual>().Select(u => (double)((OfferedArticle)__Usual.ToObject(u)).Price));
+                var offered = (OfferedArticle)__Usual.ToObject(offers.Items[0]);
+                Assert.Equal("A" + unique + "1", offered.TenderArticleNumber);
+                Assert.NotEqual(IntPtr.Zero, offers.ListView.Surface.Handle);
+                offers.ListView.SelectItem(1);
+                ChooseFromListMenu(offers, 1402);
+                var evaluation = SWF.Application.OpenForms.Cast<SWF.Form>().ToArray().SelectMany(f => new[] { f }.Concat(AllControls(f))).Where(c => !c.IsDisposed)
+                    .Select(c => VulcanVOGUIClasses.Functions.__WCGetControlByHandle((int)c.Handle)).OfType<global::TenderArticleOfferedArticlesEvaluationWindow>().First();
+                var evaluated = (OfferedArticle)__Usual.ToObject(Assert.Single(evaluation.OfferedArticleWindow.Items));
+                Assert.Equal(offered.ID, evaluated.ID);
+                Assert.Same(evaluated, Assert.IsType<global::OfferedArticleEvaluationMatrixWindow>(evaluation.EvaluationWindow).Item);
                 ChooseFromTreeMenu(tree, tree.GetSelectedLevelItem().StrId, 1159);
                 var agreement = tree.GetSelectedLevelItem();
                 var agreementPage = ((Torvoza.Galtenix.Modules.Purchase.AgreementArticleSplitWindow)view.TabWindow.OccurrenceSplitWindow).ArticleWin;
@@ -165,6 +183,30 @@ namespace Galtenix.Tests
                 individuals.ListView.SelectItem(2);
                 ((global::AggregatedIndividualWindow)individuals).GenerateIndividuals();
                 Assert.Equal(2, Insert(project, "SELECT count(*) AS id FROM article_individual i JOIN article_room_quantity q ON q.quantity_id = i.occurrence_id WHERE q.room_id=?", room.ID));
+                // The order locked (as its sending does), the shell's consignment entry (clicked as its click event: the
+                // shell is not shown) lists it; on its page the first article's equipment gets a status from its menu.
+                Sql(project, "UPDATE tender_order SET locked=true WHERE order_id=?", order.ID);
+                var button = AllControls(window.Form).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_CONSIGNATION"));
+                typeof(SWF.Button).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
+                var consignation = (global::ConsignationViewWindow)window.GetModule("CONSIGNATION");
+                var orders = consignation.OrderWindow;
+                Assert.NotEqual(IntPtr.Zero, orders.ListView.Surface.Handle);
+                orders.ListView.SelectItem(1 + orders.Items.Cast<__Usual>().ToList().FindIndex(u => ((Order)__Usual.ToObject(u)).ID == order.ID));
+                var split = consignation.TabWindow.OccurrenceSplitWindow;
+                var articles = (global::ConsignationArticleWindow)__Usual.ToObject(split.GetPaneClient(1));
+                var equipment = (global::Torvoza.Galtenix.Classes.ConsignationEquipmentWindow)__Usual.ToObject(split.GetPaneClient(2));
+                Assert.NotEqual(IntPtr.Zero, articles.ListView.Surface.Handle);
+                Assert.NotEqual(IntPtr.Zero, equipment.ListView.Surface.Handle);
+                Assert.Equal(offered.ID, ((ConsignationOrderEquipmentAccumulated)__Usual.ToObject(articles.Items[0])).OfferedArticle.ID);
+                articles.ListView.SelectItem(1);
+                Assert.False(Assert.IsType<ConsignationOrderEquipment>(__Usual.ToObject(Assert.Single(equipment.Items.Cast<__Usual>()))).Received);
+                equipment.ListView.SelectItem(1);
+                var menu = (global::_Menu)equipment.ListView.ContextMenu;
+                equipment.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                string cStatusItem = Torvoza.Galtenix.Language.Language.GetLang("LANG_SET_STATUS_TO") + ": Delivered " + unique + "\t";
+                menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text.StartsWith(cStatusItem)).PerformClick();
+                Assert.Equal(1, Insert(project, "SELECT quantity AS id FROM consignation_equipment WHERE status=?", "Delivered " + unique));
+                Assert.Equal("Delivered " + unique, ((ConsignationOrderEquipmentAccumulated)__Usual.ToObject(articles.Items[0])).CommonStatus);
             }
             finally
             {
@@ -172,6 +214,8 @@ namespace Galtenix.Tests
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                Sql(project, "DELETE FROM consignation_equipment WHERE status=?", "Delivered " + unique);
+                Sql(project, "DELETE FROM consignation_equipment_status_option WHERE id=?", nStatus);
                 Sql(project, "DELETE FROM article_individual WHERE occurrence_id IN (SELECT quantity_id FROM article_room_quantity WHERE room_id=?)", room.ID);
                 foreach (string cSql in new[] { "DELETE FROM order_occurrence WHERE tender_id=?", "DELETE FROM tender_order WHERE tender_id=?", "DELETE FROM agreement_occurrence WHERE tender_id=?", "DELETE FROM agreement WHERE tender_id=?", "DELETE FROM offered_article WHERE tender_id=?", "DELETE FROM offer WHERE tender_id=?", "DELETE FROM tender_occurrence WHERE tender_id=?", "DELETE FROM article_room_quantity WHERE article_id IN (SELECT article_id FROM tender_article WHERE tender_id=?)", "DELETE FROM article WHERE article_id IN (SELECT article_id FROM tender_article WHERE tender_id=?)", "DELETE FROM tender_article WHERE tender_id=?", "DELETE FROM tender WHERE tender_id=?" })
                     Sql(project, cSql, nTender);

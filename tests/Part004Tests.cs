@@ -1364,64 +1364,6 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C14: the purchase module opened as ProjectWindow does (OpenPurchaseWindow): choosing a tender in its tree
-        /// shows the tender's occurrences page in the tab window — the tender article placed in a room above
-        /// (TenderMainAOWin, with its tendered quantity) and, once that row is chosen, the room below (TenderOIRWin).
-        /// </summary>
-        [Fact]
-        public void PurchaseModuleShowsTheOccurrencesOfTheChosenTender()
-        {
-            AppData appData;
-            Project project = OpenProject("1", out appData);
-            Assert.NotNull(project);
-            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
-            Assert.True(level.Save());
-            Room room = Room.Create(level);
-            room.Name = "Room " + unique;
-            room.RoomFunctionNumber = "R" + unique;
-            Assert.True(room.Save());
-            int nGroup = Insert(project, "INSERT INTO article_tender_structure (name, no) VALUES (?, 1) RETURNING level_id AS id", "Group " + unique);
-            int nTender = Insert(project, "INSERT INTO tender (name, tender_no, project_id, tender_structure_id) VALUES (?, '1', 1, ?) RETURNING tender_id AS id", "Tender " + unique, nGroup);
-            int nArticle = Insert(project, "INSERT INTO article (article_func_no, name, price) VALUES (?, ?, 10) RETURNING article_id AS id", unique, "Article " + unique);
-            Insert(project, "INSERT INTO tender_article (article_id, tender_id, name, price) VALUES (?, ?, ?, 10) RETURNING id", nArticle, nTender, "Tender article " + unique);
-            int nOccurrence = Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, 3) RETURNING quantity_id AS id", nArticle, room.ID);
-            Insert(project, "INSERT INTO tender_occurrence (occurrence_id, tender_id, room_id, quantity, quantity_option) VALUES (?, ?, ?, 3, 0) RETURNING id", nOccurrence, nTender, room.ID);
-            var window = ProjectWindowBehindTheLogin(appData, project);
-            try
-            {
-                window.OnOpen();
-                window.OpenPurchaseWindow();
-                var view = Assert.IsType<global::PurchaseViewWindow>(window.GetModule("PURCHASE"));
-                // The tree's window exists (as when shown), so that a selection is reported.
-                Assert.NotEqual(IntPtr.Zero, view.TreeWindow.TreeView.Surface.Handle);
-                Assert.True(view.TreeWindow.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nTender)));
-                var page = Assert.IsType<global::TenderOccurrenceSplitWindow>(view.TabWindow.OccurrenceSplitWindow);
-                Assert.Equal(nTender, view.TabWindow.Item.ID);
-                var aggregated = (Occurrence)__Usual.ToObject(Assert.Single(page.ArticleWin.Items));
-                Assert.Equal(nArticle, ((DBRecord)aggregated.Item).ID);
-                Assert.Equal(3, (int)VulcanRTFuncs.Functions.IVarGet(aggregated, "Quantity"));
-                Assert.NotEqual(IntPtr.Zero, page.ArticleWin.ListView.Surface.Handle);
-                page.ArticleWin.ListView.SelectItem(1);
-                var inRoom = (DBRecord)__Usual.ToObject(Assert.Single(page.OccurrenceWin.Items));
-                Assert.Equal(room.ID, ((DBRecord)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(inRoom, "Room"))).ID);
-            }
-            finally
-            {
-                window.Close();
-                window.Form.Close();
-                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                foreach (string cSql in new[] { "DELETE FROM tender_occurrence WHERE tender_id=?", "DELETE FROM tender_article WHERE tender_id=?", "DELETE FROM tender WHERE tender_id=?" })
-                    new SQLQuery(project.Connection, cSql, new __Array(new __Usual[] { nTender }), false).Close();
-                new SQLQuery(project.Connection, "DELETE FROM article_room_quantity WHERE article_id=?", new __Array(new __Usual[] { nArticle }), false).Close();
-                new SQLQuery(project.Connection, "DELETE FROM article WHERE article_id=?", new __Array(new __Usual[] { nArticle }), false).Close();
-                new SQLQuery(project.Connection, "DELETE FROM article_tender_structure WHERE level_id=?", new __Array(new __Usual[] { nGroup }), false).Close();
-                new SQLQuery(project.Connection, "DELETE FROM room WHERE id=?", new __Array(new __Usual[] { room.ID }), false).Close();
-                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID }), false).Close();
-            }
-        }
-
-        /// <summary>
         /// The room module's level tree (RoomLevelTreeWindow, page ROOMLEVELS of RoomTreeTab) shows the project's room
         /// levels below the project's top item; deleting the selected room level (a user with room rights 1) deletes it
         /// from room_function_structure and takes its node out. (Owned by a plain window: selecting a level in the room
@@ -1456,53 +1398,6 @@ namespace Galtenix.Tests
                 shell.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { nLevelId })).Close();
-            }
-        }
-    
-
-        /// <summary>
-        /// The offer's article list (OfferedArticleListWindow, with its context menu as in the purchase module) lists the
-        /// offer's offered article under its tender article's number; the menu's default item is the open action (1398),
-        /// whose command is the window's DoOpenMenuCommand.
-        /// </summary>
-        [Fact]
-        public void OfferedArticleListListsTheOffersOfferedArticle()
-        {
-            AppData appData;
-            Project project = OpenProject("1", out appData);
-            Assert.NotNull(project);
-            appData.InitActions();
-            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            int nGroup = Insert(project, "INSERT INTO article_tender_structure (name, no) VALUES (?, 1) RETURNING level_id AS id", "Group " + unique);
-            int nTender = Insert(project, "INSERT INTO tender (name, tender_no, project_id, tender_structure_id) VALUES (?, '1', 1, ?) RETURNING tender_id AS id", "Tender " + unique, nGroup);
-            int nArticle = Insert(project, "INSERT INTO article (article_func_no, name, price) VALUES (?, ?, 10) RETURNING article_id AS id", unique, "Article " + unique);
-            Insert(project, "INSERT INTO tender_article (article_id, tender_id, name, price) VALUES (?, ?, ?, 10) RETURNING id", nArticle, nTender, "Tender article " + unique);
-            int nSupplier = Insert(project, "INSERT INTO supplier (name) VALUES (?) RETURNING supplier_id AS id", "Supplier " + unique);
-            int nOffered = Insert(project, "INSERT INTO offered_article (supplier_id, tender_id, article_id, article_name, price, currency) VALUES (?, ?, ?, ?, 8, 'NOK') RETURNING offered_article_id AS id", nSupplier, nTender, nArticle, "Offered " + unique);
-            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
-            var shell = new Vulcan.VO.ShellWindow();
-            try
-            {
-                var list = new global::OfferedArticleListWindow(shell, new __Usual(project), false, null);
-                // The offer hangs under its tender, as in the purchase module's tree.
-                var offer = new Offer(nSupplier, nTender, "Offer " + unique, project, false);
-                new Tender(nTender, "Tender " + unique, nGroup, project, "1").AppendChild(offer);
-                list.Load(offer, true);
-                var offered = (OfferedArticle)__Usual.ToObject(Assert.Single(list.Items));
-                Assert.Equal(nOffered, offered.ID);
-                Assert.Equal(unique, offered.TenderArticleNumber);
-                Assert.Equal("DOOPENMENUCOMMAND", list.ListView.ContextMenu.HyperLabel(1398).NameSym.ToString().ToUpper());
-            }
-            finally
-            {
-                shell.Form.Close();
-                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                new SQLQuery(project.Connection, "DELETE FROM offered_article WHERE offered_article_id=?", new __Array(new __Usual[] { nOffered }), false).Close();
-                new SQLQuery(project.Connection, "DELETE FROM supplier WHERE supplier_id=?", new __Array(new __Usual[] { nSupplier }), false).Close();
-                foreach (string cSql in new[] { "DELETE FROM tender_article WHERE tender_id=?", "DELETE FROM tender WHERE tender_id=?" })
-                    new SQLQuery(project.Connection, cSql, new __Array(new __Usual[] { nTender }), false).Close();
-                new SQLQuery(project.Connection, "DELETE FROM article WHERE article_id=?", new __Array(new __Usual[] { nArticle }), false).Close();
-                new SQLQuery(project.Connection, "DELETE FROM article_tender_structure WHERE level_id=?", new __Array(new __Usual[] { nGroup }), false).Close();
             }
         }
     }

@@ -13,11 +13,12 @@ namespace Torvoza.Galtenix.Classes
 			this.aConsignationOrderStatusOptions = new Vulcan.__Array();
 			// An order's (oc: order_occurrence or addition_order_occurrence) equipment: one row per room
 			// occurrence and individual, with its consignation_equipment row (ce) if received. The queries
-			// end where a WHERE can follow; order_id, agreement_id and offered_article_id are only oc's.
+			// end where a WHERE can follow; order_id, agreement_id and offered_article_id are only oc's (an
+			// order occurrence's offered article is its agreement occurrence's, as the order's queries read it).
 			this._cEquipmentSelectPart = "SELECT oc.occurrence_id, oc.occurrence_id AS quantity_id, oc.room_id, r.name, r.room_func_no, r.arcitect_no, r.user_room_no, art.article_func_no, art.bim_id, " +
 				"ce.id, ce.received, ce.received_by, ce.quantity, CASE WHEN ai.individual_id IS NULL THEN oc.quantity ELSE 1 END AS ordered_quantity, oc.owner, ce.followup, ce.followup_by, ce.followup_deadline, ce.status, ce.comment, " +
 				"ai.individual_id, ai.no AS ai_no, ai.barcode, ai.note, art.article_func_no||'.'||ai.no AS article_individual_no, ai.alt_id, ai.serial_no ";
-			this._cEquipmentOrderFromPart = " FROM order_occurrence oc ";
+			this._cEquipmentOrderFromPart = " FROM (SELECT o.occurrence_id, o.order_id, o.agreement_id, o.quantity, o.room_id, o.owner, a.offered_article_id FROM order_occurrence o JOIN agreement_occurrence a USING (occurrence_id, agreement_id)) oc ";
 			this._cEquipmentAdditionOrderFromPart = " FROM addition_order_occurrence oc ";
 			this._cEquipmentFromPart = " JOIN room r ON r.id = oc.room_id JOIN article_room_quantity q ON q.quantity_id = oc.occurrence_id LEFT JOIN article art ON art.article_id = q.article_id " +
 				" LEFT JOIN article_individual ai ON (oc.occurrence_id = ai.occurrence_id) " +

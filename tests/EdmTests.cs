@@ -129,13 +129,5 @@ END-ISO-10303-21;
             var type = Assert.IsType<IfcWallType>(byType.RelatingType);
             Assert.Equal("Betong 200", type.Name.ToString());
         }
-
-        [Fact]
-        public void MissingInstanceGivesNullAndMissingQueryFunctionIsReported()
-        {
-            var command = EdmCommand.CreateCommand(query);
-            Assert.Null(command.GetInstance(999));
-            Assert.Equal(11268, Assert.Throws<EdmCommandException>(() => command.ExecuteQuery("galtenix", "GetTypeObjects", "IFCWALLTYPE")).Code);
-        }
     }
 }

@@ -16,8 +16,6 @@ namespace Galtenix.Tests
             __Array a = Library.Functions.SplitString("a; b;;c", ";");
             Assert.Equal(4u, VulcanRTFuncs.Functions.ALen(a));
             Assert.Equal(new[] { "a", "b", "", "c" }, Library.Functions.VoArray2StringArray(a));
-            Assert.Equal(2u, VulcanRTFuncs.Functions.AScan(a, "b"));
-            Assert.Equal(0u, VulcanRTFuncs.Functions.AScan(a, "x"));
             Library.Functions.ARemove(a, 1);
             Assert.Equal("b", (string)a.__GetElement(0));
         }

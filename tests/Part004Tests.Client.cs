@@ -128,22 +128,34 @@ namespace Galtenix.Tests
             Assert.Equal("", item.Room.ArcitectNumber);
         }
 
-        /// <summary>C2: the shell's File menu opens the user's preferences (AppControl.EditAppPrefs, AppPrefsDialog).</summary>
+        /// <summary>
+        /// C2: the language chosen in the user's preferences, which the shell's File menu opens (AppControl.EditAppPrefs,
+        /// AppPrefsDialog, its languages as the control's constructor lists them before its WPF login), becomes the culture.
+        /// </summary>
         [Fact]
-        public void ShellMenuOpensThePreferences()
+        public void ShellMenuPreferencesSetTheChosenLanguage()
         {
             AppData appData;
             Project project = OpenProject("1", out appData);
             var window = ProjectWindowBehindTheLogin(appData, project);
+            var oCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
             try
             {
+                var control = typeof(global::ProjectWindow).GetField("oAppControl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(window);
+                Assert.Throws<System.Reflection.TargetInvocationException>(() => typeof(ProjectLibrary.AppControl).GetConstructors()[0].Invoke(control, new object[] { new __Usual[0] }));
                 window.OnOpen();
-                string cShown = null;
-                AnswerModal(() => ShellMenuItem(window, "LANG_PREFERENCES").PerformClick(), f => { cShown = f.Text; f.Close(); });
-                Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_PREFERENCES"), cShown);
+                AnswerModal(() => ShellMenuItem(window, "LANG_PREFERENCES").PerformClick(), f =>
+                {
+                    var combo = AllControls(f).OfType<SWF.ComboBox>().Single();
+                    combo.SelectedIndex = combo.Items.Cast<object>().ToList().FindIndex(o => combo.GetItemText(o) == "English (United Kingdom)");
+                    AllControls(f).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
+                Assert.Equal("en-GB", System.Threading.Thread.CurrentThread.CurrentUICulture.Name);
             }
             finally
             {
+                System.Threading.Thread.CurrentThread.CurrentCulture = System.Threading.Thread.CurrentThread.CurrentUICulture = oCulture;
+                Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\galteNix").DeleteValue("SkipAddRoomVerification", false);
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;

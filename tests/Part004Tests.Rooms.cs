@@ -64,6 +64,7 @@ namespace Galtenix.Tests
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+                Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\galteNix").DeleteValue("SkipAddRoomVerification", false);
             }
         }
 

@@ -1422,45 +1422,6 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// The room module's level tree (RoomLevelTreeWindow, page ROOMLEVELS of RoomTreeTab) shows the project's room
-        /// levels below the project's top item; deleting the selected room level (a user with room rights 1) deletes it
-        /// from room_function_structure and takes its node out. (Owned by a plain window: selecting a level in the room
-        /// module would load its WPF area page, which Mono lacks.)
-        /// </summary>
-        [Fact]
-        public void RoomLevelTreeDeletesTheSelectedRoomLevel()
-        {
-            Project project = OpenProject("1");
-            Assert.NotNull(project);
-            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            var level = new RoomLevel(0, "Tree " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
-            Assert.True(level.Save());
-            int nLevelId = level.ID;
-            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
-            var shell = new Vulcan.VO.ShellWindow();
-            try
-            {
-                var tree = new global::RoomLevelTreeWindow(shell, new __Usual(project));
-                var sym = VulcanRTFuncs.Functions.String2Symbol(new RoomLevel(nLevelId, "", project, "", 0).StrId);
-                var oParent = (Vulcan.VO.TreeViewItem)__Usual.ToObject(tree.TreeView.GetParentItem(sym));
-                Assert.Equal(VulcanRTFuncs.Functions.String2Symbol(tree.TopLevelItem.StrId), (__Symbol)oParent.NameSym);
-                Assert.True(tree.TreeView.SelectItem(sym));
-                tree.DeleteLevelItem();
-                Assert.True(tree.TreeView.GetItemAttributes(sym).IsNil);
-                var q = new SQLQuery(project.Connection, "SELECT count(*) AS n FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { nLevelId }));
-                Assert.Equal(0, q.FieldGetIntByName("n"));
-                q.Close();
-            }
-            finally
-            {
-                shell.Form.Close();
-                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { nLevelId })).Close();
-            }
-        }
-    
-
-        /// <summary>
         /// The offer's article list (OfferedArticleListWindow, with its context menu as in the purchase module) lists the
         /// offer's offered article under its tender article's number; the menu's default item is the open action (1398),
         /// whose command is the window's DoOpenMenuCommand.

@@ -9,6 +9,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Vulcan;
 using Xunit;
+using static Galtenix.Tests.Part002Tests;
 using Torvoza.Galtenix.Classes.Item;
 using FileServiceManager = Classes::Torvoza.Galtenix.Classes.FileServiceManager;
 using Project = Classes::Torvoza.Galtenix.Classes.Project;
@@ -66,12 +67,7 @@ namespace Galtenix.Tests
             // the item; the download gives back the same bytes under the stored name.
             using (var service = new FileServiceProcess())
             {
-                var connection = new cSQLConnection();
-                Assert.True(connection.ConnectAllParams("tests", Part001Tests.TestDb.Username, Part001Tests.TestDb.Password, Part001Tests.TestDb.Host + ":" + Part001Tests.TestDb.Port, Part001Tests.TestDb.Database), connection.Error?.Message);
-                var user = new CSUser(Part001Tests.TestDb.Username, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, "", "", "", Part001Tests.TestDb.Password);
-                var appData = new CsAppData(connection, Part001Tests.TestDb.Host, Part001Tests.TestDb.Database);
-                var project = new CSProject(user, "", "1", "Project 1", appData);
-                CSProject.CurrentInstance = project;
+                var project = OpenProject();
                 string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
                 ArticleLevel level = new ArticleLevelBuilder().CreateNewItem();
                 level.SetValue(ArticleLevelTableRow.Attribute.name, "level " + unique);
@@ -84,7 +80,7 @@ namespace Galtenix.Tests
                     cmd.Parameters.AddWithValue("l", (int)level.GetValue(ArticleLevelTableRow.Attribute.level_id));
                     articleId = (int)cmd.ExecuteScalar();
                 }
-                appData.SetPreferenceValue("fileservice-url", service.Url);
+                project.CsAppData.SetPreferenceValue("fileservice-url", service.Url);
                 try
                 {
                     ArticleBuilder articles = project.ArticleBuilder;

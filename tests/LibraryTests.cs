@@ -1,6 +1,7 @@
 using System;
 using Vulcan;
 using Xunit;
+using static Galtenix.Tests.Part004Tests;
 
 namespace Galtenix.Tests
 {
@@ -32,24 +33,14 @@ namespace Galtenix.Tests
             Assert.Null(Library.Functions.ToVoArray(new string[0]));
         }
 
-        private static Torvoza.Galtenix.Library.cSQLConnection Connect(out bool lConnected)
-        {
-            var oCs = new Npgsql.NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable("GALTENIX_TEST_DB")
-                ?? "Host=localhost;Port=5432;Database=galtenix;Username=galtenix_admin;Password=galtenix");
-            var oConnection = new Torvoza.Galtenix.Library.cSQLConnection();
-            lConnected = oConnection.ConnectAllParams("tests", oCs.Username, oCs.Password, oCs.Host + ":" + oCs.Port, oCs.Database);
-            return oConnection;
-        }
-
         [Fact]
         public void SelectBindsQuestionMarksAndReadsByName()
         {
             // cSQLSelect turns each ? into a parameter taken from the VO array, in order; a string
             // meets an integer as the old driver let it (ids are often passed as strings).
-            var oConnection = Connect(out bool lConnected);
+            var oConnection = Connect();
             using (oConnection.Connection)
             {
-                Assert.True(lConnected);
                 var oSelect = new Torvoza.Galtenix.Library.cSQLSelect(oConnection);
                 Assert.True(oSelect.Execute("SELECT username, 1 AS one FROM users WHERE username = ? AND ? = 2",
                     new __Array("galtenix_admin", "2")));

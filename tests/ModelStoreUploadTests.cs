@@ -3,6 +3,7 @@ using System.IO;
 using ModelStoreUpload;
 using Npgsql;
 using Xunit;
+using static Galtenix.Tests.Part004Tests;
 
 namespace Galtenix.Tests
 {
@@ -24,27 +25,25 @@ namespace Galtenix.Tests
         [Fact]
         public void M1_UploadsIfcFilesAsSegmentsOfTheModelStoreModel()
         {
-            var db = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable("GALTENIX_TEST_DB")
-                ?? "Host=localhost;Port=5432;Database=galtenix;Username=galtenix_admin;Password=galtenix");
             string store = Path.Combine(Path.GetTempPath(), "modelstoreupload-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(store, "Workspace", "Model"));
             string ifc = Path.Combine(store, "Building.ifc");
             File.WriteAllText(ifc, "ISO-10303-21;\nHEADER;\nFILE_SCHEMA(('IFC2X3'));\nENDSEC;\nDATA;\n" +
                 "#1=IFCBUILDINGSTOREY('0h$ksovXH3Jeg0w$H7xwOW',$,'Plan 1',$,$,$,$,$,.ELEMENT.,3.5);\nENDSEC;\nEND-ISO-10303-21;\n");
             const string prefs = "('edm_ms_host','localhost'),('edm_ms_port','9090'),('edm_ms_workspace','Workspace'),('edm_ms_model','Model')";
-            Execute(db, "INSERT INTO preferences (name, value) VALUES " + prefs);
+            Execute("INSERT INTO preferences (name, value) VALUES " + prefs);
             try
             {
                 Environment.SetEnvironmentVariable("EDMI_STANDIN_HOME", store);
-                int rc = Program.Main(new[] { "--username=" + db.Username, "--password=" + db.Password,
-                    "--server=" + db.Host + ":" + db.Port, "--database=" + db.Database, "--files=" + ifc });
+                int rc = Program.Main(new[] { "--username=" + TestDb.Username, "--password=" + TestDb.Password,
+                    "--server=" + TestDb.Host + ":" + TestDb.Port, "--database=" + TestDb.Database, "--files=" + ifc });
                 Assert.Equal(0, rc);
                 Assert.True(File.Exists(Path.Combine(store, "Workspace", "Model", "Building.ifc")));
             }
             finally
             {
                 Environment.SetEnvironmentVariable("EDMI_STANDIN_HOME", null);
-                Execute(db, "DELETE FROM preferences WHERE name LIKE 'edm\\_ms\\_%'");
+                Execute("DELETE FROM preferences WHERE name LIKE 'edm\\_ms\\_%'");
                 Directory.Delete(store, true);
             }
         }
@@ -55,9 +54,9 @@ namespace Galtenix.Tests
             Assert.Equal(1, Program.Main(new[] { "--username=anna", "--password=secret", "--server=localhost" }));
         }
 
-        private static void Execute(NpgsqlConnectionStringBuilder db, string sql)
+        private static void Execute(string sql)
         {
-            using (var connection = new NpgsqlConnection(db.ConnectionString))
+            using (var connection = new NpgsqlConnection(TestDb.ConnectionString))
             {
                 connection.Open();
                 new NpgsqlCommand(sql, connection).ExecuteNonQuery();

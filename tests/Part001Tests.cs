@@ -1,10 +1,9 @@
 extern alias Classes;
 using System;
 using Classes::Torvoza.Galtenix.Classes;
-using Npgsql;
-using Torvoza.Galtenix.Library;
 using Vulcan;
 using Xunit;
+using static Galtenix.Tests.Part004Tests;
 using EquipmentListType = Torvoza.Galtenix.Classes.EquipmentListType;
 using SQLQuery = Classes::SQLQuery;
 
@@ -12,36 +11,6 @@ namespace Galtenix.Tests
 {
     public class Part001Tests
     {
-        internal static readonly NpgsqlConnectionStringBuilder TestDb = new NpgsqlConnectionStringBuilder(
-            Environment.GetEnvironmentVariable("GALTENIX_TEST_DB") ?? "Host=localhost;Port=5432;Database=galtenix;Username=galtenix_admin;Password=galtenix");
-
-        /// <summary>
-        /// Joined the way the login does it (014 LoginViewModel.InitAppData, then
-        /// ReadPrefsFromDbAndRegistry, AppData.LoadProjects): connection, app data, the user's rights row, preferences, the visible projects.
-        /// </summary>
-        internal static Project OpenProject(string cNumber)
-        {
-            var connection = new cSQLConnection();
-            Assert.True(connection.ConnectAllParams("tests", TestDb.Username, TestDb.Password, TestDb.Host + ":" + TestDb.Port, TestDb.Database), connection.Error?.Message);
-            var appData = new AppData(connection, TestDb.Host, TestDb.Database);
-            var q = new SQLQuery(connection, "SELECT * FROM users WHERE username=?", new __Array(new __Usual[] { TestDb.Username }));
-            Assert.True(q.Success && !q.EOF);
-            appData.CurrentUser = new User(TestDb.Username, q.FieldGetIntByName("administrator_rights"), q.FieldGetIntByName("room_rights"),
-                q.FieldGetIntByName("equipment_rights"), q.FieldGetIntByName("tender_rights"), q.FieldGetIntByName("room_surface_treatment_rights"),
-                q.FieldGetIntByName("tdb_rights"), q.FieldGetIntByName("consignation_rights"), q.FieldGetIntByName("its_rights"),
-                q.FieldGetIntByName("condition_rights"), q.FieldGetIntByName("modelstore_rights"), TestDb.Password);
-            q.Close();
-            appData.ReadPrefsFromDbAndRegistry();
-            appData.LoadProjects();
-            for (int i = 0; i < (int)appData.Projects.Count; i++)
-            {
-                var project = (Project)__Usual.ToObject(appData.Projects.__GetElement(i));
-                if (project.Number == cNumber)
-                    return project;
-            }
-            return null;
-        }
-
         [Fact]
         public void ProjectLoadsForUserWithRights()
         {

@@ -6,27 +6,21 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.ViewModel;
 using Xunit;
+using static Galtenix.Tests.Part004Tests;
 using Torvoza.Galtenix.Classes.Item;
 
 namespace Galtenix.Tests
 {
     public class Part002Tests
     {
-        private static readonly NpgsqlConnectionStringBuilder TestDb = new NpgsqlConnectionStringBuilder(
-            Environment.GetEnvironmentVariable("GALTENIX_TEST_DB") ?? "Host=localhost;Port=5432;Database=galtenix;Username=galtenix_admin;Password=galtenix");
-
-        /// <summary>Project 1 joined the way the login does: connection, app data, user, project.</summary>
-        private static CSProject OpenProject()
+        /// <summary>Project 1 joined the way the login does (connection, app data, user, project), the current project.</summary>
+        internal static CSProject OpenProject()
         {
-            var connection = new cSQLConnection();
-            Assert.True(connection.ConnectAllParams("tests", TestDb.Username, TestDb.Password, TestDb.Host + ":" + TestDb.Port, TestDb.Database), connection.Error?.Message);
             var user = new CSUser(TestDb.Username, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, "", "", "", TestDb.Password);
-            var project = new CSProject(user, "", "1", "Project 1", new CsAppData(connection, TestDb.Host, TestDb.Database));
-            CSProject.CurrentInstance = project;
-            return project;
+            return CSProject.CurrentInstance = new CSProject(user, "", "1", "Project 1", new CsAppData(Connect(), TestDb.Host, TestDb.Database));
         }
 
-        private static object Scalar(CSProject project, string sql, params NpgsqlParameter[] parameters)
+        internal static object Scalar(CSProject project, string sql, params NpgsqlParameter[] parameters)
         {
             using (var cmd = new NpgsqlCommand(sql, project.RawConnection))
             {

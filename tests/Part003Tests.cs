@@ -3,11 +3,11 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Npgsql;
 using Torvoza.Galtenix.Library;
 using Torvoza.Galtenix.Settings.Model;
 using Torvoza.Galtenix.Settings.Model.Persisters;
 using Xunit;
+using static Galtenix.Tests.Part004Tests;
 using SQLQuery = Classes::SQLQuery;
 
 namespace Galtenix.Tests
@@ -18,16 +18,6 @@ namespace Galtenix.Tests
     /// </summary>
     public class Part003Tests
     {
-        private static cSQLConnection Connect()
-        {
-            var builder = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable("GALTENIX_TEST_DB")
-                ?? "Host=localhost;Port=5432;Database=galtenix;Username=galtenix_admin;Password=galtenix");
-            var connection = new cSQLConnection();
-            Assert.True(connection.ConnectAllParams("Galtenix.Tests", builder.Username, builder.Password,
-                builder.Host + ":" + builder.Port, builder.Database), connection.Error?.Message);
-            return connection;
-        }
-
         [Fact]
         public void SettingsPageSavesAddedEditedAndRemovedLookupRows()
         {

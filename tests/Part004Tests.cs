@@ -12,20 +12,30 @@ namespace Galtenix.Tests
     [Collection("EDM store")] // the room list's IFC data-view test sets EDMI_STANDIN_HOME, which is process-wide
     public partial class Part004Tests
     {
-        private static readonly NpgsqlConnectionStringBuilder TestDb = new NpgsqlConnectionStringBuilder(
+        /// <summary>The test database (GALTENIX_TEST_DB); every test class uses this one (using static Part004Tests).</summary>
+        internal static readonly NpgsqlConnectionStringBuilder TestDb = new NpgsqlConnectionStringBuilder(
             Environment.GetEnvironmentVariable("GALTENIX_TEST_DB") ?? "Host=localhost;Port=5432;Database=galtenix;Username=galtenix_admin;Password=galtenix");
 
-        /// <summary>Project 1 of the test database, joined as the login does (see Part001Tests).</summary>
-        private static Project OpenProject(string cNumber)
+        internal static cSQLConnection Connect()
+        {
+            var connection = new cSQLConnection();
+            Assert.True(connection.ConnectAllParams("tests", TestDb.Username, TestDb.Password, TestDb.Host + ":" + TestDb.Port, TestDb.Database), connection.Error?.Message);
+            return connection;
+        }
+
+        internal static Project OpenProject(string cNumber)
         {
             AppData appData;
             return OpenProject(cNumber, out appData);
         }
 
-        private static Project OpenProject(string cNumber, out AppData appData)
+        /// <summary>
+        /// Project cNumber joined the way the login does it (014 LoginViewModel.InitAppData, then
+        /// ReadPrefsFromDbAndRegistry, AppData.LoadProjects): connection, app data, the user's rights row, preferences, the visible projects.
+        /// </summary>
+        internal static Project OpenProject(string cNumber, out AppData appData)
         {
-            var connection = new cSQLConnection();
-            Assert.True(connection.ConnectAllParams("tests", TestDb.Username, TestDb.Password, TestDb.Host + ":" + TestDb.Port, TestDb.Database), connection.Error?.Message);
+            var connection = Connect();
             appData = new AppData(connection, TestDb.Host, TestDb.Database);
             var q = new SQLQuery(connection, "SELECT * FROM users WHERE username=?", new __Array(new __Usual[] { TestDb.Username }));
             Assert.True(q.Success && !q.EOF);

@@ -13,6 +13,8 @@ using Torvoza.Galtenix.Addins.Classes;
 using Torvoza.Galtenix.Addins.OccurrenceSync.Model;
 using Torvoza.Galtenix.Classes.Item;
 using Xunit;
+using static Galtenix.Tests.Part002Tests;
+using static Galtenix.Tests.Part004Tests;
 using RevitRoom = Autodesk.Revit.DB.Architecture.Room;
 using Room = Torvoza.Galtenix.Classes.Item.Room;
 
@@ -29,26 +31,6 @@ namespace Galtenix.Tests
     /// </summary>
     public class RevitTests
     {
-        private static readonly NpgsqlConnectionStringBuilder TestDb = new NpgsqlConnectionStringBuilder(
-            Environment.GetEnvironmentVariable("GALTENIX_TEST_DB") ?? "Host=localhost;Port=5432;Database=galtenix;Username=galtenix_admin;Password=galtenix");
-
-        private static CSProject OpenProject()
-        {
-            var connection = new cSQLConnection();
-            Assert.True(connection.ConnectAllParams("tests", TestDb.Username, TestDb.Password, TestDb.Host + ":" + TestDb.Port, TestDb.Database), connection.Error?.Message);
-            var user = new CSUser(TestDb.Username, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, "", "", "", TestDb.Password);
-            return CSProject.CurrentInstance = new CSProject(user, "", "1", "Project 1", new CsAppData(connection, TestDb.Host, TestDb.Database));
-        }
-
-        private static object Scalar(CSProject project, string sql, params NpgsqlParameter[] parameters)
-        {
-            using (var cmd = new NpgsqlCommand(sql, project.RawConnection))
-            {
-                cmd.Parameters.AddRange(parameters);
-                return cmd.ExecuteScalar();
-            }
-        }
-
         /// <summary>A model with one placed room numbered <paramref name="number"/>.</summary>
         private static RevitRoom ModelWithRoom(string number)
         {

@@ -1,35 +1,21 @@
 extern alias Classes;
 using System;
 using System.Linq;
-using Npgsql;
 using Classes::Torvoza.Galtenix.Classes;
 using SQLQuery = Classes::SQLQuery;
 using TdbManager = Classes::TdbManager;
-using Torvoza.Galtenix.Library;
 using Xunit;
+using static Galtenix.Tests.Part004Tests;
 
 namespace Galtenix.Tests
 {
     /// <summary>TIDA (C19): systems of a classification made, listed and found through the project's TdbManager.</summary>
     public class TdbTests
     {
-        private static Project OpenProject()
-        {
-            var builder = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable("GALTENIX_TEST_DB")
-                ?? "Host=localhost;Port=5432;Database=galtenix;Username=galtenix_admin;Password=galtenix");
-            var connection = new cSQLConnection();
-            Assert.True(connection.ConnectAllParams("Galtenix.Tests", builder.Username, builder.Password,
-                builder.Host + ":" + builder.Port, builder.Database));
-            var appData = new AppData(connection, builder.Host, builder.Database);
-            // TIDA rights 1 = edit (can_user_edit_in_tdb_contract lets the user edit every contract).
-            var user = new User(builder.Username, 1, 1, 1, 1, 1, 1, 1, 1, 1, 1, builder.Password);
-            return new Project(user, "", "1", "Test", appData);
-        }
-
         [Fact]
         public void NewSystemIsListedUnderItsClassificationAndFoundByTheQuickSearch()
         {
-            var project = OpenProject();
+            var project = OpenProject("1");
             var manager = (TdbManager)project.TdbManager;
             var number = "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
             var query = SQLQuery.ExecuteQuery(project.Connection,

@@ -98,8 +98,8 @@ namespace Galtenix.Tests
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                new SQLQuery(project.Connection, "DELETE FROM zone WHERE zone_type=?", new __Array(new __Usual[] { "Type " + unique })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM zone_type WHERE id=?", new __Array(new __Usual[] { nType })).Close();
+                Exec(project, "DELETE FROM zone WHERE zone_type=?", "Type " + unique);
+                Exec(project, "DELETE FROM zone_type WHERE id=?", nType);
             }
         }
     }

@@ -94,7 +94,7 @@ namespace Galtenix.Tests
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
             Project setup = OpenProject("1");
             int nProject = Insert(setup, "INSERT INTO project (name, constructor) VALUES (?, '') RETURNING id", "Empty " + unique);
-            new SQLQuery(setup.Connection, "INSERT INTO user_project_map (username, project_id) VALUES (?, ?)", new __Array(new __Usual[] { TestDb.Username, nProject })).Close();
+            Exec(setup, "INSERT INTO user_project_map (username, project_id) VALUES (?, ?)", TestDb.Username, nProject);
             Insert(setup, "INSERT INTO room_function_structure_name (name, no, project_id) VALUES ('Function', 0, ?) RETURNING id", nProject);
             Insert(setup, "INSERT INTO room_function_structure_name (name, no, project_id) VALUES (?, 99, ?) RETURNING id", "Kind " + unique, nProject);
             RoomLevel.RemoveCachedRoomFunctionStructureNames();
@@ -130,8 +130,8 @@ namespace Galtenix.Tests
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE name IN (?, ?, ?)", new __Array(new __Usual[] { "Sub " + unique, "Level " + unique, "Renamed " + unique }), false).Close();
-                new SQLQuery(project.Connection, "DELETE FROM room_function_structure_name WHERE project_id=?", new __Array(new __Usual[] { nProject }), false).Close();
+                Exec(project, "DELETE FROM room_function_structure WHERE name IN (?, ?, ?)", "Sub " + unique, "Level " + unique, "Renamed " + unique);
+                Exec(project, "DELETE FROM room_function_structure_name WHERE project_id=?", nProject);
                 RoomLevel.RemoveCachedRoomFunctionStructureNames();
             }
         }
@@ -236,7 +236,7 @@ namespace Galtenix.Tests
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                new SQLQuery(project.Connection, "DELETE FROM tdb_file_folder WHERE folder_id=? OR parent_folder=?", new __Array(new __Usual[] { nFolder, nFolder }), false).Close();
+                Exec(project, "DELETE FROM tdb_file_folder WHERE folder_id=? OR parent_folder=?", nFolder, nFolder);
             }
         }
     }

@@ -161,7 +161,7 @@ namespace Galtenix.Tests
             other.Name = "Other " + unique;
             named.Description = other.Description = cOld;
             Assert.True(named.Save() && other.Save());
-            new SQLQuery(project.Connection, "INSERT INTO room_name_description(name, description) VALUES (?,?)", new __Array(new __Usual[] { cName, cOld })).Close();
+            Exec(project, "INSERT INTO room_name_description(name, description) VALUES (?,?)", cName, cOld);
 
             var record = new global::RoomNameRecordDesc(project, cOld, "", 1) { Name = cName, IsNew = false };
             record.Val = cNew;
@@ -173,7 +173,7 @@ namespace Galtenix.Tests
             Assert.Equal(1, q.FieldGetIntByName("n"));
             q.Close();
             Assert.Equal(1, (int)record.Occurrences.Length);
-            new SQLQuery(project.Connection, "DELETE FROM room_name_description WHERE name=?", new __Array(new __Usual[] { cName })).Close();
+            Exec(project, "DELETE FROM room_name_description WHERE name=?", cName);
         }
 
         /// <summary>
@@ -323,10 +323,10 @@ namespace Galtenix.Tests
             }
             finally
             {
-                new SQLQuery(project.Connection, "DELETE FROM tdb_maintenance_system WHERE maintenance_id = ?", new __Array(new __Usual[] { maintenance.ID })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM tdb_maintenance WHERE id = ?", new __Array(new __Usual[] { maintenance.ID })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM tdb_system WHERE classification_id = ?", new __Array(new __Usual[] { classificationId })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM tdb_system_classification WHERE id = ?", new __Array(new __Usual[] { classificationId })).Close();
+                Exec(project, "DELETE FROM tdb_maintenance_system WHERE maintenance_id = ?", maintenance.ID);
+                Exec(project, "DELETE FROM tdb_maintenance WHERE id = ?", maintenance.ID);
+                Exec(project, "DELETE FROM tdb_system WHERE classification_id = ?", classificationId);
+                Exec(project, "DELETE FROM tdb_system_classification WHERE id = ?", classificationId);
             }
         }
     
@@ -524,7 +524,7 @@ namespace Galtenix.Tests
             Room marked = Room.Create(level);
             marked.Name = "Marked " + unique;
             Assert.True(marked.Save());
-            new SQLQuery(project.Connection, "UPDATE room SET deleted=TRUE WHERE id=?", new __Array(new __Usual[] { marked.ID })).Close();
+            Exec(project, "UPDATE room SET deleted=TRUE WHERE id=?", marked.ID);
             // The managers the login gives the project (GaltenixAppControl.InitManagers).
             project.RoomManager = new global::RoomManager(project);
             project.ArticleManager = new Torvoza.Galtenix.Classes.ArticleManager(project);
@@ -631,9 +631,9 @@ namespace Galtenix.Tests
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { level.ID })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM room WHERE level IN (SELECT id FROM room_function_structure WHERE name=?)", new __Array(new __Usual[] { "New " + unique })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=? OR name=?", new __Array(new __Usual[] { level.ID, "New " + unique })).Close();
+                Exec(project, "DELETE FROM room WHERE level=?", level.ID);
+                Exec(project, "DELETE FROM room WHERE level IN (SELECT id FROM room_function_structure WHERE name=?)", "New " + unique);
+                Exec(project, "DELETE FROM room_function_structure WHERE id=? OR name=?", level.ID, "New " + unique);
                 System.IO.File.Delete(cFile);
             }
         }
@@ -718,8 +718,8 @@ namespace Galtenix.Tests
             {
                 shell.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                new SQLQuery(project.Connection, "DELETE FROM tdb_system WHERE classification_id = ?", new __Array(new __Usual[] { classificationId })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM tdb_system_classification WHERE id = ?", new __Array(new __Usual[] { classificationId })).Close();
+                Exec(project, "DELETE FROM tdb_system WHERE classification_id = ?", classificationId);
+                Exec(project, "DELETE FROM tdb_system_classification WHERE id = ?", classificationId);
                 project.Connection.Close();
             }
         }
@@ -835,14 +835,14 @@ namespace Galtenix.Tests
             {
                 shell.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                new SQLQuery(project.Connection, "DELETE FROM article_room_quantity WHERE room_id=?", new __Array(new __Usual[] { room.ID })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM room_equipment_type WHERE room_id=?", new __Array(new __Usual[] { room.ID })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { roomLevel.ID })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { roomLevel.ID })).Close();
+                Exec(project, "DELETE FROM article_room_quantity WHERE room_id=?", room.ID);
+                Exec(project, "DELETE FROM room_equipment_type WHERE room_id=?", room.ID);
+                Exec(project, "DELETE FROM room WHERE level=?", roomLevel.ID);
+                Exec(project, "DELETE FROM room_function_structure WHERE id=?", roomLevel.ID);
                 foreach (Article article in aArticles)
-                    new SQLQuery(project.Connection, "DELETE FROM article WHERE article_id=?", new __Array(new __Usual[] { article.ID })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM article_func_structure WHERE level_id IN (?, ?)", new __Array(new __Usual[] { nLevel, nOther })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM equipment_list_type WHERE id=?", new __Array(new __Usual[] { nListType })).Close();
+                    Exec(project, "DELETE FROM article WHERE article_id=?", article.ID);
+                Exec(project, "DELETE FROM article_func_structure WHERE level_id IN (?, ?)", nLevel, nOther);
+                Exec(project, "DELETE FROM equipment_list_type WHERE id=?", nListType);
             }
         }
 
@@ -872,7 +872,7 @@ namespace Galtenix.Tests
             Room room = Room.Create(level);
             room.Name = "Old " + unique;
             Assert.True(room.Save());
-            new SQLQuery(project.Connection, "UPDATE room SET room_func_no=? WHERE id=?", new __Array(new __Usual[] { "F" + unique, room.ID })).Close();
+            Exec(project, "UPDATE room SET room_func_no=? WHERE id=?", "F" + unique, room.ID);
             string cFile = WriteExcelFile(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_FUNC_NO"), Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME") } },
                 new object[,] { { "NONE" + unique, "Other " + unique }, { "F" + unique, "New " + unique } });
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
@@ -900,9 +900,9 @@ namespace Galtenix.Tests
             {
                 shell.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { level.ID })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM room WHERE level IN (SELECT id FROM room_function_structure WHERE name=?)", new __Array(new __Usual[] { "New " + unique })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=? OR name=?", new __Array(new __Usual[] { level.ID, "New " + unique })).Close();
+                Exec(project, "DELETE FROM room WHERE level=?", level.ID);
+                Exec(project, "DELETE FROM room WHERE level IN (SELECT id FROM room_function_structure WHERE name=?)", "New " + unique);
+                Exec(project, "DELETE FROM room_function_structure WHERE id=? OR name=?", level.ID, "New " + unique);
                 System.IO.File.Delete(cFile);
             }
         }
@@ -1107,7 +1107,7 @@ namespace Galtenix.Tests
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                new SQLQuery(project.Connection, "DELETE FROM standard_room WHERE id=?", new __Array(new __Usual[] { room.ID })).Close();
+                Exec(project, "DELETE FROM standard_room WHERE id=?", room.ID);
             }
         }
 
@@ -1190,7 +1190,7 @@ namespace Galtenix.Tests
             Room other = Room.Create(level);
             other.Name = "Other " + unique;
             Assert.True(other.Save());
-            new SQLQuery(project.Connection, "UPDATE room SET rfp_standard_room=?, rfp_type='2' WHERE id=?", new __Array(new __Usual[] { template.ID, derived.ID })).Close();
+            Exec(project, "UPDATE room SET rfp_standard_room=?, rfp_type='2' WHERE id=?", template.ID, derived.ID);
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
             var shell = new Vulcan.VO.ShellWindow();
             try
@@ -1206,8 +1206,8 @@ namespace Galtenix.Tests
             {
                 shell.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { level.ID })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID })).Close();
+                Exec(project, "DELETE FROM room WHERE level=?", level.ID);
+                Exec(project, "DELETE FROM room_function_structure WHERE id=?", level.ID);
             }
         }
 
@@ -1276,8 +1276,8 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 foreach (string cSql in new[] { "DELETE FROM rfp_data_room WHERE room=?", "DELETE FROM room WHERE id=?" })
                     new SQLQuery(project.Connection, cSql, new __Array(new __Usual[] { room.ID }), false).Close();
-                new SQLQuery(project.Connection, "DELETE FROM standard_room WHERE id=?", new __Array(new __Usual[] { template.ID }), false).Close();
-                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID }), false).Close();
+                Exec(project, "DELETE FROM standard_room WHERE id=?", template.ID);
+                Exec(project, "DELETE FROM room_function_structure WHERE id=?", level.ID);
             }
         }
 
@@ -1308,7 +1308,7 @@ namespace Galtenix.Tests
             {
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
-                new SQLQuery(project.Connection, "DELETE FROM report_saved WHERE id=?", new __Array(new __Usual[] { search.ID })).Close();
+                Exec(project, "DELETE FROM report_saved WHERE id=?", search.ID);
             }
         }
 

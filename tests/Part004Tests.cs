@@ -98,12 +98,7 @@ namespace Galtenix.Tests
             Assert.NotNull(project);
             // The test's own room, on a level of its own.
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
-            Assert.True(level.Save());
-            Room created = Room.Create(level);
-            created.Name = "Room " + unique;
-            Assert.True(created.Save());
-            int nRoomId = created.ID;
+            int nRoomId = NewRoom(project, unique).ID;
             string cOld = Description(project, nRoomId);
             string cNew = "p004 test " + Guid.NewGuid().ToString("N");
             var oManager = new global::Torvoza.Galtenix.Classes.ChangeListManager(project);
@@ -470,11 +465,7 @@ namespace Galtenix.Tests
             Project project = OpenProject("1");
             Assert.NotNull(project);
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
-            Assert.True(level.Save());
-            Room room = Room.Create(level);
-            room.Name = "Room " + unique;
-            Assert.True(room.Save());
+            Room room = NewRoom(project, unique);
             var manager = new global::RoomManager(project);
             var rooms = new __Array(new __Usual[] { new __Usual(room) });
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
@@ -919,11 +910,7 @@ namespace Galtenix.Tests
             Project project = OpenProject("1", out appData);
             Assert.NotNull(project);
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
-            Assert.True(level.Save());
-            Room created = Room.Create(level);
-            created.Name = "Room " + unique;
-            Assert.True(created.Save());
+            Room created = NewRoom(project, unique);
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
@@ -1228,11 +1215,7 @@ namespace Galtenix.Tests
             var template = new StandardRoom(0, project);
             template.Name = "Template " + unique;
             Assert.True(template.Save());
-            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
-            Assert.True(level.Save());
-            Room room = Room.Create(level);
-            room.Name = "Room " + unique;
-            Assert.True(room.Save());
+            Room room = NewRoom(project, unique);
             room.CreateStandardRFP(template.ID);
             Assert.Equal(2, room.RFPType);
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
@@ -1241,7 +1224,7 @@ namespace Galtenix.Tests
             try
             {
                 var list = new global::RoomViewWindow(shell, new __Usual(project)).RoomListWindow;
-                Assert.True(list.Load(new RoomLevel(level.ID, "", project, "", 0), true));
+                Assert.True(list.Load(new RoomLevel(room.Level, "", project, "", 0), true));
                 // The list view's window exists (as when shown), so that its selection can be read.
                 Assert.NotEqual(IntPtr.Zero, list.ListView.Surface.Handle);
                 list.ListView.SelectItem(1);
@@ -1277,7 +1260,7 @@ namespace Galtenix.Tests
                 foreach (string cSql in new[] { "DELETE FROM rfp_data_room WHERE room=?", "DELETE FROM room WHERE id=?" })
                     new SQLQuery(project.Connection, cSql, new __Array(new __Usual[] { room.ID }), false).Close();
                 Exec(project, "DELETE FROM standard_room WHERE id=?", template.ID);
-                Exec(project, "DELETE FROM room_function_structure WHERE id=?", level.ID);
+                Exec(project, "DELETE FROM room_function_structure WHERE id=?", room.Level);
             }
         }
 

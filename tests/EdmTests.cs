@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using edmiNET.EDMIVBLib;
 using edmiNET.edmiCOM;
 using Torvoza.Edm;
 using Torvoza.Edm.IfcClasses;
@@ -51,26 +50,11 @@ END-ISO-10303-21;
 ";
 
         private readonly string store = Path.Combine(Path.GetTempPath(), "edmtests-" + Guid.NewGuid().ToString("N"));
-        private readonly RemoteQuery query = new RemoteQuery();
+        private readonly RemoteQuery query;
 
         public EdmTests()
         {
-            Environment.SetEnvironmentVariable("EDMI_STANDIN_HOME", store);
-            query.InitialiseForTCP("galtenix_admin", "galtenix", "galtenix", 9090, "localhost", "Galtenix.Tests");
-            var admin = new RemoteAdmin();
-            admin.UseRemoteQuerySettings(query);
-            admin.CreateRepository("Workspace");
-            query.CreateModel("Workspace", "Model", "IFC2X3");
-
-            var file = Path.Combine(store, "segment.ifc");
-            File.WriteAllText(file, Ifc);
-            query.SetFileMapping(file, "GetArchiveFile", true);
-            query.SetQueryArgumentString(1, "Workspace", tagSdaiPrimitiveType.eSdaiSTRING);
-            query.SetQueryArgumentString(2, "Model", tagSdaiPrimitiveType.eSdaiSTRING);
-            query.SetQueryArgumentString(3, file, tagSdaiPrimitiveType.eSdaiSTRING);
-            Assert.Equal(0, query.ExecuteQuery("IFCSegmentFunctions", "MergeSegments", "", 0, "", 0, 0).GetLastError);
-            query.Repository = "Workspace";
-            query.Model = "Model";
+            query = Part004Tests.ModelStore(store, Ifc);
         }
 
         public void Dispose()

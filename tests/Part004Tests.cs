@@ -976,6 +976,27 @@ namespace Galtenix.Tests
             }
         }
 
+        /// <summary>The model store (EDMI_STANDIN_HOME, process-wide) in cStore: model Workspace/Model, the IFC text cIfc merged in as spaces.ifc.</summary>
+        internal static edmiNET.edmiCOM.RemoteQuery ModelStore(string cStore, string cIfc)
+        {
+        Environment.SetEnvironmentVariable("EDMI_STANDIN_HOME", cStore);
+        var oQuery = new edmiNET.edmiCOM.RemoteQuery();
+        oQuery.InitialiseForTCP("galtenix_admin", "galtenix", "galtenix", 9090, "localhost", "galteNix");
+        var oAdmin = new edmiNET.edmiCOM.RemoteAdmin();
+        oAdmin.UseRemoteQuerySettings(oQuery);
+        oAdmin.CreateRepository("Workspace");
+        oQuery.CreateModel("Workspace", "Model", "IFC2X3");
+        string cFile = System.IO.Path.Combine(cStore, "spaces.ifc");
+        System.IO.File.WriteAllText(cFile, cIfc);
+        oQuery.SetQueryArgumentString(1, "Workspace", edmiNET.EDMIVBLib.tagSdaiPrimitiveType.eSdaiSTRING);
+        oQuery.SetQueryArgumentString(2, "Model", edmiNET.EDMIVBLib.tagSdaiPrimitiveType.eSdaiSTRING);
+        oQuery.SetQueryArgumentString(3, cFile, edmiNET.EDMIVBLib.tagSdaiPrimitiveType.eSdaiSTRING);
+        Assert.Equal(0, oQuery.ExecuteQuery("IFCSegmentFunctions", "MergeSegments", "", 0, "", 0, 0).GetLastError);
+        oQuery.Repository = "Workspace";
+        oQuery.Model = "Model";
+            return oQuery;
+        }
+
         /// <summary>
         /// The room list's IFC data view (ShowIfcData) on a room level: the level's rooms are listed linked to the
         /// model spaces with their function number, followed by the model's spaces no room carries whose number
@@ -1009,21 +1030,7 @@ namespace Galtenix.Tests
                 oConfiguration.AddAttribute(new IfcConfigurationAttribute("RoomFunctionNumber", "CORE", "Name", false, "String", "IfcSpace"));
                 oConfiguration.AddAttribute(new IfcConfigurationAttribute("Name", "CORE", "LongName", false, "String", "IfcSpace"));
                 Assert.True(oConfiguration.Save(project.Connection));
-                Environment.SetEnvironmentVariable("EDMI_STANDIN_HOME", cStore);
-                var oQuery = new edmiNET.edmiCOM.RemoteQuery();
-                oQuery.InitialiseForTCP("galtenix_admin", "galtenix", "galtenix", 9090, "localhost", "galteNix");
-                var oAdmin = new edmiNET.edmiCOM.RemoteAdmin();
-                oAdmin.UseRemoteQuerySettings(oQuery);
-                oAdmin.CreateRepository("Workspace");
-                oQuery.CreateModel("Workspace", "Model", "IFC2X3");
-                string cFile = System.IO.Path.Combine(cStore, "spaces.ifc");
-                System.IO.File.WriteAllText(cFile, cIfc);
-                oQuery.SetQueryArgumentString(1, "Workspace", edmiNET.EDMIVBLib.tagSdaiPrimitiveType.eSdaiSTRING);
-                oQuery.SetQueryArgumentString(2, "Model", edmiNET.EDMIVBLib.tagSdaiPrimitiveType.eSdaiSTRING);
-                oQuery.SetQueryArgumentString(3, cFile, edmiNET.EDMIVBLib.tagSdaiPrimitiveType.eSdaiSTRING);
-                Assert.Equal(0, oQuery.ExecuteQuery("IFCSegmentFunctions", "MergeSegments", "", 0, "", 0, 0).GetLastError);
-                oQuery.Repository = "Workspace";
-                oQuery.Model = "Model";
+                var oQuery = ModelStore(cStore, cIfc);
                 project.EDM = new EDMIConnection(new EDMIQueryExecInfo { Username = TestDb.Username }) { Query = oQuery, ConnectionType = EDMConnectionType.ModelServer, Configuration = IfcConfiguration.GetConfiguration(project.Connection, cConfig) };
 
                 var list = new global::RoomItemListWindow(shell, new __Usual(project), __Usual._NIL);

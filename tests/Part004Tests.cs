@@ -1,5 +1,6 @@
 extern alias Classes;
 using System;
+using System.Linq;
 using Classes::Torvoza.Galtenix.Classes;
 using Npgsql;
 using Torvoza.Galtenix.Library;
@@ -191,20 +192,19 @@ namespace Galtenix.Tests
             Assert.True(template.Save());
             other.Name = "Other renamed " + unique;
             Assert.True(other.Save());
+            var records = LogRecords(project, "ENUM_LOG_VIEW_TYPE_STANDARD_ROOM", template);
+            Assert.DoesNotContain(records, r => (r.NewValue ?? "").Contains("Other"));
+            Assert.Equal("Template " + unique, records.Last(r => r.What == "name" && r.NewValue == "Renamed " + unique).OldValue);
+        }
+
+        /// <summary>The records the log window of that type (LogViewWindowItem) lists for oItem.</summary>
+        private static System.Collections.Generic.List<LogRecordNew> LogRecords(Project project, string cType, object oItem)
+        {
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
             var shell = new Vulcan.VO.ShellWindow();
             try
             {
-                var log = new global::LogViewWindowItem(shell, project, "ENUM_LOG_VIEW_TYPE_STANDARD_ROOM", template);
-                LogRecordNew rename = null;
-                foreach (__Usual uRecord in log.Items)
-                {
-                    var record = (LogRecordNew)__Usual.ToObject(uRecord);
-                    Assert.DoesNotContain("Other", record.NewValue ?? "");
-                    if (record.What == "name" && record.NewValue == "Renamed " + unique) rename = record;
-                }
-                Assert.NotNull(rename);
-                Assert.Equal("Template " + unique, rename.OldValue);
+                return new global::LogViewWindowItem(shell, project, cType, oItem).Items.Cast<__Usual>().Select(u => (LogRecordNew)__Usual.ToObject(u)).ToList();
             }
             finally
             {
@@ -233,27 +233,11 @@ namespace Galtenix.Tests
             Assert.True(equipment.Save());
             other.Comment = "other changed " + unique;
             Assert.True(other.Save());
-            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
-            var shell = new Vulcan.VO.ShellWindow();
-            try
-            {
-                var log = new global::LogViewWindowItem(shell, project, "ENUM_LOG_VIEW_TYPE_EXISTING_EQUIPMENT", equipment);
-                LogRecordNew change = null;
-                foreach (__Usual uRecord in log.Items)
-                {
-                    var record = (LogRecordNew)__Usual.ToObject(uRecord);
-                    Assert.DoesNotContain("other", record.NewValue ?? "");
-                    if (record.What == "comment") change = record;
-                }
-                Assert.NotNull(change);
-                Assert.Equal("before " + unique, change.OldValue);
-                Assert.Equal("after " + unique, change.NewValue);
-            }
-            finally
-            {
-                shell.Form.Close();
-                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-            }
+            var records = LogRecords(project, "ENUM_LOG_VIEW_TYPE_EXISTING_EQUIPMENT", equipment);
+            Assert.DoesNotContain(records, r => (r.NewValue ?? "").Contains("other"));
+            var change = records.Last(r => r.What == "comment");
+            Assert.Equal("before " + unique, change.OldValue);
+            Assert.Equal("after " + unique, change.NewValue);
         }
 
         /// <summary>

@@ -38,14 +38,19 @@ namespace Galtenix.Tests
         {
             Project project = OpenProject("1");
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            Room room = NewRoom(project, unique);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save(), "level");
+            Room room = Room.Create(level);
+            Assert.NotNull(room);
+            room.Name = "Room " + unique;
+            Assert.True(room.Save(), "room");
 
             var loaded = new Room(room.ID, project);
             Assert.Equal("Room " + unique, loaded.Name);
             Assert.False(loaded.IsMarked);
 
             // The copy gets the original's requirements (RFP data) through copy_rfp.
-            Room copy = Room.Create(new RoomLevel(room.Level, "", project, "", 0));
+            Room copy = Room.Create(level);
             Assert.NotNull(copy);
             Assert.True(copy.CopyRFPFrom(room.ID));
 
@@ -61,7 +66,9 @@ namespace Galtenix.Tests
             // deletes it (no row holds a zero).
             Project project = OpenProject("1");
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            Room room = NewRoom(project, unique);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save(), "level");
+            Room room = Room.Create(level);
             var q = new SQLQuery(project.Connection, "INSERT INTO room_measurement_type (name, position) VALUES (?, 1) RETURNING id", new __Array(new __Usual[] { "Height " + unique }));
             int typeId = (int)q.FieldGet(1);
             q.Close();
@@ -88,7 +95,9 @@ namespace Galtenix.Tests
             int listTypeId = (int)q.FieldGet(1);
             q.Close();
             EquipmentListType listType = project.RoomPreferencesManager.EquipmentListTypeByID(listTypeId);
-            Room room = NewRoom(project, unique);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save(), "level");
+            Room room = Room.Create(level);
             var article = new Article(0, project);
             article.Name = "Article " + unique;
             Assert.True(article.Save(), "article");
@@ -144,7 +153,9 @@ namespace Galtenix.Tests
             // marking the room expired is logged with the reason.
             Project project = OpenProject("1");
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            Room room = NewRoom(project, unique);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save(), "level");
+            Room room = Room.Create(level);
             room.Mark("expired " + unique);
 
             var manager = new LogRecordManagerRoomHistory(new __Usual(project));
@@ -189,7 +200,9 @@ namespace Galtenix.Tests
             ArticleOccurrence templateOccurrence = template.CreateOccurrence(article, template, listType);
             templateOccurrence.Quantity = 2;
             Assert.True(templateOccurrence.Save(), "template occurrence");
-            Room room = NewRoom(project, unique);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save(), "level");
+            Room room = Room.Create(level);
 
             room.CreateDerivedEquipment(template.ID, listType);
             Assert.Equal(3, room.EquipmentTypeFor(listType));

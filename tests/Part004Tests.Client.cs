@@ -19,7 +19,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>A room (function number "R" + unique) of a new top-level room level of the project.</summary>
-        internal static Room NewRoom(Project project, string unique)
+        private static Room NewRoom(Project project, string unique)
         {
             var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
             Assert.True(level.Save());

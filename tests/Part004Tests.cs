@@ -810,14 +810,14 @@ namespace Galtenix.Tests
             {
                 shell.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                Exec(project, "DELETE FROM article_room_quantity WHERE room_id=?", room.ID);
-                Exec(project, "DELETE FROM room_equipment_type WHERE room_id=?", room.ID);
-                Exec(project, "DELETE FROM room WHERE level=?", roomLevel.ID);
-                Exec(project, "DELETE FROM room_function_structure WHERE id=?", roomLevel.ID);
+                new SQLQuery(project.Connection, "DELETE FROM article_room_quantity WHERE room_id=?", new __Array(new __Usual[] { room.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room_equipment_type WHERE room_id=?", new __Array(new __Usual[] { room.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { roomLevel.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { roomLevel.ID })).Close();
                 foreach (Article article in aArticles)
-                    Exec(project, "DELETE FROM article WHERE article_id=?", article.ID);
-                Exec(project, "DELETE FROM article_func_structure WHERE level_id IN (?, ?)", nLevel, nOther);
-                Exec(project, "DELETE FROM equipment_list_type WHERE id=?", nListType);
+                    new SQLQuery(project.Connection, "DELETE FROM article WHERE article_id=?", new __Array(new __Usual[] { article.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article_func_structure WHERE level_id IN (?, ?)", new __Array(new __Usual[] { nLevel, nOther })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM equipment_list_type WHERE id=?", new __Array(new __Usual[] { nListType })).Close();
             }
         }
 
@@ -847,7 +847,7 @@ namespace Galtenix.Tests
             Room room = Room.Create(level);
             room.Name = "Old " + unique;
             Assert.True(room.Save());
-            Exec(project, "UPDATE room SET room_func_no=? WHERE id=?", "F" + unique, room.ID);
+            new SQLQuery(project.Connection, "UPDATE room SET room_func_no=? WHERE id=?", new __Array(new __Usual[] { "F" + unique, room.ID })).Close();
             string cFile = WriteExcelFile(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_FUNC_NO"), Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME") } },
                 new object[,] { { "NONE" + unique, "Other " + unique }, { "F" + unique, "New " + unique } });
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;

@@ -1168,7 +1168,7 @@ namespace Galtenix.Tests
             Room other = Room.Create(level);
             other.Name = "Other " + unique;
             Assert.True(other.Save());
-            Exec(project, "UPDATE room SET rfp_standard_room=?, rfp_type='2' WHERE id=?", template.ID, derived.ID);
+            new SQLQuery(project.Connection, "UPDATE room SET rfp_standard_room=?, rfp_type='2' WHERE id=?", new __Array(new __Usual[] { template.ID, derived.ID })).Close();
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
             var shell = new Vulcan.VO.ShellWindow();
             try
@@ -1184,8 +1184,8 @@ namespace Galtenix.Tests
             {
                 shell.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                Exec(project, "DELETE FROM room WHERE level=?", level.ID);
-                Exec(project, "DELETE FROM room_function_structure WHERE id=?", level.ID);
+                new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { level.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID })).Close();
             }
         }
 
@@ -1206,7 +1206,11 @@ namespace Galtenix.Tests
             var template = new StandardRoom(0, project);
             template.Name = "Template " + unique;
             Assert.True(template.Save());
-            Room room = NewRoom(project, unique);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save());
+            Room room = Room.Create(level);
+            room.Name = "Room " + unique;
+            Assert.True(room.Save());
             room.CreateStandardRFP(template.ID);
             Assert.Equal(2, room.RFPType);
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
@@ -1215,7 +1219,7 @@ namespace Galtenix.Tests
             try
             {
                 var list = new global::RoomViewWindow(shell, new __Usual(project)).RoomListWindow;
-                Assert.True(list.Load(new RoomLevel(room.Level, "", project, "", 0), true));
+                Assert.True(list.Load(new RoomLevel(level.ID, "", project, "", 0), true));
                 // The list view's window exists (as when shown), so that its selection can be read.
                 Assert.NotEqual(IntPtr.Zero, list.ListView.Surface.Handle);
                 list.ListView.SelectItem(1);
@@ -1250,8 +1254,8 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 foreach (string cSql in new[] { "DELETE FROM rfp_data_room WHERE room=?", "DELETE FROM room WHERE id=?" })
                     new SQLQuery(project.Connection, cSql, new __Array(new __Usual[] { room.ID }), false).Close();
-                Exec(project, "DELETE FROM standard_room WHERE id=?", template.ID);
-                Exec(project, "DELETE FROM room_function_structure WHERE id=?", room.Level);
+                new SQLQuery(project.Connection, "DELETE FROM standard_room WHERE id=?", new __Array(new __Usual[] { template.ID }), false).Close();
+                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID }), false).Close();
             }
         }
 

@@ -69,6 +69,7 @@ namespace Galtenix.Tests
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+                Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\galteNix").DeleteValue("SkipAddRoomVerification", false);
             }
         }
 
@@ -102,8 +103,8 @@ namespace Galtenix.Tests
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                new SQLQuery(project.Connection, "DELETE FROM zone WHERE zone_type=?", new __Array(new __Usual[] { "Type " + unique })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM zone_type WHERE id=?", new __Array(new __Usual[] { nType })).Close();
+                Exec(project, "DELETE FROM zone WHERE zone_type=?", "Type " + unique);
+                Exec(project, "DELETE FROM zone_type WHERE id=?", nType);
             }
         }
     }

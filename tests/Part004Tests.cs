@@ -1,5 +1,6 @@
 extern alias Classes;
 using System;
+using System.Linq;
 using Classes::Torvoza.Galtenix.Classes;
 using Npgsql;
 using Torvoza.Galtenix.Library;
@@ -12,20 +13,30 @@ namespace Galtenix.Tests
     [Collection("EDM store")] // the room list's IFC data-view test sets EDMI_STANDIN_HOME, which is process-wide
     public partial class Part004Tests
     {
-        private static readonly NpgsqlConnectionStringBuilder TestDb = new NpgsqlConnectionStringBuilder(
+        /// <summary>The test database (GALTENIX_TEST_DB); every test class uses this one (using static Part004Tests).</summary>
+        internal static readonly NpgsqlConnectionStringBuilder TestDb = new NpgsqlConnectionStringBuilder(
             Environment.GetEnvironmentVariable("GALTENIX_TEST_DB") ?? "Host=localhost;Port=5432;Database=galtenix;Username=galtenix_admin;Password=galtenix");
 
-        /// <summary>Project 1 of the test database, joined as the login does (see Part001Tests).</summary>
-        private static Project OpenProject(string cNumber)
+        internal static cSQLConnection Connect()
+        {
+            var connection = new cSQLConnection();
+            Assert.True(connection.ConnectAllParams("tests", TestDb.Username, TestDb.Password, TestDb.Host + ":" + TestDb.Port, TestDb.Database), connection.Error?.Message);
+            return connection;
+        }
+
+        internal static Project OpenProject(string cNumber)
         {
             AppData appData;
             return OpenProject(cNumber, out appData);
         }
 
-        private static Project OpenProject(string cNumber, out AppData appData)
+        /// <summary>
+        /// Project cNumber joined the way the login does it (014 LoginViewModel.InitAppData, then
+        /// ReadPrefsFromDbAndRegistry, AppData.LoadProjects): connection, app data, the user's rights row, preferences, the visible projects.
+        /// </summary>
+        internal static Project OpenProject(string cNumber, out AppData appData)
         {
-            var connection = new cSQLConnection();
-            Assert.True(connection.ConnectAllParams("tests", TestDb.Username, TestDb.Password, TestDb.Host + ":" + TestDb.Port, TestDb.Database), connection.Error?.Message);
+            var connection = Connect();
             appData = new AppData(connection, TestDb.Host, TestDb.Database);
             var q = new SQLQuery(connection, "SELECT * FROM users WHERE username=?", new __Array(new __Usual[] { TestDb.Username }));
             Assert.True(q.Success && !q.EOF);
@@ -88,12 +99,7 @@ namespace Galtenix.Tests
             Assert.NotNull(project);
             // The test's own room, on a level of its own.
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
-            Assert.True(level.Save());
-            Room created = Room.Create(level);
-            created.Name = "Room " + unique;
-            Assert.True(created.Save());
-            int nRoomId = created.ID;
+            int nRoomId = NewRoom(project, unique).ID;
             string cOld = Description(project, nRoomId);
             string cNew = "p004 test " + Guid.NewGuid().ToString("N");
             var oManager = new global::Torvoza.Galtenix.Classes.ChangeListManager(project);
@@ -151,7 +157,7 @@ namespace Galtenix.Tests
             other.Name = "Other " + unique;
             named.Description = other.Description = cOld;
             Assert.True(named.Save() && other.Save());
-            new SQLQuery(project.Connection, "INSERT INTO room_name_description(name, description) VALUES (?,?)", new __Array(new __Usual[] { cName, cOld })).Close();
+            Exec(project, "INSERT INTO room_name_description(name, description) VALUES (?,?)", cName, cOld);
 
             var record = new global::RoomNameRecordDesc(project, cOld, "", 1) { Name = cName, IsNew = false };
             record.Val = cNew;
@@ -163,7 +169,7 @@ namespace Galtenix.Tests
             Assert.Equal(1, q.FieldGetIntByName("n"));
             q.Close();
             Assert.Equal(1, (int)record.Occurrences.Length);
-            new SQLQuery(project.Connection, "DELETE FROM room_name_description WHERE name=?", new __Array(new __Usual[] { cName })).Close();
+            Exec(project, "DELETE FROM room_name_description WHERE name=?", cName);
         }
 
         /// <summary>
@@ -186,20 +192,19 @@ namespace Galtenix.Tests
             Assert.True(template.Save());
             other.Name = "Other renamed " + unique;
             Assert.True(other.Save());
+            var records = LogRecords(project, "ENUM_LOG_VIEW_TYPE_STANDARD_ROOM", template);
+            Assert.DoesNotContain(records, r => (r.NewValue ?? "").Contains("Other"));
+            Assert.Equal("Template " + unique, records.Last(r => r.What == "name" && r.NewValue == "Renamed " + unique).OldValue);
+        }
+
+        /// <summary>The records the log window of that type (LogViewWindowItem) lists for oItem.</summary>
+        private static System.Collections.Generic.List<LogRecordNew> LogRecords(Project project, string cType, object oItem)
+        {
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
             var shell = new Vulcan.VO.ShellWindow();
             try
             {
-                var log = new global::LogViewWindowItem(shell, project, "ENUM_LOG_VIEW_TYPE_STANDARD_ROOM", template);
-                LogRecordNew rename = null;
-                foreach (__Usual uRecord in log.Items)
-                {
-                    var record = (LogRecordNew)__Usual.ToObject(uRecord);
-                    Assert.DoesNotContain("Other", record.NewValue ?? "");
-                    if (record.What == "name" && record.NewValue == "Renamed " + unique) rename = record;
-                }
-                Assert.NotNull(rename);
-                Assert.Equal("Template " + unique, rename.OldValue);
+                return new global::LogViewWindowItem(shell, project, cType, oItem).Items.Cast<__Usual>().Select(u => (LogRecordNew)__Usual.ToObject(u)).ToList();
             }
             finally
             {
@@ -228,27 +233,11 @@ namespace Galtenix.Tests
             Assert.True(equipment.Save());
             other.Comment = "other changed " + unique;
             Assert.True(other.Save());
-            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
-            var shell = new Vulcan.VO.ShellWindow();
-            try
-            {
-                var log = new global::LogViewWindowItem(shell, project, "ENUM_LOG_VIEW_TYPE_EXISTING_EQUIPMENT", equipment);
-                LogRecordNew change = null;
-                foreach (__Usual uRecord in log.Items)
-                {
-                    var record = (LogRecordNew)__Usual.ToObject(uRecord);
-                    Assert.DoesNotContain("other", record.NewValue ?? "");
-                    if (record.What == "comment") change = record;
-                }
-                Assert.NotNull(change);
-                Assert.Equal("before " + unique, change.OldValue);
-                Assert.Equal("after " + unique, change.NewValue);
-            }
-            finally
-            {
-                shell.Form.Close();
-                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-            }
+            var records = LogRecords(project, "ENUM_LOG_VIEW_TYPE_EXISTING_EQUIPMENT", equipment);
+            Assert.DoesNotContain(records, r => (r.NewValue ?? "").Contains("other"));
+            var change = records.Last(r => r.What == "comment");
+            Assert.Equal("before " + unique, change.OldValue);
+            Assert.Equal("after " + unique, change.NewValue);
         }
 
         /// <summary>
@@ -313,10 +302,10 @@ namespace Galtenix.Tests
             }
             finally
             {
-                new SQLQuery(project.Connection, "DELETE FROM tdb_maintenance_system WHERE maintenance_id = ?", new __Array(new __Usual[] { maintenance.ID })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM tdb_maintenance WHERE id = ?", new __Array(new __Usual[] { maintenance.ID })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM tdb_system WHERE classification_id = ?", new __Array(new __Usual[] { classificationId })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM tdb_system_classification WHERE id = ?", new __Array(new __Usual[] { classificationId })).Close();
+                Exec(project, "DELETE FROM tdb_maintenance_system WHERE maintenance_id = ?", maintenance.ID);
+                Exec(project, "DELETE FROM tdb_maintenance WHERE id = ?", maintenance.ID);
+                Exec(project, "DELETE FROM tdb_system WHERE classification_id = ?", classificationId);
+                Exec(project, "DELETE FROM tdb_system_classification WHERE id = ?", classificationId);
             }
         }
     
@@ -460,11 +449,7 @@ namespace Galtenix.Tests
             Project project = OpenProject("1");
             Assert.NotNull(project);
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
-            Assert.True(level.Save());
-            Room room = Room.Create(level);
-            room.Name = "Room " + unique;
-            Assert.True(room.Save());
+            Room room = NewRoom(project, unique);
             var manager = new global::RoomManager(project);
             var rooms = new __Array(new __Usual[] { new __Usual(room) });
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
@@ -514,7 +499,7 @@ namespace Galtenix.Tests
             Room marked = Room.Create(level);
             marked.Name = "Marked " + unique;
             Assert.True(marked.Save());
-            new SQLQuery(project.Connection, "UPDATE room SET deleted=TRUE WHERE id=?", new __Array(new __Usual[] { marked.ID })).Close();
+            Exec(project, "UPDATE room SET deleted=TRUE WHERE id=?", marked.ID);
             // The managers the login gives the project (GaltenixAppControl.InitManagers).
             project.RoomManager = new global::RoomManager(project);
             project.ArticleManager = new Torvoza.Galtenix.Classes.ArticleManager(project);
@@ -622,9 +607,9 @@ namespace Galtenix.Tests
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { level.ID })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM room WHERE level IN (SELECT id FROM room_function_structure WHERE name=?)", new __Array(new __Usual[] { "New " + unique })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=? OR name=?", new __Array(new __Usual[] { level.ID, "New " + unique })).Close();
+                Exec(project, "DELETE FROM room WHERE level=?", level.ID);
+                Exec(project, "DELETE FROM room WHERE level IN (SELECT id FROM room_function_structure WHERE name=?)", "New " + unique);
+                Exec(project, "DELETE FROM room_function_structure WHERE id=? OR name=?", level.ID, "New " + unique);
                 System.IO.File.Delete(cFile);
             }
         }
@@ -709,8 +694,8 @@ namespace Galtenix.Tests
             {
                 shell.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                new SQLQuery(project.Connection, "DELETE FROM tdb_system WHERE classification_id = ?", new __Array(new __Usual[] { classificationId })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM tdb_system_classification WHERE id = ?", new __Array(new __Usual[] { classificationId })).Close();
+                Exec(project, "DELETE FROM tdb_system WHERE classification_id = ?", classificationId);
+                Exec(project, "DELETE FROM tdb_system_classification WHERE id = ?", classificationId);
                 project.Connection.Close();
             }
         }
@@ -904,9 +889,9 @@ namespace Galtenix.Tests
             {
                 shell.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { level.ID })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM room WHERE level IN (SELECT id FROM room_function_structure WHERE name=?)", new __Array(new __Usual[] { "New " + unique })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=? OR name=?", new __Array(new __Usual[] { level.ID, "New " + unique })).Close();
+                Exec(project, "DELETE FROM room WHERE level=?", level.ID);
+                Exec(project, "DELETE FROM room WHERE level IN (SELECT id FROM room_function_structure WHERE name=?)", "New " + unique);
+                Exec(project, "DELETE FROM room_function_structure WHERE id=? OR name=?", level.ID, "New " + unique);
                 System.IO.File.Delete(cFile);
             }
         }
@@ -923,11 +908,7 @@ namespace Galtenix.Tests
             Project project = OpenProject("1", out appData);
             Assert.NotNull(project);
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
-            Assert.True(level.Save());
-            Room created = Room.Create(level);
-            created.Name = "Room " + unique;
-            Assert.True(created.Save());
+            Room created = NewRoom(project, unique);
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
@@ -993,6 +974,27 @@ namespace Galtenix.Tests
             }
         }
 
+        /// <summary>The model store (EDMI_STANDIN_HOME, process-wide) in cStore: model Workspace/Model, the IFC text cIfc merged in as spaces.ifc.</summary>
+        internal static edmiNET.edmiCOM.RemoteQuery ModelStore(string cStore, string cIfc)
+        {
+        Environment.SetEnvironmentVariable("EDMI_STANDIN_HOME", cStore);
+        var oQuery = new edmiNET.edmiCOM.RemoteQuery();
+        oQuery.InitialiseForTCP("galtenix_admin", "galtenix", "galtenix", 9090, "localhost", "galteNix");
+        var oAdmin = new edmiNET.edmiCOM.RemoteAdmin();
+        oAdmin.UseRemoteQuerySettings(oQuery);
+        oAdmin.CreateRepository("Workspace");
+        oQuery.CreateModel("Workspace", "Model", "IFC2X3");
+        string cFile = System.IO.Path.Combine(cStore, "spaces.ifc");
+        System.IO.File.WriteAllText(cFile, cIfc);
+        oQuery.SetQueryArgumentString(1, "Workspace", edmiNET.EDMIVBLib.tagSdaiPrimitiveType.eSdaiSTRING);
+        oQuery.SetQueryArgumentString(2, "Model", edmiNET.EDMIVBLib.tagSdaiPrimitiveType.eSdaiSTRING);
+        oQuery.SetQueryArgumentString(3, cFile, edmiNET.EDMIVBLib.tagSdaiPrimitiveType.eSdaiSTRING);
+        Assert.Equal(0, oQuery.ExecuteQuery("IFCSegmentFunctions", "MergeSegments", "", 0, "", 0, 0).GetLastError);
+        oQuery.Repository = "Workspace";
+        oQuery.Model = "Model";
+            return oQuery;
+        }
+
         /// <summary>
         /// The room list's IFC data view (ShowIfcData) on a room level: the level's rooms are listed linked to the
         /// model spaces with their function number, followed by the model's spaces no room carries whose number
@@ -1026,21 +1028,7 @@ namespace Galtenix.Tests
                 oConfiguration.AddAttribute(new IfcConfigurationAttribute("RoomFunctionNumber", "CORE", "Name", false, "String", "IfcSpace"));
                 oConfiguration.AddAttribute(new IfcConfigurationAttribute("Name", "CORE", "LongName", false, "String", "IfcSpace"));
                 Assert.True(oConfiguration.Save(project.Connection));
-                Environment.SetEnvironmentVariable("EDMI_STANDIN_HOME", cStore);
-                var oQuery = new edmiNET.edmiCOM.RemoteQuery();
-                oQuery.InitialiseForTCP("galtenix_admin", "galtenix", "galtenix", 9090, "localhost", "galteNix");
-                var oAdmin = new edmiNET.edmiCOM.RemoteAdmin();
-                oAdmin.UseRemoteQuerySettings(oQuery);
-                oAdmin.CreateRepository("Workspace");
-                oQuery.CreateModel("Workspace", "Model", "IFC2X3");
-                string cFile = System.IO.Path.Combine(cStore, "spaces.ifc");
-                System.IO.File.WriteAllText(cFile, cIfc);
-                oQuery.SetQueryArgumentString(1, "Workspace", edmiNET.EDMIVBLib.tagSdaiPrimitiveType.eSdaiSTRING);
-                oQuery.SetQueryArgumentString(2, "Model", edmiNET.EDMIVBLib.tagSdaiPrimitiveType.eSdaiSTRING);
-                oQuery.SetQueryArgumentString(3, cFile, edmiNET.EDMIVBLib.tagSdaiPrimitiveType.eSdaiSTRING);
-                Assert.Equal(0, oQuery.ExecuteQuery("IFCSegmentFunctions", "MergeSegments", "", 0, "", 0, 0).GetLastError);
-                oQuery.Repository = "Workspace";
-                oQuery.Model = "Model";
+                var oQuery = ModelStore(cStore, cIfc);
                 project.EDM = new EDMIConnection(new EDMIQueryExecInfo { Username = TestDb.Username }) { Query = oQuery, ConnectionType = EDMConnectionType.ModelServer, Configuration = IfcConfiguration.GetConfiguration(project.Connection, cConfig) };
 
                 var list = new global::RoomItemListWindow(shell, new __Usual(project), __Usual._NIL);
@@ -1111,7 +1099,7 @@ namespace Galtenix.Tests
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                new SQLQuery(project.Connection, "DELETE FROM standard_room WHERE id=?", new __Array(new __Usual[] { room.ID })).Close();
+                Exec(project, "DELETE FROM standard_room WHERE id=?", room.ID);
             }
         }
 
@@ -1200,7 +1188,7 @@ namespace Galtenix.Tests
             {
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
-                new SQLQuery(project.Connection, "DELETE FROM report_saved WHERE id=?", new __Array(new __Usual[] { search.ID })).Close();
+                Exec(project, "DELETE FROM report_saved WHERE id=?", search.ID);
             }
         }
 
@@ -1262,44 +1250,6 @@ namespace Galtenix.Tests
                 new SQLQuery(project.Connection, "DELETE FROM supplier_tendergroup_map WHERE tender_group_id=?", new __Array(new __Usual[] { nGroup })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM article_tender_structure WHERE level_id=?", new __Array(new __Usual[] { nGroup })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM supplier WHERE supplier_id=?", new __Array(new __Usual[] { supplier.ID })).Close();
-            }
-        }
-
-        /// <summary>
-        /// The room module's level tree (RoomLevelTreeWindow, page ROOMLEVELS of RoomTreeTab) shows the project's room
-        /// levels below the project's top item; deleting the selected room level (a user with room rights 1) deletes it
-        /// from room_function_structure and takes its node out. (Owned by a plain window: selecting a level in the room
-        /// module would load its WPF area page, which Mono lacks.)
-        /// </summary>
-        [Fact]
-        public void RoomLevelTreeDeletesTheSelectedRoomLevel()
-        {
-            Project project = OpenProject("1");
-            Assert.NotNull(project);
-            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            var level = new RoomLevel(0, "Tree " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
-            Assert.True(level.Save());
-            int nLevelId = level.ID;
-            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
-            var shell = new Vulcan.VO.ShellWindow();
-            try
-            {
-                var tree = new global::RoomLevelTreeWindow(shell, new __Usual(project));
-                var sym = VulcanRTFuncs.Functions.String2Symbol(new RoomLevel(nLevelId, "", project, "", 0).StrId);
-                var oParent = (Vulcan.VO.TreeViewItem)__Usual.ToObject(tree.TreeView.GetParentItem(sym));
-                Assert.Equal(VulcanRTFuncs.Functions.String2Symbol(tree.TopLevelItem.StrId), (__Symbol)oParent.NameSym);
-                Assert.True(tree.TreeView.SelectItem(sym));
-                tree.DeleteLevelItem();
-                Assert.True(tree.TreeView.GetItemAttributes(sym).IsNil);
-                var q = new SQLQuery(project.Connection, "SELECT count(*) AS n FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { nLevelId }));
-                Assert.Equal(0, q.FieldGetIntByName("n"));
-                q.Close();
-            }
-            finally
-            {
-                shell.Form.Close();
-                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { nLevelId })).Close();
             }
         }
     }

@@ -11,11 +11,6 @@ namespace Galtenix.Tests
 {
     public partial class Part004Tests
     {
-        private static void Sql(Project project, string cSql, params __Usual[] aValues)
-        {
-            new SQLQuery(project.Connection, cSql, new __Array(aValues), false).Close();
-        }
-
         /// <summary>
         /// C14: in the shown purchase module, the chosen tender's page adds the articles of rooms (its article list's
         /// add command opens the dialog of the equipment still to buy; the row ticked and OK) as tender articles named
@@ -64,12 +59,12 @@ namespace Galtenix.Tests
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 foreach (string cSql in new[] { "DELETE FROM tender_occurrence WHERE tender_id=?", "DELETE FROM tender_article WHERE tender_id=?", "DELETE FROM tender WHERE tender_id=?" })
-                    Sql(project, cSql, nTender);
-                Sql(project, "DELETE FROM article_room_quantity WHERE article_id=?", nArticle);
-                Sql(project, "DELETE FROM article WHERE article_id=?", nArticle);
-                Sql(project, "DELETE FROM article_tender_structure WHERE level_id=?", nGroup);
-                Sql(project, "DELETE FROM room WHERE id=?", room.ID);
-                Sql(project, "DELETE FROM room_function_structure WHERE id=?", room.Level);
+                    Exec(project, cSql, nTender);
+                Exec(project, "DELETE FROM article_room_quantity WHERE article_id=?", nArticle);
+                Exec(project, "DELETE FROM article WHERE article_id=?", nArticle);
+                Exec(project, "DELETE FROM article_tender_structure WHERE level_id=?", nGroup);
+                Exec(project, "DELETE FROM room WHERE id=?", room.ID);
+                Exec(project, "DELETE FROM room_function_structure WHERE id=?", room.Level);
             }
         }
 
@@ -185,7 +180,7 @@ namespace Galtenix.Tests
                 Assert.Equal(2, Insert(project, "SELECT count(*) AS id FROM article_individual i JOIN article_room_quantity q ON q.quantity_id = i.occurrence_id WHERE q.room_id=?", room.ID));
                 // The order locked (as its sending does), the shell's consignment entry (clicked as its click event: the
                 // shell is not shown) lists it; on its page the first article's equipment gets a status from its menu.
-                Sql(project, "UPDATE tender_order SET locked=true WHERE order_id=?", order.ID);
+                Exec(project, "UPDATE tender_order SET locked=true WHERE order_id=?", order.ID);
                 var button = AllControls(window.Form).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_CONSIGNATION"));
                 typeof(SWF.Button).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
                 var consignation = (global::ConsignationViewWindow)window.GetModule("CONSIGNATION");
@@ -214,15 +209,15 @@ namespace Galtenix.Tests
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                Sql(project, "DELETE FROM consignation_equipment WHERE status=?", "Delivered " + unique);
-                Sql(project, "DELETE FROM consignation_equipment_status_option WHERE id=?", nStatus);
-                Sql(project, "DELETE FROM article_individual WHERE occurrence_id IN (SELECT quantity_id FROM article_room_quantity WHERE room_id=?)", room.ID);
+                Exec(project, "DELETE FROM consignation_equipment WHERE status=?", "Delivered " + unique);
+                Exec(project, "DELETE FROM consignation_equipment_status_option WHERE id=?", nStatus);
+                Exec(project, "DELETE FROM article_individual WHERE occurrence_id IN (SELECT quantity_id FROM article_room_quantity WHERE room_id=?)", room.ID);
                 foreach (string cSql in new[] { "DELETE FROM order_occurrence WHERE tender_id=?", "DELETE FROM tender_order WHERE tender_id=?", "DELETE FROM agreement_occurrence WHERE tender_id=?", "DELETE FROM agreement WHERE tender_id=?", "DELETE FROM offered_article WHERE tender_id=?", "DELETE FROM offer WHERE tender_id=?", "DELETE FROM tender_occurrence WHERE tender_id=?", "DELETE FROM article_room_quantity WHERE article_id IN (SELECT article_id FROM tender_article WHERE tender_id=?)", "DELETE FROM article WHERE article_id IN (SELECT article_id FROM tender_article WHERE tender_id=?)", "DELETE FROM tender_article WHERE tender_id=?", "DELETE FROM tender WHERE tender_id=?" })
-                    Sql(project, cSql, nTender);
-                Sql(project, "DELETE FROM supplier WHERE supplier_id=?", nSupplier);
-                Sql(project, "DELETE FROM article_tender_structure WHERE level_id=?", nGroup);
-                Sql(project, "DELETE FROM room WHERE id=?", room.ID);
-                Sql(project, "DELETE FROM room_function_structure WHERE id=?", room.Level);
+                    Exec(project, cSql, nTender);
+                Exec(project, "DELETE FROM supplier WHERE supplier_id=?", nSupplier);
+                Exec(project, "DELETE FROM article_tender_structure WHERE level_id=?", nGroup);
+                Exec(project, "DELETE FROM room WHERE id=?", room.ID);
+                Exec(project, "DELETE FROM room_function_structure WHERE id=?", room.Level);
             }
         }
     }

@@ -346,7 +346,8 @@ BEGIN
   END IF;
   RETURN true;
 END $$;
--- the requirements a room shows: its own rows, else (types 2 and 3) its standard room's rows
+-- the requirements a room shows: its own rows, else (types 2 and 3) its standard room's rows;
+-- for a standard room's id (rooms and standard rooms take ids from room_id_seq) its own rows
 CREATE FUNCTION get_rfp2(p_room integer)
 RETURNS TABLE (room integer, flag_no text, group_no text, group_element_no text, field_no text,
                numeric_data numeric, logical_data boolean, text_data text, html_data text, table_name text)
@@ -359,6 +360,9 @@ LANGUAGE sql STABLE AS $$
   WHERE r.id = p_room AND r.rfp_type IN (2, 3)
     AND NOT EXISTS (SELECT 1 FROM rfp_data_room d WHERE d.room = p_room AND d.flag_no = s.flag_no AND d.group_no = s.group_no
                     AND d.group_element_no = s.group_element_no AND d.field_no = s.field_no)
+  UNION ALL
+  SELECT s.room, s.flag_no, s.group_no, s.group_element_no, s.field_no, s.numeric_data, s.logical_data, s.text_data, s.html_data, 'rfp_data_std_room'
+  FROM rfp_data_std_room s WHERE s.room = p_room
 $$;
 -- the values as they were at p_time, from the room's log (newest entry before p_time per field)
 CREATE FUNCTION get_rfp2(p_room integer, p_time timestamp)
@@ -430,6 +434,7 @@ BEGIN
   FROM room_surface_treatment_data_room WHERE room = p_from;
   RETURN _set_rst_type(p_to, COALESCE(t, 0), s);
 END $$;
+-- as get_rfp2: a room's rows (with its standard room's for types 2 and 3), or a standard room's own rows
 CREATE FUNCTION get_room_surface_treatment(p_room integer)
 RETURNS TABLE (room integer, flag_no text, group_no text, group_element_no text, field_no text,
                numeric_data numeric, logical_data boolean, text_data text, html_data text, tablename text)
@@ -442,6 +447,9 @@ LANGUAGE sql STABLE AS $$
   WHERE r.id = p_room AND r.room_surface_treatment_type IN (2, 3)
     AND NOT EXISTS (SELECT 1 FROM room_surface_treatment_data_room d WHERE d.room = p_room AND d.flag_no = s.flag_no AND d.group_no = s.group_no
                     AND d.group_element_no = s.group_element_no AND d.field_no = s.field_no)
+  UNION ALL
+  SELECT s.room, s.flag_no, s.group_no, s.group_element_no, s.field_no, s.numeric_data, s.logical_data, s.text_data, s.html_data, 'room_surface_treatment_data_std_room'
+  FROM room_surface_treatment_data_std_room s WHERE s.room = p_room
 $$;
 CREATE FUNCTION get_room_surface_treatment(p_room integer, p_time timestamp)
 RETURNS TABLE (room integer, flag_no text, group_no text, group_element_no text, field_no text,
@@ -536,25 +544,6 @@ BEGIN
   RETURN n;
 END $$;
 
--- the equipment rows of rooms/standard rooms. p_mode: 'room' (rooms of project p_id),
--- 'article-only-room' / 'article-only-stdroom' / 'all-only-stdroom' (article p_id)
-CREATE FUNCTION article_occurence(p_mode text, p_id integer)
-RETURNS TABLE (quantity_id integer, room_id integer, article_id integer, quantity numeric, existing_quantity numeric,
-               equipment_list_type_id integer, owner text, priority text, comment text, project_id integer,
-               room_func_no text, name text, standard boolean, gross numeric, article_name text)
-LANGUAGE sql STABLE AS $$
-  SELECT q.quantity_id, q.room_id, q.article_id, q.quantity::numeric, q.existing_quantity, q.equipment_list_type_id, q.owner, q.priority, q.comment,
-         f.project_id, r.room_func_no, r.name, false, q.quantity::numeric, (SELECT a.name FROM article a WHERE a.article_id = q.article_id)
-  FROM article_room_quantity q JOIN room r ON r.id = q.room_id JOIN room_function_structure f ON f.id = r.level
-  WHERE r.deleted IS NOT TRUE AND p_mode IN ('room', 'article-only-room')
-    AND ((p_mode = 'room' AND f.project_id = p_id) OR (p_mode = 'article-only-room' AND q.article_id = p_id))
-  UNION ALL
-  SELECT q.id, q.room_id, q.article_id, q.quantity::numeric, NULL, q.equipment_list_type_id, q.owner, q.priority, q.comment,
-         s.project_id, s.room_func_no, s.name, true, q.quantity::numeric, (SELECT a.name FROM article a WHERE a.article_id = q.article_id)
-  FROM article_std_room_quantity q JOIN standard_room s ON s.id = q.room_id
-  WHERE (p_mode = 'article-only-stdroom' AND q.article_id = p_id) OR p_mode = 'all-only-stdroom'
-$$;
-
 -- the purchase view of the equipment: one row per occurrence with what is tendered, agreed,
 -- ordered and received. p_mode names what p_id is: 'room', 'room-with-moved', 'tender',
 -- 'tender-group', 'agreement', 'order', 'article-only-room', 'all-only-room'; p_project limits
@@ -644,6 +633,42 @@ RETURNS TABLE (id integer, quantity_id integer, occurrence_id integer, room_id i
                in_procurement boolean, has_existing boolean, planned_comment text, planned_no_subarticle integer,
                real_existing_quantity numeric, planned_quantity_gross numeric, was_planned_quantity numeric)
 LANGUAGE sql STABLE AS $$ SELECT * FROM purchase_occurrence(p_mode, p_id, NULL::integer, p_project) $$;
+-- the equipment rows of rooms and standard rooms (their ids both from room_id_seq). p_mode: 'room' /
+-- 'room-no-subarticle' (room or standard room p_id, with / without sub-articles; a room's through
+-- purchase_occurrence), 'article-only-room' / 'article-only-stdroom' (article p_id), 'all-only-stdroom';
+-- p_list limits to an equipment list type (NULL: all)
+CREATE FUNCTION article_occurence(p_mode text, p_id integer, p_list integer)
+RETURNS TABLE (quantity_id integer, room_id integer, article_id integer, quantity numeric, existing_quantity numeric,
+               equipment_list_type_id integer, owner text, priority text, comment text, project_id integer,
+               room_func_no text, name text, standard boolean, gross numeric, article_name text,
+               net numeric, gross_price numeric, net_price numeric, no_subarticle integer, to_tender boolean, responsibility text,
+               real_existing_quantity numeric, sub_article_parent_id integer, article_func_no text, table_name text, status text)
+LANGUAGE sql STABLE AS $$
+  SELECT p.quantity_id, p.room_id, p.article_id, p.gross_quantity, p.existing_quantity, p.equipment_list_type_id, p.owner, p.planned_priority,
+         p.planned_comment, f.project_id, r.room_func_no, r.name, p.table_name = 'article_std_room_quantity', p.gross_quantity, a.name,
+         p.net_quantity, p.gross_quantity * a.price, p.planned_net_price, p.planned_no_subarticle, p.in_procurement, a.responsibility,
+         p.real_existing_quantity, p.sub_article_parent_id, a.article_func_no, p.table_name, NULL::text
+  FROM purchase_occurrence(CASE WHEN p_mode = 'article-only-room' THEN p_mode ELSE 'room' END, p_id, p_list, NULL) p
+  JOIN room r ON r.id = p.room_id JOIN room_function_structure f ON f.id = r.level JOIN article a ON a.article_id = p.article_id
+  WHERE p_mode IN ('room', 'room-no-subarticle', 'article-only-room') AND (p_mode <> 'room-no-subarticle' OR p.sub_article_parent_id IS NULL)
+  UNION ALL
+  SELECT q.quantity_id, q.room_id, q.article_id, q.quantity::numeric, NULL, q.equipment_list_type_id, q.owner, q.priority,
+         q.comment, s.project_id, s.room_func_no, s.name, true, q.quantity::numeric, a.name,
+         q.quantity::numeric, q.quantity * a.price, q.quantity * a.price,
+         (SELECT count(*) FROM article_sub_article x WHERE x.parent_id = q.article_id)::integer, false, a.responsibility,
+         NULL, NULL, a.article_func_no, 'article_std_room_quantity', NULL
+  FROM article_std_room_quantity q JOIN standard_room s ON s.id = q.room_id JOIN article a ON a.article_id = q.article_id
+  WHERE (p_list IS NULL OR q.equipment_list_type_id = p_list)
+    AND CASE WHEN p_mode IN ('room', 'room-no-subarticle') THEN q.room_id = p_id
+             WHEN p_mode = 'article-only-stdroom' THEN q.article_id = p_id ELSE p_mode = 'all-only-stdroom' END
+$$;
+CREATE FUNCTION article_occurence(p_mode text, p_id integer)
+RETURNS TABLE (quantity_id integer, room_id integer, article_id integer, quantity numeric, existing_quantity numeric,
+               equipment_list_type_id integer, owner text, priority text, comment text, project_id integer,
+               room_func_no text, name text, standard boolean, gross numeric, article_name text,
+               net numeric, gross_price numeric, net_price numeric, no_subarticle integer, to_tender boolean, responsibility text,
+               real_existing_quantity numeric, sub_article_parent_id integer, article_func_no text, table_name text, status text)
+LANGUAGE sql STABLE AS $$ SELECT * FROM article_occurence(p_mode, p_id, NULL::integer) $$;
 -- every room occurrence in the purchase view, with the tender it is in as article_tender_id
 CREATE VIEW purchase_occurrence AS
   SELECT p.*, p.tender_id AS article_tender_id FROM purchase_occurrence('all-only-room', NULL, NULL) p;

@@ -98,11 +98,13 @@ namespace Galtenix.Tests
                 var template = (StandardRoom)((global::StandardRoomSelectorWindow)__Usual.ToObject(module.GetPaneClient(3))).GetSelectedDBRecord();
                 module.EditRFP();
                 var rds = (global::RoomDynamicTabWindow)FromSurface(window.Form.ActiveMdiChild);
-                ((global::GUIElement)__Usual.ToObject(((global::Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog)__Usual.ToObject(rds.GetPaneClient(1))).GetFlagPage(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value = "Need " + unique;
+                Func<global::RoomDynamicTabWindow, global::GUIElement> fnNeed = w => (global::GUIElement)__Usual.ToObject(((global::Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog)__Usual.ToObject(w.GetPaneClient(1))).GetFlagPage(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0]);
+                Func<global::SurfaceTreatmentWindow, global::GUIElement> fnOak = w => (global::GUIElement)__Usual.ToObject(((global::FlatFlagWindow)__Usual.ToObject(w.GetPaneClient(2)))._GetSubWinForFlag(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0]);
+                fnNeed(rds).Value = "Need " + unique;
                 Assert.True(rds.Save());
                 module.EditRoomSurfaceTreatment();
                 var finishes = (global::SurfaceTreatmentWindow)FromSurface(window.Form.ActiveMdiChild);
-                ((global::GUIElement)__Usual.ToObject(((global::FlatFlagWindow)__Usual.ToObject(finishes.GetPaneClient(2)))._GetSubWinForFlag(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value = "Oak " + unique;
+                fnOak(finishes).Value = "Oak " + unique;
                 Assert.True(finishes.Save());
                 module.OpenRoomArticleQuantityWindow(oListType);
                 var quantities = (GalteNix.AbstractRoomArticleQuantityWindow)FromSurface(window.Form.ActiveMdiChild);
@@ -113,6 +115,12 @@ namespace Galtenix.Tests
                     dialog.EndDialog(1);
                 });
                 Assert.True(quantities.Save());
+                // saved, the equipment window reloads the template's row; reopened, its data sheet and finishes show their values
+                Assert.Single(AllControls(window.Form.ActiveMdiChild).OfType<SWF.ListView>().Single().Items);
+                module.EditRFPNewWindow();
+                Assert.Equal("Need " + unique, (string)fnNeed((global::RoomDynamicTabWindow)FromSurface(window.Form.ActiveMdiChild)).Value);
+                module.EditRoomSurfaceTreatment();
+                Assert.Equal("Oak " + unique, (string)fnOak((global::SurfaceTreatmentWindow)FromSurface(window.Form.ActiveMdiChild)).Value);
                 window.OpenRoomViewWindow();
                 var list = ((global::RoomViewWindow)window.GetModule("ROOMVIEW")).RoomListWindow;
                 list.Search(unique);

@@ -633,7 +633,6 @@ namespace Galtenix.Tests
                 aArticles[i] = Insert(project, "INSERT INTO article (article_func_no, name) VALUES (?, ?) RETURNING article_id AS id", unique + "." + i, "Article " + i);
                 Insert(project, "INSERT INTO tender_article (article_id, tender_id, name, price) VALUES (?, ?, ?, 10) RETURNING id", aArticles[i], nTender, "Tender article " + i);
             }
-            Insert(project, "INSERT INTO offered_article (article_id, tender_id, supplier_id) VALUES (?, ?, ?) RETURNING offered_article_id AS id", aArticles[0], nTender, nSupplier);
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
             var shell = new Vulcan.VO.ShellWindow();
             try
@@ -642,6 +641,8 @@ namespace Galtenix.Tests
                 var tender = new Tender(nTender, "Tender " + unique, 0, project, "1");
                 var offer = new Offer(nSupplier, nTender, "Offer " + unique, project, false);
                 tender.AppendChild(offer);
+                // The first article offered as the offer's Add saves the articles its dialog gives.
+                Assert.True(new OfferedArticle(0, project, offer, new TenderArticle(project, aArticles[0], tender, true)).Save());
                 var dialog = new global::OfferChooseOccurrencesDialog(shell, project, offer);
                 var articleWin = (global::OfferChooseAOWin)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(dialog, "oArticleWin"));
                 var list = (System.Windows.Forms.ListView)articleWin.ListView.Surface;

@@ -214,13 +214,16 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// C19: in the TIDA module opened from the project window, the folder tree's context menu makes a folder under
-        /// the tree's top item and one in that folder, renames that one in the tree (1282) and deletes it (1281).
+        /// the tree's top item and one in that folder, renames that one in the tree (1282) and deletes it (1281); the
+        /// folder's file is downloaded into the chosen directory (1344).
         /// </summary>
         [Fact]
         public void TidaFolderTreeMenuMakesFolders()
         {
             AppData appData;
             Project project = OpenProject("1", out appData);
+            var service = new FileServiceTests.FileServiceProcess();
+            appData.SetPreferenceValue("fileservice-url", service.Url);
             var window = ProjectWindowBehindTheLogin(appData, project);
             int nFolder = 0;
             try
@@ -243,6 +246,16 @@ namespace Galtenix.Tests
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tdb_file_folder WHERE folder_id=? AND name='Renamed'", sub.ID));
                 ChooseFromTreeMenu(tree, sub.StrId, 1281);
                 Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM tdb_file_folder WHERE folder_id=?", sub.ID));
+                string cDir = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(service.Folder, "out")).FullName, cFile = System.IO.Path.Combine(service.Folder, "plan.txt");
+                System.IO.File.WriteAllText(cFile, "plan");
+                Assert.True(folder.NewFile().UploadFile(cFile, false));
+                WhenDialogOpens(form =>
+                {
+                    ((SWF.FolderBrowserDialog)form.GetType().GetField("owner", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form)).SelectedPath = cDir;
+                    AllControls(form).OfType<SWF.Button>().First(b => b.Text == "OK").PerformClick();
+                });
+                ChooseFromTreeMenu(tree, folder.StrId, 1344);
+                Assert.Equal("plan", System.IO.File.ReadAllText(System.IO.Path.Combine(cDir, "plan.txt")));
             }
             finally
             {
@@ -250,6 +263,8 @@ namespace Galtenix.Tests
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 Exec(project, "DELETE FROM tdb_file_folder WHERE folder_id=? OR parent_folder=?", nFolder, nFolder);
+                Exec(project, "DELETE FROM tdb_system_file_map WHERE folder_id=?", nFolder);
+                service.Dispose();
             }
         }
     }

@@ -135,6 +135,8 @@ namespace Torvoza.Galtenix.Classes
             // a TIDA folder's edit and delete (TdbFileFolder; TdbFolderTreeWindow)
             new object[] { 1282, 2, 6, "RenameLevel", "LANG_EDIT" },
             new object[] { 1281, 2, 6, "DeleteLevelItem", "LANG_DELETE" },
+            // a TIDA folder's (and the folder top item's) download of its files into a chosen directory (TdbFolderTreeWindow)
+            new object[] { 1344, 3, 6, "DownloadAllFiles", "LANG_TIDA_DOWNLOAD_ALL_FILES" },
             // the article tree (ArticleLevelTreeWindow; ArticleLevel): rename, delete a level (its new level, 1054, would
             // stay unsaved: the tree does not complete a new level as the room tree does)
             new object[] { 1063, 2, 3, "RenameLevel", "LANG_RENAME_LEVEL" },

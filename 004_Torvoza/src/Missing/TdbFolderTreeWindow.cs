@@ -48,6 +48,29 @@ public class TdbFolderTreeWindow : TdbTreeWindow
         oTreeView.SelectItem(Functions.String2Symbol(oLI.StrId));
     }
 
+    /// <summary>Downloads the files of the selected folder into a directory the user chooses (1344); its folders' files into sub-directories named after them.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void DownloadAllFiles(params __Usual[] a)
+    {
+        LevelItem oLevel = GetSelectedLevelItem();
+        StandardFolderDialog oDialog = new StandardFolderDialog(new __Usual(this), Torvoza.Galtenix.Language.Language.GetLang("LANG_TIDA_DOWNLOAD_ALL_FILES"));
+        if (oLevel != null && oDialog.Show())
+            _DownloadFiles(oLevel, (string)oDialog.FolderName);
+    }
+
+    /// <summary>Saves the file records of oFolder's files (GetFiles: its folders and files) into cFolder.</summary>
+    protected virtual void _DownloadFiles(LevelItem oFolder, string cFolder)
+    {
+        foreach (__Usual uFile in oFolder.GetFiles())
+        {
+            object oFile = __Usual.ToObject(uFile);
+            if (oFile is FileRecord)
+                ((FileRecord)oFile).SaveToFolder(cFolder);
+            else if (oFile is TdbFolder)
+                _DownloadFiles((TdbFolder)oFile, System.IO.Directory.CreateDirectory(System.IO.Path.Combine(cFolder, ((TdbFolder)oFile).Name)).FullName);
+        }
+    }
+
     [ClipperCallingConvention(new string[] { "oCon", "wKeyCode" })]
     public virtual __Usual OnKey(params __Usual[] a)
     {

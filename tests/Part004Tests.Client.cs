@@ -170,6 +170,7 @@ namespace Galtenix.Tests
         /// <summary>
         /// C9: a room's finishes, changed in the surface treatment window that the shown room list's "Open..." drop-down
         /// opens (1166, EditRoomSurfaceTreatment) and saved with its tool bar, are shown again when the window opens anew.
+        /// C20: the File menu's finishes import finds the room by its function number (a finish's header: its label).
         /// </summary>
         [Fact]
         public void RoomFinishesAreSavedAndShownAgain()
@@ -180,7 +181,7 @@ namespace Galtenix.Tests
             Room room = NewRoom(project, unique);
             string cFlag = "S" + unique;
             Exec(project, "INSERT INTO room_surface_treatment_flag (flag_no, name, flag_position) VALUES (?,'Flag',1)", cFlag);
-            Exec(project, "INSERT INTO room_surface_treatment_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", cFlag);
+            Exec(project, "INSERT INTO room_surface_treatment_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1',?,1,1)", cFlag, cFlag);
             Exec(project, "INSERT INTO room_surface_treatment_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1','1','Element',1)", cFlag);
             Exec(project, "INSERT INTO room_surface_treatment_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Floor','C',1)", cFlag);
             room.CreateUniqueRoomSurfaceTreatment();
@@ -211,6 +212,17 @@ namespace Galtenix.Tests
                 finishes.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.ToolTipText == ((Vulcan.VO.Menu)__Usual.ToObject(finishes.Menu)).HyperLabel(1053).Caption).PerformClick();
                 finishes.Form.Close();
                 Assert.Equal("Oak " + unique, (string)fnField(fnOpen()).Value);
+                string cFile = WriteExcelFile(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_FUNC_NO"), cFlag + " - Element - Floor" } }, new object[,] { { room.RoomFunctionNumber, "Birch " + unique } });
+                bool lImported = false;
+                AnswerModal(() => ShellMenuItem(window, "LANG_IMPORT_FINISHES_FOR_ROOM_FROM_EXCEL").PerformClick(), f =>
+                {
+                    var dialog = (global::Torvoza.Galtenix.Import.FinishesForRoomExcelImporterDialog)FromSurface(f);
+                    lImported = dialog.LoadFile(cFile) && dialog.DoActions();
+                    f.Close();
+                });
+                System.IO.File.Delete(cFile);
+                Assert.True(lImported);
+                Assert.Equal("Birch " + unique, (string)fnField(fnOpen()).Value);
             }
             finally
             {

@@ -212,7 +212,7 @@ namespace Galtenix.Tests
                 finishes.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.ToolTipText == ((Vulcan.VO.Menu)__Usual.ToObject(finishes.Menu)).HyperLabel(1053).Caption).PerformClick();
                 finishes.Form.Close();
                 Assert.Equal("Oak " + unique, (string)fnField(fnOpen()).Value);
-                string cFile = WriteExcelFile(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_FUNC_NO"), cFlag + " - Element - Floor" } }, new object[,] { { room.RoomFunctionNumber, "Birch " + unique } });
+                string cFile = WriteExcelFile(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_FUNC_NO"), "Flag - " + cFlag + " - Element - Floor" } }, new object[,] { { room.RoomFunctionNumber, "Birch " + unique } });
                 bool lImported = false;
                 AnswerModal(() => ShellMenuItem(window, "LANG_IMPORT_FINISHES_FOR_ROOM_FROM_EXCEL").PerformClick(), f =>
                 {

@@ -23,6 +23,7 @@ namespace Torvoza.Galtenix.Classes
             this.oWindowCache = oWindowCache;
             this.cFlagNo = cFlagNo;
             this.cName = cName;
+            this.cLabel = cName;   // a flag's label (tab caption, field labels) is its name
             this.lEnable = lEnable;
             this.nPosition = nPosition;
             this.cTemplate = cTemplate;

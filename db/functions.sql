@@ -667,7 +667,7 @@ RETURNS TABLE (id integer, quantity_id integer, occurrence_id integer, room_id i
 LANGUAGE sql STABLE AS $$ SELECT * FROM purchase_occurrence(p_mode, p_id, NULL::integer, p_project) $$;
 -- the equipment rows of rooms and standard rooms (their ids both from room_id_seq). p_mode: 'room' /
 -- 'room-no-subarticle' (room or standard room p_id, with / without sub-articles; a room's through
--- purchase_occurrence), 'article-only-room' / 'article-only-stdroom' (article p_id), 'all-only-stdroom';
+-- purchase_occurrence), 'article-only-room' / 'article-only-stdroom' / 'article' (both: article p_id), 'all-only-stdroom';
 -- p_list limits to an equipment list type (NULL: all)
 CREATE FUNCTION article_occurence(p_mode text, p_id integer, p_list integer)
 RETURNS TABLE (quantity_id integer, room_id integer, article_id integer, quantity numeric, existing_quantity numeric,
@@ -680,9 +680,9 @@ LANGUAGE sql STABLE AS $$
          p.planned_comment, f.project_id, r.room_func_no, r.name, p.table_name = 'article_std_room_quantity', p.gross_quantity, a.name,
          p.net_quantity, p.gross_quantity * a.price, p.planned_net_price, p.planned_no_subarticle, p.in_procurement, a.responsibility,
          p.real_existing_quantity, p.sub_article_parent_id, a.article_func_no, p.table_name, NULL::text
-  FROM purchase_occurrence(CASE WHEN p_mode = 'article-only-room' THEN p_mode ELSE 'room' END, p_id, p_list, NULL) p
+  FROM purchase_occurrence(CASE WHEN p_mode IN ('article-only-room', 'article') THEN 'article-only-room' ELSE 'room' END, p_id, p_list, NULL) p
   JOIN room r ON r.id = p.room_id JOIN room_function_structure f ON f.id = r.level JOIN article a ON a.article_id = p.article_id
-  WHERE p_mode IN ('room', 'room-no-subarticle', 'article-only-room') AND (p_mode <> 'room-no-subarticle' OR p.sub_article_parent_id IS NULL)
+  WHERE p_mode IN ('room', 'room-no-subarticle', 'article-only-room', 'article') AND (p_mode <> 'room-no-subarticle' OR p.sub_article_parent_id IS NULL)
   UNION ALL
   SELECT q.quantity_id, q.room_id, q.article_id, q.quantity::numeric, NULL, q.equipment_list_type_id, q.owner, q.priority,
          q.comment, s.project_id, s.room_func_no, s.name, true, q.quantity::numeric, a.name,
@@ -692,7 +692,7 @@ LANGUAGE sql STABLE AS $$
   FROM article_std_room_quantity q JOIN standard_room s ON s.id = q.room_id JOIN article a ON a.article_id = q.article_id
   WHERE (p_list IS NULL OR q.equipment_list_type_id = p_list)
     AND CASE WHEN p_mode IN ('room', 'room-no-subarticle') THEN q.room_id = p_id
-             WHEN p_mode = 'article-only-stdroom' THEN q.article_id = p_id ELSE p_mode = 'all-only-stdroom' END
+             WHEN p_mode IN ('article-only-stdroom', 'article') THEN q.article_id = p_id ELSE p_mode = 'all-only-stdroom' END
 $$;
 CREATE FUNCTION article_occurence(p_mode text, p_id integer)
 RETURNS TABLE (quantity_id integer, room_id integer, article_id integer, quantity numeric, existing_quantity numeric,

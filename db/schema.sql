@@ -137,6 +137,7 @@ CREATE TABLE article_data (
     group_element_no text,
     group_no text,
     html_data text,
+    inherited_from integer,
     logical_data boolean,
     numeric_data numeric,
     text_data text
@@ -407,7 +408,7 @@ CREATE TABLE article_sub_article (
     article_permission integer,
     parent_id integer,
     quantity numeric,
-    quantity_calculate text,
+    quantity_calculate boolean,
     sub_id integer
 );
 

@@ -7,6 +7,7 @@ using Torvoza.Galtenix.Library;
 using Vulcan;
 using Xunit;
 using SQLQuery = Classes::SQLQuery;
+using SWF = System.Windows.Forms;
 
 namespace Galtenix.Tests
 {
@@ -753,7 +754,8 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// C11 article tree and search (C10 occurrences): the articles module (ArticleViewWindow, opened as ProjectWindow
-        /// opens it) lists the articles of the level selected in its tree, not those of another level; the selected
+        /// opens it): its tree's menu makes a new level (1054; number and name asked), saved, and renames it (1063); it
+        /// lists the articles of the level selected in its tree, not those of another level; the selected
         /// article's occurrences pane lists the room it is planned in; a quick search lists the matching articles under a
         /// temporary SEARCH node, which goes when a level is selected again. The level's articles have numbers under
         /// its number; a new child article its parent's and its child number; its rename in the article window that
@@ -796,8 +798,19 @@ namespace Galtenix.Tests
                 window.Show();
                 window.OpenArticleViewWindow();
                 var view = (global::ArticleViewWindow)window.GetModule("ARTICLEVIEW");
-                var tree = (Vulcan.VO.TreeView)view.GetPaneClient(1).Send(new __Symbol("TreeView"));
+                var levels = (global::ArticleLevelTreeWindow)__Usual.ToObject(view.GetPaneClient(1));
+                var tree = levels.TreeView;
                 var list = (global::ArticleListWindow)__Usual.ToObject(view.GetPaneClient(2));
+                AnswerNextDialog("9", "New " + unique);
+                ChooseFromTreeMenu(levels, "ArtcleRootItem", 1054);
+                var level = Assert.IsType<ArticleLevel>(levels.GetSelectedLevelItem());
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_func_structure WHERE level_id=? AND no='9' AND name=? AND parent IS NULL", level.ID, "New " + unique));
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+                ChooseFromTreeMenu(levels, level.StrId, 1063);
+                var swfTree = (SWF.TreeView)tree.Surface;
+                typeof(SWF.TreeView).GetMethod("OnAfterLabelEdit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(swfTree, new object[] { new SWF.NodeLabelEditEventArgs(swfTree.SelectedNode, "Renamed " + unique) });
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_func_structure WHERE level_id=? AND name=?", level.ID, "Renamed " + unique));
                 Assert.True(tree.SelectItem(VulcanRTFuncs.Functions.String2Symbol("ArticleLevel" + nLevel)));
                 Assert.Equal(new[] { "Chair " + unique, "Table " + unique }, Names(list));
                 list.ChangeSelectionTo(aArticles[1]);
@@ -832,7 +845,7 @@ namespace Galtenix.Tests
                 new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { roomLevel.ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { roomLevel.ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM article WHERE level_id IN (?, ?)", new __Array(new __Usual[] { nLevel, nOther })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM article_func_structure WHERE level_id IN (?, ?)", new __Array(new __Usual[] { nLevel, nOther })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article_func_structure WHERE name LIKE ?", new __Array(new __Usual[] { "%" + unique })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM equipment_list_type WHERE id=?", new __Array(new __Usual[] { nListType })).Close();
             }
         }

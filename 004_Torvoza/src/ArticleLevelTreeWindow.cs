@@ -56,6 +56,12 @@ public class ArticleLevelTreeWindow : AbstractLevelItemTreeWindow
         return Vulcan.__Usual._NIL;
     }
 
+    /// <summary>A new article level (AddLevel) gets its number and name in the properties dialog and is saved there.</summary>
+    protected override bool _CompleteNewLevel(Torvoza.Galtenix.Classes.LevelItem oChild)
+    {
+        return oChild is Torvoza.Galtenix.Classes.ArticleLevel && this.Properties(oChild, true);
+    }
+
     public virtual void AssignTenderGroup(params Vulcan.__Usual[] args)
     {
         Torvoza.Galtenix.Classes.ArticleManager oArtMan = (Torvoza.Galtenix.Classes.ArticleManager)oProject.ArticleManager;

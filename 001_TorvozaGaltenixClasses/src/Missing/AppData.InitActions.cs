@@ -137,8 +137,9 @@ namespace Torvoza.Galtenix.Classes
             new object[] { 1281, 2, 6, "DeleteLevelItem", "LANG_DELETE" },
             // a TIDA folder's (and the folder top item's) download of its files into a chosen directory (TdbFolderTreeWindow)
             new object[] { 1344, 3, 6, "DownloadAllFiles", "LANG_TIDA_DOWNLOAD_ALL_FILES" },
-            // the article tree (ArticleLevelTreeWindow; ArticleLevel): rename, delete a level (its new level, 1054, would
-            // stay unsaved: the tree does not complete a new level as the room tree does)
+            // the article tree (ArticleLevelTreeWindow; ArticleLevel, ArticleLevelTopItem): a new level (number and name
+            // asked in its properties dialog, as the room tree does), rename, delete a level
+            new object[] { 1054, 2, 3, "AddLevel", "LANG_NEW" },
             new object[] { 1063, 2, 3, "RenameLevel", "LANG_RENAME_LEVEL" },
             new object[] { 1064, 2, 3, "DeleteLevelItem", "LANG_DELETE" },
             // an occurrence's article (the room equipment page, the tender page), the switch-article menu's new child

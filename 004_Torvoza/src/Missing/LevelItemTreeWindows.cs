@@ -172,9 +172,36 @@ public abstract partial class AbstractLevelItemTreeWindow : ChildAppWindow
         AddLevelItem(oChild);
     }
 
-    /// <summary>Completes a new child before it is shown (the room tree asks its number and name and saves it); false drops it.</summary>
+    /// <summary>Completes a new child before it is shown (the room and article trees ask its number and name, Properties, and save it); false drops it.</summary>
     protected virtual bool _CompleteNewLevel(LevelItem oChild)
     {
+        return true;
+    }
+
+    /// <summary>
+    /// The properties of the level oLevel (a room or article level): number and name. OK takes them into the level
+    /// and, with lSave, saves it (the tree shows it again); false when cancelled, the number is empty or the save fails.
+    /// </summary>
+    public virtual bool Properties(LevelItem oLevel, bool lSave)
+    {
+        DynamicGUIDialog oDialog = new DynamicGUIDialog(this, 1, Torvoza.Galtenix.Language.Language.GetLang("LANG_PROPERTIES"),
+            new __Array(new __Usual[] { Torvoza.Galtenix.Language.Language.GetLang("LANG_NUMBER"), Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME") }),
+            new __Array(new __Usual[] { "C", "C" }), new __Array(new __Usual[] { Functions.IVarGet(oLevel, "Number"), oLevel.Name }), true, new __Array(new __Usual[] { 250, 250 }));
+        oDialog.Show(3);
+        if (oDialog.Result != (__Usual)1)
+            return false;
+        __Array aValues = oDialog.Values;
+        string cNumber = Functions.AllTrim(Functions.AsString(aValues.__GetElement(0)));
+        if (cNumber == "")
+            return false;
+        Functions.IVarPut(oLevel, "Number", cNumber);
+        oLevel.Name = Functions.AllTrim(Functions.AsString(aValues.__GetElement(1)));
+        oLevel.HasChanged = true;
+        if (!lSave)
+            return true;
+        if (!oLevel.Save())
+            return false;
+        UpdateLevelItem(oLevel);
         return true;
     }
 

@@ -11,7 +11,7 @@ using Functions = VulcanRTFuncs.Functions;
 /// project's room levels (room_function_structure) under a top item named after the project
 /// (oTopLevelItem; BuildTreeView reads them again), the IFC tool bar's menu and tool bar fields,
 /// the viewer the owner pushes (IfcViewer), the selected model container, and the properties dialog
-/// of a level (number and name; CopyOrMoveLevel asks for a free number with it).
+/// of a level (number and name, AbstractLevelItemTreeWindow.Properties; CopyOrMoveLevel asks for a free number with it).
 /// </summary>
 public partial class RoomLevelTreeWindow
 {
@@ -97,34 +97,6 @@ public partial class RoomLevelTreeWindow
     /// <summary>A new room level (AddLevel) gets its number and name in the properties dialog and is saved there.</summary>
     protected override bool _CompleteNewLevel(LevelItem oChild)
     {
-        return oChild is RoomLevel && Properties((RoomLevel)oChild, true);
-    }
-
-    /// <summary>
-    /// The properties of the room level oLevel: number and name. OK takes them into the level and,
-    /// with lSave, saves it (the tree shows it again); false when cancelled, the number is empty or
-    /// the save fails.
-    /// </summary>
-    public virtual bool Properties(RoomLevel oLevel, bool lSave)
-    {
-        DynamicGUIDialog oDialog = new DynamicGUIDialog(this, 1, Torvoza.Galtenix.Language.Language.GetLang("LANG_PROPERTIES"),
-            new __Array(new __Usual[] { Torvoza.Galtenix.Language.Language.GetLang("LANG_NUMBER"), Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME") }),
-            new __Array(new __Usual[] { "C", "C" }), new __Array(new __Usual[] { oLevel.Number, oLevel.Name }), true, new __Array(new __Usual[] { 250, 250 }));
-        oDialog.Show(3);
-        if (oDialog.Result != (__Usual)1)
-            return false;
-        __Array aValues = oDialog.Values;
-        string cNumber = Functions.AllTrim(Functions.AsString(aValues.__GetElement(0)));
-        if (cNumber == "")
-            return false;
-        oLevel.Number = cNumber;
-        oLevel.Name = Functions.AllTrim(Functions.AsString(aValues.__GetElement(1)));
-        oLevel.HasChanged = true;
-        if (!lSave)
-            return true;
-        if (!oLevel.Save())
-            return false;
-        UpdateLevelItem(oLevel);
-        return true;
+        return oChild is RoomLevel && Properties(oChild, true);
     }
 }

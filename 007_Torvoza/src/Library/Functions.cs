@@ -1601,11 +1601,10 @@ namespace Library
 
             Vulcan.VO.TextBox oXBox = new Vulcan.VO.TextBox(oWin, cCaption, cText);
 
-            // Type 33 is 1 (OK/Cancel) combined with 32. Only a result of 4 returns true, and 4 is
-            // not the OK result that the type-1 box sends back, so check this value against the
-            // box's actual return codes before changing it.
+            // Type 33 is 1 (OK/Cancel) combined with 32. Only OK (1, BOXREPLYOK) returns true, so
+            // closing the box gives false.
             oXBox.TYPE = 33;
-            if (oXBox.Show() == 4)
+            if (oXBox.Show() == 1)
             {
                 OkCancelBox = true;
             }

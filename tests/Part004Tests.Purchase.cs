@@ -92,7 +92,8 @@ namespace Galtenix.Tests
         /// <summary>
         /// C14–C17, offer to consignment in the shown purchase module: the tender page lists its articles (the chosen
         /// one's room below) and exports them for the suppliers (1265); the supplier's file, priced, dropped on the page
-        /// of the offer (made in the tree) fills it, a row's tender article (1402) opens its evaluation page; the
+        /// of the offer (made in the tree) fills it, the row opened (1398) gets a price correction from its list's menu
+        /// (the row's corrected price), a row's tender article (1402) opens its evaluation page; the
         /// agreement page's add (1204) takes the offered articles' tendered occurrences, the order page's add (1205)
         /// orders them, its individuals page makes one individual per ordered piece; the locked order's consignment
         /// page (the shell's consignment module) sets an article's equipment received through its status menu.
@@ -153,9 +154,17 @@ namespace Galtenix.Tests
                 Assert.Equal("A" + unique + "1", offered.TenderArticleNumber);
                 Assert.NotEqual(IntPtr.Zero, offers.ListView.Surface.Handle);
                 offers.ListView.SelectItem(1);
+                T Shown<T>() => SWF.Application.OpenForms.Cast<SWF.Form>().ToArray().SelectMany(f => new[] { f }.Concat(AllControls(f))).Where(c => !c.IsDisposed)
+                    .Select(c => VulcanVOGUIClasses.Functions.__WCGetControlByHandle((int)c.Handle)).OfType<T>().First();
+                // The row opened (1398): its price corrections' menu adds one of 5, the row's corrected price is 13.
+                ChooseFromListMenu(offers, 1398);
+                var prices = Shown<Torvoza.Galtenix.PriceCorrectionListWindow>();
+                AnswerNextDialog("5");
+                ((global::_Menu)prices.ListView.ContextMenu).Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_ADD")).PerformClick();
+                Assert.Equal(13.0, (double)offered.CorrectedPrice);
+                Assert.Contains(((SWF.ListView)offers.ListView.Surface).Items[0].SubItems.Cast<SWF.ListViewItem.ListViewSubItem>(), c => c.Text.StartsWith("13"));
                 ChooseFromListMenu(offers, 1402);
-                var evaluation = SWF.Application.OpenForms.Cast<SWF.Form>().ToArray().SelectMany(f => new[] { f }.Concat(AllControls(f))).Where(c => !c.IsDisposed)
-                    .Select(c => VulcanVOGUIClasses.Functions.__WCGetControlByHandle((int)c.Handle)).OfType<global::TenderArticleOfferedArticlesEvaluationWindow>().First();
+                var evaluation = Shown<global::TenderArticleOfferedArticlesEvaluationWindow>();
                 var evaluated = (OfferedArticle)__Usual.ToObject(Assert.Single(evaluation.OfferedArticleWindow.Items));
                 Assert.Equal(offered.ID, evaluated.ID);
                 Assert.Same(evaluated, Assert.IsType<global::OfferedArticleEvaluationMatrixWindow>(evaluation.EvaluationWindow).Item);
@@ -212,7 +221,7 @@ namespace Galtenix.Tests
                 Exec(project, "DELETE FROM consignation_equipment WHERE status=?", "Delivered " + unique);
                 Exec(project, "DELETE FROM consignation_equipment_status_option WHERE id=?", nStatus);
                 Exec(project, "DELETE FROM article_individual WHERE occurrence_id IN (SELECT quantity_id FROM article_room_quantity WHERE room_id=?)", room.ID);
-                foreach (string cSql in new[] { "DELETE FROM order_occurrence WHERE tender_id=?", "DELETE FROM tender_order WHERE tender_id=?", "DELETE FROM agreement_occurrence WHERE tender_id=?", "DELETE FROM agreement WHERE tender_id=?", "DELETE FROM offered_article WHERE tender_id=?", "DELETE FROM offer WHERE tender_id=?", "DELETE FROM tender_occurrence WHERE tender_id=?", "DELETE FROM article_room_quantity WHERE article_id IN (SELECT article_id FROM tender_article WHERE tender_id=?)", "DELETE FROM article WHERE article_id IN (SELECT article_id FROM tender_article WHERE tender_id=?)", "DELETE FROM tender_article WHERE tender_id=?", "DELETE FROM tender WHERE tender_id=?" })
+                foreach (string cSql in new[] { "DELETE FROM order_occurrence WHERE tender_id=?", "DELETE FROM tender_order WHERE tender_id=?", "DELETE FROM agreement_occurrence WHERE tender_id=?", "DELETE FROM agreement WHERE tender_id=?", "DELETE FROM price_correction WHERE offered_article_id IN (SELECT offered_article_id FROM offered_article WHERE tender_id=?)", "DELETE FROM offered_article WHERE tender_id=?", "DELETE FROM offer WHERE tender_id=?", "DELETE FROM tender_occurrence WHERE tender_id=?", "DELETE FROM article_room_quantity WHERE article_id IN (SELECT article_id FROM tender_article WHERE tender_id=?)", "DELETE FROM article WHERE article_id IN (SELECT article_id FROM tender_article WHERE tender_id=?)", "DELETE FROM tender_article WHERE tender_id=?", "DELETE FROM tender WHERE tender_id=?" })
                     Exec(project, cSql, nTender);
                 Exec(project, "DELETE FROM supplier WHERE supplier_id=?", nSupplier);
                 Exec(project, "DELETE FROM article_tender_structure WHERE level_id=?", nGroup);

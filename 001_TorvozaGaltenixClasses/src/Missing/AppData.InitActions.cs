@@ -147,6 +147,8 @@ namespace Torvoza.Galtenix.Classes
             new object[] { 1069, 3, 3, "ArticleMenuOpenArticle", "LANG_ARTICLE" },
             new object[] { 1373, 2, 3, "ArticleMenuNewChildArticle", "LANG_NEW_CHILD_ARTICLE" },
             new object[] { 1292, 3, 0, "SearchAdvanced", "LANG_SEARCH" },
+            // the list windows' default context menu's properties (DBRecordListWindowCommon; OrderOIRWin's IDM_DEFAULT_MENU_PROPERTIES)
+            new object[] { 1202, 2, 0, "PropertiesMenuCommand", "LANG_PROPERTIES" },
         };
 
         /// <summary>

@@ -156,11 +156,10 @@ namespace Galtenix.Tests
                 offers.ListView.SelectItem(1);
                 T Shown<T>() => SWF.Application.OpenForms.Cast<SWF.Form>().ToArray().SelectMany(f => new[] { f }.Concat(AllControls(f))).Where(c => !c.IsDisposed)
                     .Select(c => VulcanVOGUIClasses.Functions.__WCGetControlByHandle((int)c.Handle)).OfType<T>().First();
-                // The row opened (1398): its price corrections' menu adds one of 5, the row's corrected price is 13.
+                // The row opened (1398): its price corrections' menu adds (1296) one of 5, the row's corrected price is 13.
                 ChooseFromListMenu(offers, 1398);
-                var prices = Shown<Torvoza.Galtenix.PriceCorrectionListWindow>();
                 AnswerNextDialog("5");
-                ((global::_Menu)prices.ListView.ContextMenu).Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_ADD")).PerformClick();
+                ChooseFromListMenu(Shown<Torvoza.Galtenix.PriceCorrectionListWindow>(), 1296);
                 Assert.Equal(13.0, (double)offered.CorrectedPrice);
                 Assert.Contains(((SWF.ListView)offers.ListView.Surface).Items[0].SubItems.Cast<SWF.ListViewItem.ListViewSubItem>(), c => c.Text.StartsWith("13"));
                 ChooseFromListMenu(offers, 1402);

@@ -147,8 +147,12 @@ namespace Torvoza.Galtenix.Classes
             new object[] { 1069, 3, 3, "ArticleMenuOpenArticle", "LANG_ARTICLE" },
             new object[] { 1373, 2, 3, "ArticleMenuNewChildArticle", "LANG_NEW_CHILD_ARTICLE" },
             new object[] { 1292, 3, 0, "SearchAdvanced", "LANG_SEARCH" },
-            // the list windows' default context menu's properties (DBRecordListWindowCommon; OrderOIRWin's IDM_DEFAULT_MENU_PROPERTIES)
+            // the list windows' default context menu (DBRecordListWindowCommon): add (1296, the TIDA maintenance lists'
+            // MenuInit: "matching the checks in AddMenuCommand"), properties (OrderOIRWin's IDM_DEFAULT_MENU_PROPERTIES);
+            // the equipment template list's add (EquipmentTemplateContextMenu: the one item enabled without a selection)
+            new object[] { 1296, 2, 0, "AddMenuCommand", "LANG_ADD" },
             new object[] { 1202, 2, 0, "PropertiesMenuCommand", "LANG_PROPERTIES" },
+            new object[] { 1137, 2, 0, "AddMenuCommand", "LANG_ADD" },
         };
 
         /// <summary>

@@ -79,12 +79,10 @@ namespace Torvoza.Galtenix.Classes
         [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
         protected DBRecordListWindowCommon(params __Usual[] a) : base(a)
         {
-            // The lists' default context menu (a window that makes its own replaces it): add
-            // (AddMenuCommand) and properties (IDM_DEFAULT_MENU_PROPERTIES, 1202, as OrderOIRWin names it).
-            global::ContextMenu oMenu = new global::ContextMenu(__Usual._NIL, oProject, 888, 0);
-            oMenu.AddItem(Language.Language.GetLang("LANG_ADD"), new __Symbol("ADDMENUCOMMAND"), 0, true);
-            oMenu.AddAID(1202);
-            oListView.ContextMenu = oMenu;
+            // The lists' default context menu (a window that makes its own replaces it): add (1296,
+            // AddMenuCommand, as the TIDA maintenance lists' MenuInit enables it) and properties
+            // (1202, OrderOIRWin's IDM_DEFAULT_MENU_PROPERTIES).
+            oListView.ContextMenu = new global::ContextMenu(new __Array(new __Usual[] { 1296, 1202 }), oProject, 888, 0);
         }
 
         public virtual Project Project

@@ -651,6 +651,33 @@ LANGUAGE sql STABLE AS $$
           WHEN 'article-only-room' THEN oa.article_id = p_id
           WHEN 'all-only-room' THEN true
           ELSE false END
+  UNION ALL
+  -- an occurrence made in an addition order (AdditionOrderOccurrence.Save: likewise its own occurrence_id,
+  -- no room quantity row, not tendered; its quantity is the addition order's)
+  SELECT x.occurrence_id, NULL, x.occurrence_id, x.room_id, oa.article_id, NULL,
+         x.quantity, x.quantity, NULL, NULL, x.owner,
+         x.tender_id, NULL, NULL, x.agreement_id, NULL, NULL, x.offered_article_id,
+         x.quantity, NULL, 1::bigint,
+         (SELECT count(*) FROM consignation_equipment c WHERE c.occurrence_id = x.occurrence_id),
+         (SELECT count(*) FROM article_individual i WHERE i.occurrence_id = x.occurrence_id),
+         (SELECT count(*) FROM consignation_equipment c WHERE c.occurrence_id = x.occurrence_id AND c.received IS NOT NULL)::numeric,
+         NULL, NULL, NULL, NULL, NULL, NULL, x.room_id,
+         'addition_order_occurrence'::text, NULL, NULL, NULL, true, false, NULL, NULL, NULL, NULL, NULL
+  FROM addition_order_occurrence x
+  JOIN offered_article oa ON oa.offered_article_id = x.offered_article_id
+  JOIN room r ON r.id = x.room_id
+  JOIN room_function_structure f ON f.id = r.level
+  WHERE NOT EXISTS (SELECT 1 FROM article_room_quantity q WHERE q.quantity_id = x.occurrence_id)
+    AND (p_project IS NULL OR f.project_id = p_project) AND p_list IS NULL
+    AND (r.deleted IS NOT TRUE OR p_mode = 'room-with-moved')
+    AND CASE p_mode
+          WHEN 'room' THEN x.room_id = p_id
+          WHEN 'room-with-moved' THEN x.room_id = p_id
+          WHEN 'agreement' THEN x.agreement_id = p_id
+          WHEN 'order' THEN x.order_id = p_id
+          WHEN 'article-only-room' THEN oa.article_id = p_id
+          WHEN 'all-only-room' THEN true
+          ELSE false END
 $$;
 -- without a list type: mode, id, project
 CREATE FUNCTION purchase_occurrence(p_mode text, p_id integer, p_project integer)

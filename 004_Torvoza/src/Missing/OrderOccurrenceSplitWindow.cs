@@ -17,8 +17,10 @@ public class OrderOccurrenceSplitWindow : PurchaseOccurrenceSplitWindow
         this.oProject = oProject;
         this.oRealOwner = oOwner;
         this.Layout = new Dimension(new __Usual[] { 1, 2 });
-        oArticleWin = new OrderAOWin(new __Usual(this), new __Usual(oProject), oListType);
-        oOccurrenceWin = new OrderOIRWin(new __Usual(this), new __Usual(oProject), oListType);
+        // An addition order's page holds the lists' addition order kinds (their new occurrence, 1206).
+        bool lAddition = this is Torvoza.Galtenix.AdditionOrderArticleSplitWindow;
+        oArticleWin = lAddition ? new Torvoza.Galtenix.AdditionOrderAOWin(new __Usual(this), new __Usual(oProject), oListType) : new OrderAOWin(new __Usual(this), new __Usual(oProject), oListType);
+        oOccurrenceWin = lAddition ? new Torvoza.Galtenix.AdditionOrderOIRWin(new __Usual(this), new __Usual(oProject), oListType) : new OrderOIRWin(new __Usual(this), new __Usual(oProject), oListType);
         oArticleWin.OccurrenceInItemWin = oOccurrenceWin;
         oOccurrenceWin.ArticleWin = oArticleWin;
         this.SetPaneClient(oArticleWin, 1);

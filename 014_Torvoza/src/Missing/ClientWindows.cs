@@ -87,7 +87,8 @@ namespace Torvoza.Galtenix.Classes
         {
             if (a != null && a.Length > 1)
                 oProject = __Usual.ToObject(a[1]) as Project;
-            oListView = new ListView(new __Usual[] { this, 100, new Point(new __Usual[] { 0, 0 }), new Dimension(new __Usual[] { 300, 200 }) });
+            // A FastSortListView (007), as the list windows' code takes it (AdditionOrderAOWin).
+            oListView = new global::Library.FastSortListView(new __Usual[] { this, 100, new Point(new __Usual[] { 0, 0 }), new Dimension(new __Usual[] { 300, 200 }) });
             // The list fills the window and follows its size.
             oListView.Surface.Dock = System.Windows.Forms.DockStyle.Fill;
             BuildListView();

@@ -9,7 +9,7 @@ namespace Torvoza.Galtenix
 {
 	public class AdditionOrderArticleSplitWindow : OrderOccurrenceSplitWindow { 
 
-		/// <summary>The order lists over an addition order (OrderOIRWin reads an addition order's occurrences).</summary>
+		/// <summary>The order lists' addition order kinds (AdditionOrderAOWin, AdditionOrderOIRWin: their new occurrence) over an addition order.</summary>
 		public AdditionOrderArticleSplitWindow(IFWindow oOwner, Project oProject, EquipmentListType oListType) : base(oOwner, oProject, oListType)
 		{
 		}

@@ -178,19 +178,19 @@ namespace Galtenix.Tests
                 individuals.ListView.SelectItem(2);
                 ((global::AggregatedIndividualWindow)individuals).GenerateIndividuals();
                 Assert.Equal(2, Insert(project, "SELECT count(*) AS id FROM article_individual i JOIN article_room_quantity q ON q.quantity_id = i.occurrence_id WHERE q.room_id=?", room.ID));
-                // An addition order (1139): its page's new occurrence (1206), of the first offered article in the room, is listed.
+                // An addition order (1139): its page's new occurrence (1206) is listed.
                 ChooseFromTreeMenu(tree, agreement.StrId, 1139);
-                var additions = (Torvoza.Galtenix.AdditionOrderAOWin)__Usual.ToObject(view.TabWindow.OccurrenceSplitWindow.GetPaneClient(1));
-                AnswerModal(() => ChooseFromListMenu(additions, 1206), f =>
+                var addition = (Torvoza.Galtenix.AdditionOrderAOWin)__Usual.ToObject(view.TabWindow.OccurrenceSplitWindow.GetPaneClient(1));
+                AnswerModal(() => ChooseFromListMenu(addition, 1206), f =>
                 {
-                    var dialog = (Torvoza.Galtenix.NewPurchaseOccurrenceDialog)FromSurface(f);
-                    AnswerModal(() => dialog.ChooseRoom(), r => { var c = (DBItemChooseDialog)FromSurface(r); typeof(DBItemChooseDialog).GetField("aChoosenItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(c, new __Array { new __Usual(room) }); c.EndDialog(1); });
-                    AnswerModal(() => dialog.ChooseOfferedArticle(), o => { o.OwnedForms.SelectMany(AllControls).OfType<SWF.ListView>().Single().Items[0].Selected = true; ((OfferedArticleChooseDialog)FromSurface(o)).OK(); });
+                    var dlg = (Torvoza.Galtenix.NewPurchaseOccurrenceDialog)FromSurface(f);
+                    AnswerModal(() => dlg.ChooseRoom(), r => { var c = (DBItemChooseDialog)FromSurface(r); typeof(DBItemChooseDialog).GetField("aChoosenItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(c, new __Array { new __Usual(room) }); c.EndDialog(1); });
+                    AnswerModal(() => dlg.ChooseOfferedArticle(), o => { o.OwnedForms.SelectMany(AllControls).OfType<SWF.ListView>().Single().Items[0].Selected = true; ((OfferedArticleChooseDialog)FromSurface(o)).OK(); });
                     AllControls(f).OfType<SWF.TextBox>().Last().Text = "3";
-                    dialog.Ok();
+                    dlg.Ok();
                     foreach (var x in f.OwnedForms) x.Dispose();
                 });
-                Assert.Equal(3, ((OrderOccurrenceAccumulated)__Usual.ToObject(Assert.Single(additions.Items))).Quantity);
+                Assert.Equal(3, ((OrderOccurrenceAccumulated)__Usual.ToObject(Assert.Single(addition.Items))).Quantity);
                 // The order locked (as its sending does), the shell's consignment entry (clicked as its click event: the
                 // shell is not shown) lists it; on its page the first article's equipment gets a status from its menu.
                 Exec(project, "UPDATE tender_order SET locked=true WHERE order_id=?", order.ID);
@@ -222,10 +222,11 @@ namespace Galtenix.Tests
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                Exec(project, "WITH a AS (DELETE FROM tender_addition_order WHERE tender_id=?) DELETE FROM addition_order_occurrence WHERE tender_id=?", nTender, nTender);
                 Exec(project, "DELETE FROM consignation_equipment WHERE status=?", "Delivered " + unique);
                 Exec(project, "DELETE FROM consignation_equipment_status_option WHERE id=?", nStatus);
                 Exec(project, "DELETE FROM article_individual WHERE occurrence_id IN (SELECT quantity_id FROM article_room_quantity WHERE room_id=?)", room.ID);
-                foreach (string cSql in new[] { "DELETE FROM addition_order_occurrence WHERE tender_id=?", "DELETE FROM tender_addition_order WHERE tender_id=?", "DELETE FROM order_occurrence WHERE tender_id=?", "DELETE FROM tender_order WHERE tender_id=?", "DELETE FROM agreement_occurrence WHERE tender_id=?", "DELETE FROM agreement WHERE tender_id=?", "DELETE FROM offered_article WHERE tender_id=?", "DELETE FROM offer WHERE tender_id=?", "DELETE FROM tender_occurrence WHERE tender_id=?", "DELETE FROM article_room_quantity WHERE article_id IN (SELECT article_id FROM tender_article WHERE tender_id=?)", "DELETE FROM article WHERE article_id IN (SELECT article_id FROM tender_article WHERE tender_id=?)", "DELETE FROM tender_article WHERE tender_id=?", "DELETE FROM tender WHERE tender_id=?" })
+                foreach (string cSql in new[] { "DELETE FROM order_occurrence WHERE tender_id=?", "DELETE FROM tender_order WHERE tender_id=?", "DELETE FROM agreement_occurrence WHERE tender_id=?", "DELETE FROM agreement WHERE tender_id=?", "DELETE FROM offered_article WHERE tender_id=?", "DELETE FROM offer WHERE tender_id=?", "DELETE FROM tender_occurrence WHERE tender_id=?", "DELETE FROM article_room_quantity WHERE article_id IN (SELECT article_id FROM tender_article WHERE tender_id=?)", "DELETE FROM article WHERE article_id IN (SELECT article_id FROM tender_article WHERE tender_id=?)", "DELETE FROM tender_article WHERE tender_id=?", "DELETE FROM tender WHERE tender_id=?" })
                     Exec(project, cSql, nTender);
                 Exec(project, "DELETE FROM supplier WHERE supplier_id=?", nSupplier);
                 Exec(project, "DELETE FROM article_tender_structure WHERE level_id=?", nGroup);

@@ -189,11 +189,13 @@ namespace Galtenix.Tests
                 ChooseFromTreeMenu(tree, agreement.StrId, 1141);
                 var order = Assert.IsType<Order>(tree.GetSelectedLevelItem());
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tender_order WHERE order_id=? AND agreement_id=?", order.ID, agreement.ID));
-                foreach (var logged in new (LevelItem, string)[] { (group, "LANG_TENDER_GROUP"), (tender, "LANG_TENDER"), (offer, "LANG_OFFER"), (agreement, "LANG_AGREEMENT"), (order, "LANG_ORDER") })
+                // Each log lists its item's rows; the tender and the agreement were locked by the agreement and the order.
+                foreach (var logged in new (LevelItem, string, string)[] { (group, "LANG_TENDER_GROUP", " "), (tender, "LANG_TENDER", "locked"), (offer, "LANG_OFFER", " "), (agreement, "LANG_AGREEMENT", "locked"), (order, "LANG_ORDER", " ") })
                 {
                     ChooseFromTreeMenu(tree, logged.Item1.StrId, 1142);
                     var log = window.Form.MdiChildren.Last(f => f.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG"));
-                    Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang(logged.Item2), AllControls(log).OfType<SWF.ListView>().Single().Items[0].SubItems[2].Text);
+                    var first = AllControls(log).OfType<SWF.ListView>().Single().Items[0];
+                    Assert.Equal(new[] { Torvoza.Galtenix.Language.Language.GetLang(logged.Item2), logged.Item3 }, new[] { first.SubItems[2].Text, first.SubItems[3].Text });
                 }
                 ChooseFromTreeMenu(tree, order.StrId, 1140);
                 Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM tender_order WHERE order_id=?", order.ID));

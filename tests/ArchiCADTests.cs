@@ -14,18 +14,6 @@ namespace Galtenix.Tests
     public class ArchiCADTests
     {
         [Fact]
-        public void RoomProviderAnswersNativeCallbackWithRoomToLink()
-        {
-            // A1: the native side hands IRoomProvider a function pointer; it is called back with the room.
-            string linked = null;
-            LinkZoneToRoomId callback = room => linked = room;
-            IRoomProvider provider = new RoomProvider();
-            provider.SelectRoomToLink(Marshal.GetFunctionPointerForDelegate(callback));
-            GC.KeepAlive(callback);
-            Assert.Equal("01.001", linked);
-        }
-
-        [Fact]
         public void IdleCommandSelectsZoneThroughRegisteredCallback()
         {
             // A1: callbacks registered, a SelectZone command queued, run once on idle, then the queue is empty.

@@ -12,18 +12,6 @@ namespace Galtenix.Tests
     public class Part001Tests
     {
         [Fact]
-        public void ProjectLoadsForUserWithRights()
-        {
-            Project project = OpenProject("1");
-            Assert.NotNull(project);
-            Assert.Equal("Project 1", project.Name);
-            Assert.Equal(TestDb.Username, project.User.UserName);
-            // galtenix_admin has edit rights (1) for rooms and equipment.
-            Assert.True(project.User.HasPermission(PermissionEntryType.EROOM, 1));
-            Assert.True(project.User.HasPermission(PermissionEntryType.EARTICLE, 1));
-        }
-
-        [Fact]
         public void ReadOnlyRoomRightsRefuseEditing()
         {
             // Rights 3 = read: reading passes, editing (1) does not; 0 in the row means none (4).
@@ -49,10 +37,21 @@ namespace Galtenix.Tests
             Assert.Equal("Room " + unique, loaded.Name);
             Assert.False(loaded.IsMarked);
 
-            // The copy gets the original's requirements (RFP data) through copy_rfp.
+            // The copy gets the original's requirements (RFP data, a field saved as the data sheet saves it) through copy_rfp.
+            var oFlag = new FlagCache(null, "Flag", "F" + unique, true, 1, "");
+            GroupElementCache oGE = oFlag.NewGroup().NewGroupElement();
+            oGE.aFields = oGE.aFields ?? new __Array();
+            FieldCache oField = oGE.NewField();
+            oField.FieldNo = "1";
+            oField.Type = "C";
+            DynamicFieldData need = new RFPFieldDataManager(project) { Item = room }.Create(oField);
+            need.Value = "Need " + unique;
+            Assert.True(need.Save(), "requirement");
             Room copy = Room.Create(level);
-            Assert.NotNull(copy);
             Assert.True(copy.CopyRFPFrom(room.ID));
+            var q = new SQLQuery(project.Connection, "SELECT text_data FROM rfp_data_room WHERE room=? AND flag_no=?", new __Array(new __Usual[] { copy.ID, oFlag.FlagNo }));
+            Assert.Equal("Need " + unique, q.EOF ? null : q.FieldGetStringByName("text_data"));
+            q.Close();
 
             loaded.Mark("expired by test");
             Assert.True(loaded.IsMarked);

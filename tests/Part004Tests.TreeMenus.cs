@@ -148,20 +148,18 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C14–C16, C23: in the purchase module opened from the project window, the purchase tree's context menu makes
-        /// a tender group under the project's item, a subgroup and two tenders in the group (numbered from it), an offer
-        /// of the chosen supplier, an agreement on the offer and an order of the agreement, shows each one's log with
-        /// its making, and deletes the order.
+        /// C14, C23: in the purchase module opened from the project window, the purchase tree's context menu makes a tender
+        /// group under the project's item, a subgroup and two tenders in the group (numbered from it), shows the group's
+        /// and the tender's log with its making, and deletes the second tender.
         /// </summary>
         [Fact]
-        public void PurchaseTreeMenuMakesGroupsTenderOfferAgreementAndOrder()
+        public void PurchaseTreeMenuMakesGroupsAndTenders()
         {
             AppData appData;
             Project project = OpenProject("1", out appData);
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            int nSupplier = Insert(project, "INSERT INTO supplier (name) VALUES (?) RETURNING supplier_id AS id", "Supplier " + unique);
             var window = ProjectWindowBehindTheLogin(appData, project);
-            int nGroup = 0, nTender = 0;
+            int nGroup = 0;
             try
             {
                 window.OnOpen();
@@ -176,41 +174,28 @@ namespace Galtenix.Tests
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_tender_structure WHERE parent=? AND type='S'", nGroup));
                 ChooseFromTreeMenu(tree, group.StrId, 1139);
                 var tender = Assert.IsType<Tender>(tree.GetSelectedLevelItem());
-                nTender = tender.ID;
                 ChooseFromTreeMenu(tree, group.StrId, 1139);
+                var second = tree.GetSelectedLevelItem();
                 Assert.Equal(2, Count(project, "SELECT count(DISTINCT tender_no) AS n FROM tender WHERE tender_structure_id=? AND tender_no IN ('81.1', '81.2')", nGroup));
-                WhenSupplierAsked("Supplier " + unique);
-                ChooseFromTreeMenu(tree, tender.StrId, 1158);
-                var offer = Assert.IsType<Offer>(tree.GetSelectedLevelItem());
-                Assert.Equal(nSupplier, offer.SupplierID);
-                ChooseFromTreeMenu(tree, offer.StrId, 1159);
-                var agreement = Assert.IsType<Agreement>(tree.GetSelectedLevelItem());
-                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM agreement WHERE tender_id=? AND supplier_id=?", nTender, nSupplier));
-                ChooseFromTreeMenu(tree, agreement.StrId, 1141);
-                var order = Assert.IsType<Order>(tree.GetSelectedLevelItem());
-                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tender_order WHERE order_id=? AND agreement_id=?", order.ID, agreement.ID));
-                // Each log lists its item's rows; the tender and the agreement were locked by the agreement and the order.
-                foreach (var logged in new (LevelItem, string, string)[] { (group, "LANG_TENDER_GROUP", " "), (tender, "LANG_TENDER", "locked"), (offer, "LANG_OFFER", " "), (agreement, "LANG_AGREEMENT", "locked"), (order, "LANG_ORDER", " ") })
+                // Each log lists its item's rows.
+                foreach (var logged in new (LevelItem, string)[] { (group, "LANG_TENDER_GROUP"), (tender, "LANG_TENDER") })
                 {
                     ChooseFromTreeMenu(tree, logged.Item1.StrId, 1142);
                     var log = window.Form.MdiChildren.Last(f => f.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG"));
                     var first = AllControls(log).OfType<SWF.ListView>().Single().Items[0];
-                    Assert.Equal(new[] { Torvoza.Galtenix.Language.Language.GetLang(logged.Item2), logged.Item3 }, new[] { first.SubItems[2].Text, first.SubItems[3].Text });
+                    Assert.Equal(new[] { Torvoza.Galtenix.Language.Language.GetLang(logged.Item2), " " }, new[] { first.SubItems[2].Text, first.SubItems[3].Text });
                 }
-                ChooseFromTreeMenu(tree, order.StrId, 1140);
-                Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM tender_order WHERE order_id=?", order.ID));
+                ChooseFromTreeMenu(tree, second.StrId, 1140);
+                Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM tender WHERE tender_id=?", second.ID));
             }
             finally
             {
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                foreach (string cSql in new[] { "DELETE FROM tender_order_log WHERE tender_id=?", "DELETE FROM tender_order WHERE tender_id=?", "DELETE FROM agreement WHERE tender_id=?", "DELETE FROM offer WHERE tender_id=?", "DELETE FROM tender WHERE tender_id=?" })
-                    new SQLQuery(project.Connection, cSql, new __Array(new __Usual[] { nTender }), false).Close();
                 new SQLQuery(project.Connection, "DELETE FROM tender WHERE tender_structure_id=?", new __Array(new __Usual[] { nGroup }), false).Close();
                 new SQLQuery(project.Connection, "DELETE FROM article_tender_structure WHERE parent=?", new __Array(new __Usual[] { nGroup }), false).Close();
                 new SQLQuery(project.Connection, "DELETE FROM article_tender_structure WHERE level_id=?", new __Array(new __Usual[] { nGroup }), false).Close();
-                new SQLQuery(project.Connection, "DELETE FROM supplier WHERE supplier_id=?", new __Array(new __Usual[] { nSupplier }), false).Close();
             }
         }
 

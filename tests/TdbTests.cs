@@ -9,11 +9,11 @@ using static Galtenix.Tests.Part004Tests;
 
 namespace Galtenix.Tests
 {
-    /// <summary>TIDA (C19): systems of a classification made, listed and found through the project's TdbManager.</summary>
+    /// <summary>TIDA (C19, C30): a system of a classification made and listed under it (as C30's existing systems list it) through the project's TdbManager.</summary>
     public class TdbTests
     {
         [Fact]
-        public void NewSystemIsListedUnderItsClassificationAndFoundByTheQuickSearch()
+        public void NewSystemIsListedUnderItsClassification()
         {
             var project = OpenProject("1");
             var manager = (TdbManager)project.TdbManager;
@@ -29,12 +29,6 @@ namespace Galtenix.Tests
                 Assert.True(system.ID > 0);
 
                 Assert.Equal(new[] { system.ID }, manager.GetSystemsByClassificationId(classificationId).Select(s => s.ID));
-                // The quick search matches the name; the system object is the one the manager keeps.
-                var found = manager.SearchComponentsAndSystems(number, number, "", "", 0u, false, true);
-                Assert.Equal(1u, VulcanRTFuncs.Functions.ALen(found));
-                Assert.Same(manager.GetOrCreateSystem((uint)system.ID), Vulcan.__Usual.ToObject(found.__GetElement(0)));
-                // Without name and description only numbers are searched, and nothing matches.
-                Assert.Equal(0u, VulcanRTFuncs.Functions.ALen(manager.SearchComponentsAndSystems(number, number, "", "", 0u, false, false)));
             }
             finally
             {

@@ -754,12 +754,14 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// C11 article tree and search (C10 occurrences): the articles module (ArticleViewWindow, opened as ProjectWindow
-        /// opens it): its tree's menu makes a new level (1054; number and name asked), saved, and renames it (1063); it
+        /// opens it): its tree's menu makes a new level (1054; number and name asked), saved, whose first article its
+        /// list's menu makes (1066, nothing selected), and renames it (1063); it
         /// lists the articles of the level selected in its tree, not those of another level; the selected
         /// article's occurrences pane lists the room it is planned in; a quick search lists the matching articles under a
         /// temporary SEARCH node, which goes when a level is selected again. The level's articles have numbers under
-        /// its number; a new child article its parent's and its child number; its rename in the article window that
-        /// opens is listed in the article log that window's menu opens (C23).
+        /// its number; the list's menu opens an article (1069) and makes a child article (1373) with its parent's and its
+        /// child number; its rename in the article window that opens is listed in the article log that window's tool bar
+        /// opens (C23).
         /// </summary>
         [Fact]
         public void ArticleModuleListsTheArticlesOfTheSelectedLevelAndSearches()
@@ -805,6 +807,9 @@ namespace Galtenix.Tests
                 ChooseFromTreeMenu(levels, "ArtcleRootItem", 1054);
                 var level = Assert.IsType<ArticleLevel>(levels.GetSelectedLevelItem());
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_func_structure WHERE level_id=? AND no='9' AND name=? AND parent IS NULL", level.ID, "New " + unique));
+                ChooseFromListMenu(list, 1066);
+                Assert.Equal("9.1 - ", ((global::ArticleWindow)FromSurface(window.Form.ActiveMdiChild)).Caption);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article WHERE level_id=?", level.ID));
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 ChooseFromTreeMenu(levels, level.StrId, 1063);
                 var swfTree = (SWF.TreeView)tree.Surface;
@@ -824,13 +829,17 @@ namespace Galtenix.Tests
                 Assert.True(tree.GetItemAttributes(new __Symbol("SEARCH")).IsNil);
                 Assert.True(tree.SelectItem(VulcanRTFuncs.Functions.String2Symbol("ArticleLevel" + nLevel)));
                 Assert.Equal("1.1 1.2", ((Article)__Usual.ToObject(list.Items[0])).ArticleNumber + " " + ((Article)__Usual.ToObject(list.Items[1])).ArticleNumber);
+                list.ChangeSelectionTo(aArticles[0]);
+                ChooseFromListMenu(list, 1069);
+                Assert.Equal("1.1 - Table " + unique, ((global::ArticleWindow)FromSurface(window.Form.ActiveMdiChild)).Caption);
                 list.ChangeSelectionTo(aArticles[1]);
-                view.ArticleMenuNewChildArticle();
+                ChooseFromListMenu(list, 1373);
                 var article = (global::ArticleWindow)FromSurface(window.Form.ActiveMdiChild);
                 Assert.Equal("1.2.1 - Chair " + unique, article.Caption);
                 ((global::Torvoza.Galtenix.GUI.ArticleCoreWindow)__Usual.ToObject(article.GetPaneClient(1))).SetArticleName("Stool " + unique);
                 Assert.True(article.Save());
-                article.ArticleMenuShowArticleLogWindow();
+                ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(article.ToolBar)).Surface).Items.OfType<SWF.ToolStripButton>()
+                    .Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG")).PerformClick();
                 var log = (global::LogViewWindowItem)FromSurface(window.Form.ActiveMdiChild);
                 var rename = (LogRecordNew)__Usual.ToObject(log.Items[0]);
                 Assert.Equal("update - name: Chair " + unique + " > Stool " + unique, rename.What + ": " + rename.OldValue + " > " + rename.NewValue);
@@ -844,7 +853,7 @@ namespace Galtenix.Tests
                 new SQLQuery(project.Connection, "DELETE FROM room_equipment_type WHERE room_id=?", new __Array(new __Usual[] { room.ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { roomLevel.ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { roomLevel.ID })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM article WHERE level_id IN (?, ?)", new __Array(new __Usual[] { nLevel, nOther })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article WHERE level_id IN (SELECT level_id FROM article_func_structure WHERE name LIKE ?)", new __Array(new __Usual[] { "%" + unique })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM article_func_structure WHERE name LIKE ?", new __Array(new __Usual[] { "%" + unique })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM equipment_list_type WHERE id=?", new __Array(new __Usual[] { nListType })).Close();
             }

@@ -1437,9 +1437,10 @@ public class ArticleViewWindow : AbstractViewWindow
 		this.oNewArticleToolbarSubMenu.AppendItem(new __Usual(1373), new __Usual(new HyperLabel(new __Usual[] { new __Symbol("ARTICLEMENUNEWCHILDARTICLE"), Torvoza.Galtenix.Language.Language.GetLang("LANG_NEW_CHILD_ARTICLE") })));
 
 		_ToolbarWithIcons oToolBar = new _ToolbarWithIcons(this.oProject, 2);
+		// the buttons' actions are registered in the window's menu, which gives a button its command
 		foreach (int nAID in new int[] { 0x42A, 0x425, 0x448, 0x55A })
 		{
-			oToolBar.AppendItem(nAID);
+			oToolBar.AppendItemAndRegister(nAID, (_Menu) __Usual.ToObject(this.Menu));
 		}
 		oToolBar.EnableButtonDropDown(0x42A, this.oNewArticleToolbarSubMenu, false);
 		this.ToolBar = oToolBar;

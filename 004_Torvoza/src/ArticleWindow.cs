@@ -34,7 +34,9 @@ public class ArticleWindow : Torvoza.Galtenix.ProjectLibrary.DynamicTabWindow
 		this.SetPaneClient(this.oCoreWindow, 1);
 		this.SetPaneSize(new Vulcan.__Usual[] { new Vulcan.VO.Dimension(0, 130), 1 });
 		this.nTabDialogPane = 2;
-		this.ToolBar = new Torvoza.Galtenix.Forms.ArticleToolBar(this, new Vulcan.__Usual(this.oProject));
+		// the tool bar's items are registered in the window's menu, which gives a button its command
+		this.Menu = new _Menu(new Vulcan.__Usual(this.oProject), 3);
+		this.ToolBar = new Torvoza.Galtenix.Forms.ArticleToolBar(this, new Vulcan.__Usual(this.oProject), this.Menu);
 	}
 
 

@@ -268,10 +268,15 @@ namespace Vulcan.VO
         public virtual __Usual Resize(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual MenuCommand(params __Usual[] a)
         {
-            // VO dispatches a menu command to the owner window's method of the item's name
+            // VO dispatches a menu command to the method of the item's name of the window the menu
+            // belongs to or, when it lacks one, of the first window up its owners that has one
             MenuCommandEvent e = a.Length > 0 ? __Usual.ToObject(a[0]) as MenuCommandEvent : null;
-            if (e != null && e.NameSym.ToString().Length > 0 && VulcanRTFuncs.Functions.IsMethod(this, e.NameSym.ToString()))
-                return VulcanRTFuncs.Functions.__InternalSend(this, e.NameSym.ToString());
+            string cName = e == null ? "" : e.NameSym.ToString();
+            for (Window w = this; w != null && cName.Length > 0; w = __Usual.ToObject(w.Owner) as Window)
+            {
+                if (VulcanRTFuncs.Functions.IsMethod(w, cName))
+                    return VulcanRTFuncs.Functions.__InternalSend(w, cName);
+            }
             return __Usual._NIL;
         }
         public virtual __Usual ButtonClick(params __Usual[] a) { return __Usual._NIL; }

@@ -147,6 +147,24 @@ namespace Torvoza.Galtenix.Classes
             new object[] { 1069, 3, 3, "ArticleMenuOpenArticle", "LANG_ARTICLE" },
             new object[] { 1373, 2, 3, "ArticleMenuNewChildArticle", "LANG_NEW_CHILD_ARTICLE" },
             new object[] { 1292, 3, 0, "SearchAdvanced", "LANG_SEARCH" },
+            // the article module (ArticleViewWindow: the article menu and its IFC sub menu, the tool bar's new article,
+            // occurrences and sub articles panes; ArticleLevel's 1145 assigns a tender group to the level's articles),
+            // the article window's tool bar (ArticleToolBar: copy the specification from / to other articles)
+            new object[] { 1066, 2, 3, "ArticleMenuNewArticle", "LANG_NEW_ARTICLE" },
+            new object[] { 1067, 2, 3, "Delete", "LANG_DELETE" },
+            new object[] { 1097, 2, 3, "CombineArticles", "LANG_COMBINE_ARTICLES" },
+            new object[] { 1391, 2, 3, "ArticleMenuBecomeChildOfArticle", "LANG_BECOME_CHILD_ARTICLE" },
+            new object[] { 1392, 2, 3, "ArticleMenuBecomeParentArticle", "LANG_BECOME_PARENT_ARTICLE" },
+            new object[] { 1130, 3, 3, "OpenStdRoomOccurrenceListWindow", "LANG_STD_OCCURENCES" },
+            new object[] { 1146, 3, 3, "OpenSubArticleQuantityWindow", "LANG_SUB_ARTICLES" },
+            new object[] { 1061, 3, 3, "SwitchArticleOccurrence", "LANG_OCCURRENCES" },
+            new object[] { 1096, 3, 3, "SwitchSubArticle", "LANG_SUB_ARTICLES" },
+            new object[] { 1210, 3, 0, "ReconnectIfc", "LANG_SHOW_IFC_DATA" },
+            new object[] { 1185, 3, 3, "IFCHighlightArticleDetails", "LANG_IFC_HIGHLIGHT_ARTICLE" },
+            new object[] { 1311, 2, 3, "IfcImportMenu", "LANG_IFC_IMPORT" },
+            new object[] { 1145, 2, 3, "AssignTenderGroup", "LANG_TENDER_GROUP" },
+            new object[] { 1115, 2, 3, "CopyFrom", "LANG_COPY_FROM_ARTICLE" },
+            new object[] { 1116, 2, 3, "CopyTo", "LANG_COPY_TO" },
             // the list windows' default context menu (DBRecordListWindowCommon): add (1296, the TIDA maintenance lists'
             // MenuInit: "matching the checks in AddMenuCommand"), properties (OrderOIRWin's IDM_DEFAULT_MENU_PROPERTIES);
             // the equipment template list's add (EquipmentTemplateContextMenu: the one item enabled without a selection)

@@ -10,7 +10,7 @@ using Functions = VulcanRTFuncs.Functions;
 /// enabled}, -1 a separator), built over the action table as the client's other context menus are;
 /// the tree view shows it when the button is let go. A chosen item commands this window; a command
 /// it lacks goes to the first window above it that has it (the module window holding the tree), as
-/// VO passes a menu command up the owners.
+/// VO passes a menu command up the owners (Window.MenuCommand).
 /// </summary>
 public abstract partial class AbstractLevelItemTreeWindow
 {
@@ -40,21 +40,5 @@ public abstract partial class AbstractLevelItemTreeWindow
                 oMenu.AddAID((int)aEntry.__GetElement(0), aEntry.__GetElement(1), Functions.ALen(aEntry) < 3 || (bool)aEntry.__GetElement(2));
         }
         return oMenu;
-    }
-
-    [ClipperCallingConvention(new string[] { "oMenuCommandEvent" })]
-    public override __Usual MenuCommand(params __Usual[] a)
-    {
-        MenuCommandEvent oEvent = a != null && a.Length > 0 ? __Usual.ToObject(a[0]) as MenuCommandEvent : null;
-        string cCommand = oEvent == null ? "" : oEvent.NameSym.ToString();
-        if (cCommand.Length > 0 && !Functions.IsMethod(this, cCommand))
-        {
-            for (Window oOwner = __Usual.ToObject(this.Owner) as Window; oOwner != null; oOwner = __Usual.ToObject(oOwner.Owner) as Window)
-            {
-                if (Functions.IsMethod(oOwner, cCommand))
-                    return Functions.__InternalSend(new __Usual(oOwner), cCommand);
-            }
-        }
-        return base.MenuCommand(a);
     }
 }

@@ -62,17 +62,6 @@ public class OccurrenceListWindow : DBRecordListWindow2
         return base.MenuInit(a);
     }
 
-    /// <summary>A menu command the list lacks goes to the owner's method of that name (the equipment page's OpenEquipmentList).</summary>
-    [ClipperCallingConvention(new string[] { "oMenuCommandEvent" })]
-    public override __Usual MenuCommand(params __Usual[] a)
-    {
-        MenuCommandEvent oEvent = a != null && a.Length > 0 ? __Usual.ToObject(a[0]) as MenuCommandEvent : null;
-        string cName = oEvent == null ? "" : oEvent.NameSym.ToString();
-        if (cName.Length > 0 && !Functions.IsMethod(this, cName) && _OwnerHas(cName))
-            return Functions.Send(this.Owner, new __Symbol(cName));
-        return base.MenuCommand(a);
-    }
-
     /// <summary>Drops a sort by a column: the rows keep the order they are loaded in (RefreshListView redraws them).</summary>
     public virtual void ClearSort()
     {

@@ -12,9 +12,9 @@ namespace Galtenix.Tests
     public partial class Part004Tests
     {
         /// <summary>
-        /// C14: in the shown purchase module, the chosen tender's page adds the articles of rooms (its article list's
-        /// add command opens the dialog of the equipment still to buy; the row ticked and OK) as tender articles named
-        /// as the articles, and lists them.
+        /// C14: in the shown purchase module, the new tender's page (made in the tree) adds the articles of rooms (its
+        /// article list's add command opens the dialog of the equipment still to buy; the row ticked and OK) as tender
+        /// articles named as the articles, lists them and opens one by a double click.
         /// </summary>
         [Fact]
         public void PurchaseModuleAddsArticlesOfRoomsToTheChosenTender()
@@ -23,9 +23,8 @@ namespace Galtenix.Tests
             Project project = OpenProject("1", out appData);
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
             Room room = NewRoom(project, unique);
-            int nGroup = Insert(project, "INSERT INTO article_tender_structure (name, no) VALUES (?, 1) RETURNING level_id AS id", "Group " + unique);
-            int nTender = Insert(project, "INSERT INTO tender (name, tender_no, project_id, tender_structure_id) VALUES (?, '1', 1, ?) RETURNING tender_id AS id", "Tender " + unique, nGroup);
-            int nArticle = Insert(project, "INSERT INTO article (article_func_no, name, price, tender_id) VALUES (?, ?, 10, ?) RETURNING article_id AS id", unique, "Article " + unique, nGroup);
+            int nGroup = Insert(project, "INSERT INTO article_tender_structure (name, no, type) VALUES (?, 1, 'T') RETURNING level_id AS id", "Group " + unique);
+            int nTender = 0, nArticle = Insert(project, "INSERT INTO article (article_func_no, name, price, tender_id) VALUES (?, ?, 10, ?) RETURNING article_id AS id", unique, "Article " + unique, nGroup);
             Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, 2) RETURNING quantity_id AS id", nArticle, room.ID);
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
@@ -33,8 +32,8 @@ namespace Galtenix.Tests
                 window.OnOpen();
                 window.OpenPurchaseWindow();
                 var view = (global::PurchaseViewWindow)window.GetModule("PURCHASE");
-                Assert.NotEqual(IntPtr.Zero, view.TreeWindow.TreeView.Surface.Handle);
-                Assert.True(view.TreeWindow.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nTender)));
+                ChooseFromTreeMenu(view.TreeWindow, "TenderGroup" + nGroup, 1139);
+                nTender = Assert.IsType<Tender>(view.TreeWindow.GetSelectedLevelItem()).ID;
                 var page = Assert.IsType<global::TenderOccurrenceSplitWindow>(view.TabWindow.OccurrenceSplitWindow).ArticleWin;
                 Assert.Empty(page.Items);
                 var menu = (global::_Menu)page.ListView.ContextMenu;
@@ -52,6 +51,11 @@ namespace Galtenix.Tests
                 var listed = (TenderOccurrenceAccumulated)__Usual.ToObject(Assert.Single(page.Items));
                 Assert.Equal("Article " + unique, listed.TenderArticle.Name);
                 Assert.Equal(1, page.ListView.ItemCount);
+                // A double click on the row opens its tender article (the list's default, 1198).
+                page.ListView.SelectItem(1);
+                typeof(SWF.Control).GetMethod("OnDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(page.ListView.Surface, new object[] { EventArgs.Empty });
+                var opened = window.Form.MdiChildren.Select(FromSurface).OfType<global::TenderArticleViewWindow>().Single();
+                Assert.Equal(listed.TenderArticle.ID, ((DBItem)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(opened, "oTabWindow")), "Item"))).ID);
             }
             finally
             {

@@ -668,25 +668,30 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C19: the TIDA window (ProjectWindow's TIDA module) finds a system of the project by the quick search: the
-        /// list shows the system and the system tree gets the search node.
+        /// C19: in the TIDA module opened from the project window, the system tree's menu makes a classification under
+        /// the tree's top item (1217: its number and name asked) and a system in it (1240); the quick search finds the
+        /// system: the list shows it.
         /// </summary>
         [Fact]
         public void TdbViewWindowQuickSearchListsTheSystem()
         {
-            Project project = OpenProject("1");
-            Assert.NotNull(project);
-            var manager = (Classes::TdbManager)project.TdbManager;
+            AppData appData;
+            Project project = OpenProject("1", out appData);
             string number = "Q" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            int classificationId = Insert(project, "INSERT INTO tdb_system_classification (name, system_number) VALUES (?, ?) RETURNING id", "Test class", number);
-            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
-            var shell = new Vulcan.VO.ShellWindow();
+            var window = ProjectWindowBehindTheLogin(appData, project);
+            int classificationId = 0;
             try
             {
-                TdbSystem system = manager.CreateNewSystem("Ventilation " + number, null, classificationId);
-                shell.Show();
-                var view = new global::TdbViewWindow(shell, new __Usual(project));
-                view.Show();
+                window.OnOpen();
+                window.OpenTIDA();
+                var view = (global::TdbViewWindow)window.GetModule("TIDA");
+                var tree = (global::TdbSystemTreeWindow)typeof(global::TdbSystemNavigationWindows).GetField("oSystemTreeWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(__Usual.ToObject(view.GetPaneClient(1)));
+                AnswerNextDialog(number, "Ventilation " + number);
+                ChooseFromTreeMenu(tree, "TdbRootItem", 1217);
+                classificationId = Assert.IsType<TdbSystemClassification>(tree.GetSelectedLevelItem()).ID;
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tdb_system_classification WHERE id=? AND system_number=? AND parent IS NULL", classificationId, number));
+                ChooseFromTreeMenu(tree, "TdbSystemClassification" + classificationId, 1240);
+                TdbSystem system = Assert.IsType<TdbSystem>(tree.GetSelectedLevelItem());
                 view.Search("Ventilation " + number);
                 var list = (global::AbstractTdbListWindow)__Usual.ToObject(view.GetPaneClient(2));
                 Assert.Equal(1u, VulcanRTFuncs.Functions.ALen(list.Items));
@@ -694,11 +699,11 @@ namespace Galtenix.Tests
             }
             finally
             {
-                shell.Form.Close();
+                window.Close();
+                window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 Exec(project, "DELETE FROM tdb_system WHERE classification_id = ?", classificationId);
                 Exec(project, "DELETE FROM tdb_system_classification WHERE id = ?", classificationId);
-                project.Connection.Close();
             }
         }
 

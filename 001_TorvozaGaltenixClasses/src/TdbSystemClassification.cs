@@ -143,8 +143,9 @@ namespace Torvoza.Galtenix.Classes
 				}
 				nID = global::Library.Functions.FromDBToInt(((cSQLSelect)q).FieldGet(1)) ;
 				((cSQLSelect)q).Close() ;
+				// As the update, the insert writes the parent object's ID (nParentID when there is none).
 				q = new SQLQuery(oProject.Connection , "INSERT INTO tdb_system_classification (id, parent, name, description, system_number) VALUES (?,?,?,?,?)" , 
-				new __Array(new __Usual[] { (__Usual)nID, (__Usual)nParentID, (__Usual)cName, (__Usual)cDescription, (__Usual)cNumber }) , 
+				new __Array(new __Usual[] { (__Usual)nID, (__Usual)(oParent == null ? nParentID : ((DBRecord)oParent).ID), (__Usual)cName, (__Usual)cDescription, (__Usual)cNumber }) , 
 				(__Usual)new __Array(new __Usual[] { (__Usual)false, (__Usual)true, (__Usual)true, (__Usual)true, (__Usual)true })) ;
 				if (! q.Success) {
 					((cSQLSelect)q).Close() ;

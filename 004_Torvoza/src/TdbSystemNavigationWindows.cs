@@ -103,7 +103,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 	}
 
 	[ClipperCallingConvention(new string[] { })]
-	public virtual void AddSystem(params dynamic[] a)
+	public virtual void AddSystem(params __Usual[] a)
 	{
 		if (oTC.CurrentPage != oSystemTreeWindow)
 		{

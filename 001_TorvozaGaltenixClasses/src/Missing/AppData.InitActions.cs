@@ -76,6 +76,23 @@ namespace Torvoza.Galtenix.Classes
             new object[] { 1402, 3, 4, "OpenTenderArticle", "LANG_TENDER_ARTICLE" },
             // the tender's article list (TenderMainAOWin: add articles of rooms, enabled while the tender is not locked)
             new object[] { 1207, 2, 4, "AddMenuCommand", "LANG_ADD" },
+            // the tender's article list (TenderMainAOWin): its tender article (the default, a double click's DoOpen) and
+            // specification; an individual's edit (IndividualWindow: one selected; Properties); the TIDA system tree's
+            // classification (TdbSystemClassification, TdbSystemTopItem): new, delete (empty), rename, all systems (with
+            // components); the TIDA list (TdbListWindow): go to system (TdbStandardComponentListWindow's MNU_GOTO_SYSTEM),
+            // a standard from one unique component, one component's standard; the maintenance lists' delete
+            new object[] { 1198, 3, 4, "OpenTenderArticle", "LANG_TENDER_ARTICLE" },
+            new object[] { 1199, 3, 4, "OpenTenderArticleSpesification", "LANG_SPESIFICATION" },
+            new object[] { 1153, 3, 4, "PropertiesMenuCommand", "LANG_EDIT" },
+            new object[] { 1217, 2, 6, "AddLevel", "LANG_ADD_NEW_SYSTEM_CLASSIFICATION" },
+            new object[] { 1219, 2, 6, "DeleteLevelItem", "LANG_DELETE" },
+            new object[] { 1235, 2, 6, "RenameLevel", "LANG_RENAME_LEVEL" },
+            new object[] { 1236, 3, 6, "ShowAllSystems", "LANG_SHOW_ALL_SYSTEMS" },
+            new object[] { 1237, 3, 6, "ShowAllSystemsWithComponents", "LANG_SHOW_ALL_SYSTEMS_WITH_COMPONENTS" },
+            new object[] { 1229, 3, 6, "GoTo", "LANG_GOTO" },
+            new object[] { 1288, 2, 6, "CreateStandardComponentFromUniqueComponent", "LANG_CREATE_STANDARD" },
+            new object[] { 1289, 3, 6, "GoToStandardComponent", "LANG_STANDARD_COMPONENT" },
+            new object[] { 1297, 2, 6, "Delete", "LANG_DELETE" },
             // the tender page's export of its articles for the suppliers (TenderMainAOWin, always enabled)
             new object[] { 1265, 3, 4, "ExportArticlesToExcel", "LANG_EXPORT_TO_EXCEL" },
             // the agreement's and the order's article lists (AgreementArticleAggregatedOccurrenceWindow, OrderAOWin and

@@ -58,6 +58,42 @@ public class TdbSystemTreeWindow : TdbTreeWindow
         }
     }
 
+    /// <summary>
+    /// 1217: a new system classification in the selected level (the factory's type 1 asks its number and name and
+    /// saves it); it is shown and selected.
+    /// </summary>
+    [ClipperCallingConvention(new string[] { })]
+    public override void AddLevel(params __Usual[] a)
+    {
+        LevelItem oParent = GetSelectedLevelItem();
+        LevelItem oChild = oParent == null || oParent.Factory == null ? null : oParent.Factory.CreateChild(new __Usual[] { new __Usual(oParent), new __Usual(oProject), 1 });
+        if (oChild == null)
+            return;
+        oParent.AppendChild(oChild);
+        AddLevelItem(oChild);
+    }
+
+    /// <summary>1236: the list shows the systems of the selected classification and of those below it.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void ShowAllSystems(params __Usual[] a)
+    {
+        _ShowAllSystems(false);
+    }
+
+    /// <summary>1237: as ShowAllSystems, each system followed by its components.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void ShowAllSystemsWithComponents(params __Usual[] a)
+    {
+        _ShowAllSystems(true);
+    }
+
+    protected virtual void _ShowAllSystems(bool lIncludeComponents)
+    {
+        TdbSystemClassification oClass = GetSelectedLevelItem() as TdbSystemClassification;
+        if (oClass != null && oTdbViewWindow != null)
+            oTdbViewWindow.FillListFromClassification(oClass, lIncludeComponents, true);
+    }
+
     /// <summary>Sets the system filter and reads the tree again.</summary>
     public virtual void SetFilter(string cFilter)
     {

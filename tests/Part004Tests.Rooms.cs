@@ -15,7 +15,8 @@ namespace Galtenix.Tests
         /// window gives it; the shown module cannot load a level's pages, whose area page is WPF) adds a room through
         /// its AddRoom command, which is selected and shown on the room tab window's detail page; a name chosen there
         /// is saved by the save button; the list's menu item "copy room" (1294, CopyRoom; count 1) lists a second room;
-        /// the two have the level's number and their own (1, 2); MarkRoom marks the selected room expired and takes it off the list.
+        /// the two have the level's number and their own (1, 2); with both selected the menu's copy room is disabled;
+        /// MarkRoom marks the selected room expired and takes it off the list.
         /// </summary>
         [Fact]
         public void RoomListAddsRenamesCopiesAndMarksARoom()
@@ -56,6 +57,12 @@ namespace Galtenix.Tests
                 Assert.Equal(2, (int)list.Items.Length);
                 Assert.Equal(level.FullNo + ".2", ((Room)__Usual.ToObject(list.Items[1])).RoomFunctionNumber);
                 Assert.Equal(level.FullNo + ".1 - Renamed " + unique, room.Label);
+                // With both rooms selected the rebuilt menu offers no copy.
+                list.ListView.SelectItem(1);
+                list.ListView.SelectItem(2);
+                list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                Assert.False(menu.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1294).Caption).Enabled);
+                list.ListView.SelectItem(2, false);
                 VulcanVOGUIClasses.Functions.DialogAnswer = 6;
                 list.ListView.SelectItem(1);
                 var marked = list.GetSelectedRoom();

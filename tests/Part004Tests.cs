@@ -396,48 +396,64 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C7: a function program element of a room level edited in its own window
-        /// (FunctionProgramElementFlatWindow, as FunctionProgramTopWindow opens it) saves its field into
-        /// function_program_data_function_structure; removing the element deletes the level's data.
+        /// C7 from the shown project window's room module: a room level's function program page (FunctionProgramTopWindow,
+        /// made and loaded as the room tab window's level layout makes it; the shown module cannot load a level's pages,
+        /// whose area page is WPF) adds a field through its tool bar's add drop-down (1223, the element the level has no
+        /// data for), a value typed into it is saved by the save button (1225) into function_program_data_function_structure,
+        /// the log button (1224) opens the level's log, and the delete button removes the element with the level's data.
         /// </summary>
         [Fact]
         public void FunctionProgramElementIsSavedAndRemoved()
         {
-            Project project = OpenProject("1");
+            AppData appData;
+            Project project = OpenProject("1", out appData);
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            string cFlag = "F" + unique;
+            Exec(project, "INSERT INTO function_program_flag (flag_no, name, flag_position) VALUES (?, 'Flag', 1)", cFlag);
+            Exec(project, "INSERT INTO function_program_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?, 'G1', 'Group', 1, 1)", cFlag);
+            Exec(project, "INSERT INTO function_program_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?, 'G1', 'E1', ?, 1)", cFlag, "Element " + unique);
+            Exec(project, "INSERT INTO function_program_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?, 'G1', 'E1', '1', 'Field', 'C', 1)", cFlag);
+            appData.InvalidateFunctionProgramWindowCache();
             var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
             Assert.True(level.Save());
-            var oFlag = new FlagCache(null, "Flag", "F" + unique, true, 1, "");
-            GroupCache oGroup = oFlag.NewGroup();
-            oGroup.GroupNo = "G1";
-            GroupElementCache oGE = oGroup.NewGroupElement();
-            oGE.GroupElementNo = "E1";
-            oGE.aFields = oGE.aFields ?? new __Array();
-            FieldCache oField = oGE.NewField();
-            oField.FieldNo = "1";
-            oField.Type = "C";
-            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
-                var win = new global::FunctionProgramElementFlatWindow(new Vulcan.VO.ShellWindow(), project);
-                var oLevel = new global::Torvoza.Galtenix.Classes.GroupElementCacheContainerLevel(oGE, project);
-                oLevel.RoomLevelItem = level;
-                Assert.True(win.EditGroupElementCacheLevel(oLevel, level));
-                var oSub = (global::FlatFlagSubWindow)__Usual.ToObject(win._GetSubWinForFlag(oFlag.FlagNo));
+                window.OnOpen();
+                window.Show();
+                window.OpenRoomViewWindow();
+                var page = new global::FunctionProgramTopWindow(((global::RoomViewWindow)window.GetModule("ROOMVIEW")).TabWindow, project);
+                Assert.True(page.Load(level, true));
+                Func<string, System.Windows.Forms.ToolStripItem> button = cKey => page.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.Cast<System.Windows.Forms.ToolStripItem>()).Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang(cKey));
+                button("LANG_ADD").PerformClick();
+                // The drop-down's sub menu is built as it opens (MenuInit); its item adds the element.
+                var add = (global::FPAddItemDynMenu)typeof(global::FunctionProgramTopWindow).GetField("oAddFieldDropDownMenu", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(page);
+                page.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(add) });
+                var items = add.Items.Cast<System.Windows.Forms.ToolStripItem>().ToList();
+                while (!items.Any(i => i.Text == "Element " + unique))
+                    items = items.OfType<System.Windows.Forms.ToolStripMenuItem>().SelectMany(i => i.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>()).ToList();
+                items.Single(i => i.Text == "Element " + unique).PerformClick();
+                var win = (global::FunctionProgramElementFlatWindow)__Usual.ToObject(page.GetPaneClient(2));
+                var oSub = (global::FlatFlagSubWindow)__Usual.ToObject(win._GetSubWinForFlag(cFlag));
                 ((global::GUIElement)__Usual.ToObject(oSub.GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value = "text " + unique;
                 Assert.True(win.HasChanged);
-                Assert.True(win.Save());
-                var q = new SQLQuery(project.Connection, "SELECT text_data FROM function_program_data_function_structure WHERE level_id=? AND flag_no=?", new __Array(new __Usual[] { level.ID, oFlag.FlagNo }));
+                button("LANG_SAVE").PerformClick();
+                var q = new SQLQuery(project.Connection, "SELECT text_data FROM function_program_data_function_structure WHERE level_id=? AND flag_no=?", new __Array(new __Usual[] { level.ID, cFlag }));
                 Assert.Equal("text " + unique, q.EOF ? null : q.FieldGetStringByName("text_data"));
                 q.Close();
-                Assert.True(win.RemoveCurrentGroupElement());
-                q = new SQLQuery(project.Connection, "SELECT count(*) AS n FROM function_program_data_function_structure WHERE level_id=?", new __Array(new __Usual[] { level.ID }));
-                Assert.Equal(0, q.FieldGetIntByName("n"));
-                q.Close();
+                button("LANG_LOG").PerformClick();
+                Assert.Contains(window.Form.MdiChildren.Select(FromSurface), w => w is global::LogViewWindowItem);
+                button("LANG_DELETE").PerformClick();
+                Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM function_program_data_function_structure WHERE level_id=?", level.ID));
             }
             finally
             {
+                window.Close();
+                window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                foreach (string cTable in new[] { "function_program_field", "function_program_group_element", "function_program_group", "function_program_flag" })
+                    Exec(project, "DELETE FROM " + cTable + " WHERE flag_no=?", cFlag);
+                appData.InvalidateFunctionProgramWindowCache();
             }
         }
         /// <summary>

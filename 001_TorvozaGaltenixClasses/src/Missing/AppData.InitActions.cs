@@ -69,6 +69,34 @@ namespace Torvoza.Galtenix.Classes
             // the standard room module (StandardRoomToolBar, StandardRoomWindow)
             new object[] { 1065, 2, 2, "AddStandardRoom", "LANG_ADD" },
             new object[] { 1043, 2, 2, "Delete", "LANG_DELETE" },
+            // the room side (issue 34): the function program page's tool bar (FunctionProgramTopWindow: the add button
+            // opens its field drop-down, log, save, print drop-down); the templates' requirements in a new window (enabled
+            // with 1027) and copy template (StandardRoomWindow, the room list); the room list's create standard for all
+            // kinds (offered while a kind is missing), purchase summary (also AdditionOrderOIRWin), a room to an existing
+            // space, the equipment check of rooms with spaces (the room tree forwards it); IFC sync (room list, room tree,
+            // article tree), the article tree's IFC export, the room tree's containment fix (on a model container), the
+            // IFC data view (ReconnectIfc); the template RDS's copy from a room; zone tree and report folder items
+            // (Zone, ZoneType, ReportLevel); the switch-article menu's switch (ArticleQuantitySwitchSubMenu)
+            new object[] { 1223, 2, 2, "", "LANG_ADD" },
+            new object[] { 1224, 3, 2, "ShowFunctionProgramLogWindow", "LANG_LOG" },
+            new object[] { 1225, 2, 2, "Save", "LANG_SAVE" },
+            new object[] { 1226, 3, 2, "PrintReport", "LANG_REPORTS" },
+            new object[] { 1095, 3, 2, "EditRFPNewWindow", "LANG_OPEN_RDS_WINDOW" },
+            new object[] { 1377, 2, 2, "CopyRoomTemplate", "LANG_COPY_TEMPLATE" },
+            new object[] { 1119, 2, 2, "CreateStandardAll", "LANG_CREATE_STANDARD" },
+            new object[] { 1238, 3, 4, "OpenPurchaseSummaryOccurrenceWindow", "LANG_PURCHASE" },
+            new object[] { 1316, 3, 2, "IfcAssignRoomToSpace", "LANG_ASSIGN_TO_EXISTING" },
+            new object[] { 1188, 3, 0, "IFCCheckEquipment", "LANG_IFC_CHECK_EQUIPMENT" },
+            new object[] { 1306, 3, 0, "IfcSync", "LANG_IFC_SYNC" },
+            new object[] { 1310, 3, 3, "IfcExport", "LANG_IFC_EXPORT" },
+            new object[] { 1354, 3, 0, "FixEquipment", "LANG_EQUIPMENT" },
+            new object[] { 1210, 3, 0, "ReconnectIfc", "LANG_SHOW_IFC_DATA" },
+            new object[] { 1211, 2, 2, "CopyRFPFromUnique", "LANG_COPY" },
+            new object[] { 1338, 2, 2, "AddLevel", "LANG_NEW" },
+            new object[] { 1339, 2, 2, "DeleteLevelItem", "LANG_DELETE" },
+            new object[] { 1340, 2, 2, "RenameLevel", "LANG_EDIT" },
+            new object[] { 1365, 3, 0, "AddLevel", "LANG_NEW" },
+            new object[] { 1389, 2, 3, "SwitchArticle", "LANG_SWITCH_ARTICLE" },
             // the offer's article list (OfferedArticleListWindow: MNI_OPEN, MNI_ADDTO, MNI_OPENOFFEREDARTICLE, MNI_OPENTENDERARTICLE)
             new object[] { 1398, 3, 4, "DoOpenMenuCommand", "LANG_OPEN" },
             new object[] { 1399, 2, 4, "AddMenuCommand", "LANG_ADD" },

@@ -287,6 +287,8 @@ using Torvoza.Galtenix.WCF;
                 }
 
                 oMenu.AppendItem(1294);  //'--Copy room
+                // Copy room starts disabled: _EnableDisableMenu enables it for exactly one selected room.
+                oMenu.DisableItem(1294);
                 oMenu.AppendItem(1125); //'--EXPAND/COLLAPSE
             }
 

@@ -25,7 +25,6 @@ namespace Galtenix.Tests
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
             var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
             Assert.True(level.Save());
-            project.RoomPreferencesManager.AddRoomName("Renamed " + unique);
             // The user's "do not ask again" of the add-room question.
             Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\galteNix").SetValue("SkipAddRoomVerification", 1);
             var window = ProjectWindowBehindTheLogin(appData, project);
@@ -46,6 +45,8 @@ namespace Galtenix.Tests
                 var name = (Vulcan.VO.ComboBox)typeof(global::RoomCoreDialog).GetField("oDCF_room_name", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(core);
                 name.CurrentText = "Renamed " + unique;
                 list.TabWindow.ButtonSave();
+                Assert.True(project.RoomPreferencesManager.RoomNameExists("Renamed " + unique));
+                Assert.Contains(((System.Windows.Forms.ListView)list.ListView.Surface).Items[0].SubItems.Cast<System.Windows.Forms.ListViewItem.ListViewSubItem>(), i => i.Text == "Renamed " + unique);
                 var q = new SQLQuery(project.Connection, "SELECT name FROM room WHERE id=?", new __Array(new __Usual[] { room.ID }));
                 Assert.Equal("Renamed " + unique, q.FieldGetStringByName("name"));
                 q.Close();
@@ -62,6 +63,9 @@ namespace Galtenix.Tests
                 list.MarkRoom();
                 Assert.True(marked.IsMarked);
                 Assert.Equal(1, (int)list.Items.Length);
+                Assert.Equal("Renamed " + unique, name.CurrentText);
+                list.AddRoom();
+                Assert.Equal("", name.CurrentText);
             }
             finally
             {

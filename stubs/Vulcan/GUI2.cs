@@ -592,6 +592,12 @@ namespace Vulcan.VO
         protected override SWF.Control CreateSurface() { return new SWF.ComboBox { DropDownStyle = SWF.ComboBoxStyle.DropDownList }; }
         protected override System.Collections.IList Items { get { return ((SWF.ComboBox)__Surface).Items; } }
         public override string CurrentText { get { return __Surface.Text; } set { __Surface.Text = value ?? ""; } }
+        /// <summary>A fixed list (drop-down list) selects the entry of that text, none when no entry has it (VO).</summary>
+        public override string TextValue
+        {
+            get { return base.TextValue; }
+            set { if (((SWF.ComboBox)__Surface).DropDownStyle == SWF.ComboBoxStyle.DropDownList) Index = Items.IndexOf(value ?? ""); else base.TextValue = value; }
+        }
     }
 
     public class ComboBoxEx : ComboBox

@@ -251,19 +251,26 @@ namespace Galtenix.Tests
                 string cDir = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(service.Folder, "out")).FullName, cFile = System.IO.Path.Combine(service.Folder, "plan.txt");
                 System.IO.File.WriteAllText(cFile, "plan");
                 Assert.True(folder.NewFile().UploadFile(cFile, false));
-                WhenDialogOpens(form =>
+                // Downloaded twice: the second time the overwrite question is answered No (IDNO), and the file stays.
+                foreach (string cText in new[] { "plan", "mine" })
                 {
-                    ((SWF.FolderBrowserDialog)form.GetType().GetField("owner", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form)).SelectedPath = cDir;
-                    AllControls(form).OfType<SWF.Button>().First(b => b.Text == "OK").PerformClick();
-                });
-                ChooseFromTreeMenu(tree, folder.StrId, 1344);
-                Assert.Equal("plan", System.IO.File.ReadAllText(System.IO.Path.Combine(cDir, "plan.txt")));
+                    WhenDialogOpens(form =>
+                    {
+                        ((SWF.FolderBrowserDialog)form.GetType().GetField("owner", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form)).SelectedPath = cDir;
+                        AllControls(form).OfType<SWF.Button>().First(b => b.Text == "OK").PerformClick();
+                    });
+                    ChooseFromTreeMenu(tree, folder.StrId, 1344);
+                    Assert.Equal(cText, System.IO.File.ReadAllText(System.IO.Path.Combine(cDir, "plan.txt")));
+                    System.IO.File.WriteAllText(System.IO.Path.Combine(cDir, "plan.txt"), "mine");
+                    VulcanVOGUIClasses.Functions.DialogAnswer = 7;
+                }
             }
             finally
             {
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 Exec(project, "DELETE FROM tdb_file_folder WHERE folder_id=? OR parent_folder=?", nFolder, nFolder);
                 Exec(project, "DELETE FROM tdb_system_file_map WHERE folder_id=?", nFolder);
                 service.Dispose();

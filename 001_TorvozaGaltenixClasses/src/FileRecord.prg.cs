@@ -26,7 +26,7 @@ namespace Torvoza.Galtenix.Classes
 		private const int ShowForeground = 3;
 		private const int ExecOutside = 1;
 		private const int ButtonYesNo = 4;
-		private const int BoxReplyNo = 3;
+		private const int BoxReplyNo = 7;
 		private const uint OpenForWrite = 1u;
 		private const uint FileAttributeNormal = 128u;
 

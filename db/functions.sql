@@ -720,6 +720,19 @@ LANGUAGE sql STABLE AS $$
   WHERE (p_list IS NULL OR q.equipment_list_type_id = p_list)
     AND CASE WHEN p_mode IN ('room', 'room-no-subarticle') THEN q.room_id = p_id
              WHEN p_mode IN ('article-only-stdroom', 'article') THEN q.article_id = p_id ELSE p_mode = 'all-only-stdroom' END
+  UNION ALL
+  -- a standard room's sub-article rows (not in 'room-no-subarticle'): one per sub-article of a row's article, under the
+  -- row's quantity_id; its quantity the sub-article's (times the row's where quantity_calculate), its status the parent's number
+  SELECT q.quantity_id, q.room_id, x.sub_id, v.n, NULL, q.equipment_list_type_id, q.owner, q.priority,
+         NULL, s.project_id, s.room_func_no, s.name, true, v.n, a.name, v.n, v.n * a.price, v.n * a.price,
+         (SELECT count(*) FROM article_sub_article y WHERE y.parent_id = x.sub_id)::integer, false, a.responsibility,
+         NULL, q.article_id, a.article_func_no, 'article_sub_article', p.article_func_no
+  FROM article_std_room_quantity q JOIN standard_room s ON s.id = q.room_id JOIN article p ON p.article_id = q.article_id
+  JOIN article_sub_article x ON x.parent_id = q.article_id JOIN article a ON a.article_id = x.sub_id
+  CROSS JOIN LATERAL (SELECT CASE WHEN x.quantity_calculate THEN x.quantity * q.quantity ELSE x.quantity END::numeric) v(n)
+  WHERE (p_list IS NULL OR q.equipment_list_type_id = p_list)
+    AND CASE WHEN p_mode = 'room' THEN q.room_id = p_id
+             WHEN p_mode IN ('article-only-stdroom', 'article') THEN x.sub_id = p_id ELSE p_mode = 'all-only-stdroom' END
 $$;
 CREATE FUNCTION article_occurence(p_mode text, p_id integer)
 RETURNS TABLE (quantity_id integer, room_id integer, article_id integer, quantity numeric, existing_quantity numeric,

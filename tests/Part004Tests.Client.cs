@@ -82,6 +82,11 @@ namespace Galtenix.Tests
             }
             var article = new Article(0, project) { Name = "Article " + unique };
             Assert.True(article.Save());
+            var part = new Article(0, project) { Name = "Part " + unique };
+            Assert.True(part.Save());
+            var sub = article.CreateOccurrence(part, article, null);
+            sub.Quantity = 2;
+            Assert.True(sub.Save());
             Insert(project, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", "List " + unique);
             appData.InvalidateRFPWindowCache();
             appData.InvalidateRoomSurfaceTreatmentWindowCache();
@@ -117,6 +122,9 @@ namespace Galtenix.Tests
                 Assert.True(quantities.Save());
                 // saved, the equipment window reloads the template's row; reopened, its data sheet and finishes show their values
                 Assert.Single(AllControls(window.Form.ActiveMdiChild).OfType<SWF.ListView>().Single().Items);
+                // with its sub-articles shown, the window lists the article's sub-article too
+                AllControls(window.Form.ActiveMdiChild).OfType<SWF.CheckBox>().Single(c => c.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SUB_ARTICLES")).Checked = true;
+                Assert.Contains(AllControls(window.Form.ActiveMdiChild).OfType<SWF.ListView>().Single().Items.Cast<SWF.ListViewItem>(), i => i.SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Any(c => c.Text == "Part " + unique));
                 module.EditRFPNewWindow();
                 Assert.Equal("Need " + unique, (string)fnNeed((global::RoomDynamicTabWindow)FromSurface(window.Form.ActiveMdiChild)).Value);
                 module.EditRoomSurfaceTreatment();

@@ -424,8 +424,8 @@ namespace Torvoza.Galtenix.Library
             if (this.worksheet != null)
             {
                 // References are released from the innermost object outward: sheet, then
-                // workbooks, then the application. Only COM objects have references to release
-                // (the Excel stand-in's objects are plain .NET objects).
+                // workbooks, then the application. Only a COM object has references to release;
+                // any other object is only dropped.
                 if (Marshal.IsComObject(this.worksheet)) Marshal.ReleaseComObject(this.worksheet);
                 this.worksheet = null;
             }

@@ -60,7 +60,8 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// C8 from the shown project window: a template added in the standard room module gets a requirement and a finish
-        /// (its data sheet and surface treatment window) and equipment (its equipment list's new quantity); the room list's
+        /// (its data sheet and surface treatment window) and equipment (its equipment list's new quantity, an article with a
+        /// sub-article, which the list shows with its sub-articles); the room list's
         /// menus give a room that template (requirements 1036, surface treatment 1168, the list type's "Create standard",
         /// each choosing it in the standard room chooser), and the room has all three. The template's dependent rooms
         /// (DependentRFPListWindow) list the room; its requirements menu then offers "derived", not "standard", and

@@ -13,9 +13,10 @@ namespace Galtenix.Tests
         /// <summary>
         /// C4 from the shown project window's room module: the room list (given the test's level as the module's tab
         /// window gives it; the shown module cannot load a level's pages, whose area page is WPF) adds a room through
-        /// its AddRoom command, which is selected and shown on the room tab window's detail page; a name chosen there
-        /// is saved by the save button; the list's menu item "copy room" (1294, CopyRoom; count 1) lists a second room;
-        /// the two have the level's number and their own (1, 2); MarkRoom marks the selected room expired and takes it off the list.
+        /// its AddRoom command, which is selected and shown on the room tab window's detail page; a new name typed there
+        /// is confirmed (added to the room names), saved by the save button and listed; the list's menu item "copy room" (1294, CopyRoom; count 1) lists a second room;
+        /// the two have the level's number and their own (1, 2); MarkRoom marks the selected room expired and takes it off the list;
+        /// a room added then, without a name, shows an empty name box.
         /// </summary>
         [Fact]
         public void RoomListAddsRenamesCopiesAndMarksARoom()

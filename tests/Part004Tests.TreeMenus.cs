@@ -217,7 +217,8 @@ namespace Galtenix.Tests
         /// <summary>
         /// C19: in the TIDA module opened from the project window, the folder tree's context menu makes a folder under
         /// the tree's top item and one in that folder, renames that one in the tree (1282) and deletes it (1281); the
-        /// folder's file is downloaded into the chosen directory (1344).
+        /// folder's file is downloaded into the chosen directory (1344), and not again over a changed copy when the overwrite
+        /// question is answered No.
         /// </summary>
         [Fact]
         public void TidaFolderTreeMenuMakesFolders()

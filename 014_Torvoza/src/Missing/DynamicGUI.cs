@@ -323,7 +323,8 @@ public class GUIElementComboBox : GUIElement
         oSize = a.Length > 2 ? _SizeOf(a[2]) : null;
         if (a.Length > 3 && !Functions.Empty(a[3]))
             DefaultVal = a[3];
-        // Type 6 is the editable box (a text typed that is no entry), 4 and 5 fixed lists; a fifth argument decides where given.
+        // Type 6 is the editable box (a text typed that is no entry), 4 and 5 fixed lists; a fifth
+        // argument decides where given.
         lEditable = a.Length > 4 && !a[4].IsNil ? (bool)a[4] : nType == 6;
     }
 

@@ -13,10 +13,10 @@ namespace Galtenix.Tests
         /// <summary>
         /// C4 from the shown project window's room module: the room list (given the test's level as the module's tab
         /// window gives it; the shown module cannot load a level's pages, whose area page is WPF) adds a room through
-        /// its AddRoom command, which is selected and shown on the room tab window's detail page; a name chosen there
-        /// is saved by the save button; the list's menu item "copy room" (1294, CopyRoom; count 1) lists a second room;
+        /// its AddRoom command, which is selected and shown on the room tab window's detail page; a new name typed there
+        /// is confirmed (added to the room names), saved by the save button and listed; the list's menu item "copy room" (1294, CopyRoom; count 1) lists a second room;
         /// the two have the level's number and their own (1, 2); with both selected the menu's copy room is disabled;
-        /// MarkRoom marks the selected room expired and takes it off the list.
+        /// MarkRoom marks the selected room expired and takes it off the list; a room added then, without a name, shows an empty name box.
         /// </summary>
         [Fact]
         public void RoomListAddsRenamesCopiesAndMarksARoom()
@@ -26,7 +26,6 @@ namespace Galtenix.Tests
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
             var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
             Assert.True(level.Save());
-            project.RoomPreferencesManager.AddRoomName("Renamed " + unique);
             // The user's "do not ask again" of the add-room question.
             Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\galteNix").SetValue("SkipAddRoomVerification", 1);
             var window = ProjectWindowBehindTheLogin(appData, project);
@@ -47,6 +46,8 @@ namespace Galtenix.Tests
                 var name = (Vulcan.VO.ComboBox)typeof(global::RoomCoreDialog).GetField("oDCF_room_name", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(core);
                 name.CurrentText = "Renamed " + unique;
                 list.TabWindow.ButtonSave();
+                Assert.True(project.RoomPreferencesManager.RoomNameExists("Renamed " + unique));
+                Assert.Contains(((System.Windows.Forms.ListView)list.ListView.Surface).Items[0].SubItems.Cast<System.Windows.Forms.ListViewItem.ListViewSubItem>(), i => i.Text == "Renamed " + unique);
                 var q = new SQLQuery(project.Connection, "SELECT name FROM room WHERE id=?", new __Array(new __Usual[] { room.ID }));
                 Assert.Equal("Renamed " + unique, q.FieldGetStringByName("name"));
                 q.Close();
@@ -69,6 +70,9 @@ namespace Galtenix.Tests
                 list.MarkRoom();
                 Assert.True(marked.IsMarked);
                 Assert.Equal(1, (int)list.Items.Length);
+                Assert.Equal("Renamed " + unique, name.CurrentText);
+                list.AddRoom();
+                Assert.Equal("", name.CurrentText);
             }
             finally
             {

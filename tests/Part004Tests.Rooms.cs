@@ -14,7 +14,8 @@ namespace Galtenix.Tests
         /// C4 from the shown project window's room module: the room list (given the test's level as the module's tab
         /// window gives it; the shown module cannot load a level's pages, whose area page is WPF) adds a room through
         /// its AddRoom command, which is selected and shown on the room tab window's detail page; a new name typed there
-        /// is confirmed (added to the room names), saved by the save button and listed; the list's menu item "copy room" (1294, CopyRoom; count 1) lists a second room;
+        /// is confirmed (added to the room names), saved by the save button and listed; a new description answered No is saved without
+        /// being added to the name's descriptions; the list's menu item "copy room" (1294, CopyRoom; count 1) lists a second room;
         /// the two have the level's number and their own (1, 2); with both selected the menu's copy room is disabled;
         /// MarkRoom marks the selected room expired and takes it off the list; a room added then, without a name, shows an empty name box.
         /// </summary>
@@ -51,13 +52,23 @@ namespace Galtenix.Tests
                 var q = new SQLQuery(project.Connection, "SELECT name FROM room WHERE id=?", new __Array(new __Usual[] { room.ID }));
                 Assert.Equal("Renamed " + unique, q.FieldGetStringByName("name"));
                 q.Close();
+                // A new description answered No to "add it to the room's descriptions?" is saved with the room only.
+                var description = (Vulcan.VO.ComboBox)typeof(global::RoomCoreDialog).GetField("oDCF_description", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(core);
+                description.CurrentText = "Described " + unique;
+                VulcanVOGUIClasses.Functions.DialogAnswer = 7;
+                list.TabWindow.ButtonSave();
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+                Assert.False(project.RoomPreferencesManager.RoomNameDescriptionExists("Renamed " + unique, "Described " + unique));
+                q = new SQLQuery(project.Connection, "SELECT description FROM room WHERE id=?", new __Array(new __Usual[] { room.ID }));
+                Assert.Equal("Described " + unique, q.FieldGetStringByName("description"));
+                q.Close();
                 AnswerNextDialog("1");
                 var menu = (global::_Menu)list.ListView.ContextMenu;
                 list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
                 menu.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1294).Caption).PerformClick();
                 Assert.Equal(2, (int)list.Items.Length);
                 Assert.Equal(level.FullNo + ".2", ((Room)__Usual.ToObject(list.Items[1])).RoomFunctionNumber);
-                Assert.Equal(level.FullNo + ".1 - Renamed " + unique, room.Label);
+                Assert.Equal(level.FullNo + ".1 - Renamed " + unique + ", Described " + unique, room.Label);
                 // With both rooms selected the rebuilt menu offers no copy.
                 list.ListView.SelectItem(1);
                 list.ListView.SelectItem(2);

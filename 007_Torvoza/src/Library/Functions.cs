@@ -388,13 +388,13 @@ namespace Library
                 YesNoCancelBox = 2;
                 return YesNoCancelBox;
             }
-            // 6 maps to 1, 3 maps to 2, and any other result, including a 1, maps to 3. A null box
+            // Yes (6) maps to 1, No (7) maps to 2, and any other result, including a 1, maps to 3. A null box
             // never occurs after a successful constructor, yet the branch would return 2.
             if (aResult == 6)
             {
                 YesNoCancelBox = 1;
             }
-            else if (aResult == 3)
+            else if (aResult == 7)
             {
                 YesNoCancelBox = 2;
             }

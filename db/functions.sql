@@ -210,10 +210,13 @@ CREATE FUNCTION articles_below_tender_group(p_level integer) RETURNS SETOF recor
   SELECT a.article_id FROM article a JOIN down ON a.tender_id = down.level_id
 $$;
 
--- the next number of a tender of tender group p_group (Tender.Save): the group's number, a dot, the count
+-- the next number of a tender of tender group p_group (Tender.Save): the group's number, a dot, one past the
+-- highest number after it that the group's tenders have (so no number is given twice after a delete)
 CREATE FUNCTION create_tender_no(p_group integer) RETURNS text LANGUAGE sql AS $$
-  SELECT COALESCE(tendergroup_no(p_group) || '.', '')
-         || (SELECT count(*) + 1 FROM tender WHERE tender_structure_id = p_group)::text
+  WITH g(pre) AS (SELECT COALESCE(tendergroup_no(p_group) || '.', ''))
+  SELECT pre || (SELECT COALESCE(max(substr(tender_no, length(pre) + 1)::numeric), 0) + 1 FROM tender
+                 WHERE tender_structure_id = p_group AND left(tender_no, length(pre)) = pre
+                   AND substr(tender_no, length(pre) + 1) ~ '^[0-9]+$')::text FROM g
 $$;
 CREATE FUNCTION create_agreement_no(p_tender integer) RETURNS text LANGUAGE sql AS $$
   SELECT COALESCE((SELECT tender_no FROM tender WHERE tender_id = p_tender), '') || '-'

@@ -149,7 +149,8 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// C14–C16, C23: in the purchase module opened from the project window, the purchase tree's context menu makes
-        /// a tender group under the project's item, a subgroup and two tenders in the group (numbered from it), an offer
+        /// a tender group under the project's item, a subgroup and tenders in the group (numbered from it; after the second one's delete the next
+        /// gets a new number), an offer
         /// of the chosen supplier, an agreement on the offer and an order of the agreement, shows each one's log with
         /// its making, and deletes the order.
         /// </summary>
@@ -178,7 +179,12 @@ namespace Galtenix.Tests
                 var tender = Assert.IsType<Tender>(tree.GetSelectedLevelItem());
                 nTender = tender.ID;
                 ChooseFromTreeMenu(tree, group.StrId, 1139);
-                Assert.Equal(2, Count(project, "SELECT count(DISTINCT tender_no) AS n FROM tender WHERE tender_structure_id=? AND tender_no IN ('81.1', '81.2')", nGroup));
+                var deleted = Assert.IsType<Tender>(tree.GetSelectedLevelItem());
+                ChooseFromTreeMenu(tree, group.StrId, 1139);
+                // The second one deleted (1140), the next one gets a number no tender of the group has.
+                ChooseFromTreeMenu(tree, deleted.StrId, 1140);
+                ChooseFromTreeMenu(tree, group.StrId, 1139);
+                Assert.Equal(3, Count(project, "SELECT count(DISTINCT tender_no) AS n FROM tender WHERE tender_structure_id=? AND tender_no IN ('81.1', '81.3', '81.4')", nGroup));
                 WhenSupplierAsked("Supplier " + unique);
                 ChooseFromTreeMenu(tree, tender.StrId, 1158);
                 var offer = Assert.IsType<Offer>(tree.GetSelectedLevelItem());

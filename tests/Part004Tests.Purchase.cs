@@ -107,9 +107,10 @@ namespace Galtenix.Tests
             Room room = NewRoom(project, unique);
             int nGroup = Insert(project, "INSERT INTO article_tender_structure (name, no) VALUES (?, 1) RETURNING level_id AS id", "Group " + unique);
             int nTender = Insert(project, "INSERT INTO tender (name, tender_no, project_id, tender_structure_id) VALUES (?, '1', 1, ?) RETURNING tender_id AS id", "Tender " + unique, nGroup);
+            int nLevel = Insert(project, "INSERT INTO article_func_structure (name, no) VALUES (?, '953') RETURNING level_id AS id", "Level " + unique);
             for (int i = 1; i <= 2; i++)
             {
-                int nArticle = Insert(project, "INSERT INTO article (article_func_no, name, price) VALUES (?, ?, 10) RETURNING article_id AS id", "A" + unique + i, "Article " + unique);
+                int nArticle = Insert(project, "INSERT INTO article (level_id, name, price) VALUES (?, ?, 10) RETURNING article_id AS id", nLevel, "Article " + unique);
                 Insert(project, "INSERT INTO tender_article (article_id, tender_id, name, price) VALUES (?, ?, ?, 10) RETURNING id", nArticle, nTender, "Tender article " + unique);
                 int nOccurrence = Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, ?) RETURNING quantity_id AS id", nArticle, room.ID, i);
                 Insert(project, "INSERT INTO tender_occurrence (occurrence_id, tender_id, room_id, quantity, quantity_option) VALUES (?, ?, ?, ?, 0) RETURNING id", nOccurrence, nTender, room.ID, i);
@@ -139,9 +140,9 @@ namespace Galtenix.Tests
                 var book = System.IO.Directory.GetFiles(System.IO.Path.GetTempPath(), "Book*.xlsx").Except(aBefore).Select(f => excel.Workbooks.Open(f))
                     .Single(b => Equals(((Microsoft.Office.Interop.Excel._Worksheet)b.Sheets[1]).Range["C3"].Value, "Tender " + unique));
                 var sheet = (Microsoft.Office.Interop.Excel._Worksheet)book.Sheets[1];
-                Assert.Equal("A" + unique + "2", sheet.Range["B7"].Value);
+                Assert.Equal("953.2", sheet.Range["B7"].Value);
                 // The supplier's prices, then the file dropped on the offer's page (its question answered Yes).
-                sheet.Range["K6", "K7"].Value = new object[,] { { 8 }, { 9 } };
+                sheet.Range["K6", "K7"].Value = new object[,] { { 8.5 }, { 9 } };
                 book.Save();
                 WhenSupplierAsked("Supplier " + unique);
                 ChooseFromTreeMenu(tree, "Tender" + nTender, 1158);
@@ -149,23 +150,23 @@ namespace Galtenix.Tests
                 Assert.Empty(offers.Items);
                 VulcanVOGUIClasses.Functions.DialogAnswer = 6;
                 offers.Drop(new Vulcan.VO.DragEvent(new[] { book.FullName }));
-                Assert.Equal(new[] { 8.0, 9.0 }, offers.Items.Cast<__Usual>().Select(u => (double)((OfferedArticle)__Usual.ToObject(u)).Price));
+                Assert.Equal(new[] { 8.5, 9.0 }, offers.Items.Cast<__Usual>().Select(u => (double)((OfferedArticle)__Usual.ToObject(u)).Price));
                 var offered = (OfferedArticle)__Usual.ToObject(offers.Items[0]);
-                Assert.Equal("A" + unique + "1", offered.TenderArticleNumber);
+                Assert.Equal("953.1", offered.TenderArticleNumber);
                 Assert.NotEqual(IntPtr.Zero, offers.ListView.Surface.Handle);
                 offers.ListView.SelectItem(1);
                 T Shown<T>() => SWF.Application.OpenForms.Cast<SWF.Form>().ToArray().SelectMany(f => new[] { f }.Concat(AllControls(f))).Where(c => !c.IsDisposed)
                     .Select(c => VulcanVOGUIClasses.Functions.__WCGetControlByHandle((int)c.Handle)).OfType<T>().First();
-                // The row opened (1398): its price corrections' menu adds (1296) one of 5, the row's corrected price is 13.
+                // The row opened (1398): its price corrections' menu adds (1296) one of 5, the row's corrected price is 13.5.
                 ChooseFromListMenu(offers, 1398);
                 AnswerNextDialog("5");
                 ChooseFromListMenu(Shown<Torvoza.Galtenix.PriceCorrectionListWindow>(), 1296);
-                Assert.Equal(13.0, (double)offered.CorrectedPrice);
-                Assert.Contains(((SWF.ListView)offers.ListView.Surface).Items[0].SubItems.Cast<SWF.ListViewItem.ListViewSubItem>(), c => c.Text.StartsWith("13"));
+                Assert.Equal(13.5, (double)offered.CorrectedPrice);
+                Assert.Contains(((SWF.ListView)offers.ListView.Surface).Items[0].SubItems.Cast<SWF.ListViewItem.ListViewSubItem>(), c => c.Text == Library.Functions.FormatPriceString(13.5));
                 ChooseFromListMenu(offers, 1402);
                 var evaluation = Shown<global::TenderArticleOfferedArticlesEvaluationWindow>();
                 var evaluated = (OfferedArticle)__Usual.ToObject(Assert.Single(evaluation.OfferedArticleWindow.Items));
-                Assert.Equal(offered.ID, evaluated.ID);
+                Assert.Equal(new[] { offered.ID, 13.5 }, new[] { evaluated.ID, (double)evaluated.CorrectedPrice });
                 Assert.Same(evaluated, Assert.IsType<global::OfferedArticleEvaluationMatrixWindow>(evaluation.EvaluationWindow).Item);
                 ChooseFromTreeMenu(tree, tree.GetSelectedLevelItem().StrId, 1159);
                 var agreement = tree.GetSelectedLevelItem();
@@ -237,6 +238,7 @@ namespace Galtenix.Tests
                 foreach (string cSql in new[] { "DELETE FROM order_occurrence WHERE tender_id=?", "DELETE FROM tender_order WHERE tender_id=?", "DELETE FROM agreement_occurrence WHERE tender_id=?", "DELETE FROM agreement WHERE tender_id=?", "DELETE FROM price_correction WHERE offered_article_id IN (SELECT offered_article_id FROM offered_article WHERE tender_id=?)", "DELETE FROM offered_article WHERE tender_id=?", "DELETE FROM offer WHERE tender_id=?", "DELETE FROM tender_occurrence WHERE tender_id=?", "DELETE FROM article_room_quantity WHERE article_id IN (SELECT article_id FROM tender_article WHERE tender_id=?)", "DELETE FROM article WHERE article_id IN (SELECT article_id FROM tender_article WHERE tender_id=?)", "DELETE FROM tender_article WHERE tender_id=?", "DELETE FROM tender WHERE tender_id=?" })
                     Exec(project, cSql, nTender);
                 Exec(project, "DELETE FROM supplier WHERE supplier_id=?", nSupplier);
+                Exec(project, "DELETE FROM article_func_structure WHERE level_id=?", nLevel);
                 Exec(project, "DELETE FROM article_tender_structure WHERE level_id=?", nGroup);
                 Exec(project, "DELETE FROM room WHERE id=?", room.ID);
                 Exec(project, "DELETE FROM room_function_structure WHERE id=?", room.Level);

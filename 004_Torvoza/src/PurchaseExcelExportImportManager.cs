@@ -84,8 +84,10 @@ using Array = Vulcan.__Array;
 					cCurrency = oProject.AppData.GetPreferenceValue("default-currency");
 
 					// The currency bound as a parameter fills the last column, so every exported
-					// row names the project's default currency that the import falls back to.
-					cQuery = "SELECT a.article_func_no, ta.name, sum(toc.quantity) AS quantity, sum(toc.quantity_option) AS quantity_option, '','','','','','',? " +
+					// row names the project's default currency that the import falls back to. The
+					// article number goes as text (as the tender number above), so a number such
+					// as 953.1 comes back from the supplier's sheet as written.
+					cQuery = "SELECT '''' || a.article_func_no, ta.name, sum(toc.quantity) AS quantity, sum(toc.quantity_option) AS quantity_option, '','','','','','',? " +
 							"FROM tender_occurrence toc JOIN purchase_occurrence p ON (toc.tender_id = p.article_tender_id AND toc.occurrence_id = p.occurrence_id), " +
 							" \tarticle a, tender_article ta " +
 							" WHERE toc.tender_id=? AND toc.tender_id=p.article_tender_id AND a.article_id=p.article_id AND p.article_id = ta.article_id " +

@@ -476,6 +476,13 @@ namespace Microsoft.Office.Interop.Excel
                 return;
             }
             string text = value as string;
+            if (text != null && text.StartsWith("'"))
+            {
+                // As in Excel: a text after an apostrophe stays text, the apostrophe only marks it.
+                cell.Value = text.Substring(1);
+                cell.Style.IncludeQuotePrefix = true;
+                return;
+            }
             if (text != null && text.StartsWith("=") && text.Length > 1)
             {
                 cell.FormulaA1 = text.Substring(1);

@@ -393,7 +393,10 @@ public class GUIElementText : GUIElement
     }
 }
 
-/// <summary>A number with nLength digits and nDecimals decimals. (nLength, nDecimals, oFieldSpec, oSize)</summary>
+/// <summary>
+/// A number with nLength digits and nDecimals decimals; a field spec given (the price fields' priceFieldSpec)
+/// decides its length and decimals. (nLength, nDecimals, oFieldSpec, oSize)
+/// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class GUIElementNumeric : GUIElementText
 {
@@ -408,6 +411,12 @@ public class GUIElementNumeric : GUIElementText
             nLength = (int)a[0];
         if (a.Length > 1 && a[1].IsNumeric)
             nDecimals = (int)a[1];
+        FieldSpec oFieldSpec = a.Length > 2 ? __Usual.ToObject(a[2]) as FieldSpec : null;
+        if (oFieldSpec != null)
+        {
+            nLength = oFieldSpec.Length;
+            nDecimals = oFieldSpec.Decimals;
+        }
         oSize = a.Length > 3 ? _SizeOf(a[3]) : null;
         if (oSize == null)
             oSize = new Dimension(new __Usual[] { 100, 20 });

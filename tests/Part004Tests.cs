@@ -1209,8 +1209,8 @@ namespace Galtenix.Tests
         /// <summary>
         /// C18: the project window opens the supplier module; the quick search lists the test's supplier, choosing it
         /// shows it on the detail page and its tender group on the tender group page, a name typed there is saved to the
-        /// database by the page's Save (the list row too), and closing the module tells the project window it is gone
-        /// (SupplierViewIsActive).
+        /// database by the page's Save (the list row too), the list's Add (1296) makes a supplier that is saved and found
+        /// by search, and closing the module tells the project window it is gone (SupplierViewIsActive).
         /// </summary>
         [Fact]
         public void SupplierModuleSavesTheEditedSupplier()
@@ -1253,6 +1253,15 @@ namespace Galtenix.Tests
                 Assert.Equal("Edited " + unique, q.FieldGetStringByName("name"));
                 q.Close();
                 Assert.Equal("Edited " + unique, ((Vulcan.VO.ListViewItem)__Usual.ToObject(list.ListView.GetItemAttributes(1))).GetText(new __Symbol("NAME")));
+                // The list's Add (1296): a new supplier on the detail page, named there and saved, is found by search.
+                ChooseFromListMenu(list, 1296);
+                Assert.True(detail.Supplier.IsNew);
+                name.Value = "Added " + unique;
+                Assert.True(detail.Save());
+                view.oSLE.TextValue = "Added " + unique;
+                view.Search("Added " + unique);
+                Assert.Equal("Added " + unique, ((Supplier)__Usual.ToObject(Assert.Single(list.Items.Cast<__Usual>()))).Name);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM supplier WHERE name=?", "Added " + unique));
                 Assert.True((bool)view.QueryClose());
                 Assert.False(window.SupplierViewIsActive);
             }
@@ -1263,7 +1272,7 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 new SQLQuery(project.Connection, "DELETE FROM supplier_tendergroup_map WHERE tender_group_id=?", new __Array(new __Usual[] { nGroup })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM article_tender_structure WHERE level_id=?", new __Array(new __Usual[] { nGroup })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM supplier WHERE supplier_id=?", new __Array(new __Usual[] { supplier.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM supplier WHERE supplier_id=? OR name=?", new __Array(new __Usual[] { supplier.ID, "Added " + unique })).Close();
             }
         }
     }

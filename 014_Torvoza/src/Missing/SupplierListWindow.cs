@@ -47,6 +47,14 @@ public class SupplierListWindow : DBRecordListWindow
         base.RefreshListView(a);
     }
 
+    /// <summary>Add (1296, the list's menu): a new supplier on the view's detail page (SupplierViewWindow.Add).</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public override void AddMenuCommand(params __Usual[] a)
+    {
+        if (oViewWindow != null)
+            oViewWindow.Add();
+    }
+
     /// <summary>The chosen supplier goes to the view's detail pane.</summary>
     [ClipperCallingConvention(new string[] { "oEvent" })]
     public override __Usual ListViewSelectionChanged(params __Usual[] a)

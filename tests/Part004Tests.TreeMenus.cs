@@ -149,8 +149,9 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// C14, C23: in the purchase module opened from the project window, the purchase tree's context menu makes a tender
-        /// group under the project's item, a subgroup and two tenders in the group (numbered from it), shows the group's
-        /// and the tender's log with its making, and deletes the second tender.
+        /// group under the project's item, a subgroup and three tenders in the group (numbered from it), shows the group's
+        /// and the tender's log with its making, and deletes the second tender; the next tender gets a number no tender of
+        /// the group has.
         /// </summary>
         [Fact]
         public void PurchaseTreeMenuMakesGroupsAndTenders()
@@ -176,7 +177,8 @@ namespace Galtenix.Tests
                 var tender = Assert.IsType<Tender>(tree.GetSelectedLevelItem());
                 ChooseFromTreeMenu(tree, group.StrId, 1139);
                 var second = tree.GetSelectedLevelItem();
-                Assert.Equal(2, Count(project, "SELECT count(DISTINCT tender_no) AS n FROM tender WHERE tender_structure_id=? AND tender_no IN ('81.1', '81.2')", nGroup));
+                ChooseFromTreeMenu(tree, group.StrId, 1139);
+                Assert.Equal(3, Count(project, "SELECT count(DISTINCT tender_no) AS n FROM tender WHERE tender_structure_id=? AND tender_no IN ('81.1', '81.2', '81.3')", nGroup));
                 // Each log lists its item's rows.
                 foreach (var logged in new (LevelItem, string)[] { (group, "LANG_TENDER_GROUP"), (tender, "LANG_TENDER") })
                 {
@@ -187,6 +189,8 @@ namespace Galtenix.Tests
                 }
                 ChooseFromTreeMenu(tree, second.StrId, 1140);
                 Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM tender WHERE tender_id=?", second.ID));
+                ChooseFromTreeMenu(tree, group.StrId, 1139);
+                Assert.Equal(3, Count(project, "SELECT count(DISTINCT tender_no) AS n FROM tender WHERE tender_structure_id=? AND tender_no IN ('81.1', '81.3', '81.4')", nGroup));
             }
             finally
             {

@@ -184,6 +184,13 @@ namespace Galtenix.Tests
                 WhenDialogOpensTickAll();
                 ChooseFromListMenu(orderPage, 1205);
                 Assert.Equal(2, orderPage.Items.Count);
+                // Each log (1142) lists its item's rows; the tender and the agreement were locked by the agreement and the order.
+                foreach (var logged in new[] { ("Tender" + nTender, "LANG_TENDER", "locked"), ("Offer" + nTender + "Supplier" + nSupplier, "LANG_OFFER", " "), (agreement.StrId, "LANG_AGREEMENT", "locked"), (order.StrId, "LANG_ORDER", " ") })
+                {
+                    ChooseFromTreeMenu(tree, logged.Item1, 1142);
+                    var first = AllControls(window.Form.MdiChildren.Last(f => f.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG"))).OfType<SWF.ListView>().Single().Items[0];
+                    Assert.Equal(new[] { Torvoza.Galtenix.Language.Language.GetLang(logged.Item2), logged.Item3 }, new[] { first.SubItems[2].Text, first.SubItems[3].Text });
+                }
                 // The order chosen again: its individuals page lists the ordered articles.
                 Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(agreement.StrId)) && tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(order.StrId)));
                 var individuals = view.TabWindow.IndividualWindow.ArticleWin;

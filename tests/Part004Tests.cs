@@ -686,7 +686,7 @@ namespace Galtenix.Tests
         /// <summary>
         /// C19: in the TIDA module opened from the project window, the system tree's menu makes a classification under
         /// the tree's top item (1217: its number and name asked) and a system in it (1240); the quick search finds the
-        /// system: the list shows it.
+        /// system: the list shows it, and its menu's go to system (1229) selects it in the tree.
         /// </summary>
         [Fact]
         public void TdbViewWindowQuickSearchListsTheSystem()
@@ -712,6 +712,10 @@ namespace Galtenix.Tests
                 var list = (global::AbstractTdbListWindow)__Usual.ToObject(view.GetPaneClient(2));
                 Assert.Equal(1u, VulcanRTFuncs.Functions.ALen(list.Items));
                 Assert.Equal(system.ID, ((TdbSystem)__Usual.ToObject(list.Items.__GetElement(0))).ID);
+                // The list's go to system (1229) selects the found system in the tree (the search's node was selected).
+                list.ListView.SelectItem(1);
+                ChooseFromListMenu(list, 1229);
+                Assert.Equal(system.ID, Assert.IsType<TdbSystem>(tree.GetSelectedLevelItem()).ID);
             }
             finally
             {

@@ -53,6 +53,13 @@ public class IndividualWindow : PurchaseOccurrenceInRoomWindow
 	{
 		Properties(oItem);
 	}
+
+	/// <summary>Opens the selected individual (1151), as a double click does.</summary>
+	[ClipperCallingConvention(new string[] { })]
+	public virtual void DoOpenMenuCommand(params __Usual[] args)
+	{
+		DoOpen(GetSelectedDBRecord());
+	}
 	
 	public override __Array GetOccurrenceObjectsFromItem(DBItem oItem)
 	{

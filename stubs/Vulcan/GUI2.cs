@@ -1101,6 +1101,8 @@ namespace Vulcan.VO
         }
         public virtual bool EnableItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Enabled = true; return b != null; }
         public virtual bool DisableItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Enabled = false; return b != null; }
+        /// <summary>Whether the button of nID is there and enabled (symLookUp #MENUITEMID: the buttons are kept by their menu item id).</summary>
+        public virtual bool IsEnabled(__Usual nID, __Usual symLookUp) { var b = Btn(nID); return b != null && b.Enabled; }
         public virtual bool DeleteItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b == null) return false; Strip.Items.Remove(b); _buttons.Remove((int)nMenuItemID); return true; }
         /// <summary>Pressed state of a button (shown as checked in WinForms).</summary>
         public virtual bool PressItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Checked = true; return b != null; }

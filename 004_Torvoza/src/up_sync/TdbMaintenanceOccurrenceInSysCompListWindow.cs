@@ -18,6 +18,12 @@ namespace up_sync
     {
         protected DBItem oItem;
 
+        /// <summary>(oOwner, oProject); the context menu adds (1296) and deletes (1297) connections, as MenuInit enables them.</summary>
+        public TdbMaintenanceOccurrenceInSysCompListWindow(params Usual[] a) : base(a)
+        {
+            oListView.ContextMenu = new global::ContextMenu(new Array(new Usual[] { 1296, 1297 }), oProject, 6, 2);
+        }
+
         public virtual void AddMenuCommand()
         {
             // Adding needs a target item, so without a loaded system or component nothing is

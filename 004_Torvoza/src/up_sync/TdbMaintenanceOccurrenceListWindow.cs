@@ -22,6 +22,12 @@ namespace up_sync
 		protected TdbMaintenance oMaitenance;
 		protected DBRecordListWindow2 oMaitenanceListWindow;
 
+		/// <summary>(oOwner, oProject); the context menu adds (1296) and deletes (1297) connections, as MenuInit enables them.</summary>
+		public TdbMaintenanceOccurrenceListWindow(params Usual[] a) : base(a)
+		{
+			oListView.ContextMenu = new global::ContextMenu(new Array(new Usual[] { 1296, 1297 }), oProject, 6, 2);
+		}
+
 		/// <summary>
 		/// Resolves a connection row to its system or component so the base class can treat it like
 		/// a plain item, for example for bold display.

@@ -232,20 +232,76 @@ namespace Galtenix.Tests
             }
         }
         /// <summary>
-        /// C12: an existing item assigned to a room loads again (ExistingArticle.LoadFromDB, whose query does not
-        /// select the room's architect number that Load reads: it reads as empty) with its room.
+        /// C12 from the shown project window, through the existing equipment module's menu: add (1148) makes an item in
+        /// its dialog (named, its article chosen, OK), the Excel import (1143) saves the rows of a sheet, open (1149) gives
+        /// the item the room that plans its article (the dialog's room button). The item loads again
+        /// (ExistingArticle.LoadFromDB, whose query does not select the room's architect number that Load reads: it
+        /// reads as empty) with its room.
         /// </summary>
         [Fact]
         public void ExistingItemAssignedToARoomLoadsAgain()
         {
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            Project project = OpenProject("1");
+            AppData appData;
+            Project project = OpenProject("1", out appData);
             Room room = NewRoom(project, unique);
-            int nId = Insert(project, "INSERT INTO article_existing_equipment (article_name, project_id, room_id) VALUES (?,?,?) RETURNING id", "Item " + unique, 1, room.ID);
-            var item = new ExistingArticle(new __Usual(project), nId);
-            Assert.True(item.LoadFromDB());
-            Assert.Equal(room.ID, item.Room.ID);
-            Assert.Equal("", item.Room.ArcitectNumber);
+            var article = new Article(0, project) { Name = "Chair " + unique };
+            Assert.True(article.Save());
+            Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, 1) RETURNING quantity_id AS id", article.ID, room.ID);
+            string cFile = WriteExcelFile(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME"), Torvoza.Galtenix.Language.Language.GetLang("LANG_MODEL") } }, new object[,] { { "Imported " + unique, "M1" } });
+            var window = ProjectWindowBehindTheLogin(appData, project);
+            Func<SWF.Form, SWF.Button> fnOK = f => AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK"));
+            try
+            {
+                window.OnOpen();
+                window.OpenExistingEquipmentView();
+                var view = (Torvoza.Galtenix.ExistingEquipmentView)window.GetModule("EXISTINGEQUIPMENT");
+                AnswerModal(() => ChooseFromListMenu(view, 1148), f =>
+                {
+                    f.OwnedForms.SelectMany(AllControls).OfType<SWF.TextBox>().First().Text = "Item " + unique;
+                    AnswerModal(() => f.OwnedForms.SelectMany(AllControls).OfType<SWF.Button>().First(b => b.Text == "...").PerformClick(), f2 =>
+                    {
+                        typeof(global::DBItemChooseDialog).GetField("aChoosenItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(FromSurface(f2), new __Array(new __Usual[] { new __Usual(article) }));
+                        ((global::DBItemChooseDialog)FromSurface(f2)).EndDialog(1);
+                    });
+                    fnOK(f).PerformClick();
+                });
+                int nId = Count(project, "SELECT id AS n FROM article_existing_equipment WHERE article_name=? AND article_id=?", "Item " + unique, article.ID);
+                bool lImported = false;
+                AnswerModal(() => ChooseFromListMenu(view, 1143), f =>
+                {
+                    var dialog = (global::ExistingArticleExcelImporterDialog)FromSurface(f);
+                    lImported = dialog.LoadFile(cFile) && dialog.DoActions();
+                    f.Close();
+                });
+                Assert.True(lImported);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_existing_equipment WHERE article_name=? AND article_model='M1'", "Imported " + unique));
+                view.Search("Item " + unique);
+                view.ListView.SelectItem(1);
+                AnswerModal(() => ChooseFromListMenu(view, 1149), f =>
+                {
+                    AnswerModal(() => f.OwnedForms.SelectMany(AllControls).OfType<SWF.Button>().Last(b => b.Text == "...").PerformClick(), f2 =>
+                    {
+                        AllControls(f2).OfType<SWF.ListView>().Single().Items[0].Selected = true;
+                        fnOK(f2).PerformClick();
+                    });
+                    fnOK(f).PerformClick();
+                });
+                var item = new ExistingArticle(new __Usual(project), nId);
+                Assert.True(item.LoadFromDB());
+                Assert.Equal(room.ID, item.Room.ID);
+                Assert.Equal("", item.Room.ArcitectNumber);
+            }
+            finally
+            {
+                window.Close();
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                Exec(project, "DELETE FROM article_existing_equipment WHERE article_name IN (?, ?)", "Item " + unique, "Imported " + unique);
+                Exec(project, "DELETE FROM article_room_quantity WHERE article_id=?", article.ID);
+                Exec(project, "DELETE FROM article WHERE article_id=?", article.ID);
+                System.IO.File.Delete(cFile);
+            }
         }
 
         /// <summary>

@@ -415,9 +415,23 @@ namespace Vulcan.VO
         {
             if (a != null && a.Length > 0 && a[0].IsNumeric && (int)a[0] == SHOWCENTERED)
                 oForm.StartPosition = oForm.Owner != null ? SWF.FormStartPosition.CenterParent : SWF.FormStartPosition.CenterScreen;
-            // a modal dialog blocks until EndDialog closes it
-            if (IsModal) oForm.ShowDialog(); else oForm.Show();
+            // a modal dialog blocks until EndDialog closes it; the windows made with it as their owner are its
+            // child windows in VO (a tab window on a dialog), so they stay usable while it is shown
+            if (IsModal)
+            {
+                oForm.Shown += (s, e) => __EnableChildWindows(oForm);
+                oForm.ShowDialog();
+            }
+            else oForm.Show();
             return __Usual._NIL;
+        }
+        /// <summary>Enables the windows owned by c and the windows placed in them (the modal loop disabled them).</summary>
+        private static void __EnableChildWindows(SWF.Control c)
+        {
+            SWF.Form oOwner = c as SWF.Form;
+            if (oOwner != null)
+                foreach (SWF.Form f in oOwner.OwnedForms) { f.Enabled = true; __EnableChildWindows(f); }
+            foreach (SWF.Control x in c.Controls) { if (x is SWF.Form) x.Enabled = true; __EnableChildWindows(x); }
         }
         public virtual __Usual EndDialog(params __Usual[] a)
         {

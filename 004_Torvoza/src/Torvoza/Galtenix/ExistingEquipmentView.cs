@@ -40,6 +40,8 @@ namespace Torvoza.Galtenix
             this.oCB = new Vulcan.VO.CheckBox(this, 201, new Vulcan.VO.Point(0, 0), new Vulcan.VO.Dimension(200, 22), Torvoza.Galtenix.Language.Language.GetLang("LANG_SHOW_ALL"));
             this.oCB.Surface.Dock = System.Windows.Forms.DockStyle.Top;
             this.EnableDragDropClient(true);
+            // The module's menu (MenuInit enables its items for the selection).
+            this.oListView.ContextMenu = new ExistingArticleViewMenu(new __Usual(oProject), 3);
             VulcanRTFuncs.Functions.__InternalSend(((Vulcan.VO.ChildAppWindow) this).StatusBar, "SetText", new __Usual[] { string.Concat("0/", VulcanRTFuncs.Functions.AsString(oManager.GetNoItems())), new __Symbol("NO") });
         }
 
@@ -54,7 +56,20 @@ namespace Torvoza.Galtenix
             Torvoza.Galtenix.Classes.ExistingArticle oEA;
             oEA = new Torvoza.Galtenix.Classes.ExistingArticle(new __Usual(oProject));
 
-            base.Add(oEA);
+            // The new equipment is filled in and saved in its dialog (Properties) before it is listed.
+            if (this.Properties(oEA) != null)
+                base.Add(oEA);
+        }
+
+        /// <summary>
+        /// Opens the equipment in its dialog (its details with its article and the room it is assigned to, its pictures
+        /// and documents; OK saves it): the item after OK, null after cancel.
+        /// </summary>
+        public override Torvoza.Galtenix.Classes.DBRecord Properties(Torvoza.Galtenix.Classes.DBRecord oItem)
+        {
+            ExistingArticleTabWindowWrapper oDialog = new ExistingArticleTabWindowWrapper(this, oProject, (Torvoza.Galtenix.Classes.ExistingArticle) oItem, oItem.IsNew);
+            oDialog.Show();
+            return oDialog.Result == 1 ? oItem : null;
         }
 
         public override int GetImageIndex(Torvoza.Galtenix.Classes.DBRecord oItem)

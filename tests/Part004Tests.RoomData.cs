@@ -137,7 +137,8 @@ namespace Galtenix.Tests
         /// sheet's article to the room on the equipment list type the row names; the room's equipment page (the room
         /// list's tab window) lists it; its context menu's 1387 opens the quantity window, whose tool bar adds an article
         /// (1077) the page then lists on that list type, copies the list to a room (1213), deletes a row (1078), copies
-        /// the list back (1098) and opens the log (1082).
+        /// the list back (1098) and opens the log (1082); its list's context menu splits, moves, deletes all, undeletes,
+        /// saves and edits.
         /// </summary>
         [Fact]
         public void RoomEquipmentPageAddsAnArticleOnTheListTypeOfItsImportedOne()
@@ -187,13 +188,14 @@ namespace Galtenix.Tests
                 bar.Single(i => i.Text.EndsWith("...")).PerformClick();
                 var aDropDowns = (__Array)typeof(global::_DropDownToolBar).GetField("_aDropDownMenus", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(__Usual.ToObject(quantities.ToolBar));
                 bar = bar.Concat(aDropDowns.Cast<__Usual>().SelectMany(r => ((Vulcan.VO.Menu)__Usual.ToObject(((__Array)r).__GetElement(1))).Items.Cast<System.Windows.Forms.ToolStripItem>())).ToList();
-                // Chooses nAID; its chooser dialog is answered with oChosen.
-                Action<int, DBItem> choose = (nAID, oChosen) => AnswerModal(() => bar.First(i => i.Text == ((Vulcan.VO.Menu)__Usual.ToObject(quantities.Menu)).HyperLabel(nAID).Caption).PerformClick(), f =>
+                // Runs fnClick; its chooser dialog is answered with oChosen. choose: the tool bar's nAID.
+                Action<System.Action, DBItem> run = (fnClick, oChosen) => AnswerModal(fnClick, f =>
                 {
                     var dialog = (global::DBItemChooseDialog)FromSurface(f);
                     typeof(global::DBItemChooseDialog).GetField("aChoosenItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(dialog, new __Array(new __Usual[] { new __Usual(oChosen) }));
                     dialog.EndDialog(1);
                 });
+                Action<int, DBItem> choose = (nAID, oChosen) => run(() => bar.First(i => i.Text == ((Vulcan.VO.Menu)__Usual.ToObject(quantities.Menu)).HyperLabel(nAID).Caption).PerformClick(), oChosen);
                 choose(1077, added);
                 Assert.True(quantities.Save());
                 VulcanVOGUIClasses.Functions.DialogAnswer = 6;
@@ -209,6 +211,24 @@ namespace Galtenix.Tests
                 page.LoadFromItem((AbstractRoom)list.GetSelectedRoom(), true);
                 var listed = Enumerable.Range(0, (int)occurrences.Items.Count).Select(i => (ArticleOccurrence)__Usual.ToObject(occurrences.Items.__GetElement(i))).Single(o => o.Article.ID == added.ID);
                 Assert.Equal(nListType, listed.ListType.Id);
+                // The list's context menu (ArticleQuantityMenu): the imported row of 3 split into single pieces (1381), one
+                // moved to room2 (1397; it has the one copied to it), all deleted (1081), one undeleted (1080) and saved
+                // (1262); edit (1079) opens its dialog.
+                var qlist = (global::OccurrenceListWindow)typeof(global::ArticleQuantityWindow).GetField("oItemsListWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(quantities);
+                System.Action select = () => qlist.SelectDbRecord(Enumerable.Range(0, (int)qlist.Items.Count).Select(i => (ArticleOccurrence)__Usual.ToObject(qlist.Items.__GetElement(i))).First(o => o.Article.ID == nArticle));
+                select();
+                ChooseFromListMenu(qlist, 1381);
+                Assert.Equal(3, Count(project, "SELECT count(*) AS n FROM article_room_quantity WHERE room_id=? AND article_id=?", room.ID, nArticle));
+                select();
+                run(() => ChooseFromListMenu(qlist, 1397), room2);
+                Assert.Equal(2, Count(project, "SELECT count(*) AS n FROM article_room_quantity WHERE room_id=? AND article_id=?", room2.ID, nArticle));
+                ChooseFromListMenu(qlist, 1081);
+                select();
+                ChooseFromListMenu(qlist, 1080);
+                ChooseFromListMenu(qlist, 1262);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_room_quantity WHERE room_id=?", room.ID));
+                select();
+                AnswerModal(() => ChooseFromListMenu(qlist, 1079), f => { Assert.IsType<global::Torvoza.Galtenix.NewRoomArticleQuantityDialog>(FromSurface(f)); f.Close(); });
             }
             finally
             {

@@ -724,6 +724,8 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
         this.oMenu = new _Menu(new __Usual(oProject), 3);
         this.Menu = this.oMenu;
         DrawToolbar(this.oProject, this.oMenu);
+        // The equipment list's context menu (DoMenuInit enables its items for the selection).
+        this.oListView.ContextMenu = new ArticleQuantityMenu(new __Usual(oProject), 3);
         // The pipe to the Revit plug-in (an occurrence shown in the model: ShowInRevit).
         this.oRevitLink = new Torvoza.Galtenix.WCF.DbToRevitWcfClient();
     }

@@ -510,5 +510,7 @@ public class SubArticleQuantityWindow : ArticleQuantityWindow {
 		this.oMenu = new _Menu(new __Usual(oProject), 3);
 		this.Menu = this.oMenu;
 		DrawToolbar(this.oProject, this.oMenu);
+		// The equipment list's context menu (DoMenuInit enables its items for the selection).
+		this.oListView.ContextMenu = new SubArticleQuantityMenu(new __Usual(oProject), 3);
 	}
 }

@@ -129,6 +129,18 @@ namespace Torvoza.Galtenix.Classes
             new object[] { 1082, 3, 3, "LogMenuShowQuantityLogWindow", "LANG_LOG" },
             new object[] { 1098, 2, 3, "CopyFrom", "LANG_COPY" },
             new object[] { 1213, 2, 3, "CopyTo", "LANG_COPY_TO" },
+            // the equipment lists' context menus (ArticleQuantityMenu, ArticleStdQuantityMenu, SubArticleQuantityMenu; the
+            // article's room occurrence list): edit (the rows EditOccurrence edits), undelete (a deleted row), delete all
+            // (no selection needed), split (editable, not from a template), move (every selected main row editable)
+            new object[] { 1079, 2, 3, "EditOccurrence", "LANG_CHANGE_OCCURRENCE" },
+            new object[] { 1080, 2, 3, "ArticleQuantityMenuUndeleteQuantity", "LANG_UNDELETE" },
+            new object[] { 1081, 2, 3, "ArticleQuantityMenuDeleteAll", "LANG_DELETE_ALL" },
+            new object[] { 1381, 2, 3, "SplitOccurrences", "LANG_SPLIT_OCCURRENCES" },
+            new object[] { 1397, 2, 3, "MoveOccurrences", "LANG_MOVE" },
+            // the existing equipment module (ExistingArticleViewMenu): add, the Excel import, open one item (its log: 1142)
+            new object[] { 1148, 2, 3, "AddMenuCommand", "LANG_ADD" },
+            new object[] { 1143, 2, 3, "OpenExistingArticleImportFromExcel", "LANG_IMPORT_EXISTING_EQUIPMENT_FROM_EXCEL" },
+            new object[] { 1149, 3, 3, "PropertiesMenuCommand", "LANG_OPEN" },
             // print (the windows' PrintReport; the tool bars' print button opens its report drop-down), the RFP's derived values (RFPWindow)
             new object[] { 1090, 3, 0, "PrintReport", "LANG_REPORTS" },
             new object[] { 1379, 3, 2, "EditDerivedData", "LANG_DERIVED_VALUES" },

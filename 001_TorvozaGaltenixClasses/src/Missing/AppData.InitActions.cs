@@ -141,6 +141,10 @@ namespace Torvoza.Galtenix.Classes
             new object[] { 1148, 2, 3, "AddMenuCommand", "LANG_ADD" },
             new object[] { 1143, 2, 3, "OpenExistingArticleImportFromExcel", "LANG_IMPORT_EXISTING_EQUIPMENT_FROM_EXCEL" },
             new object[] { 1149, 3, 3, "PropertiesMenuCommand", "LANG_OPEN" },
+            // the room data sheet and finish template lists' add (RFPTemplateSelectorWindow,
+            // RoomSurfaceTreatmentTemplateSelectorWindow: the one item their MenuInit enables without a selection, as 1137)
+            new object[] { 1128, 2, 2, "AddMenuCommand", "LANG_ADD" },
+            new object[] { 1181, 2, 5, "AddMenuCommand", "LANG_ADD" },
             // print (the windows' PrintReport; the tool bars' print button opens its report drop-down), the RFP's derived values (RFPWindow)
             new object[] { 1090, 3, 0, "PrintReport", "LANG_REPORTS" },
             new object[] { 1379, 3, 2, "EditDerivedData", "LANG_DERIVED_VALUES" },

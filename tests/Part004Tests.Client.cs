@@ -250,7 +250,8 @@ namespace Galtenix.Tests
             Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, 1) RETURNING quantity_id AS id", article.ID, room.ID);
             string cFile = WriteExcelFile(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME"), Torvoza.Galtenix.Language.Language.GetLang("LANG_MODEL") } }, new object[,] { { "Imported " + unique, "M1" } });
             var window = ProjectWindowBehindTheLogin(appData, project);
-            Func<SWF.Form, SWF.Button> fnOK = f => AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK"));
+            var aDialogs = new System.Collections.Generic.List<SWF.Form>();
+            Func<SWF.Form, SWF.Button> fnOK = f => { aDialogs.Add(f); return AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")); };
             try
             {
                 window.OnOpen();
@@ -297,6 +298,9 @@ namespace Galtenix.Tests
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                // The dialogs and the item windows shown in them are disposed now (not by the finalizer at exit).
+                foreach (SWF.Form f in aDialogs.SelectMany(f => f.OwnedForms.Concat(new[] { f })).ToArray())
+                    f.Dispose();
                 Exec(project, "DELETE FROM article_existing_equipment WHERE article_name IN (?, ?)", "Item " + unique, "Imported " + unique);
                 Exec(project, "DELETE FROM article_room_quantity WHERE article_id=?", article.ID);
                 Exec(project, "DELETE FROM article WHERE article_id=?", article.ID);

@@ -398,8 +398,8 @@ namespace Galtenix.Tests
         /// <summary>
         /// C7 from the shown project window's room module: a room level's function program page (FunctionProgramTopWindow,
         /// made and loaded as the room tab window's level layout makes it; the shown module cannot load a level's pages,
-        /// whose area page is WPF) adds a field through its tool bar's add drop-down (1223, the element the level has no
-        /// data for), a value typed into it is saved by the save button (1225) into function_program_data_function_structure,
+        /// whose area page is WPF) adds a field through its tool bar's add drop-down (1223, its sub menu built as it opens
+        /// with the elements the level has no data for), a value typed into it is saved by the save button (1225) into function_program_data_function_structure,
         /// the log button (1224) opens the level's log, and the delete button removes the element with the level's data.
         /// </summary>
         [Fact]
@@ -427,9 +427,10 @@ namespace Galtenix.Tests
                 Func<string, System.Windows.Forms.ToolStripItem> button = cKey => page.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.Cast<System.Windows.Forms.ToolStripItem>()).Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang(cKey));
                 button("LANG_ADD").PerformClick();
                 // The drop-down's sub menu is built as it opens (MenuInit); its item adds the element.
-                var add = (global::FPAddItemDynMenu)typeof(global::FunctionProgramTopWindow).GetField("oAddFieldDropDownMenu", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(page);
-                page.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(add) });
-                var items = add.Items.Cast<System.Windows.Forms.ToolStripItem>().ToList();
+                var bar = (Vulcan.VO.ToolBar)__Usual.ToObject(page.ToolBar);
+                var add = ((Vulcan.VO.Menu)__Usual.ToObject(bar.__GetButtonDropDownMenu(new __Usual(bar.Surface.Handle), 1223))).Items.OfType<System.Windows.Forms.ToolStripMenuItem>().Single(i => i.Text == "AddMenu");
+                add.ShowDropDown();
+                var items = add.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>().ToList();
                 while (!items.Any(i => i.Text == "Element " + unique))
                     items = items.OfType<System.Windows.Forms.ToolStripMenuItem>().SelectMany(i => i.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>()).ToList();
                 items.Single(i => i.Text == "Element " + unique).PerformClick();
@@ -775,13 +776,14 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// C11 article tree and search (C10 occurrences): the articles module (ArticleViewWindow, opened as ProjectWindow
-        /// opens it): its tree's menu makes a new level (1054; number and name asked), saved, whose first article its
-        /// list's menu makes (1066, nothing selected), and renames it (1063); it
+        /// opens it): its tree's menu makes a new level (1054; number and name asked), saved, whose first article the
+        /// tool bar's new-article button makes (1066; the list's menu, as the module's MenuInit rules, offers it only for a
+        /// selected article, and then makes the next), and renames it (1063); it
         /// lists the articles of the level selected in its tree, not those of another level; the selected
         /// article's occurrences pane lists the room it is planned in; a quick search lists the matching articles under a
         /// temporary SEARCH node, which goes when a level is selected again. The level's articles have numbers under
-        /// its number; the list's menu opens an article (1069) and makes a child article (1373) with its parent's and its
-        /// child number; its rename in the article window that opens is listed in the article log that window's tool bar
+        /// its number; the list's menu opens an article (1069), adds it to a chosen room (its "Add: list type" item) and
+        /// makes a child article (1373) with its parent's and its child number; its rename in the article window that opens is listed in the article log that window's tool bar
         /// opens (C23).
         /// </summary>
         [Fact]
@@ -828,9 +830,16 @@ namespace Galtenix.Tests
                 ChooseFromTreeMenu(levels, "ArtcleRootItem", 1054);
                 var level = Assert.IsType<ArticleLevel>(levels.GetSelectedLevelItem());
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_func_structure WHERE level_id=? AND no='9' AND name=? AND parent IS NULL", level.ID, "New " + unique));
-                ChooseFromListMenu(list, 1066);
+                // the empty level's first article: the list's menu (nothing selected) leaves 1066 disabled; the tool bar's button makes it
+                var menu = (global::ArticleMenu)list.ListView.ContextMenu;
+                list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                Assert.False(menu.IsEnabled(1066));
+                ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(view.ToolBar)).Surface).Items.OfType<SWF.ToolStripSplitButton>().Single().PerformButtonClick();
                 Assert.Equal("9.1 - ", ((global::ArticleWindow)FromSurface(window.Form.ActiveMdiChild)).Caption);
-                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article WHERE level_id=?", level.ID));
+                list.ChangeSelectionTo((Article)__Usual.ToObject(list.Items[0]));
+                ChooseFromListMenu(list, 1066);
+                Assert.Equal("9.2 - ", ((global::ArticleWindow)FromSurface(window.Form.ActiveMdiChild)).Caption);
+                Assert.Equal(2, Count(project, "SELECT count(*) AS n FROM article WHERE level_id=?", level.ID));
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 ChooseFromTreeMenu(levels, level.StrId, 1063);
                 var swfTree = (SWF.TreeView)tree.Surface;
@@ -853,6 +862,10 @@ namespace Galtenix.Tests
                 list.ChangeSelectionTo(aArticles[0]);
                 ChooseFromListMenu(list, 1069);
                 Assert.Equal("1.1 - Table " + unique, ((global::ArticleWindow)FromSurface(window.Form.ActiveMdiChild)).Caption);
+                // its "Add: <list type>" item adds the article to the room chosen
+                int nAdd = menu.EquipmentTypeItems.Cast<__Usual>().Select(u => (int)((__Array)__Usual.ToObject(u)).__GetElement(0)).Single(n => menu.HyperLabel(n).Caption.EndsWith(": List " + unique));
+                AnswerModal(() => ChooseFromListMenu(list, nAdd), r => { var c = (global::DBItemChooseDialog)FromSurface(r); typeof(global::DBItemChooseDialog).GetField("aChoosenItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(c, new __Array { new __Usual(room) }); c.EndDialog(1); });
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_room_quantity WHERE room_id=? AND article_id=? AND equipment_list_type_id=?", room.ID, aArticles[0].ID, nListType));
                 list.ChangeSelectionTo(aArticles[1]);
                 ChooseFromListMenu(list, 1373);
                 var article = (global::ArticleWindow)FromSurface(window.Form.ActiveMdiChild);

@@ -89,6 +89,7 @@ public class _DropDownToolBar : _ToolBar
 	/// </summary>
 	public virtual bool EnableButtonDropDown(int nItemID, Menu oMenu, bool lWholeDropDown)
 	{
+		this.SetButtonDropDownStyle(nItemID, lWholeDropDown);
 		for (int i = 0; i < (int) VulcanRTFuncs.Functions.ALen(this._aDropDownMenus); i = i + 1)
 		{
 			if (this._aDropDownMenus.__GetElement(new int[] { i, 0 }) == nItemID)

@@ -943,8 +943,8 @@ namespace Vulcan.VO
         [ClipperCallingConvention(new string[] { "xResourceID" })]
         public Menu(params __Usual[] a)
         {
-            // VO asks the owner window to prepare the items (MenuInit) before the menu opens
-            oDrop.Opening += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.MenuInit(new MenuInitEvent { Menu = new __Usual(this) }); };
+            // VO asks the window of the menu to prepare the items (MenuInit) before the menu opens
+            oDrop.Opening += (s, e) => { if (_lInitDone) _lInitDone = false; else __Init(); };
         }
         /// <summary>Gives the item its hyper label: its name is the command the click sends.</summary>
         public virtual bool RegisterItem(__Usual nItemID, __Usual oHyperLabel)
@@ -956,6 +956,7 @@ namespace Vulcan.VO
         }
         public virtual HyperLabel HyperLabel(__Usual nItemID) { HyperLabel hl; return nItemID.IsNumeric && _labels.TryGetValue((int)nItemID, out hl) ? hl : null; }
         public SWF.ToolStripItemCollection Items { get { return oDrop.Items; } }
+        internal SWF.ToolStripDropDownMenu __Drop { get { return oDrop; } }
         /// <summary>Appends an item (nItemID, cText) or a sub menu (oMenu, cText); returns true.</summary>
         public virtual bool AppendItem(__Usual xNewItem, __Usual xNewItemDef = default(__Usual))
         {
@@ -965,12 +966,14 @@ namespace Vulcan.VO
             if (o is Menu)
             {
                 Menu sub = (Menu)o;
-                foreach (SWF.ToolStripItem x in sub.oDrop.Items.Cast<SWF.ToolStripItem>().ToArray()) mi.DropDownItems.Add(x);
+                // The item opens the sub menu itself, so it shows the items the sub menu has when it opens.
+                mi.DropDown = sub.oDrop;
                 foreach (var kv in sub._items) _items[kv.Key] = kv.Value;
                 // As in VO, the sub menu's items command the window of the menu it is in, and that
-                // window prepares the sub menu (MenuInit with the sub menu) when it opens.
+                // window prepares the sub menu (MenuInit with the sub menu) before it opens.
                 sub._parent = this;
-                mi.DropDown.Opening += (s, e) => { Window w = sub.OwnerWindow; if (w != null) w.MenuInit(new MenuInitEvent { Menu = new __Usual(sub) }); };
+                // An empty sub menu (one its window fills as it opens) is prepared as its item opens it.
+                mi.DropDownOpening += (s, e) => { if (sub.oDrop.Items.Count == 0) { sub.__Init(); sub._lInitDone = sub.oDrop.Items.Count > 0; } };
             }
             else if (xNewItem.IsNumeric)
             {
@@ -1028,6 +1031,8 @@ namespace Vulcan.VO
         /// <summary>The tool bar that goes with the menu (VO shows it on the window the menu is set to).</summary>
         public virtual ToolBar ToolBar { get; set; }
         private Menu _parent;
+        private bool _lInitDone;
+        private void __Init() { Window w = OwnerWindow; if (w != null) w.MenuInit(new MenuInitEvent { Menu = new __Usual(this) }); }
         /// <summary>The window the menu belongs to: its owner, else (a sub menu) that of the menu it is in.</summary>
         public Window OwnerWindow { get { return __Usual.ToObject(Owner) as Window ?? (_parent == null ? null : _parent.OwnerWindow); } }
     }
@@ -1049,7 +1054,7 @@ namespace Vulcan.VO
 
     public class ToolBar : Control
     {
-        private readonly Dictionary<int, SWF.ToolStripButton> _buttons = new Dictionary<int, SWF.ToolStripButton>();
+        private readonly Dictionary<int, SWF.ToolStripItem> _buttons = new Dictionary<int, SWF.ToolStripItem>();
         [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
         public ToolBar(params __Usual[] a) : base(a) { __Surface.Dock = SWF.DockStyle.Top; }
         protected override SWF.Control CreateSurface() { return new SWF.ToolStrip(); }
@@ -1078,20 +1083,47 @@ namespace Vulcan.VO
                 // A button with a drop-down menu (__GetButtonDropDownMenu) opens it instead.
                 ContextMenu m = __Usual.ToObject(__GetButtonDropDownMenu(new __Usual(Strip.Handle), cmd)) as ContextMenu;
                 if (m != null) { m.ShowAsPopup(Owner); return; }
-                // As in VO, the button is the menu item of its id: the window's menu gives its command.
-                Window w = __Usual.ToObject(Owner) as Window;
-                if (w == null) return;
-                Menu mm = __Usual.ToObject(w.Menu) as Menu;
-                HyperLabel hl = mm == null ? null : mm.HyperLabel(cmd);
-                w.MenuCommand(new MenuCommandEvent { ItemID = cmd, NameSym = hl == null ? default(__Symbol) : hl.NameSym, Menu = mm, HyperLabel = hl == null ? __Usual._NIL : (__Usual)hl });
+                __Command(cmd);
             };
             _buttons[cmd] = b;
             Strip.Items.Add(b);
             return true;
         }
+        private void __Command(int cmd)
+        {
+            // As in VO, the button is the menu item of its id: the window's menu gives its command.
+            Window w = __Usual.ToObject(Owner) as Window;
+            if (w == null) return;
+            Menu mm = __Usual.ToObject(w.Menu) as Menu;
+            HyperLabel hl = mm == null ? null : mm.HyperLabel(cmd);
+            w.MenuCommand(new MenuCommandEvent { ItemID = cmd, NameSym = hl == null ? default(__Symbol) : hl.NameSym, Menu = mm, HyperLabel = hl == null ? __Usual._NIL : (__Usual)hl });
+        }
+        /// <summary>
+        /// The drop-down style of the button of nMenuItemID: lWholeDropDown (BTNS_WHOLEDROPDOWN) any click opens its
+        /// drop-down menu; otherwise (BTNS_DROPDOWN) only its arrow does, and a click on the button sends its command.
+        /// </summary>
+        public virtual bool SetButtonDropDownStyle(__Usual nMenuItemID, bool lWholeDropDown)
+        {
+            SWF.ToolStripButton b = Btn(nMenuItemID) as SWF.ToolStripButton;
+            if (b == null || lWholeDropDown) return b != null;
+            int cmd = (int)nMenuItemID;
+            SWF.ToolStripSplitButton sb = new SWF.ToolStripSplitButton(b.Text, b.Image) { ToolTipText = b.ToolTipText, Enabled = b.Enabled, Available = b.Available };
+            sb.ButtonClick += (s, e) => __Command(cmd);
+            sb.DropDownOpening += (s, e) =>
+            {
+                ContextMenu m = __Usual.ToObject(__GetButtonDropDownMenu(new __Usual(Strip.Handle), cmd)) as ContextMenu;
+                if (m == null) return;
+                m.Owner = Owner;
+                if (sb.DropDown != m.__Drop) sb.DropDown = m.__Drop;
+            };
+            Strip.Items.Insert(Strip.Items.IndexOf(b), sb);
+            Strip.Items.Remove(b);
+            _buttons[cmd] = sb;
+            return true;
+        }
         /// <summary>Drop-down menu of a button; none by default.</summary>
         public virtual __Usual __GetButtonDropDownMenu(params __Usual[] a) { return __Usual._NIL; }
-        private SWF.ToolStripButton Btn(__Usual id) { SWF.ToolStripButton b; return id.IsNumeric && _buttons.TryGetValue((int)id, out b) ? b : null; }
+        private SWF.ToolStripItem Btn(__Usual id) { SWF.ToolStripItem b; return id.IsNumeric && _buttons.TryGetValue((int)id, out b) ? b : null; }
         /// <summary>Tool tip of the button of nMenuItemID (nButtonID is not used to find it).</summary>
         public virtual bool AddTipText(__Usual nButtonID, __Usual nMenuItemID, __Usual cText)
         {
@@ -1103,9 +1135,9 @@ namespace Vulcan.VO
         public virtual bool DisableItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Enabled = false; return b != null; }
         public virtual bool DeleteItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b == null) return false; Strip.Items.Remove(b); _buttons.Remove((int)nMenuItemID); return true; }
         /// <summary>Pressed state of a button (shown as checked in WinForms).</summary>
-        public virtual bool PressItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Checked = true; return b != null; }
-        public virtual bool UnPressItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Checked = false; return b != null; }
-        public virtual bool UnClickItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Checked = false; return b != null; }
+        public virtual bool PressItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID) as SWF.ToolStripButton; if (b != null) b.Checked = true; return b != null; }
+        public virtual bool UnPressItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID) as SWF.ToolStripButton; if (b != null) b.Checked = false; return b != null; }
+        public virtual bool UnClickItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID) as SWF.ToolStripButton; if (b != null) b.Checked = false; return b != null; }
         /// <summary>The tool bar's area in its owner's canvas (VO coordinates).</summary>
         public virtual BoundingBox ClientArea
         {
@@ -1118,7 +1150,7 @@ namespace Vulcan.VO
         public virtual bool HideItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Visible = false; return b != null; }
         public virtual bool ShowItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Visible = true; return b != null; }
         /// <summary>Shows the button of the menu item id clicked (checked) without sending its command, as VO's TB_CHECKBUTTON.</summary>
-        public virtual bool ClickItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Checked = true; return b != null; }
+        public virtual bool ClickItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID) as SWF.ToolStripButton; if (b != null) b.Checked = true; return b != null; }
         private readonly Dictionary<string, SWF.ToolStripControlHost> _bands = new Dictionary<string, SWF.ToolStripControlHost>(StringComparer.OrdinalIgnoreCase);
         /// <summary>AddBand(symName, oControl, nPos, nMinWidth, nMinHeight, cText): puts the control on the
         /// tool bar after a label with cText (nPos -1 = at the end).</summary>

@@ -10,7 +10,8 @@ using Functions = VulcanRTFuncs.Functions;
 /// The list of articles in the articles module (ArticleViewWindow): one row per article (or IFC
 /// element type) — a level's articles, a search's or an advanced search's; the article window
 /// steps through it and writes a saved article's row again (UpdateSelectedItems). A new
-/// selection goes to the module window. (oOwner, oProject)
+/// selection, its menu's MenuInit and the commands it has no method for go to the module window.
+/// (oOwner, oProject)
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class ArticleListWindow : DBRecordListWindow
@@ -153,5 +154,26 @@ public class ArticleListWindow : DBRecordListWindow
         if (oViewWindow != null)
             oViewWindow.SelectedObjectsChanged(GetSelectedDBRecords(), new __Array(), this, System.Drawing.Color.Empty);
         return __Usual._NIL;
+    }
+
+    /// <summary>Before the list's menu (an ArticleMenu) opens, the module window's MenuInit enables its items.</summary>
+    [ClipperCallingConvention(new string[] { "oMenuInitEvent" })]
+    public override __Usual MenuInit(params __Usual[] a)
+    {
+        Window oOwner = __Usual.ToObject(this.Owner) as Window;
+        if (oOwner != null)
+            oOwner.MenuInit(a);
+        return base.MenuInit(a);
+    }
+
+    /// <summary>A command of the list's menu the list has no method for goes to the module window's MenuCommand (e.g. its equipment list type items: AddToRoom).</summary>
+    [ClipperCallingConvention(new string[] { "oMenuCommandEvent" })]
+    public override __Usual MenuCommand(params __Usual[] a)
+    {
+        MenuCommandEvent oEvent = a != null && a.Length > 0 ? __Usual.ToObject(a[0]) as MenuCommandEvent : null;
+        Window oOwner = __Usual.ToObject(this.Owner) as Window;
+        if (oEvent != null && oOwner != null && !Functions.IsMethod(this, oEvent.NameSym.ToString()))
+            return oOwner.MenuCommand(a);
+        return base.MenuCommand(a);
     }
 }

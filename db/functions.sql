@@ -172,6 +172,16 @@ BEGIN
   RETURN NEW;
 END $$;
 CREATE TRIGGER func_no BEFORE INSERT OR UPDATE OF level_id, parent_id ON article FOR EACH ROW EXECUTE FUNCTION _article_func_no();
+-- article_children: a row for each article with a parent (article.parent_id): parent_id, the article as child_id.
+CREATE FUNCTION _article_children() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+  IF TG_OP <> 'INSERT' THEN DELETE FROM article_children WHERE child_id = OLD.article_id; END IF;
+  IF TG_OP <> 'DELETE' AND NEW.parent_id IS NOT NULL THEN
+    INSERT INTO article_children (article_func_no, article_id, child_id, parent_id) VALUES (NEW.article_func_no, NEW.article_id, NEW.article_id, NEW.parent_id);
+  END IF;
+  RETURN NULL;
+END $$;
+CREATE TRIGGER article_children AFTER INSERT OR UPDATE OF parent_id OR DELETE ON article FOR EACH ROW EXECUTE FUNCTION _article_children();
 CREATE FUNCTION _standard_room_func_no() RETURNS trigger LANGUAGE plpgsql AS $$
 BEGIN
   IF COALESCE(NEW.room_func_no, '') = '' THEN

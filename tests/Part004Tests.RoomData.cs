@@ -138,7 +138,8 @@ namespace Galtenix.Tests
         /// list's tab window) lists it; its context menu's 1387 opens the quantity window, whose tool bar adds an article
         /// (1077) the page then lists on that list type, copies the list to a room (1213), deletes a row (1078), copies
         /// the list back (1098) and opens the log (1082); its list's context menu splits, moves, deletes all, undeletes,
-        /// saves and edits.
+        /// saves and edits, switches the row to the article's child (its "switch article" sub menu) and registers new
+        /// existing equipment on it.
         /// </summary>
         [Fact]
         public void RoomEquipmentPageAddsAnArticleOnTheListTypeOfItsImportedOne()
@@ -155,6 +156,8 @@ namespace Galtenix.Tests
             int nListType = Insert(project, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", "List " + unique);
             var added = new Article(0, project) { Name = "Chair " + unique };
             Assert.True(added.Save());
+            var child = new Article(0, project) { Name = "Child " + unique, ParentArticle = new Article(nArticle, project) };
+            Assert.True(child.Save());
             Room room2 = NewRoom(project, "2" + unique);
             string cFile = WriteExcelFile(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_FUNC_NO"), Torvoza.Galtenix.Language.Language.GetLang("LANG_ARTICLE_NO"),
                 Torvoza.Galtenix.Language.Language.GetLang("LANG_EQUIPMENT_LIST"), Torvoza.Galtenix.Language.Language.GetLang("LANG_QUANTITY") } },
@@ -229,6 +232,27 @@ namespace Galtenix.Tests
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_room_quantity WHERE room_id=?", room.ID));
                 select();
                 AnswerModal(() => ChooseFromListMenu(qlist, 1079), f => { Assert.IsType<global::Torvoza.Galtenix.NewRoomArticleQuantityDialog>(FromSurface(f)); f.Close(); });
+                // Its "switch article" sub menu, opened as a user opens it (built as it opens), switches the row to the article's child; saved (1262).
+                select();
+                var qmenu = (global::_Menu)qlist.ListView.ContextMenu;
+                qmenu.ShowAsPopup();
+                var sw = qmenu.Items.OfType<System.Windows.Forms.ToolStripMenuItem>().Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SWITCH_ARTICLE"));
+                Assert.True(sw.Enabled);
+                sw.ShowDropDown();
+                sw.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text.Contains("Child " + unique)).PerformClick();
+                Assert.Equal(child.ID, ((ArticleOccurrence)qlist.GetSelectedDBRecord()).Article.ID);
+                ChooseFromListMenu(qlist, 1262);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_room_quantity WHERE room_id=? AND article_id=?", room.ID, child.ID));
+                // Its "existing equipment" sub menu's "register new" opens the new equipment's window.
+                qmenu.ShowAsPopup();
+                var ee = qmenu.Items.OfType<System.Windows.Forms.ToolStripMenuItem>().Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_EXISTING_EQUIPMENT"));
+                ee.ShowDropDown();
+                System.Windows.Forms.Form oItemDialog = null;
+                AnswerModal(() => ee.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_REGISTER_NEW")).PerformClick(),
+                    f => { Assert.IsType<global::ExistingArticleTabWindowWrapper>(FromSurface(f)); f.Close(); oItemDialog = f; });
+                // The dialog and the window shown in it are disposed now (not by the finalizer at exit).
+                foreach (var f in oItemDialog.OwnedForms.Concat(new[] { oItemDialog }).ToArray())
+                    f.Dispose();
             }
             finally
             {
@@ -239,7 +263,7 @@ namespace Galtenix.Tests
                 foreach (string cSql in new[] { "article_room_quantity WHERE room_id", "room_equipment_type WHERE room_id", "room WHERE id" })
                     Exec(project, "DELETE FROM " + cSql + " IN (?, ?)", room.ID, room2.ID);
                 Exec(project, "DELETE FROM room_function_structure WHERE id IN (?, ?)", level.ID, room2.Level);
-                new SQLQuery(project.Connection, "DELETE FROM article WHERE article_id IN (?, ?)", new __Array(new __Usual[] { nArticle, added.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article WHERE article_id IN (?, ?, ?)", new __Array(new __Usual[] { nArticle, added.ID, child.ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM equipment_list_type WHERE id=?", new __Array(new __Usual[] { nListType })).Close();
                 System.IO.File.Delete(cFile);
             }

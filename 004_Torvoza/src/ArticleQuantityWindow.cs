@@ -148,6 +148,18 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
     }
     public virtual void PrintReport() {
     }
+    [ClipperCallingConvention(new string[] { "oEvent" })]
+    public override __Usual MenuCommand(params __Usual[] a) {
+        __Usual oEvent = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
+        // An article of the "switch article" sub menu comes as its label's cargo.
+        if (Functions.IsInstanceOfUsual(Functions.IVarGet(__Usual.ToObject(oEvent), "HyperLabel"), "HYPERLABELWITHCARGO")) {
+            HyperLabelWithCargo oHL = (HyperLabelWithCargo)__Usual.ToObject(Functions.IVarGet(__Usual.ToObject(oEvent), "HyperLabel"));
+            if (oHL.NameSym == (__Usual)new __Symbol("SWITCHARTICLEWITH") && Functions.IsInstanceOfUsual(new __Usual(oHL.Cargo), "ARTICLE")) {
+                DoSwitchArticleWith((Article)oHL.Cargo);
+            }
+        }
+        return base.MenuCommand(a);
+    }
     [ClipperCallingConvention(new string[] { })]
     public virtual void SwitchArticle(params __Usual[] a) {
         DBItem oItem;

@@ -62,6 +62,16 @@ public class OccurrenceListWindow : DBRecordListWindow2
         return base.MenuInit(a);
     }
 
+    /// <summary>A command of the list's menu the list has no method for goes to the owner's MenuCommand (e.g. an article of the "switch article" sub menu, its label's cargo).</summary>
+    [ClipperCallingConvention(new string[] { "oMenuCommandEvent" })]
+    public override __Usual MenuCommand(params __Usual[] a)
+    {
+        MenuCommandEvent oEvent = a != null && a.Length > 0 ? __Usual.ToObject(a[0]) as MenuCommandEvent : null;
+        if (oEvent != null && _OwnerHas("MENUCOMMAND") && !Functions.IsMethod(this, oEvent.NameSym.ToString()))
+            return Functions.Send(this.Owner, new __Symbol("MENUCOMMAND"), a[0]);
+        return base.MenuCommand(a);
+    }
+
     /// <summary>Drops a sort by a column: the rows keep the order they are loaded in (RefreshListView redraws them).</summary>
     public virtual void ClearSort()
     {

@@ -132,18 +132,26 @@ public class _Menu : Vulcan.VO.ContextMenu
         return nID;
     }
 
-    /// <summary>Enables or disables the sub menu whose caption is cCaption.</summary>
+    /// <summary>
+    /// Enables or disables the sub menu whose caption is cCaption; without one, the item of that caption (an empty sub
+    /// menu, which its window fills as it opens, or a plain item).
+    /// </summary>
     public virtual bool EnableSubMenu(string cCaption, bool lEnable)
     {
+        System.Windows.Forms.ToolStripItem oFound = null;
         foreach (System.Windows.Forms.ToolStripItem oItem in Items)
         {
-            if (oItem is System.Windows.Forms.ToolStripMenuItem && ((System.Windows.Forms.ToolStripMenuItem)oItem).HasDropDownItems && string.Equals(oItem.Text, cCaption, StringComparison.CurrentCultureIgnoreCase))
+            if (oItem is System.Windows.Forms.ToolStripMenuItem && string.Equals(oItem.Text, cCaption, StringComparison.CurrentCultureIgnoreCase))
             {
-                oItem.Enabled = lEnable;
-                return true;
+                if (((System.Windows.Forms.ToolStripMenuItem)oItem).HasDropDownItems || oFound == null)
+                    oFound = oItem;
+                if (((System.Windows.Forms.ToolStripMenuItem)oItem).HasDropDownItems)
+                    break;
             }
         }
-        return false;
+        if (oFound != null)
+            oFound.Enabled = lEnable;
+        return oFound != null;
     }
 
     /// <summary>

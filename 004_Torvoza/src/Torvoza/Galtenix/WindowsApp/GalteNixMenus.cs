@@ -15,6 +15,11 @@ namespace Torvoza.Galtenix.WindowsApp
     {
         protected int nMenuIDCount;
 
+        [ClipperCallingConvention(new string[] { "oProject", "nPermissionGroup" })]
+        public ArticleQuantitySwitchSubMenu(params __Usual[] a) : base(a)
+        {
+        }
+
 		public virtual void Recreate(ArticleOccurrence oAO)
 		{
 			SQLQuery oQuery;
@@ -108,6 +113,19 @@ namespace Torvoza.Galtenix.WindowsApp
         protected __Array aIds;
 
         protected int nMenuIDCount;
+
+        /// <summary>
+        /// The occurrence's existing equipment: register new equipment on it, assign existing equipment to it, and below
+        /// them the equipment RebuildFromArray lists. (oProject, nPermissionGroup)
+        /// </summary>
+        [ClipperCallingConvention(new string[] { "oProject", "nPermissionGroup" })]
+        public ArticleQuantityMenuExistingEquipment(params __Usual[] a) : base(a)
+        {
+            aIds = new __Array();
+            Add(Torvoza.Galtenix.Language.Language.GetLang("LANG_REGISTER_NEW"), new __Symbol("ASSIGNNEWEXISTINGEQUIPEMENTTOOCCURRENCE"), (__Usual) 3, true, (__Usual) 3);
+            Add(Torvoza.Galtenix.Language.Language.GetLang("LANG_ASSIGN_TO_EXISTING"), new __Symbol("ASSIGNEXISTINGEQUIPMENTTOOCCURRENCE"), (__Usual) 3, true, (__Usual) 3);
+            AppendItem(new __Usual(-1));
+        }
 
 		public virtual void RebuildFromArray(__Array a)
 		{

@@ -1432,6 +1432,10 @@ CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON room_surface_treat
   EXECUTE FUNCTION _log_change('log_room_surface_treatment_data_std_room', 'room=room');
 CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON article_room_quantity_data FOR EACH ROW
   EXECUTE FUNCTION _log_change('log_occurrence_data', 'occurrence_id=quantity_id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON function_program_data_function_structure FOR EACH ROW
+  EXECUTE FUNCTION _log_change('log_function_program', 'level_id=level_id');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON function_program_data_project FOR EACH ROW
+  EXECUTE FUNCTION _log_change('log_function_program', 'project_id=project_no');
 
 -- Each saved occurrence row gets a version from now to 'infinity'; the version before it is
 -- closed. Argument: the version table.

@@ -860,6 +860,26 @@ CREATE TABLE log_existing_article (
     username text DEFAULT session_user
 );
 
+CREATE TABLE log_function_program (
+    id serial PRIMARY KEY,
+    action text,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
+    html_data text,
+    level_id integer,
+    logical_data boolean,
+    new_value text,
+    note text,
+    numeric_data numeric,
+    old_value text,
+    project_id integer,
+    text_data text,
+    time timestamp DEFAULT now(),
+    username text DEFAULT session_user
+);
+
 CREATE TABLE log_occurrence_data (
     id serial PRIMARY KEY,
     action text,

@@ -417,6 +417,7 @@ namespace Galtenix.Tests
             var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
             Assert.True(level.Save());
             var window = ProjectWindowBehindTheLogin(appData, project);
+            var oCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
             try
             {
                 window.OnOpen();
@@ -436,19 +437,33 @@ namespace Galtenix.Tests
                 items.Single(i => i.Text == "Element " + unique).PerformClick();
                 var win = (global::FunctionProgramElementFlatWindow)__Usual.ToObject(page.GetPaneClient(2));
                 var oSub = (global::FlatFlagSubWindow)__Usual.ToObject(win._GetSubWinForFlag(cFlag));
-                ((global::GUIElement)__Usual.ToObject(oSub.GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value = "text " + unique;
-                Assert.True(win.HasChanged);
-                button("LANG_SAVE").PerformClick();
+                // Three values typed and saved one after the other.
+                foreach (string cValue in new[] { "one ", "two ", "text " })
+                {
+                    ((global::GUIElement)__Usual.ToObject(oSub.GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value = cValue + unique;
+                    Assert.True(win.HasChanged);
+                    button("LANG_SAVE").PerformClick();
+                }
                 var q = new SQLQuery(project.Connection, "SELECT text_data FROM function_program_data_function_structure WHERE level_id=? AND flag_no=?", new __Array(new __Usual[] { level.ID, cFlag }));
                 Assert.Equal("text " + unique, q.EOF ? null : q.FieldGetStringByName("text_data"));
                 q.Close();
                 button("LANG_LOG").PerformClick();
-                Assert.Contains(window.Form.MdiChildren.Select(FromSurface), w => w is global::LogViewWindowItem);
+                // The level's log lists the three changes of the field, newest first, with old and new values, after the add's empty row.
+                var log = (global::LogViewWindowItem)window.Form.MdiChildren.Select(FromSurface).Single(w => w is global::LogViewWindowItem);
+                var aRows = log.Items.Cast<__Usual>().Select(u => (LogRecordNew)__Usual.ToObject(u)).Select(r => r.What + ": " + r.OldValue + " > " + r.NewValue).ToList();
+                Assert.Equal(new[] { "Field: two " + unique + " > text " + unique, "Field: one " + unique + " > two " + unique, "Field:  > one " + unique, "Field:  > " }, aRows);
+                // The print drop-down's PDF item (1226) runs the report; the browser hand-off of its address fails quietly under Mono.
+                // The report address names the culture the start-up sets (AppControl.SetLanguage, skipped here).
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+                button("LANG_REPORTS").PerformClick();
+                var print = (Vulcan.VO.Menu)__Usual.ToObject(bar.__GetButtonDropDownMenu(new __Usual(bar.Surface.Handle), 1226));
+                print.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_FUNCTION_PROGRAM") + " (PDF)").PerformClick();
                 button("LANG_DELETE").PerformClick();
                 Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM function_program_data_function_structure WHERE level_id=?", level.ID));
             }
             finally
             {
+                System.Threading.Thread.CurrentThread.CurrentCulture = oCulture;
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;

@@ -12,6 +12,18 @@ namespace Torvoza.Galtenix.Classes
     /// </summary>
     public class LogRecordManagerSimpleFunctionProgramLogRoomLevel : LogRecordManagerSimpleLogs
     {
+	    [Vulcan.Internal.ClipperCallingConvention(new string[] { "oProject" })]
+	    public LogRecordManagerSimpleFunctionProgramLogRoomLevel(params __Usual[] aArgs) : base(aArgs)
+	    {
+	        // log_function_program is written by the triggers of the function program data (a
+	        // level's values with level_id, the project's with project_id); the field is named by its label.
+	        cLogName = Language.Language.GetLang("LANG_FUNCTION_PROGRAM");
+	        cLogTable = "log_function_program";
+	        cFields = "'log_function_program' as tablename, log.username, log.old_value, log.new_value, log.note, f.field_label as field, log.action, full_room_level_no(log.level_id) as item_no";
+	        cFromClause = "FROM log_function_program log LEFT JOIN function_program_field f ON (f.flag_no = log.flag_no AND f.group_no = log.group_no AND f.group_element_no = log.group_element_no AND f.field_no = log.field_no) ";
+	        nEditLogRecordPermissionGroup = PermissionEntryType.EROOM;
+	    }
+
 	    public override WindowCache WindowCache
 	    {
 	        get

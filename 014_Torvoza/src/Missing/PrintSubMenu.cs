@@ -7,8 +7,8 @@ using Vulcan.VO;
 
 /// <summary>
 /// The print drop-down of the tool bars (oProject, nPermissionGroup): one item per report, its
-/// hyper label carrying the JrxmlReportInfo as cargo (the windows' MenuCommand prints the cargo of
-/// an item above id 2048), then the export entries sending Export2Excel / Export2Word to the
+/// hyper label carrying the JrxmlReportInfo as cargo and no command (the windows' MenuCommand
+/// prints the cargo of an item above id 2048), then the export entries sending Export2Excel / Export2Word to the
 /// window. Each item is registered in the window's menu too, so the window knows its command.
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
@@ -49,7 +49,7 @@ public class PrintSubMenu : _Menu
         if (aReports == null)
             return;
         foreach (JrxmlReportInfo oReport in aReports)
-            _AddAndRegister(oReport.MenuLabel, new __Symbol("PRINTREPORT"), oReport, oMenuToRegister);
+            _AddAndRegister(oReport.MenuLabel, default(__Symbol), oReport, oMenuToRegister);
     }
 
     /// <summary>Export to Excel and to Word of the window's list, after a separator when reports stand above.</summary>

@@ -399,8 +399,9 @@ namespace Galtenix.Tests
         /// C7 from the shown project window's room module: a room level's function program page (FunctionProgramTopWindow,
         /// made and loaded as the room tab window's level layout makes it; the shown module cannot load a level's pages,
         /// whose area page is WPF) adds a field through its tool bar's add drop-down (1223, its sub menu built as it opens
-        /// with the elements the level has no data for), a value typed into it is saved by the save button (1225) into function_program_data_function_structure,
-        /// the log button (1224) opens the level's log, and the delete button removes the element with the level's data.
+        /// with the elements the level has no data for), values typed into it are saved by the save button (1225) into function_program_data_function_structure,
+        /// the log button (1224) opens the level's log listing each with its old and new value, the print drop-down's PDF item (1226) runs
+        /// its report, and the delete button removes the element with the level's data.
         /// </summary>
         [Fact]
         public void FunctionProgramElementIsSavedAndRemoved()

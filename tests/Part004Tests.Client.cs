@@ -91,6 +91,8 @@ namespace Galtenix.Tests
             Insert(project, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", "List " + unique);
             appData.InvalidateRFPWindowCache();
             appData.InvalidateRoomSurfaceTreatmentWindowCache();
+            foreach (string cPref in new[] { "enable-rds-templates", "enable-room-surface-treatment-templates", "enable-equipment-templates" })
+                appData.SetPreferenceValueAsLogic(cPref, true);
             var window = ProjectWindowBehindTheLogin(appData, project);
             VulcanVOGUIClasses.Functions.DialogAnswer = 6;
             try
@@ -163,6 +165,33 @@ namespace Galtenix.Tests
                 Assert.False(fnItem(cRfp, 1).Enabled);
                 fnItem(cRfp, 2).PerformClick();
                 Assert.Equal(3, Count(project, "SELECT rfp_type AS n FROM room WHERE id=?", room.ID));
+                // Issue 41 (4): the preferences on, the shell's welcome menu opens each template window; its list's add
+                // (1128, 1181, 1137) lists a new template, whose requirement, finish or equipment set in the pane is saved.
+                foreach (int nAdd in new[] { 1128, 1181, 1137 })
+                {
+                    string cWhat = nAdd == 1128 ? cRfp : nAdd == 1181 ? Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_SURFACE_TREATMENT") : oListType.Name;
+                    window.Form.Controls.OfType<SWF.FlowLayoutPanel>().Single().Controls.OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_TEMPLATES") + " - " + cWhat).PerformClick();
+                    var templates = (global::TemplateWindow)FromSurface(window.Form.ActiveMdiChild);
+                    var selector = (global::TemplateSelectorWindow)__Usual.ToObject(templates.GetPaneClient(1));
+                    ChooseFromListMenu(selector, nAdd);
+                    var added = (StandardRoom)selector.GetSelectedDBRecord();
+                    Assert.Contains(((SWF.ListView)selector.ListView.Surface).Items.Cast<SWF.ListViewItem>(), i => i.Text == added.RoomFunctionNumber);
+                    object pane = __Usual.ToObject(templates.GetPaneClient(2));
+                    if (nAdd == 1128)
+                        fnNeed((global::RoomDynamicTabWindow)pane).Value = "Need " + unique;
+                    else if (nAdd == 1181)
+                        fnOak((global::SurfaceTreatmentWindow)pane).Value = "Oak " + unique;
+                    else
+                        AnswerModal(() => ((GalteNix.AbstractRoomArticleQuantityWindow)pane).ArticleQuantityMenuNewQuantity(), f =>
+                        {
+                            var dialog = (global::DBItemChooseDialog)FromSurface(f);
+                            typeof(global::DBItemChooseDialog).GetField("aChoosenItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(dialog, new __Array(new __Usual[] { new __Usual(article) }));
+                            dialog.EndDialog(1);
+                        });
+                    Assert.True((bool)VulcanRTFuncs.Functions.Send(new __Usual(pane), new __Symbol("SAVE")));
+                    string cTable = nAdd == 1128 ? "rfp_data_std_room WHERE room=? AND text_data=?" : nAdd == 1181 ? "room_surface_treatment_data_std_room WHERE room=? AND text_data=?" : "article_std_room_quantity WHERE room_id=? AND article_id=?";
+                    Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM " + cTable, added.ID, nAdd == 1128 ? new __Usual("Need " + unique) : nAdd == 1181 ? new __Usual("Oak " + unique) : new __Usual(article.ID)));
+                }
             }
             finally
             {

@@ -184,7 +184,9 @@ public class EquipmentTemplateSelectorWindow : TemplateSelectorWindow
         {
             cQuery = cQuery + " WHERE r.template_type = ? AND r.equipment_list_type_id = ? ";
             Functions.AAdd(aParams, this.TemplateType);
-            Functions.AAdd(aParams, this.oEquipmentListType.Id);
+            // The base constructor's BuildListView lists before the list type is set (none then); this
+            // constructor lists again at its end.
+            Functions.AAdd(aParams, this.oEquipmentListType == null ? 0 : this.oEquipmentListType.Id);
         }
         if (!Functions.Empty(this.cSearchClause))
         {

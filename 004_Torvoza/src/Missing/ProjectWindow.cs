@@ -97,6 +97,16 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
         _AddWelcomeButton(Language.GetLang("LANG_PREFERENCES"), OpenSettingsWindow);
         // The project's existing equipment (ExistingEquipmentView), a module of its own.
         _AddWelcomeButton(Language.GetLang("LANG_EXISTING_EQUIPMENT"), OpenExistingEquipmentView);
+        // The templates (TemplateWindow) of the data sheet, the finishes and each equipment list type, where the
+        // project's preference enables them; captions as the windows' own.
+        string cTemplates = Language.GetLang("LANG_TEMPLATES") + " - ";
+        if (oProject.IsEnableRFPTemplates)
+            _AddWelcomeButton(cTemplates + Language.GetLang("LANG_RFP"), () => _OpenModule("RFPTEMPLATES", () => new RFPTemplateWindow(this, oProject)));
+        if (oProject.IsEnableRoomSurfaceTreatmentTemplates)
+            _AddWelcomeButton(cTemplates + Language.GetLang("LANG_ROOM_SURFACE_TREATMENT"), () => _OpenModule("RSTTEMPLATES", () => new RoomSurfaceTreatmentTemplateWindow(this, oProject)));
+        if (oProject.IsEnableEquipmentTemplates)
+            foreach (EquipmentListType oListType in oProject.RoomPreferencesManager.EquipmentListTypes)
+                _AddWelcomeButton(cTemplates + oListType.Name, () => _OpenModule("EQUIPMENTTEMPLATES" + oListType.Id, () => new EquipmentTemplateWindow(this, oProject, oListType)));
         this.Form.Controls.Add(oWelcomePanel);
         _BuildFileMenu();
     }

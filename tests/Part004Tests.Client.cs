@@ -265,7 +265,10 @@ namespace Galtenix.Tests
                 window.OnOpen();
                 window.OpenExistingEquipmentView();
                 var view = (Torvoza.Galtenix.ExistingEquipmentView)window.GetModule("EXISTINGEQUIPMENT");
-                AnswerModal(() => ChooseFromListMenu(view, 1148), f =>
+                // Add (1148) lists a new item; open (1149) edits it in its dialog, whose OK saves it.
+                ChooseFromListMenu(view, 1148);
+                Assert.True(((ExistingArticle)view.GetSelectedDBRecord()).IsNew);
+                AnswerModal(() => ChooseFromListMenu(view, 1149), f =>
                 {
                     f.OwnedForms.SelectMany(AllControls).OfType<SWF.TextBox>().First().Text = "Item " + unique;
                     AnswerModal(() => f.OwnedForms.SelectMany(AllControls).OfType<SWF.Button>().First(b => b.Text == "...").PerformClick(), f2 =>
@@ -276,6 +279,7 @@ namespace Galtenix.Tests
                     fnOK(f).PerformClick();
                 });
                 int nId = Count(project, "SELECT id AS n FROM article_existing_equipment WHERE article_name=? AND article_id=?", "Item " + unique, article.ID);
+                Assert.Equal(nId, view.GetSelectedDBRecord().ID);
                 bool lImported = false;
                 AnswerModal(() => ChooseFromListMenu(view, 1143), f =>
                 {

@@ -234,6 +234,7 @@ namespace Galtenix.Tests
                 AnswerModal(() => ChooseFromListMenu(qlist, 1079), f => { Assert.IsType<global::Torvoza.Galtenix.NewRoomArticleQuantityDialog>(FromSurface(f)); f.Close(); });
                 // Its "switch article" sub menu, opened as a user opens it (built as it opens), switches the row to the article's child; saved (1262).
                 select();
+                for (int di = 0; di < (int)qlist.Items.Count; di++) { var o = (ArticleOccurrence)__Usual.ToObject(qlist.Items.__GetElement(di)); Console.WriteLine("DBGROW " + o.Article.ID + " " + o.Article.Name + " new=" + o.IsNew + " del=" + o.IsDeleted); }
                 var qmenu = (global::_Menu)qlist.ListView.ContextMenu;
                 qmenu.ShowAsPopup();
                 var sw = qmenu.Items.OfType<System.Windows.Forms.ToolStripMenuItem>().Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SWITCH_ARTICLE"));

@@ -150,6 +150,7 @@ namespace Torvoza.Galtenix.Classes
             return new __Usual(new ListItemDesc(Functions.AsString(uItem), __Usual.ToObject(uItem)));
         }
 
+        /// <summary>Whether this window's previous/next steps to the row oLID of its list (NextPrevContainer asks it).</summary>
         public virtual bool CheckListItemDesc(ListItemDesc oLID)
         {
             return oLID.IncludeItem(0);
@@ -176,7 +177,7 @@ namespace Torvoza.Galtenix.Classes
         protected virtual int _AddRow(object oItem)
         {
             ListItemDesc oLID = __Usual.ToObject(GetListItemDesc(new __Usual[] { new __Usual(oItem) })) as ListItemDesc;
-            if (oLID == null || !CheckListItemDesc(oLID))
+            if (oLID == null)
                 return 0;
             ListViewItem oLVI = new ListViewItem();
             _FillRow(oLVI, oLID);
@@ -184,7 +185,7 @@ namespace Torvoza.Galtenix.Classes
             return oLID.Index;
         }
 
-        /// <summary>Lists Items again (one row per item whose description is included).</summary>
+        /// <summary>Lists Items again (one row per item).</summary>
         [ClipperCallingConvention(new string[] { })]
         public virtual void RefreshListView(params __Usual[] a)
         {

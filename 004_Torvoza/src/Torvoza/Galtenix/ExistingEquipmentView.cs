@@ -56,9 +56,7 @@ namespace Torvoza.Galtenix
             Torvoza.Galtenix.Classes.ExistingArticle oEA;
             oEA = new Torvoza.Galtenix.Classes.ExistingArticle(new __Usual(oProject));
 
-            // The new equipment is filled in and saved in its dialog (Properties) before it is listed.
-            if (this.Properties(oEA) != null)
-                base.Add(oEA);
+            base.Add(oEA);
         }
 
         /// <summary>

@@ -574,7 +574,7 @@ RETURNS TABLE (id integer, quantity_id integer, occurrence_id integer, room_id i
                real_existing_quantity numeric, planned_quantity_gross numeric, was_planned_quantity numeric)
 LANGUAGE sql STABLE AS $$
   SELECT q.quantity_id, q.quantity_id, q.quantity_id, q.room_id, q.article_id, q.equipment_list_type_id,
-         q.quantity::numeric, (COALESCE(q.quantity, 0) - COALESCE(q.existing_quantity, 0))::numeric, q.existing_quantity,
+         q.quantity::numeric, (COALESCE(q.quantity, 0) - COALESCE(ee.qty, 0))::numeric, ee.qty,
          q.priority, q.owner,
          t.tender_id, t.quantity::numeric, t.quantity_option::numeric,
          ag.agreement_id, ag.quantity::numeric, ag.quantity_option::numeric, ag.offered_article_id,
@@ -584,15 +584,15 @@ LANGUAGE sql STABLE AS $$
          (SELECT count(*) FROM consignation_equipment x WHERE x.occurrence_id = q.quantity_id),
          (SELECT count(*) FROM article_individual x WHERE x.occurrence_id = q.quantity_id),
          (SELECT count(*) FROM consignation_equipment x WHERE x.occurrence_id = q.quantity_id AND x.received IS NOT NULL)::numeric,
-         (COALESCE(q.quantity, 0) - COALESCE(q.existing_quantity, 0)) * a.price,
-         (COALESCE(q.quantity, 0) - COALESCE(q.existing_quantity, 0))::numeric,
+         (COALESCE(q.quantity, 0) - COALESCE(ee.qty, 0)) * a.price,
+         (COALESCE(q.quantity, 0) - COALESCE(ee.qty, 0))::numeric,
          q.room_id, q.moved_from_room, ag.room_id,
          (SELECT max(x.room_id) FROM order_occurrence x WHERE x.occurrence_id = q.quantity_id),
          (SELECT max(x.room_id) FROM addition_order_occurrence x WHERE x.occurrence_id = q.quantity_id),
          'article_room_quantity'::text, q.sub_article_parent_id, q.original_article_id, q.parent_occurrence_id,
-         t.tender_id IS NOT NULL, COALESCE(q.existing_quantity, 0) > 0, q.comment,
+         t.tender_id IS NOT NULL, COALESCE(ee.qty, 0) > 0, q.comment,
          (SELECT count(*) FROM article_sub_article s WHERE s.parent_id = q.article_id)::integer,
-         q.existing_quantity, q.quantity::numeric,
+         ee.n, q.quantity::numeric,
          CASE WHEN q.moved_from_room IS NOT NULL THEN q.quantity::numeric END
   FROM article_room_quantity q
   JOIN room r ON r.id = q.room_id
@@ -600,6 +600,9 @@ LANGUAGE sql STABLE AS $$
   JOIN article a ON a.article_id = q.article_id
   LEFT JOIN tender_occurrence t ON t.occurrence_id = q.quantity_id
   LEFT JOIN agreement_occurrence ag ON ag.occurrence_id = q.quantity_id
+  -- the existing quantity is the equipment registered on the row (real_existing_quantity), where there is any
+  CROSS JOIN LATERAL (SELECT count(*)::numeric, CASE WHEN count(*) > 0 THEN count(*)::numeric ELSE q.existing_quantity END
+                      FROM article_existing_equipment e WHERE e.quantity_id = q.quantity_id) ee(n, qty)
   WHERE (p_project IS NULL OR f.project_id = p_project)
     AND (p_list IS NULL OR q.equipment_list_type_id = p_list)
     AND (r.deleted IS NOT TRUE OR p_mode = 'room-with-moved')

@@ -234,7 +234,6 @@ namespace Galtenix.Tests
                 AnswerModal(() => ChooseFromListMenu(qlist, 1079), f => { Assert.IsType<global::Torvoza.Galtenix.NewRoomArticleQuantityDialog>(FromSurface(f)); f.Close(); });
                 // Its "switch article" sub menu, opened as a user opens it (built as it opens), switches the row to the article's child; saved (1262).
                 select();
-                for (int di = 0; di < (int)qlist.Items.Count; di++) { var o = (ArticleOccurrence)__Usual.ToObject(qlist.Items.__GetElement(di)); Console.WriteLine("DBGROW " + o.Article.ID + " " + o.Article.Name + " new=" + o.IsNew + " del=" + o.IsDeleted); }
                 var qmenu = (global::_Menu)qlist.ListView.ContextMenu;
                 qmenu.ShowAsPopup();
                 var sw = qmenu.Items.OfType<System.Windows.Forms.ToolStripMenuItem>().Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SWITCH_ARTICLE"));
@@ -244,13 +243,36 @@ namespace Galtenix.Tests
                 Assert.Equal(child.ID, ((ArticleOccurrence)qlist.GetSelectedDBRecord()).Article.ID);
                 ChooseFromListMenu(qlist, 1262);
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_room_quantity WHERE room_id=? AND article_id=?", room.ID, child.ID));
-                // Its "existing equipment" sub menu's "register new" opens the new equipment's window.
-                qmenu.ShowAsPopup();
+                // Opened on the row of the article (idArticle) the sub menu offers that row's own parents and children (the
+                // chair added by 1077 has none); the texts of the sub menu oItem shows.
+                Func<int, System.Windows.Forms.ToolStripMenuItem, string> open = (idArticle, oItem) =>
+                {
+                    qlist.SelectDbRecord(Enumerable.Range(0, (int)qlist.Items.Count).Select(i => (ArticleOccurrence)__Usual.ToObject(qlist.Items.__GetElement(i))).First(o => o.Article.ID == idArticle));
+                    qmenu.ShowAsPopup();
+                    oItem.ShowDropDown();
+                    string cTexts = string.Join("|", oItem.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>().Select(i => i.Text));
+                    ((System.Windows.Forms.ToolStripDropDown)oItem.Owner).Close();
+                    return cTexts;
+                };
+                choose(1077, added);
+                Assert.Contains("Lamp " + unique, open(child.ID, sw));
+                Assert.DoesNotContain(unique, open(added.ID, sw));
+                Assert.True(quantities.Save());
+                // Its "existing equipment" sub menu's "register new" registers equipment on the row (its window's OK); the sub
+                // menu lists it when it opens again.
                 var ee = qmenu.Items.OfType<System.Windows.Forms.ToolStripMenuItem>().Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_EXISTING_EQUIPMENT"));
+                Assert.DoesNotContain("Item " + unique, open(child.ID, ee));
+                qmenu.ShowAsPopup();
                 ee.ShowDropDown();
                 System.Windows.Forms.Form oItemDialog = null;
-                AnswerModal(() => ee.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_REGISTER_NEW")).PerformClick(),
-                    f => { Assert.IsType<global::ExistingArticleTabWindowWrapper>(FromSurface(f)); f.Close(); oItemDialog = f; });
+                AnswerModal(() => ee.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_REGISTER_NEW")).PerformClick(), f =>
+                {
+                    Assert.IsType<global::ExistingArticleTabWindowWrapper>(FromSurface(f));
+                    oItemDialog = f;
+                    f.OwnedForms.SelectMany(AllControls).OfType<System.Windows.Forms.TextBox>().First().Text = "Item " + unique;
+                    AllControls(f).OfType<System.Windows.Forms.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
+                Assert.Contains("Item " + unique, open(child.ID, ee));
                 // The dialog and the window shown in it are disposed now (not by the finalizer at exit).
                 foreach (var f in oItemDialog.OwnedForms.Concat(new[] { oItemDialog }).ToArray())
                     f.Dispose();
@@ -261,7 +283,7 @@ namespace Galtenix.Tests
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
-                foreach (string cSql in new[] { "article_room_quantity WHERE room_id", "room_equipment_type WHERE room_id", "room WHERE id" })
+                foreach (string cSql in new[] { "article_existing_equipment WHERE room_id", "article_room_quantity WHERE room_id", "room_equipment_type WHERE room_id", "room WHERE id" })
                     Exec(project, "DELETE FROM " + cSql + " IN (?, ?)", room.ID, room2.ID);
                 Exec(project, "DELETE FROM room_function_structure WHERE id IN (?, ?)", level.ID, room2.Level);
                 new SQLQuery(project.Connection, "DELETE FROM article WHERE article_id IN (?, ?, ?)", new __Array(new __Usual[] { nArticle, added.ID, child.ID })).Close();

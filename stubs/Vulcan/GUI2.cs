@@ -972,8 +972,8 @@ namespace Vulcan.VO
                 // As in VO, the sub menu's items command the window of the menu it is in, and that
                 // window prepares the sub menu (MenuInit with the sub menu) before it opens.
                 sub._parent = this;
-                // The sub menu is prepared each time its item opens it (once: its own Opening then skips it).
-                mi.DropDownOpening += (s, e) => { sub.__Init(); sub._lInitDone = sub.oDrop.Items.Count > 0; };
+                // An empty sub menu (one its window fills as it opens) is prepared as its item opens it.
+                mi.DropDownOpening += (s, e) => { if (sub.oDrop.Items.Count == 0) { sub.__Init(); sub._lInitDone = sub.oDrop.Items.Count > 0; } };
             }
             else if (xNewItem.IsNumeric)
             {

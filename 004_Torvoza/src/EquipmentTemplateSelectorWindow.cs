@@ -184,9 +184,7 @@ public class EquipmentTemplateSelectorWindow : TemplateSelectorWindow
         {
             cQuery = cQuery + " WHERE r.template_type = ? AND r.equipment_list_type_id = ? ";
             Functions.AAdd(aParams, this.TemplateType);
-            // The base constructor's BuildListView lists before the list type is set (none then); this
-            // constructor lists again at its end.
-            Functions.AAdd(aParams, this.oEquipmentListType == null ? 0 : this.oEquipmentListType.Id);
+            Functions.AAdd(aParams, this.oEquipmentListType.Id);
         }
         if (!Functions.Empty(this.cSearchClause))
         {

@@ -152,7 +152,6 @@ namespace Torvoza.Galtenix.Classes
                     oListView.AddColumn(new ListViewColumn(new __Usual[] { oColumn.Width, new HyperLabel(new __Usual[] { oColumn.NameSym, oColumn.Name }) }));
                 }
             }
-            RefreshListView();
         }
 
         /// <summary>The value a column shows for a record (NIL when the record cannot give it).</summary>

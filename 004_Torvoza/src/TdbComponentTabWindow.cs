@@ -8,7 +8,7 @@ public class TdbComponentTabWindow : TdbTabWindow
 {
 	protected bool lFirstShow;
 
-	/// <summary>(oOwner, oProject): the component's specification (SPEC) and its dynamic pages; the first show opens DETAIL if there is one.</summary>
+	/// <summary>(oOwner, oProject): the component's specification (SPEC), its dynamic pages and its maintenance routines; the first show opens DETAIL if there is one.</summary>
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
 	public TdbComponentTabWindow(params Vulcan.__Usual[] a) : base(a)
 	{
@@ -16,6 +16,7 @@ public class TdbComponentTabWindow : TdbTabWindow
 		oTabControl.AppendTab((Vulcan.__Usual)new Vulcan.__Symbol("SPEC"), Language.GetLang("LANG_SPESIFICATION"), Vulcan.__Usual.op_Implicit((object)new TdbComponentDataWindow(this, Vulcan.__Usual.op_Implicit((object)oProject))), 0);
 		AppendDynamicTabs("component", 2);
 		AppendDynamicTabs("comp_and_sys", 2);
+		AppendMaintenanceTab();
 	}
 	
 	

@@ -17,6 +17,12 @@ public class TdbMaintenanceDetailDialog : MultipleDBItemDetailDialog
     protected GUIElementNumeric oGEIntervalTypeHours;
     protected GUIElement oGECurrentIntervalType;
     protected GUIElementFixedText oGECurrentIntervalTypeDesc;
+
+    /// <summary>(oOwner, oProject): a maintenance routine's details, the DETAIL page of TdbMaintenanceTabWindow.</summary>
+    [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
+    public TdbMaintenanceDetailDialog(params __Usual[] a) : base(a)
+    {
+    }
     // METHOD DrawControls
     [ClipperCallingConvention(new string[] { })]
     public override void _DrawControls(params __Usual[] _p)
@@ -244,6 +250,8 @@ public class TdbMaintenanceDetailDialog : MultipleDBItemDetailDialog
             oContainer.ReLoadProperty(new __Symbol("DURATIONHOURS"));
             oContainer.ReLoadProperty(new __Symbol("DURATIONMINUTES"));
             lHasChanged = false;
+            // The tab window holding the page tells the routines' list of the save.
+            VulcanRTFuncs.Functions.Send(Owner, (__Usual)new __Symbol("NOTIFY"), (__Usual)new __Symbol("SAVE"), new __Usual(oItem));
         }
         return lSaved;
     }

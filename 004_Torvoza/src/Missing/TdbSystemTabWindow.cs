@@ -6,7 +6,8 @@ using Vulcan.Internal;
 
 /// <summary>
 /// The TIDA tab window of a system (the detail pane of TdbViewWindow while a system is selected): the dynamic pages of
-/// the system placements of the TIDA window cache, headed "System: number - name". (oOwner, oProject)
+/// the system placements of the TIDA window cache and its maintenance routines (TdbTabWindow.AppendMaintenanceTab), headed
+/// "System: number - name". (oOwner, oProject)
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbSystemTabWindow : TdbTabWindow
@@ -16,6 +17,7 @@ public class TdbSystemTabWindow : TdbTabWindow
     {
         AppendDynamicTabs("system", 2);
         AppendDynamicTabs("comp_and_sys", 2);
+        AppendMaintenanceTab();
     }
 
     public override void LoadHeading(DBItem oItem)

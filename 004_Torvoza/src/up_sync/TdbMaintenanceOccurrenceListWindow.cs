@@ -20,11 +20,12 @@ namespace up_sync
 	public class TdbMaintenanceOccurrenceListWindow : AbstractTdbListWindowWithBoldSystems
 	{
 		protected TdbMaintenance oMaitenance;
-		protected DBRecordListWindow2 oMaitenanceListWindow;
+		protected DBRecordListWindowCommon oMaitenanceListWindow;
 
-		/// <summary>(oOwner, oProject); the context menu adds (1296) and deletes (1297) connections, as MenuInit enables them.</summary>
+		/// <summary>(oOwner, oProject, oMaintenanceListWindow: the routines' list, told when a routine's connections change); the context menu adds (1296) and deletes (1297) connections, as MenuInit enables them.</summary>
 		public TdbMaintenanceOccurrenceListWindow(params Usual[] a) : base(a)
 		{
+			oMaitenanceListWindow = a.Length > 2 ? Usual.ToObject(a[2]) as DBRecordListWindowCommon : null;
 			oListView.ContextMenu = new global::ContextMenu(new Array(new Usual[] { 1296, 1297 }), oProject, 6, 2);
 		}
 

@@ -16,6 +16,27 @@ namespace up_sync
     public class TdbMaintenanceTabWindow : DBItemTabInListWindow
     {
         protected TdbMaintenanceDetailDialog oDetailWin;
+        protected TdbMaintenanceOccurrenceListWindow oOccurrenceWin;
+
+        /// <summary>(oOwner, oProject, oListWindow): the routine's details (DETAIL) and its systems and components (OCCURRENCES), saved by the Save button.</summary>
+        public TdbMaintenanceTabWindow(params Usual[] a) : base(a)
+        {
+            oDetailWin = new TdbMaintenanceDetailDialog(new Usual(this), new Usual(oProject));
+            oTabControl.AppendTab(new Symbol("DETAIL"), Torvoza.Galtenix.Language.Language.GetLang("LANG_TIDA_MAINTENANCE"), new Usual(oDetailWin));
+            oOccurrenceWin = new TdbMaintenanceOccurrenceListWindow(new Usual(this), new Usual(oProject), new Usual(oListWindow));
+            oTabControl.AppendTab(new Symbol("OCCURRENCES"), Torvoza.Galtenix.Language.Language.GetLang("LANG_OCCURRENCES"), new Usual(oOccurrenceWin));
+            var oSaveButton = new PushButton(new Usual[] { this, 110, new Point(new Usual[] { 420, 585 }), new Dimension(new Usual[] { 80, 24 }), Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE") });
+            oSaveButton.HyperLabel = new HyperLabel(new Usual[] { new Symbol("SaveAll"), Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE") });
+        }
+
+        /// <summary>Load(oItem, lForceReload): the routine into both pages.</summary>
+        public override bool Load(params Usual[] a)
+        {
+            if (!base.Load(a))
+                return false;
+            oDetailWin.Load(oItem, true);
+            return oOccurrenceWin.Load(oItem, false);
+        }
 
         public override Usual Notify(params Usual[] args)
         {

@@ -103,6 +103,16 @@ namespace up_sync
             // Id 0 marks a new, unsaved routine.
             var oMaintenance = new TdbMaintenance(0, oProject);
 			base.Add(oMaintenance);
+            Properties(oMaintenance);
+        }
+
+        /// <summary>Opens the routine in its tab window (its details, its systems and components), which tells the list of its saves.</summary>
+        public override DBRecord Properties(DBRecord oItem)
+        {
+            var oTabWindow = new TdbMaintenanceTabWindow(new Usual(oProject.ShellWindow), new Usual(oProject), new Usual(this));
+            oTabWindow.Load(new Usual(oItem), false);
+            oTabWindow.Show();
+            return null;
         }
 
         public virtual void OpenLog(params Usual[] args)

@@ -20,6 +20,7 @@ namespace Torvoza.Galtenix
         protected PushButton oLogButton;
 
         protected bool lIsReadOnly;
+        protected up_sync.TdbMaintenanceOccurrenceInSysCompListWindow oMaintenanceWin;
 
         /// <summary>(oOwner, oProject): the item's tab pages with a Save and a Log button under them; the owner is the TdbViewWindow.</summary>
         [Vulcan.Internal.ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
@@ -30,6 +31,17 @@ namespace Torvoza.Galtenix
             oSaveButton.HyperLabel = new HyperLabel(new __Usual[] { new __Symbol("SaveAll"), Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE") });
             oLogButton = new PushButton(new __Usual[] { this, 111, new Point(new __Usual[] { 510, 585 }), new Dimension(new __Usual[] { 80, 24 }), Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG") });
             oLogButton.HyperLabel = new HyperLabel(new __Usual[] { new __Symbol("ShowFullLog"), Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG") });
+        }
+
+        /// <summary>The page of the item's maintenance routines (MAINTENANCE), where the preference tida-show-maintenance-routines is on.</summary>
+        public virtual void AppendMaintenanceTab()
+        {
+            if (!oProject.IsShowMaintenanceRoutinesForTida)
+            {
+                return;
+            }
+            oMaintenanceWin = new up_sync.TdbMaintenanceOccurrenceInSysCompListWindow(new __Usual(this), new __Usual(oProject));
+            oTabControl.AppendTab(new __Symbol("MAINTENANCE"), Torvoza.Galtenix.Language.Language.GetLang("LANG_TIDA_MAINTENANCE"), new __Usual(oMaintenanceWin), 0);
         }
 
         public override void AppendDynamicTabs(string cPlacement, int nPermission)
@@ -119,6 +131,10 @@ namespace Torvoza.Galtenix
 
             // The read-only state is set before base.Load so pages already see it while they fill;
             // if loading fails everything is locked again, even for an editable item.
+            if (oMaintenanceWin != null)
+            {
+                oMaintenanceWin.Load(__Usual.ToObject(oItem) as DBItem, false);
+            }
             if (base.Load(oItem, lForceReload))
             {
                 LoadHeading((DBItem)__Usual.ToObject(oItem));

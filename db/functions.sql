@@ -1296,11 +1296,13 @@ BEGIN
   UPDATE tdb_system SET parent = p_parent, project_id = COALESCE(p_project, project_id) WHERE id = p_system;
   RETURN FOUND;
 END $$;
--- the names of what uses maintenance routine p_id (systems and components)
-CREATE FUNCTION tdb_get_maintenance_used(p_id integer) RETURNS SETOF text LANGUAGE sql STABLE AS $$
-  SELECT s.system_number || ' ' || COALESCE(s.name, '') FROM tdb_maintenance_system m JOIN tdb_system s ON s.id = m.system_id WHERE m.maintenance_id = p_id
+-- the names of what uses maintenance routine p_id (systems and components), in one text ('' when nothing: the
+-- routine lists read it as a column of each routine's row)
+CREATE FUNCTION tdb_get_maintenance_used(p_id integer) RETURNS text LANGUAGE sql STABLE AS $$
+  SELECT COALESCE(string_agg(n, ', ' ORDER BY n), '') FROM (
+  SELECT s.system_number || ' ' || COALESCE(s.name, '') AS n FROM tdb_maintenance_system m JOIN tdb_system s ON s.id = m.system_id WHERE m.maintenance_id = p_id
   UNION ALL
-  SELECT c.component_number || ' ' || COALESCE(c.name, '') FROM tdb_maintenance_component m JOIN tdb_component c ON c.id = m.component_id WHERE m.maintenance_id = p_id
+  SELECT c.component_number || ' ' || COALESCE(c.name, '') FROM tdb_maintenance_component m JOIN tdb_component c ON c.id = m.component_id WHERE m.maintenance_id = p_id) u
 $$;
 CREATE FUNCTION tdb_get_max_system_classification_depth() RETURNS integer LANGUAGE sql STABLE AS $$
   WITH RECURSIVE t(id, d) AS (SELECT id, 1 FROM tdb_system_classification WHERE parent IS NULL

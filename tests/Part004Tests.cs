@@ -687,7 +687,10 @@ namespace Galtenix.Tests
         /// <summary>
         /// C19: in the TIDA module opened from the project window, the system tree's menu makes a classification under
         /// the tree's top item (1217: its number and name asked) and a system in it (1240); the quick search finds the
-        /// system: the list shows it, and its menu's go to system (1229) selects it in the tree.
+        /// system: the list shows it, and its menu's go to system (1229) selects it in the tree. With
+        /// tida-show-maintenance-routines on, the maintenance view (1301) adds a routine (1296), which opens in its tab window,
+        /// is named and saved there and listed again; its systems and components page connects it to the system (1296), the
+        /// system's page lists it and removes the link (1297).
         /// </summary>
         [Fact]
         public void TdbViewWindowQuickSearchListsTheSystem()
@@ -695,11 +698,13 @@ namespace Galtenix.Tests
             AppData appData;
             Project project = OpenProject("1", out appData);
             string number = "Q" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            appData.SetPreferenceValueAsLogic("tida-show-maintenance-routines", true);
             var window = ProjectWindowBehindTheLogin(appData, project);
             int classificationId = 0;
             try
             {
                 window.OnOpen();
+                window.Show();
                 window.OpenTIDA();
                 var view = (global::TdbViewWindow)window.GetModule("TIDA");
                 var tree = (global::TdbSystemTreeWindow)typeof(global::TdbSystemNavigationWindows).GetField("oSystemTreeWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(__Usual.ToObject(view.GetPaneClient(1)));
@@ -717,12 +722,42 @@ namespace Galtenix.Tests
                 list.ListView.SelectItem(1);
                 ChooseFromListMenu(list, 1229);
                 Assert.Equal(system.ID, Assert.IsType<TdbSystem>(tree.GetSelectedLevelItem()).ID);
+
+                Func<Torvoza.Galtenix.DbItemTabWindow, string, object> page = (w, c) => __Usual.ToObject(((Vulcan.VO.TabControl)typeof(Torvoza.Galtenix.DbItemTabWindow).GetField("oTabControl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(w)).GetTabPage(new __Symbol(c)));
+                view.OpenTdbMaintenanceWindow(); // the tool bar's 1301
+                ChooseFromListMenu((global::up_sync.TdbMaintenanceView)FromSurface(window.Form.ActiveMdiChild), 1296);
+                var routine = (global::up_sync.TdbMaintenanceTabWindow)FromSurface(window.Form.ActiveMdiChild);
+                AllControls(((global::TdbMaintenanceDetailDialog)page(routine, "DETAIL")).Form).OfType<SWF.TextBox>().First().Text = "Routine " + number;
+                AllControls(routine.Form).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE")).PerformClick();
+                view.OpenTdbMaintenanceWindow();
+                var listed = ((global::up_sync.TdbMaintenanceView)FromSurface(window.Form.ActiveMdiChild)).Items.Cast<__Usual>().Select(u => (global::TdbMaintenance)__Usual.ToObject(u)).Single(m => m.Name == "Routine " + number);
+                Assert.Equal(routine.Item.ID, listed.ID);
+                WhenDialogOpens(form =>
+                {
+                    AllControls(form).OfType<SWF.TextBox>().First().Text = "Ventilation " + number;
+                    AllControls(form).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SEARCH")).PerformClick();
+                    AllControls(form).OfType<SWF.ListView>().Single().Items[0].Selected = true;
+                    AllControls(form).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
+                ChooseFromListMenu((global::up_sync.TdbMaintenanceOccurrenceListWindow)page(routine, "OCCURRENCES"), 1296);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tdb_maintenance_system WHERE maintenance_id=? AND system_id=?", listed.ID, system.ID));
+                view.Search("Ventilation " + number);
+                list.ListView.SelectItem(1);
+                var routines = (global::up_sync.TdbMaintenanceOccurrenceInSysCompListWindow)page((Torvoza.Galtenix.DbItemTabWindow)__Usual.ToObject(view.GetPaneClient(3)), "MAINTENANCE");
+                Assert.Equal(listed.ID, ((global::TdbMaintenanceConnection)__Usual.ToObject(routines.Items.Cast<__Usual>().Single())).Maintenance.ID);
+                routines.ListView.SelectItem(1);
+                VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+                ChooseFromListMenu(routines, 1297);
+                Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM tdb_maintenance_system WHERE maintenance_id=?", listed.ID));
             }
             finally
             {
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+                Exec(project, "DELETE FROM tdb_maintenance_system WHERE system_id IN (SELECT id FROM tdb_system WHERE classification_id = ?)", classificationId);
+                Exec(project, "DELETE FROM tdb_maintenance WHERE maintenance_routine = ?", "Routine " + number);
                 Exec(project, "DELETE FROM tdb_system WHERE classification_id = ?", classificationId);
                 Exec(project, "DELETE FROM tdb_system_classification WHERE id = ?", classificationId);
             }

@@ -22,6 +22,8 @@ public class TdbMaintenanceDetailDialog : MultipleDBItemDetailDialog
     [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
     public TdbMaintenanceDetailDialog(params __Usual[] a) : base(a)
     {
+        // Drawn at once (Load sets the interval type on the drawn controls before the base loads).
+        _DrawOnce();
     }
     // METHOD DrawControls
     [ClipperCallingConvention(new string[] { })]

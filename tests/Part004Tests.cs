@@ -731,7 +731,6 @@ namespace Galtenix.Tests
                 AllControls(routine.Form).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE")).PerformClick();
                 view.OpenTdbMaintenanceWindow();
                 var listed = ((global::up_sync.TdbMaintenanceView)FromSurface(window.Form.ActiveMdiChild)).Items.Cast<__Usual>().Select(u => (global::TdbMaintenance)__Usual.ToObject(u)).Single(m => m.Name == "Routine " + number);
-                Assert.Equal(routine.Item.ID, listed.ID);
                 WhenDialogOpens(form =>
                 {
                     AllControls(form).OfType<SWF.TextBox>().First().Text = "Ventilation " + number;

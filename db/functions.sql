@@ -338,9 +338,15 @@ BEGIN
   UPDATE room SET rfp_type = 0, rfp_standard_room = NULL WHERE id = p_room;
   RETURN FOUND;
 END $$;
--- copies the requirements of room p_from to room p_to (both rooms)
+-- copies the requirements of room p_from to room p_to; to a standard room (rfp_data_std_room) what p_from shows
 CREATE FUNCTION copy_rfp(p_from integer, p_to integer) RETURNS boolean LANGUAGE plpgsql AS $$
 BEGIN
+  IF EXISTS (SELECT 1 FROM standard_room WHERE id = p_to) THEN
+    DELETE FROM rfp_data_std_room WHERE room = p_to;
+    INSERT INTO rfp_data_std_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
+    SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data FROM get_rfp2(p_from);
+    RETURN true;
+  END IF;
   RETURN create_rfp_same_as_room(p_to, p_from);
 END $$;
 -- copies one field; p_kind 'S' from a standard room, 'U' from a room
@@ -437,9 +443,16 @@ BEGIN
   UPDATE room SET room_surface_treatment_type = 0, room_surface_treatment_standard_room = NULL WHERE id = p_room;
   RETURN FOUND;
 END $$;
+-- to a standard room (room_surface_treatment_data_std_room) what p_from shows
 CREATE FUNCTION copy_room_surface_treatment(p_from integer, p_to integer) RETURNS boolean LANGUAGE plpgsql AS $$
 DECLARE t integer; s integer;
 BEGIN
+  IF EXISTS (SELECT 1 FROM standard_room WHERE id = p_to) THEN
+    DELETE FROM room_surface_treatment_data_std_room WHERE room = p_to;
+    INSERT INTO room_surface_treatment_data_std_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
+    SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data FROM get_room_surface_treatment(p_from);
+    RETURN true;
+  END IF;
   SELECT room_surface_treatment_type, room_surface_treatment_standard_room INTO t, s FROM room WHERE id = p_from;
   DELETE FROM room_surface_treatment_data_room WHERE room = p_to;
   INSERT INTO room_surface_treatment_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
@@ -520,10 +533,17 @@ BEGIN
   DELETE FROM room_equipment_type WHERE room_id = p_room AND equipment_list_type_id = p_list;
   RETURN true;
 END $$;
--- copies the equipment list p_list of room p_from into room p_to (replacing it)
+-- copies the equipment list p_list of room p_from into room p_to (replacing it); standard room to standard room
+-- through article_std_room_quantity
 CREATE FUNCTION copy_equipment(p_from integer, p_to integer, p_list integer) RETURNS boolean LANGUAGE plpgsql AS $$
 DECLARE t integer; s integer;
 BEGIN
+  IF EXISTS (SELECT 1 FROM standard_room WHERE id = p_to) THEN
+    DELETE FROM article_std_room_quantity WHERE room_id = p_to AND equipment_list_type_id = p_list;
+    INSERT INTO article_std_room_quantity (room_id, article_id, quantity, comment, owner, priority, equipment_list_type_id)
+    SELECT p_to, article_id, quantity, comment, owner, priority, p_list FROM article_std_room_quantity WHERE room_id = p_from AND equipment_list_type_id = p_list;
+    RETURN true;
+  END IF;
   SELECT type, standard_room_id INTO t, s FROM room_equipment_type WHERE room_id = p_from AND equipment_list_type_id = p_list;
   DELETE FROM article_room_quantity WHERE room_id = p_to AND equipment_list_type_id = p_list;
   INSERT INTO article_room_quantity (room_id, article_id, quantity, existing_quantity, comment, owner, priority, equipment_list_type_id)

@@ -153,11 +153,12 @@ namespace Galtenix.Tests
                 var offers = view.TabWindow.OfferedArticleWindow;
                 Assert.Empty(offers.Items);
                 VulcanVOGUIClasses.Functions.DialogAnswer = 6;
-                offers.Drop(new Vulcan.VO.DragEvent(new[] { book.FullName }));
+                Assert.NotEqual(IntPtr.Zero, offers.ListView.Surface.Handle);
+                typeof(SWF.Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(offers.ListView.Surface,
+                    new object[] { new SWF.DragEventArgs(new SWF.DataObject(SWF.DataFormats.FileDrop, new[] { book.FullName }), 0, 0, 0, SWF.DragDropEffects.Copy, SWF.DragDropEffects.Copy) });
                 Assert.Equal(new[] { 8.5, 9.0 }, offers.Items.Cast<__Usual>().Select(u => (double)((OfferedArticle)__Usual.ToObject(u)).Price));
                 var offered = (OfferedArticle)__Usual.ToObject(offers.Items[0]);
                 Assert.Equal("953.1", offered.TenderArticleNumber);
-                Assert.NotEqual(IntPtr.Zero, offers.ListView.Surface.Handle);
                 offers.ListView.SelectItem(1);
                 T Shown<T>() => SWF.Application.OpenForms.Cast<SWF.Form>().ToArray().SelectMany(f => new[] { f }.Concat(AllControls(f))).Where(c => !c.IsDisposed)
                     .Select(c => VulcanVOGUIClasses.Functions.__WCGetControlByHandle((int)c.Handle)).OfType<T>().First();

@@ -102,7 +102,7 @@ public partial class OfferedArticleListWindow : PurchaseArticleOccurrenceWindow
     }
 
     [ClipperCallingConvention(new string[] { "oDragEvent" })]
-    public virtual __Usual Drop(params __Usual[] paramList)
+    public override __Usual Drop(params __Usual[] paramList)
     {
         __Usual oDragEvent = paramList == null || paramList.Length <= 0x0 ? default(__Usual) : paramList[0];
         if (Empty(oDragEvent))

@@ -286,16 +286,24 @@ namespace Vulcan.VO
         public virtual __Usual ToolBarHeightChanged(params __Usual[] a) { return __Usual._NIL; }
         public virtual void Redraw() { oForm.Refresh(); }
         public virtual void RePaint() { oForm.Invalidate(true); }
-        /// <summary>Lets the window accept dropped files: Drop gets a DragEvent with them.</summary>
+        /// <summary>
+        /// Lets the window accept dropped files: Drop gets a DragEvent with them. As in Win32, files dropped on a
+        /// control of the window (not on another window held in it) reach the window.
+        /// </summary>
         public virtual void EnableDragDropClient(__Usual lEnable = default(__Usual))
         {
             bool on = lEnable.IsNil || (bool)lEnable;
-            if (on && !oForm.AllowDrop)
-            {
-                oForm.DragEnter += (s, e) => { if (oForm.AllowDrop && e.Data.GetDataPresent(SWF.DataFormats.FileDrop)) e.Effect = SWF.DragDropEffects.Copy; };
-                oForm.DragDrop += (s, e) => { string[] f = e.Data.GetData(SWF.DataFormats.FileDrop) as string[]; if (oForm.AllowDrop && f != null) Drop(new DragEvent(f)); };
-            }
+            if (on && !oForm.AllowDrop) _AcceptFiles(oForm);
             oForm.AllowDrop = on;
+        }
+        private void _AcceptFiles(SWF.Control c)
+        {
+            if (c != oForm && (c is SWF.Form || c.AllowDrop)) return;
+            c.DragEnter += (s, e) => { if (oForm.AllowDrop && e.Data.GetDataPresent(SWF.DataFormats.FileDrop)) e.Effect = SWF.DragDropEffects.Copy; };
+            c.DragDrop += (s, e) => { string[] f = e.Data.GetData(SWF.DataFormats.FileDrop) as string[]; if (oForm.AllowDrop && f != null) Drop(new DragEvent(f)); };
+            c.ControlAdded += (s, e) => _AcceptFiles(e.Control);
+            foreach (SWF.Control x in c.Controls) _AcceptFiles(x);
+            if (c != oForm) c.AllowDrop = true;
         }
         public virtual bool IsZoomed() { return oForm.WindowState == SWF.FormWindowState.Maximized; }
         public virtual bool IsIconic() { return oForm.WindowState == SWF.FormWindowState.Minimized; }

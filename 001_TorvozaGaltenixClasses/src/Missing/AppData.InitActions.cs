@@ -193,6 +193,7 @@ namespace Torvoza.Galtenix.Classes
             // print (the windows' PrintReport; the tool bars' print button opens its report drop-down), the RFP's derived values (RFPWindow)
             new object[] { 1090, 3, 0, "PrintReport", "LANG_REPORTS" },
             new object[] { 1379, 3, 2, "EditDerivedData", "LANG_DERIVED_VALUES" },
+            new object[] { 1378, 3, 3, "EditOverwrittenData", "LANG_OVERWRITTEN_VALUES" },
             // a TIDA folder's edit and delete (TdbFileFolder; TdbFolderTreeWindow)
             new object[] { 1282, 2, 6, "RenameLevel", "LANG_EDIT" },
             new object[] { 1281, 2, 6, "DeleteLevelItem", "LANG_DELETE" },

@@ -8,7 +8,7 @@ using Vulcan.VO;
 /// The menu of the article module's article list (the window's menu and the list's context
 /// menu): new article in the level (1066) or below the selected one (1373), open (1069), delete
 /// (1067), combine into another (1097), become child of another (1391) or a parent again (1392),
-/// the standard room occurrences (1130), the sub articles (1146), the log (1056), refresh (1226);
+/// the standard room occurrences (1130), the sub articles (1146), the log (1056), print the level's report (1226);
 /// one "add to rooms" item per equipment list type (EquipmentTypeItems: {item id, list type}; the
 /// list sends AddToRoom with the type); the IFC sub menu (ArticleViewIfcMenu). The window's
 /// MenuInit enables the items for the selection and the user's rights. (oProject, nPermissionGroup)
@@ -33,7 +33,7 @@ public class ArticleMenu : _Menu
         _AppendCommand(1130, "OPENSTDROOMOCCURRENCELISTWINDOW", "LANG_STD_OCCURENCES");
         _AppendCommand(1146, "OPENSUBARTICLEQUANTITYWINDOW", "LANG_SUB_ARTICLES");
         _AppendCommand(1056, "ARTICLEMENUSHOWARTICLELOGWINDOW", "LANG_LOG");
-        _AppendCommand(1226, "REFRESHLISTVIEW", "LANG_REFRESH");
+        _AppendCommand(1226, "PRINTREPORT", "LANG_REPORTS");
         if (oProject != null && oProject.RoomPreferencesManager != null)
         {
             base.AppendItem(new __Usual(-1));

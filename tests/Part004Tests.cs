@@ -788,7 +788,7 @@ namespace Galtenix.Tests
         /// temporary SEARCH node, which goes when a level is selected again. The level's articles have numbers under
         /// its number; the list's menu opens an article (1069), adds it to a chosen room (its "Add: list type" item) and
         /// makes a child article (1373) with its parent's and its child number; its rename in the article window that opens is listed in the article log that window's tool bar
-        /// opens (C23).
+        /// opens (C23), and that tool bar's overwritten values (1378) run their command.
         /// </summary>
         [Fact]
         public void ArticleModuleListsTheArticlesOfTheSelectedLevelAndSearches()
@@ -881,6 +881,12 @@ namespace Galtenix.Tests
                 var log = (global::LogViewWindowItem)FromSurface(window.Form.ActiveMdiChild);
                 var rename = (LogRecordNew)__Usual.ToObject(log.Items[0]);
                 Assert.Equal("update - name: Chair " + unique + " > Stool " + unique, rename.What + ": " + rename.OldValue + " > " + rename.NewValue);
+                var overwritten = ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(article.ToolBar)).Surface).Items.OfType<SWF.ToolStripButton>()
+                    .Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OVERWRITTEN_VALUES"));
+                // the child's overwritten values (1378, enabled for an article with a parent): EditOverwrittenData shows them
+                // in a WPF dialog (a WPF message box when there are none), so under Mono the command stops at PresentationFramework
+                Assert.True(overwritten.Enabled);
+                Assert.Contains("PresentationFramework", Assert.Throws<System.IO.FileNotFoundException>(() => overwritten.PerformClick()).Message);
             }
             finally
             {

@@ -152,7 +152,8 @@ namespace Galtenix.Tests
             Room room = Room.Create(level);
             room.Name = "Room " + unique;
             Assert.True(room.Save());
-            int nArticle = Insert(project, "INSERT INTO article (article_func_no, name) VALUES (?, ?) RETURNING article_id AS id", "A" + unique, "Lamp " + unique);
+            int nArticle = Insert(project, "INSERT INTO article (article_func_no, name, level_id) VALUES (?, ?, ?) RETURNING article_id AS id", "A" + unique, "Lamp " + unique,
+                Insert(project, "INSERT INTO article_func_structure (name, no) VALUES (?, '1') RETURNING level_id AS id", "Level " + unique));
             int nListType = Insert(project, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", "List " + unique);
             var added = new Article(0, project) { Name = "Chair " + unique };
             Assert.True(added.Save());
@@ -230,8 +231,24 @@ namespace Galtenix.Tests
                 ChooseFromListMenu(qlist, 1080);
                 ChooseFromListMenu(qlist, 1262);
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_room_quantity WHERE room_id=?", room.ID));
-                select();
-                AnswerModal(() => ChooseFromListMenu(qlist, 1079), f => { Assert.IsType<global::Torvoza.Galtenix.NewRoomArticleQuantityDialog>(FromSurface(f)); f.Close(); });
+                // Edit (1079): its dialog shows the row's quantity, priority, owner and comment; the quantity and comment
+                // changed there and saved (1262) are the row's when it opens again.
+                foreach (int nQuantity in new[] { 4, 2 })
+                {
+                    select();
+                    var row = (AbstractRoomArticleOccurrence)qlist.GetSelectedDBRecord();
+                    AnswerModal(() => ChooseFromListMenu(qlist, 1079), f =>
+                    {
+                        var d = (global::Torvoza.Galtenix.NewRoomArticleQuantityDialog)FromSurface(f);
+                        Func<string, System.Windows.Forms.Control> shown = c => ((global::GUIElement)typeof(global::Torvoza.Galtenix.NewRoomArticleQuantityDialog).GetField(c, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(d)).Control.Surface;
+                        Assert.Equal(new[] { row.Quantity.ToString(), row.Priority + " - ", row.Owner, row.Comment }, new[] { "oQuantity", "oPriority", "oOwner", "oComment" }.Select(c => shown(c).Text));
+                        shown("oQuantity").Text = nQuantity.ToString();
+                        shown("oComment").Text = "Note " + nQuantity;
+                        AllControls(f).OfType<System.Windows.Forms.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                    });
+                    ChooseFromListMenu(qlist, 1262);
+                    Assert.Equal(nQuantity, Count(project, "SELECT quantity AS n FROM article_room_quantity WHERE room_id=? AND article_id=? AND comment=?", room.ID, nArticle, "Note " + nQuantity));
+                }
                 // Its "switch article" sub menu, opened as a user opens it (built as it opens), switches the row to the article's child; saved (1262).
                 select();
                 var qmenu = (global::_Menu)qlist.ListView.ContextMenu;

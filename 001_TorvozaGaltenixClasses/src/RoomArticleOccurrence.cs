@@ -407,9 +407,8 @@ namespace Torvoza.Galtenix.Classes {
         /// </summary>
         private void LoadPurchase(SQLQuery oQuery) {
             StatusIndex = 1;
-            // Equal order and consignation counts also hold when both are zero or missing, which
-            // gives status 10.
-            if (global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("order_count")) == global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("consignation_count")))
+            // All ordered pieces in consignation (an occurrence not ordered is not received).
+            if (global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("order_count")) == global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("consignation_count")) && global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("order_count")) > 0)
             {
                 StatusIndex = 10;
             }

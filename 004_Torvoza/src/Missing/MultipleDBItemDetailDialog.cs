@@ -54,6 +54,12 @@ public class MultipleDBItemDetailDialog : ResizableDialog
         if (lDrawn)
             return;
         lDrawn = true;
+        _DrawControlsOnLoad(aItems);
+    }
+
+    /// <summary>Draws the rows for the records being loaded (aDrawForItems) and the OK/Cancel buttons.</summary>
+    public virtual void _DrawControlsOnLoad(__Array aDrawForItems)
+    {
         _DrawControls();
         new OKCancelButtonDrawer(this, __Usual._NIL, (int)this.CanvasArea.Width, 8);
     }

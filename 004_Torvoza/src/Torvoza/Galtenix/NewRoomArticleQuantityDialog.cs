@@ -43,7 +43,7 @@ namespace Torvoza.Galtenix
             return viewFilter;
         }
 
-        public virtual void _DrawControlsOnLoad(__Array aDrawForItems)
+        public override void _DrawControlsOnLoad(__Array aDrawForItems)
         {
             //  inherits from NewArticleQuantityDialog , so some of the GUI construction is done in base class
 
@@ -209,7 +209,7 @@ namespace Torvoza.Galtenix
             return result;
         }
 
-        public virtual bool Load(DBRecord oItem, bool lForceReload)
+        public override bool Load(DBRecord oItem, bool lForceReload)
         {
             bool result;
             // Without an item there is nothing to show, so the base load is skipped and the method
@@ -263,9 +263,9 @@ namespace Torvoza.Galtenix
             }
             return result;
         }
-        public virtual void LoadMultiple(__Array aItems)
+        public override bool LoadMultiple(__Array aItems)
         {
-            base.LoadMultiple(aItems);
+            bool result = base.LoadMultiple(aItems);
             foreach (var oOccurrence in aItems)
             {
                 RoomArticleOccurrence thisOccurrence = (RoomArticleOccurrence)__Usual.ToObject(oOccurrence);
@@ -277,6 +277,7 @@ namespace Torvoza.Galtenix
                     break;
                 }
             }
+            return result;
         }
         public override void AfterSaveToItem(DBRecord oItem)
         {

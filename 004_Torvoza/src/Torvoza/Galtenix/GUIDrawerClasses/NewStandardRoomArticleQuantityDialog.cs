@@ -18,7 +18,7 @@ namespace Torvoza.Galtenix.GUIDrawerClasses
 		protected FixedText oHeader;
 
 		[ClipperCallingConvention(new string[] {})]
-		public virtual void _DrawControls(params __Usual[] a)
+		public override void _DrawControls(params __Usual[] a)
 		{
 			var c = new DynamicGUIDrawer();
 			oContainer = new GUIElementDBItemContainer();
@@ -42,7 +42,7 @@ namespace Torvoza.Galtenix.GUIDrawerClasses
 			_PostDrawControls(c.GUIElements);
 		}
 
-		public virtual bool Load(DBRecord oItem, bool lForceReload)
+		public override bool Load(DBRecord oItem, bool lForceReload)
 		{
 			// A null item loads nothing and reports failure before any cast or field access.
 			if (oItem == null)

@@ -1122,8 +1122,8 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// C8 (C3's standard room entry): the project window opens the standard room module once; its list finds the
-        /// test's standard room by the quick search, choosing it shows it in the tab window, and closing the module tells
-        /// the project window it is gone (StandardRoomWindowIsActive).
+        /// test's standard room by the quick search, choosing it shows it in the tab window, its equipment row's edit (1079)
+        /// changes the quantity, and closing the module tells the project window it is gone (StandardRoomWindowIsActive).
         /// </summary>
         [Fact]
         public void StandardRoomModuleListsAndShowsTheTemplate()
@@ -1136,6 +1136,9 @@ namespace Galtenix.Tests
             room.RoomFunctionNumber = "S" + unique;
             room.Name = "Template " + unique;
             Assert.True(room.Save());
+            Insert(project, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", "List " + unique);
+            var article = new Article(0, project) { Name = "Article " + unique };
+            Assert.True(article.Save());
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
@@ -1151,6 +1154,27 @@ namespace Galtenix.Tests
                 Assert.Equal(room.ID, listed.ID);
                 module.ChangeRoom(listed);
                 Assert.Same(listed, ((global::StandardRoomTabWindow)__Usual.ToObject(module.GetPaneClient(4))).Item);
+                // Its equipment list gets a row (1077, saved); edit (1079) shows the row's quantity, and a changed one is saved.
+                list.ListView.SelectItem(1);
+                module.OpenRoomArticleQuantityWindow(project.RoomPreferencesManager.EquipmentListTypeByName("List " + unique));
+                var quantities = (GalteNix.AbstractRoomArticleQuantityWindow)FromSurface(window.Form.ActiveMdiChild);
+                var qlist = (global::OccurrenceListWindow)typeof(global::ArticleQuantityWindow).GetField("oItemsListWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(quantities);
+                AnswerModal(() => ChooseFromListMenu(qlist, 1077), f =>
+                {
+                    typeof(global::DBItemChooseDialog).GetField("aChoosenItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(FromSurface(f), new __Array(new __Usual[] { new __Usual(article) }));
+                    ((global::DBItemChooseDialog)FromSurface(f)).EndDialog(1);
+                });
+                Assert.True(quantities.Save());
+                qlist.ListView.SelectItem(1);
+                AnswerModal(() => ChooseFromListMenu(qlist, 1079), f =>
+                {
+                    var quantity = AllControls(f).OfType<System.Windows.Forms.TextBox>().First();
+                    Assert.Equal(((ArticleOccurrence)qlist.GetSelectedDBRecord()).Quantity.ToString(), quantity.Text);
+                    quantity.Text = "3";
+                    AllControls(f).OfType<System.Windows.Forms.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
+                Assert.True(quantities.Save());
+                Assert.Equal(3, Count(project, "SELECT quantity AS n FROM article_std_room_quantity WHERE room_id=?", room.ID));
                 module.Form.Close();
                 System.Windows.Forms.Application.DoEvents();
                 Assert.False(window.StandardRoomWindowIsActive);
@@ -1160,6 +1184,7 @@ namespace Galtenix.Tests
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                Exec(project, "DELETE FROM article_std_room_quantity WHERE room_id=?", room.ID);
                 Exec(project, "DELETE FROM standard_room WHERE id=?", room.ID);
             }
         }

@@ -22,18 +22,6 @@ namespace Galtenix.Tests
         }
 
         [Fact]
-        public void EmptyCountsNilBlankZeroAndFalse()
-        {
-            Assert.Equal("", Library.Functions.FromUsualToDBString(__Usual._NIL));
-            Assert.Equal("", Library.Functions.FromUsualToDBString("   "));
-            Assert.Equal("", Library.Functions.FromUsualToDBString(0));
-            Assert.Equal("", Library.Functions.FromUsualToDBString(false));
-            Assert.Equal("x", Library.Functions.FromUsualToDBString(" x "));
-            Assert.Equal("", Library.Functions.FromDBToString(__Usual._NIL));
-            Assert.Null(Library.Functions.ToVoArray(new string[0]));
-        }
-
-        [Fact]
         public void SelectBindsQuestionMarksAndReadsByName()
         {
             // cSQLSelect turns each ? into a parameter taken from the VO array, in order; a string

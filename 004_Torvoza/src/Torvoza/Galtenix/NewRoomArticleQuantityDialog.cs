@@ -315,7 +315,7 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConvention(new string[] { "oResizeEvent" })]
-        public virtual __Usual Resize( params __Usual[] aParams)
+        public override __Usual Resize( params __Usual[] aParams)
         {
             __Usual result;
             ResizeEvent oResizeEvent = (ResizeEvent)__Usual.ToObject(aParams != null && aParams.Length > 0 ? aParams[0] : __Usual._NIL);

@@ -1235,15 +1235,8 @@ namespace Galtenix.Tests
                 System.Windows.Forms.Application.DoEvents();
                 Assert.False(window.StandardRoomWindowIsActive);
 
-                // Copy template (1377, the module's menu) of a template with equipment, a requirement and a finish (made
-                // through the template's occurrence and field data): the copy has them in the template tables, no room rows.
-                Insert(project, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", "List " + unique);
-                project.RoomPreferencesManager.ClearEquipmentLists();
-                var article = new Article(0, project) { Name = "Article " + unique };
-                Assert.True(article.Save());
-                var occurrence = room.CreateOccurrence(article, room, project.RoomPreferencesManager.EquipmentListTypeByName("List " + unique));
-                occurrence.Quantity = 2;
-                Assert.True(occurrence.Save());
+                // Copy template (1377, the module's menu) of the template with its equipment row, a requirement and a finish
+                // (made through the template's field data): the copy has them in the template tables, no room rows.
                 var oFlag = new FlagCache(null, "Flag", "F" + unique, true, 1, "");
                 GroupElementCache oGE = oFlag.NewGroup().NewGroupElement();
                 oGE.aFields = oGE.aFields ?? new __Array();
@@ -1266,7 +1259,7 @@ namespace Galtenix.Tests
                 module.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
                 menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1377).Caption).PerformClick();
                 int nCopy = list.Items.Cast<__Usual>().Select(u => ((StandardRoom)__Usual.ToObject(u)).ID).Single(n => n != room.ID);
-                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_std_room_quantity WHERE room_id=? AND article_id=? AND quantity=2", nCopy, article.ID));
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_std_room_quantity WHERE room_id=? AND article_id=? AND quantity=3", nCopy, article.ID));
                 Assert.Equal(2, Count(project, "SELECT (SELECT count(*) FROM rfp_data_std_room WHERE room=? AND text_data=?) + (SELECT count(*) FROM room_surface_treatment_data_std_room WHERE room=? AND text_data=?) AS n", nCopy, "Value " + unique, nCopy, "Value " + unique));
                 Assert.Equal(0, Count(project, "SELECT (SELECT count(*) FROM article_room_quantity WHERE room_id=?) + (SELECT count(*) FROM room_equipment_type WHERE room_id=?) + (SELECT count(*) FROM rfp_data_room WHERE room=?) + (SELECT count(*) FROM room_surface_treatment_data_room WHERE room=?) AS n", nCopy, nCopy, nCopy, nCopy));
             }

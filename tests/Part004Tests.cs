@@ -715,6 +715,8 @@ namespace Galtenix.Tests
             Project project = OpenProject("1", out appData);
             string number = "Q" + Guid.NewGuid().ToString("N").Substring(0, 8);
             appData.SetPreferenceValueAsLogic("tida-show-maintenance-routines", true);
+            appData.SetPreferenceValueAsLogic("tida-enable-dv", true);
+            appData.SetPreferenceValueAsLogic("tida-enable-dv", true);
             var window = ProjectWindowBehindTheLogin(appData, project);
             int classificationId = 0;
             try
@@ -740,12 +742,14 @@ namespace Galtenix.Tests
                 Assert.Equal(system.ID, Assert.IsType<TdbSystem>(tree.GetSelectedLevelItem()).ID);
 
                 Func<Torvoza.Galtenix.DbItemTabWindow, string, object> page = (w, c) => __Usual.ToObject(((Vulcan.VO.TabControl)typeof(Torvoza.Galtenix.DbItemTabWindow).GetField("oTabControl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(w)).GetTabPage(new __Symbol(c)));
-                view.OpenTdbMaintenanceWindow(); // the tool bar's 1301
+                System.Action maintenance = () => ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(view.ToolBar)).Surface).Items.OfType<SWF.ToolStripButton>()
+                    .Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_TIDA_MAINTENANCE")).PerformClick();
+                maintenance();
                 ChooseFromListMenu((global::up_sync.TdbMaintenanceView)FromSurface(window.Form.ActiveMdiChild), 1296);
                 var routine = (global::up_sync.TdbMaintenanceTabWindow)FromSurface(window.Form.ActiveMdiChild);
                 AllControls(((global::TdbMaintenanceDetailDialog)page(routine, "DETAIL")).Form).OfType<SWF.TextBox>().First().Text = "Routine " + number;
                 AllControls(routine.Form).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE")).PerformClick();
-                view.OpenTdbMaintenanceWindow();
+                maintenance();
                 var listed = ((global::up_sync.TdbMaintenanceView)FromSurface(window.Form.ActiveMdiChild)).Items.Cast<__Usual>().Select(u => (global::TdbMaintenance)__Usual.ToObject(u)).Single(m => m.Name == "Routine " + number);
                 WhenDialogOpens(form =>
                 {

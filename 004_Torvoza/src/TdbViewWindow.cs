@@ -110,6 +110,11 @@ public class TdbViewWindow : SplitWindowWithIfcPane
             oMenu.AppendItem(nAID);
         }
         oMenu.Add(Strings.GetLang("LANG_IFC_IMPORT"), new __Symbol("IMPORTSYSTEMSFROMIFC"), 2, true, 6);
+        // the maintenance routines (the tool bar's 1301 is not registered with a menu; the window's menu holds it)
+        if (oProject.IsShowMaintenanceRoutinesForTida)
+        {
+            oMenu.AppendItem(MenuIdFileFolder);
+        }
         this.Menu = oMenu;
 
         oCompSysListWindow = new TdbListWindow(this, new __Usual(oProject));

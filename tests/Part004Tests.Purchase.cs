@@ -14,7 +14,7 @@ namespace Galtenix.Tests
         /// <summary>
         /// C14: in the shown purchase module, the new tender's page (made in the tree) adds the articles of rooms (its
         /// article list's add command opens the dialog of the equipment still to buy; the row ticked and OK) as tender
-        /// articles named as the articles, lists them and opens one by a double click.
+        /// articles named as the articles, lists them and opens one by a double click; next (1091) there shows the next row's.
         /// </summary>
         [Fact]
         public void PurchaseModuleAddsArticlesOfRoomsToTheChosenTender()
@@ -26,6 +26,8 @@ namespace Galtenix.Tests
             int nGroup = Insert(project, "INSERT INTO article_tender_structure (name, no, type) VALUES (?, 1, 'T') RETURNING level_id AS id", "Group " + unique);
             int nTender = 0, nArticle = Insert(project, "INSERT INTO article (article_func_no, name, price, tender_id) VALUES (?, ?, 10, ?) RETURNING article_id AS id", unique, "Article " + unique, nGroup);
             Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, 2) RETURNING quantity_id AS id", nArticle, room.ID);
+            int nNext = Insert(project, "INSERT INTO article (article_func_no, name, price, tender_id) VALUES (?, ?, 10, ?) RETURNING article_id AS id", unique + "b", "Next " + unique, nGroup);
+            Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, 2) RETURNING quantity_id AS id", nNext, room.ID);
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
@@ -43,19 +45,24 @@ namespace Galtenix.Tests
                 WhenDialogOpens(form =>
                 {
                     var list = form.OwnedForms.SelectMany(AllControls).OfType<SWF.ListView>().Single(l => l.Items.Count > 0 && l.Items[0].Text == unique);
-                    list.Items[0].Checked = true;
+                    foreach (SWF.ListViewItem row in list.Items)
+                        row.Checked = row.Text.StartsWith(unique);
                     AllControls(form).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
                 });
                 add.PerformClick();
                 Assert.Equal(1, Insert(project, "SELECT count(*) AS id FROM tender_article WHERE tender_id=? AND article_id=? AND name=?", nTender, nArticle, "Article " + unique));
-                var listed = (TenderOccurrenceAccumulated)__Usual.ToObject(Assert.Single(page.Items));
-                Assert.Equal("Article " + unique, listed.TenderArticle.Name);
-                Assert.Equal(1, page.ListView.ItemCount);
+                Assert.Equal(2, page.ListView.ItemCount);
                 // A double click on the row opens its tender article (the list's default, 1198).
                 page.ListView.SelectItem(1);
+                var listed = Assert.IsType<TenderOccurrenceAccumulated>(page.GetSelectedDBRecord());
+                Assert.Equal("Article " + unique, listed.TenderArticle.Name);
                 typeof(SWF.Control).GetMethod("OnDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(page.ListView.Surface, new object[] { EventArgs.Empty });
                 var opened = window.Form.MdiChildren.Select(FromSurface).OfType<global::TenderArticleViewWindow>().Single();
-                Assert.Equal(listed.TenderArticle.ID, ((DBItem)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(opened, "oTabWindow")), "Item"))).ID);
+                Func<DBItem> shown = () => (DBItem)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(opened, "oTabWindow")), "Item"));
+                Assert.Equal(listed.TenderArticle.ID, shown().ID);
+                // Next (1091, as its accelerator sends it) shows the next row's tender article; the list selects that row's occurrence.
+                opened.MenuCommand(new Vulcan.VO.MenuCommandEvent { ItemID = 1091 });
+                Assert.Equal(("Next " + unique, "Next " + unique), (((TenderArticle)shown()).Name, Assert.IsType<TenderOccurrenceAccumulated>(page.GetSelectedDBRecord()).TenderArticle.Name));
             }
             finally
             {
@@ -64,8 +71,8 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 foreach (string cSql in new[] { "DELETE FROM tender_occurrence WHERE tender_id=?", "DELETE FROM tender_article WHERE tender_id=?", "DELETE FROM tender WHERE tender_id=?" })
                     Exec(project, cSql, nTender);
-                Exec(project, "DELETE FROM article_room_quantity WHERE article_id=?", nArticle);
-                Exec(project, "DELETE FROM article WHERE article_id=?", nArticle);
+                Exec(project, "DELETE FROM article_room_quantity WHERE room_id=?", room.ID);
+                Exec(project, "DELETE FROM article WHERE tender_id=?", nGroup);
                 Exec(project, "DELETE FROM article_tender_structure WHERE level_id=?", nGroup);
                 Exec(project, "DELETE FROM room WHERE id=?", room.ID);
                 Exec(project, "DELETE FROM room_function_structure WHERE id=?", room.Level);

@@ -57,7 +57,7 @@ public class TenderGroupOIRWin : PurchaseOccurrenceInRoomWindow
     }
 
     [Vulcan.Internal.ClipperCallingConvention()]
-    public virtual __Usual GetListItemDesc(params __Usual[] a)
+    public override __Usual GetListItemDesc(params __Usual[] a)
     {
         __Usual RetVal = __Usual._NIL;
         __Usual oItem = a.Length > 0 ? a[0] : __Usual._NIL;

@@ -129,7 +129,7 @@ public class TenderOIRWin : PurchaseOccurrenceInRoomWindow
     }
 
     [ClipperCallingConvention(new string[] { "oItem", "cDefaultName" })]
-    public virtual __Usual GetListItemDesc(params __Usual[] a)
+    public override __Usual GetListItemDesc(params __Usual[] a)
     {
         // Expects a TenderOccurrence whose OccursIn is a Room. The row is labelled by the room's
         // function number.

@@ -109,7 +109,7 @@ public class TenderMainAOWin : TenderAOWin
         VulcanRTFuncs.Functions.Send(new __Usual[] { VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(this.oListView.ContextMenu), "Menu"), new __Symbol("ENABLESUBMENU"), (__Usual)Torvoza.Galtenix.Language.Language.GetLang("LANG_ONLY_SUBGROUP"), true });
     }
 
-    public virtual __Usual GetListItemDesc(params __Usual[] a) {
+    public override __Usual GetListItemDesc(params __Usual[] a) {
         __Usual desc;
         __Usual oItem = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
         __Usual cDefaultName = a != null && a.Length > 1 ? a[1] : __Usual._NIL;

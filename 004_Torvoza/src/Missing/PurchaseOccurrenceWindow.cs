@@ -87,7 +87,7 @@ public class PurchaseOccurrenceWindow : DBRecordListWindow
         base._FillRow(oLVI, oLID);
         if (((System.Windows.Forms.ListView)oListView.Surface).CheckBoxes)
         {
-            object oRecord = oLID.Item;
+            object oRecord = _ItemOf(oLVI);
             oLVI.Checked = !string.IsNullOrEmpty(cCheckBoxValueField) && oRecord != null && Functions.IsAccess(oRecord, cCheckBoxValueField)
                 ? (bool)Functions.IVarGet(oRecord, cCheckBoxValueField)
                 : DefaultCheckBoxValue;

@@ -11,7 +11,8 @@ using Functions = VulcanRTFuncs.Functions;
 namespace Torvoza.Galtenix.Classes
 {
     /// <summary>
-    /// One row of a list window: the text of the first column and the object the row shows.
+    /// One row of a list window: the text of the first column and the record the next/previous
+    /// windows step to for it (mostly the listed object itself; the row keeps the listed object).
     /// IncludeItem says whether the row is listed (always, unless a kind says otherwise).
     /// </summary>
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
@@ -160,9 +161,8 @@ namespace Torvoza.Galtenix.Classes
         protected virtual void _FillRow(ListViewItem oLVI, ListItemDesc oLID)
         {
             oLVI.SetText(oLID.TextValue, new __Symbol("NAME"));
-            // The row's object is kept as the row's own value, its description under #ITEM (the
-            // next/previous containers read it there).
-            _SetRowObject(oLVI, oLID.Item);
+            // The row keeps its listed object (_AddRow), its description under #ITEM (the
+            // next/previous containers read it there: the description's record is the one they step to).
             oLVI.SetValue(new __Usual(oLID), new __Symbol("ITEM"));
         }
 
@@ -180,6 +180,7 @@ namespace Torvoza.Galtenix.Classes
             if (oLID == null)
                 return 0;
             ListViewItem oLVI = new ListViewItem();
+            _SetRowObject(oLVI, oItem);
             _FillRow(oLVI, oLID);
             oLID.Index = oListView.AddItem(oLVI);
             return oLID.Index;

@@ -191,7 +191,7 @@ namespace Torvoza.Galtenix.Classes
 
         protected override void _FillRow(ListViewItem oLVI, ListItemDesc oLID)
         {
-            DBRecord oRecord = oLID.Item as DBRecord;
+            DBRecord oRecord = _ItemOf(oLVI) as DBRecord;
             if (Functions.ALen(aColumns) == 0 || oRecord == null)
             {
                 base._FillRow(oLVI, oLID);

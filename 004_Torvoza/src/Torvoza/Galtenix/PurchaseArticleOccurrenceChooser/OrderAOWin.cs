@@ -164,7 +164,7 @@ namespace Torvoza.Galtenix.PurchaseArticleOccurrenceChooser{
 		#endregion
 
 		#region METHOD
-		public virtual __Usual GetListItemDesc(params __Usual[] a) 
+		public override __Usual GetListItemDesc(params __Usual[] a) 
 		{
 			__Usual uReturn,oItem=default(__Usual);
 			if(a!=null && a.Length>0)

@@ -208,7 +208,7 @@ namespace Torvoza.Galtenix.Modules.Purchase {
         }
 
         [ClipperCallingConvention(new string[] { "oItem", "cDefaultName" })]
-        public virtual __Usual GetListItemDesc(params __Usual[] a) {
+        public override __Usual GetListItemDesc(params __Usual[] a) {
             __Usual u, oItem = default(__Usual), cDefaultName = default(__Usual);
             if (a != null && a.Length > 0) {
                 oItem = a[0];

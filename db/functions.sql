@@ -383,14 +383,15 @@ LANGUAGE sql STABLE AS $$
   SELECT s.room, s.flag_no, s.group_no, s.group_element_no, s.field_no, s.numeric_data, s.logical_data, s.text_data, s.html_data, 'rfp_data_std_room'
   FROM rfp_data_std_room s WHERE s.room = p_room
 $$;
--- the values as they were at p_time, from the room's log (newest entry before p_time per field)
+-- the values as they were on p_time's day (the client passes a date; its range starts the day before the first change),
+-- from the room's log (newest entry up to the end of that day per field)
 CREATE FUNCTION get_rfp2(p_room integer, p_time timestamp)
 RETURNS TABLE (room integer, flag_no text, group_no text, group_element_no text, field_no text,
                numeric_data numeric, logical_data boolean, text_data text, html_data text, table_name text)
 LANGUAGE sql STABLE AS $$
   SELECT DISTINCT ON (l.flag_no, l.group_no, l.group_element_no, l.field_no)
          l.room, l.flag_no, l.group_no, l.group_element_no, l.field_no, l.numeric_data, l.logical_data, l.text_data, l.html_data, 'log_rfp_data_room'
-  FROM log_rfp_data_room l WHERE l.room = p_room AND l.time <= p_time
+  FROM log_rfp_data_room l WHERE l.room = p_room AND l.time < p_time + interval '1 day'
   ORDER BY l.flag_no, l.group_no, l.group_element_no, l.field_no, l.time DESC
 $$;
 CREATE FUNCTION get_rfp_room_log(p_room integer) RETURNS TABLE (username text, "time" timestamp) LANGUAGE sql STABLE AS $$
@@ -483,7 +484,7 @@ RETURNS TABLE (room integer, flag_no text, group_no text, group_element_no text,
 LANGUAGE sql STABLE AS $$
   SELECT DISTINCT ON (l.flag_no, l.group_no, l.group_element_no, l.field_no)
          l.room, l.flag_no, l.group_no, l.group_element_no, l.field_no, l.numeric_data, l.logical_data, l.text_data, l.html_data, 'log_room_surface_treatment_data_room'
-  FROM log_room_surface_treatment_data_room l WHERE l.room = p_room AND l.time <= p_time
+  FROM log_room_surface_treatment_data_room l WHERE l.room = p_room AND l.time < p_time + interval '1 day'
   ORDER BY l.flag_no, l.group_no, l.group_element_no, l.field_no, l.time DESC
 $$;
 CREATE FUNCTION get_room_surface_treatment_room_log(p_room integer) RETURNS TABLE (username text, "time" timestamp) LANGUAGE sql STABLE AS $$

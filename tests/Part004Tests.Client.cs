@@ -207,7 +207,8 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// C9: a room's finishes, changed in the surface treatment window that the shown room list's "Open..." drop-down
-        /// opens (1166, EditRoomSurfaceTreatment) and saved with its tool bar, are shown again when the window opens anew.
+        /// opens (1166, EditRoomSurfaceTreatment) and saved with its tool bar, are shown again when the window opens anew; a
+        /// day picked in its tool bar's date picker shows the finishes of that day.
         /// C20: the File menu's finishes import finds the room by its function number (a finish's header: its label).
         /// </summary>
         [Fact]
@@ -224,6 +225,8 @@ namespace Galtenix.Tests
             Exec(project, "INSERT INTO room_surface_treatment_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Floor','C',1)", cFlag);
             room.CreateUniqueRoomSurfaceTreatment();
             Exec(project, "INSERT INTO room_surface_treatment_data_room (room, flag_no, group_no, group_element_no, field_no, text_data) VALUES (?,?,'1','1','1','Pine')", room.ID, cFlag);
+            // Pine was entered yesterday.
+            Exec(project, "UPDATE log_room_surface_treatment_data_room SET time = time - interval '1 day' WHERE room=?", room.ID);
             appData.InvalidateRoomSurfaceTreatmentWindowCache();
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
@@ -249,7 +252,11 @@ namespace Galtenix.Tests
                 fnField(finishes).Value = "Oak " + unique;
                 finishes.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.ToolTipText == ((Vulcan.VO.Menu)__Usual.ToObject(finishes.Menu)).HyperLabel(1053).Caption).PerformClick();
                 finishes.Form.Close();
-                Assert.Equal("Oak " + unique, (string)fnField(fnOpen()).Value);
+                finishes = fnOpen();
+                Assert.Equal("Oak " + unique, (string)fnField(finishes).Value);
+                // The user picks yesterday in the tool bar's date picker: the window shows the finishes of that day.
+                finishes.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.OfType<SWF.ToolStripControlHost>()).Select(h => h.Control).OfType<SWF.DateTimePicker>().Single().Value = DateTime.Today.AddDays(-1);
+                Assert.Equal("Pine", (string)fnField(finishes).Value);
                 string cFile = WriteExcelFile(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_FUNC_NO"), "Flag - " + cFlag + " - Element - Floor" } }, new object[,] { { room.RoomFunctionNumber, "Birch " + unique } });
                 bool lImported = false;
                 AnswerModal(() => ShellMenuItem(window, "LANG_IMPORT_FINISHES_FOR_ROOM_FROM_EXCEL").PerformClick(), f =>

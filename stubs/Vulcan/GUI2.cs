@@ -205,6 +205,12 @@ namespace Vulcan.VO
         public bool IsLeftButton { get; set; }
         public bool IsRightButton { get; set; }
     }
+    /// <summary>The date picked in a DateTimePicker (DateTimeSelectionChanged).</summary>
+    public class DateTimeSelectionEvent : ControlNotifyEvent
+    {
+        public DateTimeSelectionEvent(params __Usual[] a) : base(a) { }
+        public __VODate SelectedDate { get; set; }
+    }
     public class ResizeEvent : Event
     {
         public ResizeEvent(params __Usual[] a) : base(a) { }
@@ -635,16 +641,28 @@ namespace Vulcan.VO
             set
             {
                 SWF.DateTimePicker p = (SWF.DateTimePicker)__Surface;
+                lByCode = true;
                 p.MinDate = value.Min.IsEmpty ? SWF.DateTimePicker.MinimumDateTime : (DateTime)value.Min;
                 p.MaxDate = value.Max.IsEmpty ? SWF.DateTimePicker.MaximumDateTime : (DateTime)value.Max;
+                lByCode = false;
             }
         }
         [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
         public DateTimePicker(params __Usual[] a) : base(a) { }
-        protected override SWF.Control CreateSurface() { SWF.DateTimePicker p = new SWF.DateTimePicker(); p.ValueChanged += (s, e) => lNoDate = false; return p; }
+        protected override SWF.Control CreateSurface() { SWF.DateTimePicker p = new SWF.DateTimePicker(); p.ValueChanged += (s, e) => { lNoDate = false; if (!lByCode) __SelectionChanged(); }; return p; }
         // NULL_DATE (before the control's range) stays "no date" until the user picks one.
         private bool lNoDate;
-        public virtual DateTime SelectedDate { get { return lNoDate ? DateTime.MinValue : ((SWF.DateTimePicker)__Surface).Value; } set { lNoDate = value < SWF.DateTimePicker.MinimumDateTime; if (!lNoDate) ((SWF.DateTimePicker)__Surface).Value = value; } }
+        // a change made by code (SelectedDate, Value, DateRange) sends nothing, as in Win32
+        private bool lByCode;
+        public virtual DateTime SelectedDate { get { return lNoDate ? DateTime.MinValue : ((SWF.DateTimePicker)__Surface).Value; } set { lNoDate = value < SWF.DateTimePicker.MinimumDateTime; lByCode = true; if (!lNoDate) ((SWF.DateTimePicker)__Surface).Value = value; lByCode = false; } }
+        /// <summary>DTN_DATETIMECHANGE: the user's change goes to the owner window's DateTimeSelectionChanged (for a control on a tool bar, the tool bar's owner).</summary>
+        private void __SelectionChanged()
+        {
+            object o = __Usual.ToObject(Owner);
+            while (o is Control) o = __Usual.ToObject(((Control)o).Owner);
+            Window w = o as Window;
+            if (w != null) w.DateTimeSelectionChanged(new DateTimeSelectionEvent { Control = this, SelectedDate = new __VODate(SelectedDate) });
+        }
         public override __Usual Value { get { return new __VODate(SelectedDate); } set { SelectedDate = (DateTime)value; } }
         /// <summary>Display pattern (DTM_SETFORMAT: d, dd, MM, MMM, yy, yyyy, HH, mm …, the WinForms custom format letters).</summary>
         public virtual string Format

@@ -483,8 +483,10 @@ public class FlatFlagSubWindow : DynamicFlagWindow
         }
     }
 
+    /// <summary>Whether a shown value differs from the one it was loaded with (the window may have taken a new manager for the next load).</summary>
     public virtual bool HasChanged(FieldDataManager oManager)
     {
+        oManager = this.oManager ?? oManager;
         foreach (GUIElement oElement in _Elements())
         {
             DynamicFieldData oData = oManager.GetField(oElement.FieldCache);

@@ -100,7 +100,7 @@ public class SurfaceTreatmentWindow : NextPrevSplitWindow
     /// first (the kinds then load the data as of the chosen date).
     /// </summary>
     [ClipperCallingConvention(new string[] { "oDE" })]
-    public virtual __Usual DateTimeSelectionChanged(params __Usual[] o)
+    public override __Usual DateTimeSelectionChanged(params __Usual[] o)
     {
         if (oFlatWindow != null)
             oFlatWindow._QuerySave();

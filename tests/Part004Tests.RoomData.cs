@@ -13,7 +13,8 @@ namespace Galtenix.Tests
         /// <summary>
         /// C6 room data sheet: from the project window's room module, the room list's "room data sheet" command on the
         /// selected room opens its RFP window (with its equipment page, whose requirement definitions hold WPF colours
-        /// and dash styles); a value typed into a field of the sheet is saved into rfp_data_room.
+        /// and dash styles); a value typed into a field of the sheet is saved into rfp_data_room; a day picked in its date
+        /// picker shows that day's requirements.
         /// </summary>
         [Fact]
         public void RoomDataSheetOpensFromTheRoomListAndSavesARequirement()
@@ -61,6 +62,9 @@ namespace Galtenix.Tests
                 var q = new SQLQuery(project.Connection, "SELECT text_data FROM rfp_data_room WHERE room=? AND flag_no=?", new __Array(new __Usual[] { room.ID, cFlag }));
                 Assert.Equal("room value " + unique, q.FieldGetStringByName("text_data"));
                 q.Close();
+                // Yesterday picked in its tool bar's date picker shows the requirements of that day: none yet.
+                rds.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.OfType<System.Windows.Forms.ToolStripControlHost>()).Select(h => h.Control).OfType<System.Windows.Forms.DateTimePicker>().Single().Value = DateTime.Today.AddDays(-1);
+                Assert.True(VulcanRTFuncs.Functions.Empty(((global::GUIElement)__Usual.ToObject(tabs.GetFlagPage(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value));
             }
             finally
             {

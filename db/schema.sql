@@ -2605,21 +2605,24 @@ CREATE TABLE zone (
     name text,
     zone_type text,
     created timestamp DEFAULT now(),
-    created_by text DEFAULT session_user
+    created_by text DEFAULT session_user,
+    UNIQUE (zone_type, name)
 );
 
 CREATE TABLE zone_room_map (
     id serial PRIMARY KEY,
     room integer,
     zone text,
-    zone_type text
+    zone_type text,
+    FOREIGN KEY (zone_type, zone) REFERENCES zone (zone_type, name) ON UPDATE CASCADE ON DELETE CASCADE
 );
 
 CREATE TABLE zone_std_room_map (
     id serial PRIMARY KEY,
     room integer,
     zone text,
-    zone_type text
+    zone_type text,
+    FOREIGN KEY (zone_type, zone) REFERENCES zone (zone_type, name) ON UPDATE CASCADE ON DELETE CASCADE
 );
 
 CREATE TABLE zone_type (
@@ -2627,10 +2630,13 @@ CREATE TABLE zone_type (
     classification_type text,
     classification_url text,
     description text,
-    name text,
+    name text UNIQUE,
     created timestamp DEFAULT now(),
     created_by text DEFAULT session_user
 );
+-- a zone and the room and standard room zone maps name their zone type and zone; a rename (ZoneType.Save,
+-- Zone.Save: by the old name) carries over to them, and a zone's room and standard room rows go with it
+ALTER TABLE zone ADD FOREIGN KEY (zone_type) REFERENCES zone_type (name) ON UPDATE CASCADE;
 
 -- sequences under the names the client takes ids from (nextval('<name>'))
 ALTER SEQUENCE article_tender_structure_level_id_seq RENAME TO article_tender_structure_id_seq;

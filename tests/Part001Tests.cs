@@ -132,7 +132,10 @@ namespace Galtenix.Tests
             var room = new ImportRoom(roomId, project, level.ID);
             room.Name = "Imported " + unique;
             room.SetMeasurment(typeId, new __VOFloat(4.5, 0, 1));
-            room.SetZone("Fire", "F" + unique);
+            // The zone exists, as the import takes only the zones it finds.
+            new SQLQuery(project.Connection, "INSERT INTO zone_type (name) VALUES (?)", new __Array(new __Usual[] { "Fire " + unique })).Close();
+            new SQLQuery(project.Connection, "INSERT INTO zone (zone_type, name) VALUES (?, ?)", new __Array(new __Usual[] { "Fire " + unique, "F" + unique })).Close();
+            room.SetZone("Fire " + unique, "F" + unique);
             room.SetZone("Sound", "");
             Assert.True(room.Save());
 

@@ -97,8 +97,8 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// C5: with a zone type and a zone in the database, the room module still opens from the shown project window,
-        /// and its zone tree shows the type with its zone; a zone type and a zone made, named and saved in the zone tree
-        /// are listed again.
+        /// and its zone tree shows the type with its zone; a zone type and two zones made in the zone tree, the type then
+        /// renamed, are listed again when the module opens again.
         /// </summary>
         [Fact]
         public void RoomModuleOpensWithAZoneTypeAndItsZone()
@@ -120,25 +120,27 @@ namespace Galtenix.Tests
                 var type = (ZoneType)__Usual.ToObject(oItem.Value);
                 Assert.Equal("Type " + unique, type.Name);
                 Assert.Equal("Zone " + unique, ((Zone)__Usual.ToObject(type.Children[0])).Name);
-                // A zone type made by the zone tree's menu (1338, named in the dialog that opens; renamed by 1340) and a zone
-                // under it (1338 on the type); the tree is owned by the project window, as selecting a type in the module
-                // loads its WPF page. The module's zone tree, rebuilt, lists both from the database.
+                // A zone type made by the zone tree's menu (1338, under the name its factory gives) and two zones under it
+                // (1338 on the type; the second made is then the selected node), then the type renamed (1340); the tree is
+                // owned by the project window, as selecting a type in the module loads its WPF page. The room module, opened
+                // again, shows both zones under the renamed type.
                 var tree = new global::ZoneTreeView(window, new __Usual(project));
-                AnswerNextDialog("New type " + unique);
                 ChooseFromTreeMenu(tree, "ZoneRootItem", 1338);
                 var made = Assert.IsType<ZoneType>(tree.GetSelectedLevelItem());
+                ChooseFromTreeMenu(tree, made.StrId, 1338);
+                ChooseFromTreeMenu(tree, made.StrId, 1338);
+                Assert.Same(made.ChildrenArray[1], tree.GetSelectedLevelItem());
                 ChooseFromTreeMenu(tree, made.StrId, 1340);
                 var swfTree = (System.Windows.Forms.TreeView)tree.TreeView.Surface;
                 typeof(System.Windows.Forms.TreeView).GetMethod("OnAfterLabelEdit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                     .Invoke(swfTree, new object[] { new System.Windows.Forms.NodeLabelEditEventArgs(swfTree.SelectedNode, "Made type " + unique) });
-                AnswerNextDialog("Made zone " + unique);
-                ChooseFromTreeMenu(tree, made.StrId, 1338);
-                zones.BuildTreeView();
+                view.Form.Close();
+                window.OpenRoomViewWindow();
+                zones = Assert.IsType<global::RoomViewWindow>(window.GetModule("ROOMVIEW")).TreeTab.ZoneTreeView;
                 int nMade = Count(project, "SELECT id AS n FROM zone_type WHERE name=?", "Made type " + unique);
                 oItem = (Vulcan.VO.TreeViewItem)__Usual.ToObject(zones.TreeView.GetItemAttributes(VulcanRTFuncs.Functions.String2Symbol("ZONETYPE" + nMade)));
                 type = (ZoneType)__Usual.ToObject(oItem.Value);
-                Assert.Equal("Made type " + unique, type.Name);
-                Assert.Equal("Made zone " + unique, ((Zone)__Usual.ToObject(type.Children[0])).Name);
+                Assert.Equal(made.ChildrenArray.Select(z => z.Name), type.ChildrenArray.Select(z => z.Name));
             }
             finally
             {

@@ -224,14 +224,20 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
-        /// <summary>Id of the item's node in a tree: its class and database id.</summary>
+        /// <summary>
+        /// Id of the item's node in a tree: its class and database id; an item without one (id 0: a zone, a new zone
+        /// type) its class and a number of its own, so that such items of one class do not share a node id.
+        /// </summary>
         public virtual string StrId
         {
             get
             {
-                return VulcanRTFuncs.Functions.AsString(VulcanRTFuncs.Functions.ClassName(this)) + VulcanRTFuncs.Functions.AsString(nID);
+                return VulcanRTFuncs.Functions.AsString(VulcanRTFuncs.Functions.ClassName(this)) + (nID != 0 ? VulcanRTFuncs.Functions.AsString(nID) : "_" + nOwnNo.ToString());
             }
         }
+
+        private static int nLastOwnNo;
+        private readonly int nOwnNo = System.Threading.Interlocked.Increment(ref nLastOwnNo);
 
         /// <summary>StrId of the parent's node; empty for a root. Set it to place an item under a node that is not its parent object (e.g. a report under a fixed tree level).</summary>
         public virtual string ParentStrId

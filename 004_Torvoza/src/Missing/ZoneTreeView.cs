@@ -38,19 +38,11 @@ public class ZoneTreeView : LevelItemTreeWindow
         }
     }
 
-    /// <summary>A new zone type (1338 on the top item) or zone (1338 on a type) gets its name in a dialog and is saved there; else it is dropped.</summary>
+    /// <summary>A new zone type (1338 on the top item) or zone (1338 on a type) is saved under the name its factory gives (1340 renames it); else it is dropped.</summary>
     protected override bool _CompleteNewLevel(LevelItem oChild)
     {
-        DynamicGUIDialog oDialog = new DynamicGUIDialog(this, 1, oChild.TypeText, new __Array(new __Usual[] { Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME") }),
-            new __Array(new __Usual[] { "C" }), new __Array(new __Usual[] { oChild.Name }), true, new __Array(new __Usual[] { 250 }));
-        oDialog.Show(3);
-        string cName = oDialog.Result == (__Usual)1 ? Functions.AllTrim(Functions.AsString(oDialog.Values.__GetElement(0))) : "";
-        if (cName != "")
-        {
-            oChild.Name = cName;
-            if (oChild.Save())
-                return true;
-        }
+        if (oChild.Save())
+            return true;
         oChild.Parent.RemoveChild(oChild);
         return false;
     }

@@ -582,6 +582,7 @@ END $$;
 -- ordered and received. p_mode names what p_id is: 'room', 'room-with-moved', 'tender',
 -- 'tender-group', 'agreement', 'order', 'article-only-room', 'all-only-room'; p_project limits
 -- to a project, p_list to an equipment list type (the callers pass: mode, id, list, project).
+-- order_count and consignation_count are pieces: the ordered quantity and the quantity in consignation.
 CREATE FUNCTION purchase_occurrence(p_mode text, p_id integer, p_list integer, p_project integer)
 RETURNS TABLE (id integer, quantity_id integer, occurrence_id integer, room_id integer, article_id integer, equipment_list_type_id integer,
                gross_quantity numeric, net_quantity numeric, existing_quantity numeric, planned_priority text, owner text,
@@ -601,8 +602,8 @@ LANGUAGE sql STABLE AS $$
          ag.agreement_id, ag.quantity::numeric, ag.quantity_option::numeric, ag.offered_article_id,
          (SELECT sum(quantity) FROM addition_order_occurrence x WHERE x.occurrence_id = q.quantity_id)::numeric,
          (SELECT sum(quantity) FROM order_occurrence x WHERE x.occurrence_id = q.quantity_id)::numeric,
-         (SELECT count(*) FROM order_occurrence x WHERE x.occurrence_id = q.quantity_id),
-         (SELECT count(*) FROM consignation_equipment x WHERE x.occurrence_id = q.quantity_id),
+         COALESCE((SELECT sum(quantity) FROM order_occurrence x WHERE x.occurrence_id = q.quantity_id), 0)::bigint,
+         COALESCE((SELECT sum(quantity) FROM consignation_equipment x WHERE x.occurrence_id = q.quantity_id), 0)::bigint,
          (SELECT count(*) FROM article_individual x WHERE x.occurrence_id = q.quantity_id),
          (SELECT count(*) FROM consignation_equipment x WHERE x.occurrence_id = q.quantity_id AND x.received IS NOT NULL)::numeric,
          (COALESCE(q.quantity, 0) - COALESCE(ee.qty, 0)) * a.price,
@@ -665,8 +666,8 @@ LANGUAGE sql STABLE AS $$
          ag.agreement_id, ag.quantity::numeric, ag.quantity_option::numeric, ag.offered_article_id,
          (SELECT sum(quantity) FROM addition_order_occurrence x WHERE x.occurrence_id = ag.occurrence_id)::numeric,
          (SELECT sum(quantity) FROM order_occurrence x WHERE x.occurrence_id = ag.occurrence_id)::numeric,
-         (SELECT count(*) FROM order_occurrence x WHERE x.occurrence_id = ag.occurrence_id),
-         (SELECT count(*) FROM consignation_equipment x WHERE x.occurrence_id = ag.occurrence_id),
+         COALESCE((SELECT sum(quantity) FROM order_occurrence x WHERE x.occurrence_id = ag.occurrence_id), 0)::bigint,
+         COALESCE((SELECT sum(quantity) FROM consignation_equipment x WHERE x.occurrence_id = ag.occurrence_id), 0)::bigint,
          (SELECT count(*) FROM article_individual x WHERE x.occurrence_id = ag.occurrence_id),
          (SELECT count(*) FROM consignation_equipment x WHERE x.occurrence_id = ag.occurrence_id AND x.received IS NOT NULL)::numeric,
          NULL, NULL, NULL, NULL, ag.room_id,
@@ -694,8 +695,8 @@ LANGUAGE sql STABLE AS $$
   SELECT x.occurrence_id, NULL, x.occurrence_id, x.room_id, oa.article_id, NULL,
          x.quantity, x.quantity, NULL, NULL, x.owner,
          x.tender_id, NULL, NULL, x.agreement_id, NULL, NULL, x.offered_article_id,
-         x.quantity, NULL, 1::bigint,
-         (SELECT count(*) FROM consignation_equipment c WHERE c.occurrence_id = x.occurrence_id),
+         x.quantity, NULL, COALESCE(x.quantity, 0)::bigint,
+         COALESCE((SELECT sum(quantity) FROM consignation_equipment c WHERE c.occurrence_id = x.occurrence_id), 0)::bigint,
          (SELECT count(*) FROM article_individual i WHERE i.occurrence_id = x.occurrence_id),
          (SELECT count(*) FROM consignation_equipment c WHERE c.occurrence_id = x.occurrence_id AND c.received IS NOT NULL)::numeric,
          NULL, NULL, NULL, NULL, NULL, NULL, x.room_id,

@@ -108,6 +108,8 @@ namespace Galtenix.Tests
         /// agreement page's add (1204) takes the offered articles' tendered occurrences, the order page's add (1205)
         /// orders them, its individuals page makes one individual per ordered piece; the locked order's consignment
         /// page (the shell's consignment module) sets an article's equipment received through its status menu.
+        /// The agreement's and the order's 1283, the order row's double click and the addition order's 1151 show the
+        /// offered article's specification; the individuals delivered, the room's equipment list shows the row received.
         /// </summary>
         [Fact]
         public void PurchaseModuleTakesTheSuppliersFileOnToTheConsignment()
@@ -119,11 +121,12 @@ namespace Galtenix.Tests
             int nGroup = Insert(project, "INSERT INTO article_tender_structure (name, no) VALUES (?, 1) RETURNING level_id AS id", "Group " + unique);
             int nTender = Insert(project, "INSERT INTO tender (name, tender_no, project_id, tender_structure_id) VALUES (?, '1', 1, ?) RETURNING tender_id AS id", "Tender " + unique, nGroup);
             int nLevel = Insert(project, "INSERT INTO article_func_structure (name, no) VALUES (?, '953') RETURNING level_id AS id", "Level " + unique);
+            int nListType = Insert(project, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", "List " + unique);
             for (int i = 1; i <= 2; i++)
             {
                 int nArticle = Insert(project, "INSERT INTO article (level_id, name, price) VALUES (?, ?, 10) RETURNING article_id AS id", nLevel, "Article " + unique);
                 Insert(project, "INSERT INTO tender_article (article_id, tender_id, name, price) VALUES (?, ?, ?, 10) RETURNING id", nArticle, nTender, "Tender article " + unique);
-                int nOccurrence = Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, ?) RETURNING quantity_id AS id", nArticle, room.ID, i);
+                int nOccurrence = Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity, equipment_list_type_id) VALUES (?, ?, ?, ?) RETURNING quantity_id AS id", nArticle, room.ID, i, nListType);
                 Insert(project, "INSERT INTO tender_occurrence (occurrence_id, tender_id, room_id, quantity, quantity_option) VALUES (?, ?, ?, ?, 0) RETURNING id", nOccurrence, nTender, room.ID, i);
             }
             int nSupplier = Insert(project, "INSERT INTO supplier (name) VALUES (?) RETURNING supplier_id AS id", "Supplier " + unique);
@@ -132,6 +135,7 @@ namespace Galtenix.Tests
             try
             {
                 window.OnOpen();
+                window.Show();
                 window.OpenPurchaseWindow();
                 var view = (global::PurchaseViewWindow)window.GetModule("PURCHASE");
                 var tree = view.TreeWindow;
@@ -169,6 +173,15 @@ namespace Galtenix.Tests
                 offers.ListView.SelectItem(1);
                 T Shown<T>() => SWF.Application.OpenForms.Cast<SWF.Form>().ToArray().SelectMany(f => new[] { f }.Concat(AllControls(f))).Where(c => !c.IsDisposed)
                     .Select(c => VulcanVOGUIClasses.Functions.__WCGetControlByHandle((int)c.Handle)).OfType<T>().First();
+                // Issue 46 (1): fnOpen shows the offered article's specification window holding oArticle.
+                void ShowsSpecification(System.Action fnOpen, OfferedArticle oArticle)
+                {
+                    fnOpen();
+                    var spec = window.Form.MdiChildren.Select(FromSurface).OfType<Torvoza.Galtenix.OfferedArticleSpesificationWindow>().Single();
+                    Assert.Equal((true, oArticle.ID), (spec.Form.Visible, spec.Item.ID));
+                    spec.Form.Close();
+                }
+                Action<SWF.Control> doubleClick = c => typeof(SWF.Control).GetMethod("OnDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
                 // The row opened (1398): its price corrections' menu adds (1296) one of 5, the row's corrected price is 13.5.
                 ChooseFromListMenu(offers, 1398);
                 AnswerNextDialog("5");
@@ -186,12 +199,18 @@ namespace Galtenix.Tests
                 WhenDialogOpensTickAll();
                 ChooseFromListMenu(agreementPage, 1204);
                 Assert.Equal(2, agreementPage.Items.Count);
+                agreementPage.ListView.SelectItem(1);
+                ShowsSpecification(() => ChooseFromListMenu(agreementPage, 1283), ((AgreementOccurrenceAccumulated)agreementPage.GetSelectedDBRecord()).OfferedArticle);
                 ChooseFromTreeMenu(tree, agreement.StrId, 1141);
                 var order = tree.GetSelectedLevelItem();
                 var orderPage = (Torvoza.Galtenix.PurchaseArticleOccurrenceChooser.OrderAOWin)__Usual.ToObject(Assert.IsType<global::OrderOccurrenceSplitWindow>(view.TabWindow.OccurrenceSplitWindow).GetPaneClient(1));
                 WhenDialogOpensTickAll();
                 ChooseFromListMenu(orderPage, 1205);
                 Assert.Equal(2, orderPage.Items.Count);
+                orderPage.ListView.SelectItem(2);
+                var ordered = ((OrderOccurrenceAccumulated)orderPage.GetSelectedDBRecord()).OfferedArticle;
+                ShowsSpecification(() => ChooseFromListMenu(orderPage, 1283), ordered);
+                ShowsSpecification(() => doubleClick(orderPage.ListView.Surface), ordered);
                 // Each log (1142) lists its item's rows; the tender and the agreement were locked by the agreement and the order.
                 foreach (var logged in new[] { ("Tender" + nTender, "LANG_TENDER", "locked"), ("Offer" + nTender + "Supplier" + nSupplier, "LANG_OFFER", " "), (agreement.StrId, "LANG_AGREEMENT", "locked"), (order.StrId, "LANG_ORDER", " ") })
                 {
@@ -219,8 +238,10 @@ namespace Galtenix.Tests
                     foreach (var x in f.OwnedForms) x.Dispose();
                 });
                 Assert.Equal(3, ((OrderOccurrenceAccumulated)__Usual.ToObject(Assert.Single(addition.Items))).Quantity);
-                // The order locked (as its sending does), the shell's consignment entry (clicked as its click event: the
-                // shell is not shown) lists it; on its page the first article's equipment gets a status from its menu.
+                addition.ListView.SelectItem(1);
+                ShowsSpecification(() => ChooseFromListMenu(addition, 1151), ((OrderOccurrenceAccumulated)addition.GetSelectedDBRecord()).OfferedArticle);
+                // The order locked (as its sending does), the shell's consignment entry (clicked as its click event)
+                // lists it; on its page the first article's equipment gets a status from its menu.
                 Exec(project, "UPDATE tender_order SET locked=true WHERE order_id=?", order.ID);
                 var button = AllControls(window.Form).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_CONSIGNATION"));
                 typeof(SWF.Button).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
@@ -243,6 +264,22 @@ namespace Galtenix.Tests
                 menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text.StartsWith(cStatusItem)).PerformClick();
                 Assert.Equal(1, Insert(project, "SELECT quantity AS id FROM consignation_equipment WHERE status=?", "Delivered " + unique));
                 Assert.Equal("Delivered " + unique, ((ConsignationOrderEquipmentAccumulated)__Usual.ToObject(articles.Items[0])).CommonStatus);
+                // Issue 46 (2): the second article's two individuals delivered, the order's room row opens the room's
+                // equipment list (1076), where the occurrence is received (10) and read-only.
+                articles.ListView.SelectItem(1, false);
+                articles.ListView.SelectItem(2);
+                equipment.ListView.SelectAll();
+                equipment.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text.StartsWith(cStatusItem)).PerformClick();
+                Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(agreement.StrId)) && tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(order.StrId)));
+                orderPage = (Torvoza.Galtenix.PurchaseArticleOccurrenceChooser.OrderAOWin)__Usual.ToObject(view.TabWindow.OccurrenceSplitWindow.GetPaneClient(1));
+                orderPage.ListView.SelectItem(2);
+                var rooms = (global::OrderOIRWin)__Usual.ToObject(view.TabWindow.OccurrenceSplitWindow.GetPaneClient(2));
+                rooms.ListView.SelectItem(1);
+                ChooseFromListMenu(rooms, 1076);
+                var qlist = (global::OccurrenceListWindow)typeof(global::ArticleQuantityWindow).GetField("oItemsListWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Shown<global::RoomArticleQuantityWindow>());
+                var received = qlist.Items.Cast<__Usual>().Select(u => (RoomArticleOccurrence)__Usual.ToObject(u)).Single(o => o.Quantity == 2);
+                Assert.Equal((10, false), (received.StatusIndex, received.Editable));
             }
             finally
             {
@@ -258,6 +295,7 @@ namespace Galtenix.Tests
                     Exec(project, cSql, nTender);
                 Exec(project, "DELETE FROM supplier WHERE supplier_id=?", nSupplier);
                 Exec(project, "DELETE FROM article_func_structure WHERE level_id=?", nLevel);
+                Exec(project, "DELETE FROM equipment_list_type WHERE id=?", nListType);
                 Exec(project, "DELETE FROM article_tender_structure WHERE level_id=?", nGroup);
                 Exec(project, "DELETE FROM room WHERE id=?", room.ID);
                 Exec(project, "DELETE FROM room_function_structure WHERE id=?", room.Level);

@@ -26,6 +26,10 @@ namespace Torvoza.Galtenix
 			nTabDialogPane = 2;
 			if (oListWindow != null)
 				ListWindow = oListWindow;
+			// The tool bar's print (1090), which Load hides or shows and MenuCommand handles.
+			_ToolbarWithIcons oToolBar = new _ToolbarWithIcons(oProject, 4);
+			oToolBar.AppendItemAID(1090, new Resource_IDT_PRINTER(), null);
+			ToolBar = new __Usual(oToolBar);
 			DrawDynamicTabDialog();
 		}
 

@@ -279,7 +279,7 @@ namespace Galtenix.Tests
         /// <summary>
         /// C12 from the shown project window, through the existing equipment module's menu: add (1148) makes an item in
         /// its dialog (named, its article chosen, OK), the Excel import (1143) saves the rows of a sheet, open (1149) gives
-        /// the item the room that plans its article (the dialog's room button). The item loads again
+        /// the item the room that plans its article (the dialog's room button); a search lists the item by its name. The item loads again
         /// (ExistingArticle.LoadFromDB) with its room.
         /// </summary>
         [Fact]
@@ -326,6 +326,7 @@ namespace Galtenix.Tests
                 Assert.True(lImported);
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_existing_equipment WHERE article_name=? AND article_model='M1'", "Imported " + unique));
                 view.Search("Item " + unique);
+                Assert.Equal("Item " + unique, ((SWF.ListView)view.ListView.Surface).Items[0].Text);
                 view.ListView.SelectItem(1);
                 AnswerModal(() => ChooseFromListMenu(view, 1149), f =>
                 {

@@ -704,9 +704,9 @@ namespace Galtenix.Tests
         /// C19: in the TIDA module opened from the project window, the system tree's menu makes a classification under
         /// the tree's top item (1217: its number and name asked) and a system in it (1240); the quick search finds the
         /// system: the list shows it, and its menu's go to system (1229) selects it in the tree. With
-        /// tida-show-maintenance-routines on, the maintenance view (1301) adds a routine (1296), which opens in its tab window,
-        /// is named and saved there and listed again; its systems and components page connects it to the system (1296), the
-        /// system's page lists it and removes the link (1297).
+        /// tida-show-maintenance-routines on, the maintenance view (1301) adds a routine (1296), whose row a double click opens
+        /// in its tab window, where it is named and saved, and listed again; its systems and components page connects it to
+        /// the system (1296) and shows the system's name, the system's page shows the routine's name and removes the link (1297).
         /// </summary>
         [Fact]
         public void TdbViewWindowQuickSearchListsTheSystem()
@@ -745,7 +745,10 @@ namespace Galtenix.Tests
                 System.Action maintenance = () => ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(view.ToolBar)).Surface).Items.OfType<SWF.ToolStripButton>()
                     .Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_TIDA_MAINTENANCE")).PerformClick();
                 maintenance();
-                ChooseFromListMenu((global::up_sync.TdbMaintenanceView)FromSurface(window.Form.ActiveMdiChild), 1296);
+                var routineList = (global::up_sync.TdbMaintenanceView)FromSurface(window.Form.ActiveMdiChild);
+                ChooseFromListMenu(routineList, 1296);
+                // 1296 lists the new routine, selected; a double click on it opens it in its tab window.
+                typeof(SWF.Control).GetMethod("OnDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(routineList.ListView.Surface, new object[] { EventArgs.Empty });
                 var routine = (global::up_sync.TdbMaintenanceTabWindow)FromSurface(window.Form.ActiveMdiChild);
                 AllControls(((global::TdbMaintenanceDetailDialog)page(routine, "DETAIL")).Form).OfType<SWF.TextBox>().First().Text = "Routine " + number;
                 AllControls(routine.Form).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE")).PerformClick();
@@ -760,10 +763,12 @@ namespace Galtenix.Tests
                 });
                 ChooseFromListMenu((global::up_sync.TdbMaintenanceOccurrenceListWindow)page(routine, "OCCURRENCES"), 1296);
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tdb_maintenance_system WHERE maintenance_id=? AND system_id=?", listed.ID, system.ID));
+                Assert.Equal("Ventilation " + number, ((SWF.ListView)((global::up_sync.TdbMaintenanceOccurrenceListWindow)page(routine, "OCCURRENCES")).ListView.Surface).Items[0].SubItems[1].Text);
                 view.Search("Ventilation " + number);
                 list.ListView.SelectItem(1);
                 var routines = (global::up_sync.TdbMaintenanceOccurrenceInSysCompListWindow)page((Torvoza.Galtenix.DbItemTabWindow)__Usual.ToObject(view.GetPaneClient(3)), "MAINTENANCE");
                 Assert.Equal(listed.ID, ((global::TdbMaintenanceConnection)__Usual.ToObject(routines.Items.Cast<__Usual>().Single())).Maintenance.ID);
+                Assert.Equal("Routine " + number, ((SWF.ListView)routines.ListView.Surface).Items[0].Text);
                 routines.ListView.SelectItem(1);
                 VulcanVOGUIClasses.Functions.DialogAnswer = 6;
                 ChooseFromListMenu(routines, 1297);

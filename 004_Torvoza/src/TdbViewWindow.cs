@@ -110,8 +110,8 @@ public class TdbViewWindow : SplitWindowWithIfcPane
             oMenu.AppendItem(nAID);
         }
         oMenu.Add(Strings.GetLang("LANG_IFC_IMPORT"), new __Symbol("IMPORTSYSTEMSFROMIFC"), 2, true, 6);
-        // the maintenance routines (the tool bar's 1301 is not registered with a menu; the window's menu holds it)
-        if (oProject.IsShowMaintenanceRoutinesForTida)
+        // the maintenance routines, as the tool bar's button (1301 is not registered with a menu; the window's menu holds it)
+        if (((TdbManager)oProject.TdbManager).EnableDV && oProject.IsShowMaintenanceRoutinesForTida)
         {
             oMenu.AppendItem(MenuIdFileFolder);
         }

@@ -23,6 +23,12 @@ public class AbstractTdbListWindowWithBoldSystems : AbstractTdbListWindow
         return GetDBRecord(oLVI);
     }
 
+    /// <summary>The columns show the row's system or component.</summary>
+    protected override DBRecord _ColumnRecord(ListViewItem oLVI)
+    {
+        return __GetTdbItem(oLVI);
+    }
+
     protected override void _FillRow(ListViewItem oLVI, ListItemDesc oLID)
     {
         base._FillRow(oLVI, oLID);

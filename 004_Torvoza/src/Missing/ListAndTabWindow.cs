@@ -11,7 +11,7 @@ using Functions = VulcanRTFuncs.Functions;
 /// unless the caller fills it itself (third argument false). (oOwner, oProject, lFill)
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-public class ListAndTabWindow : DBRecordListWindow
+public class ListAndTabWindow : DBRecordListWindow2
 {
     protected SearchSingleLineEdit oSLE;
 

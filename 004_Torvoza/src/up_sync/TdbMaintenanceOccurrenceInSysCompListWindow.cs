@@ -22,6 +22,9 @@ namespace up_sync
         public TdbMaintenanceOccurrenceInSysCompListWindow(params Usual[] a) : base(a)
         {
             oListView.ContextMenu = new global::ContextMenu(new Array(new Usual[] { 1296, 1297 }), oProject, 6, 2);
+            // the routine of each connection row
+            AddAccessColumn(Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME"), new Vulcan.__Symbol("Maintenance"), new Vulcan.__Symbol("Name"), 250, "C", 1);
+            BuildListView();
         }
 
         public virtual void AddMenuCommand()

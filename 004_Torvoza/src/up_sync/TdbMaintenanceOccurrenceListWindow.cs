@@ -20,12 +20,16 @@ namespace up_sync
 	public class TdbMaintenanceOccurrenceListWindow : AbstractTdbListWindowWithBoldSystems
 	{
 		protected TdbMaintenance oMaitenance;
-		protected DBRecordListWindowCommon oMaitenanceListWindow;
+		protected DBRecordListWindow2 oMaitenanceListWindow;
 
 		/// <summary>(oOwner, oProject, oMaintenanceListWindow: the routines' list, told when a routine's connections change); the context menu adds (1296) and deletes (1297) connections, as MenuInit enables them.</summary>
 		public TdbMaintenanceOccurrenceListWindow(params Usual[] a) : base(a)
 		{
-			oMaitenanceListWindow = a.Length > 2 ? Usual.ToObject(a[2]) as DBRecordListWindowCommon : null;
+			oMaitenanceListWindow = a.Length > 2 ? Usual.ToObject(a[2]) as DBRecordListWindow2 : null;
+			// the linked systems and components (their rows resolved by __GetTdbItem)
+			AddSimpleColumnCON(Torvoza.Galtenix.Language.Language.GetLang("LANG_NUMBER"), new Symbol("Number"), 120);
+			AddSimpleColumnCON(Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME"), new Symbol("Name"), 250);
+			BuildListView();
 			oListView.ContextMenu = new global::ContextMenu(new Array(new Usual[] { 1296, 1297 }), oProject, 6, 2);
 		}
 

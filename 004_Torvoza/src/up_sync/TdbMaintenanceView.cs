@@ -103,7 +103,6 @@ namespace up_sync
             // Id 0 marks a new, unsaved routine.
             var oMaintenance = new TdbMaintenance(0, oProject);
 			base.Add(oMaintenance);
-            Properties(oMaintenance);
         }
 
         /// <summary>Opens the routine in its tab window (its details, its systems and components), which tells the list of its saves.</summary>

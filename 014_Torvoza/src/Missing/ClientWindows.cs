@@ -134,7 +134,7 @@ namespace Torvoza.Galtenix.Classes
         public virtual void BuildListView(params __Usual[] a)
         {
             oListView.DeleteAllColumns();
-            oListView.AddColumn(new ListViewColumn(new __Usual[] { 30, new HyperLabel(new __Usual[] { new __Symbol("NAME"), "" }) }));
+            oListView.AddColumn(new ListViewColumn(new __Usual[] { 30, new HyperLabel(new __Usual[] { new __Symbol("NAME"), Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME") }) }));
         }
 
         [ClipperCallingConvention(new string[] { })]
@@ -143,12 +143,25 @@ namespace Torvoza.Galtenix.Classes
             oListView.DeleteAllColumns();
         }
 
-        /// <summary>The row description of the item a[0]: its text (AsString) and the item.</summary>
-        [ClipperCallingConvention(new string[] { "oItem" })]
+        /// <summary>The row description of the item a[0]: its text (cDefaultName a[1]; else AsString) and the item.</summary>
+        [ClipperCallingConvention(new string[] { "oItem", "cDefaultName" })]
         public virtual __Usual GetListItemDesc(params __Usual[] a)
         {
             __Usual uItem = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
-            return new __Usual(new ListItemDesc(Functions.AsString(uItem), __Usual.ToObject(uItem)));
+            return new __Usual(new ListItemDesc(a != null && a.Length > 1 && !a[1].IsNil ? Functions.AsString(a[1]) : Functions.AsString(uItem), __Usual.ToObject(uItem)));
+        }
+
+        /// <summary>The default text of an item's row, GetListItemDesc's cDefaultName: the item as text.</summary>
+        protected virtual string _DefaultName(__Usual uItem)
+        {
+            return Functions.AsString(uItem);
+        }
+
+        /// <summary>The row description of oItem: GetListItemDesc(oItem, cDefaultName).</summary>
+        protected ListItemDesc _GetListItemDesc(object oItem)
+        {
+            __Usual uItem = oItem == null ? __Usual._NIL : new __Usual(oItem);
+            return __Usual.ToObject(GetListItemDesc(new __Usual[] { uItem, _DefaultName(uItem) })) as ListItemDesc;
         }
 
         /// <summary>Whether this window's previous/next steps to the row oLID of its list (NextPrevContainer asks it).</summary>
@@ -176,7 +189,7 @@ namespace Torvoza.Galtenix.Classes
 
         protected virtual int _AddRow(object oItem)
         {
-            ListItemDesc oLID = __Usual.ToObject(GetListItemDesc(new __Usual[] { new __Usual(oItem) })) as ListItemDesc;
+            ListItemDesc oLID = _GetListItemDesc(oItem);
             if (oLID == null)
                 return 0;
             ListViewItem oLVI = new ListViewItem();
@@ -212,7 +225,7 @@ namespace Torvoza.Galtenix.Classes
                 ListViewItem oLVI = __Usual.ToObject(oListView.GetItemAttributes(i)) as ListViewItem;
                 if (oLVI != null && oLVI.Selected)
                 {
-                    ListItemDesc oLID = __Usual.ToObject(GetListItemDesc(new __Usual[] { new __Usual(_ItemOf(oLVI)) })) as ListItemDesc;
+                    ListItemDesc oLID = _GetListItemDesc(_ItemOf(oLVI));
                     if (oLID != null)
                     {
                         _FillRow(oLVI, oLID);
@@ -234,7 +247,7 @@ namespace Torvoza.Galtenix.Classes
             for (int i = nCurrent + nStep; i >= 1 && i <= oListView.ItemCount; i += nStep)
             {
                 ListViewItem oLVI = __Usual.ToObject(oListView.GetItemAttributes(i)) as ListViewItem;
-                ListItemDesc oLID = __Usual.ToObject(GetListItemDesc(new __Usual[] { oLVI == null ? __Usual._NIL : new __Usual(_ItemOf(oLVI)) })) as ListItemDesc;
+                ListItemDesc oLID = _GetListItemDesc(oLVI == null ? null : _ItemOf(oLVI));
                 if (oLID == null || !oLID.IncludeItem(nType))
                     continue;
                 oLID.Index = i;

@@ -181,12 +181,25 @@ namespace Torvoza.Galtenix.Classes
             return 0;
         }
 
-        [ClipperCallingConvention(new string[] { "oRecord" })]
+        /// <summary>The row of the record a[0]: its text is cDefaultName a[1] (else the record's name).</summary>
+        [ClipperCallingConvention(new string[] { "oRecord", "cDefaultName" })]
         public override __Usual GetListItemDesc(params __Usual[] a)
         {
             object oItem = a != null && a.Length > 0 ? __Usual.ToObject(a[0]) : null;
             DBRecord oRecord = oItem as DBRecord;
-            return new __Usual(new DBRecordListItemDesc(oRecord == null ? Functions.AsString(a[0]) : oRecord.Name, oRecord));
+            return new __Usual(new DBRecordListItemDesc(a.Length > 1 && !a[1].IsNil ? Functions.AsString(a[1]) : _DefaultName(a[0]), oRecord));
+        }
+
+        /// <summary>A record's default row text is its name.</summary>
+        protected override string _DefaultName(__Usual uItem)
+        {
+            return __Usual.ToObject(uItem) is DBRecord oRecord ? oRecord.Name : base._DefaultName(uItem);
+        }
+
+        /// <summary>The record whose values the row's columns show: the row's record.</summary>
+        protected virtual DBRecord _ColumnRecord(ListViewItem oLVI)
+        {
+            return _ItemOf(oLVI) as DBRecord;
         }
 
         protected override void _FillRow(ListViewItem oLVI, ListItemDesc oLID)
@@ -202,7 +215,7 @@ namespace Torvoza.Galtenix.Classes
                 DBRecordListColumn oColumn = (DBRecordListColumn)__Usual.ToObject(uColumn);
                 if (!oColumn.IsIncluded)
                     continue;
-                __Usual uValue = GetColumnValue(oRecord, oColumn);
+                __Usual uValue = GetColumnValue(_ColumnRecord(oLVI), oColumn);
                 oLVI.SetValue(uValue, oColumn.NameSym);
                 oLVI.SetText(oColumn.FormatTextValue(uValue), oColumn.NameSym);
             }
@@ -271,7 +284,7 @@ namespace Torvoza.Galtenix.Classes
                     ListViewItem oLVI = __Usual.ToObject(oListView.GetItemAttributes(i)) as ListViewItem;
                     if (oLVI != null && ReferenceEquals(_ItemOf(oLVI), oItem))
                     {
-                        ListItemDesc oLID = __Usual.ToObject(GetListItemDesc(new __Usual[] { new __Usual(oItem) })) as ListItemDesc;
+                        ListItemDesc oLID = _GetListItemDesc(oItem);
                         if (oLID != null)
                         {
                             _FillRow(oLVI, oLID);
@@ -294,6 +307,12 @@ namespace Torvoza.Galtenix.Classes
             {
                 _UpdateItem(oItem, new __Symbol("UPDATE"));
             }
+        }
+
+        /// <summary>Lists oDBRecord and selects it.</summary>
+        public virtual void Add(DBRecord oDBRecord)
+        {
+            base.Add(new __Usual(oDBRecord));
         }
 
         [ClipperCallingConvention(new string[] { })]
@@ -394,12 +413,6 @@ public class DBRecordListWindow : Torvoza.Galtenix.Classes.DBRecordListWindowCom
     [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
     public DBRecordListWindow(params __Usual[] a) : base(a)
     {
-    }
-
-    /// <summary>Lists oDBRecord and selects it.</summary>
-    public virtual void Add(Torvoza.Galtenix.Classes.DBRecord oDBRecord)
-    {
-        base.Add(new __Usual(oDBRecord));
     }
 }
 

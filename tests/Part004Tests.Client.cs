@@ -59,6 +59,38 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
+        /// The chooser (DBItemChooseDialog) f answered as the user answers it: on its search tab cName typed into the search
+        /// field (Enter), its row picked in the list, OK.
+        /// </summary>
+        private static void ChooseInChooser(SWF.Form f, string cName)
+        {
+            var tabs = AllControls(f).OfType<SWF.TabControl>().Single();
+            tabs.SelectedTab = tabs.TabPages["SEARCH"];
+            var search = AllControls(tabs.SelectedTab).OfType<SWF.TextBox>().Single();
+            search.Text = cName;
+            typeof(SWF.Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(search, new object[] { new SWF.KeyEventArgs(SWF.Keys.Enter) });
+            AllControls(tabs.SelectedTab).OfType<SWF.ListView>().Single().Items.Cast<SWF.ListViewItem>().Single(i => i.SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Any(c => c.Text == cName)).Selected = true;
+            AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+        }
+
+        /// <summary>The tool bar button of the window's action nAID (its menu's caption) clicked.</summary>
+        private static void ClickToolBarItem(Vulcan.VO.Window w, int nAID)
+        {
+            w.Form.Controls.OfType<SWF.ToolStrip>().Where(t => !(t is SWF.MenuStrip)).SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.Text == ((Vulcan.VO.Menu)__Usual.ToObject(w.Menu)).HyperLabel(nAID).Caption).PerformClick();
+        }
+
+        /// <summary>The standard room module's equipment button opens list type cList's quantity window (its drop-down's item where the project has several).</summary>
+        private static void OpenTemplateEquipmentList(global::StandardRoomWindow module, string cList)
+        {
+            string cEquipment = Torvoza.Galtenix.Language.Language.GetLang("LANG_EQUIPMENT");
+            var button = module.Form.Controls.OfType<SWF.ToolStrip>().Where(t => !(t is SWF.MenuStrip)).SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.Text == cEquipment || i.Text == cEquipment + "...");
+            button.PerformClick();
+            if (button.Text == cEquipment + "...")
+                ((__Array)typeof(global::_DropDownToolBar).GetField("_aDropDownMenus", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(__Usual.ToObject(module.ToolBar))).Cast<__Usual>()
+                    .SelectMany(r => ((Vulcan.VO.Menu)__Usual.ToObject(((__Array)r).__GetElement(1))).Items.Cast<SWF.ToolStripItem>()).Single(i => i.Text.StartsWith(cList + "\t")).PerformClick();
+        }
+
+        /// <summary>
         /// C8 from the shown project window: a template added in the standard room module gets a requirement and a finish
         /// (its data sheet and surface treatment window) and equipment (its equipment list's new quantity, an article with a
         /// sub-article, which the list shows with its sub-articles); the room list's
@@ -114,15 +146,10 @@ namespace Galtenix.Tests
                 var finishes = (global::SurfaceTreatmentWindow)FromSurface(window.Form.ActiveMdiChild);
                 fnOak(finishes).Value = "Oak " + unique;
                 Assert.True(finishes.Save());
-                module.OpenRoomArticleQuantityWindow(oListType);
+                OpenTemplateEquipmentList(module, oListType.Name);
                 var quantities = (GalteNix.AbstractRoomArticleQuantityWindow)FromSurface(window.Form.ActiveMdiChild);
-                AnswerModal(() => quantities.ArticleQuantityMenuNewQuantity(), f =>
-                {
-                    var dialog = (global::DBItemChooseDialog)FromSurface(f);
-                    typeof(global::DBItemChooseDialog).GetField("aChoosenItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(dialog, new __Array(new __Usual[] { new __Usual(article) }));
-                    dialog.EndDialog(1);
-                });
-                Assert.True(quantities.Save());
+                AnswerModal(() => ClickToolBarItem(quantities, 1077), f => ChooseInChooser(f, article.Name));
+                ClickToolBarItem(quantities, 1262);
                 // saved, the equipment window reloads the template's row; reopened, its data sheet and finishes show their values
                 Assert.Single(AllControls(window.Form.ActiveMdiChild).OfType<SWF.ListView>().Single().Items);
                 // with its sub-articles shown, the window lists the article's sub-article too
@@ -182,13 +209,8 @@ namespace Galtenix.Tests
                     else if (nAdd == 1181)
                         fnOak((global::SurfaceTreatmentWindow)pane).Value = "Oak " + unique;
                     else
-                        AnswerModal(() => ((GalteNix.AbstractRoomArticleQuantityWindow)pane).ArticleQuantityMenuNewQuantity(), f =>
-                        {
-                            var dialog = (global::DBItemChooseDialog)FromSurface(f);
-                            typeof(global::DBItemChooseDialog).GetField("aChoosenItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(dialog, new __Array(new __Usual[] { new __Usual(article) }));
-                            dialog.EndDialog(1);
-                        });
-                    Assert.True((bool)VulcanRTFuncs.Functions.Send(new __Usual(pane), new __Symbol("SAVE")));
+                        AnswerModal(() => ClickToolBarItem((Vulcan.VO.Window)pane, 1077), f => ChooseInChooser(f, article.Name));
+                    ClickToolBarItem((Vulcan.VO.Window)pane, nAdd == 1137 ? 1262 : 1053);
                     string cTable = nAdd == 1128 ? "rfp_data_std_room WHERE room=? AND text_data=?" : nAdd == 1181 ? "room_surface_treatment_data_std_room WHERE room=? AND text_data=?" : "article_std_room_quantity WHERE room_id=? AND article_id=?";
                     Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM " + cTable, added.ID, nAdd == 1128 ? new __Usual("Need " + unique) : nAdd == 1181 ? new __Usual("Oak " + unique) : new __Usual(article.ID)));
                 }
@@ -307,11 +329,7 @@ namespace Galtenix.Tests
                 AnswerModal(() => ChooseFromListMenu(view, 1149), f =>
                 {
                     f.OwnedForms.SelectMany(AllControls).OfType<SWF.TextBox>().First().Text = "Item " + unique;
-                    AnswerModal(() => f.OwnedForms.SelectMany(AllControls).OfType<SWF.Button>().First(b => b.Text == "...").PerformClick(), f2 =>
-                    {
-                        typeof(global::DBItemChooseDialog).GetField("aChoosenItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(FromSurface(f2), new __Array(new __Usual[] { new __Usual(article) }));
-                        ((global::DBItemChooseDialog)FromSurface(f2)).EndDialog(1);
-                    });
+                    AnswerModal(() => f.OwnedForms.SelectMany(AllControls).OfType<SWF.Button>().First(b => b.Text == "...").PerformClick(), f2 => ChooseInChooser(f2, article.Name));
                     fnOK(f).PerformClick();
                 });
                 int nId = Count(project, "SELECT id AS n FROM article_existing_equipment WHERE article_name=? AND article_id=?", "Item " + unique, article.ID);

@@ -212,7 +212,7 @@ namespace Galtenix.Tests
                 AnswerModal(() => ChooseFromListMenu(addition, 1206), f =>
                 {
                     var dlg = (Torvoza.Galtenix.NewPurchaseOccurrenceDialog)FromSurface(f);
-                    AnswerModal(() => dlg.ChooseRoom(), r => { var c = (DBItemChooseDialog)FromSurface(r); typeof(DBItemChooseDialog).GetField("aChoosenItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(c, new __Array { new __Usual(room) }); c.EndDialog(1); });
+                    AnswerModal(() => dlg.ChooseRoom(), r => ChooseInChooser(r, room.Name));
                     AnswerModal(() => dlg.ChooseOfferedArticle(), o => { o.OwnedForms.SelectMany(AllControls).OfType<SWF.ListView>().Single().Items[0].Selected = true; ((OfferedArticleChooseDialog)FromSurface(o)).OK(); });
                     AllControls(f).OfType<SWF.TextBox>().Last().Text = "3";
                     dlg.Ok();

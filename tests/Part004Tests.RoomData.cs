@@ -196,13 +196,8 @@ namespace Galtenix.Tests
                 bar.Single(i => i.Text.EndsWith("...")).PerformClick();
                 var aDropDowns = (__Array)typeof(global::_DropDownToolBar).GetField("_aDropDownMenus", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(__Usual.ToObject(quantities.ToolBar));
                 bar = bar.Concat(aDropDowns.Cast<__Usual>().SelectMany(r => ((Vulcan.VO.Menu)__Usual.ToObject(((__Array)r).__GetElement(1))).Items.Cast<System.Windows.Forms.ToolStripItem>())).ToList();
-                // Runs fnClick; its chooser dialog is answered with oChosen. choose: the tool bar's nAID.
-                Action<System.Action, DBItem> run = (fnClick, oChosen) => AnswerModal(fnClick, f =>
-                {
-                    var dialog = (global::DBItemChooseDialog)FromSurface(f);
-                    typeof(global::DBItemChooseDialog).GetField("aChoosenItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(dialog, new __Array(new __Usual[] { new __Usual(oChosen) }));
-                    dialog.EndDialog(1);
-                });
+                // Runs fnClick; its chooser dialog is answered with oChosen's row. choose: the tool bar's nAID.
+                Action<System.Action, DBItem> run = (fnClick, oChosen) => AnswerModal(fnClick, f => ChooseInChooser(f, oChosen is Room ? ((Room)oChosen).Name : ((Article)oChosen).Name));
                 Action<int, DBItem> choose = (nAID, oChosen) => run(() => bar.First(i => i.Text == ((Vulcan.VO.Menu)__Usual.ToObject(quantities.Menu)).HyperLabel(nAID).Caption).PerformClick(), oChosen);
                 choose(1077, added);
                 Assert.True(quantities.Save());

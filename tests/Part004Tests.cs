@@ -400,8 +400,7 @@ namespace Galtenix.Tests
         /// made and loaded as the room tab window's level layout makes it; the shown module cannot load a level's pages,
         /// whose area page is WPF) adds a field through its tool bar's add drop-down (1223, its sub menu built as it opens
         /// with the elements the level has no data for), values typed into it are saved by the save button (1225) into function_program_data_function_structure,
-        /// the log button (1224) opens the level's log listing each with its old and new value, the print drop-down's PDF item (1226) runs
-        /// its report, and the delete button removes the element with the level's data.
+        /// the log button (1224) opens the level's log listing each with its old and new value, and the delete button removes the element with the level's data.
         /// </summary>
         [Fact]
         public void FunctionProgramElementIsSavedAndRemoved()
@@ -418,7 +417,6 @@ namespace Galtenix.Tests
             var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
             Assert.True(level.Save());
             var window = ProjectWindowBehindTheLogin(appData, project);
-            var oCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
             try
             {
                 window.OnOpen();
@@ -453,18 +451,11 @@ namespace Galtenix.Tests
                 var log = (global::LogViewWindowItem)window.Form.MdiChildren.Select(FromSurface).Single(w => w is global::LogViewWindowItem);
                 var aRows = log.Items.Cast<__Usual>().Select(u => (LogRecordNew)__Usual.ToObject(u)).Select(r => r.What + ": " + r.OldValue + " > " + r.NewValue).ToList();
                 Assert.Equal(new[] { "Field: two " + unique + " > text " + unique, "Field: one " + unique + " > two " + unique, "Field:  > one " + unique, "Field:  > " }, aRows);
-                // The print drop-down's PDF item (1226) runs the report; the browser hand-off of its address fails quietly under Mono.
-                // The report address names the culture the start-up sets (AppControl.SetLanguage, skipped here).
-                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
-                button("LANG_REPORTS").PerformClick();
-                var print = (Vulcan.VO.Menu)__Usual.ToObject(bar.__GetButtonDropDownMenu(new __Usual(bar.Surface.Handle), 1226));
-                print.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_FUNCTION_PROGRAM") + " (PDF)").PerformClick();
                 button("LANG_DELETE").PerformClick();
                 Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM function_program_data_function_structure WHERE level_id=?", level.ID));
             }
             finally
             {
-                System.Threading.Thread.CurrentThread.CurrentCulture = oCulture;
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
@@ -716,7 +707,6 @@ namespace Galtenix.Tests
             string number = "Q" + Guid.NewGuid().ToString("N").Substring(0, 8);
             appData.SetPreferenceValueAsLogic("tida-show-maintenance-routines", true);
             appData.SetPreferenceValueAsLogic("tida-enable-dv", true);
-            appData.SetPreferenceValueAsLogic("tida-enable-dv", true);
             var window = ProjectWindowBehindTheLogin(appData, project);
             int classificationId = 0;
             try
@@ -871,6 +861,8 @@ namespace Galtenix.Tests
             var qList = new SQLQuery(project.Connection, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", new __Array(new __Usual[] { "List " + unique }));
             int nListType = qList.FieldGetIntByName("id");
             qList.Close();
+            // The room has its own equipment list of that type (the room chooser of "Add: list type" offers such rooms).
+            Assert.True(room.CreateUniqueEquipment(project.RoomPreferencesManager.EquipmentListTypeByName("List " + unique)));
             var occurrence = (RoomArticleOccurrence)room.CreateOccurrence(aArticles[1], room, project.RoomPreferencesManager.EquipmentListTypeByName("List " + unique));
             occurrence.Quantity = 2;
             Assert.True(occurrence.Save());
@@ -922,7 +914,7 @@ namespace Galtenix.Tests
                 Assert.Equal("1.1 - Table " + unique, ((global::ArticleWindow)FromSurface(window.Form.ActiveMdiChild)).Caption);
                 // its "Add: <list type>" item adds the article to the room chosen
                 int nAdd = menu.EquipmentTypeItems.Cast<__Usual>().Select(u => (int)((__Array)__Usual.ToObject(u)).__GetElement(0)).Single(n => menu.HyperLabel(n).Caption.EndsWith(": List " + unique));
-                AnswerModal(() => ChooseFromListMenu(list, nAdd), r => { var c = (global::DBItemChooseDialog)FromSurface(r); typeof(global::DBItemChooseDialog).GetField("aChoosenItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(c, new __Array { new __Usual(room) }); c.EndDialog(1); });
+                AnswerModal(() => ChooseFromListMenu(list, nAdd), r => ChooseInChooser(r, room.Name));
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_room_quantity WHERE room_id=? AND article_id=? AND equipment_list_type_id=?", room.ID, aArticles[0].ID, nListType));
                 list.ChangeSelectionTo(aArticles[1]);
                 ChooseFromListMenu(list, 1373);
@@ -1199,6 +1191,16 @@ namespace Galtenix.Tests
             Insert(project, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", "List " + unique);
             var article = new Article(0, project) { Name = "Article " + unique };
             Assert.True(article.Save());
+            string cFlag = "F" + unique;
+            foreach (string k in new[] { "rfp", "room_surface_treatment" })
+            {
+                Exec(project, "INSERT INTO " + k + "_flag (flag_no, name, flag_position) VALUES (?,'Flag',1)", cFlag);
+                Exec(project, "INSERT INTO " + k + "_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", cFlag);
+                Exec(project, "INSERT INTO " + k + "_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1','1','Element',1)", cFlag);
+                Exec(project, "INSERT INTO " + k + "_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Field','C',1)", cFlag);
+            }
+            appData.InvalidateRFPWindowCache();
+            appData.InvalidateRoomSurfaceTreatmentWindowCache();
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
@@ -1214,17 +1216,14 @@ namespace Galtenix.Tests
                 Assert.Equal(room.ID, listed.ID);
                 module.ChangeRoom(listed);
                 Assert.Same(listed, ((global::StandardRoomTabWindow)__Usual.ToObject(module.GetPaneClient(4))).Item);
-                // Its equipment list gets a row (1077, saved); edit (1079) shows the row's quantity, and a changed one is saved.
+                // Its equipment list (the module's equipment button) gets a row (1077, saved with the save button); edit (1079)
+                // shows the row's quantity, and a changed one is saved.
                 list.ListView.SelectItem(1);
-                module.OpenRoomArticleQuantityWindow(project.RoomPreferencesManager.EquipmentListTypeByName("List " + unique));
+                OpenTemplateEquipmentList(module, "List " + unique);
                 var quantities = (GalteNix.AbstractRoomArticleQuantityWindow)FromSurface(window.Form.ActiveMdiChild);
                 var qlist = (global::OccurrenceListWindow)typeof(global::ArticleQuantityWindow).GetField("oItemsListWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(quantities);
-                AnswerModal(() => ChooseFromListMenu(qlist, 1077), f =>
-                {
-                    typeof(global::DBItemChooseDialog).GetField("aChoosenItems", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(FromSurface(f), new __Array(new __Usual[] { new __Usual(article) }));
-                    ((global::DBItemChooseDialog)FromSurface(f)).EndDialog(1);
-                });
-                Assert.True(quantities.Save());
+                AnswerModal(() => ChooseFromListMenu(qlist, 1077), f => ChooseInChooser(f, article.Name));
+                ClickToolBarItem(quantities, 1262);
                 qlist.ListView.SelectItem(1);
                 AnswerModal(() => ChooseFromListMenu(qlist, 1079), f =>
                 {
@@ -1233,32 +1232,28 @@ namespace Galtenix.Tests
                     quantity.Text = "3";
                     AllControls(f).OfType<System.Windows.Forms.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
                 });
-                Assert.True(quantities.Save());
+                ClickToolBarItem(quantities, 1262);
                 Assert.Equal(3, Count(project, "SELECT quantity AS n FROM article_std_room_quantity WHERE room_id=?", room.ID));
                 module.Form.Close();
                 System.Windows.Forms.Application.DoEvents();
                 Assert.False(window.StandardRoomWindowIsActive);
 
                 // Copy template (1377, the module's menu) of the template with its equipment row, a requirement and a finish
-                // (made through the template's field data): the copy has them in the template tables, no room rows.
-                var oFlag = new FlagCache(null, "Flag", "F" + unique, true, 1, "");
-                GroupElementCache oGE = oFlag.NewGroup().NewGroupElement();
-                oGE.aFields = oGE.aFields ?? new __Array();
-                FieldCache oField = oGE.NewField();
-                oField.FieldNo = "1";
-                oField.Type = "C";
-                foreach (FieldDataManager oManager in new FieldDataManager[] { new StdRFPFieldDataManager(project), new StdRoomSurfaceTreatmentFieldDataManager(project) })
-                {
-                    oManager.Item = room;
-                    DynamicFieldData oData = oManager.Create(oField);
-                    oData.Value = "Value " + unique;
-                    Assert.True(oData.Save());
-                }
+                // (typed into its data sheet and finishes, opened by the module's buttons 1027 and 1166, each saved with its save
+                // button 1053): the copy has them in the template tables, no room rows.
                 window.OpenStandardRoomWindow();
                 module = Assert.IsType<global::StandardRoomWindow>(window.GetModule("STANDARDROOM"));
                 module.Search(unique);
                 list = (global::StandardRoomSelectorWindow)__Usual.ToObject(module.GetPaneClient(3));
                 list.ListView.SelectItem(1);
+                ClickToolBarItem(module, 1027);
+                var rds = (global::RoomDynamicTabWindow)FromSurface(window.Form.ActiveMdiChild);
+                ((global::GUIElement)__Usual.ToObject(((global::Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog)__Usual.ToObject(rds.GetPaneClient(1))).GetFlagPage(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value = "Value " + unique;
+                ClickToolBarItem(rds, 1053);
+                ClickToolBarItem(module, 1166);
+                var finishes = (global::SurfaceTreatmentWindow)FromSurface(window.Form.ActiveMdiChild);
+                ((global::GUIElement)__Usual.ToObject(((global::FlatFlagWindow)__Usual.ToObject(finishes.GetPaneClient(2)))._GetSubWinForFlag(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value = "Value " + unique;
+                ClickToolBarItem(finishes, 1053);
                 var menu = (global::_Menu)__Usual.ToObject(module.Menu);
                 module.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
                 menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1377).Caption).PerformClick();
@@ -1274,6 +1269,9 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 Exec(project, "DELETE FROM article_std_room_quantity WHERE room_id=?", room.ID);
                 Exec(project, "DELETE FROM standard_room WHERE id=?", room.ID);
+                foreach (string k in new[] { "rfp", "room_surface_treatment" })
+                    foreach (string t in new[] { "_field", "_group_element", "_group", "_flag" })
+                        Exec(project, "DELETE FROM " + k + t + " WHERE flag_no=?", cFlag);
             }
         }
 

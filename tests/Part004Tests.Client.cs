@@ -100,6 +100,13 @@ namespace Galtenix.Tests
                 window.Show();
                 window.OnOpen();
                 var oListType = project.RoomPreferencesManager.EquipmentListTypeByName("List " + unique);
+                // Issue 45 (2): the equipment template window opens as the first window after the login.
+                Func<string, global::TemplateWindow> fnTemplates = cWhat =>
+                {
+                    window.Form.Controls.OfType<SWF.FlowLayoutPanel>().Single().Controls.OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_TEMPLATES") + " - " + cWhat).PerformClick();
+                    return (global::TemplateWindow)FromSurface(window.Form.ActiveMdiChild);
+                };
+                Assert.IsType<ixlaVik.EquipmentTemplateWindow>(fnTemplates(oListType.Name)).Form.Close();
                 window.OpenStandardRoomWindow();
                 var module = (global::StandardRoomWindow)window.GetModule("STANDARDROOM");
                 module.AddStandardRoom();
@@ -192,6 +199,34 @@ namespace Galtenix.Tests
                     string cTable = nAdd == 1128 ? "rfp_data_std_room WHERE room=? AND text_data=?" : nAdd == 1181 ? "room_surface_treatment_data_std_room WHERE room=? AND text_data=?" : "article_std_room_quantity WHERE room_id=? AND article_id=?";
                     Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM " + cTable, added.ID, nAdd == 1128 ? new __Usual("Need " + unique) : nAdd == 1181 ? new __Usual("Oak " + unique) : new __Usual(article.ID)));
                 }
+                // Issue 45 (1): reopened, each template window lists the templates saved before it opens.
+                foreach (string[] kind in new[] { new[] { "RFPTEMPLATES", cRfp, "R" }, new[] { "RSTTEMPLATES", Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_SURFACE_TREATMENT"), "S" }, new[] { "EQUIPMENTTEMPLATES" + oListType.Id, oListType.Name, "E" } })
+                {
+                    window.GetModule(kind[0]).Form.Close();
+                    var reopened = (global::TemplateSelectorWindow)__Usual.ToObject(fnTemplates(kind[1]).GetPaneClient(1));
+                    Assert.Equal(Count(project, "SELECT count(*) AS n FROM standard_room WHERE template_type=? AND (template_type<>'E' OR equipment_list_type_id=?)", kind[2], oListType.Id), ((SWF.ListView)reopened.ListView.Surface).Items.Count);
+                }
+                // Issue 45 (3): the equipment template list's menu renames a template (1163: code and name), offers its copy
+                // (1383: CopyTemplate tells a failed copy in WPF message boxes, so under Mono it stops at PresentationFramework),
+                // shows its dependent rooms (1126) and deletes it (1138).
+                var eqTemplates = (global::TemplateWindow)FromSurface(window.Form.ActiveMdiChild);
+                var eqList = (global::TemplateSelectorWindow)__Usual.ToObject(eqTemplates.GetPaneClient(1));
+                var eqRows = ((SWF.ListView)eqList.ListView.Surface).Items;
+                eqRows[0].Selected = true;
+                var eqTemplate = (StandardRoom)eqList.GetSelectedDBRecord();
+                AnswerNextDialog("X" + unique, "Renamed " + unique);
+                ChooseFromListMenu(eqList, 1163);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM standard_room WHERE id=? AND room_func_no=? AND name=?", eqTemplate.ID, "X" + unique, "Renamed " + unique));
+                Assert.Contains("PresentationFramework", Assert.Throws<System.IO.FileNotFoundException>(() => ChooseFromListMenu(eqList, 1383)).Message);
+                ChooseFromListMenu(eqList, 1126);
+                var eqDependents = (global::DependentEquipmentListWindow)FromSurface(window.Form.ActiveMdiChild);
+                Assert.EndsWith("X" + unique + " - Renamed " + unique, eqDependents.Caption);
+                Assert.Equal(Count(project, "SELECT count(*) AS n FROM room_equipment_type WHERE standard_room_id=?", eqTemplate.ID), eqDependents.Items.Cast<__Usual>().Count());
+                eqDependents.Form.Close();
+                eqRows.Cast<SWF.ListViewItem>().Single(i => i.Text == "X" + unique).Selected = true;
+                ChooseFromListMenu(eqList, 1138);
+                Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM standard_room WHERE id=?", eqTemplate.ID));
+                Assert.Empty(eqRows);
             }
             finally
             {

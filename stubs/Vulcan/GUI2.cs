@@ -1158,13 +1158,14 @@ namespace Vulcan.VO
         public virtual bool PressItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID) as SWF.ToolStripButton; if (b != null) b.Checked = true; return b != null; }
         public virtual bool UnPressItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID) as SWF.ToolStripButton; if (b != null) b.Checked = false; return b != null; }
         public virtual bool UnClickItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID) as SWF.ToolStripButton; if (b != null) b.Checked = false; return b != null; }
-        /// <summary>The tool bar's area in its owner's canvas (VO coordinates).</summary>
+        /// <summary>The owner's client area left under the tool bar (VO coordinates: from its bottom left); empty without an owner.</summary>
         public virtual BoundingBox ClientArea
         {
             get
             {
-                int ph = __Surface.Parent == null ? __Surface.Height : __Surface.Parent.ClientSize.Height;
-                return new BoundingBox(new Point(__Surface.Left, ph - __Surface.Bottom), new Dimension(__Surface.Width, __Surface.Height));
+                SWF.Control p = __Surface.Parent;
+                if (p == null) return new BoundingBox(new Point(0, 0), new Dimension(0, 0));
+                return new BoundingBox(new Point(0, 0), new Dimension(p.ClientSize.Width, p.ClientSize.Height - __Surface.Bottom));
             }
         }
         public virtual bool HideItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Visible = false; return b != null; }

@@ -190,6 +190,19 @@ namespace Torvoza.Galtenix.Classes
             // RoomSurfaceTreatmentTemplateSelectorWindow: the one item their MenuInit enables without a selection, as 1137)
             new object[] { 1128, 2, 2, "AddMenuCommand", "LANG_ADD" },
             new object[] { 1181, 2, 5, "AddMenuCommand", "LANG_ADD" },
+            // the template lists' items their MenuInit enables on a selection (data sheet, finishes, equipment
+            // (EquipmentTemplateSelectorWindow)): delete (the id after add), copy (138x), edit (TemplateWindow.Edit: code
+            // and name), the template's dependent rooms (1126, the template windows' OpenDependentRooms)
+            new object[] { 1129, 2, 2, "Delete", "LANG_DELETE" },
+            new object[] { 1384, 2, 2, "CopyRDSTemplate", "LANG_COPY_TEMPLATE" },
+            new object[] { 1164, 2, 2, "Edit", "LANG_EDIT" },
+            new object[] { 1182, 2, 5, "Delete", "LANG_DELETE" },
+            new object[] { 1382, 2, 5, "CopyCoveringTemplate", "LANG_COPY_TEMPLATE" },
+            new object[] { 1183, 2, 5, "Edit", "LANG_EDIT" },
+            new object[] { 1138, 2, 0, "Delete", "LANG_DELETE" },
+            new object[] { 1383, 2, 0, "CopyEquipmentTemplate", "LANG_COPY_TEMPLATE" },
+            new object[] { 1163, 2, 0, "Edit", "LANG_EDIT" },
+            new object[] { 1126, 3, 0, "OpenDependentRooms", "LANG_ROOMS" },
             // print (the windows' PrintReport; the tool bars' print button opens its report drop-down), the RFP's derived values (RFPWindow)
             new object[] { 1090, 3, 0, "PrintReport", "LANG_REPORTS" },
             new object[] { 1379, 3, 2, "EditDerivedData", "LANG_DERIVED_VALUES" },

@@ -126,6 +126,8 @@ namespace ixlaVik
         {
             // The list's menu holds the ids its MenuInit enables (1128 add), as the equipment template list's does.
             this.ListView.ContextMenu = new global::ContextMenu(new __Array(new __Usual[] { 1128, 1129, 1384, 1164, 1126 }), oProject, 2, 0);
+            // Lists the templates, as the equipment template list's constructor does.
+            this.RefreshListView();
         }
 
         // Methods
@@ -435,6 +437,7 @@ namespace ixlaVik
         {
             // The list's menu holds the ids its MenuInit enables (1181 add).
             this.ListView.ContextMenu = new global::ContextMenu(new __Array(new __Usual[] { 1181, 1182, 1382, 1183, 1126 }), oProject, 5, 0);
+            this.RefreshListView();
         }
 
         // Methods

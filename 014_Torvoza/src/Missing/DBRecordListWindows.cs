@@ -63,7 +63,7 @@ namespace Torvoza.Galtenix.Classes
     /// A list of DBRecords with columns: AddSimpleColumn (a variable of the record),
     /// AddAccessColumn (a variable of an object the record holds), AddMethodColumn (a method of the
     /// record with a parameter) or AddColumn; BuildListView makes the list view's columns of the
-    /// included ones and lists the records. Double click / Properties open the selected record
+    /// included ones (a window lists its records with RefreshListView). Double click / Properties open the selected record
     /// (DoOpen → Properties), Delete deletes the selected records.
     /// </summary>
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]

@@ -370,7 +370,11 @@ namespace Vulcan.VO
                     oPanes.RowCount = _rows;
                     oPanes.RowStyles.Add(new SWF.RowStyle(SWF.SizeType.Percent, 100));
                 }
-                oPanes.Controls.Add(new SWF.Panel { Dock = SWF.DockStyle.Fill, Margin = SWF.Padding.Empty }, i % _cols, i / _cols);
+                SWF.Panel oPane = new SWF.Panel { Dock = SWF.DockStyle.Fill, Margin = SWF.Padding.Empty };
+                // The client fills its pane; in a pane the others leave no room (VO lays panes out past the canvas,
+                // out of sight) it keeps its last size, clipped: Mono maps and unmaps a form of no size over and over.
+                oPane.Resize += (s, e) => { if (oPane.ClientSize.Width > 0 && oPane.ClientSize.Height > 0) foreach (SWF.Control c in oPane.Controls) c.Bounds = oPane.ClientRectangle; };
+                oPanes.Controls.Add(oPane, i % _cols, i / _cols);
             }
             return (SWF.Panel)oPanes.GetControlFromPosition((n - 1) % _cols, (n - 1) / _cols);
         }
@@ -381,7 +385,7 @@ namespace Vulcan.VO
             p.Controls.Clear();
             _clients[n - 1] = oWindow;
             Window w = __Usual.ToObject(oWindow) as Window;
-            if (w != null) { w.Form.TopLevel = false; w.Form.FormBorderStyle = SWF.FormBorderStyle.None; w.Form.Dock = SWF.DockStyle.Fill; p.Controls.Add(w.Form); w.Form.Show(); }
+            if (w != null) { w.Form.TopLevel = false; w.Form.FormBorderStyle = SWF.FormBorderStyle.None; p.Controls.Add(w.Form); if (p.ClientSize.Width > 0 && p.ClientSize.Height > 0) w.Form.Bounds = p.ClientRectangle; w.Form.Show(); }
             return true;
         }
         /// <summary>Lays the panes out again (VO does it when the tool bar's height changes).</summary>

@@ -105,7 +105,7 @@ namespace Galtenix.Tests
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8), cFlag = "T" + unique;
             AppData appData;
             Project project = OpenProject("1", out appData);
-            Room room = NewRoom(project, unique);
+            Room room = NewRoom(project, unique), other = NewRoom(project, unique + "b");
             foreach (string k in new[] { "rfp", "room_surface_treatment" })
             {
                 Exec(project, "INSERT INTO " + k + "_flag (flag_no, name, flag_position) VALUES (?,'Flag',1)", cFlag);
@@ -240,10 +240,19 @@ namespace Galtenix.Tests
                 ChooseFromListMenu(eqList, 1163);
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM standard_room WHERE id=? AND room_func_no=? AND name=?", eqTemplate.ID, "X" + unique, "Renamed " + unique));
                 Assert.Contains("PresentationFramework", Assert.Throws<System.IO.FileNotFoundException>(() => ChooseFromListMenu(eqList, 1383)).Message);
+                // another room takes the template through the list type's "Create standard", whose chooser offers the templates
+                list.Search(unique + "b");
+                list.ListView.SelectItem(1);
+                WhenDialogOpens(f =>
+                {
+                    AllControls(f).OfType<SWF.ListView>().Single().Items.Cast<SWF.ListViewItem>().Single(r => r.SubItems[2].Text == eqTemplate.ID.ToString()).Selected = true;
+                    AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
+                fnItem(oListType.Name, 1).PerformClick();
                 ChooseFromListMenu(eqList, 1126);
                 var eqDependents = (global::DependentEquipmentListWindow)FromSurface(window.Form.ActiveMdiChild);
                 Assert.EndsWith("X" + unique + " - Renamed " + unique, eqDependents.Caption);
-                Assert.Equal(Count(project, "SELECT count(*) AS n FROM room_equipment_type WHERE standard_room_id=?", eqTemplate.ID), eqDependents.Items.Cast<__Usual>().Count());
+                Assert.Equal(other.ID, ((Room)__Usual.ToObject(eqDependents.Items.Cast<__Usual>().Single())).ID);
                 eqDependents.Form.Close();
                 eqRows.Cast<SWF.ListViewItem>().Single(i => i.Text == "X" + unique).Selected = true;
                 ChooseFromListMenu(eqList, 1138);

@@ -21,7 +21,8 @@ namespace Torvoza.Galtenix
 				oDetailWindow = new OfferedArticleSpesificationDetailNoPriceWindow(new __Usual(this), new __Usual(oProject));
 			else
 				oDetailWindow = new OfferedArticleSpesificationDetailWindow(new __Usual(this), new __Usual(oProject));
-			Layout = new Dimension(new __Usual[] { 2, 1 });
+			// The details above (their Resize gives pane 1 the canvas width and 150 high), the tabs below.
+			Layout = new Dimension(new __Usual[] { 1, 2 });
 			SetPaneClient(oDetailWindow, 1);
 			nTabDialogPane = 2;
 			if (oListWindow != null)

@@ -105,7 +105,7 @@ namespace Galtenix.Tests
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8), cFlag = "T" + unique;
             AppData appData;
             Project project = OpenProject("1", out appData);
-            Room room = NewRoom(project, unique), other = NewRoom(project, unique + "b");
+            Room room = NewRoom(project, unique), other = NewRoom(project, Guid.NewGuid().ToString("N").Substring(0, 8));
             foreach (string k in new[] { "rfp", "room_surface_treatment" })
             {
                 Exec(project, "INSERT INTO " + k + "_flag (flag_no, name, flag_position) VALUES (?,'Flag',1)", cFlag);
@@ -241,7 +241,7 @@ namespace Galtenix.Tests
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM standard_room WHERE id=? AND room_func_no=? AND name=?", eqTemplate.ID, "X" + unique, "Renamed " + unique));
                 Assert.Contains("PresentationFramework", Assert.Throws<System.IO.FileNotFoundException>(() => ChooseFromListMenu(eqList, 1383)).Message);
                 // another room takes the template through the list type's "Create standard", whose chooser offers the templates
-                list.Search(unique + "b");
+                list.Search(other.Name);
                 list.ListView.SelectItem(1);
                 WhenDialogOpens(f =>
                 {

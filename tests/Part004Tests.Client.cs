@@ -29,6 +29,18 @@ namespace Galtenix.Tests
             return room;
         }
 
+        /// <summary>A requirement (RFP) and a finish flag cFlag, each with one text field (group 1, element 1, field 1).</summary>
+        private static void NewFlag(Project project, string cFlag)
+        {
+            foreach (string k in new[] { "rfp", "room_surface_treatment" })
+            {
+                Exec(project, "INSERT INTO " + k + "_flag (flag_no, name, flag_position) VALUES (?,'Flag',1)", cFlag);
+                Exec(project, "INSERT INTO " + k + "_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", cFlag);
+                Exec(project, "INSERT INTO " + k + "_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1','1','Element',1)", cFlag);
+                Exec(project, "INSERT INTO " + k + "_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Field','C',1)", cFlag);
+            }
+        }
+
         /// <summary>The shell's File menu item of that caption.</summary>
         private static SWF.ToolStripItem ShellMenuItem(global::ProjectWindow window, string cLangKey)
         {
@@ -106,13 +118,7 @@ namespace Galtenix.Tests
             AppData appData;
             Project project = OpenProject("1", out appData);
             Room room = NewRoom(project, unique), other = NewRoom(project, Guid.NewGuid().ToString("N").Substring(0, 8));
-            foreach (string k in new[] { "rfp", "room_surface_treatment" })
-            {
-                Exec(project, "INSERT INTO " + k + "_flag (flag_no, name, flag_position) VALUES (?,'Flag',1)", cFlag);
-                Exec(project, "INSERT INTO " + k + "_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", cFlag);
-                Exec(project, "INSERT INTO " + k + "_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1','1','Element',1)", cFlag);
-                Exec(project, "INSERT INTO " + k + "_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Field','C',1)", cFlag);
-            }
+            NewFlag(project, cFlag);
             var article = new Article(0, project) { Name = "Article " + unique };
             Assert.True(article.Save());
             var part = new Article(0, project) { Name = "Part " + unique };
@@ -181,13 +187,15 @@ namespace Galtenix.Tests
                     return sub.DropDownItems[nItem];
                 };
                 string cRfp = Torvoza.Galtenix.Language.Language.GetLang("LANG_RFP");
+                // The standard room chooser of the next "Create standard" answered: the template's row picked, OK.
+                Action<StandardRoom> fnChooseStandard = oTemplate => WhenDialogOpens(f =>
+                {
+                    AllControls(f).OfType<SWF.ListView>().Single().Items.Cast<SWF.ListViewItem>().Single(r => r.SubItems[2].Text == oTemplate.ID.ToString()).Selected = true;
+                    AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
                 foreach (string cMenu in new[] { cRfp, Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_SURFACE_TREATMENT"), oListType.Name })
                 {
-                    WhenDialogOpens(f =>
-                    {
-                        AllControls(f).OfType<SWF.ListView>().Single().Items.Cast<SWF.ListViewItem>().Single(r => r.SubItems[2].Text == template.ID.ToString()).Selected = true;
-                        AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
-                    });
+                    fnChooseStandard(template);
                     fnItem(cMenu, 1).PerformClick();
                 }
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM get_rfp2(?) WHERE text_data=?", room.ID, "Need " + unique));
@@ -243,11 +251,7 @@ namespace Galtenix.Tests
                 // another room takes the template through the list type's "Create standard", whose chooser offers the templates
                 list.Search(other.Name);
                 list.ListView.SelectItem(1);
-                WhenDialogOpens(f =>
-                {
-                    AllControls(f).OfType<SWF.ListView>().Single().Items.Cast<SWF.ListViewItem>().Single(r => r.SubItems[2].Text == eqTemplate.ID.ToString()).Selected = true;
-                    AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
-                });
+                fnChooseStandard(eqTemplate);
                 fnItem(oListType.Name, 1).PerformClick();
                 ChooseFromListMenu(eqList, 1126);
                 var eqDependents = (global::DependentEquipmentListWindow)FromSurface(window.Form.ActiveMdiChild);

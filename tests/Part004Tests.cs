@@ -1197,13 +1197,7 @@ namespace Galtenix.Tests
             var article = new Article(0, project) { Name = "Article " + unique };
             Assert.True(article.Save());
             string cFlag = "F" + unique;
-            foreach (string k in new[] { "rfp", "room_surface_treatment" })
-            {
-                Exec(project, "INSERT INTO " + k + "_flag (flag_no, name, flag_position) VALUES (?,'Flag',1)", cFlag);
-                Exec(project, "INSERT INTO " + k + "_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", cFlag);
-                Exec(project, "INSERT INTO " + k + "_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1','1','Element',1)", cFlag);
-                Exec(project, "INSERT INTO " + k + "_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Field','C',1)", cFlag);
-            }
+            NewFlag(project, cFlag);
             appData.InvalidateRFPWindowCache();
             appData.InvalidateRoomSurfaceTreatmentWindowCache();
             var window = ProjectWindowBehindTheLogin(appData, project);

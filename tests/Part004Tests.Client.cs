@@ -458,10 +458,10 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C13: the shell's File menu opens the rule list, which lists a rule; the rule edit window its Add opens (with its
-        /// field trees) leaves later child windows working; running the rule from the list (Properties, its run dialog
-        /// answered "underprogrammed") opens the run window over all rooms, which lists the room whose requirement the
-        /// equipment does not meet.
+        /// C13: the shell's File menu opens the rule list; a rule made in the rule edit window its Add opens (the two
+        /// fields picked in its field trees, operator, severity, OK) is listed with its requirement and article fields, and
+        /// later child windows keep working: running it from the list (Properties, its run dialog answered "underprogrammed") opens the run window over all rooms,
+        /// which lists the room whose requirement the equipment does not meet.
         /// </summary>
         [Fact]
         public void RuleListOpensFromTheShellAndItsRunListsTheBreakingRoom()
@@ -472,12 +472,11 @@ namespace Galtenix.Tests
             Project project = OpenProject("1", out appData);
             foreach (var pair in new[] { new[] { "rfp", cRfpFlag }, new[] { "article", cArticleFlag } })
             {
-                Exec(project, "INSERT INTO " + pair[0] + "_flag (flag_no, name, flag_position) VALUES (?,'Flag',1)", pair[1]);
+                Exec(project, "INSERT INTO " + pair[0] + "_flag (flag_no, name, flag_position) VALUES (?,?,1)", pair[1], pair[1]);
                 Exec(project, "INSERT INTO " + pair[0] + "_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", pair[1]);
                 Exec(project, "INSERT INTO " + pair[0] + "_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1','1','Element',1)", pair[1]);
                 Exec(project, "INSERT INTO " + pair[0] + "_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Count','N',1)", pair[1]);
             }
-            int nRule = Insert(project, "INSERT INTO rfp_article_constraint (rfp_flag_no, rfp_group_no, rfp_group_element_no, rfp_field_no, article_flag_no, article_group_no, article_group_element_no, article_field_no, count_down, operator, severity) VALUES (?,'1','1','1',?,'1','1','1',false,'>=',1) RETURNING id", cRfpFlag, cArticleFlag);
             Room room = NewRoom(project, unique);
             Exec(project, "INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data) VALUES (?,?,'1','1','1',2)", room.ID, cRfpFlag);
             var window = ProjectWindowBehindTheLogin(appData, project);
@@ -487,21 +486,30 @@ namespace Galtenix.Tests
                 window.OnOpen();
                 ShellMenuItem(window, "LANG_RULE").PerformClick();
                 var list = Assert.IsType<global::IntegrityRuleListWindow>(window.GetModule("INTEGRITYRULES"));
-                int nRow = list.Items.Cast<__Usual>().Select(r => (int)((__Array)r).__GetElement(3)).ToList().IndexOf(nRule);
-                Assert.True(nRow >= 0);
                 list.Add();
-                list.ListView.SelectItem(nRow + 1);
+                var edit = window.Form.MdiChildren.Select(FromSurface).OfType<global::IntegretyRuleEditWindow>().Single();
+                var trees = AllControls(edit.Form).OfType<SWF.TreeView>().ToList();
+                foreach (var pick in new[] { Tuple.Create(trees[0], cRfpFlag), Tuple.Create(trees[1], cArticleFlag) })
+                    pick.Item1.SelectedNode = pick.Item1.Nodes.Cast<SWF.TreeNode>().Single(n => ((FlagCache)n.Tag).FlagNo == pick.Item2).Nodes[0].Nodes[0].Nodes[0];
+                foreach (string cChoice in new[] { ">=", "1" })
+                    AllControls(edit.Form).OfType<SWF.ComboBox>().Single(c => c.Items.Contains(cChoice)).SelectedItem = cChoice;
+                AllControls(edit.Form).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                // Issue 50 (4): the rule's row shows its requirement and article fields (the query's columns), not one "Name" column.
+                var row = ((SWF.ListView)list.ListView.Surface).Items.Cast<SWF.ListViewItem>().Single(i => i.SubItems[0].Text == cRfpFlag + " - Group - Element - Count");
+                Assert.Equal(cArticleFlag + " - Group - Element - Count", row.SubItems[1].Text);
+                row.Selected = true;
                 string cUnder = Torvoza.Galtenix.Language.Language.GetLang("LANG_UNDERPROGRAMMED");
                 AnswerModal(() => list.Properties(), f => f.Controls.OfType<SWF.Button>().Single(b => b.Text == cUnder).PerformClick());
                 var run = window.Form.MdiChildren.Select(FromSurface).OfType<global::RuleRunWindow>().Single();
-                Assert.Contains(room.ID, run.Items.Cast<__Usual>().Select(r => (int)((__Array)r).__GetElement(0)));
+                // Issue 50 (4): its rows show the rooms under room_id.
+                Assert.Contains(((SWF.ListView)run.ListView.Surface).Items.Cast<SWF.ListViewItem>(), i => i.SubItems[0].Text == room.ID.ToString());
             }
             finally
             {
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                Exec(project, "DELETE FROM rfp_article_constraint WHERE id=?", nRule);
+                Exec(project, "DELETE FROM rfp_article_constraint WHERE rfp_flag_no=?", cRfpFlag);
             }
         }
     }

@@ -318,7 +318,8 @@ namespace Torvoza.Galtenix.Classes
         /// <summary>
         /// Lists the rows of a query: each row becomes an item (the array of its field values)
         /// and a list row whose cells are the fields of the same name as the columns; a list
-        /// without columns gets one column per field first. lDeleteOld (default true) clears the
+        /// without columns of its own (none, or only the plain list's NAME column of BuildListView)
+        /// gets one column per field first. lDeleteOld (default true) clears the
         /// rows shown; false adds the rows to them (RuleRunWindow, level by level). False when no
         /// query is given.
         /// </summary>
@@ -330,7 +331,7 @@ namespace Torvoza.Galtenix.Classes
                 return false;
             bool lDeleteOld = a.Length < 2 || a[1].IsNil || (bool)a[1];
             int nFields = oQuery.FCount;
-            if (oListView.ColumnCount == 0)
+            if (oListView.ColumnCount == 0 || oListView.ColumnCount == 1 && ((ListViewColumn)__Usual.ToObject(oListView.GetColumn(1))).NameSym == "NAME")
             {
                 oListView.DeleteAllColumns();
                 for (int i = 1; i <= nFields; i++)

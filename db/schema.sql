@@ -41,12 +41,6 @@ CREATE TABLE agreement_log (
     username text DEFAULT session_user
 );
 
-CREATE TABLE agreement_article (
-    id serial PRIMARY KEY,
-    agreement_id integer,
-    offered_article_id integer
-);
-
 CREATE TABLE agreement_data (
     agreement_id integer,
     date_data timestamp,
@@ -1918,6 +1912,16 @@ CREATE TABLE supplier (
     phone_1 text,
     phone_2 text
 );
+
+-- An agreement's offered articles (its supplier's offer in its tender) with the agreement's number and name and the
+-- supplier's name, as ArticleManager.OpenArticleFromOccurrence and RoomEquipmentExcelExporter read them.
+CREATE VIEW agreement_article AS
+SELECT ag.agreement_id, oa.offered_article_id, oa.article_no, oa.article_name, oa.article_model, oa.fabricate,
+       s.name AS supplier_name, oa.comment, ag.no AS agreement_no, ag.name AS agreement_name, oa.oa_status,
+       oa.alternative_no, oa.part_of
+FROM agreement ag
+JOIN offered_article oa ON (oa.tender_id = ag.tender_id AND oa.supplier_id = ag.supplier_id)
+LEFT JOIN supplier s ON (s.supplier_id = ag.supplier_id);
 
 CREATE TABLE supplier_contact (
     id serial PRIMARY KEY,

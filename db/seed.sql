@@ -21,6 +21,9 @@ INSERT INTO preferences (name, value) VALUES ('report-server', 'http://localhost
 -- The database's language (AppControl.CheckLanguage reports a value it does not know, an empty one too, as
 -- unsupported) and the default currency (OfferedArticle.Save makes no offered article without it).
 INSERT INTO preferences (name, value) VALUES ('language', 'en'), ('default-currency', 'NOK');
+-- The default currency's row (AppData.Currencies lists the table: the offered article's currency box); its rate 1,
+-- as value_to_base_currency takes a currency without a row.
+INSERT INTO currency (name, rate) VALUES ('NOK', 1);
 
 INSERT INTO room_function_structure_name (name, no, project_id) VALUES ('Function', 0, 1);
 INSERT INTO article_func_structure_name (level_id, name, no) VALUES (0, 'Group', 0);

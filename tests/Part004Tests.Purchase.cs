@@ -184,6 +184,8 @@ namespace Galtenix.Tests
                 Action<SWF.Control> doubleClick = c => typeof(SWF.Control).GetMethod("OnDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
                 // The row opened (1398): its price corrections' menu adds (1296) one of 5, the row's corrected price is 13.5.
                 ChooseFromListMenu(offers, 1398);
+                // Issue 50 (6): its details' currency box shows the offer's currency, the default NOK.
+                Assert.Equal("NOK", AllControls(Shown<global::OfferedArticleDetailWindow>().Form).OfType<SWF.ComboBox>().Single().Text);
                 AnswerNextDialog("5");
                 ChooseFromListMenu(Shown<Torvoza.Galtenix.PriceCorrectionListWindow>(), 1296);
                 Assert.Equal(13.5, (double)offered.CorrectedPrice);
@@ -280,6 +282,11 @@ namespace Galtenix.Tests
                 var qlist = (global::OccurrenceListWindow)typeof(global::ArticleQuantityWindow).GetField("oItemsListWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Shown<global::RoomArticleQuantityWindow>());
                 var received = qlist.Items.Cast<__Usual>().Select(u => (RoomArticleOccurrence)__Usual.ToObject(u)).Single(o => o.Quantity == 2);
                 Assert.Equal((10, false), (received.StatusIndex, received.Editable));
+                // Issue 50 (5): the row's article (1069) opens its offered article's specification, the supplier shown.
+                qlist.SelectDbRecord(received);
+                ChooseFromListMenu(qlist, 1069);
+                var specification = window.Form.MdiChildren.Select(FromSurface).OfType<Torvoza.Galtenix.OfferedArticleSpesificationWindow>().Single();
+                Assert.Contains(AllControls(specification.Form).OfType<SWF.TextBox>(), t => t.Text == "Supplier " + unique);
             }
             finally
             {

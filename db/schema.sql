@@ -2634,9 +2634,12 @@ CREATE TABLE zone_type (
     created timestamp DEFAULT now(),
     created_by text DEFAULT session_user
 );
--- a zone and the room and standard room zone maps name their zone type and zone; a rename (ZoneType.Save,
--- Zone.Save: by the old name) carries over to them, and a zone's room and standard room rows go with it
-ALTER TABLE zone ADD FOREIGN KEY (zone_type) REFERENCES zone_type (name) ON UPDATE CASCADE;
+-- a zone, the room and standard room zone maps, a zone's requirements (rfp_data_zone) and a zone type's RFP
+-- elements (rfp_zone_view, type = zone type name) name their zone type and zone; a rename (ZoneType.Save,
+-- Zone.Save: by the old name) carries over to them, and a zone type's zones and a zone's rows go with it
+ALTER TABLE zone ADD FOREIGN KEY (zone_type) REFERENCES zone_type (name) ON UPDATE CASCADE ON DELETE CASCADE;
+ALTER TABLE rfp_data_zone ADD FOREIGN KEY (zone_type, zone) REFERENCES zone (zone_type, name) ON UPDATE CASCADE ON DELETE CASCADE;
+ALTER TABLE rfp_zone_view ADD FOREIGN KEY (type) REFERENCES zone_type (name) ON UPDATE CASCADE ON DELETE CASCADE;
 
 -- sequences under the names the client takes ids from (nextval('<name>'))
 ALTER SEQUENCE article_tender_structure_level_id_seq RENAME TO article_tender_structure_id_seq;

@@ -98,7 +98,8 @@ namespace Galtenix.Tests
         /// <summary>
         /// C5: with a zone type and a zone in the database, the room module still opens from the shown project window,
         /// and its zone tree shows the type with its zone; a zone type and two zones made in the zone tree, the type then
-        /// renamed, are listed again when the module opens again.
+        /// renamed (an empty name keeps the old one), are listed again when the module opens again; the type is then
+        /// deleted with its zones.
         /// </summary>
         [Fact]
         public void RoomModuleOpensWithAZoneTypeAndItsZone()
@@ -130,6 +131,9 @@ namespace Galtenix.Tests
                 ChooseFromTreeMenu(tree, made.StrId, 1338);
                 ChooseFromTreeMenu(tree, made.StrId, 1338);
                 Assert.Same(made.ChildrenArray[1], tree.GetSelectedLevelItem());
+                // An empty name typed there is no rename: the node keeps the type's name.
+                RenameInTree(tree, made.StrId, 1340, "");
+                Assert.Equal(made.Label, ((System.Windows.Forms.TreeView)tree.TreeView.Surface).SelectedNode.Text);
                 ChooseFromTreeMenu(tree, made.StrId, 1340);
                 var swfTree = (System.Windows.Forms.TreeView)tree.TreeView.Surface;
                 typeof(System.Windows.Forms.TreeView).GetMethod("OnAfterLabelEdit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
@@ -141,6 +145,9 @@ namespace Galtenix.Tests
                 oItem = (Vulcan.VO.TreeViewItem)__Usual.ToObject(zones.TreeView.GetItemAttributes(VulcanRTFuncs.Functions.String2Symbol("ZONETYPE" + nMade)));
                 type = (ZoneType)__Usual.ToObject(oItem.Value);
                 Assert.Equal(made.ChildrenArray.Select(z => z.Name), type.ChildrenArray.Select(z => z.Name));
+                // The type, with its two zones, is deleted (1339).
+                ChooseFromTreeMenu(tree, made.StrId, 1339);
+                Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM zone_type WHERE name=?", "Made type " + unique));
             }
             finally
             {

@@ -31,6 +31,15 @@ namespace Galtenix.Tests
             item.PerformClick();
         }
 
+        /// <summary>The node of strId renamed as the user renames it: its menu's item nAID, then cText typed into the label's edit box, which is left (Enter).</summary>
+        private static void RenameInTree(global::AbstractLevelItemTreeWindow tree, string strId, int nAID, string cText)
+        {
+            ChooseFromTreeMenu(tree, strId, nAID);
+            var swfTree = (SWF.TreeView)tree.TreeView.Surface;
+            swfTree.Controls.OfType<SWF.TextBox>().Single().Text = cText;
+            swfTree.SelectedNode.EndEdit(false);
+        }
+
         /// <summary>Answers the next modal dialog the program opens: fill gets its form once it is shown.</summary>
         private static void WhenDialogOpens(Action<SWF.Form> fill)
         {

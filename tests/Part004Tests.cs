@@ -76,7 +76,13 @@ namespace Galtenix.Tests
         /// <summary>The page of that name of the room list's tab window (DbItemTabWindow's tab control).</summary>
         private static object RoomTabPage(global::RoomItemListWindow list, string cPage)
         {
-            var oTabs = (Vulcan.VO.TabControl)typeof(Torvoza.Galtenix.DbItemTabWindow).GetField("oTabControl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list.TabWindow);
+            return RoomTabPage(list.TabWindow, cPage);
+        }
+
+        /// <summary>The page of that name of a tab window (the room list's, the room module's).</summary>
+        private static object RoomTabPage(Torvoza.Galtenix.DbItemTabWindow tabs, string cPage)
+        {
+            var oTabs = (Vulcan.VO.TabControl)typeof(Torvoza.Galtenix.DbItemTabWindow).GetField("oTabControl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(tabs);
             return __Usual.ToObject(oTabs.GetTabPage(new __Symbol(cPage)));
         }
 
@@ -779,9 +785,11 @@ namespace Galtenix.Tests
 
 
         /// <summary>
-        /// C6 zone requirements: the RFP page of a zone (RfpZoneDataTopWindow's RfpZoneDataWindow) shows only the
-        /// RFP group elements its zone type has in rfp_zone_view (RfpZoneAdminWindow's rows), and a value typed
-        /// there is saved into rfp_data_zone under the zone type and zone names.
+        /// C6 zone requirements: a zone type and its zone made in the zone tree (1338), the zone selected in the shown
+        /// project window's room module: its RFP page (RfpZoneDataTopWindow's RfpZoneDataWindow) shows only the RFP group
+        /// elements its zone type has in rfp_zone_view (RfpZoneAdminWindow's rows), and a value typed there is saved
+        /// (the page's save button) into rfp_data_zone under the zone type and zone names. Zone and type renamed (1340),
+        /// the zone, selected in the module opened again, still shows the value.
         /// </summary>
         [Fact]
         public void ZoneRequirementsShowTheZoneTypesElementsAndSave()
@@ -798,30 +806,54 @@ namespace Galtenix.Tests
                 exec("INSERT INTO rfp_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1',?,?,?)", new object[] { cFlag, cElement, "Element " + cElement, int.Parse(cElement) });
                 exec("INSERT INTO rfp_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1',?,'1',?,'C',1)", new object[] { cFlag, cElement, "Field " + cElement });
             }
-            exec("INSERT INTO rfp_zone_view (type, flag_no, group_no, group_element_no) VALUES (?,?,'1','1')", new object[] { cType, cFlag });
-            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+            appData.InvalidateRFPWindowCache();
+            var window = ProjectWindowBehindTheLogin(appData, project);
+            ZoneType zoneType = null;
             try
             {
-                appData.InvalidateRFPWindowCache();
-                var zoneType = new ZoneType(0, cType, new __Usual(project));
-                var zone = new Zone(0, cZone, cType, project);
-                zoneType.AppendChild(zone);
-                var win = new global::Torvoza.Galtenix.RfpZoneDataWindow(new Vulcan.VO.ShellWindow(), project);
-                Assert.True(win.Load(zone, false));
-                var oSub = (global::FlatFlagSubWindow)__Usual.ToObject(win._GetSubWinForFlag(cFlag));
-                __Array aElements = oSub.GUIElementCollection.GetGUIElementsFlatNoFixedText(true);
+                window.OnOpen();
+                window.Show();
+                // The tree is owned by the project window, as selecting a type in the module loads its WPF page.
+                var tree = new global::ZoneTreeView(window, new __Usual(project));
+                ChooseFromTreeMenu(tree, "ZoneRootItem", 1338);
+                zoneType = Assert.IsType<ZoneType>(tree.GetSelectedLevelItem());
+                ChooseFromTreeMenu(tree, zoneType.StrId, 1338);
+                var zone = Assert.IsType<Zone>(tree.GetSelectedLevelItem());
+                exec("INSERT INTO rfp_zone_view (type, flag_no, group_no, group_element_no) VALUES (?,?,'1','1')", new object[] { zoneType.Name, cFlag });
+                // The room module opened, the zone selected in its zone tree: the elements of its RFP page.
+                global::RoomViewWindow view = null;
+                global::Torvoza.Galtenix.RfpZoneDataTopWindow page = null;
+                Func<string, __Array> elements = cName =>
+                {
+                    window.OpenRoomViewWindow();
+                    view = (global::RoomViewWindow)window.GetModule("ROOMVIEW");
+                    var zones = view.TreeTab.ZoneTreeView;
+                    zones.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(zones.Zones.Cast<__Usual>().Select(u => (Zone)__Usual.ToObject(u)).Single(z => z.Name == cName).StrId));
+                    page = (global::Torvoza.Galtenix.RfpZoneDataTopWindow)RoomTabPage(view.TabWindow, "RFPZONEDATA");
+                    var oSub = (global::FlatFlagSubWindow)__Usual.ToObject(((global::FlatFlagWindow)__Usual.ToObject(page.GetPaneClient(1)))._GetSubWinForFlag(cFlag));
+                    return oSub.GUIElementCollection.GetGUIElementsFlatNoFixedText(true);
+                };
+                __Array aElements = elements(zone.Name);
                 Assert.Equal(1u, VulcanRTFuncs.Functions.ALen(aElements));
                 ((global::GUIElement)__Usual.ToObject(aElements[0])).Value = "zone value " + unique;
-                Assert.True(win.Save());
-                var q = new SQLQuery(project.Connection, "SELECT group_element_no, text_data FROM rfp_data_zone WHERE zone_type=? AND zone=? AND flag_no=?", new __Array(new __Usual[] { cType, cZone, cFlag }));
+                ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(page.ToolBar)).Surface).Items.OfType<SWF.ToolStripSplitButton>().Single().PerformButtonClick();
+                var q = new SQLQuery(project.Connection, "SELECT group_element_no, text_data FROM rfp_data_zone WHERE zone_type=? AND zone=? AND flag_no=?", new __Array(new __Usual[] { zoneType.Name, zone.Name, cFlag }));
                 Assert.False(q.EOF);
                 Assert.Equal("1", q.FieldGetStringByName("group_element_no"));
                 Assert.Equal("zone value " + unique, q.FieldGetStringByName("text_data"));
                 q.Close();
+                RenameInTree(tree, zone.StrId, 1340, cZone);
+                RenameInTree(tree, zoneType.StrId, 1340, cType);
+                view.Form.Close();
+                Assert.Equal("zone value " + unique, (string)((global::GUIElement)__Usual.ToObject(elements(cZone)[0])).Value);
             }
             finally
             {
+                window.Close();
+                window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                if (zoneType != null)
+                    exec("DELETE FROM zone_type WHERE name=?", new object[] { zoneType.Name });
                 foreach (string cTable in new[] { "rfp_data_zone", "rfp_field", "rfp_group_element", "rfp_group", "rfp_flag", "rfp_zone_view" })
                     exec("DELETE FROM " + cTable + " WHERE flag_no=?", new object[] { cFlag });
             }

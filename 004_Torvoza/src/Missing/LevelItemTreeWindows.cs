@@ -220,7 +220,8 @@ public abstract partial class AbstractLevelItemTreeWindow : ChildAppWindow
         DeleteLevel(a);
     }
 
-    /// <summary>Lets the user edit the selected level's name in the tree; the new name is saved with the level.</summary>
+    /// <summary>Lets the user edit the selected level's name in the tree; the new name is saved with the level. An empty
+    /// name, or one the save refuses, cancels the edit: the node and the level keep the old name.</summary>
     [ClipperCallingConvention(new string[] { })]
     public virtual void RenameLevel(params __Usual[] a)
     {
@@ -233,11 +234,20 @@ public abstract partial class AbstractLevelItemTreeWindow : ChildAppWindow
         {
             oTree.AfterLabelEdit -= oHandler;
             LevelItem oLevel = __Usual.ToObject(((TreeViewItem)e.Node.Tag).Value) as LevelItem;
-            if (e.Label != null && oLevel != null && !string.IsNullOrWhiteSpace(e.Label))
+            if (e.Label != null && oLevel != null)
             {
-                oLevel.Name = e.Label;
-                if (!oLevel.Save())
+                string cOldName = oLevel.Name;
+                if (string.IsNullOrWhiteSpace(e.Label))
                     e.CancelEdit = true;
+                else
+                {
+                    oLevel.Name = e.Label;
+                    if (!oLevel.Save())
+                    {
+                        oLevel.Name = cOldName;
+                        e.CancelEdit = true;
+                    }
+                }
             }
         };
         oTree.AfterLabelEdit += oHandler;

@@ -98,8 +98,28 @@ namespace Galtenix.Tests
             var button = module.Form.Controls.OfType<SWF.ToolStrip>().Where(t => !(t is SWF.MenuStrip)).SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.Text == cEquipment || i.Text == cEquipment + "...");
             button.PerformClick();
             if (button.Text == cEquipment + "...")
-                ((__Array)typeof(global::_DropDownToolBar).GetField("_aDropDownMenus", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(__Usual.ToObject(module.ToolBar))).Cast<__Usual>()
-                    .SelectMany(r => ((Vulcan.VO.Menu)__Usual.ToObject(((__Array)r).__GetElement(1))).Items.Cast<SWF.ToolStripItem>()).Single(i => i.Text.StartsWith(cList + "\t")).PerformClick();
+                DropDownItems(module).Single(i => i.Text.StartsWith(cList + "\t")).PerformClick();
+        }
+
+        /// <summary>The items of the drop-down menus of w's tool bar buttons: the menu its tool bar gives a button's id (__GetButtonDropDownMenu, as the button's click asks).</summary>
+        private static System.Collections.Generic.IEnumerable<SWF.ToolStripItem> DropDownItems(Vulcan.VO.Window w)
+        {
+            var oToolBar = (Vulcan.VO.ToolBar)__Usual.ToObject(w.ToolBar);
+            return Enumerable.Range(1, global::Library.Functions.MenuIDCounter).Select(n => __Usual.ToObject(oToolBar.__GetButtonDropDownMenu(new __Usual(oToolBar.Surface.Handle), n)) as Vulcan.VO.Menu)
+                .Where(m => m != null).SelectMany(m => m.Items.Cast<SWF.ToolStripItem>()).ToList();
+        }
+
+        /// <summary>The page cPage of w's tab control (the first of its tab controls that has that page).</summary>
+        private static object TabPage(Vulcan.VO.Window w, string cPage)
+        {
+            return AllControls(w.Form).OfType<SWF.TabControl>().Select(t => __Usual.ToObject(((Vulcan.VO.TabControl)FromSurface(t)).GetTabPage(new __Symbol(cPage)))).First(o => o != null);
+        }
+
+        /// <summary>The control of the row labelled cLabel in parent (a drawer puts it right after its label).</summary>
+        private static SWF.Control Beside(SWF.Control parent, string cLabel)
+        {
+            var label = AllControls(parent).OfType<SWF.Label>().First(l => l.Text == cLabel);
+            return label.Parent.Controls[label.Parent.Controls.IndexOf(label) + 1];
         }
 
         /// <summary>
@@ -311,8 +331,7 @@ namespace Galtenix.Tests
                 Func<global::SurfaceTreatmentWindow> fnOpen = () =>
                 {
                     list.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.OfType<SWF.ToolStripButton>()).Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OPEN") + "...").PerformClick();
-                    var aDropDowns = (__Array)typeof(global::_DropDownToolBar).GetField("_aDropDownMenus", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(__Usual.ToObject(list.ToolBar));
-                    aDropDowns.Cast<__Usual>().SelectMany(r => ((Vulcan.VO.Menu)__Usual.ToObject(((__Array)r).__GetElement(1))).Items.Cast<SWF.ToolStripItem>()).Single(i => i.Text == cOpenWith).PerformClick();
+                    DropDownItems(list).Single(i => i.Text == cOpenWith).PerformClick();
                     return (global::SurfaceTreatmentWindow)FromSurface(window.Form.ActiveMdiChild);
                 };
                 Func<global::SurfaceTreatmentWindow, global::GUIElement> fnField = w => (global::GUIElement)__Usual.ToObject(
@@ -431,11 +450,11 @@ namespace Galtenix.Tests
         {
             AppData appData;
             Project project = OpenProject("1", out appData);
-            var window = ProjectWindowBehindTheLogin(appData, project);
+            ixlaVik.GaltenixAppControl control;
+            var window = ProjectWindowBehindTheLogin(appData, project, out control);
             var oCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
             try
             {
-                var control = typeof(global::ProjectWindow).GetField("oAppControl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(window);
                 // The constructor lists the languages and sets the start-up language; its WPF login stops it here.
                 try { typeof(ProjectLibrary.AppControl).GetConstructors()[0].Invoke(control, new object[] { new __Usual[0] }); } catch (System.Reflection.TargetInvocationException) { }
                 window.OnOpen();

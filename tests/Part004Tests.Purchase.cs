@@ -277,7 +277,7 @@ namespace Galtenix.Tests
                 var rooms = (global::OrderOIRWin)__Usual.ToObject(view.TabWindow.OccurrenceSplitWindow.GetPaneClient(2));
                 rooms.ListView.SelectItem(1);
                 ChooseFromListMenu(rooms, 1076);
-                var qlist = (global::OccurrenceListWindow)typeof(global::ArticleQuantityWindow).GetField("oItemsListWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Shown<global::RoomArticleQuantityWindow>());
+                var qlist = (global::OccurrenceListWindow)__Usual.ToObject(Shown<global::RoomArticleQuantityWindow>().GetPaneClient(2));
                 var received = qlist.Items.Cast<__Usual>().Select(u => (RoomArticleOccurrence)__Usual.ToObject(u)).Single(o => o.Quantity == 2);
                 Assert.Equal((10, false), (received.StatusIndex, received.Editable));
             }

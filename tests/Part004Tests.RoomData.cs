@@ -181,7 +181,7 @@ namespace Galtenix.Tests
                 list.ListView.SelectItem(1);
                 list.EditRoom();
                 var page = (global::AbstractRoomEquipmentInRFPListWindow)RoomTabPage(list, "EQUIPMENT");
-                var occurrences = (global::Torvoza.Galtenix.Classes.DBRecordListWindowCommon)typeof(global::AbstractRoomEquipmentInRFPListWindow).GetField("oListWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(page);
+                var occurrences = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Select(FromSurface).OfType<global::OccurrenceListWindow>().Single(o => __Usual.ToObject(o.Owner) == page);
                 Assert.Equal(1, (int)occurrences.Items.Count);
                 var occurrence = (ArticleOccurrence)__Usual.ToObject(occurrences.Items.__GetElement(0));
                 Assert.Equal(nArticle, occurrence.Article.ID);
@@ -194,8 +194,7 @@ namespace Galtenix.Tests
                 var quantities = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Select(FromSurface).OfType<global::OccurrenceListWindow>().Select(o => __Usual.ToObject(o.Owner)).OfType<global::RoomArticleQuantityWindow>().Single();
                 var bar = quantities.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.Cast<System.Windows.Forms.ToolStripItem>());
                 bar.Single(i => i.Text.EndsWith("...")).PerformClick();
-                var aDropDowns = (__Array)typeof(global::_DropDownToolBar).GetField("_aDropDownMenus", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(__Usual.ToObject(quantities.ToolBar));
-                bar = bar.Concat(aDropDowns.Cast<__Usual>().SelectMany(r => ((Vulcan.VO.Menu)__Usual.ToObject(((__Array)r).__GetElement(1))).Items.Cast<System.Windows.Forms.ToolStripItem>())).ToList();
+                bar = bar.Concat(DropDownItems(quantities)).ToList();
                 // Runs fnClick; its chooser dialog is answered with oChosen's row. choose: the tool bar's nAID.
                 Action<System.Action, DBItem> run = (fnClick, oChosen) => AnswerModal(fnClick, f => ChooseInChooser(f, oChosen is Room ? ((Room)oChosen).Name : ((Article)oChosen).Name));
                 Action<int, DBItem> choose = (nAID, oChosen) => run(() => bar.First(i => i.Text == ((Vulcan.VO.Menu)__Usual.ToObject(quantities.Menu)).HyperLabel(nAID).Caption).PerformClick(), oChosen);
@@ -217,7 +216,7 @@ namespace Galtenix.Tests
                 // The list's context menu (ArticleQuantityMenu): the imported row of 3 split into single pieces (1381), one
                 // moved to room2 (1397; it has the one copied to it), all deleted (1081), one undeleted (1080) and saved
                 // (1262); edit (1079) opens its dialog.
-                var qlist = (global::OccurrenceListWindow)typeof(global::ArticleQuantityWindow).GetField("oItemsListWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(quantities);
+                var qlist = (global::OccurrenceListWindow)__Usual.ToObject(quantities.GetPaneClient(2));
                 System.Action select = () => qlist.SelectDbRecord(Enumerable.Range(0, (int)qlist.Items.Count).Select(i => (ArticleOccurrence)__Usual.ToObject(qlist.Items.__GetElement(i))).First(o => o.Article.ID == nArticle));
                 select();
                 ChooseFromListMenu(qlist, 1381);
@@ -238,11 +237,10 @@ namespace Galtenix.Tests
                     var row = (AbstractRoomArticleOccurrence)qlist.GetSelectedDBRecord();
                     AnswerModal(() => ChooseFromListMenu(qlist, 1079), f =>
                     {
-                        var d = (global::Torvoza.Galtenix.NewRoomArticleQuantityDialog)FromSurface(f);
-                        Func<string, System.Windows.Forms.Control> shown = c => ((global::GUIElement)typeof(global::Torvoza.Galtenix.NewRoomArticleQuantityDialog).GetField(c, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(d)).Control.Surface;
-                        Assert.Equal(new[] { row.Quantity.ToString(), row.Priority + " - ", row.Owner, row.Comment }, new[] { "oQuantity", "oPriority", "oOwner", "oComment" }.Select(c => shown(c).Text));
-                        shown("oQuantity").Text = nQuantity.ToString();
-                        shown("oComment").Text = "Note " + nQuantity;
+                        Func<string, System.Windows.Forms.Control> shown = c => Beside(f, Torvoza.Galtenix.Language.Language.GetLang(c));
+                        Assert.Equal(new[] { row.Quantity.ToString(), row.Priority + " - ", row.Owner, row.Comment }, new[] { "LANG_QUANTITY", "LANG_PRIORITY", "LANG_OWNER", "LANG_COMMENT" }.Select(c => shown(c).Text));
+                        shown("LANG_QUANTITY").Text = nQuantity.ToString();
+                        shown("LANG_COMMENT").Text = "Note " + nQuantity;
                         AllControls(f).OfType<System.Windows.Forms.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
                     });
                     ChooseFromListMenu(qlist, 1262);

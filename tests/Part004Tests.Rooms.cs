@@ -44,8 +44,8 @@ namespace Galtenix.Tests
                 Assert.Same(room, list.GetSelectedRoom());
                 var core = (global::RoomCoreDialog)RoomTabPage(list, "DETAIL");
                 Assert.Equal(room.ID, core.Item.ID);
-                var name = (Vulcan.VO.ComboBox)typeof(global::RoomCoreDialog).GetField("oDCF_room_name", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(core);
-                name.CurrentText = "Renamed " + unique;
+                var name = Beside(core.Form, Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME") + ":");
+                name.Text = "Renamed " + unique;
                 list.TabWindow.ButtonSave();
                 Assert.True(project.RoomPreferencesManager.RoomNameExists("Renamed " + unique));
                 Assert.Contains(((System.Windows.Forms.ListView)list.ListView.Surface).Items[0].SubItems.Cast<System.Windows.Forms.ListViewItem.ListViewSubItem>(), i => i.Text == "Renamed " + unique);
@@ -53,8 +53,7 @@ namespace Galtenix.Tests
                 Assert.Equal("Renamed " + unique, q.FieldGetStringByName("name"));
                 q.Close();
                 // A new description answered No to "add it to the room's descriptions?" is saved with the room only.
-                var description = (Vulcan.VO.ComboBox)typeof(global::RoomCoreDialog).GetField("oDCF_description", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(core);
-                description.CurrentText = "Described " + unique;
+                Beside(core.Form, Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_DESCRIPTION") + ":").Text = "Described " + unique;
                 VulcanVOGUIClasses.Functions.DialogAnswer = 7;
                 list.TabWindow.ButtonSave();
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
@@ -81,9 +80,9 @@ namespace Galtenix.Tests
                 list.MarkRoom();
                 Assert.True(marked.IsMarked);
                 Assert.Equal(1, (int)list.Items.Length);
-                Assert.Equal("Renamed " + unique, name.CurrentText);
+                Assert.Equal("Renamed " + unique, name.Text);
                 list.AddRoom();
-                Assert.Equal("", name.CurrentText);
+                Assert.Equal("", name.Text);
             }
             finally
             {

@@ -222,8 +222,8 @@ namespace Galtenix.Tests
             {
                 window.OnOpen();
                 window.OpenTIDA();
-                var nav = __Usual.ToObject(((global::TdbViewWindow)window.GetModule("TIDA")).GetPaneClient(1));
-                var tree = (global::TdbFolderTreeWindow)typeof(global::TdbSystemNavigationWindows).GetField("oFolderTreeWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(nav);
+                var nav = (Vulcan.VO.Window)__Usual.ToObject(((global::TdbViewWindow)window.GetModule("TIDA")).GetPaneClient(1));
+                var tree = (global::TdbFolderTreeWindow)TabPage(nav, "FOLDERTREE");
                 ChooseFromTreeMenu(tree, "TopItem", 1280);
                 var folder = Assert.IsType<TdbFileFolder>(tree.GetSelectedLevelItem());
                 nFolder = folder.ID;

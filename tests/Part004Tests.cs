@@ -63,7 +63,13 @@ namespace Galtenix.Tests
         /// </summary>
         private static global::ProjectWindow ProjectWindowBehindTheLogin(AppData appData, Project project)
         {
-            var control = (ixlaVik.GaltenixAppControl)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ixlaVik.GaltenixAppControl));
+            ixlaVik.GaltenixAppControl control;
+            return ProjectWindowBehindTheLogin(appData, project, out control);
+        }
+
+        private static global::ProjectWindow ProjectWindowBehindTheLogin(AppData appData, Project project, out ixlaVik.GaltenixAppControl control)
+        {
+            control = (ixlaVik.GaltenixAppControl)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(ixlaVik.GaltenixAppControl));
             var eFlags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
             typeof(ProjectLibrary.AppControl).GetField("oAppData", eFlags).SetValue(control, appData);
             typeof(ProjectLibrary.AppControl).GetField("oLoggedInUser", eFlags).SetValue(control, project.User);
@@ -73,11 +79,10 @@ namespace Galtenix.Tests
             return new global::ProjectWindow(__Usual._NIL, control, project);
         }
 
-        /// <summary>The page of that name of the room list's tab window (DbItemTabWindow's tab control).</summary>
+        /// <summary>The page of that name of the room list's tab window.</summary>
         private static object RoomTabPage(global::RoomItemListWindow list, string cPage)
         {
-            var oTabs = (Vulcan.VO.TabControl)typeof(Torvoza.Galtenix.DbItemTabWindow).GetField("oTabControl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(list.TabWindow);
-            return __Usual.ToObject(oTabs.GetTabPage(new __Symbol(cPage)));
+            return TabPage(list.TabWindow, cPage);
         }
 
         private static string Description(Project project, int nRoomId)
@@ -694,7 +699,8 @@ namespace Galtenix.Tests
         /// <summary>
         /// C19: in the TIDA module opened from the project window, the system tree's menu makes a classification under
         /// the tree's top item (1217: its number and name asked) and a system in it (1240); the quick search finds the
-        /// system: the list shows it, and its menu's go to system (1229) selects it in the tree. With
+        /// system: the list shows it, and its menu's go to system (1229) selects it in the tree, where a component added (1230)
+        /// is listed in its number's place. With
         /// tida-show-maintenance-routines on, the maintenance view (1301) adds a routine (1296), whose row a double click opens
         /// in its tab window, where it is named and saved, and listed again; its systems and components page connects it to
         /// the system (1296) and shows the system's name, the system's page shows the routine's name and removes the link (1297).
@@ -715,7 +721,7 @@ namespace Galtenix.Tests
                 window.Show();
                 window.OpenTIDA();
                 var view = (global::TdbViewWindow)window.GetModule("TIDA");
-                var tree = (global::TdbSystemTreeWindow)typeof(global::TdbSystemNavigationWindows).GetField("oSystemTreeWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(__Usual.ToObject(view.GetPaneClient(1)));
+                var tree = (global::TdbSystemTreeWindow)TabPage((Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(1)), "SYSTEMTREE");
                 AnswerNextDialog(number, "Ventilation " + number);
                 ChooseFromTreeMenu(tree, "TdbRootItem", 1217);
                 classificationId = Assert.IsType<TdbSystemClassification>(tree.GetSelectedLevelItem()).ID;
@@ -726,12 +732,25 @@ namespace Galtenix.Tests
                 var list = (global::AbstractTdbListWindow)__Usual.ToObject(view.GetPaneClient(2));
                 Assert.Equal(1u, VulcanRTFuncs.Functions.ALen(list.Items));
                 Assert.Equal(system.ID, ((TdbSystem)__Usual.ToObject(list.Items.__GetElement(0))).ID);
+                Exec(project, "INSERT INTO tdb_component_classification (classification) VALUES (?)", "T" + number);
+                Exec(project, "INSERT INTO tdb_system_component_classification_suggestion (component_classification, component_name, system_classification) VALUES (?,?,?)", "T" + number, "Damper " + number, classificationId);
+                foreach (string cNo in new[] { "1", "2" })
+                    Exec(project, "INSERT INTO tdb_component (system, project_id, classification, name, component_number) VALUES (?,?,?,?,?)", system.ID, project.Number, "T" + number, "Damper " + cNo, cNo);
                 // The list's go to system (1229) selects the found system in the tree (the search's node was selected).
                 list.ListView.SelectItem(1);
                 ChooseFromListMenu(list, 1229);
                 Assert.Equal(system.ID, Assert.IsType<TdbSystem>(tree.GetSelectedLevelItem()).ID);
+                // A component added to the system (1230, the suggested type chosen) is listed in its number's place: with
+                // none yet, after the system and before its components 1 and 2.
+                list.ListView.SelectItem(1);
+                AnswerModal(() => ClickToolBarItem(view, 1230), f =>
+                {
+                    AllControls(f).OfType<SWF.ListView>().Single().Items[0].Selected = true;
+                    AllControls(f).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
+                Assert.Equal(new[] { "Damper " + number, "Damper 1", "Damper 2" }, list.Items.Cast<__Usual>().Skip(1).Select(u => ((DBRecord)__Usual.ToObject(u)).Name));
 
-                Func<Torvoza.Galtenix.DbItemTabWindow, string, object> page = (w, c) => __Usual.ToObject(((Vulcan.VO.TabControl)typeof(Torvoza.Galtenix.DbItemTabWindow).GetField("oTabControl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(w)).GetTabPage(new __Symbol(c)));
+                Func<Torvoza.Galtenix.DbItemTabWindow, string, object> page = TabPage;
                 System.Action maintenance = () => ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(view.ToolBar)).Surface).Items.OfType<SWF.ToolStripButton>()
                     .Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_TIDA_MAINTENANCE")).PerformClick();
                 maintenance();
@@ -772,6 +791,8 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 Exec(project, "DELETE FROM tdb_maintenance_system WHERE system_id IN (SELECT id FROM tdb_system WHERE classification_id = ?)", classificationId);
                 Exec(project, "DELETE FROM tdb_maintenance WHERE maintenance_routine = ?", "Routine " + number);
+                Exec(project, "DELETE FROM tdb_component WHERE classification = ?", "T" + number);
+                Exec(project, "DELETE FROM tdb_component_classification WHERE classification = ?", "T" + number);
                 Exec(project, "DELETE FROM tdb_system WHERE classification_id = ?", classificationId);
                 Exec(project, "DELETE FROM tdb_system_classification WHERE id = ?", classificationId);
             }
@@ -1220,7 +1241,7 @@ namespace Galtenix.Tests
                 list.ListView.SelectItem(1);
                 OpenTemplateEquipmentList(module, "List " + unique);
                 var quantities = (GalteNix.AbstractRoomArticleQuantityWindow)FromSurface(window.Form.ActiveMdiChild);
-                var qlist = (global::OccurrenceListWindow)typeof(global::ArticleQuantityWindow).GetField("oItemsListWindow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(quantities);
+                var qlist = (global::OccurrenceListWindow)__Usual.ToObject(quantities.GetPaneClient(2));
                 AnswerModal(() => ChooseFromListMenu(qlist, 1077), f => ChooseInChooser(f, article.Name));
                 ClickToolBarItem(quantities, 1262);
                 qlist.ListView.SelectItem(1);
@@ -1402,9 +1423,9 @@ namespace Galtenix.Tests
                 var groups = (global::SupplierTenderGroupRelationListWndow)__Usual.ToObject(detail.TabControl.GetTabPage(new __Symbol("TENDERGROUPS")));
                 Assert.Equal(1, groups.ListView.ItemCount);
                 Assert.Equal("Group " + unique, ((Vulcan.VO.ListViewItem)__Usual.ToObject(groups.ListView.GetItemAttributes(1))).GetText(new __Symbol("TENDERGROUP_NAME")));
-                var name = (global::GUIElement)typeof(global::SupplierDetailTabWindow).GetField("oName", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(detail);
-                Assert.Equal("Supplier " + unique, (string)name.Value);
-                name.Value = "Edited " + unique;
+                var name = Beside(detail.Form, Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME") + ":");
+                Assert.Equal("Supplier " + unique, name.Text);
+                name.Text = "Edited " + unique;
                 Assert.True(detail.Save());
                 var q = new SQLQuery(project.Connection, "SELECT name FROM supplier WHERE supplier_id=?", new __Array(new __Usual[] { supplier.ID }));
                 Assert.Equal("Edited " + unique, q.FieldGetStringByName("name"));
@@ -1413,7 +1434,7 @@ namespace Galtenix.Tests
                 // The list's Add (1296): a new supplier on the detail page, named there and saved, is found by search.
                 ChooseFromListMenu(list, 1296);
                 Assert.True(detail.Supplier.IsNew);
-                name.Value = "Added " + unique;
+                name.Text = "Added " + unique;
                 Assert.True(detail.Save());
                 view.oSLE.TextValue = "Added " + unique;
                 view.Search("Added " + unique);

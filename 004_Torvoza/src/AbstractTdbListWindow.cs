@@ -78,7 +78,7 @@ public class
                         if (!VulcanRTFuncs.Functions.Empty(new __Usual(loCopy)) &&
                             loCopy.Save())
                         {
-                            this.Add(new __Usual(loCopy));
+                            this.Add(loCopy);
 
                             // Only systems are also added to the view window as level items, and
                             // only when that window is set.

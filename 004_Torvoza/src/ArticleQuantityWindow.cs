@@ -299,7 +299,7 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
                 }
                 // Every new occurrence starts with a quantity of 1.
                 oQ.Quantity = 1;
-                ((DBRecordListWindowCommon)oItemsListWindow).Add(new __Usual(oQ));
+                ((DBRecordListWindowCommon)oItemsListWindow).Add(oQ);
             }
         }
         this.Pointer = new __Usual(new Pointer(new __Usual[] { 6 }));

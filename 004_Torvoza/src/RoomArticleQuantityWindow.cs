@@ -100,7 +100,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
 
             oRAO.Quantity = 1;
 
-            this.oItemsListWindow.Add(new __Usual(oRAO));
+            this.oItemsListWindow.Add(oRAO);
 
             // The existing article is linked only after the occurrence has an ID from a successful
             // save, because AssignRoom needs oRAO.ID.

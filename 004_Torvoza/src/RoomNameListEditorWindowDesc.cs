@@ -19,7 +19,7 @@ public partial class RoomNameListEditorWindowDesc : RoomNameListEditorWindowComm
     {
         Add(null);
     }
-    public virtual void Add(DBRecord oRecord)
+    public override void Add(DBRecord oRecord)
     {
         // Every description belongs to a name, so without a selected name there is nothing to
         // attach a new description to.
@@ -56,7 +56,7 @@ public partial class RoomNameListEditorWindowDesc : RoomNameListEditorWindowComm
         {
             // Cached names and descriptions are dropped so the next lookup reads the new row.
             oProject.RoomPreferencesManager.InvalidateRoomNamesAndDescriptions();
-            base.Add(new __Usual(oResult));
+            base.Add(oResult);
         }
     }
 

@@ -14,7 +14,7 @@ public partial class RoomNameListEditorWindowName : RoomNameListEditorWindowComm
     {
         Add(null);
     }
-    public virtual void Add(DBRecord oRecord)
+    public override void Add(DBRecord oRecord)
     {
         RoomNameRecordName oResult;
         if(VulcanRTFuncs.Functions.Empty(new __Usual(oRecord)))
@@ -39,7 +39,7 @@ public partial class RoomNameListEditorWindowName : RoomNameListEditorWindowComm
         if(oResult.Save())
         {
             oProject.RoomPreferencesManager.InvalidateRoomNamesAndDescriptions();
-            base.Add(new __Usual(oResult));
+            base.Add(oResult);
         }
     }
 

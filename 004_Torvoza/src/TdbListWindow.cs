@@ -294,7 +294,7 @@ public class TdbListWindow : AbstractTdbListWindow
   /// greater, compared as strings. Example: with "A", "C" in the list, "B" stops at position 2 and
   /// goes after item 1. If nothing is greater it goes at the end.
   /// </summary>
-  public virtual void Add(DBRecord oDBRecord)
+  public override void Add(DBRecord oDBRecord)
   {
     string cOrderNo = "";
     cOrderNo = (string) Functions.IVarGet(oDBRecord, "NUMBER");

@@ -362,7 +362,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
             uint nLen = Rt.ALen(items);
             for (uint i = 1; i <= nLen; i++)
             {
-                oListWindow.Add(new __Usual((DBRecord)__Usual.ToObject(items.__GetElement((int)i - 1))));
+                oListWindow.Add((DBRecord)__Usual.ToObject(items.__GetElement((int)i - 1)));
             }
         }
     }

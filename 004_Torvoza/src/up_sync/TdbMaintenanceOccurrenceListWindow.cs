@@ -80,7 +80,7 @@ namespace up_sync
 							// Each link takes its Editable flag from the chosen system or
 							// component, and MenuInit uses that flag to enable deletion.
 							oConn.Editable = (bool)Functions.IVarGet(Usual.ToObject(aSCs[(int)n - 1]), "Editable");
-							this.Add(new __Usual(oConn));
+							this.Add(oConn);
 						}
 					}
 				}

@@ -151,17 +151,11 @@ namespace Torvoza.Galtenix.Classes
             return new __Usual(new ListItemDesc(a != null && a.Length > 1 && !a[1].IsNil ? Functions.AsString(a[1]) : Functions.AsString(uItem), __Usual.ToObject(uItem)));
         }
 
-        /// <summary>The default text of an item's row, GetListItemDesc's cDefaultName: the item as text.</summary>
-        protected virtual string _DefaultName(__Usual uItem)
-        {
-            return Functions.AsString(uItem);
-        }
-
-        /// <summary>The row description of oItem: GetListItemDesc(oItem, cDefaultName).</summary>
+        /// <summary>The row description of oItem: GetListItemDesc(oItem, cDefaultName), cDefaultName a record's name, else the item as text.</summary>
         protected ListItemDesc _GetListItemDesc(object oItem)
         {
             __Usual uItem = oItem == null ? __Usual._NIL : new __Usual(oItem);
-            return __Usual.ToObject(GetListItemDesc(new __Usual[] { uItem, _DefaultName(uItem) })) as ListItemDesc;
+            return __Usual.ToObject(GetListItemDesc(new __Usual[] { uItem, oItem is DBRecord oRecord ? oRecord.Name : Functions.AsString(uItem) })) as ListItemDesc;
         }
 
         /// <summary>Whether this window's previous/next steps to the row oLID of its list (NextPrevContainer asks it).</summary>

@@ -187,13 +187,7 @@ namespace Torvoza.Galtenix.Classes
         {
             object oItem = a != null && a.Length > 0 ? __Usual.ToObject(a[0]) : null;
             DBRecord oRecord = oItem as DBRecord;
-            return new __Usual(new DBRecordListItemDesc(a.Length > 1 && !a[1].IsNil ? Functions.AsString(a[1]) : _DefaultName(a[0]), oRecord));
-        }
-
-        /// <summary>A record's default row text is its name.</summary>
-        protected override string _DefaultName(__Usual uItem)
-        {
-            return __Usual.ToObject(uItem) is DBRecord oRecord ? oRecord.Name : base._DefaultName(uItem);
+            return new __Usual(new DBRecordListItemDesc(a.Length > 1 && !a[1].IsNil ? Functions.AsString(a[1]) : oRecord == null ? Functions.AsString(a[0]) : oRecord.Name, oRecord));
         }
 
         /// <summary>The record whose values the row's columns show: the row's record.</summary>

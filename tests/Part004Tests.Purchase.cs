@@ -287,6 +287,8 @@ namespace Galtenix.Tests
                 ChooseFromListMenu(qlist, 1069);
                 var specification = window.Form.MdiChildren.Select(FromSurface).OfType<Torvoza.Galtenix.OfferedArticleSpesificationWindow>().Single();
                 Assert.Contains(AllControls(specification.Form).OfType<SWF.TextBox>(), t => t.Text == "Supplier " + unique);
+                // the offered article is in the agreement, so its print (1090), the tool bar's one button, is shown
+                Assert.True(specification.Form.Controls.OfType<SWF.ToolStrip>().Where(t => !(t is SWF.MenuStrip)).SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single().Available);
             }
             finally
             {

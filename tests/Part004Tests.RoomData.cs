@@ -40,6 +40,7 @@ namespace Galtenix.Tests
             try
             {
                 window.OnOpen();
+                window.Show();
                 window.OpenRoomViewWindow();
                 var list = ((global::RoomViewWindow)window.GetModule("ROOMVIEW")).RoomListWindow;
                 list.Search(unique);
@@ -58,7 +59,10 @@ namespace Galtenix.Tests
                 var tabs = (global::Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog)__Usual.ToObject(rds.GetPaneClient(1));
                 __Array aElements = tabs.GetFlagPage(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true);
                 ((global::GUIElement)__Usual.ToObject(aElements[0])).Value = "room value " + unique;
-                Assert.True(rds.Save());
+                // saved with the page's save button, which shows inside its button panel
+                var save = AllControls(tabs.Form).OfType<System.Windows.Forms.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE"));
+                Assert.True(save.Parent.ClientRectangle.Contains(save.Bounds));
+                save.PerformClick();
                 var q = new SQLQuery(project.Connection, "SELECT text_data FROM rfp_data_room WHERE room=? AND flag_no=?", new __Array(new __Usual[] { room.ID, cFlag }));
                 Assert.Equal("room value " + unique, q.FieldGetStringByName("text_data"));
                 q.Close();

@@ -43,6 +43,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
             {
                 this.Form.Controls.Remove(oControl);
                 oButtonPanel.Controls.Add(oControl);
+                oControl.Top = 5;
             }
             oTabControl.Surface.BringToFront();
         }

@@ -118,7 +118,7 @@ namespace Galtenix.Tests
             Project project = OpenProject("1", out appData);
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
             Room room = NewRoom(project, unique);
-            int nGroup = Insert(project, "INSERT INTO article_tender_structure (name, no) VALUES (?, 1) RETURNING level_id AS id", "Group " + unique);
+            int nGroup = Insert(project, "INSERT INTO article_tender_structure (name, no, type) VALUES (?, 1, 'T') RETURNING level_id AS id", "Group " + unique);
             int nTender = Insert(project, "INSERT INTO tender (name, tender_no, project_id, tender_structure_id) VALUES (?, '1', 1, ?) RETURNING tender_id AS id", "Tender " + unique, nGroup);
             int nLevel = Insert(project, "INSERT INTO article_func_structure (name, no) VALUES (?, '953') RETURNING level_id AS id", "Level " + unique);
             int nListType = Insert(project, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", "List " + unique);
@@ -203,6 +203,18 @@ namespace Galtenix.Tests
                 Assert.Equal(2, agreementPage.Items.Count);
                 agreementPage.ListView.SelectItem(1);
                 ShowsSpecification(() => ChooseFromListMenu(agreementPage, 1283), ((AgreementOccurrenceAccumulated)agreementPage.GetSelectedDBRecord()).OfferedArticle);
+                // C21: the agreements exported as the export wizard's Generate runs its exporter (the wizard's WPF column
+                // page cannot open here); the written workbook has the agreement's row.
+                aBefore = System.IO.Directory.GetFiles(System.IO.Path.GetTempPath(), "Book*.xlsx");
+                var export = new ExcelWrapperVO();
+                export.StartExcel();
+                var exporter = new Torvoza.Galtenix.Excel.AgreementExcelExporter(project, export, project.TenderWindowCache);
+                exporter.BuildExportAttributes();
+                exporter.FillExportAttributeCollection(new System.Collections.ObjectModel.ObservableCollection<Torvoza.Wpf.Controls.IAttributeDefinition>());
+                exporter.PerformExport(new Classes::Torvoza.Galtenix.Classes.Excel.ExportConfiguration(project, true, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Agreement2Excel) { IncludedColumns = new[] { "agreement_no", "name", "supplier_name" } }, null);
+                export.ShowExcel();
+                Assert.Contains(((Agreement)agreement).No + "|" + agreement.Name + "|Supplier " + unique, System.IO.Directory.GetFiles(System.IO.Path.GetTempPath(), "Book*.xlsx").Except(aBefore)
+                    .Select(f => (object[,])((Microsoft.Office.Interop.Excel._Worksheet)excel.Workbooks.Open(f).Sheets[1]).UsedRange.Value).SelectMany(c => Enumerable.Range(1, c.GetLength(0)).Select(r => c[r, 1] + "|" + c[r, 2] + "|" + c[r, 3])));
                 ChooseFromTreeMenu(tree, agreement.StrId, 1141);
                 var order = tree.GetSelectedLevelItem();
                 var orderPage = (Torvoza.Galtenix.PurchaseArticleOccurrenceChooser.OrderAOWin)__Usual.ToObject(Assert.IsType<global::OrderOccurrenceSplitWindow>(view.TabWindow.OccurrenceSplitWindow).GetPaneClient(1));

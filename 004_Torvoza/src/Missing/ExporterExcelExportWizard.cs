@@ -125,7 +125,12 @@ namespace Torvoza.Galtenix.Excel
             CheckTemplateFileProperties();
             ExcelExporter oRun = _CreateExporter(oProject, oExcel);
             oRun.BuildExportAttributes();
-            oRun.FillExportAttributeCollection(new ObservableCollection<IAttributeDefinition>());
+            var aRunColumns = new ObservableCollection<IAttributeDefinition>();
+            oRun.FillExportAttributeCollection(aRunColumns);
+            // The chosen columns are included, as the column chooser ticks them on the exporter's
+            // attributes: a chosen item column is selected into the item table.
+            foreach (ExportAttribute oColumn in aRunColumns)
+                if (System.Array.IndexOf(oConfig.IncludedColumns, oColumn.SelectName) >= 0) oColumn.IsIncluded = true;
             oRun.PerformExport(oConfig, null);
             EndGenerate(true);
         }

@@ -14,9 +14,10 @@ namespace Torvoza.Galtenix.Excel
 	{
 		public AgreementExcelExporter(Project oProject, global::IExcelWrapper oExcel, WindowCache oDynDataCache) : base(oProject, oExcel, oDynDataCache)
 		{
+			cItemTable = "agreement USING (agreement_id) JOIN tender USING (tender_id) LEFT JOIN supplier USING (supplier_id) ";
 		}
 
-		private string[] DEFAULT_INCLUDED_COLUMNS;
+		private string[] DEFAULT_INCLUDED_COLUMNS = { "sa1name" };
 
 		public sealed override void BuildItemTableQuery(string cTmpItemTableName, ExportConfiguration oConfig)
 		{

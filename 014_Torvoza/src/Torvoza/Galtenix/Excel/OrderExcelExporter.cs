@@ -13,13 +13,10 @@ namespace Torvoza.Galtenix.Excel
 	{
 		public OrderExcelExporter(Project oProject, global::IExcelWrapper oExcel, WindowCache oDynDataCache) : base(oProject, oExcel, oDynDataCache)
 		{
+			cItemTable = "tender_order USING (order_id) JOIN tender USING (tender_id) JOIN agreement USING (tender_id, agreement_id) LEFT JOIN supplier USING (supplier_id) ";
 		}
 
-		/// <summary>
-		/// Never assigned in this class, so DefaultIncludedColumns returns null unless something
-		/// else sets it.
-		/// </summary>
-		private string[] DEFAULT_INCLUDED_COLUMNS;
+		private string[] DEFAULT_INCLUDED_COLUMNS = { "sa1name" };
 
 		public sealed override void BuildItemTableQuery(string cTmpItemTableName, ExportConfiguration oConfig)
 		{

@@ -736,6 +736,9 @@ CREATE TABLE function_program_function_structure_element_note (
 
 CREATE TABLE function_program_function_structure_image (
     id serial PRIMARY KEY,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     image bytea,
     level_id integer,
     note text,
@@ -772,6 +775,9 @@ CREATE TABLE function_program_project_element_note (
 
 CREATE TABLE function_program_project_image (
     id serial PRIMARY KEY,
+    flag_no text,
+    group_element_no text,
+    group_no text,
     image bytea,
     note text,
     position integer,

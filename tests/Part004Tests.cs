@@ -405,7 +405,8 @@ namespace Galtenix.Tests
         /// made and loaded as the room tab window's level layout makes it; the shown module cannot load a level's pages,
         /// whose area page is WPF) adds a field through its tool bar's add drop-down (1223, its sub menu built as it opens
         /// with the elements the level has no data for), values typed into it are saved by the save button (1225) into function_program_data_function_structure,
-        /// the log button (1224) opens the level's log listing each with its old and new value, and the delete button removes the element with the level's data.
+        /// the log button (1224) opens the level's log listing each with its old and new value, a picture file added on the element's picture panel
+        /// (its pictures button, the panel's Add and its file dialog) is shown on the panel again, and the delete button removes the element with the level's data.
         /// </summary>
         [Fact]
         public void FunctionProgramElementIsSavedAndRemoved()
@@ -456,6 +457,18 @@ namespace Galtenix.Tests
                 var log = (global::LogViewWindowItem)window.Form.MdiChildren.Select(FromSurface).Single(w => w is global::LogViewWindowItem);
                 var aRows = log.Items.Cast<__Usual>().Select(u => (LogRecordNew)__Usual.ToObject(u)).Select(r => r.What + ": " + r.OldValue + " > " + r.NewValue).ToList();
                 Assert.Equal(new[] { "Field: two " + unique + " > text " + unique, "Field: one " + unique + " > two " + unique, "Field:  > one " + unique, "Field:  > " }, aRows);
+                string cPicture = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "picture-" + unique + ".jpg");
+                using (var bitmap = new System.Drawing.Bitmap(24, 12))
+                    bitmap.Save(cPicture, System.Drawing.Imaging.ImageFormat.Jpeg);
+                page.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.Cast<System.Windows.Forms.ToolStripItem>()).Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SHOW_OR_HIDE") + " " + Torvoza.Galtenix.Language.Language.GetLang("LANG_PICTURES").ToLower()).PerformClick();
+                var panel = win.Form.OwnedForms.SelectMany(AllControls).OfType<System.Windows.Forms.FlowLayoutPanel>().Single(p => p.Controls.OfType<System.Windows.Forms.Button>().Any());
+                // The picture panel's Add: the file dialog answered with the file's name typed in, Open.
+                AnswerModal(() => panel.Controls.OfType<System.Windows.Forms.Button>().First().PerformClick(), f =>
+                {
+                    AllControls(f).OfType<System.Windows.Forms.ComboBox>().Single(c => c.Text == "").Text = cPicture;
+                    f.AcceptButton.PerformClick();
+                });
+                Assert.Equal(24, win.Form.OwnedForms.SelectMany(AllControls).OfType<System.Windows.Forms.PictureBox>().Single().Image.Width);
                 button("LANG_DELETE").PerformClick();
                 Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM function_program_data_function_structure WHERE level_id=?", level.ID));
             }

@@ -469,6 +469,7 @@ namespace Galtenix.Tests
                     f.AcceptButton.PerformClick();
                 });
                 Assert.Equal(24, win.Form.OwnedForms.SelectMany(AllControls).OfType<System.Windows.Forms.PictureBox>().Single().Image.Width);
+                System.IO.File.Delete(cPicture);
                 button("LANG_DELETE").PerformClick();
                 Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM function_program_data_function_structure WHERE level_id=?", level.ID));
             }

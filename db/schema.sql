@@ -605,8 +605,9 @@ CREATE TABLE export (
     id serial PRIMARY KEY,
     description text,
     flag_no integer,
+    module text,
     name text,
-    type integer,
+    type text,
     uri text
 );
 

@@ -249,12 +249,14 @@ namespace Galtenix.Tests
         /// <summary>
         /// C22: an Excel export saved from the report window (NewExcelExportViewModel's OK, as
         /// ReportViewWindow.EditExcelExport runs it) is stored with its export type's name, which
-        /// the report tree selects saved exports by; removing it deletes the row.
+        /// the report tree selects saved exports by; the shell's report window then lists it, and an other export of the
+        /// room module (made as the settings dialog's export page saves it) under its level; removing it deletes the row.
         /// </summary>
         [Fact]
         public void SavedExcelExportIsStoredByTypeAndRemoved()
         {
-            Project project = OpenProject("1");
+            AppData appData;
+            Project project = OpenProject("1", out appData);
             Assert.NotNull(project);
             string cName = "Export " + Guid.NewGuid().ToString("N").Substring(0, 8);
             var oConfig = new Classes::Torvoza.Galtenix.Classes.Excel.ExportConfiguration(project, false, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Tender2Excel);
@@ -268,6 +270,24 @@ namespace Galtenix.Tests
             Assert.False(q.EOF);
             Assert.Equal("Tender2Excel", q.FieldGetStringByName("type"));
             q.Close();
+            Exec(project, "INSERT INTO export (name, description, flag_no, module, type, uri) VALUES (?, 'p004 test', 1, 'room', 'URL', 'http://localhost/')", "Other " + cName);
+            var window = ProjectWindowBehindTheLogin(appData, project);
+            try
+            {
+                window.OnOpen();
+                window.OpenReportViewWindow();
+                var tree = (SWF.TreeView)((global::ReportTreeWindow)__Usual.ToObject(((global::ReportViewWindow)window.GetModule("REPORTVIEW")).GetPaneClient(PANE.LEFT))).TreeView.Surface;
+                Func<SWF.TreeNodeCollection, System.Collections.Generic.IEnumerable<SWF.TreeNode>> all = null;
+                all = c => c.Cast<SWF.TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
+                Assert.Contains(all(tree.Nodes), n => n.Text == cName);
+                Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_OTHER_EXPORTS"), all(tree.Nodes).Single(n => n.Text == "Other " + cName).Parent.Text);
+            }
+            finally
+            {
+                window.Close();
+                window.Form.Close();
+                Exec(project, "DELETE FROM export WHERE name=?", "Other " + cName);
+            }
 
             Assert.True(oExport.Remove());
             q = new SQLQuery(project.Connection, "SELECT count(*) AS n FROM excel_export_configuration WHERE name=?", new __Array(new __Usual[] { cName }));

@@ -1329,10 +1329,11 @@ CREATE FUNCTION tdb_get_maintenance_used(p_id integer) RETURNS text LANGUAGE sql
   UNION ALL
   SELECT c.component_number || ' ' || COALESCE(c.name, '') FROM tdb_maintenance_component m JOIN tdb_component c ON c.id = m.component_id WHERE m.maintenance_id = p_id) u
 $$;
+-- at least 1 (the top level): the TIDA export joins one classification level per depth and matches systems on each
 CREATE FUNCTION tdb_get_max_system_classification_depth() RETURNS integer LANGUAGE sql STABLE AS $$
   WITH RECURSIVE t(id, d) AS (SELECT id, 1 FROM tdb_system_classification WHERE parent IS NULL
                               UNION ALL SELECT c.id, t.d + 1 FROM tdb_system_classification c JOIN t ON c.parent = t.id)
-  SELECT COALESCE(max(d), 0) FROM t
+  SELECT COALESCE(max(d), 1) FROM t
 $$;
 -- the file records (file map rows) of systems and components in project p_project, in folder
 -- p_folder; p_kind 'allFiles', 'systemFiles' or 'componentFiles' (as GetTdbFilesForMetaDataManager

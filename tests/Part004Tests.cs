@@ -749,6 +749,18 @@ namespace Galtenix.Tests
                     AllControls(f).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
                 });
                 Assert.Equal(new[] { "Damper " + number, "Damper 1", "Damper 2" }, list.Items.Cast<__Usual>().Skip(1).Select(u => ((DBRecord)__Usual.ToObject(u)).Name));
+                // C21: the TIDA export, run as the export wizard's Generate runs it (its WPF column page cannot open here),
+                // writes the system's row (the classification's row has the same name and no project).
+                var aBefore = System.IO.Directory.GetFiles(System.IO.Path.GetTempPath(), "Book*.xlsx");
+                var export = new ExcelWrapperVO();
+                export.StartExcel();
+                var exporter = new Torvoza.Galtenix.Excel.TidaExcelExporter(project, export);
+                exporter.BuildExportAttributes();
+                exporter.FillExportAttributeCollection(new System.Collections.ObjectModel.ObservableCollection<Torvoza.Wpf.Controls.IAttributeDefinition>());
+                exporter.PerformExport(new Classes::Torvoza.Galtenix.Classes.Excel.ExportConfiguration(project, true, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Tida2Excel) { IncludedColumns = new[] { "item_name", "project_id" } }, null);
+                export.ShowExcel();
+                Assert.Contains("Ventilation " + number + "|" + project.Number, System.IO.Directory.GetFiles(System.IO.Path.GetTempPath(), "Book*.xlsx").Except(aBefore)
+                    .Select(f => (object[,])((Microsoft.Office.Interop.Excel._Worksheet)new Microsoft.Office.Interop.Excel.Application().Workbooks.Open(f).Sheets[1]).UsedRange.Value).SelectMany(c => Enumerable.Range(1, c.GetLength(0)).Select(r => c[r, 1] + "|" + c[r, 2])));
 
                 Func<Torvoza.Galtenix.DbItemTabWindow, string, object> page = TabPage;
                 System.Action maintenance = () => ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(view.ToolBar)).Surface).Items.OfType<SWF.ToolStripButton>()

@@ -155,8 +155,7 @@ namespace Torvoza.Galtenix.Excel
 
             // The system-class branch keeps a node if a system is classified at any level below
             // it. With a depth of 3 this gives "s.classification_id = sc1.id OR ... sc2.id OR ...
-            // sc3.id". A depth of 0 leaves the condition empty, and the query text then ends in
-            // "WHERE EXISTS (... WHERE () ...)".
+            // sc3.id". The depth is at least 1, so the condition is never empty.
             for (int i = 1; i <= nSystemClassLevels; i++)
             {
                 cWherePartSystemClass += " s.classification_id = sc" + i.ToString() + ".id " + (i < nSystemClassLevels ? " OR " : "");

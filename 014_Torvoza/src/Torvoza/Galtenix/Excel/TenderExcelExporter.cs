@@ -15,6 +15,7 @@ namespace Torvoza.Galtenix.Excel
     {
         public TenderExcelExporter(Project oProject, global::IExcelWrapper oExcel, WindowCache oDynDataCache) : base(oProject, oExcel, oDynDataCache)
         {
+            cItemTable = "tender USING (tender_id) ";
         }
 
         /// <summary>
@@ -45,8 +46,7 @@ namespace Torvoza.Galtenix.Excel
 
         }
 
-        private string[] DEFAULT_INCLUDED_COLUMNS = {
-            };
+        private string[] DEFAULT_INCLUDED_COLUMNS = { "sa1name" };
 
         public sealed override string[] DefaultIncludedColumns
         {

@@ -62,7 +62,7 @@ CREATE VIEW level_sqm_sum AS
   WITH RECURSIVE below(top, id) AS (
     SELECT id, id FROM room_function_structure
     UNION ALL SELECT b.top, f.id FROM room_function_structure f JOIN below b ON f.parent = b.id)
-  SELECT l.id, l.project_id, l.parent, l.no, l.name, l.gross_area, l.net_area,
+  SELECT l.id, l.project_id, l.parent, l.no, l.name, l.gross_area, l.net_area, l.gross_net_factor, l.designed_gross_area,
          COALESCE((SELECT sum(r.actual_sqm) FROM room r JOIN below b ON r.level = b.id WHERE b.top = l.id AND r.deleted IS NOT TRUE), 0) AS sum_aqtual,
          COALESCE((SELECT sum(r.programmed_sqm) FROM room r JOIN below b ON r.level = b.id WHERE b.top = l.id AND r.deleted IS NOT TRUE), 0) AS sum_programmed,
          COALESCE((SELECT sum(r.programmed_sqm) FROM room r JOIN below b ON r.level = b.id WHERE b.top = l.id AND r.deleted IS NOT TRUE), 0) AS programmed_net_area,
@@ -1126,16 +1126,18 @@ $$;
 -- p_prefix||flag_no||group_no||group_element_no||field_no as DynExcelSearchAttribute names them.
 -- p_keys: 1 adds from_table_name (rows of several data tables), 2 adds id2 (offered article),
 -- 3 adds id2 and id3 (room, article, occurrence).
+-- p_table is the name the callers write unquoted in their SQL, so it is used in lower case.
 CREATE FUNCTION create_flat_temp_table(p_table text, p_field_table text, p_prefix text, p_keys integer DEFAULT 0, p_join text DEFAULT '')
 RETURNS boolean LANGUAGE plpgsql AS $$
 DECLARE cols text;
 BEGIN
-  EXECUTE format('SELECT string_agg(quote_ident(%L || field.flag_no || field.group_no || field.group_element_no || field.field_no) || '' '' ||
+  p_table := lower(p_table);
+  EXECUTE format('SELECT string_agg(quote_ident(lower(%L || field.flag_no || field.group_no || field.group_element_no || field.field_no)) || '' '' ||
                    CASE field.type WHEN ''N'' THEN ''numeric'' WHEN ''L'' THEN ''boolean'' ELSE ''text'' END, '', ''
                    ORDER BY field.flag_no, field.group_no, field.group_element_no, field.field_no)
                   FROM %I field %s WHERE field.is_gui IS NOT TRUE', p_prefix, p_field_table, COALESCE(p_join, '')) INTO cols;
   IF to_regclass(quote_ident(p_table)) IS NOT NULL THEN EXECUTE format('DROP TABLE %I', p_table); END IF;
-  EXECUTE format('CREATE TEMP TABLE %I (id text%s%s%s)', p_table,
+  EXECUTE format('CREATE TEMP TABLE %I (id integer%s%s%s)', p_table,
                  CASE WHEN p_keys = 1 THEN ', from_table_name text' ELSE '' END,
                  CASE WHEN p_keys IN (2, 3) THEN ', id2 integer' ELSE '' END || CASE WHEN p_keys = 3 THEN ', id3 integer' ELSE '' END,
                  COALESCE(', ' || cols, ''));
@@ -1147,10 +1149,11 @@ END $$;
 CREATE FUNCTION _fill_flat(p_table text, p_prefix text, p_keys text[], p_values text[], p_query text) RETURNS boolean LANGUAGE plpgsql AS $$
 DECLARE d record; c text; cols text; vals text;
 BEGIN
+  p_table := lower(p_table);
   SELECT string_agg(quote_ident(k), ', '), string_agg(quote_nullable(v), ', ') INTO cols, vals
   FROM unnest(p_keys, p_values) AS u(k, v);
   FOR d IN EXECUTE p_query LOOP
-    c := p_prefix || d.flag_no || d.group_no || d.group_element_no || d.field_no;
+    c := lower(p_prefix || d.flag_no || d.group_no || d.group_element_no || d.field_no);
     IF EXISTS (SELECT 1 FROM pg_attribute WHERE attrelid = p_table::regclass AND attname = c AND NOT attisdropped) THEN
       cols := cols || ', ' || quote_ident(c);
       vals := vals || ', ' || quote_nullable(COALESCE(d.numeric_data::text, d.logical_data::text, d.html_data, d.text_data));

@@ -582,7 +582,8 @@ END $$;
 -- ordered and received. p_mode names what p_id is: 'room', 'room-with-moved', 'tender',
 -- 'tender-group', 'agreement', 'order', 'article-only-room', 'all-only-room'; p_project limits
 -- to a project, p_list to an equipment list type (the callers pass: mode, id, list, project).
--- order_count and consignation_count are pieces: the ordered quantity and the quantity in consignation.
+-- order_count and consignation_count are pieces: the ordered quantity and the quantity in consignation;
+-- order_id the order it is in (RoomEquipmentExcelExporter joins tender_order by it).
 CREATE FUNCTION purchase_occurrence(p_mode text, p_id integer, p_list integer, p_project integer)
 RETURNS TABLE (id integer, quantity_id integer, occurrence_id integer, room_id integer, article_id integer, equipment_list_type_id integer,
                gross_quantity numeric, net_quantity numeric, existing_quantity numeric, planned_priority text, owner text,
@@ -593,7 +594,7 @@ RETURNS TABLE (id integer, quantity_id integer, occurrence_id integer, room_id i
                planned_room integer, was_planned_room integer, agreement_room integer, ordered_room integer, addition_order_room integer,
                table_name text, sub_article_parent_id integer, original_article_id integer, parent_occurrence_id integer,
                in_procurement boolean, has_existing boolean, planned_comment text, planned_no_subarticle integer,
-               real_existing_quantity numeric, planned_quantity_gross numeric, was_planned_quantity numeric)
+               real_existing_quantity numeric, planned_quantity_gross numeric, was_planned_quantity numeric, order_id integer)
 LANGUAGE sql STABLE AS $$
   SELECT q.quantity_id, q.quantity_id, q.quantity_id, q.room_id, q.article_id, q.equipment_list_type_id,
          q.quantity::numeric, (COALESCE(q.quantity, 0) - COALESCE(ee.qty, 0))::numeric, ee.qty,
@@ -615,7 +616,8 @@ LANGUAGE sql STABLE AS $$
          t.tender_id IS NOT NULL, COALESCE(ee.qty, 0) > 0, q.comment,
          (SELECT count(*) FROM article_sub_article s WHERE s.parent_id = q.article_id)::integer,
          ee.n, q.quantity::numeric,
-         CASE WHEN q.moved_from_room IS NOT NULL THEN q.quantity::numeric END
+         CASE WHEN q.moved_from_room IS NOT NULL THEN q.quantity::numeric END,
+         (SELECT max(x.order_id) FROM order_occurrence x WHERE x.occurrence_id = q.quantity_id)
   FROM article_room_quantity q
   JOIN room r ON r.id = q.room_id
   JOIN room_function_structure f ON f.id = r.level
@@ -649,7 +651,7 @@ LANGUAGE sql STABLE AS $$
          ret.room_id, NULL::integer, NULL::integer, NULL::integer, NULL::integer,
          'article_std_room_quantity'::text, NULL::integer, NULL::integer, NULL::integer,
          false, false, s.comment, (SELECT count(*) FROM article_sub_article x WHERE x.parent_id = s.article_id)::integer,
-         NULL::numeric, s.quantity::numeric, NULL::numeric
+         NULL::numeric, s.quantity::numeric, NULL::numeric, NULL::integer
   FROM room_equipment_type ret
   JOIN article_std_room_quantity s ON s.room_id = ret.standard_room_id AND s.equipment_list_type_id = ret.equipment_list_type_id
   JOIN room r ON r.id = ret.room_id
@@ -673,7 +675,8 @@ LANGUAGE sql STABLE AS $$
          NULL, NULL, NULL, NULL, ag.room_id,
          (SELECT max(x.room_id) FROM order_occurrence x WHERE x.occurrence_id = ag.occurrence_id),
          (SELECT max(x.room_id) FROM addition_order_occurrence x WHERE x.occurrence_id = ag.occurrence_id),
-         'agreement_occurrence'::text, NULL, NULL, NULL, true, false, NULL, NULL, NULL, NULL, NULL
+         'agreement_occurrence'::text, NULL, NULL, NULL, true, false, NULL, NULL, NULL, NULL, NULL,
+         (SELECT max(x.order_id) FROM order_occurrence x WHERE x.occurrence_id = ag.occurrence_id)
   FROM agreement_occurrence ag
   JOIN offered_article oa ON oa.offered_article_id = ag.offered_article_id
   JOIN room r ON r.id = ag.room_id
@@ -700,7 +703,7 @@ LANGUAGE sql STABLE AS $$
          (SELECT count(*) FROM article_individual i WHERE i.occurrence_id = x.occurrence_id),
          (SELECT count(*) FROM consignation_equipment c WHERE c.occurrence_id = x.occurrence_id AND c.received IS NOT NULL)::numeric,
          NULL, NULL, NULL, NULL, NULL, NULL, x.room_id,
-         'addition_order_occurrence'::text, NULL, NULL, NULL, true, false, NULL, NULL, NULL, NULL, NULL
+         'addition_order_occurrence'::text, NULL, NULL, NULL, true, false, NULL, NULL, NULL, NULL, NULL, x.order_id
   FROM addition_order_occurrence x
   JOIN offered_article oa ON oa.offered_article_id = x.offered_article_id
   JOIN room r ON r.id = x.room_id
@@ -728,7 +731,7 @@ RETURNS TABLE (id integer, quantity_id integer, occurrence_id integer, room_id i
                planned_room integer, was_planned_room integer, agreement_room integer, ordered_room integer, addition_order_room integer,
                table_name text, sub_article_parent_id integer, original_article_id integer, parent_occurrence_id integer,
                in_procurement boolean, has_existing boolean, planned_comment text, planned_no_subarticle integer,
-               real_existing_quantity numeric, planned_quantity_gross numeric, was_planned_quantity numeric)
+               real_existing_quantity numeric, planned_quantity_gross numeric, was_planned_quantity numeric, order_id integer)
 LANGUAGE sql STABLE AS $$ SELECT * FROM purchase_occurrence(p_mode, p_id, NULL::integer, p_project) $$;
 -- the equipment rows of rooms and standard rooms (their ids both from room_id_seq). p_mode: 'room' /
 -- 'room-no-subarticle' (room or standard room p_id, with / without sub-articles; a room's through

@@ -11,11 +11,15 @@ namespace Torvoza.Galtenix.Excel
         BelowSecondRow = 3
     }
 
-    /// <summary>The kind of an export column passed as ExportAttribute's type (1: a column of the item table).</summary>
+    /// <summary>
+    /// The kind of an export column passed as ExportAttribute's type: the room equipment export's
+    /// own columns are expressions over its combined query's joins (po, aa, tender_order, …), so
+    /// they are computed in the final select (3, ExportAttribute.eAttributeType.CUSTOMDATA).
+    /// </summary>
     public enum HAlign
     {
         Left = 0,
-        Center = 1,
+        Center = 3,
         Right = 2
     }
 

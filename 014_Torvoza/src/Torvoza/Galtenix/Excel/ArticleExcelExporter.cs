@@ -47,6 +47,10 @@ namespace Torvoza.Galtenix.Excel
 
 			cFromAndJoinClause = cStaticFromAndJoinClause;
 			cItemDataQuery = BuildItemDataQuery(oConfig);
+			// The static clause starts with the comma after the data columns; with none chosen (an
+			// equipment export's articles) it is dropped.
+			if (Empty(cItemDataQuery))
+				cFromAndJoinClause = cFromAndJoinClause.TrimStart(',');
 
 			cItemWhereClause = BuildItemWhereClause(oConfig, aItemTableQueryParams);
 

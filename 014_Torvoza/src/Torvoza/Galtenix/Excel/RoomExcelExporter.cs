@@ -41,6 +41,10 @@ namespace Torvoza.Galtenix.Excel
             cFromAndJoinClause = cStaticFromAndJoinClause;
             // get query
             cExportableData = BuildItemDataQuery(oConfig);
+            // The static clause starts with the comma after the data columns; with none chosen (a
+            // room equipment export's rooms) it is dropped.
+            if (Functions.Empty(cExportableData))
+                cFromAndJoinClause = cFromAndJoinClause.TrimStart(',');
             // build query
             cItemTableQuery = "CREATE TEMP TABLE " + cTmpItemTableName + " AS SELECT " + cExportableData + cFromAndJoinClause + " WHERE sr1.parent IS NULL AND sr1.project_id = ?";
             // build restrictions

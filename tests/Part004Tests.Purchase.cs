@@ -205,25 +205,11 @@ namespace Galtenix.Tests
                 ShowsSpecification(() => ChooseFromListMenu(agreementPage, 1283), ((AgreementOccurrenceAccumulated)agreementPage.GetSelectedDBRecord()).OfferedArticle);
                 // C21: an export as the export wizard's Generate runs its exporter, the chosen columns included (the wizard's
                 // WPF column page cannot open here); its workbook's rows (read from it: other runs share the temp folder), their first three cells.
-                System.Collections.Generic.IEnumerable<string> Exported(Func<IExcelWrapper, Torvoza.Galtenix.Excel.ExcelExporter> fnExporter, Classes::Torvoza.Galtenix.Classes.Excel.ExportType oType, params string[] aColumns)
-                {
-                    var export = new ExcelWrapperVO();
-                    export.StartExcel();
-                    var exporter = fnExporter(export);
-                    exporter.BuildExportAttributes();
-                    var aAttributes = new System.Collections.ObjectModel.ObservableCollection<Torvoza.Wpf.Controls.IAttributeDefinition>();
-                    exporter.FillExportAttributeCollection(aAttributes);
-                    foreach (ExportAttribute oColumn in aAttributes) oColumn.IsIncluded |= aColumns.Contains(oColumn.SelectName);
-                    exporter.PerformExport(new Classes::Torvoza.Galtenix.Classes.Excel.ExportConfiguration(project, true, oType) { IncludedColumns = aColumns }, null);
-                    export.ShowExcel();
-                    var c = export.ReadMultipleRows(1, 1, 3, export.GetUsedRows());
-                    return Enumerable.Range(1, c.GetLength(0)).Select(r => c[r, 1] + "|" + c[r, 2] + "|" + c[r, 3]);
-                }
                 // The agreements' export has the agreement's row, the tenders' export the tender's (locked by the agreement).
-                Assert.Contains(((Agreement)agreement).No + "|" + agreement.Name + "|Supplier " + unique, Exported(x => new Torvoza.Galtenix.Excel.AgreementExcelExporter(project, x, project.TenderWindowCache),
-                    Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Agreement2Excel, "agreement_no", "name", "supplier_name"));
-                Assert.Contains("1|Tender " + unique + "|" + Torvoza.Galtenix.Language.Language.GetLang("LANG_YES"), Exported(x => new Torvoza.Galtenix.Excel.TenderExcelExporter(project, x, project.TenderWindowCache),
-                    Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Tender2Excel, "tender_no", "name", "locked"));
+                Assert.Contains(((Agreement)agreement).No + "|" + agreement.Name + "|Supplier " + unique, Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Agreement2Excel,
+                    x => new Torvoza.Galtenix.Excel.AgreementExcelExporter(project, x, project.TenderWindowCache), "agreement_no", "name", "supplier_name"));
+                Assert.Contains("1|Tender " + unique + "|" + Torvoza.Galtenix.Language.Language.GetLang("LANG_YES"), Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Tender2Excel,
+                    x => new Torvoza.Galtenix.Excel.TenderExcelExporter(project, x, project.TenderWindowCache), "tender_no", "name", "locked"));
                 ChooseFromTreeMenu(tree, agreement.StrId, 1141);
                 var order = tree.GetSelectedLevelItem();
                 var orderPage = (Torvoza.Galtenix.PurchaseArticleOccurrenceChooser.OrderAOWin)__Usual.ToObject(Assert.IsType<global::OrderOccurrenceSplitWindow>(view.TabWindow.OccurrenceSplitWindow).GetPaneClient(1));

@@ -482,11 +482,15 @@ namespace Galtenix.Tests
                     bitmap.Save(cPicture, System.Drawing.Imaging.ImageFormat.Jpeg);
                 page.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.Cast<System.Windows.Forms.ToolStripItem>()).Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SHOW_OR_HIDE") + " " + Torvoza.Galtenix.Language.Language.GetLang("LANG_PICTURES").ToLower()).PerformClick();
                 var panel = win.Form.OwnedForms.SelectMany(AllControls).OfType<System.Windows.Forms.FlowLayoutPanel>().Single(p => p.Controls.OfType<System.Windows.Forms.Button>().Any());
-                // The picture panel's Add: the file dialog answered with the file's name typed in, Open.
+                // The picture panel's Add: in the file dialog the file's folder typed in and opened, then its name, Open.
                 AnswerModal(() => panel.Controls.OfType<System.Windows.Forms.Button>().First().PerformClick(), f =>
                 {
-                    AllControls(f).OfType<System.Windows.Forms.ComboBox>().Single(c => c.Text == "").Text = cPicture;
-                    f.AcceptButton.PerformClick();
+                    var name = AllControls(f).OfType<System.Windows.Forms.ComboBox>().Single(c => c.Text == "");
+                    foreach (string cTyped in new[] { System.IO.Path.GetDirectoryName(cPicture), System.IO.Path.GetFileName(cPicture) })
+                    {
+                        name.Text = cTyped;
+                        f.AcceptButton.PerformClick();
+                    }
                 });
                 Assert.Equal(24, win.Form.OwnedForms.SelectMany(AllControls).OfType<System.Windows.Forms.PictureBox>().Single().Image.Width);
                 System.IO.File.Delete(cPicture);
@@ -785,16 +789,8 @@ namespace Galtenix.Tests
                 Assert.Equal(new[] { "Damper " + number, "Damper 1", "Damper 2" }, list.Items.Cast<__Usual>().Skip(1).Select(u => ((DBRecord)__Usual.ToObject(u)).Name));
                 // C21: the TIDA export, run as the export wizard's Generate runs it (its WPF column page cannot open here),
                 // writes the system's row (the classification's row has the same name and no project).
-                var aBefore = System.IO.Directory.GetFiles(System.IO.Path.GetTempPath(), "Book*.xlsx");
-                var export = new ExcelWrapperVO();
-                export.StartExcel();
-                var exporter = new Torvoza.Galtenix.Excel.TidaExcelExporter(project, export);
-                exporter.BuildExportAttributes();
-                exporter.FillExportAttributeCollection(new System.Collections.ObjectModel.ObservableCollection<Torvoza.Wpf.Controls.IAttributeDefinition>());
-                exporter.PerformExport(new Classes::Torvoza.Galtenix.Classes.Excel.ExportConfiguration(project, true, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Tida2Excel) { IncludedColumns = new[] { "item_name", "project_id" } }, null);
-                export.ShowExcel();
-                Assert.Contains("Ventilation " + number + "|" + project.Number, System.IO.Directory.GetFiles(System.IO.Path.GetTempPath(), "Book*.xlsx").Except(aBefore)
-                    .Select(f => (object[,])((Microsoft.Office.Interop.Excel._Worksheet)new Microsoft.Office.Interop.Excel.Application().Workbooks.Open(f).Sheets[1]).UsedRange.Value).SelectMany(c => Enumerable.Range(1, c.GetLength(0)).Select(r => c[r, 1] + "|" + c[r, 2])));
+                Assert.Contains("Ventilation " + number + "|" + project.Number, Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Tida2Excel,
+                    x => new Torvoza.Galtenix.Excel.TidaExcelExporter(project, x), "item_name", "project_id"));
 
                 Func<Torvoza.Galtenix.DbItemTabWindow, string, object> page = TabPage;
                 System.Action maintenance = () => ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(view.ToolBar)).Surface).Items.OfType<SWF.ToolStripButton>()

@@ -477,23 +477,24 @@ namespace Galtenix.Tests
                 var log = (global::LogViewWindowItem)window.Form.MdiChildren.Select(FromSurface).Single(w => w is global::LogViewWindowItem);
                 var aRows = log.Items.Cast<__Usual>().Select(u => (LogRecordNew)__Usual.ToObject(u)).Select(r => r.What + ": " + r.OldValue + " > " + r.NewValue).ToList();
                 Assert.Equal(new[] { "Field: two " + unique + " > text " + unique, "Field: one " + unique + " > two " + unique, "Field:  > one " + unique, "Field:  > " }, aRows);
-                string cPicture = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "picture-" + unique + ".jpg");
+                string cPicture = System.IO.Path.Combine(System.IO.Directory.CreateDirectory(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "picture-" + unique)).FullName, "picture.jpg");
                 using (var bitmap = new System.Drawing.Bitmap(24, 12))
                     bitmap.Save(cPicture, System.Drawing.Imaging.ImageFormat.Jpeg);
                 page.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.Cast<System.Windows.Forms.ToolStripItem>()).Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SHOW_OR_HIDE") + " " + Torvoza.Galtenix.Language.Language.GetLang("LANG_PICTURES").ToLower()).PerformClick();
                 var panel = win.Form.OwnedForms.SelectMany(AllControls).OfType<System.Windows.Forms.FlowLayoutPanel>().Single(p => p.Controls.OfType<System.Windows.Forms.Button>().Any());
-                // The picture panel's Add: in the file dialog the file's folder typed in and opened, then its name, Open.
+                // The picture panel's Add: in the file dialog the file's folder (of its own) typed in and opened, then, once
+                // the dialog lists it, the file's name, Open.
                 AnswerModal(() => panel.Controls.OfType<System.Windows.Forms.Button>().First().PerformClick(), f =>
                 {
                     var name = AllControls(f).OfType<System.Windows.Forms.ComboBox>().Single(c => c.Text == "");
-                    foreach (string cTyped in new[] { System.IO.Path.GetDirectoryName(cPicture), System.IO.Path.GetFileName(cPicture) })
-                    {
-                        name.Text = cTyped;
-                        f.AcceptButton.PerformClick();
-                    }
+                    name.Text = System.IO.Path.GetDirectoryName(cPicture);
+                    f.AcceptButton.PerformClick();
+                    var next = new System.Windows.Forms.Timer { Interval = 500 };
+                    next.Tick += (s, e) => { next.Stop(); name.Text = System.IO.Path.GetFileName(cPicture); f.AcceptButton.PerformClick(); };
+                    next.Start();
                 });
                 Assert.Equal(24, win.Form.OwnedForms.SelectMany(AllControls).OfType<System.Windows.Forms.PictureBox>().Single().Image.Width);
-                System.IO.File.Delete(cPicture);
+                System.IO.Directory.Delete(System.IO.Path.GetDirectoryName(cPicture), true);
                 button("LANG_DELETE").PerformClick();
                 Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM function_program_data_function_structure WHERE level_id=?", level.ID));
             }

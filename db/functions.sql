@@ -583,7 +583,8 @@ END $$;
 -- 'tender-group', 'agreement', 'order', 'article-only-room', 'all-only-room'; p_project limits
 -- to a project, p_list to an equipment list type (the callers pass: mode, id, list, project).
 -- order_count and consignation_count are pieces: the ordered quantity and the quantity in consignation;
--- order_id the order it is in (RoomEquipmentExcelExporter joins tender_order by it).
+-- order_id the order it is in (RoomEquipmentExcelExporter joins tender_order by it); planned_gross_price the
+-- gross quantity at the article's price (the article export's purchase sums).
 CREATE FUNCTION purchase_occurrence(p_mode text, p_id integer, p_list integer, p_project integer)
 RETURNS TABLE (id integer, quantity_id integer, occurrence_id integer, room_id integer, article_id integer, equipment_list_type_id integer,
                gross_quantity numeric, net_quantity numeric, existing_quantity numeric, planned_priority text, owner text,
@@ -594,7 +595,8 @@ RETURNS TABLE (id integer, quantity_id integer, occurrence_id integer, room_id i
                planned_room integer, was_planned_room integer, agreement_room integer, ordered_room integer, addition_order_room integer,
                table_name text, sub_article_parent_id integer, original_article_id integer, parent_occurrence_id integer,
                in_procurement boolean, has_existing boolean, planned_comment text, planned_no_subarticle integer,
-               real_existing_quantity numeric, planned_quantity_gross numeric, was_planned_quantity numeric, order_id integer)
+               real_existing_quantity numeric, planned_quantity_gross numeric, was_planned_quantity numeric, order_id integer,
+               planned_gross_price numeric)
 LANGUAGE sql STABLE AS $$
   SELECT q.quantity_id, q.quantity_id, q.quantity_id, q.room_id, q.article_id, q.equipment_list_type_id,
          q.quantity::numeric, (COALESCE(q.quantity, 0) - COALESCE(ee.qty, 0))::numeric, ee.qty,
@@ -617,7 +619,8 @@ LANGUAGE sql STABLE AS $$
          (SELECT count(*) FROM article_sub_article s WHERE s.parent_id = q.article_id)::integer,
          ee.n, q.quantity::numeric,
          CASE WHEN q.moved_from_room IS NOT NULL THEN q.quantity::numeric END,
-         (SELECT max(x.order_id) FROM order_occurrence x WHERE x.occurrence_id = q.quantity_id)
+         (SELECT max(x.order_id) FROM order_occurrence x WHERE x.occurrence_id = q.quantity_id),
+         COALESCE(q.quantity, 0) * a.price
   FROM article_room_quantity q
   JOIN room r ON r.id = q.room_id
   JOIN room_function_structure f ON f.id = r.level
@@ -651,7 +654,7 @@ LANGUAGE sql STABLE AS $$
          ret.room_id, NULL::integer, NULL::integer, NULL::integer, NULL::integer,
          'article_std_room_quantity'::text, NULL::integer, NULL::integer, NULL::integer,
          false, false, s.comment, (SELECT count(*) FROM article_sub_article x WHERE x.parent_id = s.article_id)::integer,
-         NULL::numeric, s.quantity::numeric, NULL::numeric, NULL::integer
+         NULL::numeric, s.quantity::numeric, NULL::numeric, NULL::integer, COALESCE(s.quantity, 0) * a.price
   FROM room_equipment_type ret
   JOIN article_std_room_quantity s ON s.room_id = ret.standard_room_id AND s.equipment_list_type_id = ret.equipment_list_type_id
   JOIN room r ON r.id = ret.room_id
@@ -676,7 +679,7 @@ LANGUAGE sql STABLE AS $$
          (SELECT max(x.room_id) FROM order_occurrence x WHERE x.occurrence_id = ag.occurrence_id),
          (SELECT max(x.room_id) FROM addition_order_occurrence x WHERE x.occurrence_id = ag.occurrence_id),
          'agreement_occurrence'::text, NULL, NULL, NULL, true, false, NULL, NULL, NULL, NULL, NULL,
-         (SELECT max(x.order_id) FROM order_occurrence x WHERE x.occurrence_id = ag.occurrence_id)
+         (SELECT max(x.order_id) FROM order_occurrence x WHERE x.occurrence_id = ag.occurrence_id), NULL
   FROM agreement_occurrence ag
   JOIN offered_article oa ON oa.offered_article_id = ag.offered_article_id
   JOIN room r ON r.id = ag.room_id
@@ -703,7 +706,7 @@ LANGUAGE sql STABLE AS $$
          (SELECT count(*) FROM article_individual i WHERE i.occurrence_id = x.occurrence_id),
          (SELECT count(*) FROM consignation_equipment c WHERE c.occurrence_id = x.occurrence_id AND c.received IS NOT NULL)::numeric,
          NULL, NULL, NULL, NULL, NULL, NULL, x.room_id,
-         'addition_order_occurrence'::text, NULL, NULL, NULL, true, false, NULL, NULL, NULL, NULL, NULL, x.order_id
+         'addition_order_occurrence'::text, NULL, NULL, NULL, true, false, NULL, NULL, NULL, NULL, NULL, x.order_id, NULL
   FROM addition_order_occurrence x
   JOIN offered_article oa ON oa.offered_article_id = x.offered_article_id
   JOIN room r ON r.id = x.room_id
@@ -731,8 +734,24 @@ RETURNS TABLE (id integer, quantity_id integer, occurrence_id integer, room_id i
                planned_room integer, was_planned_room integer, agreement_room integer, ordered_room integer, addition_order_room integer,
                table_name text, sub_article_parent_id integer, original_article_id integer, parent_occurrence_id integer,
                in_procurement boolean, has_existing boolean, planned_comment text, planned_no_subarticle integer,
-               real_existing_quantity numeric, planned_quantity_gross numeric, was_planned_quantity numeric, order_id integer)
+               real_existing_quantity numeric, planned_quantity_gross numeric, was_planned_quantity numeric, order_id integer,
+               planned_gross_price numeric)
 LANGUAGE sql STABLE AS $$ SELECT * FROM purchase_occurrence(p_mode, p_id, NULL::integer, p_project) $$;
+-- the article export's purchase sums (ArticleAttributeBuilder's join): mode, a restriction flag where the id goes
+-- ('all-only-room' reads no id), project
+CREATE FUNCTION purchase_occurrence(p_mode text, p_restriction boolean, p_project integer)
+RETURNS TABLE (id integer, quantity_id integer, occurrence_id integer, room_id integer, article_id integer, equipment_list_type_id integer,
+               gross_quantity numeric, net_quantity numeric, existing_quantity numeric, planned_priority text, owner text,
+               tender_id integer, tender_quantity numeric, tender_quantity_option numeric,
+               agreement_id integer, agreement_quantity numeric, agreement_quantity_option numeric, offered_article_id integer,
+               addition_order_quantity numeric, ordered_quantity numeric, order_count bigint, consignation_count bigint,
+               individual_count bigint, received_quantity numeric, planned_net_price numeric, planned_quantity_net numeric,
+               planned_room integer, was_planned_room integer, agreement_room integer, ordered_room integer, addition_order_room integer,
+               table_name text, sub_article_parent_id integer, original_article_id integer, parent_occurrence_id integer,
+               in_procurement boolean, has_existing boolean, planned_comment text, planned_no_subarticle integer,
+               real_existing_quantity numeric, planned_quantity_gross numeric, was_planned_quantity numeric, order_id integer,
+               planned_gross_price numeric)
+LANGUAGE sql STABLE AS $$ SELECT * FROM purchase_occurrence(p_mode, NULL::integer, NULL::integer, p_project) $$;
 -- the equipment rows of rooms and standard rooms (their ids both from room_id_seq). p_mode: 'room' /
 -- 'room-no-subarticle' (room or standard room p_id, with / without sub-articles; a room's through
 -- purchase_occurrence), 'article-only-room' / 'article-only-stdroom' / 'article' (both: article p_id), 'all-only-stdroom';
@@ -784,7 +803,7 @@ RETURNS TABLE (quantity_id integer, room_id integer, article_id integer, quantit
 LANGUAGE sql STABLE AS $$ SELECT * FROM article_occurence(p_mode, p_id, NULL::integer) $$;
 -- every room occurrence in the purchase view, with the tender it is in as article_tender_id
 CREATE VIEW purchase_occurrence AS
-  SELECT p.*, p.tender_id AS article_tender_id FROM purchase_occurrence('all-only-room', NULL, NULL) p;
+  SELECT p.*, p.tender_id AS article_tender_id FROM purchase_occurrence('all-only-room', NULL::integer, NULL) p;
 
 -- equipment of tender p_tender's articles not yet put in a tender
 CREATE FUNCTION get_occurrences_to_purchase(p_tender integer)

@@ -82,10 +82,12 @@ public class ExcelImporterWithLevelsDialog : ExcelUpdaterDialog
                     return true;
                 }
                 oChild.Name = cName;
-                // A room level is saved only with a number (the tree asks the user for it): a level
-                // made here takes the next position under its parent.
+                // A room or article level is saved only with a number (the tree asks the user for
+                // it): a level made here takes the next position under its parent.
                 if (oChild is RoomLevel)
                     ((RoomLevel)oChild).Number = Functions.AsString(Functions.ALen(oLevel.Children) + 1);
+                else if (oChild is ArticleLevel)
+                    ((ArticleLevel)oChild).Number = Functions.AsString(Functions.ALen(oLevel.Children) + 1);
                 if (!oChild.Save())
                 {
                     oLogger.LogErr(Lang.GetLang("LANG_ERROR_SAVING_LEVEL") + ": " + cName);

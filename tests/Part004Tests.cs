@@ -633,7 +633,8 @@ namespace Galtenix.Tests
         /// name, room count) is read by RoomExcelImporterDialog (as the project window's File menu makes it) as the
         /// user's Start runs it (columns matched by their headers); each row makes its count of rooms on the level the
         /// row names, a level the project does not have made first, in one committed transaction. The article import
-        /// (ArticleExcelImporterDialog) likewise makes its row's article on a new article level.
+        /// (ArticleExcelImporterDialog) likewise makes its row's article on a new article level; the article updater
+        /// (ArticleExcelUpdaterDialog), its identification option set to BIM id, renames it.
         /// </summary>
         [Fact]
         public void RoomExcelImportMakesTheRowsRoomsOnTheirLevel()
@@ -666,19 +667,28 @@ namespace Galtenix.Tests
                 q = new SQLQuery(project.Connection, "SELECT r.name FROM room r JOIN room_function_structure f ON f.id=r.level WHERE f.name=? AND f.project_id=?", new __Array(new __Usual[] { "New " + unique, project.Number }));
                 Assert.Equal("Store " + unique, q.FieldGetStringByName("name"));
                 q.Close();
+                string cBimId = Torvoza.Galtenix.Language.Language.GetLang("LANG_BIM_ID");
                 string cArticles = WriteExcelFile(new[,] { { (string)((Torvoza.Galtenix.Classes.ArticleManager)project.ArticleManager).LevelNames[0],
-                    Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME") } }, new object[,] { { "Group " + unique, "Article " + unique } });
+                    Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME"), cBimId } }, new object[,] { { "Group " + unique, "Article " + unique, "B" + unique } });
                 var articles = new global::ArticleExcelImporterDialog(window, project);
                 Assert.True(articles.LoadFile(cArticles) && articles.DoActions());
                 System.IO.File.Delete(cArticles);
-                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article a JOIN article_func_structure f ON f.level_id=a.level_id WHERE a.name=? AND f.name=?", "Article " + unique, "Group " + unique));
+                // The article updater renames it, the user identifying the articles by their BIM id.
+                string cUpdate = WriteExcelFile(new[,] { { cBimId, Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME") } }, new object[,] { { "B" + unique, "Renamed " + unique } });
+                var updater = new global::ArticleExcelUpdaterDialog(window, project);
+                Assert.True(updater.LoadFile(cUpdate));
+                var options = AllControls(updater.Form).OfType<SWF.ComboBox>().Single(c => c.Items.Contains(cBimId));
+                options.SelectedIndex = options.Items.IndexOf(cBimId);
+                Assert.True(updater.DoActions());
+                System.IO.File.Delete(cUpdate);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article a JOIN article_func_structure f ON f.level_id=a.level_id WHERE a.name=? AND f.name=?", "Renamed " + unique, "Group " + unique));
             }
             finally
             {
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                Exec(project, "DELETE FROM article WHERE name=?", "Article " + unique);
+                Exec(project, "DELETE FROM article WHERE bim_id=?", "B" + unique);
                 Exec(project, "DELETE FROM article_func_structure WHERE name=?", "Group " + unique);
                 Exec(project, "DELETE FROM room WHERE level=?", level.ID);
                 Exec(project, "DELETE FROM room WHERE level IN (SELECT id FROM room_function_structure WHERE name=?)", "New " + unique);

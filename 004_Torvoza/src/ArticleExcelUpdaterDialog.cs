@@ -166,7 +166,7 @@ public  class ArticleExcelUpdaterDialog : ExcelUpdaterDialog{
         ControlEvent oEvent =( ControlEvent )__Usual.ToObject(oControlEvent);
         // Only the identification combo changes the option; other list events go to the base class
         // alone.
-        if ( (object)oEvent.Control==(object)oArticleOptions.Control ){
+        if ( oEvent.Control==oArticleOptions.Control ){
             cSelectedArticleIDOption =( string )((ListBox)(ComboBox)oArticleOptions.Control).CurrentItem;
             oThis.SelectedArticleOptionChanged( cSelectedArticleIDOption );
         }

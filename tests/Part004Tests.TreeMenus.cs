@@ -255,7 +255,14 @@ namespace Galtenix.Tests
                 {
                     WhenDialogOpens(form =>
                     {
-                        ((SWF.FolderBrowserDialog)form.GetType().GetField("owner", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form)).SelectedPath = cDir;
+                        // the directory picked in the dialog's tree, its nodes (their tags the paths) opened down to it
+                        var node = AllControls(form).OfType<SWF.TreeView>().Single().Nodes[0];
+                        while ((string)node.Tag != cDir)
+                        {
+                            node.Expand();
+                            node = node.Nodes.Cast<SWF.TreeNode>().Where(n => (string)n.Tag == "MyComputer://" || (cDir + "/").StartsWith(((string)n.Tag).TrimEnd('/') + "/")).OrderByDescending(n => ((string)n.Tag).Length).First();
+                        }
+                        node.TreeView.SelectedNode = node;
                         AllControls(form).OfType<SWF.Button>().First(b => b.Text == "OK").PerformClick();
                     });
                     ChooseFromTreeMenu(tree, folder.StrId, 1344);

@@ -128,6 +128,17 @@ namespace Galtenix.Tests
                     Assert.Equal(2, file.revision);
                     file.Delete();
                     Assert.True(file.Save());
+                    // C24: the room image import (as the File menu makes it) takes a picture named by the room's number from the
+                    // folder chosen with its folder button, on Start.
+                    string cPictures = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(service.Folder, "pictures")).FullName;
+                    using (var bitmap = new System.Drawing.Bitmap(8, 8))
+                        bitmap.Save(System.IO.Path.Combine(cPictures, room.RoomFunctionNumber + ".jpg"), System.Drawing.Imaging.ImageFormat.Jpeg);
+                    var import = new global::RoomImageImporterDialog(window, project);
+                    import.Form.Show();
+                    WhenDialogOpens(form => PickFolder(form, cPictures));
+                    AllControls(import.Form).OfType<System.Windows.Forms.Button>().Single(b => b.Text == "...").PerformClick();
+                    AllControls(import.Form).OfType<System.Windows.Forms.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_START")).PerformClick();
+                    Assert.Equal(1u, VulcanRTFuncs.Functions.ALen(room.Images));
                 }
                 finally
                 {

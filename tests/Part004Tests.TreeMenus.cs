@@ -41,6 +41,19 @@ namespace Galtenix.Tests
         }
 
         /// <summary>Answers the next modal dialog the program opens: fill gets its form once it is shown.</summary>
+        /// <summary>The folder dialog form answered: cDir picked in its tree, its nodes (their tags the paths) opened down to it, OK.</summary>
+        private static void PickFolder(SWF.Form form, string cDir)
+        {
+            var node = AllControls(form).OfType<SWF.TreeView>().Single().Nodes[0];
+            while ((string)node.Tag != cDir)
+            {
+                node.Expand();
+                node = node.Nodes.Cast<SWF.TreeNode>().Where(n => (string)n.Tag == "MyComputer://" || (cDir + "/").StartsWith(((string)n.Tag).TrimEnd('/') + "/")).OrderByDescending(n => ((string)n.Tag).Length).First();
+            }
+            node.TreeView.SelectedNode = node;
+            AllControls(form).OfType<SWF.Button>().First(b => b.Text == "OK").PerformClick();
+        }
+
         private static void WhenDialogOpens(Action<SWF.Form> fill)
         {
             SWF.Application.DoEvents();
@@ -255,15 +268,7 @@ namespace Galtenix.Tests
                 {
                     WhenDialogOpens(form =>
                     {
-                        // the directory picked in the dialog's tree, its nodes (their tags the paths) opened down to it
-                        var node = AllControls(form).OfType<SWF.TreeView>().Single().Nodes[0];
-                        while ((string)node.Tag != cDir)
-                        {
-                            node.Expand();
-                            node = node.Nodes.Cast<SWF.TreeNode>().Where(n => (string)n.Tag == "MyComputer://" || (cDir + "/").StartsWith(((string)n.Tag).TrimEnd('/') + "/")).OrderByDescending(n => ((string)n.Tag).Length).First();
-                        }
-                        node.TreeView.SelectedNode = node;
-                        AllControls(form).OfType<SWF.Button>().First(b => b.Text == "OK").PerformClick();
+                        PickFolder(form, cDir);
                     });
                     ChooseFromTreeMenu(tree, folder.StrId, 1344);
                     Assert.Equal(cText, System.IO.File.ReadAllText(System.IO.Path.Combine(cDir, "plan.txt")));

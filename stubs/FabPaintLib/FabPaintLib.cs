@@ -16,10 +16,12 @@ public unsafe class FabPaintLib
     {
         try
         {
-            using (Image oImage = Image.FromFile((string)cFileName))
+            // read through a stream, so the file is opened as the runtime opens files (a VO path's backslashes too)
+            using (System.IO.Stream oStream = System.IO.File.OpenRead((string)cFileName))
+            using (Image oImage = Image.FromStream(oStream))
                 oBitmap = new Bitmap(oImage);
         }
-        catch (Exception e) when (e is OutOfMemoryException || e is System.IO.FileNotFoundException || e is ArgumentException)
+        catch (Exception e) when (e is OutOfMemoryException || e is System.IO.IOException || e is ArgumentException)
         {
             oBitmap = null;
         }

@@ -585,8 +585,7 @@ END $$;
 -- order_count and consignation_count are pieces: the ordered quantity and the quantity in consignation;
 -- order_id the order it is in (RoomEquipmentExcelExporter joins tender_order by it); planned_gross_price the
 -- gross quantity at the article's price (the article export's purchase sums).
-CREATE FUNCTION purchase_occurrence(p_mode text, p_id integer, p_list integer, p_project integer)
-RETURNS TABLE (id integer, quantity_id integer, occurrence_id integer, room_id integer, article_id integer, equipment_list_type_id integer,
+CREATE TYPE purchase_occurrence_row AS (id integer, quantity_id integer, occurrence_id integer, room_id integer, article_id integer, equipment_list_type_id integer,
                gross_quantity numeric, net_quantity numeric, existing_quantity numeric, planned_priority text, owner text,
                tender_id integer, tender_quantity numeric, tender_quantity_option numeric,
                agreement_id integer, agreement_quantity numeric, agreement_quantity_option numeric, offered_article_id integer,
@@ -596,7 +595,9 @@ RETURNS TABLE (id integer, quantity_id integer, occurrence_id integer, room_id i
                table_name text, sub_article_parent_id integer, original_article_id integer, parent_occurrence_id integer,
                in_procurement boolean, has_existing boolean, planned_comment text, planned_no_subarticle integer,
                real_existing_quantity numeric, planned_quantity_gross numeric, was_planned_quantity numeric, order_id integer,
-               planned_gross_price numeric)
+               planned_gross_price numeric);
+CREATE FUNCTION purchase_occurrence(p_mode text, p_id integer, p_list integer, p_project integer)
+RETURNS SETOF purchase_occurrence_row
 LANGUAGE sql STABLE AS $$
   SELECT q.quantity_id, q.quantity_id, q.quantity_id, q.room_id, q.article_id, q.equipment_list_type_id,
          q.quantity::numeric, (COALESCE(q.quantity, 0) - COALESCE(ee.qty, 0))::numeric, ee.qty,
@@ -725,32 +726,12 @@ LANGUAGE sql STABLE AS $$
 $$;
 -- without a list type: mode, id, project
 CREATE FUNCTION purchase_occurrence(p_mode text, p_id integer, p_project integer)
-RETURNS TABLE (id integer, quantity_id integer, occurrence_id integer, room_id integer, article_id integer, equipment_list_type_id integer,
-               gross_quantity numeric, net_quantity numeric, existing_quantity numeric, planned_priority text, owner text,
-               tender_id integer, tender_quantity numeric, tender_quantity_option numeric,
-               agreement_id integer, agreement_quantity numeric, agreement_quantity_option numeric, offered_article_id integer,
-               addition_order_quantity numeric, ordered_quantity numeric, order_count bigint, consignation_count bigint,
-               individual_count bigint, received_quantity numeric, planned_net_price numeric, planned_quantity_net numeric,
-               planned_room integer, was_planned_room integer, agreement_room integer, ordered_room integer, addition_order_room integer,
-               table_name text, sub_article_parent_id integer, original_article_id integer, parent_occurrence_id integer,
-               in_procurement boolean, has_existing boolean, planned_comment text, planned_no_subarticle integer,
-               real_existing_quantity numeric, planned_quantity_gross numeric, was_planned_quantity numeric, order_id integer,
-               planned_gross_price numeric)
+RETURNS SETOF purchase_occurrence_row
 LANGUAGE sql STABLE AS $$ SELECT * FROM purchase_occurrence(p_mode, p_id, NULL::integer, p_project) $$;
 -- the article export's purchase sums (ArticleAttributeBuilder's join): mode, a restriction flag where the id goes
 -- ('all-only-room' reads no id), project
 CREATE FUNCTION purchase_occurrence(p_mode text, p_restriction boolean, p_project integer)
-RETURNS TABLE (id integer, quantity_id integer, occurrence_id integer, room_id integer, article_id integer, equipment_list_type_id integer,
-               gross_quantity numeric, net_quantity numeric, existing_quantity numeric, planned_priority text, owner text,
-               tender_id integer, tender_quantity numeric, tender_quantity_option numeric,
-               agreement_id integer, agreement_quantity numeric, agreement_quantity_option numeric, offered_article_id integer,
-               addition_order_quantity numeric, ordered_quantity numeric, order_count bigint, consignation_count bigint,
-               individual_count bigint, received_quantity numeric, planned_net_price numeric, planned_quantity_net numeric,
-               planned_room integer, was_planned_room integer, agreement_room integer, ordered_room integer, addition_order_room integer,
-               table_name text, sub_article_parent_id integer, original_article_id integer, parent_occurrence_id integer,
-               in_procurement boolean, has_existing boolean, planned_comment text, planned_no_subarticle integer,
-               real_existing_quantity numeric, planned_quantity_gross numeric, was_planned_quantity numeric, order_id integer,
-               planned_gross_price numeric)
+RETURNS SETOF purchase_occurrence_row
 LANGUAGE sql STABLE AS $$ SELECT * FROM purchase_occurrence(p_mode, NULL::integer, NULL::integer, p_project) $$;
 -- the equipment rows of rooms and standard rooms (their ids both from room_id_seq). p_mode: 'room' /
 -- 'room-no-subarticle' (room or standard room p_id, with / without sub-articles; a room's through

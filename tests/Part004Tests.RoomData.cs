@@ -114,7 +114,7 @@ namespace Galtenix.Tests
                     Assert.NotEqual(IntPtr.Zero, list.ListView.Surface.Handle);
                     list.ListView.SelectItem(1);
                     list.EditRoom();
-                    var page = (global::PictureAndDocumentsTabPage)RoomTabPage(list, "PICTUREANDDOCUMENT");
+                    var page = (global::PictureAndDocumentsTabPage)TabPage(list.TabWindow, "PICTUREANDDOCUMENT");
                     Assert.True(page.AddDocument(cSource));
                     var file = (FileRecord)__Usual.ToObject(room.GetFiles().__GetElement(0));
                     string cCopy = System.IO.Path.Combine(service.Folder, "copy-" + unique + ".txt");
@@ -195,7 +195,7 @@ namespace Galtenix.Tests
                 Assert.NotEqual(IntPtr.Zero, list.ListView.Surface.Handle);
                 list.ListView.SelectItem(1);
                 list.EditRoom();
-                var page = (global::AbstractRoomEquipmentInRFPListWindow)RoomTabPage(list, "EQUIPMENT");
+                var page = (global::AbstractRoomEquipmentInRFPListWindow)TabPage(list.TabWindow, "EQUIPMENT");
                 var occurrences = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Select(FromSurface).OfType<global::OccurrenceListWindow>().Single(o => __Usual.ToObject(o.Owner) == page);
                 Assert.Equal(1, (int)occurrences.Items.Count);
                 var occurrence = (ArticleOccurrence)__Usual.ToObject(occurrences.Items.__GetElement(0));

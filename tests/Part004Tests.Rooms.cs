@@ -42,7 +42,7 @@ namespace Galtenix.Tests
                 var room = (Room)__Usual.ToObject(list.Items[0]);
                 list.ListView.SelectItem(1);
                 Assert.Same(room, list.GetSelectedRoom());
-                var core = (global::RoomCoreDialog)RoomTabPage(list, "DETAIL");
+                var core = (global::RoomCoreDialog)TabPage(list.TabWindow, "DETAIL");
                 Assert.Equal(room.ID, core.Item.ID);
                 var name = Beside(core.Form, Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME") + ":");
                 name.Text = "Renamed " + unique;

@@ -79,12 +79,6 @@ namespace Galtenix.Tests
             return new global::ProjectWindow(__Usual._NIL, control, project);
         }
 
-        /// <summary>The page of that name of the room list's tab window.</summary>
-        private static object RoomTabPage(global::RoomItemListWindow list, string cPage)
-        {
-            return TabPage(list.TabWindow, cPage);
-        }
-
         private static string Description(Project project, int nRoomId)
         {
             var q = new SQLQuery(project.Connection, "SELECT description FROM room WHERE id=?", new __Array(new __Usual[] { nRoomId }));
@@ -593,7 +587,7 @@ namespace Galtenix.Tests
                 Assert.NotNull(view.RoomListWindow.TabWindow);
                 Assert.Equal(((Room)__Usual.ToObject(view.RoomListWindow.Items[0])).ID, view.RoomListWindow.TabWindow.Item.ID);
                 // The tab window's detail page (RoomCoreDialog) shows that room.
-                var core = (global::RoomCoreDialog)RoomTabPage(view.RoomListWindow, "DETAIL");
+                var core = (global::RoomCoreDialog)TabPage(view.RoomListWindow.TabWindow, "DETAIL");
                 Assert.Equal(view.RoomListWindow.TabWindow.Item.ID, core.Item.ID);
             }
             finally

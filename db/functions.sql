@@ -190,6 +190,37 @@ BEGIN
   RETURN NEW;
 END $$;
 CREATE TRIGGER func_no BEFORE INSERT ON standard_room FOR EACH ROW EXECUTE FUNCTION _standard_room_func_no();
+-- TIDA numbers (TdbSystem.Save and TdbComponent.Save read them back): a run number (no) when none is given, the
+-- next under the system's classification in its project, or within the component's system; a system's
+-- system_number is its classification's system_number '.' its run number, a component's component_number its
+-- system's number '-' its classification and its run number. A system's new number renumbers its components.
+CREATE FUNCTION _tdb_system_no() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+  IF NEW.no IS NULL THEN
+    SELECT COALESCE(max(no), 0) + 1 INTO NEW.no FROM tdb_system
+    WHERE classification_id = NEW.classification_id AND project_id IS NOT DISTINCT FROM NEW.project_id AND id <> NEW.id;
+  END IF;
+  NEW.system_number := (SELECT system_number FROM tdb_system_classification WHERE id = NEW.classification_id) || '.' || NEW.no;
+  RETURN NEW;
+END $$;
+CREATE TRIGGER system_number BEFORE INSERT OR UPDATE ON tdb_system FOR EACH ROW EXECUTE FUNCTION _tdb_system_no();
+CREATE FUNCTION _tdb_component_no() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+  IF NEW.no IS NULL THEN
+    SELECT COALESCE(max(no), 0) + 1 INTO NEW.no FROM tdb_component WHERE system = NEW.system AND id <> NEW.id;
+  END IF;
+  NEW.component_number := (SELECT system_number FROM tdb_system WHERE id = NEW.system) || '-' || NEW.classification || NEW.no;
+  RETURN NEW;
+END $$;
+CREATE TRIGGER component_number BEFORE INSERT OR UPDATE ON tdb_component FOR EACH ROW EXECUTE FUNCTION _tdb_component_no();
+-- the system's components' numbers worked out again (by the trigger above) after its number changed
+CREATE FUNCTION _tdb_system_components_no() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+  UPDATE tdb_component SET component_number = NULL WHERE system = NEW.id;
+  RETURN NULL;
+END $$;
+CREATE TRIGGER component_number AFTER UPDATE ON tdb_system FOR EACH ROW WHEN (NEW.system_number IS DISTINCT FROM OLD.system_number)
+  EXECUTE FUNCTION _tdb_system_components_no();
 
 CREATE FUNCTION tender_structure_level_depth(p_level integer) RETURNS integer LANGUAGE sql STABLE AS $$
   WITH RECURSIVE up(level_id, parent, d) AS (

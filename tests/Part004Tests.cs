@@ -750,9 +750,9 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// C19: in the TIDA module opened from the project window, the system tree's menu makes a classification under
-        /// the tree's top item (1217: its number and name asked) and a system in it (1240); the quick search finds the
-        /// system: the list shows it, and its menu's go to system (1229) selects it in the tree, where a component added (1230)
-        /// is listed in its number's place. With
+        /// the tree's top item (1217: its number and name asked) and a system in it (1240), its node showing its number; the
+        /// quick search finds the system: the list shows it, and its menu's go to system (1229) selects it in the tree, where two
+        /// components added (1230) show their numbers, listed in number order. With
         /// tida-show-maintenance-routines on, the maintenance view (1301) adds a routine (1296), whose row a double click opens
         /// in its tab window, where it is named and saved, and listed again; its systems and components page connects it to
         /// the system (1296) and shows the system's name, the system's page shows the routine's name and removes the link (1297).
@@ -780,27 +780,31 @@ namespace Galtenix.Tests
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tdb_system_classification WHERE id=? AND system_number=? AND parent IS NULL", classificationId, number));
                 ChooseFromTreeMenu(tree, "TdbSystemClassification" + classificationId, 1240);
                 TdbSystem system = Assert.IsType<TdbSystem>(tree.GetSelectedLevelItem());
+                // The system's number: its classification's number and its run number, shown in its node.
+                Assert.Equal(number + ".1 - " + system.Name, ((SWF.TreeView)tree.TreeView.Surface).SelectedNode.Text);
                 view.Search("Ventilation " + number);
                 var list = (global::AbstractTdbListWindow)__Usual.ToObject(view.GetPaneClient(2));
                 Assert.Equal(1u, VulcanRTFuncs.Functions.ALen(list.Items));
                 Assert.Equal(system.ID, ((TdbSystem)__Usual.ToObject(list.Items.__GetElement(0))).ID);
                 Exec(project, "INSERT INTO tdb_component_classification (classification) VALUES (?)", "T" + number);
                 Exec(project, "INSERT INTO tdb_system_component_classification_suggestion (component_classification, component_name, system_classification) VALUES (?,?,?)", "T" + number, "Damper " + number, classificationId);
-                foreach (string cNo in new[] { "1", "2" })
-                    Exec(project, "INSERT INTO tdb_component (system, project_id, classification, name, component_number) VALUES (?,?,?,?,?)", system.ID, project.Number, "T" + number, "Damper " + cNo, cNo);
                 // The list's go to system (1229) selects the found system in the tree (the search's node was selected).
                 list.ListView.SelectItem(1);
                 ChooseFromListMenu(list, 1229);
                 Assert.Equal(system.ID, Assert.IsType<TdbSystem>(tree.GetSelectedLevelItem()).ID);
-                // A component added to the system (1230, the suggested type chosen) is listed in its number's place: with
-                // none yet, after the system and before its components 1 and 2.
-                list.ListView.SelectItem(1);
-                AnswerModal(() => ClickToolBarItem(view, 1230), f =>
+                // Two components added to the system (1230, the suggested type chosen) are numbered by the system's number,
+                // their type and their run number, and listed in number order after the system.
+                for (int nAdd = 0; nAdd < 2; nAdd++)
                 {
-                    AllControls(f).OfType<SWF.ListView>().Single().Items[0].Selected = true;
-                    AllControls(f).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
-                });
-                Assert.Equal(new[] { "Damper " + number, "Damper 1", "Damper 2" }, list.Items.Cast<__Usual>().Skip(1).Select(u => ((DBRecord)__Usual.ToObject(u)).Name));
+                    list.ListView.SelectItem(1);
+                    AnswerModal(() => ClickToolBarItem(view, 1230), f =>
+                    {
+                        AllControls(f).OfType<SWF.ListView>().Single().Items[0].Selected = true;
+                        AllControls(f).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                    });
+                }
+                Assert.Equal(new[] { number + ".1", number + ".1-T" + number + "1", number + ".1-T" + number + "2" },
+                    ((SWF.ListView)list.ListView.Surface).Items.Cast<SWF.ListViewItem>().Select(i => i.Text));
                 // C21: the TIDA export, run as the export wizard's Generate runs it (its WPF column page cannot open here),
                 // writes the system's row (the classification's row has the same name and no project).
                 Assert.Contains("Ventilation " + number + "|" + project.Number, Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Tida2Excel,

@@ -582,7 +582,7 @@ END $$;
 -- ordered and received. p_mode names what p_id is: 'room', 'room-with-moved', 'tender',
 -- 'tender-group', 'agreement', 'order', 'article-only-room', 'all-only-room'; p_project limits
 -- to a project, p_list to an equipment list type (the callers pass: mode, id, list, project).
--- order_count and consignation_count are pieces: the ordered quantity and the quantity in consignation;
+-- order_count, consignation_count and received_quantity are pieces: the ordered quantity, the quantity in consignation and its received part;
 -- order_id the order it is in (RoomEquipmentExcelExporter joins tender_order by it); planned_gross_price the
 -- gross quantity at the article's price (the article export's purchase sums).
 CREATE TYPE purchase_occurrence_row AS (id integer, quantity_id integer, occurrence_id integer, room_id integer, article_id integer, equipment_list_type_id integer,
@@ -609,7 +609,7 @@ LANGUAGE sql STABLE AS $$
          COALESCE((SELECT sum(quantity) FROM order_occurrence x WHERE x.occurrence_id = q.quantity_id), 0)::bigint,
          COALESCE((SELECT sum(quantity) FROM consignation_equipment x WHERE x.occurrence_id = q.quantity_id), 0)::bigint,
          (SELECT count(*) FROM article_individual x WHERE x.occurrence_id = q.quantity_id),
-         (SELECT count(*) FROM consignation_equipment x WHERE x.occurrence_id = q.quantity_id AND x.received IS NOT NULL)::numeric,
+         COALESCE((SELECT sum(quantity) FROM consignation_equipment x WHERE x.occurrence_id = q.quantity_id AND x.received IS NOT NULL), 0)::numeric,
          (COALESCE(q.quantity, 0) - COALESCE(ee.qty, 0)) * a.price,
          (COALESCE(q.quantity, 0) - COALESCE(ee.qty, 0))::numeric,
          q.room_id, q.moved_from_room, ag.room_id,
@@ -675,7 +675,7 @@ LANGUAGE sql STABLE AS $$
          COALESCE((SELECT sum(quantity) FROM order_occurrence x WHERE x.occurrence_id = ag.occurrence_id), 0)::bigint,
          COALESCE((SELECT sum(quantity) FROM consignation_equipment x WHERE x.occurrence_id = ag.occurrence_id), 0)::bigint,
          (SELECT count(*) FROM article_individual x WHERE x.occurrence_id = ag.occurrence_id),
-         (SELECT count(*) FROM consignation_equipment x WHERE x.occurrence_id = ag.occurrence_id AND x.received IS NOT NULL)::numeric,
+         COALESCE((SELECT sum(quantity) FROM consignation_equipment x WHERE x.occurrence_id = ag.occurrence_id AND x.received IS NOT NULL), 0)::numeric,
          NULL, NULL, NULL, NULL, ag.room_id,
          (SELECT max(x.room_id) FROM order_occurrence x WHERE x.occurrence_id = ag.occurrence_id),
          (SELECT max(x.room_id) FROM addition_order_occurrence x WHERE x.occurrence_id = ag.occurrence_id),
@@ -705,7 +705,7 @@ LANGUAGE sql STABLE AS $$
          x.quantity, NULL, COALESCE(x.quantity, 0)::bigint,
          COALESCE((SELECT sum(quantity) FROM consignation_equipment c WHERE c.occurrence_id = x.occurrence_id), 0)::bigint,
          (SELECT count(*) FROM article_individual i WHERE i.occurrence_id = x.occurrence_id),
-         (SELECT count(*) FROM consignation_equipment c WHERE c.occurrence_id = x.occurrence_id AND c.received IS NOT NULL)::numeric,
+         COALESCE((SELECT sum(quantity) FROM consignation_equipment c WHERE c.occurrence_id = x.occurrence_id AND c.received IS NOT NULL), 0)::numeric,
          NULL, NULL, NULL, NULL, NULL, NULL, x.room_id,
          'addition_order_occurrence'::text, NULL, NULL, NULL, true, false, NULL, NULL, NULL, NULL, NULL, x.order_id, NULL
   FROM addition_order_occurrence x

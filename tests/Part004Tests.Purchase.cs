@@ -101,7 +101,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C14–C17, offer to consignment in the shown purchase module: the tender page lists its articles (the chosen
+        /// C14–C17, offer to consignment in the shown purchase module: in a tender group made at the tree's root, the tender page lists its articles (the chosen
         /// one's room below) and exports them for the suppliers (1265); the supplier's file, priced, dropped on the page
         /// of the offer (made in the tree) fills it, the row opened (1398) gets a price correction from its list's menu
         /// (the row's corrected price), a row's tender article (1402) opens its evaluation page; the
@@ -118,16 +118,14 @@ namespace Galtenix.Tests
             Project project = OpenProject("1", out appData);
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
             Room room = NewRoom(project, unique);
-            int nGroup = Insert(project, "INSERT INTO article_tender_structure (name, no, type) VALUES (?, 1, 'T') RETURNING level_id AS id", "Group " + unique);
-            int nTender = Insert(project, "INSERT INTO tender (name, tender_no, project_id, tender_structure_id) VALUES (?, '1', 1, ?) RETURNING tender_id AS id", "Tender " + unique, nGroup);
+            int nGroup = 0, nTender = 0;
             int nLevel = Insert(project, "INSERT INTO article_func_structure (name, no) VALUES (?, '953') RETURNING level_id AS id", "Level " + unique);
             int nListType = Insert(project, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", "List " + unique);
+            var aOccurrences = new int[2];
             for (int i = 1; i <= 2; i++)
             {
                 int nArticle = Insert(project, "INSERT INTO article (level_id, name, price) VALUES (?, ?, 10) RETURNING article_id AS id", nLevel, "Article " + unique);
-                Insert(project, "INSERT INTO tender_article (article_id, tender_id, name, price) VALUES (?, ?, ?, 10) RETURNING id", nArticle, nTender, "Tender article " + unique);
-                int nOccurrence = Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity, equipment_list_type_id) VALUES (?, ?, ?, ?) RETURNING quantity_id AS id", nArticle, room.ID, i, nListType);
-                Insert(project, "INSERT INTO tender_occurrence (occurrence_id, tender_id, room_id, quantity, quantity_option) VALUES (?, ?, ?, ?, 0) RETURNING id", nOccurrence, nTender, room.ID, i);
+                aOccurrences[i - 1] = Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity, equipment_list_type_id) VALUES (?, ?, ?, ?) RETURNING quantity_id AS id", nArticle, room.ID, i, nListType);
             }
             int nSupplier = Insert(project, "INSERT INTO supplier (name) VALUES (?) RETURNING supplier_id AS id", "Supplier " + unique);
             int nStatus = Insert(project, "INSERT INTO consignation_equipment_status_option (position, status) VALUES (1, ?) RETURNING id", "Delivered " + unique);
@@ -140,7 +138,21 @@ namespace Galtenix.Tests
                 var view = (global::PurchaseViewWindow)window.GetModule("PURCHASE");
                 var tree = view.TreeWindow;
                 Assert.NotEqual(IntPtr.Zero, tree.TreeView.Surface.Handle);
-                Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nTender)));
+                // Issue 54 (1): the tender group is made at the tree's root (1141), its tender in it (1139); the
+                // tender's articles are then put in it, and the tender chosen again.
+                AnswerNextDialog("95", "Group " + unique);
+                ChooseFromTreeMenu(tree, "PurchaseItem", 1141);
+                var group = Assert.IsType<TenderGroup>(tree.GetSelectedLevelItem());
+                nGroup = group.ID;
+                ChooseFromTreeMenu(tree, group.StrId, 1139);
+                var tender = Assert.IsType<Tender>(tree.GetSelectedLevelItem());
+                nTender = tender.ID;
+                for (int i = 1; i <= 2; i++)
+                {
+                    Insert(project, "INSERT INTO tender_article (article_id, tender_id, name, price) SELECT article_id, ?, ?, 10 FROM article_room_quantity WHERE quantity_id=? RETURNING id", nTender, "Tender article " + unique, aOccurrences[i - 1]);
+                    Insert(project, "INSERT INTO tender_occurrence (occurrence_id, tender_id, room_id, quantity, quantity_option) VALUES (?, ?, ?, ?, 0) RETURNING id", aOccurrences[i - 1], nTender, room.ID, i);
+                }
+                Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(group.StrId)) && tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nTender)));
                 var tenderSplit = (global::TenderOccurrenceSplitWindow)view.TabWindow.OccurrenceSplitWindow;
                 var tenderPage = tenderSplit.ArticleWin;
                 Assert.NotEqual(IntPtr.Zero, tenderPage.ListView.Surface.Handle);
@@ -153,7 +165,7 @@ namespace Galtenix.Tests
                 ChooseFromListMenu(tenderPage, 1265);
                 var excel = new Microsoft.Office.Interop.Excel.Application();
                 var book = System.IO.Directory.GetFiles(System.IO.Path.GetTempPath(), "Book*.xlsx").Except(aBefore).Select(f => excel.Workbooks.Open(f))
-                    .Single(b => Equals(((Microsoft.Office.Interop.Excel._Worksheet)b.Sheets[1]).Range["C3"].Value, "Tender " + unique));
+                    .Single(b => Equals(((Microsoft.Office.Interop.Excel._Worksheet)b.Sheets[1]).Range["C3"].Value, tender.Name));
                 var sheet = (Microsoft.Office.Interop.Excel._Worksheet)book.Sheets[1];
                 Assert.Equal("953.2", sheet.Range["B7"].Value);
                 // The supplier's prices, then the file dropped on the offer's page (its question answered Yes).
@@ -204,12 +216,15 @@ namespace Galtenix.Tests
                 agreementPage.ListView.SelectItem(1);
                 ShowsSpecification(() => ChooseFromListMenu(agreementPage, 1283), ((AgreementOccurrenceAccumulated)agreementPage.GetSelectedDBRecord()).OfferedArticle);
                 // C21: an export as the export wizard's Generate runs its exporter, the chosen columns included (the wizard's
-                // WPF column page cannot open here); its workbook's rows (read from it: other runs share the temp folder), their first three cells.
-                // The agreements' export has the agreement's row, the tenders' export the tender's (locked by the agreement).
-                Assert.Contains(((Agreement)agreement).No + "|" + agreement.Name + "|Supplier " + unique, Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Agreement2Excel,
-                    x => new Torvoza.Galtenix.Excel.AgreementExcelExporter(project, x, project.TenderWindowCache), "agreement_no", "name", "supplier_name"));
-                Assert.Contains("1|Tender " + unique + "|" + Torvoza.Galtenix.Language.Language.GetLang("LANG_YES"), Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Tender2Excel,
-                    x => new Torvoza.Galtenix.Excel.TenderExcelExporter(project, x, project.TenderWindowCache), "tender_no", "name", "locked"));
+                // WPF column page cannot open here); its sheet's rows (read through its Excel wrapper), the chosen columns' cells.
+                // The agreements' export has the agreement's row, the tenders' export the tender's (locked by the agreement),
+                // the offers' export the offer's, each under the group made at the root.
+                Assert.Contains("95 - Group " + unique + "|" + ((Agreement)agreement).No + "|" + agreement.Name + "|Supplier " + unique, Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Agreement2Excel,
+                    x => new Torvoza.Galtenix.Excel.AgreementExcelExporter(project, x, project.TenderWindowCache), "sa1name", "agreement_no", "name", "supplier_name"));
+                Assert.Contains("95 - Group " + unique + "|" + tender.No + "|" + tender.Name + "|" + Torvoza.Galtenix.Language.Language.GetLang("LANG_YES"), Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Tender2Excel,
+                    x => new Torvoza.Galtenix.Excel.TenderExcelExporter(project, x, project.TenderWindowCache), "sa1name", "tender_no", "name", "locked"));
+                Assert.Contains("95 - Group " + unique + "|" + tender.No + "|Supplier " + unique, Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Offer2Excel,
+                    x => new Torvoza.Galtenix.Excel.OfferExcelExporter(project, x, project.TenderWindowCache), "sa1name", "tender_no", "offer_name"));
                 ChooseFromTreeMenu(tree, agreement.StrId, 1141);
                 var order = tree.GetSelectedLevelItem();
                 var orderPage = (Torvoza.Galtenix.PurchaseArticleOccurrenceChooser.OrderAOWin)__Usual.ToObject(Assert.IsType<global::OrderOccurrenceSplitWindow>(view.TabWindow.OccurrenceSplitWindow).GetPaneClient(1));
@@ -218,6 +233,8 @@ namespace Galtenix.Tests
                 Assert.Equal(2, orderPage.Items.Count);
                 orderPage.ListView.SelectItem(2);
                 var ordered = ((OrderOccurrenceAccumulated)orderPage.GetSelectedDBRecord()).OfferedArticle;
+                Assert.Contains("95 - Group " + unique + "|" + ((Order)order).No + "|" + order.Name, Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Order2Excel,
+                    x => new Torvoza.Galtenix.Excel.OrderExcelExporter(project, x, project.TenderWindowCache), "sa1name", "order_no", "order_name"));
                 ShowsSpecification(() => ChooseFromListMenu(orderPage, 1283), ordered);
                 ShowsSpecification(() => doubleClick(orderPage.ListView.Surface), ordered);
                 // Each log (1142) lists its item's rows; the tender and the agreement were locked by the agreement and the order.

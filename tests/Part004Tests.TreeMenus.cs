@@ -40,7 +40,6 @@ namespace Galtenix.Tests
             swfTree.SelectedNode.EndEdit(false);
         }
 
-        /// <summary>Answers the next modal dialog the program opens: fill gets its form once it is shown.</summary>
         /// <summary>The folder dialog form answered: cDir picked in its tree, its nodes (their tags the paths) opened down to it, OK.</summary>
         private static void PickFolder(SWF.Form form, string cDir)
         {
@@ -54,6 +53,7 @@ namespace Galtenix.Tests
             AllControls(form).OfType<SWF.Button>().First(b => b.Text == "OK").PerformClick();
         }
 
+        /// <summary>Answers the next modal dialog the program opens: fill gets its form once it is shown.</summary>
         private static void WhenDialogOpens(Action<SWF.Form> fill)
         {
             SWF.Application.DoEvents();

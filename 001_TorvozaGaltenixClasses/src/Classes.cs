@@ -895,6 +895,9 @@ namespace Torvoza.Galtenix.Classes
 					oGroup.Type = (int)nType;
 					oGroup.No = cNo;
 					oGroup.Parent = (LevelItem)Vulcan.__Usual.ToObject(oParent);
+					// A group made at the root (the purchase item) is top level: its negative nParentID stores a NULL parent.
+					if (VulcanRTFuncs.Functions.IsInstanceOf(Vulcan.__Usual.ToObject(oParent), "PURCHASEITEM"))
+						oGroup.ParentID = -1;
 
 					// A failed save returns null, so the caller gets no group.
 					if (!oGroup.Save()) {

@@ -84,13 +84,13 @@ CREATE FUNCTION room_level_depth(p_level integer) RETURNS integer LANGUAGE sql S
     UNION ALL SELECT f.id, f.parent, up.d + 1 FROM room_function_structure f JOIN up ON f.id = up.parent)
   SELECT max(d) FROM up
 $$;
-CREATE FUNCTION full_room_level_no(p_level integer) RETURNS text LANGUAGE sql STABLE AS $$
+CREATE FUNCTION full_room_level_no(p_level integer) RETURNS text LANGUAGE sql VOLATILE AS $$
   WITH RECURSIVE up(id, parent, no, d) AS (
     SELECT id, parent, no, 0 FROM room_function_structure WHERE id = p_level
     UNION ALL SELECT f.id, f.parent, f.no, up.d + 1 FROM room_function_structure f JOIN up ON f.id = up.parent)
   SELECT string_agg(no::text, '.' ORDER BY d DESC) FROM up
 $$;
-CREATE FUNCTION full_room_level_no_and_name(p_level integer) RETURNS text LANGUAGE sql STABLE AS $$
+CREATE FUNCTION full_room_level_no_and_name(p_level integer) RETURNS text LANGUAGE sql VOLATILE AS $$
   SELECT full_room_level_no(id) || ' ' || COALESCE(name, '') FROM room_function_structure WHERE id = p_level
 $$;
 -- true when p_above is p_level or one of its parents
@@ -113,7 +113,7 @@ CREATE FUNCTION article_level_depth(p_level integer) RETURNS integer LANGUAGE sq
     UNION ALL SELECT f.level_id, f.parent, up.d + 1 FROM article_func_structure f JOIN up ON f.level_id = up.parent)
   SELECT max(d) FROM up
 $$;
-CREATE FUNCTION full_article_level_no(p_level integer) RETURNS text LANGUAGE sql STABLE AS $$
+CREATE FUNCTION full_article_level_no(p_level integer) RETURNS text LANGUAGE sql VOLATILE AS $$
   WITH RECURSIVE up(level_id, parent, no, d) AS (
     SELECT level_id, parent, no, 0 FROM article_func_structure WHERE level_id = p_level
     UNION ALL SELECT f.level_id, f.parent, f.no, up.d + 1 FROM article_func_structure f JOIN up ON f.level_id = up.parent)

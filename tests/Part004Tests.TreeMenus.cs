@@ -107,7 +107,8 @@ namespace Galtenix.Tests
         /// C5: the room tree's context menu (the room module's RoomLevelTreeWindow, here owned by the project window:
         /// selecting a level in the room module loads its WPF area page, which Mono lacks) makes the first level of an
         /// empty project under its top item and one under that level (number and name asked in the level's properties
-        /// dialog), renames the level in the tree and deletes the sub level.
+        /// dialog), each node showing its full number; renames the level in the tree (its node's text "full number - name":
+        /// the name saved without the number), renumbers the sub level there and deletes it.
         /// </summary>
         [Fact]
         public void RoomTreeMenuMakesRenamesAndDeletesLevels()
@@ -136,12 +137,15 @@ namespace Galtenix.Tests
                 ChooseFromTreeMenu(tree, level.StrId, 1032);
                 var sub = Assert.IsType<RoomLevel>(tree.GetSelectedLevelItem());
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM room_function_structure WHERE id=? AND parent=?", sub.ID, level.ID));
+                // A new level's node shows its full number, the database's (its parent's number and its own).
+                Assert.Equal(no + ".1 - Sub " + unique, ((SWF.TreeView)tree.TreeView.Surface).SelectedNode.Text);
 
-                ChooseFromTreeMenu(tree, level.StrId, 1033);
-                var swfTree = (SWF.TreeView)tree.TreeView.Surface;
-                typeof(SWF.TreeView).GetMethod("OnAfterLabelEdit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .Invoke(swfTree, new object[] { new SWF.NodeLabelEditEventArgs(swfTree.SelectedNode, "Renamed " + unique) });
-                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM room_function_structure WHERE id=? AND name=?", level.ID, "Renamed " + unique));
+                // The node's text is "full number - name": a renamed level keeps its number out of its name, and a changed
+                // number part (the last part of the full number) renumbers it.
+                RenameInTree(tree, level.StrId, 1033, no + " - Renamed " + unique);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM room_function_structure WHERE id=? AND name=? AND no=?", level.ID, "Renamed " + unique, int.Parse(no)));
+                RenameInTree(tree, sub.StrId, 1033, no + ".2 - Sub " + unique);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM room_function_structure WHERE id=? AND name=? AND no=2", sub.ID, "Sub " + unique));
 
                 ChooseFromTreeMenu(tree, sub.StrId, 1062);
                 Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM room_function_structure WHERE id=?", sub.ID));

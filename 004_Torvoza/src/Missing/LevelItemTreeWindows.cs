@@ -220,8 +220,8 @@ public abstract partial class AbstractLevelItemTreeWindow : ChildAppWindow
         DeleteLevel(a);
     }
 
-    /// <summary>Lets the user edit the selected level's name in the tree; the new name is saved with the level. An empty
-    /// name, or one the save refuses, cancels the edit: the node and the level keep the old name.</summary>
+    /// <summary>Lets the user edit the selected level's node text in the tree; the edited text is saved with the level (_SaveLabel).
+    /// An empty text, or one the save refuses, cancels the edit: the node and the level keep the old name.</summary>
     [ClipperCallingConvention(new string[] { })]
     public virtual void RenameLevel(params __Usual[] a)
     {
@@ -234,24 +234,22 @@ public abstract partial class AbstractLevelItemTreeWindow : ChildAppWindow
         {
             oTree.AfterLabelEdit -= oHandler;
             LevelItem oLevel = __Usual.ToObject(((TreeViewItem)e.Node.Tag).Value) as LevelItem;
-            if (e.Label != null && oLevel != null)
-            {
-                string cOldName = oLevel.Name;
-                if (string.IsNullOrWhiteSpace(e.Label))
-                    e.CancelEdit = true;
-                else
-                {
-                    oLevel.Name = e.Label;
-                    if (!oLevel.Save())
-                    {
-                        oLevel.Name = cOldName;
-                        e.CancelEdit = true;
-                    }
-                }
-            }
+            if (e.Label != null && oLevel != null && (string.IsNullOrWhiteSpace(e.Label) || !_SaveLabel(oLevel, e.Label)))
+                e.CancelEdit = true;
         };
         oTree.AfterLabelEdit += oHandler;
         oTree.SelectedNode.BeginEdit();
+    }
+
+    /// <summary>Saves the edited node text cLabel as oLevel's name; false (the old name kept) when the save refuses it.</summary>
+    protected virtual bool _SaveLabel(LevelItem oLevel, string cLabel)
+    {
+        string cOldName = oLevel.Name;
+        oLevel.Name = cLabel;
+        if (oLevel.Save())
+            return true;
+        oLevel.Name = cOldName;
+        return false;
     }
 
     /// <summary>The tree of the IFC model's levels; only the room tree has one.</summary>

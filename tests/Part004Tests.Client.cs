@@ -64,6 +64,53 @@ namespace Galtenix.Tests
             try { fnRun(); } finally { timer.Stop(); timer.Dispose(); }
         }
 
+        /// <summary>
+        /// Return typed into control as the user types it, with Ctrl held when lCtrl: the control gets the keyboard focus
+        /// and the X server hands the program the key presses and releases (XSendEvent to the control's window), which
+        /// the program then handles.
+        /// </summary>
+        private static void PressReturn(SWF.Control control, bool lCtrl)
+        {
+            Assert.True(control.Focus());
+            IntPtr display = XOpenDisplay(IntPtr.Zero);
+            Assert.NotEqual(IntPtr.Zero, display);
+            byte nCtrl = XKeysymToKeycode(display, (IntPtr)0xffe3), nReturn = XKeysymToKeycode(display, (IntPtr)0xff0d);
+            var aKeys = lCtrl ? new[] { Tuple.Create(nCtrl, 2), Tuple.Create(nReturn, 2), Tuple.Create(nReturn, 3), Tuple.Create(nCtrl, 3) } : new[] { Tuple.Create(nReturn, 2), Tuple.Create(nReturn, 3) };
+            foreach (var key in aKeys)
+            {
+                var e = new XKeyEvent { type = key.Item2, display = display, window = control.Handle, keycode = key.Item1, same_screen = 1 };
+                XSendEvent(display, control.Handle, false, IntPtr.Zero, ref e);
+            }
+            XCloseDisplay(display);
+            // the keys handled, Ctrl is released again
+            for (int i = 0; i < 10 || (SWF.Control.ModifierKeys != SWF.Keys.None && i < 100); i++)
+            {
+                System.Threading.Thread.Sleep(20);
+                SWF.Application.DoEvents();
+            }
+        }
+
+        [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 192)]
+        private struct XKeyEvent
+        {
+            public int type;
+            public IntPtr serial;
+            public int send_event;
+            public IntPtr display, window, root, subwindow, time;
+            public int x, y, x_root, y_root;
+            public uint state, keycode;
+            public int same_screen;
+        }
+
+        [System.Runtime.InteropServices.DllImport("libX11.so.6")]
+        private static extern IntPtr XOpenDisplay(IntPtr name);
+        [System.Runtime.InteropServices.DllImport("libX11.so.6")]
+        private static extern byte XKeysymToKeycode(IntPtr display, IntPtr keysym);
+        [System.Runtime.InteropServices.DllImport("libX11.so.6")]
+        private static extern int XSendEvent(IntPtr display, IntPtr window, bool propagate, IntPtr mask, ref XKeyEvent e);
+        [System.Runtime.InteropServices.DllImport("libX11.so.6")]
+        private static extern int XCloseDisplay(IntPtr display);
+
         /// <summary>The VO window or control of a WinForms surface.</summary>
         private static object FromSurface(SWF.Control c)
         {
@@ -479,7 +526,7 @@ namespace Galtenix.Tests
         /// <summary>
         /// C13: the shell's File menu opens the rule list; a rule made in the rule edit window its Add opens (the two
         /// fields picked in its field trees, operator, severity, OK) is listed with its requirement and article fields, and
-        /// later child windows keep working: running it from the list (Properties, its run dialog answered "underprogrammed") opens the run window over all rooms,
+        /// later child windows keep working: running it from the list (Return on its row, its run dialog answered "underprogrammed") opens the run window over all rooms,
         /// which lists the room whose requirement the equipment does not meet.
         /// </summary>
         [Fact]
@@ -518,7 +565,8 @@ namespace Galtenix.Tests
                 Assert.Equal(cArticleFlag + " - Group - Element - Count", row.SubItems[1].Text);
                 row.Selected = true;
                 string cUnder = Torvoza.Galtenix.Language.Language.GetLang("LANG_UNDERPROGRAMMED");
-                AnswerModal(() => list.Properties(), f => f.Controls.OfType<SWF.Button>().Single(b => b.Text == cUnder).PerformClick());
+                // Issue 55 (5): Return on the selected row opens its run dialog.
+                AnswerModal(() => PressReturn(list.ListView.Surface, false), f => f.Controls.OfType<SWF.Button>().Single(b => b.Text == cUnder).PerformClick());
                 var run = window.Form.MdiChildren.Select(FromSurface).OfType<global::RuleRunWindow>().Single();
                 // Issue 50 (4): its rows show the rooms under room_id.
                 Assert.Contains(((SWF.ListView)run.ListView.Surface).Items.Cast<SWF.ListViewItem>(), i => i.SubItems[0].Text == room.ID.ToString());

@@ -158,7 +158,7 @@ namespace Galtenix.Tests
         /// (1077) the page then lists on that list type, copies the list to a room (1213), deletes a row (1078), copies
         /// the list back (1098) and opens the log (1082); its list's context menu splits, moves, deletes all, undeletes,
         /// saves and edits, switches the row to the article's child (its "switch article" sub menu) and registers new
-        /// existing equipment on it.
+        /// existing equipment on it; Ctrl+Enter on a row opens its article.
         /// </summary>
         [Fact]
         public void RoomEquipmentPageAddsAnArticleOnTheListTypeOfItsImportedOne()
@@ -186,6 +186,7 @@ namespace Galtenix.Tests
             try
             {
                 window.OnOpen();
+                window.Show();
                 var dialog = new global::RoomEquipmentExcelImportDialog(window, project);
                 Assert.True(dialog.LoadFile(cFile));
                 Assert.True(dialog.DoActions());
@@ -261,6 +262,10 @@ namespace Galtenix.Tests
                     ChooseFromListMenu(qlist, 1262);
                     Assert.Equal(nQuantity, Count(project, "SELECT quantity AS n FROM article_room_quantity WHERE room_id=? AND article_id=? AND comment=?", room.ID, nArticle, "Note " + nQuantity));
                 }
+                // Issue 55 (5): Ctrl+Enter on the row, typed into the list, opens its article.
+                select();
+                PressReturn(qlist.ListView.Surface, true);
+                Assert.EndsWith(" - Lamp " + unique, window.Form.MdiChildren.Select(FromSurface).OfType<global::ArticleWindow>().Single().Caption);
                 // Its "switch article" sub menu, opened as a user opens it (built as it opens), switches the row to the article's child; saved (1262).
                 select();
                 var qmenu = (global::_Menu)qlist.ListView.ContextMenu;

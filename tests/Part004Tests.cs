@@ -860,7 +860,8 @@ namespace Galtenix.Tests
         /// project window's room module: its RFP page (RfpZoneDataTopWindow's RfpZoneDataWindow) shows only the RFP group
         /// elements its zone type has in rfp_zone_view (RfpZoneAdminWindow's rows), and a value typed there is saved
         /// (the page's save button) into rfp_data_zone under the zone type and zone names. Zone and type renamed (1340),
-        /// the zone, selected in the module opened again, still shows the value.
+        /// the zone, selected in the module opened again, still shows the value, also after another zone shown on the page
+        /// is deleted there (1339).
         /// </summary>
         [Fact]
         public void ZoneRequirementsShowTheZoneTypesElementsAndSave()
@@ -916,6 +917,15 @@ namespace Galtenix.Tests
                 RenameInTree(tree, zone.StrId, 1340, cZone);
                 RenameInTree(tree, zoneType.StrId, 1340, cType);
                 view.Form.Close();
+                Assert.Equal("zone value " + unique, (string)((global::GUIElement)__Usual.ToObject(elements(cZone)[0])).Value);
+                // Issue 55 (4): a zone made (1338) is selected in the module opened again, so its page shows it, and deleted
+                // (1339) in the module's zone tree; the zone selected next shows its own value, without an error.
+                ChooseFromTreeMenu(tree, zoneType.StrId, 1338);
+                string cMade = tree.GetSelectedLevelItem().Name;
+                view.Form.Close();
+                elements(cMade);
+                var moduleZones = view.TreeTab.ZoneTreeView;
+                ChooseFromTreeMenu(moduleZones, moduleZones.Zones.Cast<__Usual>().Select(u => (Zone)__Usual.ToObject(u)).Single(z => z.Name == cMade).StrId, 1339);
                 Assert.Equal("zone value " + unique, (string)((global::GUIElement)__Usual.ToObject(elements(cZone)[0])).Value);
             }
             finally

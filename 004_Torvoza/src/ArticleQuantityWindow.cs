@@ -254,7 +254,7 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
         DeleteSelectedOccurrence();
     }
     [ClipperCallingConvention(new string[] { "oCon" })]
-    public virtual __Usual OnReturnKeyDown(params __Usual[] a) {
+    public override __Usual OnReturnKeyDown(params __Usual[] a) {
         // Ctrl+Enter opens the article; Enter alone edits the occurrence.
         if (Win32Functions.GetKeyState(17) < 0) {
             ArticleMenuOpenArticle();

@@ -57,7 +57,7 @@ public class ArticleStdRoomOccurrenceListWindow : ListWindow {
 		return __Usual._NIL;
 	}
 	[ClipperCallingConvention()]
-	public virtual __Usual OnReturnKeyDown(params __Usual[] _p) {
+	public override __Usual OnReturnKeyDown(params __Usual[] _p) {
 		OpenRoomArticleQuantityWindow();
 		return __Usual._NIL;
 	}

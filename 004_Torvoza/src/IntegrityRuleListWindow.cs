@@ -49,7 +49,7 @@ public class IntegrityRuleListWindow : ListWindow {
 		return Vulcan.__Usual._NIL;
 	}
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { })]
-	public virtual Vulcan.__Usual OnReturnKeyDown(params Vulcan.__Usual[] _p) {
+	public override Vulcan.__Usual OnReturnKeyDown(params Vulcan.__Usual[] _p) {
 		Properties( ) ;
 		return Vulcan.__Usual._NIL;
 	}

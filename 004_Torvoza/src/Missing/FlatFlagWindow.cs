@@ -286,9 +286,11 @@ public class FlatFlagWindow : ChildAppWindow
         return lOk;
     }
 
-    /// <summary>Unsaved edits: asks whether to save them (Yes saves, No drops them, Cancel gives false).</summary>
+    /// <summary>Unsaved edits: asks whether to save them (Yes saves, No drops them, Cancel gives false). A deleted item (a zone deleted in its tree) is let go, with nothing to save.</summary>
     public virtual bool _QuerySave()
     {
+        if (oItem != null && oItem.IsDeleted)
+            oItem = null;
         if (!HasChanged)
             return true;
         int nAnswer = (int)new TextBox(new __Usual[] { new __Usual(this), Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE"), Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE_CHANGES"), 3 + 32 }).Show();

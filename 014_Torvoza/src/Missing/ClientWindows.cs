@@ -92,7 +92,16 @@ namespace Torvoza.Galtenix.Classes
             oListView = new global::Library.FastSortListView(new __Usual[] { this, 100, new Point(new __Usual[] { 0, 0 }), new Dimension(new __Usual[] { 300, 200 }) });
             // The list fills the window and follows its size.
             oListView.Surface.Dock = System.Windows.Forms.DockStyle.Fill;
+            // Return (and Ctrl+Return: the kinds read the Ctrl key) pressed in the list goes to OnReturnKeyDown.
+            oListView.Surface.KeyDown += (s, e) => { if (e.KeyCode == System.Windows.Forms.Keys.Return) OnReturnKeyDown(new __Usual(oListView)); };
             BuildListView();
+        }
+
+        /// <summary>Return pressed in the list (oControl); the kinds open or edit the selected row. A list in a split window's pane leaves it to the split window (the article quantity windows).</summary>
+        [ClipperCallingConvention(new string[] { "oControl" })]
+        public virtual __Usual OnReturnKeyDown(params __Usual[] a)
+        {
+            return __Usual.ToObject(this.Owner) is global::FixedSplitWindow oSplit ? oSplit.OnReturnKeyDown(a) : __Usual._NIL;
         }
 
         public virtual ListView ListView
@@ -520,5 +529,12 @@ public class FixedSplitWindow : SplitWindow
     [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
     public FixedSplitWindow(params __Usual[] a) : base(new __Usual[] { a != null && a.Length > 0 ? a[0] : __Usual._NIL, false, false })
     {
+    }
+
+    /// <summary>Return pressed in the list of a pane (oControl: its list view); the kinds with a list act on its selected row.</summary>
+    [ClipperCallingConvention(new string[] { "oControl" })]
+    public virtual __Usual OnReturnKeyDown(params __Usual[] a)
+    {
+        return __Usual._NIL;
     }
 }

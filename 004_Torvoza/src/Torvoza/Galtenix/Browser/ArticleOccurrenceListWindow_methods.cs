@@ -233,7 +233,7 @@ namespace Torvoza.Galtenix.Browser
 		}
 
 		[ClipperCallingConvention(new string[] { "oControl" })]
-		public virtual __Usual OnReturnKeyDown(params __Usual[] args) 
+		public override __Usual OnReturnKeyDown(params __Usual[] args) 
 		{
 			__Usual oControl = args != null && args.Length > 0 ? args[0] : __Usual._NIL; 
 			// Nothing happens when the owner has no quantity-window method.

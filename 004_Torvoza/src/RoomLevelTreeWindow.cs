@@ -1235,15 +1235,12 @@ public partial class RoomLevelTreeWindow : LevelItemTreeWindow
 		}
 	}
 
-	/// <summary>A room level's node text is its label, "full number - name" and the count of its rooms (PostGetLabel): the last part
-	/// of the full number is the level's number and the rest, without the count, its name (a text without " - " is the name alone);
+	/// <summary>A room level's node text is its label, "full number - name" (and the count of its rooms): the last part
+	/// of the full number is the level's number and the rest its name (a text without " - " is the name alone);
 	/// false, the old number kept, when the save refuses it.</summary>
 	protected override bool _SaveLabel(global::Torvoza.Galtenix.Classes.LevelItem oItem, string cLabel)
 	{
 		global::Torvoza.Galtenix.Classes.RoomLevel oLevel = oItem as global::Torvoza.Galtenix.Classes.RoomLevel;
-		string cCount = oLevel == null ? "" : oLevel.PostGetLabel("");
-		if (cCount != "" && cLabel.EndsWith(cCount))
-			cLabel = cLabel.Remove(cLabel.Length - cCount.Length);
 		int nAt = cLabel.IndexOf(" - ");
 		if (oLevel == null || nAt < 0)
 			return base._SaveLabel(oItem, cLabel);

@@ -241,11 +241,12 @@ public abstract partial class AbstractLevelItemTreeWindow : ChildAppWindow
         oTree.SelectedNode.BeginEdit();
     }
 
-    /// <summary>Saves the edited node text cLabel as oLevel's name; false (the old name kept) when the save refuses it.</summary>
+    /// <summary>Saves the edited node text cLabel, without the count of members its label shows (PostGetLabel), as oLevel's name;
+    /// false (the old name kept) when the save refuses it.</summary>
     protected virtual bool _SaveLabel(LevelItem oLevel, string cLabel)
     {
-        string cOldName = oLevel.Name;
-        oLevel.Name = cLabel;
+        string cOldName = oLevel.Name, cCount = oLevel.PostGetLabel("");
+        oLevel.Name = cCount != "" && cLabel.EndsWith(cCount) ? cLabel.Remove(cLabel.Length - cCount.Length) : cLabel;
         if (oLevel.Save())
             return true;
         oLevel.Name = cOldName;

@@ -544,7 +544,7 @@ CREATE TABLE evaluation_matrix_criteria (
 
 CREATE TABLE excel_export_configuration (
     id serial PRIMARY KEY,
-    columns text,
+    columns text[],
     created_at timestamp,
     created_by text DEFAULT session_user,
     data_start_cell text,
@@ -554,7 +554,7 @@ CREATE TABLE excel_export_configuration (
     shared boolean DEFAULT false,
     sheet_no integer,
     skip_writing_column_headers boolean DEFAULT false,
-    template_file text,
+    template_file bytea,
     template_file_name text,
     type text
 );

@@ -25,5 +25,5 @@ INSERT INTO preferences (name, value) VALUES ('language', 'en'), ('default-curre
 -- as value_to_base_currency takes a currency without a row.
 INSERT INTO currency (name, rate) VALUES ('NOK', 1);
 
-INSERT INTO room_function_structure_name (name, no, project_id) VALUES ('Function', 0, 1);
+INSERT INTO room_function_structure_name (name, no, project_id) VALUES ('Function', 1, 1);
 INSERT INTO article_func_structure_name (level_id, name, no) VALUES (0, 'Group', 0);

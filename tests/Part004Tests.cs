@@ -254,6 +254,7 @@ namespace Galtenix.Tests
             Assert.NotNull(project);
             string cName = "Export " + Guid.NewGuid().ToString("N").Substring(0, 8);
             var oConfig = new Classes::Torvoza.Galtenix.Classes.Excel.ExportConfiguration(project, false, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Tender2Excel);
+            oConfig.IncludedColumns = new[] { "room_func_no", "name" };   // the columns chosen on the wizard's column page
             var oExport = new global::Torvoza.Galtenix.Classes.Excel.ExcelExport(1, oConfig);
             var oViewModel = new global::Torvoza.Galtenix.ViewModel.NewExcelExportViewModel(oExport) { Name = cName, Description = "p004 test" };
             Assert.True(oViewModel.Ok());

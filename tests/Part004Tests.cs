@@ -807,9 +807,9 @@ namespace Galtenix.Tests
                 Assert.Equal(new[] { number + ".1", number + ".1-T" + number + "1", number + ".1-T" + number + "2" },
                     ((SWF.ListView)list.ListView.Surface).Items.Cast<SWF.ListViewItem>().Select(i => i.Text));
                 // C21: the TIDA export, run as the export wizard's Generate runs it (its WPF column page cannot open here),
-                // writes the system's row (the classification's row has the same name and no project).
-                Assert.Contains("Ventilation " + number + "|" + project.Number, Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Tida2Excel,
-                    x => new Torvoza.Galtenix.Excel.TidaExcelExporter(project, x), "item_name", "project_id"));
+                // writes the system's row with its number (the classification's row has the same name and no project).
+                Assert.Contains(number + ".1|Ventilation " + number + "|" + project.Number, Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Tida2Excel,
+                    x => new Torvoza.Galtenix.Excel.TidaExcelExporter(project, x), "tfm_no", "item_name", "project_id"));
 
                 Func<Torvoza.Galtenix.DbItemTabWindow, string, object> page = TabPage;
                 System.Action maintenance = () => ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(view.ToolBar)).Surface).Items.OfType<SWF.ToolStripButton>()

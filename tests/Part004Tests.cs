@@ -245,6 +245,7 @@ namespace Galtenix.Tests
         /// ReportViewWindow.EditExcelExport runs it) is stored with its export type's name, which
         /// the report tree selects saved exports by; the shell's report window then lists it, and an other export of the
         /// room module (made as the settings dialog's export page saves it) under its level; removing it deletes the row.
+        /// A custom PDF report's copy is listed under the custom reports' level and deleted again.
         /// </summary>
         [Fact]
         public void SavedExcelExportIsStoredByTypeAndRemoved()
@@ -266,22 +267,35 @@ namespace Galtenix.Tests
             Assert.Equal("Tender2Excel", q.FieldGetStringByName("type"));
             q.Close();
             Exec(project, "INSERT INTO export (name, description, flag_no, module, type, uri) VALUES (?, 'p004 test', 1, 'room', 'URL', 'http://localhost/')", "Other " + cName);
+            Exec(project, "INSERT INTO report (name, description, flag_no, module, built_in, shared, static_choices) VALUES (?, 'p004 test', 1, 'room', false, true, '')", "Report " + cName);
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
                 window.OnOpen();
+                window.Show();
                 window.OpenReportViewWindow();
                 var tree = (SWF.TreeView)((global::ReportTreeWindow)__Usual.ToObject(((global::ReportViewWindow)window.GetModule("REPORTVIEW")).GetPaneClient(PANE.LEFT))).TreeView.Surface;
                 Func<SWF.TreeNodeCollection, System.Collections.Generic.IEnumerable<SWF.TreeNode>> all = null;
                 all = c => c.Cast<SWF.TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
                 Assert.Contains(all(tree.Nodes), n => n.Text == cName);
                 Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_OTHER_EXPORTS"), all(tree.Nodes).Single(n => n.Text == "Other " + cName).Parent.Text);
+                // A custom PDF report's copy (1133) is listed beside it under the custom reports' level; deleting it (1366) removes its row.
+                var reports = (global::ReportTreeWindow)__Usual.ToObject(((global::ReportViewWindow)window.GetModule("REPORTVIEW")).GetPaneClient(PANE.LEFT));
+                tree.SelectedNode = all(tree.Nodes).Single(n => n.Text == "Report " + cName);
+                ChooseFromTreeMenu(reports, reports.GetSelectedLevelItem().StrId, 1133);
+                Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_CUSTOM_PDF_REPORTS"), tree.SelectedNode.Parent?.Text);
+                Assert.Equal(2, Count(project, "SELECT count(*) AS n FROM report WHERE name=?", "Report " + cName));
+                VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+                ChooseFromTreeMenu(reports, reports.GetSelectedLevelItem().StrId, 1366);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM report WHERE name=?", "Report " + cName));
             }
             finally
             {
                 window.Close();
                 window.Form.Close();
                 Exec(project, "DELETE FROM export WHERE name=?", "Other " + cName);
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+                Exec(project, "DELETE FROM report WHERE name=?", "Report " + cName);
             }
 
             Assert.True(oExport.Remove());
@@ -757,6 +771,8 @@ namespace Galtenix.Tests
         /// tida-show-maintenance-routines on, the maintenance view (1301) adds a routine (1296), whose row a double click opens
         /// in its tab window, where it is named and saved, and listed again; its systems and components page connects it to
         /// the system (1296) and shows the system's name, the system's page shows the routine's name and removes the link (1297).
+        /// A component's log lists its making, and once it is made a standard (1288) its standard component's making too;
+        /// that standard component (1289), chosen in the standard components' page, lists its making in its log.
         /// </summary>
         [Fact]
         public void TdbViewWindowQuickSearchListsTheSystem()
@@ -806,6 +822,20 @@ namespace Galtenix.Tests
                 }
                 Assert.Equal(new[] { number + ".1", number + ".1-T" + number + "1", number + ".1-T" + number + "2" },
                     ((SWF.ListView)list.ListView.Surface).Items.Cast<SWF.ListViewItem>().Select(i => i.Text));
+                // C23: a component's log (its tab window's Log button) lists its making; made a standard (1288), also its
+                // standard component's making.
+                Func<string[][]> logRows = () =>
+                {
+                    ((SWF.ListView)list.ListView.Surface).SelectedItems.Clear();
+                    list.ListView.SelectItem(2);
+                    AllControls(((Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3))).Form).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG")).PerformClick();
+                    var log = window.Form.MdiChildren.Last(f => f.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG"));
+                    return AllControls(log).OfType<SWF.ListView>().Single().Items.Cast<SWF.ListViewItem>().Select(i => i.SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Select(x => x.Text).ToArray()).ToArray();
+                };
+                Assert.Equal(new[] { TestDb.Username, Torvoza.Galtenix.Language.Language.GetLang("LANG_COMPONENT"), " " }, logRows().Single().Skip(1).Take(3));
+                WhenDialogOpens(form => AllControls(form).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick());
+                ChooseFromListMenu(list, 1288);
+                Assert.Equal(2, logRows().Count(r => r[3] == " "));
                 // C21: the TIDA export, run as the export wizard's Generate runs it (its WPF column page cannot open here),
                 // writes the system's row with its number (the classification's row has the same name and no project).
                 Assert.Contains(number + ".1|Ventilation " + number + "|" + project.Number, Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Tida2Excel,
@@ -843,6 +873,18 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.DialogAnswer = 6;
                 ChooseFromListMenu(routines, 1297);
                 Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM tdb_maintenance_system WHERE maintenance_id=?", listed.ID));
+                // The component's standard (1289), chosen in the standard components' page, lists its own making in its log.
+                ChooseFromTreeMenu(tree, "TdbSystemClassification" + classificationId, 1237);
+                ((SWF.ListView)list.ListView.Surface).SelectedItems.Clear();
+                list.ListView.SelectItem(((SWF.ListView)list.ListView.Surface).Items.Cast<SWF.ListViewItem>().ToList().FindIndex(i => i.Text == number + ".1-T" + number + "1") + 1);
+                ChooseFromListMenu(list, 1289);
+                var standards = (global::Torvoza.Galtenix.Classes.TdbStandardComponentListWindow)__Usual.ToObject(view.GetPaneClient(2));
+                standards.ListView.SelectItem(1);
+                var standard = (Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3));
+                AllControls(standard.Form).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG")).PerformClick();
+                var stdLog = window.Form.MdiChildren.Last(f => f.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG"));
+                Assert.Equal(new[] { TestDb.Username, Torvoza.Galtenix.Language.Language.GetLang("LANG_STANDARD_COMPONENT"), " " },
+                    AllControls(stdLog).OfType<SWF.ListView>().Single().Items.Cast<SWF.ListViewItem>().Single().SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Skip(1).Take(3).Select(x => x.Text));
             }
             finally
             {
@@ -852,6 +894,8 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 Exec(project, "DELETE FROM tdb_maintenance_system WHERE system_id IN (SELECT id FROM tdb_system WHERE classification_id = ?)", classificationId);
                 Exec(project, "DELETE FROM tdb_maintenance WHERE maintenance_routine = ?", "Routine " + number);
+                Exec(project, "DELETE FROM tdb_standard_component WHERE id IN (SELECT standard_component_id FROM tdb_component WHERE classification = ?)", "T" + number);
+                Exec(project, "DELETE FROM tdb_standard_component_classification WHERE classification = ?", "T" + number);
                 Exec(project, "DELETE FROM tdb_component WHERE classification = ?", "T" + number);
                 Exec(project, "DELETE FROM tdb_component_classification WHERE classification = ?", "T" + number);
                 Exec(project, "DELETE FROM tdb_system WHERE classification_id = ?", classificationId);

@@ -5,6 +5,15 @@ namespace Torvoza.Galtenix.Classes
 	[System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
 	public class LogRecordManagerSimpleTdbComponent : LogRecordManagerSimpleLogs
 	{
+		[ClipperCallingConvention(new string[] { "oProject" })]
+		public LogRecordManagerSimpleTdbComponent(params Vulcan.__Usual[] aArgs) : base(aArgs)
+		{
+			// The component's log rows (tdb_component_log, tdb_standard_component_log) that GetLogQuery selects.
+			this.cLogName = Torvoza.Galtenix.Language.Language.GetLang("LANG_COMPONENT");
+			this.cLogTable = "tdb_component_log";
+			this.cFields = "log.username, log.old_value, log.new_value, log.note, log.field, log.action";
+		}
+
 		public override void BuildLogRecord(SQLQuery oQuery, string cLogTable, Vulcan.__Array aRes)
 		{
 			// Only the two component log tables are accepted, and rows from any other table are

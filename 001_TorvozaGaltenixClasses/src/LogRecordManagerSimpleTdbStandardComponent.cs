@@ -5,6 +5,18 @@ namespace Torvoza.Galtenix.Classes
 	[System.Runtime.InteropServices.StructLayout(global::System.Runtime.InteropServices.LayoutKind.Auto, CharSet = global::System.Runtime.InteropServices.CharSet.Auto)]
 	public class LogRecordManagerSimpleTdbStandardComponent : LogRecordManagerSimpleLogs
 	{
+		[ClipperCallingConvention(new string[] { "oProject" })]
+		public LogRecordManagerSimpleTdbStandardComponent(params Vulcan.__Usual[] aArgs) : base(aArgs)
+		{
+			// The standard component's log rows (tdb_standard_component_log), c being the standard component.
+			this.cLogName = Torvoza.Galtenix.Language.Language.GetLang("LANG_STANDARD_COMPONENT");
+			this.cLogTable = "tdb_standard_component_log";
+			this.cFields = "'tdb_standard_component_log' as tablename, log.username, log.old_value, log.new_value, log.note, log.field, log.action, c.name as item_no";
+			this.cFromClause = "FROM tdb_standard_component_log log JOIN tdb_standard_component c ON c.id = log.standard_component_id ";
+			this.cItemNoAttr = "c.id";
+			this.nEditLogRecordPermissionGroup = 6;
+		}
+
 		/// <summary>
 		/// Null when the project has no window cache. Otherwise it holds the spec flags, then the
 		/// component flags, then the comp_and_sys flags.

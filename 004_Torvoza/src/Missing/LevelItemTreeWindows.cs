@@ -99,12 +99,13 @@ public abstract partial class AbstractLevelItemTreeWindow : ChildAppWindow
         return oItem;
     }
 
-    /// <summary>Adds oLevel under its parent level (at the top when it has none) and selects it.</summary>
+    /// <summary>Adds oLevel under its parent level (without one, under the node its ParentStrId names, e.g. a report copy's level; at the top when there is none) and selects it.</summary>
     public virtual void AddLevelItem(LevelItem oLevel)
     {
         if (oLevel == null)
             return;
-        __Usual symParent = oLevel.Parent == null ? __Usual._NIL : (__Usual)Functions.String2Symbol(oLevel.Parent.StrId);
+        string cParent = oLevel.Parent == null ? oLevel.ParentStrId : oLevel.Parent.StrId;
+        __Usual symParent = Functions.Empty(cParent) ? __Usual._NIL : (__Usual)Functions.String2Symbol(cParent);
         _AddLevelItem(oLevel, symParent);
         _AddChildren(oLevel);
         if (!symParent.IsNil)

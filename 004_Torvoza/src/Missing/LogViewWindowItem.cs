@@ -79,6 +79,9 @@ public class LogViewWindowItem : DBRecordListWindow
             case "ENUM_LOG_VIEW_TYPE_FUNCTION_PROGRAM":
                 // A level's log, or the project's for the level tree's top item.
                 return new LogRecordManager[] { new LogRecordManagerSimpleFunctionProgramLogRoomLevel(uProject), new LogRecordManagerSimpleFunctionProgramLogProject(uProject) };
+            case "ENUM_LOG_VIEW_TYPE_TIDA":
+                // A component's or a standard component's log (TdbTabWindow.ShowFullLog).
+                return new LogRecordManager[] { new LogRecordManagerSimpleTdbComponent(uProject), new LogRecordManagerSimpleTdbStandardComponent(uProject) };
             case "ENUM_LOG_VIEW_TYPE_PURCHASE":
                 // Each purchase item's manager; the one whose LimitToObject takes the item lists its log.
                 return new LogRecordManager[] { new LogRecordManagerSimpleTenderGroup(uProject), new LogRecordManagerSimpleTender(uProject),

@@ -771,6 +771,7 @@ CREATE TABLE function_program_project_element_note (
     flag_no text,
     group_element_no text,
     group_no text,
+    note text,
     project_no integer
 );
 

@@ -421,7 +421,8 @@ namespace Galtenix.Tests
         /// whose area page is WPF) adds a field through its tool bar's add drop-down (1223, its sub menu built as it opens
         /// with the elements the level has no data for), values typed into it are saved by the save button (1225) into function_program_data_function_structure,
         /// the log button (1224) opens the level's log listing each with its old and new value, a picture file added on the element's picture panel
-        /// (its pictures button, the panel's Add and its file dialog) is shown on the panel again, and the delete button removes the element with the level's data.
+        /// (its pictures button, the panel's Add and its file dialog) is shown on the panel again, a note typed on its note panel is saved, and the delete button removes the element with the level's data.
+        /// The page opened again loads the level with its note (on no other element); the project's own page (the tree's top item) saves a note too.
         /// </summary>
         [Fact]
         public void FunctionProgramElementIsSavedAndRemoved()
@@ -434,6 +435,9 @@ namespace Galtenix.Tests
             Exec(project, "INSERT INTO function_program_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?, 'G1', 'Group', 1, 1)", cFlag);
             Exec(project, "INSERT INTO function_program_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?, 'G1', 'E1', ?, 1)", cFlag, "Element " + unique);
             Exec(project, "INSERT INTO function_program_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?, 'G1', 'E1', '1', 'Field', 'C', 1)", cFlag);
+            // An element numbered before it.
+            Exec(project, "INSERT INTO function_program_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?, 'G1', 'E0', ?, 2)", cFlag, "Other " + unique);
+            Exec(project, "INSERT INTO function_program_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?, 'G1', 'E0', '1', 'Field', 'C', 1)", cFlag);
             appData.InvalidateFunctionProgramWindowCache();
             var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
             Assert.True(level.Save());
@@ -446,16 +450,28 @@ namespace Galtenix.Tests
                 var page = new global::FunctionProgramTopWindow(((global::RoomViewWindow)window.GetModule("ROOMVIEW")).TabWindow, project);
                 Assert.True(page.Load(level, true));
                 Func<string, System.Windows.Forms.ToolStripItem> button = cKey => page.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.Cast<System.Windows.Forms.ToolStripItem>()).Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang(cKey));
-                button("LANG_ADD").PerformClick();
-                // The drop-down's sub menu is built as it opens (MenuInit); its item adds the element.
-                var bar = (Vulcan.VO.ToolBar)__Usual.ToObject(page.ToolBar);
-                var add = ((Vulcan.VO.Menu)__Usual.ToObject(bar.__GetButtonDropDownMenu(new __Usual(bar.Surface.Handle), 1223))).Items.OfType<System.Windows.Forms.ToolStripMenuItem>().Single(i => i.Text == "AddMenu");
-                add.ShowDropDown();
-                var items = add.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>().ToList();
-                while (!items.Any(i => i.Text == "Element " + unique))
-                    items = items.OfType<System.Windows.Forms.ToolStripMenuItem>().SelectMany(i => i.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>()).ToList();
-                items.Single(i => i.Text == "Element " + unique).PerformClick();
-                var win = (global::FunctionProgramElementFlatWindow)__Usual.ToObject(page.GetPaneClient(2));
+                Func<string, global::FunctionProgramElementFlatWindow> addElement = cLabel =>
+                {
+                    button("LANG_ADD").PerformClick();
+                    // The drop-down's sub menu is built as it opens (MenuInit); its item adds the element.
+                    var bar = (Vulcan.VO.ToolBar)__Usual.ToObject(page.ToolBar);
+                    var add = ((Vulcan.VO.Menu)__Usual.ToObject(bar.__GetButtonDropDownMenu(new __Usual(bar.Surface.Handle), 1223))).Items.OfType<System.Windows.Forms.ToolStripMenuItem>().Single(i => i.Text == "AddMenu");
+                    add.ShowDropDown();
+                    var items = add.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>().ToList();
+                    while (!items.Any(i => i.Text == cLabel))
+                        items = items.OfType<System.Windows.Forms.ToolStripMenuItem>().SelectMany(i => i.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>()).ToList();
+                    items.Single(i => i.Text == cLabel).PerformClick();
+                    return (global::FunctionProgramElementFlatWindow)__Usual.ToObject(page.GetPaneClient(2));
+                };
+                // The element's note panel (the note button), its text typed and saved.
+                Func<global::FunctionProgramElementFlatWindow, System.Collections.Generic.List<System.Windows.Forms.TextBox>> notes = w => w.Form.OwnedForms.SelectMany(AllControls).OfType<System.Windows.Forms.TextBox>().Where(t => t.Multiline).ToList();
+                Action<global::FunctionProgramElementFlatWindow> writeNote = w =>
+                {
+                    page.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.Cast<System.Windows.Forms.ToolStripItem>()).Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SHOW_OR_HIDE") + " " + Torvoza.Galtenix.Language.Language.GetLang("LANG_NOTE").ToLower()).PerformClick();
+                    notes(w).Single().Text = "Note " + unique;
+                    button("LANG_SAVE").PerformClick();
+                };
+                var win = addElement("Element " + unique);
                 var oSub = (global::FlatFlagSubWindow)__Usual.ToObject(win._GetSubWinForFlag(cFlag));
                 // Three values typed and saved one after the other.
                 foreach (string cValue in new[] { "one ", "two ", "text " })
@@ -490,15 +506,30 @@ namespace Galtenix.Tests
                 });
                 Assert.Equal(24, win.Form.OwnedForms.SelectMany(AllControls).OfType<System.Windows.Forms.PictureBox>().Single().Image.Width);
                 System.IO.Directory.Delete(System.IO.Path.GetDirectoryName(cPicture), true);
+                writeNote(win);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM function_program_function_structure_element_note WHERE level_id=? AND note=?", level.ID, "Note " + unique));
                 button("LANG_DELETE").PerformClick();
                 Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM function_program_data_function_structure WHERE level_id=?", level.ID));
+                // The page opened again loads the level with its note; the element numbered before the noted one, added
+                // there, shows no note.
+                page.Form.Close();
+                page = new global::FunctionProgramTopWindow(((global::RoomViewWindow)window.GetModule("ROOMVIEW")).TabWindow, project);
+                Assert.True(page.Load(level, true));
+                Assert.DoesNotContain(notes(addElement("Other " + unique)), t => t.Text == "Note " + unique);
+                // The project's own function program (the room tree's top item, as RoomManager makes it) keeps a note too.
+                page.Form.Close();
+                page = new global::FunctionProgramTopWindow(((global::RoomViewWindow)window.GetModule("ROOMVIEW")).TabWindow, project);
+                Assert.True(page.Load(new RoomLevelTopItem(0, "", project), true));
+                writeNote(addElement("Element " + unique));
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM function_program_project_element_note WHERE flag_no=? AND note=?", cFlag, "Note " + unique));
             }
             finally
             {
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                foreach (string cTable in new[] { "function_program_field", "function_program_group_element", "function_program_group", "function_program_flag" })
+                foreach (string cTable in new[] { "function_program_field", "function_program_group_element", "function_program_group", "function_program_flag",
+                    "function_program_function_structure_element_note", "function_program_project_element_note", "function_program_data_project" })
                     Exec(project, "DELETE FROM " + cTable + " WHERE flag_no=?", cFlag);
                 appData.InvalidateFunctionProgramWindowCache();
             }

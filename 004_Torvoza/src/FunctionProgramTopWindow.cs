@@ -915,7 +915,7 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
 
     /// <summary>
     /// Compare block for RT.AScanBinExact over notes. It returns 1 while the target number sorts
-    /// after the note's CacheElementNo, and 0 otherwise.
+    /// after the note's CacheElementNo, -1 while before it, and 0 for the note of the number.
     /// </summary>
     private sealed class NoteElementNoCompareBlock : Codeblock
     {
@@ -934,6 +934,10 @@ public class FunctionProgramTopWindow : DynFlatTabPageWrapper
             if (uGEFullNo > uNoteElementNo)
             {
                 return 1;
+            }
+            if (uGEFullNo < uNoteElementNo)
+            {
+                return -1;
             }
             return 0;
         }

@@ -362,13 +362,26 @@ namespace VulcanRTFuncs
         {
             return Scan((__Array)a[0], a[1], a.Length > 2 ? a[2] : __Usual._NIL, a.Length > 3 ? a[3] : __Usual._NIL, true);
         }
-        /// <summary>Binary search in a sorted array; position from 1, 0 if absent.</summary>
+        /// <summary>Binary search in a sorted array; position from 1, 0 if absent. A block gives, for an element, 0 when it
+        /// is the one sought, less than 0 when the one sought lies before it, more than 0 when after (the first such found).</summary>
         public static uint AScanBinExact(__Array a, __Usual uSearch)
         {
+            Codeblock cb = __Usual.ToObject(uSearch) as Codeblock;
             int lo = 0, hi = a.Length - 1;
             while (lo <= hi)
             {
                 int mid = (lo + hi) / 2;
+                if (cb != null)
+                {
+                    int r = (int)cb.Eval(a._items[mid]);
+                    if (r == 0)
+                    {
+                        while (mid > lo && (int)cb.Eval(a._items[mid - 1]) == 0) mid--;
+                        return (uint)(mid + 1);
+                    }
+                    if (r > 0) lo = mid + 1; else hi = mid - 1;
+                    continue;
+                }
                 int c = __Usual.Compare(a._items[mid], uSearch);
                 if (c == 0 && a._items[mid] == uSearch) return (uint)(mid + 1);
                 if (c < 0) lo = mid + 1; else hi = mid - 1;

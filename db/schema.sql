@@ -1578,10 +1578,19 @@ CREATE TABLE rfp_group_element (
     room_surface_treatment_type text
 );
 
+-- The RFP group elements a view type (rfp_view_type's name) shows (RfpViewFilter, the RFP windows' view filter).
+CREATE TABLE rfp_view (
+    id serial PRIMARY KEY,
+    flag_no text,
+    group_element_no text,
+    group_no text,
+    type text
+);
+
 CREATE TABLE rfp_view_type (
     id serial PRIMARY KEY,
     default_type boolean DEFAULT false,
-    type integer,
+    type text,
     user_view boolean DEFAULT false
 );
 

@@ -14,7 +14,8 @@ namespace Galtenix.Tests
         /// C6 room data sheet: from the project window's room module, the room list's "room data sheet" command on the
         /// selected room opens its RFP window (with its equipment page, whose requirement definitions hold WPF colours
         /// and dash styles); a value typed into a field of the sheet is saved into rfp_data_room; a day picked in its date
-        /// picker shows that day's requirements.
+        /// picker shows that day's requirements. Its view options list the project's view types, and the field chooser of
+        /// its "copy part of RFP from" shows only the fields of the view type chosen there.
         /// </summary>
         [Fact]
         public void RoomDataSheetOpensFromTheRoomListAndSavesARequirement()
@@ -28,6 +29,11 @@ namespace Galtenix.Tests
             exec("INSERT INTO rfp_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", new object[] { cFlag });
             exec("INSERT INTO rfp_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1','1','Element',1)", new object[] { cFlag });
             exec("INSERT INTO rfp_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Field','C',1)", new object[] { cFlag });
+            // A second element, the only one of a view type of the project.
+            exec("INSERT INTO rfp_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1','2','Element 2',2)", new object[] { cFlag });
+            exec("INSERT INTO rfp_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','2','1','Field 2','C',1)", new object[] { cFlag });
+            exec("INSERT INTO rfp_view_type (type, user_view) VALUES (?, true)", new object[] { "View " + unique });
+            exec("INSERT INTO rfp_view (type, flag_no, group_no, group_element_no) VALUES (?,?,'1','2')", new object[] { "View " + unique, cFlag });
             var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
             Assert.True(level.Save());
             Room room = Room.Create(level);
@@ -69,6 +75,26 @@ namespace Galtenix.Tests
                 // Yesterday picked in its tool bar's date picker shows the requirements of that day: none yet.
                 rds.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.OfType<System.Windows.Forms.ToolStripControlHost>()).Select(h => h.Control).OfType<System.Windows.Forms.DateTimePicker>().Single().Value = DateTime.Today.AddDays(-1);
                 Assert.True(VulcanRTFuncs.Functions.Empty(((global::GUIElement)__Usual.ToObject(tabs.GetFlagPage(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value));
+                // C6 view filters: the view options drop-down lists the project's view types; the copy drop-down's "copy
+                // part of RFP from" opens the field chooser, whose view filter, the view type chosen, lists only its fields.
+                var bar = rds.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.Cast<System.Windows.Forms.ToolStripItem>()).ToList();
+                bar.Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_VIEW_OPTIONS")).PerformClick();
+                Assert.Contains(DropDownItems(rds), i => i.Text == "View " + unique);
+                var aFields = new System.Collections.Generic.List<string>();
+                bar.Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_COPY") + "...").PerformClick();
+                AnswerModal(() => DropDownItems(rds).Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_COPY_PART_OF_RFP_FROM")).PerformClick(), f =>
+                {
+                    // The chooser's field tree is a window of its own (owned by the dialog).
+                    var controls = new[] { f }.Concat(f.OwnedForms).SelectMany(AllControls).ToList();
+                    var views = controls.OfType<System.Windows.Forms.ComboBox>().Single(c => c.Items.Contains("View " + unique));
+                    views.SelectedIndex = views.Items.IndexOf("View " + unique);
+                    Func<System.Windows.Forms.TreeNodeCollection, System.Collections.Generic.IEnumerable<System.Windows.Forms.TreeNode>> all = null;
+                    all = nodes => nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
+                    aFields.AddRange(all(controls.OfType<System.Windows.Forms.TreeView>().Single().Nodes).Select(n => n.Text));
+                    f.Close();
+                });
+                Assert.Contains("Field 2", aFields);
+                Assert.DoesNotContain("Field", aFields);
             }
             finally
             {
@@ -76,8 +102,9 @@ namespace Galtenix.Tests
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
-                foreach (string cTable in new[] { "rfp_data_room", "rfp_field", "rfp_group_element", "rfp_group", "rfp_flag" })
+                foreach (string cTable in new[] { "rfp_data_room", "rfp_field", "rfp_group_element", "rfp_group", "rfp_flag", "rfp_view" })
                     exec("DELETE FROM " + cTable + " WHERE flag_no=?", new object[] { cFlag });
+                exec("DELETE FROM rfp_view_type WHERE type=?", new object[] { "View " + unique });
                 exec("DELETE FROM room WHERE id=?", new object[] { room.ID });
                 exec("DELETE FROM room_function_structure WHERE id=?", new object[] { level.ID });
             }

@@ -52,7 +52,21 @@ public class ContextMenu : _Menu
             oSubMenu = (Menu)o;
             foreach (SWF.ToolStripItem oItem in oSubMenu.Items.Cast<SWF.ToolStripItem>().ToArray())
                 Items.Add(oItem);
-            oDrop.Opening += (s, e) => oSubMenu.Owner = Owner;
+            oDrop.Opening += (s, e) =>
+            {
+                oSubMenu.Owner = Owner;
+                // As in VO, the window prepares the sub menu (MenuInit with it) as it opens; the
+                // items it builds there (the view filter menu's view types) are shown here.
+                Window oWindow = OwnerWindow;
+                if (oWindow != null)
+                    oWindow.MenuInit(new MenuInitEvent { Menu = new __Usual(oSubMenu) });
+                if (oSubMenu.Items.Count > 0)
+                {
+                    Items.Clear();
+                    foreach (SWF.ToolStripItem oItem in oSubMenu.Items.Cast<SWF.ToolStripItem>().ToArray())
+                        Items.Add(oItem);
+                }
+            };
         }
     }
 

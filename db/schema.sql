@@ -1611,7 +1611,7 @@ CREATE TABLE room (
     deleted boolean NOT NULL DEFAULT false,
     description text,
     drawing_name text,
-    drawing_no integer,
+    drawing_no text,
     equipment_created timestamp,
     equipment_created_by text,
     level integer,

@@ -1115,7 +1115,7 @@ namespace Galtenix.Tests
         /// <summary>
         /// C20 room updater: RoomExcelUpdaterDialog does not start without its mandatory function number column; with
         /// the columns chosen it finds the room of each row by its function number and renames it; a row whose number no
-        /// room has is logged and skipped, and the run is still committed.
+        /// room has is logged and skipped, and the run is still committed; a drawing number column is written as text.
         /// </summary>
         [Fact]
         public void RoomExcelUpdaterRenamesTheRoomOfTheFunctionNumber()
@@ -1129,8 +1129,8 @@ namespace Galtenix.Tests
             Room room = Room.Create(level);
             room.Name = "Old " + unique;
             Assert.True(room.Save());
-            string cFile = WriteExcelFile(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_FUNC_NO"), Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME") } },
-                new object[,] { { "NONE" + unique, "Other " + unique }, { room.RoomFunctionNumber, "New " + unique } });
+            string cFile = WriteExcelFile(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_FUNC_NO"), Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME"), Torvoza.Galtenix.Language.Language.GetLang("LANG_DRAWING_NO") } },
+                new object[,] { { "NONE" + unique, "Other " + unique, "A-0" }, { room.RoomFunctionNumber, "New " + unique, "A-101" } });
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
             var shell = new Vulcan.VO.ShellWindow();
             project.ShellWindow = shell;
@@ -1140,16 +1140,18 @@ namespace Galtenix.Tests
                 Assert.True(dialog.LoadFile(cFile));
                 // the updater matches no headers: the user picks the columns
                 Assert.False(dialog.DoActions());
-                foreach (var mapping in new[] { Tuple.Create("LANG_ROOM_FUNC_NO", "A"), Tuple.Create("LANG_ROOMNAME", "B") })
+                foreach (var mapping in new[] { Tuple.Create("LANG_ROOM_FUNC_NO", "A"), Tuple.Create("LANG_ROOMNAME", "B"), Tuple.Create("LANG_DRAWING_NO", "C") })
                 {
                     var row = dialog.GetExcelImportAttribute(Torvoza.Galtenix.Language.Language.GetLang(mapping.Item1));
                     row.CheckBox.Value = true;
                     row.TextField.Value = mapping.Item2;
                 }
                 Assert.True(dialog.DoActions());
-                var q = new SQLQuery(project.Connection, "SELECT name FROM room WHERE level=?", new __Array(new __Usual[] { level.ID }));
+                var q = new SQLQuery(project.Connection, "SELECT name, drawing_no FROM room WHERE level=?", new __Array(new __Usual[] { level.ID }));
                 Assert.Equal(1, q.RowCount);
                 Assert.Equal("New " + unique, q.FieldGetStringByName("name"));
+                // a drawing number (text, as the room page has it) is taken too
+                Assert.Equal("A-101", q.FieldGetStringByName("drawing_no"));
                 q.Close();
             }
             finally

@@ -282,13 +282,13 @@ CREATE TABLE article_image (
 
 CREATE TABLE article_individual (
     individual_id serial PRIMARY KEY,
-    alt_id integer,
+    alt_id text,
     barcode text,
     no integer,
     note text,
     occurrence_id integer,
     owner text,
-    serial_no integer,
+    serial_no text,
     tender_id integer
 );
 

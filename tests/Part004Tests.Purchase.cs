@@ -144,6 +144,17 @@ namespace Galtenix.Tests
                 ChooseFromTreeMenu(tree, "PurchaseItem", 1141);
                 var group = Assert.IsType<TenderGroup>(tree.GetSelectedLevelItem());
                 nGroup = group.ID;
+                // C18: the group's supplier page adds (1296) the supplier ticked in its dialog, whose empty fields show no text.
+                string[] aDialogRow = null;
+                WhenDialogOpens(form =>
+                {
+                    var row = form.OwnedForms.Concat(new[] { form }).SelectMany(AllControls).OfType<SWF.ListView>().SelectMany(l => l.Items.Cast<SWF.ListViewItem>()).Single(r => r.SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Any(c => c.Text == "Supplier " + unique));
+                    aDialogRow = row.SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Select(c => c.Text).ToArray();
+                    row.Checked = true;
+                    AllControls(form).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
+                ChooseFromListMenu(view.TabWindow.SupplierWindow, 1296);
+                Assert.Equal(("Supplier " + unique, false), (((SWF.ListView)view.TabWindow.SupplierWindow.ListView.Surface).Items[0].Text, aDialogRow.Contains("NIL")));
                 ChooseFromTreeMenu(tree, group.StrId, 1139);
                 var tender = Assert.IsType<Tender>(tree.GetSelectedLevelItem());
                 nTender = tender.ID;
@@ -237,6 +248,9 @@ namespace Galtenix.Tests
                     x => new Torvoza.Galtenix.Excel.OrderExcelExporter(project, x, project.TenderWindowCache), "sa1name", "order_no", "order_name"));
                 ShowsSpecification(() => ChooseFromListMenu(orderPage, 1283), ordered);
                 ShowsSpecification(() => doubleClick(orderPage.ListView.Surface), ordered);
+                // C14: the tender's sent page lists the supplier of the offer by its name, its empty e-mail and sent date with no text.
+                Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nTender)));
+                Assert.Equal(new[] { "Supplier " + unique, "", "" }, ((SWF.ListView)view.TabWindow.AnnouncementWindow.SentToWin.ListView.Surface).Items[0].SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Select(c => c.Text).Take(3));
                 // Each log (1142) lists its item's rows; the tender and the agreement were locked by the agreement and the order.
                 foreach (var logged in new[] { ("Tender" + nTender, "LANG_TENDER", "locked"), ("Offer" + nTender + "Supplier" + nSupplier, "LANG_OFFER", " "), (agreement.StrId, "LANG_AGREEMENT", "locked"), (order.StrId, "LANG_ORDER", " ") })
                 {
@@ -244,12 +258,45 @@ namespace Galtenix.Tests
                     var first = AllControls(window.Form.MdiChildren.Last(f => f.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG"))).OfType<SWF.ListView>().Single().Items[0];
                     Assert.Equal(new[] { Torvoza.Galtenix.Language.Language.GetLang(logged.Item2), logged.Item3 }, new[] { first.SubItems[2].Text, first.SubItems[3].Text });
                 }
+                // C14: the offer's contact person, chosen on its page from the supplier's contacts, is saved by the tab window's
+                // Save (which its pages' Save buttons send).
+                int nContact = Insert(project, "INSERT INTO supplier_contact (supplier_id, first_name, last_name) VALUES (?, 'Ann', ?) RETURNING id", nSupplier, "Contact " + unique);
+                Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Offer" + nTender + "Supplier" + nSupplier)));
+                var contacts = AllControls(((Vulcan.VO.Window)TabPage(view.TabWindow, "OFFER")).Form).OfType<SWF.ComboBox>().Single();
+                contacts.SelectedIndex = contacts.Items.Count - 1;
+                Assert.True(view.TabWindow.Save());
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM offer WHERE tender_id=? AND supplier_contact_id=?", nTender, nContact));
                 // The order chosen again: its individuals page lists the ordered articles.
                 Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(agreement.StrId)) && tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(order.StrId)));
                 var individuals = view.TabWindow.IndividualWindow.ArticleWin;
                 Assert.NotEqual(IntPtr.Zero, individuals.ListView.Surface.Handle);
                 individuals.ListView.SelectItem(2);
                 ((global::AggregatedIndividualWindow)individuals).GenerateIndividuals();
+                Assert.Equal(2, Insert(project, "SELECT count(*) AS id FROM article_individual i JOIN article_room_quantity q ON q.quantity_id = i.occurrence_id WHERE q.room_id=?", room.ID));
+                // The article chosen again, its first individual edited (1153: alternative id and serial number) is saved; its
+                // individuals removed from the individuals' menu, the article's row shows its 2 pieces and no individual; then
+                // they are generated again from the article's menu.
+                void ChooseNamed(Torvoza.Galtenix.Classes.ListWindowCommon list, string cLang)
+                {
+                    var named = (global::_Menu)list.ListView.ContextMenu;
+                    list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(named) });
+                    named.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text.StartsWith(Torvoza.Galtenix.Language.Language.GetLang(cLang))).PerformClick();
+                }
+                individuals.ListView.SelectItem(2);
+                var pieces = view.TabWindow.IndividualWindow.OccurrenceWin;
+                pieces.ListView.SelectItem(1);
+                WhenDialogOpens(f =>
+                {
+                    var boxes = AllControls(f).OfType<SWF.TextBox>().ToArray();
+                    boxes[0].Text = "Alt " + unique;
+                    boxes[1].Text = "Serial " + unique;
+                    AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
+                ChooseFromListMenu(pieces, 1153);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_individual WHERE alt_id=? AND serial_no=?", "Alt " + unique, "Serial " + unique));
+                ChooseNamed(pieces, "LANG_REMOVE_INDIVIDUALS");
+                Assert.Equal(new[] { "953.2", "2", "0" }, new[] { 0, 7, 8 }.Select(c => ((SWF.ListView)individuals.ListView.Surface).Items[1].SubItems[c].Text));
+                ChooseNamed(individuals, "LANG_GENERATE_INDIVIDUALS");
                 Assert.Equal(2, Insert(project, "SELECT count(*) AS id FROM article_individual i JOIN article_room_quantity q ON q.quantity_id = i.occurrence_id WHERE q.room_id=?", room.ID));
                 // An addition order (1139): its page's new occurrence (1206) is listed.
                 ChooseFromTreeMenu(tree, agreement.StrId, 1139);
@@ -326,6 +373,8 @@ namespace Galtenix.Tests
                 Exec(project, "DELETE FROM article_individual WHERE occurrence_id IN (SELECT quantity_id FROM article_room_quantity WHERE room_id=?)", room.ID);
                 foreach (string cSql in new[] { "DELETE FROM order_occurrence WHERE tender_id=?", "DELETE FROM tender_order WHERE tender_id=?", "DELETE FROM agreement_occurrence WHERE tender_id=?", "DELETE FROM agreement WHERE tender_id=?", "DELETE FROM price_correction WHERE offered_article_id IN (SELECT offered_article_id FROM offered_article WHERE tender_id=?)", "DELETE FROM offered_article WHERE tender_id=?", "DELETE FROM offer WHERE tender_id=?", "DELETE FROM tender_occurrence WHERE tender_id=?", "DELETE FROM article_room_quantity WHERE article_id IN (SELECT article_id FROM tender_article WHERE tender_id=?)", "DELETE FROM article WHERE article_id IN (SELECT article_id FROM tender_article WHERE tender_id=?)", "DELETE FROM tender_article WHERE tender_id=?", "DELETE FROM tender WHERE tender_id=?" })
                     Exec(project, cSql, nTender);
+                Exec(project, "DELETE FROM supplier_tendergroup_map WHERE tender_group_id=?", nGroup);
+                Exec(project, "DELETE FROM supplier_contact WHERE supplier_id=?", nSupplier);
                 Exec(project, "DELETE FROM supplier WHERE supplier_id=?", nSupplier);
                 Exec(project, "DELETE FROM article_func_structure WHERE level_id=?", nLevel);
                 Exec(project, "DELETE FROM equipment_list_type WHERE id=?", nListType);

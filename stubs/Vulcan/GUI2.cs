@@ -683,15 +683,17 @@ namespace Vulcan.VO
         private readonly Dictionary<string, __Usual> _values = new Dictionary<string, __Usual>(StringComparer.OrdinalIgnoreCase);
         [ClipperCallingConvention(new string[] { })]
         public ListViewItem(params __Usual[] a) { Item.Tag = this; }
-        private int Col(__Usual symCol) { return Owner == null || symCol.IsNil ? 0 : Math.Max(0, Owner.ColumnIndex((string)symCol)); }
+        /// <summary>The cell of the column named symCol (0: the first, for no name); -1 for a name no column has, or any name while the item is in no list.</summary>
+        private int Col(__Usual symCol) { return symCol.IsNil ? 0 : Owner == null ? -1 : Owner.ColumnIndex((string)symCol); }
         /// <summary>Text of the column named symCol (first column without a name).</summary>
         public virtual void SetText(__Usual cText, __Usual symCol = default(__Usual))
         {
             string key = symCol.IsNil ? "" : (string)symCol;
+            _texts[key] = (string)cText ?? "";
             int i = Col(symCol);
+            if (i < 0) return;
             while (Item.SubItems.Count <= i) Item.SubItems.Add("");
             Item.SubItems[i].Text = (string)cText ?? "";
-            _texts[key] = (string)cText ?? "";
         }
         private readonly Dictionary<string, string> _texts = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         public virtual string GetText(__Usual symCol = default(__Usual))
@@ -726,7 +728,8 @@ namespace Vulcan.VO
         {
             foreach (KeyValuePair<string, string> kv in _texts.ToArray())
             {
-                int i = Col(kv.Key);
+                int i = kv.Key == "" ? 0 : Col(kv.Key);
+                if (i < 0) continue;
                 while (Item.SubItems.Count <= i) Item.SubItems.Add("");
                 Item.SubItems[i].Text = kv.Value;
             }

@@ -89,6 +89,14 @@ public class DBItemDetailWindow : ChildAppWindow
         return base.EditChange(a);
     }
 
+    /// <summary>A choice in a list or combo box is a change too.</summary>
+    [ClipperCallingConvention(new string[] { "oControlEvent" })]
+    public override __Usual ListBoxSelect(params __Usual[] a)
+    {
+        lHasChanged = true;
+        return base.ListBoxSelect(a);
+    }
+
     /// <summary>Makes every drawn element read-only (or editable again).</summary>
     public virtual void SetReadOnly(bool lReadOnly)
     {

@@ -68,7 +68,7 @@ public class ListSelectorDialog : ResizableDialog
                 Functions.AAdd(aRow, uValue);
                 __Symbol symField = new __Symbol(oQuery.FieldName(i));
                 oLVI.SetValue(uValue, symField);
-                oLVI.SetText(Functions.AsString(uValue), symField);
+                oLVI.SetText(uValue.IsNil ? "" : Functions.AsString(uValue), symField);
             }
             oLVI.Value = aRow;
             oListView.AddItem(oLVI);

@@ -359,7 +359,7 @@ namespace Torvoza.Galtenix.Classes
                     Functions.AAdd(aRow, uValue);
                     __Symbol symField = new __Symbol(oQuery.FieldName(i));
                     oLVI.SetValue(uValue, symField);
-                    oLVI.SetText(Functions.AsString(uValue), symField);
+                    oLVI.SetText(uValue.IsNil ? "" : Functions.AsString(uValue), symField);
                 }
                 oLVI.Value = aRow;
                 Functions.AAdd(aItems, aRow);

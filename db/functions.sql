@@ -104,7 +104,7 @@ $$;
 CREATE FUNCTION get_room_below_level(p_level integer) RETURNS SETOF record LANGUAGE sql STABLE AS $$
   WITH RECURSIVE down(id) AS (
     SELECT p_level UNION ALL SELECT f.id FROM room_function_structure f JOIN down ON f.parent = down.id)
-  SELECT r.id FROM room r JOIN down ON r.level = down.id WHERE r.deleted IS NOT TRUE
+  SELECT r.id FROM room r JOIN down ON r.level = down.id
 $$;
 
 CREATE FUNCTION article_level_depth(p_level integer) RETURNS integer LANGUAGE sql STABLE AS $$
@@ -156,6 +156,18 @@ BEGIN
   RETURN NEW;
 END $$;
 CREATE TRIGGER func_no BEFORE INSERT OR UPDATE OF level, no ON room FOR EACH ROW EXECUTE FUNCTION _room_func_no();
+-- room_sqm: a row for each area name (sqm_name) on each room, made with the room or the name; Room.SetSqm only updates it.
+CREATE FUNCTION _room_sqm() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+  IF TG_TABLE_NAME = 'room' THEN
+    INSERT INTO room_sqm (name, room, sqm) SELECT name, NEW.id, 0 FROM sqm_name;
+  ELSE
+    INSERT INTO room_sqm (name, room, sqm) SELECT NEW.name, id, 0 FROM room;
+  END IF;
+  RETURN NULL;
+END $$;
+CREATE TRIGGER room_sqm AFTER INSERT ON room FOR EACH ROW EXECUTE FUNCTION _room_sqm();
+CREATE TRIGGER room_sqm AFTER INSERT ON sqm_name FOR EACH ROW EXECUTE FUNCTION _room_sqm();
 CREATE FUNCTION _article_func_no() RETURNS trigger LANGUAGE plpgsql AS $$
 BEGIN
   IF TG_OP = 'INSERT' AND COALESCE(NEW.article_func_no, '') <> '' THEN RETURN NEW; END IF;
@@ -1141,7 +1153,7 @@ $$;
 CREATE FUNCTION check_rule_in_level(p_level integer, p_rule integer, p_reverse boolean)
 RETURNS TABLE (room_id integer, rule_id integer, required numeric, present numeric) LANGUAGE sql STABLE AS $$
   SELECT x.room_id, x.rule_id, x.required, x.present
-  FROM get_room_below_level(p_level) r(id integer), LATERAL _rule_check(p_rule, r.id) x, rfp_article_constraint c
+  FROM get_room_below_level(p_level) r(id integer) JOIN room d ON d.id = r.id AND d.deleted IS NOT TRUE, LATERAL _rule_check(p_rule, r.id) x, rfp_article_constraint c
   WHERE c.id = p_rule AND _rule_ok(c.operator, x.required, x.present) = COALESCE(p_reverse, false)
 $$;
 -- every rule checked for room p_room, one row per rule and article of the rule's field

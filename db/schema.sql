@@ -1625,7 +1625,6 @@ CREATE TABLE room (
 );
 
 CREATE TABLE room_description (
-    id serial PRIMARY KEY,
     name text,
     room integer,
     room_func_no text,

@@ -154,7 +154,8 @@ namespace Galtenix.Tests
         /// <summary>
         /// C10: the room equipment import dialog (RoomEquipmentExcelImportDialog over the shown project window) adds the
         /// sheet's article to the room on the equipment list type the row names; the room's equipment page (the room
-        /// list's tab window) lists it; its context menu's 1387 opens the quantity window, whose tool bar adds an article
+        /// list's tab window) lists it; its context menu's 1387 opens the quantity window (its list shows each row's
+        /// quantity), whose tool bar adds an article
         /// (1077) the page then lists on that list type, copies the list to a room (1213), deletes a row (1078), copies
         /// the list back (1098) and opens the log (1082); its list's context menu splits, moves, deletes all, undeletes,
         /// saves and edits, switches the row to the article's child (its "switch article" sub menu) and registers new
@@ -233,6 +234,10 @@ namespace Galtenix.Tests
                 // moved to room2 (1397; it has the one copied to it), all deleted (1081), one undeleted (1080) and saved
                 // (1262); edit (1079) opens its dialog.
                 var qlist = (global::OccurrenceListWindow)__Usual.ToObject(quantities.GetPaneClient(2));
+                // The list shows the row's quantity in its quantity column.
+                var qlv = (System.Windows.Forms.ListView)qlist.ListView.Surface;
+                int nQuantityColumn = qlv.Columns.Cast<System.Windows.Forms.ColumnHeader>().ToList().FindIndex(c => c.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_QUANTITY") + ":");
+                Assert.Contains(qlv.Items.Cast<System.Windows.Forms.ListViewItem>(), r => r.SubItems.Count > nQuantityColumn && nQuantityColumn >= 0 && r.SubItems[1].Text == "Lamp " + unique && r.SubItems[nQuantityColumn].Text == "3");
                 System.Action select = () => qlist.SelectDbRecord(Enumerable.Range(0, (int)qlist.Items.Count).Select(i => (ArticleOccurrence)__Usual.ToObject(qlist.Items.__GetElement(i))).First(o => o.Article.ID == nArticle));
                 select();
                 ChooseFromListMenu(qlist, 1381);

@@ -15,9 +15,12 @@ namespace Galtenix.Tests
         /// window gives it; the shown module cannot load a level's pages, whose area page is WPF) adds a room through
         /// its AddRoom command, which is selected and shown on the room tab window's detail page; a new name typed there
         /// is confirmed (added to the room names), saved by the save button and listed; a new description answered No is saved without
-        /// being added to the name's descriptions; the list's menu item "copy room" (1294, CopyRoom; count 1) lists a second room;
-        /// the two have the level's number and their own (1, 2); with both selected the menu's copy room is disabled;
-        /// MarkRoom marks the selected room expired and takes it off the list; a room added then, without a name, shows an empty name box.
+        /// being added to the name's descriptions; a room description field's and an area name's values saved there are
+        /// the room's when it is read again; the list's menu item "copy room" (1294, CopyRoom; count 1) lists a second room;
+        /// the two have the level's number and their own (1, 2); with both selected the menu's copy room is disabled, and
+        /// a row ticked on the rooms' common page is saved into both;
+        /// MarkRoom marks the selected room expired and takes it off the list; "show marked rooms" lists it again and
+        /// reactivate (1051) makes it active; a room added then, without a name, shows an empty name box.
         /// </summary>
         [Fact]
         public void RoomListAddsRenamesCopiesAndMarksARoom()
@@ -29,6 +32,9 @@ namespace Galtenix.Tests
             Assert.True(level.Save());
             // The user's "do not ask again" of the add-room question.
             Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\galteNix").SetValue("SkipAddRoomVerification", 1);
+            Insert(project, "INSERT INTO sqm_name (name) VALUES (?) RETURNING id", "Sqm " + unique);
+            Insert(project, "INSERT INTO room_description_field (name, position) VALUES (?, 1) RETURNING id", "Field " + unique);
+            Insert(project, "INSERT INTO room_description_field (name, position) VALUES (?, 2) RETURNING id", "Field 2 " + unique);
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
@@ -61,6 +67,15 @@ namespace Galtenix.Tests
                 q = new SQLQuery(project.Connection, "SELECT description FROM room WHERE id=?", new __Array(new __Usual[] { room.ID }));
                 Assert.Equal("Described " + unique, q.FieldGetStringByName("description"));
                 q.Close();
+                // A room description field's and an area name's values typed on the page and saved (No to adding the
+                // description) are the room's when it is read again.
+                Beside(core.Form, "Field 2 " + unique + ":").Text = "Field value " + unique;
+                Beside(core.Form, "Sqm " + unique).Text = "12.5";
+                VulcanVOGUIClasses.Functions.DialogAnswer = 7;
+                list.TabWindow.ButtonSave();
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+                Assert.Equal("Field value " + unique, new Room(room.ID, project).GetRoomDescription("Field 2 " + unique));
+                Assert.Equal(12.5, (double)new Room(room.ID, project).GetSqm("Sqm " + unique));
                 AnswerNextDialog("1");
                 var menu = (global::_Menu)list.ListView.ContextMenu;
                 list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
@@ -73,6 +88,24 @@ namespace Galtenix.Tests
                 list.ListView.SelectItem(2);
                 list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
                 Assert.False(menu.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1294).Caption).Enabled);
+                // The tab window shows the rooms' common page: a row ticked there (the user room number) is saved into both
+                // rooms.
+                var common = AllControls(list.TabWindow.Form).OfType<System.Windows.Forms.TabControl>().Select(t => __Usual.ToObject(((Vulcan.VO.TabControl)FromSurface(t)).GetTabPage(new __Symbol("DETAIL"))))
+                    .OfType<global::RoomCoreDialog>().Single(d => d.Form.Visible);
+                // The row labelled cLabel: its check box and its control.
+                Func<string, System.Windows.Forms.Control[]> fnRow = cLabel =>
+                {
+                    var label = AllControls(common.Form).OfType<System.Windows.Forms.Label>().First(l => l.Text == Torvoza.Galtenix.Language.Language.GetLang(cLabel) + ":");
+                    int n = label.Parent.Controls.IndexOf(label);
+                    return new[] { label.Parent.Controls[n + 1], label.Parent.Controls[n + 2] };
+                };
+                // The unticked name and description boxes are emptied (they show their hints).
+                fnRow("LANG_ROOMNAME")[1].Text = "";
+                fnRow("LANG_ROOM_DESCRIPTION")[1].Text = "";
+                ((System.Windows.Forms.CheckBox)fnRow("LANG_USERROOMNO")[0]).Checked = true;
+                fnRow("LANG_USERROOMNO")[1].Text = "U" + unique;
+                list.TabWindow.ButtonSave();
+                Assert.Equal(2, Count(project, "SELECT count(*) AS n FROM room WHERE level=? AND user_room_no=?", level.ID, "U" + unique));
                 list.ListView.SelectItem(2, false);
                 VulcanVOGUIClasses.Functions.DialogAnswer = 6;
                 list.ListView.SelectItem(1);
@@ -81,6 +114,13 @@ namespace Galtenix.Tests
                 Assert.True(marked.IsMarked);
                 Assert.Equal(1, (int)list.Items.Length);
                 Assert.Equal("Renamed " + unique, name.Text);
+                // The tool bar's "show marked rooms" lists the marked room again; its menu's reactivate (1051, confirmed)
+                // makes it active.
+                list.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.OfType<System.Windows.Forms.ToolStripControlHost>()).Select(h => h.Control).OfType<System.Windows.Forms.CheckBox>().Single().Checked = true;
+                list.ListView.SelectItem(Enumerable.Range(0, (int)list.Items.Length).Single(i => ((Room)__Usual.ToObject(list.Items[i])).ID == marked.ID) + 1);
+                list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                menu.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1051).Caption).PerformClick();
+                Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM room WHERE id=? AND deleted", marked.ID));
                 list.AddRoom();
                 Assert.Equal("", name.Text);
             }
@@ -91,6 +131,9 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\galteNix").DeleteValue("SkipAddRoomVerification", false);
+                Exec(project, "DELETE FROM sqm_name WHERE name=?", "Sqm " + unique);
+                Exec(project, "DELETE FROM room_description_field WHERE name IN (?, ?)", "Field " + unique, "Field 2 " + unique);
+                Exec(project, "DELETE FROM room_sqm WHERE name=?", "Sqm " + unique);
             }
         }
 

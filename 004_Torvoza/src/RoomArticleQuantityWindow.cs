@@ -728,5 +728,6 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
         this.oListView.ContextMenu = new ArticleQuantityMenu(new __Usual(oProject), 3);
         // The pipe to the Revit plug-in (an occurrence shown in the model: ShowInRevit).
         this.oRevitLink = new Torvoza.Galtenix.WCF.DbToRevitWcfClient();
+        this.BuildListView();
     }
 }

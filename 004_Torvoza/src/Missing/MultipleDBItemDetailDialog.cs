@@ -169,10 +169,20 @@ public class MultipleDBItemDetailDialog : ResizableDialog
         }
     }
 
-    /// <summary>Writes the edited fields into the record and saves it.</summary>
+    /// <summary>Writes the edited fields into the record and saves it (editing several: the checked fields into each record, each saved).</summary>
     [ClipperCallingConvention(new string[] { })]
     public virtual bool Save(params __Usual[] a)
     {
+        if (lWithCheckBoxes)
+        {
+            _SaveCheckedToItems();
+            bool lAll = true;
+            foreach (__Usual uItem in aItems)
+                lAll &= !Functions.IsMethod(__Usual.ToObject(uItem), "SAVE") || (bool)Functions.__InternalSend(uItem, "Save");
+            if (lAll)
+                lHasChanged = false;
+            return lAll;
+        }
         bool lSaved = oContainer.Save();
         if (lSaved)
             lHasChanged = false;
@@ -202,17 +212,7 @@ public class MultipleDBItemDetailDialog : ResizableDialog
         {
             if (lWithCheckBoxes)
             {
-                foreach (__Usual uBinding in aGUIElementBindings)
-                {
-                    __Array aBinding = (__Array)uBinding;
-                    GUIElement oCheck = (GUIElement)__Usual.ToObject(aBinding[0]);
-                    if (!(bool)oCheck.Value)
-                        continue;
-                    __Usual uValue = Functions.IVarGet(((GUIElement)__Usual.ToObject(aBinding[1])).Control, aBinding[2]);
-                    foreach (__Usual uItem in aItems)
-                        Functions.IVarPut(__Usual.ToObject(uItem), aBinding[3], uValue);
-                }
-                AfterSaveToItems(aItems);
+                _SaveCheckedToItems();
             }
             else
             {
@@ -221,6 +221,22 @@ public class MultipleDBItemDetailDialog : ResizableDialog
             }
         }
         this.EndDialog(1);
+    }
+
+    /// <summary>Editing several records: the checked fields go to every record (then AfterSaveToItems).</summary>
+    protected virtual void _SaveCheckedToItems()
+    {
+        foreach (__Usual uBinding in aGUIElementBindings)
+        {
+            __Array aBinding = (__Array)uBinding;
+            GUIElement oCheck = (GUIElement)__Usual.ToObject(aBinding[0]);
+            if (!(bool)oCheck.Value)
+                continue;
+            __Usual uValue = Functions.IVarGet(((GUIElement)__Usual.ToObject(aBinding[1])).Control, aBinding[2]);
+            foreach (__Usual uItem in aItems)
+                Functions.IVarPut(__Usual.ToObject(uItem), aBinding[3], uValue);
+        }
+        AfterSaveToItems(aItems);
     }
 
     [ClipperCallingConvention(new string[] { })]

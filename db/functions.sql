@@ -707,6 +707,24 @@ LANGUAGE sql STABLE AS $$
   WHERE ret.type IN (2, 3) AND p_mode IN ('room', 'room-with-moved') AND ret.room_id = p_id
     AND (p_project IS NULL OR f.project_id = p_project) AND (p_list IS NULL OR s.equipment_list_type_id = p_list)
   UNION ALL
+  -- a room's sub-article rows ('room'; Room.GetArticleOccurrences leaves them out unless asked for): one per sub-article
+  -- of a row's article, under the row's quantity_id; its quantity the sub-article's (times the row's where quantity_calculate)
+  SELECT q.quantity_id, q.quantity_id, NULL::integer, q.room_id, x.sub_id, q.equipment_list_type_id,
+         v.n, v.n, NULL::numeric, q.priority, q.owner,
+         NULL::integer, NULL::numeric, NULL::numeric, NULL::integer, NULL::numeric, NULL::numeric, NULL::integer,
+         NULL::numeric, NULL::numeric, 0::bigint, 0::bigint, 0::bigint, 0::numeric, v.n * a.price, v.n,
+         q.room_id, NULL::integer, NULL::integer, NULL::integer, NULL::integer,
+         'article_sub_article'::text, q.article_id, NULL::integer, NULL::integer,
+         false, false, NULL::text, (SELECT count(*) FROM article_sub_article y WHERE y.parent_id = x.sub_id)::integer,
+         NULL::numeric, v.n, NULL::numeric, NULL::integer, v.n * a.price
+  FROM article_room_quantity q
+  JOIN room r ON r.id = q.room_id
+  JOIN room_function_structure f ON f.id = r.level
+  JOIN article_sub_article x ON x.parent_id = q.article_id JOIN article a ON a.article_id = x.sub_id
+  CROSS JOIN LATERAL (SELECT CASE WHEN x.quantity_calculate THEN x.quantity * q.quantity ELSE x.quantity END::numeric) v(n)
+  WHERE p_mode = 'room' AND q.room_id = p_id AND r.deleted IS NOT TRUE
+    AND (p_project IS NULL OR f.project_id = p_project) AND (p_list IS NULL OR q.equipment_list_type_id = p_list)
+  UNION ALL
   -- an occurrence made in an agreement (AgreementOccurrence.Save: an occurrence_id of its own from
   -- purchase_occurrence_occurrence_id_seq, no room quantity row, not tendered)
   SELECT ag.occurrence_id, NULL, ag.occurrence_id, ag.room_id, oa.article_id, NULL,

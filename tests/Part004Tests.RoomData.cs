@@ -155,7 +155,7 @@ namespace Galtenix.Tests
         /// C10: the room equipment import dialog (RoomEquipmentExcelImportDialog over the shown project window) adds the
         /// sheet's article to the room on the equipment list type the row names; the room's equipment page (the room
         /// list's tab window) lists it; its context menu's 1387 opens the quantity window (its list shows each row's
-        /// quantity), whose tool bar adds an article
+        /// quantity, with its "sub articles" ticked also a row's sub-article), whose tool bar adds an article
         /// (1077) the page then lists on that list type, copies the list to a room (1213), deletes a row (1078), copies
         /// the list back (1098) and opens the log (1082); its list's context menu splits, moves, deletes all, undeletes,
         /// saves and edits, switches the row to the article's child (its "switch article" sub menu) and registers new
@@ -238,6 +238,17 @@ namespace Galtenix.Tests
                 var qlv = (System.Windows.Forms.ListView)qlist.ListView.Surface;
                 int nQuantityColumn = qlv.Columns.Cast<System.Windows.Forms.ColumnHeader>().ToList().FindIndex(c => c.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_QUANTITY") + ":");
                 Assert.Contains(qlv.Items.Cast<System.Windows.Forms.ListViewItem>(), r => r.SubItems.Count > nQuantityColumn && nQuantityColumn >= 0 && r.SubItems[1].Text == "Lamp " + unique && r.SubItems[nQuantityColumn].Text == "3");
+                // The imported article gets the chair as its sub-article (2 a piece): with its "sub articles" box ticked the
+                // window lists the sub-article under the row (3 x 2).
+                var lamp = new Article(nArticle, project);
+                var part = lamp.CreateOccurrence(added, lamp, null);
+                part.Quantity = 2;
+                Assert.True(part.Save());
+                var subArticles = AllControls(quantities.Form).OfType<System.Windows.Forms.CheckBox>().Single(c => c.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SUB_ARTICLES"));
+                subArticles.Checked = true;
+                Assert.Contains(qlv.Items.Cast<System.Windows.Forms.ListViewItem>(), r => r.SubItems[1].Text == "Chair " + unique && r.SubItems[nQuantityColumn].Text == "6"
+                    && r.SubItems.Cast<System.Windows.Forms.ListViewItem.ListViewSubItem>().Any(c => c.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SUB_ARTICLE_FOR") + " A" + unique));
+                subArticles.Checked = false;
                 System.Action select = () => qlist.SelectDbRecord(Enumerable.Range(0, (int)qlist.Items.Count).Select(i => (ArticleOccurrence)__Usual.ToObject(qlist.Items.__GetElement(i))).First(o => o.Article.ID == nArticle));
                 select();
                 ChooseFromListMenu(qlist, 1381);
@@ -325,6 +336,7 @@ namespace Galtenix.Tests
                 foreach (string cSql in new[] { "article_existing_equipment WHERE room_id", "article_room_quantity WHERE room_id", "room_equipment_type WHERE room_id", "room WHERE id" })
                     Exec(project, "DELETE FROM " + cSql + " IN (?, ?)", room.ID, room2.ID);
                 Exec(project, "DELETE FROM room_function_structure WHERE id IN (?, ?)", level.ID, room2.Level);
+                Exec(project, "DELETE FROM article_sub_article WHERE parent_id=?", nArticle);
                 new SQLQuery(project.Connection, "DELETE FROM article WHERE article_id IN (?, ?, ?)", new __Array(new __Usual[] { nArticle, added.ID, child.ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM equipment_list_type WHERE id=?", new __Array(new __Usual[] { nListType })).Close();
                 System.IO.File.Delete(cFile);

@@ -1635,7 +1635,6 @@ CREATE TABLE room (
 );
 
 CREATE TABLE room_description (
-    id serial PRIMARY KEY,
     name text,
     room integer,
     room_func_no text,

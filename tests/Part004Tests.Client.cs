@@ -527,7 +527,7 @@ namespace Galtenix.Tests
         /// C13: the shell's File menu opens the rule list; a rule made in the rule edit window its Add opens (the two
         /// fields picked in its field trees, operator, severity, OK) is listed with its requirement and article fields, and
         /// later child windows keep working: running it from the list (Return on its row, its run dialog answered "underprogrammed") opens the run window over all rooms,
-        /// which lists the room whose requirement the equipment does not meet.
+        /// which lists the room whose requirement the equipment does not meet; that row's menu opens the room's requirements.
         /// </summary>
         [Fact]
         public void RuleListOpensFromTheShellAndItsRunListsTheBreakingRoom()
@@ -570,12 +570,22 @@ namespace Galtenix.Tests
                 var run = window.Form.MdiChildren.Select(FromSurface).OfType<global::RuleRunWindow>().Single();
                 // Issue 50 (4): its rows show the rooms under room_id.
                 Assert.Contains(((SWF.ListView)run.ListView.Surface).Items.Cast<SWF.ListViewItem>(), i => i.SubItems[0].Text == room.ID.ToString());
+                // The run row's menu (built for the row as it opens; its items lie past the action ids, whose labels the window
+                // reads a cargo from) opens the room's requirements, made for the room as the user answers yes.
+                ((SWF.ListView)run.ListView.Surface).Items.Cast<SWF.ListViewItem>().First(i => i.SubItems[0].Text == room.ID.ToString()).Selected = true;
+                var runMenu = (global::_Menu)run.ListView.ContextMenu;
+                run.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(runMenu) });
+                var aBefore = window.Form.MdiChildren;
+                VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+                runMenu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_RFP")).PerformClick();
+                Assert.Equal(room.ID, Assert.IsType<global::RFPWindow>(FromSurface(window.Form.MdiChildren.Except(aBefore).Single())).Room.ID);
             }
             finally
             {
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 Exec(project, "DELETE FROM rfp_article_constraint WHERE rfp_flag_no=?", cRfpFlag);
             }
         }

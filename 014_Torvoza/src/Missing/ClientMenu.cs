@@ -119,13 +119,14 @@ public class _Menu : Vulcan.VO.ContextMenu
     /// <summary>
     /// Adds a plain item cText sending the command symName; returns its id (a new one from the
     /// menu id counter). The item is disabled when lEnabled is false (a "none" placeholder) or
-    /// the user lacks nPermission in nPermissionGroup.
+    /// the user lacks nPermission in nPermissionGroup. Its label carries an (empty) cargo, which windows
+    /// read from the label of any item past the action ids (RuleRunWindow.MenuCommand).
     /// </summary>
     public virtual int Add(string cText, __Symbol symName, __Usual nPermission, bool lEnabled, __Usual nPermissionGroup)
     {
         int nID = global::Library.Functions.MenuIDCounter + 1;
         global::Library.Functions.MenuIDCounter = nID;
-        base.AppendItem(nID, new HyperLabel(new __Usual[] { symName, cText }));
+        base.AppendItem(nID, new HyperLabelWithCargo(new __Usual[] { symName, cText }));
         bool lAllowed = oProject == null || oProject.User == null || !nPermission.IsNumeric || !nPermissionGroup.IsNumeric || oProject.User.HasPermission((int)nPermissionGroup, (int)nPermission);
         if (!lEnabled || !lAllowed)
             DisableItem(nID);

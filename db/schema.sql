@@ -1878,6 +1878,12 @@ CREATE TABLE standard_room (
     created_by text DEFAULT session_user
 );
 
+CREATE TABLE standard_room_description (
+    name text,
+    room integer,
+    value text
+);
+
 CREATE TABLE standard_room_description_field (
     id serial PRIMARY KEY,
     name text,

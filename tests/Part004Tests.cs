@@ -1375,7 +1375,9 @@ namespace Galtenix.Tests
         /// <summary>
         /// C8 (C3's standard room entry): the project window opens the standard room module once; its list finds the
         /// test's standard room by the quick search, choosing it shows it in the tab window, its equipment row's edit (1079)
-        /// changes the quantity, and closing the module tells the project window it is gone (StandardRoomWindowIsActive).
+        /// changes the quantity, a template description field shows on its detail page, a value typed there is saved as the
+        /// module closes (Yes) and shows when it is opened again, and closing the module tells the project window it is gone
+        /// (StandardRoomWindowIsActive).
         /// </summary>
         [Fact]
         public void StandardRoomModuleListsAndShowsTheTemplate()
@@ -1393,6 +1395,8 @@ namespace Galtenix.Tests
             Assert.True(article.Save());
             string cFlag = "F" + unique;
             NewFlag(project, cFlag);
+            // A template description field (its editor is the WPF settings dialog).
+            Insert(project, "INSERT INTO standard_room_description_field (name, position) VALUES (?, 1) RETURNING id", "Field " + unique);
             appData.InvalidateRFPWindowCache();
             appData.InvalidateRoomSurfaceTreatmentWindowCache();
             var window = ProjectWindowBehindTheLogin(appData, project);
@@ -1410,6 +1414,9 @@ namespace Galtenix.Tests
                 Assert.Equal(room.ID, listed.ID);
                 module.ChangeRoom(listed);
                 Assert.Same(listed, ((global::StandardRoomTabWindow)__Usual.ToObject(module.GetPaneClient(4))).Item);
+                // Its detail page shows the description field.
+                Func<global::StandardRoomWindow, SWF.Control> fnField = m => Beside(((Vulcan.VO.Window)TabPage((Vulcan.VO.Window)__Usual.ToObject(m.GetPaneClient(4)), "DETAIL")).Form, "Field " + unique + ":");
+                Assert.Equal("", fnField(module).Text);
                 // Its equipment list (the module's equipment button) gets a row (1077, saved with the save button); edit (1079)
                 // shows the row's quantity, and a changed one is saved.
                 list.ListView.SelectItem(1);
@@ -1428,7 +1435,11 @@ namespace Galtenix.Tests
                 });
                 ClickToolBarItem(quantities, 1262);
                 Assert.Equal(3, Count(project, "SELECT quantity AS n FROM article_std_room_quantity WHERE room_id=?", room.ID));
+                // A value typed into the description field is saved as the module closes (Yes to saving).
+                fnField(module).Text = "Field value " + unique;
+                VulcanVOGUIClasses.Functions.DialogAnswer = 6;
                 module.Form.Close();
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 System.Windows.Forms.Application.DoEvents();
                 Assert.False(window.StandardRoomWindowIsActive);
 
@@ -1440,6 +1451,8 @@ namespace Galtenix.Tests
                 module.Search(unique);
                 list = (global::StandardRoomSelectorWindow)__Usual.ToObject(module.GetPaneClient(3));
                 list.ListView.SelectItem(1);
+                // reopened, the template's detail page shows the saved description value
+                Assert.Equal("Field value " + unique, fnField(module).Text);
                 ClickToolBarItem(module, 1027);
                 var rds = (global::RoomDynamicTabWindow)FromSurface(window.Form.ActiveMdiChild);
                 ((global::GUIElement)__Usual.ToObject(((global::Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog)__Usual.ToObject(rds.GetPaneClient(1))).GetFlagPage(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value = "Value " + unique;
@@ -1463,6 +1476,8 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 Exec(project, "DELETE FROM article_std_room_quantity WHERE room_id=?", room.ID);
                 Exec(project, "DELETE FROM standard_room WHERE id=?", room.ID);
+                Exec(project, "DELETE FROM standard_room_description WHERE name=?", "Field " + unique);
+                Exec(project, "DELETE FROM standard_room_description_field WHERE name=?", "Field " + unique);
                 foreach (string k in new[] { "rfp", "room_surface_treatment" })
                     foreach (string t in new[] { "_field", "_group_element", "_group", "_flag" })
                         Exec(project, "DELETE FROM " + k + t + " WHERE flag_no=?", cFlag);

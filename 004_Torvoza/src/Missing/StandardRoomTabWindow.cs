@@ -10,7 +10,7 @@ using Lang = Torvoza.Galtenix.Language.Language;
 /// <summary>
 /// The tab window in the right pane of the standard room window (StandardRoomWindow): a heading
 /// (number - name of the selected standard room) over the pages of that room template, as
-/// RoomTabWindow has them for rooms: #DETAIL its core data (number, name, note), #EQUIPMENT the
+/// RoomTabWindow has them for rooms: #DETAIL its core data (number, name, note, description fields), #EQUIPMENT the
 /// equipment of the template (StandardRoomEquipmentInRFPListWindow) and #PICTURES its pictures and
 /// documents. ChangeRoom (a new selection in the selector) asks to save unsaved edits first;
 /// ReloadRoomCore reads the template again after its core data were changed elsewhere. Pages tell
@@ -139,8 +139,8 @@ public class StandardRoomTabWindow : DbItemTabWindow
     }
 
     /// <summary>
-    /// The #DETAIL page: number, name and note of the standard room; its Save writes them to the
-    /// standard_room row.
+    /// The #DETAIL page: number, name, note and description fields of the standard room; its Save writes them to the
+    /// standard_room row and standard_room_description.
     /// </summary>
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class StandardRoomCoreDialog : RoomMulipleDBItemDetailDialog
@@ -159,6 +159,17 @@ public class StandardRoomTabWindow : DbItemTabWindow
             _AddControl(d1, Lang.GetLang("LANG_NO"), new GUIElementText(), new __Symbol("TEXTVALUE"), new __Symbol("ROOMFUNCTIONNUMBER"));
             _AddControl(d1, Lang.GetLang("LANG_NAME"), new GUIElementText(), new __Symbol("TEXTVALUE"), new __Symbol("NAME"));
             _AddControl(d1, Lang.GetLang("LANG_NOTE"), new GUIElementText(), new __Symbol("TEXTVALUE"), new __Symbol("NOTE"));
+            // The template description fields (standard_room_description_field), as RoomCoreDialog has the room's:
+            // Get/SetRoomDescription of the field's name; a read-only field is only shown.
+            __Array aDescriptions = oProject.RoomPreferencesManager.StandardRoomDescriptionAttributeNames;
+            for (int i = 1; i <= (int)Functions.ALen(aDescriptions); i++)
+            {
+                GroupElementCache oDescription = (GroupElementCache)__Usual.ToObject(aDescriptions.__GetElement(i - 1, 0));
+                if ((bool)Functions.IVarGet(__Usual.ToObject(oDescription.Fields.__GetElement(0)), "ReadOnly"))
+                    _AddReadOnlyControlBindMethod(d1, Functions.AllTrim(oDescription.Label) + ":", new GUIElementText(), new __Symbol("TEXTVALUE"), "RoomDescription", oDescription.Label);
+                else
+                    _AddControlBindMethod(d1, Functions.AllTrim(oDescription.Label) + ":", new GUIElementText(), new __Symbol("TEXTVALUE"), "RoomDescription", oDescription.Label);
+            }
             Draw(new __Usual(d1), new Point(10, 10));
             _PostDrawControls(aGUIElements);
             if (lIsReadOnly)

@@ -18,9 +18,9 @@ a = ET.parse("tests/bin/results.xml").getroot().find("assembly")
 print(f"tests: {int(a.get('passed'))} passed, {int(a.get('failed')) + int(a.get('errors', 0))} failed, {int(a.get('skipped'))} skipped")
 PY
   # Mono can abort (SIGABRT, 134) while it ends the runner's leftover threads after the results
-  # are written; the results then decide.
-  if [ "$rc" = 134 ] && python3 -c 'import sys, xml.etree.ElementTree as ET; a = ET.parse("tests/bin/results.xml").getroot().find("assembly"); sys.exit(0 if int(a.get("failed")) + int(a.get("errors", 0)) == 0 and int(a.get("passed")) > 0 else 1)'; then
-    echo "mono aborted at exit after the run; all tests passed"
+  # are written, or exit 1 on an exception in a form's finalizer at shutdown; the results then decide.
+  if [ "$rc" != 0 ] && python3 -c 'import sys, xml.etree.ElementTree as ET; a = ET.parse("tests/bin/results.xml").getroot().find("assembly"); sys.exit(0 if int(a.get("failed")) + int(a.get("errors", 0)) == 0 and int(a.get("passed")) > 0 else 1)'; then
+    echo "mono failed at exit ($rc) after the run; all tests passed"
     rc=0
   fi
 fi

@@ -232,6 +232,10 @@ namespace Galtenix.Tests
                 ClickToolBarItem(quantities, 1262);
                 // saved, the equipment window reloads the template's row; reopened, its data sheet and finishes show their values
                 Assert.Single(AllControls(window.Form.ActiveMdiChild).OfType<SWF.ListView>().Single().Items);
+                // the template's equipment lists the quantity column (ArticleQuantityWindow's default columns) with the row's quantity
+                var eqView = AllControls(window.Form.ActiveMdiChild).OfType<SWF.ListView>().Single();
+                int nQuantityColumn = eqView.Columns.Cast<SWF.ColumnHeader>().Single(c => c.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_QUANTITY") + ":").Index;
+                Assert.Equal(((ArticleOccurrence)__Usual.ToObject(quantities.OccurrenceObjects[0])).Quantity.ToString(), eqView.Items[0].SubItems[nQuantityColumn].Text);
                 // with its sub-articles shown, the window lists the article's sub-article too
                 AllControls(window.Form.ActiveMdiChild).OfType<SWF.CheckBox>().Single(c => c.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SUB_ARTICLES")).Checked = true;
                 Assert.Contains(AllControls(window.Form.ActiveMdiChild).OfType<SWF.ListView>().Single().Items.Cast<SWF.ListViewItem>(), i => i.SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Any(c => c.Text == "Part " + unique));

@@ -362,7 +362,7 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
             this.oRevitLink.SelectOccurrenceByQuantityId(this.oItem.ID, oRAO.Article.ID, oRAO.ID);
         }
     }
-    virtual public void BuildListView(params __Usual[] a) {
+    override public void BuildListView(params __Usual[] a) {
         this.PopulateImageList();
         this.oItemsListWindow.DeleteAllColumns();
         this.oItemsListWindow.ClearColumns();
@@ -728,6 +728,5 @@ public class RoomArticleQuantityWindow : AbstractRoomArticleQuantityWindow {
         this.oListView.ContextMenu = new ArticleQuantityMenu(new __Usual(oProject), 3);
         // The pipe to the Revit plug-in (an occurrence shown in the model: ShowInRevit).
         this.oRevitLink = new Torvoza.Galtenix.WCF.DbToRevitWcfClient();
-        this.BuildListView();
     }
 }

@@ -295,7 +295,7 @@ namespace Torvoza.Galtenix
         }
 
         [ClipperCallingConvention(new string[] { })]
-        public virtual void BuildListView(params __Usual[] a)
+        public override void BuildListView(params __Usual[] a)
         {
             // The image list is filled before the list view is built, so the rows can reference
             // their icons.

@@ -1096,15 +1096,16 @@ BEGIN
   SELECT n, article_id, quantity, comment, owner, priority, equipment_list_type_id FROM article_std_room_quantity WHERE room_id = p_std;
   RETURN n;
 END $$;
--- copies level p_level (with its sub-levels, not the rooms) under p_parent in project p_project
-CREATE FUNCTION copy_room_level(p_level integer, p_parent integer, p_project integer, p_name text) RETURNS integer LANGUAGE plpgsql AS $$
+-- copies level p_level (with its sub-levels, not the rooms) under p_parent in project p_project, numbered p_no
+-- (the number RoomLevelTreeWindow.CopyOrMoveLevel asked for; the sub-levels keep theirs)
+CREATE FUNCTION copy_room_level(p_level integer, p_parent integer, p_project integer, p_no text) RETURNS integer LANGUAGE plpgsql AS $$
 DECLARE n integer; c record;
 BEGIN
   INSERT INTO room_function_structure (parent, project_id, no, name, color, gross_net_factor)
-  SELECT p_parent, p_project, no, COALESCE(p_name, name), color, gross_net_factor FROM room_function_structure WHERE id = p_level
+  SELECT p_parent, p_project, COALESCE(p_no::integer, no), name, color, gross_net_factor FROM room_function_structure WHERE id = p_level
   RETURNING id INTO n;
-  FOR c IN SELECT id, name FROM room_function_structure WHERE parent = p_level ORDER BY no LOOP
-    PERFORM copy_room_level(c.id, n, p_project, c.name);
+  FOR c IN SELECT id FROM room_function_structure WHERE parent = p_level ORDER BY no LOOP
+    PERFORM copy_room_level(c.id, n, p_project, NULL);
   END LOOP;
   RETURN n;
 END $$;

@@ -108,7 +108,8 @@ namespace Galtenix.Tests
         /// selecting a level in the room module loads its WPF area page, which Mono lacks) makes the first level of an
         /// empty project under its top item and one under that level (number and name asked in the level's properties
         /// dialog), each node showing its full number; renames the level in the tree (its node's text "full number - name":
-        /// the name saved without the number), renumbers the sub level there and deletes it.
+        /// the name saved without the number), renumbers the sub level there, copies the level onto the top item (the copy
+        /// numbered as then asked, its own number being taken there) and deletes the sub level.
         /// </summary>
         [Fact]
         public void RoomTreeMenuMakesRenamesAndDeletesLevels()
@@ -146,6 +147,17 @@ namespace Galtenix.Tests
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM room_function_structure WHERE id=? AND name=? AND no=?", level.ID, "Renamed " + unique, int.Parse(no)));
                 RenameInTree(tree, sub.StrId, 1033, no + ".2 - Sub " + unique);
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM room_function_structure WHERE id=? AND name=? AND no=2", sub.ID, "Sub " + unique));
+
+                // A copy of the level onto the top item, where its number is taken: the copy gets the number then asked.
+                WhenDialogOpens(f =>
+                {
+                    var chooser = AllControls(f).OfType<SWF.TreeView>().Single();
+                    chooser.SelectedNode = chooser.Nodes[0];
+                    AnswerNextDialog("11", "Renamed " + unique);
+                    AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
+                ChooseFromTreeMenu(tree, level.StrId, 1394);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM room_function_structure WHERE project_id=? AND parent IS NULL AND no=11 AND name=?", nProject, "Renamed " + unique));
 
                 ChooseFromTreeMenu(tree, sub.StrId, 1062);
                 Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM room_function_structure WHERE id=?", sub.ID));

@@ -100,6 +100,10 @@ CREATE FUNCTION levels_above_room(p_level integer, p_above integer) RETURNS bool
     UNION ALL SELECT f.id, f.parent FROM room_function_structure f JOIN up ON f.id = up.parent)
   SELECT EXISTS (SELECT 1 FROM up WHERE id = p_above)
 $$;
+-- true when p_level is p_parent or below it (IFCRoomWriter.IfcSyncRooms: the levels of the chosen ones)
+CREATE FUNCTION room_level_is_child_or_self(p_level integer, p_parent integer) RETURNS boolean LANGUAGE sql STABLE AS $$
+  SELECT levels_above_room(p_level, p_parent)
+$$;
 -- returns record: the callers name the column (get_room_below_level(?) rid(rid int4))
 CREATE FUNCTION get_room_below_level(p_level integer) RETURNS SETOF record LANGUAGE sql STABLE AS $$
   WITH RECURSIVE down(id) AS (

@@ -6,10 +6,15 @@ cd "$(dirname "$0")"
 export MONO_IOMAP=all
 dotnet build Galtenix.sln -nologo -clp:ErrorsOnly -v:q
 runner=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
-rm -f tests/bin/results.xml
 set +e
-xvfb-run -a mono "$runner" tests/bin/Galtenix.Tests.dll -noappdomain -xml tests/bin/results.xml "$@"
-rc=$?
+# Mono's graphics library (libgdiplus/cairo) can crash natively now and then ("double free"), and Mono's crash
+# handler can then hang: a run that ends, or is stopped after 10 minutes, without its results is run once more.
+for try in 1 2; do
+  rm -f tests/bin/results.xml
+  timeout -k 10 600 xvfb-run -a mono "$runner" tests/bin/Galtenix.Tests.dll -noappdomain -xml tests/bin/results.xml "$@"
+  rc=$?
+  [ -f tests/bin/results.xml ] && break
+done
 set -e
 if [ -f tests/bin/results.xml ]; then
   python3 - <<'PY'

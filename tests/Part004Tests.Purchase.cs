@@ -311,6 +311,8 @@ namespace Galtenix.Tests
                     foreach (var x in f.OwnedForms) x.Dispose();
                 });
                 Assert.Equal(3, ((OrderOccurrenceAccumulated)__Usual.ToObject(Assert.Single(addition.Items))).Quantity);
+                // no owner chosen: stored empty, not "NIL"
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM addition_order_occurrence WHERE tender_id=? AND coalesce(owner, '')=''", nTender));
                 addition.ListView.SelectItem(1);
                 ShowsSpecification(() => ChooseFromListMenu(addition, 1151), ((OrderOccurrenceAccumulated)addition.GetSelectedDBRecord()).OfferedArticle);
                 // The order locked (as its sending does), the shell's consignment entry (clicked as its click event)

@@ -29,11 +29,12 @@ namespace Galtenix.Tests
             exec("INSERT INTO rfp_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", new object[] { cFlag });
             exec("INSERT INTO rfp_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1','1','Element',1)", new object[] { cFlag });
             exec("INSERT INTO rfp_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Field','C',1)", new object[] { cFlag });
-            // A second element, the only one of a view type of the project.
-            exec("INSERT INTO rfp_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1','2','Element 2',2)", new object[] { cFlag });
-            exec("INSERT INTO rfp_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','2','1','Field 2','C',1)", new object[] { cFlag });
-            exec("INSERT INTO rfp_view_type (type, user_view) VALUES (?, true)", new object[] { "View " + unique });
-            exec("INSERT INTO rfp_view (type, flag_no, group_no, group_element_no) VALUES (?,?,'1','2')", new object[] { "View " + unique, cFlag });
+            // A second and a third element, the two of the view type made below.
+            foreach (string n in new[] { "2", "3" })
+            {
+                exec("INSERT INTO rfp_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1',?,'Element',2)", new object[] { cFlag, n });
+                exec("INSERT INTO rfp_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1',?,'1',?,'C',1)", new object[] { cFlag, n, "Field " + n });
+            }
             var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
             Assert.True(level.Save());
             Room room = Room.Create(level);
@@ -54,11 +55,7 @@ namespace Galtenix.Tests
                 list.ListView.SelectItem(1);
                 list.EditRFP();
                 // The sheet is a child window of the shell (its form an MDI child).
-                global::RFPWindow rds = null;
-                var fromSurface = typeof(Vulcan.VO.GuiObject).GetMethod("FromSurface", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-                foreach (System.Windows.Forms.Form form in window.Form.MdiChildren)
-                    rds = rds ?? fromSurface.Invoke(null, new object[] { form }) as global::RFPWindow;
-                Assert.NotNull(rds);
+                var rds = window.Form.MdiChildren.Select(FromSurface).OfType<global::RFPWindow>().Single();
                 Assert.Equal(room.ID, rds.Room.ID);
                 // Its tool bar shows the derived values (1379).
                 Assert.Contains(rds.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.Cast<System.Windows.Forms.ToolStripItem>()), i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_DERIVED_VALUES"));
@@ -75,11 +72,33 @@ namespace Galtenix.Tests
                 // Yesterday picked in its tool bar's date picker shows the requirements of that day: none yet.
                 rds.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.OfType<System.Windows.Forms.ToolStripControlHost>()).Select(h => h.Control).OfType<System.Windows.Forms.DateTimePicker>().Single().Value = DateTime.Today.AddDays(-1);
                 Assert.True(VulcanRTFuncs.Functions.Empty(((global::GUIElement)__Usual.ToObject(tabs.GetFlagPage(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value));
-                // C6 view filters: the view options drop-down lists the project's view types; the copy drop-down's "copy
-                // part of RFP from" opens the field chooser, whose view filter, the view type chosen, lists only its fields.
+                // C6 view filters: the view options' administrator item opens the view types' admin window: New makes a
+                // type, two elements ticked in its tree are saved. The view options list it; chosen, the window shows
+                // only its elements. The copy drop-down's "copy part of RFP from" opens the field chooser, whose view
+                // filter, the view type chosen, lists only its fields.
                 var bar = rds.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.Cast<System.Windows.Forms.ToolStripItem>()).ToList();
-                bar.Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_VIEW_OPTIONS")).PerformClick();
-                Assert.Contains(DropDownItems(rds), i => i.Text == "View " + unique);
+                var options = bar.Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_VIEW_OPTIONS"));
+                options.PerformClick();
+                DropDownItems(rds).Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_VIEW_FILTER") + "...").PerformClick();
+                var admin = window.Form.MdiChildren.Select(FromSurface).OfType<global::RfpViewAdminWindow>().Single();
+                Func<string, System.Windows.Forms.Button> button = c => AllControls(admin.Form).OfType<System.Windows.Forms.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang(c));
+                AnswerModal(() => button("LANG_NEW").PerformClick(), f =>
+                {
+                    AllControls(f).OfType<System.Windows.Forms.TextBox>().First().Text = "View " + unique;
+                    AllControls(f).OfType<System.Windows.Forms.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
+                var ticks = AllControls(admin.Form).OfType<System.Windows.Forms.TreeView>().Single().Nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => n.Nodes.Cast<System.Windows.Forms.TreeNode>())
+                    .SelectMany(n => n.Nodes.Cast<System.Windows.Forms.TreeNode>()).Where(n => ((GroupElementCache)n.Tag).Group.Flag.FlagNo == cFlag && ((GroupElementCache)n.Tag).GroupElementNo != "1").ToList();
+                Assert.Equal(2, ticks.Count);
+                ticks.ForEach(n => n.Checked = true);
+                button("LANG_SAVE").PerformClick();
+                button("LANG_CLOSE").PerformClick();
+                Func<global::RFPWindow, string[]> shown = w => ((global::Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog)__Usual.ToObject(w.GetPaneClient(1))).GetFlagPage(cFlag).GUIElementCollection
+                    .GetGUIElementsFlatNoFixedText(true).Cast<__Usual>().Select(u => ((global::GUIElement)__Usual.ToObject(u)).FieldCache.Label).ToArray();
+                Assert.Equal(3, shown(rds).Length);
+                options.PerformClick();
+                DropDownItems(rds).Single(i => i.Text == "View " + unique).PerformClick();
+                Assert.Equal(new[] { "Field 2", "Field 3" }, shown(rds));
                 var aFields = new System.Collections.Generic.List<string>();
                 bar.Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_COPY") + "...").PerformClick();
                 AnswerModal(() => DropDownItems(rds).Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_COPY_PART_OF_RFP_FROM")).PerformClick(), f =>
@@ -95,6 +114,10 @@ namespace Galtenix.Tests
                 });
                 Assert.Contains("Field 2", aFields);
                 Assert.DoesNotContain("Field", aFields);
+                // The next room window opens with the view chosen.
+                rds.Form.Close();
+                list.EditRFP();
+                Assert.Equal(new[] { "Field 2", "Field 3" }, shown(window.Form.MdiChildren.Select(FromSurface).OfType<global::RFPWindow>().Single()));
             }
             finally
             {

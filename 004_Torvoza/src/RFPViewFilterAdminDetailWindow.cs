@@ -2,7 +2,7 @@
 /// Admin window for saved view-filter types stored in cTypeTable; each row has a name, a default
 /// flag and a user-view flag.
 /// </summary>
-public class RFPViewFilterAdminDetailWindow : DynamicViewFilterAdminDetailWindow
+public partial class RFPViewFilterAdminDetailWindow : DynamicViewFilterAdminDetailWindow
 {
 	public override void Edit(params Vulcan.__Usual[] parms)
 	{

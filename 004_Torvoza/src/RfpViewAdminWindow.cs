@@ -4,7 +4,7 @@ using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
 using Functions = VulcanRTFuncs.Functions;
 
-public class RfpViewAdminWindow : DynamicViewFilterAdminWindow
+public partial class RfpViewAdminWindow : DynamicViewFilterAdminWindow
 {
     [ClipperCallingConvention(new string[] { "oE" })]
     public override __Usual QueryClose(params __Usual[] a)

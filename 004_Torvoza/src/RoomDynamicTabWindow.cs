@@ -4,7 +4,7 @@ using Torvoza.Galtenix.Classes;
 /// Room window; the sticky-note toolbar button is pressed and released in step with the note
 /// window.
 /// </summary>
-public class RoomDynamicTabWindow : DynamicTabWindow
+public partial class RoomDynamicTabWindow : DynamicTabWindow
 {
 	private const int NotePushButton = 1125;
 
@@ -44,6 +44,7 @@ public class RoomDynamicTabWindow : DynamicTabWindow
 		this.oRoomManager = (RoomManager)oProject.RoomManager;
 		this.lAddPictures = lAddPictures;
 		this.oWindowCache = oProject.RFPWindowCache;
+		this.oDynamicCacheFilter = this.oRoomManager.CurrentRfpViewFilter;
 	}
 
 	public virtual InfoWindowDrawer InfoWindow

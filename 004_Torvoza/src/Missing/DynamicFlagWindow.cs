@@ -190,6 +190,9 @@ public class DynamicFlagWindow : TabDialogPage
         get { return oGUIElementCollection != null; }
     }
 
+    /// <summary>The view filter of the page's window: DrawControls draws only the groups and group elements it includes (null: all).</summary>
+    public virtual Torvoza.Galtenix.ProjectLibrary.IDynamicCacheFilter DynamicCacheFilter { get; set; }
+
     public virtual void SetReadOnly(bool lReadOnly)
     {
         this.lReadOnly = lReadOnly;
@@ -222,12 +225,16 @@ public class DynamicFlagWindow : TabDialogPage
         foreach (__Usual uGroup in oFlag.Groups)
         {
             GroupCache oGroup = (GroupCache)__Usual.ToObject(uGroup);
+            if (DynamicCacheFilter != null && !DynamicCacheFilter.Include(oGroup))
+                continue;
             DrawerProperties oProp = new DrawerProperties();
             oProp.BorderLabel = oGroup.Label;
             oProp.DrawGroupLabelAsHeading = true;
             DynamicGUIDrawer oDrawer = new DynamicGUIDrawer(oProp);
             foreach (__Usual uElement in oGroup.Elements)
             {
+                if (DynamicCacheFilter != null && !DynamicCacheFilter.Include((GroupElementCache)__Usual.ToObject(uElement)))
+                    continue;
                 __Array aFields = ((GroupElementCache)__Usual.ToObject(uElement)).Fields;
                 if (aFields == null)
                     continue;

@@ -100,11 +100,24 @@ namespace Torvoza.Galtenix.ProjectLibrary
                 if (oFilter != null && !oFilter.Include(oFlag))
                     continue;
                 DynamicFlagWindow oPage = new DynamicFlagWindow(new __Usual[] { this, new __Usual(oProject), new __Usual(oFlag) });
+                oPage.DynamicCacheFilter = oFilter;
                 oTabControl.AppendTab(new __Symbol("FLAG" + oFlag.FlagNo), oFlag.Label, new __Usual(oPage));
                 oPage.DrawControls();
                 if (lReadOnly)
                     oPage.SetReadOnly(true);
             }
+        }
+
+        /// <summary>The flag pages drawn anew with oFilter (after the fixed pages) and filled with the manager's values.</summary>
+        public virtual void RedrawDynamicTabs(WindowCache oWindowCache, IDynamicCacheFilter oFilter)
+        {
+            foreach (DynamicFlagWindow oPage in _FlagPages())
+            {
+                oTabControl.DeleteTab(new __Symbol("FLAG" + oPage.FlagNo));
+                oPage.Destroy();
+            }
+            AppendDynamicTabs(oWindowCache, oFilter);
+            Load();
         }
 
         /// <summary>The flag page of cFlagNo, or null.</summary>
@@ -337,7 +350,16 @@ namespace Torvoza.Galtenix.ProjectLibrary
         public virtual IDynamicCacheFilter DynamicCacheFilter
         {
             get { return oDynamicCacheFilter; }
-            set { oDynamicCacheFilter = value; }
+            set
+            {
+                oDynamicCacheFilter = value;
+                // A drawn window shows the view's elements at once.
+                if (__Usual.ToObject(GetPaneClient(nTabDialogPane)) == oTabDialog)
+                {
+                    oTabDialog.RedrawDynamicTabs(oWindowCache, value);
+                    lEdited = false;
+                }
+            }
         }
 
         public virtual DBItem Item

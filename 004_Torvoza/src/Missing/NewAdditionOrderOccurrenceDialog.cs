@@ -40,7 +40,7 @@ namespace Torvoza.Galtenix
             oOccurrence.OrderId = ((DBRecord)oOrder).ID;
             oOccurrence.AgreementId = oOrder.AgreementId;
             oOccurrence.Quantity = (int)oGEQuantity.Value;
-            oOccurrence.Owner = VulcanRTFuncs.Functions.AsString(oGEOwner.Value);
+            oOccurrence.Owner = (string)oGEOwner.Value;
             if (!oOccurrence.Save())
                 return;
             oNewOccurrence = oOccurrence;

@@ -8,8 +8,9 @@ namespace Torvoza.Galtenix.Classes
     /// <summary>
     /// The requirement windows' view drop-down (oProject, nPermissionGroup): one item per RFP view
     /// filter of the project (Project.RfpViewFilterNames), command VIEWFILTER, its hyper label
-    /// carrying the view type's name; the window's filter in use is checked. The windows rebuild it
-    /// in MenuInit, so it lists the current view types each time it opens.
+    /// carrying the view type's name; the window's filter in use is checked; for an administrator
+    /// also the view types' admin window (EDITRFPVIEWTYPES). The windows rebuild it in MenuInit, so it
+    /// lists the current view types each time it opens.
     /// </summary>
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
     public class RfpViewFilterMenu : _Menu
@@ -32,8 +33,10 @@ namespace Torvoza.Galtenix.Classes
         public virtual void Rebuild(Window oWindow, Menu oMenuToRegister)
         {
             ClearMenu();
-            if (oProject == null || oProject.RfpViewFilterNames == null)
+            if (oProject == null)
                 return;
+            // read anew, so that a type the administrator has made since is listed
+            oProject.LoadRfpViewFilterData();
             Torvoza.Galtenix.ProjectLibrary.DynamicTabWindow oTabWindow = oWindow as Torvoza.Galtenix.ProjectLibrary.DynamicTabWindow;
             string cCurrent = oTabWindow != null && oTabWindow.DynamicCacheFilter is DynamicCacheFilter ? ((DynamicCacheFilter)oTabWindow.DynamicCacheFilter).ViewType : "";
             foreach (__Usual uName in oProject.RfpViewFilterNames)
@@ -47,6 +50,15 @@ namespace Torvoza.Galtenix.Classes
                     oMenuToRegister.RegisterItem(nID, oHL);
                 if (cName == cCurrent)
                     CheckItem(nID);
+            }
+            // beside them, for an administrator, the view types' admin window
+            if (oProject.User != null && oProject.User.AdmRights == 1)
+            {
+                AppendSeperator();
+                string cCaption = Torvoza.Galtenix.Language.Language.GetLang("LANG_VIEW_FILTER") + "...";
+                int nAdminID = Add(cCaption, new __Symbol("EDITRFPVIEWTYPES"), __Usual._NIL, true, nPermissionGroup);
+                if (oMenuToRegister != null)
+                    oMenuToRegister.RegisterItem(nAdminID, new HyperLabel(new __Symbol("EDITRFPVIEWTYPES"), cCaption));
             }
         }
     }

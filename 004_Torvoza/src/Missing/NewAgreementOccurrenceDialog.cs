@@ -42,7 +42,7 @@ namespace Torvoza.Galtenix
             oOccurrence.AgreementId = ((DBRecord)oItem).ID;
             oOccurrence.Quantity = (int)oGEQuantity.Value;
             oOccurrence.QuantityOption = (int)oGEQuantityOption.Value;
-            oOccurrence.Owner = VulcanRTFuncs.Functions.AsString(oGEOwner.Value);
+            oOccurrence.Owner = (string)oGEOwner.Value;
             if (!oOccurrence.Save())
                 return;
             oNewOccurrence = oOccurrence;

@@ -24,6 +24,9 @@ INSERT INTO preferences (name, value) VALUES ('language', 'en'), ('default-curre
 -- The default currency's row (AppData.Currencies lists the table: the offered article's currency box); its rate 1,
 -- as value_to_base_currency takes a currency without a row.
 INSERT INTO currency (name, rate) VALUES ('NOK', 1);
+-- The depth down to which a room level's number is part of its rooms' numbers (functions.sql's room number takes 2
+-- when it is unset); RoomLevelTreeWindow.RenameLevel warns and reloads the sub levels when such a level is renumbered.
+INSERT INTO preferences (name, value) VALUES ('func_no_room_level_depth', '2');
 
 INSERT INTO room_function_structure_name (name, no, project_id) VALUES ('Function', 1, 1);
 INSERT INTO article_func_structure_name (level_id, name, no) VALUES (0, 'Group', 0);

@@ -176,10 +176,7 @@ namespace Galtenix.Tests
                 // An empty name typed there is no rename: the node keeps the type's name.
                 RenameInTree(tree, made.StrId, 1340, "");
                 Assert.Equal(made.Label, ((System.Windows.Forms.TreeView)tree.TreeView.Surface).SelectedNode.Text);
-                ChooseFromTreeMenu(tree, made.StrId, 1340);
-                var swfTree = (System.Windows.Forms.TreeView)tree.TreeView.Surface;
-                typeof(System.Windows.Forms.TreeView).GetMethod("OnAfterLabelEdit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .Invoke(swfTree, new object[] { new System.Windows.Forms.NodeLabelEditEventArgs(swfTree.SelectedNode, "Made type " + unique) });
+                RenameInTree(tree, made.StrId, 1340, "Made type " + unique);
                 view.Form.Close();
                 window.OpenRoomViewWindow();
                 zones = Assert.IsType<global::RoomViewWindow>(window.GetModule("ROOMVIEW")).TreeTab.ZoneTreeView;

@@ -31,13 +31,25 @@ namespace Galtenix.Tests
             item.PerformClick();
         }
 
-        /// <summary>The node of strId renamed as the user renames it: its menu's item nAID, then cText typed into the label's edit box, which is left (Enter).</summary>
+        /// <summary>The node of strId renamed as the user renames it: its menu's item nAID, then cText typed into the label's edit box, which is
+        /// left (Enter); the command returns once the edit has ended.</summary>
         private static void RenameInTree(global::AbstractLevelItemTreeWindow tree, string strId, int nAID, string cText)
         {
-            ChooseFromTreeMenu(tree, strId, nAID);
             var swfTree = (SWF.TreeView)tree.TreeView.Surface;
-            swfTree.Controls.OfType<SWF.TextBox>().Single().Text = cText;
-            swfTree.SelectedNode.EndEdit(false);
+            using (var typing = new SWF.Timer { Interval = 10 })
+            {
+                typing.Tick += (s, e) =>
+                {
+                    if (swfTree.SelectedNode == null || !swfTree.SelectedNode.IsEditing)
+                        return;
+                    typing.Stop();
+                    swfTree.Controls.OfType<SWF.TextBox>().Single().Text = cText;
+                    swfTree.SelectedNode.EndEdit(false);
+                };
+                typing.Start();
+                ChooseFromTreeMenu(tree, strId, nAID);
+                Assert.False(typing.Enabled);
+            }
         }
 
         /// <summary>The folder dialog form answered: cDir picked in its tree, its nodes (their tags the paths) opened down to it, OK.</summary>
@@ -107,8 +119,9 @@ namespace Galtenix.Tests
         /// C5: the room tree's context menu (the room module's RoomLevelTreeWindow, here owned by the project window:
         /// selecting a level in the room module loads its WPF area page, which Mono lacks) makes the first level of an
         /// empty project under its top item and one under that level (number and name asked in the level's properties
-        /// dialog), each node showing its full number; renames the level in the tree (its node's text "full number - name":
-        /// the name saved without the number), renumbers the sub level there, copies the level onto the top item (the copy
+        /// dialog), each node showing its full number; renames and renumbers the level, which has a room, in the tree (its
+        /// node's text "full number - name": the name saved without the number; the warning answered, the sub level's node
+        /// shows the new number), renumbers the sub level there, copies the level onto the top item (the copy
         /// numbered as then asked, its own number being taken there) and deletes the sub level.
         /// </summary>
         [Fact]
@@ -141,10 +154,24 @@ namespace Galtenix.Tests
                 // A new level's node shows its full number, the database's (its parent's number and its own).
                 Assert.Equal(no + ".1 - Sub " + unique, ((SWF.TreeView)tree.TreeView.Surface).SelectedNode.Text);
 
+                // A room on the level; the tree, read again, counts it.
+                Room room = Room.Create(level);
+                room.Name = "Room " + unique;
+                Assert.True(room.Save());
+                tree = new global::RoomLevelTreeWindow(window, new __Usual(project));
                 // The node's text is "full number - name": a renamed level keeps its number out of its name, and a changed
-                // number part (the last part of the full number) renumbers it.
+                // number part (the last part of the full number) renumbers it. A level with rooms (within the preference's
+                // depth) warns first; renumbered, its sub level's node shows the new full number.
+                string cWarning = null;
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                WhenDialogOpens(f => { cWarning = f.Text; AllControls(f).OfType<SWF.Button>().First().PerformClick(); });
+                no = "12";
                 RenameInTree(tree, level.StrId, 1033, no + " - Renamed " + unique);
+                VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+                Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_RENAME_LEVEL"), cWarning);
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM room_function_structure WHERE id=? AND name=? AND no=?", level.ID, "Renamed " + unique, int.Parse(no)));
+                Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(sub.StrId)));
+                Assert.Equal(no + ".1 - Sub " + unique, ((SWF.TreeView)tree.TreeView.Surface).SelectedNode.Text);
                 RenameInTree(tree, sub.StrId, 1033, no + ".2 - Sub " + unique);
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM room_function_structure WHERE id=? AND name=? AND no=2", sub.ID, "Sub " + unique));
 
@@ -168,6 +195,7 @@ namespace Galtenix.Tests
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                Exec(project, "DELETE FROM room WHERE level IN (SELECT id FROM room_function_structure WHERE project_id=?)", nProject);
                 Exec(project, "DELETE FROM room_function_structure WHERE name IN (?, ?, ?)", "Sub " + unique, "Level " + unique, "Renamed " + unique);
                 Exec(project, "DELETE FROM room_function_structure_name WHERE project_id=?", nProject);
                 RoomLevel.RemoveCachedRoomFunctionStructureNames();
@@ -269,10 +297,7 @@ namespace Galtenix.Tests
                 ChooseFromTreeMenu(tree, folder.StrId, 1280);
                 var sub = Assert.IsType<TdbFileFolder>(tree.GetSelectedLevelItem());
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tdb_file_folder WHERE folder_id=? AND parent_folder=?", sub.ID, nFolder));
-                ChooseFromTreeMenu(tree, sub.StrId, 1282);
-                var swfTree = (SWF.TreeView)tree.TreeView.Surface;
-                typeof(SWF.TreeView).GetMethod("OnAfterLabelEdit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .Invoke(swfTree, new object[] { new SWF.NodeLabelEditEventArgs(swfTree.SelectedNode, "Renamed") });
+                RenameInTree(tree, sub.StrId, 1282, "Renamed");
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tdb_file_folder WHERE folder_id=? AND name='Renamed'", sub.ID));
                 ChooseFromTreeMenu(tree, sub.StrId, 1281);
                 Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM tdb_file_folder WHERE folder_id=?", sub.ID));

@@ -998,7 +998,7 @@ namespace Galtenix.Tests
                 RenameInTree(tree, zoneType.StrId, 1340, cType);
                 view.Form.Close();
                 Assert.Equal("zone value " + unique, (string)((global::GUIElement)__Usual.ToObject(elements(cZone)[0])).Value);
-                // Issue 55 (4): a zone made (1338) is selected in the module opened again, so its page shows it, and deleted
+                // A zone made (1338) is selected in the module opened again, so its page shows it, and deleted
                 // (1339) in the module's zone tree; the zone selected next shows its own value, without an error.
                 ChooseFromTreeMenu(tree, zoneType.StrId, 1338);
                 string cMade = tree.GetSelectedLevelItem().Name;
@@ -1089,10 +1089,7 @@ namespace Galtenix.Tests
                 Assert.Equal("9.2 - ", ((global::ArticleWindow)FromSurface(window.Form.ActiveMdiChild)).Caption);
                 Assert.Equal(2, Count(project, "SELECT count(*) AS n FROM article WHERE level_id=?", level.ID));
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
-                ChooseFromTreeMenu(levels, level.StrId, 1063);
-                var swfTree = (SWF.TreeView)tree.Surface;
-                typeof(SWF.TreeView).GetMethod("OnAfterLabelEdit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .Invoke(swfTree, new object[] { new SWF.NodeLabelEditEventArgs(swfTree.SelectedNode, "Renamed " + unique) });
+                RenameInTree(levels, level.StrId, 1063, "Renamed " + unique);
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_func_structure WHERE level_id=? AND name=?", level.ID, "Renamed " + unique));
                 Assert.True(tree.SelectItem(VulcanRTFuncs.Functions.String2Symbol("ArticleLevel" + nLevel)));
                 Assert.Equal(new[] { "Chair " + unique, "Table " + unique }, Names(list));

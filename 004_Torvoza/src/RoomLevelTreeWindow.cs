@@ -1211,47 +1211,21 @@ public partial class RoomLevelTreeWindow : LevelItemTreeWindow
 
 
 			// Child levels are reloaded because their full numbers change with the parent's
-			// number; the edit in the tree ends after base.RenameLevel returns, so this runs when it ends.
-			System.Windows.Forms.TreeView oTree = (System.Windows.Forms.TreeView)this.oTreeView.Surface;
-			System.Windows.Forms.NodeLabelEditEventHandler oAfterEdit = null;
-			oAfterEdit = (s, e) =>
+			// number.
+			if ((!(Empty((__Usual)cOldName))) && (!(Library.Functions.StrEquals(cOldName, oLevel.Number))))
 			{
-				oTree.AfterLabelEdit -= oAfterEdit;
-				if ((!(Empty((__Usual)cOldName))) && (!(Library.Functions.StrEquals(cOldName, oLevel.Number))))
+				aRoomLevels = new __Array();
+
+				oLevel.RecursiveGetChildrenLevelsOfType(aRoomLevels, new __Symbol("ROOMLEVEL"));
+				nLen = (uint)ALen(aRoomLevels);
+
+				for (nCounter = 1; nCounter <= nLen; nCounter++)
 				{
-					aRoomLevels = new __Array();
-
-					oLevel.RecursiveGetChildrenLevelsOfType(aRoomLevels, new __Symbol("ROOMLEVEL"));
-					nLen = (uint)ALen(aRoomLevels);
-
-					for (nCounter = 1; nCounter <= nLen; nCounter++)
-					{
-						__InternalSend(aRoomLevels.__GetElement((int)nCounter - 1), "Load", __Usual._NIL);
-						this.UpdateLevelItem((global::Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject(aRoomLevels.__GetElement((int)nCounter - 1)));
-					}
+					__InternalSend(aRoomLevels.__GetElement((int)nCounter - 1), "Load", __Usual._NIL);
+					this.UpdateLevelItem((global::Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject(aRoomLevels.__GetElement((int)nCounter - 1)));
 				}
-			};
-			oTree.AfterLabelEdit += oAfterEdit;
+			}
 		}
-	}
-
-	/// <summary>A room level's node text is its label, "full number - name" (and the count of its rooms): the last part
-	/// of the full number is the level's number and the rest its name (a text without " - " is the name alone);
-	/// false, the old number kept, when the save refuses it.</summary>
-	protected override bool _SaveLabel(global::Torvoza.Galtenix.Classes.LevelItem oItem, string cLabel)
-	{
-		global::Torvoza.Galtenix.Classes.RoomLevel oLevel = oItem as global::Torvoza.Galtenix.Classes.RoomLevel;
-		int nAt = cLabel.IndexOf(" - ");
-		if (oLevel == null || nAt < 0)
-			return base._SaveLabel(oItem, cLabel);
-		string cOldNumber = oLevel.Number;
-		string cFullNo = cLabel.Substring(0, nAt).Trim();
-		oLevel.Number = cFullNo.Substring(cFullNo.LastIndexOf('.') + 1);
-		oLevel.HasChanged = true;
-		if (base._SaveLabel(oItem, cLabel.Substring(nAt + 3).Trim()))
-			return true;
-		oLevel.Number = cOldNumber;
-		return false;
 	}
 
 	[ClipperCallingConvention(new string[] { })]

@@ -222,24 +222,30 @@ public abstract partial class AbstractLevelItemTreeWindow : ChildAppWindow
     }
 
     /// <summary>Lets the user edit the selected level's node text in the tree; the edited text is saved with the level (_SaveLabel).
-    /// An empty text, or one the save refuses, cancels the edit: the node and the level keep the old name.</summary>
+    /// An empty text, or one the save refuses, cancels the edit: the node and the level keep the old name.
+    /// Returns when the edit has ended (the tree's events are handled until then), so the rename is done.</summary>
     [ClipperCallingConvention(new string[] { })]
     public virtual void RenameLevel(params __Usual[] a)
     {
         System.Windows.Forms.TreeView oTree = (System.Windows.Forms.TreeView)oTreeView.Surface;
-        if (oTree.SelectedNode == null || GetSelectedLevelItem() == null)
+        System.Windows.Forms.TreeNode oNode = oTree.SelectedNode;
+        if (oNode == null || GetSelectedLevelItem() == null)
             return;
         oTree.LabelEdit = true;
-        System.Windows.Forms.NodeLabelEditEventHandler oHandler = null;
-        oHandler = (s, e) =>
+        System.Windows.Forms.NodeLabelEditEventHandler oHandler = (s, e) =>
         {
-            oTree.AfterLabelEdit -= oHandler;
             LevelItem oLevel = __Usual.ToObject(((TreeViewItem)e.Node.Tag).Value) as LevelItem;
             if (e.Label != null && oLevel != null && (string.IsNullOrWhiteSpace(e.Label) || !_SaveLabel(oLevel, e.Label)))
                 e.CancelEdit = true;
         };
         oTree.AfterLabelEdit += oHandler;
-        oTree.SelectedNode.BeginEdit();
+        oNode.BeginEdit();
+        while (oNode.IsEditing && !oTree.IsDisposed)
+        {
+            System.Windows.Forms.Application.DoEvents();
+            System.Threading.Thread.Sleep(10);
+        }
+        oTree.AfterLabelEdit -= oHandler;
     }
 
     /// <summary>Saves the edited node text cLabel, without the count of members its label shows (PostGetLabel), as oLevel's name;

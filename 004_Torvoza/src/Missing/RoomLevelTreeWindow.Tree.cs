@@ -99,4 +99,23 @@ public partial class RoomLevelTreeWindow
     {
         return oChild is RoomLevel && Properties(oChild, true);
     }
+
+    /// <summary>A room level's node text is its label, "full number - name" (and the count of its rooms): the last part
+    /// of the full number is the level's number and the rest its name (a text without " - " is the name alone);
+    /// false, the old number kept, when the save refuses it.</summary>
+    protected override bool _SaveLabel(LevelItem oItem, string cLabel)
+    {
+        RoomLevel oLevel = oItem as RoomLevel;
+        int nAt = cLabel.IndexOf(" - ");
+        if (oLevel == null || nAt < 0)
+            return base._SaveLabel(oItem, cLabel);
+        string cOldNumber = oLevel.Number;
+        string cFullNo = cLabel.Substring(0, nAt).Trim();
+        oLevel.Number = cFullNo.Substring(cFullNo.LastIndexOf('.') + 1);
+        oLevel.HasChanged = true;
+        if (base._SaveLabel(oItem, cLabel.Substring(nAt + 3).Trim()))
+            return true;
+        oLevel.Number = cOldNumber;
+        return false;
+    }
 }

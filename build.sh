@@ -22,8 +22,9 @@ import xml.etree.ElementTree as ET
 a = ET.parse("tests/bin/results.xml").getroot().find("assembly")
 print(f"tests: {int(a.get('passed'))} passed, {int(a.get('failed')) + int(a.get('errors', 0))} failed, {int(a.get('skipped'))} skipped")
 PY
-  # Mono can abort (SIGABRT, 134) while it ends the runner's leftover threads after the results
-  # are written, or exit 1 on an exception in a form's finalizer at shutdown; the results then decide.
+  # A run whose results were written, with tests passed and none failed, is green whatever Mono's exit code
+  # (it may abort, 134, as it ends the runner's leftover threads, exit 1 on an exception in a form's finalizer
+  # at shutdown, or end with another code such as 255); otherwise Mono's exit code stands.
   if [ "$rc" != 0 ] && python3 -c 'import sys, xml.etree.ElementTree as ET; a = ET.parse("tests/bin/results.xml").getroot().find("assembly"); sys.exit(0 if int(a.get("failed")) + int(a.get("errors", 0)) == 0 and int(a.get("passed")) > 0 else 1)'; then
     echo "mono failed at exit ($rc) after the run; all tests passed"
     rc=0

@@ -205,7 +205,7 @@ namespace Galtenix.Tests
                 window.Show();
                 window.OnOpen();
                 var oListType = project.RoomPreferencesManager.EquipmentListTypeByName("List " + unique);
-                // Issue 45 (2): the equipment template window opens as the first window after the login.
+                // The equipment template window opens as the first window after the login.
                 Func<string, global::TemplateWindow> fnTemplates = cWhat =>
                 {
                     window.Form.Controls.OfType<SWF.FlowLayoutPanel>().Single().Controls.OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_TEMPLATES") + " - " + cWhat).PerformClick();
@@ -278,7 +278,7 @@ namespace Galtenix.Tests
                 Assert.False(fnItem(cRfp, 1).Enabled);
                 fnItem(cRfp, 2).PerformClick();
                 Assert.Equal(3, Count(project, "SELECT rfp_type AS n FROM room WHERE id=?", room.ID));
-                // Issue 41 (4): the preferences on, the shell's welcome menu opens each template window; its list's add
+                // The preferences on, the shell's welcome menu opens each template window; its list's add
                 // (1128, 1181, 1137) lists a new template, whose requirement, finish or equipment set in the pane is saved.
                 foreach (int nAdd in new[] { 1128, 1181, 1137 })
                 {
@@ -300,14 +300,14 @@ namespace Galtenix.Tests
                     string cTable = nAdd == 1128 ? "rfp_data_std_room WHERE room=? AND text_data=?" : nAdd == 1181 ? "room_surface_treatment_data_std_room WHERE room=? AND text_data=?" : "article_std_room_quantity WHERE room_id=? AND article_id=?";
                     Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM " + cTable, added.ID, nAdd == 1128 ? new __Usual("Need " + unique) : nAdd == 1181 ? new __Usual("Oak " + unique) : new __Usual(article.ID)));
                 }
-                // Issue 45 (1): reopened, each template window lists the templates saved before it opens.
+                // Reopened, each template window lists the templates saved before it opens.
                 foreach (string[] kind in new[] { new[] { "RFPTEMPLATES", cRfp, "R" }, new[] { "RSTTEMPLATES", Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_SURFACE_TREATMENT"), "S" }, new[] { "EQUIPMENTTEMPLATES" + oListType.Id, oListType.Name, "E" } })
                 {
                     window.GetModule(kind[0]).Form.Close();
                     var reopened = (global::TemplateSelectorWindow)__Usual.ToObject(fnTemplates(kind[1]).GetPaneClient(1));
                     Assert.Equal(Count(project, "SELECT count(*) AS n FROM standard_room WHERE template_type=? AND (template_type<>'E' OR equipment_list_type_id=?)", kind[2], oListType.Id), ((SWF.ListView)reopened.ListView.Surface).Items.Count);
                 }
-                // Issue 45 (3): the equipment template list's menu renames a template (1163: code and name), offers its copy
+                // The equipment template list's menu renames a template (1163: code and name), offers its copy
                 // (1383: CopyTemplate tells a failed copy in WPF message boxes, so under Mono it stops at PresentationFramework),
                 // shows its dependent rooms (1126) and deletes it (1138).
                 var eqTemplates = (global::TemplateWindow)FromSurface(window.Form.ActiveMdiChild);
@@ -564,15 +564,15 @@ namespace Galtenix.Tests
                 foreach (string cChoice in new[] { ">=", "1" })
                     AllControls(edit.Form).OfType<SWF.ComboBox>().Single(c => c.Items.Contains(cChoice)).SelectedItem = cChoice;
                 AllControls(edit.Form).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
-                // Issue 50 (4): the rule's row shows its requirement and article fields (the query's columns), not one "Name" column.
+                // The rule's row shows its requirement and article fields (the query's columns), not one "Name" column.
                 var row = ((SWF.ListView)list.ListView.Surface).Items.Cast<SWF.ListViewItem>().Single(i => i.SubItems[0].Text == cRfpFlag + " - Group - Element - Count");
                 Assert.Equal(cArticleFlag + " - Group - Element - Count", row.SubItems[1].Text);
                 row.Selected = true;
                 string cUnder = Torvoza.Galtenix.Language.Language.GetLang("LANG_UNDERPROGRAMMED");
-                // Issue 55 (5): Return on the selected row opens its run dialog.
+                // Return on the selected row opens its run dialog.
                 AnswerModal(() => PressReturn(list.ListView.Surface, false), f => f.Controls.OfType<SWF.Button>().Single(b => b.Text == cUnder).PerformClick());
                 var run = window.Form.MdiChildren.Select(FromSurface).OfType<global::RuleRunWindow>().Single();
-                // Issue 50 (4): its rows show the rooms under room_id.
+                // Its rows show the rooms under room_id.
                 Assert.Contains(((SWF.ListView)run.ListView.Surface).Items.Cast<SWF.ListViewItem>(), i => i.SubItems[0].Text == room.ID.ToString());
                 // The run row's menu (built for the row as it opens; its items lie past the action ids, whose labels the window
                 // reads a cargo from) opens the room's requirements, made for the room as the user answers yes.

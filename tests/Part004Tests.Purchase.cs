@@ -138,8 +138,8 @@ namespace Galtenix.Tests
                 var view = (global::PurchaseViewWindow)window.GetModule("PURCHASE");
                 var tree = view.TreeWindow;
                 Assert.NotEqual(IntPtr.Zero, tree.TreeView.Surface.Handle);
-                // Issue 54 (1): the tender group is made at the tree's root (1141), its tender in it (1139); the
-                // tender's articles are then put in it, and the tender chosen again.
+                // The tender group is made at the tree's root (1141), its tender in it (1139); the articles are then put
+                // in the group, and the tender's article page adds (1207) their room equipment ticked in its dialog.
                 AnswerNextDialog("95", "Group " + unique);
                 ChooseFromTreeMenu(tree, "PurchaseItem", 1141);
                 var group = Assert.IsType<TenderGroup>(tree.GetSelectedLevelItem());
@@ -158,15 +158,12 @@ namespace Galtenix.Tests
                 ChooseFromTreeMenu(tree, group.StrId, 1139);
                 var tender = Assert.IsType<Tender>(tree.GetSelectedLevelItem());
                 nTender = tender.ID;
-                for (int i = 1; i <= 2; i++)
-                {
-                    Insert(project, "INSERT INTO tender_article (article_id, tender_id, name, price) SELECT article_id, ?, ?, 10 FROM article_room_quantity WHERE quantity_id=? RETURNING id", nTender, "Tender article " + unique, aOccurrences[i - 1]);
-                    Insert(project, "INSERT INTO tender_occurrence (occurrence_id, tender_id, room_id, quantity, quantity_option) VALUES (?, ?, ?, ?, 0) RETURNING id", aOccurrences[i - 1], nTender, room.ID, i);
-                }
-                Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(group.StrId)) && tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nTender)));
+                Exec(project, "UPDATE article SET tender_id=? WHERE level_id=?", nGroup, nLevel);
                 var tenderSplit = (global::TenderOccurrenceSplitWindow)view.TabWindow.OccurrenceSplitWindow;
                 var tenderPage = tenderSplit.ArticleWin;
                 Assert.NotEqual(IntPtr.Zero, tenderPage.ListView.Surface.Handle);
+                WhenDialogOpensTickAll();
+                ChooseFromListMenu(tenderPage, 1207);
                 tenderPage.ListView.SelectItem(2);
                 Assert.Equal(2, (int)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(tenderPage.Items[1]), "Quantity"));
                 Assert.Equal(room.ID, ((DBRecord)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(Assert.Single(tenderSplit.OccurrenceWin.Items)), "Room"))).ID);
@@ -196,7 +193,7 @@ namespace Galtenix.Tests
                 offers.ListView.SelectItem(1);
                 T Shown<T>() => SWF.Application.OpenForms.Cast<SWF.Form>().ToArray().SelectMany(f => new[] { f }.Concat(AllControls(f))).Where(c => !c.IsDisposed)
                     .Select(c => VulcanVOGUIClasses.Functions.__WCGetControlByHandle((int)c.Handle)).OfType<T>().First();
-                // Issue 46 (1): fnOpen shows the offered article's specification window holding oArticle.
+                // fnOpen shows the offered article's specification window holding oArticle.
                 void ShowsSpecification(System.Action fnOpen, OfferedArticle oArticle)
                 {
                     fnOpen();
@@ -207,7 +204,7 @@ namespace Galtenix.Tests
                 Action<SWF.Control> doubleClick = c => typeof(SWF.Control).GetMethod("OnDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
                 // The row opened (1398): its price corrections' menu adds (1296) one of 5, the row's corrected price is 13.5.
                 ChooseFromListMenu(offers, 1398);
-                // Issue 50 (6): its details' currency box shows the offer's currency, the default NOK.
+                // Its details' currency box shows the offer's currency, the default NOK.
                 Assert.Equal("NOK", AllControls(Shown<global::OfferedArticleDetailWindow>().Form).OfType<SWF.ComboBox>().Single().Text);
                 AnswerNextDialog("5");
                 ChooseFromListMenu(Shown<Torvoza.Galtenix.PriceCorrectionListWindow>(), 1296);
@@ -337,7 +334,7 @@ namespace Galtenix.Tests
                 menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text.StartsWith(cStatusItem)).PerformClick();
                 Assert.Equal(1, Insert(project, "SELECT quantity AS id FROM consignation_equipment WHERE status=?", "Delivered " + unique));
                 Assert.Equal("Delivered " + unique, ((ConsignationOrderEquipmentAccumulated)__Usual.ToObject(articles.Items[0])).CommonStatus);
-                // Issue 46 (2): the second article's two individuals delivered, the order's room row opens the room's
+                // The second article's two individuals delivered, the order's room row opens the room's
                 // equipment list (1076), where the occurrence is received (10) and read-only.
                 articles.ListView.SelectItem(1, false);
                 articles.ListView.SelectItem(2);
@@ -353,7 +350,7 @@ namespace Galtenix.Tests
                 var qlist = (global::OccurrenceListWindow)__Usual.ToObject(Shown<global::RoomArticleQuantityWindow>().GetPaneClient(2));
                 var received = qlist.Items.Cast<__Usual>().Select(u => (RoomArticleOccurrence)__Usual.ToObject(u)).Single(o => o.Quantity == 2);
                 Assert.Equal((10, false), (received.StatusIndex, received.Editable));
-                // Issue 50 (5): the row's article (1069) opens its offered article's specification, the supplier shown.
+                // The row's article (1069) opens its offered article's specification, the supplier shown.
                 qlist.SelectDbRecord(received);
                 ChooseFromListMenu(qlist, 1069);
                 var specification = window.Form.MdiChildren.Select(FromSurface).OfType<Torvoza.Galtenix.OfferedArticleSpesificationWindow>().Single();

@@ -305,7 +305,7 @@ namespace Galtenix.Tests
                     ChooseFromListMenu(qlist, 1262);
                     Assert.Equal(nQuantity, Count(project, "SELECT quantity AS n FROM article_room_quantity WHERE room_id=? AND article_id=? AND comment=?", room.ID, nArticle, "Note " + nQuantity));
                 }
-                // Issue 55 (5): Ctrl+Enter on the row, typed into the list, opens its article.
+                // Ctrl+Enter on the row, typed into the list, opens its article.
                 select();
                 PressReturn(qlist.ListView.Surface, true);
                 Assert.EndsWith(" - Lamp " + unique, window.Form.MdiChildren.Select(FromSurface).OfType<global::ArticleWindow>().Single().Caption);

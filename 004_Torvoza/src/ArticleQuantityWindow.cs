@@ -567,10 +567,6 @@ public abstract class ArticleQuantityWindow : NextPrevSplitWindow {
             this.oBD = new SaveChangeListButtonDrawer(oCanvas, this.oProject);
         if (!oDim.IsNil)
             this.Size = (Dimension)__Usual.ToObject(oDim);
-        // The plain occurrence columns; a subclass's BuildListView may lay out its own instead.
-        this.oItemsListWindow.AddSimpleColumn(Language.GetLang("LANG_ARTICLE_NO") + ":", new __Symbol("ARTICLENUMBER"), 12, "C", 1);
-        this.oItemsListWindow.AddSimpleColumn(Language.GetLang("LANG_NAME") + ":", new __Symbol("NAME"), 18, "C", 3);
-        this.oItemsListWindow.AddSimpleColumn(Language.GetLang("LANG_QUANTITY") + ":", new __Symbol("QUANTITY"), 5, "I", 3);
         this.BuildListView();
     }
     [ClipperCallingConvention(new string[] { })]

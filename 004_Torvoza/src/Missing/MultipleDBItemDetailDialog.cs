@@ -178,7 +178,7 @@ public class MultipleDBItemDetailDialog : ResizableDialog
             _SaveCheckedToItems();
             bool lAll = true;
             foreach (__Usual uItem in aItems)
-                lAll &= !Functions.IsMethod(__Usual.ToObject(uItem), "SAVE") || (bool)Functions.__InternalSend(uItem, "Save");
+                lAll &= (bool)Functions.__InternalSend(uItem, "Save");
             if (lAll)
                 lHasChanged = false;
             return lAll;

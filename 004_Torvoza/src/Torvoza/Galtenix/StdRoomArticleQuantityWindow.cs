@@ -328,6 +328,11 @@ namespace Torvoza.Galtenix
             DrawToolbar(this.oProject, this.oMenu);
             // The equipment list's context menu (DoMenuInit enables its items for the selection).
             this.oListView.ContextMenu = new ArticleStdQuantityMenu(new __Usual(oProject), 3);
+            // The template's occurrence columns: article number, name and quantity.
+            this.oItemsListWindow.AddSimpleColumn(Language.Language.GetLang("LANG_ARTICLE_NO") + ":", new __Symbol("ARTICLENUMBER"), 12, "C", 1);
+            this.oItemsListWindow.AddSimpleColumn(Language.Language.GetLang("LANG_NAME") + ":", new __Symbol("NAME"), 18, "C", 3);
+            this.oItemsListWindow.AddSimpleColumn(Language.Language.GetLang("LANG_QUANTITY") + ":", new __Symbol("QUANTITY"), 5, "I", 3);
+            this.BuildListView();
         }
 }
 }

@@ -195,7 +195,7 @@ namespace Torvoza.Galtenix.Excel
 
 			if (oRoomExporter.DynDataRestriction || oRoomExporter.IncludeDynData)
 			{
-				cFromAndJoin += " LEFT JOIN " + cRoomDynFlatTable + " d1 ON d1.id=r.id";
+				cFromAndJoin += " JOIN " + cRoomDynFlatTable + " d1 ON d1.id=r.id";
 			}
 
 			if (!oRoomExporter.SpecificationWhereClause.Empty() && !oArticleExporter.SpecificationWhereClause.Empty())

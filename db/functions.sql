@@ -172,6 +172,16 @@ BEGIN
 END $$;
 CREATE TRIGGER room_sqm AFTER INSERT ON room FOR EACH ROW EXECUTE FUNCTION _room_sqm();
 CREATE TRIGGER room_sqm AFTER INSERT ON sqm_name FOR EACH ROW EXECUTE FUNCTION _room_sqm();
+-- room_name: a name renamed in the room name editor (RoomNameRecordName.Save updates only room_name) is renamed on its
+-- rooms, descriptions and drawing names, as the editor reads them under the new name.
+CREATE FUNCTION _room_name_rename() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+  UPDATE room SET name = NEW.name WHERE name = OLD.name;
+  UPDATE room_name_description SET name = NEW.name WHERE name = OLD.name;
+  UPDATE room_drawing_name SET name = NEW.name WHERE name = OLD.name;
+  RETURN NULL;
+END $$;
+CREATE TRIGGER room_name_rename AFTER UPDATE OF name ON room_name FOR EACH ROW WHEN (OLD.name IS DISTINCT FROM NEW.name) EXECUTE FUNCTION _room_name_rename();
 CREATE FUNCTION _article_func_no() RETURNS trigger LANGUAGE plpgsql AS $$
 BEGIN
   IF TG_OP = 'INSERT' AND COALESCE(NEW.article_func_no, '') <> '' THEN RETURN NEW; END IF;

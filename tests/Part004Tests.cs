@@ -139,15 +139,16 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C4 (room names and descriptions): a description of a room name renamed in the name editor
-        /// (RoomNameRecordDesc.Save) is renamed in the name's descriptions and in the rooms having the name and the
-        /// old description, not in rooms of another name; the record then finds its rooms by the new text.
+        /// C4 (room names and descriptions): the room module's tool bar opens the room name editor: a name added in its
+        /// name list (menu Add) and listed again (refresh, 1271) counts its room, which the room pane lists as the name is
+        /// chosen; a description added to the name and renamed there (Edit) is renamed in the rooms having the name and
+        /// the old description, not in a room of another name; the name renamed there (Edit) is its room's name.
         /// </summary>
         [Fact]
-        public void RenamedRoomDescriptionIsRenamedInTheRoomsOfTheName()
+        public void RoomNameEditorListsANamesRoomsAndRenamesThem()
         {
-            Project project = OpenProject("1");
-            Assert.NotNull(project);
+            AppData appData;
+            Project project = OpenProject("1", out appData);
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
             string cName = "Name " + unique, cOld = "Desc " + unique, cNew = "Desc2 " + unique;
             var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
@@ -157,19 +158,56 @@ namespace Galtenix.Tests
             other.Name = "Other " + unique;
             named.Description = other.Description = cOld;
             Assert.True(named.Save() && other.Save());
-            Exec(project, "INSERT INTO room_name_description(name, description) VALUES (?,?)", cName, cOld);
-
-            var record = new global::RoomNameRecordDesc(project, cOld, "", 1) { Name = cName, IsNew = false };
-            record.Val = cNew;
-            Assert.True(record.Save());
-
-            Assert.Equal(cNew, Description(project, named.ID));
-            Assert.Equal(cOld, Description(project, other.ID));
-            var q = new SQLQuery(project.Connection, "SELECT count(*) AS n FROM room_name_description WHERE name=? AND description=?", new __Array(new __Usual[] { cName, cNew }));
-            Assert.Equal(1, q.FieldGetIntByName("n"));
-            q.Close();
-            Assert.Equal(1, (int)record.Occurrences.Length);
-            Exec(project, "DELETE FROM room_name_description WHERE name=?", cName);
+            var window = ProjectWindowBehindTheLogin(appData, project);
+            // The list's context menu as it opens, its item cCaption chosen.
+            Action<Torvoza.Galtenix.Classes.ListWindowCommon, string> fnChoose = (list, cCaption) =>
+            {
+                var menu = (global::_Menu)list.ListView.ContextMenu;
+                list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == cCaption).PerformClick();
+            };
+            Func<Torvoza.Galtenix.Classes.ListWindowCommon, string[][]> fnRows = list => ((SWF.ListView)list.ListView.Surface).Items.Cast<SWF.ListViewItem>()
+                .Select(i => i.SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Select(t => t.Text).ToArray()).ToArray();
+            try
+            {
+                window.OnOpen();
+                window.Show();
+                window.OpenRoomViewWindow();
+                var module = Assert.IsType<global::RoomViewWindow>(window.GetModule("ROOMVIEW"));
+                var before = window.Form.MdiChildren;
+                module.RoomListWindow.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.Cast<SWF.ToolStripItem>())
+                    .Single(i => i.ToolTipText == Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME")).PerformClick();
+                var editor = Assert.IsType<global::RoomNameEditorViewWindow>(FromSurface(window.Form.MdiChildren.Except(before).Single()));
+                var names = (global::RoomNameListEditorWindowName)__Usual.ToObject(editor.GetPaneClient(1));
+                var descs = (global::RoomNameListEditorWindowDesc)__Usual.ToObject(editor.GetPaneClient(2));
+                var rooms = (global::RoomNameOccurrenceListWindow)__Usual.ToObject(editor.GetPaneClient(3));
+                AnswerNextDialog(cName);
+                fnChoose(names, Torvoza.Galtenix.Language.Language.GetLang("LANG_ADD"));
+                fnChoose(names, ((global::_Menu)names.ListView.ContextMenu).HyperLabel(1271).Caption);
+                int nRow = Array.FindIndex(fnRows(names), r => r[0] == cName);
+                Assert.Equal("1", fnRows(names)[nRow][2]);
+                names.ListView.SelectItem(nRow + 1);
+                Assert.Equal(new[] { project.Name, named.RoomFunctionNumber, cName, cOld }, fnRows(rooms).Single());
+                AnswerNextDialog(cOld);
+                fnChoose(descs, Torvoza.Galtenix.Language.Language.GetLang("LANG_ADD"));
+                descs.ListView.SelectItem(1);
+                AnswerNextDialog(cNew);
+                fnChoose(descs, Torvoza.Galtenix.Language.Language.GetLang("LANG_EDIT"));
+                Assert.Equal(cNew, Description(project, named.ID));
+                Assert.Equal(cOld, Description(project, other.ID));
+                names.ListView.SelectItem(nRow + 1);
+                AnswerNextDialog("Renamed " + unique);
+                fnChoose(names, Torvoza.Galtenix.Language.Language.GetLang("LANG_EDIT"));
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM room WHERE id=? AND name=?", named.ID, "Renamed " + unique));
+            }
+            finally
+            {
+                window.Close();
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                Exec(project, "DELETE FROM room_name_description WHERE name IN (?, ?)", cName, "Renamed " + unique);
+                Exec(project, "DELETE FROM room_name WHERE name IN (?, ?)", cName, "Renamed " + unique);
+            }
         }
 
         /// <summary>

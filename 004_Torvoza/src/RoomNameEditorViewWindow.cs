@@ -5,7 +5,7 @@ using Vulcan.VO;
 /// <summary>
 /// Split view of name list, description list and the rooms using the selected name.
 /// </summary>
-public class RoomNameEditorViewWindow : FixedSplitWindow
+public partial class RoomNameEditorViewWindow : FixedSplitWindow
 {
     protected Project oProject;
     protected RoomNameListEditorWindowName oNameList;

@@ -8,7 +8,7 @@ using Vulcan.VO;
 /// Shared list editor for room names and their descriptions; lName in _DoEdit selects which of the
 /// two is handled.
 /// </summary>
-public class RoomNameListEditorWindowCommon : DBRecordListWindow2
+public partial class RoomNameListEditorWindowCommon : DBRecordListWindow2
 {
     protected RoomNameEditorViewWindow oViewWin;
     protected int nAddMenuId, nEditMenuId;
@@ -37,8 +37,8 @@ public class RoomNameListEditorWindowCommon : DBRecordListWindow2
                 return;
             }
 
-            newName = (string)args[1];
-            drawingName = (string)args[2];
+            newName = (string)args[0];
+            drawingName = (string)args[1];
 
             if (oldName != newName)
             {
@@ -186,7 +186,7 @@ public class RoomNameListEditorWindowCommon : DBRecordListWindow2
             }
             else if (roomNamesCount == 1)
             {
-                var roomName = (RoomNameRecordCommon)__Usual.ToObject(roomNames[1]);
+                var roomName = (RoomNameRecordCommon)__Usual.ToObject(roomNames[0]);
                 sBody = Language.GetLang("LANG_CONFIRM_DELETE") + " " + roomName.Val;
             }
             else
@@ -237,8 +237,8 @@ public class RoomNameListEditorWindowCommon : DBRecordListWindow2
             {
                 __Array RecordValues = staticOutputDialog.Values;
 
-                newName = VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.AsString(RecordValues[1]));
-                cDrawingName = VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.AsString(RecordValues[2]));
+                newName = VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.AsString(RecordValues[0]));
+                cDrawingName = VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.AsString(RecordValues[1]));
 
                 if (VulcanRTFuncs.Functions.Empty(newName))
                 {

@@ -50,6 +50,9 @@ public partial class RoomItemListWindow
         oListView.ContextMenu = new RoomMenu(new __Usual(oProject), 2);
         if (oProject != null)
             _AddToolBar();
+        // In the room module: the room name editor (RoomViewWindow.OpenRoomNameEditor).
+        if (oProject != null && oRoomViewWindow != null)
+            ((_ToolbarWithIcons)ToolBar).AppendItemParams(new __Symbol("OpenRoomNameEditor"), "", Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME"), new Resource_IDT_TEXT_RICH_MARKED(), 3, 2, 0, (_Menu)Menu);
         _EnableDragDrop(true);
         ((SWF.ListView)oListView.Surface).KeyDown += (s, e) => OnKeyDown(new __Usual(oListView), (int)e.KeyCode);
     }

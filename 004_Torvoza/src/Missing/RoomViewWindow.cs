@@ -116,6 +116,13 @@ public partial class RoomViewWindow : SplitWindowWithIfcPane
         this.StatusBar.SetText(cText, new __Symbol("ROOMINFO"));
     }
 
+    /// <summary>The room names and descriptions of all projects and their rooms (RoomNameEditorViewWindow), beside the module.</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void OpenRoomNameEditor(params __Usual[] a)
+    {
+        new RoomNameEditorViewWindow(this.Owner, new __Usual(oProject)).Show();
+    }
+
     [ClipperCallingConvention(new string[] { })]
     public virtual void TreeWindowGotFocus(params __Usual[] a)
     {

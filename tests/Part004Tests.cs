@@ -142,7 +142,8 @@ namespace Galtenix.Tests
         /// C4 (room names and descriptions): the room module's tool bar opens the room name editor: a name added in its
         /// name list (menu Add) and listed again (refresh, 1271) counts its room, which the room pane lists as the name is
         /// chosen; a description added to the name and renamed there (Edit) is renamed in the rooms having the name and
-        /// the old description, not in a room of another name; the name renamed there (Edit) is its room's name.
+        /// the old description, not in a room of another name; the name renamed there (Edit) is its room's name; the room pane's
+        /// menu gives the room another name added there, chosen in its dialog.
         /// </summary>
         [Fact]
         public void RoomNameEditorListsANamesRoomsAndRenamesThem()
@@ -199,14 +200,29 @@ namespace Galtenix.Tests
                 AnswerNextDialog("Renamed " + unique);
                 fnChoose(names, Torvoza.Galtenix.Language.Language.GetLang("LANG_EDIT"));
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM room WHERE id=? AND name=?", named.ID, "Renamed " + unique));
+                // The room pane's menu gives the chosen room another listed name (SelectRoomNameDialog).
+                AnswerNextDialog("Other " + unique);
+                fnChoose(names, Torvoza.Galtenix.Language.Language.GetLang("LANG_ADD"));
+                // The added name is the one selected: the room's name is chosen again.
+                names.ListView.SelectItem(Array.FindIndex(fnRows(names), r => r[0] == "Other " + unique) + 1, false);
+                names.ListView.SelectItem(Array.FindIndex(fnRows(names), r => r[0] == "Renamed " + unique) + 1);
+                rooms.ListView.SelectItem(1);
+                WhenDialogOpens(f =>
+                {
+                    var box = AllControls(f).OfType<SWF.ComboBox>().First();
+                    box.SelectedIndex = box.Items.Cast<object>().Select(o => o.ToString()).ToList().IndexOf("Other " + unique);
+                    AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
+                fnChoose(rooms, Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME"));
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM room WHERE id=? AND name=?", named.ID, "Other " + unique));
             }
             finally
             {
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                Exec(project, "DELETE FROM room_name_description WHERE name IN (?, ?)", cName, "Renamed " + unique);
-                Exec(project, "DELETE FROM room_name WHERE name IN (?, ?)", cName, "Renamed " + unique);
+                Exec(project, "DELETE FROM room_name_description WHERE name IN (?, ?, ?)", cName, "Renamed " + unique, "Other " + unique);
+                Exec(project, "DELETE FROM room_name WHERE name IN (?, ?, ?)", cName, "Renamed " + unique, "Other " + unique);
             }
         }
 

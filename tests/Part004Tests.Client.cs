@@ -529,7 +529,7 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// C13: the shell's File menu opens the rule list; a rule made in the rule edit window its Add opens (the two
-        /// fields picked in its field trees, operator, severity, OK) is listed with its requirement and article fields, and
+        /// fields double clicked in its field pickers, operator, severity, OK) is listed with its requirement and article fields, and
         /// later child windows keep working: running it from the list (Return on its row, its run dialog answered "underprogrammed") opens the run window over all rooms,
         /// which lists the room whose requirement the equipment does not meet; that row's menu opens the room's requirements.
         /// </summary>
@@ -547,6 +547,8 @@ namespace Galtenix.Tests
                 Exec(project, "INSERT INTO " + pair[0] + "_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1','1','Element',1)", pair[1]);
                 Exec(project, "INSERT INTO " + pair[0] + "_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Count','N',1)", pair[1]);
             }
+            // The article's field a type field (its picker lists the article type fields).
+            Exec(project, "UPDATE article_group_element SET element_type='T' WHERE flag_no=?", cArticleFlag);
             Room room = NewRoom(project, unique);
             Exec(project, "INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data) VALUES (?,?,'1','1','1',2)", room.ID, cRfpFlag);
             var window = ProjectWindowBehindTheLogin(appData, project);
@@ -559,8 +561,14 @@ namespace Galtenix.Tests
                 list.Add();
                 var edit = window.Form.MdiChildren.Select(FromSurface).OfType<global::IntegretyRuleEditWindow>().Single();
                 var trees = AllControls(edit.Form).OfType<SWF.TreeView>().ToList();
+                // A field double clicked in each picker (RFPFieldTreeWindowBoolAndNumAndRadio, ArticleFieldTreeWindowBoolAndNumAndRadio).
                 foreach (var pick in new[] { Tuple.Create(trees[0], cRfpFlag), Tuple.Create(trees[1], cArticleFlag) })
-                    pick.Item1.SelectedNode = pick.Item1.Nodes.Cast<SWF.TreeNode>().Single(n => ((FlagCache)n.Tag).FlagNo == pick.Item2).Nodes[0].Nodes[0].Nodes[0];
+                {
+                    var node = pick.Item1.Nodes.Cast<SWF.TreeNode>().Single(n => ((FlagCache)__Usual.ToObject(((Vulcan.VO.TreeViewItem)n.Tag).Value)).FlagNo == pick.Item2).Nodes[0].Nodes[0].Nodes[0];
+                    pick.Item1.SelectedNode = node;
+                    typeof(SWF.TreeView).GetMethod("OnNodeMouseDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(pick.Item1, new object[] { new SWF.TreeNodeMouseClickEventArgs(node, SWF.MouseButtons.Left, 2, 0, 0) });
+                }
                 foreach (string cChoice in new[] { ">=", "1" })
                     AllControls(edit.Form).OfType<SWF.ComboBox>().Single(c => c.Items.Contains(cChoice)).SelectedItem = cChoice;
                 AllControls(edit.Form).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();

@@ -56,8 +56,9 @@ public class IntegretyRuleEditWindow : DataWindow
 		// Two field trees on top (room requirement left, equipment right), the chosen pair and the rule below.
 		this.oDCGB_RFP = new GroupBox(new __Usual[] { this, -1, new Point(8, 300), new Dimension(364, 292), "" });
 		this.oDCGB_ARTICLE = new GroupBox(new __Usual[] { this, -1, new Point(388, 300), new Dimension(364, 292), "" });
-		this.oRFPTreeWindow = new TreeWindow(new __Usual[] { this, new __Usual(this.oProject.RFPWindowCache), new __Symbol("RFPFIELDCHOOSEN"), new Point(16, 308), new Dimension(348, 264) });
-		this.oAritcleTreeWindow = new TreeWindow(new __Usual[] { this, new __Usual(this.oProject.ArticleWindowCache), new __Symbol("ARTICLEFIELDCHOOSEN"), new Point(396, 308), new Dimension(348, 264) });
+		// The field pickers (a double click on a field sends RFPFIELDCHOOSEN / ARTICLEFIELDCHOOSEN here).
+		this.oRFPTreeWindow = new RFPFieldTreeWindowBoolAndNumAndRadio(this, this.oProject, new Point(16, 308), new Dimension(348, 264));
+		this.oAritcleTreeWindow = new ArticleFieldTreeWindowBoolAndNumAndRadio(this, this.oProject, new Point(396, 308), new Dimension(348, 264));
 		this.oDCL_rfp_field = new FixedText(new __Usual[] { this, -1, new Point(8, 270), new Dimension(120, 20), "" });
 		this.oDCF_rfp_field = new SingleLineEdit(new __Usual[] { this, -1, new Point(132, 270), new Dimension(240, 20) });
 		this.oDCF_rfp_field.HyperLabel = new HyperLabel((__Usual)new __Symbol("F_RFP_FIELD"), "", "", "");

@@ -15,7 +15,7 @@ using Functions = VulcanRTFuncs.Functions;
 /// The kinds call BuildTreeView once their own fields are set.
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-public class FieldTreeWindow : SplitWindow
+public class FieldTreeWindow : TreeWindow
 {
     protected Project oProject;
     protected WindowCache oWindowCache;
@@ -26,14 +26,10 @@ public class FieldTreeWindow : SplitWindow
     protected FieldTreePane oTreePane;
     protected TreeView oTreeView;
 
-    public FieldTreeWindow(Window oOwner, Project oProject, Point oPoint, Dimension oDimension, WindowCache oWindowCache) : base(new __Usual[] { oOwner })
+    public FieldTreeWindow(Window oOwner, Project oProject, Point oPoint, Dimension oDimension, WindowCache oWindowCache) : base(new __Usual[] { oOwner, oPoint, oDimension })
     {
         this.oProject = oProject;
         this.oWindowCache = oWindowCache;
-        if (oPoint != null)
-            this.Form.Location = new System.Drawing.Point((int)oPoint.X, (int)oPoint.Y);
-        if (oDimension != null)
-            this.Form.Size = new System.Drawing.Size((int)oDimension.Width, (int)oDimension.Height);
         SetCustomLayout();
         this.Layout = oCustomLayout ?? new Dimension(1, 1);
         oTreePane = new FieldTreePane(this);
@@ -122,6 +118,13 @@ public class FieldTreeWindow : SplitWindow
             TreeViewItem oItem = __Usual.ToObject(oTreeView.GetSelectedItem()) as TreeViewItem;
             return oItem == null ? null : __Usual.ToObject(oItem.Value) as FieldCache;
         }
+    }
+
+    /// <summary>The field of the selected item (SelectedField); NIL when none.</summary>
+    public override __Usual GetSelectedValue()
+    {
+        FieldCache oField = SelectedField;
+        return oField == null ? __Usual._NIL : new __Usual(oField);
     }
 
     /// <summary>The fields whose items are checked, in tree order.</summary>

@@ -447,7 +447,9 @@ namespace Galtenix.Tests
         [Fact]
         public void ArticleWindowShowsAndSavesAnArticle()
         {
-            Project project = OpenProject("1");
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            appData.SetPreferenceValueAsLogic("enable-ns3420-article-page", true);
             Assert.NotNull(project);
             var manager = new global::Torvoza.Galtenix.Classes.ArticleManager(project);
             project.ArticleManager = manager;
@@ -475,9 +477,19 @@ namespace Galtenix.Tests
                 var q = new SQLQuery(project.Connection, "SELECT name FROM article WHERE article_id=?", new __Array(new __Usual[] { article.ID }));
                 Assert.Equal("Renamed " + unique, q.FieldGetStringByName("name"));
                 q.Close();
+                // Its NS 3420 page (ArticleNS3420TabPage, the preference on): a code and text saved with the article, whose
+                // name becomes the text's first line as the user agrees.
+                var page = AllControls(window.Form).OfType<SWF.TabPage>().Single(t => t.Text == "NS 3420");
+                Beside(page, Torvoza.Galtenix.Language.Language.GetLang("LANG_CODE")).Text = "AB" + unique;
+                Beside(page, Torvoza.Galtenix.Language.Language.GetLang("LANG_NS_TEXT")).Text = "Wall " + unique + "\r\nof bricks";
+                VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+                Assert.True(window.Save());
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article WHERE article_id=? AND ns3420_code=? AND name=?", article.ID, "AB" + unique, "Wall " + unique));
             }
             finally
             {
+                appData.SetPreferenceValueAsLogic("enable-ns3420-article-page", false);
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 shell.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
             }

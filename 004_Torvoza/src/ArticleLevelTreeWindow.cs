@@ -405,7 +405,7 @@ public class ArticleNoteWindow : Torvoza.Galtenix.GUI.YellowLabelWindow
     }
 
 }
-public class ArticleNS3420TabPage : Torvoza.Galtenix.GUI.NS3420TabPage
+public partial class ArticleNS3420TabPage : Torvoza.Galtenix.GUI.NS3420TabPage
 {
     protected Torvoza.Galtenix.GUI.ArticleCoreWindow oArticleWin;
 

@@ -61,6 +61,8 @@ public class ArticleWindow : Torvoza.Galtenix.ProjectLibrary.DynamicTabWindow
 		// The pictures tab is appended before the base class adds the dynamic tabs, so it comes
 		// first.
 		oTabDialog.AppendTab(new PictureAndDocumentsTabPage(oTabDialog, oProject), Language.GetLang("LANG_PICTURES_AND_DOCUMENTS"));
+		if (oProject.IsShowNS3420ForArticle)
+			oTabDialog.AppendTab(new ArticleNS3420TabPage(oTabDialog, oCoreWindow), "NS 3420");
 		
 		base.DrawDynamicTabDialog();
 		

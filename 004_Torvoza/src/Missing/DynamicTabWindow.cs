@@ -220,6 +220,13 @@ namespace Torvoza.Galtenix.ProjectLibrary
                     oData.Value = uValue;
                 }
             }
+            // The fixed pages (the article's NS 3420 page …) write their item back too.
+            for (int i = 1; i <= oTabControl.TabCount; i++)
+            {
+                TabDialogPage oFixedPage = __Usual.ToObject(oTabControl.GetTabPage(oTabControl.GetTabPageSymName(i))) as TabDialogPage;
+                if (oFixedPage != null && !(oFixedPage is DynamicFlagWindow))
+                    oFixedPage.Save();
+            }
             return oFieldDataManager.Save();
         }
 

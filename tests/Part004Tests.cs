@@ -1570,6 +1570,8 @@ namespace Galtenix.Tests
                 exec("INSERT INTO " + pair[0] + "_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1','1','Element',1)", pair[1]);
                 exec("INSERT INTO " + pair[0] + "_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Count','N',1)", pair[1]);
             }
+            // The article's field a type field (its picker lists the article type fields).
+            exec("UPDATE article_group_element SET element_type='T' WHERE flag_no=?", cArticleFlag);
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
             try
             {
@@ -1584,7 +1586,7 @@ namespace Galtenix.Tests
                 Assert.Equal(2, trees.Count);
                 // The room requirement tree first, the equipment tree second; the window reads the chosen nodes.
                 foreach (var pick in new[] { Tuple.Create(trees[0], cRfpFlag), Tuple.Create(trees[1], cArticleFlag) })
-                    pick.Item1.SelectedNode = System.Linq.Enumerable.Single(System.Linq.Enumerable.Cast<System.Windows.Forms.TreeNode>(pick.Item1.Nodes), n => ((FlagCache)n.Tag).FlagNo == pick.Item2).Nodes[0].Nodes[0].Nodes[0];
+                    pick.Item1.SelectedNode = System.Linq.Enumerable.Single(System.Linq.Enumerable.Cast<System.Windows.Forms.TreeNode>(pick.Item1.Nodes), n => ((FlagCache)__Usual.ToObject(((Vulcan.VO.TreeViewItem)n.Tag).Value)).FlagNo == pick.Item2).Nodes[0].Nodes[0].Nodes[0];
                 win.RFPFieldChoosen();
                 win.ArticleFieldChoosen();
                 win.F_operator = "<=";

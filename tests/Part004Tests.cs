@@ -139,15 +139,17 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C4 (room names and descriptions): a description of a room name renamed in the name editor
-        /// (RoomNameRecordDesc.Save) is renamed in the name's descriptions and in the rooms having the name and the
-        /// old description, not in rooms of another name; the record then finds its rooms by the new text.
+        /// C4 (room names and descriptions): the room module's tool bar opens the room name editor: a name added in its
+        /// name list (menu Add) and listed again (refresh, 1271) counts its room, which the room pane lists as the name is
+        /// chosen; a description added to the name and renamed there (Edit) is renamed in the rooms having the name and
+        /// the old description, not in a room of another name; the name renamed there (Edit) is its room's name; the room pane's
+        /// menu gives the room another name added there, chosen in its dialog.
         /// </summary>
         [Fact]
-        public void RenamedRoomDescriptionIsRenamedInTheRoomsOfTheName()
+        public void RoomNameEditorListsANamesRoomsAndRenamesThem()
         {
-            Project project = OpenProject("1");
-            Assert.NotNull(project);
+            AppData appData;
+            Project project = OpenProject("1", out appData);
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
             string cName = "Name " + unique, cOld = "Desc " + unique, cNew = "Desc2 " + unique;
             var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
@@ -157,19 +159,71 @@ namespace Galtenix.Tests
             other.Name = "Other " + unique;
             named.Description = other.Description = cOld;
             Assert.True(named.Save() && other.Save());
-            Exec(project, "INSERT INTO room_name_description(name, description) VALUES (?,?)", cName, cOld);
-
-            var record = new global::RoomNameRecordDesc(project, cOld, "", 1) { Name = cName, IsNew = false };
-            record.Val = cNew;
-            Assert.True(record.Save());
-
-            Assert.Equal(cNew, Description(project, named.ID));
-            Assert.Equal(cOld, Description(project, other.ID));
-            var q = new SQLQuery(project.Connection, "SELECT count(*) AS n FROM room_name_description WHERE name=? AND description=?", new __Array(new __Usual[] { cName, cNew }));
-            Assert.Equal(1, q.FieldGetIntByName("n"));
-            q.Close();
-            Assert.Equal(1, (int)record.Occurrences.Length);
-            Exec(project, "DELETE FROM room_name_description WHERE name=?", cName);
+            var window = ProjectWindowBehindTheLogin(appData, project);
+            // The list's context menu as it opens, its item cCaption chosen.
+            Action<Torvoza.Galtenix.Classes.ListWindowCommon, string> fnChoose = (list, cCaption) =>
+            {
+                var menu = (global::_Menu)list.ListView.ContextMenu;
+                list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == cCaption).PerformClick();
+            };
+            Func<Torvoza.Galtenix.Classes.ListWindowCommon, string[][]> fnRows = list => ((SWF.ListView)list.ListView.Surface).Items.Cast<SWF.ListViewItem>()
+                .Select(i => i.SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Select(t => t.Text).ToArray()).ToArray();
+            try
+            {
+                window.OnOpen();
+                window.Show();
+                window.OpenRoomViewWindow();
+                var module = Assert.IsType<global::RoomViewWindow>(window.GetModule("ROOMVIEW"));
+                var before = window.Form.MdiChildren;
+                module.RoomListWindow.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.Cast<SWF.ToolStripItem>())
+                    .Single(i => i.ToolTipText == Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME")).PerformClick();
+                var editor = Assert.IsType<global::RoomNameEditorViewWindow>(FromSurface(window.Form.MdiChildren.Except(before).Single()));
+                var names = (global::RoomNameListEditorWindowName)__Usual.ToObject(editor.GetPaneClient(1));
+                var descs = (global::RoomNameListEditorWindowDesc)__Usual.ToObject(editor.GetPaneClient(2));
+                var rooms = (global::RoomNameOccurrenceListWindow)__Usual.ToObject(editor.GetPaneClient(3));
+                AnswerNextDialog(cName);
+                fnChoose(names, Torvoza.Galtenix.Language.Language.GetLang("LANG_ADD"));
+                fnChoose(names, ((global::_Menu)names.ListView.ContextMenu).HyperLabel(1271).Caption);
+                int nRow = Array.FindIndex(fnRows(names), r => r[0] == cName);
+                Assert.Equal("1", fnRows(names)[nRow][2]);
+                names.ListView.SelectItem(nRow + 1);
+                Assert.Equal(new[] { project.Name, named.RoomFunctionNumber, cName, cOld }, fnRows(rooms).Single());
+                AnswerNextDialog(cOld);
+                fnChoose(descs, Torvoza.Galtenix.Language.Language.GetLang("LANG_ADD"));
+                descs.ListView.SelectItem(1);
+                AnswerNextDialog(cNew);
+                fnChoose(descs, Torvoza.Galtenix.Language.Language.GetLang("LANG_EDIT"));
+                Assert.Equal(cNew, Description(project, named.ID));
+                Assert.Equal(cOld, Description(project, other.ID));
+                names.ListView.SelectItem(nRow + 1);
+                AnswerNextDialog("Renamed " + unique);
+                fnChoose(names, Torvoza.Galtenix.Language.Language.GetLang("LANG_EDIT"));
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM room WHERE id=? AND name=?", named.ID, "Renamed " + unique));
+                // The room pane's menu gives the chosen room another listed name (SelectRoomNameDialog).
+                AnswerNextDialog("Other " + unique);
+                fnChoose(names, Torvoza.Galtenix.Language.Language.GetLang("LANG_ADD"));
+                // The added name is the one selected: the room's name is chosen again.
+                names.ListView.SelectItem(Array.FindIndex(fnRows(names), r => r[0] == "Other " + unique) + 1, false);
+                names.ListView.SelectItem(Array.FindIndex(fnRows(names), r => r[0] == "Renamed " + unique) + 1);
+                rooms.ListView.SelectItem(1);
+                WhenDialogOpens(f =>
+                {
+                    var box = AllControls(f).OfType<SWF.ComboBox>().First();
+                    box.SelectedIndex = box.Items.Cast<object>().Select(o => o.ToString()).ToList().IndexOf("Other " + unique);
+                    AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
+                fnChoose(rooms, Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME"));
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM room WHERE id=? AND name=?", named.ID, "Other " + unique));
+            }
+            finally
+            {
+                window.Close();
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                Exec(project, "DELETE FROM room_name_description WHERE name IN (?, ?, ?)", cName, "Renamed " + unique, "Other " + unique);
+                Exec(project, "DELETE FROM room_name WHERE name IN (?, ?, ?)", cName, "Renamed " + unique, "Other " + unique);
+            }
         }
 
         /// <summary>
@@ -393,7 +447,9 @@ namespace Galtenix.Tests
         [Fact]
         public void ArticleWindowShowsAndSavesAnArticle()
         {
-            Project project = OpenProject("1");
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            appData.SetPreferenceValueAsLogic("enable-ns3420-article-page", true);
             Assert.NotNull(project);
             var manager = new global::Torvoza.Galtenix.Classes.ArticleManager(project);
             project.ArticleManager = manager;
@@ -421,9 +477,19 @@ namespace Galtenix.Tests
                 var q = new SQLQuery(project.Connection, "SELECT name FROM article WHERE article_id=?", new __Array(new __Usual[] { article.ID }));
                 Assert.Equal("Renamed " + unique, q.FieldGetStringByName("name"));
                 q.Close();
+                // Its NS 3420 page (ArticleNS3420TabPage, the preference on): a code and text saved with the article, whose
+                // name becomes the text's first line as the user agrees.
+                var page = AllControls(window.Form).OfType<SWF.TabPage>().Single(t => t.Text == "NS 3420");
+                Beside(page, Torvoza.Galtenix.Language.Language.GetLang("LANG_CODE")).Text = "AB" + unique;
+                Beside(page, Torvoza.Galtenix.Language.Language.GetLang("LANG_NS_TEXT")).Text = "Wall " + unique + "\r\nof bricks";
+                VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+                Assert.True(window.Save());
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article WHERE article_id=? AND ns3420_code=? AND name=?", article.ID, "AB" + unique, "Wall " + unique));
             }
             finally
             {
+                appData.SetPreferenceValueAsLogic("enable-ns3420-article-page", false);
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 shell.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
             }
@@ -1501,6 +1567,8 @@ namespace Galtenix.Tests
                 exec("INSERT INTO " + pair[0] + "_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1','1','Element',1)", pair[1]);
                 exec("INSERT INTO " + pair[0] + "_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Count','N',1)", pair[1]);
             }
+            // The article's field a type field (its picker lists the article type fields).
+            exec("UPDATE article_group_element SET element_type='T' WHERE flag_no=?", cArticleFlag);
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
             try
             {
@@ -1515,7 +1583,7 @@ namespace Galtenix.Tests
                 Assert.Equal(2, trees.Count);
                 // The room requirement tree first, the equipment tree second; the window reads the chosen nodes.
                 foreach (var pick in new[] { Tuple.Create(trees[0], cRfpFlag), Tuple.Create(trees[1], cArticleFlag) })
-                    pick.Item1.SelectedNode = System.Linq.Enumerable.Single(System.Linq.Enumerable.Cast<System.Windows.Forms.TreeNode>(pick.Item1.Nodes), n => ((FlagCache)n.Tag).FlagNo == pick.Item2).Nodes[0].Nodes[0].Nodes[0];
+                    pick.Item1.SelectedNode = System.Linq.Enumerable.Single(System.Linq.Enumerable.Cast<System.Windows.Forms.TreeNode>(pick.Item1.Nodes), n => ((FlagCache)__Usual.ToObject(((Vulcan.VO.TreeViewItem)n.Tag).Value)).FlagNo == pick.Item2).Nodes[0].Nodes[0].Nodes[0];
                 win.RFPFieldChoosen();
                 win.ArticleFieldChoosen();
                 win.F_operator = "<=";

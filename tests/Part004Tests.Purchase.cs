@@ -251,6 +251,34 @@ namespace Galtenix.Tests
                 // C14: the tender's sent page lists the supplier of the offer by its name, its empty e-mail and sent date with no text.
                 Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nTender)));
                 Assert.Equal(new[] { "Supplier " + unique, "", "" }, ((SWF.ListView)view.TabWindow.AnnouncementWindow.SentToWin.ListView.Surface).Items[0].SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Select(c => c.Text).Take(3));
+                // Issue 58 (6): the sent list's menu adds the supplier ticked in its dialog (1296), sets its sent date (1405) and deletes it (1138).
+                var sent = view.TabWindow.AnnouncementWindow.SentToWin;
+                WhenDialogOpens(form =>
+                {
+                    foreach (var row in form.OwnedForms.Concat(new[] { form }).SelectMany(AllControls).OfType<SWF.ListView>().SelectMany(l => l.Items.Cast<SWF.ListViewItem>()))
+                        row.Checked = row.SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Any(c => c.Text == "Supplier " + unique);
+                    AllControls(form).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
+                ChooseFromListMenu(sent, 1296);
+                sent.ListView.SelectItem(1);
+                AnswerNextDialog("2024-05-02");
+                ChooseFromListMenu(sent, 1405);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tender_sendt_to WHERE tender_id=? AND supplier_id=? AND sendt=?", nTender, nSupplier, "2024-05-02"));
+                ChooseFromListMenu(sent, 1138);
+                Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM tender_sendt_to WHERE tender_id=?", nTender));
+                // Issue 58 (5): an announcement added on the page (1296) and edited (1202) is saved.
+                var announcements = view.TabWindow.AnnouncementWindow.AnnouncementWin;
+                void Announce(int nAID, string cReference) => AnswerModal(() => ChooseFromListMenu(announcements, nAID), f =>
+                {
+                    AllControls(f).OfType<SWF.ComboBox>().Single().Text = "Announcer " + unique;
+                    AllControls(f).OfType<SWF.TextBox>().Last().Text = cReference;
+                    AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
+                Announce(1296, "Ref " + unique);
+                announcements.ListView.SelectItem(1);
+                Announce(1202, "Edited " + unique);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tender_announcement WHERE tender_id=? AND announcer=? AND reference=?", nTender, "Announcer " + unique, "Edited " + unique));
+                Assert.Equal("Edited " + unique, ((SWF.ListView)announcements.ListView.Surface).Items[0].SubItems[2].Text);
                 // Each log (1142) lists its item's rows; the tender and the agreement were locked by the agreement and the order.
                 foreach (var logged in new[] { ("Tender" + nTender, "LANG_TENDER", "locked"), ("Offer" + nTender + "Supplier" + nSupplier, "LANG_OFFER", " "), (agreement.StrId, "LANG_AGREEMENT", "locked"), (order.StrId, "LANG_ORDER", " ") })
                 {
@@ -337,6 +365,21 @@ namespace Galtenix.Tests
                 menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text.StartsWith(cStatusItem)).PerformClick();
                 Assert.Equal(1, Insert(project, "SELECT quantity AS id FROM consignation_equipment WHERE status=?", "Delivered " + unique));
                 Assert.Equal("Delivered " + unique, ((ConsignationOrderEquipmentAccumulated)__Usual.ToObject(articles.Items[0])).CommonStatus);
+                // Issue 59 (6): the order chosen again, its detail page shows the quantity delivered, its supplier page the
+                // supplier and the offer's contact; the module's search (1292) finds the order's equipment by its supplier.
+                int nRow = 1 + orders.Items.Cast<__Usual>().ToList().FindIndex(u => ((Order)__Usual.ToObject(u)).ID == order.ID);
+                orders.ListView.SelectItem(nRow, false);
+                orders.ListView.SelectItem(nRow);
+                Assert.Equal("1", Beside(((Vulcan.VO.Window)TabPage(consignation.TabWindow, "DETAIL")).Form, "Delivered " + unique + ":").Text);
+                var supplierPage = ((Vulcan.VO.Window)TabPage(consignation.TabWindow, "SUPPLIER")).Form;
+                Assert.Equal(("Supplier " + unique, "Ann"), (Beside(supplierPage, Torvoza.Galtenix.Language.Language.GetLang("LANG_SUPPLIER") + ":").Text, Beside(supplierPage, Torvoza.Galtenix.Language.Language.GetLang("LANG_FIRSTNAME") + ":").Text));
+                var moduleMenu = (global::_Menu)__Usual.ToObject(consignation.Menu);
+                moduleMenu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == moduleMenu.HyperLabel(1292).Caption).PerformClick();
+                var search = Shown<global::ConsignationEquipmentSearchWindow>();
+                var options = search.Form.OwnedForms.Single();
+                Beside(options, Torvoza.Galtenix.Language.Language.GetLang("LANG_SUPPLIER")).Text = "Supplier " + unique;
+                AllControls(options).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SEARCH")).PerformClick();
+                Assert.Equal(new[] { "Supplier " + unique }, ((SWF.ListView)search.ListView.Surface).Items.Cast<SWF.ListViewItem>().Select(r => r.SubItems[21].Text).Distinct());
                 // Issue 46 (2): the second article's two individuals delivered, the order's room row opens the room's
                 // equipment list (1076), where the occurrence is received (10) and read-only.
                 articles.ListView.SelectItem(1, false);
@@ -368,6 +411,7 @@ namespace Galtenix.Tests
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 Exec(project, "WITH a AS (DELETE FROM tender_addition_order WHERE tender_id=?) DELETE FROM addition_order_occurrence WHERE tender_id=?", nTender, nTender);
+                Exec(project, "DELETE FROM tender_announcement WHERE tender_id=?", nTender);
                 Exec(project, "DELETE FROM consignation_equipment WHERE status=?", "Delivered " + unique);
                 Exec(project, "DELETE FROM consignation_equipment_status_option WHERE id=?", nStatus);
                 Exec(project, "DELETE FROM article_individual WHERE occurrence_id IN (SELECT quantity_id FROM article_room_quantity WHERE room_id=?)", room.ID);

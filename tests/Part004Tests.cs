@@ -1589,7 +1589,7 @@ namespace Galtenix.Tests
             var supplier = new Supplier(new __Usual[] { new __Usual(project) });
             supplier.Name = "Supplier " + unique;
             Assert.True(supplier.Save());
-            var group = new SQLQuery(project.Connection, "INSERT INTO article_tender_structure (name, depth, parent, no) VALUES (?, 1, 0, 1) RETURNING level_id", new __Array(new __Usual[] { "Group " + unique }));
+            var group = new SQLQuery(project.Connection, "INSERT INTO article_tender_structure (name, depth, parent, no, type) VALUES (?, 1, 0, 1, 'T') RETURNING level_id", new __Array(new __Usual[] { "Group " + unique }));
             int nGroup = group.FieldGetIntByName("level_id");
             group.Close();
             new SQLQuery(project.Connection, "INSERT INTO supplier_tendergroup_map (supplier_id, tender_group_id, supplier_contact) VALUES (?, ?, 0)", new __Array(new __Usual[] { supplier.ID, nGroup })).Close();
@@ -1629,6 +1629,17 @@ namespace Galtenix.Tests
                 view.Search("Added " + unique);
                 Assert.Equal("Added " + unique, ((Supplier)__Usual.ToObject(Assert.Single(list.Items.Cast<__Usual>()))).Name);
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM supplier WHERE name=?", "Added " + unique));
+                // Issue 59 (7): its tender group page's add (1296) relates the group chosen in the tender group chooser.
+                WhenDialogOpens(form =>
+                {
+                    var tree = AllControls(form).OfType<SWF.TreeView>().Single();
+                    System.Collections.Generic.IEnumerable<SWF.TreeNode> Nodes(SWF.TreeNodeCollection c) => c.Cast<SWF.TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
+                    tree.SelectedNode = Nodes(tree.Nodes).Single(n => n.Text.EndsWith("Group " + unique));
+                    AllControls(form).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
+                ChooseFromListMenu(groups, 1296);
+                Assert.Equal("Group " + unique, ((Vulcan.VO.ListViewItem)__Usual.ToObject(groups.ListView.GetItemAttributes(1))).GetText(new __Symbol("TENDERGROUP_NAME")));
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM supplier_tendergroup_map m JOIN supplier s USING (supplier_id) WHERE s.name=? AND m.tender_group_id=?", "Added " + unique, nGroup));
                 Assert.True((bool)view.QueryClose());
                 Assert.False(window.SupplierViewIsActive);
             }

@@ -8,10 +8,12 @@ namespace Torvoza.Galtenix.Classes {
   public class AdditionOrder : Order {
 		public AdditionOrder(Vulcan.__Usual nId, Vulcan.__Usual cNo, Vulcan.__Usual cName, Vulcan.__Usual nAgreementId, Vulcan.__Usual nTenderId, Project oProject)
 			: base(nId, cNo, cName, nAgreementId, nTenderId, oProject) {
+			this.cOccurrenceRelation = "addition_order_occurrence";
 		}
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "cNo", "cName", "nAgreementId", "nTenderId", "oProject" })]
 		public AdditionOrder(params Vulcan.__Usual[] a) : base(a) {
+			this.cOccurrenceRelation = "addition_order_occurrence";
 		}
 
 		/// <summary>

@@ -21,6 +21,7 @@ namespace Torvoza.Galtenix.Classes
 			this.cNo = cNo.IsNil ? "" : global::Library.Functions.FromDBToString(cNo);
 			this.nParentID = global::Library.Functions.FromDBToInt(nAgreementId);
 			this.nTenderID = global::Library.Functions.FromDBToInt(nTenderId);
+			this.cOccurrenceRelation = "order_occurrence";
 		}
 
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { "nId", "cNo", "cName", "nAgreementId", "nTenderId", "oProject" })]

@@ -10,7 +10,7 @@ using Torvoza.Galtenix.Language;
 /// <summary>
 /// Shows one order in the consignment detail, including its per-equipment statuses.
 /// </summary>
-public class ConsignationDetailWindow : DBItemDetailWindow
+public partial class ConsignationDetailWindow : DBItemDetailWindow
 {
     protected GUIElementDBItemContainer oEquipmentStatusContainer;
 
@@ -251,7 +251,7 @@ public partial class ConsignationOrderListWindow : LevelItemListWindow
     }
 }
 
-public class ConsignationSupplierWindow : AbstractSupplierWindow
+public partial class ConsignationSupplierWindow : AbstractSupplierWindow
 {
 
     public override bool Load(DBRecord oItem, bool lForce)

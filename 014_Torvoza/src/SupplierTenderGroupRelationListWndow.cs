@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using VulcanRTFuncs;
 
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
-public class SupplierTenderGroupRelationListWndow : DBRecordListWindow
+public partial class SupplierTenderGroupRelationListWndow : DBRecordListWindow
 {
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { "oOwner", "oProject" })]
 	public SupplierTenderGroupRelationListWndow(params Vulcan.__Usual[] a) : base(a)

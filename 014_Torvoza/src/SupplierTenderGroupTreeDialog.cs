@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using VulcanRTFuncs;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-public class SupplierTenderGroupTreeDialog : TenderGroupTreeDialog
+public partial class SupplierTenderGroupTreeDialog : TenderGroupTreeDialog
 {
 	private const int TVS_MULTISELECT = 256;
 	private const int TENDER_GROUP_OTHER_TYPE = 2;

@@ -245,6 +245,9 @@ namespace Torvoza.Galtenix.Classes
             new object[] { 1296, 2, 0, "AddMenuCommand", "LANG_ADD" },
             new object[] { 1202, 2, 0, "PropertiesMenuCommand", "LANG_PROPERTIES" },
             new object[] { 1137, 2, 0, "AddMenuCommand", "LANG_ADD" },
+            // the tender's sent list (TenderSendtListWindow: 1296 add, 1138 delete, 1202 properties and its sent date, which
+            // no id of the code names: the free slot 1405)
+            new object[] { 1405, 2, 4, "EditSendt", "LANG_SENDT" },
         };
 
         /// <summary>

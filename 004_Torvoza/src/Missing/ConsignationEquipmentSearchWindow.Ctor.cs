@@ -16,6 +16,7 @@ public partial class ConsignationEquipmentSearchWindow
         : base(oOwner, oProject, oListType)
     {
         this.oOptionWindow = new ConsignationEquipmentSearchOptionWindow(this, this.oProject);
+        this.oOptionWindow.Show();
     }
 }
 
@@ -62,6 +63,9 @@ public partial class ConsignationEquipmentSearchOptionWindow
         oDrawer.Add(Language.GetLang("LANG_CONSIGNATION_STATUS_NOT_SET"), oNotIn);
         oContainer.bind(oNotIn, new __Symbol("VALUE"), new __Symbol("NotInConsignation"));
         BoundingBox oBox = oDrawer.Draw(this, new Point(new __Usual[] { 10, (int)CanvasArea.Height - 10 }));
+        // The deadline range is a criterion only once a date is picked.
+        ((DateTimePicker)oFrom.Control).SelectedDate = System.DateTime.MinValue;
+        ((DateTimePicker)oTo.Control).SelectedDate = System.DateTime.MinValue;
         PushButton oSearch = new PushButton(new __Usual[] { this, 300, new Point(new __Usual[] { 10, 10 }), new Dimension(new __Usual[] { 100, 22 }), Language.GetLang("LANG_SEARCH") });
         oSearch.HyperLabel = new HyperLabel(new __Usual[] { new __Symbol("SEARCH"), Language.GetLang("LANG_SEARCH") });
         oSearch.Show();

@@ -10,7 +10,8 @@ using Language = Torvoza.Galtenix.Language.Language;
 /// The consignment module window (ProjectWindow.OpenConsignationWindow, module CONSIGNATION): the
 /// locked orders and addition orders (ConsignationOrderLevelItemFactory) in a
 /// ConsignationOrderListWindow in the left pane, the selected one in a ConsignationTabWindow in the
-/// right pane. (oOwner, oProject)
+/// right pane; its menu's search (1292, SearchAdvanced) opens the equipment search of all locked orders
+/// (ConsignationEquipmentSearchWindow). (oOwner, oProject)
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class ConsignationViewWindow : FixedSplitWindow
@@ -31,7 +32,19 @@ public class ConsignationViewWindow : FixedSplitWindow
         oTabWindow = new ConsignationTabWindow(this, new __Usual(oProject));
         this.SetPaneClient(oOrderWindow, 1);
         this.SetPaneClient(oTabWindow, 2);
+        _Menu oMenu = new _Menu(new __Usual(oProject), 7);
+        oMenu.AppendItem(1292);
+        this.Menu = oMenu;
         LoadOrders();
+    }
+
+    /// <summary>Opens the consignment's equipment search (its criteria beside the list, ConsignationEquipmentSearchOptionWindow).</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public virtual void SearchAdvanced(params __Usual[] a)
+    {
+        ConsignationEquipmentSearchWindow oSearch = new ConsignationEquipmentSearchWindow(new __Usual(this), new __Usual(oProject), null);
+        oSearch.Caption = Language.GetLang("LANG_SEARCH") + " - " + Language.GetLang("LANG_CONSIGNATION");
+        oSearch.Show();
     }
 
     public virtual ConsignationOrderListWindow OrderWindow
@@ -101,13 +114,17 @@ public partial class ConsignationOrderListWindow
 }
 
 /// <summary>
-/// The lost constructor of ConsignationTabWindow and its page: an order's (or addition order's)
-/// consignment, OCCURRENCES — its articles over their equipment per room and individual
-/// (ConsignationOccurrenceSplitWindow, whose Load gives the equipment window the order).
-/// (oOwner, oProject)
+/// The lost constructor of ConsignationTabWindow and its pages of an order (or addition order): OCCURRENCES, its
+/// consignment — the bar that edits all its equipment (ConsignationOccurrenceTopWindow) above its articles over
+/// their equipment per room and individual (ConsignationOccurrenceSplitWindow, whose Load gives the equipment window
+/// the order); DETAIL, the order in consignment with its equipment's statuses (ConsignationDetailWindow); SUPPLIER,
+/// the order's supplier and the offer's contact (ConsignationSupplierWindow). (oOwner, oProject)
 /// </summary>
 public partial class ConsignationTabWindow
 {
+    protected ConsignationDetailWindow oDetailWindow;
+    protected ConsignationSupplierWindow oOrderSupplierWindow;
+
     [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
     public ConsignationTabWindow(params __Usual[] a) : base(a)
     {
@@ -117,12 +134,24 @@ public partial class ConsignationTabWindow
     {
         if (!(oItem is Order))
             return true;
+        bool lForce = !lForceReload.IsNil && (bool)lForceReload;
         if (oOccurrenceSplitWindow == null)
         {
-            oOccurrenceSplitWindow = new ConsignationOccurrenceSplitWindow(this, oProject, null);
-            oTabControl.InsertTab(1, new __Symbol("OCCURRENCES"), Language.GetLang("LANG_CONSIGNATION"), new __Usual(oOccurrenceSplitWindow), 0);
+            FixedSplitWindow oPage = new FixedSplitWindow(this);
+            oPage.Layout = new Dimension(new __Usual[] { 1, 2 });
+            oOccurrenceSplitWindow = new ConsignationOccurrenceSplitWindow(oPage, oProject, null);
+            ConsignationArticleWindow oArticleWin = (ConsignationArticleWindow)__Usual.ToObject(oOccurrenceSplitWindow.GetPaneClient(1));
+            oPage.SetPaneClient(new ConsignationOccurrenceTopWindow(oPage, oProject, oArticleWin), 1);
+            oPage.SetPaneClient(oOccurrenceSplitWindow, 2);
+            oTabControl.InsertTab(1, new __Symbol("OCCURRENCES"), Language.GetLang("LANG_CONSIGNATION"), new __Usual(oPage), 0);
+            oDetailWindow = new ConsignationDetailWindow(this, new __Usual(oProject));
+            oTabControl.InsertTab(2, new __Symbol("DETAIL"), Language.GetLang("LANG_DETAILS"), new __Usual(oDetailWindow), 0);
+            oOrderSupplierWindow = new ConsignationSupplierWindow(this, new __Usual(oProject));
+            oTabControl.InsertTab(3, new __Symbol("SUPPLIER"), Language.GetLang("LANG_SUPPLIER"), new __Usual(oOrderSupplierWindow), 0);
             oTabControl.SelectTab(new __Symbol("OCCURRENCES"));
         }
-        return oOccurrenceSplitWindow.Load((LevelItem)oItem, !lForceReload.IsNil && (bool)lForceReload);
+        bool lSuccess = oOccurrenceSplitWindow.Load((LevelItem)oItem, lForce);
+        lSuccess = oDetailWindow.Load((DBRecord)oItem, lForce) && lSuccess;
+        return oOrderSupplierWindow.Load((DBRecord)oItem, lForce) && lSuccess;
     }
 }

@@ -116,7 +116,7 @@ public class GUIElementDBItemContainer
             Functions.IVarPut(oControl, oBinding.cControlProperty, uValue);
     }
 
-    /// <summary>Writes the values of the writable bindings into oTarget.</summary>
+    /// <summary>Writes the values of the writable bindings into oTarget (its ASSIGNs and exported variables).</summary>
     public virtual void SaveToItem(object oTarget)
     {
         if (oTarget == null)
@@ -124,7 +124,8 @@ public class GUIElementDBItemContainer
         _SaveMethodBindings(oTarget);
         foreach (Binding oBinding in aBindings)
         {
-            if (oBinding.lReadOnly || !Functions.IsAssign(oTarget, oBinding.cItemProperty))
+            // an ASSIGN or an exported variable (a public field: the search filters' criteria)
+            if (oBinding.lReadOnly || !(Functions.IsAssign(oTarget, oBinding.cItemProperty) || oTarget.GetType().GetField(oBinding.cItemProperty, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.IgnoreCase) != null))
                 continue;
             Control oControl = oBinding.oElement.Control;
             __Usual uValue = oControl == null ? oBinding.oElement.DefaultVal : Functions.IVarGet(oControl, oBinding.cControlProperty);

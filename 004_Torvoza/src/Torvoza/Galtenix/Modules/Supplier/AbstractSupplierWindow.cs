@@ -8,7 +8,7 @@ using Vulcan.Internal;
 
 namespace Torvoza.Galtenix.Modules.Supplier {
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-    public class AbstractSupplierWindow : DBItemDetailWindow {
+    public partial class AbstractSupplierWindow : DBItemDetailWindow {
         protected GUIElementDBItemContainer oContactContainer;
 
         [ClipperCallingConvention(new string[] { })]

@@ -237,8 +237,11 @@ namespace Galtenix.Tests
                 int nQuantityColumn = eqView.Columns.Cast<SWF.ColumnHeader>().Single(c => c.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_QUANTITY") + ":").Index;
                 Assert.Equal(((ArticleOccurrence)__Usual.ToObject(quantities.OccurrenceObjects[0])).Quantity.ToString(), eqView.Items[0].SubItems[nQuantityColumn].Text);
                 // with its sub-articles shown, the window lists the article's sub-article too
-                AllControls(window.Form.ActiveMdiChild).OfType<SWF.CheckBox>().Single(c => c.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SUB_ARTICLES")).Checked = true;
+                var subArticles = AllControls(window.Form.ActiveMdiChild).OfType<SWF.CheckBox>().Single(c => c.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SUB_ARTICLES"));
+                subArticles.Checked = true;
                 Assert.Contains(AllControls(window.Form.ActiveMdiChild).OfType<SWF.ListView>().Single().Items.Cast<SWF.ListViewItem>(), i => i.SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Any(c => c.Text == "Part " + unique));
+                // unticked again: the choice is the user's preference, which the closed project window keeps in the registry
+                subArticles.Checked = false;
                 module.EditRFPNewWindow();
                 Assert.Equal("Need " + unique, (string)fnNeed((global::RoomDynamicTabWindow)FromSurface(window.Form.ActiveMdiChild)).Value);
                 module.EditRoomSurfaceTreatment();
@@ -495,6 +498,7 @@ namespace Galtenix.Tests
         /// <summary>
         /// C2: the language chosen in the user's preferences, which the shell's File menu opens (AppControl.EditAppPrefs,
         /// AppPrefsDialog, its languages as the control's constructor lists them before its WPF login), becomes the culture.
+        /// Closing the project window asks first unless "Confirm on exit" is unticked; the closed window stores the preferences.
         /// </summary>
         [Fact]
         public void ShellMenuPreferencesSetTheChosenLanguage()
@@ -509,21 +513,38 @@ namespace Galtenix.Tests
                 // The constructor lists the languages and sets the start-up language; its WPF login stops it here.
                 try { typeof(ProjectLibrary.AppControl).GetConstructors()[0].Invoke(control, new object[] { new __Usual[0] }); } catch (System.Reflection.TargetInvocationException) { }
                 window.OnOpen();
+                window.Show();
+                // Issue 58 (1): closing the window asks first while "Confirm on exit" is ticked; No keeps it open.
+                VulcanVOGUIClasses.Functions.DialogAnswer = 7;
+                window.Form.Close();
+                Assert.False(window.Form.IsDisposed);
                 AnswerModal(() => ShellMenuItem(window, "LANG_PREFERENCES").PerformClick(), f =>
                 {
                     var combo = AllControls(f).OfType<SWF.ComboBox>().Single();
                     combo.SelectedIndex = combo.Items.Cast<object>().ToList().FindIndex(o => combo.GetItemText(o) == "English (United Kingdom)");
+                    var confirm = AllControls(f).OfType<SWF.CheckBox>().First();
+                    Assert.True(confirm.Checked);
+                    confirm.Checked = false;
                     AllControls(f).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
                 });
                 Assert.Equal("en-GB", System.Threading.Thread.CurrentThread.CurrentUICulture.Name);
+                // Unticked, the window closes without a question and its close stores the preferences: the next start reads them.
+                window.Form.Close();
+                Assert.True(window.Form.IsDisposed);
+                AppData nextStart;
+                OpenProject("1", out nextStart);
+                Assert.Equal("en-GB", nextStart.GetPreferenceValue("Language"));
+                Assert.Equal("1", nextStart.GetPreferenceValue("NoConfirmOnExit"));
             }
             finally
             {
                 System.Threading.Thread.CurrentThread.CurrentCulture = System.Threading.Thread.CurrentThread.CurrentUICulture = oCulture;
-                Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\galteNix").DeleteValue("SkipAddRoomVerification", false);
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+                foreach (string cValue in new[] { "SkipAddRoomVerification", "Language", "NoConfirmOnExit" })
+                    Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\galteNix").DeleteValue(cValue, false);
             }
         }
 

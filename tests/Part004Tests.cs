@@ -76,7 +76,21 @@ namespace Galtenix.Tests
             control.InitManagers(project);
             appData.InitActions();
             VulcanVOGUIClasses.Functions.SuppressDialogs = true;
-            return new global::ProjectWindow(__Usual._NIL, control, project);
+            return new TestProjectWindow(control, project);
+        }
+
+        /// <summary>The project window, whose close ends the app data (temp folder, connection, registry) as the client's does; the test's connection is then opened again for its clean-up.</summary>
+        private class TestProjectWindow : global::ProjectWindow
+        {
+            public TestProjectWindow(ProjectLibrary.AppControl control, Project project) : base(__Usual._NIL, control, project) { }
+
+            public override __Usual Close(params __Usual[] a)
+            {
+                __Usual u = base.Close(a);
+                if (!Project.Connection.Connected)
+                    Project.Connection.Connection.Open();
+                return u;
+            }
         }
 
         private static string Description(Project project, int nRoomId)
@@ -269,6 +283,7 @@ namespace Galtenix.Tests
             Exec(project, "INSERT INTO export (name, description, flag_no, module, type, uri) VALUES (?, 'p004 test', 1, 'room', 'URL', 'http://localhost/')", "Other " + cName);
             Exec(project, "INSERT INTO report (name, description, flag_no, module, built_in, shared, static_choices) VALUES (?, 'p004 test', 1, 'room', false, true, '')", "Report " + cName);
             var window = ProjectWindowBehindTheLogin(appData, project);
+            var aFolders = new System.Collections.Generic.List<int>();
             try
             {
                 window.OnOpen();
@@ -288,6 +303,26 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.DialogAnswer = 6;
                 ChooseFromTreeMenu(reports, reports.GetSelectedLevelItem().StrId, 1366);
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM report WHERE name=?", "Report " + cName));
+                // Issue 58 (3): New (1365) on the custom reports' level stores a folder there, on that folder one inside it.
+                ChooseFromTreeMenu(reports, "PDFCUSTOM", 1365);
+                aFolders.Add(reports.GetSelectedLevelItem().ID);
+                ChooseFromTreeMenu(reports, reports.GetSelectedLevelItem().StrId, 1365);
+                aFolders.Add(reports.GetSelectedLevelItem().ID);
+                Assert.Equal("PDFCUSTOM", tree.SelectedNode.Parent.Parent.Name);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM report_level WHERE level_id=? AND parent IS NULL AND name=?", aFolders[0], Torvoza.Galtenix.Language.Language.GetLang("LANG_NEW")));
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM report_level WHERE level_id=? AND parent=?", aFolders[1], aFolders[0]));
+                // A report in the folder (as its WPF edit dialog stores it), its copy (1133) shown under the same folder.
+                Exec(project, "UPDATE report SET parent=? WHERE name=?", aFolders[0], "Report " + cName);
+                window.GetModule("REPORTVIEW").Form.Close();
+                window.OpenReportViewWindow();
+                reports = (global::ReportTreeWindow)__Usual.ToObject(((global::ReportViewWindow)window.GetModule("REPORTVIEW")).GetPaneClient(PANE.LEFT));
+                tree = (SWF.TreeView)reports.TreeView.Surface;
+                var inFolder = all(tree.Nodes).Single(n => n.Text == "Report " + cName);
+                tree.SelectedNode = inFolder;
+                ChooseFromTreeMenu(reports, reports.GetSelectedLevelItem().StrId, 1133);
+                Assert.NotSame(inFolder, tree.SelectedNode);
+                Assert.Same(inFolder.Parent, tree.SelectedNode.Parent);
+                Assert.Equal(aFolders[0], ((ReportLevel)__Usual.ToObject(((Vulcan.VO.TreeViewItem)inFolder.Parent.Tag).Value)).ID);
             }
             finally
             {
@@ -296,6 +331,8 @@ namespace Galtenix.Tests
                 Exec(project, "DELETE FROM export WHERE name=?", "Other " + cName);
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 Exec(project, "DELETE FROM report WHERE name=?", "Report " + cName);
+                foreach (int nFolder in aFolders)
+                    Exec(project, "DELETE FROM report_level WHERE level_id=?", nFolder);
             }
 
             Assert.True(oExport.Remove());
@@ -814,7 +851,7 @@ namespace Galtenix.Tests
             appData.SetPreferenceValueAsLogic("tida-show-maintenance-routines", true);
             appData.SetPreferenceValueAsLogic("tida-enable-dv", true);
             var window = ProjectWindowBehindTheLogin(appData, project);
-            int classificationId = 0;
+            int classificationId = 0, classificationId2 = 0;
             try
             {
                 window.OnOpen();
@@ -916,6 +953,21 @@ namespace Galtenix.Tests
                 var stdLog = window.Form.MdiChildren.Last(f => f.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG"));
                 Assert.Equal(new[] { TestDb.Username, Torvoza.Galtenix.Language.Language.GetLang("LANG_STANDARD_COMPONENT"), " " },
                     AllControls(stdLog).OfType<SWF.ListView>().Single().Items.Cast<SWF.ListViewItem>().Single().SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Skip(1).Take(3).Select(x => x.Text));
+                // Issue 58 (2): the system, dragged from the list (1236: the classification's systems) and let go over a second
+                // classification's node in the system tree (the move confirmed), is stored and numbered under it, its components too.
+                var nav = (global::TdbSystemNavigationWindows)__Usual.ToObject(view.GetPaneClient(1));
+                AllControls(nav.Form).OfType<SWF.TabControl>().First().SelectedIndex = 0;
+                AnswerNextDialog("R" + number, "Heating " + number);
+                ChooseFromTreeMenu(tree, "TdbRootItem", 1217);
+                classificationId2 = tree.GetSelectedLevelItem().ID;
+                ChooseFromTreeMenu(tree, "TdbSystemClassification" + classificationId, 1236);
+                list = (global::AbstractTdbListWindow)__Usual.ToObject(view.GetPaneClient(2));
+                list.ListView.SelectItem(1);
+                var swfTree = (SWF.TreeView)tree.TreeView.Surface;
+                var target = swfTree.Nodes.Find(VulcanRTFuncs.Functions.String2Symbol("TdbSystemClassification" + classificationId2).ToString(), true).Single().Bounds;
+                nav.MouseButtonUp(new Vulcan.VO.MouseEvent { Position = new Vulcan.VO.Point(target.Left + 2, swfTree.ClientSize.Height - target.Top - target.Height / 2 + 60) }, list.GetSelectedDBRecords());
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tdb_system WHERE id=? AND classification_id=? AND system_number=?", system.ID, classificationId2, "R" + number + ".1"));
+                Assert.Equal(2, Count(project, "SELECT count(*) AS n FROM tdb_component WHERE system=? AND component_number LIKE ?", system.ID, "R" + number + ".1-T%"));
             }
             finally
             {
@@ -923,6 +975,7 @@ namespace Galtenix.Tests
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+                Exec(project, "UPDATE tdb_system SET classification_id = ? WHERE classification_id = ?", classificationId, classificationId2);
                 Exec(project, "DELETE FROM tdb_maintenance_system WHERE system_id IN (SELECT id FROM tdb_system WHERE classification_id = ?)", classificationId);
                 Exec(project, "DELETE FROM tdb_maintenance WHERE maintenance_routine = ?", "Routine " + number);
                 Exec(project, "DELETE FROM tdb_standard_component WHERE id IN (SELECT standard_component_id FROM tdb_component WHERE classification = ?)", "T" + number);
@@ -930,7 +983,7 @@ namespace Galtenix.Tests
                 Exec(project, "DELETE FROM tdb_component WHERE classification = ?", "T" + number);
                 Exec(project, "DELETE FROM tdb_component_classification WHERE classification = ?", "T" + number);
                 Exec(project, "DELETE FROM tdb_system WHERE classification_id = ?", classificationId);
-                Exec(project, "DELETE FROM tdb_system_classification WHERE id = ?", classificationId);
+                Exec(project, "DELETE FROM tdb_system_classification WHERE id IN (?, ?)", classificationId, classificationId2);
             }
         }
 

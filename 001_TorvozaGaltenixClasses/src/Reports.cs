@@ -579,6 +579,12 @@ namespace Torvoza.Galtenix.Classes
             get { return new ReportLevelFactory(oProject); }
         }
 
+        /// <summary>A folder's node as the report tree names its reports' parent: "PDF" (built in) or "PDFCUSTOM", and its id.</summary>
+        public override string StrId
+        {
+            get { return this is Report ? base.StrId : (lBuiltIn ? "PDF" : "PDFCUSTOM") + VulcanRTFuncs.Functions.AsString(nID); }
+        }
+
         #region Public Methods
 
         public override string Label

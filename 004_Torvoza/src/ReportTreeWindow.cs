@@ -7,7 +7,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
 
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-public class ReportTreeWindow : LevelItemTreeWindow
+public partial class ReportTreeWindow : LevelItemTreeWindow
 {
 	protected ReportViewWindow oReportViewWindow;
 	protected ReportLevel oCustomPDFLevel;
@@ -179,7 +179,7 @@ public class ReportTreeWindow : LevelItemTreeWindow
 			}
 			else
 			{
-				oReport.ParentStrId = "PDFCUSTOM" + (Functions.Empty(oReport.Parent) ? "" : Functions.AsString(oReport.ParentID));
+				oReport.ParentStrId = "PDFCUSTOM" + (Functions.Empty(oReport.ParentID) ? "" : Functions.AsString(oReport.ParentID));
 				nParent = checked((int)Functions.AScan(aTopLevelsCustomReports, new ParentIdCodeblock(oReport)));
 				if (nParent <= 0)
 				{

@@ -220,7 +220,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 				uint nLen;
 				// Nothing is moved unless at least one object was dropped and the target node
 				// holds a LevelItem; an empty drop list or a non-level node just ends the drag.
-				if ((nLen = ((object)aObjects).ALen()) == 0 || !(oTVI.Value is LevelItem))
+				if ((nLen = ((object)aObjects).ALen()) == 0 || !(__Usual.ToObject(oTVI.Value) is LevelItem))
 				{
 					result = __Usual._NIL;
 				}
@@ -230,14 +230,14 @@ public class TdbSystemNavigationWindows : DialogWindow
 					// A node without a parent is a root node, and only a system classification may
 					// be dropped there; the type check looks only at the first object, and the
 					// loop below ensures the others share its class.
-					if (oTVI.Parent.Empty() && !(aObjects[0] is TdbSystemClassification))
+					if (oTVI.Parent.Empty() && !(__Usual.ToObject(aObjects[0]) is TdbSystemClassification))
 					{
 						Library.Functions.InformationBox(Language.GetLang("LANG_ERROR"), Language.GetLang("LANG_ONLY_CLASSIFICATION_CAN_BE_MOVED_TO_ROOT"), this);
 						result = __Usual._NIL;
 					}
 					else
 					{
-						DBRecord oObj = aObjects[0];
+						DBRecord oObj = __Usual.ToObject(aObjects[0]);
 						// Dropping an item onto itself, dropping the search node, or dropping an
 						// item onto its own parent or one of its descendants is ignored without a
 						// message.
@@ -268,7 +268,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 									// aborts before the confirmation box.
 									while (j <= nLen)
 									{
-										if (((object)aObjects[j - 2]).ClassName() != ((object)aObjects[j - 1]).ClassName())
+										if (((object)aObjects[(int)j - 2]).ClassName() != ((object)aObjects[(int)j - 1]).ClassName())
 										{
 											Library.Functions.InformationBox(Language.GetLang("LANG_ERROR"), Language.GetLang("LANG_CAN_ONLY_MOVE_SAME_TYPE_OF_OBJECTS"), this);
 											return __Usual._NIL;
@@ -282,7 +282,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 								// lines, then the target line.
 								for (uint i = 1u; i <= nLen; i++)
 								{
-									cMsg += (i > 1 ? "\r\n" : "") + "    " + aObjects[i - 1].Number + " - " + aObjects[i - 1].Name;
+									cMsg += (i > 1 ? "\r\n" : "") + "    " + __Usual.ToObject(aObjects[(int)i - 1]).Number + " - " + __Usual.ToObject(aObjects[(int)i - 1]).Name;
 								}
 								cMsg += "\r\n" + Language.GetLang("LANG_CONFIRM_MOVE_2") + "\r\n" + "    " + oLevelItem.Number + " - " + oLevelItem.Name;
 								if (!Library.Functions.YesNoBox(Language.GetLang("LANG_CONFIRM_CONTINUE"), cMsg, this))
@@ -300,7 +300,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 									oPB.Show(3);
 									for (uint i = 1u; i <= nLen; i++)
 									{
-										DBRecord oObj2 = aObjects[i - 1];
+										DBRecord oObj2 = __Usual.ToObject(aObjects[(int)i - 1]);
 										oPB.Position = i;
 										oPB.AppendProgress(oObj2.Name);
 										// On the first failed move the loop stops; items already
@@ -321,7 +321,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 												// yet, so the moved node is only removed and appears
 												// once the target is expanded; otherwise it is moved
 												// under the target.
-												if (!oTVI.FirstChild.Empty() && oTVI.FirstChild.Value is DummyLevelItem)
+												if (!oTVI.FirstChild.Empty() && __Usual.ToObject(((TreeViewItem)oTVI.FirstChild.Value).Value) is DummyLevelItem)
 												{
 													oSystemTreeWindow.TreeView.DeleteItem(oNewTVI);
 												}

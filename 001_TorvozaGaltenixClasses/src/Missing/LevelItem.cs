@@ -386,10 +386,33 @@ namespace Torvoza.Galtenix.Classes
         {
         }
 
-        /// <summary>Moves oDBRecord (dropped on this item) here; an item takes nothing unless it says so.</summary>
+        /// <summary>
+        /// Moves the level item oDBRecord (dropped on this item) here: its parent set and saved, then it leaves its old
+        /// parent. Not onto itself nor onto an item below it; a failed save leaves it where it was.
+        /// </summary>
         public virtual bool MoveTo(DBRecord oDBRecord)
         {
-            return false;
+            LevelItem oItem = oDBRecord as LevelItem;
+            if (oItem == null || oItem == this || this._IsAnyParent(oItem))
+            {
+                return false;
+            }
+            LevelItem oOldParent = oItem.Parent;
+            int nOldParentID = oItem.ParentID;
+            oItem.Parent = this;
+            oItem.ParentID = nID;
+            oItem.HasChanged = true;
+            if (!oItem.Save())
+            {
+                oItem.Parent = oOldParent;
+                oItem.ParentID = nOldParentID;
+                return false;
+            }
+            if (oOldParent != null)
+            {
+                oOldParent.RemoveChild(oItem);
+            }
+            return true;
         }
 
         /// <summary>True when oItem is this item's parent or any parent above it.</summary>

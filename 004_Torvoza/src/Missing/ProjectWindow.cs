@@ -215,10 +215,22 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
         get { return wcfServiceHost; }
     }
 
+    /// <summary>Closing asks first (LANG_EXIT_GALTENIX) unless the user's preference NoConfirmOnExit is "1"; No keeps the window open.</summary>
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { "oEvent" })]
+    public override __Usual QueryClose(params __Usual[] a)
+    {
+        if (oProject.AppData.GetPreferenceValue("NoConfirmOnExit") != "1" &&
+            (int)new TextBox(new __Usual[] { new __Usual(this), "galteNix", Language.GetLang("LANG_EXIT_GALTENIX") + "?", 4 + 32 }).Show() == 7)
+            return false;
+        return base.QueryClose(a);
+    }
+
+    /// <summary>The closed shell stops the pipe service and closes the app data (temp folder, connection, the registry preferences).</summary>
     [Vulcan.Internal.ClipperCallingConvention(new string[] { "oEvent" })]
     public override __Usual Close(params __Usual[] a)
     {
         StopWcfService();
+        oProject.AppData.Close();
         return base.Close(a);
     }
 

@@ -294,10 +294,10 @@ namespace Galtenix.Tests
             }
             finally
             {
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 Exec(project, "DELETE FROM tdb_file_folder WHERE folder_id=? OR parent_folder=?", nFolder, nFolder);
                 Exec(project, "DELETE FROM tdb_system_file_map WHERE folder_id=?", nFolder);
                 service.Dispose();

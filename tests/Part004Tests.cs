@@ -853,6 +853,28 @@ namespace Galtenix.Tests
                 }
                 Assert.Equal(new[] { number + ".1", number + ".1-T" + number + "1", number + ".1-T" + number + "2" },
                     ((SWF.ListView)list.ListView.Surface).Items.Cast<SWF.ListViewItem>().Select(i => i.Text));
+                // The system's details page shows its name and run number, its SPEC page its number and name; a room chosen
+                // on the details page and saved lists the system on the room's TIDA page (below). A component shows its details.
+                Func<string, string> lang = Torvoza.Galtenix.Language.Language.GetLang;
+                var level = new RoomLevel(0, "Level " + number, project, new Random().Next(1000, 999999).ToString(), 0);
+                Assert.True(level.Save());
+                Room room = Room.Create(level);
+                room.Name = "Room " + number;
+                Assert.True(room.Save());
+                list.ListView.SelectItem(1);
+                var tab = (Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3));
+                var detail = (global::TdbComponentDetailWindow)TabPage(tab, "DETAIL");
+                Assert.Equal("Ventilation " + number, Beside(detail.Form, lang("LANG_NAME")).Text);
+                Assert.Equal("1", Beside(detail.Form, lang("LANG_TIDA_SYSTEM_RUN_NO")).Text);
+                Assert.Equal(number + ".1 - Ventilation " + number, ((global::TdbSystemDataWindow)TabPage(tab, "SPEC")).Caption);
+                var roomBox = Beside(detail.Form, lang("LANG_ROOM"));
+                AnswerModal(() => ((SWF.Button)roomBox.Parent.Controls[roomBox.Parent.Controls.IndexOf(roomBox) + 1]).PerformClick(), f => ChooseInChooser(f, room.Name));
+                AllControls(tab.Form).OfType<SWF.Button>().Single(b => b.Text == lang("LANG_SAVE")).PerformClick();
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tdb_system WHERE id=? AND room_id=?", system.ID, room.ID));
+                ((SWF.ListView)list.ListView.Surface).SelectedItems.Clear();
+                list.ListView.SelectItem(2);
+                var compTab = (Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3));
+                Assert.Equal(((SWF.ListView)list.ListView.Surface).Items[1].SubItems[1].Text, Beside(((global::TdbComponentDetailWindow)TabPage(compTab, "DETAIL")).Form, lang("LANG_NAME")).Text);
                 // C23: a component's log (its tab window's Log button) lists its making; made a standard (1288), also its
                 // standard component's making.
                 Func<string[][]> logRows = () =>
@@ -871,6 +893,17 @@ namespace Galtenix.Tests
                 // writes the system's row with its number (the classification's row has the same name and no project).
                 Assert.Contains(number + ".1|Ventilation " + number + "|" + project.Number, Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Tida2Excel,
                     x => new Torvoza.Galtenix.Excel.TidaExcelExporter(project, x), "tfm_no", "item_name", "project_id"));
+                // The system's run number typed on its details page (7, then 1 again) gives it its number.
+                ((SWF.ListView)list.ListView.Surface).SelectedItems.Clear();
+                list.ListView.SelectItem(1);
+                System.Action<string> saveRunNo = cNo =>
+                {
+                    Beside(detail.Form, lang("LANG_TIDA_SYSTEM_RUN_NO")).Text = cNo;
+                    AllControls(tab.Form).OfType<SWF.Button>().Single(b => b.Text == lang("LANG_SAVE")).PerformClick();
+                };
+                saveRunNo("7");
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tdb_system WHERE id=? AND system_number=?", system.ID, number + ".7"));
+                saveRunNo("1");
 
                 Func<Torvoza.Galtenix.DbItemTabWindow, string, object> page = TabPage;
                 System.Action maintenance = () => ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(view.ToolBar)).Surface).Items.OfType<SWF.ToolStripButton>()
@@ -916,6 +949,22 @@ namespace Galtenix.Tests
                 var stdLog = window.Form.MdiChildren.Last(f => f.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG"));
                 Assert.Equal(new[] { TestDb.Username, Torvoza.Galtenix.Language.Language.GetLang("LANG_STANDARD_COMPONENT"), " " },
                     AllControls(stdLog).OfType<SWF.ListView>().Single().Items.Cast<SWF.ListViewItem>().Single().SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Skip(1).Take(3).Select(x => x.Text));
+                // Its SPEC page is captioned with its name, it lists its component type and the component based on it, whose go
+                // to system (1229) selects the system in the tree.
+                Assert.Equal(((SWF.ListView)standards.ListView.Surface).Items[0].Text, ((global::TdbStandardComponentDataWindow)TabPage(standard, "SPEC")).Caption);
+                Assert.Equal("T" + number, ((SWF.ListView)((global::Torvoza.Galtenix.Classes.TdbStandardComponentClassificationListWindow)TabPage(standard, "CLASSIFICATIONS")).ListView.Surface).Items.Cast<SWF.ListViewItem>().Single().Text);
+                var users = (global::Torvoza.Galtenix.Classes.TdbStandardComponentOccurrenceListWindow)TabPage(standard, "OCCURRENCES");
+                Assert.Equal(number + ".1-T" + number + "1", ((SWF.ListView)users.ListView.Surface).Items.Cast<SWF.ListViewItem>().Single().Text);
+                users.ListView.SelectItem(1);
+                ChooseFromListMenu(users, 1229);
+                Assert.Equal(system.ID, Assert.IsType<TdbSystem>(tree.GetSelectedLevelItem()).ID);
+                // The room module: the room's TIDA page (its tab window opened by the list's 1041) lists the system.
+                window.OpenRoomViewWindow();
+                var rooms = Assert.IsType<global::RoomViewWindow>(window.GetModule("ROOMVIEW")).RoomListWindow;
+                Assert.True(rooms.Load(level, true));
+                rooms.ListView.SelectItem(1);
+                ChooseFromListMenu(rooms, 1041);
+                Assert.Equal(number + ".1", ((SWF.ListView)((global::up_sync.TdbRoomListWindow)TabPage(rooms.TabWindow, "TDB")).ListView.Surface).Items.Cast<SWF.ListViewItem>().Single().Text);
             }
             finally
             {

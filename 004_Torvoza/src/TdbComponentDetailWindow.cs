@@ -2,7 +2,7 @@ using Vulcan;
 using Vulcan.VO;
 	using Torvoza.Galtenix.Classes;
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
-public class TdbComponentDetailWindow : TdbItemDetailWindow
+public partial class TdbComponentDetailWindow : TdbItemDetailWindow
 {
 	protected GUIElementLogical oGETypeUnique;
 	

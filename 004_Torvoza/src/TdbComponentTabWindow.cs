@@ -8,11 +8,12 @@ public class TdbComponentTabWindow : TdbTabWindow
 {
 	protected bool lFirstShow;
 
-	/// <summary>(oOwner, oProject): the component's specification (SPEC), its dynamic pages and its maintenance routines; the first show opens DETAIL if there is one.</summary>
+	/// <summary>(oOwner, oProject): the component's details (DETAIL), its specification (SPEC), its dynamic pages and its maintenance routines; the first show opens DETAIL.</summary>
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
 	public TdbComponentTabWindow(params Vulcan.__Usual[] a) : base(a)
 	{
 		lFirstShow=true;
+		oTabControl.AppendTab((Vulcan.__Usual)new Vulcan.__Symbol("DETAIL"), Language.GetLang("LANG_DETAILS"), Vulcan.__Usual.op_Implicit((object)new TdbComponentDetailWindow(this, Vulcan.__Usual.op_Implicit((object)oProject))), 0);
 		oTabControl.AppendTab((Vulcan.__Usual)new Vulcan.__Symbol("SPEC"), Language.GetLang("LANG_SPESIFICATION"), Vulcan.__Usual.op_Implicit((object)new TdbComponentDataWindow(this, Vulcan.__Usual.op_Implicit((object)oProject))), 0);
 		AppendDynamicTabs("component", 2);
 		AppendDynamicTabs("comp_and_sys", 2);

@@ -7,7 +7,7 @@ using Torvoza.Galtenix.Classes;
 /// <summary>
 /// Data window for one standard component; the caption always shows the loaded component's name.
 /// </summary>
-public class TdbStandardComponentDataWindow : TdbDataWindow
+public partial class TdbStandardComponentDataWindow : TdbDataWindow
 {
     public override bool Load(DBItem oItem, bool lSavingFirst)
     {
@@ -58,7 +58,7 @@ public class TdbStandardComponentDataWindow : TdbDataWindow
     }
 }
 
-public class TdbSystemDataWindow : TdbDataWindow
+public partial class TdbSystemDataWindow : TdbDataWindow
 {
     public override bool Load(DBItem oItem, bool lSavingFirst)
     {

@@ -12,7 +12,7 @@ namespace ixlaVik
     /// The room tab window's constructor (oOwner, oProject, oListWindow, lShowIfcDataView), lost
     /// with its file: two tab sets under the heading — the single view (one room: DETAIL, the room
     /// core; NOTE, the room's yellow note; EQUIPMENT, the room's equipment with its model view when
-    /// lShowIfcDataView; PICTUREANDDOCUMENT) and the multiple view (several rooms: DETAIL only) — the
+    /// lShowIfcDataView; PICTUREANDDOCUMENT; TDB, the room's TIDA systems and components) and the multiple view (several rooms: DETAIL only) — the
     /// save split button (save, save with change list, save with log note) and the rebuild of the
     /// core pages when the project's zones change. Editing needs room rights of 2 or better.
     /// </summary>
@@ -36,6 +36,9 @@ namespace ixlaVik
             oRoomEquipmentInRFPListWindow.ShowIfcData(lShowIfcDataView);
             oSingleTab.AppendTab(new __Symbol("EQUIPMENT"), Language.GetLang("LANG_EQUIPMENT"), oRoomEquipmentInRFPListWindow, 0);
             oSingleTab.AppendTab(new __Symbol("PICTUREANDDOCUMENT"), Language.GetLang("LANG_PICTURES_AND_DOCUMENTS"), new RoomPictureAndDocumentsTabPage(new __Usual(this), new __Usual(oProject)), 0);
+            up_sync.TdbRoomListWindow oTdbRoomList = new up_sync.TdbRoomListWindow(new __Usual(this), new __Usual(oProject));
+            oTdbRoomList.ListWindow = oListWindow;
+            oSingleTab.AppendTab(new __Symbol("TDB"), Language.GetLang("LANG_TIDA"), oTdbRoomList, 0);
 
             oMultipleTab = new MyTabControl(new __Usual[] { this, 104, new Point(new __Usual[] { 0, 0 }), new Dimension(new __Usual[] { 600, 550 }) });
             oMultipleTab.AppendTab(new __Symbol("DETAIL"), Language.GetLang("LANG_ROOMCORE"), new RoomCoreDialog(this, new __Usual(oProject), true, false), 0);
@@ -75,6 +78,8 @@ namespace ixlaVik
                 object oPage = __Usual.ToObject(oTabControl.GetTabPage(i));
                 if (oPage is PictureAndDocumentsTabPage)
                     ((PictureAndDocumentsTabPage)oPage).Item = __Usual.ToObject(uItem) as DBItem;
+                else if (oPage is up_sync.TdbRoomListWindow)
+                    ((up_sync.TdbRoomListWindow)oPage).FillDataSavingFirst(uItem);
                 else if (oPage is AbstractRoomEquipmentInRFPListWindow)
                     ((AbstractRoomEquipmentInRFPListWindow)oPage).LoadFromItem(__Usual.ToObject(uItem) as AbstractRoom, lForce);
                 else if (oPage != null && RT.IsMethod(oPage, "LOAD"))

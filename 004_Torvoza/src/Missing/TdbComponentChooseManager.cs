@@ -72,29 +72,27 @@ public class TdbComponentChooseManager
         }
     }
 
-    /// <summary>A room of the project for the component (RoomChooseDialog); the chooser shows it.</summary>
+    /// <summary>A room of the project for the component or system (RoomChooseDialog); the chooser shows it.</summary>
     public virtual void ChooseRoom(DBRecord oItem, GUIElementButton oGERoom)
     {
-        TdbComponent oComp = oItem as TdbComponent;
-        if (oComp == null)
+        if (!(oItem is TdbComponent) && !(oItem is TdbSystem))
             return;
         RoomChooseDialog oDlg = new RoomChooseDialog(oOwner, oProject, false);
         oDlg.Show(3);
         Room oRoom = oDlg.Result == 1 ? oDlg.ChoosenItem as Room : null;
         if (oRoom == null)
             return;
-        oComp.Room = oRoom;
+        Functions.IVarPut(oItem, "Room", new __Usual(oRoom));
         if (oGERoom != null)
-            oGERoom.SetMethodResult(oComp.RoomFuncNoAndArchitectNo, new __Usual(oRoom));
+            oGERoom.SetMethodResult((string)Functions.IVarGet(oItem, "RoomFuncNoAndArchitectNo"), new __Usual(oRoom));
     }
 
-    /// <summary>The component is in no room.</summary>
+    /// <summary>The component or system is in no room.</summary>
     public virtual void ClearChooseRoom(DBRecord oItem, GUIElementButton oGERoom)
     {
-        TdbComponent oComp = oItem as TdbComponent;
-        if (oComp == null)
+        if (!(oItem is TdbComponent) && !(oItem is TdbSystem))
             return;
-        oComp.Room = null;
+        Functions.IVarPut(oItem, "Room", __Usual._NIL);
         if (oGERoom != null)
             oGERoom.SetMethodResult("", __Usual._NIL);
     }

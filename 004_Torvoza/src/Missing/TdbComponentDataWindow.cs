@@ -6,18 +6,17 @@ using Vulcan.Internal;
 /// <summary>
 /// The specification page (SPEC) of a TIDA component's tab window: the component's specification fields, limited to
 /// those of the user view type chosen in TdbViewWindow's view filter (TdbUserViewCacheFilter over tdb_user_view).
+/// The component kind of TdbDataWindow (TgPlusOverrides' TdbSystemDataWindow, TdbStandardComponentDataWindow).
 /// (oOwner, oProject)
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-public class TdbComponentDataWindow : TabDialogPage
+public class TdbComponentDataWindow : TdbDataWindow
 {
-    protected Project oProject;
     protected TdbUserViewCacheFilter oUserViewFilter;
 
     [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
     public TdbComponentDataWindow(params __Usual[] a) : base(a)
     {
-        oProject = a != null && a.Length > 1 ? __Usual.ToObject(a[1]) as Project : null;
         oUserViewFilter = new TdbUserViewCacheFilter(oProject);
     }
 

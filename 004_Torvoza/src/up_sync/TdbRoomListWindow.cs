@@ -11,7 +11,7 @@ namespace up_sync
 	/// <summary>
 	/// Shows the systems and components of one room.
 	/// </summary>
-	public class TdbRoomListWindow : NextPrevDBRecordListWindow
+	public partial class TdbRoomListWindow : NextPrevDBRecordListWindow
 	{
 		protected Vulcan.VO.Font ptrFontBold;
 

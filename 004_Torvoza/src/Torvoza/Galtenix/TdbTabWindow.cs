@@ -13,7 +13,7 @@ namespace Torvoza.Galtenix
     using Win32 = VulcanVOWin32APILibrary.Functions;
 
     [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-    public class TdbTabWindow : Torvoza.Galtenix.DbItemTabWindow
+    public partial class TdbTabWindow : Torvoza.Galtenix.DbItemTabWindow
     {
         protected TdbViewWindow oTdbViewWindow;
         protected PushButton oSaveButton;
@@ -137,6 +137,7 @@ namespace Torvoza.Galtenix
             }
             if (base.Load(oItem, lForceReload))
             {
+                _LoadPages(oItem, lForceReload);
                 LoadHeading((DBItem)__Usual.ToObject(oItem));
                 return true;
             }

@@ -10,7 +10,7 @@ namespace Torvoza.Galtenix.Classes
 
 
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
-public class TdbStandardComponentClassificationListWindow : DBRecordListWindow
+public partial class TdbStandardComponentClassificationListWindow : DBRecordListWindow
 {
 		protected TdbStandardComponent oStdComp;
 [ClipperCallingConvention(new string[] { })]

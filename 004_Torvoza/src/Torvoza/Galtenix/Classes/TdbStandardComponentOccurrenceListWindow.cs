@@ -10,7 +10,7 @@ namespace Torvoza.Galtenix.Classes
 
 
 [StructLayout(LayoutKind.Auto, CharSet=CharSet.Auto)]
-public class TdbStandardComponentOccurrenceListWindow : TdbChooseComponentListWin
+public partial class TdbStandardComponentOccurrenceListWindow : TdbChooseComponentListWin
 {
 [ClipperCallingConvention(new string[] { })]
 		public override void GoTo(params __Usual[] a)

@@ -514,7 +514,7 @@ namespace Galtenix.Tests
                 try { typeof(ProjectLibrary.AppControl).GetConstructors()[0].Invoke(control, new object[] { new __Usual[0] }); } catch (System.Reflection.TargetInvocationException) { }
                 window.OnOpen();
                 window.Show();
-                // Issue 58 (1): closing the window asks first while "Confirm on exit" is ticked; No keeps it open.
+                // Closing the window asks first while "Confirm on exit" is ticked; No keeps it open.
                 VulcanVOGUIClasses.Functions.DialogAnswer = 7;
                 window.Form.Close();
                 Assert.False(window.Form.IsDisposed);

@@ -248,7 +248,7 @@ namespace Galtenix.Tests
                 // C14: the tender's sent page lists the supplier of the offer by its name, its empty e-mail and sent date with no text.
                 Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nTender)));
                 Assert.Equal(new[] { "Supplier " + unique, "", "" }, ((SWF.ListView)view.TabWindow.AnnouncementWindow.SentToWin.ListView.Surface).Items[0].SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Select(c => c.Text).Take(3));
-                // Issue 58 (6): the sent list's menu adds the supplier ticked in its dialog (1296), sets its sent date (1405) and deletes it (1138).
+                // The sent list's menu adds the supplier ticked in its dialog (1296), sets its sent date (1405) and deletes it (1138).
                 var sent = view.TabWindow.AnnouncementWindow.SentToWin;
                 WhenDialogOpens(form =>
                 {
@@ -263,7 +263,7 @@ namespace Galtenix.Tests
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tender_sendt_to WHERE tender_id=? AND supplier_id=? AND sendt=?", nTender, nSupplier, "2024-05-02"));
                 ChooseFromListMenu(sent, 1138);
                 Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM tender_sendt_to WHERE tender_id=?", nTender));
-                // Issue 58 (5): an announcement added on the page (1296) and edited (1202) is saved.
+                // An announcement added on the page (1296) and edited (1202) is saved.
                 var announcements = view.TabWindow.AnnouncementWindow.AnnouncementWin;
                 void Announce(int nAID, string cReference) => AnswerModal(() => ChooseFromListMenu(announcements, nAID), f =>
                 {

@@ -24,7 +24,7 @@ namespace Galtenix.Tests
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
             Room room = NewRoom(project, unique);
             int nGroup = Insert(project, "INSERT INTO article_tender_structure (name, no, type) VALUES (?, 1, 'T') RETURNING level_id AS id", "Group " + unique);
-            int nTender = 0, nArticle = Insert(project, "INSERT INTO article (article_func_no, name, price, tender_id) VALUES (?, ?, 10, ?) RETURNING article_id AS id", unique, "Article " + unique, nGroup);
+            int nTender = 0, nMain = 0, nArticle = Insert(project, "INSERT INTO article (article_func_no, name, price, tender_id) VALUES (?, ?, 10, ?) RETURNING article_id AS id", unique, "Article " + unique, nGroup);
             Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, 2) RETURNING quantity_id AS id", nArticle, room.ID);
             int nNext = Insert(project, "INSERT INTO article (article_func_no, name, price, tender_id) VALUES (?, ?, 10, ?) RETURNING article_id AS id", unique + "b", "Next " + unique, nGroup);
             Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, 2) RETURNING quantity_id AS id", nNext, room.ID);
@@ -52,6 +52,13 @@ namespace Galtenix.Tests
                 add.PerformClick();
                 Assert.Equal(1, Insert(project, "SELECT count(*) AS id FROM tender_article WHERE tender_id=? AND article_id=? AND name=?", nTender, nArticle, "Article " + unique));
                 Assert.Equal(2, page.ListView.ItemCount);
+                // Issue 59 (1): on the tender's budget page the budget and the option typed give their sum; saved with the tender.
+                var budget = AllControls(((Vulcan.VO.Window)TabPage(view.TabWindow, "BUDGET")).Form).OfType<SWF.TextBox>().ToArray();
+                budget[0].Text = "1000";
+                budget[1].Text = "250";
+                Assert.Equal("1250", budget[2].Text);
+                Assert.True(view.TabWindow.Save());
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tender WHERE tender_id=? AND budget_price=1000 AND budget_price_option=250", nTender));
                 // A double click on the row opens its tender article (the list's default, 1198).
                 page.ListView.SelectItem(1);
                 var listed = Assert.IsType<TenderOccurrenceAccumulated>(page.GetSelectedDBRecord());
@@ -63,6 +70,37 @@ namespace Galtenix.Tests
                 // Next (1091, as its accelerator sends it) shows the next row's tender article; the list selects that row's occurrence.
                 opened.MenuCommand(new Vulcan.VO.MenuCommandEvent { ItemID = 1091 });
                 Assert.Equal(("Next " + unique, "Next " + unique), (((TenderArticle)shown()).Name, Assert.IsType<TenderOccurrenceAccumulated>(page.GetSelectedDBRecord()).TenderArticle.Name));
+                // Issue 59 (3): the tender article's details page opens its evaluation matrix, which takes a new criterion.
+                Action<SWF.Control> click = c => typeof(SWF.Button).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
+                Func<SWF.Form, string, SWF.Button> button = (f, cLang) => AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang(cLang));
+                AnswerModal(() => click(AllControls(((Vulcan.VO.Window)TabPage(opened, "DETAILS")).Form).OfType<SWF.Button>().Single()), f =>
+                {
+                    AnswerModal(() => click(button(f, "LANG_NEW")), g =>
+                    {
+                        var boxes = AllControls(g).OfType<SWF.TextBox>().ToArray();
+                        boxes[0].Text = "Criteria " + unique;
+                        boxes[1].Text = "1";
+                        button(g, "LANG_OK").PerformClick();
+                    });
+                    Assert.Equal("Criteria " + unique, AllControls(f).OfType<SWF.ListView>().Single().Items[0].Text);
+                    button(f, "LANG_CLOSE").PerformClick();
+                });
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tender_article_evaluation_matrix_criteria WHERE tender_id=? AND criteria=?", nTender, "Criteria " + unique));
+                // Issue 59 (1): the group's statistics page counts its 2 articles, both in the tender; a group made at the root
+                // (1141) with a group made in it (1141) is a main group, whose page counts the articles by sub group.
+                Func<string[]> statistics = () => ((SWF.ListView)view.TabWindow.StatisticsWindow.ListView.Surface).Items[0].SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Select(c => c.Text).ToArray();
+                Assert.True(view.TreeWindow.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("TenderGroup" + nGroup)));
+                Assert.Equal(new[] { "2", "2", "0", "0", "4.00", "40.00" }, statistics().Skip(2));
+                AnswerNextDialog("96", "Main " + unique);
+                ChooseFromTreeMenu(view.TreeWindow, "PurchaseItem", 1141);
+                var main = view.TreeWindow.GetSelectedLevelItem();
+                nMain = main.ID;
+                AnswerNextDialog("2", "Sub " + unique);
+                ChooseFromTreeMenu(view.TreeWindow, main.StrId, 1141);
+                Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, 3) RETURNING quantity_id AS id",
+                    Insert(project, "INSERT INTO article (article_func_no, name, price, tender_id) VALUES (?, ?, 10, ?) RETURNING article_id AS id", unique + "c", "Sub " + unique, view.TreeWindow.GetSelectedLevelItem().ID), room.ID);
+                Assert.True(view.TreeWindow.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(main.StrId)));
+                Assert.Equal(new[] { "96.2 Sub " + unique, "1" }, new[] { statistics()[0], statistics()[3] });
             }
             finally
             {
@@ -73,7 +111,9 @@ namespace Galtenix.Tests
                     Exec(project, cSql, nTender);
                 Exec(project, "DELETE FROM article_room_quantity WHERE room_id=?", room.ID);
                 Exec(project, "DELETE FROM article WHERE tender_id=?", nGroup);
-                Exec(project, "DELETE FROM article_tender_structure WHERE level_id=?", nGroup);
+                Exec(project, "DELETE FROM tender_article_evaluation_matrix_criteria WHERE tender_id=?", nTender);
+                Exec(project, "DELETE FROM article WHERE tender_id IN (SELECT level_id FROM article_tender_structure WHERE parent=?)", nMain);
+                Exec(project, "DELETE FROM article_tender_structure WHERE level_id IN (?, ?) OR parent=?", nGroup, nMain, nMain);
                 Exec(project, "DELETE FROM room WHERE id=?", room.ID);
                 Exec(project, "DELETE FROM room_function_structure WHERE id=?", room.Level);
             }
@@ -266,6 +306,20 @@ namespace Galtenix.Tests
                 contacts.SelectedIndex = contacts.Items.Count - 1;
                 Assert.True(view.TabWindow.Save());
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM offer WHERE tender_id=? AND supplier_contact_id=?", nTender, nContact));
+                // Issue 59 (2): the tender's contacts page lists the offer's supplier with that contact, its offered articles' page their prices.
+                Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nTender)));
+                Func<string, SWF.ListView> list = cPage => (SWF.ListView)((Torvoza.Galtenix.Classes.ListWindowCommon)TabPage(view.TabWindow, cPage)).ListView.Surface;
+                Assert.Equal(new[] { "Supplier " + unique, "Ann Contact " + unique }, new[] { list("CONTACTS").Items[0].Text, list("CONTACTS").Items[0].SubItems[2].Text });
+                Assert.Equal(new[] { 8.5, 9.0 }, list("OFFEREDPRICES").Items.Cast<SWF.ListViewItem>().Select(r => double.Parse(r.SubItems[5].Text, System.Globalization.CultureInfo.InvariantCulture)));
+                // Issue 59 (4): on the agreement's cost page the purchase and the option typed give their sum; saved, shown again.
+                SWF.TextBox[] CostSum() => AllControls(((Vulcan.VO.Window)TabPage(view.TabWindow, "COSTSUM")).Form).OfType<SWF.TextBox>().ToArray();
+                Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(agreement.StrId)));
+                CostSum()[0].Text = "1200";
+                CostSum()[1].Text = "300";
+                Assert.Equal("1500", CostSum()[2].Text);
+                Assert.True(view.TabWindow.Save());
+                Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nTender)) && tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(agreement.StrId)));
+                Assert.Equal(new[] { "1200", "300", "1500" }, CostSum().Select(t => t.Text));
                 // The order chosen again: its individuals page lists the ordered articles.
                 Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(agreement.StrId)) && tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(order.StrId)));
                 var individuals = view.TabWindow.IndividualWindow.ArticleWin;

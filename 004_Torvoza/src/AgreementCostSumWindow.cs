@@ -2,7 +2,7 @@ using Torvoza.Galtenix.Classes;
 using Vulcan;
 using Vulcan.VO;
 
-public class AgreementCostSumWindow : DBItemDetailWindow {
+public partial class AgreementCostSumWindow : DBItemDetailWindow {
 
     protected GUIElement oValueBuy;
     protected GUIElement oValueOption;

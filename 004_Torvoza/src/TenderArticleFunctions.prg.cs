@@ -7,7 +7,7 @@ using Library;
 using System.Data.SqlTypes;
 
 [StructLayout(LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
-	public class TenderArticleDetailWindow : DBItemDetailWindow
+	public partial class TenderArticleDetailWindow : DBItemDetailWindow
 	{
 		#region  Public  Methods
 		/// <summary>

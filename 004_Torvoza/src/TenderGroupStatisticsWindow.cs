@@ -11,7 +11,7 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto)]
-public class TenderGroupStatisticsWindow : ListWindow
+public partial class TenderGroupStatisticsWindow : ListWindow
 {
 	protected Project oProject;
 

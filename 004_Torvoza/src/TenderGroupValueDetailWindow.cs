@@ -10,7 +10,7 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto)]
-public class TenderGroupValueDetailWindow : DBItemDetailWindow
+public partial class TenderGroupValueDetailWindow : DBItemDetailWindow
 {
 	protected GUIElementNumeric oGUIElementBudget ;
 	protected GUIElementNumeric oGUIElementBudgetOption ;

@@ -11,7 +11,7 @@ using Torvoza.Galtenix.Language;
 using Torvoza.Galtenix.Library;
 
 [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto)]
-public class TenderMainGroupStatisticsWindow : ListWindow
+public partial class TenderMainGroupStatisticsWindow : ListWindow
 {
 	protected Project oProject;
 

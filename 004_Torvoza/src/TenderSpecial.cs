@@ -203,7 +203,7 @@ public class TenderMainAOWin : TenderAOWin
 
 }
 
-public class TenderOfferedArticlesOptionOverviewWindow : DialogWindow
+public partial class TenderOfferedArticlesOptionOverviewWindow : DialogWindow
 {
 
     protected TenderOfferedArticlesOverviewWindow oListWin;
@@ -230,7 +230,7 @@ public class TenderOfferedArticlesOptionOverviewWindow : DialogWindow
     }
 }
 
-public class TenderOfferedArticlesOverviewWindow : ListWindow
+public partial class TenderOfferedArticlesOverviewWindow : ListWindow
 {
     protected Tender oTender;
 

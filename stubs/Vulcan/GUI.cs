@@ -460,7 +460,9 @@ namespace Vulcan.VO
         public uint ControlID { get; protected set; }
         private HyperLabel _hl;
         public __Usual OwnerAlignment { get; set; }
-        public virtual __Usual Value { get { return TextValue; } set { TextValue = (string)value ?? ""; } }
+        /// <summary>The field spec the control's value follows (VO Control:FieldSpec); a numeric one ("N") makes Value the number typed.</summary>
+        public virtual FieldSpec FieldSpec { get; set; }
+        public virtual __Usual Value { get { return FieldSpec != null && FieldSpec.ValType == "N" ? VulcanRTFuncs.Functions.Val(TextValue) : (__Usual)TextValue; } set { TextValue = (string)value ?? ""; } }
         public virtual string TextValue { get { return __Surface.Text; } set { __Surface.Text = value ?? ""; } }
         public virtual string CurrentText { get { return __Surface.Text; } set { __Surface.Text = value ?? ""; } }
         private uint _windowExStyle;

@@ -527,7 +527,11 @@ namespace Vulcan.VO
     public class RadioButton : Control
     {
         [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "cText", "kStyle" })]
-        public RadioButton(params __Usual[] a) : base(a) { }
+        public RadioButton(params __Usual[] a) : base(a)
+        {
+            // a button chosen tells its owner (ButtonClick), as a click on it does in VO
+            ((SWF.RadioButton)__Surface).CheckedChanged += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null && ((SWF.RadioButton)__Surface).Checked) w.ButtonClick(new ControlEvent { Control = this }); };
+        }
         protected override SWF.Control CreateSurface() { return new SWF.RadioButton(); }
         public virtual bool Pressed { get { return ((SWF.RadioButton)__Surface).Checked; } set { ((SWF.RadioButton)__Surface).Checked = value; } }
     }

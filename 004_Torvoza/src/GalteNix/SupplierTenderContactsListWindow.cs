@@ -10,7 +10,7 @@ using Array = Vulcan.__Array;
 
 namespace galteNix
 {
-	public class SupplierTenderContactsListWindow : ListWindow
+	public partial class SupplierTenderContactsListWindow : ListWindow
 	{
 		protected Project oProject;
 		/// <summary>

@@ -208,7 +208,7 @@ public partial class PurchaseTabWindow
         return oEvaluationWindow.Load(oItem, !lForceReload.IsNil && (bool)lForceReload);
     }
 
-    /// <summary>The item's fixed pages: its occurrence page, an offer's, an agreement's or order's and a tender article's pages, a tender's announcement page and a tender group's supplier page (dropped for other items).</summary>
+    /// <summary>The item's fixed pages: its occurrence page, an offer's, an agreement's or order's and a tender article's pages, a tender's announcement page, a tender group's supplier page and the pages of statistics, values and details (dropped for other items).</summary>
     protected virtual bool _LoadPurchasePages(DBItem oItem, __Usual lForceReload)
     {
         bool lSuccess = _LoadOccurrencePage(oItem, lForceReload);
@@ -216,6 +216,7 @@ public partial class PurchaseTabWindow
         lSuccess = _LoadIndividualPage(oItem, lForceReload) && lSuccess;
         lSuccess = _LoadEvaluationPage(oItem, lForceReload) && lSuccess;
         lSuccess = _LoadSupplierPage(oItem, lForceReload) && lSuccess;
+        lSuccess = _LoadValuePages(oItem, lForceReload) && lSuccess;
         if (!(oItem is Tender))
         {
             if (oAnnouncementWindow != null)

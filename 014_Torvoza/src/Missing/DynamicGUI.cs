@@ -425,6 +425,14 @@ public class GUIElementNumeric : GUIElementText
         cType = "N";
     }
 
+    /// <summary>A single-line edit with a numeric field spec of the element's length and decimals (its Value is the number typed).</summary>
+    protected override Control _CreateControl(Window oOwner, int nID, Point oPoint, Dimension oDim)
+    {
+        Control oEdit = base._CreateControl(oOwner, nID, oPoint, oDim);
+        oEdit.FieldSpec = new FieldSpec(new __Usual[] { __Usual._NIL, "N", nLength, nDecimals });
+        return oEdit;
+    }
+
     /// <summary>The number typed (0 when the text is no number).</summary>
     public override __Usual Value
     {

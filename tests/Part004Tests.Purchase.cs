@@ -52,7 +52,7 @@ namespace Galtenix.Tests
                 add.PerformClick();
                 Assert.Equal(1, Insert(project, "SELECT count(*) AS id FROM tender_article WHERE tender_id=? AND article_id=? AND name=?", nTender, nArticle, "Article " + unique));
                 Assert.Equal(2, page.ListView.ItemCount);
-                // Issue 59 (1): on the tender's budget page the budget and the option typed give their sum; saved with the tender.
+                // On the tender's budget page the budget and the option typed give their sum; saved with the tender.
                 var budget = AllControls(((Vulcan.VO.Window)TabPage(view.TabWindow, "BUDGET")).Form).OfType<SWF.TextBox>().ToArray();
                 budget[0].Text = "1000";
                 budget[1].Text = "250";
@@ -70,7 +70,7 @@ namespace Galtenix.Tests
                 // Next (1091, as its accelerator sends it) shows the next row's tender article; the list selects that row's occurrence.
                 opened.MenuCommand(new Vulcan.VO.MenuCommandEvent { ItemID = 1091 });
                 Assert.Equal(("Next " + unique, "Next " + unique), (((TenderArticle)shown()).Name, Assert.IsType<TenderOccurrenceAccumulated>(page.GetSelectedDBRecord()).TenderArticle.Name));
-                // Issue 59 (3): the tender article's details page opens its evaluation matrix, which takes a new criterion.
+                // The tender article's details page opens its evaluation matrix, which takes a new criterion.
                 Action<SWF.Control> click = c => typeof(SWF.Button).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
                 Func<SWF.Form, string, SWF.Button> button = (f, cLang) => AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang(cLang));
                 AnswerModal(() => click(AllControls(((Vulcan.VO.Window)TabPage(opened, "DETAILS")).Form).OfType<SWF.Button>().Single()), f =>
@@ -86,7 +86,7 @@ namespace Galtenix.Tests
                     button(f, "LANG_CLOSE").PerformClick();
                 });
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tender_article_evaluation_matrix_criteria WHERE tender_id=? AND criteria=?", nTender, "Criteria " + unique));
-                // Issue 59 (1): the group's statistics page counts its 2 articles, both in the tender; a group made at the root
+                // The group's statistics page counts its 2 articles, both in the tender; a group made at the root
                 // (1141) with a group made in it (1141) is a main group, whose page counts the articles by sub group.
                 Func<string[]> statistics = () => ((SWF.ListView)view.TabWindow.StatisticsWindow.ListView.Surface).Items[0].SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Select(c => c.Text).ToArray();
                 Assert.True(view.TreeWindow.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("TenderGroup" + nGroup)));
@@ -331,12 +331,12 @@ namespace Galtenix.Tests
                 contacts.SelectedIndex = contacts.Items.Count - 1;
                 Assert.True(view.TabWindow.Save());
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM offer WHERE tender_id=? AND supplier_contact_id=?", nTender, nContact));
-                // Issue 59 (2): the tender's contacts page lists the offer's supplier with that contact, its offered articles' page their prices.
+                // The tender's contacts page lists the offer's supplier with that contact, its offered articles' page their prices.
                 Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nTender)));
                 Func<string, SWF.ListView> list = cPage => (SWF.ListView)((Torvoza.Galtenix.Classes.ListWindowCommon)TabPage(view.TabWindow, cPage)).ListView.Surface;
                 Assert.Equal(new[] { "Supplier " + unique, "Ann Contact " + unique }, new[] { list("CONTACTS").Items[0].Text, list("CONTACTS").Items[0].SubItems[2].Text });
                 Assert.Equal(new[] { 8.5, 9.0 }, list("OFFEREDPRICES").Items.Cast<SWF.ListViewItem>().Select(r => double.Parse(r.SubItems[5].Text, System.Globalization.CultureInfo.InvariantCulture)));
-                // Issue 59 (4): on the agreement's cost page the purchase and the option typed give their sum; saved, shown again.
+                // On the agreement's cost page the purchase and the option typed give their sum; saved, shown again.
                 SWF.TextBox[] CostSum() => AllControls(((Vulcan.VO.Window)TabPage(view.TabWindow, "COSTSUM")).Form).OfType<SWF.TextBox>().ToArray();
                 Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(agreement.StrId)));
                 CostSum()[0].Text = "1200";

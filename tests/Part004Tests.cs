@@ -907,6 +907,7 @@ namespace Galtenix.Tests
         /// the system (1296) and shows the system's name, the system's page shows the routine's name and removes the link (1297).
         /// A component's log lists its making, and once it is made a standard (1288) its standard component's making too;
         /// that standard component (1289), chosen in the standard components' page, lists its making in its log.
+        /// A value typed in a specification field on the system's SPEC page is saved and shown again.
         /// </summary>
         [Fact]
         public void TdbViewWindowQuickSearchListsTheSystem()
@@ -918,6 +919,11 @@ namespace Galtenix.Tests
             appData.SetPreferenceValueAsLogic("tida-enable-dv", true);
             var window = ProjectWindowBehindTheLogin(appData, project);
             int classificationId = 0, classificationId2 = 0;
+            // A specification field (no window of the program defines TIDA fields: rows as the RFP tests make them).
+            Exec(project, "INSERT INTO tdb_flag (flag_no, name, flag_position, placement) VALUES (?,'Spec',1,'spec')", number);
+            Exec(project, "INSERT INTO tdb_group (flag_no, group_no, group_label) VALUES (?,'1','Group')", number);
+            Exec(project, "INSERT INTO tdb_group_element (flag_no, group_no, group_element_no, group_element_label) VALUES (?,'1','1','Element')", number);
+            Exec(project, "INSERT INTO tdb_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1',?,'C',1)", number, "Airflow " + number);
             try
             {
                 window.OnOpen();
@@ -970,6 +976,17 @@ namespace Galtenix.Tests
                 Assert.Equal("Ventilation " + number, Beside(detail.Form, lang("LANG_NAME")).Text);
                 Assert.Equal("1", Beside(detail.Form, lang("LANG_TIDA_SYSTEM_RUN_NO")).Text);
                 Assert.Equal(number + ".1 - Ventilation " + number, ((global::TdbSystemDataWindow)TabPage(tab, "SPEC")).Caption);
+                // A value typed in the SPEC page's field and saved is stored and shown again when the system is shown again.
+                var spec = (global::TdbSystemDataWindow)TabPage(tab, "SPEC");
+                Beside(spec.Form, "Airflow " + number).Text = "120 l/s";
+                AllControls(tab.Form).OfType<SWF.Button>().Single(b => b.Text == lang("LANG_SAVE")).PerformClick();
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tdb_data_system WHERE system_id=? AND flag_no=? AND text_data='120 l/s'", system.ID, number));
+                ((SWF.ListView)list.ListView.Surface).SelectedItems.Clear();
+                list.ListView.SelectItem(2);
+                Beside(spec.Form, "Airflow " + number).Text = "";
+                ((SWF.ListView)list.ListView.Surface).SelectedItems.Clear();
+                list.ListView.SelectItem(1);
+                Assert.Equal("120 l/s", Beside(spec.Form, "Airflow " + number).Text);
                 var roomBox = Beside(detail.Form, lang("LANG_ROOM"));
                 AnswerModal(() => ((SWF.Button)roomBox.Parent.Controls[roomBox.Parent.Controls.IndexOf(roomBox) + 1]).PerformClick(), f => ChooseInChooser(f, room.Name));
                 AllControls(tab.Form).OfType<SWF.Button>().Single(b => b.Text == lang("LANG_SAVE")).PerformClick();
@@ -1090,6 +1107,8 @@ namespace Galtenix.Tests
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+                foreach (string cTable in new[] { "tdb_data_system", "tdb_field", "tdb_group_element", "tdb_group", "tdb_flag" })
+                    Exec(project, "DELETE FROM " + cTable + " WHERE flag_no = ?", number);
                 Exec(project, "UPDATE tdb_system SET classification_id = ? WHERE classification_id = ?", classificationId, classificationId2);
                 Exec(project, "DELETE FROM tdb_maintenance_system WHERE system_id IN (SELECT id FROM tdb_system WHERE classification_id = ?)", classificationId);
                 Exec(project, "DELETE FROM tdb_maintenance WHERE maintenance_routine = ?", "Routine " + number);

@@ -222,7 +222,8 @@ public class DynamicFlagWindow : TabDialogPage
         __Array aAll = new __Array();
         int nTop = (int)Functions.IVarGet(this.CanvasArea, "Height") - 10;
         var oByFieldNo = new System.Collections.Generic.Dictionary<string, GUIElement>();
-        foreach (__Usual uGroup in oFlag.Groups)
+        foreach (FlagCache oDrawnFlag in _Flags())
+        foreach (__Usual uGroup in oDrawnFlag.Groups)
         {
             GroupCache oGroup = (GroupCache)__Usual.ToObject(uGroup);
             if (DynamicCacheFilter != null && !DynamicCacheFilter.Include(oGroup))
@@ -264,6 +265,12 @@ public class DynamicFlagWindow : TabDialogPage
                 ((GUIElementLogical)oGE).EnableDisableChildren();
         if (lReadOnly)
             SetReadOnly(true);
+    }
+
+    /// <summary>The flags DrawControls draws, one after the other: the page's flag.</summary>
+    protected virtual System.Collections.Generic.IEnumerable<FlagCache> _Flags()
+    {
+        return oFlag == null ? new FlagCache[0] : new[] { oFlag };
     }
 
     /// <summary>The buttons AppendButton put in the bottom row, left to right.</summary>

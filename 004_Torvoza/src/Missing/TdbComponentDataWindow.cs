@@ -18,6 +18,7 @@ public class TdbComponentDataWindow : TdbDataWindow
     public TdbComponentDataWindow(params __Usual[] a) : base(a)
     {
         oUserViewFilter = new TdbUserViewCacheFilter(oProject);
+        DynamicCacheFilter = oUserViewFilter;
     }
 
     /// <summary>The filter of the fields shown.</summary>

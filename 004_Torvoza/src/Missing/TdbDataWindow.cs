@@ -5,18 +5,24 @@ using Vulcan.Internal;
 
 /// <summary>
 /// The data page of one TIDA item (a system or a standard component, TgPlusOverrides' kinds): Load shows the item's
-/// specification fields through the field data manager of its kind (saving the shown item's changed fields first
-/// when asked to), Save writes the changed fields back. (oOwner, oProject)
+/// specification fields (the "spec" flags of the TIDA window cache) through the field data manager of its kind (saving
+/// the shown item's changed fields first when asked to), Save writes the changed fields back. (oOwner, oProject)
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-public class TdbDataWindow : TabDialogPage
+public class TdbDataWindow : TdbExtraDynamicFlagWindow
 {
-    protected Project oProject;
-
     [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
     public TdbDataWindow(params __Usual[] a) : base(a)
     {
-        oProject = a != null && a.Length > 1 ? __Usual.ToObject(a[1]) as Project : null;
+    }
+
+    /// <summary>The specification flags of the TIDA window cache ("spec" placement).</summary>
+    protected override System.Collections.Generic.IEnumerable<FlagCache> _Flags()
+    {
+        WindowCache oCache = oProject == null ? null : oProject.TidaWindowCache;
+        if (oCache != null)
+            foreach (__Usual uFlag in oCache.GetFlagsFromPlacement("spec"))
+                yield return (FlagCache)__Usual.ToObject(uFlag);
     }
 
     /// <summary>The field data manager of the item's kind; null for an item that is no TIDA item.</summary>
@@ -43,10 +49,4 @@ public class TdbDataWindow : TabDialogPage
         return Load(oManager, true);
     }
 
-    /// <summary>Writes the changed fields of the item shown; true when there is none.</summary>
-    [ClipperCallingConvention(new string[] { })]
-    public override bool Save(params __Usual[] a)
-    {
-        return oFieldDataManager == null || oFieldDataManager.Save();
-    }
 }

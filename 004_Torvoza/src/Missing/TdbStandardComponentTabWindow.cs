@@ -5,8 +5,8 @@ using Vulcan;
 using Vulcan.Internal;
 
 /// <summary>
-/// The TIDA tab window of a standard component (detail pane of the standard component view): its data (SPEC), the component
-/// types it serves (CLASSIFICATIONS), the components based on it (OCCURRENCES) and the specification pages ("spec" placement) under the heading "Standard component: name". (oOwner, oProject)
+/// The TIDA tab window of a standard component (detail pane of the standard component view): its data (SPEC, the "spec"
+/// flags' fields), the component types it serves (CLASSIFICATIONS) and the components based on it (OCCURRENCES) under the heading "Standard component: name". (oOwner, oProject)
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class TdbStandardComponentTabWindow : TdbTabWindow
@@ -17,7 +17,6 @@ public class TdbStandardComponentTabWindow : TdbTabWindow
         oTabControl.AppendTab(new __Symbol("SPEC"), Torvoza.Galtenix.Language.Language.GetLang("LANG_SPESIFICATION"), new __Usual(new TdbStandardComponentDataWindow(this, new __Usual(oProject))), 0);
         oTabControl.AppendTab(new __Symbol("CLASSIFICATIONS"), Torvoza.Galtenix.Language.Language.GetLang("LANG_COMPONENT_TYPE"), new __Usual(new TdbStandardComponentClassificationListWindow(this, new __Usual(oProject))), 0);
         oTabControl.AppendTab(new __Symbol("OCCURRENCES"), Torvoza.Galtenix.Language.Language.GetLang("LANG_OCCURRENCES"), new __Usual(new TdbStandardComponentOccurrenceListWindow(this, new __Usual(oProject))), 0);
-        AppendDynamicTabs("spec", 2);
     }
 
     public override void LoadHeading(DBItem oItem)

@@ -6,7 +6,7 @@ namespace Torvoza.Galtenix
 {
     /// <summary>
     /// Load gives the item to the tab window's fixed pages (the base only keeps it): the detail page, the data pages and
-    /// the standard component's lists. The TIDA window the tab window belongs to.
+    /// the standard component's lists; the dynamic flag pages show the item's fields through the data page's manager. The TIDA window the tab window belongs to.
     /// </summary>
     public partial class TdbTabWindow
     {
@@ -19,13 +19,20 @@ namespace Torvoza.Galtenix
         {
             bool lForce = !lForceReload.IsNil && (bool)lForceReload;
             DBItem oItem = __Usual.ToObject(uItem) as DBItem;
+            FieldDataManager oManager = null;
+            for (int i = 1; i <= oTabControl.TabCount; i++)
+            {
+                object oPage = __Usual.ToObject(oTabControl.GetTabPage(i));
+                if (oPage is TdbDataWindow && ((TdbDataWindow)oPage).Load(oItem, false))
+                    oManager = ((TdbDataWindow)oPage).FieldDataManager;
+            }
             for (int i = 1; i <= oTabControl.TabCount; i++)
             {
                 object oPage = __Usual.ToObject(oTabControl.GetTabPage(i));
                 if (oPage is DBItemDetailWindow)
                     ((DBItemDetailWindow)oPage).Load(oItem as DBRecord, lForce);
-                else if (oPage is TdbDataWindow)
-                    ((TdbDataWindow)oPage).Load(oItem, false);
+                else if (oPage is TdbExtraDynamicFlagWindow && !(oPage is TdbDataWindow))
+                    ((TdbExtraDynamicFlagWindow)oPage).Load(oManager, lForce);
                 else if (oPage is TdbStandardComponentClassificationListWindow)
                     ((TdbStandardComponentClassificationListWindow)oPage).Load(oItem, false);
                 else if (oPage is TdbChooseComponentListWin)

@@ -418,12 +418,13 @@ namespace Galtenix.Tests
                 menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text.StartsWith(cStatusItem)).PerformClick();
                 Assert.Equal(1, Insert(project, "SELECT quantity AS id FROM consignation_equipment WHERE status=?", "Delivered " + unique));
                 Assert.Equal("Delivered " + unique, ((ConsignationOrderEquipmentAccumulated)__Usual.ToObject(articles.Items[0])).CommonStatus);
-                // The order chosen again, its detail page shows the quantity delivered, its supplier page the
+                // The order chosen again, its detail page shows the quantity in the status and received, its supplier page the
                 // supplier and the offer's contact; the module's search (1292) finds the order's equipment by its supplier.
                 int nRow = 1 + orders.Items.Cast<__Usual>().ToList().FindIndex(u => ((Order)__Usual.ToObject(u)).ID == order.ID);
                 orders.ListView.SelectItem(nRow, false);
                 orders.ListView.SelectItem(nRow);
-                Assert.Equal("1", Beside(((Vulcan.VO.Window)TabPage(consignation.TabWindow, "DETAIL")).Form, "Delivered " + unique + ":").Text);
+                var detail = ((Vulcan.VO.Window)TabPage(consignation.TabWindow, "DETAIL")).Form;
+                Assert.Equal(("1", "1"), (Beside(detail, "Delivered " + unique + ":").Text, Beside(detail, Torvoza.Galtenix.Language.Language.GetLang("LANG_QUANTITY_RECEIVED") + ":").Text));
                 var supplierPage = ((Vulcan.VO.Window)TabPage(consignation.TabWindow, "SUPPLIER")).Form;
                 Assert.Equal(("Supplier " + unique, "Ann"), (Beside(supplierPage, Torvoza.Galtenix.Language.Language.GetLang("LANG_SUPPLIER") + ":").Text, Beside(supplierPage, Torvoza.Galtenix.Language.Language.GetLang("LANG_FIRSTNAME") + ":").Text));
                 var moduleMenu = (global::_Menu)__Usual.ToObject(consignation.Menu);

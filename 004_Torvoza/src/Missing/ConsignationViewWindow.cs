@@ -76,11 +76,12 @@ public class ConsignationViewWindow : FixedSplitWindow
         return lSuccess;
     }
 
-    /// <summary>An order was selected in the list: the tab window shows it.</summary>
+    /// <summary>An order was selected in the list: the tab window shows it as it is now (its pages reloaded, so the
+    /// detail page's totals, which ConsignationDetailWindow.Load reads again, are shown even for the order shown before).</summary>
     public virtual void OrderChanged(Order oOrder)
     {
         if (oOrder != null)
-            oTabWindow.Load(new __Usual(oOrder), false);
+            oTabWindow.Load(new __Usual(oOrder), true);
     }
 }
 

@@ -1290,18 +1290,21 @@ RETURNS boolean LANGUAGE sql AS $$
   SELECT _fill_flat(p_table, 'i', ARRAY['id', 'id2', 'id3'], ARRAY[p_room::text, p_article::text, p_qid::text],
                     format('SELECT * FROM article_room_quantity_data WHERE quantity_id = %s', p_qid))
 $$;
--- the columns the offered-article list of a tender shows: one per article field in use; data_type as
--- TenderOfferedArticlesOverviewWindow.Load reads it: C text, N int4, any other (Price, F) numeric
+-- the columns the offered-article list of a tender shows: one per article field in use, or, with the filter 'sum'
+-- (TenderOfferedArticlesOverviewWindow's "price x quantity"), the quantity in the tender and price x quantity instead;
+-- data_type as TenderOfferedArticlesOverviewWindow.Load reads it: C text, N int4, any other (Price, F) numeric
 CREATE FUNCTION get_flat_offered_articles_for_tender_columns(p_tender integer, p_filter text)
 RETURNS TABLE (db_name text, name text, data_type text, col_width integer) LANGUAGE sql STABLE AS $$
   SELECT * FROM (VALUES ('offered_article_id', 'Id', 'N', 8), ('article_id', 'Article', 'N', 8),
                         ('article_func_no', 'No', 'C', 12), ('article_name', 'Name', 'C', 30),
                         ('supplier_name', 'Supplier', 'C', 20), ('price', 'Price', 'Price', 12)) v
   UNION ALL
+  SELECT * FROM (VALUES ('quantity', 'Quantity', 'F', 8), ('sum', 'Sum', 'Price', 12)) s WHERE p_filter = 'sum'
+  UNION ALL
   SELECT 'a' || f.flag_no || f.group_no || f.group_element_no || f.field_no, COALESCE(f.field_label, f.description),
          CASE f.type WHEN 'N' THEN 'F' ELSE 'C' END, 12
   FROM article_field f
-  WHERE f.is_gui IS NOT TRUE AND (p_filter IS NULL OR p_filter = '' OR f.description ILIKE '%' || p_filter || '%')
+  WHERE f.is_gui IS NOT TRUE AND p_filter IS DISTINCT FROM 'sum'
     AND EXISTS (SELECT 1 FROM offered_article oa JOIN article_data d USING (article_id)
                 WHERE oa.tender_id = p_tender AND (d.flag_no, d.group_no, d.group_element_no, d.field_no) = (f.flag_no, f.group_no, f.group_element_no, f.field_no))
 $$;
@@ -1310,6 +1313,8 @@ CREATE FUNCTION get_flat_offered_articles_for_tender(p_tender integer, p_filter 
 DECLARE cols text; sel text;
 BEGIN
   SELECT string_agg(CASE WHEN db_name IN ('offered_article_id', 'article_id', 'article_func_no', 'article_name', 'supplier_name', 'price') THEN NULL
+                    WHEN db_name IN ('quantity', 'sum') THEN CASE db_name WHEN 'sum' THEN 'oa.price * ' ELSE '' END
+                      || '(SELECT sum(t.quantity) FROM tender_occurrence t JOIN article_room_quantity q ON q.quantity_id = t.occurrence_id WHERE t.tender_id = oa.tender_id AND q.article_id = oa.article_id)'
                     ELSE format('(SELECT COALESCE(d.numeric_data::text, d.logical_data::text, d.text_data) FROM get_offered_article_data2(oa.offered_article_id) d WHERE ''a'' || d.flag_no || d.group_no || d.group_element_no || d.field_no = %L)::%s', db_name,
                                 CASE data_type WHEN 'C' THEN 'text' WHEN 'N' THEN 'int4' ELSE 'numeric' END) END,
                     ', ')

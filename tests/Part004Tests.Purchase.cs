@@ -335,7 +335,11 @@ namespace Galtenix.Tests
                 Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nTender)));
                 Func<string, SWF.ListView> list = cPage => (SWF.ListView)((Torvoza.Galtenix.Classes.ListWindowCommon)TabPage(view.TabWindow, cPage)).ListView.Surface;
                 Assert.Equal(new[] { "Supplier " + unique, "Ann Contact " + unique }, new[] { list("CONTACTS").Items[0].Text, list("CONTACTS").Items[0].SubItems[2].Text });
-                Assert.Equal(new[] { 8.5, 9.0 }, list("OFFEREDPRICES").Items.Cast<SWF.ListViewItem>().Select(r => double.Parse(r.SubItems[5].Text, System.Globalization.CultureInfo.InvariantCulture)));
+                double[] Column(int nColumn) => list("OFFEREDPRICES").Items.Cast<SWF.ListViewItem>().Select(r => double.Parse(r.SubItems[nColumn].Text, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                Assert.Equal(new[] { 8.5, 9.0 }, Column(5));
+                // Its option "price x quantity" shows each price times the quantity in the tender (1 and 2) after it.
+                AllControls(((Vulcan.VO.Window)TabPage(view.TabWindow, "OFFEREDPRICES")).Form).OfType<SWF.RadioButton>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SHOW_ONLY_PRICE_X_QUANTITY")).PerformClick();
+                Assert.Equal(new[] { 8.5, 18.0 }, Column(7));
                 // On the agreement's cost page the purchase and the option typed give their sum; saved, shown again.
                 SWF.TextBox[] CostSum() => AllControls(((Vulcan.VO.Window)TabPage(view.TabWindow, "COSTSUM")).Form).OfType<SWF.TextBox>().ToArray();
                 Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(agreement.StrId)));

@@ -129,6 +129,19 @@ namespace Galtenix.Tests
             item.PerformClick();
         }
 
+        /// <summary>In the article module, the level's articles put in the tender group (its 1145, the group chosen in its dialog).</summary>
+        private static void AssignTenderGroup(global::ProjectWindow window, string cLevel, string cGroup)
+        {
+            window.OpenArticleViewWindow();
+            var levels = (global::ArticleLevelTreeWindow)__Usual.ToObject(((global::ArticleViewWindow)window.GetModule("ARTICLEVIEW")).GetPaneClient(1));
+            AnswerModal(() => ChooseFromTreeMenu(levels, cLevel, 1145), f =>
+            {
+                var tree = AllControls(f).OfType<SWF.TreeView>().Single();
+                tree.SelectedNode = tree.Nodes.Find(VulcanRTFuncs.Functions.String2Symbol(cGroup).ToString(), true).Single();
+                AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+            });
+        }
+
         /// <summary>The next modal dialog gets all rows of its first filled list ticked, then OK.</summary>
         private static void WhenDialogOpensTickAll()
         {
@@ -178,8 +191,8 @@ namespace Galtenix.Tests
                 var view = (global::PurchaseViewWindow)window.GetModule("PURCHASE");
                 var tree = view.TreeWindow;
                 Assert.NotEqual(IntPtr.Zero, tree.TreeView.Surface.Handle);
-                // The tender group is made at the tree's root (1141), its tender in it (1139); the articles are then put
-                // in the group, and the tender's article page adds (1207) their room equipment ticked in its dialog.
+                // The tender group is made at the tree's root (1141), its tender in it (1139); the articles' level is then put
+                // in the group (the article tree's 1145), and the tender's article page adds (1207) their room equipment ticked in its dialog.
                 AnswerNextDialog("95", "Group " + unique);
                 ChooseFromTreeMenu(tree, "PurchaseItem", 1141);
                 var group = Assert.IsType<TenderGroup>(tree.GetSelectedLevelItem());
@@ -198,7 +211,7 @@ namespace Galtenix.Tests
                 ChooseFromTreeMenu(tree, group.StrId, 1139);
                 var tender = Assert.IsType<Tender>(tree.GetSelectedLevelItem());
                 nTender = tender.ID;
-                Exec(project, "UPDATE article SET tender_id=? WHERE level_id=?", nGroup, nLevel);
+                AssignTenderGroup(window, "ArticleLevel" + nLevel, group.StrId);
                 var tenderSplit = (global::TenderOccurrenceSplitWindow)view.TabWindow.OccurrenceSplitWindow;
                 var tenderPage = tenderSplit.ArticleWin;
                 Assert.NotEqual(IntPtr.Zero, tenderPage.ListView.Surface.Handle);

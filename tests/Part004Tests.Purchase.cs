@@ -27,6 +27,7 @@ namespace Galtenix.Tests
             int nTender = 0, nMain = 0, nArticle = Insert(project, "INSERT INTO article (article_func_no, name, price, tender_id) VALUES (?, ?, 10, ?) RETURNING article_id AS id", unique, "Article " + unique, nGroup);
             Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, 2) RETURNING quantity_id AS id", nArticle, room.ID);
             int nNext = Insert(project, "INSERT INTO article (article_func_no, name, price, tender_id) VALUES (?, ?, 10, ?) RETURNING article_id AS id", unique + "b", "Next " + unique, nGroup);
+            int nSubLevel = Insert(project, "INSERT INTO article_func_structure (name, no) VALUES (?, '954') RETURNING level_id AS id", "Level " + unique);
             Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, 2) RETURNING quantity_id AS id", nNext, room.ID);
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
@@ -87,7 +88,8 @@ namespace Galtenix.Tests
                 });
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tender_article_evaluation_matrix_criteria WHERE tender_id=? AND criteria=?", nTender, "Criteria " + unique));
                 // The group's statistics page counts its 2 articles, both in the tender; a group made at the root
-                // (1141) with a group made in it (1141) is a main group, whose page counts the articles by sub group.
+                // (1141) with a group made in it (1141) is a main group, whose page counts the articles by sub group (a level's
+                // articles put in the sub group by the article tree's 1145).
                 Func<string[]> statistics = () => ((SWF.ListView)view.TabWindow.StatisticsWindow.ListView.Surface).Items[0].SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Select(c => c.Text).ToArray();
                 Assert.True(view.TreeWindow.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("TenderGroup" + nGroup)));
                 Assert.Equal(new[] { "2", "2", "0", "0", "4.00", "40.00" }, statistics().Skip(2));
@@ -98,7 +100,8 @@ namespace Galtenix.Tests
                 AnswerNextDialog("2", "Sub " + unique);
                 ChooseFromTreeMenu(view.TreeWindow, main.StrId, 1141);
                 Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, 3) RETURNING quantity_id AS id",
-                    Insert(project, "INSERT INTO article (article_func_no, name, price, tender_id) VALUES (?, ?, 10, ?) RETURNING article_id AS id", unique + "c", "Sub " + unique, view.TreeWindow.GetSelectedLevelItem().ID), room.ID);
+                    Insert(project, "INSERT INTO article (article_func_no, name, price, level_id) VALUES (?, ?, 10, ?) RETURNING article_id AS id", unique + "c", "Sub " + unique, nSubLevel), room.ID);
+                AssignTenderGroup(window, "ArticleLevel" + nSubLevel, view.TreeWindow.GetSelectedLevelItem().StrId);
                 Assert.True(view.TreeWindow.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(main.StrId)));
                 Assert.Equal(new[] { "96.2 Sub " + unique, "1" }, new[] { statistics()[0], statistics()[3] });
             }
@@ -114,6 +117,7 @@ namespace Galtenix.Tests
                 Exec(project, "DELETE FROM tender_article_evaluation_matrix_criteria WHERE tender_id=?", nTender);
                 Exec(project, "DELETE FROM article WHERE tender_id IN (SELECT level_id FROM article_tender_structure WHERE parent=?)", nMain);
                 Exec(project, "DELETE FROM article_tender_structure WHERE level_id IN (?, ?) OR parent=?", nGroup, nMain, nMain);
+                Exec(project, "DELETE FROM article_func_structure WHERE level_id=?", nSubLevel);
                 Exec(project, "DELETE FROM room WHERE id=?", room.ID);
                 Exec(project, "DELETE FROM room_function_structure WHERE id=?", room.Level);
             }

@@ -27,6 +27,7 @@ namespace Galtenix.Tests
             int nTender = 0, nMain = 0, nArticle = Insert(project, "INSERT INTO article (article_func_no, name, price, tender_id) VALUES (?, ?, 10, ?) RETURNING article_id AS id", unique, "Article " + unique, nGroup);
             Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, 2) RETURNING quantity_id AS id", nArticle, room.ID);
             int nNext = Insert(project, "INSERT INTO article (article_func_no, name, price, tender_id) VALUES (?, ?, 10, ?) RETURNING article_id AS id", unique + "b", "Next " + unique, nGroup);
+            int nSubLevel = Insert(project, "INSERT INTO article_func_structure (name, no) VALUES (?, '954') RETURNING level_id AS id", "Level " + unique);
             Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, 2) RETURNING quantity_id AS id", nNext, room.ID);
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
@@ -87,7 +88,8 @@ namespace Galtenix.Tests
                 });
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tender_article_evaluation_matrix_criteria WHERE tender_id=? AND criteria=?", nTender, "Criteria " + unique));
                 // The group's statistics page counts its 2 articles, both in the tender; a group made at the root
-                // (1141) with a group made in it (1141) is a main group, whose page counts the articles by sub group.
+                // (1141) with a group made in it (1141) is a main group, whose page counts the articles by sub group (a level's
+                // articles put in the sub group by the article tree's 1145).
                 Func<string[]> statistics = () => ((SWF.ListView)view.TabWindow.StatisticsWindow.ListView.Surface).Items[0].SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Select(c => c.Text).ToArray();
                 Assert.True(view.TreeWindow.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("TenderGroup" + nGroup)));
                 Assert.Equal(new[] { "2", "2", "0", "0", "4.00", "40.00" }, statistics().Skip(2));
@@ -98,7 +100,8 @@ namespace Galtenix.Tests
                 AnswerNextDialog("2", "Sub " + unique);
                 ChooseFromTreeMenu(view.TreeWindow, main.StrId, 1141);
                 Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, 3) RETURNING quantity_id AS id",
-                    Insert(project, "INSERT INTO article (article_func_no, name, price, tender_id) VALUES (?, ?, 10, ?) RETURNING article_id AS id", unique + "c", "Sub " + unique, view.TreeWindow.GetSelectedLevelItem().ID), room.ID);
+                    Insert(project, "INSERT INTO article (article_func_no, name, price, level_id) VALUES (?, ?, 10, ?) RETURNING article_id AS id", unique + "c", "Sub " + unique, nSubLevel), room.ID);
+                AssignTenderGroup(window, "ArticleLevel" + nSubLevel, view.TreeWindow.GetSelectedLevelItem().StrId);
                 Assert.True(view.TreeWindow.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(main.StrId)));
                 Assert.Equal(new[] { "96.2 Sub " + unique, "1" }, new[] { statistics()[0], statistics()[3] });
             }
@@ -114,6 +117,7 @@ namespace Galtenix.Tests
                 Exec(project, "DELETE FROM tender_article_evaluation_matrix_criteria WHERE tender_id=?", nTender);
                 Exec(project, "DELETE FROM article WHERE tender_id IN (SELECT level_id FROM article_tender_structure WHERE parent=?)", nMain);
                 Exec(project, "DELETE FROM article_tender_structure WHERE level_id IN (?, ?) OR parent=?", nGroup, nMain, nMain);
+                Exec(project, "DELETE FROM article_func_structure WHERE level_id=?", nSubLevel);
                 Exec(project, "DELETE FROM room WHERE id=?", room.ID);
                 Exec(project, "DELETE FROM room_function_structure WHERE id=?", room.Level);
             }
@@ -127,6 +131,19 @@ namespace Galtenix.Tests
             var item = menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(nAID).Caption);
             Assert.True(item.Enabled);
             item.PerformClick();
+        }
+
+        /// <summary>In the article module, the level's articles put in the tender group (its 1145, the group chosen in its dialog).</summary>
+        private static void AssignTenderGroup(global::ProjectWindow window, string cLevel, string cGroup)
+        {
+            window.OpenArticleViewWindow();
+            var levels = (global::ArticleLevelTreeWindow)__Usual.ToObject(((global::ArticleViewWindow)window.GetModule("ARTICLEVIEW")).GetPaneClient(1));
+            AnswerModal(() => ChooseFromTreeMenu(levels, cLevel, 1145), f =>
+            {
+                var tree = AllControls(f).OfType<SWF.TreeView>().Single();
+                tree.SelectedNode = tree.Nodes.Find(VulcanRTFuncs.Functions.String2Symbol(cGroup).ToString(), true).Single();
+                AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+            });
         }
 
         /// <summary>The next modal dialog gets all rows of its first filled list ticked, then OK.</summary>
@@ -178,8 +195,8 @@ namespace Galtenix.Tests
                 var view = (global::PurchaseViewWindow)window.GetModule("PURCHASE");
                 var tree = view.TreeWindow;
                 Assert.NotEqual(IntPtr.Zero, tree.TreeView.Surface.Handle);
-                // The tender group is made at the tree's root (1141), its tender in it (1139); the articles are then put
-                // in the group, and the tender's article page adds (1207) their room equipment ticked in its dialog.
+                // The tender group is made at the tree's root (1141), its tender in it (1139); the articles' level is then put
+                // in the group (the article tree's 1145), and the tender's article page adds (1207) their room equipment ticked in its dialog.
                 AnswerNextDialog("95", "Group " + unique);
                 ChooseFromTreeMenu(tree, "PurchaseItem", 1141);
                 var group = Assert.IsType<TenderGroup>(tree.GetSelectedLevelItem());
@@ -198,7 +215,7 @@ namespace Galtenix.Tests
                 ChooseFromTreeMenu(tree, group.StrId, 1139);
                 var tender = Assert.IsType<Tender>(tree.GetSelectedLevelItem());
                 nTender = tender.ID;
-                Exec(project, "UPDATE article SET tender_id=? WHERE level_id=?", nGroup, nLevel);
+                AssignTenderGroup(window, "ArticleLevel" + nLevel, group.StrId);
                 var tenderSplit = (global::TenderOccurrenceSplitWindow)view.TabWindow.OccurrenceSplitWindow;
                 var tenderPage = tenderSplit.ArticleWin;
                 Assert.NotEqual(IntPtr.Zero, tenderPage.ListView.Surface.Handle);
@@ -335,7 +352,11 @@ namespace Galtenix.Tests
                 Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nTender)));
                 Func<string, SWF.ListView> list = cPage => (SWF.ListView)((Torvoza.Galtenix.Classes.ListWindowCommon)TabPage(view.TabWindow, cPage)).ListView.Surface;
                 Assert.Equal(new[] { "Supplier " + unique, "Ann Contact " + unique }, new[] { list("CONTACTS").Items[0].Text, list("CONTACTS").Items[0].SubItems[2].Text });
-                Assert.Equal(new[] { 8.5, 9.0 }, list("OFFEREDPRICES").Items.Cast<SWF.ListViewItem>().Select(r => double.Parse(r.SubItems[5].Text, System.Globalization.CultureInfo.InvariantCulture)));
+                double[] Column(int nColumn) => list("OFFEREDPRICES").Items.Cast<SWF.ListViewItem>().Select(r => double.Parse(r.SubItems[nColumn].Text, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                Assert.Equal(new[] { 8.5, 9.0 }, Column(5));
+                // Its option "price x quantity" shows each price times the quantity in the tender (1 and 2) after it.
+                AllControls(((Vulcan.VO.Window)TabPage(view.TabWindow, "OFFEREDPRICES")).Form).OfType<SWF.RadioButton>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SHOW_ONLY_PRICE_X_QUANTITY")).PerformClick();
+                Assert.Equal(new[] { 8.5, 18.0 }, Column(7));
                 // On the agreement's cost page the purchase and the option typed give their sum; saved, shown again.
                 SWF.TextBox[] CostSum() => AllControls(((Vulcan.VO.Window)TabPage(view.TabWindow, "COSTSUM")).Form).OfType<SWF.TextBox>().ToArray();
                 Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(agreement.StrId)));
@@ -418,12 +439,13 @@ namespace Galtenix.Tests
                 menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text.StartsWith(cStatusItem)).PerformClick();
                 Assert.Equal(1, Insert(project, "SELECT quantity AS id FROM consignation_equipment WHERE status=?", "Delivered " + unique));
                 Assert.Equal("Delivered " + unique, ((ConsignationOrderEquipmentAccumulated)__Usual.ToObject(articles.Items[0])).CommonStatus);
-                // The order chosen again, its detail page shows the quantity delivered, its supplier page the
+                // The order chosen again, its detail page shows the quantity in the status and received, its supplier page the
                 // supplier and the offer's contact; the module's search (1292) finds the order's equipment by its supplier.
                 int nRow = 1 + orders.Items.Cast<__Usual>().ToList().FindIndex(u => ((Order)__Usual.ToObject(u)).ID == order.ID);
                 orders.ListView.SelectItem(nRow, false);
                 orders.ListView.SelectItem(nRow);
-                Assert.Equal("1", Beside(((Vulcan.VO.Window)TabPage(consignation.TabWindow, "DETAIL")).Form, "Delivered " + unique + ":").Text);
+                var detail = ((Vulcan.VO.Window)TabPage(consignation.TabWindow, "DETAIL")).Form;
+                Assert.Equal(("1", "1"), (Beside(detail, "Delivered " + unique + ":").Text, Beside(detail, Torvoza.Galtenix.Language.Language.GetLang("LANG_QUANTITY_RECEIVED") + ":").Text));
                 var supplierPage = ((Vulcan.VO.Window)TabPage(consignation.TabWindow, "SUPPLIER")).Form;
                 Assert.Equal(("Supplier " + unique, "Ann"), (Beside(supplierPage, Torvoza.Galtenix.Language.Language.GetLang("LANG_SUPPLIER") + ":").Text, Beside(supplierPage, Torvoza.Galtenix.Language.Language.GetLang("LANG_FIRSTNAME") + ":").Text));
                 var moduleMenu = (global::_Menu)__Usual.ToObject(consignation.Menu);

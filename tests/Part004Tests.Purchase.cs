@@ -23,10 +23,10 @@ namespace Galtenix.Tests
             Project project = OpenProject("1", out appData);
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
             Room room = NewRoom(project, unique);
-            int nGroup = Insert(project, "INSERT INTO article_tender_structure (name, no, type) VALUES (?, 1, 'T') RETURNING level_id AS id", "Group " + unique);
-            int nTender = 0, nMain = 0, nArticle = Insert(project, "INSERT INTO article (article_func_no, name, price, tender_id) VALUES (?, ?, 10, ?) RETURNING article_id AS id", unique, "Article " + unique, nGroup);
+            int nLevel = Insert(project, "INSERT INTO article_func_structure (name, no) VALUES (?, '955') RETURNING level_id AS id", "Level " + unique);
+            int nGroup = 0, nTender = 0, nMain = 0, nArticle = Insert(project, "INSERT INTO article (article_func_no, name, price, level_id) VALUES (?, ?, 10, ?) RETURNING article_id AS id", unique, "Article " + unique, nLevel);
             Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, 2) RETURNING quantity_id AS id", nArticle, room.ID);
-            int nNext = Insert(project, "INSERT INTO article (article_func_no, name, price, tender_id) VALUES (?, ?, 10, ?) RETURNING article_id AS id", unique + "b", "Next " + unique, nGroup);
+            int nNext = Insert(project, "INSERT INTO article (article_func_no, name, price, level_id) VALUES (?, ?, 10, ?) RETURNING article_id AS id", unique + "b", "Next " + unique, nLevel);
             int nSubLevel = Insert(project, "INSERT INTO article_func_structure (name, no) VALUES (?, '954') RETURNING level_id AS id", "Level " + unique);
             Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, 2) RETURNING quantity_id AS id", nNext, room.ID);
             var window = ProjectWindowBehindTheLogin(appData, project);
@@ -35,8 +35,13 @@ namespace Galtenix.Tests
                 window.OnOpen();
                 window.OpenPurchaseWindow();
                 var view = (global::PurchaseViewWindow)window.GetModule("PURCHASE");
+                // The group is made at the tree's root (1141), its tender in it (1139); the articles' level is put in the group (1145).
+                AnswerNextDialog("97", "Group " + unique);
+                ChooseFromTreeMenu(view.TreeWindow, "PurchaseItem", 1141);
+                nGroup = Assert.IsType<TenderGroup>(view.TreeWindow.GetSelectedLevelItem()).ID;
                 ChooseFromTreeMenu(view.TreeWindow, "TenderGroup" + nGroup, 1139);
                 nTender = Assert.IsType<Tender>(view.TreeWindow.GetSelectedLevelItem()).ID;
+                AssignTenderGroup(window, "ArticleLevel" + nLevel, "TenderGroup" + nGroup);
                 var page = Assert.IsType<global::TenderOccurrenceSplitWindow>(view.TabWindow.OccurrenceSplitWindow).ArticleWin;
                 Assert.Empty(page.Items);
                 var menu = (global::_Menu)page.ListView.ContextMenu;
@@ -117,7 +122,7 @@ namespace Galtenix.Tests
                 Exec(project, "DELETE FROM tender_article_evaluation_matrix_criteria WHERE tender_id=?", nTender);
                 Exec(project, "DELETE FROM article WHERE tender_id IN (SELECT level_id FROM article_tender_structure WHERE parent=?)", nMain);
                 Exec(project, "DELETE FROM article_tender_structure WHERE level_id IN (?, ?) OR parent=?", nGroup, nMain, nMain);
-                Exec(project, "DELETE FROM article_func_structure WHERE level_id=?", nSubLevel);
+                Exec(project, "DELETE FROM article_func_structure WHERE level_id IN (?, ?)", nLevel, nSubLevel);
                 Exec(project, "DELETE FROM room WHERE id=?", room.ID);
                 Exec(project, "DELETE FROM room_function_structure WHERE id=?", room.Level);
             }

@@ -1085,8 +1085,8 @@ namespace Galtenix.Tests
                 rooms.ListView.SelectItem(1);
                 ChooseFromListMenu(rooms, 1041);
                 Assert.Equal(number + ".1", ((SWF.ListView)((global::up_sync.TdbRoomListWindow)TabPage(rooms.TabWindow, "TDB")).ListView.Surface).Items.Cast<SWF.ListViewItem>().Single().Text);
-                // The system, dragged from the list (1236: the classification's systems) and let go over a second
-                // classification's node in the system tree (the move confirmed), is stored and numbered under it, its components too.
+                // The system, dragged from the list (1236: the classification's systems) over a second classification's node
+                // (the cursor shows the drop allowed) and let go over it in the system tree (the move confirmed), is stored and numbered under it, its components too.
                 var nav = (global::TdbSystemNavigationWindows)__Usual.ToObject(view.GetPaneClient(1));
                 AllControls(nav.Form).OfType<SWF.TabControl>().First().SelectedIndex = 0;
                 AnswerNextDialog("R" + number, "Heating " + number);
@@ -1097,7 +1097,11 @@ namespace Galtenix.Tests
                 list.ListView.SelectItem(1);
                 var swfTree = (SWF.TreeView)tree.TreeView.Surface;
                 var target = swfTree.Nodes.Find(VulcanRTFuncs.Functions.String2Symbol("TdbSystemClassification" + classificationId2).ToString(), true).Single().Bounds;
-                nav.MouseButtonUp(new Vulcan.VO.MouseEvent { Position = new Vulcan.VO.Point(target.Left + 2, swfTree.ClientSize.Height - target.Top - target.Height / 2 + 60) }, list.GetSelectedDBRecords());
+                var drop = new Vulcan.VO.MouseEvent { Position = new Vulcan.VO.Point(target.Left + 2, swfTree.ClientSize.Height - target.Top - target.Height / 2 + 60) };
+                var dragged = list.GetSelectedDBRecords();
+                nav.MouseDrag(drop, dragged);
+                Assert.Equal(SWF.Cursors.Default, SWF.Cursor.Current);
+                nav.MouseButtonUp(drop, dragged);
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tdb_system WHERE id=? AND classification_id=? AND system_number=?", system.ID, classificationId2, "R" + number + ".1"));
                 Assert.Equal(2, Count(project, "SELECT count(*) AS n FROM tdb_component WHERE system=? AND component_number LIKE ?", system.ID, "R" + number + ".1-T%"));
             }

@@ -420,7 +420,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 						oDragType = (__Symbol)((object)aObjects[0]).ClassName();
 						for (uint i = 2u; i <= nLen; i++)
 						{
-							if (((object)aObjects[i - 1]).ClassName() != (string)oDragType)
+							if (((object)aObjects[(int)i - 1]).ClassName() != (string)oDragType)
 							{
 								SetCursor(LoadCursor(null, (__Psz)(void*)32648u));
 								return __Usual._NIL;
@@ -428,7 +428,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 						}
 						// The 32512 cursor marks an allowed drop and 32648 everything else, so
 						// only the cases that break early show it.
-						if (oTVI.Value is TdbSystemClassification)
+						if (__Usual.ToObject(oTVI.Value) is TdbSystemClassification)
 						{
 							if (oDragType == new __Symbol("TDBSYSTEM"))
 							{
@@ -449,7 +449,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 								break;
 							}
 						}
-						else if (oTVI.Value is TdbSystem)
+						else if (__Usual.ToObject(oTVI.Value) is TdbSystem)
 						{
 							if (oDragType == new __Symbol("TDBCOMPONENT"))
 							{
@@ -458,7 +458,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 								break;
 							}
 						}
-						else if (oTVI.Value is TdbSystemTopItem && oDragType == new __Symbol("TDBSYSTEMCLASSIFICATION"))
+						else if (__Usual.ToObject(oTVI.Value) is TdbSystemTopItem && oDragType == new __Symbol("TDBSYSTEMCLASSIFICATION"))
 						{
 							SetCursor(LoadCursor(null, (__Psz)(void*)32512u));
 							result = __Usual._NIL;

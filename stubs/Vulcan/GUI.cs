@@ -708,6 +708,8 @@ namespace Vulcan.VO
         public virtual __Usual GetSelectedItem() { return Tree.SelectedNode == null ? __Usual._NIL : (__Usual)(TreeViewItem)Tree.SelectedNode.Tag; }
         public virtual bool SelectItem(__Usual uItem, __Usual symCode = default(__Usual))
         {
+            if (!symCode.IsNil && string.Equals(symCode.ToString(), "DROPHIGHLIGHT", StringComparison.OrdinalIgnoreCase))
+                return SelectItem(uItem, symCode, true);
             SWF.TreeNode n = Find(uItem);
             if (n == null) return false;
             Tree.SelectedNode = n;

@@ -1223,7 +1223,6 @@ CREATE TABLE order_occurrence (
     id serial PRIMARY KEY,
     agreement_id integer,
     occurrence_id integer,
-    offered_article_id integer,
     order_id integer,
     owner text,
     quantity numeric,

@@ -366,6 +366,8 @@ namespace Galtenix.Tests
                 Assert.True(view.TabWindow.Save());
                 Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nTender)) && tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(agreement.StrId)));
                 Assert.Equal(new[] { "1200", "300", "1500" }, CostSum().Select(t => t.Text));
+                // The cost page's load (Agreement.LoadValues) gives the agreement its ordered value: its ordered articles at 8.5 x 1 and 9 x 2.
+                Assert.Equal(26.5, (double)((Agreement)agreement).OrderValue);
                 // The order chosen again: its individuals page lists the ordered articles.
                 Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(agreement.StrId)) && tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(order.StrId)));
                 var individuals = view.TabWindow.IndividualWindow.ArticleWin;

@@ -95,7 +95,7 @@ namespace Galtenix.Tests
                 // The group's statistics page counts its 2 articles, both in the tender; a group made at the root
                 // (1141) with a group made in it (1141) is a main group, whose page counts the articles by sub group (a level's
                 // articles put in the sub group by the article tree's 1145).
-                Func<string[]> statistics = () => ((SWF.ListView)view.TabWindow.StatisticsWindow.ListView.Surface).Items[0].SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Select(c => c.Text).ToArray();
+                Func<string[]> statistics = () => ((SWF.ListView)((global::ListWindow)TabPage(view.TabWindow, "STATISTICS")).ListView.Surface).Items[0].SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Select(c => c.Text).ToArray();
                 Assert.True(view.TreeWindow.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("TenderGroup" + nGroup)));
                 Assert.Equal(new[] { "2", "2", "0", "0", "4.00", "40.00" }, statistics().Skip(2));
                 AnswerNextDialog("96", "Main " + unique);

@@ -20,12 +20,6 @@ public partial class PurchaseTabWindow
     protected TenderArticleDetailWindow oTenderArticleDetailWindow;
     protected AgreementCostSumWindow oCostSumWindow;
 
-    /// <summary>The statistics page of the tender group shown (null for other items).</summary>
-    public virtual ListWindow StatisticsWindow
-    {
-        get { return oStatisticsWindow; }
-    }
-
     /// <summary>Drops the page cPage (its window oPage) when there is one; gives null.</summary>
     protected virtual T _DropPage<T>(T oPage, string cPage) where T : Window
     {

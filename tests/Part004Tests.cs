@@ -313,7 +313,8 @@ namespace Galtenix.Tests
         /// ReportViewWindow.EditExcelExport runs it) is stored with its export type's name, which
         /// the report tree selects saved exports by; the shell's report window then lists it, and an other export of the
         /// room module (made as the settings dialog's export page saves it) under its level; removing it deletes the row.
-        /// A custom PDF report's copy is listed under the custom reports' level and deleted again.
+        /// A custom PDF report's copy is listed under the custom reports' level and deleted again; a new folder's Edit
+        /// renames it, and the report window opened again shows the new name.
         /// </summary>
         [Fact]
         public void SavedExcelExportIsStoredByTypeAndRemoved()
@@ -365,6 +366,10 @@ namespace Galtenix.Tests
                 Assert.Equal("PDFCUSTOM", tree.SelectedNode.Parent.Parent.Name);
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM report_level WHERE level_id=? AND parent IS NULL AND name=?", aFolders[0], Torvoza.Galtenix.Language.Language.GetLang("LANG_NEW")));
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM report_level WHERE level_id=? AND parent=?", aFolders[1], aFolders[0]));
+                // The folder's Edit (1367) renames it in the tree, saved with it.
+                RenameInTree(reports, "PDFCUSTOM" + aFolders[0], 1367, "Folder " + cName);
+                Assert.Equal("Folder " + cName, tree.SelectedNode.Text);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM report_level WHERE level_id=? AND name=?", aFolders[0], "Folder " + cName));
                 // A report in the folder (as its WPF edit dialog stores it), its copy (1133) shown under the same folder.
                 Exec(project, "UPDATE report SET parent=? WHERE name=?", aFolders[0], "Report " + cName);
                 window.GetModule("REPORTVIEW").Form.Close();
@@ -377,6 +382,7 @@ namespace Galtenix.Tests
                 Assert.NotSame(inFolder, tree.SelectedNode);
                 Assert.Same(inFolder.Parent, tree.SelectedNode.Parent);
                 Assert.Equal(aFolders[0], ((ReportLevel)__Usual.ToObject(((Vulcan.VO.TreeViewItem)inFolder.Parent.Tag).Value)).ID);
+                Assert.Equal("Folder " + cName, inFolder.Parent.Text);
             }
             finally
             {
@@ -1767,7 +1773,8 @@ namespace Galtenix.Tests
         /// C18: the project window opens the supplier module; the quick search lists the test's supplier, choosing it
         /// shows it on the detail page and its tender group on the tender group page, a name typed there is saved to the
         /// database by the page's Save (the list row too), the list's Add (1296) makes a supplier that is saved and found
-        /// by search, and closing the module tells the project window it is gone (SupplierViewIsActive).
+        /// by search, its tender group page relates a chosen group once (chosen again, not twice), and closing the module
+        /// tells the project window it is gone (SupplierViewIsActive).
         /// </summary>
         [Fact]
         public void SupplierModuleSavesTheEditedSupplier()
@@ -1819,17 +1826,22 @@ namespace Galtenix.Tests
                 view.Search("Added " + unique);
                 Assert.Equal("Added " + unique, ((Supplier)__Usual.ToObject(Assert.Single(list.Items.Cast<__Usual>()))).Name);
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM supplier WHERE name=?", "Added " + unique));
-                // Its tender group page's add (1296) relates the group chosen in the tender group chooser.
-                WhenDialogOpens(form =>
+                // Its tender group page's add (1296) relates the group chosen in the tender group chooser; choosing
+                // that group again relates it no second time (one row, one list entry).
+                for (int nTimes = 0; nTimes < 2; nTimes++)
                 {
-                    var tree = AllControls(form).OfType<SWF.TreeView>().Single();
-                    System.Collections.Generic.IEnumerable<SWF.TreeNode> Nodes(SWF.TreeNodeCollection c) => c.Cast<SWF.TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
-                    tree.SelectedNode = Nodes(tree.Nodes).Single(n => n.Text.EndsWith("Group " + unique));
-                    AllControls(form).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
-                });
-                ChooseFromListMenu(groups, 1296);
-                Assert.Equal("Group " + unique, ((Vulcan.VO.ListViewItem)__Usual.ToObject(groups.ListView.GetItemAttributes(1))).GetText(new __Symbol("TENDERGROUP_NAME")));
-                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM supplier_tendergroup_map m JOIN supplier s USING (supplier_id) WHERE s.name=? AND m.tender_group_id=?", "Added " + unique, nGroup));
+                    WhenDialogOpens(form =>
+                    {
+                        var tree = AllControls(form).OfType<SWF.TreeView>().Single();
+                        System.Collections.Generic.IEnumerable<SWF.TreeNode> Nodes(SWF.TreeNodeCollection c) => c.Cast<SWF.TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
+                        tree.SelectedNode = Nodes(tree.Nodes).Single(n => n.Text.EndsWith("Group " + unique));
+                        AllControls(form).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                    });
+                    ChooseFromListMenu(groups, 1296);
+                    Assert.Equal(1, groups.ListView.ItemCount);
+                    Assert.Equal("Group " + unique, ((Vulcan.VO.ListViewItem)__Usual.ToObject(groups.ListView.GetItemAttributes(1))).GetText(new __Symbol("TENDERGROUP_NAME")));
+                    Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM supplier_tendergroup_map m JOIN supplier s USING (supplier_id) WHERE s.name=? AND m.tender_group_id=?", "Added " + unique, nGroup));
+                }
                 Assert.True((bool)view.QueryClose());
                 Assert.False(window.SupplierViewIsActive);
             }

@@ -229,14 +229,24 @@ namespace Galtenix.Tests
                 });
                 fnChoose(rooms, Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME"));
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM room WHERE id=? AND name=?", named.ID, "Other " + unique));
+                // The room module closed (a room's detail page open) and opened again, a name added in the editor is listed.
+                Assert.True(module.RoomListWindow.Load(level, true));
+                module.RoomListWindow.ListView.SelectItem(1);
+                ChooseFromListMenu(module.RoomListWindow, 1041);
+                module.Form.Close();
+                window.OpenRoomViewWindow();
+                Assert.NotSame(module, window.GetModule("ROOMVIEW"));
+                AnswerNextDialog("Gallery " + unique);
+                fnChoose(names, Torvoza.Galtenix.Language.Language.GetLang("LANG_ADD"));
+                Assert.Contains(fnRows(names), r => r[0] == "Gallery " + unique);
             }
             finally
             {
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                Exec(project, "DELETE FROM room_name_description WHERE name IN (?, ?, ?)", cName, "Renamed " + unique, "Other " + unique);
-                Exec(project, "DELETE FROM room_name WHERE name IN (?, ?, ?)", cName, "Renamed " + unique, "Other " + unique);
+                Exec(project, "DELETE FROM room_name_description WHERE name IN (?, ?, ?, ?)", cName, "Renamed " + unique, "Other " + unique, "Gallery " + unique);
+                Exec(project, "DELETE FROM room_name WHERE name IN (?, ?, ?, ?)", cName, "Renamed " + unique, "Other " + unique, "Gallery " + unique);
             }
         }
 

@@ -213,6 +213,9 @@ namespace Vulcan.VO
             oForm = CreateForm();
             oForm.FormClosing += (s, e) => { if (e.CloseReason == SWF.CloseReason.UserClosing && !(bool)QueryClose(new Event())) e.Cancel = true; };
             oForm.FormClosed += (s, e) => Close(new Event());
+            // VO calls Destroy when a window goes: closed, or disposed (Mono disposes an MDI child with its shell unclosed)
+            oForm.FormClosed += (s, e) => __Destroy(oForm);
+            oForm.HandleDestroyed += (s, e) => { if (oForm.Disposing) __Destroy(oForm); };
             oForm.Resize += (s, e) => Resize(new ResizeEvent { Size = new Dimension(oForm.ClientSize.Width, oForm.ClientSize.Height) });
             Attach(oForm);
             Window w = __Usual.ToObject(Owner) as Window;
@@ -229,6 +232,15 @@ namespace Vulcan.VO
             oForm.Controls.Add(c.__Surface);
         }
         internal SWF.Control Canvas { get { return oForm; } }
+        private bool _lDestroyed;
+        public override __Usual Destroy(params __Usual[] a) { _lDestroyed = true; return base.Destroy(a); }
+        /// <summary>Destroys, once each, the window of c and the windows held in it (panes, tab pages), the holder first.</summary>
+        private static void __Destroy(SWF.Control c)
+        {
+            Window w = FromSurface(c) as Window;
+            if (w != null && !w._lDestroyed) { w._lDestroyed = true; w.Destroy(); }
+            foreach (SWF.Control x in c.Controls.Cast<SWF.Control>().ToArray()) __Destroy(x);
+        }
 
         public virtual __Usual GetAllChildren() { return new __Array(_children.Select(c => (__Usual)c)); }
         public virtual BoundingBox CanvasArea

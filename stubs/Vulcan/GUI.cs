@@ -213,7 +213,7 @@ namespace Vulcan.VO
             oForm = CreateForm();
             oForm.FormClosing += (s, e) => { if (e.CloseReason == SWF.CloseReason.UserClosing && !(bool)QueryClose(new Event())) e.Cancel = true; };
             oForm.FormClosed += (s, e) => Close(new Event());
-            // VO calls Destroy when a window goes: closed, or disposed (Mono disposes an MDI child with its shell unclosed)
+            // VO calls Destroy when a window goes: closed, or disposed (Mono disposes a closing shell's MDI children before their FormClosed)
             oForm.FormClosed += (s, e) => __Destroy(oForm);
             oForm.HandleDestroyed += (s, e) => { if (oForm.Disposing) __Destroy(oForm); };
             oForm.Resize += (s, e) => Resize(new ResizeEvent { Size = new Dimension(oForm.ClientSize.Width, oForm.ClientSize.Height) });

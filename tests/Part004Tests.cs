@@ -379,6 +379,8 @@ namespace Galtenix.Tests
                 // The folder's Edit (1367) renames it in the tree, saved with it.
                 RenameInTree(reports, "PDFCUSTOM" + aFolders[0], 1367, "Folder " + cName);
                 Assert.Equal("Folder " + cName, tree.SelectedNode.Text);
+                var heading = ((global::ReportLevelWindow)__Usual.ToObject(((global::ReportViewWindow)window.GetModule("REPORTVIEW")).GetPaneClient(PANE.RIGHT))).Form.Controls.Cast<SWF.Control>();
+                Assert.Contains("Folder " + cName, heading.Select(c => c.Text));
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM report_level WHERE level_id=? AND name=?", aFolders[0], "Folder " + cName));
                 // A report in the folder (as its WPF edit dialog stores it), its copy (1133) shown under the same folder.
                 Exec(project, "UPDATE report SET parent=? WHERE name=?", aFolders[0], "Report " + cName);

@@ -248,14 +248,19 @@ public abstract partial class AbstractLevelItemTreeWindow : ChildAppWindow
         oTree.AfterLabelEdit -= oHandler;
     }
 
-    /// <summary>Saves the edited node text cLabel, without the count of members its label shows (PostGetLabel), as oLevel's name;
-    /// false (the old name kept) when the save refuses it.</summary>
+    /// <summary>Saves the edited node text cLabel, without the count of members its label shows (PostGetLabel), as oLevel's name,
+    /// and tells the owner; false (the old name kept) when the save refuses it.</summary>
     protected virtual bool _SaveLabel(LevelItem oLevel, string cLabel)
     {
         string cOldName = oLevel.Name, cCount = oLevel.PostGetLabel("");
         oLevel.Name = cCount != "" && cLabel.EndsWith(cCount) ? cLabel.Remove(cLabel.Length - cCount.Length) : cLabel;
         if (oLevel.Save())
+        {
+            // the owner shows the renamed level again (ROOMTREETAB, ReportViewWindow: LevelItemUpdated)
+            if (Functions.IsMethod(__Usual.ToObject(Owner), "LevelItemUpdated"))
+                Functions.Send(Owner, new __Symbol("LevelItemUpdated"), new __Usual(oLevel));
             return true;
+        }
         oLevel.Name = cOldName;
         return false;
     }

@@ -90,6 +90,36 @@ namespace Galtenix.Tests
             }
         }
 
+        /// <summary>
+        /// A drag with mouse button 1 as the user makes it, through the X server (XTest): pressed over the first point,
+        /// moved over each further one and let go over the last (points in screen coordinates); the program handles
+        /// each step before the next.
+        /// </summary>
+        private static void DragMouse(params System.Drawing.Point[] aPoints)
+        {
+            IntPtr display = XOpenDisplay(IntPtr.Zero);
+            Assert.NotEqual(IntPtr.Zero, display);
+            for (int i = 0; i <= aPoints.Length; i++)
+            {
+                if (i < aPoints.Length) XTestFakeMotionEvent(display, -1, aPoints[i].X, aPoints[i].Y, IntPtr.Zero);
+                if (i == 0 || i == aPoints.Length) XTestFakeButtonEvent(display, 1, i == 0, IntPtr.Zero);
+                XSync(display, false);
+                for (int n = 0; n < 10; n++)
+                {
+                    System.Threading.Thread.Sleep(20);
+                    SWF.Application.DoEvents();
+                }
+            }
+            XCloseDisplay(display);
+        }
+
+        [System.Runtime.InteropServices.DllImport("libXtst.so.6")]
+        private static extern int XTestFakeMotionEvent(IntPtr display, int screen, int x, int y, IntPtr delay);
+        [System.Runtime.InteropServices.DllImport("libXtst.so.6")]
+        private static extern int XTestFakeButtonEvent(IntPtr display, uint button, bool press, IntPtr delay);
+        [System.Runtime.InteropServices.DllImport("libX11.so.6")]
+        private static extern int XSync(IntPtr display, bool discard);
+
         [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 192)]
         private struct XKeyEvent
         {

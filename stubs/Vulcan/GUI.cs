@@ -214,11 +214,17 @@ namespace Vulcan.VO
             oForm.FormClosing += (s, e) => { if (e.CloseReason == SWF.CloseReason.UserClosing && !(bool)QueryClose(new Event())) e.Cancel = true; };
             oForm.FormClosed += (s, e) => Close(new Event());
             oForm.Resize += (s, e) => Resize(new ResizeEvent { Size = new Dimension(oForm.ClientSize.Width, oForm.ClientSize.Height) });
+            // VO mouse events of the window: a move with a button held is MouseDrag, a release MouseButtonUp. WinForms
+            // sends them to the form that has the mouse captured (SetCapture) or else the one under the mouse.
+            oForm.MouseMove += (s, e) => { if (e.Button != SWF.MouseButtons.None) MouseDrag(__MouseEvent(e)); };
+            oForm.MouseUp += (s, e) => MouseButtonUp(__MouseEvent(e));
             Attach(oForm);
             Window w = __Usual.ToObject(Owner) as Window;
             if (w != null) oForm.Owner = w.oForm;
         }
         protected virtual SWF.Form CreateForm() { return new SWF.Form { ClientSize = new SD.Size(600, 400) }; }
+        /// <summary>The mouse event of e: the position in the window's canvas coordinates (y up).</summary>
+        private MouseEvent __MouseEvent(SWF.MouseEventArgs e) { return new MouseEvent { oWindow = this, Position = new Point(e.X, oForm.ClientSize.Height - e.Y) }; }
         /// <summary>The window handle VO keeps in the instance variable hWnd.</summary>
         protected unsafe void* hWnd { get { return Handle(); } }
         public SWF.Form Form { get { return oForm; } }
@@ -248,6 +254,14 @@ namespace Vulcan.VO
         {
             get
             {
+                // a window held in another (a pane, a tab page): its lower left corner in that window's canvas (y up)
+                SWF.Form oHolder = oForm.TopLevel || oForm.Parent == null ? null : oForm.Parent.FindForm();
+                if (oHolder != null)
+                {
+                    SD.Point p = oForm.Location;
+                    for (SWF.Control c = oForm.Parent; c != oHolder; c = c.Parent) p.Offset(c.Location);
+                    return new Point(p.X, oHolder.ClientSize.Height - p.Y - oForm.Height);
+                }
                 int sh = SWF.Screen.PrimaryScreen == null ? 0 : SWF.Screen.PrimaryScreen.Bounds.Height;
                 return new Point(oForm.Left, sh - oForm.Bottom);
             }

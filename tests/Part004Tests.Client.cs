@@ -91,18 +91,23 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// A drag with mouse button 1 as the user makes it, through the X server (XTest): pressed over the first point,
-        /// moved over each further one and let go over the last (points in screen coordinates); the program handles
-        /// each step before the next.
+        /// A drag with mouse button 1 as the user makes it, through the X server (XTest): pressed over the first point
+        /// (with Ctrl held in ctrlIn, when given, as PressReturn holds it), moved over each further one and let go over
+        /// the last (points in screen coordinates); the program handles each step before the next.
         /// </summary>
-        private static void DragMouse(params System.Drawing.Point[] aPoints)
+        private static void DragMouse(params System.Drawing.Point[] aPoints) { DragMouse(null, aPoints); }
+
+        private static void DragMouse(SWF.Control ctrlIn, params System.Drawing.Point[] aPoints)
         {
             IntPtr display = XOpenDisplay(IntPtr.Zero);
             Assert.NotEqual(IntPtr.Zero, display);
+            var ctrl = new XKeyEvent { display = display, window = ctrlIn == null ? IntPtr.Zero : ctrlIn.Handle, keycode = XKeysymToKeycode(display, (IntPtr)0xffe3), same_screen = 1 };
             for (int i = 0; i <= aPoints.Length; i++)
             {
                 if (i < aPoints.Length) XTestFakeMotionEvent(display, -1, aPoints[i].X, aPoints[i].Y, IntPtr.Zero);
+                if (i == 0 && ctrlIn != null) { ctrl.type = 2; XSendEvent(display, ctrl.window, false, IntPtr.Zero, ref ctrl); }
                 if (i == 0 || i == aPoints.Length) XTestFakeButtonEvent(display, 1, i == 0, IntPtr.Zero);
+                if (i == 1 && ctrlIn != null) { ctrl.type = 3; XSendEvent(display, ctrl.window, false, IntPtr.Zero, ref ctrl); }
                 XSync(display, false);
                 for (int n = 0; n < 10; n++)
                 {
@@ -111,6 +116,20 @@ namespace Galtenix.Tests
                 }
             }
             XCloseDisplay(display);
+        }
+
+        /// <summary>Where the level's node (scrolled into view) of the room module's level tree is on the screen: its text's start.</summary>
+        private static System.Drawing.Point LevelNodeOnScreen(global::RoomViewWindow module, LevelItem level)
+        {
+            SWF.TreeNode node = ((SWF.TreeView)module.TreeWindow.TreeView.Surface).Nodes.Find(VulcanRTFuncs.Functions.String2Symbol(level.StrId).ToString(), true).Single();
+            node.EnsureVisible();
+            return node.TreeView.PointToScreen(new System.Drawing.Point(node.Bounds.Left + 5, node.Bounds.Top + node.Bounds.Height / 2));
+        }
+
+        /// <summary>The text of the level's node in the room module's level tree.</summary>
+        private static string LevelNodeText(global::RoomViewWindow module, LevelItem level)
+        {
+            return ((SWF.TreeView)module.TreeWindow.TreeView.Surface).Nodes.Find(VulcanRTFuncs.Functions.String2Symbol(level.StrId).ToString(), true).Single().Text;
         }
 
         [System.Runtime.InteropServices.DllImport("libXtst.so.6")]

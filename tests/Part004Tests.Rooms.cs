@@ -20,7 +20,10 @@ namespace Galtenix.Tests
         /// the two have the level's number and their own (1, 2); with both selected the menu's copy room is disabled, and
         /// a row ticked on the rooms' common page is saved into both;
         /// MarkRoom marks the selected room expired and takes it off the list; "show marked rooms" lists it again and
-        /// reactivate (1051) makes it active; a room added then, without a name, shows an empty name box.
+        /// reactivate (1051) makes it active; a room added then, without a name, shows an empty name box. Two of the three
+        /// rooms, the first selected and the second pressed with Ctrl, dragged with the mouse onto a second level in the
+        /// tree and let go there are moved to it (the question answered "move"): the list keeps the third and the tree
+        /// counts the levels' rooms again.
         /// </summary>
         [Fact]
         public void RoomListAddsRenamesCopiesAndMarksARoom()
@@ -30,6 +33,8 @@ namespace Galtenix.Tests
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
             var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
             Assert.True(level.Save());
+            var level2 = new RoomLevel(0, "Level 2 " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level2.Save());
             // The user's "do not ask again" of the add-room question.
             Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\galteNix").SetValue("SkipAddRoomVerification", 1);
             Insert(project, "INSERT INTO sqm_name (name) VALUES (?) RETURNING id", "Sqm " + unique);
@@ -123,6 +128,20 @@ namespace Galtenix.Tests
                 Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM room WHERE id=? AND deleted", marked.ID));
                 list.AddRoom();
                 Assert.Equal("", name.Text);
+                list.ListView.SelectItem(1);
+                list.ListView.SelectItem(2, false);
+                list.ListView.SelectItem(3, false);
+                var rows = (System.Windows.Forms.ListView)list.ListView.Surface;
+                var from = rows.PointToScreen(new System.Drawing.Point(rows.Items[1].Bounds.Left + 10, rows.Items[1].Bounds.Top + 5));
+                var module = (global::RoomViewWindow)window.GetModule("ROOMVIEW");
+                // (the room equipment page's list opens as a window of its own over the project window: brought to the front)
+                window.Form.BringToFront();
+                AnswerModal(() => DragMouse(rows, from, new System.Drawing.Point(from.X - 20, from.Y + 20), LevelNodeOnScreen(module, level2)),
+                    f => AllControls(f).OfType<System.Windows.Forms.Button>().Single(b => b.Text.StartsWith(Torvoza.Galtenix.Language.Language.GetLang("LANG_MOVE") + " - ")).PerformClick());
+                Assert.Equal(2, Count(project, "SELECT count(*) AS n FROM room WHERE level=?", level2.ID));
+                Assert.Equal(1, rows.Items.Count);
+                Assert.EndsWith(" (2)", LevelNodeText(module, level2));
+                Assert.EndsWith(" (1)", LevelNodeText(module, level));
             }
             finally
             {

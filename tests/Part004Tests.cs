@@ -1497,16 +1497,18 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// The room list's IFC data view (ShowIfcData) on a room level: the level's rooms are listed linked to the
-        /// model spaces with their function number, followed by the model's spaces no room carries whose number
-        /// is under the level's number (not those of other levels); the row images tell a linked room (8), a room
-        /// without a space (its requirement type + 1) and a space without a room (7).
+        /// The room module's room list in the IFC data view (ShowIfcData) on a room level: the level's rooms are listed
+        /// linked to the model spaces with their function number, followed by the model's spaces no room carries whose
+        /// number is under the level's number (not those of other levels); the row images tell a linked room (8), a room
+        /// without a space (its requirement type + 1) and a space without a room (7). The two spaces without rooms, the
+        /// first selected and the second pressed with Ctrl, dragged with the mouse onto the level in the tree and let go
+        /// there become rooms of the level linked to them (the question answered yes): the list and the tree's count show them.
         /// </summary>
         [Fact]
         public void RoomListIfcDataViewListsTheLevelsRoomsWithTheirSpacesAndTheLevelsSpacesWithoutRooms()
         {
-            Project project = OpenProject("1");
-            project.AppData.InitActions();
+            AppData appData;
+            Project project = OpenProject("1", out appData);
             string cNo = new Random().Next(100000, 999999).ToString();
             var level = new RoomLevel(0, "Level " + cNo, project, cNo, 0);
             Assert.True(level.Save());
@@ -1516,14 +1518,14 @@ namespace Galtenix.Tests
                 "#1=IFCOWNERHISTORY($,$,$,.ADDED.,$,$,$,1217620436);\n" +
                 "#10=IFCSPACE('1aB2cD3eF4gH5iJ6kL7mN8',#1,'" + cNo + "01',$,$,$,$,'Lab space',.ELEMENT.,.INTERNAL.,$);\n" +
                 "#11=IFCSPACE('2aB2cD3eF4gH5iJ6kL7mN8',#1,'" + cNo + "99',$,$,$,$,'Store',.ELEMENT.,.INTERNAL.,$);\n" +
+                "#13=IFCSPACE('4aB2cD3eF4gH5iJ6kL7mN8',#1,'" + cNo + "98',$,$,$,$,'Archive',.ELEMENT.,.INTERNAL.,$);\n" +
                 "#12=IFCSPACE('3aB2cD3eF4gH5iJ6kL7mN8',#1,'X" + cNo + "',$,$,$,$,'Elsewhere',.ELEMENT.,.INTERNAL.,$);\nENDSEC;\nEND-ISO-10303-21;\n";
             string cStore = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "p004ifc-" + Guid.NewGuid().ToString("N"));
             string cConfig = "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
-            var shell = new Vulcan.VO.ShellWindow();
+            var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
-                // A model with the three spaces, and the project's session on it with a configuration reading the
+                // A model with the four spaces, and the project's session on it with a configuration reading the
                 // function number from the space's Name.
                 var oConfiguration = new IfcConfiguration(cConfig, project.Connection);
                 oConfiguration.AddAttribute(new IfcConfigurationAttribute("RoomFunctionNumber", "CORE", "Name", false, "String", "IfcSpace"));
@@ -1532,13 +1534,17 @@ namespace Galtenix.Tests
                 var oQuery = ModelStore(cStore, cIfc);
                 project.EDM = new EDMIConnection(new EDMIQueryExecInfo { Username = TestDb.Username }) { Query = oQuery, ConnectionType = EDMConnectionType.ModelServer, Configuration = IfcConfiguration.GetConfiguration(project.Connection, cConfig) };
 
-                var list = new global::RoomItemListWindow(shell, new __Usual(project), __Usual._NIL);
+                window.OnOpen();
+                window.Show();
+                window.OpenRoomViewWindow();
+                var module = Assert.IsType<global::RoomViewWindow>(window.GetModule("ROOMVIEW"));
+                var list = module.RoomListWindow;
                 list.ShowIfcData = true;
                 Assert.True(list.Load(new RoomLevel(level.ID, "", project, "", 0), true));
-                Assert.Equal(3, (int)list.Items.Length);
+                Assert.Equal(4, (int)list.Items.Length);
                 var oLab = (Room)__Usual.ToObject(list.Items[0]);
                 var oOffice = (Room)__Usual.ToObject(list.Items[1]);
-                var oStore = (IfcSpace)__Usual.ToObject(list.Items[2]);
+                var oStore = list.Items.Cast<__Usual>().Select(u => __Usual.ToObject(u)).OfType<IfcSpace>().Single(x => x.Name == "Store");
                 Assert.Equal(nLinked, oLab.ID);
                 Assert.Equal("Lab space", oLab.IfcSpace.Name);
                 Assert.Equal(nAlone, oOffice.ID);
@@ -1548,12 +1554,25 @@ namespace Galtenix.Tests
                 Assert.Equal(8, list.GetImageIndex(oLab));
                 Assert.Equal(oOffice.RFPType + 1, list.GetImageIndex(oOffice));
                 Assert.Equal(7, list.GetImageIndex(oStore));
+                var rows = (SWF.ListView)list.ListView.Surface;
+                list.ListView.SelectItem(3);
+                list.ListView.SelectItem(1, false);
+                var from = rows.PointToScreen(new System.Drawing.Point(rows.Items[3].Bounds.Left + 10, rows.Items[3].Bounds.Top + 5));
+                VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+                DragMouse(rows, from, new System.Drawing.Point(from.X - 20, from.Y + 20), LevelNodeOnScreen(module, level));
+                Assert.Equal(4, Count(project, "SELECT count(*) AS n FROM room WHERE level=?", level.ID));
+                // the two spaces' new rooms, linked to them, and the tree counts the level's four rooms
+                Assert.Equal(4, rows.Items.Count);
+                Assert.Equal(new[] { "Archive", "Store" }, list.Items.Cast<__Usual>().Select(u => (Room)__Usual.ToObject(u)).Where(r => r.ID != nLinked && r.ID != nAlone).Select(r => r.IfcSpace.Name).OrderBy(n => n));
+                Assert.EndsWith(" (4)", LevelNodeText(module, level));
             }
             finally
             {
                 project.EDM = null;
-                shell.Form.Close();
+                window.Close();
+                window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 Environment.SetEnvironmentVariable("EDMI_STANDIN_HOME", null);
                 if (System.IO.Directory.Exists(cStore)) System.IO.Directory.Delete(cStore, true);
                 IfcConfiguration.DeleteConfiguration(cConfig, project.Connection);

@@ -36,6 +36,7 @@ namespace edmiNET.edmiCOM
                 { "galtenix.UpdateOrCreateSpaces", (q, a) => q.Write(a, Spaces) },
                 { "galtenix.UpdateOrCreateSpaceExtraDescriptions", (q, a) => q.Write(a, ExtraDescriptions) },
                 { "galtenix.UpdateSpaceStructures", (q, a) => q.Write(a, SpaceStructures) },
+                { "galtenix.WriteFunctionNumberToIfcSpace", (q, a) => q.FunctionNumberToSpace(Convert.ToInt32(a[0], CultureInfo.InvariantCulture), Convert.ToString(a[1])) },
                 { "galtenix.UpdateOrCreateSpaceZoneMaps", (q, a) => q.Write(a, ZoneMaps("IfcSpace")) },
                 { "galtenix.UpdateOrCreateSpaceTypeZoneMaps", (q, a) => q.Write(a, ZoneMaps("IfcSpaceType")) },
                 { "galtenix.UpdateOrCreateIfcFurnitureTypes", (q, a) => q.Write(a, FurnitureTypes) },
@@ -81,6 +82,29 @@ namespace edmiNET.edmiCOM
                         unit == null ? null : w.Text(unit, "UnitType"), unit == null ? null : w.Text(unit, "Name"), unit == null ? null : w.Text(unit, "Prefix") }.Select(t => Cell.Of(t ?? string.Empty)).ToArray());
                 }
             return result;
+        }
+
+        /// <summary>A room's function number written into its space: the space's Name, by which the writers key spaces.</summary>
+        private QueryResult FunctionNumberToSpace(int spaceId, string number)
+        {
+            if (!CheckModel()) return Failed();
+            try
+            {
+                var m = StepModel.Load(ModelFolder);
+                StepInstance inst;
+                if (!m.Instances.TryGetValue(spaceId, out inst) || inst.Type != "IfcSpace")
+                {
+                    SetError(ErrorInstanceNotFound, "Instance not found.");
+                    return Failed();
+                }
+                m.Set(inst, "Name", Writer.Str(number));
+                m.Save(ModelFolder);
+            }
+            finally
+            {
+                StepModel.Forget(ModelFolder);
+            }
+            return new QueryResult();
         }
 
         /// <summary>Runs a writer on the current model with the XML parameter of the call and writes the model back.</summary>

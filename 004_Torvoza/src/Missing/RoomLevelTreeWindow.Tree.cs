@@ -31,15 +31,14 @@ public partial class RoomLevelTreeWindow
 
     /// <summary>
     /// Reads the project's room levels (RoomLevelItemSimpleFactory, rooms counted per level) below
-    /// oTopLevelItem and shows them, the top item expanded.
+    /// a new top item and shows them, the top item expanded.
     /// </summary>
     [ClipperCallingConvention(new string[] { })]
     public override void BuildTreeView(params __Usual[] a)
     {
         oTreeView.DeleteAll();
         aTopLevelItems = new __Array();
-        if (oTopLevelItem == null)
-            oTopLevelItem = new RoomLevelTopItem(0, oProject.Name, oProject);
+        oTopLevelItem = new RoomLevelTopItem(0, oProject.Name, oProject);
         RoomLevelItemSimpleFactory oFactory = new RoomLevelItemSimpleFactory(oProject);
         SQLQuery oQuery = new SQLQuery(oProject.Connection, oFactory.Query, new __Array(new __Usual[] { oProject.Number }));
         if (oQuery.Success)
@@ -92,6 +91,21 @@ public partial class RoomLevelTreeWindow
     public virtual IfcSpatialStructureElementContainer GetSelectedElementContainer()
     {
         return GetSelectedLevelItem() as IfcSpatialStructureElementContainer;
+    }
+
+    /// <summary>
+    /// Records dragged from the room list are let go over this tree (the position in the room module's canvas, nOffset
+    /// added to its y gives the tree tab's): they go to the level under the mouse (DoMove). After a move the tree counts
+    /// its levels' rooms again.
+    /// </summary>
+    public virtual void DoMouseButtonUp(MouseEvent oMouseEvent, __Array aObjects, int nOffset)
+    {
+        Point oPage = this.Origin, oTree = oTreeView.Origin;
+        TreeViewItem oItem = oTreeView.GetItemAtPosition(new Point((int)oMouseEvent.Position.X - (int)oPage.X - (int)oTree.X, (int)oMouseEvent.Position.Y + nOffset - (int)oPage.Y - (int)oTree.Y));
+        LevelItem oLevel = oItem == null ? null : __Usual.ToObject(oItem.Value) as LevelItem;
+        if (oLevel == null || !DoMove(aObjects, oLevel))
+            return;
+        BuildTreeView();
     }
 
     /// <summary>A new room level (AddLevel) gets its number and name in the properties dialog and is saved there.</summary>

@@ -22,13 +22,31 @@ public partial class RoomViewWindow
 
     /// <summary>
     /// A drag starts in oWindow (the room list) with aObjects (its selected records): this window
-    /// keeps them until the drop (the tree takes rooms moved to another level).
+    /// keeps them and the mouse until the drop (the tree takes rooms moved to another level).
     /// </summary>
-    public virtual void DoStartDrag(Window oWindow, __Array aObjects)
+    public virtual unsafe void DoStartDrag(Window oWindow, __Array aObjects)
     {
         lDragFirst = true;
         oDragWindow = oWindow;
         aDragObjects = aObjects;
+        VulcanVOWin32APILibrary.Functions.SetCapture(this.Handle());
+    }
+
+    /// <summary>The drag ends: let go over the tree tab, its page takes the dragged records (RoomTreeTab.DoMouseButtonUp).</summary>
+    public override __Usual MouseButtonUp(params __Usual[] a)
+    {
+        __Usual uRet = base.MouseButtonUp(a);
+        MouseEvent oEvent = a != null && a.Length > 0 ? __Usual.ToObject(a[0]) as MouseEvent : null;
+        __Array aObjects = aDragObjects;
+        oDragWindow = null;
+        aDragObjects = null;
+        VulcanVOWin32APILibrary.Functions.ReleaseCapture();
+        if (oEvent != null && aObjects != null && new BoundingBox(oTreeTab.Origin, oTreeTab.Size).PointInside(oEvent.Position))
+        {
+            oTreeTab.DoMouseButtonUp(oEvent, aObjects, 0);
+            oRoomListWindow.RefreshListView();
+        }
+        return uRet;
     }
 
     /// <summary>The rooms' links to model spaces changed: the tree shows the IFC status of the selected level and its parents again.</summary>

@@ -31,6 +31,8 @@ public class TdbListWindow : AbstractTdbListWindow
     this.BuildListView();
     // The list's context menu: the actions MenuInit and SetIfcStatus enable (an id the action table lacks is left out).
     this.oListView.ContextMenu = new ContextMenu(new __Array(new __Usual[] { 1229, 1289, 1288, 1230, 1240, 1231, 1368, 1233, 1250, 1388, 1251, 1285, 1286, 1248, 1371 }), this.oProject, 6, 3);
+    // Rows can be dragged (ListViewItemDrag: onto a classification of the system tree).
+    this.oListView.EnableDragDrop(true);
   }
 
   /// <summary>

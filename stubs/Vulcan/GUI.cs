@@ -323,7 +323,14 @@ namespace Vulcan.VO
         public virtual __Usual EditFocusChange(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual MouseDrag(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual MouseButtonDown(params __Usual[] a) { return __Usual._NIL; }
-        public virtual __Usual ListViewItemDrag(params __Usual[] a) { return __Usual._NIL; }
+        /// <summary>An item dragged in a list view with its drag enabled: as VO's default, the item's picture becomes the window's drag image (DragImageList), its drag begun.</summary>
+        public virtual __Usual ListViewItemDrag(params __Usual[] a)
+        {
+            ListViewItemEvent e = a != null && a.Length > 0 ? __Usual.ToObject(a[0]) as ListViewItemEvent : null;
+            ListViewItem li = e == null ? null : __Usual.ToObject(e.ListViewItem) as ListViewItem;
+            if (li != null && li.Item.ListView != null) { DragImageList = li.__DragImage(); DragImageList.BeginDrag(1); }
+            return __Usual._NIL;
+        }
         public virtual __Usual KeyDown(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual MouseButtonUp(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual ListViewMouseButtonDown(params __Usual[] a) { return __Usual._NIL; }

@@ -727,6 +727,16 @@ namespace Vulcan.VO
         public int StateImageIndex { get { return Item.StateImageIndex + 1; } set { Item.StateImageIndex = value - 1; } }
         /// <summary>Whether the row is drawn in bold (VO ListViewItem:Bold).</summary>
         public bool Bold { get { return Item.Font != null && Item.Font.Bold; } set { Item.Font = new SD.Font(Item.Font ?? SWF.Control.DefaultFont, value ? SD.FontStyle.Bold : SD.FontStyle.Regular); } }
+        /// <summary>An image list holding the item's picture to drag: its label, as ListView_CreateDragImage draws it (at most 256 pixels a side).</summary>
+        internal ImageList __DragImage()
+        {
+            SD.Rectangle r = Item.GetBounds(SWF.ItemBoundsPortion.Label);
+            SD.Bitmap b = new SD.Bitmap(Math.Max(1, Math.Min(256, r.Width)), Math.Max(1, Math.Min(256, r.Height)));
+            using (SD.Graphics g = SD.Graphics.FromImage(b)) g.DrawString(Item.Text, Item.ListView.Font, SD.Brushes.Black, 0, 0);
+            ImageList il = new ImageList(1, new Dimension(b.Width, b.Height));
+            il.Value.Images.Add(b);
+            return il;
+        }
         /// <summary>Puts the texts set before the item was in a list (SetText then had no columns to find) into their columns' cells.</summary>
         internal void __PlaceTexts()
         {

@@ -388,7 +388,7 @@ namespace Torvoza.Galtenix.Classes
 
         /// <summary>
         /// Moves the level item oDBRecord (dropped on this item) here: its parent set and saved, then it leaves its old
-        /// parent. Not onto itself nor onto an item below it; a failed save leaves it where it was.
+        /// parent for this item's children. Not onto itself nor onto an item below it; a failed save leaves it where it was.
         /// </summary>
         public virtual bool MoveTo(DBRecord oDBRecord)
         {
@@ -412,6 +412,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 oOldParent.RemoveChild(oItem);
             }
+            AppendChild(oItem);
             return true;
         }
 

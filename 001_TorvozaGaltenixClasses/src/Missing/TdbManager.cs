@@ -154,9 +154,10 @@ public class TdbManager : OldManager
 	//******** Systems ************************************************************************
 
 	/// <summary>
-	/// Makes the system of the current row of oQuery (a query giving the columns of SYSTEM_SELECT)
-	/// and keeps it as the project's system with that id. The query is not moved. Returns null when
-	/// the row cannot be loaded.
+	/// The system of the current row of oQuery (a query giving the columns of SYSTEM_SELECT), kept
+	/// as the project's system with that id: one already kept is loaded from the row again, so the
+	/// system tree, the list and GetOrCreateSystem share one object. The query is not moved.
+	/// Returns null when the row cannot be loaded.
 	/// </summary>
 	public virtual TdbSystem CreateSystem(SQLQuery oQuery)
 	{
@@ -165,7 +166,9 @@ public class TdbManager : OldManager
 		{
 			return null;
 		}
-		oSystem = new TdbSystem(oQuery.FieldGetByName("id"), new __Usual(Functions.FromDBToString(oQuery.FieldGetByName("name"))), new __Usual(oProject));
+		uint nId = (uint)Functions.FromDBToInt(oQuery.FieldGetByName("id"));
+		oSystem = oSystems.ContainsKey(nId) ? (TdbSystem)__Usual.ToObject(oSystems.Get(nId)) : new TdbSystem(oQuery.FieldGetByName("id"), new __Usual(Functions.FromDBToString(oQuery.FieldGetByName("name"))), new __Usual(oProject));
+		oSystem.Name = Functions.FromDBToString(oQuery.FieldGetByName("name"));
 		if (!oSystem.Load(oQuery))
 		{
 			Functions.DebugOutput("ERROR: Unable to load system. TdbManager:CreateSystem");

@@ -907,7 +907,9 @@ namespace Galtenix.Tests
         /// the system (1296) and shows the system's name, the system's page shows the routine's name and removes the link (1297).
         /// A component's log lists its making, and once it is made a standard (1288) its standard component's making too;
         /// that standard component (1289), chosen in the standard components' page, lists its making in its log.
-        /// A value typed in a specification field on the system's SPEC page is saved and shown again.
+        /// A value typed in a specification field on the system's SPEC page is saved and shown again. The system dragged with
+        /// the mouse from the list onto another classification is moved there after the question, its node and row showing its
+        /// new number; dragged onto its own classification, nothing asks.
         /// </summary>
         [Fact]
         public void TdbViewWindowQuickSearchListsTheSystem()
@@ -1078,32 +1080,49 @@ namespace Galtenix.Tests
                 users.ListView.SelectItem(1);
                 ChooseFromListMenu(users, 1229);
                 Assert.Equal(system.ID, Assert.IsType<TdbSystem>(tree.GetSelectedLevelItem()).ID);
-                // The room module: the room's TIDA page (its tab window opened by the list's 1041) lists the system.
-                window.OpenRoomViewWindow();
-                var rooms = Assert.IsType<global::RoomViewWindow>(window.GetModule("ROOMVIEW")).RoomListWindow;
-                Assert.True(rooms.Load(level, true));
-                rooms.ListView.SelectItem(1);
-                ChooseFromListMenu(rooms, 1041);
-                Assert.Equal(number + ".1", ((SWF.ListView)((global::up_sync.TdbRoomListWindow)TabPage(rooms.TabWindow, "TDB")).ListView.Surface).Items.Cast<SWF.ListViewItem>().Single().Text);
-                // The system, dragged from the list (1236: the classification's systems) over a second classification's node
-                // (the cursor shows the drop allowed) and let go over it in the system tree (the move confirmed), is stored and numbered under it, its components too.
+                // The system, dragged with the mouse from its row in the list (1236: the classification's systems) over a second
+                // classification's node in the system tree (the cursor shows the drop allowed) and let go there (the move
+                // confirmed), is stored and numbered under it, its components too; its node and the list (the classification's
+                // systems, selected by the drop) show its new number. Dragged onto that classification again, nothing asks.
                 var nav = (global::TdbSystemNavigationWindows)__Usual.ToObject(view.GetPaneClient(1));
                 AllControls(nav.Form).OfType<SWF.TabControl>().First().SelectedIndex = 0;
                 AnswerNextDialog("R" + number, "Heating " + number);
                 ChooseFromTreeMenu(tree, "TdbRootItem", 1217);
                 classificationId2 = tree.GetSelectedLevelItem().ID;
                 ChooseFromTreeMenu(tree, "TdbSystemClassification" + classificationId, 1236);
+                // The TIDA window brought to the front (its menu item) and made larger, as the user does to see the list.
+                window.OpenTIDA();
+                window.Form.Size = new System.Drawing.Size(1200, 900);
+                view.Form.Size = new System.Drawing.Size(1100, 800);
                 list = (global::AbstractTdbListWindow)__Usual.ToObject(view.GetPaneClient(2));
-                list.ListView.SelectItem(1);
+                var swfList = (SWF.ListView)list.ListView.Surface;
                 var swfTree = (SWF.TreeView)tree.TreeView.Surface;
-                var target = swfTree.Nodes.Find(VulcanRTFuncs.Functions.String2Symbol("TdbSystemClassification" + classificationId2).ToString(), true).Single().Bounds;
-                var drop = new Vulcan.VO.MouseEvent { Position = new Vulcan.VO.Point(target.Left + 2, swfTree.ClientSize.Height - target.Top - target.Height / 2 + 60) };
-                var dragged = list.GetSelectedDBRecords();
-                nav.MouseDrag(drop, dragged);
+                Func<string, SWF.TreeNode> node = cId => swfTree.Nodes.Find(VulcanRTFuncs.Functions.String2Symbol(cId).ToString(), true).Single();
+                System.Action drag = () =>
+                {
+                    var row = swfList.PointToScreen(new System.Drawing.Point(swfList.Items[0].Bounds.Left + 10, swfList.Items[0].Bounds.Top + swfList.Items[0].Bounds.Height / 2));
+                    var target = node("TdbSystemClassification" + classificationId2).Bounds;
+                    var over = swfTree.PointToScreen(new System.Drawing.Point(target.Left + target.Width / 2, target.Top + target.Height / 2));
+                    DragMouse(row, new System.Drawing.Point(row.X + 8, row.Y + 8), new System.Drawing.Point(over.X + 2, over.Y), over);
+                };
+                drag();
                 Assert.Equal(SWF.Cursors.Default, SWF.Cursor.Current);
-                nav.MouseButtonUp(drop, dragged);
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tdb_system WHERE id=? AND classification_id=? AND system_number=?", system.ID, classificationId2, "R" + number + ".1"));
                 Assert.Equal(2, Count(project, "SELECT count(*) AS n FROM tdb_component WHERE system=? AND component_number LIKE ?", system.ID, "R" + number + ".1-T%"));
+                Assert.Equal("R" + number + ".1 - Ventilation " + number, node("TdbSystem" + system.ID).Text);
+                Assert.Equal("R" + number + ".1", swfList.Items[0].Text);
+                string cAsked = null;
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                AnswerModal(drag, f => { cAsked = f.Text; f.Close(); });
+                VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+                Assert.Null(cAsked);
+                // The room module: the room's TIDA page (its tab window opened by the list's 1041) lists the system.
+                window.OpenRoomViewWindow();
+                var rooms = Assert.IsType<global::RoomViewWindow>(window.GetModule("ROOMVIEW")).RoomListWindow;
+                Assert.True(rooms.Load(level, true));
+                rooms.ListView.SelectItem(1);
+                ChooseFromListMenu(rooms, 1041);
+                Assert.Equal("R" + number + ".1", ((SWF.ListView)((global::up_sync.TdbRoomListWindow)TabPage(rooms.TabWindow, "TDB")).ListView.Surface).Items.Cast<SWF.ListViewItem>().Single().Text);
             }
             finally
             {

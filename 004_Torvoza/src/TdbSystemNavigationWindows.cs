@@ -6,7 +6,7 @@ using static Vulcan.Internal.CompilerServices;
 using static VulcanVOWin32APILibrary.Functions;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Language;
-public class TdbSystemNavigationWindows : DialogWindow
+public partial class TdbSystemNavigationWindows : DialogWindow
 {
 	protected MyTabControl oTC;
 
@@ -191,7 +191,8 @@ public class TdbSystemNavigationWindows : DialogWindow
 		dynamic aObjects = null;
 		if (a != null && a.Length > 0)
 		{
-			oMouseEvent = a[0];
+			// The view hands on the mouse event as its usual.
+			oMouseEvent = a[0] is __Usual ? __Usual.ToObject((__Usual)a[0]) : a[0];
 			if (a.Length > 1)
 			{
 				aObjects = a[1];
@@ -210,9 +211,10 @@ public class TdbSystemNavigationWindows : DialogWindow
 		else
 		{
 			dynamic nX = oMouseEvent.Position.X;
-			// The drop position is shifted up 60 pixels before the hit test so it lines up with
-			// the tree view; MouseDrag uses the same offset, so both must change together.
-			dynamic nY = oMouseEvent.Position.Y - 60;
+			// The drop position (in the TIDA window's canvas) is shifted by the tree view's height
+			// above that canvas's bottom before the hit test so it lines up with the tree view;
+			// MouseDrag uses the same offset.
+			dynamic nY = oMouseEvent.Position.Y - _TreeViewBottom();
 			TreeViewItem oTVI;
 			if (!(oTVI = (TreeViewItem)oSystemTreeWindow.TreeView.GetItemAtPosition(new Point(nX, nY))).Empty())
 			{
@@ -368,7 +370,8 @@ public class TdbSystemNavigationWindows : DialogWindow
 		dynamic aObjects = null;
 		if (a != null && a.Length > 0)
 		{
-			oMouseEvent = a[0];
+			// The view hands on the mouse event as its usual.
+			oMouseEvent = a[0] is __Usual ? __Usual.ToObject((__Usual)a[0]) : a[0];
 			if (a.Length > 1)
 			{
 				aObjects = a[1];
@@ -391,7 +394,7 @@ public class TdbSystemNavigationWindows : DialogWindow
 			dynamic nX = oMouseEvent.Position.X;
 			// Must stay equal to the offset in MouseButtonUp, or the highlighted node will not be
 			// the one that receives the drop.
-			dynamic nY = oMouseEvent.Position.Y - 60;
+			dynamic nY = oMouseEvent.Position.Y - _TreeViewBottom();
 			TreeViewItem oTVI;
 			if ((oTVI = (TreeViewItem)oSystemTreeWindow.TreeView.GetItemAtPosition(new Point(nX, nY))) != null)
 			{

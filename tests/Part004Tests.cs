@@ -1515,7 +1515,8 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// The room module's room list in the IFC data view (ShowIfcData) on a room level: the level's rooms are listed
+        /// The room module's room list in the IFC data view (the list's menu "show IFC data", 1210: the module connects to the
+        /// model server of the project's settings and the connection turns the view on) on a room level: the level's rooms are listed
         /// linked to the model spaces with their function number, followed by the model's spaces no room carries whose
         /// number is under the level's number (not those of other levels); the row images tell a linked room (8), a room
         /// without a space (its requirement type + 1) and a space without a room (7). The two spaces without rooms, the
@@ -1540,24 +1541,31 @@ namespace Galtenix.Tests
                 "#12=IFCSPACE('3aB2cD3eF4gH5iJ6kL7mN8',#1,'X" + cNo + "',$,$,$,$,'Elsewhere',.ELEMENT.,.INTERNAL.,$);\nENDSEC;\nEND-ISO-10303-21;\n";
             string cStore = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "p004ifc-" + Guid.NewGuid().ToString("N"));
             string cConfig = "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            string[] aSettings = { "EDM_ModelServer_Host", "localhost", "EDM_ModelServer_Port", "9090", "EDM_ModelServer_User", "galtenix_admin", "EDM_ModelServer_Group", "galtenix",
+                "EDM_ModelServer_Password", "galtenix", "EDM_ModelServer_Workspace", "Workspace", "EDM_ModelServer_Model", "Model", "IfcLastUsedConfiguration", cConfig, "IfcLastConnectionType", "" };
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
-                // A model with the four spaces, and the project's session on it with a configuration reading the
+                // A model with the four spaces, the project's model server settings on it and a configuration reading the
                 // function number from the space's Name.
                 var oConfiguration = new IfcConfiguration(cConfig, project.Connection);
                 oConfiguration.AddAttribute(new IfcConfigurationAttribute("RoomFunctionNumber", "CORE", "Name", false, "String", "IfcSpace"));
                 oConfiguration.AddAttribute(new IfcConfigurationAttribute("Name", "CORE", "LongName", false, "String", "IfcSpace"));
                 Assert.True(oConfiguration.Save(project.Connection));
-                var oQuery = ModelStore(cStore, cIfc);
-                project.EDM = new EDMIConnection(new EDMIQueryExecInfo { Username = TestDb.Username }) { Query = oQuery, ConnectionType = EDMConnectionType.ModelServer, Configuration = IfcConfiguration.GetConfiguration(project.Connection, cConfig) };
+                ModelStore(cStore, cIfc);
+                for (int i = 0; i < aSettings.Length; i += 2)
+                    project.WriteRegistryProjectPreference(aSettings[i], aSettings[i + 1]);
 
                 window.OnOpen();
                 window.Show();
                 window.OpenRoomViewWindow();
                 var module = Assert.IsType<global::RoomViewWindow>(window.GetModule("ROOMVIEW"));
                 var list = module.RoomListWindow;
-                list.ShowIfcData = true;
+                var menu = (global::_Menu)list.ListView.ContextMenu;
+                list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1210).Caption).PerformClick();
+                Assert.NotNull(project.EDM);
+                Assert.True(list.ShowIfcDataView);
                 Assert.True(list.Load(new RoomLevel(level.ID, "", project, "", 0), true));
                 Assert.Equal(4, (int)list.Items.Length);
                 var oLab = (Room)__Usual.ToObject(list.Items[0]);
@@ -1594,6 +1602,9 @@ namespace Galtenix.Tests
                 Environment.SetEnvironmentVariable("EDMI_STANDIN_HOME", null);
                 if (System.IO.Directory.Exists(cStore)) System.IO.Directory.Delete(cStore, true);
                 IfcConfiguration.DeleteConfiguration(cConfig, project.Connection);
+                using (var oKey = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\galteNix\Projects\" + appData.ServerName + "\\" + appData.DatabaseName + "\\" + project.Number, true))
+                    for (int i = 0; i < aSettings.Length && oKey != null; i += 2)
+                        oKey.DeleteValue(aSettings[i], false);
             }
         }
 

@@ -684,7 +684,7 @@ namespace Vulcan.VO
         {
             // the node selected before (OldTreeViewItem of the event)
             SWF.TreeNode oOld = null;
-            Tree.AfterSelect += (s, e) => { SWF.TreeNode o = oOld; oOld = e.Node; Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.TreeViewSelectionChanged(new TreeViewSelectionEvent { Control = this, NewTreeViewItem = e.Node == null ? __Usual._NIL : (__Usual)(TreeViewItem)e.Node.Tag, OldTreeViewItem = o == null || o.Tag == null ? __Usual._NIL : new __Usual((TreeViewItem)o.Tag) }); };
+            Tree.AfterSelect += (s, e) => { SWF.TreeNode o = oOld; oOld = e.Node; if (_lDeletingAll) { oOld = null; return; } Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.TreeViewSelectionChanged(new TreeViewSelectionEvent { Control = this, NewTreeViewItem = e.Node == null ? __Usual._NIL : (__Usual)(TreeViewItem)e.Node.Tag, OldTreeViewItem = o == null || o.Tag == null ? __Usual._NIL : new __Usual((TreeViewItem)o.Tag) }); };
             Tree.NodeMouseDoubleClick += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.TreeViewMouseButtonDoubleClick(new ControlNotifyEvent { Control = this }); };
             // A button pressed over the tree: a right click selects the item under the mouse first (the
             // owner's context menu, shown when the button is let go, acts on the selection).
@@ -741,7 +741,9 @@ namespace Vulcan.VO
             Tree.SelectedNode = n;
             return true;
         }
-        public virtual bool DeleteAll() { Tree.Nodes.Clear(); return true; }
+        // Win32 deletes all items without selecting others on the way (no TVN_SELCHANGED); WinForms selects the next root as it goes
+        private bool _lDeletingAll;
+        public virtual bool DeleteAll() { _lDeletingAll = true; Tree.Nodes.Clear(); _lDeletingAll = false; return true; }
         /// <summary>The item under the point (VO canvas coordinates of the tree view), or null.</summary>
         public virtual TreeViewItem GetItemAtPosition(__Usual oPoint)
         {

@@ -1160,8 +1160,9 @@ namespace Vulcan.VO
             if (b != null) b.ToolTipText = (string)cText;
             return b != null;
         }
-        public virtual bool EnableItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Enabled = true; return b != null; }
-        public virtual bool DisableItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b != null) b.Enabled = false; return b != null; }
+        /// <summary>Enables or disables the button of nMenuItemID (symLookUp, as with IsEnabled: the buttons are kept by their menu item id).</summary>
+        public virtual bool EnableItem(__Usual nMenuItemID, __Usual symLookUp = default(__Usual)) { var b = Btn(nMenuItemID); if (b != null) b.Enabled = true; return b != null; }
+        public virtual bool DisableItem(__Usual nMenuItemID, __Usual symLookUp = default(__Usual)) { var b = Btn(nMenuItemID); if (b != null) b.Enabled = false; return b != null; }
         /// <summary>Whether the button of nID is there and enabled (symLookUp #MENUITEMID: the buttons are kept by their menu item id).</summary>
         public virtual bool IsEnabled(__Usual nID, __Usual symLookUp) { var b = Btn(nID); return b != null && b.Enabled; }
         public virtual bool DeleteItem(__Usual nMenuItemID) { var b = Btn(nMenuItemID); if (b == null) return false; Strip.Items.Remove(b); _buttons.Remove((int)nMenuItemID); return true; }

@@ -123,6 +123,16 @@ public partial class RoomViewWindow : SplitWindowWithIfcPane
         new RoomNameEditorViewWindow(this.Owner, new __Usual(oProject)).Show();
     }
 
+    /// <summary>Switches the IFC data view and hands it on to the tree tab (the model's levels) and the tab window's pages (the room list with the spaces).</summary>
+    public override bool SwitchIfcDataView()
+    {
+        if (!base.SwitchIfcDataView())
+            return false;
+        oTreeTab.ShowIfcData(lShowIfcDataView);
+        oTabWindow.ShowIfcData(lShowIfcDataView);
+        return true;
+    }
+
     [ClipperCallingConvention(new string[] { })]
     public virtual void TreeWindowGotFocus(params __Usual[] a)
     {

@@ -61,17 +61,20 @@ public class SplitWindowWithIfcPane : FixedSplitWindow
         set { Pointer = value; }
     }
 
-    /// <summary>The project got (again) an IFC connection.</summary>
+    /// <summary>The project got (again) an IFC connection: the IFC data view is switched on (ReconnectIfc connects to show it).</summary>
     public virtual void NotifyIfcConnect()
     {
+        if (!lShowIfcDataView)
+            SwitchIfcDataView();
     }
 
     /// <summary>The IFC connection is gone: the IFC views are switched off.</summary>
     public virtual void NotifyIfcDisconnect()
     {
-        lShowIfcDataView = false;
         lShowIFcViewer = false;
         lShowIFcPropertyWindow = false;
+        if (lShowIfcDataView)
+            SwitchIfcDataView();
     }
 
     /// <summary>The user asks to connect the project to its IFC model again (the kinds open their connection dialog).</summary>

@@ -211,6 +211,10 @@ namespace Vulcan.VO
             a = a ?? new __Usual[0];
             Owner = a.Length > 0 ? a[0] : __Usual._NIL;
             oForm = CreateForm();
+            // No finalizer for the window's form: Mono's (Dispose(false)) unlinks an undisposed form from its owner and so
+            // lays out and makes X windows on the finalizer thread; an exception there ends in Application.Exit, which
+            // closes the open windows and ends the modal dialog then shown, unanswered
+            GC.SuppressFinalize(oForm);
             oForm.FormClosing += (s, e) => { if (e.CloseReason == SWF.CloseReason.UserClosing && !(bool)QueryClose(new Event())) e.Cancel = true; };
             oForm.FormClosed += (s, e) => Close(new Event());
             // VO calls Destroy when a window goes: closed, or disposed (Mono disposes a closing shell's MDI children before their FormClosed)

@@ -134,8 +134,6 @@ namespace Galtenix.Tests
                 var rows = (System.Windows.Forms.ListView)list.ListView.Surface;
                 var from = rows.PointToScreen(new System.Drawing.Point(rows.Items[1].Bounds.Left + 10, rows.Items[1].Bounds.Top + 5));
                 var module = (global::RoomViewWindow)window.GetModule("ROOMVIEW");
-                // (the room equipment page's list opens as a window of its own over the project window: brought to the front)
-                window.Form.BringToFront();
                 AnswerModal(() => DragMouse(rows, from, new System.Drawing.Point(from.X - 20, from.Y + 20), LevelNodeOnScreen(module, level2)),
                     f => AllControls(f).OfType<System.Windows.Forms.Button>().Single(b => b.Text.StartsWith(Torvoza.Galtenix.Language.Language.GetLang("LANG_MOVE") + " - ")).PerformClick());
                 Assert.Equal(2, Count(project, "SELECT count(*) AS n FROM room WHERE level=?", level2.ID));

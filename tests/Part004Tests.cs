@@ -599,7 +599,7 @@ namespace Galtenix.Tests
                     return (global::FunctionProgramElementFlatWindow)__Usual.ToObject(page.GetPaneClient(2));
                 };
                 // The element's note panel (the note button), its text typed and saved.
-                Func<global::FunctionProgramElementFlatWindow, System.Collections.Generic.List<System.Windows.Forms.TextBox>> notes = w => w.Form.OwnedForms.SelectMany(AllControls).OfType<System.Windows.Forms.TextBox>().Where(t => t.Multiline).ToList();
+                Func<global::FunctionProgramElementFlatWindow, System.Collections.Generic.List<System.Windows.Forms.TextBox>> notes = w => AllControls(w.Form).OfType<System.Windows.Forms.TextBox>().Where(t => t.Multiline).ToList();
                 Action<global::FunctionProgramElementFlatWindow> writeNote = w =>
                 {
                     page.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.Cast<System.Windows.Forms.ToolStripItem>()).Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SHOW_OR_HIDE") + " " + Torvoza.Galtenix.Language.Language.GetLang("LANG_NOTE").ToLower()).PerformClick();
@@ -627,7 +627,9 @@ namespace Galtenix.Tests
                 using (var bitmap = new System.Drawing.Bitmap(24, 12))
                     bitmap.Save(cPicture, System.Drawing.Imaging.ImageFormat.Jpeg);
                 page.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.Cast<System.Windows.Forms.ToolStripItem>()).Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SHOW_OR_HIDE") + " " + Torvoza.Galtenix.Language.Language.GetLang("LANG_PICTURES").ToLower()).PerformClick();
-                var panel = win.Form.OwnedForms.SelectMany(AllControls).OfType<System.Windows.Forms.FlowLayoutPanel>().Single(p => p.Controls.OfType<System.Windows.Forms.Button>().Any());
+                // The page shown (a child window takes clicks only in a shown window).
+                page.Show();
+                var panel = AllControls(win.Form).OfType<System.Windows.Forms.FlowLayoutPanel>().Single(p => p.Controls.OfType<System.Windows.Forms.Button>().Any());
                 // The picture panel's Add: in the file dialog the file's folder (of its own) typed in and opened, then, once
                 // the dialog lists it, the file's name, Open.
                 AnswerModal(() => panel.Controls.OfType<System.Windows.Forms.Button>().First().PerformClick(), f =>
@@ -639,10 +641,15 @@ namespace Galtenix.Tests
                     next.Tick += (s, e) => { next.Stop(); name.Text = System.IO.Path.GetFileName(cPicture); f.AcceptButton.PerformClick(); };
                     next.Start();
                 });
-                Assert.Equal(24, win.Form.OwnedForms.SelectMany(AllControls).OfType<System.Windows.Forms.PictureBox>().Single().Image.Width);
+                Assert.Equal(24, AllControls(win.Form).OfType<System.Windows.Forms.PictureBox>().Single().Image.Width);
                 System.IO.Directory.Delete(System.IO.Path.GetDirectoryName(cPicture), true);
                 writeNote(win);
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM function_program_function_structure_element_note WHERE level_id=? AND note=?", level.ID, "Note " + unique));
+                // The element's node clicked in the page's tree (the shown tree selected its top node), then Delete.
+                var tv = AllControls(page.Form).OfType<System.Windows.Forms.TreeView>().First();
+                Func<System.Windows.Forms.TreeNodeCollection, System.Collections.Generic.IEnumerable<System.Windows.Forms.TreeNode>> nodes = null;
+                nodes = c => c.Cast<System.Windows.Forms.TreeNode>().SelectMany(x => new[] { x }.Concat(nodes(x.Nodes)));
+                tv.SelectedNode = nodes(tv.Nodes).Single(x => x.Text.Contains("Element " + unique));
                 button("LANG_DELETE").PerformClick();
                 Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM function_program_data_function_structure WHERE level_id=?", level.ID));
                 // The page opened again loads the level with its note; the element numbered before the noted one, added

@@ -319,14 +319,17 @@ namespace Vulcan.VO
         }
     }
 
-    /// <summary>MDI child of a ShellWindow (a top-level window otherwise).</summary>
+    /// <summary>MDI child of a ShellWindow; a child window in the canvas of another owner window that is no dialog (shown by
+    /// Show, placed by the owner: a pane or tab page that takes it moves it there); a top-level window otherwise.</summary>
     public class ChildAppWindow : AppWindow
     {
         [ClipperCallingConvention(new string[] { "oOwner", "lManaged" })]
         public ChildAppWindow(params __Usual[] a) : base(a)
         {
             ShellWindow s = __Usual.ToObject(Owner) as ShellWindow;
+            Window w = __Usual.ToObject(Owner) as Window;
             if (s != null) { oForm.Owner = null; oForm.MdiParent = s.Form; }
+            else if (w != null && !(w is DialogWindow)) { oForm.Owner = null; oForm.TopLevel = false; w.Form.Controls.Add(oForm); }
         }
     }
 
@@ -950,8 +953,9 @@ namespace Vulcan.VO
             int i = Math.Max(0, Math.Min(_pages.Count, (int)nPos - 1));
             SWF.TabPage tp = new SWF.TabPage((string)cCaption ?? "") { Name = (string)symTabName };
             Window w = __Usual.ToObject(oPage) as Window;
-            if (w != null) { w.Form.TopLevel = false; w.Form.FormBorderStyle = SWF.FormBorderStyle.None; w.Form.Dock = SWF.DockStyle.Fill; tp.Controls.Add(w.Form); w.Form.Show(); }
+            // the tab first: a page shown in a tab of no tab control gets its child windows made as windows of the screen (Mono)
             Tabs.TabPages.Insert(i, tp);
+            if (w != null) { w.Form.TopLevel = false; w.Form.FormBorderStyle = SWF.FormBorderStyle.None; w.Form.Dock = SWF.DockStyle.Fill; tp.Controls.Add(w.Form); w.Form.Show(); }
             _pages.Insert(i, new KeyValuePair<string, __Usual>(((string)symTabName ?? "").ToUpperInvariant(), oPage));
             return true;
         }

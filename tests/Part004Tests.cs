@@ -1138,9 +1138,13 @@ namespace Galtenix.Tests
                 Assert.Equal("R" + number + ".1", swfList.Items[0].Text);
                 string cAsked = null;
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                SWF.Cursor.Current = SWF.Cursors.No;
                 AnswerModal(drag, f => { cAsked = f.Text; f.Close(); });
                 VulcanVOGUIClasses.Functions.SuppressDialogs = true;
                 Assert.Null(cAsked);
+                // It reached the tree (the drop allowed over the node) and was let go there (the node's drop mark cleared).
+                Assert.Equal(SWF.Cursors.Default, SWF.Cursor.Current);
+                Assert.Equal(System.Drawing.Color.Empty, node("TdbSystemClassification" + classificationId2).BackColor);
                 // The room module: the room's TIDA page (its tab window opened by the list's 1041) lists the system.
                 window.OpenRoomViewWindow();
                 var rooms = Assert.IsType<global::RoomViewWindow>(window.GetModule("ROOMVIEW")).RoomListWindow;

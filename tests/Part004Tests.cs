@@ -1040,7 +1040,8 @@ namespace Galtenix.Tests
                 // writes the system's row with its number (the classification's row has the same name and no project).
                 Assert.Contains(number + ".1|Ventilation " + number + "|" + project.Number, Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Tida2Excel,
                     x => new Torvoza.Galtenix.Excel.TidaExcelExporter(project, x), "tfm_no", "item_name", "project_id"));
-                // The system's run number typed on its details page (7, then 1 again) gives it its number.
+                // The system's run number typed on its details page (7, then 1 again) gives it its number, shown at once in
+                // its heading, node and row; a component's run number (5, then 1 again) likewise in its heading and row.
                 ((SWF.ListView)list.ListView.Surface).SelectedItems.Clear();
                 list.ListView.SelectItem(1);
                 System.Action<string> saveRunNo = cNo =>
@@ -1050,7 +1051,21 @@ namespace Galtenix.Tests
                 };
                 saveRunNo("7");
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tdb_system WHERE id=? AND system_number=?", system.ID, number + ".7"));
+                Assert.Contains(lang("LANG_SYSTEM") + ": " + number + ".7 - Ventilation " + number, AllControls(tab.Form).Select(c => c.Text));
+                Assert.Equal(number + ".7 - Ventilation " + number, ((SWF.TreeView)tree.TreeView.Surface).Nodes.Find(VulcanRTFuncs.Functions.String2Symbol("TdbSystem" + system.ID).ToString(), true).Single().Text);
+                Assert.Equal(number + ".7", ((SWF.ListView)list.ListView.Surface).Items[0].Text);
                 saveRunNo("1");
+                ((SWF.ListView)list.ListView.Surface).SelectedItems.Clear();
+                list.ListView.SelectItem(2);
+                System.Action<string> saveCompRunNo = cNo =>
+                {
+                    Beside(((global::TdbComponentDetailWindow)TabPage(compTab, "DETAIL")).Form, lang("LANG_TIDA_COMPONENT_RUN_NO")).Text = cNo;
+                    AllControls(compTab.Form).OfType<SWF.Button>().Single(b => b.Text == lang("LANG_SAVE")).PerformClick();
+                };
+                saveCompRunNo("5");
+                Assert.Contains(lang("LANG_COMPONENT") + ": " + number + ".1-T" + number + "5 - " + ((SWF.ListView)list.ListView.Surface).Items[1].SubItems[1].Text, AllControls(compTab.Form).Select(c => c.Text));
+                Assert.Equal(number + ".1-T" + number + "5", ((SWF.ListView)list.ListView.Surface).Items[1].Text);
+                saveCompRunNo("1");
 
                 Func<Torvoza.Galtenix.DbItemTabWindow, string, object> page = TabPage;
                 System.Action maintenance = () => ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(view.ToolBar)).Surface).Items.OfType<SWF.ToolStripButton>()

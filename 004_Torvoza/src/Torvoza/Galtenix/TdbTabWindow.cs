@@ -206,6 +206,15 @@ namespace Torvoza.Galtenix
             }
         }
 
+        /// <summary>The Save button: a successful save is notified (#SAVE) as the detail page's standard component choice does.</summary>
+        public override bool SaveAll()
+        {
+            if (!base.SaveAll())
+                return false;
+            RT.Send(new __Usual(this), (__Usual)new __Symbol("NOTIFY"), (__Usual)new __Symbol("SAVE"), new __Usual(oItem));
+            return true;
+        }
+
         public override __Usual Notify(params __Usual[] args)
         {
             __Usual sEvent = default(__Usual);

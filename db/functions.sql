@@ -938,10 +938,10 @@ CREATE FUNCTION evaluation_sum(p_oa integer) RETURNS numeric LANGUAGE sql STABLE
   LEFT JOIN tender_article_evaluation_matrix_criteria c ON c.tender_id = e.tender_id AND c.article_id = e.article_id AND c.criteria = e.criteria
   WHERE e.offered_article = p_oa
 $$;
--- price plus the lifetime costs discounted with the project's interest rate (preference 'interest_rate', percent)
+-- the lifetime costs discounted with the project's interest rate (preference 'interest_rate', percent); the client
+-- adds the corrected price (OfferedArticle.LifetimeCostPrice)
 CREATE FUNCTION present_value(p_oa integer) RETURNS numeric LANGUAGE sql STABLE AS $$
-  SELECT value_to_base_currency(oa.price, oa.currency) + offered_article_price_correction(p_oa)
-         + COALESCE((SELECT sum(l.price / power(1 + COALESCE(NULLIF(get_preference('interest_rate'), '')::numeric, 0) / 100, l.year))
+  SELECT COALESCE((SELECT sum(l.price / power(1 + COALESCE(NULLIF(get_preference('interest_rate'), '')::numeric, 0) / 100, l.year))
                      FROM article_lifetime_cost l WHERE l.offered_article_id = p_oa), 0)
   FROM offered_article oa WHERE oa.offered_article_id = p_oa
 $$;

@@ -169,7 +169,7 @@ namespace Galtenix.Tests
         /// (the row's corrected price), a row's tender article (1402) opens its evaluation page; the
         /// agreement page's add (1204) takes the offered articles' tendered occurrences, the order page's add (1205)
         /// orders them, its individuals page makes one individual per ordered piece; the locked order's consignment
-        /// page (the shell's consignment module) sets an article's equipment received through its status menu.
+        /// page (the shell's consignment module) sets an article's equipment received through its status menu and edits its comment.
         /// The agreement's and the order's 1283, the order row's double click and the addition order's 1151 show the
         /// offered article's specification; the individuals delivered, the room's equipment list shows the row received.
         /// </summary>
@@ -264,13 +264,15 @@ namespace Galtenix.Tests
                     spec.Form.Close();
                 }
                 Action<SWF.Control> doubleClick = c => typeof(SWF.Control).GetMethod("OnDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
-                // The row opened (1398): its price corrections' menu adds (1296) one of 5, the row's corrected price is 13.5.
+                // The row opened (1398): its price corrections' menu adds (1296) one of 5, listed with its amount; the row's corrected
+                // price is 13.5, its lifetime cost (no lifetime costs) the same.
                 ChooseFromListMenu(offers, 1398);
                 // Its details' currency box shows the offer's currency, the default NOK.
                 Assert.Equal("NOK", AllControls(Shown<global::OfferedArticleDetailWindow>().Form).OfType<SWF.ComboBox>().Single().Text);
                 AnswerNextDialog("5");
                 ChooseFromListMenu(Shown<Torvoza.Galtenix.PriceCorrectionListWindow>(), 1296);
-                Assert.Equal(13.5, (double)offered.CorrectedPrice);
+                Assert.Equal(Library.Functions.FormatPriceString(5), ((SWF.ListView)Shown<Torvoza.Galtenix.PriceCorrectionListWindow>().ListView.Surface).Items[0].Text);
+                Assert.Equal((13.5, 13.5), ((double)offered.CorrectedPrice, (double)offered.LifetimeCostPrice));
                 Assert.Contains(((SWF.ListView)offers.ListView.Surface).Items[0].SubItems.Cast<SWF.ListViewItem.ListViewSubItem>(), c => c.Text == Library.Functions.FormatPriceString(13.5));
                 ChooseFromListMenu(offers, 1402);
                 var evaluation = Shown<global::TenderArticleOfferedArticlesEvaluationWindow>();
@@ -446,6 +448,13 @@ namespace Galtenix.Tests
                 menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text.StartsWith(cStatusItem)).PerformClick();
                 Assert.Equal(1, Insert(project, "SELECT quantity AS id FROM consignation_equipment WHERE status=?", "Delivered " + unique));
                 Assert.Equal("Delivered " + unique, ((ConsignationOrderEquipmentAccumulated)__Usual.ToObject(articles.Items[0])).CommonStatus);
+                // The equipment row's double click edits it: a comment typed, OK, is stored.
+                AnswerModal(() => doubleClick(equipment.ListView.Surface), f =>
+                {
+                    Beside(f, Torvoza.Galtenix.Language.Language.GetLang("LANG_COMMENT")).Text = "Comment " + unique;
+                    AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM consignation_equipment WHERE status=? AND comment=?", "Delivered " + unique, "Comment " + unique));
                 // The order chosen again, its detail page shows the quantity in the status and received, its supplier page the
                 // supplier and the offer's contact; the module's search (1292) finds the order's equipment by its supplier.
                 int nRow = 1 + orders.Items.Cast<__Usual>().ToList().FindIndex(u => ((Order)__Usual.ToObject(u)).ID == order.ID);

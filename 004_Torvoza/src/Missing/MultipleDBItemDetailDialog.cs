@@ -204,7 +204,10 @@ public class MultipleDBItemDetailDialog : ResizableDialog
     {
     }
 
-    /// <summary>OK: the edited fields go to the record (or the checked ones to all records); Result 1.</summary>
+    /// <summary>
+    /// OK: the edited fields go to the record (or the checked ones to all records), which are saved (the callers, as
+    /// ConsignationStatusListManager.Open, only show them again); Result 1.
+    /// </summary>
     [ClipperCallingConvention(new string[] { })]
     public virtual void OK(params __Usual[] a)
     {
@@ -213,11 +216,14 @@ public class MultipleDBItemDetailDialog : ResizableDialog
             if (lWithCheckBoxes)
             {
                 _SaveCheckedToItems();
+                foreach (__Usual uItem in aItems)
+                    Functions.__InternalSend(uItem, "Save");
             }
             else
             {
                 oContainer.SaveToItem(oContainer.Item);
                 AfterSaveToItem(oItem);
+                Functions.__InternalSend(new __Usual(oContainer.Item), "Save");
             }
         }
         this.EndDialog(1);

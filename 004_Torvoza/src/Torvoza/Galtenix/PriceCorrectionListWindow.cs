@@ -12,6 +12,12 @@ namespace Torvoza.Galtenix
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
 		public PriceCorrectionListWindow(params __Usual[] a) : base(a)
 		{
+			// The fields its edit dialog (EditPriceCorrection) shows.
+			aListViewColumFields = new __Array(new __Usual[] { "Value", "Currency", "Comment" });
+			aListViewColumNames = new __Array(new __Usual[] { Language.Language.GetLang("LANG_AMOUNT") + ":", Language.Language.GetLang("LANG_CURRENCY") + ":", Language.Language.GetLang("LANG_COMMENT") + ":" });
+			aListViewColumWidth = new __Array(new __Usual[] { 10, 6, 20 });
+			aListViewColumType = new __Array(new __Usual[] { "Price", "", "" });
+			BuildListView();
 		}
 
 

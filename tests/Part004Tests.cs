@@ -1280,11 +1280,12 @@ namespace Galtenix.Tests
         /// tool bar's new-article button makes (1066; the list's menu, as the module's MenuInit rules, offers it only for a
         /// selected article, and then makes the next), and renames it (1063); it
         /// lists the articles of the level selected in its tree, not those of another level; the selected
-        /// article's occurrences pane lists the room it is planned in; a quick search lists the matching articles under a
+        /// article's occurrences pane lists the room it is planned in (its name and quantity), whose menu opens the room's equipment list (1076); a quick search lists the matching articles under a
         /// temporary SEARCH node, which goes when a level is selected again. The level's articles have numbers under
         /// its number; the list's menu opens an article (1069), adds it to a chosen room (its "Add: list type" item) and
         /// makes a child article (1373) with its parent's and its child number; its rename in the article window that opens is listed in the article log that window's tool bar
-        /// opens (C23), and that tool bar's overwritten values (1378) run their command.
+        /// opens (C23), and that tool bar's overwritten values (1378) run their command. The list's sub articles (1146) window
+        /// lists a sub-article added (1077) and saved (1262) there with its number, name and quantity.
         /// </summary>
         [Fact]
         public void ArticleModuleListsTheArticlesOfTheSelectedLevelAndSearches()
@@ -1350,6 +1351,11 @@ namespace Galtenix.Tests
                 list.ChangeSelectionTo(aArticles[1]);
                 var occurrences = (global::ArticleRoomOccurrenceListWindow)__Usual.ToObject(view.GetPaneClient(5));
                 Assert.Equal(room.ID, ((RoomArticleOccurrence)__Usual.ToObject(occurrences.Items.__GetElement(0))).Room.ID);
+                var occurrenceRow = ((SWF.ListView)occurrences.ListView.Surface).Items[0].SubItems;
+                Assert.Equal("Room " + unique + " 2", occurrenceRow[2].Text + " " + occurrenceRow[3].Text);
+                occurrences.ListView.SelectItem(1);
+                ChooseFromListMenu(occurrences, 1076);
+                Assert.Equal("List " + unique + " - " + room.RoomFunctionNumber + " - Room " + unique, window.Form.ActiveMdiChild.Text);
                 view.Search("chair " + unique);
                 Assert.Equal(new[] { "Chair " + unique }, Names(list));
                 Assert.False(tree.GetItemAttributes(new __Symbol("SEARCH")).IsNil);
@@ -1382,6 +1388,13 @@ namespace Galtenix.Tests
                 // in a WPF dialog (a WPF message box when there are none), so under Mono the command stops at PresentationFramework
                 Assert.True(overwritten.Enabled);
                 Assert.Contains("PresentationFramework", Assert.Throws<System.IO.FileNotFoundException>(() => overwritten.PerformClick()).Message);
+                list.ChangeSelectionTo(aArticles[0]);
+                ChooseFromListMenu(list, 1146);
+                var subArticles = (global::SubArticleQuantityWindow)FromSurface(window.Form.ActiveMdiChild);
+                AnswerModal(() => ClickToolBarItem(subArticles, 1077), f => ChooseInChooser(f, aArticles[1].Name));
+                ClickToolBarItem(subArticles, 1262);
+                var subRow = AllControls(subArticles.Form).OfType<SWF.ListView>().Single().Items[0].SubItems;
+                Assert.Equal("1.2 Chair " + unique + " 1", subRow[0].Text + " " + subRow[1].Text + " " + subRow[2].Text);
             }
             finally
             {
@@ -1389,6 +1402,7 @@ namespace Galtenix.Tests
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 new SQLQuery(project.Connection, "DELETE FROM article_room_quantity WHERE room_id=?", new __Array(new __Usual[] { room.ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article_sub_article WHERE parent_id=?", new __Array(new __Usual[] { aArticles[0].ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM room_equipment_type WHERE room_id=?", new __Array(new __Usual[] { room.ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { roomLevel.ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { roomLevel.ID })).Close();

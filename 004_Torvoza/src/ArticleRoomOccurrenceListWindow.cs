@@ -26,6 +26,9 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 	[ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
 	public ArticleRoomOccurrenceListWindow(params __Usual[] args) : base(args)
 	{
+		// the normal (not IFC) columns; the context menu of the items MenuInit enables
+		this.BuildNormalListView();
+		this.ListView.ContextMenu = new ContextMenu(new __Array(new __Usual[] { 1076, 1079, 1078, 1397, 1027, 1090 }), oProject, 3, 2);
 	}
 
 	[ClipperCallingConvention(new string[] { })]

@@ -512,5 +512,11 @@ public class SubArticleQuantityWindow : ArticleQuantityWindow {
 		DrawToolbar(this.oProject, this.oMenu);
 		// The equipment list's context menu (DoMenuInit enables its items for the selection).
 		this.oListView.ContextMenu = new SubArticleQuantityMenu(new __Usual(oProject), 3);
+		// The sub-articles' columns: article number, name, quantity and whether it is counted per piece of the parent.
+		this.oItemsListWindow.AddAccessColumn(Language.GetLang("LANG_ARTICLE_NO") + ":", new __Symbol("ARTICLE"), new __Symbol("ARTICLENUMBER"), 12, "C", 1);
+		this.oItemsListWindow.AddAccessColumn(Language.GetLang("LANG_NAME") + ":", new __Symbol("ARTICLE"), new __Symbol("NAME"), 18, "C", 3);
+		this.oItemsListWindow.AddSimpleColumn(Language.GetLang("LANG_QUANTITY") + ":", new __Symbol("QUANTITY"), 5, "I", 3);
+		this.oItemsListWindow.AddSimpleColumn(Language.GetLang("LANG_QUANTITY_CALCULATE"), new __Symbol("QUANTITYCALCULATESTRING"), 8, "C", 3);
+		this.BuildListView();
 	}
 }

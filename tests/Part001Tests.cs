@@ -181,6 +181,8 @@ namespace Galtenix.Tests
             }
             Assert.NotNull(expiry);
             Assert.Equal(TestDb.Username, expiry.User);
+            // The log window's "Log" column names the room's log.
+            Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM"), expiry.LogName);
         }
 
             [Fact]

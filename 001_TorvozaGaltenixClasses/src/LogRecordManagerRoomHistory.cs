@@ -12,6 +12,8 @@ namespace Torvoza.Galtenix.Classes
 		[Vulcan.Internal.ClipperCallingConvention(new string[] { "oProject" })]
 		public LogRecordManagerRoomHistory(params __Usual[] aArgs) : base(aArgs)
 		{
+			// The log window's "Log" column of the room's own rows (as the other managers name theirs).
+			cLogName = Language.Language.GetLang("LANG_ROOM");
 		}
 
 		public override void BuildLogRecord(SQLQuery oQuery, string cLogTable, __Array aRes)

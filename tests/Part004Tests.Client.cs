@@ -487,7 +487,8 @@ namespace Galtenix.Tests
             string cFile = WriteExcelFile(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME"), Torvoza.Galtenix.Language.Language.GetLang("LANG_MODEL") } }, new object[,] { { "Imported " + unique, "M1" } });
             var window = ProjectWindowBehindTheLogin(appData, project);
             var aDialogs = new System.Collections.Generic.List<SWF.Form>();
-            Func<SWF.Form, SWF.Button> fnOK = f => { aDialogs.Add(f); return AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")); };
+            // A dialog's own OK (the item's detail page in it has one of its own).
+            Func<SWF.Form, SWF.Button> fnOK = f => { aDialogs.Add(f); return f.Controls.OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")); };
             try
             {
                 window.OnOpen();
@@ -498,8 +499,8 @@ namespace Galtenix.Tests
                 Assert.True(((ExistingArticle)view.GetSelectedDBRecord()).IsNew);
                 AnswerModal(() => ChooseFromListMenu(view, 1149), f =>
                 {
-                    f.OwnedForms.SelectMany(AllControls).OfType<SWF.TextBox>().First().Text = "Item " + unique;
-                    AnswerModal(() => f.OwnedForms.SelectMany(AllControls).OfType<SWF.Button>().First(b => b.Text == "...").PerformClick(), f2 => ChooseInChooser(f2, article.Name));
+                    AllControls(f).OfType<SWF.TextBox>().First().Text = "Item " + unique;
+                    AnswerModal(() => AllControls(f).OfType<SWF.Button>().First(b => b.Text == "...").PerformClick(), f2 => ChooseInChooser(f2, article.Name));
                     fnOK(f).PerformClick();
                 });
                 int nId = Count(project, "SELECT id AS n FROM article_existing_equipment WHERE article_name=? AND article_id=?", "Item " + unique, article.ID);
@@ -518,7 +519,7 @@ namespace Galtenix.Tests
                 view.ListView.SelectItem(1);
                 AnswerModal(() => ChooseFromListMenu(view, 1149), f =>
                 {
-                    AnswerModal(() => f.OwnedForms.SelectMany(AllControls).OfType<SWF.Button>().Last(b => b.Text == "...").PerformClick(), f2 =>
+                    AnswerModal(() => AllControls(f).OfType<SWF.Button>().Last(b => b.Text == "...").PerformClick(), f2 =>
                     {
                         AllControls(f2).OfType<SWF.ListView>().Single().Items[0].Selected = true;
                         fnOK(f2).PerformClick();

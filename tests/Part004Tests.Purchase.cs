@@ -50,7 +50,7 @@ namespace Galtenix.Tests
                 Assert.True(add.Enabled);
                 WhenDialogOpens(form =>
                 {
-                    var list = form.OwnedForms.SelectMany(AllControls).OfType<SWF.ListView>().Single(l => l.Items.Count > 0 && l.Items[0].Text == unique);
+                    var list = AllControls(form).OfType<SWF.ListView>().Single(l => l.Items.Count > 0 && l.Items[0].Text == unique);
                     foreach (SWF.ListViewItem row in list.Items)
                         row.Checked = row.Text.StartsWith(unique);
                     AllControls(form).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
@@ -156,7 +156,7 @@ namespace Galtenix.Tests
         {
             WhenDialogOpens(form =>
             {
-                foreach (SWF.ListViewItem row in form.OwnedForms.Concat(new[] { form }).SelectMany(AllControls).OfType<SWF.ListView>().First(l => l.Items.Count > 0).Items)
+                foreach (SWF.ListViewItem row in AllControls(form).OfType<SWF.ListView>().First(l => l.Items.Count > 0).Items)
                     row.Checked = true;
                 AllControls(form).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
             });
@@ -210,7 +210,7 @@ namespace Galtenix.Tests
                 string[] aDialogRow = null;
                 WhenDialogOpens(form =>
                 {
-                    var row = form.OwnedForms.Concat(new[] { form }).SelectMany(AllControls).OfType<SWF.ListView>().SelectMany(l => l.Items.Cast<SWF.ListViewItem>()).Single(r => r.SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Any(c => c.Text == "Supplier " + unique));
+                    var row = AllControls(form).OfType<SWF.ListView>().SelectMany(l => l.Items.Cast<SWF.ListViewItem>()).Single(r => r.SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Any(c => c.Text == "Supplier " + unique));
                     aDialogRow = row.SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Select(c => c.Text).ToArray();
                     row.Checked = true;
                     AllControls(form).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
@@ -280,6 +280,26 @@ namespace Galtenix.Tests
                 ChooseFromTreeMenu(tree, tree.GetSelectedLevelItem().StrId, 1159);
                 var agreement = tree.GetSelectedLevelItem();
                 var agreementPage = ((Torvoza.Galtenix.Modules.Purchase.AgreementArticleSplitWindow)view.TabWindow.OccurrenceSplitWindow).ArticleWin;
+                // Its add's dialog shows its two lists in it, the articles above the occurrences; the first article (all come
+                // ticked) unticked with the mouse (a click on its row's check box) is left out by OK, the second added.
+                System.Drawing.Rectangle[] aLists = null;
+                string[] aArticles = null;
+                WhenDialogOpens(form =>
+                {
+                    try
+                    {
+                        var lists = form.Controls.OfType<SWF.Form>().OrderBy(f => f.Top).ToList();
+                        aLists = lists.Select(f => f.Bounds).Concat(new[] { form.ClientRectangle }).ToArray();
+                        var articles = AllControls(lists[0]).OfType<SWF.ListView>().Single();
+                        aArticles = articles.Items.Cast<SWF.ListViewItem>().Select(r => r.Text).ToArray();
+                        var row = articles.Items[0].Bounds;
+                        DragMouse(articles.PointToScreen(new System.Drawing.Point(row.Left + 8, row.Top + row.Height / 2)));
+                    }
+                    finally { AllControls(form).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick(); }
+                });
+                ChooseFromListMenu(agreementPage, 1204);
+                Assert.True(aLists.Length == 3 && aLists[0].Bottom <= aLists[1].Top && aLists[2].Contains(aLists[0]) && aLists[2].Contains(aLists[1]), string.Join(" ", aLists));
+                Assert.Equal(aArticles[1], ((AgreementOccurrenceAccumulated)__Usual.ToObject(Assert.Single(agreementPage.Items))).OfferedArticle.TenderArticleNumber);
                 WhenDialogOpensTickAll();
                 ChooseFromListMenu(agreementPage, 1204);
                 Assert.Equal(2, agreementPage.Items.Count);
@@ -314,7 +334,7 @@ namespace Galtenix.Tests
                 var sent = view.TabWindow.AnnouncementWindow.SentToWin;
                 WhenDialogOpens(form =>
                 {
-                    foreach (var row in form.OwnedForms.Concat(new[] { form }).SelectMany(AllControls).OfType<SWF.ListView>().SelectMany(l => l.Items.Cast<SWF.ListViewItem>()))
+                    foreach (var row in AllControls(form).OfType<SWF.ListView>().SelectMany(l => l.Items.Cast<SWF.ListViewItem>()))
                         row.Checked = row.SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Any(c => c.Text == "Supplier " + unique);
                     AllControls(form).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
                 });
@@ -412,7 +432,7 @@ namespace Galtenix.Tests
                 {
                     var dlg = (Torvoza.Galtenix.NewPurchaseOccurrenceDialog)FromSurface(f);
                     AnswerModal(() => dlg.ChooseRoom(), r => ChooseInChooser(r, room.Name));
-                    AnswerModal(() => dlg.ChooseOfferedArticle(), o => { o.OwnedForms.SelectMany(AllControls).OfType<SWF.ListView>().Single().Items[0].Selected = true; ((OfferedArticleChooseDialog)FromSurface(o)).OK(); });
+                    AnswerModal(() => dlg.ChooseOfferedArticle(), o => { AllControls(o).OfType<SWF.ListView>().Single().Items[0].Selected = true; ((OfferedArticleChooseDialog)FromSurface(o)).OK(); });
                     AllControls(f).OfType<SWF.TextBox>().Last().Text = "3";
                     dlg.Ok();
                     foreach (var x in f.OwnedForms) x.Dispose();

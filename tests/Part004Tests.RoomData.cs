@@ -103,8 +103,7 @@ namespace Galtenix.Tests
                 bar.Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_COPY") + "...").PerformClick();
                 AnswerModal(() => DropDownItems(rds).Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_COPY_PART_OF_RFP_FROM")).PerformClick(), f =>
                 {
-                    // The chooser's field tree is a window of its own (owned by the dialog).
-                    var controls = new[] { f }.Concat(f.OwnedForms).SelectMany(AllControls).ToList();
+                    var controls = AllControls(f).ToList();
                     var views = controls.OfType<System.Windows.Forms.ComboBox>().Single(c => c.Items.Contains("View " + unique));
                     views.SelectedIndex = views.Items.IndexOf("View " + unique);
                     Func<System.Windows.Forms.TreeNodeCollection, System.Collections.Generic.IEnumerable<System.Windows.Forms.TreeNode>> all = null;
@@ -369,8 +368,8 @@ namespace Galtenix.Tests
                 {
                     Assert.IsType<global::ExistingArticleTabWindowWrapper>(FromSurface(f));
                     oItemDialog = f;
-                    f.OwnedForms.SelectMany(AllControls).OfType<System.Windows.Forms.TextBox>().First().Text = "Item " + unique;
-                    AllControls(f).OfType<System.Windows.Forms.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                    AllControls(f).OfType<System.Windows.Forms.TextBox>().First().Text = "Item " + unique;
+                    f.Controls.OfType<System.Windows.Forms.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
                 });
                 Assert.Contains("Item " + unique, open(child.ID, ee));
                 // The dialog and the window shown in it are disposed now (not by the finalizer at exit).

@@ -643,6 +643,9 @@ namespace Galtenix.Tests
                 });
                 Assert.Equal(24, AllControls(win.Form).OfType<System.Windows.Forms.PictureBox>().Single().Image.Width);
                 System.IO.Directory.Delete(System.IO.Path.GetDirectoryName(cPicture), true);
+                // The element's panels (its fields, its pictures) stand in its canvas, one above the other.
+                var aPanels = win.Form.Controls.OfType<System.Windows.Forms.Form>().Where(f => f.Visible).Select(f => f.Bounds).OrderBy(r => r.Top).ToList();
+                Assert.True(aPanels.Count == 2 && aPanels[0].Top >= 0 && aPanels[0].Bottom <= aPanels[1].Top && aPanels[1].Bottom <= win.Form.ClientSize.Height, string.Join(" ", aPanels) + " in " + win.Form.ClientSize);
                 writeNote(win);
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM function_program_function_structure_element_note WHERE level_id=? AND note=?", level.ID, "Note " + unique));
                 // The element's node clicked in the page's tree (the shown tree selected its top node), then Delete.

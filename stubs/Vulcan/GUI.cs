@@ -264,7 +264,13 @@ namespace Vulcan.VO
         public virtual Dimension Size
         {
             get { return new Dimension(oForm.Width, oForm.Height); }
-            set { oForm.Size = new SD.Size((int)value.Width, (int)value.Height); }
+            set
+            {
+                // a held window keeps its Origin (its lower left corner in its holder's canvas), as in VO
+                Point o = oForm.TopLevel || oForm.Parent == null ? null : Origin;
+                oForm.Size = new SD.Size((int)value.Width, (int)value.Height);
+                if (o != null) Origin = o;
+            }
         }
         public virtual Point Origin
         {
@@ -283,6 +289,15 @@ namespace Vulcan.VO
             }
             set
             {
+                // a held window: placed in its holder's canvas (y up), as the getter reads it
+                SWF.Form oHolder = oForm.TopLevel || oForm.Parent == null ? null : oForm.Parent.FindForm();
+                if (oHolder != null)
+                {
+                    SD.Point p = new SD.Point((int)value.X, oHolder.ClientSize.Height - (int)value.Y - oForm.Height);
+                    for (SWF.Control c = oForm.Parent; c != oHolder; c = c.Parent) p.Offset(-c.Left, -c.Top);
+                    oForm.Location = p;
+                    return;
+                }
                 int sh = SWF.Screen.PrimaryScreen == null ? 0 : SWF.Screen.PrimaryScreen.Bounds.Height;
                 oForm.StartPosition = SWF.FormStartPosition.Manual;
                 oForm.Location = new SD.Point((int)value.X, sh - (int)value.Y - oForm.Height);
@@ -464,7 +479,19 @@ namespace Vulcan.VO
         public override __Usual Show(params __Usual[] a)
         {
             if (a != null && a.Length > 0 && a[0].IsNumeric && (int)a[0] == SHOWCENTERED)
+            {
                 oForm.StartPosition = oForm.Owner != null ? SWF.FormStartPosition.CenterParent : SWF.FormStartPosition.CenterScreen;
+                // over an owner held in another window: over its place on the screen (Mono centres on its place in its
+                // holder), kept on the screen
+                SWF.Form o = oForm.Owner;
+                if (o != null && !o.TopLevel && o.Parent != null)
+                {
+                    SD.Rectangle r = o.Parent.RectangleToScreen(o.Bounds), s = SWF.Screen.FromRectangle(r).WorkingArea;
+                    oForm.StartPosition = SWF.FormStartPosition.Manual;
+                    oForm.Location = new SD.Point(Math.Max(s.Left, Math.Min(r.X + (r.Width - oForm.Width) / 2, s.Right - oForm.Width)),
+                        Math.Max(s.Top, Math.Min(r.Y + (r.Height - oForm.Height) / 2, s.Bottom - oForm.Height)));
+                }
+            }
             // a modal dialog blocks until EndDialog closes it; the windows made with it as their owner are its
             // child windows in VO (a tab window on a dialog), so they stay usable while it is shown
             if (IsModal)

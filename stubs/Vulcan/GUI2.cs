@@ -319,7 +319,7 @@ namespace Vulcan.VO
         }
     }
 
-    /// <summary>MDI child of a ShellWindow; a child window in the canvas of another owner window that is no dialog (shown by
+    /// <summary>MDI child of a ShellWindow; a child window in the canvas of another owner window, a dialog too (shown by
     /// Show, placed by the owner: a pane or tab page that takes it moves it there); a top-level window otherwise.</summary>
     public class ChildAppWindow : AppWindow
     {
@@ -329,7 +329,7 @@ namespace Vulcan.VO
             ShellWindow s = __Usual.ToObject(Owner) as ShellWindow;
             Window w = __Usual.ToObject(Owner) as Window;
             if (s != null) { oForm.Owner = null; oForm.MdiParent = s.Form; }
-            else if (w != null && !(w is DialogWindow)) { oForm.Owner = null; oForm.TopLevel = false; w.Form.Controls.Add(oForm); }
+            else if (w != null) { oForm.Owner = null; oForm.TopLevel = false; w.Form.Controls.Add(oForm); }
         }
     }
 

@@ -401,7 +401,7 @@ namespace Galtenix.Tests
         /// <summary>
         /// C9: a room's finishes, changed in the surface treatment window that the shown room list's "Open..." drop-down
         /// opens (1166, EditRoomSurfaceTreatment) and saved with its tool bar, are shown again when the window opens anew; a
-        /// day picked in its tool bar's date picker shows the finishes of that day.
+        /// day picked in its tool bar's date picker shows the finishes of that day; its Next shows the list's next room.
         /// C20: the File menu's finishes import finds the room by its function number (a finish's header: its label).
         /// </summary>
         [Fact]
@@ -460,6 +460,16 @@ namespace Galtenix.Tests
                 System.IO.File.Delete(cFile);
                 Assert.True(lImported);
                 Assert.Equal("Birch " + unique, (string)fnField(fnOpen()).Value);
+                // With another listed room that has requirements and finishes, the window's Next shows the list's next room.
+                Room other = NewRoom(project, "B" + unique);
+                other.CreateUniqueRoomSurfaceTreatment();
+                foreach (Room r in new[] { room, other })
+                    r.CreateUniqueRFP();
+                list.Search(unique);
+                list.ListView.SelectItem(1);
+                finishes = fnOpen();
+                finishes.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.ToolTipText == Torvoza.Galtenix.Language.Language.GetLang("LANG_NEXT")).PerformClick();
+                Assert.EndsWith(" - " + ((SWF.ListView)list.ListView.Surface).Items[1].Text, finishes.Caption);
             }
             finally
             {

@@ -1669,7 +1669,7 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// C8 (C3's standard room entry): the project window opens the standard room module once; its list finds the
-        /// test's standard room by the quick search, choosing it shows it in the tab window, its equipment row's edit (1079)
+        /// test's standard room by the quick search (its row shows number and name), choosing it shows it in the tab window, its equipment row's edit (1079)
         /// changes the quantity, a template description field shows on its detail page, a value typed there is saved as the
         /// module closes (Yes) and shows when it is opened again, and closing the module tells the project window it is gone
         /// (StandardRoomWindowIsActive).
@@ -1707,6 +1707,8 @@ namespace Galtenix.Tests
                 Assert.Equal(1, (int)list.Items.Length);
                 var listed = (StandardRoom)__Usual.ToObject(list.Items[0]);
                 Assert.Equal(room.ID, listed.ID);
+                // its row shows the template's number and name
+                Assert.Equal(new[] { "S" + unique, "Template " + unique }, ((SWF.ListView)list.ListView.Surface).Items[0].SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Take(2).Select(c => c.Text));
                 module.ChangeRoom(listed);
                 Assert.Same(listed, ((global::StandardRoomTabWindow)__Usual.ToObject(module.GetPaneClient(4))).Item);
                 // Its detail page shows the description field.

@@ -19,6 +19,7 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow
         AddSimpleColumn(Lang.GetLang("LANG_NO"), new __Symbol("RoomFunctionNumber"), 12, __Usual._NIL, 1);
         AddSimpleColumn(Lang.GetLang("LANG_NAME"), new __Symbol("Name"), 30, __Usual._NIL, 1);
         AddSimpleColumn(Lang.GetLang("LANG_NOTE"), new __Symbol("Note"), 30, __Usual._NIL, 1);
+        BuildListView();
     }
 
     /// <summary>Standard rooms have no template type (equipment templates have "E").</summary>

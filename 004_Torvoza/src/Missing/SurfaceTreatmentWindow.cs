@@ -64,10 +64,10 @@ public class SurfaceTreatmentWindow : NextPrevSplitWindow
         return null;
     }
 
-    /// <summary>The container steps to the row with id xin: that room is shown, unsaved edits offered for saving first.</summary>
+    /// <summary>The container steps to the row xin (its id, or a record list's room): that room is shown, unsaved edits offered for saving first.</summary>
     public override bool FillDataSavingFirst(__Usual xin)
     {
-        AbstractRoom oNext = CreateDbItemFromId((int)xin);
+        AbstractRoom oNext = VulcanRTFuncs.Functions.IsNumeric(xin) ? CreateDbItemFromId((int)xin) : __Usual.ToObject(xin) as AbstractRoom;
         return oNext != null && Load(oNext, true);
     }
 

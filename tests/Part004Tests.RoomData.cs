@@ -40,6 +40,7 @@ namespace Galtenix.Tests
             Room room = Room.Create(level);
             room.Name = "Room " + unique;
             Assert.True(room.Save());
+            Room room2 = null;
             appData.InvalidateRFPWindowCache();
             appData.SetPreferenceValueAsLogic("show-equipment-in-rfp", true);
             var window = ProjectWindowBehindTheLogin(appData, project);
@@ -117,6 +118,15 @@ namespace Galtenix.Tests
                 rds.Form.Close();
                 list.EditRFP();
                 Assert.Equal(new[] { "Field 2", "Field 3" }, shown(window.Form.MdiChildren.Select(FromSurface).OfType<global::RFPWindow>().Single()));
+                // Another room's sheet, opened while one is open, is shown in that window.
+                room2 = Room.Create(level);
+                room2.Name = "Room " + unique + " b";
+                Assert.True(room2.Save());
+                list.Search(unique);
+                ((System.Windows.Forms.ListView)list.ListView.Surface).SelectedItems.Clear();
+                list.ListView.SelectItem(((System.Windows.Forms.ListView)list.ListView.Surface).Items.Cast<System.Windows.Forms.ListViewItem>().ToList().FindIndex(i => i.SubItems.Cast<System.Windows.Forms.ListViewItem.ListViewSubItem>().Any(x => x.Text == room2.Name)) + 1);
+                list.EditRFP();
+                Assert.Equal(room2.ID, window.Form.MdiChildren.Select(FromSurface).OfType<global::RFPWindow>().Single().Room.ID);
             }
             finally
             {
@@ -128,6 +138,8 @@ namespace Galtenix.Tests
                     exec("DELETE FROM " + cTable + " WHERE flag_no=?", new object[] { cFlag });
                 exec("DELETE FROM rfp_view_type WHERE type=?", new object[] { "View " + unique });
                 exec("DELETE FROM room WHERE id=?", new object[] { room.ID });
+                if (room2 != null)
+                    exec("DELETE FROM room WHERE id=?", new object[] { room2.ID });
                 exec("DELETE FROM room_function_structure WHERE id=?", new object[] { level.ID });
             }
         }

@@ -252,7 +252,23 @@ namespace Vulcan.VO
             foreach (SWF.Control x in c.Controls.Cast<SWF.Control>().ToArray()) __Destroy(x);
         }
 
-        public virtual __Usual GetAllChildren() { return new __Array(_children.Select(c => (__Usual)c)); }
+        /// <summary>
+        /// The windows and controls held in this window at any depth, as Win32's EnumChildWindows finds them: its
+        /// controls, panes and tab pages, a shell's MDI children and what they hold.
+        /// </summary>
+        public virtual __Usual GetAllChildren()
+        {
+            var aFound = new System.Collections.Generic.List<__Usual>();
+            var stack = new System.Collections.Generic.Stack<SWF.Control>(oForm.Controls.Cast<SWF.Control>().Reverse());
+            while (stack.Count > 0)
+            {
+                SWF.Control c = stack.Pop();
+                GuiObject g = FromSurface(c);
+                if (g != null) aFound.Add(g);
+                foreach (SWF.Control x in c.Controls.Cast<SWF.Control>().Reverse()) stack.Push(x);
+            }
+            return new __Array(aFound);
+        }
         public virtual BoundingBox CanvasArea
         {
             get { return new BoundingBox(new Point(0, 0), new Dimension(oForm.ClientSize.Width, oForm.ClientSize.Height)); }

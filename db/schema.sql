@@ -2669,6 +2669,11 @@ CREATE TABLE zone_type (
 ALTER TABLE zone ADD FOREIGN KEY (zone_type) REFERENCES zone_type (name) ON UPDATE CASCADE ON DELETE CASCADE;
 ALTER TABLE rfp_data_zone ADD FOREIGN KEY (zone_type, zone) REFERENCES zone (zone_type, name) ON UPDATE CASCADE ON DELETE CASCADE;
 ALTER TABLE rfp_zone_view ADD FOREIGN KEY (type) REFERENCES zone_type (name) ON UPDATE CASCADE ON DELETE CASCADE;
+-- an order's occurrences, and an addition order's link and occurrences, go with it (Order.Save, its tree's delete 1140,
+-- deletes only the tender_order row; its occurrences would still count as ordered in its agreement)
+ALTER TABLE order_occurrence ADD FOREIGN KEY (order_id) REFERENCES tender_order ON DELETE CASCADE;
+ALTER TABLE addition_order_occurrence ADD FOREIGN KEY (order_id) REFERENCES tender_order ON DELETE CASCADE;
+ALTER TABLE tender_addition_order ADD FOREIGN KEY (order_id) REFERENCES tender_order ON DELETE CASCADE;
 
 -- sequences under the names the client takes ids from (nextval('<name>'))
 ALTER SEQUENCE article_tender_structure_level_id_seq RENAME TO article_tender_structure_id_seq;

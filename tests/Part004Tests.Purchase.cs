@@ -393,6 +393,10 @@ namespace Galtenix.Tests
                 Assert.True(view.TabWindow.Save());
                 Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nTender)) && tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(agreement.StrId)));
                 Assert.Equal(new[] { "1200", "300", "1500" }, CostSum().Select(t => t.Text));
+                // Its individuals page shows an article's fields under the headers its article page shows them under.
+                System.Collections.Generic.IEnumerable<string> FirstRow(Torvoza.Galtenix.Classes.ListWindowCommon l) => ((SWF.ListView)l.ListView.Surface).Columns.Cast<SWF.ColumnHeader>().Select(c => c.Text + ((SWF.ListView)l.ListView.Surface).Items[0].SubItems[c.Index].Text);
+                var agreedRow = FirstRow(((Torvoza.Galtenix.Modules.Purchase.AgreementArticleSplitWindow)view.TabWindow.OccurrenceSplitWindow).ArticleWin).ToList();
+                Assert.Equal(10, FirstRow(view.TabWindow.IndividualWindow.ArticleWin).Count(agreedRow.Contains));
                 // The cost page's load (Agreement.LoadValues) gives the agreement its ordered value: its ordered articles at 8.5 x 1 and 9 x 2.
                 Assert.Equal(26.5, (double)((Agreement)agreement).OrderValue);
                 // The order chosen again: its individuals page lists the ordered articles.
@@ -429,6 +433,7 @@ namespace Galtenix.Tests
                 Assert.Equal(2, Insert(project, "SELECT count(*) AS id FROM article_individual i JOIN article_room_quantity q ON q.quantity_id = i.occurrence_id WHERE q.room_id=?", room.ID));
                 // An addition order (1139): its page's new occurrence (1206) is listed.
                 ChooseFromTreeMenu(tree, agreement.StrId, 1139);
+                var additionOrder = tree.GetSelectedLevelItem();
                 var addition = (Torvoza.Galtenix.AdditionOrderAOWin)__Usual.ToObject(view.TabWindow.OccurrenceSplitWindow.GetPaneClient(1));
                 AnswerModal(() => ChooseFromListMenu(addition, 1206), f =>
                 {
@@ -514,6 +519,12 @@ namespace Galtenix.Tests
                 Assert.Contains(AllControls(specification.Form).OfType<SWF.TextBox>(), t => t.Text == "Supplier " + unique);
                 // the offered article is in the agreement, so its print (1090), the tool bar's one button, is shown
                 Assert.True(specification.Form.Controls.OfType<SWF.ToolStrip>().Where(t => !(t is SWF.MenuStrip)).SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single().Available);
+                // The addition order and the order deleted from the tree (1140) take their occurrences with them: the agreement's articles are no longer ordered.
+                ChooseFromTreeMenu(tree, additionOrder.StrId, 1140);
+                ChooseFromTreeMenu(tree, order.StrId, 1140);
+                Assert.Equal(0, Count(project, "SELECT (SELECT count(*) FROM order_occurrence WHERE tender_id=?) + (SELECT count(*) FROM addition_order_occurrence WHERE tender_id=?) + (SELECT count(*) FROM tender_addition_order WHERE tender_id=?) AS n", nTender, nTender, nTender));
+                Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nTender)) && tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(agreement.StrId)));
+                Assert.Equal("0", ((SWF.ListView)((Torvoza.Galtenix.Modules.Purchase.AgreementArticleSplitWindow)view.TabWindow.OccurrenceSplitWindow).ArticleWin.ListView.Surface).Items[0].SubItems[9].Text);
             }
             finally
             {

@@ -83,6 +83,12 @@ public class AgreementAggregatedIndividualWindow : AggregatedIndividualWindow
 			{
 				2,
 				new __Symbol("OFFEREDARTICLE"),
+				"Name"
+			}),
+			new __Array(new __Usual[]
+			{
+				2,
+				new __Symbol("OFFEREDARTICLE"),
 				"BudgetGroup"
 			}),
 			new __Array(new __Usual[]
@@ -90,12 +96,6 @@ public class AgreementAggregatedIndividualWindow : AggregatedIndividualWindow
 				2,
 				new __Symbol("OFFEREDARTICLE"),
 				"Responsibility"
-			}),
-			new __Array(new __Usual[]
-			{
-				2,
-				new __Symbol("OFFEREDARTICLE"),
-				"Name"
 			}),
 			"Quantity",
 			"QuantityOption",

@@ -928,13 +928,15 @@ namespace Galtenix.Tests
         /// <summary>
         /// C19: in the TIDA module opened from the project window, the system tree's menu makes a classification under
         /// the tree's top item (1217: its number and name asked) and a system in it (1240), its node showing its number; the
+        /// classification renamed in the tree (1235) takes the new name; the
         /// quick search finds the system: the list shows it, and its menu's go to system (1229) selects it in the tree, where two
         /// components added (1230) show their numbers, listed in number order. With
         /// tida-show-maintenance-routines on, the maintenance view (1301) adds a routine (1296), whose row a double click opens
         /// in its tab window, where it is named and saved, and listed again; its systems and components page connects it to
         /// the system (1296) and shows the system's name, the system's page shows the routine's name and removes the link (1297).
         /// A component's log lists its making, and once it is made a standard (1288) its standard component's making too;
-        /// that standard component (1289), chosen in the standard components' page, lists its making in its log.
+        /// that standard component (1289), chosen in the standard components' page, lists its making in its log. The standard
+        /// components' tab lists them, its tool bar adds one (saved) and deletes it.
         /// A value typed in a specification field on the system's SPEC page is saved and shown again. The system dragged with
         /// the mouse from the list onto another classification is moved there after the question, its node and row showing its
         /// new number; dragged onto its own classification, nothing asks.
@@ -969,6 +971,9 @@ namespace Galtenix.Tests
                 TdbSystem system = Assert.IsType<TdbSystem>(tree.GetSelectedLevelItem());
                 // The system's number: its classification's number and its run number, shown in its node.
                 Assert.Equal(number + ".1 - " + system.Name, ((SWF.TreeView)tree.TreeView.Surface).SelectedNode.Text);
+                // The classification renamed in the tree (1235, its node's "number - name" edited) keeps its number and takes the new name.
+                RenameInTree(tree, "TdbSystemClassification" + classificationId, 1235, number + " - Air " + number);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tdb_system_classification WHERE id=? AND system_number=? AND name=?", classificationId, number, "Air " + number));
                 view.Search("Ventilation " + number);
                 var list = (global::AbstractTdbListWindow)__Usual.ToObject(view.GetPaneClient(2));
                 Assert.Equal(1u, VulcanRTFuncs.Functions.ALen(list.Items));
@@ -1123,12 +1128,25 @@ namespace Galtenix.Tests
                 users.ListView.SelectItem(1);
                 ChooseFromListMenu(users, 1229);
                 Assert.Equal(system.ID, Assert.IsType<TdbSystem>(tree.GetSelectedLevelItem()).ID);
+                // The standard components' tab chosen in the navigation pane lists them; its tool bar adds a standard component,
+                // saved with Save, and deletes it (confirmed). The system tab chosen again shows the systems' list.
+                var nav = (global::TdbSystemNavigationWindows)__Usual.ToObject(view.GetPaneClient(1));
+                AllControls(nav.Form).OfType<SWF.TabControl>().First().SelectedIndex = 1;
+                Assert.Same(standards, __Usual.ToObject(view.GetPaneClient(2)));
+                int nStandards = Count(project, "SELECT count(*) AS n FROM tdb_standard_component");
+                Func<string, SWF.ToolStripItem> stdTool = cTip => view.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Last(i => i.ToolTipText == lang(cTip));
+                stdTool("LANG_STANDARD_COMPONENT").PerformClick();
+                AllControls(standard.Form).OfType<SWF.Button>().Single(b => b.Text == lang("LANG_SAVE")).PerformClick();
+                Assert.Equal(nStandards + 1, Count(project, "SELECT count(*) AS n FROM tdb_standard_component"));
+                VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+                stdTool("LANG_DELETE").PerformClick();
+                Assert.Equal(nStandards, Count(project, "SELECT count(*) AS n FROM tdb_standard_component"));
+                AllControls(nav.Form).OfType<SWF.TabControl>().First().SelectedIndex = 0;
+                Assert.IsType<global::TdbListWindow>(__Usual.ToObject(view.GetPaneClient(2)));
                 // The system, dragged with the mouse from its row in the list (1236: the classification's systems) over a second
                 // classification's node in the system tree (the cursor shows the drop allowed) and let go there (the move
                 // confirmed), is stored and numbered under it, its components too; its node and the list (the classification's
                 // systems, selected by the drop) show its new number. Dragged onto that classification again, nothing asks.
-                var nav = (global::TdbSystemNavigationWindows)__Usual.ToObject(view.GetPaneClient(1));
-                AllControls(nav.Form).OfType<SWF.TabControl>().First().SelectedIndex = 0;
                 AnswerNextDialog("R" + number, "Heating " + number);
                 ChooseFromTreeMenu(tree, "TdbRootItem", 1217);
                 classificationId2 = tree.GetSelectedLevelItem().ID;

@@ -138,17 +138,17 @@ public partial class TdbSystemNavigationWindows : DialogWindow
 	}
 
 	[ClipperCallingConvention(new string[] { "oCNE" })]
-	public virtual dynamic TabSelect(params dynamic[] a)
+	public override __Usual TabSelect(params __Usual[] a)
 	{
-		object result = default(object);
-		dynamic oCNE = null;
+		__Usual result = default(__Usual);
+		__Usual oCNE = __Usual._NIL;
 		if (a != null && a.Length > 0)
 		{
 			oCNE = a[0];
 		}
 		// The base handler runs first, so SelectedTabPage already shows the new tab when the view
 		// is told.
-		base.TabSelect(new __Usual((object)oCNE));
+		base.TabSelect(oCNE);
 		if (oTC.SelectedTabPage == oSystemTreeWindow)
 		{
 			oTdbViewWindow.Notify(new __Symbol("NAVIGATIONTABCHANGED"), new __Symbol("SYSTEMTREE"));

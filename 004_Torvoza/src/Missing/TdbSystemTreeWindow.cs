@@ -73,6 +73,15 @@ public class TdbSystemTreeWindow : TdbTreeWindow
         AddLevelItem(oChild);
     }
 
+    /// <summary>A classification's node text is its label, "number - name": the text after its number is its new name.</summary>
+    protected override bool _SaveLabel(LevelItem oLevel, string cLabel)
+    {
+        TdbSystemClassification oClass = oLevel as TdbSystemClassification;
+        if (oClass != null && cLabel.StartsWith(oClass.Number + " - "))
+            cLabel = cLabel.Substring(oClass.Number.Length + 3);
+        return base._SaveLabel(oLevel, cLabel);
+    }
+
     /// <summary>1236: the list shows the systems of the selected classification and of those below it.</summary>
     [ClipperCallingConvention(new string[] { })]
     public virtual void ShowAllSystems(params __Usual[] a)

@@ -1128,13 +1128,13 @@ namespace Galtenix.Tests
                 users.ListView.SelectItem(1);
                 ChooseFromListMenu(users, 1229);
                 Assert.Equal(system.ID, Assert.IsType<TdbSystem>(tree.GetSelectedLevelItem()).ID);
-                // The standard components' tab chosen in the navigation pane lists them; its tool bar adds a standard component,
+                // The standard components' tab chosen in the navigation pane lists them; its tool bar (in place of the systems' one) adds a standard component,
                 // saved with Save, and deletes it (confirmed). The system tab chosen again shows the systems' list.
                 var nav = (global::TdbSystemNavigationWindows)__Usual.ToObject(view.GetPaneClient(1));
                 AllControls(nav.Form).OfType<SWF.TabControl>().First().SelectedIndex = 1;
                 Assert.Same(standards, __Usual.ToObject(view.GetPaneClient(2)));
                 int nStandards = Count(project, "SELECT count(*) AS n FROM tdb_standard_component");
-                Func<string, SWF.ToolStripItem> stdTool = cTip => view.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Last(i => i.ToolTipText == lang(cTip));
+                Func<string, SWF.ToolStripItem> stdTool = cTip => view.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.ToolTipText == lang(cTip));
                 stdTool("LANG_STANDARD_COMPONENT").PerformClick();
                 AllControls(standard.Form).OfType<SWF.Button>().Single(b => b.Text == lang("LANG_SAVE")).PerformClick();
                 Assert.Equal(nStandards + 1, Count(project, "SELECT count(*) AS n FROM tdb_standard_component"));

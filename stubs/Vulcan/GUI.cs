@@ -453,7 +453,18 @@ namespace Vulcan.VO
         public virtual Icon Icon { get { return _icon; } set { _icon = value; if (value != null) oForm.Icon = value.Value; } }
         private __Usual _toolBar;
         /// <summary>The window's tool bar: shown at the top of the window, its buttons command this window.</summary>
-        public virtual __Usual ToolBar { get { return _toolBar; } set { _toolBar = value; ToolBar t = __Usual.ToObject(value) as ToolBar; if (t != null) t.__AttachTo(this); } }
+        /// <summary>The window's tool bar; a new one replaces the one shown before.</summary>
+        public virtual __Usual ToolBar
+        {
+            get { return _toolBar; }
+            set
+            {
+                ToolBar old = __Usual.ToObject(_toolBar) as ToolBar, t = __Usual.ToObject(value) as ToolBar;
+                if (old != null && old != t && old.__Surface.Parent == oForm) oForm.Controls.Remove(old.__Surface);
+                _toolBar = value;
+                if (t != null) t.__AttachTo(this);
+            }
+        }
         public virtual string Caption_ { get { return oForm.Text; } }
 
         /// <summary>A button click: calls the owner's method named like the button's HyperLabel.</summary>

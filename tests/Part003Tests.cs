@@ -23,6 +23,7 @@ namespace Galtenix.Tests
         {
             var connection = Connect();
             var prefix = "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
             try
             {
                 foreach (var name in new[] { prefix + "E", prefix + "R" })
@@ -62,9 +63,17 @@ namespace Galtenix.Tests
 
                 var saved = table.Read().Select(x => string.Join("|", x.Values)).ToList();
                 Assert.Equal(new[] { prefix + "A|added|3", prefix + "F|new|2.25" }, saved);
+
+                // A Danish user (decimal comma) edits only the note: the rate read is written back unchanged.
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("da-DK");
+                var kept = table.Read().Last();
+                kept.Edit(new List<string> { kept.Values[0], "noted", kept.Values[2] });
+                Assert.True(persisters[kept.State].Persist(kept));
+                Assert.Equal(new[] { prefix + "F", "noted", "2,25" }, table.Read().Last().Values);
             }
             finally
             {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
                 SQLQuery.ExecuteNoneQuery(connection, "DELETE FROM currency WHERE name LIKE ?", new object[] { prefix + "%" }, false);
                 connection.Connection.Close();
             }

@@ -1526,14 +1526,17 @@ namespace Galtenix.Tests
         /// <summary>
         /// C27, the client's side: once the project window is open it hosts the pipe service the plug-ins call
         /// (RoomWindowManager at their address); a room that is not in the open project is refused with the message
-        /// for the plug-in and this client's process id.
+        /// for the plug-in and this client's process id; a standard room opens its data sheet.
         /// </summary>
         [Fact]
         public void RoomWindowManagerRefusesARoomOutsideTheProject()
         {
-            Project project = OpenProject("1");
-            VulcanVOGUIClasses.Functions.SuppressDialogs = true;
-            var window = new global::ProjectWindow(__Usual._NIL, null, project);
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            var template = new StandardRoom(0, project);
+            template.Name = "Template " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Assert.True(template.Save());
+            var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
                 window.Show();
@@ -1546,12 +1549,17 @@ namespace Galtenix.Tests
                 Assert.False(service.TryOpenRDSByRoomId(-1, out nProcessId, out cError));
                 Assert.Equal(System.Diagnostics.Process.GetCurrentProcess().Id, nProcessId);
                 Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_NOT_FOUND"), cError);
+                // A standard room (shared by the projects) linked in the model opens its data sheet.
+                VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+                Assert.True(service.TryOpenRDSByStandardRoomId(template.ID, out nProcessId, out cError), cError);
+                Assert.Equal(template.ID, window.Form.MdiChildren.Select(FromSurface).OfType<Torvoza.Galtenix.RFPStandardWindow>().Single().Room.ID);
             }
             finally
             {
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
             }
         }
 

@@ -50,9 +50,11 @@ namespace ixlaVik
         {
             return _Run(out processId, out errMsg, () =>
             {
-                if (!_Exists("SELECT id FROM standard_room WHERE id=? AND project_id=?", roomId))
+                // Standard rooms are shared by the projects (their rows carry no project).
+                StandardRoom oRoom = new StandardRoom(roomId, Project, false);
+                if (!oRoom.Load(null))
                     return Language.GetLang("LANG_ROOM_NOT_FOUND");
-                oProjectWindow.OpenRFPWindow(new StandardRoom(roomId, Project));
+                oProjectWindow.OpenRFPWindow(oRoom);
                 return null;
             });
         }

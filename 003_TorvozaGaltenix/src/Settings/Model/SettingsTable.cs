@@ -7,7 +7,7 @@ namespace Torvoza.Galtenix.Settings.Model
 {
     /// <summary>
     /// A database table shown on a settings page: its columns, an optional WHERE clause (with the
-    /// WHERE keyword) and ORDER BY list. Read gives its rows as text; multi-select columns are read
+    /// WHERE keyword) and ORDER BY list. Read gives its rows as text (numbers in the current culture, which the persisters parse); multi-select columns are read
     /// from their link tables as comma-separated lists.
     /// </summary>
     public class SettingsTable
@@ -66,7 +66,7 @@ namespace Torvoza.Galtenix.Settings.Model
                     for (var i = 1; i <= Columns.Count(); i++)
                     {
                         var value = query.FieldGetObject(i);
-                        values.Add(value == null || value is DBNull ? string.Empty : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
+                        values.Add(value == null || value is DBNull ? string.Empty : Convert.ToString(value));
                     }
                     rows.Add(new SettingsRow(values, SettingsRowState.Default));
                     query.Skip();

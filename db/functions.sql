@@ -1451,10 +1451,11 @@ CREATE FUNCTION tdb_system_file_count(p_project integer, p_folder integer) RETUR
 $$;
 
 -- IFC ------------------------------------------------------------------------------------------------
--- converts a stored number by the field's data type (data_type.factor) for the IFC writer
-CREATE TYPE ifc_value AS (retvalue numeric);
+-- converts a stored number by the field's data type (data_type.factor) for the IFC writer, with the
+-- data type whose IFC unit the value is in (the writer joins data_type on retdatatype)
+CREATE TYPE ifc_value AS (retvalue numeric, retdatatype integer);
 CREATE FUNCTION get_ifc_value(p_value numeric, p_data_type integer) RETURNS ifc_value LANGUAGE sql STABLE AS $$
-  SELECT ROW(p_value * COALESCE((SELECT factor FROM data_type WHERE id = p_data_type), 1))::ifc_value
+  SELECT ROW(p_value * COALESCE((SELECT factor FROM data_type WHERE id = p_data_type), 1), p_data_type)::ifc_value
 $$;
 
 -- The VO client passes some room ids as strings (AsString(nID)) and history times as strings;

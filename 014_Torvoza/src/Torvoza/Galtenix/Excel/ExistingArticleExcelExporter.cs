@@ -56,6 +56,9 @@ namespace Torvoza.Galtenix.Excel
             __Array aItemWhereClauseParamsGetPart = new __Array();
 
             cItemDataQueryGetPart = BuildItemDataQuery(oConfig);
+            // a.id, the only item-table column, starts unticked; the table needs the rows' id (its index, the join) all the same.
+            if (Functions.Empty(cItemDataQueryGetPart))
+                cItemDataQueryGetPart = "a.id";
 
             cCreateItemTableQueryGetPart = "CREATE TEMP TABLE " + cTmpItemTableName + " AS SELECT " + cItemDataQueryGetPart + cCreateItemTableQueryBuildPart +" WHERE a.project_id = ?";
             // This parameter must be added before BuildItemWhereClause appends its own, because

@@ -49,6 +49,14 @@ namespace edmiNET.edmiCOM
                 { "galtenix.UpdateOrCreateArticleSpesifications", (q, a) => q.Write(a, Spec("IfcFurnitureType", "Tag")) },
                 { "galtenix.UpdateOrCreateFunctionProgramSpesificationsZone", (q, a) => q.Write(a, Spec("IfcZone", "Name")) },
                 { "galtenix.UpdateOrCreateFunctionProgramSpesificationsProject", (q, a) => q.Write(a, Spec("IfcProject", null)) },
+                { "galtenix.UpdateOrCreateEquipment", (q, a) => q.Write(a, Equipment) },
+                { "galtenix.LinkRfpToSpaceType", (q, a) => q.Change(a[0], "IfcSpace", "Name", (w, space) => LinkSpaceType(w, space, Convert.ToString(a[1]))) },
+                { "galtenix.GetAttribValuesForId", (q, a) => q.Change(a[0], "IfcRoot", null, AttributeValues, false) },
+                { "galtenix.SetAttribValue", (q, a) => q.Change(a[0], "IfcRoot", null, (w, inst) => SetAttribute(w, inst, Convert.ToString(a[1]), a[2])) },
+                { "galtenix.DeepDelete", (q, a) => q.Change(a[0], "IfcRoot", null, (w, inst) => { w.Delete(inst); return null; }) },
+                { "galtenix.CreateSpatialElement", (q, a) => q.Change(a[0], "IfcObjectDefinition", null, (w, parent) => CreateSpatialElement(w, parent, Convert.ToString(a[1]), Convert.ToString(a[2]), Convert.ToString(a[3]))) },
+                { "galtenix.MoveSpacesToSpatialElement", (q, a) => q.Change(a[0], "IfcSpatialStructureElement", null, (w, element) => MoveSpaces(w, element, a.Skip(1).Take(a.Count - 2))) },
+                { "galtenix.fix_equipment_containment", (q, a) => q.Change(a[0], "IfcSpatialStructureElement", null, FixContainment) },
             };
 
         /// <summary>The range of query schema versions the stand-in serves: highest, lowest.</summary>
@@ -105,6 +113,156 @@ namespace edmiNET.edmiCOM
                 StepModel.Forget(ModelFolder);
             }
             return new QueryResult();
+        }
+
+        /// <summary>
+        /// Runs change on the instance of entity whose id (keyAttribute null) or keyAttribute is key, on the
+        /// current model, and writes the model back (when write); its result (null: none) is the call's.
+        /// </summary>
+        private QueryResult Change(object key, string entity, string keyAttribute, Func<Writer, StepInstance, QueryResult> change, bool write = true)
+        {
+            if (!CheckModel()) return Failed();
+            try
+            {
+                var w = new Writer(StepModel.Load(ModelFolder), null);
+                StepInstance inst;
+                if (keyAttribute != null) inst = w.Find(entity, keyAttribute, Convert.ToString(key));
+                else if (!w.M.Instances.TryGetValue(Convert.ToInt32(key, CultureInfo.InvariantCulture), out inst) || !Ifc2x3Schema.IsSubtypeOf(inst.Type, entity)) inst = null;
+                if (inst == null)
+                {
+                    SetError(ErrorInstanceNotFound, "Instance not found.");
+                    return Failed();
+                }
+                var result = change(w, inst) ?? new QueryResult();
+                if (write) w.M.Save(ModelFolder);
+                return result;
+            }
+            catch (ArgumentException e)
+            {
+                SetError(Convert.ToInt32(e.ParamName, CultureInfo.InvariantCulture), e.Message);
+                return Failed();
+            }
+            finally
+            {
+                if (write) StepModel.Forget(ModelFolder);
+            }
+        }
+
+        /// <summary>The explicit attributes of an instance: name, value as text (unset: INDETERMINATE) and type (xpxSTRING, xpxINTEGER, xpxREAL, … ; unset: xpxSTRING).</summary>
+        private static QueryResult AttributeValues(Writer w, StepInstance inst)
+        {
+            var result = new QueryResult();
+            result.labels.AddRange(new[] { "name", "value", "type" });
+            foreach (var name in Ifc2x3Schema.ExplicitAttributes(inst.Type))
+            {
+                var v = w.M.Attribute(inst, name);
+                var kind = v == null ? '$' : v.Kind;
+                var text = kind == 'S' || kind == 'E' ? v.Text : kind == 'I' ? v.Integer.ToString(CultureInfo.InvariantCulture) : kind == 'R' ? v.Real.ToString(CultureInfo.InvariantCulture)
+                    : kind == '#' ? "#" + v.Integer : kind == 'L' ? "(" + v.Items.Count + ")" : "INDETERMINATE";
+                var type = kind == 'I' ? "xpxINTEGER" : kind == 'R' ? "xpxREAL" : kind == 'E' ? "xpxENUMERATION" : kind == '#' ? "xpxINSTANCE" : kind == 'L' ? "xpxAGGREGATE" : "xpxSTRING";
+                result.AddRow(inst.Id, null, new[] { Cell.Of(name), Cell.Of(text), Cell.Of(type) });
+            }
+            return result;
+        }
+
+        /// <summary>Sets an explicit attribute from a value, in the kind (and type) of the attribute's current value; an unset one takes the value's kind.</summary>
+        private static QueryResult SetAttribute(Writer w, StepInstance inst, string name, object value)
+        {
+            var old = w.M.Attribute(inst, name);
+            if (old == null) throw new ArgumentException("Attribute " + name + " is not an attribute of " + inst.Type + ".", ErrorUnknownAttribute.ToString());
+            var text = Convert.ToString(value, CultureInfo.InvariantCulture);
+            var kind = old.Kind != '$' ? old.Kind : value is long ? 'I' : value is double ? 'R' : 'S';
+            var v = kind == 'I' ? new StepValue { Kind = 'I', Integer = (long)Writer.Number(text) } : kind == 'R' ? new StepValue { Kind = 'R', Real = Writer.Number(text) }
+                : kind == 'E' ? Writer.Enum(text.ToUpperInvariant()) : Writer.Str(text);
+            v.TypeName = old.TypeName;
+            w.M.Set(inst, name, v);
+            return null;
+        }
+
+        /// <summary>A new spatial element of type (IfcSite, IfcBuilding, IfcBuildingStorey) below parent; the result is its id.</summary>
+        private static QueryResult CreateSpatialElement(Writer w, StepInstance parent, string type, string name, string description)
+        {
+            if (!Ifc2x3Schema.IsSubtypeOf(type, "IfcSpatialStructureElement")) throw new ArgumentException("Entity " + type + " is not a spatial element.", ErrorUnknownEntity.ToString());
+            var element = w.New(type, parent.Segment, name);
+            w.M.Set(element, "Description", Writer.Str(description));
+            w.M.Set(element, "CompositionType", Writer.Enum("ELEMENT"));
+            w.Relate("IfcRelAggregates", "RelatingObject", parent, "RelatedObjects", element);
+            var result = new QueryResult();
+            result.labels.Add("id");
+            result.AddRow(element.Id, null, new[] { Cell.Of(element.Id) });
+            return result;
+        }
+
+        /// <summary>The spaces (ids) taken out of the elements they are parts of and made parts of element.</summary>
+        private static QueryResult MoveSpaces(Writer w, StepInstance element, IEnumerable<object> spaceIds)
+        {
+            foreach (var id in spaceIds)
+            {
+                StepInstance space;
+                if (!w.M.Instances.TryGetValue(Convert.ToInt32(id, CultureInfo.InvariantCulture), out space) || space.Type != "IfcSpace") continue;
+                foreach (var relation in w.Rels("IfcRelAggregates", "RelatedObjects", space)) w.Detach(relation, "RelatedObjects", space);
+                w.Relate("IfcRelAggregates", "RelatingObject", element, "RelatedObjects", space);
+            }
+            return null;
+        }
+
+        /// <summary>The space's type is the space type named type (out of its other space types).</summary>
+        private static QueryResult LinkSpaceType(Writer w, StepInstance space, string type)
+        {
+            var spaceType = w.Find("IfcSpaceType", "Name", type);
+            if (spaceType == null) throw new ArgumentException("Space type " + type + " not found.", ErrorInstanceNotFound.ToString());
+            foreach (var relation in w.Rels("IfcRelDefinesByType", "RelatedObjects", space)) w.Detach(relation, "RelatedObjects", space);
+            w.Relate("IfcRelDefinesByType", "RelatingType", spaceType, "RelatedObjects", space);
+            return null;
+        }
+
+        /// <summary>
+        /// The equipment of the space named by the parameter: per row as many furnishing elements of the
+        /// furniture type tagged bimid (named article_name) as quantity says; those of other furniture types go.
+        /// </summary>
+        private static void Equipment(Writer w)
+        {
+            var space = w.Find("IfcSpace", "Name", Writer.Text(w.Params[0]));
+            if (space == null) return;
+            var present = w.Rels("IfcRelContainedInSpatialStructure", "RelatingStructure", space).SelectMany(r => w.Members(r, "RelatedElements"))
+                .Where(e => e.Type == "IfcFurnishingElement").ToLookup(e => w.Rels("IfcRelDefinesByType", "RelatedObjects", e).Select(r => w.Inst(w.M.Attribute(r, "RelatingType"))).FirstOrDefault(t => t != null && t.Type == "IfcFurnitureType"));
+            var wanted = w.Rows.Select(r => Tuple.Create(w.Find("IfcFurnitureType", "Tag", Writer.Text(r, "bimid")), r)).Where(t => t.Item1 != null).ToList();
+            foreach (var group in present.Where(g => g.Key != null && wanted.All(t => t.Item1 != g.Key))) group.ToList().ForEach(w.Delete);
+            foreach (var t in wanted)
+            {
+                var elements = present[t.Item1].ToList();
+                int count = (int)Writer.Number(Writer.Text(t.Item2, "quantity"));
+                elements.Skip(count).ToList().ForEach(w.Delete);
+                for (int i = elements.Count; i < count; i++)
+                {
+                    var element = w.New("IfcFurnishingElement", space.Segment, Writer.Text(t.Item2, "article_name"));
+                    w.M.Set(element, "ObjectPlacement", w.M.Attribute(space, "ObjectPlacement"));
+                    w.Relate("IfcRelContainedInSpatialStructure", "RelatingStructure", space, "RelatedElements", element);
+                    w.Relate("IfcRelDefinesByType", "RelatingType", t.Item1, "RelatedObjects", element);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The equipment (furnishing, distribution and proxy elements) held by element or the elements below it
+        /// outside a space, put into the space below it whose footprint holds the equipment's placement.
+        /// </summary>
+        private static QueryResult FixContainment(Writer w, StepInstance element)
+        {
+            var below = new List<StepInstance> { element };
+            for (int i = 0; i < below.Count; i++)
+                below.AddRange(w.Rels("IfcRelAggregates", "RelatingObject", below[i]).SelectMany(r => w.Members(r, "RelatedObjects")).Except(below).ToList());
+            var spaces = below.Where(s => s.Type == "IfcSpace").Select(s => Tuple.Create(s, w.Footprint(s))).Where(s => s.Item2.Count > 2).ToList();
+            foreach (var relation in below.Where(s => s.Type != "IfcSpace").SelectMany(s => w.Rels("IfcRelContainedInSpatialStructure", "RelatingStructure", s)).ToList())
+                foreach (var item in w.Members(relation, "RelatedElements").Where(e => new[] { "IfcFurnishingElement", "IfcDistributionElement", "IfcBuildingElementProxy" }.Any(t => Ifc2x3Schema.IsSubtypeOf(e.Type, t))))
+                {
+                    var at = w.World(w.Inst(w.M.Attribute(item, "ObjectPlacement")), 0, 0);
+                    var space = spaces.FirstOrDefault(s => Writer.Inside(s.Item2, at));
+                    if (space == null) continue;
+                    w.Detach(relation, "RelatedElements", item);
+                    w.Relate("IfcRelContainedInSpatialStructure", "RelatingStructure", space.Item1, "RelatedElements", item);
+                }
+            return null;
         }
 
         /// <summary>Runs a writer on the current model with the XML parameter of the call and writes the model back.</summary>
@@ -384,7 +542,7 @@ namespace edmiNET.edmiCOM
             }
 
             /// <summary>Takes item out of the list attribute of the relation; a relation left without items is removed.</summary>
-            private void Detach(StepInstance relation, string attribute, StepInstance item)
+            public void Detach(StepInstance relation, string attribute, StepInstance item)
             {
                 var items = M.Attribute(relation, attribute).Items.Where(i => !(i.Kind == '#' && i.Integer == item.Id)).ToList();
                 M.Set(relation, attribute, new StepValue { Kind = 'L', Items = items });
@@ -401,6 +559,101 @@ namespace edmiNET.edmiCOM
                     M.Set(relation, ownerAttribute, Ref(owner));
                 }
                 if (!StepModel.Refers(M.Attribute(relation, listAttribute), item.Id)) Append(relation, listAttribute, item);
+            }
+
+            /// <summary>
+            /// Removes inst, takes it out of the lists that hold it and removes the relations it was the
+            /// relating side of (or left without items), then what only removed instances referred to
+            /// (placements, shapes, property sets; not objects, types or relations).
+            /// </summary>
+            public void Delete(StepInstance inst)
+            {
+                var gone = new List<StepInstance> { inst };
+                for (int i = 0; i < gone.Count; i++)
+                {
+                    var x = gone[i];
+                    M.Remove(x);
+                    foreach (var other in M.Instances.Values.Where(o => o.Values.Any(v => StepModel.Refers(v, x.Id))).ToList())
+                        foreach (var name in Ifc2x3Schema.ExplicitAttributes(other.Type).Where(a => StepModel.Refers(M.Attribute(other, a), x.Id)))
+                        {
+                            if (M.Attribute(other, name).Kind == 'L') Detach(other, name, x);
+                            else if (Ifc2x3Schema.IsSubtypeOf(other.Type, "IfcRelationship")) M.Remove(other);
+                            else M.Set(other, name, null);
+                            if (!M.Instances.ContainsKey(other.Id)) { gone.Add(other); break; }
+                        }
+                    foreach (var owned in x.Values.SelectMany(Refs).Distinct().Select(id => { StepInstance o; return M.Instances.TryGetValue(id, out o) ? o : null; })
+                        .Where(o => o != null && !Ifc2x3Schema.IsSubtypeOf(o.Type, "IfcObjectDefinition") && !Ifc2x3Schema.IsSubtypeOf(o.Type, "IfcRelationship")).ToList())
+                        if (!gone.Contains(owned) && !M.Instances.Values.Any(o => o.Values.Any(v => StepModel.Refers(v, owned.Id)))) gone.Add(owned);
+                }
+            }
+
+            private static IEnumerable<int> Refs(StepValue v)
+            {
+                return v.Kind == '#' ? new[] { (int)v.Integer } : v.Kind == 'L' ? v.Items.SelectMany(Refs) : Enumerable.Empty<int>();
+            }
+
+            /// <summary>The point (x, y) of placement (an IfcLocalPlacement, or an IfcAxis2Placement) in world x, y.</summary>
+            public decimal[] World(StepInstance placement, decimal x, decimal y)
+            {
+                if (placement == null) return new[] { x, y };
+                if (placement.Type == "IfcLocalPlacement")
+                {
+                    var p = World(Inst(M.Attribute(placement, "RelativePlacement")), x, y);
+                    return World(Inst(M.Attribute(placement, "PlacementRelTo")), p[0], p[1]);
+                }
+                var at = Inst(M.Attribute(placement, "Location"));
+                var dir = Inst(M.Attribute(placement, "RefDirection"));
+                var o = at == null ? new List<decimal>() : Numbers(M.Attribute(at, "Coordinates"));
+                var d = dir == null ? new List<decimal> { 1, 0 } : Numbers(M.Attribute(dir, "DirectionRatios"));
+                var length = (decimal)Math.Sqrt((double)(d[0] * d[0] + d[1] * d[1]));
+                if (length == 0) length = 1;
+                return new[] { o.ElementAtOrDefault(0) + (x * d[0] - y * d[1]) / length, o.ElementAtOrDefault(1) + (x * d[1] + y * d[0]) / length };
+            }
+
+            private static List<decimal> Numbers(StepValue v)
+            {
+                return v == null || v.Kind != 'L' ? new List<decimal>() : v.Items.Select(i => i.Kind == 'R' ? i.Real : i.Integer).ToList();
+            }
+
+            /// <summary>The outline in world x, y of a product's extruded shapes (rectangle or polyline profiles) or bounding boxes.</summary>
+            public List<decimal[]> Footprint(StepInstance product)
+            {
+                var outline = new List<decimal[]>();
+                var shape = Inst(M.Attribute(product, "Representation"));
+                var placement = Inst(M.Attribute(product, "ObjectPlacement"));
+                foreach (var item in (shape == null ? new List<StepInstance>() : Members(shape, "Representations")).SelectMany(r => Members(r, "Items")))
+                {
+                    var profile = Inst(M.Attribute(item, "SweptArea"));
+                    List<decimal[]> points;
+                    if (item.Type == "IfcBoundingBox")
+                    {
+                        var c = Numbers(M.Attribute(Inst(M.Attribute(item, "Corner")), "Coordinates"));
+                        decimal dx = M.Attribute(item, "XDim").Real, dy = M.Attribute(item, "YDim").Real;
+                        points = new List<decimal[]> { new[] { c[0], c[1] }, new[] { c[0] + dx, c[1] }, new[] { c[0] + dx, c[1] + dy }, new[] { c[0], c[1] + dy } };
+                    }
+                    else if (profile != null && profile.Type == "IfcRectangleProfileDef")
+                    {
+                        decimal dx = M.Attribute(profile, "XDim").Real / 2, dy = M.Attribute(profile, "YDim").Real / 2;
+                        points = new[] { new[] { -dx, -dy }, new[] { dx, -dy }, new[] { dx, dy }, new[] { -dx, dy } }.Select(p => World(Inst(M.Attribute(profile, "Position")), p[0], p[1])).ToList();
+                    }
+                    else if (profile != null && profile.Type == "IfcArbitraryClosedProfileDef")
+                        points = Members(Inst(M.Attribute(profile, "OuterCurve")), "Points").Select(p => Numbers(M.Attribute(p, "Coordinates"))).Select(c => new[] { c[0], c[1] }).ToList();
+                    else continue;
+                    var position = Inst(M.Attribute(item, "Position"));
+                    outline.AddRange(points.Select(p => World(position, p[0], p[1])).Select(p => World(placement, p[0], p[1])));
+                    break;
+                }
+                return outline;
+            }
+
+            /// <summary>Whether point lies inside the polygon (ray crossing).</summary>
+            public static bool Inside(List<decimal[]> polygon, decimal[] point)
+            {
+                bool inside = false;
+                for (int i = 0, j = polygon.Count - 1; i < polygon.Count; j = i++)
+                    if ((polygon[i][1] > point[1]) != (polygon[j][1] > point[1])
+                        && point[0] < (polygon[j][0] - polygon[i][0]) * (point[1] - polygon[i][1]) / (polygon[j][1] - polygon[i][1]) + polygon[i][0]) inside = !inside;
+                return inside;
             }
 
             public StepInstance Zone(string name, string objectType)

@@ -1622,7 +1622,7 @@ namespace Galtenix.Tests
             int nLinked = Insert(project, "INSERT INTO room (level, room_func_no, name) VALUES (?, ?, ?) RETURNING id", level.ID, cNo + "01", "Lab");
             int nAlone = Insert(project, "INSERT INTO room (level, room_func_no, name) VALUES (?, ?, ?) RETURNING id", level.ID, cNo + "02", "Office");
             string cIfc = "ISO-10303-21;\nHEADER;\nFILE_DESCRIPTION((''),'2;1');\nFILE_NAME('m.ifc','2020-01-01T00:00:00',(''),(''),'','','');\nFILE_SCHEMA(('IFC2X3'));\nENDSEC;\nDATA;\n" +
-                "#1=IFCOWNERHISTORY($,$,$,.ADDED.,$,$,$,1217620436);\n" +
+                "#1=IFCOWNERHISTORY($,$,$,.ADDED.,$,$,$,1217620436);\n#2=IFCPROJECT('0aB2cD3eF4gH5iJ6kL7mN8',#1,'P',$,$,$,$,$,$);\n" +
                 "#10=IFCSPACE('1aB2cD3eF4gH5iJ6kL7mN8',#1,'" + cNo + "01',$,$,$,$,'Lab space',.ELEMENT.,.INTERNAL.,$);\n" +
                 "#11=IFCSPACE('2aB2cD3eF4gH5iJ6kL7mN8',#1,'" + cNo + "99',$,$,$,$,'Store',.ELEMENT.,.INTERNAL.,$);\n" +
                 "#13=IFCSPACE('4aB2cD3eF4gH5iJ6kL7mN8',#1,'" + cNo + "98',$,$,$,$,'Archive',.ELEMENT.,.INTERNAL.,$);\n" +
@@ -1679,6 +1679,15 @@ namespace Galtenix.Tests
                 Assert.Equal(4, rows.Items.Count);
                 Assert.Equal(new[] { "Archive", "Store" }, list.Items.Cast<__Usual>().Select(u => (Room)__Usual.ToObject(u)).Where(r => r.ID != nLinked && r.ID != nAlone).Select(r => r.IfcSpace.Name).OrderBy(n => n));
                 Assert.EndsWith(" (4)", LevelNodeText(module, level));
+
+                // the room tree's model levels: a storey made below the model's project, the Store space moved into it, read back
+                var oReader = new Torvoza.Galtenix.ProjectLibrary.IFC.IfcRoomReader(new __Usual(project));
+                var oProject = (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement)__Usual.ToObject(((global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)__Usual.ToObject(Torvoza.Galtenix.ProjectLibrary.IFC.IfcRoomReaderRoomTree.GetSpatialStructure(oReader)[0])).ChildElements[0]);
+                var oStorey = oProject.CreateChild("IFCBUILDINGSTOREY", "Plan " + cNo, "");
+                Assert.True(oStorey.MoveSpaces(new __Array(new __Usual[] { new __Usual(oStore) })));
+                var oTop = (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)__Usual.ToObject(Torvoza.Galtenix.ProjectLibrary.IFC.IfcRoomReaderRoomTree.GetSpatialStructure(oReader)[0]);
+                var oRead = (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement)__Usual.ToObject(((global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)__Usual.ToObject(oTop.Children.Cast<__Usual>().Single())).ChildElements[0]);
+                Assert.Equal((oStorey.ID, "Plan " + cNo, "Store"), (oRead.ID, oRead.Label, ((IfcSpace)__Usual.ToObject(oRead.Spaces.Cast<__Usual>().Single())).Name));
             }
             finally
             {

@@ -1605,7 +1605,7 @@ CREATE TABLE room (
     id serial PRIMARY KEY,
     actual_sqm numeric,
     arcitect_no text,
-    created timestamp,
+    created timestamp DEFAULT now(),
     created_by text DEFAULT session_user,
     deleted boolean NOT NULL DEFAULT false,
     description text,

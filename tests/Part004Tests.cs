@@ -1610,6 +1610,7 @@ namespace Galtenix.Tests
         /// without a space (its requirement type + 1) and a space without a room (7). The two spaces without rooms, the
         /// first selected and the second pressed with Ctrl, dragged with the mouse onto the level in the tree and let go
         /// there become rooms of the level linked to them (the question answered yes): the list and the tree's count show them.
+        /// The tree's model levels: a storey made there, a room dragged onto it and the equipment fix move the model's space and desk.
         /// </summary>
         [Fact]
         public void RoomListIfcDataViewListsTheLevelsRoomsWithTheirSpacesAndTheLevelsSpacesWithoutRooms()
@@ -1624,7 +1625,11 @@ namespace Galtenix.Tests
             string cIfc = "ISO-10303-21;\nHEADER;\nFILE_DESCRIPTION((''),'2;1');\nFILE_NAME('m.ifc','2020-01-01T00:00:00',(''),(''),'','','');\nFILE_SCHEMA(('IFC2X3'));\nENDSEC;\nDATA;\n" +
                 "#1=IFCOWNERHISTORY($,$,$,.ADDED.,$,$,$,1217620436);\n#2=IFCPROJECT('0aB2cD3eF4gH5iJ6kL7mN8',#1,'P',$,$,$,$,$,$);\n" +
                 "#10=IFCSPACE('1aB2cD3eF4gH5iJ6kL7mN8',#1,'" + cNo + "01',$,$,$,$,'Lab space',.ELEMENT.,.INTERNAL.,$);\n" +
-                "#11=IFCSPACE('2aB2cD3eF4gH5iJ6kL7mN8',#1,'" + cNo + "99',$,$,$,$,'Store',.ELEMENT.,.INTERNAL.,$);\n" +
+                "#11=IFCSPACE('2aB2cD3eF4gH5iJ6kL7mN8',#1,'" + cNo + "99',$,$,$,#43,'Store',.ELEMENT.,.INTERNAL.,$);\n" +
+                "#40=IFCCARTESIANPOINT((0.,0.,0.));\n#41=IFCBOUNDINGBOX(#40,10.,10.,3.);\n#42=IFCSHAPEREPRESENTATION($,'Box','BoundingBox',(#41));\n#43=IFCPRODUCTDEFINITIONSHAPE($,$,(#42));\n" +
+                "#20=IFCBUILDING('6aB2cD3eF4gH5iJ6kL7mN8',#1,'B',$,$,$,$,$,.ELEMENT.,$,$,$);\n#21=IFCRELAGGREGATES('7aB2cD3eF4gH5iJ6kL7mN8',#1,$,$,#2,(#20));\n" +
+                "#31=IFCCARTESIANPOINT((5.,5.,0.));\n#33=IFCAXIS2PLACEMENT3D(#31,$,$);\n#32=IFCLOCALPLACEMENT($,#33);\n#30=IFCFURNISHINGELEMENT('5aB2cD3eF4gH5iJ6kL7mN8',#1,'Desk',$,$,#32,$,$);\n" +
+                "#22=IFCRELCONTAINEDINSPATIALSTRUCTURE('8aB2cD3eF4gH5iJ6kL7mN8',#1,$,$,(#30),#20);\n" +
                 "#13=IFCSPACE('4aB2cD3eF4gH5iJ6kL7mN8',#1,'" + cNo + "98',$,$,$,$,'Archive',.ELEMENT.,.INTERNAL.,$);\n" +
                 "#12=IFCSPACE('3aB2cD3eF4gH5iJ6kL7mN8',#1,'X" + cNo + "',$,$,$,$,'Elsewhere',.ELEMENT.,.INTERNAL.,$);\nENDSEC;\nEND-ISO-10303-21;\n";
             string cStore = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "p004ifc-" + Guid.NewGuid().ToString("N"));
@@ -1680,14 +1685,27 @@ namespace Galtenix.Tests
                 Assert.Equal(new[] { "Archive", "Store" }, list.Items.Cast<__Usual>().Select(u => (Room)__Usual.ToObject(u)).Where(r => r.ID != nLinked && r.ID != nAlone).Select(r => r.IfcSpace.Name).OrderBy(n => n));
                 Assert.EndsWith(" (4)", LevelNodeText(module, level));
 
-                // the room tree's model levels: a storey made below the model's project, the Store space moved into it, read back
+                // the room tree's model levels: a storey made below the model's building (its node's menu, New, named in the dialog), the
+                // Store room dragged onto it (its space moved there), the desk standing in the Store's footprint but held by the building
+                // put into the Store by the tool bar's equipment fix (1354) on the building, read back
+                var tree = module.TreeWindow;
+                var oBuilding = (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)__Usual.ToObject(((global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)__Usual.ToObject(tree.IfcProjects[0])).Children.Cast<__Usual>().Single());
+                AnswerModal(() => ChooseFromTreeMenu(tree, oBuilding.StrId, 1032), f => { AllControls(f).OfType<SWF.TextBox>().First().Text = "Plan " + cNo; AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick(); });
+                var plan = ((SWF.TreeView)tree.TreeView.Surface).Nodes.Find(VulcanRTFuncs.Functions.String2Symbol(oBuilding.StrId).ToString(), true).Single().Nodes.Cast<SWF.TreeNode>().Single(n => n.Text == "Plan " + cNo);
+                Assert.True(list.Load(new RoomLevel(level.ID, "", project, "", 0), true));
+                var store = rows.Items.Cast<SWF.ListViewItem>().Single(i => i.SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Any(c => c.Text == "Store"));
+                from = rows.PointToScreen(new System.Drawing.Point(store.Bounds.Left + 10, store.Bounds.Top + 5));
+                foreach (int n in rows.SelectedIndices.Cast<int>().ToList())
+                    list.ListView.SelectItem(n + 1, false);
+                DragMouse(rows, from, new System.Drawing.Point(from.X - 20, from.Y + 20), plan.TreeView.PointToScreen(new System.Drawing.Point(plan.Bounds.Left + 5, plan.Bounds.Top + plan.Bounds.Height / 2)));
+                Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(oBuilding.StrId)));
+                tree.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.Text == ((Vulcan.VO.Menu)__Usual.ToObject(window.Menu)).HyperLabel(1354).Caption).PerformClick();
                 var oReader = new Torvoza.Galtenix.ProjectLibrary.IFC.IfcRoomReader(new __Usual(project));
-                var oProject = (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement)__Usual.ToObject(((global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)__Usual.ToObject(Torvoza.Galtenix.ProjectLibrary.IFC.IfcRoomReaderRoomTree.GetSpatialStructure(oReader)[0])).ChildElements[0]);
-                var oStorey = oProject.CreateChild("IFCBUILDINGSTOREY", "Plan " + cNo, "");
-                Assert.True(oStorey.MoveSpaces(new __Array(new __Usual[] { new __Usual(oStore) })));
                 var oTop = (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)__Usual.ToObject(Torvoza.Galtenix.ProjectLibrary.IFC.IfcRoomReaderRoomTree.GetSpatialStructure(oReader)[0]);
-                var oRead = (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement)__Usual.ToObject(((global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)__Usual.ToObject(oTop.Children.Cast<__Usual>().Single())).ChildElements[0]);
-                Assert.Equal((oStorey.ID, "Plan " + cNo, "Store"), (oRead.ID, oRead.Label, ((IfcSpace)__Usual.ToObject(oRead.Spaces.Cast<__Usual>().Single())).Name));
+                var oRead = (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement)__Usual.ToObject(((global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)__Usual.ToObject(((LevelItem)__Usual.ToObject(oTop.Children.Cast<__Usual>().Single())).Children.Cast<__Usual>().Single())).ChildElements[0]);
+                Assert.Equal(("IfcBuildingStorey", "Plan " + cNo, "Store"), (oRead.GetType().Name, oRead.Label, ((IfcSpace)__Usual.ToObject(oRead.Spaces.Cast<__Usual>().Single())).Name));
+                var oDesk = project.EDM.Query.SelectInstances("IfcFurnishingElement", "Name, ContainedInStructure[1].RelatingStructure.LongName->space", "", 0, 0, "", "", "", 0);
+                Assert.Equal("Desk|Store", oDesk.CellText(0, 0) + "|" + oDesk.CellText(0, 1));
             }
             finally
             {

@@ -1139,6 +1139,9 @@ namespace Vulcan.VO
             if (w == null) return;
             Menu mm = __Usual.ToObject(w.Menu) as Menu;
             HyperLabel hl = mm == null ? null : mm.HyperLabel(cmd);
+            // A window whose menu lacks the item takes it from the menus of the windows it sits in (an MDI child: the shell's).
+            for (Window o = __Usual.ToObject(w.Owner) as Window; hl == null && o != null; o = __Usual.ToObject(o.Owner) as Window)
+                hl = __Usual.ToObject(o.Menu) is Menu om ? om.HyperLabel(cmd) : null;
             w.MenuCommand(new MenuCommandEvent { ItemID = cmd, NameSym = hl == null ? default(__Symbol) : hl.NameSym, Menu = mm, HyperLabel = hl == null ? __Usual._NIL : (__Usual)hl });
         }
         /// <summary>

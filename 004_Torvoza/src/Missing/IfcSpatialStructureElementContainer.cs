@@ -37,6 +37,12 @@ namespace Torvoza.Galtenix.Classes
             return cChildClassName;
         }
 
+        /// <summary>The room tree's menu on the level: a new element below its first one (AddLevel).</summary>
+        public override __Array ContextMenuAIDs
+        {
+            get { return new __Array(new __Usual[] { new __Array(new __Usual[] { 1032, Language.Language.GetLang("LANG_NEW"), true }) }); }
+        }
+
         public override bool Load(SQLQuery oQuery)
         {
             return false;

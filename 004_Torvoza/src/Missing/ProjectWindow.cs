@@ -23,6 +23,14 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
     protected WelcomeWindowViewModel oWelcome;
     protected System.Windows.Forms.FlowLayoutPanel oWelcomePanel;
     protected System.Windows.Forms.MenuStrip oMainMenu;
+    private _Menu oShellMenu;
+
+    /// <summary>The shell's VO menu, not shown (the shell shows oMainMenu): the modules' tool bars register their actions' commands on it (RoomLevelTreeWindowIfcToolbar).</summary>
+    public override __Usual Menu
+    {
+        get { return base.Menu.IsNil ? new __Usual(oShellMenu ?? (oShellMenu = new _Menu(new __Usual(oProject)))) : base.Menu; }
+        set { base.Menu = value; }
+    }
     // Module windows by name (ROOMVIEW, STANDARDROOM, ARTICLEVIEW …), so each opens only once.
     protected Dictionary<string, Window> aModules = new Dictionary<string, Window>();
     // The pipe service the plug-ins call (RoomWindowManager), open while this window is.

@@ -31,7 +31,7 @@ public partial class RoomLevelTreeWindow
 
     /// <summary>
     /// Reads the project's room levels (RoomLevelItemSimpleFactory, rooms counted per level) below
-    /// a new top item and shows them, the top item expanded.
+    /// a new top item and shows them, the top item expanded, and the model's levels while shown.
     /// </summary>
     [ClipperCallingConvention(new string[] { })]
     public override void BuildTreeView(params __Usual[] a)
@@ -54,6 +54,10 @@ public partial class RoomLevelTreeWindow
         oQuery.Close();
         AddTopItemWithChilds(oTopLevelItem);
         oTreeView.Expand(Functions.String2Symbol(oTopLevelItem.StrId));
+        // the model's levels, while shown, stay below the room levels
+        if (lShowIfcLevels)
+            foreach (__Usual uIfcProject in aIfcProjects)
+                AddTopItemWithChilds((LevelItem)__Usual.ToObject(uIfcProject));
     }
 
     /// <summary>The project's top item (the function structure's root).</summary>

@@ -65,9 +65,7 @@ CREATE VIEW level_sqm_sum AS
   SELECT l.id, l.project_id, l.parent, l.no, l.name, l.gross_area, l.net_area, l.gross_net_factor, l.designed_gross_area,
          COALESCE((SELECT sum(r.actual_sqm) FROM room r JOIN below b ON r.level = b.id WHERE b.top = l.id AND r.deleted IS NOT TRUE), 0) AS sum_aqtual,
          COALESCE((SELECT sum(r.programmed_sqm) FROM room r JOIN below b ON r.level = b.id WHERE b.top = l.id AND r.deleted IS NOT TRUE), 0) AS sum_programmed,
-         COALESCE((SELECT sum(r.programmed_sqm) FROM room r JOIN below b ON r.level = b.id WHERE b.top = l.id AND r.deleted IS NOT TRUE), 0) AS programmed_net_area,
-         COALESCE((SELECT sum(r.programmed_sqm * COALESCE(f.gross_net_factor, 1)) FROM room r JOIN below b ON r.level = b.id
-                   JOIN room_function_structure f ON f.id = r.level WHERE b.top = l.id AND r.deleted IS NOT TRUE), 0) AS programmed_gross_area,
+         l.net_area AS programmed_net_area, l.gross_area AS programmed_gross_area,
          COALESCE((SELECT sum(f.designed_gross_area) FROM room_function_structure f JOIN below b ON f.id = b.id WHERE b.top = l.id), 0) AS sum_designed_gross_area,
          COALESCE((SELECT sum(f.gross_area) FROM room_function_structure f JOIN below b ON f.id = b.id WHERE b.top = l.id), 0) AS sum_gross_area,
          COALESCE((SELECT sum(f.net_area) FROM room_function_structure f JOIN below b ON f.id = b.id WHERE b.top = l.id), 0) AS sum_net_area,

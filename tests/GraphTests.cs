@@ -25,6 +25,13 @@ namespace Galtenix.Tests
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
             var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
             Assert.True(level.Save(), "level");
+            // The planner's gross area of the function, saved from its area data, is read back with the function.
+            var area = new global::Torvoza.Galtenix.Classes.GrossNetAreaManager().CreateAreaData(level);
+            area.ChangeFunctionPlannerGrossArea(120);
+            Assert.True(area.Save(), "areas");
+            var reloaded = new RoomLevel(level.ID, "", project, "", 0);
+            Assert.True(reloaded.Load(null));
+            Assert.Equal(120m, reloaded.FunctionPlannerGrossArea);
 
             // The editor makes a new diagram for the function it shows.
             var context = new EditorContext { CurrentObject = level };

@@ -452,8 +452,7 @@ namespace Vulcan.VO
         private Icon _icon;
         public virtual Icon Icon { get { return _icon; } set { _icon = value; if (value != null) oForm.Icon = value.Value; } }
         private __Usual _toolBar;
-        /// <summary>The window's tool bar: shown at the top of the window, its buttons command this window.</summary>
-        /// <summary>The window's tool bar; a new one replaces the one shown before.</summary>
+        /// <summary>The window's tool bar: shown at the top of the window (in place of the one shown before), its buttons command this window.</summary>
         public virtual __Usual ToolBar
         {
             get { return _toolBar; }

@@ -609,10 +609,11 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C13: the shell's File menu opens the rule list; a rule made in the rule edit window its Add opens (the two
+        /// C13: the shell's File menu opens the rule list; a rule made in the rule edit window its menu's New opens (the two
         /// fields double clicked in its field pickers, operator, severity, OK) is listed with its requirement and article fields, and
         /// later child windows keep working: running it from the list (Return on its row, its run dialog answered "underprogrammed") opens the run window over all rooms,
         /// which lists the room whose requirement the equipment does not meet; that row's menu opens the room's requirements.
+        /// A second rule made with New and selected is deleted by the menu's Delete.
         /// </summary>
         [Fact]
         public void RuleListOpensFromTheShellAndItsRunListsTheBreakingRoom()
@@ -639,22 +640,30 @@ namespace Galtenix.Tests
                 window.OnOpen();
                 ShellMenuItem(window, "LANG_RULE").PerformClick();
                 var list = Assert.IsType<global::IntegrityRuleListWindow>(window.GetModule("INTEGRITYRULES"));
-                list.Add();
-                var edit = window.Form.MdiChildren.Select(FromSurface).OfType<global::IntegretyRuleEditWindow>().Single();
-                var trees = AllControls(edit.Form).OfType<SWF.TreeView>().ToList();
-                // A field double clicked in each picker (RFPFieldTreeWindowBoolAndNumAndRadio, ArticleFieldTreeWindowBoolAndNumAndRadio).
-                foreach (var pick in new[] { Tuple.Create(trees[0], cRfpFlag), Tuple.Create(trees[1], cArticleFlag) })
+                var rows = (SWF.ListView)list.ListView.Surface;
+                // The list's menu item of that caption (its right click menu).
+                Func<string, SWF.ToolStripItem> fnMenuItem = cLangKey => ((global::_Menu)list.ListView.ContextMenu).Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang(cLangKey));
+                // A rule made with the menu's New: in its edit window a field double clicked in each picker
+                // (RFPFieldTreeWindowBoolAndNumAndRadio, ArticleFieldTreeWindowBoolAndNumAndRadio), the operator and severity 1, OK.
+                Action<string> fnNewRule = cOperator =>
                 {
-                    var node = pick.Item1.Nodes.Cast<SWF.TreeNode>().Single(n => ((FlagCache)__Usual.ToObject(((Vulcan.VO.TreeViewItem)n.Tag).Value)).FlagNo == pick.Item2).Nodes[0].Nodes[0].Nodes[0];
-                    pick.Item1.SelectedNode = node;
-                    typeof(SWF.TreeView).GetMethod("OnNodeMouseDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                        .Invoke(pick.Item1, new object[] { new SWF.TreeNodeMouseClickEventArgs(node, SWF.MouseButtons.Left, 2, 0, 0) });
-                }
-                foreach (string cChoice in new[] { ">=", "1" })
-                    AllControls(edit.Form).OfType<SWF.ComboBox>().Single(c => c.Items.Contains(cChoice)).SelectedItem = cChoice;
-                AllControls(edit.Form).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                    fnMenuItem("LANG_NEW").PerformClick();
+                    var edit = window.Form.MdiChildren.Select(FromSurface).OfType<global::IntegretyRuleEditWindow>().Single();
+                    var trees = AllControls(edit.Form).OfType<SWF.TreeView>().ToList();
+                    foreach (var pick in new[] { Tuple.Create(trees[0], cRfpFlag), Tuple.Create(trees[1], cArticleFlag) })
+                    {
+                        var node = pick.Item1.Nodes.Cast<SWF.TreeNode>().Single(n => ((FlagCache)__Usual.ToObject(((Vulcan.VO.TreeViewItem)n.Tag).Value)).FlagNo == pick.Item2).Nodes[0].Nodes[0].Nodes[0];
+                        pick.Item1.SelectedNode = node;
+                        typeof(SWF.TreeView).GetMethod("OnNodeMouseDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                            .Invoke(pick.Item1, new object[] { new SWF.TreeNodeMouseClickEventArgs(node, SWF.MouseButtons.Left, 2, 0, 0) });
+                    }
+                    foreach (string cChoice in new[] { cOperator, "1" })
+                        AllControls(edit.Form).OfType<SWF.ComboBox>().Single(c => c.Items.Contains(cChoice)).SelectedItem = cChoice;
+                    AllControls(edit.Form).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                };
+                fnNewRule(">=");
                 // The rule's row shows its requirement and article fields (the query's columns), not one "Name" column.
-                var row = ((SWF.ListView)list.ListView.Surface).Items.Cast<SWF.ListViewItem>().Single(i => i.SubItems[0].Text == cRfpFlag + " - Group - Element - Count");
+                var row = rows.Items.Cast<SWF.ListViewItem>().Single(i => i.SubItems[0].Text == cRfpFlag + " - Group - Element - Count");
                 Assert.Equal(cArticleFlag + " - Group - Element - Count", row.SubItems[1].Text);
                 row.Selected = true;
                 string cUnder = Torvoza.Galtenix.Language.Language.GetLang("LANG_UNDERPROGRAMMED");
@@ -672,6 +681,18 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.DialogAnswer = 6;
                 runMenu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_RFP")).PerformClick();
                 Assert.Equal(room.ID, Assert.IsType<global::RFPWindow>(FromSurface(window.Form.MdiChildren.Except(aBefore).Single())).Room.ID);
+                // A second rule ("<") made with New is listed beside the first; selected, the menu's Delete deletes it, and the
+                // first stays.
+                fnNewRule("<");
+                int nOperator = rows.Columns.Cast<SWF.ColumnHeader>().Single(c => c.Text == "operator").Index;
+                var aRules = rows.Items.Cast<SWF.ListViewItem>().Where(i => i.SubItems[0].Text == cRfpFlag + " - Group - Element - Count").ToList();
+                Assert.Equal(new[] { ">=", "<" }, aRules.Select(i => i.SubItems[nOperator].Text));
+                rows.SelectedItems.Clear();
+                aRules[1].Selected = true;
+                fnMenuItem("LANG_DELETE").PerformClick();
+                Assert.Equal(">=", rows.Items.Cast<SWF.ListViewItem>().Single(i => i.SubItems[0].Text == cRfpFlag + " - Group - Element - Count").SubItems[nOperator].Text);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM rfp_article_constraint WHERE rfp_flag_no=? AND operator='>='", cRfpFlag));
+                Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM rfp_article_constraint WHERE rfp_flag_no=? AND operator<>'>='", cRfpFlag));
             }
             finally
             {

@@ -122,7 +122,8 @@ namespace Galtenix.Tests
         /// dialog), each node showing its full number; renames and renumbers the level, which has a room, in the tree (its
         /// node's text "full number - name": the name saved without the number; the warning answered, the sub level's node
         /// shows the new number), renumbers the sub level there, copies the level onto the top item (the copy
-        /// numbered as then asked, its own number being taken there) and deletes the sub level.
+        /// numbered as then asked, its own number being taken there) and deletes the sub level. The level's Reports opens the
+        /// room levels report's option dialog, whose Generate runs it.
         /// </summary>
         [Fact]
         public void RoomTreeMenuMakesRenamesAndDeletesLevels()
@@ -147,6 +148,26 @@ namespace Galtenix.Tests
                 ChooseFromTreeMenu(tree, tree.TopLevelItem.StrId, 1032);
                 var level = Assert.IsType<RoomLevel>(tree.GetSelectedLevelItem());
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM room_function_structure WHERE id=? AND no=? AND parent IS NULL", level.ID, int.Parse(no)));
+                // The level's Reports (1090) opens the option dialog of the built-in room levels report; its Generate runs the
+                // report (hands its address to the report server) and ends the dialog.
+                // The run names the language's country: the client's start sets a culture of one (AppControl.SetLanguage).
+                SWF.Form report = null;
+                var oCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+                try
+                {
+                    AnswerModal(() => ChooseFromTreeMenu(tree, level.StrId, 1090), f =>
+                    {
+                        report = f;
+                        AllControls(f).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_GENERATE")).PerformClick();
+                    });
+                }
+                finally
+                {
+                    System.Threading.Thread.CurrentThread.CurrentCulture = oCulture;
+                }
+                Assert.Equal("Room levels", report.Text);
+                Assert.False(report.Visible);
                 AnswerNextDialog("1", "Sub " + unique);
                 ChooseFromTreeMenu(tree, level.StrId, 1032);
                 var sub = Assert.IsType<RoomLevel>(tree.GetSelectedLevelItem());

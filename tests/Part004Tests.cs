@@ -808,7 +808,8 @@ namespace Galtenix.Tests
         /// C20 room Excel import: an .xlsx written with 002's Excel helper (header: the project's level name, room
         /// name, room count) is read by RoomExcelImporterDialog (as the project window's File menu makes it) as the
         /// user's Start runs it (columns matched by their headers); each row makes its count of rooms on the level the
-        /// row names, a level the project does not have made first, in one committed transaction. The article import
+        /// row names, a level the project does not have made first, in one committed transaction; opened from the shell's File
+        /// menu, its rooms show in the open room module's list of their level. The article import
         /// (ArticleExcelImporterDialog) likewise makes its row's article on a new article level; the article updater
         /// (ArticleExcelUpdaterDialog), its identification option set to BIM id, renames it.
         /// </summary>
@@ -827,9 +828,23 @@ namespace Galtenix.Tests
             try
             {
                 window.OnOpen();
-                var dialog = new global::RoomExcelImporterDialog(window, project);
-                Assert.True(dialog.LoadFile(cFile));
-                Assert.True(dialog.DoActions());
+                window.Show();
+                // The room module's list shows the level (as the module's tab window gives it), still empty.
+                window.OpenRoomViewWindow();
+                var list = ((global::RoomViewWindow)window.GetModule("ROOMVIEW")).RoomListWindow;
+                Assert.True(list.Load(level, true));
+                Assert.Equal(0, (int)list.Items.Length);
+                bool lImported = false;
+                AnswerModal(() => ShellMenuItem(window, "LANG_IMPORT_ROOMS_FROM_EXCEL").PerformClick(), f =>
+                {
+                    var dialog = (global::RoomExcelImporterDialog)FromSurface(f);
+                    lImported = dialog.LoadFile(cFile) && dialog.DoActions();
+                    f.Close();
+                });
+                Assert.True(lImported);
+                // The open room list shows the level's imported rooms (the shell hands the import's #ROOMCORECHANGED on).
+                Assert.Equal(new[] { "Lab " + unique, "Office " + unique, "Office " + unique }, ((SWF.ListView)list.ListView.Surface).Items.Cast<SWF.ListViewItem>()
+                    .Select(i => i.SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Select(x => x.Text).Single(t => t.EndsWith(unique))).OrderBy(t => t));
                 var q = new SQLQuery(project.Connection, "SELECT name FROM room WHERE level=? ORDER BY id", new __Array(new __Usual[] { level.ID }));
                 var names = new System.Collections.Generic.List<string>();
                 while (!q.EOF)

@@ -9,6 +9,11 @@ public class IntegrityRuleListWindow : ListWindow {
 	[Vulcan.Internal.ClipperCallingConventionAttribute(new string[] { "oOwner", "oProject" })]
 	public IntegrityRuleListWindow(params Vulcan.__Usual[] _p) : base(_p) {
 		oProject = _p != null && _p.Length > 1 ? Vulcan.__Usual.ToObject(_p[1]) as Torvoza.Galtenix.Classes.Project : null;
+		// The list's menu (a right click): New (#ADD) and Delete (#REMOVE), as ChangeEvaluationMatrixDialog offers them.
+		_Menu oMenu = new _Menu(new Vulcan.__Usual(oProject));
+		oMenu.Add(Torvoza.Galtenix.Language.Language.GetLang("LANG_NEW"), new Vulcan.__Symbol("ADD"), Vulcan.__Usual._NIL, true, Vulcan.__Usual._NIL);
+		oMenu.Add(Torvoza.Galtenix.Language.Language.GetLang("LANG_DELETE"), new Vulcan.__Symbol("REMOVE"), Vulcan.__Usual._NIL, true, Vulcan.__Usual._NIL);
+		this.ListView.ContextMenu = oMenu;
 		RefreshListView( ) ;
 	}
 

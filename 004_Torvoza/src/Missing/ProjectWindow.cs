@@ -181,6 +181,30 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
         {
             oRules.RuleChanged();
         }
+        // The room importers and managers tell of changed rooms (#ROOMCORECHANGED: the room list reads its level again, the
+        // standard room window's Notify its rows), of the shown room's change (#CURRENTROOMCORECHANGED) and of changed
+        // standard rooms (#STANDARDROOMSCHANGED): handed on to the open modules that handle them.
+        __Usual uEvent = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
+        RoomViewWindow oRooms = GetModule("ROOMVIEW") as RoomViewWindow;
+        StandardRoomWindow oStandardRooms = GetModule("STANDARDROOM") as StandardRoomWindow;
+        if (oRooms != null && (oRooms.Form == null || oRooms.Form.IsDisposed))
+            oRooms = null;
+        if (oStandardRooms != null && (oStandardRooms.Form == null || oStandardRooms.Form.IsDisposed))
+            oStandardRooms = null;
+        if (uEvent == (__Usual)new __Symbol("ROOMCORECHANGED"))
+        {
+            oRooms?.RoomListWindow.RefreshListView();
+            oStandardRooms?.Notify(a);
+        }
+        else if (uEvent == (__Usual)new __Symbol("CURRENTROOMCORECHANGED"))
+        {
+            oRooms?.RoomListWindow.CurrentRoomCoreChanged();
+            oStandardRooms?.CurrentRoomCoreChanged();
+        }
+        else if (uEvent == (__Usual)new __Symbol("STANDARDROOMSCHANGED"))
+        {
+            oStandardRooms?.StandardRoomsChanged();
+        }
         return base.Notify(a);
     }
 

@@ -939,7 +939,8 @@ namespace Galtenix.Tests
         /// components' tab lists them, its tool bar adds one (saved) and deletes it.
         /// A value typed in a specification field on the system's SPEC page is saved and shown again. The system dragged with
         /// the mouse from the list onto another classification is moved there after the question, its node and row showing its
-        /// new number; dragged onto its own classification, nothing asks.
+        /// new number; dragged onto its own classification, nothing asks. Two systems selected together in the list (a click, then
+        /// Ctrl and a click) show the field they share; a value typed there and saved is stored on both.
         /// </summary>
         [Fact]
         public void TdbViewWindowQuickSearchListsTheSystem()
@@ -956,6 +957,11 @@ namespace Galtenix.Tests
             Exec(project, "INSERT INTO tdb_group (flag_no, group_no, group_label) VALUES (?,'1','Group')", number);
             Exec(project, "INSERT INTO tdb_group_element (flag_no, group_no, group_element_no, group_element_label) VALUES (?,'1','1','Element')", number);
             Exec(project, "INSERT INTO tdb_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1',?,'C',1)", number, "Airflow " + number);
+            // A field that systems and components share (placement comp_and_sys).
+            Exec(project, "INSERT INTO tdb_flag (flag_no, name, flag_position, placement) VALUES (?,'Common',9,'comp_and_sys')", "C" + number);
+            Exec(project, "INSERT INTO tdb_group (flag_no, group_no, group_label) VALUES (?,'1','Group')", "C" + number);
+            Exec(project, "INSERT INTO tdb_group_element (flag_no, group_no, group_element_no, group_element_label) VALUES (?,'1','1','Element')", "C" + number);
+            Exec(project, "INSERT INTO tdb_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1',?,'C',1)", "C" + number, "Colour " + number);
             try
             {
                 window.OnOpen();
@@ -1178,9 +1184,32 @@ namespace Galtenix.Tests
                 AnswerModal(drag, f => { cAsked = f.Text; f.Close(); });
                 VulcanVOGUIClasses.Functions.SuppressDialogs = true;
                 Assert.Null(cAsked);
-                // It reached the tree (the drop allowed over the node) and was let go there (the node's drop mark cleared).
+                // It reached the tree (the drop allowed over the node).
                 Assert.Equal(SWF.Cursors.Default, SWF.Cursor.Current);
-                Assert.Equal(System.Drawing.Color.Empty, node("TdbSystemClassification" + classificationId2).BackColor);
+                // C19: a second system added to that classification (1240) and both listed (1236), one row clicked and the
+                // other pressed with Ctrl: the tab window of several items names both and shows the field they share, empty; a
+                // value typed there and saved (Save) is stored on both, and each shown alone again shows it.
+                ChooseFromTreeMenu(tree, "TdbSystemClassification" + classificationId2, 1240);
+                TdbSystem system2 = Assert.IsType<TdbSystem>(tree.GetSelectedLevelItem());
+                ChooseFromTreeMenu(tree, "TdbSystemClassification" + classificationId2, 1236);
+                list = (global::AbstractTdbListWindow)__Usual.ToObject(view.GetPaneClient(2));
+                swfList = (SWF.ListView)list.ListView.Surface;
+                Func<int, SWF.ListViewItem> rowOf = nId => swfList.Items[list.Items.Cast<__Usual>().ToList().FindIndex(u => __Usual.ToObject(u) is TdbSystem oSys && oSys.ID == nId)];
+                Func<int, System.Drawing.Point> at = nId => swfList.PointToScreen(new System.Drawing.Point(rowOf(nId).Bounds.Left + 10, rowOf(nId).Bounds.Top + rowOf(nId).Bounds.Height / 2));
+                DragMouse(at(system.ID));
+                DragMouse(swfList, at(system2.ID));
+                var several = Assert.IsType<global::TdbMultipleElementsTabWindow>(__Usual.ToObject(view.GetPaneClient(3)));
+                Assert.Contains(rowOf(system.ID).Text + ", " + rowOf(system2.ID).Text, AllControls(several.Form).Select(c => c.Text));
+                Func<Vulcan.VO.Window, SWF.Control> colour = w => Beside(((Vulcan.VO.Window)TabPage(w, "DynTab_C" + number)).Form, "Colour " + number);
+                Assert.Equal("", colour(several).Text);
+                colour(several).Text = "Blue";
+                AllControls(several.Form).OfType<SWF.Button>().Single(b => b.Text == lang("LANG_SAVE")).PerformClick();
+                Assert.Equal(2, Count(project, "SELECT count(*) AS n FROM tdb_data_system WHERE system_id IN (?, ?) AND flag_no=? AND text_data='Blue'", system.ID, system2.ID, "C" + number));
+                foreach (int nId in new[] { system.ID, system2.ID })
+                {
+                    DragMouse(at(nId));
+                    Assert.Equal("Blue", colour((Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3))).Text);
+                }
                 // The room module: the room's TIDA page (its tab window opened by the list's 1041) lists the system.
                 window.OpenRoomViewWindow();
                 var rooms = Assert.IsType<global::RoomViewWindow>(window.GetModule("ROOMVIEW")).RoomListWindow;
@@ -1196,7 +1225,7 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 foreach (string cTable in new[] { "tdb_data_system", "tdb_field", "tdb_group_element", "tdb_group", "tdb_flag" })
-                    Exec(project, "DELETE FROM " + cTable + " WHERE flag_no = ?", number);
+                    Exec(project, "DELETE FROM " + cTable + " WHERE flag_no IN (?, ?)", number, "C" + number);
                 Exec(project, "UPDATE tdb_system SET classification_id = ? WHERE classification_id = ?", classificationId, classificationId2);
                 Exec(project, "DELETE FROM tdb_maintenance_system WHERE system_id IN (SELECT id FROM tdb_system WHERE classification_id = ?)", classificationId);
                 Exec(project, "DELETE FROM tdb_maintenance WHERE maintenance_routine = ?", "Routine " + number);

@@ -1464,7 +1464,7 @@ public class TdbViewWindow : SplitWindowWithIfcPane
                 // update toolbar to specific items
                 // need to lock the toolbar when switching so that it won't render many times
                 Win32.LockWindowUpdate(this.Handle());
-                this.ToolBar = Rt.IVarPut(__Usual.ToObject(this.Menu), "Toolbar", new TdbViewWindowStdComponentToolbar(oProject, 6, (_Menu)__Usual.ToObject(this.Menu)));
+                this.ToolBar = Rt.IVarPut(__Usual.ToObject(this.Menu), "Toolbar", new TdbViewWindowStdComponentToolbar(oProject, 6));
                 Win32.LockWindowUpdate(null);
             }
             else if (lbefSCLst)

@@ -63,6 +63,11 @@ public class _ToolbarWithIcons : _DropDownToolBar
 			oHL = new Vulcan.VO.HyperLabel(symAction, cToolbarText, cToolbarText, "");
 			oMenuToRegisterWith.RegisterItem(nMenuItemID, oHL);
 		}
+		else
+		{
+			// kept for the menu the tool bar is handed to (_Menu.Toolbar)
+			VulcanRTFuncs.Functions.AAdd(this.aItemsToRegister, new __Array(new __Usual[] { nMenuItemID, new Vulcan.VO.HyperLabel(symAction, cToolbarText, cToolbarText, "") }));
+		}
 		return nMenuItemID;
 	}
 	/// <summary>
@@ -74,6 +79,12 @@ public class _ToolbarWithIcons : _DropDownToolBar
 		this.AppendItem(new __Usual[] { 0 });
 	}
 	protected global::Vulcan.VO.ImageList oImageList;
+	protected global::Vulcan.__Array aItemsToRegister = new __Array(new __Usual[0]);
+	/// <summary>The buttons appended without a menu to register with: pairs of menu item id and hyper label (the command).</summary>
+	public virtual global::Vulcan.__Array ItemsToRegister
+	{
+		get { return this.aItemsToRegister; }
+	}
 	[ClipperCallingConvention(new string[] { "oProject", "nPermissionGroup" })]
 	public _ToolbarWithIcons(params Vulcan.__Usual[] a) : base(a)
 	{

@@ -7,7 +7,8 @@ using Functions = VulcanRTFuncs.Functions;
 
 /// <summary>
 /// The TIDA tab window while several systems/components are selected (TdbViewWindow.ListSelectionChangedMultiple):
-/// LoadMultiple takes the selection, the heading lists their numbers, SaveAll saves each of them.
+/// LoadMultiple takes the selection, the heading lists their numbers and the pages show the fields they share (empty);
+/// SaveAll writes a value typed there into each item's field data and saves each of them.
 /// (oOwner, oProject)
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
@@ -36,6 +37,12 @@ public class TdbMultipleElementsTabWindow : TdbTabWindow
                 cNumbers += (cNumbers == "" ? "" : ", ") + (string)Functions.IVarGet(oItem, "Number");
         }
         SetReadOnly(!lEditable);
+        foreach (TdbExtraDynamicFlagWindow oPage in _Pages())
+        {
+            oPage.Load(null, true);
+            oPage.GUIElementCollection.LoadFromDynamicFieldData(new __Array());
+            oPage.GUIElementCollection.MultipleEditMode = true;
+        }
         // the heading names the selected items by number
         oHeading.TextValue = cNumbers;
     }
@@ -46,14 +53,26 @@ public class TdbMultipleElementsTabWindow : TdbTabWindow
         get { return aItems; }
     }
 
+    /// <summary>The pages of the fields (the dynamic flag pages).</summary>
+    protected virtual System.Collections.Generic.IEnumerable<TdbExtraDynamicFlagWindow> _Pages()
+    {
+        for (int i = 1; i <= oTabControl.TabCount; i++)
+            if (__Usual.ToObject(oTabControl.GetTabPage(i)) is TdbExtraDynamicFlagWindow oPage)
+                yield return oPage;
+    }
+
     public override bool SaveAll()
     {
-        if (!Save())
-            return false;
         foreach (__Usual uItem in aItems)
         {
             DBItem oItem = __Usual.ToObject(uItem) as DBItem;
-            if (oItem != null && !oItem.Save())
+            if (oItem == null)
+                continue;
+            FieldDataManager oManager = oItem is TdbSystem ? (FieldDataManager)new TdbSystemFieldDataManager(oProject) : new TdbComponentFieldDataManager(oProject);
+            oManager.Item = oItem;
+            foreach (TdbExtraDynamicFlagWindow oPage in _Pages())
+                oPage.GUIElementCollection.SaveToManager(oManager);
+            if (!oManager.Save() || !oItem.Save())
                 return false;
         }
         return true;

@@ -170,6 +170,21 @@ public class _Menu : Vulcan.VO.ContextMenu
         return nID;
     }
 
-    /// <summary>The toolbar that goes with the menu (a window shows it with the menu).</summary>
-    public virtual __Usual Toolbar { get; set; }
+    /// <summary>
+    /// The toolbar that goes with the menu (a window shows it with the menu): its buttons appended without a menu
+    /// (_ToolbarWithIcons.ItemsToRegister) are registered with this one, where it has no command for their ids.
+    /// </summary>
+    public virtual __Usual Toolbar
+    {
+        get { return uToolbar; }
+        set
+        {
+            uToolbar = value;
+            if (__Usual.ToObject(value) is _ToolbarWithIcons oToolbar)
+                foreach (__Usual uItem in oToolbar.ItemsToRegister)
+                    if (HyperLabel(((__Array)uItem)[0]) == null)
+                        RegisterItem(((__Array)uItem)[0], ((__Array)uItem)[1]);
+        }
+    }
+    private __Usual uToolbar;
 }

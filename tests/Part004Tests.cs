@@ -1159,8 +1159,13 @@ namespace Galtenix.Tests
                 stdTool("LANG_STANDARD_COMPONENT").PerformClick();
                 AllControls(standard.Form).OfType<SWF.Button>().Single(b => b.Text == lang("LANG_SAVE")).PerformClick();
                 Assert.Equal(nStandards + 1, Count(project, "SELECT count(*) AS n FROM tdb_standard_component"));
-                VulcanVOGUIClasses.Functions.DialogAnswer = 6;
-                stdTool("LANG_DELETE").PerformClick();
+                // The delete asks Yes/No: after No the standard component stays, after Yes it is deleted.
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                Action<string> delete = cReply => AnswerModal(() => stdTool("LANG_DELETE").PerformClick(), f => AllControls(f).OfType<SWF.Button>().Single(b => b.Text.Replace("&", "") == cReply).PerformClick());
+                delete("No");
+                Assert.Equal(nStandards + 1, Count(project, "SELECT count(*) AS n FROM tdb_standard_component"));
+                delete("Yes");
+                VulcanVOGUIClasses.Functions.SuppressDialogs = true;
                 Assert.Equal(nStandards, Count(project, "SELECT count(*) AS n FROM tdb_standard_component"));
                 AllControls(nav.Form).OfType<SWF.TabControl>().First().SelectedIndex = 0;
                 Assert.IsType<global::TdbListWindow>(__Usual.ToObject(view.GetPaneClient(2)));

@@ -132,7 +132,9 @@ public class PurchaseOccurrenceWindow : DBRecordListWindow
         __Array aSelected = GetSelectedDBRecords();
         if (!oProperties.lEnableDelete || Functions.ALen(aSelected) == 0)
             return;
-        if ((int)new WarningBox(new __Usual[] { this, Torvoza.Galtenix.Language.Language.GetLang("LANG_DELETE"), cWarning }).Show() != 6)
+        TextBox oTextBox = new TextBox(new __Usual[] { this, Torvoza.Galtenix.Language.Language.GetLang("LANG_DELETE"), cWarning });
+        oTextBox.TYPE = BUTTONYESNO + BOXICONQUESTIONMARK;
+        if ((int)oTextBox.Show() != BOXREPLYYES)
             return;
         foreach (__Usual uRecord in aSelected)
         {

@@ -72,6 +72,9 @@ namespace Torvoza.Galtenix.Classes
         public const int VARTYPE_SIMPLE = 0;
         public const int VARTYPE_ACCESS = 1;
         public const int VARTYPE_METHOD = 2;
+        protected const uint BUTTONYESNO = 4;
+        protected const uint BOXICONQUESTIONMARK = 32;
+        protected const int BOXREPLYYES = 6;
 
         protected __Array aColumns = new __Array();
         protected DBRecordListWindowProperties oProperties = new DBRecordListWindowProperties();
@@ -339,7 +342,9 @@ namespace Torvoza.Galtenix.Classes
             __Array aSelected = GetSelectedDBRecords();
             if (!oProperties.lEnableDelete || Functions.ALen(aSelected) == 0)
                 return;
-            if ((int)new WarningBox(new __Usual[] { this, Language.Language.GetLang("LANG_DELETE"), Language.Language.GetLang("LANG_DELETE_SELECTED_ITEMS") }).Show() != 6)
+            TextBox oTextBox = new TextBox(new __Usual[] { this, Language.Language.GetLang("LANG_DELETE"), Language.Language.GetLang("LANG_DELETE_SELECTED_ITEMS") });
+            oTextBox.TYPE = BUTTONYESNO + BOXICONQUESTIONMARK;
+            if ((int)oTextBox.Show() != BOXREPLYYES)
                 return;
             foreach (__Usual uRecord in aSelected)
             {

@@ -1578,6 +1578,16 @@ BEGIN
 END $$;
 CREATE TRIGGER new_version AFTER INSERT OR UPDATE OR DELETE ON article_room_quantity_data FOR EACH ROW EXECUTE FUNCTION _new_occurrence_version();
 
+-- An ordered occurrence's consignment (consignation_equipment, by the occurrence_id of an order_occurrence or an
+-- addition_order_occurrence row, so no one key names its row) goes with it, as the order's occurrences go with the order.
+CREATE FUNCTION _consignation_equipment_delete() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+  DELETE FROM consignation_equipment WHERE occurrence_id = OLD.occurrence_id;
+  RETURN NULL;
+END $$;
+CREATE TRIGGER consignation_equipment_delete AFTER DELETE ON order_occurrence FOR EACH ROW EXECUTE FUNCTION _consignation_equipment_delete();
+CREATE TRIGGER consignation_equipment_delete AFTER DELETE ON addition_order_occurrence FOR EACH ROW EXECUTE FUNCTION _consignation_equipment_delete();
+
 -- DELETE FROM purchase_occurrence takes occurrences out of their tender again.
 CREATE FUNCTION _purchase_occurrence_delete() RETURNS trigger LANGUAGE plpgsql AS $$
 BEGIN

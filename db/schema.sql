@@ -2674,6 +2674,9 @@ ALTER TABLE rfp_zone_view ADD FOREIGN KEY (type) REFERENCES zone_type (name) ON 
 ALTER TABLE order_occurrence ADD FOREIGN KEY (order_id) REFERENCES tender_order ON DELETE CASCADE;
 ALTER TABLE addition_order_occurrence ADD FOREIGN KEY (order_id) REFERENCES tender_order ON DELETE CASCADE;
 ALTER TABLE tender_addition_order ADD FOREIGN KEY (order_id) REFERENCES tender_order ON DELETE CASCADE;
+-- an agreement's occurrences go with it (Agreement.Save, its tree's delete 1140, deletes only the agreement row; its
+-- occurrences would still count as agreed, and a new agreement on the offer would find none to add)
+ALTER TABLE agreement_occurrence ADD FOREIGN KEY (agreement_id) REFERENCES agreement ON DELETE CASCADE;
 
 -- sequences under the names the client takes ids from (nextval('<name>'))
 ALTER SEQUENCE article_tender_structure_level_id_seq RENAME TO article_tender_structure_id_seq;

@@ -172,6 +172,7 @@ namespace Galtenix.Tests
         /// page (the shell's consignment module) sets an article's equipment received through its status menu and edits its comment.
         /// The agreement's and the order's 1283, the order row's double click and the addition order's 1151 show the
         /// offered article's specification; the individuals delivered, the room's equipment list shows the row received.
+        /// The orders deleted (1140) take their occurrences and consignment with them; the agreement deleted, one made again adds its occurrences (1204).
         /// </summary>
         [Fact]
         public void PurchaseModuleTakesTheSuppliersFileOnToTheConsignment()
@@ -519,12 +520,20 @@ namespace Galtenix.Tests
                 Assert.Contains(AllControls(specification.Form).OfType<SWF.TextBox>(), t => t.Text == "Supplier " + unique);
                 // the offered article is in the agreement, so its print (1090), the tool bar's one button, is shown
                 Assert.True(specification.Form.Controls.OfType<SWF.ToolStrip>().Where(t => !(t is SWF.MenuStrip)).SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single().Available);
-                // The addition order and the order deleted from the tree (1140) take their occurrences with them: the agreement's articles are no longer ordered.
+                // The addition order and the order deleted from the tree (1140) take their occurrences and their consignment with them: the agreement's articles are no longer ordered.
                 ChooseFromTreeMenu(tree, additionOrder.StrId, 1140);
                 ChooseFromTreeMenu(tree, order.StrId, 1140);
-                Assert.Equal(0, Count(project, "SELECT (SELECT count(*) FROM order_occurrence WHERE tender_id=?) + (SELECT count(*) FROM addition_order_occurrence WHERE tender_id=?) + (SELECT count(*) FROM tender_addition_order WHERE tender_id=?) AS n", nTender, nTender, nTender));
+                Assert.Equal(0, Count(project, "SELECT (SELECT count(*) FROM order_occurrence WHERE tender_id=?) + (SELECT count(*) FROM addition_order_occurrence WHERE tender_id=?) + (SELECT count(*) FROM tender_addition_order WHERE tender_id=?) + (SELECT count(*) FROM consignation_equipment WHERE status=?) AS n", nTender, nTender, nTender, "Delivered " + unique));
                 Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nTender)) && tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(agreement.StrId)));
                 Assert.Equal("0", ((SWF.ListView)((Torvoza.Galtenix.Modules.Purchase.AgreementArticleSplitWindow)view.TabWindow.OccurrenceSplitWindow).ArticleWin.ListView.Surface).Items[0].SubItems[9].Text);
+                // The agreement deleted (1140) takes its occurrences with it: an agreement made again on the offer (1159) adds them (1204).
+                ChooseFromTreeMenu(tree, agreement.StrId, 1140);
+                ChooseFromTreeMenu(tree, "Offer" + nTender + "Supplier" + nSupplier, 1159);
+                Assert.NotEqual(agreement.ID, Assert.IsType<Agreement>(tree.GetSelectedLevelItem()).ID);
+                agreementPage = ((Torvoza.Galtenix.Modules.Purchase.AgreementArticleSplitWindow)view.TabWindow.OccurrenceSplitWindow).ArticleWin;
+                WhenDialogOpensTickAll();
+                ChooseFromListMenu(agreementPage, 1204);
+                Assert.Equal(2, agreementPage.Items.Count);
             }
             finally
             {

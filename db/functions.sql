@@ -637,6 +637,7 @@ END $$;
 -- ordered and received. p_mode names what p_id is: 'room', 'room-with-moved', 'tender',
 -- 'tender-group', 'agreement', 'order', 'article-only-room', 'all-only-room'; p_project limits
 -- to a project, p_list to an equipment list type (the callers pass: mode, id, list, project).
+-- occurrence_id is the occurrence in a tender (a row outside one has none; the agreement's and addition order's own rows their own);
 -- order_count, consignation_count and received_quantity are pieces: the ordered quantity, the quantity in consignation and its received part;
 -- order_id the order it is in (RoomEquipmentExcelExporter joins tender_order by it); planned_gross_price the
 -- gross quantity at the article's price (the article export's purchase sums).
@@ -654,7 +655,7 @@ CREATE TYPE purchase_occurrence_row AS (id integer, quantity_id integer, occurre
 CREATE FUNCTION purchase_occurrence(p_mode text, p_id integer, p_list integer, p_project integer)
 RETURNS SETOF purchase_occurrence_row
 LANGUAGE sql STABLE AS $$
-  SELECT q.quantity_id, q.quantity_id, q.quantity_id, q.room_id, q.article_id, q.equipment_list_type_id,
+  SELECT q.quantity_id, q.quantity_id, t.occurrence_id, q.room_id, q.article_id, q.equipment_list_type_id,
          q.quantity::numeric, (COALESCE(q.quantity, 0) - COALESCE(ee.qty, 0))::numeric, ee.qty,
          q.priority, q.owner,
          t.tender_id, t.quantity::numeric, t.quantity_option::numeric,
@@ -702,7 +703,7 @@ LANGUAGE sql STABLE AS $$
           ELSE false END
   UNION ALL
   -- a room's standard or derived list (room_equipment_type 2, 3) is its standard room's rows
-  SELECT s.quantity_id, s.quantity_id, s.quantity_id, ret.room_id, s.article_id, s.equipment_list_type_id,
+  SELECT s.quantity_id, s.quantity_id, NULL::integer, ret.room_id, s.article_id, s.equipment_list_type_id,
          s.quantity::numeric, s.quantity::numeric, NULL::numeric, s.priority, s.owner,
          NULL::integer, NULL::numeric, NULL::numeric, NULL::integer, NULL::numeric, NULL::numeric, NULL::integer,
          NULL::numeric, NULL::numeric, 0::bigint, 0::bigint, 0::bigint, 0::numeric,

@@ -318,6 +318,9 @@ namespace Galtenix.Tests
                     x => new Torvoza.Galtenix.Excel.TenderExcelExporter(project, x, project.TenderWindowCache), "sa1name", "tender_no", "name", "locked"));
                 Assert.Contains("95 - Group " + unique + "|" + tender.No + "|Supplier " + unique, Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Offer2Excel,
                     x => new Torvoza.Galtenix.Excel.OfferExcelExporter(project, x, project.TenderWindowCache), "sa1name", "tender_no", "offer_name"));
+                // The articles' export: the tendered article's room equipment is in a tender.
+                Assert.Contains("953.2|2|True", Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Article2Excel,
+                    x => new Torvoza.Galtenix.Excel.ArticleExcelExporter(project, x), "article_func_no", "ao_gross", "ao_to_tender"));
                 ChooseFromTreeMenu(tree, agreement.StrId, 1141);
                 var order = tree.GetSelectedLevelItem();
                 var orderPage = (Torvoza.Galtenix.PurchaseArticleOccurrenceChooser.OrderAOWin)__Usual.ToObject(Assert.IsType<global::OrderOccurrenceSplitWindow>(view.TabWindow.OccurrenceSplitWindow).GetPaneClient(1));

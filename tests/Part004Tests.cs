@@ -1610,7 +1610,9 @@ namespace Galtenix.Tests
         /// without a space (its requirement type + 1) and a space without a room (7). The two spaces without rooms, the
         /// first selected and the second pressed with Ctrl, dragged with the mouse onto the level in the tree and let go
         /// there become rooms of the level linked to them (the question answered yes): the list and the tree's count show them.
-        /// The tree's model levels: a storey made there, a room dragged onto it and the equipment fix move the model's space and desk.
+        /// The tree's model levels: storeys made there (New on the building, twice under one name: one node, and on a storey) stay after a
+        /// room is dragged onto one (its space moved there), a node deleted from its menu is gone from tree and model, the equipment fix
+        /// moves the model's desk; the module opened again on the open model connection shows the model's levels on 1210.
         /// </summary>
         [Fact]
         public void RoomListIfcDataViewListsTheLevelsRoomsWithTheirSpacesAndTheLevelsSpacesWithoutRooms()
@@ -1685,19 +1687,36 @@ namespace Galtenix.Tests
                 Assert.Equal(new[] { "Archive", "Store" }, list.Items.Cast<__Usual>().Select(u => (Room)__Usual.ToObject(u)).Where(r => r.ID != nLinked && r.ID != nAlone).Select(r => r.IfcSpace.Name).OrderBy(n => n));
                 Assert.EndsWith(" (4)", LevelNodeText(module, level));
 
-                // the room tree's model levels: a storey made below the model's building (its node's menu, New, named in the dialog), the
-                // Store room dragged onto it (its space moved there), the desk standing in the Store's footprint but held by the building
-                // put into the Store by the tool bar's equipment fix (1354) on the building, read back
+                // the room tree's model levels: storeys made below the model's building (its node's menu, New, named in the dialog; a
+                // second of the same name joins its node) and below a storey, one node deleted from its menu (gone from tree and model), the
+                // Store room dragged onto another storey (its space moved there; the tree read again keeps the storeys made), the desk standing
+                // in the Store's footprint but held by the building put into the Store by the tool bar's equipment fix (1354) on the building, read back
                 var tree = module.TreeWindow;
                 var oBuilding = (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)__Usual.ToObject(((global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)__Usual.ToObject(tree.IfcProjects[0])).Children.Cast<__Usual>().Single());
-                AnswerModal(() => ChooseFromTreeMenu(tree, oBuilding.StrId, 1032), f => { AllControls(f).OfType<SWF.TextBox>().First().Text = "Plan " + cNo; AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick(); });
-                var plan = ((SWF.TreeView)tree.TreeView.Surface).Nodes.Find(VulcanRTFuncs.Functions.String2Symbol(oBuilding.StrId).ToString(), true).Single().Nodes.Cast<SWF.TreeNode>().Single(n => n.Text == "Plan " + cNo);
+                Func<string, SWF.TreeNode> node = cStrId => ((SWF.TreeView)tree.TreeView.Surface).Nodes.Find(VulcanRTFuncs.Functions.String2Symbol(cStrId).ToString(), true).Single();
+                Func<SWF.TreeNode, string> strId = n => ((LevelItem)__Usual.ToObject(((Vulcan.VO.TreeViewItem)n.Tag).Value)).StrId;
+                Func<SWF.TreeNode, string[]> below = n => n.Nodes.Cast<SWF.TreeNode>().Select(c => c.Text).ToArray();
+                Action<string, string> newLevel = (cStrId, cName) => AnswerModal(() => ChooseFromTreeMenu(tree, cStrId, 1032), f => { AllControls(f).OfType<SWF.TextBox>().First().Text = cName; AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick(); });
+                Func<string[]> storeys = () => { var q = project.EDM.Query.SelectInstances("IfcBuildingStorey", "Name", "", 0, 0, "", "", "", 0); return Enumerable.Range(0, q.NumberOfRows).Select(i => q.CellText(i, 0)).OrderBy(x => x).ToArray(); };
+                newLevel(oBuilding.StrId, "Plan " + cNo);
+                newLevel(oBuilding.StrId, "Deck " + cNo);
+                newLevel(oBuilding.StrId, "Deck " + cNo);
+                Assert.Equal(new[] { "Plan " + cNo, "Deck " + cNo }, below(node(oBuilding.StrId)));
+                var plan = node(oBuilding.StrId).Nodes.Cast<SWF.TreeNode>().Single(n => n.Text == "Plan " + cNo);
+                newLevel(strId(plan), "Part " + cNo);
+                Assert.Equal(new[] { "Part " + cNo }, below(plan));
+                Assert.Equal(new[] { "Deck " + cNo, "Deck " + cNo, "Part " + cNo, "Plan " + cNo }, storeys());
+                ChooseFromTreeMenu(tree, strId(node(oBuilding.StrId).Nodes.Cast<SWF.TreeNode>().Single(n => n.Text == "Deck " + cNo)), 1062);
+                Assert.Equal(new[] { "Plan " + cNo }, below(node(oBuilding.StrId)));
+                Assert.Equal(new[] { "Part " + cNo, "Plan " + cNo }, storeys());
                 Assert.True(list.Load(new RoomLevel(level.ID, "", project, "", 0), true));
                 var store = rows.Items.Cast<SWF.ListViewItem>().Single(i => i.SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Any(c => c.Text == "Store"));
                 from = rows.PointToScreen(new System.Drawing.Point(store.Bounds.Left + 10, store.Bounds.Top + 5));
                 foreach (int n in rows.SelectedIndices.Cast<int>().ToList())
                     list.ListView.SelectItem(n + 1, false);
                 DragMouse(rows, from, new System.Drawing.Point(from.X - 20, from.Y + 20), plan.TreeView.PointToScreen(new System.Drawing.Point(plan.Bounds.Left + 5, plan.Bounds.Top + plan.Bounds.Height / 2)));
+                Assert.Equal(new[] { "Plan " + cNo }, below(node(oBuilding.StrId)));
+                Assert.Equal(new[] { "Part " + cNo }, below(node(oBuilding.StrId).Nodes[0]));
                 Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(oBuilding.StrId)));
                 tree.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.Text == ((Vulcan.VO.Menu)__Usual.ToObject(window.Menu)).HyperLabel(1354).Caption).PerformClick();
                 var oReader = new Torvoza.Galtenix.ProjectLibrary.IFC.IfcRoomReader(new __Usual(project));
@@ -1706,6 +1725,20 @@ namespace Galtenix.Tests
                 Assert.Equal(("IfcBuildingStorey", "Plan " + cNo, "Store"), (oRead.GetType().Name, oRead.Label, ((IfcSpace)__Usual.ToObject(oRead.Spaces.Cast<__Usual>().Single())).Name));
                 var oDesk = project.EDM.Query.SelectInstances("IfcFurnishingElement", "Name, ContainedInStructure[1].RelatingStructure.LongName->space", "", 0, 0, "", "", "", 0);
                 Assert.Equal("Desk|Store", oDesk.CellText(0, 0) + "|" + oDesk.CellText(0, 1));
+
+                // the module closed and opened again on the open model connection: 1210 from the list's menu shows the model's levels
+                module.Form.Close();
+                window.OpenRoomViewWindow();
+                module = Assert.IsType<global::RoomViewWindow>(window.GetModule("ROOMVIEW"));
+                tree = module.TreeWindow;
+                Assert.False(module.ShowIfcDataView);
+                menu = (global::_Menu)module.RoomListWindow.ListView.ContextMenu;
+                module.RoomListWindow.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1210).Caption).PerformClick();
+                Assert.True(module.ShowIfcDataView);
+                oBuilding = (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)__Usual.ToObject(((global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)__Usual.ToObject(tree.IfcProjects[0])).Children.Cast<__Usual>().Single());
+                Assert.Equal(new[] { "Plan " + cNo }, below(node(oBuilding.StrId)));
+                Assert.Equal(new[] { "Part " + cNo }, below(node(oBuilding.StrId).Nodes[0]));
             }
             finally
             {

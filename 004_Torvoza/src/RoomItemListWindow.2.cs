@@ -523,7 +523,7 @@ private void ConnectAndShowIfcData(bool lConnect) {
 	var oManager = Torvoza.Galtenix.ProjectLibrary.EDMConnectionManager.CreateWithExistingProjectConnection(oProject);
 
 	if (lConnect) {
-		// Only connects when the project has no EDM connection yet; an existing one is left as is.
+		// Only connects when the project has no EDM connection yet; on an existing one the room module shows the IFC data at once.
 		if (__Usual.ToLogic(VulcanRTFuncs.Functions.Empty(oProject.EDM))) {
 			this.oPointer=new Vulcan.VO.Pointer(5);
 
@@ -549,6 +549,8 @@ private void ConnectAndShowIfcData(bool lConnect) {
 			if (__Usual.ToLogic((lConnected==false))) {
 				( (ProjectWindow) oProject.ShellWindow).IfcLogin();
 			}
+		} else if (oRoomViewWindow != null) {
+			oRoomViewWindow.NotifyIfcConnect();
 		}
 	} else {
 		oManager.Disconnect();

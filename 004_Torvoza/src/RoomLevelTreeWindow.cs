@@ -212,8 +212,8 @@ public partial class RoomLevelTreeWindow : LevelItemTreeWindow
 			oItem = (global::Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject(oNewContainer.ChildElements.__GetElement(0));
 		}
 
-		// The next IFC level follows the fixed order project, site, building, storey; a storey or
-		// any other item gets no IFC child here.
+		// The next IFC level follows the fixed order project, site, building, storey; a storey gets
+		// a storey below it (as AddLevel2 makes one of the element's own kind).
 		if (IsInstanceOfUsual(new __Usual(oItem), "IFCPROJECT"))
 		{
 			IfcAddLevel(oNewContainer, (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement)oItem, "IFCSITE");
@@ -227,6 +227,11 @@ public partial class RoomLevelTreeWindow : LevelItemTreeWindow
 			if (IsInstanceOfUsual(new __Usual(oItem), "IFCBUILDING"))
 		{
 			IfcAddLevel(oNewContainer, (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement)oItem, "IFCBUILDINGSTOREY");
+		}
+		else
+			if (IsInstanceOfUsual(new __Usual(oItem), "IFCBUILDINGSTOREY"))
+		{
+			AddLevel2();
 		}
 		else
 			if (IsInstanceOfUsual(new __Usual(oItem), "ABSTRACTROOMLEVEL"))
@@ -1003,11 +1008,13 @@ public partial class RoomLevelTreeWindow : LevelItemTreeWindow
 			{
 				oContainer.RemoveChildElement(oNewObject);
 
-				// The tree node is removed only once the container has no elements left.
+				// The tree node (and the container below its parent's) is removed only once the container has no elements left.
 				if (Empty((__Usual)oContainer.ChildElements))
 				{
 					oParent = (TreeViewItem)__Usual.ToObject(oTreeView.GetParentItem((__Usual)String2Symbol(oContainer.StrId)));
 					oTreeView.DeleteItem((__Usual)String2Symbol(oContainer.StrId));
+					if (!(Empty(new __Usual(oContainer.Parent))))
+						oContainer.Parent.RemoveChild(oContainer);
 					if (!(Empty((__Usual)oParent)))
 						oTreeView.EnsureVisible((__Usual)oParent);
 					else

@@ -37,10 +37,10 @@ namespace Torvoza.Galtenix.Classes
             return cChildClassName;
         }
 
-        /// <summary>The room tree's menu on the level: a new element below its first one (AddLevel).</summary>
+        /// <summary>The room tree's menu on the level: a new element below its first one (AddLevel), delete its elements from the model (DeleteLevelItem).</summary>
         public override __Array ContextMenuAIDs
         {
-            get { return new __Array(new __Usual[] { new __Array(new __Usual[] { 1032, Language.Language.GetLang("LANG_NEW"), true }) }); }
+            get { return new __Array(new __Usual[] { new __Array(new __Usual[] { 1032, Language.Language.GetLang("LANG_NEW"), true }), new __Array(new __Usual[] { 1062, Language.Language.GetLang("LANG_DELETE"), true }) }); }
         }
 
         public override bool Load(SQLQuery oQuery)

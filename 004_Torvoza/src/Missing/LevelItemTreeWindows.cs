@@ -99,13 +99,17 @@ public abstract partial class AbstractLevelItemTreeWindow : ChildAppWindow
         return oItem;
     }
 
-    /// <summary>Adds oLevel under its parent level (without one, under the node its ParentStrId names, e.g. a report copy's level; at the top when there is none) and selects it.</summary>
+    /// <summary>Adds oLevel under its parent level (without one, under the node its ParentStrId names, e.g. a report copy's level or a
+    /// new model container, whose level then takes it as a child, as a rebuild shows it; at the top when there is none) and selects it.</summary>
     public virtual void AddLevelItem(LevelItem oLevel)
     {
         if (oLevel == null)
             return;
         string cParent = oLevel.Parent == null ? oLevel.ParentStrId : oLevel.Parent.StrId;
         __Usual symParent = Functions.Empty(cParent) ? __Usual._NIL : (__Usual)Functions.String2Symbol(cParent);
+        TreeViewItem oParentItem = symParent.IsNil || oLevel.Parent != null ? null : __Usual.ToObject(oTreeView.GetItemAttributes(symParent)) as TreeViewItem;
+        if (oParentItem != null && __Usual.ToObject(oParentItem.Value) is LevelItem)
+            ((LevelItem)__Usual.ToObject(oParentItem.Value)).AppendChild(oLevel);
         _AddLevelItem(oLevel, symParent);
         _AddChildren(oLevel);
         if (!symParent.IsNil)

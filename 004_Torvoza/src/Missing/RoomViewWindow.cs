@@ -133,6 +133,12 @@ public partial class RoomViewWindow : SplitWindowWithIfcPane
         return true;
     }
 
+    /// <summary>1210 from the tree: the room list's command connects and shows the IFC data, or hides it again.</summary>
+    public override void ReconnectIfc(params __Usual[] args)
+    {
+        oRoomListWindow.ReconnectIfc();
+    }
+
     [ClipperCallingConvention(new string[] { })]
     public virtual void TreeWindowGotFocus(params __Usual[] a)
     {

@@ -61,7 +61,7 @@ public class SplitWindowWithIfcPane : FixedSplitWindow
         set { Pointer = value; }
     }
 
-    /// <summary>The project got (again) an IFC connection: the IFC data view is switched on (ReconnectIfc connects to show it).</summary>
+    /// <summary>The project got (again) an IFC connection, or ReconnectIfc found it open: the IFC data view is switched on (ReconnectIfc connects to show it).</summary>
     public virtual void NotifyIfcConnect()
     {
         if (!lShowIfcDataView)

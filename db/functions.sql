@@ -1002,8 +1002,8 @@ END $$;
 CREATE FUNCTION copy_subarticle(p_from integer, p_to integer) RETURNS boolean LANGUAGE plpgsql AS $$
 BEGIN
   DELETE FROM article_sub_article WHERE parent_id = p_to;
-  INSERT INTO article_sub_article (parent_id, sub_id, article_id, quantity, quantity_calculate, article_permission)
-  SELECT p_to, sub_id, article_id, quantity, quantity_calculate, article_permission FROM article_sub_article WHERE parent_id = p_from;
+  INSERT INTO article_sub_article (parent_id, sub_id, quantity, quantity_calculate, article_permission)
+  SELECT p_to, sub_id, quantity, quantity_calculate, article_permission FROM article_sub_article WHERE parent_id = p_from;
   RETURN true;
 END $$;
 -- moves all use of article p_from to article p_to and deletes p_from

@@ -398,7 +398,6 @@ CREATE TABLE article_std_room_quantity_version (
 
 CREATE TABLE article_sub_article (
     id serial PRIMARY KEY,
-    article_id integer,
     article_permission integer,
     parent_id integer,
     quantity numeric,

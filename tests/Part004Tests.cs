@@ -1355,7 +1355,8 @@ namespace Galtenix.Tests
         /// its number; the list's menu opens an article (1069), adds it to a chosen room (its "Add: list type" item) and
         /// makes a child article (1373) with its parent's and its child number; its rename in the article window that opens is listed in the article log that window's tool bar
         /// opens (C23), and that tool bar's overwritten values (1378) run their command. The list's sub articles (1146) window
-        /// lists a sub-article added (1077) and saved (1262) there with its number, name and quantity.
+        /// lists a sub-article added (1077) and saved (1262) there with its number, name and quantity; the child article's
+        /// copies it from that article (1098, the chooser offering the articles with sub-articles).
         /// </summary>
         [Fact]
         public void ArticleModuleListsTheArticlesOfTheSelectedLevelAndSearches()
@@ -1465,6 +1466,15 @@ namespace Galtenix.Tests
                 ClickToolBarItem(subArticles, 1262);
                 var subRow = AllControls(subArticles.Form).OfType<SWF.ListView>().Single().Items[0].SubItems;
                 Assert.Equal("1.2 Chair " + unique + " 1", subRow[0].Text + " " + subRow[1].Text + " " + subRow[2].Text);
+                // The child's sub articles window copies them (its tool bar's copy drop-down, 1098) from the article chosen
+                // among those that have sub-articles.
+                list.ChangeSelectionTo(Enumerable.Range(0, (int)list.Items.Count).Select(i => (Article)__Usual.ToObject(list.Items.__GetElement(i))).Single(x => x.Name == "Stool " + unique));
+                ChooseFromListMenu(list, 1146);
+                var childSubArticles = (global::SubArticleQuantityWindow)FromSurface(window.Form.ActiveMdiChild);
+                childSubArticles.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.Text.EndsWith("...")).PerformClick();
+                AnswerModal(() => DropDownItems(childSubArticles).Single(i => i.Text == ((Vulcan.VO.Menu)__Usual.ToObject(childSubArticles.Menu)).HyperLabel(1098).Caption).PerformClick(), f => ChooseInChooser(f, "Table " + unique));
+                subRow = AllControls(childSubArticles.Form).OfType<SWF.ListView>().Single().Items[0].SubItems;
+                Assert.Equal("1.2 Chair " + unique + " 1", subRow[0].Text + " " + subRow[1].Text + " " + subRow[2].Text);
             }
             finally
             {
@@ -1472,7 +1482,7 @@ namespace Galtenix.Tests
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 new SQLQuery(project.Connection, "DELETE FROM article_room_quantity WHERE room_id=?", new __Array(new __Usual[] { room.ID })).Close();
-                new SQLQuery(project.Connection, "DELETE FROM article_sub_article WHERE parent_id=?", new __Array(new __Usual[] { aArticles[0].ID })).Close();
+                new SQLQuery(project.Connection, "DELETE FROM article_sub_article WHERE sub_id=?", new __Array(new __Usual[] { aArticles[1].ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM room_equipment_type WHERE room_id=?", new __Array(new __Usual[] { room.ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM room WHERE level=?", new __Array(new __Usual[] { roomLevel.ID })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { roomLevel.ID })).Close();

@@ -220,7 +220,8 @@ namespace Galtenix.Tests
         /// (1077) the page then lists on that list type, copies the list to a room (1213), deletes a row (1078), copies
         /// the list back (1098) and opens the log (1082); its list's context menu splits, moves, deletes all, undeletes,
         /// saves and edits, switches the row to the article's child (its "switch article" sub menu) and registers new
-        /// existing equipment on it; Ctrl+Enter on a row opens its article.
+        /// existing equipment on it, which its "assign to existing" (C12: the select dialog, searched) gives another row;
+        /// Ctrl+Enter on a row opens its article.
         /// </summary>
         [Fact]
         public void RoomEquipmentPageAddsAnArticleOnTheListTypeOfItsImportedOne()
@@ -384,6 +385,24 @@ namespace Galtenix.Tests
                     f.Controls.OfType<System.Windows.Forms.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
                 });
                 Assert.Contains("Item " + unique, open(child.ID, ee));
+                // Its "assign to existing" gives the chair's row that equipment: found by its name typed into the select
+                // dialog's search field (Enter), its row picked and OK pressed (the change of article confirmed).
+                var chairRow = Enumerable.Range(0, (int)qlist.Items.Count).Select(i => (ArticleOccurrence)__Usual.ToObject(qlist.Items.__GetElement(i))).First(o => o.Article.ID == added.ID);
+                qlist.SelectDbRecord(chairRow);
+                qmenu.ShowAsPopup();
+                ee.ShowDropDown();
+                AnswerModal(() => ee.DropDownItems.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_ASSIGN_TO_EXISTING")).PerformClick(), f =>
+                {
+                    var search = AllControls(f).OfType<System.Windows.Forms.TextBox>().Single();
+                    search.Text = "Item " + unique;
+                    typeof(System.Windows.Forms.Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(search, new object[] { new System.Windows.Forms.KeyEventArgs(System.Windows.Forms.Keys.Enter) });
+                    AllControls(f).OfType<System.Windows.Forms.ListView>().Single().Items[0].Selected = true;
+                    f.Controls.OfType<System.Windows.Forms.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                    // (an OK that left the dialog open: it is closed, nothing chosen)
+                    if (f.Visible)
+                        f.Close();
+                });
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_existing_equipment WHERE article_name=? AND article_id=? AND quantity_id=?", "Item " + unique, added.ID, chairRow.ID));
                 // The dialog and the window shown in it are disposed now (not by the finalizer at exit).
                 foreach (var f in oItemDialog.OwnedForms.Concat(new[] { oItemDialog }).ToArray())
                     f.Dispose();

@@ -590,14 +590,17 @@ BEGIN
   RETURN true;
 END $$;
 -- copies the equipment list p_list of room p_from into room p_to (replacing it); standard room to standard room
--- through article_std_room_quantity
+-- through article_std_room_quantity, a room to a standard room (its "copy equipment from room") the rows its list shows
 CREATE FUNCTION copy_equipment(p_from integer, p_to integer, p_list integer) RETURNS boolean LANGUAGE plpgsql AS $$
 DECLARE t integer; s integer;
 BEGIN
   IF EXISTS (SELECT 1 FROM standard_room WHERE id = p_to) THEN
     DELETE FROM article_std_room_quantity WHERE room_id = p_to AND equipment_list_type_id = p_list;
     INSERT INTO article_std_room_quantity (room_id, article_id, quantity, comment, owner, priority, equipment_list_type_id)
-    SELECT p_to, article_id, quantity, comment, owner, priority, p_list FROM article_std_room_quantity WHERE room_id = p_from AND equipment_list_type_id = p_list;
+    SELECT p_to, article_id, quantity, comment, owner, priority, p_list FROM article_std_room_quantity WHERE room_id = p_from AND equipment_list_type_id = p_list
+    UNION ALL
+    SELECT p_to, article_id, gross_quantity, planned_comment, owner, planned_priority, p_list FROM purchase_occurrence('room', p_from, p_list, NULL)
+    WHERE table_name <> 'article_sub_article' AND NOT EXISTS (SELECT 1 FROM standard_room WHERE id = p_from);
     RETURN true;
   END IF;
   SELECT type, standard_room_id INTO t, s FROM room_equipment_type WHERE room_id = p_from AND equipment_list_type_id = p_list;

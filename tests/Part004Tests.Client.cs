@@ -225,7 +225,7 @@ namespace Galtenix.Tests
         /// menus give a room that template (requirements 1036, surface treatment 1168, the list type's "Create standard",
         /// each choosing it in the standard room chooser), and the room has all three. The template's dependent rooms
         /// (DependentRFPListWindow) list the room; its requirements menu then offers "derived", not "standard", and
-        /// (confirmed) makes them derived.
+        /// (confirmed) makes them derived. The template's equipment window copies the list of a room (1212).
         /// </summary>
         [Fact]
         public void RoomTakesATemplatesRequirementsFinishesAndEquipment()
@@ -385,6 +385,15 @@ namespace Galtenix.Tests
                 ChooseFromListMenu(eqList, 1138);
                 Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM standard_room WHERE id=?", eqTemplate.ID));
                 Assert.Empty(eqRows);
+                // C10: the first template's equipment window's "copy equipment from room" (1212, its tool bar's copy drop-down)
+                // makes the template's list the one the room chosen shows.
+                Assert.True(other.CreateUniqueEquipment(oListType));
+                var parts = (RoomArticleOccurrence)other.CreateOccurrence(part, other, oListType);
+                parts.Quantity = 3;
+                Assert.True(parts.Save());
+                quantities.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.Text.EndsWith("...")).PerformClick();
+                AnswerModal(() => DropDownItems(quantities).Single(i => i.Text == ((Vulcan.VO.Menu)__Usual.ToObject(quantities.Menu)).HyperLabel(1212).Caption).PerformClick(), f => ChooseInChooser(f, other.Name));
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_std_room_quantity WHERE room_id=? AND article_id=? AND quantity=3", template.ID, part.ID));
             }
             finally
             {

@@ -70,10 +70,31 @@ namespace Galtenix.Tests
                 kept.Edit(new List<string> { kept.Values[0], "noted", kept.Values[2] });
                 Assert.True(persisters[kept.State].Persist(kept));
                 Assert.Equal(new[] { prefix + "F", "noted", "2,25" }, table.Read().Last().Values);
+
+                // The advanced settings' report page: a report in no folder (saved by the report window's edit dialog
+                // with the custom reports' level chosen: parent NULL, shown empty) is renamed there.
+                var edit = new Torvoza.Galtenix.ViewModel.NewReportViewModel(new Classes::Torvoza.Galtenix.Classes.Report(0, "", OpenProject("1")), null) { Name = prefix + "R" };
+                Assert.True(edit.Ok());
+                var reports = new SettingsTable(connection, "report", new List<ISettingsColumn>
+                {
+                    new SettingsColumn("report_id", "LANG_ID", DbType.Int32).Key(),
+                    new SettingsColumn("name").NotNull(),
+                    new SettingsColumn("built_in", DbType.Boolean).ReadOnly(),
+                    new SettingsColumn("xsl_path"),
+                    new SettingsColumn("flag_no", DbType.Int32).NotNull(),
+                    new SettingsColumn("static_choices"),
+                    new SettingsColumn("parent", DbType.UInt32)
+                }, "WHERE name LIKE '" + prefix + "%'", "name, built_in");
+                var report = reports.Read().Single();
+                Assert.Equal("", report.Values[6]);
+                report.Edit(report.Values.Select((v, i) => i == 1 ? prefix + "S" : v).ToList());
+                Assert.True(new DefaultUpdatePersister(reports).Persist(report));
+                Assert.Equal(prefix + "S||", string.Join("|", reports.Read().Single().Values.Where((v, i) => i == 1 || i >= 5)));
             }
             finally
             {
                 System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                SQLQuery.ExecuteNoneQuery(connection, "DELETE FROM report WHERE name LIKE ?", new object[] { prefix + "%" }, false);
                 SQLQuery.ExecuteNoneQuery(connection, "DELETE FROM currency WHERE name LIKE ?", new object[] { prefix + "%" }, false);
                 connection.Connection.Close();
             }

@@ -7,11 +7,17 @@ namespace Torvoza.Galtenix.Settings.Model.Persisters
     public class PersistensCommon
     {
         /// <summary>
-        /// Decimal and double columns are parsed so the database gets numbers; an empty or
-        /// non-numeric string throws instead of returning false.
+        /// Decimal and double columns are parsed so the database gets numbers; a non-numeric
+        /// string throws instead of returning false. An empty value of a column that is not text
+        /// is NULL, as SettingsTable.Read shows a NULL.
         /// </summary>
         public static void SetParameter(ISettingsColumn column, List<object> parameters, string value)
         {
+            if (string.IsNullOrEmpty(value) && column.DataType != DbType.String)
+            {
+                parameters.Add(DBNull.Value);
+                return;
+            }
             switch (column.DataType)
             {
                 case DbType.Decimal:

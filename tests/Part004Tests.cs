@@ -322,7 +322,8 @@ namespace Galtenix.Tests
         /// C22: an Excel export saved from the report window (NewExcelExportViewModel's OK, as
         /// ReportViewWindow.EditExcelExport runs it) is stored with its export type's name, which
         /// the report tree selects saved exports by; the shell's report window then lists it, and an other export of the
-        /// room module (made as the settings dialog's export page saves it) under its level; removing it deletes the row.
+        /// room module (made as the settings dialog's export page saves it) under its level, which shows its export page;
+        /// removing it deletes the row.
         /// A custom PDF report's copy is listed under the custom reports' level and deleted again; a new folder's Edit
         /// renames it, and the report window opened again shows the new name.
         /// </summary>
@@ -345,7 +346,14 @@ namespace Galtenix.Tests
             Assert.False(q.EOF);
             Assert.Equal("Tender2Excel", q.FieldGetStringByName("type"));
             q.Close();
-            Exec(project, "INSERT INTO export (name, description, flag_no, module, type, uri) VALUES (?, 'p004 test', 1, 'room', 'URL', 'http://localhost/')", "Other " + cName);
+            // The other export's options: a report flag with one text field (the report window cache's flag of its number).
+            int nFlag = new Random().Next(100000, 999999);
+            Exec(project, "INSERT INTO report_flag (flag_no, name, flag_position) VALUES (?,'Flag',1)", nFlag.ToString());
+            Exec(project, "INSERT INTO report_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", nFlag.ToString());
+            Exec(project, "INSERT INTO report_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1','1','Element',1)", nFlag.ToString());
+            Exec(project, "INSERT INTO report_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','rooms','C',1)", nFlag.ToString());
+            appData.InvalidateReportWindowCache();
+            Exec(project, "INSERT INTO export (name, description, flag_no, module, type, uri) VALUES (?, 'p004 test', ?, 'room', 'URL', ?)", "Other " + cName, nFlag, "xml/rooms?format=xml");
             Exec(project, "INSERT INTO report (name, description, flag_no, module, built_in, shared, static_choices) VALUES (?, 'p004 test', 1, 'room', false, true, '')", "Report " + cName);
             var window = ProjectWindowBehindTheLogin(appData, project);
             var aFolders = new System.Collections.Generic.List<int>();
@@ -359,6 +367,23 @@ namespace Galtenix.Tests
                 all = c => c.Cast<SWF.TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
                 Assert.Contains(all(tree.Nodes), n => n.Text == cName);
                 Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_OTHER_EXPORTS"), all(tree.Nodes).Single(n => n.Text == "Other " + cName).Parent.Text);
+                // The other export, selected, shows its export page (not the PDF reports' options), whose Generate asks the
+                // report server for the export's address (its uri); the run names the language's country.
+                tree.SelectedNode = all(tree.Nodes).Single(n => n.Text == "Other " + cName);
+                var exportPage = (Vulcan.VO.Window)__Usual.ToObject(((global::ReportViewWindow)window.GetModule("REPORTVIEW")).GetPaneClient(PANE.RIGHT));
+                Assert.IsType<Torvoza.Galtenix.Reporting.ReportViewExportOptionWindow>(exportPage);
+                Assert.DoesNotContain(AllControls(exportPage.Form), c => c.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_PAPER_SIZE"));
+                var oCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+                try
+                {
+                    Beside(exportPage.Form, "rooms").Text = "101";
+                    AllControls(exportPage.Form).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_GENERATE")).PerformClick();
+                }
+                finally
+                {
+                    System.Threading.Thread.CurrentThread.CurrentCulture = oCulture;
+                }
                 // A custom PDF report's copy (1133) is listed beside it under the custom reports' level; deleting it (1366) removes its row.
                 var reports = (global::ReportTreeWindow)__Usual.ToObject(((global::ReportViewWindow)window.GetModule("REPORTVIEW")).GetPaneClient(PANE.LEFT));
                 tree.SelectedNode = all(tree.Nodes).Single(n => n.Text == "Report " + cName);
@@ -401,6 +426,8 @@ namespace Galtenix.Tests
                 window.Close();
                 window.Form.Close();
                 Exec(project, "DELETE FROM export WHERE name=?", "Other " + cName);
+                foreach (string cTable in new[] { "report_field", "report_group_element", "report_group", "report_flag" })
+                    Exec(project, "DELETE FROM " + cTable + " WHERE flag_no=?", nFlag.ToString());
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 Exec(project, "DELETE FROM report WHERE name=?", "Report " + cName);
                 foreach (int nFolder in aFolders)

@@ -7,7 +7,7 @@ using static Library.Functions;
 namespace Torvoza.Galtenix.Classes
 {
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-	public class _Export : Report 
+	public class _Export : Report, IReportInfo
 	{
 
 		public string cType = "";

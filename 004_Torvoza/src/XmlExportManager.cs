@@ -41,9 +41,9 @@ public class XmlExportManager : ReportManager
     }
 
     /// <summary>
-    /// Runs an XML export report of an option page (ReportViewExportOptionWindow, its CurrentReport): the report's
-    /// xsl_path is the export's address on the report server (GetURL), asked with the report's
-    /// fixed choices and the options chosen on the page; the address is opened (browser).
+    /// Runs the export of an option page (ReportViewExportOptionWindow, its CurrentReport): its fixed choices (an
+    /// export's uri, _Export.Load) are the export's address on the report server (GetURL), asked with the options
+    /// chosen on the page; the address is opened (browser).
     /// </summary>
     [ClipperCallingConvention(new string[] { "oOptionWindow", "cStaticChoices" })]
     public virtual bool RunReport(params __Usual[] uParameters)
@@ -55,9 +55,7 @@ public class XmlExportManager : ReportManager
         {
             return false;
         }
-        string cOptions = cStaticChoices + ExtractOptionsFromFlagWindow(oWindow);
-        string cPath = oReport.XslPath;
-        string cUrl = GetURL(cPath + (cPath.Contains("?") ? "" : "?") + cOptions.TrimStart('&'));
+        string cUrl = GetURL(cStaticChoices + ExtractOptionsFromFlagWindow(oWindow));
         try
         {
             System.Diagnostics.Process.Start(cUrl);

@@ -160,13 +160,13 @@ CREATE TABLE article_existing_equipment (
     project_id integer,
     purcase_date timestamp,
     quantity_id integer,
-    registration_no integer,
+    registration_no text,
     room_id integer,
     status text,
-    supplier integer,
+    supplier text,
     transfer_cost numeric,
     upgrade_cost numeric,
-    value integer
+    value numeric
 );
 
 CREATE TABLE article_existing_equipment_level (

@@ -489,7 +489,8 @@ namespace Galtenix.Tests
         }
         /// <summary>
         /// C12 from the shown project window, through the existing equipment module's menu: add (1148) makes an item in
-        /// its dialog (named, its article chosen, OK), the Excel import (1143) saves the rows of a sheet, open (1149) gives
+        /// its dialog (named, its article chosen, OK), the Excel import (1143) saves the rows of a sheet (its supplier and
+        /// registration number as text), open (1149) gives
         /// the item the room that plans its article (the dialog's room button); a search lists the item by its name. The item loads again
         /// (ExistingArticle.LoadFromDB) with its room.
         /// </summary>
@@ -503,7 +504,8 @@ namespace Galtenix.Tests
             var article = new Article(0, project) { Name = "Chair " + unique };
             Assert.True(article.Save());
             Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, 1) RETURNING quantity_id AS id", article.ID, room.ID);
-            string cFile = WriteExcelFile(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME"), Torvoza.Galtenix.Language.Language.GetLang("LANG_MODEL") } }, new object[,] { { "Imported " + unique, "M1" } });
+            string cFile = WriteExcelFile(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME"), Torvoza.Galtenix.Language.Language.GetLang("LANG_MODEL"), Torvoza.Galtenix.Language.Language.GetLang("LANG_SUPPLIER"),
+                Torvoza.Galtenix.Language.Language.GetLang("LANG_REGISTRATION_NO"), Torvoza.Galtenix.Language.Language.GetLang("LANG_VALUE") } }, new object[,] { { "Imported " + unique, "M1", "Supplier " + unique, "R-" + unique, 12.5 } });
             var window = ProjectWindowBehindTheLogin(appData, project);
             var aDialogs = new System.Collections.Generic.List<SWF.Form>();
             // A dialog's own OK (the item's detail page in it has one of its own).
@@ -532,7 +534,8 @@ namespace Galtenix.Tests
                     f.Close();
                 });
                 Assert.True(lImported);
-                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_existing_equipment WHERE article_name=? AND article_model='M1'", "Imported " + unique));
+                // the supplier and registration number as typed (text), the value with its decimals
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_existing_equipment WHERE article_name=? AND article_model='M1' AND supplier=? AND registration_no=? AND value=12.5", "Imported " + unique, "Supplier " + unique, "R-" + unique));
                 view.Search("Item " + unique);
                 Assert.Equal("Item " + unique, ((SWF.ListView)view.ListView.Surface).Items[0].Text);
                 view.ListView.SelectItem(1);

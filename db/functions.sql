@@ -1097,12 +1097,12 @@ BEGIN
   IF p_mark THEN PERFORM delete_room(p_room, p_text); END IF;
   RETURN n;
 END $$;
--- a new room made from standard room p_std
+-- a copy of standard room p_std (TemplateSelectorWindow.CopyTemplate); its id from room_id_seq, as StandardRoom.Save takes one
 CREATE FUNCTION copy_standard_room(p_std integer) RETURNS integer LANGUAGE plpgsql AS $$
 DECLARE n integer;
 BEGIN
-  INSERT INTO standard_room (name, description, room_func_no, room_note, programmed_sqm, template_type, equipment_list_type_id, project_id)
-  SELECT name || ' (copy)', description, NULL, room_note, programmed_sqm, template_type, equipment_list_type_id, project_id
+  INSERT INTO standard_room (id, name, description, room_func_no, room_note, programmed_sqm, template_type, equipment_list_type_id, project_id)
+  SELECT nextval('room_id_seq'), name || ' (copy)', description, NULL, room_note, programmed_sqm, template_type, equipment_list_type_id, project_id
   FROM standard_room WHERE id = p_std RETURNING id INTO n;
   INSERT INTO rfp_data_std_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
   SELECT n, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data FROM rfp_data_std_room WHERE room = p_std;

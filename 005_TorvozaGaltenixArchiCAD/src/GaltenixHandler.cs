@@ -262,7 +262,7 @@ namespace Torvoza.Galtenix.ArchiCAD
 				}
 				else
 				{
-					zone = new AcZoneItem(callbackHandler, callbackHandler.GetElementLinkInfo(guid, config.ExternalAttributeKeyDefinition.Label));
+					zone = new AcZoneItem(callbackHandler, callbackHandler.GetElementLinkInfo(guid, config.ExternalAttributeKeyDefinition.StringId));
 				}
 
 				var dlg = new LinkArchiCADItemsWindow();
@@ -484,8 +484,7 @@ namespace Torvoza.Galtenix.ArchiCAD
 
 				string keyParamName = config.KeyAttributeDefinition.ExternalAttributeDefinition.StringId;
 				
-				// The key parameter is looked up by its StringId here, while OpenLinkRoomDialog
-				// passes the Label to the same callback.
+				// The key parameter is looked up by its StringId, as OpenLinkRoomDialog does.
 				AcElementInfo elementInfo = callbackHandler.GetElementLinkInfo(zoneGuid, keyParamName);
 
 				if (elementInfo.IsKeyParamDefined == false)

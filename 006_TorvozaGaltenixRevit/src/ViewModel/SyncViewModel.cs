@@ -110,12 +110,13 @@ namespace Torvoza.Galtenix.Revit.ViewModel
         }
 
         /// <summary>
-        /// Matches the galteNix rooms with the model elements of the selected filter.
+        /// Matches the galteNix rooms (with the configuration's attributes, which the sync reads and
+        /// writes) with the model elements of the selected filter.
         /// </summary>
         public SyncMatchResultBase<RevitSpatialElement, SpatialDbItem> Match()
         {
             var manager = new RevitSpatialElementSyncManager<SpatialDbItem>(Config.AttributeConfiguration);
-            var rooms = CSProject.CurrentInstance.RoomBuilder.GetAllItems();
+            var rooms = CSProject.CurrentInstance.RoomBuilder.GetItems(Config.AttributeConfiguration.AllGaltenixAttributes);
             var elements = SelectedSyncType.GetElements(SelectedRevitObjectFilter.Index, data, selection);
             return manager.SyncMatch(rooms, elements, data);
         }

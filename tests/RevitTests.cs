@@ -1,3 +1,4 @@
+extern alias Classes;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -333,11 +334,12 @@ namespace Galtenix.Tests
         }
 
         [Fact]
-        public void R8_OptionsShowProjectAreaUnitAndBoundaryTolerance()
+        public void R8_OptionsShowProjectAreaUnitAndBoundaryToleranceAndNewConfigurationsAreKept()
         {
             // The options window shows the project's area unit ("SF" in any case: square feet; empty or
             // other: square meters) and the room boundary tolerance stored with a dot. Preferences are
-            // changed inside a database transaction that is rolled back (the database is shared).
+            // changed inside a database transaction that is rolled back (the database is shared);
+            // then the attribute configurations (below).
             CSProject project = OpenProject();
             var document = new Document("Model", new ControlledApplication());
             using (var transaction = project.RawConnection.BeginTransaction())
@@ -355,6 +357,60 @@ namespace Galtenix.Tests
                 Assert.Equal(0.5m, options.RoomBoundryTolerance);
                 Assert.True(options.IsAdmin && options.DocumentActive);
                 transaction.Rollback();
+            }
+
+            // Attribute configurations: an administrator's new template configuration, made in the configuration window
+            // (its New, copying the selected one: CreateNewItem, name, Save, CopyElementsFrom) and given one more link there
+            // (the template's description written from the model room's occupancy: CreateNewElement, model attribute,
+            // direction, Save), is read back by the plug-in with its links, valid, and kept as the last used one; a model room
+            // numbered as a template made in the client links to it, and the sync writes the occupancy into its description.
+            var template = new Classes::Torvoza.Galtenix.Classes.StandardRoom(0, OpenProject("1")) { Name = "Template " + Guid.NewGuid().ToString("N").Substring(0, 8) };
+            Assert.True(template.Save());
+            project = OpenProject();
+            var data = new RevitIdelingCommandData(ModelWithRoom("0").Document);
+            var manager = RevitExternalRoomAttributeManager.Create(data);
+            var builder = new StandardRoomAttributeConfigurationBuilder();
+            var selected = builder.GetLastedUsedOrDefaultConfiguration(builder.AllConfigurations(manager));
+            string name = "Templates " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var created = builder.CreateNewItem();
+            created.GaltenixAttributeManager = project.StandardRoomBuilder;
+            created.SetValue("name", name);
+            Assert.True(created.Save());
+            try
+            {
+                created.CopyElementsFrom(selected.Elements);
+                created.ReBuild(manager);
+                var link = created.CreateNewElement(created.NotLinkedGaltenixElements.First(a => a.StringId == "description"));
+                link.ExternalAttributeDefinition = created.NotLinkedModelElements.First(a => a.StringId == "BuiltInParameter.ROOM_OCCUPANCY");
+                link.SetValue("direction", AttributeConfigurationElementDirection.ToGaltenix);
+                Assert.True(link.Save());
+                List<Torvoza.Galtenix.Addins.Classes.AttributeConfiguration> configurations;
+                Assert.True(builder.TryGetAllValidConfigurations(manager, out configurations));
+                var configuration = configurations.Single(c => c.Name == name);
+                Assert.Equal(selected.Elements.Select(e => e.ExternalAttributeId + " " + e.Direction).Concat(new[] { "BuiltInParameter.ROOM_OCCUPANCY ToGaltenix" }),
+                    configuration.Elements.Select(e => e.ExternalAttributeId + " " + e.Direction));
+                builder.SetLasedUsedConfiguration(configuration);
+                Assert.Equal(name, builder.GetLastedUsedOrDefaultConfiguration(builder.AllConfigurations(manager)).Name);
+
+                var dbTemplate = project.StandardRoomBuilder.GetItemsByCondition("id", "=", template.ID, configuration.AllGaltenixAttributes).Single();
+                RevitRoom room = ModelWithRoom((string)dbTemplate.GetValue("room_func_no"));
+                var transaction = new Transaction(room.Document, "sync");
+                transaction.Start();
+                room.get_Parameter(BuiltInParameter.ROOM_OCCUPANCY).Set("Laboratory");
+                configuration.CreateInstanceSharedParameters(manager.Category, room.Document);
+                var sync = new RevitSpatialElementSyncManager<Torvoza.Galtenix.Classes.Item.StandardRoom>(configuration);
+                var linked = Assert.Single(sync.SyncMatch(new[] { dbTemplate }, new[] { room }, new RevitIdelingCommandData(room.Document)).Linked);
+                sync.SyncItemData(linked.GaltenixItem, linked.ExternalElement, true, false, false);
+                transaction.Commit();
+                Assert.Equal(template.Name, room.get_Parameter(BuiltInParameter.ROOM_NAME).AsString());
+                Assert.Equal("Laboratory", Scalar(project, "SELECT description FROM standard_room WHERE id = :id", new NpgsqlParameter("id", template.ID)));
+            }
+            finally
+            {
+                builder.SetLasedUsedConfiguration(selected);
+                Scalar(project, "DELETE FROM external_app_configuration_element WHERE configuration = :id", new NpgsqlParameter("id", created.GetValue("id")));
+                Scalar(project, "DELETE FROM external_app_configuration WHERE id = :id", new NpgsqlParameter("id", created.GetValue("id")));
+                Scalar(project, "DELETE FROM standard_room WHERE id = :id", new NpgsqlParameter("id", template.ID));
             }
         }
     }

@@ -163,6 +163,12 @@ namespace Torvoza.Galtenix.Addins.Classes
             get { return "external_app_configuration"; }
         }
 
+        /// <summary>The builder's queries name the relation "conf".</summary>
+        protected override string DbRelationAlias
+        {
+            get { return "conf"; }
+        }
+
         protected List<DbAttributeDefinition> AvailableGaltenixAttributeDefinitions
         {
             get { return GaltenixAttributeManager.GetAllAttributeDefinitions(); }

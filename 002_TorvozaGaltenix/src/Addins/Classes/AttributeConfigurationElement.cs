@@ -164,6 +164,12 @@ namespace Torvoza.Galtenix.Addins.Classes
             get { return "external_app_configuration_element"; }
         }
 
+        /// <summary>The element builder's queries name the relation "conf".</summary>
+        protected override string DbRelationAlias
+        {
+            get { return "conf"; }
+        }
+
         public override string ToString()
         {
             // Checks for "direction" because reading Direction without it would fail.

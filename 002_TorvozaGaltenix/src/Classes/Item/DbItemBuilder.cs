@@ -62,15 +62,15 @@ namespace Torvoza.Galtenix.Classes.Item
         }
 
         /// <summary>
-        /// A new item with the values of the given one (all but the serial id), to be saved as a
-        /// new row.
+        /// A new item with the values of the given one (all but the serial id and the unmodifiable
+        /// values this builder gives a new item, e.g. its owner), to be saved as a new row.
         /// </summary>
         public TDbItem CopyItem(TDbItem source)
         {
             TDbItem copy = CreateNewItem();
             foreach (DbAttribute attribute in source.Attributes)
             {
-                if (!(attribute.Definition is DbSerialAttributeDefinition) && copy.HasAttribute(attribute.Definition.StringId))
+                if (!(attribute.Definition is DbSerialAttributeDefinition) && !attribute.Definition.IsReadOnly && copy.HasAttribute(attribute.Definition.StringId))
                 {
                     copy.LoadValue(attribute.Definition.StringId, attribute.Value);
                 }

@@ -24,11 +24,11 @@ namespace Torvoza.Galtenix.Classes.Item
         /// Same as the main constructor, but the lookup id differs from the column name.
         /// </summary>
         /// <summary>
-        /// Named-argument form used by the add-in configuration tables; empty values are stored as
-        /// null.
+        /// Named-argument form used by the add-in configuration tables; values are stored as they
+        /// are (the key direction 0 and false flags are values there, read back as such).
         /// </summary>
         public DbValueAttributeDefinition(string label, string relationAlias, string databaseAttributeName, bool isUnmodifiable = false, AttributeType attrType = null)
-            : this(label, relationAlias, databaseAttributeName, isUnmodifiable, true, attrType)
+            : this(label, relationAlias, databaseAttributeName, isUnmodifiable, false, attrType)
         {
         }
 

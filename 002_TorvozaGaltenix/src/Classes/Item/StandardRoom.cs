@@ -30,5 +30,7 @@ namespace Torvoza.Galtenix.Classes.Item
         public override bool IsEditable { get { return CSProject.CurrentInstance.CurrentUser.RoomRights == 1; } }
 
         protected override string DbRelationName { get { return "standard_room"; } }
+        /// <summary>The builder's queries name the relation "t".</summary>
+        protected override string DbRelationAlias { get { return "t"; } }
     }
 }

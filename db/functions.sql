@@ -1087,6 +1087,11 @@ BEGIN
   r.room_func_no := NULL; r.no := NULL;
   INSERT INTO room SELECT r.*;
   n := r.id;
+  -- its areas (whose sum is its programmed_sqm), description fields, measurements and zones go with it
+  UPDATE room_sqm c SET sqm = o.sqm FROM room_sqm o WHERE c.room = n AND o.room = p_room AND o.name = c.name;
+  INSERT INTO room_description (name, room, value) SELECT name, n, value FROM room_description WHERE room = p_room;
+  INSERT INTO room_measurement (room_id, type, value) SELECT n, type, value FROM room_measurement WHERE room_id = p_room;
+  INSERT INTO zone_room_map (room, zone, zone_type) SELECT n, zone, zone_type FROM zone_room_map WHERE room = p_room;
   INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
   SELECT n, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data FROM rfp_data_room WHERE room = p_room;
   INSERT INTO room_surface_treatment_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)

@@ -17,7 +17,8 @@ namespace Galtenix.Tests
         /// time the room was made); a new name typed there
         /// is confirmed (added to the room names), saved by the save button and listed; a new description answered No is saved without
         /// being added to the name's descriptions; a room description field's and an area name's values saved there are
-        /// the room's when it is read again; the list's menu item "copy room" (1294, CopyRoom; count 1) lists a second room;
+        /// the room's when it is read again; the list's menu item "copy room" (1294, CopyRoom; count 1) lists a second room, which has the room's area and
+        /// description field values;
         /// the two have the level's number and their own (1, 2); with both selected the menu's copy room is disabled, and
         /// a row ticked on the rooms' common page is saved into both;
         /// MarkRoom marks the selected room expired and takes it off the list; "show marked rooms" lists it again and
@@ -90,6 +91,10 @@ namespace Galtenix.Tests
                 menu.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1294).Caption).PerformClick();
                 Assert.Equal(2, (int)list.Items.Length);
                 Assert.Equal(level.FullNo + ".2", ((Room)__Usual.ToObject(list.Items[1])).RoomFunctionNumber);
+                // The copy has the room's area and description field values.
+                var copy = new Room(((Room)__Usual.ToObject(list.Items[1])).ID, project);
+                Assert.Equal(12.5, (double)copy.GetSqm("Sqm " + unique));
+                Assert.Equal("Field value " + unique, copy.GetRoomDescription("Field 2 " + unique));
                 Assert.Equal(level.FullNo + ".1 - Renamed " + unique + ", Described " + unique, room.Label);
                 // With both rooms selected the rebuilt menu offers no copy.
                 list.ListView.SelectItem(1);

@@ -225,7 +225,8 @@ namespace Galtenix.Tests
         /// menus give a room that template (requirements 1036, surface treatment 1168, the list type's "Create standard",
         /// each choosing it in the standard room chooser), and the room has all three. The template's dependent rooms
         /// (DependentRFPListWindow) list the room; its requirements menu then offers "derived", not "standard", and
-        /// (confirmed) makes them derived. The template's equipment window copies the list of a room (1212).
+        /// (confirmed) makes them derived. The template's equipment window copies the list of a room (1212). The finish
+        /// template list's delete (1182) deletes a finish template.
         /// </summary>
         [Fact]
         public void RoomTakesATemplatesRequirementsFinishesAndEquipment()
@@ -332,6 +333,7 @@ namespace Galtenix.Tests
                 Assert.Equal(3, Count(project, "SELECT rfp_type AS n FROM room WHERE id=?", room.ID));
                 // The preferences on, the shell's welcome menu opens each template window; its list's add
                 // (1128, 1181, 1137) lists a new template, whose requirement, finish or equipment set in the pane is saved.
+                StandardRoom finishTemplate = null;
                 foreach (int nAdd in new[] { 1128, 1181, 1137 })
                 {
                     string cWhat = nAdd == 1128 ? cRfp : nAdd == 1181 ? Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_SURFACE_TREATMENT") : oListType.Name;
@@ -340,6 +342,8 @@ namespace Galtenix.Tests
                     var selector = (global::TemplateSelectorWindow)__Usual.ToObject(templates.GetPaneClient(1));
                     ChooseFromListMenu(selector, nAdd);
                     var added = (StandardRoom)selector.GetSelectedDBRecord();
+                    if (nAdd == 1181)
+                        finishTemplate = added;
                     Assert.Contains(((SWF.ListView)selector.ListView.Surface).Items.Cast<SWF.ListViewItem>(), i => i.Text == added.RoomFunctionNumber);
                     object pane = __Usual.ToObject(templates.GetPaneClient(2));
                     if (nAdd == 1128)
@@ -394,6 +398,11 @@ namespace Galtenix.Tests
                 quantities.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.Text.EndsWith("...")).PerformClick();
                 AnswerModal(() => DropDownItems(quantities).Single(i => i.Text == ((Vulcan.VO.Menu)__Usual.ToObject(quantities.Menu)).HyperLabel(1212).Caption).PerformClick(), f => ChooseInChooser(f, other.Name));
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_std_room_quantity WHERE room_id=? AND article_id=? AND quantity=3", template.ID, part.ID));
+                // The finish template list's delete (1182) deletes its template.
+                var rstList = (global::TemplateSelectorWindow)__Usual.ToObject(((global::TemplateWindow)window.GetModule("RSTTEMPLATES")).GetPaneClient(1));
+                ((SWF.ListView)rstList.ListView.Surface).Items.Cast<SWF.ListViewItem>().Single(i => i.Text == finishTemplate.RoomFunctionNumber).Selected = true;
+                ChooseFromListMenu(rstList, 1182);
+                Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM standard_room WHERE id=?", finishTemplate.ID));
             }
             finally
             {

@@ -443,8 +443,8 @@ namespace ixlaVik
         // Methods
         public virtual void CopyCoveringTemplate()
         {
-            // Surface treatments need rights value 2, unlike room sheets, which need 1.
-            if (!(Empty(new __Usual(this.oSelectedStandardRoom))) && this.oProject.User.RoomSurfaceTreatmentRights == 2) {
+            // Surface treatments need edit rights (2 or lower), unlike room sheets, which need 1.
+            if (!(Empty(new __Usual(this.oSelectedStandardRoom))) && this.oProject.User.RoomSurfaceTreatmentRights <= 2) {
             this.CopyTemplate(((Torvoza.Galtenix.Classes.DBRecord) this.oSelectedStandardRoom).ID, ((Torvoza.Galtenix.Classes.DBRecord) this.oSelectedStandardRoom).Name); }
             return;
         }
@@ -452,8 +452,8 @@ namespace ixlaVik
         [Vulcan.Internal.ClipperCallingConvention(new string[] { })]
         public override void Delete(params __Usual[] a)
         {
-            // Deletion is allowed only with surface-treatment rights 2. Otherwise it is ignored.
-            if (this.oProject.User.RoomSurfaceTreatmentRights == 2) {
+            // Deletion is allowed only with surface-treatment edit rights (2 or lower). Otherwise it is ignored.
+            if (this.oProject.User.RoomSurfaceTreatmentRights <= 2) {
                 base.Delete();
             }
             return;

@@ -180,6 +180,14 @@ BEGIN
   RETURN NULL;
 END $$;
 CREATE TRIGGER room_name_rename AFTER UPDATE OF name ON room_name FOR EACH ROW WHEN (OLD.name IS DISTINCT FROM NEW.name) EXECUTE FUNCTION _room_name_rename();
+-- rfp_view_type: a view type renamed in the view filter window (RFPViewFilterAdminDetailWindow.Edit updates only the
+-- type) keeps its elements (rfp_view, read by the type's name).
+CREATE FUNCTION _rfp_view_type_rename() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+  UPDATE rfp_view SET type = NEW.type WHERE type = OLD.type;
+  RETURN NULL;
+END $$;
+CREATE TRIGGER rfp_view_type_rename AFTER UPDATE OF type ON rfp_view_type FOR EACH ROW WHEN (OLD.type IS DISTINCT FROM NEW.type) EXECUTE FUNCTION _rfp_view_type_rename();
 CREATE FUNCTION _article_func_no() RETURNS trigger LANGUAGE plpgsql AS $$
 BEGIN
   IF TG_OP = 'INSERT' AND COALESCE(NEW.article_func_no, '') <> '' THEN RETURN NEW; END IF;

@@ -14,7 +14,8 @@ namespace Galtenix.Tests
         /// C6 room data sheet: from the project window's room module, the room list's "room data sheet" command on the
         /// selected room opens its RFP window (with its equipment page, whose requirement definitions hold WPF colours
         /// and dash styles); a value typed into a field of the sheet is saved into rfp_data_room; a day picked in its date
-        /// picker shows that day's requirements. Its view options list the project's view types, and the field chooser of
+        /// picker shows that day's requirements. Its view options list the project's view types (one renamed in the view
+        /// filter window keeps its elements), and the field chooser of
         /// its "copy part of RFP from" shows only the fields of the view type chosen there.
         /// </summary>
         [Fact]
@@ -85,7 +86,7 @@ namespace Galtenix.Tests
                 Func<string, System.Windows.Forms.Button> button = c => AllControls(admin.Form).OfType<System.Windows.Forms.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang(c));
                 AnswerModal(() => button("LANG_NEW").PerformClick(), f =>
                 {
-                    AllControls(f).OfType<System.Windows.Forms.TextBox>().First().Text = "View " + unique;
+                    AllControls(f).OfType<System.Windows.Forms.TextBox>().First().Text = "New " + unique;
                     AllControls(f).OfType<System.Windows.Forms.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
                 });
                 var ticks = AllControls(admin.Form).OfType<System.Windows.Forms.TreeView>().Single().Nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => n.Nodes.Cast<System.Windows.Forms.TreeNode>())
@@ -93,6 +94,12 @@ namespace Galtenix.Tests
                 Assert.Equal(2, ticks.Count);
                 ticks.ForEach(n => n.Checked = true);
                 button("LANG_SAVE").PerformClick();
+                // The type, made as "New ...", is renamed by Edit; it keeps its elements.
+                AnswerModal(() => button("LANG_EDIT").PerformClick(), f =>
+                {
+                    AllControls(f).OfType<System.Windows.Forms.TextBox>().First().Text = "View " + unique;
+                    AllControls(f).OfType<System.Windows.Forms.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
                 button("LANG_CLOSE").PerformClick();
                 Func<global::RFPWindow, string[]> shown = w => ((global::Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog)__Usual.ToObject(w.GetPaneClient(1))).GetFlagPage(cFlag).GUIElementCollection
                     .GetGUIElementsFlatNoFixedText(true).Cast<__Usual>().Select(u => ((global::GUIElement)__Usual.ToObject(u)).FieldCache.Label).ToArray();

@@ -407,7 +407,8 @@ BEGIN
   IF EXISTS (SELECT 1 FROM standard_room WHERE id = p_to) THEN
     DELETE FROM rfp_data_std_room WHERE room = p_to;
     INSERT INTO rfp_data_std_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
-    SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data FROM get_rfp2(p_from);
+    SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data FROM get_rfp2(p_from)
+    WHERE table_name <> 'rfp_data_zone';
     RETURN true;
   END IF;
   RETURN create_rfp_same_as_room(p_to, p_from);
@@ -424,16 +425,29 @@ BEGIN
   ELSE
     INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
     SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data FROM get_rfp2(p_from)
-    WHERE flag_no = p_flag AND group_no = p_group AND group_element_no = p_element AND field_no = p_field;
+    WHERE flag_no = p_flag AND group_no = p_group AND group_element_no = p_element AND field_no = p_field AND table_name <> 'rfp_data_zone';
   END IF;
   RETURN true;
 END $$;
 -- the requirements a room shows: its own rows, else (types 2 and 3) its standard room's rows;
--- for a standard room's id (rooms and standard rooms take ids from room_id_seq) its own rows
+-- for a standard room's id (rooms and standard rooms take ids from room_id_seq) its own rows;
+-- before them the requirements of its zones (rfp_data_zone of the elements its zone type has in rfp_zone_view;
+-- a room's zones as rooms_in_zone takes them, a standard room's in zone_std_room_map), which the sheet shows read-only
 CREATE FUNCTION get_rfp2(p_room integer)
 RETURNS TABLE (room integer, flag_no text, group_no text, group_element_no text, field_no text,
-               numeric_data numeric, logical_data boolean, text_data text, html_data text, table_name text)
+               numeric_data numeric, logical_data boolean, text_data text, html_data text, table_name text, zone_type text, zone text)
 LANGUAGE sql STABLE AS $$
+  WITH z AS (
+    SELECT p_room, z.flag_no, z.group_no, z.group_element_no, z.field_no, z.numeric_data, z.logical_data, z.text_data, z.html_data,
+           'rfp_data_zone'::text, z.zone_type, z.zone
+    FROM rfp_data_zone z JOIN rfp_zone_view v ON v.type = z.zone_type AND v.flag_no = z.flag_no AND v.group_no = z.group_no
+                                               AND v.group_element_no = z.group_element_no
+    WHERE EXISTS (SELECT 1 FROM zone_room_map m WHERE m.room = p_room AND m.zone_type = z.zone_type AND m.zone = z.zone)
+       OR EXISTS (SELECT 1 FROM zone_std_room_map m WHERE m.zone_type = z.zone_type AND m.zone = z.zone
+                  AND (m.room = p_room OR m.room = (SELECT r.rfp_standard_room FROM room r WHERE r.id = p_room AND r.rfp_type IN (2, 3)))))
+  SELECT * FROM z
+  UNION ALL
+  SELECT d.*, NULL, NULL FROM (
   SELECT d.room, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data, 'rfp_data_room'
   FROM rfp_data_room d WHERE d.room = p_room
   UNION ALL
@@ -445,6 +459,8 @@ LANGUAGE sql STABLE AS $$
   UNION ALL
   SELECT s.room, s.flag_no, s.group_no, s.group_element_no, s.field_no, s.numeric_data, s.logical_data, s.text_data, s.html_data, 'rfp_data_std_room'
   FROM rfp_data_std_room s WHERE s.room = p_room
+  ) d WHERE NOT EXISTS (SELECT 1 FROM z WHERE z.flag_no = d.flag_no AND z.group_no = d.group_no AND z.group_element_no = d.group_element_no
+                        AND z.field_no = d.field_no)
 $$;
 -- the values as they were on p_time's day (the client passes a date; its range starts the day before the first change),
 -- from the room's log (newest entry up to the end of that day per field)

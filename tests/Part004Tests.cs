@@ -1292,7 +1292,8 @@ namespace Galtenix.Tests
         /// elements its zone type has in rfp_zone_view (RfpZoneAdminWindow's rows), and a value typed there is saved
         /// (the page's save button) into rfp_data_zone under the zone type and zone names. Zone and type renamed (1340),
         /// the zone, selected in the module opened again, still shows the value, also after another zone shown on the page
-        /// is deleted there (1339).
+        /// is deleted there (1339). A room added to the zone (its room list's menu) shows the zone's value in its data
+        /// sheet.
         /// </summary>
         [Fact]
         public void ZoneRequirementsShowTheZoneTypesElementsAndSave()
@@ -1312,6 +1313,7 @@ namespace Galtenix.Tests
             appData.InvalidateRFPWindowCache();
             var window = ProjectWindowBehindTheLogin(appData, project);
             ZoneType zoneType = null;
+            Room room = null;
             try
             {
                 window.OnOpen();
@@ -1349,6 +1351,21 @@ namespace Galtenix.Tests
                 RenameInTree(tree, zoneType.StrId, 1340, cType);
                 view.Form.Close();
                 Assert.Equal("zone value " + unique, (string)((global::GUIElement)__Usual.ToObject(elements(cZone)[0])).Value);
+                // A room added to the zone (the zone's room list menu "add room to zone", the room chosen) shows the zone's
+                // value in its data sheet (its other element's field is empty).
+                room = NewRoom(project, unique);
+                room.CreateUniqueRFP();
+                var list = view.RoomListWindow;
+                var menu = (global::_Menu)list.ListView.ContextMenu;
+                list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                AnswerModal(() => menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_ADD_ROOM_TO_ZONE")).PerformClick(), f => ChooseInChooser(f, room.Name));
+                list.ListView.SelectItem(1);
+                Assert.Equal(room.ID, list.GetSelectedRoom().ID);
+                list.EditRFP();
+                var rds = window.Form.MdiChildren.Select(FromSurface).OfType<global::RFPWindow>().Single();
+                var fields = ((global::Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog)__Usual.ToObject(rds.GetPaneClient(1))).GetFlagPage(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true).Cast<__Usual>().Select(u => (global::GUIElement)__Usual.ToObject(u)).ToList();
+                Assert.Equal(new[] { "zone value " + unique, "" }, fields.Select(g => VulcanRTFuncs.Functions.AsString(g.Value)));
+                rds.Form.Close();
                 // A zone made (1338) is selected in the module opened again, so its page shows it, and deleted
                 // (1339) in the module's zone tree; the zone selected next shows its own value, without an error.
                 ChooseFromTreeMenu(tree, zoneType.StrId, 1338);
@@ -1368,6 +1385,8 @@ namespace Galtenix.Tests
                     exec("DELETE FROM zone_type WHERE name=?", new object[] { zoneType.Name });
                 foreach (string cTable in new[] { "rfp_data_zone", "rfp_field", "rfp_group_element", "rfp_group", "rfp_flag", "rfp_zone_view" })
                     exec("DELETE FROM " + cTable + " WHERE flag_no=?", new object[] { cFlag });
+                if (room != null)
+                    exec("DELETE FROM room WHERE id=?", new object[] { room.ID });
             }
         }
 

@@ -1292,8 +1292,8 @@ namespace Galtenix.Tests
         /// elements its zone type has in rfp_zone_view (RfpZoneAdminWindow's rows), and a value typed there is saved
         /// (the page's save button) into rfp_data_zone under the zone type and zone names. Zone and type renamed (1340),
         /// the zone, selected in the module opened again, still shows the value, also after another zone shown on the page
-        /// is deleted there (1339). A room added to the zone (its room list's menu) shows the zone's value in its data
-        /// sheet.
+        /// is deleted there (1339). A room added to the zone (its room list's menu) shows the zone's value, read-only, in
+        /// its data sheet.
         /// </summary>
         [Fact]
         public void ZoneRequirementsShowTheZoneTypesElementsAndSave()
@@ -1352,7 +1352,7 @@ namespace Galtenix.Tests
                 view.Form.Close();
                 Assert.Equal("zone value " + unique, (string)((global::GUIElement)__Usual.ToObject(elements(cZone)[0])).Value);
                 // A room added to the zone (the zone's room list menu "add room to zone", the room chosen) shows the zone's
-                // value in its data sheet (its other element's field is empty).
+                // value in its data sheet, read-only (its other element's field is empty and editable).
                 room = NewRoom(project, unique);
                 room.CreateUniqueRFP();
                 var list = view.RoomListWindow;
@@ -1365,6 +1365,7 @@ namespace Galtenix.Tests
                 var rds = window.Form.MdiChildren.Select(FromSurface).OfType<global::RFPWindow>().Single();
                 var fields = ((global::Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog)__Usual.ToObject(rds.GetPaneClient(1))).GetFlagPage(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true).Cast<__Usual>().Select(u => (global::GUIElement)__Usual.ToObject(u)).ToList();
                 Assert.Equal(new[] { "zone value " + unique, "" }, fields.Select(g => VulcanRTFuncs.Functions.AsString(g.Value)));
+                Assert.Equal(new[] { false, true }, fields.Select(g => g.Enabled));
                 rds.Form.Close();
                 // A zone made (1338) is selected in the module opened again, so its page shows it, and deleted
                 // (1339) in the module's zone tree; the zone selected next shows its own value, without an error.

@@ -184,6 +184,7 @@ namespace Torvoza.Galtenix.ProjectLibrary
                     if (oElement == null || oElement.FieldCache == null)
                         continue;
                     DynamicFieldData oData = oFieldDataManager.GetField(oElement.FieldCache);
+                    oElement.DynamicFieldData = oData;
                     if (oData == null)
                         oElement.Clear();
                     else

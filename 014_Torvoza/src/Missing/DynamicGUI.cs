@@ -148,7 +148,8 @@ public abstract class GUIElement
 
     public virtual void SetReadOnly(bool lReadOnly)
     {
-        this.lReadOnly = lReadOnly;
+        // a value its data give read-only (a zone's requirement in a room's sheet) stays so
+        this.lReadOnly = lReadOnly = lReadOnly || (DynamicFieldData != null && DynamicFieldData.ReadOnly);
         if (oControl != null)
         {
             if (lReadOnly)

@@ -1109,7 +1109,7 @@ CREATE TABLE offer_file_map (
 
 CREATE TABLE offered_article (
     offered_article_id serial PRIMARY KEY,
-    alternative_no integer,
+    alternative_no text,
     alternative_to integer,
     article_id integer,
     article_model text,

@@ -173,6 +173,7 @@ namespace Galtenix.Tests
         /// The agreement's and the order's 1283, the order row's double click and the addition order's 1151 show the
         /// offered article's specification; the individuals delivered, the room's equipment list shows the row received.
         /// The orders deleted (1140) take their occurrences and consignment with them; the agreement deleted, one made again adds its occurrences (1204).
+        /// The file dropped on the offer's page again adds an alternative to each offered article.
         /// </summary>
         [Fact]
         public void PurchaseModuleTakesTheSuppliersFileOnToTheConsignment()
@@ -537,6 +538,26 @@ namespace Galtenix.Tests
                 WhenDialogOpensTickAll();
                 ChooseFromListMenu(agreementPage, 1204);
                 Assert.Equal(2, agreementPage.Items.Count);
+                // C15: the supplier's file dropped on the offer's page again gives each offered article an alternative (the
+                // supplier has its primary), numbered after the article's number, at the file's price; no row fails (no log shown).
+                Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Offer" + nTender + "Supplier" + nSupplier)));
+                var offerPage = view.TabWindow.OfferedArticleWindow;
+                string cLog = null;
+                EventHandler onLog = (s, e) =>
+                {
+                    foreach (SWF.Form f in SWF.Application.OpenForms)
+                        if (f.Modal && f.Visible) { cLog = string.Join(" ", AllControls(f).OfType<SWF.TextBox>().Select(t => t.Text)); f.Close(); return; }
+                };
+                SWF.Application.Idle += onLog;
+                try
+                {
+                    typeof(SWF.Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(offerPage.ListView.Surface,
+                        new object[] { new SWF.DragEventArgs(new SWF.DataObject(SWF.DataFormats.FileDrop, new[] { book.FullName }), 0, 0, 0, SWF.DragDropEffects.Copy, SWF.DragDropEffects.Copy) });
+                }
+                finally { SWF.Application.Idle -= onLog; }
+                Assert.Null(cLog);
+                Assert.Equal(new[] { "953.1.A2 8.5", "953.2.A2 9" }, offerPage.Items.Cast<__Usual>().Select(u => (OfferedArticle)__Usual.ToObject(u)).Where(o => o.AlternativeToId != 0)
+                    .Select(o => o.TenderArticleNumber + " " + ((double)o.Price).ToString(System.Globalization.CultureInfo.InvariantCulture)).OrderBy(c => c));
             }
             finally
             {

@@ -173,7 +173,8 @@ namespace Galtenix.Tests
         /// The agreement's and the order's 1283, the order row's double click and the addition order's 1151 show the
         /// offered article's specification; the individuals delivered, the room's equipment list shows the row received.
         /// The orders deleted (1140) take their occurrences and consignment with them; the agreement deleted, one made again adds its occurrences (1204).
-        /// The file dropped on the offer's page again adds an alternative to each offered article.
+        /// The file dropped on the offer's page again adds an alternative to each offered article. The tender article's evaluation
+        /// value typed for a criterion added on its details page is saved as its window closes.
         /// </summary>
         [Fact]
         public void PurchaseModuleTakesTheSuppliersFileOnToTheConsignment()
@@ -281,6 +282,29 @@ namespace Galtenix.Tests
                 var evaluated = (OfferedArticle)__Usual.ToObject(Assert.Single(evaluation.OfferedArticleWindow.Items));
                 Assert.Equal(new[] { offered.ID, 13.5 }, new[] { evaluated.ID, (double)evaluated.CorrectedPrice });
                 Assert.Same(evaluated, Assert.IsType<global::OfferedArticleEvaluationMatrixWindow>(evaluation.EvaluationWindow).Item);
+                // A criterion added on its details page, the tender article opened again (1402): the value typed in its evaluation
+                // matrix is saved as the window closes (its question answered Yes).
+                var tenderArticleWindow = window.Form.MdiChildren.Select(FromSurface).OfType<global::TenderArticleViewWindow>().Single();
+                Action<SWF.Control> press = c => typeof(SWF.Button).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
+                Func<SWF.Form, string, SWF.Button> langButton = (f, cLang) => AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang(cLang));
+                AnswerModal(() => press(AllControls(((Vulcan.VO.Window)TabPage(tenderArticleWindow, "DETAILS")).Form).OfType<SWF.Button>().Single()), f =>
+                {
+                    AnswerModal(() => press(langButton(f, "LANG_NEW")), g =>
+                    {
+                        var boxes = AllControls(g).OfType<SWF.TextBox>().ToArray();
+                        boxes[0].Text = "Criteria " + unique;
+                        boxes[1].Text = "1";
+                        langButton(g, "LANG_OK").PerformClick();
+                    });
+                    langButton(f, "LANG_CLOSE").PerformClick();
+                });
+                tenderArticleWindow.Form.Close();
+                ChooseFromListMenu(offers, 1402);
+                tenderArticleWindow = window.Form.MdiChildren.Select(FromSurface).OfType<global::TenderArticleViewWindow>().Single();
+                var matrix = (global::OfferedArticleEvaluationMatrixWindow)((global::TenderArticleOfferedArticlesEvaluationWindow)TabPage(tenderArticleWindow, "EVALUATION")).EvaluationWindow;
+                AllControls(matrix.Form).OfType<SWF.TextBox>().First().Text = "4";
+                tenderArticleWindow.Form.Close();
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM evaluation_matrix WHERE offered_article=? AND criteria=? AND value=4", offered.ID, "Criteria " + unique));
                 ChooseFromTreeMenu(tree, tree.GetSelectedLevelItem().StrId, 1159);
                 var agreement = tree.GetSelectedLevelItem();
                 var agreementPage = ((Torvoza.Galtenix.Modules.Purchase.AgreementArticleSplitWindow)view.TabWindow.OccurrenceSplitWindow).ArticleWin;
@@ -567,6 +591,7 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 Exec(project, "WITH a AS (DELETE FROM tender_addition_order WHERE tender_id=?) DELETE FROM addition_order_occurrence WHERE tender_id=?", nTender, nTender);
                 Exec(project, "DELETE FROM tender_announcement WHERE tender_id=?", nTender);
+                Exec(project, "WITH c AS (DELETE FROM tender_article_evaluation_matrix_criteria WHERE tender_id=?) DELETE FROM evaluation_matrix WHERE tender_id=?", nTender, nTender);
                 Exec(project, "DELETE FROM consignation_equipment WHERE status=?", "Delivered " + unique);
                 Exec(project, "DELETE FROM consignation_equipment_status_option WHERE id=?", nStatus);
                 Exec(project, "DELETE FROM article_individual WHERE occurrence_id IN (SELECT quantity_id FROM article_room_quantity WHERE room_id=?)", room.ID);

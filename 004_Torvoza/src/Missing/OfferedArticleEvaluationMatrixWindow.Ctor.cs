@@ -18,4 +18,16 @@ public partial class OfferedArticleEvaluationMatrixWindow
         aRecords = (oArticle == null ? null : oArticle.EvaluationMatrix) ?? new __Array();
         DrawEvaluationTable();
     }
+
+    /// <summary>Closing with values typed and not saved asks first: Yes saves them, No drops them, Cancel keeps the window open.</summary>
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { "oEvent" })]
+    public override __Usual QueryClose(params __Usual[] a)
+    {
+        if (!lHasChanged)
+            return true;
+        int nAnswer = (int)new Vulcan.VO.TextBox(new __Usual[] { new __Usual(this), Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE"), Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE_CHANGES"), 3 + 32 }).Show();
+        if (nAnswer == 7)
+            lHasChanged = false;
+        return nAnswer == 6 ? Save() : nAnswer == 7;
+    }
 }

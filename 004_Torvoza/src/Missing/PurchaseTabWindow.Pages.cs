@@ -187,6 +187,13 @@ public partial class PurchaseTabWindow
         get { return oEvaluationWindow; }
     }
 
+    /// <summary>Closing, or leaving the item (FillDataSavingFirst), asks the evaluation page first (its unsaved values); false keeps it.</summary>
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { "oEvent" })]
+    public override __Usual QueryClose(params __Usual[] a)
+    {
+        return oEvaluationWindow == null || (bool)oEvaluationWindow.QueryClose(a);
+    }
+
     /// <summary>A tender article's evaluation page: its offered articles and their evaluation matrix (dropped for other items).</summary>
     protected virtual bool _LoadEvaluationPage(DBItem oItem, __Usual lForceReload)
     {

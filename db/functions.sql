@@ -1191,10 +1191,10 @@ $$;
 
 -- Integrity rules between requirements and equipment -----------------------------------------
 -- a rule compares a requirement field (rfp_*) with the sum of an article field (article_*) over
--- the room's equipment; count_down: each article counts down the required number.
+-- the room's equipment; count_down: each article counts down the required number; a yes/no requirement's yes requires 1.
 CREATE FUNCTION _rule_check(p_rule integer, p_room integer)
 RETURNS TABLE (room_id integer, rule_id integer, required numeric, present numeric, ok boolean) LANGUAGE sql STABLE AS $$
-  SELECT p_room, c.id, rq.numeric_data,
+  SELECT p_room, c.id, COALESCE(rq.numeric_data, CASE WHEN rq.logical_data THEN 1 END),
          COALESCE((SELECT sum(q.quantity * COALESCE(ad.numeric_data, CASE WHEN ad.logical_data THEN 1 ELSE 0 END))
                    FROM article_room_quantity q JOIN article_data ad ON ad.article_id = q.article_id
                    WHERE q.room_id = p_room AND ad.flag_no = c.article_flag_no AND ad.group_no = c.article_group_no

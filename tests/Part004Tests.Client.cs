@@ -640,10 +640,10 @@ namespace Galtenix.Tests
         public void RuleListOpensFromTheShellAndItsRunListsTheBreakingRoom()
         {
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
-            string cRfpFlag = "RR" + unique, cArticleFlag = "AR" + unique;
+            string cRfpFlag = "RR" + unique, cArticleFlag = "AR" + unique, cRfpYesNo = "RL" + unique;
             AppData appData;
             Project project = OpenProject("1", out appData);
-            foreach (var pair in new[] { new[] { "rfp", cRfpFlag }, new[] { "article", cArticleFlag } })
+            foreach (var pair in new[] { new[] { "rfp", cRfpFlag }, new[] { "article", cArticleFlag }, new[] { "rfp", cRfpYesNo } })
             {
                 Exec(project, "INSERT INTO " + pair[0] + "_flag (flag_no, name, flag_position) VALUES (?,?,1)", pair[1], pair[1]);
                 Exec(project, "INSERT INTO " + pair[0] + "_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", pair[1]);
@@ -652,8 +652,11 @@ namespace Galtenix.Tests
             }
             // The article's field a type field (its picker lists the article type fields).
             Exec(project, "UPDATE article_group_element SET element_type='T' WHERE flag_no=?", cArticleFlag);
+            // A yes/no requirement field besides.
+            Exec(project, "UPDATE rfp_field SET type='l' WHERE flag_no=?", cRfpYesNo);
             Room room = NewRoom(project, unique);
             Exec(project, "INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data) VALUES (?,?,'1','1','1',2)", room.ID, cRfpFlag);
+            Exec(project, "INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, logical_data) VALUES (?,?,'1','1','1',true)", room.ID, cRfpYesNo);
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
@@ -666,22 +669,23 @@ namespace Galtenix.Tests
                 Func<string, SWF.ToolStripItem> fnMenuItem = cLangKey => ((global::_Menu)list.ListView.ContextMenu).Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang(cLangKey));
                 // A rule made with the menu's New: in its edit window a field double clicked in each picker
                 // (RFPFieldTreeWindowBoolAndNumAndRadio, ArticleFieldTreeWindowBoolAndNumAndRadio), the operator and severity 1, OK.
-                Action<string> fnNewRule = cOperator =>
+                Action<string, string> fnNewRuleOf = (cRfp, cOperator) =>
                 {
                     fnMenuItem("LANG_NEW").PerformClick();
                     var edit = window.Form.MdiChildren.Select(FromSurface).OfType<global::IntegretyRuleEditWindow>().Single();
                     var trees = AllControls(edit.Form).OfType<SWF.TreeView>().ToList();
-                    foreach (var pick in new[] { Tuple.Create(trees[0], cRfpFlag), Tuple.Create(trees[1], cArticleFlag) })
+                    foreach (var pick in new[] { Tuple.Create(trees[0], cRfp), Tuple.Create(trees[1], cArticleFlag) })
                     {
                         var node = pick.Item1.Nodes.Cast<SWF.TreeNode>().Single(n => ((FlagCache)__Usual.ToObject(((Vulcan.VO.TreeViewItem)n.Tag).Value)).FlagNo == pick.Item2).Nodes[0].Nodes[0].Nodes[0];
                         pick.Item1.SelectedNode = node;
                         typeof(SWF.TreeView).GetMethod("OnNodeMouseDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                             .Invoke(pick.Item1, new object[] { new SWF.TreeNodeMouseClickEventArgs(node, SWF.MouseButtons.Left, 2, 0, 0) });
                     }
-                    foreach (string cChoice in new[] { cOperator, "1" })
+                    foreach (string cChoice in new[] { cOperator, "1" }.Where(c => c != null))
                         AllControls(edit.Form).OfType<SWF.ComboBox>().Single(c => c.Items.Contains(cChoice)).SelectedItem = cChoice;
                     AllControls(edit.Form).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
                 };
+                Action<string> fnNewRule = cOperator => fnNewRuleOf(cRfpFlag, cOperator);
                 fnNewRule(">=");
                 // The rule's row shows its requirement and article fields (the query's columns), not one "Name" column.
                 var row = rows.Items.Cast<SWF.ListViewItem>().Single(i => i.SubItems[0].Text == cRfpFlag + " - Group - Element - Count");
@@ -702,6 +706,15 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.DialogAnswer = 6;
                 runMenu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_RFP")).PerformClick();
                 Assert.Equal(room.ID, Assert.IsType<global::RFPWindow>(FromSurface(window.Form.MdiChildren.Except(aBefore).Single())).Room.ID);
+                // A rule of the yes/no requirement (its count-down ticked, no operator) run the same way lists the room, whose
+                // requirement is yes and which has no such equipment.
+                fnNewRuleOf(cRfpYesNo, null);
+                rows.SelectedItems.Clear();
+                rows.Items.Cast<SWF.ListViewItem>().Single(i => i.SubItems[0].Text == cRfpYesNo + " - Group - Element - Count").Selected = true;
+                aBefore = window.Form.MdiChildren;
+                AnswerModal(() => PressReturn(list.ListView.Surface, false), f => f.Controls.OfType<SWF.Button>().Single(b => b.Text == cUnder).PerformClick());
+                var runYesNo = window.Form.MdiChildren.Except(aBefore).Select(FromSurface).OfType<global::RuleRunWindow>().Single();
+                Assert.Contains(((SWF.ListView)runYesNo.ListView.Surface).Items.Cast<SWF.ListViewItem>(), i => i.SubItems[0].Text == room.ID.ToString());
                 // A second rule ("<") made with New is listed beside the first; selected, the menu's Delete deletes it, and the
                 // first stays.
                 fnNewRule("<");
@@ -721,7 +734,7 @@ namespace Galtenix.Tests
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
-                Exec(project, "DELETE FROM rfp_article_constraint WHERE rfp_flag_no=?", cRfpFlag);
+                Exec(project, "DELETE FROM rfp_article_constraint WHERE rfp_flag_no IN (?,?)", cRfpFlag, cRfpYesNo);
             }
         }
     }

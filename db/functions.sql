@@ -1213,12 +1213,12 @@ CREATE FUNCTION _rule_ok(p_operator text, p_required numeric, p_present numeric)
            WHEN '>' THEN p_present > COALESCE(p_required, 0)
            ELSE p_present >= COALESCE(p_required, 0) END
 $$;
--- rooms below level p_level that break rule p_rule (p_reverse: the rooms that keep it)
+-- rooms below level p_level that break rule p_rule (p_reverse: the rule reversed, required against present: overprogrammed)
 CREATE FUNCTION check_rule_in_level(p_level integer, p_rule integer, p_reverse boolean)
 RETURNS TABLE (room_id integer, rule_id integer, required numeric, present numeric) LANGUAGE sql STABLE AS $$
   SELECT x.room_id, x.rule_id, x.required, x.present
   FROM get_room_below_level(p_level) r(id integer) JOIN room d ON d.id = r.id AND d.deleted IS NOT TRUE, LATERAL _rule_check(p_rule, r.id) x, rfp_article_constraint c
-  WHERE c.id = p_rule AND _rule_ok(c.operator, x.required, x.present) = COALESCE(p_reverse, false)
+  WHERE c.id = p_rule AND NOT CASE WHEN p_reverse THEN _rule_ok(c.operator, x.present, COALESCE(x.required, 0)) ELSE _rule_ok(c.operator, x.required, x.present) END
 $$;
 -- every rule checked for room p_room, one row per rule and article of the rule's field
 CREATE FUNCTION check_rules_in_room2(p_room integer)

@@ -634,6 +634,8 @@ namespace Galtenix.Tests
         /// fields double clicked in its field pickers, operator, severity, OK) is listed with its requirement and article fields, and
         /// later child windows keep working: running it from the list (Return on its row, its run dialog answered "underprogrammed") opens the run window over all rooms,
         /// which lists the room whose requirement the equipment does not meet; that row's menu opens the room's requirements.
+        /// A rule of a yes/no requirement run so lists the room whose requirement is yes; run "overprogrammed", not a room
+        /// with neither requirement nor equipment.
         /// A second rule made with New and selected is deleted by the menu's Delete.
         /// </summary>
         [Fact]
@@ -715,6 +717,13 @@ namespace Galtenix.Tests
                 AnswerModal(() => PressReturn(list.ListView.Surface, false), f => f.Controls.OfType<SWF.Button>().Single(b => b.Text == cUnder).PerformClick());
                 var runYesNo = window.Form.MdiChildren.Except(aBefore).Select(FromSurface).OfType<global::RuleRunWindow>().Single();
                 Assert.Contains(((SWF.ListView)runYesNo.ListView.Surface).Items.Cast<SWF.ListViewItem>(), i => i.SubItems[0].Text == room.ID.ToString());
+                // Run "overprogrammed", it leaves out a room with neither the requirement nor the equipment.
+                Room bare = NewRoom(project, unique + "b");
+                aBefore = window.Form.MdiChildren;
+                string cOver = Torvoza.Galtenix.Language.Language.GetLang("LANG_OVERPROGRAMMED");
+                AnswerModal(() => PressReturn(list.ListView.Surface, false), f => f.Controls.OfType<SWF.Button>().Single(b => b.Text == cOver).PerformClick());
+                var runOver = window.Form.MdiChildren.Except(aBefore).Select(FromSurface).OfType<global::RuleRunWindow>().Single();
+                Assert.DoesNotContain(((SWF.ListView)runOver.ListView.Surface).Items.Cast<SWF.ListViewItem>(), i => i.SubItems[0].Text == bare.ID.ToString());
                 // A second rule ("<") made with New is listed beside the first; selected, the menu's Delete deletes it, and the
                 // first stays.
                 fnNewRule("<");

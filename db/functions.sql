@@ -1174,12 +1174,13 @@ CREATE FUNCTION rooms_in_zone(p_zone_type text, p_zone text, p_project integer D
          OR (r.rfp_type IN (2, 3) AND EXISTS (SELECT 1 FROM zone_std_room_map m WHERE m.room = r.rfp_standard_room
                                              AND m.zone_type = p_zone_type AND m.zone = p_zone)))
 $$;
+-- each zone of zone type p_zone_type with its rooms' sums in project p_project (a level's gross/net factor 0 is none, as in Room.ProgrammedGrossSqm)
 CREATE FUNCTION zone_type_sums(p_zone_type text, p_project integer)
 RETURNS TABLE (zone text, sum_aqtual numeric, sum_programmed numeric, sum_programmed_gross numeric, no_rooms integer, no_std_rooms integer)
 LANGUAGE sql STABLE AS $$
   SELECT z.name,
          COALESCE(sum(r.actual_sqm), 0), COALESCE(sum(r.programmed_sqm), 0),
-         COALESCE(sum(r.programmed_sqm * COALESCE(f.gross_net_factor, 1)), 0),
+         COALESCE(sum(r.programmed_sqm * COALESCE(NULLIF(f.gross_net_factor, 0), 1)), 0),
          count(r.id)::integer,
          (SELECT count(*) FROM zone_std_room_map m WHERE m.zone_type = p_zone_type AND m.zone = z.name)::integer
   FROM zone z

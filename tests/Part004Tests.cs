@@ -1293,7 +1293,7 @@ namespace Galtenix.Tests
         /// (the page's save button) into rfp_data_zone under the zone type and zone names. Zone and type renamed (1340),
         /// the zone, selected in the module opened again, still shows the value, also after another zone shown on the page
         /// is deleted there (1339). A room added to the zone (its room list's menu) shows the zone's value, read-only, in
-        /// its data sheet.
+        /// its data sheet. C5: the zone type's page sums the room's programmed area into the zone's row.
         /// </summary>
         [Fact]
         public void ZoneRequirementsShowTheZoneTypesElementsAndSave()
@@ -1367,6 +1367,14 @@ namespace Galtenix.Tests
                 Assert.Equal(new[] { "zone value " + unique, "" }, fields.Select(g => VulcanRTFuncs.Functions.AsString(g.Value)));
                 Assert.Equal(new[] { false, true }, fields.Select(g => g.Enabled));
                 rds.Form.Close();
+                // C5: the zone type's page (its view model, as the module's zone type page loads it; the page is WPF) sums the
+                // zone's rooms: the room's programmed area, its level's gross/net factor not set, also as the programmed gross area.
+                room.ProgrammedSqm = 20;
+                Assert.True(room.Save());
+                var zoneTypePage = new global::ZoneTypeDetailViewModel(project, null, view);
+                zoneTypePage.Load(zoneType);
+                var zoneRow = zoneTypePage.LevelItemVMs.OfType<global::galteNix.ZoneViewModel>().Single(z => z.Zone.Name == cZone);
+                Assert.Equal(new[] { 20m, 20m }, new[] { zoneRow.ProgrammedNetArea, zoneRow.ProgrammedGrossArea });
                 // A zone made (1338) is selected in the module opened again, so its page shows it, and deleted
                 // (1339) in the module's zone tree; the zone selected next shows its own value, without an error.
                 ChooseFromTreeMenu(tree, zoneType.StrId, 1338);

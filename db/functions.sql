@@ -204,6 +204,13 @@ BEGIN
   RETURN NEW;
 END $$;
 CREATE TRIGGER func_no BEFORE INSERT OR UPDATE OF level_id, parent_id ON article FOR EACH ROW EXECUTE FUNCTION _article_func_no();
+-- a child's number follows its parent's (<parent's number>.<child number>) when the parent's changes (moved to another level or parent).
+CREATE FUNCTION _article_children_func_no() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+  UPDATE article SET article_func_no = NEW.article_func_no || '.' || child_number WHERE parent_id = NEW.article_id;
+  RETURN NULL;
+END $$;
+CREATE TRIGGER children_func_no AFTER UPDATE ON article FOR EACH ROW WHEN (OLD.article_func_no IS DISTINCT FROM NEW.article_func_no) EXECUTE FUNCTION _article_children_func_no();
 -- article_children: a row for each article with a parent (article.parent_id): parent_id, the article as child_id.
 CREATE FUNCTION _article_children() RETURNS trigger LANGUAGE plpgsql AS $$
 BEGIN

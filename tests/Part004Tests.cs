@@ -1472,6 +1472,14 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 RenameInTree(levels, level.StrId, 1063, "Renamed " + unique);
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_func_structure WHERE level_id=? AND name=?", level.ID, "Renamed " + unique));
+                // a level made and deleted again (1064): the tree selects the item beside it (here its parent), as Win32's does, and the list's menu opens
+                AnswerNextDialog("8", "Gone " + unique);
+                ChooseFromTreeMenu(levels, "ArtcleRootItem", 1054);
+                var gone = levels.GetSelectedLevelItem();
+                ChooseFromTreeMenu(levels, gone.StrId, 1064);
+                Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM article_func_structure WHERE level_id=?", gone.ID));
+                list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                Assert.Equal("ArtcleRootItem", levels.GetSelectedLevelItem().StrId);
                 Assert.True(tree.SelectItem(VulcanRTFuncs.Functions.String2Symbol("ArticleLevel" + nLevel)));
                 Assert.Equal(new[] { "Chair " + unique, "Table " + unique }, Names(list));
                 list.ChangeSelectionTo(aArticles[1]);
@@ -1530,6 +1538,13 @@ namespace Galtenix.Tests
                 AnswerModal(() => DropDownItems(childSubArticles).Single(i => i.Text == ((Vulcan.VO.Menu)__Usual.ToObject(childSubArticles.Menu)).HyperLabel(1098).Caption).PerformClick(), f => ChooseInChooser(f, "Table " + unique));
                 subRow = AllControls(childSubArticles.Form).OfType<SWF.ListView>().Single().Items[0].SubItems;
                 Assert.Equal("1.2 Chair " + unique + " 1", subRow[0].Text + " " + subRow[1].Text + " " + subRow[2].Text);
+                // Stool's own child (1373); Stool made a parent again (1392) takes its level's next number, and its child's number follows it
+                list.ChangeSelectionTo(Enumerable.Range(0, (int)list.Items.Count).Select(i => (Article)__Usual.ToObject(list.Items.__GetElement(i))).Single(x => x.Name == "Stool " + unique));
+                ChooseFromListMenu(list, 1373);
+                Assert.Equal("1.2.1.1 - Stool " + unique, ((global::ArticleWindow)FromSurface(window.Form.ActiveMdiChild)).Caption);
+                list.ChangeSelectionTo(Enumerable.Range(0, (int)list.Items.Count).Select(i => (Article)__Usual.ToObject(list.Items.__GetElement(i))).Single(x => x.ArticleNumber == "1.2.1"));
+                ChooseFromListMenu(list, 1392);
+                Assert.Equal(new[] { "1.3", "1.3.1" }, Enumerable.Range(0, (int)list.Items.Count).Select(i => (Article)__Usual.ToObject(list.Items.__GetElement(i))).Where(x => x.Name == "Stool " + unique).Select(x => x.ArticleNumber).OrderBy(n => n, StringComparer.Ordinal));
             }
             finally
             {

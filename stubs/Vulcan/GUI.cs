@@ -790,7 +790,13 @@ namespace Vulcan.VO
         {
             SWF.TreeNode n = Find(uItem);
             if (n == null) return false;
+            // Win32 selects the next sibling, else the parent, else the previous sibling of a deleted item that is or holds the
+            // selection (TVN_SELCHANGED); WinForms under Mono may leave none selected
+            SWF.TreeNode s = Tree.SelectedNode;
+            while (s != null && s != n) s = s.Parent;
+            SWF.TreeNode next = s == null ? null : n.NextNode ?? n.Parent ?? n.PrevNode;
             n.Remove();
+            if (next != null && Tree.SelectedNode != next) Tree.SelectedNode = next;
             return true;
         }
         public virtual __Usual GetRootItem() { return Tree.Nodes.Count == 0 ? __Usual._NIL : (__Usual)(TreeViewItem)Tree.Nodes[0].Tag; }

@@ -17,7 +17,12 @@ namespace Galtenix.Tests
             {
                 if (file.Contains("/tests/") || file.Contains("/obj/")) continue;
                 foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(System.IO.File.ReadAllText(file), "\"(LANG_[A-Z0-9_]*[A-Z0-9])\""))
-                    if (Language.GetLang(m.Groups[1].Value) == null) missing.Add(m.Groups[1].Value);
+                {
+                    string text = Language.GetLang(m.Groups[1].Value);
+                    // a short, long or numbered variant whose text only spells its key out ("LANG_TIDA_SHORT": "Tida short") is missing as well
+                    if (text == null || System.Text.RegularExpressions.Regex.IsMatch(m.Groups[1].Value, "(?<!_TOO)_(SHORT|LONG|[0-9])$") && text.ToUpperInvariant().Replace(' ', '_') == m.Groups[1].Value.Substring(5))
+                        missing.Add(m.Groups[1].Value);
+                }
             }
             Assert.Empty(missing);
         }

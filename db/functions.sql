@@ -72,6 +72,14 @@ CREATE VIEW level_sqm_sum AS
          (SELECT count(*) FROM room r JOIN below b ON r.level = b.id WHERE b.top = l.id AND r.deleted IS NOT TRUE)::integer AS no_rooms
   FROM room_function_structure l;
 
+-- each room level's levels below it at any depth (child_id, its depth below parent_id as level): the plug-ins' level
+-- filter, RoomLevelAreaFactory and RoomLevel's room count read a level's rooms with those of the levels below it
+CREATE VIEW room_function_structure_tree_helper AS
+  WITH RECURSIVE below(parent_id, child_id, level) AS (
+    SELECT parent, id, 1 FROM room_function_structure WHERE parent IS NOT NULL
+    UNION ALL SELECT b.parent_id, f.id, b.level + 1 FROM room_function_structure f JOIN below b ON f.parent = b.child_id)
+  SELECT parent_id, child_id, level FROM below;
+
 -- the articles as the article log (LogRecordManagerArticleData) joins them
 CREATE VIEW article_all_view AS SELECT * FROM article;
 
@@ -1168,7 +1176,6 @@ BEGIN
     PERFORM delete_room_level(c);
   END LOOP;
   UPDATE room SET deleted = true WHERE level = p_level;
-  DELETE FROM room_function_structure_tree_helper WHERE child_id = p_level OR parent_id = p_level;
   DELETE FROM room_function_structure WHERE id = p_level;
   RETURN FOUND;
 END $$;

@@ -1719,13 +1719,6 @@ CREATE TABLE room_function_structure_name (
     project_id integer
 );
 
-CREATE TABLE room_function_structure_tree_helper (
-    id serial PRIMARY KEY,
-    child_id integer,
-    level integer,
-    parent_id integer
-);
-
 CREATE TABLE room_image (
     id serial PRIMARY KEY,
     image bytea,

@@ -18,16 +18,12 @@ INSERT INTO article_room_priority (priority) VALUES ('1');
 INSERT INTO preferences (name, value) VALUES ('area-unit', '');
 -- The report server (AppData.ReportServerName; port 8180): the stand-in stubs/ReportServer on this machine.
 INSERT INTO preferences (name, value) VALUES ('report-server', 'http://localhost');
--- The built-in reports the client opens by id (JrxmlReportManager.RunReport, RunReportShowDialog: its option dialog
--- reads the report's row): standard rooms, room levels, room data sheet, template data sheet, room equipment, article,
--- article levels, sub articles, article occurrences, agreement and order occurrences, function program, offered
--- article specification, zone data. Built-in reports are listed in the report tree only under a built-in folder.
-INSERT INTO report (report_id, name, built_in) VALUES (1, 'Standard rooms', true), (3, 'Room levels', true),
-    (4, 'Room data sheet', true), (5, 'Template data sheet', true), (7, 'Room equipment', true), (8, 'Article', true),
-    (9, 'Article levels', true), (10, 'Sub articles', true), (11, 'Article occurrences', true),
-    (48, 'Agreement occurrences', true), (49, 'Order occurrences', true), (50, 'Function program', true),
-    (60, 'Offered article specification', true), (67, 'Zone data', true);
-SELECT setval('report_report_id_seq', 67);
+-- The built-in reports whose option dialog the client opens by id (JrxmlReportManager.RunReportShowDialog reads the
+-- report's row; its RunReport of a built-in report reads none): room levels, room data sheet, template data sheet, room
+-- equipment, article levels. Built-in reports are listed in the report tree only under a built-in folder.
+INSERT INTO report (report_id, name, built_in) VALUES (3, 'Room levels', true), (4, 'Room data sheet', true),
+    (5, 'Template data sheet', true), (7, 'Room equipment', true), (9, 'Article levels', true);
+SELECT setval('report_report_id_seq', 9);
 -- The database's language (AppControl.CheckLanguage reports a value it does not know, an empty one too, as
 -- unsupported) and the default currency (OfferedArticle.Save makes no offered article without it).
 INSERT INTO preferences (name, value) VALUES ('language', 'en'), ('default-currency', 'NOK');

@@ -77,20 +77,7 @@ namespace Galtenix.Tests
                 opened.MenuCommand(new Vulcan.VO.MenuCommandEvent { ItemID = 1091 });
                 Assert.Equal(("Next " + unique, "Next " + unique), (((TenderArticle)shown()).Name, Assert.IsType<TenderOccurrenceAccumulated>(page.GetSelectedDBRecord()).TenderArticle.Name));
                 // The tender article's details page opens its evaluation matrix, which takes a new criterion.
-                Action<SWF.Control> click = c => typeof(SWF.Button).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
-                Func<SWF.Form, string, SWF.Button> button = (f, cLang) => AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang(cLang));
-                AnswerModal(() => click(AllControls(((Vulcan.VO.Window)TabPage(opened, "DETAILS")).Form).OfType<SWF.Button>().Single()), f =>
-                {
-                    AnswerModal(() => click(button(f, "LANG_NEW")), g =>
-                    {
-                        var boxes = AllControls(g).OfType<SWF.TextBox>().ToArray();
-                        boxes[0].Text = "Criteria " + unique;
-                        boxes[1].Text = "1";
-                        button(g, "LANG_OK").PerformClick();
-                    });
-                    Assert.Equal("Criteria " + unique, AllControls(f).OfType<SWF.ListView>().Single().Items[0].Text);
-                    button(f, "LANG_CLOSE").PerformClick();
-                });
+                AddEvaluationCriterion(opened, "Criteria " + unique, f => Assert.Equal("Criteria " + unique, AllControls(f).OfType<SWF.ListView>().Single().Items[0].Text));
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tender_article_evaluation_matrix_criteria WHERE tender_id=? AND criteria=?", nTender, "Criteria " + unique));
                 // The group's statistics page counts its 2 articles, both in the tender; a group made at the root
                 // (1141) with a group made in it (1141) is a main group, whose page counts the articles by sub group (a level's
@@ -136,6 +123,28 @@ namespace Galtenix.Tests
             var item = menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(nAID).Caption);
             Assert.True(item.Enabled);
             item.PerformClick();
+        }
+
+        /// <summary>
+        /// The tender article window's details page opens its evaluation matrix, whose New adds criterion cCriterion (weight 1)
+        /// in its dialog; then the matrix dialog (checked by check) is closed.
+        /// </summary>
+        private static void AddEvaluationCriterion(Vulcan.VO.Window tenderArticleWindow, string cCriterion, Action<SWF.Form> check)
+        {
+            Action<SWF.Control> click = c => typeof(SWF.Button).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
+            Func<SWF.Form, string, SWF.Button> button = (f, cLang) => AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang(cLang));
+            AnswerModal(() => click(AllControls(((Vulcan.VO.Window)TabPage(tenderArticleWindow, "DETAILS")).Form).OfType<SWF.Button>().Single()), f =>
+            {
+                AnswerModal(() => click(button(f, "LANG_NEW")), g =>
+                {
+                    var boxes = AllControls(g).OfType<SWF.TextBox>().ToArray();
+                    boxes[0].Text = cCriterion;
+                    boxes[1].Text = "1";
+                    button(g, "LANG_OK").PerformClick();
+                });
+                check(f);
+                button(f, "LANG_CLOSE").PerformClick();
+            });
         }
 
         /// <summary>In the article module, the level's articles put in the tender group (its 1145, the group chosen in its dialog).</summary>
@@ -285,19 +294,7 @@ namespace Galtenix.Tests
                 // A criterion added on its details page, the tender article opened again (1402): the value typed in its evaluation
                 // matrix is saved as the window closes (its question answered Yes).
                 var tenderArticleWindow = window.Form.MdiChildren.Select(FromSurface).OfType<global::TenderArticleViewWindow>().Single();
-                Action<SWF.Control> press = c => typeof(SWF.Button).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
-                Func<SWF.Form, string, SWF.Button> langButton = (f, cLang) => AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang(cLang));
-                AnswerModal(() => press(AllControls(((Vulcan.VO.Window)TabPage(tenderArticleWindow, "DETAILS")).Form).OfType<SWF.Button>().Single()), f =>
-                {
-                    AnswerModal(() => press(langButton(f, "LANG_NEW")), g =>
-                    {
-                        var boxes = AllControls(g).OfType<SWF.TextBox>().ToArray();
-                        boxes[0].Text = "Criteria " + unique;
-                        boxes[1].Text = "1";
-                        langButton(g, "LANG_OK").PerformClick();
-                    });
-                    langButton(f, "LANG_CLOSE").PerformClick();
-                });
+                AddEvaluationCriterion(tenderArticleWindow, "Criteria " + unique, f => { });
                 tenderArticleWindow.Form.Close();
                 ChooseFromListMenu(offers, 1402);
                 tenderArticleWindow = window.Form.MdiChildren.Select(FromSurface).OfType<global::TenderArticleViewWindow>().Single();

@@ -54,7 +54,7 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
     public virtual Window GetModule(string cName)
     {
         Window oWin;
-        return aModules.TryGetValue(cName, out oWin) ? oWin : null;
+        return aModules.TryGetValue(cName, out oWin) && oWin.Form != null && !oWin.Form.IsDisposed ? oWin : null;
     }
 
     /// <summary>
@@ -187,10 +187,6 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
         __Usual uEvent = a != null && a.Length > 0 ? a[0] : __Usual._NIL;
         RoomViewWindow oRooms = GetModule("ROOMVIEW") as RoomViewWindow;
         StandardRoomWindow oStandardRooms = GetModule("STANDARDROOM") as StandardRoomWindow;
-        if (oRooms != null && (oRooms.Form == null || oRooms.Form.IsDisposed))
-            oRooms = null;
-        if (oStandardRooms != null && (oStandardRooms.Form == null || oStandardRooms.Form.IsDisposed))
-            oStandardRooms = null;
         if (uEvent == (__Usual)new __Symbol("ROOMCORECHANGED"))
         {
             oRooms?.RoomListWindow.RefreshListView();
@@ -273,7 +269,7 @@ public class ProjectWindow : ShellWindow, IMainWindowMethods, IEdmExceptionHandl
     protected virtual Window _OpenModule(string cName, Func<Window> oCreate)
     {
         Window oWin;
-        if (aModules.TryGetValue(cName, out oWin) && oWin.Form != null && !oWin.Form.IsDisposed)
+        if ((oWin = GetModule(cName)) != null)
         {
             oWin.Form.Activate();
             return oWin;

@@ -1890,7 +1890,7 @@ namespace Galtenix.Tests
         /// test's standard room by the quick search (its row shows number and name), choosing it shows it in the tab window, its equipment row's edit (1079)
         /// changes the quantity, a template description field shows on its detail page, a value typed there is saved as the
         /// module closes (Yes) and shows when it is opened again, and closing the module tells the project window it is gone
-        /// (StandardRoomWindowIsActive).
+        /// (StandardRoomWindowIsActive). Its copy (1377) takes its data and gets a number of its own.
         /// </summary>
         [Fact]
         public void StandardRoomModuleListsAndShowsTheTemplate()
@@ -1960,7 +1960,7 @@ namespace Galtenix.Tests
 
                 // Copy template (1377, the module's menu) of the template with its equipment row, a requirement and a finish
                 // (typed into its data sheet and finishes, opened by the module's buttons 1027 and 1166, each saved with its save
-                // button 1053): the copy has them in the template tables, no room rows.
+                // button 1053): the copy has them in the template tables, no room rows, and a number of its own.
                 window.OpenStandardRoomWindow();
                 module = Assert.IsType<global::StandardRoomWindow>(window.GetModule("STANDARDROOM"));
                 module.Search(unique);
@@ -1980,6 +1980,8 @@ namespace Galtenix.Tests
                 module.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
                 menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1377).Caption).PerformClick();
                 int nCopy = list.Items.Cast<__Usual>().Select(u => ((StandardRoom)__Usual.ToObject(u)).ID).Single(n => n != room.ID);
+                // the copy's row shows the number the database gives a template saved without one (no prefix set): its id
+                Assert.Equal(new[] { "S" + unique, nCopy.ToString() }, ((SWF.ListView)list.ListView.Surface).Items.Cast<SWF.ListViewItem>().Select(i => i.Text).OrderByDescending(c => c));
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_std_room_quantity WHERE room_id=? AND article_id=? AND quantity=3", nCopy, article.ID));
                 Assert.Equal(2, Count(project, "SELECT (SELECT count(*) FROM rfp_data_std_room WHERE room=? AND text_data=?) + (SELECT count(*) FROM room_surface_treatment_data_std_room WHERE room=? AND text_data=?) AS n", nCopy, "Value " + unique, nCopy, "Value " + unique));
                 Assert.Equal(0, Count(project, "SELECT (SELECT count(*) FROM article_room_quantity WHERE room_id=?) + (SELECT count(*) FROM room_equipment_type WHERE room_id=?) + (SELECT count(*) FROM rfp_data_room WHERE room=?) + (SELECT count(*) FROM room_surface_treatment_data_room WHERE room=?) AS n", nCopy, nCopy, nCopy, nCopy));

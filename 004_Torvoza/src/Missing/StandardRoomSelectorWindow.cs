@@ -29,9 +29,9 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow
     }
 
     /// <summary>
-    /// A new standard room named after the selected one (number and name with the copy prefix),
-    /// with its equipment of every list type, its requirements (RFP) and surface treatments; it
-    /// is added to the list and selected.
+    /// A new standard room named after the selected one (its name with the copy prefix; the
+    /// database numbers it, as template numbers are unique), with its equipment of every list
+    /// type, its requirements (RFP) and surface treatments; it is added to the list and selected.
     /// </summary>
     public virtual void CopyRoomTemplate()
     {
@@ -39,7 +39,6 @@ public class StandardRoomSelectorWindow : AbstractStandardRoomSelectorWindow
         if (oFrom == null)
             return;
         StandardRoom oCopy = new StandardRoom(0, Project);
-        oCopy.RoomFunctionNumber = oFrom.RoomFunctionNumber;
         oCopy.Name = Lang.GetLang("LANG_COPY_OF") + " " + oFrom.Name;
         oCopy.Note = oFrom.Note;
         if (!oCopy.Save())

@@ -33,6 +33,9 @@ INSERT INTO currency (name, rate) VALUES ('NOK', 1);
 -- The depth down to which a room level's number is part of its rooms' numbers (functions.sql's room number takes 2
 -- when it is unset); RoomLevelTreeWindow.RenameLevel warns and reloads the sub levels when such a level is renumbered.
 INSERT INTO preferences (name, value) VALUES ('func_no_room_level_depth', '2');
+-- The prefix of an offered article's alternative number (OfferedArticle.AddAlternative: 'A' and the count, A2; it shows
+-- an error box on each alternative when the preference is unset).
+INSERT INTO preferences (name, value) VALUES ('default-alternative-prefix', 'A');
 
 INSERT INTO room_function_structure_name (name, no, project_id) VALUES ('Function', 1, 1);
 INSERT INTO article_func_structure_name (level_id, name, no) VALUES (0, 'Group', 0);

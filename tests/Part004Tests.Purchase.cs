@@ -182,7 +182,7 @@ namespace Galtenix.Tests
         /// The agreement's and the order's 1283, the order row's double click and the addition order's 1151 show the
         /// offered article's specification; the individuals delivered, the room's equipment list shows the row received.
         /// The orders deleted (1140) take their occurrences and consignment with them; the agreement deleted, one made again adds its occurrences (1204).
-        /// The file dropped on the offer's page again adds an alternative to each offered article. The tender article's evaluation
+        /// The file dropped on the offer's page again adds an alternative to each offered article, no box shown but its question. The tender article's evaluation
         /// value typed for a criterion added on its details page is saved as its window closes.
         /// </summary>
         [Fact]
@@ -560,22 +560,25 @@ namespace Galtenix.Tests
                 ChooseFromListMenu(agreementPage, 1204);
                 Assert.Equal(2, agreementPage.Items.Count);
                 // C15: the supplier's file dropped on the offer's page again gives each offered article an alternative (the
-                // supplier has its primary), numbered after the article's number, at the file's price; no row fails (no log shown).
+                // supplier has its primary), numbered after the article's number, at the file's price; no row fails (no log shown)
+                // and no error box is shown (boxes open here; the import's question is answered Yes).
                 Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Offer" + nTender + "Supplier" + nSupplier)));
                 var offerPage = view.TabWindow.OfferedArticleWindow;
                 string cLog = null;
                 EventHandler onLog = (s, e) =>
                 {
                     foreach (SWF.Form f in SWF.Application.OpenForms)
-                        if (f.Modal && f.Visible) { cLog = string.Join(" ", AllControls(f).OfType<SWF.TextBox>().Select(t => t.Text)); f.Close(); return; }
+                        if (f.Modal && f.Visible && f.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_IMPORT_FROM_EXCEL")) { AllControls(f).OfType<SWF.Button>().First(b => b.Text == "Yes").PerformClick(); return; }
+                        else if (f.Modal && f.Visible) { cLog = f.Text + ": " + string.Join(" ", AllControls(f).OfType<SWF.TextBox>().Select(t => t.Text)); f.Close(); return; }
                 };
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 SWF.Application.Idle += onLog;
                 try
                 {
                     typeof(SWF.Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(offerPage.ListView.Surface,
                         new object[] { new SWF.DragEventArgs(new SWF.DataObject(SWF.DataFormats.FileDrop, new[] { book.FullName }), 0, 0, 0, SWF.DragDropEffects.Copy, SWF.DragDropEffects.Copy) });
                 }
-                finally { SWF.Application.Idle -= onLog; }
+                finally { SWF.Application.Idle -= onLog; VulcanVOGUIClasses.Functions.SuppressDialogs = true; }
                 Assert.Null(cLog);
                 Assert.Equal(new[] { "953.1.A2 8.5", "953.2.A2 9" }, offerPage.Items.Cast<__Usual>().Select(u => (OfferedArticle)__Usual.ToObject(u)).Where(o => o.AlternativeToId != 0)
                     .Select(o => o.TenderArticleNumber + " " + ((double)o.Price).ToString(System.Globalization.CultureInfo.InvariantCulture)).OrderBy(c => c));

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Torvoza.Galtenix.Language;
 using Xunit;
 
@@ -19,8 +21,12 @@ namespace Galtenix.Tests
                 foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(System.IO.File.ReadAllText(file), "\"(LANG_[A-Z0-9_]*[A-Z0-9])\""))
                 {
                     string text = Language.GetLang(m.Groups[1].Value);
-                    // a short, long or numbered variant whose text only spells its key out ("LANG_TIDA_SHORT": "Tida short") is missing as well
-                    if (text == null || System.Text.RegularExpressions.Regex.IsMatch(m.Groups[1].Value, "(?<!_TOO)_(SHORT|LONG|[0-9])$") && text.ToUpperInvariant().Replace(' ', '_') == m.Groups[1].Value.Substring(5))
+                    // a short, long, numbered, description, warning, question or text variant whose text only spells its key out is
+                    // missing as well: "LANG_TIDA_SHORT": "Tida short", "LANG_ROOMFUNCNO_DESC": "Room function no description" (the
+                    // key may cut a word short) or "Room function no" (without its description, warning, question or text word)
+                    if (text == null || Regex.IsMatch(m.Groups[1].Value.Substring(5), "(?<!_TOO)_(SHORT|LONG|DESC|WARNING|QUESTION|TEXT[0-9]*|[0-9])$")
+                        && Regex.IsMatch(m.Groups[1].Value, "^LANG_" + string.Join("_?", Regex.Matches(text.ToUpperInvariant(), "[A-Z0-9]+").Cast<Match>()
+                            .Select(w => "(" + string.Join("|", Enumerable.Range(1, w.Length).Select(n => w.Value.Substring(0, n))) + ")")) + "(_(DESC|WARNING|QUESTION|TEXT[0-9]*))?$"))
                         missing.Add(m.Groups[1].Value);
                 }
             }

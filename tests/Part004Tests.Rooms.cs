@@ -112,9 +112,9 @@ namespace Galtenix.Tests
                     int n = label.Parent.Controls.IndexOf(label);
                     return new[] { label.Parent.Controls[n + 1], label.Parent.Controls[n + 2] };
                 };
-                // The unticked name and description boxes are emptied (they show their hints).
-                fnRow("LANG_ROOMNAME")[1].Text = "";
-                fnRow("LANG_ROOM_DESCRIPTION")[1].Text = "";
+                // The unticked name and description boxes start empty (their descriptions are tool tips, not values).
+                Assert.Equal("", fnRow("LANG_ROOMNAME")[1].Text);
+                Assert.Equal("", fnRow("LANG_ROOM_DESCRIPTION")[1].Text);
                 ((System.Windows.Forms.CheckBox)fnRow("LANG_USERROOMNO")[0]).Checked = true;
                 fnRow("LANG_USERROOMNO")[1].Text = "U" + unique;
                 list.TabWindow.ButtonSave();

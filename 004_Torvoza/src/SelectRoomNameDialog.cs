@@ -28,8 +28,8 @@ public partial class SelectRoomNameDialog : DynamicGUIDialog
         this.Caption = Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME");
         Room oFirst = aRooms != null && aRooms.Length > 0 ? __Usual.ToObject(aRooms.__GetElement(0)) as Room : null;
         string cName = oFirst == null ? "" : oFirst.Name;
-        oGERoomName = new GUIElementComboBox(oProject.RoomPreferencesManager.RoomNames, __Usual._NIL, new Dimension(200, 20), cName, false);
-        oGEDescription = new GUIElementComboBox(oProject.RoomPreferencesManager.PossibleDescriptions(cName), __Usual._NIL, new Dimension(200, 20), oFirst == null ? "" : oFirst.Description, false);
+        oGERoomName = new GUIElementComboBox(oProject.RoomPreferencesManager.RoomNames, __Usual._NIL, new Dimension(200, 20), __Usual._NIL, false) { DefaultVal = cName };
+        oGEDescription = new GUIElementComboBox(oProject.RoomPreferencesManager.PossibleDescriptions(cName), __Usual._NIL, new Dimension(200, 20), __Usual._NIL, false) { DefaultVal = oFirst == null ? "" : oFirst.Description };
         oDrawer = new DynamicGUIDrawer();
         oDrawer.Add(Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME"), oGERoomName);
         oDrawer.Add(Torvoza.Galtenix.Language.Language.GetLang("LANG_DESCRIPTION"), oGEDescription);

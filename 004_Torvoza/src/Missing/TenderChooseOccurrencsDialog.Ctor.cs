@@ -28,7 +28,7 @@ public partial class TenderChooseOccurrencsDialog
         __Array aOwners = new __Array(new __Usual[] { new __Array(new __Usual[] { Language.GetLang("LANG_NO_RESTRICTION") }) });
         foreach (__Usual u in oProject.ArticleOwner ?? new __Array())
             VulcanRTFuncs.Functions.AAdd(aOwners, u);
-        oGEOwner = new GUIElementComboBox(aOwners, 5, new Dimension(new __Usual[] { 200, 20 }), Language.GetLang("LANG_NO_RESTRICTION"));
+        oGEOwner = new GUIElementComboBox(aOwners, 5, new Dimension(new __Usual[] { 200, 20 })) { DefaultVal = Language.GetLang("LANG_NO_RESTRICTION") };
         new FixedText(new __Usual[] { this, 200, new Point(new __Usual[] { 10, nHeight - 28 }), new Dimension(new __Usual[] { 90, 20 }), Language.GetLang("LANG_OWNER") + ":" }).Show();
         oGEOwner.Draw(this, 201, new Point(new __Usual[] { 100, nHeight - 30 })).Show();
         oGEC = new GUIElementCollection(new __Array(new __Usual[] { new __Usual(oGEOwner) }));

@@ -306,7 +306,7 @@ public class GUIElementLogical : GUIElement
 
 /// <summary>
 /// A combo box filled from an array (strings, or {text, value} pairs); its value is the chosen
-/// entry's value. (aContents, nType, oSize, cDefault, lEditable)
+/// entry's value; its description is the control's tool tip. (aContents, nType, oSize, cDescription, lEditable)
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class GUIElementComboBox : GUIElement
@@ -314,16 +314,17 @@ public class GUIElementComboBox : GUIElement
     protected __Usual aContents;
     protected __Usual nType;
     protected bool lEditable;
+    protected string cDescription = "";
 
-    [ClipperCallingConvention(new string[] { "aContents", "nType", "oSize", "cDefault", "lEditable" })]
+    [ClipperCallingConvention(new string[] { "aContents", "nType", "oSize", "cDescription", "lEditable" })]
     public GUIElementComboBox(params __Usual[] a)
     {
         a = a ?? new __Usual[0];
         aContents = a.Length > 0 ? a[0] : __Usual._NIL;
         nType = a.Length > 1 ? a[1] : __Usual._NIL;
         oSize = a.Length > 2 ? _SizeOf(a[2]) : null;
-        if (a.Length > 3 && !Functions.Empty(a[3]))
-            DefaultVal = a[3];
+        if (a.Length > 3 && !a[3].IsNil)
+            cDescription = Functions.AsString(a[3]);
         // Type 6 is the editable box (a text typed that is no entry), 4 and 5 fixed lists; a fifth
         // argument decides where given.
         lEditable = a.Length > 4 && !a[4].IsNil ? (bool)a[4] : nType == 6;
@@ -333,6 +334,8 @@ public class GUIElementComboBox : GUIElement
     {
         ComboBox oBox = new ComboBox(new __Usual[] { oOwner, nID, oPoint, oDim });
         ((System.Windows.Forms.ComboBox)oBox.Surface).DropDownStyle = lEditable ? System.Windows.Forms.ComboBoxStyle.DropDown : System.Windows.Forms.ComboBoxStyle.DropDownList;
+        if (cDescription != "")
+            oBox.ToolTipText = cDescription;
         if (Functions.IsArray(aContents))
             oBox.FillUsing(aContents);
         return oBox;
@@ -363,24 +366,28 @@ public class GUIElementComboBox : GUIElement
     }
 }
 
-/// <summary>A single-line text. (oSize, cType)</summary>
+/// <summary>A single-line text; its description is the control's tool tip. (oSize, cDescription)</summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class GUIElementText : GUIElement
 {
     protected string cType = "C";
+    protected string cDescription = "";
 
-    [ClipperCallingConvention(new string[] { "oSize", "cType" })]
+    [ClipperCallingConvention(new string[] { "oSize", "cDescription" })]
     public GUIElementText(params __Usual[] a)
     {
         a = a ?? new __Usual[0];
         oSize = a.Length > 0 ? _SizeOf(a[0]) : null;
         if (a.Length > 1 && !a[1].IsNil)
-            cType = Functions.AsString(a[1]);
+            cDescription = Functions.AsString(a[1]);
     }
 
     protected override Control _CreateControl(Window oOwner, int nID, Point oPoint, Dimension oDim)
     {
-        return new SingleLineEdit(new __Usual[] { oOwner, nID, oPoint, oDim });
+        SingleLineEdit oEdit = new SingleLineEdit(new __Usual[] { oOwner, nID, oPoint, oDim });
+        if (cDescription != "")
+            oEdit.ToolTipText = cDescription;
+        return oEdit;
     }
 
     public override __Usual Value
@@ -986,7 +993,7 @@ public class DynamicGUIDialog : DialogWindow
             else if (cType == "M")
                 oElement = new GUIElementMultiLine(new __Usual[] { new __Usual(new __Array(new __Usual[] { nWidth })) });
             else
-                oElement = new GUIElementText(new __Usual[] { new __Usual(new Dimension(new __Usual[] { nWidth, 20 })), cType });
+                oElement = new GUIElementText(new __Usual[] { new __Usual(new Dimension(new __Usual[] { nWidth, 20 })) });
             if (i < (int)Functions.ALen(aStart))
                 oElement.DefaultVal = oElement is GUIElementNumeric && Functions.IsString(aStart.__GetElement(i)) ? Functions.Val((string)aStart.__GetElement(i)) : aStart.__GetElement(i);
             oNew.Add(Functions.AsString(aLabels.__GetElement(i)), oElement);

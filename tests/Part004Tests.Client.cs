@@ -630,12 +630,14 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C13: the shell's File menu opens the rule list; a rule made in the rule edit window its menu's New opens (the two
+        /// C13: the room's requirements are typed into its data sheet; the shell's File menu opens the rule list; a rule made
+        /// in the rule edit window its menu's New opens (the two
         /// fields double clicked in its field pickers, operator, severity, OK) is listed with its requirement and article fields, and
         /// later child windows keep working: running it from the list (Return on its row, its run dialog answered "underprogrammed") opens the run window over all rooms,
         /// which lists the room whose requirement the equipment does not meet; that row's menu opens the room's requirements.
-        /// A rule of a yes/no requirement run so lists the room whose requirement is yes; run "overprogrammed", not a room
-        /// with neither requirement nor equipment.
+        /// A rule of a yes/no requirement run so lists the room whose requirement is yes; run "overprogrammed", the room once
+        /// its equipment (an article whose count is typed into its article window) exceeds the yes, not a room with neither
+        /// requirement nor equipment.
         /// A second rule made with New and selected is deleted by the menu's Delete.
         /// </summary>
         [Fact]
@@ -654,16 +656,29 @@ namespace Galtenix.Tests
             }
             // The article's field a type field (its picker lists the article type fields).
             Exec(project, "UPDATE article_group_element SET element_type='T' WHERE flag_no=?", cArticleFlag);
-            // A yes/no requirement field besides.
+            // A yes/no requirement field besides, and an equipment list type.
             Exec(project, "UPDATE rfp_field SET type='l' WHERE flag_no=?", cRfpYesNo);
+            Exec(project, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1)", "List " + unique);
             Room room = NewRoom(project, unique);
-            Exec(project, "INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data) VALUES (?,?,'1','1','1',2)", room.ID, cRfpFlag);
-            Exec(project, "INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, logical_data) VALUES (?,?,'1','1','1',true)", room.ID, cRfpYesNo);
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
                 window.Show();
                 window.OnOpen();
+                // The room's requirements, 2 and yes, typed into its data sheet (the room list's command, its making agreed to) and saved.
+                window.OpenRoomViewWindow();
+                var roomList = ((global::RoomViewWindow)window.GetModule("ROOMVIEW")).RoomListWindow;
+                roomList.Search(unique);
+                Assert.NotEqual(IntPtr.Zero, roomList.ListView.Surface.Handle);
+                roomList.ListView.SelectItem(1);
+                VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+                roomList.EditRFP();
+                var rds = window.Form.MdiChildren.Select(FromSurface).OfType<global::RFPWindow>().Single();
+                var sheet = (global::Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog)__Usual.ToObject(rds.GetPaneClient(1));
+                ((global::GUIElement)__Usual.ToObject(sheet.GetFlagPage(cRfpFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value = 2;
+                ((global::GUIElement)__Usual.ToObject(sheet.GetFlagPage(cRfpYesNo).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value = true;
+                AllControls(sheet.Form).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE")).PerformClick();
+                rds.Form.Close();
                 ShellMenuItem(window, "LANG_RULE").PerformClick();
                 var list = Assert.IsType<global::IntegrityRuleListWindow>(window.GetModule("INTEGRITYRULES"));
                 var rows = (SWF.ListView)list.ListView.Surface;
@@ -717,12 +732,29 @@ namespace Galtenix.Tests
                 AnswerModal(() => PressReturn(list.ListView.Surface, false), f => f.Controls.OfType<SWF.Button>().Single(b => b.Text == cUnder).PerformClick());
                 var runYesNo = window.Form.MdiChildren.Except(aBefore).Select(FromSurface).OfType<global::RuleRunWindow>().Single();
                 Assert.Contains(((SWF.ListView)runYesNo.ListView.Surface).Items.Cast<SWF.ListViewItem>(), i => i.SubItems[0].Text == room.ID.ToString());
-                // Run "overprogrammed", it leaves out a room with neither the requirement nor the equipment.
+                // Run "overprogrammed", it lists the room once it has more equipment than its yes (a new article of a new
+                // article level, its count typed into its window and saved as 2), and leaves out a room with neither the
+                // requirement nor the equipment.
+                var articles = (global::Torvoza.Galtenix.Classes.ArticleManager)project.ArticleManager;
+                articles.NewArticle(articles.AddLevelToDB("0", "Level " + unique, "1"), null);
+                var articleWindow = window.Form.MdiChildren.Select(FromSurface).OfType<global::ArticleWindow>().Single();
+                var article = (Article)articleWindow.Item;
+                var articleSheet = (global::Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog)__Usual.ToObject(articleWindow.GetPaneClient(2));
+                ((global::GUIElement)__Usual.ToObject(articleSheet.GetFlagPage(cArticleFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value = 2;
+                Assert.True(articleWindow.Save());
+                articleWindow.Form.Close();
+                // The room's list of the equipment list type, the article on it.
+                var oListType = project.RoomPreferencesManager.EquipmentListTypeByName("List " + unique);
+                Assert.True(room.CreateUniqueEquipment(oListType));
+                var occurrence = room.CreateOccurrence(article, room, oListType);
+                occurrence.Quantity = 1;
+                Assert.True(occurrence.Save());
                 Room bare = NewRoom(project, unique + "b");
                 aBefore = window.Form.MdiChildren;
                 string cOver = Torvoza.Galtenix.Language.Language.GetLang("LANG_OVERPROGRAMMED");
                 AnswerModal(() => PressReturn(list.ListView.Surface, false), f => f.Controls.OfType<SWF.Button>().Single(b => b.Text == cOver).PerformClick());
                 var runOver = window.Form.MdiChildren.Except(aBefore).Select(FromSurface).OfType<global::RuleRunWindow>().Single();
+                Assert.Contains(((SWF.ListView)runOver.ListView.Surface).Items.Cast<SWF.ListViewItem>(), i => i.SubItems[0].Text == room.ID.ToString());
                 Assert.DoesNotContain(((SWF.ListView)runOver.ListView.Surface).Items.Cast<SWF.ListViewItem>(), i => i.SubItems[0].Text == bare.ID.ToString());
                 // A second rule ("<") made with New is listed beside the first; selected, the menu's Delete deletes it, and the
                 // first stays.
@@ -744,6 +776,9 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 Exec(project, "DELETE FROM rfp_article_constraint WHERE rfp_flag_no IN (?,?)", cRfpFlag, cRfpYesNo);
+                foreach (string cSql in new[] { "article_room_quantity WHERE room_id", "room_equipment_type WHERE room_id" })
+                    Exec(project, "DELETE FROM " + cSql + "=?", room.ID);
+                Exec(project, "DELETE FROM equipment_list_type WHERE name=?", "List " + unique);
             }
         }
     }

@@ -1590,6 +1590,8 @@ CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON article_std_room_q
   EXECUTE FUNCTION _log_change('log_article_std_room_quantity', 'room_id=room_id', 'article_id=article_id', 'equipment_list_type_id=equipment_list_type_id', 'quantity_id=id');
 CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON rfp_data_room FOR EACH ROW EXECUTE FUNCTION _log_change('log_rfp_data_room', 'room=room');
 CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON rfp_data_std_room FOR EACH ROW EXECUTE FUNCTION _log_change('log_rfp_data_std_room', 'room=room');
+CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON rfp_data_zone FOR EACH ROW
+  EXECUTE FUNCTION _log_change('log_rfp_data_zone', 'zone_type=zone_type', 'zone=zone');
 CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON room_surface_treatment_data_room FOR EACH ROW
   EXECUTE FUNCTION _log_change('log_room_surface_treatment_data_room', 'room=room');
 CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON room_surface_treatment_data_std_room FOR EACH ROW

@@ -945,6 +945,28 @@ CREATE TABLE log_rfp_data_std_room (
     username text DEFAULT session_user
 );
 
+-- a zone's requirement values (rfp_data_zone), by zone type and zone name (ZoneLog)
+CREATE TABLE log_rfp_data_zone (
+    id serial PRIMARY KEY,
+    action text,
+    change_list integer,
+    field_no text,
+    flag_no text,
+    group_element_no text,
+    group_no text,
+    html_data text,
+    logical_data boolean,
+    new_value text,
+    note text,
+    numeric_data numeric,
+    old_value text,
+    text_data text,
+    time timestamp DEFAULT now(),
+    username text DEFAULT session_user,
+    zone text,
+    zone_type text
+);
+
 CREATE TABLE log_room (
     id serial PRIMARY KEY,
     action text,

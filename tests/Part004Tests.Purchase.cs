@@ -173,7 +173,8 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// C14–C17, offer to consignment in the shown purchase module: in a tender group made at the tree's root, the tender page lists its articles (the chosen
-        /// one's room below) and exports them for the suppliers (1265); the supplier's file, priced, dropped on the page
+        /// one's room below: C23, a field of its occurrence edited in the room's equipment list, 1076, is listed in the row's
+        /// log, 1142) and exports them for the suppliers (1265); the supplier's file, priced, dropped on the page
         /// of the offer (made in the tree) fills it, the row opened (1398) gets a price correction from its list's menu
         /// (the row's corrected price), a row's tender article (1402) opens its evaluation page; the
         /// agreement page's add (1204) takes the offered articles' tendered occurrences, the order page's add (1205)
@@ -203,6 +204,13 @@ namespace Galtenix.Tests
             }
             int nSupplier = Insert(project, "INSERT INTO supplier (name) VALUES (?) RETURNING supplier_id AS id", "Supplier " + unique);
             int nStatus = Insert(project, "INSERT INTO consignation_equipment_status_option (position, status) VALUES (1, ?) RETURNING id", "Delivered " + unique);
+            // An occurrence field (an article flag's instance element), typed on the occurrence in its room's equipment list.
+            string cSpecFlag = "OS" + unique;
+            Exec(project, "INSERT INTO article_flag (flag_no, name, flag_position) VALUES (?,'Flag',1)", cSpecFlag);
+            Exec(project, "INSERT INTO article_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", cSpecFlag);
+            Exec(project, "INSERT INTO article_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position, element_type) VALUES (?,'1','1','Element',1,'I')", cSpecFlag);
+            Exec(project, "INSERT INTO article_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1',?,'C',1)", cSpecFlag, "Colour " + unique);
+            appData.InvalidateArticleWindowCache();
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
@@ -241,6 +249,27 @@ namespace Galtenix.Tests
                 tenderPage.ListView.SelectItem(2);
                 Assert.Equal(2, (int)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(tenderPage.Items[1]), "Quantity"));
                 Assert.Equal(room.ID, ((DBRecord)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(Assert.Single(tenderSplit.OccurrenceWin.Items)), "Room"))).ID);
+                // C23: the tendered occurrence's field typed in its room's equipment list (the rooms list's 1076, its question to
+                // make the room's list answered Yes; the row's edit 1079, saved 1262) is listed in its log (the rooms list's 1142):
+                // date, user, the log, the field, the new value.
+                var roomsList = tenderSplit.OccurrenceWin;
+                roomsList.ListView.SelectItem(1);
+                VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+                ChooseFromListMenu(roomsList, 1076);
+                var quantityWindow = Shown<global::RoomArticleQuantityWindow>();
+                var specList = (global::OccurrenceListWindow)__Usual.ToObject(quantityWindow.GetPaneClient(2));
+                specList.SelectDbRecord(specList.Items.Cast<__Usual>().Select(u => (RoomArticleOccurrence)__Usual.ToObject(u)).Single(o => o.Quantity == 2));
+                AnswerModal(() => ChooseFromListMenu(specList, 1079), f =>
+                {
+                    Beside(f, "Colour " + unique).Text = "Blue";
+                    AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
+                ChooseFromListMenu(specList, 1262);
+                quantityWindow.Form.Close();
+                ChooseFromListMenu(roomsList, 1142);
+                var specLog = AllControls(window.Form.MdiChildren.Last(f => f.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG"))).OfType<SWF.ListView>().Single().Items.Cast<SWF.ListViewItem>().Single();
+                Assert.Equal(new[] { TestDb.Username, Torvoza.Galtenix.Language.Language.GetLang("LANG_OCCURRENCE_SPECIFICATION"), "Colour " + unique, "Blue" }, new[] { 1, 2, 3, 5 }.Select(c => specLog.SubItems[c].Text));
+                Assert.NotEqual("", specLog.Text.Trim());
                 // The export asks for a template (No: a new workbook), which the Excel stand-in saves in the temp folder.
                 var aBefore = System.IO.Directory.GetFiles(System.IO.Path.GetTempPath(), "Book*.xlsx");
                 VulcanVOGUIClasses.Functions.DialogAnswer = 7;
@@ -599,6 +628,8 @@ namespace Galtenix.Tests
                 Exec(project, "DELETE FROM supplier WHERE supplier_id=?", nSupplier);
                 Exec(project, "DELETE FROM article_func_structure WHERE level_id=?", nLevel);
                 Exec(project, "DELETE FROM equipment_list_type WHERE id=?", nListType);
+                foreach (string cTable in new[] { "article_room_quantity_data", "article_field", "article_group_element", "article_group", "article_flag" })
+                    Exec(project, "DELETE FROM " + cTable + " WHERE flag_no=?", cSpecFlag);
                 Exec(project, "DELETE FROM article_tender_structure WHERE level_id=?", nGroup);
                 Exec(project, "DELETE FROM room WHERE id=?", room.ID);
                 Exec(project, "DELETE FROM room_function_structure WHERE id=?", room.Level);

@@ -1290,7 +1290,7 @@ namespace Galtenix.Tests
         /// C6 zone requirements: a zone type and its zone made in the zone tree (1338), the zone selected in the shown
         /// project window's room module: its RFP page (RfpZoneDataTopWindow's RfpZoneDataWindow) shows only the RFP group
         /// elements its zone type has in rfp_zone_view (RfpZoneAdminWindow's rows), and a value typed there is saved
-        /// (the page's save button) into rfp_data_zone under the zone type and zone names. Zone and type renamed (1340),
+        /// (the page's save button) into rfp_data_zone under the zone type and zone names, and listed in the page's Log (1040, C23). Zone and type renamed (1340),
         /// the zone, selected in the module opened again, still shows the value, also after another zone shown on the page
         /// is deleted there (1339). A room added to the zone (its room list's menu) shows the zone's value, read-only, in
         /// its data sheet. C5: the zone type's page sums the room's programmed area into the zone's row.
@@ -1347,6 +1347,12 @@ namespace Galtenix.Tests
                 Assert.Equal("1", q.FieldGetStringByName("group_element_no"));
                 Assert.Equal("zone value " + unique, q.FieldGetStringByName("text_data"));
                 q.Close();
+                // C23: the page's Log (1040) lists the value saved first (newest first; the log is by zone type and zone name, so
+                // also a deleted zone's of that name): date, user, the log, the field, the new value.
+                ClickToolBarItem(page, 1040);
+                var logged = AllControls(window.Form.MdiChildren.Last(f => f.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG"))).OfType<SWF.ListView>().Single().Items[0];
+                Assert.Equal(new[] { TestDb.Username, Torvoza.Galtenix.Language.Language.GetLang("LANG_RFP"), "Field 1", "zone value " + unique }, new[] { 1, 2, 3, 5 }.Select(c => logged.SubItems[c].Text));
+                Assert.NotEqual("", logged.Text.Trim());
                 RenameInTree(tree, zone.StrId, 1340, cZone);
                 RenameInTree(tree, zoneType.StrId, 1340, cType);
                 view.Form.Close();

@@ -8,6 +8,19 @@ namespace Torvoza.Galtenix.Classes
 	[StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 	public class ZoneLog : LogRecordManagerSimpleLogs
 	{
+		[Vulcan.Internal.ClipperCallingConvention(new string[] { "oProject" })]
+		public ZoneLog(params __Usual[] aArgs) : base(aArgs)
+		{
+			// The zone's requirement values, logged by the trigger of rfp_data_zone under the zone
+			// type and zone names; the field is named by its label.
+			cLogName = Torvoza.Galtenix.Language.Language.GetLang("LANG_RFP");
+			cLogTable = "log_rfp_data_zone";
+			cFields = "'log_rfp_data_zone' as tablename, log.username, log.old_value, log.new_value, log.note, f.field_label as field, log.action, log.change_list, cl.name as cl_name, log.zone as item_no";
+			cFromClause = "FROM log_rfp_data_zone log LEFT JOIN rfp_field f ON (f.flag_no = log.flag_no AND f.group_no = log.group_no AND f.group_element_no = log.group_element_no AND f.field_no = log.field_no) LEFT JOIN change_list cl ON cl.id = log.change_list ";
+			nEditLogRecordPermissionGroup = PermissionEntryType.EROOM_RFP;
+			lUseChangeList = true;
+		}
+
 		public override WindowCache WindowCache
 		{
 			get

@@ -32,7 +32,7 @@ public class TenderOIRWin : PurchaseOccurrenceInRoomWindow
         this.aListViewColumType = new __Array(new __Usual[] { "", "", "I", "I", "" });
         this.BuildListView();
 
-        // Open (1151), delete (1142), the room's equipment list (1076; MenuInit enables these by
+        // Open (1151), its log (1142), the room's equipment list (1076; MenuInit enables these by
         // the selection) and the swap of quantity and option.
         ContextMenu oM = new ContextMenu(new __Array(new __Usual[] { 1151, 1142, 1076 }), (Project)__Usual.ToObject(oProject), 4, 1);
         this.nSwapBuyOptionValuesMenuId = oM.AddItem(Language.GetLang("LANG_SWAP_BUY_OPTION_VALUES"), new __Symbol("SWAPBUYOPTIONVALUES"), 1, true);

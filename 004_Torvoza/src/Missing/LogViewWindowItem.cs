@@ -86,6 +86,12 @@ public class LogViewWindowItem : DBRecordListWindow
                 // Each purchase item's manager; the one whose LimitToObject takes the item lists its log.
                 return new LogRecordManager[] { new LogRecordManagerSimpleTenderGroup(uProject), new LogRecordManagerSimpleTender(uProject),
                     new LogRecordManagerSimpleOffer(uProject), new LogRecordManagerSimpleAgreement(uProject), new LogRecordManagerSimpleOrder(uProject) };
+            case "ENUM_LOG_VIEW_TYPE_ZONE":
+                // A zone's requirement values (RfpZoneDataTopWindow.ShowRFPLogWindow).
+                return new LogRecordManager[] { new ZoneLog(uProject) };
+            case "ENUM_LOG_VIEW_TYPE_PURCHASE_OCCURRENCE":
+                // An occurrence's values (PurchaseOccurrenceInRoomWindow.ShowLog).
+                return new LogRecordManager[] { new LogRecordManagerSimplePurchaseOccurrence(uProject) };
             case "ENUM_LOG_VIEW_TYPE_ROOM":
                 if (cSubType == "")
                     return new LogRecordManager[] { new LogRecordManagerRoomHistory(uProject) };

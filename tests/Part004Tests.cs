@@ -1742,6 +1742,7 @@ namespace Galtenix.Tests
         /// The tree's model levels: storeys made there (New on the building, twice under one name: one node, and on a storey) stay after a
         /// room is dragged onto one (its space moved there), a node deleted from its menu is gone from tree and model, the equipment fix
         /// moves the model's desk; the module opened again on the open model connection shows the model's levels on 1210.
+        /// The article module opened and closed before is not told of the connection (1210) nor of its end.
         /// </summary>
         [Fact]
         public void RoomListIfcDataViewListsTheLevelsRoomsWithTheirSpacesAndTheLevelsSpacesWithoutRooms()
@@ -1782,6 +1783,8 @@ namespace Galtenix.Tests
 
                 window.OnOpen();
                 window.Show();
+                window.Form.Controls.OfType<SWF.FlowLayoutPanel>().Single().Controls.OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_ARITCLEWINDOW")).PerformClick();
+                window.GetModule("ARTICLEVIEW").Form.Close();
                 window.OpenRoomViewWindow();
                 var module = Assert.IsType<global::RoomViewWindow>(window.GetModule("ROOMVIEW"));
                 var list = module.RoomListWindow;

@@ -35,6 +35,14 @@ public class SplitWindowWithIfcPane : FixedSplitWindow
             oProject.IfcConnectionStatusChanged += _IfcConnectionStatusChanged;
     }
 
+    /// <summary>A module that goes is no longer told of the project's IFC connection.</summary>
+    public override __Usual Destroy(params __Usual[] a)
+    {
+        if (oProject != null)
+            oProject.IfcConnectionStatusChanged -= _IfcConnectionStatusChanged;
+        return base.Destroy(a);
+    }
+
     private void _IfcConnectionStatusChanged(IfcConnectionStatusChangedType nStatus)
     {
         if (nStatus == IfcConnectionStatusChangedType.DisConnected)

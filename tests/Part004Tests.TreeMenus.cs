@@ -14,6 +14,17 @@ namespace Galtenix.Tests
         /// <summary>A right click on the node of strId (the tree view selects it), then the menu's item nAID is chosen.</summary>
         private static void ChooseFromTreeMenu(global::AbstractLevelItemTreeWindow tree, string strId, int nAID)
         {
+            var menu = TreeMenu(tree, strId);
+            string caption = menu.HyperLabel(nAID).Caption;
+            var item = menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == caption);
+            Assert.True(item.Enabled, caption);
+            SWF.Application.DoEvents();
+            item.PerformClick();
+        }
+
+        /// <summary>The menu a right click on the node of strId (the tree view selects it) shows.</summary>
+        private static Vulcan.VO.ContextMenu TreeMenu(global::AbstractLevelItemTreeWindow tree, string strId)
+        {
             var swfTree = (SWF.TreeView)tree.TreeView.Surface;
             Assert.NotEqual(IntPtr.Zero, swfTree.Handle);
             Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(strId)));
@@ -24,11 +35,7 @@ namespace Galtenix.Tests
             Assert.Same(node, swfTree.SelectedNode);
             var menu = tree.TreeView.ContextMenu;
             Assert.NotNull(menu);
-            string caption = menu.HyperLabel(nAID).Caption;
-            var item = menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == caption);
-            Assert.True(item.Enabled, caption);
-            SWF.Application.DoEvents();
-            item.PerformClick();
+            return menu;
         }
 
         /// <summary>The node of strId renamed as the user renames it: its menu's item nAID, then cText typed into the label's edit box, which is

@@ -1739,9 +1739,9 @@ namespace Galtenix.Tests
         /// without a space (its requirement type + 1) and a space without a room (7). The two spaces without rooms, the
         /// first selected and the second pressed with Ctrl, dragged with the mouse onto the level in the tree and let go
         /// there become rooms of the level linked to them (the question answered yes): the list and the tree's count show them.
-        /// The tree's model levels: storeys made there (New on the building, twice under one name: one node, and on a storey) stay after a
-        /// room is dragged onto one (its space moved there), a node deleted from its menu is gone from tree and model, the equipment fix
-        /// moves the model's desk; the module opened again on the open model connection shows the model's levels on 1210.
+        /// The tree's model levels: storeys made there (New on the building, twice under one name: one node; a storey's menu offers no New)
+        /// stay after a room is dragged onto one (its space moved there), a node deleted from its menu is gone from tree and model, the
+        /// equipment fix moves the model's desk; the module opened again on the open model connection shows the model's levels on 1210.
         /// The article module opened and closed before is not told of the connection (1210) nor of its end.
         /// </summary>
         [Fact]
@@ -1820,7 +1820,7 @@ namespace Galtenix.Tests
                 Assert.EndsWith(" (4)", LevelNodeText(module, level));
 
                 // the room tree's model levels: storeys made below the model's building (its node's menu, New, named in the dialog; a
-                // second of the same name joins its node) and below a storey, one node deleted from its menu (gone from tree and model), the
+                // second of the same name joins its node; a storey's menu offers no New), one node deleted from its menu (gone from tree and model), the
                 // Store room dragged onto another storey (its space moved there; the tree read again keeps the storeys made), the desk standing
                 // in the Store's footprint but held by the building put into the Store by the tool bar's equipment fix (1354) on the building, read back
                 var tree = module.TreeWindow;
@@ -1835,12 +1835,11 @@ namespace Galtenix.Tests
                 newLevel(oBuilding.StrId, "Deck " + cNo);
                 Assert.Equal(new[] { "Plan " + cNo, "Deck " + cNo }, below(node(oBuilding.StrId)));
                 var plan = node(oBuilding.StrId).Nodes.Cast<SWF.TreeNode>().Single(n => n.Text == "Plan " + cNo);
-                newLevel(strId(plan), "Part " + cNo);
-                Assert.Equal(new[] { "Part " + cNo }, below(plan));
-                Assert.Equal(new[] { "Deck " + cNo, "Deck " + cNo, "Part " + cNo, "Plan " + cNo }, storeys());
+                Assert.DoesNotContain(Torvoza.Galtenix.Language.Language.GetLang("LANG_NEW"), TreeMenu(tree, strId(plan)).Items.Cast<SWF.ToolStripItem>().Select(i => i.Text));
+                Assert.Equal(new[] { "Deck " + cNo, "Deck " + cNo, "Plan " + cNo }, storeys());
                 ChooseFromTreeMenu(tree, strId(node(oBuilding.StrId).Nodes.Cast<SWF.TreeNode>().Single(n => n.Text == "Deck " + cNo)), 1062);
                 Assert.Equal(new[] { "Plan " + cNo }, below(node(oBuilding.StrId)));
-                Assert.Equal(new[] { "Part " + cNo, "Plan " + cNo }, storeys());
+                Assert.Equal(new[] { "Plan " + cNo }, storeys());
                 Assert.True(list.Load(new RoomLevel(level.ID, "", project, "", 0), true));
                 var store = rows.Items.Cast<SWF.ListViewItem>().Single(i => i.SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Any(c => c.Text == "Store"));
                 from = rows.PointToScreen(new System.Drawing.Point(store.Bounds.Left + 10, store.Bounds.Top + 5));
@@ -1848,7 +1847,6 @@ namespace Galtenix.Tests
                     list.ListView.SelectItem(n + 1, false);
                 DragMouse(rows, from, new System.Drawing.Point(from.X - 20, from.Y + 20), plan.TreeView.PointToScreen(new System.Drawing.Point(plan.Bounds.Left + 5, plan.Bounds.Top + plan.Bounds.Height / 2)));
                 Assert.Equal(new[] { "Plan " + cNo }, below(node(oBuilding.StrId)));
-                Assert.Equal(new[] { "Part " + cNo }, below(node(oBuilding.StrId).Nodes[0]));
                 Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(oBuilding.StrId)));
                 tree.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.Text == ((Vulcan.VO.Menu)__Usual.ToObject(window.Menu)).HyperLabel(1354).Caption).PerformClick();
                 var oReader = new Torvoza.Galtenix.ProjectLibrary.IFC.IfcRoomReader(new __Usual(project));
@@ -1870,7 +1868,6 @@ namespace Galtenix.Tests
                 Assert.True(module.ShowIfcDataView);
                 oBuilding = (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)__Usual.ToObject(((global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)__Usual.ToObject(tree.IfcProjects[0])).Children.Cast<__Usual>().Single());
                 Assert.Equal(new[] { "Plan " + cNo }, below(node(oBuilding.StrId)));
-                Assert.Equal(new[] { "Part " + cNo }, below(node(oBuilding.StrId).Nodes[0]));
             }
             finally
             {

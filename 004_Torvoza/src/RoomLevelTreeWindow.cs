@@ -212,8 +212,8 @@ public partial class RoomLevelTreeWindow : LevelItemTreeWindow
 			oItem = (global::Torvoza.Galtenix.Classes.LevelItem)__Usual.ToObject(oNewContainer.ChildElements.__GetElement(0));
 		}
 
-		// The next IFC level follows the fixed order project, site, building, storey; a storey gets
-		// a storey below it (as AddLevel2 makes one of the element's own kind).
+		// The next IFC level follows the fixed order project, site, building, storey; a storey or
+		// any other item gets no IFC child here.
 		if (IsInstanceOfUsual(new __Usual(oItem), "IFCPROJECT"))
 		{
 			IfcAddLevel(oNewContainer, (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement)oItem, "IFCSITE");
@@ -227,11 +227,6 @@ public partial class RoomLevelTreeWindow : LevelItemTreeWindow
 			if (IsInstanceOfUsual(new __Usual(oItem), "IFCBUILDING"))
 		{
 			IfcAddLevel(oNewContainer, (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElement)oItem, "IFCBUILDINGSTOREY");
-		}
-		else
-			if (IsInstanceOfUsual(new __Usual(oItem), "IFCBUILDINGSTOREY"))
-		{
-			AddLevel2();
 		}
 		else
 			if (IsInstanceOfUsual(new __Usual(oItem), "ABSTRACTROOMLEVEL"))

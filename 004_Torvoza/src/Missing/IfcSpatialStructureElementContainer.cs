@@ -37,10 +37,18 @@ namespace Torvoza.Galtenix.Classes
             return cChildClassName;
         }
 
-        /// <summary>The room tree's menu on the level: a new element below its first one (AddLevel), delete its elements from the model (DeleteLevelItem).</summary>
+        /// <summary>The room tree's menu on the level: a new element below its first one where AddLevel makes one (below a project,
+        /// site or building; not below a storey), delete its elements from the model (DeleteLevelItem).</summary>
         public override __Array ContextMenuAIDs
         {
-            get { return new __Array(new __Usual[] { new __Array(new __Usual[] { 1032, Language.Language.GetLang("LANG_NEW"), true }), new __Array(new __Usual[] { 1062, Language.Language.GetLang("LANG_DELETE"), true }) }); }
+            get
+            {
+                object oFirst = VulcanRTFuncs.Functions.ALen(aChildElements) > 0 ? __Usual.ToObject(aChildElements.__GetElement(0)) : null;
+                __Array aDelete = new __Array(new __Usual[] { 1062, Language.Language.GetLang("LANG_DELETE"), true });
+                if (!(oFirst is IfcProject || oFirst is IfcSite || oFirst is IfcBuilding))
+                    return new __Array(new __Usual[] { aDelete });
+                return new __Array(new __Usual[] { new __Array(new __Usual[] { 1032, Language.Language.GetLang("LANG_NEW"), true }), aDelete });
+            }
         }
 
         public override bool Load(SQLQuery oQuery)

@@ -1372,10 +1372,11 @@ BEGIN
 END $$;
 
 -- TIDA (Tdb) ---------------------------------------------------------------------------------------
--- a component's data: its own rows, else (not unique) its standard component's rows
+-- a component's data: its own rows, else (not unique) its standard component's rows; with each field's type
 CREATE FUNCTION tdb_component_data(p_component integer)
 RETURNS TABLE (component_id integer, flag_no text, group_no text, group_element_no text, field_no text,
-               numeric_data numeric, logical_data boolean, text_data text, html_data text, tablename text) LANGUAGE sql STABLE AS $$
+               numeric_data numeric, logical_data boolean, text_data text, html_data text, tablename text, type text) LANGUAGE sql STABLE AS $$
+  SELECT d.*, f.type FROM (
   SELECT d.component_id, d.flag_no, d.group_no, d.group_element_no, d.field_no, d.numeric_data, d.logical_data, d.text_data, d.html_data, 'tdb_data_component'
   FROM tdb_data_component d WHERE d.component_id = p_component
   UNION ALL
@@ -1384,6 +1385,7 @@ RETURNS TABLE (component_id integer, flag_no text, group_no text, group_element_
   WHERE c.id = p_component AND c.is_unique IS NOT TRUE
     AND NOT EXISTS (SELECT 1 FROM tdb_data_component d WHERE d.component_id = p_component AND (d.flag_no, d.group_no, d.group_element_no, d.field_no)
                     = (s.flag_no, s.group_no, s.group_element_no, s.field_no))
+  ) d LEFT JOIN tdb_field f USING (flag_no, group_no, group_element_no, field_no)
 $$;
 -- the component follows standard component p_std
 CREATE FUNCTION tdb_make_standard(p_component integer, p_std integer) RETURNS boolean LANGUAGE plpgsql AS $$

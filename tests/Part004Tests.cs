@@ -982,7 +982,8 @@ namespace Galtenix.Tests
         /// A value typed in a specification field on the system's SPEC page is saved and shown again. The system dragged with
         /// the mouse from the list onto another classification is moved there after the question, its node and row showing its
         /// new number; dragged onto its own classification, nothing asks. Two systems selected together in the list (a click, then
-        /// Ctrl and a click) show the field they share; a value typed there and saved is stored on both.
+        /// Ctrl and a click) show the field they share; a value typed there and saved (Save pressed with the mouse) is stored on
+        /// both, and two components' shared number saved twice is stored on both as a number.
         /// </summary>
         [Fact]
         public void TdbViewWindowQuickSearchListsTheSystem()
@@ -1004,6 +1005,7 @@ namespace Galtenix.Tests
             Exec(project, "INSERT INTO tdb_group (flag_no, group_no, group_label) VALUES (?,'1','Group')", "C" + number);
             Exec(project, "INSERT INTO tdb_group_element (flag_no, group_no, group_element_no, group_element_label) VALUES (?,'1','1','Element')", "C" + number);
             Exec(project, "INSERT INTO tdb_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1',?,'C',1)", "C" + number, "Colour " + number);
+            Exec(project, "INSERT INTO tdb_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','2',?,'N',2)", "C" + number, "Interval " + number);
             try
             {
                 window.OnOpen();
@@ -1204,9 +1206,10 @@ namespace Galtenix.Tests
                 ChooseFromTreeMenu(tree, "TdbRootItem", 1217);
                 classificationId2 = tree.GetSelectedLevelItem().ID;
                 ChooseFromTreeMenu(tree, "TdbSystemClassification" + classificationId, 1236);
-                // The TIDA window brought to the front (its menu item) and made larger, as the user does to see the list.
+                // The TIDA window brought to the front (its menu item) and made larger, the project window too (moved into the
+                // screen's corner), as the user does to see the list and the tab window's buttons.
                 window.OpenTIDA();
-                window.Form.Size = new System.Drawing.Size(1200, 900);
+                window.Form.Bounds = new System.Drawing.Rectangle(0, 0, 1200, 900);
                 view.Form.Size = new System.Drawing.Size(1100, 800);
                 list = (global::AbstractTdbListWindow)__Usual.ToObject(view.GetPaneClient(2));
                 var swfList = (SWF.ListView)list.ListView.Surface;
@@ -1235,27 +1238,51 @@ namespace Galtenix.Tests
                 Assert.Equal(SWF.Cursors.Default, SWF.Cursor.Current);
                 // C19: a second system added to that classification (1240) and both listed (1236), one row clicked and the
                 // other pressed with Ctrl: the tab window of several items names both and shows the field they share, empty; a
-                // value typed there and saved (Save) is stored on both, and each shown alone again shows it.
+                // value typed there and saved (Save pressed with the mouse) is stored on both, and each shown alone again shows it.
                 ChooseFromTreeMenu(tree, "TdbSystemClassification" + classificationId2, 1240);
                 TdbSystem system2 = Assert.IsType<TdbSystem>(tree.GetSelectedLevelItem());
                 ChooseFromTreeMenu(tree, "TdbSystemClassification" + classificationId2, 1236);
                 list = (global::AbstractTdbListWindow)__Usual.ToObject(view.GetPaneClient(2));
                 swfList = (SWF.ListView)list.ListView.Surface;
-                Func<int, SWF.ListViewItem> rowOf = nId => swfList.Items[list.Items.Cast<__Usual>().ToList().FindIndex(u => __Usual.ToObject(u) is TdbSystem oSys && oSys.ID == nId)];
-                Func<int, System.Drawing.Point> at = nId => swfList.PointToScreen(new System.Drawing.Point(rowOf(nId).Bounds.Left + 10, rowOf(nId).Bounds.Top + rowOf(nId).Bounds.Height / 2));
-                DragMouse(at(system.ID));
-                DragMouse(swfList, at(system2.ID));
+                Func<DBItem, SWF.ListViewItem> rowOf = oItem => swfList.Items[list.Items.Cast<__Usual>().ToList().FindIndex(u => __Usual.ToObject(u) is DBItem o && o.GetType() == oItem.GetType() && o.ID == oItem.ID)];
+                Func<DBItem, System.Drawing.Point> at = oItem => swfList.PointToScreen(new System.Drawing.Point(rowOf(oItem).Bounds.Left + 10, rowOf(oItem).Bounds.Top + rowOf(oItem).Bounds.Height / 2));
+                DragMouse(at(system));
+                DragMouse(swfList, at(system2));
                 var several = Assert.IsType<global::TdbMultipleElementsTabWindow>(__Usual.ToObject(view.GetPaneClient(3)));
-                Assert.Contains(rowOf(system.ID).Text + ", " + rowOf(system2.ID).Text, AllControls(several.Form).Select(c => c.Text));
-                Func<Vulcan.VO.Window, SWF.Control> colour = w => Beside(((Vulcan.VO.Window)TabPage(w, "DynTab_C" + number)).Form, "Colour " + number);
-                Assert.Equal("", colour(several).Text);
-                colour(several).Text = "Blue";
-                AllControls(several.Form).OfType<SWF.Button>().Single(b => b.Text == lang("LANG_SAVE")).PerformClick();
-                Assert.Equal(2, Count(project, "SELECT count(*) AS n FROM tdb_data_system WHERE system_id IN (?, ?) AND flag_no=? AND text_data='Blue'", system.ID, system2.ID, "C" + number));
-                foreach (int nId in new[] { system.ID, system2.ID })
+                Assert.Contains(rowOf(system).Text + ", " + rowOf(system2).Text, AllControls(several.Form).Select(c => c.Text));
+                Func<Vulcan.VO.Window, string, SWF.Control> field = (w, cLabel) => Beside(((Vulcan.VO.Window)TabPage(w, "DynTab_C" + number)).Form, cLabel + " " + number);
+                System.Action clickSave = () =>
                 {
-                    DragMouse(at(nId));
-                    Assert.Equal("Blue", colour((Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3))).Text);
+                    var save = AllControls(several.Form).OfType<SWF.Button>().Single(b => b.Text == lang("LANG_SAVE"));
+                    DragMouse(save.PointToScreen(new System.Drawing.Point(save.Width / 2, save.Height / 2)));
+                };
+                Assert.Equal("", field(several, "Colour").Text);
+                field(several, "Colour").Text = "Blue";
+                clickSave();
+                Assert.Equal(2, Count(project, "SELECT count(*) AS n FROM tdb_data_system WHERE system_id IN (?, ?) AND flag_no=? AND text_data='Blue'", system.ID, system2.ID, "C" + number));
+                foreach (TdbSystem oSys in new[] { system, system2 })
+                {
+                    DragMouse(at(oSys));
+                    Assert.Equal("Blue", field((Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3)), "Colour").Text);
+                }
+                // Likewise the system's two components (listed with it, 1237): their shared number typed and saved twice is stored
+                // on both as a number (no text), and each shown alone shows it.
+                ChooseFromTreeMenu(tree, "TdbSystemClassification" + classificationId2, 1237);
+                list = (global::AbstractTdbListWindow)__Usual.ToObject(view.GetPaneClient(2));
+                swfList = (SWF.ListView)list.ListView.Surface;
+                TdbComponent[] aComps = list.Items.Cast<__Usual>().Select(u => __Usual.ToObject(u)).OfType<TdbComponent>().ToArray();
+                Assert.Equal(2, aComps.Length);
+                DragMouse(at(aComps[0]));
+                DragMouse(swfList, at(aComps[1]));
+                several = Assert.IsType<global::TdbMultipleElementsTabWindow>(__Usual.ToObject(view.GetPaneClient(3)));
+                field(several, "Interval").Text = "6";
+                clickSave();
+                clickSave();
+                Assert.Equal(2, Count(project, "SELECT count(*) AS n FROM tdb_data_component WHERE component_id IN (?, ?) AND flag_no=? AND numeric_data=6 AND text_data IS NULL", aComps[0].ID, aComps[1].ID, "C" + number));
+                foreach (TdbComponent oComp in aComps)
+                {
+                    DragMouse(at(oComp));
+                    Assert.Equal("6", field((Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3)), "Interval").Text);
                 }
                 // The room module: the room's TIDA page (its tab window opened by the list's 1041) lists the system.
                 window.OpenRoomViewWindow();
@@ -1271,7 +1298,7 @@ namespace Galtenix.Tests
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
-                foreach (string cTable in new[] { "tdb_data_system", "tdb_field", "tdb_group_element", "tdb_group", "tdb_flag" })
+                foreach (string cTable in new[] { "tdb_data_system", "tdb_data_component", "tdb_field", "tdb_group_element", "tdb_group", "tdb_flag" })
                     Exec(project, "DELETE FROM " + cTable + " WHERE flag_no IN (?, ?)", number, "C" + number);
                 Exec(project, "UPDATE tdb_system SET classification_id = ? WHERE classification_id = ?", classificationId, classificationId2);
                 Exec(project, "DELETE FROM tdb_maintenance_system WHERE system_id IN (SELECT id FROM tdb_system WHERE classification_id = ?)", classificationId);

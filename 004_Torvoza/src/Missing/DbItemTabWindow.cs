@@ -26,6 +26,8 @@ namespace Torvoza.Galtenix
         public DbItemTabWindow(params __Usual[] a) : base(new __Usual[] { a != null && a.Length > 0 ? a[0] : __Usual._NIL })
         {
             oProject = a != null && a.Length > 1 ? __Usual.ToObject(a[1]) as Project : null;
+            // the canvas the controls are placed in (y up): the tab control, the heading over it and the kinds' buttons at the top (585 + 24)
+            Form.ClientSize = new System.Drawing.Size(620, 610);
             oHeading = new FixedText(new __Usual[] { this, 100, new Point(new __Usual[] { 10, 560 }), new Dimension(new __Usual[] { 580, 20 }), "" });
             oTabControl = new TabControl(new __Usual[] { this, 101, new Point(new __Usual[] { 0, 0 }), new Dimension(new __Usual[] { 600, 550 }) });
         }

@@ -2176,7 +2176,7 @@ CREATE TABLE tdb_group_element (
 
 CREATE TABLE tdb_ifc_import_component_attribute_configuration (
     id serial PRIMARY KEY,
-    comp_configuration boolean DEFAULT true,
+    comp_configuration integer,
     field_no text,
     flag_no text,
     group_element_no text,
@@ -2188,7 +2188,7 @@ CREATE TABLE tdb_ifc_import_component_attribute_configuration (
 
 CREATE TABLE tdb_ifc_import_component_configuration (
     id serial PRIMARY KEY,
-    configuration boolean DEFAULT true,
+    configuration integer,
     ifc_classes text
 );
 

@@ -30,17 +30,27 @@ namespace Galtenix.Tests
             component.NewInstanceAttributeConfiguration().IfcAttribute = "Pset_" + unique + ".Code";
             Assert.True(configuration.HasChanged);
             Assert.True(configuration.Save());
+            // A second configuration (another domain) with its own component configuration.
+            TdbImportConfiguration other = new TdbImportConfigurationBuilder(project).CreateNewItem();
+            other.Name = "Other " + unique;
+            other.Domain = "EL";
+            other.NewComponentConfiguration().IfcClasses.Add("IfcLightFixture");
+            Assert.True(other.Save());
 
             // The import window lists all configurations by label "domain: name"; a configuration
-            // reads its component configurations and their attribute mappings back.
+            // reads its own component configurations (not another's) and their attribute mappings back.
             TdbImportConfiguration loaded = new TdbImportConfigurationBuilder(project).GetAllItems().Single(c => c.Name == "Config " + unique);
             Assert.Equal("VVS: Config " + unique, loaded.Label);
             Assert.False(loaded.HasChanged);
-            TdbImportComponentConfiguration loadedComponent = loaded.ComponentConfigurations.First(c => c.InstanceAttributes.Any(a => a.IfcAttribute == "Pset_" + unique + ".Code"));
-            Assert.Contains("IfcFlowTerminal", loadedComponent.IfcClasses);
+            TdbImportComponentConfiguration loadedComponent = loaded.ComponentConfigurations.Single();
+            Assert.Equal(new[] { "IfcFlowTerminal" }, loadedComponent.IfcClasses);
+            Assert.Equal("Pset_" + unique + ".Code", loadedComponent.InstanceAttributes.Single().IfcAttribute);
+            Assert.Equal("IfcLightFixture", new TdbImportConfigurationBuilder(project).GetAllItems().Single(c => c.Name == "Other " + unique).ComponentConfigurations.Single().Label);
 
             loaded.IsDeleted = true;
             Assert.True(loaded.Save());
+            other.IsDeleted = true;
+            Assert.True(other.Save());
             Assert.DoesNotContain(new TdbImportConfigurationBuilder(project).GetAllItems(), c => c.Name == "Config " + unique);
         }
     }

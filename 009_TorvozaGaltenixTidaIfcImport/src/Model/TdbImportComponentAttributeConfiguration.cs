@@ -231,7 +231,7 @@ namespace Torvoza.Galtenix.Tida.IfcImport.Model
         /// </summary>
         public override bool Save()
         {
-            LoadValue("comp_configuration", ComponentConfiguration.GetValue("id"));
+            SetValue("comp_configuration", ComponentConfiguration.GetValue("id"));
             return base.Save();
         }
         #endregion Methods

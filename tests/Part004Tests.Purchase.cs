@@ -179,7 +179,7 @@ namespace Galtenix.Tests
         /// (the row's corrected price), a row's tender article (1402) opens its evaluation page; the
         /// agreement page's add (1204) takes the offered articles' tendered occurrences, the order page's add (1205)
         /// orders them, its individuals page makes one individual per ordered piece; the locked order's consignment
-        /// page (the shell's consignment module) sets an article's equipment received through its status menu and edits its comment.
+        /// page (the shell's consignment module) sets an article's equipment received through its status menu and edits its comment, and its bar's Edit gives all the order's equipment a comment.
         /// The agreement's and the order's 1283, the order row's double click and the addition order's 1151 show the
         /// offered article's specification; the individuals delivered, the room's equipment list shows the row received.
         /// The orders deleted (1140) take their occurrences and consignment with them; the agreement deleted, one made again adds its occurrences (1204).
@@ -558,6 +558,17 @@ namespace Galtenix.Tests
                 equipment.ListView.SelectAll();
                 equipment.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
                 menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text.StartsWith(cStatusItem)).PerformClick();
+                // The bar's Edit above the articles edits all the order's equipment at once: its comment ticked and typed, OK, goes to each.
+                var editAll = AllControls(consignation.TabWindow.Form).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_EDIT"));
+                AnswerModal(() => typeof(SWF.Button).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(editAll, new object[] { EventArgs.Empty }), f =>
+                {
+                    var row = AllControls(f).OfType<SWF.Label>().First(l => l.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_COMMENT"));
+                    var after = row.Parent.Controls.Cast<SWF.Control>().Skip(row.Parent.Controls.IndexOf(row)).ToList();
+                    after.OfType<SWF.CheckBox>().First().Checked = true;
+                    after.OfType<SWF.TextBox>().First().Text = "All " + unique;
+                    AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
+                Assert.Equal(3, Count(project, "SELECT count(*) AS n FROM consignation_equipment WHERE status=? AND comment=?", "Delivered " + unique, "All " + unique));
                 Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(agreement.StrId)) && tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(order.StrId)));
                 orderPage = (Torvoza.Galtenix.PurchaseArticleOccurrenceChooser.OrderAOWin)__Usual.ToObject(view.TabWindow.OccurrenceSplitWindow.GetPaneClient(1));
                 orderPage.ListView.SelectItem(2);

@@ -149,11 +149,9 @@ public class MultipleDBItemDetailDialog : ResizableDialog
     public virtual bool LoadMultiple(__Array aItems)
     {
         this.aItems = aItems ?? new __Array();
-        lWithCheckBoxes = Functions.ALen(this.aItems) > 1;
+        lWithCheckBoxes = true;
         oItem = Functions.ALen(this.aItems) > 0 ? __Usual.ToObject(this.aItems[0]) as DBRecord : null;
         _DrawOnce();
-        if (!lWithCheckBoxes)
-            oContainer.Item = oItem;
         lHasChanged = false;
         return true;
     }

@@ -88,6 +88,16 @@ namespace Galtenix.Tests
                 match = manager.SyncMatch(dbRooms, new[] { ModelWithRoom("X" + unique) }, data);
                 Assert.Empty(match.Linked);
                 Assert.Single(match.OnlyExternalApplication);
+
+                // a space numbered as the room links to it with the default space configuration
+                transaction = new Transaction(revitRoom.Document, "space");
+                transaction.Start();
+                var space = revitRoom.Document.Create.NewSpace(revitRoom.Document.GetElement(revitRoom.LevelId) as Level, new UV(1, 1));
+                space.get_Parameter(BuiltInParameter.ROOM_NUMBER).Set("R" + unique);
+                transaction.Commit();
+                Assert.True(new SpaceAttributeConfigurationBuilder().TryGetAllValidConfigurations(RevitExternalSpaceAttributeManager.Create(data), out configurations));
+                var spaces = new RevitSpatialElementSyncManager<Room>(configurations.First());
+                Assert.Equal(roomId, Assert.Single(spaces.SyncMatch(dbRooms, new[] { space }, data).Linked).GaltenixItem.Id);
             }
             finally
             {

@@ -21,10 +21,10 @@ namespace Torvoza.Galtenix.Revit.Classes
         {
             var returnList = new List<AttributeConfigurationElement>();
 
-            // The room function number flows only from the database into the model; the external
+            // The room function number is the key (as the room configuration's); the external
             // side is addressed by the "BuiltInParameter." prefix that
             // RevitExternalAttributeDefinition builds its StringId with.
-            returnList.Add(AddElement("room_func_no", "BuiltInParameter.ROOM_NUMBER", AttributeConfigurationElementDirection.GaltenixToExternal));
+            returnList.Add(AddElement("room_func_no", "BuiltInParameter.ROOM_NUMBER", AttributeConfigurationElementDirection.Both));
             
             return returnList;
         }

@@ -84,6 +84,20 @@ namespace Galtenix.Tests
                 Assert.Equal(100 * new ProjectUnitConversions().RevitToGaltenixLengthFactor,
                     (decimal)Scalar(project, "SELECT treatment_circumference FROM room WHERE id = :id", new NpgsqlParameter("id", roomId)));
 
+                // the room's net wall area, as the sync reads it: its wall's face less the door in that wall
+                transaction = new Transaction(revitRoom.Document, "walls");
+                transaction.Start();
+                var wall = revitRoom.Document.AddElement(new Wall { GrossArea = 20 });
+                var face = new Face(20);
+                face.Subfaces.Add(new SpatialElementBoundarySubface(new Face(20), SubfaceType.Side, wall.Id));
+                var shell = new Solid();
+                shell.Faces.Add(face);
+                revitRoom.ClosedShell = new GeometryElement(new[] { shell });
+                revitRoom.Document.AddElement(new FamilyInstance(null) { Host = wall, Room = revitRoom, OpeningArea = 2 });
+                var netWallArea = RevitExternalRoomAttributeManager.Create(data).GetAllExternalAttributeDefinitions().Single(a => a.StringId == "GaltenixExtraAttribute.NET_ROOM_WALL_AREA");
+                Assert.Equal(new ProjectUnitConversions().RevitToGaltenixArea(18.0), new RevitSpatialElement(revitRoom).GetElementValue(netWallArea));
+                transaction.Commit();
+
                 // a model room with another number stays unmatched
                 match = manager.SyncMatch(dbRooms, new[] { ModelWithRoom("X" + unique) }, data);
                 Assert.Empty(match.Linked);

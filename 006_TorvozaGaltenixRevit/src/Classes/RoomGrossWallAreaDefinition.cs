@@ -170,7 +170,7 @@ namespace Torvoza.Galtenix.Revit.Classes
 			st.RollBack ();
 			// Example: with 20 in the wall area before deletion and 24 after it, the openings come
 			// to 4.
-			return grossArea - netArea;
+			return netArea - grossArea;
 		}
 
 		/// <summary>

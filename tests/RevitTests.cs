@@ -84,10 +84,34 @@ namespace Galtenix.Tests
                 Assert.Equal(100 * new ProjectUnitConversions().RevitToGaltenixLengthFactor,
                     (decimal)Scalar(project, "SELECT treatment_circumference FROM room WHERE id = :id", new NpgsqlParameter("id", roomId)));
 
+                // the room's net wall area, as the sync reads it: its wall's face less the door in that wall
+                transaction = new Transaction(revitRoom.Document, "walls");
+                transaction.Start();
+                var wall = revitRoom.Document.AddElement(new Wall { GrossArea = 20 });
+                var face = new Face(20);
+                face.Subfaces.Add(new SpatialElementBoundarySubface(new Face(20), SubfaceType.Side, wall.Id));
+                var shell = new Solid();
+                shell.Faces.Add(face);
+                revitRoom.ClosedShell = new GeometryElement(new[] { shell });
+                revitRoom.Document.AddElement(new FamilyInstance(null) { Host = wall, Room = revitRoom, OpeningArea = 2 });
+                var netWallArea = RevitExternalRoomAttributeManager.Create(data).GetAllExternalAttributeDefinitions().Single(a => a.StringId == "GaltenixExtraAttribute.NET_ROOM_WALL_AREA");
+                Assert.Equal(new ProjectUnitConversions().RevitToGaltenixArea(18.0), new RevitSpatialElement(revitRoom).GetElementValue(netWallArea));
+                transaction.Commit();
+
                 // a model room with another number stays unmatched
                 match = manager.SyncMatch(dbRooms, new[] { ModelWithRoom("X" + unique) }, data);
                 Assert.Empty(match.Linked);
                 Assert.Single(match.OnlyExternalApplication);
+
+                // a space numbered as the room links to it with the default space configuration
+                transaction = new Transaction(revitRoom.Document, "space");
+                transaction.Start();
+                var space = revitRoom.Document.Create.NewSpace(revitRoom.Document.GetElement(revitRoom.LevelId) as Level, new UV(1, 1));
+                space.get_Parameter(BuiltInParameter.ROOM_NUMBER).Set("R" + unique);
+                transaction.Commit();
+                Assert.True(new SpaceAttributeConfigurationBuilder().TryGetAllValidConfigurations(RevitExternalSpaceAttributeManager.Create(data), out configurations));
+                var spaces = new RevitSpatialElementSyncManager<Room>(configurations.First());
+                Assert.Equal(roomId, Assert.Single(spaces.SyncMatch(dbRooms, new[] { space }, data).Linked).GaltenixItem.Id);
             }
             finally
             {

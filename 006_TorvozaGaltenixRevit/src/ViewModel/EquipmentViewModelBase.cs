@@ -40,11 +40,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             // Materialise the sequence once, because it is enumerated several times below.
             var familyInstances = instances as FamilyInstance[] ?? instances.ToArray();
             ModelCountTotal += familyInstances.Length;
-            // Instance ids are added without duplicates, but the count added next is the size of
-            // the whole list. A second call therefore adds the earlier ids again. For example, 2
-            // ids followed by a call adding 1 more gives a count of 2 + 3 = 5.
+            // Instance ids are added without duplicates; the count grows by the ids new to the list.
+            var instanceCountBefore = InstanceIdsInCurrentDocument.Count;
             InstanceIdsInCurrentDocument.AddRangeUnique(familyInstances.Where(instance => Equals(instance.Document, currentDocument)).Select(i => i.UniqueId).ToList());
-            ModelCountCurrentModel += InstanceIdsInCurrentDocument.Count;
+            ModelCountCurrentModel += InstanceIdsInCurrentDocument.Count - instanceCountBefore;
             FamilySymbolIds.AddRangeUnique(familyInstances.Select(instance => instance.Symbol.UniqueId));
             FamilySymbolIdsInCurrentDocument.AddRangeUnique(
                 familyInstances.Select(instance => instance.Symbol)

@@ -1542,13 +1542,14 @@ END $$;
 -- ---------------------------------------------------------------- logs and versions
 -- The programs only read the log tables; these triggers write them. Arguments: the log table,
 -- then "logcolumn=rowcolumn" pairs naming the key columns to copy. Rows of dynamic data tables
--- (with field_no) log the field and its values; other tables log one row per changed column.
+-- (with field_no) log the field and its values, without an action (the logs name the field then);
+-- other tables log one row per changed column.
 CREATE FUNCTION _log_change() RETURNS trigger LANGUAGE plpgsql AS $$
 DECLARE
   o jsonb := CASE WHEN TG_OP <> 'INSERT' THEN to_jsonb(OLD) END;
   n jsonb := CASE WHEN TG_OP <> 'DELETE' THEN to_jsonb(NEW) END;
   r jsonb := COALESCE(n, o);
-  cols text := 'time, username, action'; vals text := 'now(), session_user, ' || quote_literal(lower(TG_OP));
+  cols text := 'time, username, action'; vals text := 'now(), session_user, ' || CASE WHEN r ? 'field_no' THEN 'NULL' ELSE quote_literal(lower(TG_OP)) END;
   i integer; k text;
 BEGIN
   FOR i IN 1 .. TG_NARGS - 1 LOOP

@@ -1441,6 +1441,13 @@ namespace Galtenix.Tests
             var occurrence = (RoomArticleOccurrence)room.CreateOccurrence(aArticles[1], room, project.RoomPreferencesManager.EquipmentListTypeByName("List " + unique));
             occurrence.Quantity = 2;
             Assert.True(occurrence.Save());
+            // An article specification field (a type field of its own flag).
+            string cFlag = "AL" + unique;
+            Exec(project, "INSERT INTO article_flag (flag_no, name, flag_position) VALUES (?,'Flag',1)", cFlag);
+            Exec(project, "INSERT INTO article_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", cFlag);
+            Exec(project, "INSERT INTO article_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position, element_type) VALUES (?,'1','1','Element',1,'T')", cFlag);
+            Exec(project, "INSERT INTO article_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Colour','C',1)", cFlag);
+            appData.InvalidateArticleWindowCache();
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
@@ -1512,6 +1519,12 @@ namespace Galtenix.Tests
                 var log = (global::LogViewWindowItem)FromSurface(window.Form.ActiveMdiChild);
                 var rename = (LogRecordNew)__Usual.ToObject(log.Items[0]);
                 Assert.Equal("update - name: Chair " + unique + " > Stool " + unique, rename.What + ": " + rename.OldValue + " > " + rename.NewValue);
+                // A specification value typed there and saved is listed under its field.
+                ((global::GUIElement)__Usual.ToObject(((global::Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog)__Usual.ToObject(article.GetPaneClient(2))).GetFlagPage(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value = "Red";
+                Assert.True(article.Save());
+                ClickToolBarItem(article, 1056);
+                var spec = (LogRecordNew)__Usual.ToObject(((global::LogViewWindowItem)FromSurface(window.Form.ActiveMdiChild)).Items[0]);
+                Assert.Equal("Flag - Group - Element - Colour: Red", spec.What + ": " + spec.NewValue);
                 var overwritten = ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(article.ToolBar)).Surface).Items.OfType<SWF.ToolStripButton>()
                     .Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OVERWRITTEN_VALUES"));
                 // the child's overwritten values (1378, enabled for an article with a parent): EditOverwrittenData shows them
@@ -1555,6 +1568,8 @@ namespace Galtenix.Tests
                 new SQLQuery(project.Connection, "DELETE FROM article WHERE level_id IN (SELECT level_id FROM article_func_structure WHERE name LIKE ?)", new __Array(new __Usual[] { "%" + unique })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM article_func_structure WHERE name LIKE ?", new __Array(new __Usual[] { "%" + unique })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM equipment_list_type WHERE id=?", new __Array(new __Usual[] { nListType })).Close();
+                foreach (string cTable in new[] { "article_data", "article_field", "article_group_element", "article_group", "article_flag" })
+                    Exec(project, "DELETE FROM " + cTable + " WHERE flag_no=?", cFlag);
             }
         }
 

@@ -1283,7 +1283,7 @@ namespace Galtenix.Tests
         /// (the page's save button) into rfp_data_zone under the zone type and zone names, and listed in the page's Log (1040, C23). Zone and type renamed (1340),
         /// the zone, selected in the module opened again, still shows the value, also after another zone shown on the page
         /// is deleted there (1339). A room added to the zone (its room list's menu) shows the zone's value, read-only, in
-        /// its data sheet. C5: the zone type's page sums the room's programmed area into the zone's row.
+        /// its data sheet; added to another zone of that type, it is asked about (No) and stays. C5: the zone type's page sums the room's programmed area into the zone's row.
         /// </summary>
         [Fact]
         public void ZoneRequirementsShowTheZoneTypesElementsAndSave()
@@ -1377,6 +1377,12 @@ namespace Galtenix.Tests
                 string cMade = tree.GetSelectedLevelItem().Name;
                 view.Form.Close();
                 elements(cMade);
+                // The room, added to that zone too (its room list's menu), is in a zone of that type: asked first
+                // (answered No), it stays in its zone.
+                menu = (global::_Menu)view.RoomListWindow.ListView.ContextMenu;
+                view.RoomListWindow.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                AnswerModal(() => menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_ADD_ROOM_TO_ZONE")).PerformClick(), f => ChooseInChooser(f, room.Name));
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM zone_room_map WHERE room=? AND zone=?", room.ID, cZone));
                 var moduleZones = view.TreeTab.ZoneTreeView;
                 ChooseFromTreeMenu(moduleZones, moduleZones.Zones.Cast<__Usual>().Select(u => (Zone)__Usual.ToObject(u)).Single(z => z.Name == cMade).StrId, 1339);
                 Assert.Equal("zone value " + unique, (string)((global::GUIElement)__Usual.ToObject(elements(cZone)[0])).Value);

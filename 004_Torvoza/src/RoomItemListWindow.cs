@@ -44,7 +44,7 @@ using Torvoza.Galtenix.Library;
             cIdList = string.Concat(" (", Library.Functions.Array2String2(VulcanRTFuncs.Functions.AEvalA(array, (Vulcan.Codeblock)new RoomItemListWindow.ap())), ")");
 
             oQueryHolder.oQuery = new SQLQuery(this.oProject.Connection,
-                string.Concat("SELECT r.id, room_func_no, r.name, zone FROM room r JOIN zone_room_map m ON (r.id=m.room) WHERE id IN ", cIdList, " AND zone_type=?"),
+                string.Concat("SELECT r.id, room_func_no, r.name, zone FROM room r JOIN zone_room_map m ON (r.id=m.room) WHERE r.id IN ", cIdList, " AND zone_type=?"),
                 new Vulcan.__Array(new Vulcan.__Usual[] { (Vulcan.__Usual)oZone.ZoneTypeName }),
                 (Vulcan.__Usual)false);
 

@@ -1987,6 +1987,27 @@ namespace Galtenix.Tests
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_std_room_quantity WHERE room_id=? AND article_id=? AND quantity=3", nCopy, article.ID));
                 Assert.Equal(2, Count(project, "SELECT (SELECT count(*) FROM rfp_data_std_room WHERE room=? AND text_data=?) + (SELECT count(*) FROM room_surface_treatment_data_std_room WHERE room=? AND text_data=?) AS n", nCopy, "Value " + unique, nCopy, "Value " + unique));
                 Assert.Equal(0, Count(project, "SELECT (SELECT count(*) FROM article_room_quantity WHERE room_id=?) + (SELECT count(*) FROM room_equipment_type WHERE room_id=?) + (SELECT count(*) FROM rfp_data_room WHERE room=?) + (SELECT count(*) FROM room_surface_treatment_data_room WHERE room=?) AS n", nCopy, nCopy, nCopy, nCopy));
+                // A template added (1065) takes the requirement from the first through its data sheet's "copy part of RFP from"
+                // (the field ticked, the template chosen, overwriting confirmed): its own requirement rows have it.
+                module.AddStandardRoom();
+                int nAdded = ((StandardRoom)list.GetSelectedDBRecord()).ID;
+                ClickToolBarItem(module, 1027);
+                rds.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_COPY") + "...").PerformClick();
+                VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+                AnswerModal(() => DropDownItems(rds).First(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_COPY_PART_OF_RFP_FROM")).PerformClick(), f =>
+                {
+                    Func<SWF.TreeNodeCollection, System.Collections.Generic.IEnumerable<SWF.TreeNode>> all = null;
+                    all = nodes => nodes.Cast<SWF.TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
+                    all(AllControls(f).OfType<SWF.TreeView>().Single().Nodes).First(n => (__Usual.ToObject(((Vulcan.VO.TreeViewItem)n.Tag).Value) as FieldCache)?.FlagNo == cFlag).Checked = true;
+                    WhenDialogOpens(g =>
+                    {
+                        AllControls(g).OfType<SWF.ListView>().Single().Items.Cast<SWF.ListViewItem>().Single(r => r.SubItems[2].Text == room.ID.ToString()).Selected = true;
+                        AllControls(g).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                    });
+                    AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM rfp_data_std_room WHERE room=? AND text_data=?", nAdded, "Value " + unique));
             }
             finally
             {

@@ -1765,7 +1765,8 @@ namespace Galtenix.Tests
         /// The tree's model levels: storeys made there (New on the building, twice under one name: one node; a storey's menu offers no New)
         /// stay after a room is dragged onto one (its space moved there), a node deleted from its menu is gone from tree and model, the
         /// equipment fix moves the model's desk; the module opened again on the open model connection shows the model's levels on 1210.
-        /// The article module opened and closed before is not told of the connection (1210) nor of its end.
+        /// The article module opened and closed before is not told of the connection (1210) nor of its end. The list's IFC sync (1306,
+        /// its options answered) gives the room without a space its space.
         /// </summary>
         [Fact]
         public void RoomListIfcDataViewListsTheLevelsRoomsWithTheirSpacesAndTheLevelsSpacesWithoutRooms()
@@ -1891,6 +1892,28 @@ namespace Galtenix.Tests
                 Assert.True(module.ShowIfcDataView);
                 oBuilding = (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)__Usual.ToObject(((global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)__Usual.ToObject(tree.IfcProjects[0])).Children.Cast<__Usual>().Single());
                 Assert.Equal(new[] { "Plan " + cNo }, below(node(oBuilding.StrId)));
+
+                // C25: the list's IFC sync (1306) of the room without a space, its options' "create new spaces" ticked, gives it its space
+                // in the model
+                list = module.RoomListWindow;
+                rows = (SWF.ListView)list.ListView.Surface;
+                menu = (global::_Menu)list.ListView.ContextMenu;
+                System.Action<string, int, Action<SWF.Form>> rowMenu = (cText, nAID, fnAnswer) =>
+                {
+                    foreach (int n in rows.SelectedIndices.Cast<int>().ToList())
+                        list.ListView.SelectItem(n + 1, false);
+                    list.ListView.SelectItem(1 + rows.Items.Cast<SWF.ListViewItem>().ToList().FindIndex(i => i.SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Any(c => c.Text == cText)));
+                    list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                    AnswerModal(() => menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(nAID).Caption).PerformClick(), fnAnswer);
+                };
+                Func<string[]> spaces = () => { var q = project.EDM.Query.SelectInstances("IfcSpace", "Name", "", 0, 0, "", "", "", 0); return Enumerable.Range(0, q.NumberOfRows).Select(i => q.CellText(i, 0)).ToArray(); };
+                Assert.True(list.Load(new RoomLevel(level.ID, "", project, "", 0), true));
+                rowMenu("Office", 1306, f =>
+                {
+                    ((SWF.CheckBox)Beside(f, Torvoza.Galtenix.Language.Language.GetLang("LANG_IFC_CREATE_NEW_SPACES_IN_MODEL"))).Checked = true;
+                    AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
+                Assert.Contains(cNo + "02", spaces());
             }
             finally
             {

@@ -6,7 +6,7 @@ using System.Globalization;
 
 namespace Vulcan
 {
-    public struct __Usual : IComparable
+    public struct __Usual : IComparable, IConvertible
     {
         // VO usual type numbers as UsualType() returns them.
         public const int NILTYPE = 0, LONG = 1, DATE = 2, FLOAT = 3, ARRAY = 5, OBJECT = 6, STRING = 7,
@@ -277,5 +277,24 @@ namespace Vulcan
         public override bool Equals(object obj) { return ExactEquals(this, new __Usual(obj)); }
         public override int GetHashCode() { return _value == null ? 0 : _value.GetHashCode(); }
         public override string ToString() { return VulcanRTFuncs.Functions.AsString(this); }
+
+        // IConvertible, so that System.Convert takes a USUAL handed in as object as the runtime's USUAL does.
+        TypeCode IConvertible.GetTypeCode() { return TypeCode.Object; }
+        bool IConvertible.ToBoolean(IFormatProvider p) { return (bool)this; }
+        char IConvertible.ToChar(IFormatProvider p) { return Convert.ToChar(_value, p); }
+        sbyte IConvertible.ToSByte(IFormatProvider p) { return checked((sbyte)AsLong()); }
+        byte IConvertible.ToByte(IFormatProvider p) { return (byte)this; }
+        short IConvertible.ToInt16(IFormatProvider p) { return (short)this; }
+        ushort IConvertible.ToUInt16(IFormatProvider p) { return (ushort)this; }
+        int IConvertible.ToInt32(IFormatProvider p) { return (int)this; }
+        uint IConvertible.ToUInt32(IFormatProvider p) { return (uint)this; }
+        long IConvertible.ToInt64(IFormatProvider p) { return (long)this; }
+        ulong IConvertible.ToUInt64(IFormatProvider p) { return (ulong)this; }
+        float IConvertible.ToSingle(IFormatProvider p) { return (float)this; }
+        double IConvertible.ToDouble(IFormatProvider p) { return (double)this; }
+        decimal IConvertible.ToDecimal(IFormatProvider p) { return (decimal)this; }
+        DateTime IConvertible.ToDateTime(IFormatProvider p) { return (DateTime)this; }
+        string IConvertible.ToString(IFormatProvider p) { return (string)this; }
+        object IConvertible.ToType(Type t, IFormatProvider p) { return _value == null ? null : Convert.ChangeType(_value, t, p); }
     }
 }

@@ -1766,7 +1766,8 @@ namespace Galtenix.Tests
         /// stay after a room is dragged onto one (its space moved there), a node deleted from its menu is gone from tree and model, the
         /// equipment fix moves the model's desk; the module opened again on the open model connection shows the model's levels on 1210.
         /// The article module opened and closed before is not told of the connection (1210) nor of its end. The list's IFC sync (1306,
-        /// its options answered) gives the room without a space its space.
+        /// its options answered) gives the room without a space its space; the tree's "rooms only in model" lists the space no room
+        /// carries, which "IFC create room" (1313, the level chosen in its dialog) makes a room of the level.
         /// </summary>
         [Fact]
         public void RoomListIfcDataViewListsTheLevelsRoomsWithTheirSpacesAndTheLevelsSpacesWithoutRooms()
@@ -1894,7 +1895,8 @@ namespace Galtenix.Tests
                 Assert.Equal(new[] { "Plan " + cNo }, below(node(oBuilding.StrId)));
 
                 // C25: the list's IFC sync (1306) of the room without a space, its options' "create new spaces" ticked, gives it its space
-                // in the model
+                // in the model; the tree's "rooms only in model" lists the one space no room carries, whose "IFC create room" (1313, the
+                // level chosen in the tree dialog) makes it a room of the level
                 list = module.RoomListWindow;
                 rows = (SWF.ListView)list.ListView.Surface;
                 menu = (global::_Menu)list.ListView.ContextMenu;
@@ -1914,6 +1916,15 @@ namespace Galtenix.Tests
                     AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
                 });
                 Assert.Contains(cNo + "02", spaces());
+                Assert.True(list.Load((LevelItem)__Usual.ToObject(((Vulcan.VO.TreeViewItem)node("SpacesInModelNotInDb").Tag).Value), true));
+                Assert.Equal(new[] { "Elsewhere" }, list.Items.Cast<__Usual>().Select(u => ((IfcSpace)__Usual.ToObject(u)).Name));
+                rowMenu("Elsewhere", 1313, f =>
+                {
+                    var levels = AllControls(f).OfType<SWF.TreeView>().Single();
+                    levels.SelectedNode = levels.Nodes.Find(VulcanRTFuncs.Functions.String2Symbol(level.StrId).ToString(), true).Single();
+                    AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
+                Assert.Equal(5, Count(project, "SELECT count(*) AS n FROM room WHERE level=?", level.ID));
             }
             finally
             {

@@ -20,6 +20,7 @@ public abstract class LevelItemTreeDialog : DialogWindow
     protected LevelItemTreeWindow oTreeWindow;
     protected PushButton oOkButton;
     protected LevelItem oTopItem;
+    protected __Array aChosenLevels;
 
     [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
     protected LevelItemTreeDialog(params __Usual[] a) : base(new __Usual[] { a != null && a.Length > 0 ? a[0] : __Usual._NIL })
@@ -73,6 +74,8 @@ public abstract class LevelItemTreeDialog : DialogWindow
     {
         get
         {
+            if (aChosenLevels != null)
+                return aChosenLevels;
             __Array aLevels = new __Array();
             SWF.TreeView oTree = (SWF.TreeView)oTreeWindow.TreeView.Surface;
             if (oTree.CheckBoxes)
@@ -97,6 +100,7 @@ public abstract class LevelItemTreeDialog : DialogWindow
     [ClipperCallingConvention(new string[] { })]
     public virtual __Usual OKButton(params __Usual[] a)
     {
+        aChosenLevels = SelectedLevels;
         EndDialog(1);
         return __Usual._NIL;
     }

@@ -568,7 +568,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                     cSql = cSql + cBasePath +
                         ".GlobalId->type_globalid, " + oIfcElementTypeBimId.GetEdmiSelect(cBasePath) + ", " +
                         oIfcElementTypeName.GetEdmiSelect(cBasePath) + ", " +
-                        oIfcElementTypeArticleNumber.GetEdmiSelect(cBasePath) + ", ";
+                        oIfcElementTypeArticleNumber.GetEdmiSelect(cBasePath);
                     cOrderBy = oIfcElementTypeBimId.SelectAs;
                     oAttrAttributeNameCheck = new __Array(new __Usual[] { oIfcElementTypeBimId.SelectAs });
                 }

@@ -56,6 +56,10 @@ CREATE FUNCTION get_preference(p_name text) RETURNS text LANGUAGE sql STABLE AS 
                   (SELECT value::text FROM preferences WHERE name = p_name LIMIT 1))
 $$;
 
+-- concat(text), the aggregate the programs' queries call (concat(a.name), concat(DISTINCT label)): the values joined by ', '.
+CREATE FUNCTION _concat(p_all text, p_value text) RETURNS text LANGUAGE sql IMMUTABLE AS $$ SELECT concat_ws(', ', p_all, p_value) $$;
+CREATE AGGREGATE concat(text) (SFUNC = _concat, STYPE = text);
+
 -- ---------------------------------------------------------------- views
 -- areas per room level, summed over the level and all levels below it
 CREATE VIEW level_sqm_sum AS

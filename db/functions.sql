@@ -67,8 +67,8 @@ CREATE VIEW level_sqm_sum AS
          COALESCE((SELECT sum(r.programmed_sqm) FROM room r JOIN below b ON r.level = b.id WHERE b.top = l.id AND r.deleted IS NOT TRUE), 0) AS sum_programmed,
          l.net_area AS programmed_net_area, l.gross_area AS programmed_gross_area,
          COALESCE((SELECT sum(f.designed_gross_area) FROM room_function_structure f JOIN below b ON f.id = b.id WHERE b.top = l.id), 0) AS sum_designed_gross_area,
-         COALESCE((SELECT sum(f.gross_area) FROM room_function_structure f JOIN below b ON f.id = b.id WHERE b.top = l.id), 0) AS sum_gross_area,
-         COALESCE((SELECT sum(f.net_area) FROM room_function_structure f JOIN below b ON f.id = b.id WHERE b.top = l.id), 0) AS sum_net_area,
+         COALESCE((SELECT sum(r.programmed_sqm * COALESCE(NULLIF(f.gross_net_factor, 0), 1)) FROM room r JOIN below b ON r.level = b.id JOIN room_function_structure f ON f.id = r.level WHERE b.top = l.id AND r.deleted IS NOT TRUE), 0) AS sum_gross_area,
+         COALESCE((SELECT sum(r.programmed_sqm) FROM room r JOIN below b ON r.level = b.id WHERE b.top = l.id AND r.deleted IS NOT TRUE), 0) AS sum_net_area,
          (SELECT count(*) FROM room r JOIN below b ON r.level = b.id WHERE b.top = l.id AND r.deleted IS NOT TRUE)::integer AS no_rooms
   FROM room_function_structure l;
 

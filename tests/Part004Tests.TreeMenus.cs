@@ -185,8 +185,14 @@ namespace Galtenix.Tests
                 // A room on the level; the tree, read again, counts it.
                 Room room = Room.Create(level);
                 room.Name = "Room " + unique;
+                room.ProgrammedSqm = 20;
                 Assert.True(room.Save());
                 tree = new global::RoomLevelTreeWindow(window, new __Usual(project));
+                // The level read again with its area sums (as the area page reads it) has its room's programmed area as its
+                // programmed net and gross area (no gross/net factor set).
+                var shown = new RoomLevel(level.ID, "", project, "", 0);
+                Assert.True(shown.Load(null));
+                Assert.Equal(new[] { 20m, 20m }, new[] { shown.ProgrammedNetArea, shown.ProgrammedGrossArea });
                 // The node's text is "full number - name": a renamed level keeps its number out of its name, and a changed
                 // number part (the last part of the full number) renumbers it. A level with rooms (within the preference's
                 // depth) warns first; renumbered, its sub level's node shows the new full number.

@@ -181,6 +181,8 @@ namespace Galtenix.Tests
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM room_function_structure WHERE id=? AND parent=?", sub.ID, level.ID));
                 // A new level's node shows its full number, the database's (its parent's number and its own).
                 Assert.Equal(no + ".1 - Sub " + unique, ((SWF.TreeView)tree.TreeView.Surface).SelectedNode.Text);
+                // Its menu names its kind, the project's second level name.
+                Assert.Contains(TreeMenu(tree, sub.StrId).Items.Cast<SWF.ToolStripItem>(), i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_EDIT") + " kind " + unique);
 
                 // A room on the level; the tree, read again, counts it.
                 Room room = Room.Create(level);

@@ -34,6 +34,20 @@ namespace Torvoza.Galtenix.Classes
             }
         }
 
+        /// <summary>
+        /// The node's kind of level as the user sees it (its menu's "Edit …", the tab window's heading): the
+        /// project's level name at its depth, element ClassDepth + 1 of the 1-based LevelNames (ChildType is the
+        /// next one), or empty when there are too few names.
+        /// </summary>
+        public override string TypeText
+        {
+            get
+            {
+                __Array aNames = (__Array)VulcanRTFuncs.Functions.IVarGet((object)Project.RoomManager, "LevelNames");
+                return VulcanRTFuncs.Functions.ALen(aNames) < ClassDepth + 1 ? "" : (string)aNames.__GetElement(ClassDepth);
+            }
+        }
+
         public virtual string Color
         {
             get

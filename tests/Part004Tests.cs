@@ -1793,6 +1793,8 @@ namespace Galtenix.Tests
         [Fact]
         public void RoomListIfcDataViewListsTheLevelsRoomsWithTheirSpacesAndTheLevelsSpacesWithoutRooms()
         {
+            // the model store's preferences (the settings dialog's, WPF), read as the project opens
+            Exec(OpenProject("1"), "INSERT INTO preferences (name, value) VALUES ('edm_ms_host','localhost'),('edm_ms_port','9090'),('edm_ms_workspace','Workspace'),('edm_ms_model','Model')");
             AppData appData;
             Project project = OpenProject("1", out appData);
             string cNo = new Random().Next(100000, 999999).ToString();
@@ -1946,10 +1948,18 @@ namespace Galtenix.Tests
                     AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
                 });
                 Assert.Equal(5, Count(project, "SELECT count(*) AS n FROM room WHERE level=?", level.ID));
+
+                // the connection closed, TIDA's model store button (1370) connects it again
+                project.EDM = null;
+                window.OpenTIDA();
+                ((Vulcan.VO.Window)window.GetModule("TIDA")).Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.Cast<SWF.ToolStripItem>())
+                    .Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_MODELSTORE")).PerformClick();
+                Assert.NotNull(project.EDM);
             }
             finally
             {
                 project.EDM = null;
+                Exec(project, "DELETE FROM preferences WHERE name LIKE 'edm_ms_%'");
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;

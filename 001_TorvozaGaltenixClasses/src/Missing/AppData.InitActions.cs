@@ -44,8 +44,9 @@ namespace Torvoza.Galtenix.Classes
             new object[] { 1315, 3, 2, "IfcCreateSpaceFromRooms", "LANG_IFC_CREATE_NEW_SPACES_IN_MODEL" },
             new object[] { 1317, 3, 2, "IfcEditObject", "LANG_IFC_EDIT_OBJECT" },
             new object[] { 1318, 3, 2, "IfcDeleteObject", "LANG_IFC_DELETE_OBJECT" },
-            // the model (IFC) view buttons (TdbViewWindow MenuIdIfc / MenuIdView3D / MenuIdToolSettings, the room list)
-            new object[] { 1370, 3, 0, "SwitchIfcDataView", "LANG_MODELSTORE" },
+            // the model store button (TdbViewWindow MenuIdIfc, the room list: shown where the model store can be reconnected; it
+            // connects or disconnects) and the model (IFC) view buttons (MenuIdView3D / MenuIdToolSettings)
+            new object[] { 1370, 3, 0, "ReconnectIfc", "LANG_MODELSTORE" },
             new object[] { 1186, 3, 0, "SwitchIfcViewer", "LANG_MODEL" },
             new object[] { 1351, 3, 0, "SwitchIfcPropertyWindow", "LANG_DETAILS" },
             // TIDA (TdbViewWindow)

@@ -1674,6 +1674,20 @@ RETURNS TABLE (room integer, numeric_data numeric, logical_data boolean, text_da
   SELECT d.room, d.numeric_data, d.logical_data, d.text_data, d.html_data FROM rfp_data_std_room d
   WHERE d.flag_no = p_flag AND d.group_no = p_group AND d.group_element_no = p_element AND d.field_no = p_field
 $$;
+-- the value of one TIDA field for every component of project p_project (the TIDA advanced search joins it
+-- ON component_id): the component's own or its standard component's value (tdb_component_data); a field of a
+-- flag placed on systems ('system') is the component's system's value
+CREATE FUNCTION TdbSearchDynDataAttribute(p_flag text, p_group text, p_element text, p_field text, p_project integer)
+RETURNS TABLE (component_id integer, numeric_data numeric, logical_data boolean, text_data text, html_data text) LANGUAGE sql STABLE AS $$
+  SELECT c.id, d.numeric_data, d.logical_data, d.text_data, d.html_data
+  FROM tdb_component c, LATERAL tdb_component_data(c.id) d
+  WHERE c.project_id = p_project AND d.flag_no = p_flag AND d.group_no = p_group AND d.group_element_no = p_element AND d.field_no = p_field
+  UNION ALL
+  SELECT c.id, s.numeric_data, s.logical_data, s.text_data, s.html_data
+  FROM tdb_component c JOIN tdb_data_system s ON s.system_id = c.system
+  WHERE c.project_id = p_project AND s.flag_no = p_flag AND s.group_no = p_group AND s.group_element_no = p_element AND s.field_no = p_field
+    AND EXISTS (SELECT 1 FROM tdb_flag f WHERE f.flag_no = p_flag AND f.placement = 'system')
+$$;
 
 -- ---------------------------------------------------------------- units
 -- factor of an SI prefix ('k' = 1000, 'm' = 0.001, ...); no prefix = 1

@@ -181,6 +181,30 @@ namespace Galtenix.Tests
             AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
         }
 
+        /// <summary>
+        /// A module's advanced search made as the user makes it: fnFind opens its dialog, whose first row's entry cEntry is
+        /// chosen; in the field tree that opens the field cField is picked (OK); the operator (its language key) and the
+        /// value are given, and OK runs the search.
+        /// </summary>
+        private static void SearchAdvancedFor(System.Action fnFind, string cEntry, string cField, string cOperatorKey, string cValue)
+        {
+            Func<string, string> lang = Torvoza.Galtenix.Language.Language.GetLang;
+            AnswerModal(fnFind, f =>
+            {
+                var boxes = AllControls(f).OfType<SWF.ComboBox>().ToArray();
+                AnswerModal(() => boxes[0].SelectedIndex = boxes[0].FindStringExact(cEntry), g =>
+                {
+                    var fields = AllControls(g).OfType<SWF.TreeView>().Single();
+                    fields.SelectedNode = fields.Nodes.Cast<SWF.TreeNode>().SelectMany(n => n.Nodes.Cast<SWF.TreeNode>()).SelectMany(n => n.Nodes.Cast<SWF.TreeNode>())
+                        .SelectMany(n => n.Nodes.Cast<SWF.TreeNode>()).Single(n => n.Text == cField);
+                    AllControls(g).OfType<SWF.Button>().Single(b => b.Text == lang("LANG_OK")).PerformClick();
+                });
+                boxes[1].SelectedIndex = boxes[1].FindStringExact(lang(cOperatorKey));
+                AllControls(f).OfType<SWF.TextBox>().First().Text = cValue;
+                AllControls(f).OfType<SWF.Button>().Single(b => b.Text == lang("LANG_OK")).PerformClick();
+            });
+        }
+
         /// <summary>The tool bar button of the window's action nAID (its menu's caption) clicked.</summary>
         private static void ClickToolBarItem(Vulcan.VO.Window w, int nAID)
         {

@@ -973,7 +973,8 @@ namespace Galtenix.Tests
         /// the mouse from the list onto another classification is moved there after the question, its node and row showing its
         /// new number; dragged onto its own classification, nothing asks. Two systems selected together in the list (a click, then
         /// Ctrl and a click) show the field they share; a value typed there and saved (Save pressed with the mouse) is stored on
-        /// both, and two components' shared number saved twice is stored on both as a number.
+        /// both, and two components' shared number saved twice is stored on both as a number. The advanced search (1292) on
+        /// that flag's number, and on technical data (a SPEC field typed on a component), lists the components that match.
         /// </summary>
         [Fact]
         public void TdbViewWindowQuickSearchListsTheSystem()
@@ -1274,6 +1275,21 @@ namespace Galtenix.Tests
                     DragMouse(at(oComp));
                     Assert.Equal("6", field((Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3)), "Interval").Text);
                 }
+                // The advanced search (the menu's find, 1292): its row's entry chosen (a flag, or technical data: the
+                // SPEC flags), the field picked in the tree that opens, operator and value given, lists the components that
+                // match: the shared Interval = 6 both; technical data's Airflow, typed on the first one's SPEC page, that one.
+                var tdbMenu = (global::_Menu)__Usual.ToObject(view.Menu);
+                Func<string, string, string, string, string[]> searched = (cEntry, cField, cOperator, cValue) =>
+                {
+                    SearchAdvancedFor(() => tdbMenu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == tdbMenu.HyperLabel(1292).Caption).PerformClick(), cEntry, cField, cOperator, cValue);
+                    return swfList.Items.Cast<SWF.ListViewItem>().Select(i => i.Text).OrderBy(n => n).ToArray();
+                };
+                DragMouse(at(aComps[0]));
+                Beside(((Vulcan.VO.Window)TabPage((Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3)), "SPEC")).Form, "Airflow " + number).Text = "90 l/s";
+                AllControls(((Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3))).Form).OfType<SWF.Button>().Single(b => b.Text == lang("LANG_SAVE")).PerformClick();
+                string[] aNumbers = aComps.Select(c => rowOf(c).Text).ToArray();
+                Assert.Equal(aNumbers.OrderBy(n => n), searched("Common", "Interval " + number, "LANG_SEARCH_EQUALS", "6"));
+                Assert.Equal(new[] { aNumbers[0] }, searched(lang("LANG_TECHNICAL_DATA"), "Airflow " + number, "LANG_SEARCH_CONTAINS", "90"));
                 // The room module: the room's TIDA page (its tab window opened by the list's 1041) lists the system.
                 window.OpenRoomViewWindow();
                 var rooms = Assert.IsType<global::RoomViewWindow>(window.GetModule("ROOMVIEW")).RoomListWindow;

@@ -662,8 +662,8 @@ public class TdbManager : OldManager
 			return new __Array(new __Usual[0]);
 		}
 		// The joins of the search come after the component joins, with their parameters first,
-		// as their placeholders come first in the query.
-		cQuery = cQuery + " " + oRes.FromPart;
+		// as their placeholders come first in the query; its TIDA data joins name the component COMMON.
+		cQuery = cQuery + " JOIN tdb_component COMMON ON (COMMON.id = c.id) " + oRes.FromPart;
 		Functions.AAppend(aParams, oRes.FromParams);
 		cQuery = cQuery + " " + oRes.LeftFromPart;
 		Functions.AAppend(aParams, oRes.LeftFromParams);

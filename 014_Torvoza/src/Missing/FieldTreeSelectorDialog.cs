@@ -51,13 +51,13 @@ public class DynamicFieldTreeSelectorDialog : DialogWindow
         return null;
     }
 
-    /// <summary>The flags to show: of the placement type (all when empty), or only cOnlyFlagNo.</summary>
+    /// <summary>The flags to show: of the placement type (all when empty; "spec_only", the TIDA search's technical data: the "spec" flags), or only cOnlyFlagNo.</summary>
     public virtual __Array GetFlags()
     {
         __Array aFlags = new __Array();
         if (oWindowCache == null)
             return aFlags;
-        __Array aAll = Functions.Empty(cPlacementType) ? oWindowCache.Flags : oWindowCache.GetFlagsFromPlacement(cPlacementType);
+        __Array aAll = Functions.Empty(cPlacementType) ? oWindowCache.Flags : oWindowCache.GetFlagsFromPlacement(cPlacementType == "spec_only" ? "spec" : cPlacementType);
         foreach (__Usual u in aAll ?? new __Array())
         {
             FlagCache oFlag = __Usual.ToObject(u) as FlagCache;

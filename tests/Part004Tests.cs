@@ -1456,7 +1456,8 @@ namespace Galtenix.Tests
         /// makes a child article (1373) with its parent's and its child number; its rename in the article window that opens is listed in the article log that window's tool bar
         /// opens (C23), and that tool bar's overwritten values (1378) run their command. The list's sub articles (1146) window
         /// lists a sub-article added (1077) and saved (1262) there with its number, name and quantity; the child article's
-        /// copies it from that article (1098, the chooser offering the articles with sub-articles).
+        /// copies it from that article (1098, the chooser offering the articles with sub-articles). The tool bar's find (1292) on
+        /// an article specification field lists the article given that value.
         /// </summary>
         [Fact]
         public void ArticleModuleListsTheArticlesOfTheSelectedLevelAndSearches()
@@ -1515,7 +1516,7 @@ namespace Galtenix.Tests
                 var menu = (global::ArticleMenu)list.ListView.ContextMenu;
                 list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
                 Assert.False(menu.IsEnabled(1066));
-                ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(view.ToolBar)).Surface).Items.OfType<SWF.ToolStripSplitButton>().Single().PerformButtonClick();
+                ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(view.ToolBar)).Surface).Items.OfType<SWF.ToolStripSplitButton>().First().PerformButtonClick();
                 Assert.Equal("9.1 - ", ((global::ArticleWindow)FromSurface(window.Form.ActiveMdiChild)).Caption);
                 list.ChangeSelectionTo((Article)__Usual.ToObject(list.Items[0]));
                 ChooseFromListMenu(list, 1066);
@@ -1603,6 +1604,10 @@ namespace Galtenix.Tests
                 list.ChangeSelectionTo(Enumerable.Range(0, (int)list.Items.Count).Select(i => (Article)__Usual.ToObject(list.Items.__GetElement(i))).Single(x => x.ArticleNumber == "1.2.1"));
                 ChooseFromListMenu(list, 1392);
                 Assert.Equal(new[] { "1.3", "1.3.1" }, Enumerable.Range(0, (int)list.Items.Count).Select(i => (Article)__Usual.ToObject(list.Items.__GetElement(i))).Where(x => x.Name == "Stool " + unique).Select(x => x.ArticleNumber).OrderBy(n => n, StringComparer.Ordinal));
+                // C11: the tool bar's find (1292): the article specification's Colour containing Red lists the article given it.
+                SearchAdvancedFor(() => ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(view.ToolBar)).Surface).Items.OfType<SWF.ToolStripSplitButton>()
+                    .Single(b => b.Text == ((Vulcan.VO.Menu)__Usual.ToObject(view.Menu)).HyperLabel(1292).Caption).PerformButtonClick(), Torvoza.Galtenix.Language.Language.GetLang("LANG_CHOOSE_ARTICLE_SPESIFICATION"), "Colour", "LANG_SEARCH_CONTAINS", "Red");
+                Assert.Equal(new[] { "Stool " + unique }, Names(list));
             }
             finally
             {

@@ -1438,11 +1438,13 @@ public class ArticleViewWindow : AbstractViewWindow
 
 		_ToolbarWithIcons oToolBar = new _ToolbarWithIcons(this.oProject, 2);
 		// the buttons' actions are registered in the window's menu, which gives a button its command
-		foreach (int nAID in new int[] { 0x42A, 0x425, 0x448, 0x55A })
+		foreach (int nAID in new int[] { 0x42A, 0x425, 0x448, 0x55A, 0x50C })
 		{
 			oToolBar.AppendItemAndRegister(nAID, (_Menu) __Usual.ToObject(this.Menu));
 		}
 		oToolBar.EnableButtonDropDown(0x42A, this.oNewArticleToolbarSubMenu, false);
+		// the find button (1292, the advanced search) with the saved searches, which MenuCommand runs
+		oToolBar.EnableButtonDropDown(0x50C, new SearchDropDownMenu(this.oProject, 2, this.oArticleManager, (Menu) __Usual.ToObject(this.Menu)), false);
 		this.ToolBar = oToolBar;
 		this.oSLE = new SearchSingleLineEdit(this, -1, new Point(0, 0), new Dimension(20, 150));
 		this.oSLE.ToolTipText = Torvoza.Galtenix.Language.Language.GetLang("LANG_PRESS_ENTER_TO_SEARCH") + "\r\n" + Torvoza.Galtenix.Language.Language.GetLang("LANG_SEARCH_IN_NAME_OR_NUMBER");

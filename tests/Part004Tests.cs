@@ -973,7 +973,8 @@ namespace Galtenix.Tests
         /// the mouse from the list onto another classification is moved there after the question, its node and row showing its
         /// new number; dragged onto its own classification, nothing asks. Two systems selected together in the list (a click, then
         /// Ctrl and a click) show the field they share; a value typed there and saved (Save pressed with the mouse) is stored on
-        /// both, and two components' shared number saved twice is stored on both as a number.
+        /// both, and two components' shared number saved twice is stored on both as a number. The advanced search (1292) on
+        /// that flag's number, and on technical data (a SPEC field typed on a component), lists the components that match.
         /// </summary>
         [Fact]
         public void TdbViewWindowQuickSearchListsTheSystem()
@@ -1274,6 +1275,21 @@ namespace Galtenix.Tests
                     DragMouse(at(oComp));
                     Assert.Equal("6", field((Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3)), "Interval").Text);
                 }
+                // The advanced search (the menu's find, 1292): its row's entry chosen (a flag, or technical data: the
+                // SPEC flags), the field picked in the tree that opens, operator and value given, lists the components that
+                // match: the shared Interval = 6 both; technical data's Airflow, typed on the first one's SPEC page, that one.
+                var tdbMenu = (global::_Menu)__Usual.ToObject(view.Menu);
+                Func<string, string, string, string, string[]> searched = (cEntry, cField, cOperator, cValue) =>
+                {
+                    SearchAdvancedFor(() => tdbMenu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == tdbMenu.HyperLabel(1292).Caption).PerformClick(), cEntry, cField, cOperator, cValue);
+                    return swfList.Items.Cast<SWF.ListViewItem>().Select(i => i.Text).OrderBy(n => n).ToArray();
+                };
+                DragMouse(at(aComps[0]));
+                Beside(((Vulcan.VO.Window)TabPage((Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3)), "SPEC")).Form, "Airflow " + number).Text = "90 l/s";
+                AllControls(((Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3))).Form).OfType<SWF.Button>().Single(b => b.Text == lang("LANG_SAVE")).PerformClick();
+                string[] aNumbers = aComps.Select(c => rowOf(c).Text).ToArray();
+                Assert.Equal(aNumbers.OrderBy(n => n), searched("Common", "Interval " + number, "LANG_SEARCH_EQUALS", "6"));
+                Assert.Equal(new[] { aNumbers[0] }, searched(lang("LANG_TECHNICAL_DATA"), "Airflow " + number, "LANG_SEARCH_CONTAINS", "90"));
                 // The room module: the room's TIDA page (its tab window opened by the list's 1041) lists the system.
                 window.OpenRoomViewWindow();
                 var rooms = Assert.IsType<global::RoomViewWindow>(window.GetModule("ROOMVIEW")).RoomListWindow;
@@ -1440,7 +1456,8 @@ namespace Galtenix.Tests
         /// makes a child article (1373) with its parent's and its child number; its rename in the article window that opens is listed in the article log that window's tool bar
         /// opens (C23), and that tool bar's overwritten values (1378) run their command. The list's sub articles (1146) window
         /// lists a sub-article added (1077) and saved (1262) there with its number, name and quantity; the child article's
-        /// copies it from that article (1098, the chooser offering the articles with sub-articles).
+        /// copies it from that article (1098, the chooser offering the articles with sub-articles). The tool bar's find (1292) on
+        /// an article specification field lists the article given that value.
         /// </summary>
         [Fact]
         public void ArticleModuleListsTheArticlesOfTheSelectedLevelAndSearches()
@@ -1499,7 +1516,7 @@ namespace Galtenix.Tests
                 var menu = (global::ArticleMenu)list.ListView.ContextMenu;
                 list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
                 Assert.False(menu.IsEnabled(1066));
-                ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(view.ToolBar)).Surface).Items.OfType<SWF.ToolStripSplitButton>().Single().PerformButtonClick();
+                ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(view.ToolBar)).Surface).Items.OfType<SWF.ToolStripSplitButton>().First().PerformButtonClick();
                 Assert.Equal("9.1 - ", ((global::ArticleWindow)FromSurface(window.Form.ActiveMdiChild)).Caption);
                 list.ChangeSelectionTo((Article)__Usual.ToObject(list.Items[0]));
                 ChooseFromListMenu(list, 1066);
@@ -1587,6 +1604,10 @@ namespace Galtenix.Tests
                 list.ChangeSelectionTo(Enumerable.Range(0, (int)list.Items.Count).Select(i => (Article)__Usual.ToObject(list.Items.__GetElement(i))).Single(x => x.ArticleNumber == "1.2.1"));
                 ChooseFromListMenu(list, 1392);
                 Assert.Equal(new[] { "1.3", "1.3.1" }, Enumerable.Range(0, (int)list.Items.Count).Select(i => (Article)__Usual.ToObject(list.Items.__GetElement(i))).Where(x => x.Name == "Stool " + unique).Select(x => x.ArticleNumber).OrderBy(n => n, StringComparer.Ordinal));
+                // C11: the tool bar's find (1292): the article specification's Colour containing Red lists the article given it.
+                SearchAdvancedFor(() => ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(view.ToolBar)).Surface).Items.OfType<SWF.ToolStripSplitButton>()
+                    .Single(b => b.Text == ((Vulcan.VO.Menu)__Usual.ToObject(view.Menu)).HyperLabel(1292).Caption).PerformButtonClick(), Torvoza.Galtenix.Language.Language.GetLang("LANG_CHOOSE_ARTICLE_SPESIFICATION"), "Colour", "LANG_SEARCH_CONTAINS", "Red");
+                Assert.Equal(new[] { "Stool " + unique }, Names(list));
             }
             finally
             {

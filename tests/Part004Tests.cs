@@ -2100,6 +2100,9 @@ namespace Galtenix.Tests
                 int nAdded = ((StandardRoom)list.GetSelectedDBRecord()).ID;
                 ClickToolBarItem(module, 1027);
                 rds.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_COPY") + "...").PerformClick();
+                // its copy drop-down tells the whole RFP's copies apart: 1131 from another template, 1211 from a room
+                Assert.Equal(new[] { "LANG_COPY_RFP_FROM", "LANG_COPY_PART_OF_RFP_FROM", "LANG_COPY_RFP_FROM_ROOM" }.Select(Torvoza.Galtenix.Language.Language.GetLang),
+                    DropDownItems(rds).Select(i => i.Text).Where(c => c.StartsWith(Torvoza.Galtenix.Language.Language.GetLang("LANG_COPY"))));
                 VulcanVOGUIClasses.Functions.DialogAnswer = 6;
                 AnswerModal(() => DropDownItems(rds).First(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_COPY_PART_OF_RFP_FROM")).PerformClick(), f =>
                 {

@@ -62,7 +62,7 @@ namespace Torvoza.Galtenix.Classes
             new object[] { 1053, 2, 2, "Save", "LANG_SAVE" },
             new object[] { 1262, 2, 3, "Save", "LANG_SAVE" },
             new object[] { 1040, 3, 2, "ShowRFPLogWindow", "LANG_LOG" },
-            new object[] { 1131, 2, 2, "CopyRFPFrom", "LANG_COPY" },
+            new object[] { 1131, 2, 2, "CopyRFPFrom", "LANG_COPY_RFP_FROM" },
             new object[] { 1093, 2, 2, "CopyRFP", "LANG_COPY_TO" },
             new object[] { 1212, 2, 3, "CopyFromRoom", "LANG_COPY_EQUIPMENT_FROM_ROOM" },
             // the room data sheet's equipment page (AbstractRoomEquipmentInRFPListWindow: the selected row's equipment list)
@@ -92,7 +92,7 @@ namespace Torvoza.Galtenix.Classes
             new object[] { 1310, 3, 3, "IfcExport", "LANG_IFC_EXPORT" },
             new object[] { 1354, 3, 0, "FixEquipment", "LANG_EQUIPMENT" },
             new object[] { 1210, 3, 0, "ReconnectIfc", "LANG_SHOW_IFC_DATA" },
-            new object[] { 1211, 2, 2, "CopyRFPFromUnique", "LANG_COPY" },
+            new object[] { 1211, 2, 2, "CopyRFPFromUnique", "LANG_COPY_RFP_FROM_ROOM" },
             new object[] { 1338, 2, 2, "AddLevel", "LANG_NEW" },
             new object[] { 1339, 2, 2, "DeleteLevelItem", "LANG_DELETE" },
             new object[] { 1340, 2, 2, "RenameLevel", "LANG_EDIT" },

@@ -324,6 +324,7 @@ namespace Galtenix.Tests
         /// the report tree selects saved exports by; the shell's report window then lists it, and an other export of the
         /// room module (made as the settings dialog's export page saves it) under its level, which shows its export page;
         /// removing it deletes the row.
+        /// A report saved anew with the PDF options typed on a report's page shows them when opened again from the tree.
         /// A custom PDF report's copy is listed under the custom reports' level and deleted again; a new folder's Edit
         /// renames it, and the report window opened again shows the new name.
         /// </summary>
@@ -377,6 +378,15 @@ namespace Galtenix.Tests
                 // A custom PDF report's copy (1133) is listed beside it under the custom reports' level; deleting it (1366) removes its row.
                 var reports = (global::ReportTreeWindow)__Usual.ToObject(((global::ReportViewWindow)window.GetModule("REPORTVIEW")).GetPaneClient(PANE.LEFT));
                 tree.SelectedNode = all(tree.Nodes).Single(n => n.Text == "Report " + cName);
+                // Its PDF options typed (title, paper size A3) are saved with a new report of it (the page's New: the copy
+                // ReportViewWindow.EditReport makes, its WPF dialog's view model's OK).
+                Func<string, SWF.Control> fnOption = cKey => Beside(((Vulcan.VO.Window)__Usual.ToObject(((global::ReportViewWindow)window.GetModule("REPORTVIEW")).GetPaneClient(PANE.RIGHT))).Form, Torvoza.Galtenix.Language.Language.GetLang(cKey));
+                fnOption("LANG_USERDEFINED_TITLE").Text = "Title " + cName;
+                ((SWF.ComboBox)fnOption("LANG_PAPER_SIZE")).SelectedIndex = ((SWF.ComboBox)fnOption("LANG_PAPER_SIZE")).FindStringExact("A3");
+                var pdf = (Torvoza.Galtenix.PDFOptionWindow)__Usual.ToObject(((global::ReportViewWindow)window.GetModule("REPORTVIEW")).GetPaneClient(PANE.RIGHT));
+                var saved = pdf.CurrentReport.NewBasedOnThis();
+                saved.StaticChoices += ((global::ReportManager)project.ReportManager).ExtractOptionsFromFlagWindow(pdf);
+                Assert.True(new global::Torvoza.Galtenix.ViewModel.NewReportViewModel(saved, null) { Name = "Saved " + cName }.Ok());
                 ChooseFromTreeMenu(reports, reports.GetSelectedLevelItem().StrId, 1133);
                 Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_CUSTOM_PDF_REPORTS"), tree.SelectedNode.Parent?.Text);
                 Assert.Equal(2, Count(project, "SELECT count(*) AS n FROM report WHERE name=?", "Report " + cName));
@@ -403,6 +413,9 @@ namespace Galtenix.Tests
                 window.OpenReportViewWindow();
                 reports = (global::ReportTreeWindow)__Usual.ToObject(((global::ReportViewWindow)window.GetModule("REPORTVIEW")).GetPaneClient(PANE.LEFT));
                 tree = (SWF.TreeView)reports.TreeView.Surface;
+                // The saved report opened again from the tree shows its options on its page.
+                tree.SelectedNode = all(tree.Nodes).Single(n => n.Text == "Saved " + cName);
+                Assert.Equal(new[] { "Title " + cName, "A3" }, new[] { fnOption("LANG_USERDEFINED_TITLE").Text, fnOption("LANG_PAPER_SIZE").Text });
                 var inFolder = all(tree.Nodes).Single(n => n.Text == "Report " + cName);
                 tree.SelectedNode = inFolder;
                 ChooseFromTreeMenu(reports, reports.GetSelectedLevelItem().StrId, 1133);
@@ -419,7 +432,7 @@ namespace Galtenix.Tests
                 foreach (string cTable in new[] { "report_field", "report_group_element", "report_group", "report_flag" })
                     Exec(project, "DELETE FROM " + cTable + " WHERE flag_no=?", nFlag.ToString());
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
-                Exec(project, "DELETE FROM report WHERE name=?", "Report " + cName);
+                Exec(project, "DELETE FROM report WHERE name IN (?, ?)", "Report " + cName, "Saved " + cName);
                 foreach (int nFolder in aFolders)
                     Exec(project, "DELETE FROM report_level WHERE level_id=?", nFolder);
             }

@@ -38,6 +38,9 @@ namespace Torvoza.Galtenix
             oSB.Draw(this, new Point(new __Usual[] { 10, 10 }), new Dimension(new __Usual[] { 120, 20 }));
             oSB.Show();
             AddOptions(this.oProject, lShowOption);
+            // A saved report's fixed choices of these options too (the base filled its flag's before they were drawn).
+            if (oCurrentReport != null && !VulcanRTFuncs.Functions.Empty(oCurrentReport.StaticChoices) && this.oProject.ReportManager is ReportManager)
+                ((ReportManager)this.oProject.ReportManager).FillOptionToFlagWindow(this, oCurrentReport.StaticChoices, true);
         }
 
         private const uint ElementAlignment = 4224u;

@@ -20,10 +20,10 @@ INSERT INTO preferences (name, value) VALUES ('area-unit', '');
 INSERT INTO preferences (name, value) VALUES ('report-server', 'http://localhost');
 -- The built-in reports whose option dialog the client opens by id (JrxmlReportManager.RunReportShowDialog reads the
 -- report's row; its RunReport of a built-in report reads none): room levels, room data sheet, template data sheet, room
--- equipment, article levels. Built-in reports are listed in the report tree only under a built-in folder.
+-- equipment, article levels, template equipment. Built-in reports are listed in the report tree only under a built-in folder.
 INSERT INTO report (report_id, name, built_in) VALUES (3, 'Room levels', true), (4, 'Room data sheet', true),
-    (5, 'Template data sheet', true), (7, 'Room equipment', true), (9, 'Article levels', true);
-SELECT setval('report_report_id_seq', 9);
+    (5, 'Template data sheet', true), (7, 'Room equipment', true), (9, 'Article levels', true), (25, 'Template equipment', true);
+SELECT setval('report_report_id_seq', 25);
 -- The database's language (AppControl.CheckLanguage reports a value it does not know, an empty one too, as
 -- unsupported) and the default currency (OfferedArticle.Save makes no offered article without it).
 INSERT INTO preferences (name, value) VALUES ('language', 'en'), ('default-currency', 'NOK');

@@ -245,7 +245,8 @@ namespace Galtenix.Tests
         /// <summary>
         /// C8 from the shown project window: a template added in the standard room module gets a requirement and a finish
         /// (its data sheet and surface treatment window) and equipment (its equipment list's new quantity, an article with a
-        /// sub-article, which the list shows with its sub-articles); the room list's
+        /// sub-article, which the list shows with its sub-articles; its print's "more options" opens the template equipment
+        /// report's option dialog); the room list's
         /// menus give a room that template (requirements 1036, surface treatment 1168, the list type's "Create standard",
         /// each choosing it in the standard room chooser), and the room has all three. The template's dependent rooms
         /// (DependentRFPListWindow) list the room; its requirements menu then offers "derived", not "standard", and
@@ -306,6 +307,11 @@ namespace Galtenix.Tests
                 ClickToolBarItem(quantities, 1262);
                 // saved, the equipment window reloads the template's row; reopened, its data sheet and finishes show their values
                 Assert.Single(AllControls(window.Form.ActiveMdiChild).OfType<SWF.ListView>().Single().Items);
+                // its print drop-down's "more options" (1090) opens the option dialog of the built-in template equipment report
+                string cReport = null;
+                quantities.Form.Controls.OfType<SWF.ToolStrip>().Where(t => !(t is SWF.MenuStrip)).SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_REPORTS")).PerformClick();
+                AnswerModal(() => DropDownItems(quantities).Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_MORE_OPTIONS")).PerformClick(), f => { cReport = f.Text; f.Close(); });
+                Assert.Equal("Template equipment", cReport);
                 // the template's equipment lists the quantity column (ArticleQuantityWindow's default columns) with the row's quantity
                 var eqView = AllControls(window.Form.ActiveMdiChild).OfType<SWF.ListView>().Single();
                 int nQuantityColumn = eqView.Columns.Cast<SWF.ColumnHeader>().Single(c => c.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_QUANTITY") + ":").Index;

@@ -325,6 +325,8 @@ namespace Torvoza.Galtenix
         {
             this.oMenu = new _Menu(new __Usual(oProject), 3);
             this.Menu = this.oMenu;
+            // The built-in template equipment report (JrxmlReportManager.RunReportShowDialog's 25: the templates chosen).
+            this.nEquipmentListReportId = 25;
             DrawToolbar(this.oProject, this.oMenu);
             // The equipment list's context menu (DoMenuInit enables its items for the selection).
             this.oListView.ContextMenu = new ArticleStdQuantityMenu(new __Usual(oProject), 3);

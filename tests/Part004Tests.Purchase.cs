@@ -177,7 +177,8 @@ namespace Galtenix.Tests
         /// log, 1142) and exports them for the suppliers (1265); the supplier's file, priced, dropped on the page
         /// of the offer (made in the tree) fills it, the row opened (1398) gets a price correction from its list's menu
         /// (the row's corrected price), a row's tender article (1402) opens its evaluation page; the
-        /// agreement page's add (1204) takes the offered articles' tendered occurrences, the order page's add (1205)
+        /// agreement page's add (1204) takes the offered articles' tendered occurrences (its individuals page, turned to, lists
+        /// them), the order page's add (1205)
         /// orders them, its individuals page makes one individual per ordered piece; the locked order's consignment
         /// page (the shell's consignment module) sets an article's equipment received through its status menu and edits its comment, and its bar's Edit gives all the order's equipment a comment.
         /// The agreement's and the order's 1283, the order row's double click and the addition order's 1151 show the
@@ -357,6 +358,11 @@ namespace Galtenix.Tests
                 WhenDialogOpensTickAll();
                 ChooseFromListMenu(agreementPage, 1204);
                 Assert.Equal(2, agreementPage.Items.Count);
+                // Its individuals page, turned to, lists them.
+                var pages = AllControls(view.TabWindow.Form).OfType<SWF.TabControl>().First();
+                pages.SelectedTab = pages.TabPages["INDIVIDUALS"];
+                Assert.Equal(2, view.TabWindow.IndividualWindow.ArticleWin.Items.Count);
+                pages.SelectedTab = pages.TabPages["OCCURRENCES"];
                 agreementPage.ListView.SelectItem(1);
                 ShowsSpecification(() => ChooseFromListMenu(agreementPage, 1283), ((AgreementOccurrenceAccumulated)agreementPage.GetSelectedDBRecord()).OfferedArticle);
                 // C21: an export as the export wizard's Generate runs its exporter, the chosen columns included (the wizard's

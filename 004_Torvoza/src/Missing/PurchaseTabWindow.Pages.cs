@@ -142,6 +142,15 @@ public partial class PurchaseTabWindow
         return oIndividualWindow.Load((LevelItem)oItem, true);
     }
 
+    /// <summary>The individuals page, turned to, lists the item's occurrences anew (its occurrence page adds them: 1204, 1205).</summary>
+    [Vulcan.Internal.ClipperCallingConvention(new string[] { "oControlNotifyEvent" })]
+    public override __Usual TabSelect(params __Usual[] a)
+    {
+        if (oIndividualWindow != null && __Usual.ToObject(oTabControl.SelectedTabPage) == (object)oIndividualWindow)
+            oIndividualWindow.Load((LevelItem)oItem, true);
+        return base.TabSelect(a);
+    }
+
     protected OfferedArticleListWindow oOfferedArticleWindow;
     protected OfferDetailWindow oOfferDetailWindow;
 

@@ -25,8 +25,9 @@ namespace Galtenix.Tests
                     // missing as well: "LANG_TIDA_SHORT": "Tida short", "LANG_ROOMFUNCNO_DESC": "Room function no description" (the
                     // key may cut a word short) or "Room function no" (without its description, warning, question or text word);
                     // numbered with or without an underscore ("LANG_RULE_EVALUATE1": "Rule evaluate 1"), but for a level's or style's
-                    // number ("LANG_CURRENT_LEVEL1": "Current level 1")
-                    if (text == null || Regex.IsMatch(m.Groups[1].Value.Substring(5), "(?<!_TOO)_(SHORT|LONG|DESC|WARNING|QUESTION|TEXT[0-9]*)$|(?<![0-9]|LEVEL|STYLE)[0-9]+$")
+                    // number ("LANG_CURRENT_LEVEL1": "Current level 1"); so is a message's ("LANG_WARNING_UPDATED_DRAWING_NAME": "Warning
+                    // updated drawing name", "LANG_NO_RFP_RIGHTS_ADMIN": "No RFP rights admin")
+                    if (text == null || Regex.IsMatch(m.Groups[1].Value.Substring(5), "^WARNING_|(?<!_TOO)_(SHORT|LONG|DESC|WARNING|QUESTION|TEXT[0-9]*|DESC_FIELDS|DETAILS|ERROR_MSG|EXCEPTION|ADMIN)$|(?<![0-9]|LEVEL|STYLE)[0-9]+$")
                         && Regex.IsMatch(m.Groups[1].Value, "^LANG_" + string.Join("_?", Regex.Matches(text.ToUpperInvariant(), "[A-Z0-9]+").Cast<Match>()
                             .Select(w => "(" + string.Join("|", Enumerable.Range(1, w.Length).Select(n => w.Value.Substring(0, n))) + ")")) + "(_(DESC|WARNING|QUESTION|TEXT[0-9]*))?$"))
                         missing.Add(m.Groups[1].Value);

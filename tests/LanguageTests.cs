@@ -32,6 +32,10 @@ namespace Galtenix.Tests
                             .Select(w => "(" + string.Join("|", Enumerable.Range(1, w.Length).Select(n => w.Value.Substring(0, n))) + ")")) + "(_(DESC|WARNING|QUESTION|TEXT[0-9]*))?$"))
                         missing.Add(m.Groups[1].Value);
                 }
+                // a text asked for by other words than a LANG_ key ("GetLang(\"You selection was not valid\")") has its text too
+                foreach (Match m in Regex.Matches(System.IO.File.ReadAllText(file), "GetLang\\(\"((?!LANG_)[^\"]+)\"\\)"))
+                    if (Language.GetLang(m.Groups[1].Value) == null)
+                        missing.Add(m.Groups[1].Value);
             }
             Assert.Empty(missing);
         }

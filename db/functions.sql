@@ -436,13 +436,13 @@ END $$;
 CREATE FUNCTION copy_rfp_field(p_from integer, p_to integer, p_kind text, p_flag text, p_group text, p_element text, p_field text)
 RETURNS boolean LANGUAGE plpgsql AS $$
 BEGIN
-  DELETE FROM rfp_data_room WHERE room = p_to AND flag_no = p_flag AND group_no = p_group AND group_element_no = p_element AND field_no = p_field;
   IF p_kind = 'S' THEN
     DELETE FROM rfp_data_std_room WHERE room = p_to AND flag_no = p_flag AND group_no = p_group AND group_element_no = p_element AND field_no = p_field;
     INSERT INTO rfp_data_std_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
     SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data FROM rfp_data_std_room
     WHERE room = p_from AND flag_no = p_flag AND group_no = p_group AND group_element_no = p_element AND field_no = p_field;
   ELSE
+    DELETE FROM rfp_data_room WHERE room = p_to AND flag_no = p_flag AND group_no = p_group AND group_element_no = p_element AND field_no = p_field;
     INSERT INTO rfp_data_room (room, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data)
     SELECT p_to, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data FROM get_rfp2(p_from)
     WHERE flag_no = p_flag AND group_no = p_group AND group_element_no = p_element AND field_no = p_field AND table_name <> 'rfp_data_zone';

@@ -370,7 +370,6 @@ public class GUIElementComboBox : GUIElement
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class GUIElementText : GUIElement
 {
-    protected string cType = "C";
     protected string cDescription = "";
 
     [ClipperCallingConvention(new string[] { "oSize", "cDescription" })]
@@ -430,7 +429,6 @@ public class GUIElementNumeric : GUIElementText
         oSize = a.Length > 3 ? _SizeOf(a[3]) : null;
         if (oSize == null)
             oSize = new Dimension(new __Usual[] { 100, 20 });
-        cType = "N";
     }
 
     /// <summary>A single-line edit with a numeric field spec of the element's length and decimals (its Value is the number typed).</summary>

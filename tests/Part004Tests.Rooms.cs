@@ -21,7 +21,7 @@ namespace Galtenix.Tests
         /// description field values;
         /// the two have the level's number and their own (1, 2); with both selected the menu's copy room is disabled, and
         /// a row ticked on the rooms' common page is saved into both;
-        /// MarkRoom marks the selected room expired and takes it off the list; "show marked rooms" lists it again and
+        /// MarkRoom, asked as one question naming the room, marks the selected room expired and takes it off the list; "show marked rooms" lists it again and
         /// reactivate (1051) makes it active; a room added then, without a name, shows an empty name box. Two of the three
         /// rooms, the first selected and the second pressed with Ctrl, dragged with the mouse onto a second level in the
         /// tree and let go there are moved to it (the question answered "move"): the list keeps the third and the tree
@@ -123,7 +123,16 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.DialogAnswer = 6;
                 list.ListView.SelectItem(1);
                 var marked = list.GetSelectedRoom();
-                list.MarkRoom();
+                // The delete asks one whole question naming the room (Yes).
+                string cAsked = null;
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                AnswerModal(() => list.MarkRoom(), f =>
+                {
+                    cAsked = (string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f);
+                    AllControls(f).OfType<System.Windows.Forms.Button>().Single(b => b.Text.Replace("&", "") == "Yes").PerformClick();
+                });
+                VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+                Assert.Matches(@"^[^?]+ " + System.Text.RegularExpressions.Regex.Escape(marked.RoomFunctionNumber + " - " + marked.Name) + @"\?$", cAsked);
                 Assert.True(marked.IsMarked);
                 Assert.Equal(1, (int)list.Items.Length);
                 Assert.Equal("Renamed " + unique, name.Text);

@@ -2007,8 +2007,8 @@ public class RoomManager: NewManager
         if (oRoomsToMark.Count == 0)
             return false;
         String cConfirmMessage = oRoomsToMark.Count == 1
-            ? String.Format("{0} {1} - {2}?", Language.GetLang("LANG_CONFIRM_DELETE_ROOM"), oRoomsToMark[0].RoomFunctionNumber, oRoomsToMark[0].Name)
-            : String.Format("{0} {1} {2}?", Language.GetLang("LANG_CONFIRM_DELETE_ROOM"), oRoomsToMark.Count, Language.GetLang("LANG_ROOMS"));
+            ? String.Format("{0} {1} - {2}?", Language.GetLang("LANG_DELETE"), oRoomsToMark[0].RoomFunctionNumber, oRoomsToMark[0].Name)
+            : String.Format("{0} {1} {2}?", Language.GetLang("LANG_DELETE"), oRoomsToMark.Count, Language.GetLang("LANG_ROOMS"));
         if (!Library.Functions.YesNoWarningBox(Language.GetLang("LANG_DELETE_ROOM"), cConfirmMessage, this.oProject.ShellWindow))
             return false;
         foreach (Room oRoom in oRoomsToMark)

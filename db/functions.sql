@@ -1563,7 +1563,10 @@ BEGIN
     cols := cols || ', ' || quote_ident(split_part(TG_ARGV[i], '=', 1));
     vals := vals || ', ' || quote_nullable(r ->> split_part(TG_ARGV[i], '=', 2));
   END LOOP;
-  IF r ? 'field_no' THEN
+  IF TG_OP = 'UPDATE' AND r ? 'field_no' AND (o->'numeric_data', o->'logical_data', o->'text_data', o->'html_data')
+       IS NOT DISTINCT FROM (n->'numeric_data', n->'logical_data', n->'text_data', n->'html_data') THEN
+    RETURN NULL;  -- no value changed (e.g. a renamed zone carried into rfp_data_zone)
+  ELSIF r ? 'field_no' THEN
     EXECUTE format('INSERT INTO %I (%s, flag_no, group_no, group_element_no, field_no, numeric_data, logical_data, text_data, html_data, old_value, new_value) VALUES (%s, %s, %s, %s, %s, %s, %s, %s, %s, %s, %s)',
                    TG_ARGV[0], cols, vals, quote_nullable(r->>'flag_no'), quote_nullable(r->>'group_no'), quote_nullable(r->>'group_element_no'),
                    quote_nullable(r->>'field_no'), quote_nullable(n->>'numeric_data'), quote_nullable(n->>'logical_data'),
@@ -1600,6 +1603,13 @@ CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON rfp_data_room FOR 
 CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON rfp_data_std_room FOR EACH ROW EXECUTE FUNCTION _log_change('log_rfp_data_std_room', 'room=room');
 CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON rfp_data_zone FOR EACH ROW
   EXECUTE FUNCTION _log_change('log_rfp_data_zone', 'zone_type=zone_type', 'zone=zone');
+-- A zone's log follows its rename (also by its zone type's), as rfp_data_zone does.
+CREATE FUNCTION _zone_log_rename() RETURNS trigger LANGUAGE plpgsql AS $$
+BEGIN
+  UPDATE log_rfp_data_zone SET zone_type = NEW.zone_type, zone = NEW.name WHERE zone_type = OLD.zone_type AND zone = OLD.name;
+  RETURN NULL;
+END $$;
+CREATE TRIGGER log_rename AFTER UPDATE OF zone_type, name ON zone FOR EACH ROW EXECUTE FUNCTION _zone_log_rename();
 CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON room_surface_treatment_data_room FOR EACH ROW
   EXECUTE FUNCTION _log_change('log_room_surface_treatment_data_room', 'room=room');
 CREATE TRIGGER log_change AFTER INSERT OR UPDATE OR DELETE ON room_surface_treatment_data_std_room FOR EACH ROW

@@ -1337,7 +1337,7 @@ namespace Galtenix.Tests
         /// project window's room module: its RFP page (RfpZoneDataTopWindow's RfpZoneDataWindow) shows only the RFP group
         /// elements its zone type has in rfp_zone_view (RfpZoneAdminWindow's rows), and a value typed there is saved
         /// (the page's save button) into rfp_data_zone under the zone type and zone names, and listed in the page's Log (1040, C23). Zone and type renamed (1340),
-        /// the zone, selected in the module opened again, still shows the value, also after another zone shown on the page
+        /// the zone, selected in the module opened again, still shows the value (its Log the change before, no empty one), also after another zone shown on the page
         /// is deleted there (1339). A room added to the zone (its room list's menu) shows the zone's value, read-only, in
         /// its data sheet; added to another zone of that type, it is asked about (No) and stays. C5: the zone type's page sums the room's programmed area into the zone's row.
         /// </summary>
@@ -1403,6 +1403,10 @@ namespace Galtenix.Tests
                 RenameInTree(tree, zoneType.StrId, 1340, cType);
                 view.Form.Close();
                 Assert.Equal("zone value " + unique, (string)((global::GUIElement)__Usual.ToObject(elements(cZone)[0])).Value);
+                // The renamed zone's Log (1040) still lists the value saved before, and no row for the renames (old and new value alike).
+                ClickToolBarItem(page, 1040);
+                var renamedLog = AllControls(window.Form.MdiChildren.Last(f => f.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG"))).OfType<SWF.ListView>().Single().Items.Cast<SWF.ListViewItem>();
+                Assert.Equal(new[] { " > zone value " + unique }, renamedLog.Select(i => i.SubItems[4].Text.Trim() + " > " + i.SubItems[5].Text));
                 // A room added to the zone (the zone's room list menu "add room to zone", the room chosen) shows the zone's
                 // value in its data sheet, read-only (its other element's field is empty and editable).
                 room = NewRoom(project, unique);

@@ -231,7 +231,7 @@ namespace Torvoza.Galtenix.Tida.IfcImport.Model
         /// </summary>
         public override bool Save()
         {
-            SetValue("comp_configuration", ComponentConfiguration.GetValue("id"));
+            LoadValue("comp_configuration", ComponentConfiguration.GetValue("id"));
             return base.Save();
         }
         #endregion Methods

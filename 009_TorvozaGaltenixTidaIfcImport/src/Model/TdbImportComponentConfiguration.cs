@@ -179,7 +179,7 @@ namespace Torvoza.Galtenix.Tida.IfcImport.Model
         {
             // The parent id is copied into this row before saving so the row keeps its link to the
             // owning configuration.
-            this.SetValue("configuration", this.Configuration.GetValue("id"));
+            this.LoadValue("configuration", this.Configuration.GetValue("id"));
             bool result = base.Save();
             // Children are saved only when this row saved; otherwise their link would point at an
             // unsaved parent.
@@ -462,7 +462,7 @@ namespace Torvoza.Galtenix.Tida.IfcImport.Model
                 return new List<DbAttributeDefinition>
                 {
                     new DbSerialAttributeDefinition("id"),
-                    new DbValueAttributeDefinition("Configuration", "comp_configuration", false, false, new AttributeType(AttributeUnitType.ForeignKeyID)),
+                    new DbValueAttributeDefinition("Configuration", "comp_configuration", true, false, new AttributeType(AttributeUnitType.ForeignKeyID)),
                     new DbValueAttributeDefinition("Type", "type", false, false, new AttributeType(AttributeUnitType.String)),
                     new DbValueAttributeDefinition("IfcAttribute", "ifc_attribute", false, false, new AttributeType(AttributeUnitType.String)),
                     new DbValueAttributeDefinition("TdbAttribute", "tdb_attribute", false, true, new AttributeType(AttributeUnitType.String)),

@@ -277,7 +277,7 @@ namespace Torvoza.Galtenix.Tida.IfcImport.Model
                 return new List<DbAttributeDefinition>
                 {
                     new DbSerialAttributeDefinition("id"),
-                    new DbValueAttributeDefinition("Configuration", "configuration", false, false, new AttributeType(AttributeUnitType.ForeignKeyID)),
+                    new DbValueAttributeDefinition("Configuration", "configuration", true, false, new AttributeType(AttributeUnitType.ForeignKeyID)),
                     new DbValueAttributeDefinition("IfcClasses", "ifc_classes", false, true, new AttributeType(AttributeUnitType.String))
                 };
             }

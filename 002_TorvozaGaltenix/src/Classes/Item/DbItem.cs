@@ -141,9 +141,9 @@ namespace Torvoza.Galtenix.Classes.Item
 
             if (IsNew)
             {
-                // Set values, keys and values given to the new item for its relation's columns are written;
-                // other columns keep their database defaults.
-                List<DbAttribute> toWrite = columns.Where(a => !(a.Definition is DbSerialAttributeDefinition) && (a.HasChanged || keys.Contains(a) || (a.Value != null && IsQualifiedOwnColumn(a)))).ToList();
+                // Set values, keys and values given to the new item for its relation's columns (under an alias,
+                // those named with it) are written; other columns keep their database defaults.
+                List<DbAttribute> toWrite = columns.Where(a => !(a.Definition is DbSerialAttributeDefinition) && (a.HasChanged || keys.Contains(a) || (a.Value != null && (DbRelationAlias == DbRelationName || IsQualifiedOwnColumn(a))))).ToList();
                 List<DbAttributeDefinition> returning = attributes.Select(a => a.Definition).Where(d => d.IsReturningAttribute && !(d is DbExternalAttributeDefinition)).ToList();
                 command.CommandText = "INSERT INTO {0} ({1}) VALUES ({2})".FormatWith(
                     DbRelationName,

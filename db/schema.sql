@@ -415,9 +415,18 @@ CREATE TABLE article_tender_structure (
     type text
 );
 
+-- The article group elements a view type (article_view_type's name) shows (ArticleViewFilter, set on an article level).
+CREATE TABLE article_view (
+    id serial PRIMARY KEY,
+    flag_no text,
+    group_element_no text,
+    group_no text,
+    type text
+);
+
 CREATE TABLE article_view_type (
     id serial PRIMARY KEY,
-    type integer
+    type text
 );
 
 CREATE TABLE budget_group (

@@ -1470,7 +1470,8 @@ namespace Galtenix.Tests
         /// opens (C23), and that tool bar's overwritten values (1378) run their command. The list's sub articles (1146) window
         /// lists a sub-article added (1077) and saved (1262) there with its number, name and quantity; the child article's
         /// copies it from that article (1098, the chooser offering the articles with sub-articles). The tool bar's find (1292) on
-        /// an article specification field lists the article given that value.
+        /// an article specification field lists the article given that value. A level's menu offers IFC data (1210), IFC export
+        /// (1310) and View filter, whose view type (article_view) leaves the pages and fields not in it out of the level's article windows.
         /// </summary>
         [Fact]
         public void ArticleModuleListsTheArticlesOfTheSelectedLevelAndSearches()
@@ -1510,6 +1511,17 @@ namespace Galtenix.Tests
             Exec(project, "INSERT INTO article_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", cFlag);
             Exec(project, "INSERT INTO article_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position, element_type) VALUES (?,'1','1','Element',1,'T')", cFlag);
             Exec(project, "INSERT INTO article_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Colour','C',1)", cFlag);
+            // The flag's second element (Size), a second flag (its page), and a view type showing only Colour (put in as tdb_field
+            // is: no window writes article_view_type / article_view).
+            string cFlag2 = "AM" + unique, cView = "View " + unique;
+            Exec(project, "INSERT INTO article_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position, element_type) VALUES (?,'1','2','Size',2,'T')", cFlag);
+            Exec(project, "INSERT INTO article_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','2','1','Size','C',1)", cFlag);
+            Exec(project, "INSERT INTO article_flag (flag_no, name, flag_position) VALUES (?,'Other',2)", cFlag2);
+            Exec(project, "INSERT INTO article_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", cFlag2);
+            Exec(project, "INSERT INTO article_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position, element_type) VALUES (?,'1','1','Element',1,'T')", cFlag2);
+            Exec(project, "INSERT INTO article_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Weight','C',1)", cFlag2);
+            Exec(project, "INSERT INTO article_view_type (type) VALUES (?)", cView);
+            Exec(project, "INSERT INTO article_view (type, flag_no, group_no, group_element_no) VALUES (?,?,'1','1')", cView, cFlag);
             appData.InvalidateArticleWindowCache();
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
@@ -1548,6 +1560,19 @@ namespace Galtenix.Tests
                 Assert.Equal("ArtcleRootItem", levels.GetSelectedLevelItem().StrId);
                 Assert.True(tree.SelectItem(VulcanRTFuncs.Functions.String2Symbol("ArticleLevel" + nLevel)));
                 Assert.Equal(new[] { "Chair " + unique, "Table " + unique }, Names(list));
+                // C11: the level's menu, as it opens, offers IFC data, IFC export and View filter; the view type picked in the View
+                // filter dialog (OK) is the level's, and its article windows (1069 below) leave out the Size field and the second flag's page.
+                var levelMenu = TreeMenu(levels, "ArticleLevel" + nLevel);
+                levelMenu.ShowAsPopup();
+                var aLevelItems = levelMenu.Items.Cast<SWF.ToolStripItem>().Select(i => i.Text).ToArray();
+                Assert.Superset(new System.Collections.Generic.HashSet<string>(new[] { "LANG_SHOW_IFC_DATA", "LANG_IFC_EXPORT", "LANG_VIEW_FILTER" }.Select(Torvoza.Galtenix.Language.Language.GetLang)), new System.Collections.Generic.HashSet<string>(aLevelItems));
+                AnswerModal(() => levelMenu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_VIEW_FILTER")).PerformClick(), f =>
+                {
+                    var combo = AllControls(f).OfType<SWF.ComboBox>().Single();
+                    combo.SelectedIndex = combo.Items.Cast<object>().Select(o => o.ToString()).ToList().IndexOf(cView);
+                    AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_func_structure WHERE level_id=? AND view_type=?", nLevel, cView));
                 list.ChangeSelectionTo(aArticles[1]);
                 var occurrences = (global::ArticleRoomOccurrenceListWindow)__Usual.ToObject(view.GetPaneClient(5));
                 Assert.Equal(room.ID, ((RoomArticleOccurrence)__Usual.ToObject(occurrences.Items.__GetElement(0))).Room.ID);
@@ -1566,7 +1591,11 @@ namespace Galtenix.Tests
                 Assert.Equal("1.1 1.2", ((Article)__Usual.ToObject(list.Items[0])).ArticleNumber + " " + ((Article)__Usual.ToObject(list.Items[1])).ArticleNumber);
                 list.ChangeSelectionTo(aArticles[0]);
                 ChooseFromListMenu(list, 1069);
-                Assert.Equal("1.1 - Table " + unique, ((global::ArticleWindow)FromSurface(window.Form.ActiveMdiChild)).Caption);
+                var tableWindow = (global::ArticleWindow)FromSurface(window.Form.ActiveMdiChild);
+                Assert.Equal("1.1 - Table " + unique, tableWindow.Caption);
+                var tablePages = (global::Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog)__Usual.ToObject(tableWindow.GetPaneClient(2));
+                Assert.Null(tablePages.GetFlagPage(cFlag2));
+                Assert.Equal(1, (int)tablePages.GetFlagPage(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true).Length);
                 // its "Add: <list type>" item adds the article to the room chosen
                 int nAdd = menu.EquipmentTypeItems.Cast<__Usual>().Select(u => (int)((__Array)__Usual.ToObject(u)).__GetElement(0)).Single(n => menu.HyperLabel(n).Caption.EndsWith(": List " + unique));
                 AnswerModal(() => ChooseFromListMenu(list, nAdd), r => ChooseInChooser(r, room.Name));
@@ -1635,8 +1664,9 @@ namespace Galtenix.Tests
                 new SQLQuery(project.Connection, "DELETE FROM article WHERE level_id IN (SELECT level_id FROM article_func_structure WHERE name LIKE ?)", new __Array(new __Usual[] { "%" + unique })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM article_func_structure WHERE name LIKE ?", new __Array(new __Usual[] { "%" + unique })).Close();
                 new SQLQuery(project.Connection, "DELETE FROM equipment_list_type WHERE id=?", new __Array(new __Usual[] { nListType })).Close();
-                foreach (string cTable in new[] { "article_data", "article_field", "article_group_element", "article_group", "article_flag" })
-                    Exec(project, "DELETE FROM " + cTable + " WHERE flag_no=?", cFlag);
+                foreach (string cTable in new[] { "article_data", "article_field", "article_group_element", "article_group", "article_flag", "article_view" })
+                    Exec(project, "DELETE FROM " + cTable + " WHERE flag_no IN (?, ?)", cFlag, cFlag2);
+                Exec(project, "DELETE FROM article_view_type WHERE type=?", cView);
             }
         }
 

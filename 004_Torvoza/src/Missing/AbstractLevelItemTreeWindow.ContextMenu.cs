@@ -7,7 +7,7 @@ using Functions = VulcanRTFuncs.Functions;
 /// <summary>
 /// The level trees' context menu: a right click on the tree (the tree view selects the item under
 /// the mouse) gives the tree the menu of the selected level's ContextMenuAIDs ({id, caption or NIL,
-/// enabled}, -1 a separator), built over the action table as the client's other context menus are;
+/// enabled}, -1 a separator), a DynamicMenu built over the action table as the client's other context menus are;
 /// the tree view shows it when the button is let go. A chosen item commands this window; a command
 /// it lacks goes to the first window above it that has it (the module window holding the tree), as
 /// VO passes a menu command up the owners (Window.MenuCommand).
@@ -29,7 +29,7 @@ public abstract partial class AbstractLevelItemTreeWindow
         __Array aAIDs = oLevel == null ? null : oLevel.ContextMenuAIDs;
         if (aAIDs == null || Functions.ALen(aAIDs) == 0)
             return null;
-        ContextMenu oMenu = new ContextMenu(new __Array(), oProject, 0, 0);
+        ContextMenu oMenu = new DynamicMenu(new __Usual(oProject), 0);
         oMenu.Owner = this;
         foreach (__Usual uEntry in aAIDs)
         {

@@ -9,12 +9,12 @@ using Vulcan.Internal;
 /// to switch to …). (oProject, nPermissionGroup, aAIDs)
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
-public class DynamicMenu : _Menu
+public class DynamicMenu : ContextMenu
 {
     protected __Array aAIDs;
 
     [ClipperCallingConvention(new string[] { "oProject", "nPermissionGroup", "aAIDs" })]
-    public DynamicMenu(params __Usual[] a) : base(a)
+    public DynamicMenu(params __Usual[] a) : base(__Usual._NIL, a != null && a.Length > 0 ? a[0] : __Usual._NIL, a != null && a.Length > 1 ? a[1] : __Usual._NIL)
     {
         aAIDs = a != null && a.Length > 2 && VulcanRTFuncs.Functions.IsArray(a[2]) ? (__Array)a[2] : new __Array();
     }

@@ -526,7 +526,7 @@ namespace Vulcan.VO
                 oForm.ShowDialog();
             }
             else oForm.Show();
-            return __Usual._NIL;
+            return IsModal ? Result : __Usual._NIL;   // a modal dialog's result (SetViewFilter reads it from Show)
         }
         /// <summary>Enables the windows owned by c and the windows placed in them (the modal loop disabled them).</summary>
         private static void __EnableChildWindows(SWF.Control c)

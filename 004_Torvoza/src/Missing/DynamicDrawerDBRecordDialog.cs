@@ -42,13 +42,6 @@ public class DynamicDrawerDBRecordDialog : DynamicGUIDialog
         get { return oContainer; }
     }
 
-    /// <summary>Shows the dialog; returns its result (1 after OK), which SetViewFilter reads from Show.</summary>
-    public override __Usual Show(params __Usual[] a)
-    {
-        base.Show(a);
-        return Result;
-    }
-
     /// <summary>Writes the bound values into the record and saves it; the dialog stays open when saving fails.</summary>
     [ClipperCallingConvention(new string[] { })]
     public override __Usual OKButton(params __Usual[] a)

@@ -460,8 +460,10 @@ namespace Galtenix.Tests
                 Assert.Equal(10, FirstRow(view.TabWindow.IndividualWindow.ArticleWin).Count(agreedRow.Contains));
                 // The cost page's load (Agreement.LoadValues) gives the agreement its ordered value: its ordered articles at 8.5 x 1 and 9 x 2.
                 Assert.Equal(26.5, (double)((Agreement)agreement).OrderValue);
-                // The order chosen again: its individuals page lists the ordered articles.
-                Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(agreement.StrId)) && tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(order.StrId)));
+                // The order chosen again (from the agreement's sum page): its individuals page lists the ordered articles.
+                Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(agreement.StrId)));
+                pages.SelectedTab = pages.TabPages["COSTSUM"];
+                Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(order.StrId)));
                 var individuals = view.TabWindow.IndividualWindow.ArticleWin;
                 Assert.NotEqual(IntPtr.Zero, individuals.ListView.Surface.Handle);
                 individuals.ListView.SelectItem(2);

@@ -142,11 +142,12 @@ public partial class PurchaseTabWindow
         return oIndividualWindow.Load((LevelItem)oItem, true);
     }
 
-    /// <summary>The individuals page, turned to, lists the item's occurrences anew (its occurrence page adds them: 1204, 1205).</summary>
+    /// <summary>The individuals page, turned to, lists the item's occurrences anew (its occurrence page adds them: 1204, 1205); not
+    /// while another item's pages give way to the item's (a page dropped turns to it before it is rebuilt for the item).</summary>
     [Vulcan.Internal.ClipperCallingConvention(new string[] { "oControlNotifyEvent" })]
     public override __Usual TabSelect(params __Usual[] a)
     {
-        if (oIndividualWindow != null && __Usual.ToObject(oTabControl.SelectedTabPage) == (object)oIndividualWindow)
+        if (oIndividualWindow != null && __Usual.ToObject(oTabControl.SelectedTabPage) == (object)oIndividualWindow && (lAgreementIndividuals ? oItem is Agreement : oItem is Order && !(oItem is AdditionOrder)))
             oIndividualWindow.Load((LevelItem)oItem, true);
         return base.TabSelect(a);
     }

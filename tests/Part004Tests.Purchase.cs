@@ -306,9 +306,13 @@ namespace Galtenix.Tests
                     spec.Form.Close();
                 }
                 Action<SWF.Control> doubleClick = c => typeof(SWF.Control).GetMethod("OnDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
-                // The row opened (1398): its price corrections' menu adds (1296) one of 5, listed with its amount; the row's corrected
+                // The row opened (1398), no box shown: its price corrections' menu adds (1296) one of 5, listed with its amount; the row's corrected
                 // price is 13.5, its lifetime cost (no lifetime costs) the same.
-                ChooseFromListMenu(offers, 1398);
+                string cBox = null;
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                AnswerModal(() => ChooseFromListMenu(offers, 1398), f => { cBox = f.Text; f.Close(); });
+                VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+                Assert.Null(cBox);
                 // Its details' currency box shows the offer's currency, the default NOK.
                 Assert.Equal("NOK", AllControls(Shown<global::OfferedArticleDetailWindow>().Form).OfType<SWF.ComboBox>().Single().Text);
                 AnswerNextDialog("5");

@@ -23,7 +23,11 @@ public class LifeTimeCostListWindow : DBRecordListWindow
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
 	public LifeTimeCostListWindow(params __Usual[] a) : base(a)
 	{
+		lConstructed = true;
 	}
+
+	// The base constructor builds the list before any offered article is given (Load builds it then, without the error box).
+	private bool lConstructed;
 
 	public override void BuildListView(params __Usual[] args)
 	{
@@ -33,6 +37,8 @@ public class LifeTimeCostListWindow : DBRecordListWindow
 		uint l;
 		ContextMenu n;
 
+		if (!lConstructed)
+			return;
 		oDialogDrawer = new DynamicGUIDrawer();
 		oContainer = new GUIElementDBItemContainer();
 

@@ -306,9 +306,13 @@ namespace Galtenix.Tests
                     spec.Form.Close();
                 }
                 Action<SWF.Control> doubleClick = c => typeof(SWF.Control).GetMethod("OnDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty });
-                // The row opened (1398): its price corrections' menu adds (1296) one of 5, listed with its amount; the row's corrected
+                // The row opened (1398), no box shown: its price corrections' menu adds (1296) one of 5, listed with its amount; the row's corrected
                 // price is 13.5, its lifetime cost (no lifetime costs) the same.
-                ChooseFromListMenu(offers, 1398);
+                string cBox = null;
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                AnswerModal(() => ChooseFromListMenu(offers, 1398), f => { cBox = f.Text; f.Close(); });
+                VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+                Assert.Null(cBox);
                 // Its details' currency box shows the offer's currency, the default NOK.
                 Assert.Equal("NOK", AllControls(Shown<global::OfferedArticleDetailWindow>().Form).OfType<SWF.ComboBox>().Single().Text);
                 AnswerNextDialog("5");
@@ -460,8 +464,10 @@ namespace Galtenix.Tests
                 Assert.Equal(10, FirstRow(view.TabWindow.IndividualWindow.ArticleWin).Count(agreedRow.Contains));
                 // The cost page's load (Agreement.LoadValues) gives the agreement its ordered value: its ordered articles at 8.5 x 1 and 9 x 2.
                 Assert.Equal(26.5, (double)((Agreement)agreement).OrderValue);
-                // The order chosen again: its individuals page lists the ordered articles.
-                Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(agreement.StrId)) && tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(order.StrId)));
+                // The order chosen again (from the agreement's sum page): its individuals page lists the ordered articles.
+                Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(agreement.StrId)));
+                pages.SelectedTab = pages.TabPages["COSTSUM"];
+                Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(order.StrId)));
                 var individuals = view.TabWindow.IndividualWindow.ArticleWin;
                 Assert.NotEqual(IntPtr.Zero, individuals.ListView.Surface.Handle);
                 individuals.ListView.SelectItem(2);

@@ -180,7 +180,7 @@ namespace Galtenix.Tests
         /// agreement page's add (1204) takes the offered articles' tendered occurrences (its individuals page, turned to, lists
         /// them), the order page's add (1205)
         /// orders them, its individuals page makes one individual per ordered piece; the locked order's consignment
-        /// page (the shell's consignment module) sets an article's equipment received through its status menu and edits its comment, and its bar's Edit gives all the order's equipment a comment.
+        /// page (the shell's consignment module) sets an article's equipment received through its status menu, edits its comment and (C17) its quantity received (3001; its menu offers 3002/3003 too), and its bar's Edit gives all the order's equipment a comment.
         /// The agreement's and the order's 1283, the order row's double click and the addition order's 1151 show the
         /// offered article's specification; the individuals delivered, the room's equipment list shows the row received.
         /// The orders deleted (1140) take their occurrences and consignment with them; the agreement deleted, one made again adds its occurrences (1204).
@@ -547,13 +547,24 @@ namespace Galtenix.Tests
                     AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
                 });
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM consignation_equipment WHERE status=? AND comment=?", "Delivered " + unique, "Comment " + unique));
-                // The order chosen again, its detail page shows the quantity in the status and received, its supplier page the
+                // C17: its menu offers the quantity received (3001), print labels (3003) and remove from the consignment (3002); the
+                // quantity typed in 3001's dialog, OK, is stored and listed.
+                equipment.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                var aCaptions = new[] { "LANG_CHANGE_CONSIGNATION_QUANTITY", "LANG_PRINT_LABELS", "LANG_REMOVE_FROM_CONSIGNATION" }.Select(Torvoza.Galtenix.Language.Language.GetLang).ToArray();
+                Assert.Equal(aCaptions, menu.Items.Cast<SWF.ToolStripItem>().Select(i => i.Text).Where(aCaptions.Contains));
+                AnswerModal(() => ChooseFromListMenu(equipment, 3001), f =>
+                {
+                    Beside(f, Torvoza.Galtenix.Language.Language.GetLang("LANG_QUANTITY_RECEIVED")).Text = "2";
+                    AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
+                });
+                Assert.Equal(("2", 1), (((SWF.ListView)equipment.ListView.Surface).Items[0].SubItems[9].Text, Count(project, "SELECT count(*) AS n FROM consignation_equipment WHERE comment=? AND quantity=2", "Comment " + unique)));
+                // The order chosen again, its detail page shows the quantity (2) in the status and received, its supplier page the
                 // supplier and the offer's contact; the module's search (1292) finds the order's equipment by its supplier.
                 int nRow = 1 + orders.Items.Cast<__Usual>().ToList().FindIndex(u => ((Order)__Usual.ToObject(u)).ID == order.ID);
                 orders.ListView.SelectItem(nRow, false);
                 orders.ListView.SelectItem(nRow);
                 var detail = ((Vulcan.VO.Window)TabPage(consignation.TabWindow, "DETAIL")).Form;
-                Assert.Equal(("1", "1"), (Beside(detail, "Delivered " + unique + ":").Text, Beside(detail, Torvoza.Galtenix.Language.Language.GetLang("LANG_QUANTITY_RECEIVED") + ":").Text));
+                Assert.Equal(("2", "2"), (Beside(detail, "Delivered " + unique + ":").Text, Beside(detail, Torvoza.Galtenix.Language.Language.GetLang("LANG_QUANTITY_RECEIVED") + ":").Text));
                 var supplierPage = ((Vulcan.VO.Window)TabPage(consignation.TabWindow, "SUPPLIER")).Form;
                 Assert.Equal(("Supplier " + unique, "Ann"), (Beside(supplierPage, Torvoza.Galtenix.Language.Language.GetLang("LANG_SUPPLIER") + ":").Text, Beside(supplierPage, Torvoza.Galtenix.Language.Language.GetLang("LANG_FIRSTNAME") + ":").Text));
                 var moduleMenu = (global::_Menu)__Usual.ToObject(consignation.Menu);

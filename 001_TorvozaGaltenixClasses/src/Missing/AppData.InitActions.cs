@@ -159,8 +159,12 @@ namespace Torvoza.Galtenix.Classes
             new object[] { 1134, 3, 0, "EditCurrentReport", "LANG_EDIT" },
             new object[] { 1367, 3, 0, "EditExcelExport", "LANG_EDIT" },
             new object[] { 1366, 3, 0, "DeleteLevelItem", "LANG_DELETE" },
-            // the consignment's equipment list (ConsignationEquipmentWindow: room placement (its log: 1142 above); its 3001-3003 lie past the table)
+            // the consignment's equipment list (ConsignationEquipmentWindow: room placement (its log: 1142 above), quantity received,
+            // remove from the consignment, print labels)
             new object[] { 1203, 1, 0, "ChangeRoomPlacement", "LANG_CHOOSE_ROOM_FOR_NEW_PLACEMENT" },
+            new object[] { 3001, 2, 7, "ChangeQuantity", "LANG_CHANGE_CONSIGNATION_QUANTITY" },
+            new object[] { 3002, 1, 7, "RemoveFromConsignation", "LANG_REMOVE_FROM_CONSIGNATION" },
+            new object[] { 3003, 3, 7, "PrintLabel", "LANG_PRINT_LABELS" },
             // the room list's copy (enabled on one selected room), the room's log (the room list, StandardRoomToolBar)
             new object[] { 1294, 2, 2, "CopyRoom", "LANG_COPY_ROOM" },
             new object[] { 1055, 3, 2, "ShowRoomLogWindow", "LANG_LOG" },
@@ -252,12 +256,12 @@ namespace Torvoza.Galtenix.Classes
         };
 
         /// <summary>
-        /// Sets up the action table (400 slots, 1-based, read by Action(n)) after the managers are
+        /// Sets up the action table (400 slots, grown to hold the highest id; 1-based, read by Action(n)) after the managers are
         /// built: the actions of aActionTable, each in slot nID - 1024; the other slots stay empty.
         /// </summary>
         public virtual void InitActions()
         {
-            this.aActions = Vulcan.__Array.__ArrayNew(400);
+            this.aActions = Vulcan.__Array.__ArrayNew(System.Math.Max(400, System.Linq.Enumerable.Max(aActionTable, r => (int)r[0]) - 1024));
             foreach (object[] aRow in aActionTable)
             {
                 int nID = (int)aRow[0];

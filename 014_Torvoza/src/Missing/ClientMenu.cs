@@ -37,7 +37,7 @@ public class _Menu : Vulcan.VO.ContextMenu
     protected virtual Torvoza.Galtenix.Classes.Action _Action(int nAID)
     {
         // The table holds the actions from id 1025 on (slot 1), as the tool bars read it; an id
-        // past its slots (a menu's own item, e.g. the consignment menu's 3001) is no action.
+        // past its slots is no action.
         if (oProject == null || nAID <= 1024 || nAID - 1024 > oProject.AppData.ActionCount)
             return null;
         return oProject.Action(nAID - 1024);

@@ -393,6 +393,9 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.DialogAnswer = 6;
                 ChooseFromTreeMenu(reports, reports.GetSelectedLevelItem().StrId, 1366);
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM report WHERE name=?", "Report " + cName));
+                // The fixed levels are not stored: only the custom reports' level has a menu, its New (1365).
+                Assert.Equal(new[] { Torvoza.Galtenix.Language.Language.GetLang("LANG_NEW") }, TreeMenu(reports, "PDFCUSTOM").Items.Cast<SWF.ToolStripItem>().Select(i => i.Text));
+                Assert.Throws<Xunit.Sdk.NotNullException>(() => TreeMenu(reports, "STATIC_EXCEL_EXPORT_LEVEL"));
                 // New (1365) on the custom reports' level stores a folder there, on that folder one inside it.
                 ChooseFromTreeMenu(reports, "PDFCUSTOM", 1365);
                 aFolders.Add(reports.GetSelectedLevelItem().ID);

@@ -32,6 +32,12 @@ namespace Torvoza.Galtenix.Classes
         {
             return false;
         }
+
+        /// <summary>Not stored, so nothing to edit or delete here: no menu; the custom PDF reports' level takes new folders (1365).</summary>
+        public override __Array ContextMenuAIDs
+        {
+            get { return this is PdfStaticReportLevel ? new __Array(new __Usual[] { new __Array(new __Usual[] { 1365, Torvoza.Galtenix.Language.Language.GetLang("LANG_NEW"), true }) }) : null; }
+        }
     }
 
     /// <summary>

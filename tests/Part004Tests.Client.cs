@@ -494,6 +494,11 @@ namespace Galtenix.Tests
                 finishes.Form.Close();
                 finishes = fnOpen();
                 Assert.Equal("Oak " + unique, (string)fnField(finishes).Value);
+                // The tool bar's Save saves once.
+                var once = new SavesCounted(window, project);
+                once.Load(room, false);
+                once.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.ToolTipText == ((Vulcan.VO.Menu)__Usual.ToObject(once.Menu)).HyperLabel(1053).Caption).PerformClick();
+                Assert.Equal(1, once.nSaves);
                 // The user picks yesterday in the tool bar's date picker: the window shows the finishes of that day.
                 finishes.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.OfType<SWF.ToolStripControlHost>()).Select(h => h.Control).OfType<SWF.DateTimePicker>().Single().Value = DateTime.Today.AddDays(-1);
                 Assert.Equal("Pine", (string)fnField(finishes).Value);
@@ -526,6 +531,13 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
             }
         }
+        private class SavesCounted : global::RoomSurfaceTreatmentWindow
+        {
+            public int nSaves;
+            public SavesCounted(Vulcan.VO.Window oOwner, Project oProject) : base(oOwner, oProject) { }
+            public override bool Save(params __Usual[] o) { nSaves++; return base.Save(o); }
+        }
+
         /// <summary>
         /// C12 from the shown project window, through the existing equipment module's menu: add (1148) makes an item in
         /// its dialog (named, its article chosen, OK), the Excel import (1143) saves the rows of a sheet (its supplier and

@@ -116,9 +116,8 @@ public class SurfaceTreatmentWindow : NextPrevSplitWindow
     public override __Usual MenuCommand(params __Usual[] a)
     {
         int nID = a != null && a.Length > 0 && !a[0].IsNil ? (int)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(a[0]), "ItemID") : 0;
-        if (nID == 1053)
-            Save();
-        else if (nID == 1090)
+        // Save (1053) reaches the window by its command's name in the base; the report item has none.
+        if (nID == 1090)
             PrintReport();
         return base.MenuCommand(a);
     }

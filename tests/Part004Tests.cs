@@ -1857,7 +1857,7 @@ namespace Galtenix.Tests
         /// The tree's model levels: storeys made there (New on the building, twice under one name: one node; a storey's menu offers no New)
         /// stay after a room is dragged onto one (its space moved there), a node deleted from its menu is gone from tree and model, the
         /// equipment fix moves the model's desk; the module opened again on the open model connection shows the model's levels on 1210.
-        /// The article module opened and closed before is not told of the connection (1210) nor of its end. The list's IFC sync (1306,
+        /// The article module opened and closed before is not told of the connection (1210) nor of its end; opened on the open connection, its 1210 shows its IFC data. The list's IFC sync (1306,
         /// its options answered) gives the room without a space its space; the tree's "rooms only in model" lists the space no room
         /// carries, which "IFC create room" (1313, the level chosen in its dialog) makes a room of the level.
         /// </summary>
@@ -2019,6 +2019,14 @@ namespace Galtenix.Tests
                     AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
                 });
                 Assert.Equal(5, Count(project, "SELECT count(*) AS n FROM room WHERE level=?", level.ID));
+
+                // the article module opened on the open connection: its tree's 1210 switches its IFC data view on
+                window.OpenArticleViewWindow();
+                var articles = (global::ArticleViewWindow)window.GetModule("ARTICLEVIEW");
+                var artMenu = TreeMenu((global::ArticleLevelTreeWindow)__Usual.ToObject(articles.GetPaneClient(1)), "ArtcleRootItem");
+                artMenu.ShowAsPopup();
+                artMenu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == artMenu.HyperLabel(1210).Caption).PerformClick();
+                Assert.True(articles.ShowIfcDataView);
 
                 // the connection closed, TIDA's model store button (1370) connects it again
                 project.EDM = null;

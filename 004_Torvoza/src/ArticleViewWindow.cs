@@ -805,6 +805,10 @@ public class ArticleViewWindow : AbstractViewWindow
 					((ProjectWindow) this.oProject.ShellWindow).IfcLogin();
 				}
 			}
+			else
+			{
+				this.NotifyIfcConnect();
+			}
 		}
 		else
 		{

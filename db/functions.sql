@@ -103,16 +103,16 @@ $$;
 CREATE FUNCTION full_room_level_no_and_name(p_level integer) RETURNS text LANGUAGE sql VOLATILE AS $$
   SELECT full_room_level_no(id) || ' ' || COALESCE(name, '') FROM room_function_structure WHERE id = p_level
 $$;
--- true when p_above is p_level or one of its parents
-CREATE FUNCTION levels_above_room(p_level integer, p_above integer) RETURNS boolean LANGUAGE sql STABLE AS $$
+-- true when p_level is p_parent or below it (IFCRoomWriter.IfcSyncRooms: the levels of the chosen ones)
+CREATE FUNCTION room_level_is_child_or_self(p_level integer, p_parent integer) RETURNS boolean LANGUAGE sql STABLE AS $$
   WITH RECURSIVE up(id, parent) AS (
     SELECT id, parent FROM room_function_structure WHERE id = p_level
     UNION ALL SELECT f.id, f.parent FROM room_function_structure f JOIN up ON f.id = up.parent)
-  SELECT EXISTS (SELECT 1 FROM up WHERE id = p_above)
+  SELECT EXISTS (SELECT 1 FROM up WHERE id = p_parent)
 $$;
--- true when p_level is p_parent or below it (IFCRoomWriter.IfcSyncRooms: the levels of the chosen ones)
-CREATE FUNCTION room_level_is_child_or_self(p_level integer, p_parent integer) RETURNS boolean LANGUAGE sql STABLE AS $$
-  SELECT levels_above_room(p_level, p_parent)
+-- true when p_above is the level of room p_room or one of its parents (Room.GetLevelsAboveRoom)
+CREATE FUNCTION levels_above_room(p_room integer, p_above integer) RETURNS boolean LANGUAGE sql STABLE AS $$
+  SELECT room_level_is_child_or_self((SELECT level FROM room WHERE id = p_room), p_above)
 $$;
 -- returns record: the callers name the column (get_room_below_level(?) rid(rid int4))
 CREATE FUNCTION get_room_below_level(p_level integer) RETURNS SETOF record LANGUAGE sql STABLE AS $$

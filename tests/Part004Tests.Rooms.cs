@@ -14,7 +14,7 @@ namespace Galtenix.Tests
         /// C4 from the shown project window's room module: the room list (given the test's level as the module's tab
         /// window gives it; the shown module cannot load a level's pages, whose area page is WPF) adds a room through
         /// its AddRoom command, which is selected and shown on the room tab window's detail page (its status line with the
-        /// time the room was made); a new name typed there
+        /// time the room was made, its placement line its level); a new name typed there
         /// is confirmed (added to the room names), saved by the save button and listed; a new description answered No is saved without
         /// being added to the name's descriptions; a room description field's and an area name's values saved there are
         /// the room's when it is read again; the list's menu item "copy room" (1294, CopyRoom; count 1) lists a second room, which has the room's area and
@@ -59,6 +59,8 @@ namespace Galtenix.Tests
                 Assert.Equal(room.ID, core.Item.ID);
                 // Its status line tells when the room was made.
                 Assert.Matches("^" + Torvoza.Galtenix.Language.Language.GetLang("LANG_CREATED") + @": \d", Beside(core.Form, Torvoza.Galtenix.Language.Language.GetLang("LANG_STATUS") + ":").Text);
+                // Its placement line names its level.
+                Assert.EndsWith(" - Level " + unique, Beside(core.Form, Torvoza.Galtenix.Language.Language.GetLang("LANG_PLACEMENT") + ":").Text);
                 var name = Beside(core.Form, Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME") + ":");
                 name.Text = "Renamed " + unique;
                 list.TabWindow.ButtonSave();

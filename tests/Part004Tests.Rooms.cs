@@ -19,7 +19,7 @@ namespace Galtenix.Tests
         /// being added to the name's descriptions; a room description field's and an area name's values saved there are
         /// the room's when it is read again; the list's menu item "copy room" (1294, CopyRoom; count 1) lists a second room, which has the room's area and
         /// description field values;
-        /// the two have the level's number and their own (1, 2); with both selected the menu's copy room is disabled, and
+        /// the two have the level's number and their own (1, 2); with both selected the menu's copy room and reactivate are disabled, and
         /// a row ticked on the rooms' common page is saved into both;
         /// MarkRoom, asked as one question naming the room, marks the selected room expired and takes it off the list; "show marked rooms" lists it again and
         /// reactivate (1051) makes it active; a room added then, without a name, shows an empty name box. Two of the three
@@ -103,6 +103,8 @@ namespace Galtenix.Tests
                 list.ListView.SelectItem(2);
                 list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
                 Assert.False(menu.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1294).Caption).Enabled);
+                // Nor reactivate (1051): neither room is marked.
+                Assert.False(menu.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1051).Caption).Enabled);
                 // The tab window shows the rooms' common page: a row ticked there (the user room number) is saved into both
                 // rooms.
                 var common = AllControls(list.TabWindow.Form).OfType<System.Windows.Forms.TabControl>().Select(t => __Usual.ToObject(((Vulcan.VO.TabControl)FromSurface(t)).GetTabPage(new __Symbol("DETAIL"))))

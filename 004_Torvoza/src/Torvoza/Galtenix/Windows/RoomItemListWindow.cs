@@ -280,6 +280,9 @@ using Torvoza.Galtenix.WCF;
             {
                 oMenu.AppendItem(1050);
                 oMenu.AppendItem(1051);
+                // Delete and reactivate start disabled: _EnableDisableMenu enables them for unmarked / marked rooms.
+                oMenu.DisableItem(1050);
+                oMenu.DisableItem(1051);
 
                 if (this.oProject.User.RoomRights == 1)
                 {

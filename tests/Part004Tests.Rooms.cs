@@ -14,12 +14,12 @@ namespace Galtenix.Tests
         /// C4 from the shown project window's room module: the room list (given the test's level as the module's tab
         /// window gives it; the shown module cannot load a level's pages, whose area page is WPF) adds a room through
         /// its AddRoom command, which is selected and shown on the room tab window's detail page (its status line with the
-        /// time the room was made); a new name typed there
+        /// time the room was made, its placement line its level); a new name typed there
         /// is confirmed (added to the room names), saved by the save button and listed; a new description answered No is saved without
         /// being added to the name's descriptions; a room description field's and an area name's values saved there are
         /// the room's when it is read again; the list's menu item "copy room" (1294, CopyRoom; count 1) lists a second room, which has the room's area and
         /// description field values;
-        /// the two have the level's number and their own (1, 2); with both selected the menu's copy room is disabled, and
+        /// the two have the level's number and their own (1, 2); with both selected the menu's copy room and reactivate are disabled, and
         /// a row ticked on the rooms' common page is saved into both;
         /// MarkRoom, asked as one question naming the room, marks the selected room expired and takes it off the list; "show marked rooms" lists it again and
         /// reactivate (1051) makes it active; a room added then, without a name, shows an empty name box. Two of the three
@@ -59,6 +59,8 @@ namespace Galtenix.Tests
                 Assert.Equal(room.ID, core.Item.ID);
                 // Its status line tells when the room was made.
                 Assert.Matches("^" + Torvoza.Galtenix.Language.Language.GetLang("LANG_CREATED") + @": \d", Beside(core.Form, Torvoza.Galtenix.Language.Language.GetLang("LANG_STATUS") + ":").Text);
+                // Its placement line names its level.
+                Assert.EndsWith(" - Level " + unique, Beside(core.Form, Torvoza.Galtenix.Language.Language.GetLang("LANG_PLACEMENT") + ":").Text);
                 var name = Beside(core.Form, Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME") + ":");
                 name.Text = "Renamed " + unique;
                 list.TabWindow.ButtonSave();
@@ -101,6 +103,8 @@ namespace Galtenix.Tests
                 list.ListView.SelectItem(2);
                 list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
                 Assert.False(menu.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1294).Caption).Enabled);
+                // Nor reactivate (1051): neither room is marked.
+                Assert.False(menu.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1051).Caption).Enabled);
                 // The tab window shows the rooms' common page: a row ticked there (the user room number) is saved into both
                 // rooms.
                 var common = AllControls(list.TabWindow.Form).OfType<System.Windows.Forms.TabControl>().Select(t => __Usual.ToObject(((Vulcan.VO.TabControl)FromSurface(t)).GetTabPage(new __Symbol("DETAIL"))))

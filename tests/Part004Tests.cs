@@ -1461,7 +1461,8 @@ namespace Galtenix.Tests
         /// C11 article tree and search (C10 occurrences): the articles module (ArticleViewWindow, opened as ProjectWindow
         /// opens it): its tree's menu makes a new level (1054; number and name asked), saved, whose first article the
         /// tool bar's new-article button makes (1066; the list's menu, as the module's MenuInit rules, offers it only for a
-        /// selected article, and then makes the next), and renames it (1063); it
+        /// selected article, and then makes the next), and renames it (1063); its IFC import (1311) of a model file makes an article of each
+        /// element type in it, none of a type relation; it
         /// lists the articles of the level selected in its tree, not those of another level; the selected
         /// article's occurrences pane lists the room it is planned in (its name and quantity), whose menu opens the room's equipment list (1076); a quick search lists the matching articles under a
         /// temporary SEARCH node, which goes when a level is selected again. The level's articles have numbers under
@@ -1538,6 +1539,28 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 RenameInTree(levels, level.StrId, 1063, "Renamed " + unique);
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_func_structure WHERE level_id=? AND name=?", level.ID, "Renamed " + unique));
+                // C25: the list's IFC import (1311, its IFC sub menu; the level has no sub levels) of a model file with a typed element (in the
+                // file dialog its folder typed in and opened, then its name) makes an article of the element type (its name, its GlobalId the BIM
+                // id) and none of the type relation
+                string cIfcFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "types-" + unique + ".ifc");
+                System.IO.File.WriteAllText(cIfcFile, "ISO-10303-21;\nHEADER;\nFILE_SCHEMA(('IFC2X3'));\nENDSEC;\nDATA;\n#1=IFCOWNERHISTORY($,$,$,.ADDED.,$,$,$,1217620436);\n" +
+                    "#30=IFCFURNITURETYPE('2Tb4Cd5Ef6Gh7Ij8Kl9Mn0',#1,'Table type',$,$,$,$,$,$,.NOTDEFINED.);\n#31=IFCFURNISHINGELEMENT('5aB2cD3eF4gH5iJ6kL7mN8',#1,'Table',$,$,$,$,$);\n" +
+                    "#32=IFCRELDEFINESBYTYPE('0Hq1Ab2Cd3Ef4Gh5Ij6K32',#1,$,$,(#31),#30);\nENDSEC;\nEND-ISO-10303-21;\n");
+                list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu.IfcMenu) });
+                var import = menu.IfcMenu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == menu.IfcMenu.HyperLabel(1311).Caption);
+                Assert.True(import.Enabled);
+                AnswerModal(() => import.PerformClick(), f =>
+                {
+                    var name = AllControls(f).OfType<SWF.ComboBox>().Single(c => c.DropDownStyle == SWF.ComboBoxStyle.DropDown);
+                    name.Text = System.IO.Path.GetDirectoryName(cIfcFile);
+                    f.AcceptButton.PerformClick();
+                    var next = new SWF.Timer { Interval = 500 };
+                    next.Tick += (s, e) => { next.Stop(); name.Text = System.IO.Path.GetFileName(cIfcFile); f.AcceptButton.PerformClick(); };
+                    next.Start();
+                });
+                System.IO.File.Delete(cIfcFile);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article WHERE level_id=? AND name=? AND bim_id=?", level.ID, "Table type", "2Tb4Cd5Ef6Gh7Ij8Kl9Mn0"));
+                Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM article WHERE level_id=? AND (name=? OR bim_id=?)", level.ID, "0Hq1Ab2Cd3Ef4Gh5Ij6K32", "0Hq1Ab2Cd3Ef4Gh5Ij6K32"));
                 // a level made and deleted again (1064): the tree selects the item beside it (here its parent), as Win32's does, and the list's menu opens
                 AnswerNextDialog("8", "Gone " + unique);
                 ChooseFromTreeMenu(levels, "ArtcleRootItem", 1054);
@@ -1811,7 +1834,7 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// The room module's room list in the IFC data view (the list's menu "show IFC data", 1210: the module connects to the
-        /// model server of the project's settings and the connection turns the view on) on a room level: the level's rooms are listed
+        /// model store of the project's preferences, as the README names them, and the connection turns the view on) on a room level: the level's rooms are listed
         /// linked to the model spaces with their function number, followed by the model's spaces no room carries whose
         /// number is under the level's number (not those of other levels); the row images tell a linked room (8), a room
         /// without a space (its requirement type + 1) and a space without a room (7). The two spaces without rooms, the
@@ -1822,13 +1845,15 @@ namespace Galtenix.Tests
         /// equipment fix moves the model's desk; the module opened again on the open model connection shows the model's levels on 1210.
         /// The article module opened and closed before is not told of the connection (1210) nor of its end. The list's IFC sync (1306,
         /// its options answered) gives the room without a space its space; the tree's "rooms only in model" lists the space no room
-        /// carries, which "IFC create room" (1313, the level chosen in its dialog) makes a room of the level.
+        /// carries, which "IFC create room" (1313, the level chosen in its dialog) makes a room of the level: these on the model server of the
+        /// project's registry preferences (spaces are made only there), to which 1210 connects after it disconnected the model store.
         /// </summary>
         [Fact]
         public void RoomListIfcDataViewListsTheLevelsRoomsWithTheirSpacesAndTheLevelsSpacesWithoutRooms()
         {
-            // the model store's preferences (the settings dialog's, WPF), read as the project opens
-            Exec(OpenProject("1"), "INSERT INTO preferences (name, value) VALUES ('edm_ms_host','localhost'),('edm_ms_port','9090'),('edm_ms_workspace','Workspace'),('edm_ms_model','Model')");
+            // the model store's preferences as the README names them (the settings dialog's, WPF), read as the project opens
+            string cConfig = "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Exec(OpenProject("1"), "INSERT INTO preferences (name, value) VALUES ('edm_ms_host','localhost'),('edm_ms_port','9090'),('edm_ms_workspace','Workspace'),('edm_ms_model','Model'),('edm_ms_default_configuration',?)", cConfig);
             AppData appData;
             Project project = OpenProject("1", out appData);
             string cNo = new Random().Next(100000, 999999).ToString();
@@ -1847,21 +1872,19 @@ namespace Galtenix.Tests
                 "#13=IFCSPACE('4aB2cD3eF4gH5iJ6kL7mN8',#1,'" + cNo + "98',$,$,$,$,'Archive',.ELEMENT.,.INTERNAL.,$);\n" +
                 "#12=IFCSPACE('3aB2cD3eF4gH5iJ6kL7mN8',#1,'X" + cNo + "',$,$,$,$,'Elsewhere',.ELEMENT.,.INTERNAL.,$);\nENDSEC;\nEND-ISO-10303-21;\n";
             string cStore = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "p004ifc-" + Guid.NewGuid().ToString("N"));
-            string cConfig = "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            // a model server in the project's registry preferences, as the settings' connection to it (WPF) leaves them
             string[] aSettings = { "EDM_ModelServer_Host", "localhost", "EDM_ModelServer_Port", "9090", "EDM_ModelServer_User", "galtenix_admin", "EDM_ModelServer_Group", "galtenix",
-                "EDM_ModelServer_Password", "galtenix", "EDM_ModelServer_Workspace", "Workspace", "EDM_ModelServer_Model", "Model", "IfcLastUsedConfiguration", cConfig, "IfcLastConnectionType", "" };
+                "EDM_ModelServer_Password", "galtenix", "EDM_ModelServer_Workspace", "Workspace", "EDM_ModelServer_Model", "Model", "IfcLastUsedConfiguration", cConfig, "IfcLastConnectionType", ((int)EDMConnectionType.ModelServer).ToString() };
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
-                // A model with the four spaces, the project's model server settings on it and a configuration reading the
+                // A model with the four spaces in the model store of the preferences and the configuration they name, reading the
                 // function number from the space's Name.
                 var oConfiguration = new IfcConfiguration(cConfig, project.Connection);
                 oConfiguration.AddAttribute(new IfcConfigurationAttribute("RoomFunctionNumber", "CORE", "Name", false, "String", "IfcSpace"));
                 oConfiguration.AddAttribute(new IfcConfigurationAttribute("Name", "CORE", "LongName", false, "String", "IfcSpace"));
                 Assert.True(oConfiguration.Save(project.Connection));
                 ModelStore(cStore, cIfc);
-                for (int i = 0; i < aSettings.Length; i += 2)
-                    project.WriteRegistryProjectPreference(aSettings[i], aSettings[i + 1]);
 
                 window.OnOpen();
                 window.Show();
@@ -1873,7 +1896,7 @@ namespace Galtenix.Tests
                 var menu = (global::_Menu)list.ListView.ContextMenu;
                 list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
                 menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1210).Caption).PerformClick();
-                Assert.NotNull(project.EDM);
+                Assert.Equal(EDMConnectionType.ModelStore, project.EDM?.ConnectionType);
                 Assert.True(list.ShowIfcDataView);
                 Assert.True(list.Load(new RoomLevel(level.ID, "", project, "", 0), true));
                 Assert.Equal(4, (int)list.Items.Length);
@@ -1957,6 +1980,16 @@ namespace Galtenix.Tests
                 list = module.RoomListWindow;
                 rows = (SWF.ListView)list.ListView.Surface;
                 menu = (global::_Menu)list.ListView.ContextMenu;
+                // spaces are made only on a writable model server connection (a model store holds uploaded files): with the model server's
+                // preferences set, the list's 1210 disconnects, and connects again to the model server
+                for (int i = 0; i < aSettings.Length; i += 2)
+                    project.WriteRegistryProjectPreference(aSettings[i], aSettings[i + 1]);
+                for (int n = 0; n < 2; n++)
+                {
+                    list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                    menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1210).Caption).PerformClick();
+                }
+                Assert.Equal(EDMConnectionType.ModelServer, project.EDM?.ConnectionType);
                 System.Action<string, int, Action<SWF.Form>> rowMenu = (cText, nAID, fnAnswer) =>
                 {
                     foreach (int n in rows.SelectedIndices.Cast<int>().ToList())

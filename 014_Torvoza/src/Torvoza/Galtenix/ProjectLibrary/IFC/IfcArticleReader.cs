@@ -119,7 +119,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.ArticleVisitor
         public virtual int ImportArticles(int nLevel, __Array aFilePaths, object oOwner, __Array aBudgetGroups, __Array aResponsibilities)
         {
             int nCount = 0;
-            Regex oTypeLine = new Regex(@"^#\d+\s*=\s*IFC\w*TYPE\s*\(\s*'([^']*)'\s*,[^,]*,\s*(?:'([^']*)'|\$)", RegexOptions.IgnoreCase);
+            Regex oTypeLine = new Regex(@"^#\d+\s*=\s*IFC(?!REL)\w*TYPE\s*\(\s*'([^']*)'\s*,[^,]*,\s*(?:'([^']*)'|\$)", RegexOptions.IgnoreCase);
             string cBudgetGroup = _FirstCode(aBudgetGroups);
             string cResponsibility = _FirstCode(aResponsibilities);
             HashSet<string> oKnown = new HashSet<string>();

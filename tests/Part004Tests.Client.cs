@@ -777,20 +777,30 @@ namespace Galtenix.Tests
                 // Run "overprogrammed", it lists the room once it has more equipment than its yes (a new article of a new
                 // article level, its count typed into its window and saved as 2), and leaves out a room with neither the
                 // requirement nor the equipment.
-                var articles = (global::Torvoza.Galtenix.Classes.ArticleManager)project.ArticleManager;
-                articles.NewArticle(articles.AddLevelToDB("0", "Level " + unique, "1"), null);
+                // The article module's tree menu makes the level (1054, number and name in its dialog), its tool bar's
+                // new-article button the article, named in its window.
+                window.OpenArticleViewWindow();
+                var view = (global::ArticleViewWindow)window.GetModule("ARTICLEVIEW");
+                AnswerNextDialog("1", "Level " + unique);
+                ChooseFromTreeMenu((global::ArticleLevelTreeWindow)__Usual.ToObject(view.GetPaneClient(1)), "ArtcleRootItem", 1054);
+                ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(view.ToolBar)).Surface).Items.OfType<SWF.ToolStripSplitButton>().First().PerformButtonClick();
                 var articleWindow = window.Form.MdiChildren.Select(FromSurface).OfType<global::ArticleWindow>().Single();
-                var article = (Article)articleWindow.Item;
+                Beside(((Vulcan.VO.Window)__Usual.ToObject(articleWindow.GetPaneClient(1))).Form, Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME")).Text = "Article " + unique;
                 var articleSheet = (global::Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog)__Usual.ToObject(articleWindow.GetPaneClient(2));
                 ((global::GUIElement)__Usual.ToObject(articleSheet.GetFlagPage(cArticleFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value = 2;
                 Assert.True(articleWindow.Save());
                 articleWindow.Form.Close();
-                // The room's list of the equipment list type, the article on it.
-                var oListType = project.RoomPreferencesManager.EquipmentListTypeByName("List " + unique);
-                Assert.True(room.CreateUniqueEquipment(oListType));
-                var occurrence = room.CreateOccurrence(article, room, oListType);
-                occurrence.Quantity = 1;
-                Assert.True(occurrence.Save());
+                // The room's list of the equipment list type (the room list's menu, its sub menu's "Create unique"), the article
+                // added to it in the quantity window that opens (1077, picked in the chooser) and saved (1262).
+                var roomMenu = (global::_Menu)roomList.ListView.ContextMenu;
+                roomList.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(roomMenu) });
+                var listMenu = roomMenu.Items.OfType<SWF.ToolStripMenuItem>().Single(i => i.Text == "List " + unique);
+                listMenu.DropDown.Show(0, 0);
+                listMenu.DropDown.Close();
+                listMenu.DropDownItems[0].PerformClick();
+                var quantities = window.Form.MdiChildren.Select(FromSurface).OfType<global::RoomArticleQuantityWindow>().Single();
+                AnswerModal(() => ClickToolBarItem(quantities, 1077), f => ChooseInChooser(f, "Article " + unique));
+                ClickToolBarItem(quantities, 1262);
                 Room bare = NewRoom(project, unique + "b");
                 aBefore = window.Form.MdiChildren;
                 string cOver = Torvoza.Galtenix.Language.Language.GetLang("LANG_OVERPROGRAMMED");

@@ -95,6 +95,19 @@ namespace Galtenix.Tests
         /// (with Ctrl held in ctrlIn, when given, as PressReturn holds it), moved over each further one and let go over
         /// the last (points in screen coordinates); the program handles each step before the next.
         /// </summary>
+        /// <summary>Shift pressed (lDown) or let go through the X server (XTest), waited for until the program sees it.</summary>
+        private static void PressShift(bool lDown)
+        {
+            IntPtr display = XOpenDisplay(IntPtr.Zero);
+            XTestFakeKeyEvent(display, XKeysymToKeycode(display, (IntPtr)0xffe1), lDown, IntPtr.Zero);
+            XCloseDisplay(display);
+            for (int i = 0; i < 100 && SWF.Control.ModifierKeys != (lDown ? SWF.Keys.Shift : SWF.Keys.None); i++)
+            {
+                System.Threading.Thread.Sleep(20);
+                SWF.Application.DoEvents();
+            }
+        }
+
         private static void DragMouse(params System.Drawing.Point[] aPoints) { DragMouse(null, aPoints); }
 
         private static void DragMouse(SWF.Control ctrlIn, params System.Drawing.Point[] aPoints)
@@ -136,6 +149,8 @@ namespace Galtenix.Tests
         private static extern int XTestFakeMotionEvent(IntPtr display, int screen, int x, int y, IntPtr delay);
         [System.Runtime.InteropServices.DllImport("libXtst.so.6")]
         private static extern int XTestFakeButtonEvent(IntPtr display, uint button, bool press, IntPtr delay);
+        [System.Runtime.InteropServices.DllImport("libXtst.so.6")]
+        private static extern int XTestFakeKeyEvent(IntPtr display, uint keycode, bool press, IntPtr delay);
         [System.Runtime.InteropServices.DllImport("libX11.so.6")]
         private static extern int XSync(IntPtr display, bool discard);
 

@@ -21,11 +21,11 @@ namespace Galtenix.Tests
         /// description field values;
         /// the two have the level's number and their own (1, 2); with both selected the menu's copy room and reactivate are disabled, and
         /// a row ticked on the rooms' common page is saved into both;
-        /// MarkRoom, asked as one question naming the room, marks the selected room expired and takes it off the list; "show marked rooms" lists it again and
+        /// the list's delete (1050) without Shift, asked as one question naming the room, marks the selected room expired and takes it off the list; "show marked rooms" lists it again and
         /// reactivate (1051) makes it active; a room added then, without a name, shows an empty name box. Two of the three
         /// rooms, the first selected and the second pressed with Ctrl, dragged with the mouse onto a second level in the
         /// tree and let go there are moved to it (the question answered "move"): the list keeps the third and the tree
-        /// counts the levels' rooms again.
+        /// counts the levels' rooms again. The third, deleted by 1050 with Shift held (XTest) after the whole delete question (Yes), leaves the list.
         /// </summary>
         [Fact]
         public void RoomListAddsRenamesCopiesAndMarksARoom()
@@ -130,7 +130,8 @@ namespace Galtenix.Tests
                 // The delete asks one whole question naming the room (Yes).
                 string cAsked = null;
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                AnswerModal(() => list.MarkRoom(), f =>
+                list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                AnswerModal(() => menu.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1050).Caption).PerformClick(), f =>
                 {
                     cAsked = (string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f);
                     AllControls(f).OfType<System.Windows.Forms.Button>().Single(b => b.Text.Replace("&", "") == "Yes").PerformClick();
@@ -161,6 +162,22 @@ namespace Galtenix.Tests
                 Assert.Equal(1, rows.Items.Count);
                 Assert.EndsWith(" (2)", LevelNodeText(module, level2));
                 Assert.EndsWith(" (1)", LevelNodeText(module, level));
+                // Delete (1050) with Shift held (a room admin) asks the whole delete question; Yes deletes the room off the list.
+                list.ListView.SelectItem(1);
+                var deleted = list.GetSelectedRoom();
+                list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                PressShift(true);
+                try { AnswerModal(() => menu.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1050).Caption).PerformClick(), f =>
+                {
+                    cAsked = (string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f);
+                    AllControls(f).OfType<System.Windows.Forms.Button>().Single(b => b.Text.Replace("&", "") == "Yes").PerformClick();
+                }); }
+                finally { PressShift(false); VulcanVOGUIClasses.Functions.SuppressDialogs = true; }
+                Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_CONFIRM_DELETE_ROOM"), cAsked);
+                Assert.EndsWith("?", cAsked);
+                Assert.True(deleted.IsDeleted);
+                Assert.Equal(0, rows.Items.Count);
             }
             finally
             {

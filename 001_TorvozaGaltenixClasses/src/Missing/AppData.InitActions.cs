@@ -33,7 +33,7 @@ namespace Torvoza.Galtenix.Classes
             new object[] { 1269, 3, 5, "EditStdRoomSurfaceTreatment", "LANG_STANDARD_ROOM" },
             // the room list's menu and tool bar
             new object[] { 1059, 2, 2, "AddRoom", "LANG_ADD_ROOM" },
-            new object[] { 1050, 2, 2, "MarkRoom", "LANG_DELETE" },
+            new object[] { 1050, 1, 2, "Delete", "LANG_DELETE" },
             new object[] { 1051, 2, 2, "UnmarkRoom", "LANG_REACTIVATE_ROOM" },
             new object[] { 1125, 3, 0, "OpenYellowNote", "LANG_NOTE" },
             new object[] { 1376, 3, 2, "ShowRoomInArchiCAD", "LANG_MODEL" },

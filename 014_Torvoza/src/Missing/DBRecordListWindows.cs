@@ -272,7 +272,17 @@ namespace Torvoza.Galtenix.Classes
             }
             else if (cAction == "DELETE" || cAction == "REMOVE")
             {
-                Remove(new __Usual(oItem));
+                // Its row goes without listing Items again: a list that lists again from the database (the room
+                // list's RefreshListView) would list a record deleted only in memory again.
+                uint nPos = Functions.AScan(aItems, oItem);
+                if (nPos > 0)
+                {
+                    Functions.ADel(aItems, nPos);
+                    Functions.ASize(aItems, Functions.ALen(aItems) - 1);
+                }
+                for (int i = oListView.ItemCount; i >= 1; i--)
+                    if (ReferenceEquals(_ItemOf(__Usual.ToObject(oListView.GetItemAttributes(i)) as ListViewItem), oItem))
+                        oListView.DeleteItem(i);
             }
             else
             {

@@ -33,10 +33,10 @@ namespace Torvoza.Galtenix.Classes
             return false;
         }
 
-        /// <summary>Not stored, so nothing to edit or delete here: no menu; the custom PDF reports' level takes new folders (1365).</summary>
+        /// <summary>Not stored, so nothing to edit or delete here: no menu.</summary>
         public override __Array ContextMenuAIDs
         {
-            get { return this is PdfStaticReportLevel ? new __Array(new __Usual[] { new __Array(new __Usual[] { 1365, Torvoza.Galtenix.Language.Language.GetLang("LANG_NEW"), true }) }) : null; }
+            get { return null; }
         }
     }
 
@@ -48,6 +48,12 @@ namespace Torvoza.Galtenix.Classes
     {
         public PdfStaticReportLevel(string cName, string cDescription, string cStrId, Project oProject) : base(cName, cDescription, cStrId, oProject)
         {
+        }
+
+        /// <summary>New folders (1365) only.</summary>
+        public override __Array ContextMenuAIDs
+        {
+            get { return new __Array(new __Usual[] { new __Array(new __Usual[] { 1365, Torvoza.Galtenix.Language.Language.GetLang("LANG_NEW"), true }) }); }
         }
     }
 

@@ -1890,6 +1890,7 @@ namespace Galtenix.Tests
         {
             // the model store's preferences as the README names them (the settings dialog's, WPF), read as the project opens
             string cConfig = "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Exec(OpenProject("1"), "INSERT INTO ifc_configuration (name) VALUES (?)", cConfig);
             Exec(OpenProject("1"), "INSERT INTO preferences (name, value) VALUES ('edm_ms_host','localhost'),('edm_ms_port','9090'),('edm_ms_workspace','Workspace'),('edm_ms_model','Model'),('edm_ms_default_configuration',?)", cConfig);
             AppData appData;
             Project project = OpenProject("1", out appData);
@@ -1915,9 +1916,9 @@ namespace Galtenix.Tests
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
-                // A model with the four spaces in the model store of the preferences and the configuration they name, reading the
+                // A model with the four spaces in the model store of the preferences, and the configuration they name reading the
                 // function number from the space's Name.
-                var oConfiguration = new IfcConfiguration(cConfig, project.Connection);
+                var oConfiguration = IfcConfiguration.GetConfiguration(project.Connection, cConfig);
                 oConfiguration.AddAttribute(new IfcConfigurationAttribute("RoomFunctionNumber", "CORE", "Name", false, "String", "IfcSpace"));
                 oConfiguration.AddAttribute(new IfcConfigurationAttribute("Name", "CORE", "LongName", false, "String", "IfcSpace"));
                 Assert.True(oConfiguration.Save(project.Connection));

@@ -506,9 +506,31 @@ namespace Galtenix.Tests
                 Assert.Equal("Pine", (string)fnField(finishes).Value);
                 fnField(finishes).Value = "Oak " + unique;
                 finishes.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.ToolTipText == ((Vulcan.VO.Menu)__Usual.ToObject(finishes.Menu)).HyperLabel(1053).Caption).PerformClick();
+                // After the Save the pane shows one picture panel and its first field in view, as when it opened.
+                var pane = ((global::FlatFlagWindow)__Usual.ToObject(finishes.GetPaneClient(2))).Form;
+                Assert.Equal(1, pane.Controls.OfType<SWF.Form>().Count(f => f.Visible && FromSurface(f) is global::FlatPictureWindow));
+                var first = AllControls(pane).OfType<SWF.TextBox>().First(c => c.Visible);
+                Assert.True(pane.ClientRectangle.Contains(pane.RectangleToClient(first.RectangleToScreen(first.ClientRectangle))));
                 finishes.Form.Close();
                 finishes = fnOpen();
                 Assert.Equal("Oak " + unique, (string)fnField(finishes).Value);
+                // A typed value brings the save question on close: Cancel keeps the window, No drops the value, Yes stores it.
+                foreach (string cAnswer in new[] { "Cancel", "No", "Yes" })
+                {
+                    string cAsked = null;
+                    fnField(finishes).Value = cAnswer + " " + unique;
+                    VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                    AnswerModal(() => finishes.Form.Close(), f =>
+                    {
+                        cAsked = (string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f);
+                        AllControls(f).OfType<SWF.Button>().Single(b => b.Text.Replace("&", "") == cAnswer).PerformClick();
+                    });
+                    VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+                    Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE_CHANGES"), cAsked);
+                    Assert.Equal(cAnswer == "Cancel", finishes.Form.Visible);
+                    if (cAnswer != "Cancel")
+                        Assert.Equal(cAnswer == "Yes" ? "Yes " + unique : "Oak " + unique, (string)fnField(finishes = fnOpen()).Value);
+                }
                 // The tool bar's Save saves once.
                 var once = new SavesCounted(window, project);
                 once.Load(room, false);

@@ -115,6 +115,8 @@ public class FlatFlagWindow : ChildAppWindow
             }
         }
         DrawControls();
+        // the panels shown anew scrolled the window to them: it shows the first again
+        this.Form.AutoScrollPosition = new System.Drawing.Point(0, 0);
         foreach (FlatFlagSubWindow oSub in _FlagSubWindows())
             oSub.LoadValues(oFieldDataManager);
         return true;
@@ -161,12 +163,12 @@ public class FlatFlagWindow : ChildAppWindow
 
     /// <summary>
     /// Lays the stacked panels out top-down from position nFrom on: each takes the window's width
-    /// and its own height and sits right under the one before it.
+    /// and its own height and sits right under the one before it (from the scrolled canvas's top).
     /// </summary>
     public virtual void ResizeAndMove(uint nFrom)
     {
         int nWidth = (int)Functions.IVarGet(this.CanvasArea, "Width");
-        int nTop = (int)Functions.IVarGet(this.CanvasArea, "Height");
+        int nTop = (int)Functions.IVarGet(this.CanvasArea, "Height") - this.Form.AutoScrollPosition.Y;
         nHeight = 0;
         uint nPos = 0;
         foreach (__Usual u in aSubWindows)

@@ -45,9 +45,9 @@ public class SurfaceTreatmentFlatWindow : FlatFlagWindow
     public override void DrawControls(int nLabelWidth)
     {
         base.DrawControls(nLabelWidth);
-        // the flag panels are drawn anew; the picture panel stays at the foot
+        // the flag panels are drawn anew and the kind adds a new picture panel: the one drawn before goes
         if (oPictureWindow != null)
-            _AddPictureWindow(oPictureWindow);
+            oPictureWindow.Form.Dispose();
     }
 
     public override bool Load(DBItem oItem, bool lSavingFirst)

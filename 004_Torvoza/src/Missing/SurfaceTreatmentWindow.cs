@@ -107,6 +107,13 @@ public class SurfaceTreatmentWindow : NextPrevSplitWindow
         return __Usual._NIL;
     }
 
+    /// <summary>Closing asks the flat window too (unsaved edits: save them?), as the split windows ask their panes.</summary>
+    [ClipperCallingConvention(new string[] { "oEvent" })]
+    public override __Usual QueryClose(params __Usual[] a)
+    {
+        return (bool)base.QueryClose(a) && (oFlatWindow == null || (bool)oFlatWindow.QueryClose(a));
+    }
+
     /// <summary>Prints the surface treatment report (item 1090); the kinds name their report.</summary>
     public virtual void PrintReport()
     {

@@ -1098,6 +1098,18 @@ namespace Galtenix.Tests
                     return AllControls(log).OfType<SWF.ListView>().Single().Items.Cast<SWF.ListViewItem>().Select(i => i.SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Select(x => x.Text).ToArray()).ToArray();
                 };
                 Assert.Equal(new[] { TestDb.Username, Torvoza.Galtenix.Language.Language.GetLang("LANG_COMPONENT"), " " }, logRows().Single().Skip(1).Take(3));
+                // The menu's Create standard (1288), on for the unique component, is off on the system's row (components only).
+                var listMenu = (global::_Menu)list.ListView.ContextMenu;
+                Func<int, bool> createStandardOn = nRow =>
+                {
+                    ((SWF.ListView)list.ListView.Surface).SelectedItems.Clear();
+                    list.ListView.SelectItem(nRow);
+                    list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(listMenu) });
+                    return listMenu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == listMenu.HyperLabel(1288).Caption).Enabled;
+                };
+                Assert.True(createStandardOn(2));
+                Assert.False(createStandardOn(1));
+                createStandardOn(2);
                 WhenDialogOpens(form => AllControls(form).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick());
                 ChooseFromListMenu(list, 1288);
                 Assert.Equal(2, logRows().Count(r => r[3] == " "));

@@ -1153,8 +1153,9 @@ public class TdbListWindow : AbstractTdbListWindow
         (__Usual) 1289
       });
     }
-    // 1288 is changed only here. For anything but one editable component it keeps its previous
-    // state.
+    // 1288 is enabled only here, for one editable unique component; anything else disables it
+    // (CreateStandardComponentFromUniqueComponent does nothing on a system).
+    ((Menu) oMenu).DisableItem(new __Usual[1] { (__Usual) 1288 });
     if (Functions.IsInstanceOfUsual(new __Usual(oDBRecord), "TDBCOMPONENT") && ((ListView) this.oListView).SelectedCount == (__Usual) 1 && oDBRecord.Editable)
     {
       TdbComponent oComponent = (TdbComponent) oDBRecord;

@@ -356,6 +356,7 @@ namespace Galtenix.Tests
             appData.InvalidateReportWindowCache();
             Exec(project, "INSERT INTO export (name, description, flag_no, module, type, uri) VALUES (?, 'p004 test', ?, 'room', 'URL', ?)", "Other " + cName, nFlag, "xml/rooms?format=xml");
             Exec(project, "INSERT INTO report (name, description, flag_no, module, built_in, shared, static_choices) VALUES (?, 'p004 test', 1, 'room', false, true, '')", "Report " + cName);
+            appData.SetPreferenceValueAsLogic("custom-rendering-server", true);
             var window = ProjectWindowBehindTheLogin(appData, project);
             var aFolders = new System.Collections.Generic.List<int>();
             try
@@ -381,6 +382,9 @@ namespace Galtenix.Tests
                 // Its PDF options typed (title, paper size A3) are saved with a new report of it (the page's New: the copy
                 // ReportViewWindow.EditReport makes, its WPF dialog's view model's OK).
                 Func<string, SWF.Control> fnOption = cKey => Beside(((Vulcan.VO.Window)__Usual.ToObject(((global::ReportViewWindow)window.GetModule("REPORTVIEW")).GetPaneClient(PANE.RIGHT))).Form, Torvoza.Galtenix.Language.Language.GetLang(cKey));
+                // With the custom rendering server on, the Format list names its further formats too.
+                var formats = (SWF.ComboBox)Beside(((Vulcan.VO.Window)__Usual.ToObject(((global::ReportViewWindow)window.GetModule("REPORTVIEW")).GetPaneClient(PANE.RIGHT))).Form, "Format");
+                Assert.Equal(new[] { "DOCX", "HTML", "PPTX", "WordML" }, formats.Items.Cast<object>().Skip(4).Select(formats.GetItemText));
                 fnOption("LANG_USERDEFINED_TITLE").Text = "Title " + cName;
                 ((SWF.ComboBox)fnOption("LANG_PAPER_SIZE")).SelectedIndex = ((SWF.ComboBox)fnOption("LANG_PAPER_SIZE")).FindStringExact("A3");
                 var pdf = (Torvoza.Galtenix.PDFOptionWindow)__Usual.ToObject(((global::ReportViewWindow)window.GetModule("REPORTVIEW")).GetPaneClient(PANE.RIGHT));
@@ -431,6 +435,7 @@ namespace Galtenix.Tests
             {
                 window.Close();
                 window.Form.Close();
+                appData.SetPreferenceValueAsLogic("custom-rendering-server", false);
                 Exec(project, "DELETE FROM export WHERE name=?", "Other " + cName);
                 foreach (string cTable in new[] { "report_field", "report_group_element", "report_group", "report_flag" })
                     Exec(project, "DELETE FROM " + cTable + " WHERE flag_no=?", nFlag.ToString());

@@ -163,10 +163,10 @@ namespace Torvoza.Galtenix
             // on.
             if (oProject.AppData.GetPreferenceValueAsLogic("custom-rendering-server"))
             {
-                aFormats.Add(new __Array(new __Usual[] { (__Usual)new __Array(new __Usual[] { (__Usual)"DOCX", (__Usual)"docx" }) }));
-                aFormats.Add(new __Array(new __Usual[] { (__Usual)new __Array(new __Usual[] { (__Usual)"HTML", (__Usual)"html" }) }));
-                aFormats.Add(new __Array(new __Usual[] { (__Usual)new __Array(new __Usual[] { (__Usual)"PPTX", (__Usual)"pptx" }) }));
-                aFormats.Add(new __Array(new __Usual[] { (__Usual)new __Array(new __Usual[] { (__Usual)"WordML", (__Usual)"wordml" }) }));
+                aFormats.Add(new __Array(new __Usual[] { (__Usual)"DOCX", (__Usual)"docx" }));
+                aFormats.Add(new __Array(new __Usual[] { (__Usual)"HTML", (__Usual)"html" }));
+                aFormats.Add(new __Array(new __Usual[] { (__Usual)"PPTX", (__Usual)"pptx" }));
+                aFormats.Add(new __Array(new __Usual[] { (__Usual)"WordML", (__Usual)"wordml" }));
             }
 
             oTempLabel = new GUIElementFixedText((__Usual)"Format");

@@ -1478,7 +1478,7 @@ namespace Galtenix.Tests
         /// opens (C23), and that tool bar's overwritten values (1378) run their command. The list's sub articles (1146) window
         /// lists a sub-article added (1077) and saved (1262) there with its number, name and quantity; the child article's
         /// copies it from that article (1098, the chooser offering the articles with sub-articles). The tool bar's find (1292) on
-        /// an article specification field lists the article given that value. A level's menu offers IFC data (1210), IFC export
+        /// an article specification field lists the article given that value; an article combined (1097) into another leaves the list. A level's menu offers IFC data (1210), IFC export
         /// (1310) and View filter, whose view type (article_view) leaves the pages and fields not in it out of the level's article windows.
         /// </summary>
         [Fact]
@@ -1680,6 +1680,11 @@ namespace Galtenix.Tests
                 SearchAdvancedFor(() => ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(view.ToolBar)).Surface).Items.OfType<SWF.ToolStripSplitButton>()
                     .Single(b => b.Text == ((Vulcan.VO.Menu)__Usual.ToObject(view.Menu)).HyperLabel(1292).Caption).PerformButtonClick(), Torvoza.Galtenix.Language.Language.GetLang("LANG_CHOOSE_ARTICLE_SPESIFICATION"), "Colour", "LANG_SEARCH_CONTAINS", "Red");
                 Assert.Equal(new[] { "Stool " + unique }, Names(list));
+                // C11: the other level's article combined (1097) into the Chair chosen leaves the level's list.
+                Assert.True(tree.SelectItem(VulcanRTFuncs.Functions.String2Symbol("ArticleLevel" + nOther)));
+                list.ChangeSelectionTo(aArticles[2]);
+                AnswerModal(() => ChooseFromListMenu(list, 1097), f => ChooseInChooser(f, "Chair " + unique));
+                Assert.Empty(Names(list));
             }
             finally
             {

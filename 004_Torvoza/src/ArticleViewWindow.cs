@@ -533,6 +533,8 @@ public class ArticleViewWindow : AbstractViewWindow
 					// The query runs when it is constructed, so closing it right away is enough.
 					oQuery.Close();
 					this.ArticleChanged(oArticleFrom);
+					// the combined article is gone: the list is filled again without it
+					this.RefreshListView();
 				}
 			}
 		}

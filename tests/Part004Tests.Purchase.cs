@@ -313,8 +313,9 @@ namespace Galtenix.Tests
                 AnswerModal(() => ChooseFromListMenu(offers, 1398), f => { cBox = f.Text; f.Close(); });
                 VulcanVOGUIClasses.Functions.SuppressDialogs = true;
                 Assert.Null(cBox);
-                // Its details' currency box shows the offer's currency, the default NOK.
+                // Its details' currency box shows the offer's currency, the default NOK; its supplier box the offer's supplier.
                 Assert.Equal("NOK", AllControls(Shown<global::OfferedArticleDetailWindow>().Form).OfType<SWF.ComboBox>().Single().Text);
+                Assert.Equal("Supplier " + unique, Beside(Shown<global::OfferedArticleDetailWindow>().Form, Torvoza.Galtenix.Language.Language.GetLang("LANG_SUPPLIER")).Text);
                 AnswerNextDialog("5");
                 ChooseFromListMenu(Shown<Torvoza.Galtenix.PriceCorrectionListWindow>(), 1296);
                 Assert.Equal(Library.Functions.FormatPriceString(5), ((SWF.ListView)Shown<Torvoza.Galtenix.PriceCorrectionListWindow>().ListView.Surface).Items[0].Text);

@@ -360,6 +360,8 @@ namespace Torvoza.Galtenix.Classes
 						}
 						oOA = new OfferedArticle(LibFunctions.FromDBToInt(oSQL.FieldGetByName("offered_article_id")), oProject, this, oArt);
 						oOA.Load(oSQL);
+						// the row has no supplier_name (Load reads it only on its own query): the offer's supplier's
+						oOA.SupplierName = Supplier.Name;
 						// Order occurrences take precedence over agreement occurrences. With
 						// neither, the status set by Load is kept.
 						if (oSQL.FieldGetByName("oocc_count") > 0)

@@ -363,6 +363,8 @@ namespace Galtenix.Tests
                 WhenDialogOpensTickAll();
                 ChooseFromListMenu(agreementPage, 1204);
                 Assert.Equal(2, agreementPage.Items.Count);
+                // Its room list has no command of the lists' default menu (add, properties), so its menu offers neither.
+                Assert.Empty(((global::_Menu)((global::AgreementOIRWin)__Usual.ToObject(view.TabWindow.OccurrenceSplitWindow.GetPaneClient(2))).ListView.ContextMenu).Items);
                 // Its individuals page, turned to, lists them.
                 var pages = AllControls(view.TabWindow.Form).OfType<SWF.TabControl>().First();
                 pages.SelectedTab = pages.TabPages["INDIVIDUALS"];

@@ -84,8 +84,10 @@ namespace Torvoza.Galtenix.Classes
         {
             // The lists' default context menu (a window that makes its own replaces it): add (1296,
             // AddMenuCommand, as the TIDA maintenance lists' MenuInit enables it) and properties
-            // (1202, OrderOIRWin's IDM_DEFAULT_MENU_PROPERTIES).
-            oListView.ContextMenu = new global::ContextMenu(new __Array(new __Usual[] { 1296, 1202 }), oProject, 888, 0);
+            // (1202, OrderOIRWin's IDM_DEFAULT_MENU_PROPERTIES); each only where the window has its command (the
+            // bases' AddMenuCommand does nothing, their Properties nothing where neither it nor DoOpen is the window's).
+            Func<string, bool> own = cMethod => System.Linq.Enumerable.Any(GetType().GetMethods(), m => m.Name == cMethod && m.DeclaringType.IsSubclassOf(typeof(DBRecordListWindowCommon)));
+            oListView.ContextMenu = new global::ContextMenu(new __Array(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(new __Usual[] { own("AddMenuCommand") ? 1296 : 0, own("PropertiesMenuCommand") || own("Properties") || own("DoOpen") ? 1202 : 0 }, n => n != 0))), oProject, 888, 0);
         }
 
         public virtual Project Project

@@ -100,8 +100,9 @@ namespace Galtenix.Tests
         {
             IntPtr display = XOpenDisplay(IntPtr.Zero);
             XTestFakeKeyEvent(display, XKeysymToKeycode(display, (IntPtr)0xffe1), lDown, IntPtr.Zero);
+            XSync(display, false);
             XCloseDisplay(display);
-            for (int i = 0; i < 100 && SWF.Control.ModifierKeys != (lDown ? SWF.Keys.Shift : SWF.Keys.None); i++)
+            for (int i = 0; i < 500 && SWF.Control.ModifierKeys != (lDown ? SWF.Keys.Shift : SWF.Keys.None); i++)
             {
                 System.Threading.Thread.Sleep(20);
                 SWF.Application.DoEvents();

@@ -16,7 +16,7 @@ namespace Galtenix.Tests
         /// and dash styles); a value typed into a field of the sheet is saved into rfp_data_room; a day picked in its date
         /// picker shows that day's requirements. Its view options list the project's view types (one renamed in the view
         /// filter window keeps its elements), and the field chooser of
-        /// its "copy part of RFP from" shows only the fields of the view type chosen there.
+        /// its "copy part of RFP from" shows only the fields of the view type chosen there; its one pair of previous/next steps through the list.
         /// </summary>
         [Fact]
         public void RoomDataSheetOpensFromTheRoomListAndSavesARequirement()
@@ -133,7 +133,13 @@ namespace Galtenix.Tests
                 ((System.Windows.Forms.ListView)list.ListView.Surface).SelectedItems.Clear();
                 list.ListView.SelectItem(((System.Windows.Forms.ListView)list.ListView.Surface).Items.Cast<System.Windows.Forms.ListViewItem>().ToList().FindIndex(i => i.SubItems.Cast<System.Windows.Forms.ListViewItem.ListViewSubItem>().Any(x => x.Text == room2.Name)) + 1);
                 list.EditRFP();
-                Assert.Equal(room2.ID, window.Form.MdiChildren.Select(FromSurface).OfType<global::RFPWindow>().Single().Room.ID);
+                var rds2 = window.Form.MdiChildren.Select(FromSurface).OfType<global::RFPWindow>().Single();
+                Assert.Equal(room2.ID, rds2.Room.ID);
+                // Its tool bar's one pair of previous/next (1092/1091) steps back to the first room: then only next is enabled.
+                Func<string, System.Windows.Forms.ToolStripItem[]> nav = c => rds2.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.Cast<System.Windows.Forms.ToolStripItem>()).Where(i => i.ToolTipText == Torvoza.Galtenix.Language.Language.GetLang(c) || i.Text == (c == "LANG_NEXT" ? ">" : "<")).ToArray();
+                nav("LANG_PREVIOUS").Single().PerformClick();
+                Assert.Equal(room.ID, rds2.Room.ID);
+                Assert.Equal(new[] { false, true }, new[] { nav("LANG_PREVIOUS").Single().Enabled, nav("LANG_NEXT").Single().Enabled });
             }
             finally
             {

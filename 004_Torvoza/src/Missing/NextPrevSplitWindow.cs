@@ -59,14 +59,17 @@ public class NextPrevSplitWindow : FixedSplitWindow
         return false;
     }
 
-    /// <summary>Adds the previous/next buttons to the tool bar (making one when the window has none).</summary>
+    /// <summary>Adds the previous/next buttons to the tool bar (making one when the window has none); an icon tool bar has its own (1092/1091).</summary>
     public virtual void _DrawNextPrevMenus(int nGroupRight)
     {
         ToolBar oBar = __Usual.ToObject(this.ToolBar) as ToolBar;
         if (oBar == null)
             this.ToolBar = oBar = new ToolBar(new __Usual[] { this });
-        oBar.AppendItem(new __Usual[] { IDM_PREVIOUS, IDM_PREVIOUS, __Usual._NIL, __Usual._NIL, "<" });
-        oBar.AppendItem(new __Usual[] { IDM_NEXT, IDM_NEXT, __Usual._NIL, __Usual._NIL, ">" });
+        if (!(oBar is _DropDownToolBar))
+        {
+            oBar.AppendItem(new __Usual[] { IDM_PREVIOUS, IDM_PREVIOUS, __Usual._NIL, __Usual._NIL, "<" });
+            oBar.AppendItem(new __Usual[] { IDM_NEXT, IDM_NEXT, __Usual._NIL, __Usual._NIL, ">" });
+        }
         DisableEnableToolBarItems();
     }
 
@@ -106,7 +109,10 @@ public class NextPrevSplitWindow : FixedSplitWindow
     {
         base.MenuCommand(a);
         if (oContainer != null)
+        {
             oContainer.MenuCommand(a);
+            DisableEnableToolBarItems(); // the buttons follow the step
+        }
         return __Usual._NIL;
     }
 }

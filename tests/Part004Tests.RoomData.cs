@@ -234,6 +234,7 @@ namespace Galtenix.Tests
         /// the list back (1098) and opens the log (1082); its list's context menu splits, moves, deletes all, undeletes,
         /// saves and edits, switches the row to the article's child (its "switch article" sub menu) and registers new
         /// existing equipment on it, which its "assign to existing" (C12: the select dialog, searched) gives another row;
+        /// the room's data sheet lists the imported article on its equipment page;
         /// Ctrl+Enter on a row opens its article.
         /// </summary>
         [Fact]
@@ -255,6 +256,7 @@ namespace Galtenix.Tests
             var child = new Article(0, project) { Name = "Child " + unique, ParentArticle = new Article(nArticle, project) };
             Assert.True(child.Save());
             Room room2 = NewRoom(project, "2" + unique);
+            appData.SetPreferenceValueAsLogic("show-equipment-in-rfp", true);
             string cFile = WriteExcelFile(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_FUNC_NO"), Torvoza.Galtenix.Language.Language.GetLang("LANG_ARTICLE_NO"),
                 Torvoza.Galtenix.Language.Language.GetLang("LANG_EQUIPMENT_LIST"), Torvoza.Galtenix.Language.Language.GetLang("LANG_QUANTITY") } },
                 new object[,] { { room.RoomFunctionNumber, "A" + unique, "List " + unique, 3 } });
@@ -279,6 +281,14 @@ namespace Galtenix.Tests
                 Assert.Equal(nArticle, occurrence.Article.ID);
                 Assert.Equal(nListType, occurrence.ListType.Id);
                 Assert.Equal(3, (int)occurrence.Quantity);
+                // The room's data sheet (made as the user agrees) lists it on its equipment page too.
+                VulcanVOGUIClasses.Functions.DialogAnswer = 6;
+                list.EditRFP();
+                var rds = window.Form.MdiChildren.Select(FromSurface).OfType<global::RFPWindow>().Single();
+                var rdsRows = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Select(FromSurface).OfType<global::OccurrenceListWindow>().Single(o => __Usual.ToObject(o.Owner) == TabPage(rds, "TAB1")).ListView.Surface;
+                Assert.Contains(((System.Windows.Forms.ListView)rdsRows).Items.Cast<System.Windows.Forms.ListViewItem>(), r => r.SubItems[1].Text == "Lamp " + unique && r.SubItems[3].Text == "3");
+                rds.Form.Close();
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 occurrences.ListView.SelectItem(1);
                 var menu = (global::_Menu)occurrences.ListView.ContextMenu;
                 occurrences.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });

@@ -77,11 +77,13 @@ namespace Torvoza.Galtenix.ProjectLibrary
             get { return oSaveButton.SaveUsingLogNote; }
         }
 
-        /// <summary>Adds a fixed page (pictures, equipment lists …) as a tab.</summary>
+        /// <summary>Adds a fixed page (pictures, equipment lists …) as a tab; a page draws its controls, as the flag pages do.</summary>
         public virtual void AppendTab(Window oPage, string cCaption)
         {
             nTabCounter++;
             oTabControl.AppendTab(new __Symbol("TAB" + nTabCounter.ToString()), cCaption, new __Usual(oPage));
+            if (oPage is TabDialogPage oTabPage)
+                oTabPage.DrawControls();
         }
 
         /// <summary>

@@ -1880,6 +1880,8 @@ namespace Galtenix.Tests
         /// The tree's model levels: storeys made there (New on the building, twice under one name: one node; a storey's menu offers no New)
         /// stay after a room is dragged onto one (its space moved there), a node deleted from its menu is gone from tree and model, the
         /// equipment fix moves the model's desk; the module opened again on the open model connection shows the model's levels on 1210.
+        /// The article tree's IFC export (1310) of a level, the temporary model's local database refused (no EDM licence), shows that
+        /// error and leaves the model store's model files byte for byte as they were.
         /// The article module opened and closed before is not told of the connection (1210) nor of its end; opened on the open connection, its 1210 shows its IFC data. The list's IFC sync (1306,
         /// its options answered) gives the room without a space its space; the tree's "rooms only in model" lists the space no room
         /// carries, which "IFC create room" (1313, the level chosen in its dialog) makes a room of the level: these on the model server of the
@@ -2010,6 +2012,32 @@ namespace Galtenix.Tests
                 Assert.True(module.ShowIfcDataView);
                 oBuilding = (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)__Usual.ToObject(((global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)__Usual.ToObject(tree.IfcProjects[0])).Children.Cast<__Usual>().Single());
                 Assert.Equal(new[] { "Plan " + cNo }, below(node(oBuilding.StrId)));
+
+                // C25: the article tree's IFC export (1310) of a level made there (1054), the file named in its dialog: the temporary
+                // model's local database is refused, so the error is shown and the model store's model stays byte for byte as it was
+                window.OpenArticleViewWindow();
+                var artTree = (global::ArticleLevelTreeWindow)__Usual.ToObject(((global::ArticleViewWindow)window.GetModule("ARTICLEVIEW")).GetPaneClient(1));
+                AnswerNextDialog("7", "Export " + cNo);
+                ChooseFromTreeMenu(artTree, "ArtcleRootItem", 1054);
+                Func<byte[][]> modelFiles = () => System.IO.Directory.GetFiles(System.IO.Path.Combine(cStore, "Workspace", "Model")).OrderBy(f => f).Select(System.IO.File.ReadAllBytes).ToArray();
+                var aBefore = modelFiles();
+                var aShown = new System.Collections.Generic.List<string>();
+                var boxes = new SWF.Timer { Interval = 200 };
+                boxes.Tick += (s, e) => { var b = SWF.Application.OpenForms.Cast<SWF.Form>().LastOrDefault(x => x.Modal && x.GetType().Name == "MessageBoxForm"); if (b != null) { aShown.Add((string)b.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(b)); b.Close(); } };
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                var exportMenu = TreeMenu(artTree, artTree.GetSelectedLevelItem().StrId);
+                exportMenu.ShowAsPopup();
+                AnswerModal(() => exportMenu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == exportMenu.HyperLabel(1310).Caption).PerformClick(), f =>
+                {
+                    AllControls(f).OfType<SWF.ComboBox>().Single(c => c.DropDownStyle == SWF.ComboBoxStyle.DropDown).Text = System.IO.Path.Combine(cStore, "export.ifc");
+                    boxes.Start();
+                    f.AcceptButton.PerformClick();
+                });
+                boxes.Dispose();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+                window.GetModule("ARTICLEVIEW").Form.Close();
+                Assert.Equal(new[] { "No valid EDM license." }, aShown);
+                Assert.Equal(aBefore, modelFiles());
 
                 // C25: the list's IFC sync (1306) of the room without a space, its options' "create new spaces" ticked, gives it its space
                 // in the model; the tree's "rooms only in model" lists the one space no room carries, whose "IFC create room" (1313, the

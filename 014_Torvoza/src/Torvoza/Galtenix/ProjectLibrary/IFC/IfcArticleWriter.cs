@@ -252,10 +252,11 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 		public virtual Boolean ExportArticles(__Array aArticles, string cFilePath, Boolean lAsXML)
 		{
 			 EDMTempConnectionManager oManager = new EDMTempConnectionManager(oProject);
+      // oConnection is the project's own connection until the temporary model is open: cleared
+      // here, so that when opening throws the emptiness check below stops the export.
+      oConnection = null;
       try
       {
-        // If opening the model throws, oConnection keeps its previous value. The emptiness check
-        // below then decides whether to continue.
         oConnection = oManager.OpenTemporaryModel();
       }
       catch (EdmManagerException e)
@@ -322,6 +323,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 			// The chosen level comes first, followed by its child levels of type ARTICLELEVEL, and
 			// all of them are synced in that order.
 			oArticleLevel.RecursiveGetChildrenLevelsOfType(aLevels, new __Symbol("ARTICLELEVEL"));
+			oConnection = null;
 			try
 			{
 				oConnection = oManager.OpenTemporaryModel();

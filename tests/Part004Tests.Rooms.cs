@@ -17,7 +17,7 @@ namespace Galtenix.Tests
         /// time the room was made, its placement line its level); a new name typed there
         /// is confirmed (added to the room names), saved by the save button and listed; a new description answered No is saved without
         /// being added to the name's descriptions; a room description field's and an area name's values saved there are
-        /// the room's when it is read again; the list's menu item "copy room" (1294, CopyRoom; count 1) lists a second room, which has the room's area and
+        /// the room's when it is read again, as is a note typed on the NOTE page (the menu's note, 1125); the list's menu item "copy room" (1294, CopyRoom; count 1) lists a second room, which has the room's area and
         /// description field values;
         /// the two have the level's number and their own (1, 2); with both selected the menu's copy room and reactivate are disabled, and
         /// a row ticked on the rooms' common page is saved into both;
@@ -87,9 +87,14 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 Assert.Equal("Field value " + unique, new Room(room.ID, project).GetRoomDescription("Field 2 " + unique));
                 Assert.Equal(12.5, (double)new Room(room.ID, project).GetSqm("Sqm " + unique));
-                AnswerNextDialog("1");
                 var menu = (global::_Menu)list.ListView.ContextMenu;
                 list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                // The menu's note (1125) turns to the NOTE page: the note typed into its box is saved with the room.
+                menu.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1125).Caption).PerformClick();
+                AllControls(AllControls(list.TabWindow.Form).OfType<System.Windows.Forms.TabPage>().Single(t => t.Name == "NOTE" && t.Parent.Visible)).OfType<System.Windows.Forms.TextBox>().Single().Text = "Note " + unique;
+                list.TabWindow.ButtonSave();
+                Assert.Equal("Note " + unique, new Room(room.ID, project).Note);
+                AnswerNextDialog("1");
                 menu.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1294).Caption).PerformClick();
                 Assert.Equal(2, (int)list.Items.Length);
                 Assert.Equal(level.FullNo + ".2", ((Room)__Usual.ToObject(list.Items[1])).RoomFunctionNumber);

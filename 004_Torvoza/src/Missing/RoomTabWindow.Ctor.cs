@@ -31,7 +31,7 @@ namespace ixlaVik
             oTabControl.Hide();
             oSingleTab = new MyTabControl(new __Usual[] { this, 103, new Point(new __Usual[] { 0, 0 }), new Dimension(new __Usual[] { 600, 550 }) });
             oSingleTab.AppendTab(new __Symbol("DETAIL"), Language.GetLang("LANG_ROOMCORE"), new RoomCoreDialog(this, new __Usual(oProject), false, false), 0);
-            oSingleTab.AppendTab(new __Symbol("NOTE"), Language.GetLang("LANG_NOTE"), new RoomYellowNoteWindow(this), 0);
+            oSingleTab.AppendTab(new __Symbol("NOTE"), Language.GetLang("LANG_NOTE"), new RoomNoteTabPage(this), 0);
             oRoomEquipmentInRFPListWindow = new RoomEquipmentInRFPListWindow(new __Usual(this), new __Usual(oProject), __Usual._NIL);
             oRoomEquipmentInRFPListWindow.ShowIfcData(lShowIfcDataView);
             oSingleTab.AppendTab(new __Symbol("EQUIPMENT"), Language.GetLang("LANG_EQUIPMENT"), oRoomEquipmentInRFPListWindow, 0);
@@ -85,6 +85,30 @@ namespace ixlaVik
                 else if (oPage != null && RT.IsMethod(oPage, "LOAD"))
                     RT.Send(new __Usual(oPage), new __Symbol("LOAD"), uItem, lForce);
             }
+        }
+    }
+
+    /// <summary>The room tab window's NOTE page: a page window (a tab holds windows) that the room's yellow note fills; it loads and saves the note.</summary>
+    public class RoomNoteTabPage : ChildAppWindow
+    {
+        protected RoomYellowNoteWindow oNote;
+
+        public RoomNoteTabPage(Window oOwner) : base(new __Usual[] { oOwner })
+        {
+            oNote = new RoomYellowNoteWindow(this);
+            oNote.Surface.Dock = System.Windows.Forms.DockStyle.Fill;
+        }
+
+        public virtual bool HasChanged => oNote.HasChanged;
+
+        public virtual bool Load(AbstractRoom oRoom, bool lForceReload) => oNote.Load(oRoom, lForceReload);
+
+        /// <summary>Saves a changed note; true either way, so the tab window saves its other pages too.</summary>
+        [ClipperCallingConvention(new string[] { })]
+        public virtual bool Save(params __Usual[] a)
+        {
+            oNote.Save();
+            return true;
         }
     }
 }

@@ -95,11 +95,13 @@ namespace Galtenix.Tests
         /// (with Ctrl held in ctrlIn, when given, as PressReturn holds it), moved over each further one and let go over
         /// the last (points in screen coordinates); the program handles each step before the next.
         /// </summary>
-        /// <summary>Shift pressed (lDown) or let go through the X server (XTest), waited for until the program sees it.</summary>
-        private static void PressShift(bool lDown)
+        /// <summary>Shift pressed (lDown) or let go in control's window (the X server hands it the key, as PressReturn's; XTest's went
+        /// to the X focus, which an earlier test's closed window could leave nowhere), waited for until the program sees it.</summary>
+        private static void PressShift(SWF.Control control, bool lDown)
         {
             IntPtr display = XOpenDisplay(IntPtr.Zero);
-            XTestFakeKeyEvent(display, XKeysymToKeycode(display, (IntPtr)0xffe1), lDown, IntPtr.Zero);
+            var e = new XKeyEvent { type = lDown ? 2 : 3, display = display, window = control.Handle, keycode = XKeysymToKeycode(display, (IntPtr)0xffe1), same_screen = 1 };
+            XSendEvent(display, control.Handle, false, IntPtr.Zero, ref e);
             XCloseDisplay(display);
             for (int i = 0; i < 100 && SWF.Control.ModifierKeys != (lDown ? SWF.Keys.Shift : SWF.Keys.None); i++)
             {

@@ -172,13 +172,13 @@ namespace Galtenix.Tests
                 var deleted = list.GetSelectedRoom();
                 list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                PressShift(true);
+                PressShift(rows, true);
                 try { AnswerModal(() => menu.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1050).Caption).PerformClick(), f =>
                 {
                     cAsked = (string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f);
                     AllControls(f).OfType<System.Windows.Forms.Button>().Single(b => b.Text.Replace("&", "") == "Yes").PerformClick();
                 }); }
-                finally { PressShift(false); VulcanVOGUIClasses.Functions.SuppressDialogs = true; }
+                finally { PressShift(rows, false); VulcanVOGUIClasses.Functions.SuppressDialogs = true; }
                 Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_CONFIRM_DELETE_ROOM"), cAsked);
                 Assert.EndsWith("?", cAsked);
                 Assert.True(deleted.IsDeleted);

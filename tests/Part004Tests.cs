@@ -2044,20 +2044,33 @@ namespace Galtenix.Tests
                 ChooseFromTreeMenu(artTree, "ArtcleRootItem", 1054);
                 Func<byte[][]> modelFiles = () => System.IO.Directory.GetFiles(System.IO.Path.Combine(cStore, "Workspace", "Model")).OrderBy(f => f).Select(System.IO.File.ReadAllBytes).ToArray();
                 var aBefore = modelFiles();
+                // the messages shown are read and closed; the file dialog (which opens on the user's desktop, here made) is given the file's path
+                System.IO.Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
                 var aShown = new System.Collections.Generic.List<string>();
-                var boxes = new SWF.Timer { Interval = 200 };
-                boxes.Tick += (s, e) => { var b = SWF.Application.OpenForms.Cast<SWF.Form>().LastOrDefault(x => x.Modal && x.GetType().Name == "MessageBoxForm"); if (b != null) { aShown.Add((string)b.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(b)); b.Close(); } };
+                int nStep = 0;
+                var boxes = new SWF.Timer { Interval = 300 };
+                boxes.Tick += (s, e) =>
+                {
+                    var f = SWF.Application.OpenForms.Cast<SWF.Form>().LastOrDefault(x => x.Modal);
+                    if (f != null && f.GetType().Name == "MessageBoxForm")
+                    {
+                        aShown.Add((string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f));
+                        f.Close();
+                    }
+                    else if (f != null && nStep > 0)
+                        f.Close(); // the dialog did not take the file: the run ends and the asserts tell
+                    else if (f != null && AllControls(f).OfType<SWF.ComboBox>().Count(c => c.DropDownStyle == SWF.ComboBoxStyle.DropDown) == 1)
+                    {
+                        AllControls(f).OfType<SWF.ComboBox>().Single(c => c.DropDownStyle == SWF.ComboBoxStyle.DropDown).Text = System.IO.Path.Combine(cStore, "export.ifc" + nStep++);
+                        f.BeginInvoke((System.Action)(() => f.AcceptButton.PerformClick())); // after the tick: a message it shows is read by the next
+                    }
+                };
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 var exportMenu = TreeMenu(artTree, artTree.GetSelectedLevelItem().StrId);
                 exportMenu.ShowAsPopup();
-                AnswerModal(() => exportMenu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == exportMenu.HyperLabel(1310).Caption).PerformClick(), f =>
-                {
-                    AllControls(f).OfType<SWF.ComboBox>().Single(c => c.DropDownStyle == SWF.ComboBoxStyle.DropDown).Text = System.IO.Path.Combine(cStore, "export.ifc");
-                    boxes.Start();
-                    f.AcceptButton.PerformClick();
-                });
-                boxes.Dispose();
-                VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+                boxes.Start();
+                try { exportMenu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == exportMenu.HyperLabel(1310).Caption).PerformClick(); }
+                finally { boxes.Dispose(); VulcanVOGUIClasses.Functions.SuppressDialogs = true; }
                 window.GetModule("ARTICLEVIEW").Form.Close();
                 Assert.Equal(new[] { "No valid EDM license." }, aShown);
                 Assert.Equal(aBefore, modelFiles());

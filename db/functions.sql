@@ -1263,7 +1263,7 @@ DECLARE cols text;
 BEGIN
   p_table := lower(p_table);
   EXECUTE format('SELECT string_agg(quote_ident(lower(%L || field.flag_no || field.group_no || field.group_element_no || field.field_no)) || '' '' ||
-                   CASE field.type WHEN ''N'' THEN ''numeric'' WHEN ''L'' THEN ''boolean'' ELSE ''text'' END, '', ''
+                   CASE field.type WHEN ''N'' THEN ''numeric'' WHEN ''l'' THEN ''boolean'' ELSE ''text'' END, '', ''
                    ORDER BY field.flag_no, field.group_no, field.group_element_no, field.field_no)
                   FROM %I field %s WHERE field.is_gui IS NOT TRUE', p_prefix, p_field_table, COALESCE(p_join, '')) INTO cols;
   IF to_regclass(quote_ident(p_table)) IS NOT NULL THEN EXECUTE format('DROP TABLE %I', p_table); END IF;

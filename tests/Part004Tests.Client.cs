@@ -758,6 +758,9 @@ namespace Galtenix.Tests
                 ((global::GUIElement)__Usual.ToObject(sheet.GetFlagPage(cRfpYesNo).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value = true;
                 AllControls(sheet.Form).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE")).PerformClick();
                 rds.Form.Close();
+                // C21: the room export (as the export wizard's Generate runs it) writes the yes/no requirement as yes/no, not as text.
+                Assert.Contains("Room " + unique + "|True", Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Room2Excel,
+                    x => new Torvoza.Galtenix.Excel.RoomExcelExporter(project, x, project.RFPWindowCache), "room_name", "f" + cRfpYesNo + "111"));
                 ShellMenuItem(window, "LANG_RULE").PerformClick();
                 var list = Assert.IsType<global::IntegrityRuleListWindow>(window.GetModule("INTEGRITYRULES"));
                 var rows = (SWF.ListView)list.ListView.Surface;

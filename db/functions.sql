@@ -1338,7 +1338,7 @@ $$;
 -- rows keyed id = room, id2 = article, id3 = occurrence
 CREATE FUNCTION fill_flat_article_room_quantity_temp_table(p_room integer, p_article integer, p_qid integer, p_table text, p_all boolean)
 RETURNS boolean LANGUAGE sql AS $$
-  SELECT _fill_flat(p_table, 'i', ARRAY['id', 'id2', 'id3'], ARRAY[p_room::text, p_article::text, p_qid::text],
+  SELECT _fill_flat(p_table, 'aod', ARRAY['id', 'id2', 'id3'], ARRAY[p_room::text, p_article::text, p_qid::text],
                     format('SELECT * FROM article_room_quantity_data WHERE quantity_id = %s', p_qid))
 $$;
 -- the columns the offered-article list of a tender shows: one per article field in use, or, with the filter 'sum'

@@ -271,6 +271,9 @@ namespace Galtenix.Tests
                 var specLog = AllControls(window.Form.MdiChildren.Last(f => f.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG"))).OfType<SWF.ListView>().Single().Items.Cast<SWF.ListViewItem>().Single();
                 Assert.Equal(new[] { TestDb.Username, Torvoza.Galtenix.Language.Language.GetLang("LANG_OCCURRENCE_SPECIFICATION"), "Colour " + unique, "Blue" }, new[] { 1, 2, 3, 5 }.Select(c => specLog.SubItems[c].Text));
                 Assert.NotEqual("", specLog.Text.Trim());
+                // C21: the room equipment export (as the wizard's Generate runs it) writes the occurrence field typed.
+                Assert.Contains("Room " + unique + "|Blue", Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.RoomEquipment2Excel,
+                    x => new Torvoza.Galtenix.Excel.RoomEquipmentExcelExporter(project, x, project.ArticleInstanceWindowCache), "room_name", "aod" + cSpecFlag + "111"));
                 // The export asks for a template (No: a new workbook), which the Excel stand-in saves in the temp folder.
                 var aBefore = System.IO.Directory.GetFiles(System.IO.Path.GetTempPath(), "Book*.xlsx");
                 VulcanVOGUIClasses.Functions.DialogAnswer = 7;

@@ -1304,11 +1304,15 @@ BEGIN
   END LOOP;
   RETURN n;
 END $$;
--- rows keyed id = article, id2 = offered article
+-- rows keyed id = article, id2 = offered article; for article p_oa (the exporter's item) its own row (no id2),
+-- with p_all and no article every offered article
 CREATE FUNCTION fill_flat_offered_article_temp_table(p_oa integer, p_table text, p_all boolean) RETURNS integer LANGUAGE plpgsql AS $$
 DECLARE o record; n integer := 0;
 BEGIN
-  FOR o IN SELECT offered_article_id, article_id FROM offered_article WHERE (p_oa IS NULL AND p_all) OR offered_article_id = p_oa LOOP
+  IF p_oa IS NOT NULL THEN
+    RETURN fill_flat_article_temp_table(p_oa, p_table, false);
+  END IF;
+  FOR o IN SELECT offered_article_id, article_id FROM offered_article WHERE p_all LOOP
     PERFORM _fill_flat(p_table, 'a', ARRAY['id', 'id2'], ARRAY[o.article_id::text, o.offered_article_id::text],
                        format('SELECT * FROM get_offered_article_data2(%s)', o.offered_article_id));
     n := n + 1;

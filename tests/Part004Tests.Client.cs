@@ -841,6 +841,9 @@ namespace Galtenix.Tests
                 var quantities = window.Form.MdiChildren.Select(FromSurface).OfType<global::RoomArticleQuantityWindow>().Single();
                 AnswerModal(() => ClickToolBarItem(quantities, 1077), f => ChooseInChooser(f, "Article " + unique));
                 ClickToolBarItem(quantities, 1262);
+                // C21: the room equipment export writes the article's field (it is in no tender) beside the room.
+                Assert.Contains("Room " + unique + "|2", Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.RoomEquipment2Excel,
+                    x => new Torvoza.Galtenix.Excel.RoomEquipmentExcelExporter(project, x, project.ArticleInstanceWindowCache), "room_name", "a" + cArticleFlag + "111"));
                 Room bare = NewRoom(project, unique + "b");
                 aBefore = window.Form.MdiChildren;
                 string cOver = Torvoza.Galtenix.Language.Language.GetLang("LANG_OVERPROGRAMMED");

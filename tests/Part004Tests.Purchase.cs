@@ -211,6 +211,9 @@ namespace Galtenix.Tests
             Exec(project, "INSERT INTO article_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", cSpecFlag);
             Exec(project, "INSERT INTO article_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position, element_type) VALUES (?,'1','1','Element',1,'I')", cSpecFlag);
             Exec(project, "INSERT INTO article_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1',?,'C',1)", cSpecFlag, "Colour " + unique);
+            // and an article type field beside it (C21)
+            Exec(project, "INSERT INTO article_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position, element_type) VALUES (?,'1','2','Kind',2,'T')", cSpecFlag);
+            Exec(project, "INSERT INTO article_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','2','1','Kind','C',1)", cSpecFlag);
             appData.InvalidateArticleWindowCache();
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
@@ -651,6 +654,19 @@ namespace Galtenix.Tests
                 Assert.Null(cLog);
                 Assert.Equal(new[] { "953.1.A2 8.5", "953.2.A2 9" }, offerPage.Items.Cast<__Usual>().Select(u => (OfferedArticle)__Usual.ToObject(u)).Where(o => o.AlternativeToId != 0)
                     .Select(o => o.TenderArticleNumber + " " + ((double)o.Price).ToString(System.Globalization.CultureInfo.InvariantCulture)).OrderBy(c => c));
+                // C21: a template's equipment (the standard room module's list, 1077, saved 1262) of the offered article is one row
+                // in the template equipment export with the article's type field, not one per offered article.
+                Assert.True(new StandardRoom(0, project) { RoomFunctionNumber = "S" + unique, Name = "Template " + unique }.Save());
+                window.OpenStandardRoomWindow();
+                var module = (global::StandardRoomWindow)window.GetModule("STANDARDROOM");
+                module.Search(unique);
+                ((global::StandardRoomSelectorWindow)__Usual.ToObject(module.GetPaneClient(3))).ListView.SelectItem(1);
+                OpenTemplateEquipmentList(module, "List " + unique);
+                var templateList = (GalteNix.AbstractRoomArticleQuantityWindow)FromSurface(window.Form.ActiveMdiChild);
+                AnswerModal(() => ChooseFromListMenu((global::OccurrenceListWindow)__Usual.ToObject(templateList.GetPaneClient(2)), 1077), f => ChooseInChooser(f, "953.2"));
+                ClickToolBarItem(templateList, 1262);
+                Assert.Single(Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.RoomTemplateEquipment2Excel,
+                    x => new Torvoza.Galtenix.Excel.RoomTemplateEquipmentExcelExporter(project, x, project.ArticleInstanceWindowCache), "room_func_no", "article_func_no", "a" + cSpecFlag + "121"), r => r.StartsWith("S" + unique + "|953.2"));
             }
             finally
             {
@@ -674,6 +690,8 @@ namespace Galtenix.Tests
                 foreach (string cTable in new[] { "article_room_quantity_data", "article_field", "article_group_element", "article_group", "article_flag" })
                     Exec(project, "DELETE FROM " + cTable + " WHERE flag_no=?", cSpecFlag);
                 Exec(project, "DELETE FROM article_tender_structure WHERE level_id=?", nGroup);
+                Exec(project, "DELETE FROM article_std_room_quantity WHERE room_id IN (SELECT id FROM standard_room WHERE room_func_no=?)", "S" + unique);
+                Exec(project, "DELETE FROM standard_room WHERE room_func_no=?", "S" + unique);
                 Exec(project, "DELETE FROM room WHERE id=?", room.ID);
                 Exec(project, "DELETE FROM room_function_structure WHERE id=?", room.Level);
             }

@@ -94,7 +94,8 @@ namespace Torvoza.Galtenix.Excel
 
             if (this.oArticleExporter.DynDataRestriction || this.oArticleExporter.IncludeDynData)
             {
-                cSQLFromWhereClause = cSQLFromWhereClause + " LEFT JOIN " + cArticleDynFlatTable + " d2 ON (d2.id = article.article_id)";
+                // a template's equipment is in no tender: the article's own row (no id2), not one per offered article
+                cSQLFromWhereClause = cSQLFromWhereClause + " LEFT JOIN " + cArticleDynFlatTable + " d2 ON (d2.id = article.article_id AND d2.id2 IS NULL)";
             }
 
             // The comma makes a cross join with the room rows. The ao.room_id = r.id condition

@@ -1263,7 +1263,7 @@ DECLARE cols text;
 BEGIN
   p_table := lower(p_table);
   EXECUTE format('SELECT string_agg(quote_ident(lower(%L || field.flag_no || field.group_no || field.group_element_no || field.field_no)) || '' '' ||
-                   CASE field.type WHEN ''N'' THEN ''numeric'' WHEN ''L'' THEN ''boolean'' ELSE ''text'' END, '', ''
+                   CASE field.type WHEN ''N'' THEN ''numeric'' WHEN ''l'' THEN ''boolean'' ELSE ''text'' END, '', ''
                    ORDER BY field.flag_no, field.group_no, field.group_element_no, field.field_no)
                   FROM %I field %s WHERE field.is_gui IS NOT TRUE', p_prefix, p_field_table, COALESCE(p_join, '')) INTO cols;
   IF to_regclass(quote_ident(p_table)) IS NOT NULL THEN EXECUTE format('DROP TABLE %I', p_table); END IF;
@@ -1304,11 +1304,15 @@ BEGIN
   END LOOP;
   RETURN n;
 END $$;
--- rows keyed id = article, id2 = offered article
+-- rows keyed id = article, id2 = offered article; for article p_oa (the exporter's item) its own row (no id2),
+-- with p_all and no article every offered article
 CREATE FUNCTION fill_flat_offered_article_temp_table(p_oa integer, p_table text, p_all boolean) RETURNS integer LANGUAGE plpgsql AS $$
 DECLARE o record; n integer := 0;
 BEGIN
-  FOR o IN SELECT offered_article_id, article_id FROM offered_article WHERE (p_oa IS NULL AND p_all) OR offered_article_id = p_oa LOOP
+  IF p_oa IS NOT NULL THEN
+    RETURN fill_flat_article_temp_table(p_oa, p_table, false);
+  END IF;
+  FOR o IN SELECT offered_article_id, article_id FROM offered_article WHERE p_all LOOP
     PERFORM _fill_flat(p_table, 'a', ARRAY['id', 'id2'], ARRAY[o.article_id::text, o.offered_article_id::text],
                        format('SELECT * FROM get_offered_article_data2(%s)', o.offered_article_id));
     n := n + 1;
@@ -1338,7 +1342,7 @@ $$;
 -- rows keyed id = room, id2 = article, id3 = occurrence
 CREATE FUNCTION fill_flat_article_room_quantity_temp_table(p_room integer, p_article integer, p_qid integer, p_table text, p_all boolean)
 RETURNS boolean LANGUAGE sql AS $$
-  SELECT _fill_flat(p_table, 'i', ARRAY['id', 'id2', 'id3'], ARRAY[p_room::text, p_article::text, p_qid::text],
+  SELECT _fill_flat(p_table, 'aod', ARRAY['id', 'id2', 'id3'], ARRAY[p_room::text, p_article::text, p_qid::text],
                     format('SELECT * FROM article_room_quantity_data WHERE quantity_id = %s', p_qid))
 $$;
 -- the columns the offered-article list of a tender shows: one per article field in use, or, with the filter 'sum'

@@ -16,6 +16,7 @@ namespace Galtenix.Tests
     /// 003 settings dialog (C26): lookup tables edited on a settings page and written through the
     /// persisters its row states pick.
     /// </summary>
+    [Collection("EDM store")] // the IFC configuration test sets EDMI_STANDIN_HOME, which is process-wide
     public class Part003Tests
     {
         [Fact]
@@ -139,6 +140,8 @@ namespace Galtenix.Tests
         {
             var connection = Connect();
             var name = "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var store = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "p003ifc-" + name);
+            Classes::Torvoza.Galtenix.Classes.Project project = null;
             try
             {
                 // As the configuration manager adds a configuration and saves a bound item.
@@ -153,9 +156,29 @@ namespace Galtenix.Tests
 
                 IfcConfiguration.DeleteConfiguration(name, connection);
                 Assert.Null(IfcConfiguration.GetConfiguration(connection, name));
+
+                // The configuration manager on a project connected to a model server: choosing a configuration lists, as the
+                // space attributes to bind, the property set values of the model's first space, each with its query path.
+                Assert.True(new IfcConfiguration(name, connection).Save(connection));
+                project = OpenProject(SQLQuery.ExecuteQuery(connection, "INSERT INTO project (name) VALUES ('P003 ifc') RETURNING id").FieldGet(1).ToString());
+                ModelStore(store, "ISO-10303-21;\nHEADER;\nFILE_DESCRIPTION((''),'2;1');\nFILE_NAME('m.ifc','2020-01-01T00:00:00',(''),(''),'','','');\nFILE_SCHEMA(('IFC2X3'));\nENDSEC;\nDATA;\n" +
+                    "#1=IFCOWNERHISTORY($,$,$,.ADDED.,$,$,$,1217620436);\n#10=IFCSPACE('1aB2cD3eF4gH5iJ6kL7mN8',#1,'101',$,$,$,$,'Lab',.ELEMENT.,.INTERNAL.,$);\n#20=IFCPROPERTYSINGLEVALUE('Category',$,IFCLABEL('Office'),$);\n" +
+                    "#21=IFCPROPERTYSET('9aB2cD3eF4gH5iJ6kL7mN8',#1,'Pset_SpaceCommon',$,(#20));\n#22=IFCRELDEFINESBYPROPERTIES('AaB2cD3eF4gH5iJ6kL7mN8',#1,$,$,(#10),#21);\nENDSEC;\nEND-ISO-10303-21;\n");
+                foreach (var setting in new[] { "Host:localhost", "Port:9090", "User:galtenix_admin", "Group:galtenix", "Password:galtenix" })
+                    project.WriteRegistryProjectPreference("EDM_ModelServer_" + setting.Split(':')[0], setting.Split(':')[1]);
+                var manager = Torvoza.Galtenix.ProjectLibrary.EDMConnectionManager.CreateWithNewConnection(project);
+                Assert.True(manager.InitializeTCPConnection(new EDMModelServerConnectionParameters(project)) && manager.SetModel("Workspace", "Model"));
+                manager.SetProjectConnection(IfcConfiguration.GetConfiguration(connection, name));
+                var viewModel = new Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager.IfcConfigurationViewModel(project);
+                viewModel.SelectedConfigurationDefinition = viewModel.ConfigurationNames.Single(d => d.Name == name);
+                Assert.Equal("Category|IsDefinedBy[xpfIndex('RelatingPropertyDefinition.Name=''Pset_SpaceCommon''')].RelatingPropertyDefinition.HasProperties[xpfIndex('Name=''Category''')].NominalValue",
+                    string.Join(",", viewModel.IfcModelAttributes.Select(a => a.Name + "|" + a.Path)));
             }
             finally
             {
+                Environment.SetEnvironmentVariable("EDMI_STANDIN_HOME", null);
+                if (System.IO.Directory.Exists(store)) System.IO.Directory.Delete(store, true);
+                if (project != null) SQLQuery.ExecuteNoneQuery(connection, "DELETE FROM project WHERE id=?", new object[] { Convert.ToInt32(project.Number) }, false);
                 IfcConfiguration.DeleteConfiguration(name, connection);
                 connection.Connection.Close();
             }

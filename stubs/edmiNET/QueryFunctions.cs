@@ -30,7 +30,7 @@ namespace edmiNET.edmiCOM
                 { "IFCSegmentFunctions.DeleteSegment", (q, a) => q.DeleteSegment(Convert.ToInt32(a[0]), Convert.ToInt32(a[1])) },
                 { "IFCSegmentFunctions.ExportSegment", (q, a) => q.ExportSegment(Convert.ToInt32(a[0]), Convert.ToInt32(a[1])) },
                 { "galtenix.version_info", (q, a) => q.VersionInfo() },
-                { "torvoza_edm.getAllProperties", (q, a) => q.AllProperties(Convert.ToInt32(a[0], CultureInfo.InvariantCulture)) },
+                { "torvoza_edm.getAllProperties", (q, a) => q.AllProperties(Convert.ToString(a[0], CultureInfo.InvariantCulture)) },
                 { "galtenix.UpdateOrCreateProject", (q, a) => q.Write(a, Project) },
                 { "galtenix.UpdateOrCreateSpaceTypes", (q, a) => q.Write(a, SpaceTypes) },
                 { "galtenix.UpdateOrCreateSpaces", (q, a) => q.Write(a, Spaces) },
@@ -68,26 +68,30 @@ namespace edmiNET.edmiCOM
             return result;
         }
 
-        /// <summary>The properties of the instance's property sets: set, name, value (as text) and unit.</summary>
-        private QueryResult AllProperties(int instanceId)
+        /// <summary>The properties of the instance's property sets (the instance by id, as 013 asks, or by GlobalId, as the IFC
+        /// configuration manager asks): set, name, value (as text), unit and the query path that reads the property.</summary>
+        private QueryResult AllProperties(string instance)
         {
             if (!CheckModel()) return Failed();
             var w = new Writer(StepModel.Load(ModelFolder), null);
             StepInstance inst;
+            int instanceId;
+            if (!int.TryParse(instance, NumberStyles.Integer, CultureInfo.InvariantCulture, out instanceId)) instanceId = w.Find("IfcRoot", "GlobalId", instance)?.Id ?? 0;
             if (!w.M.Instances.TryGetValue(instanceId, out inst))
             {
                 SetError(ErrorInstanceNotFound, "Instance not found.");
                 return Failed();
             }
             var result = new QueryResult();
-            result.labels.AddRange(new[] { "GroupName", "Name", "Value_", "UnitType", "UnitName", "UnitPrefix" });
+            result.labels.AddRange(new[] { "GroupName", "Name", "Value_", "UnitType", "UnitName", "UnitPrefix", "path" });
             foreach (var set in w.Psets(inst))
                 foreach (var prop in w.Members(set, "HasProperties").Where(p => p.Type == "IfcPropertySingleValue"))
                 {
                     var v = w.M.Attribute(prop, "NominalValue");
                     var unit = w.Inst(w.M.Attribute(prop, "Unit"));
                     result.AddRow(0, null, new[] { w.Text(set, "Name"), w.Text(prop, "Name"), v.Kind == 'R' ? v.Real.ToString(CultureInfo.InvariantCulture) : v.Kind == 'I' ? v.Integer.ToString(CultureInfo.InvariantCulture) : v.Text,
-                        unit == null ? null : w.Text(unit, "UnitType"), unit == null ? null : w.Text(unit, "Name"), unit == null ? null : w.Text(unit, "Prefix") }.Select(t => Cell.Of(t ?? string.Empty)).ToArray());
+                        unit == null ? null : w.Text(unit, "UnitType"), unit == null ? null : w.Text(unit, "Name"), unit == null ? null : w.Text(unit, "Prefix"),
+                        string.Format("IsDefinedBy[xpfIndex('RelatingPropertyDefinition.Name=''{0}''')].RelatingPropertyDefinition.HasProperties[xpfIndex('Name=''{1}''')].NominalValue", w.Text(set, "Name"), w.Text(prop, "Name")) }.Select(t => Cell.Of(t ?? string.Empty)).ToArray());
                 }
             return result;
         }

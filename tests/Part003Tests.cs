@@ -158,12 +158,13 @@ namespace Galtenix.Tests
                 Assert.Null(IfcConfiguration.GetConfiguration(connection, name));
 
                 // The configuration manager on a project connected to a model server: choosing a configuration lists, as the
-                // space attributes to bind, the property set values of the model's first space, each with its query path.
+                // space attributes to bind, the property set values of the model's first space, each with its query path;
+                // choosing the articles lists the model's element types.
                 Assert.True(new IfcConfiguration(name, connection).Save(connection));
                 project = OpenProject(SQLQuery.ExecuteQuery(connection, "INSERT INTO project (name) VALUES ('P003 ifc') RETURNING id").FieldGet(1).ToString());
                 ModelStore(store, "ISO-10303-21;\nHEADER;\nFILE_DESCRIPTION((''),'2;1');\nFILE_NAME('m.ifc','2020-01-01T00:00:00',(''),(''),'','','');\nFILE_SCHEMA(('IFC2X3'));\nENDSEC;\nDATA;\n" +
                     "#1=IFCOWNERHISTORY($,$,$,.ADDED.,$,$,$,1217620436);\n#10=IFCSPACE('1aB2cD3eF4gH5iJ6kL7mN8',#1,'101',$,$,$,$,'Lab',.ELEMENT.,.INTERNAL.,$);\n#20=IFCPROPERTYSINGLEVALUE('Category',$,IFCLABEL('Office'),$);\n" +
-                    "#21=IFCPROPERTYSET('9aB2cD3eF4gH5iJ6kL7mN8',#1,'Pset_SpaceCommon',$,(#20));\n#22=IFCRELDEFINESBYPROPERTIES('AaB2cD3eF4gH5iJ6kL7mN8',#1,$,$,(#10),#21);\nENDSEC;\nEND-ISO-10303-21;\n");
+                    "#21=IFCPROPERTYSET('9aB2cD3eF4gH5iJ6kL7mN8',#1,'Pset_SpaceCommon',$,(#20));\n#22=IFCRELDEFINESBYPROPERTIES('AaB2cD3eF4gH5iJ6kL7mN8',#1,$,$,(#10),#21);\n#30=IFCFURNITURETYPE('BaB2cD3eF4gH5iJ6kL7mN8',#1,'Chair',$,$,$,$,'T1',$,.CHAIR.);\nENDSEC;\nEND-ISO-10303-21;\n");
                 foreach (var setting in new[] { "Host:localhost", "Port:9090", "User:galtenix_admin", "Group:galtenix", "Password:galtenix" })
                     project.WriteRegistryProjectPreference("EDM_ModelServer_" + setting.Split(':')[0], setting.Split(':')[1]);
                 var manager = Torvoza.Galtenix.ProjectLibrary.EDMConnectionManager.CreateWithNewConnection(project);
@@ -173,6 +174,9 @@ namespace Galtenix.Tests
                 viewModel.SelectedConfigurationDefinition = viewModel.ConfigurationNames.Single(d => d.Name == name);
                 Assert.Equal("Category|IsDefinedBy[xpfIndex('RelatingPropertyDefinition.Name=''Pset_SpaceCommon''')].RelatingPropertyDefinition.HasProperties[xpfIndex('Name=''Category''')].NominalValue",
                     string.Join(",", viewModel.IfcModelAttributes.Select(a => a.Name + "|" + a.Path)));
+                // the articles' element types: the model's type entities (the server's GetTypeObjects)
+                viewModel.SelectedConfigurationElementType = viewModel.ConfigurationElementTypes.Single(t => t.ObjectName == Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager.ConfigurationElementType.IfcElementType);
+                Assert.Equal(new[] { "IFCFURNITURETYPE" }, viewModel.IfcSubtypes);
             }
             finally
             {

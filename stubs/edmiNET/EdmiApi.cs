@@ -2,7 +2,7 @@
 // serves it). The "server" is a local folder (env EDMI_STANDIN_HOME, default <temp>/edmiNET-store):
 // <folder>/<repository>/<model>/<segment>.ifc. Instance queries answer from the parsed IFC files
 // (StepModel.cs). It holds the query functions the code calls (QueryFunctions.cs): the segment
-// functions (IFCSegmentFunctions), version_info, the writers' and the client's model-editing functions
+// functions (IFCSegmentFunctions), version_info, GetTypeObjects, the writers' and the client's model-editing functions
 // (galtenix) and getAllProperties (torvoza_edm), each working on the parsed model; any other query function
 // answers with error 11268, as a server without it does. It takes no licence key as valid, so what
 // needs an EDM licence (local databases, defining schemas) is refused with a licence error.

@@ -30,6 +30,7 @@ namespace edmiNET.edmiCOM
                 { "IFCSegmentFunctions.DeleteSegment", (q, a) => q.DeleteSegment(Convert.ToInt32(a[0]), Convert.ToInt32(a[1])) },
                 { "IFCSegmentFunctions.ExportSegment", (q, a) => q.ExportSegment(Convert.ToInt32(a[0]), Convert.ToInt32(a[1])) },
                 { "galtenix.version_info", (q, a) => q.VersionInfo() },
+                { "galtenix.GetTypeObjects", (q, a) => q.TypeObjects(Convert.ToString(a[0], CultureInfo.InvariantCulture)) },
                 { "torvoza_edm.getAllProperties", (q, a) => q.AllProperties(Convert.ToString(a[0], CultureInfo.InvariantCulture)) },
                 { "galtenix.UpdateOrCreateProject", (q, a) => q.Write(a, Project) },
                 { "galtenix.UpdateOrCreateSpaceTypes", (q, a) => q.Write(a, SpaceTypes) },
@@ -65,6 +66,18 @@ namespace edmiNET.edmiCOM
             var result = new QueryResult();
             result.labels.AddRange(new[] { "max_version", "min_version" });
             result.AddRow(0, null, new[] { Cell.Of(13), Cell.Of(13) });
+            return result;
+        }
+
+        /// <summary>The entity types of the model below entity (the article tree's "articles in BIM", the IFC configuration
+        /// manager's subtypes): type name (upper case, as EDM names it) and the number of its instances.</summary>
+        private QueryResult TypeObjects(string entity)
+        {
+            if (!CheckModel()) return Failed();
+            var result = new QueryResult();
+            result.labels.AddRange(new[] { "typeName", "count" });
+            foreach (var type in StepModel.Load(ModelFolder).Instances.Values.Where(i => Ifc2x3Schema.IsSubtypeOf(i.Type, entity)).GroupBy(i => i.Type.ToUpperInvariant()).OrderBy(g => g.Key))
+                result.AddRow(0, null, new[] { Cell.Of(type.Key), Cell.Of(type.Count()) });
             return result;
         }
 

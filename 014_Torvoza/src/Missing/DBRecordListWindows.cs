@@ -87,7 +87,12 @@ namespace Torvoza.Galtenix.Classes
             // (1202, OrderOIRWin's IDM_DEFAULT_MENU_PROPERTIES); each only where the window has its command (the
             // bases' AddMenuCommand does nothing, their Properties nothing where neither it nor DoOpen is the window's).
             Func<string, bool> own = cMethod => System.Linq.Enumerable.Any(GetType().GetMethods(), m => m.Name == cMethod && m.DeclaringType.IsSubclassOf(typeof(DBRecordListWindowCommon)));
-            oListView.ContextMenu = new global::ContextMenu(new __Array(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Where(new __Usual[] { own("AddMenuCommand") ? 1296 : 0, own("PropertiesMenuCommand") || own("Properties") || own("DoOpen") ? 1202 : 0 }, n => n != 0))), oProject, 888, 0);
+            var aIds = new System.Collections.Generic.List<__Usual>();
+            if (own("AddMenuCommand"))
+                aIds.Add(1296);
+            if (own("PropertiesMenuCommand") || own("Properties") || own("DoOpen"))
+                aIds.Add(1202);
+            oListView.ContextMenu = new global::ContextMenu(new __Array(aIds.ToArray()), oProject, 888, 0);
         }
 
         public virtual Project Project

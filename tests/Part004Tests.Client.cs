@@ -133,6 +133,41 @@ namespace Galtenix.Tests
             XCloseDisplay(display);
         }
 
+        /// <summary>A click of mouse button 1 through the X server (DragMouse) in the middle of control: on what the user sees there.</summary>
+        private static void ClickMouse(SWF.Control control)
+        {
+            DragMouse(control.PointToScreen(new System.Drawing.Point(control.Width / 2, control.Height / 2)));
+        }
+
+        /// <summary>The room tab window's save button clicked through the X server where the user sees it.</summary>
+        private static void ClickSave(ixlaVik.RoomTabWindow w)
+        {
+            ClickMouse(w.Form.Controls.OfType<SWF.Button>().Single(b => b.Text != "\u25BE"));
+        }
+
+        /// <summary>
+        /// cText (digits, '.', small letters) typed into the focused control as the user types over what it shows: End, a
+        /// BackSpace for each character, then the text, each key sent to its window through the X server as PressReturn sends it.
+        /// </summary>
+        private static void TypeText(SWF.Control control, string cText)
+        {
+            IntPtr display = XOpenDisplay(IntPtr.Zero);
+            foreach (int nKeysym in new[] { 0xff57 }.Concat(Enumerable.Repeat(0xff08, control.Text.Length)).Concat(cText.Select(c => (int)c)))
+            {
+                foreach (int nType in new[] { 2, 3 })
+                {
+                    var e = new XKeyEvent { type = nType, display = display, window = control.Handle, keycode = XKeysymToKeycode(display, (IntPtr)nKeysym), same_screen = 1 };
+                    XSendEvent(display, control.Handle, false, IntPtr.Zero, ref e);
+                }
+            }
+            XCloseDisplay(display);
+            for (int i = 0; i < 10; i++)
+            {
+                System.Threading.Thread.Sleep(20);
+                SWF.Application.DoEvents();
+            }
+        }
+
         /// <summary>Where the level's node (scrolled into view) of the room module's level tree is on the screen: its text's start.</summary>
         private static System.Drawing.Point LevelNodeOnScreen(global::RoomViewWindow module, LevelItem level)
         {

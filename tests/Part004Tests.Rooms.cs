@@ -15,8 +15,10 @@ namespace Galtenix.Tests
         /// window gives it; the shown module cannot load a level's pages, whose area page is WPF) adds a room through
         /// its AddRoom command, which is selected and shown on the room tab window's detail page (its status line with the
         /// time the room was made, its placement line its level); a new name typed there
-        /// is confirmed (added to the room names), saved by the save button and listed; a new description answered No is saved without
-        /// being added to the name's descriptions; a room description field's and an area name's values saved there are
+        /// is confirmed (added to the room names), saved by the save button (clicked through the X server where it shows, the
+        /// project window as large as the screen and the Rooms window maximized in it, the room tab window keeping its half of
+        /// the room list) and listed; a new description answered No is saved without
+        /// being added to the name's descriptions; the page's last field is reached through its scroll bar and typed into; a room description field's and an area name's values saved there are
         /// the room's when it is read again, as is a note typed on the NOTE page (the menu's note, 1125); the list's menu item "copy room" (1294, CopyRoom; count 1) lists a second room, which has the room's area and
         /// description field values;
         /// the two have the level's number and their own (1, 2); with both selected the menu's copy room and reactivate are disabled, and
@@ -48,7 +50,8 @@ namespace Galtenix.Tests
                 window.OnOpen();
                 window.Show();
                 window.OpenRoomViewWindow();
-                var list = Assert.IsType<global::RoomViewWindow>(window.GetModule("ROOMVIEW")).RoomListWindow;
+                var module = Assert.IsType<global::RoomViewWindow>(window.GetModule("ROOMVIEW"));
+                var list = module.RoomListWindow;
                 Assert.True(list.Load(level, true));
                 list.AddRoom();
                 Assert.Equal(1, (int)list.Items.Length);
@@ -57,13 +60,18 @@ namespace Galtenix.Tests
                 Assert.Same(room, list.GetSelectedRoom());
                 var core = (global::RoomCoreDialog)TabPage(list.TabWindow, "DETAIL");
                 Assert.Equal(room.ID, core.Item.ID);
+                // The project window made as large as the screen, the Rooms window maximized in it: the room tab window's pane
+                // keeps its half of the room list.
+                window.Form.Bounds = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea;
+                module.Form.WindowState = System.Windows.Forms.FormWindowState.Maximized;
+                Assert.Equal(list.Form.ClientSize.Height / 2, list.TabWindow.Form.Height);
                 // Its status line tells when the room was made.
                 Assert.Matches("^" + Torvoza.Galtenix.Language.Language.GetLang("LANG_CREATED") + @": \d", Beside(core.Form, Torvoza.Galtenix.Language.Language.GetLang("LANG_STATUS") + ":").Text);
                 // Its placement line names its level.
                 Assert.EndsWith(" - Level " + unique, Beside(core.Form, Torvoza.Galtenix.Language.Language.GetLang("LANG_PLACEMENT") + ":").Text);
                 var name = Beside(core.Form, Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOMNAME") + ":");
                 name.Text = "Renamed " + unique;
-                list.TabWindow.ButtonSave();
+                ClickSave(list.TabWindow);
                 Assert.True(project.RoomPreferencesManager.RoomNameExists("Renamed " + unique));
                 Assert.Contains(((System.Windows.Forms.ListView)list.ListView.Surface).Items[0].SubItems.Cast<System.Windows.Forms.ListViewItem.ListViewSubItem>(), i => i.Text == "Renamed " + unique);
                 var q = new SQLQuery(project.Connection, "SELECT name FROM room WHERE id=?", new __Array(new __Usual[] { room.ID }));
@@ -72,18 +80,29 @@ namespace Galtenix.Tests
                 // A new description answered No to "add it to the room's descriptions?" is saved with the room only.
                 Beside(core.Form, Torvoza.Galtenix.Language.Language.GetLang("LANG_ROOM_DESCRIPTION") + ":").Text = "Described " + unique;
                 VulcanVOGUIClasses.Functions.DialogAnswer = 7;
-                list.TabWindow.ButtonSave();
+                ClickSave(list.TabWindow);
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 Assert.False(project.RoomPreferencesManager.RoomNameDescriptionExists("Renamed " + unique, "Described " + unique));
                 q = new SQLQuery(project.Connection, "SELECT description FROM room WHERE id=?", new __Array(new __Usual[] { room.ID }));
                 Assert.Equal("Described " + unique, q.FieldGetStringByName("description"));
                 q.Close();
-                // A room description field's and an area name's values typed on the page and saved (No to adding the
-                // description) are the room's when it is read again.
+                // The page's last field (the lowest, then rightmost) is reached by dragging the page's vertical scroll bar to its
+                // end, and typed into; an area name's field, in the page's right column, by dragging the horizontal one to its end.
+                // A room description field's and the area name's values saved (No to adding the description) are the room's when
+                // it is read again.
+                var last = AllControls(core.Form).Where(c => (c is System.Windows.Forms.TextBox || c is System.Windows.Forms.ComboBox) && c.Visible && c.Enabled).OrderBy(c => c.Bottom).ThenBy(c => c.Right).Last();
+                int nBarX = core.Form.ClientSize.Width - 8, nBarY = core.Form.ClientSize.Height - 8;
+                DragMouse(core.Form.PointToScreen(new System.Drawing.Point(nBarX, 25)), core.Form.PointToScreen(new System.Drawing.Point(nBarX, nBarY - 20)));
+                ClickMouse(last);
+                TypeText(last, "3");
+                Assert.Equal("3", last.Text);
                 Beside(core.Form, "Field 2 " + unique + ":").Text = "Field value " + unique;
-                Beside(core.Form, "Sqm " + unique).Text = "12.5";
+                DragMouse(core.Form.PointToScreen(new System.Drawing.Point(25, nBarY)), core.Form.PointToScreen(new System.Drawing.Point(nBarX - 20, nBarY)));
+                var sqm = Beside(core.Form, "Sqm " + unique);
+                ClickMouse(sqm);
+                TypeText(sqm, "12.5");
                 VulcanVOGUIClasses.Functions.DialogAnswer = 7;
-                list.TabWindow.ButtonSave();
+                ClickSave(list.TabWindow);
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 Assert.Equal("Field value " + unique, new Room(room.ID, project).GetRoomDescription("Field 2 " + unique));
                 Assert.Equal(12.5, (double)new Room(room.ID, project).GetSqm("Sqm " + unique));
@@ -92,7 +111,7 @@ namespace Galtenix.Tests
                 // The menu's note (1125) turns to the NOTE page: the note typed into its box is saved with the room.
                 menu.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1125).Caption).PerformClick();
                 AllControls(AllControls(list.TabWindow.Form).OfType<System.Windows.Forms.TabPage>().Single(t => t.Name == "NOTE" && t.Parent.Visible)).OfType<System.Windows.Forms.TextBox>().Single().Text = "Note " + unique;
-                list.TabWindow.ButtonSave();
+                ClickSave(list.TabWindow);
                 Assert.Equal("Note " + unique, new Room(room.ID, project).Note);
                 AnswerNextDialog("1");
                 menu.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1294).Caption).PerformClick();
@@ -126,7 +145,7 @@ namespace Galtenix.Tests
                 Assert.Equal("", fnRow("LANG_ROOM_DESCRIPTION")[1].Text);
                 ((System.Windows.Forms.CheckBox)fnRow("LANG_USERROOMNO")[0]).Checked = true;
                 fnRow("LANG_USERROOMNO")[1].Text = "U" + unique;
-                list.TabWindow.ButtonSave();
+                ClickSave(list.TabWindow);
                 Assert.Equal(2, Count(project, "SELECT count(*) AS n FROM room WHERE level=? AND user_room_no=?", level.ID, "U" + unique));
                 list.ListView.SelectItem(2, false);
                 VulcanVOGUIClasses.Functions.DialogAnswer = 6;
@@ -160,7 +179,6 @@ namespace Galtenix.Tests
                 list.ListView.SelectItem(3, false);
                 var rows = (System.Windows.Forms.ListView)list.ListView.Surface;
                 var from = rows.PointToScreen(new System.Drawing.Point(rows.Items[1].Bounds.Left + 10, rows.Items[1].Bounds.Top + 5));
-                var module = (global::RoomViewWindow)window.GetModule("ROOMVIEW");
                 AnswerModal(() => DragMouse(rows, from, new System.Drawing.Point(from.X - 20, from.Y + 20), LevelNodeOnScreen(module, level2)),
                     f => AllControls(f).OfType<System.Windows.Forms.Button>().Single(b => b.Text.StartsWith(Torvoza.Galtenix.Language.Language.GetLang("LANG_MOVE") + " - ")).PerformClick());
                 Assert.Equal(2, Count(project, "SELECT count(*) AS n FROM room WHERE level=?", level2.ID));

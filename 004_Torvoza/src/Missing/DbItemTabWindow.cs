@@ -32,6 +32,26 @@ namespace Torvoza.Galtenix
             oTabControl = new TabControl(new __Usual[] { this, 101, new Point(new __Usual[] { 0, 0 }), new Dimension(new __Usual[] { 600, 550 }) });
         }
 
+        /// <summary>The canvas's top (the heading and the kinds' buttons) over the tab controls.</summary>
+        protected const int HEADING_HEIGHT = 60;
+
+        /// <summary>The window's tab controls (the kinds may have several, one shown) fill its canvas under the heading.</summary>
+        [ClipperCallingConvention(new string[] { "oResizeEvent" })]
+        public override __Usual Resize(params __Usual[] a)
+        {
+            __Usual uResult = base.Resize(a);
+            foreach (__Usual uChild in (__Array)GetAllChildren())
+            {
+                TabControl oTab = __Usual.ToObject(uChild) as TabControl;
+                if (oTab != null && __Usual.ToObject(oTab.Owner) == this)
+                {
+                    oTab.Size = new Dimension(new __Usual[] { CanvasArea.Width, Math.Max(0, CanvasArea.Height - HEADING_HEIGHT) });
+                    oTab.Origin = new Point(new __Usual[] { 0, 0 });
+                }
+            }
+            return uResult;
+        }
+
         /// <summary>Adds a tab per flag of cPlacement (the kinds read their window cache and rights).</summary>
         public virtual void AppendDynamicTabs(string cPlacement, int nPermission)
         {

@@ -23,6 +23,8 @@ public partial class RoomItemListWindow
     private SWF.Panel oPane2;
     private SWF.Splitter oPane2Splitter;
     private __Usual uPane2Client = __Usual._NIL;
+    // pane 2's share of the window's height: half, until the user moves the splitter
+    private double nPane2Share = 0.5;
 
     [ClipperCallingConvention(new string[] { "oOwner", "oProject", "oRoomViewWindow" })]
     public RoomItemListWindow(params __Usual[] a) : base(a)
@@ -113,6 +115,9 @@ public partial class RoomItemListWindow
         {
             oPane2 = new SWF.Panel { Dock = SWF.DockStyle.Bottom, Height = System.Math.Max(200, Form.ClientSize.Height / 2), Visible = false };
             oPane2Splitter = new SWF.Splitter { Dock = SWF.DockStyle.Bottom, Visible = false };
+            // The panes share the window's height as it is resized.
+            Form.Resize += (s, e) => oPane2.Height = (int)(Form.ClientSize.Height * nPane2Share);
+            oPane2Splitter.SplitterMoved += (s, e) => nPane2Share = (double)oPane2.Height / System.Math.Max(1, Form.ClientSize.Height);
             Form.Controls.Add(oPane2Splitter);
             Form.Controls.Add(oPane2);
             // The list (docked to fill) takes what the pane leaves.

@@ -49,7 +49,7 @@ namespace ixlaVik
             oSingleTab.SelectTab(new __Symbol("DETAIL"));
 
             oSaveButtonController = new SaveChangeListSplitButtonController(new __Usual(oProject), "LastSaveUsingChangeListRoom", false, lUserCanEdit, lUserCanEdit);
-            oSaveButtonController.Draw(this, new Point(new __Usual[] { 480, 556 }), new Dimension(new __Usual[] { 100, 20 }));
+            oSaveButtonController.Draw(this, new Point(new __Usual[] { 490, 585 }), new Dimension(new __Usual[] { 100, 24 }));
             if (!lUserCanEdit)
                 oSaveButtonController.Hide();
 

@@ -1893,7 +1893,8 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// The room module's room list in the IFC data view (the list's menu "show IFC data", 1210: the module connects to the
-        /// model store of the project's preferences, as the README names them, and the connection turns the view on) on a room level: the level's rooms are listed
+        /// model store of the project's preferences, with the configuration the README's SQL makes, and the connection turns the view on, with no
+        /// message) on a room level: the level's rooms are listed
         /// linked to the model spaces with their function number, followed by the model's spaces no room carries whose
         /// number is under the level's number (not those of other levels); the row images tell a linked room (8), a room
         /// without a space (its requirement type + 1) and a space without a room (7). The two spaces without rooms, the
@@ -1912,10 +1913,13 @@ namespace Galtenix.Tests
         [Fact]
         public void RoomListIfcDataViewListsTheLevelsRoomsWithTheirSpacesAndTheLevelsSpacesWithoutRooms()
         {
-            // the model store's preferences as the README names them (the settings dialog's, WPF), read as the project opens
+            // the configuration, its entries and the model store's preferences made by the README's psql line (the settings dialog's,
+            // WPF), its SQL run as written with the test's configuration in place of 'Default', read as the project opens
             string cConfig = "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            Exec(OpenProject("1"), "INSERT INTO ifc_configuration (name) VALUES (?)", cConfig);
-            Exec(OpenProject("1"), "INSERT INTO preferences (name, value) VALUES ('edm_ms_host','localhost'),('edm_ms_port','9090'),('edm_ms_workspace','Workspace'),('edm_ms_model','Model'),('edm_ms_default_configuration',?)", cConfig);
+            string cReadme = System.IO.File.ReadAllLines(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(Part004Tests).Assembly.Location), "..", "..", "README.md"))
+                .Single(l => l.Contains("INSERT INTO ifc_configuration ("));
+            string cReadmeSql = cReadme.Substring(cReadme.IndexOf("-c \"") + 4).TrimEnd().TrimEnd('"');
+            Exec(OpenProject("1"), cReadmeSql.Replace("'Default'", "?"), Enumerable.Repeat((__Usual)cConfig, cReadmeSql.Split(new[] { "'Default'" }, StringSplitOptions.None).Length - 1).ToArray());
             AppData appData;
             Project project = OpenProject("1", out appData);
             string cNo = new Random().Next(100000, 999999).ToString();
@@ -1940,10 +1944,9 @@ namespace Galtenix.Tests
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
-                // A model with the four spaces in the model store of the preferences, and the configuration they name reading the
-                // function number from the space's Name.
+                // A model with the four spaces in the model store of the preferences; the configuration they name (reading the
+                // function number from the space's Name, as the README makes it) reads the space's name from its LongName.
                 var oConfiguration = IfcConfiguration.GetConfiguration(project.Connection, cConfig);
-                oConfiguration.AddAttribute(new IfcConfigurationAttribute("RoomFunctionNumber", "CORE", "Name", false, "String", "IfcSpace"));
                 oConfiguration.AddAttribute(new IfcConfigurationAttribute("Name", "CORE", "LongName", false, "String", "IfcSpace"));
                 Assert.True(oConfiguration.Save(project.Connection));
                 ModelStore(cStore, cIfc);
@@ -1957,10 +1960,27 @@ namespace Galtenix.Tests
                 var list = module.RoomListWindow;
                 var menu = (global::_Menu)list.ListView.ContextMenu;
                 list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
-                menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1210).Caption).PerformClick();
+                // 1210 and the level in its IFC data view show no message (each one shown is read and closed)
+                var aMessages = new System.Collections.Generic.List<string>();
+                var messages = new SWF.Timer { Interval = 100 };
+                messages.Tick += (s, e) =>
+                {
+                    var f = SWF.Application.OpenForms.Cast<SWF.Form>().LastOrDefault(x => x.Modal);
+                    if (f == null) return;
+                    aMessages.Add(f.GetType().Name == "MessageBoxForm" ? (string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f) : f.Text);
+                    f.Close();
+                };
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                messages.Start();
+                try
+                {
+                    menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1210).Caption).PerformClick();
+                    Assert.True(list.Load(new RoomLevel(level.ID, "", project, "", 0), true));
+                }
+                finally { messages.Dispose(); VulcanVOGUIClasses.Functions.SuppressDialogs = true; }
+                Assert.Empty(aMessages);
                 Assert.Equal(EDMConnectionType.ModelStore, project.EDM?.ConnectionType);
                 Assert.True(list.ShowIfcDataView);
-                Assert.True(list.Load(new RoomLevel(level.ID, "", project, "", 0), true));
                 Assert.Equal(4, (int)list.Items.Length);
                 var oLab = (Room)__Usual.ToObject(list.Items[0]);
                 var oOffice = (Room)__Usual.ToObject(list.Items[1]);

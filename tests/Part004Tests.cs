@@ -1069,6 +1069,8 @@ namespace Galtenix.Tests
                 Assert.True(room.Save());
                 list.ListView.SelectItem(1);
                 var tab = (Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3));
+                // The mark of an item that cannot be edited (hidden) stands in the heading's row.
+                Assert.Equal(tab.Form.Controls.OfType<SWF.Label>().First().Top, tab.Form.Controls.OfType<SWF.PictureBox>().Single().Top);
                 var detail = (global::TdbComponentDetailWindow)TabPage(tab, "DETAIL");
                 Assert.Equal("Ventilation " + number, Beside(detail.Form, lang("LANG_NAME")).Text);
                 Assert.Equal("1", Beside(detail.Form, lang("LANG_TIDA_SYSTEM_RUN_NO")).Text);

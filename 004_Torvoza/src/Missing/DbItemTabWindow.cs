@@ -142,7 +142,8 @@ namespace Torvoza.Galtenix
             {
                 if (_oFixedIcon == null)
                 {
-                    _oFixedIcon = new FixedIcon(new __Usual[] { this, 102, new Point(new __Usual[] { 590, 560 }), new Dimension(new __Usual[] { 20, 20 }) });
+                    // in the heading's row, wherever the window's resizing has left it
+                    _oFixedIcon = new FixedIcon(new __Usual[] { this, 102, new Point(new __Usual[] { 590, oHeading.Origin.Y }), new Dimension(new __Usual[] { 20, 20 }) });
                     _oFixedIcon.Hide();
                 }
                 return _oFixedIcon;

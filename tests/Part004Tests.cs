@@ -2215,9 +2215,10 @@ namespace Galtenix.Tests
                 Assert.Equal(new[] { "S" + unique, "Template " + unique }, ((SWF.ListView)list.ListView.Surface).Items[0].SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Take(2).Select(c => c.Text));
                 module.ChangeRoom(listed);
                 Assert.Same(listed, ((global::StandardRoomTabWindow)__Usual.ToObject(module.GetPaneClient(4))).Item);
-                // Its detail page shows the description field.
+                // Its detail page shows the description field, its row in the page's view (rows are drawn from the top).
                 Func<global::StandardRoomWindow, SWF.Control> fnField = m => Beside(((Vulcan.VO.Window)TabPage((Vulcan.VO.Window)__Usual.ToObject(m.GetPaneClient(4)), "DETAIL")).Form, "Field " + unique + ":");
                 Assert.Equal("", fnField(module).Text);
+                Assert.InRange(fnField(module).Bottom, 0, fnField(module).Parent.ClientSize.Height);
                 // Its equipment list (the module's equipment button) gets a row (1077, saved with the save button); edit (1079)
                 // shows the row's quantity, and a changed one is saved.
                 list.ListView.SelectItem(1);

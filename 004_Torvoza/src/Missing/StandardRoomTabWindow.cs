@@ -170,7 +170,9 @@ public class StandardRoomTabWindow : DbItemTabWindow
                 else
                     _AddControlBindMethod(d1, Functions.AllTrim(oDescription.Label) + ":", new GUIElementText(), new __Symbol("TEXTVALUE"), "RoomDescription", oDescription.Label);
             }
-            Draw(new __Usual(d1), new Point(10, 10));
+            // from the canvas's top down, as RoomCoreDialog; the page scrolls to rows it cannot show
+            BoundingBox oBox = (BoundingBox)__Usual.ToObject(Draw(new __Usual(d1), new Point(10, (int)CanvasArea.Height - 10)));
+            new ScrollBarHelper(this, new Dimension(100, oBox.Height + 20)).EnableScrollBars(ScrollBarHelperStyle.Vertical);
             _PostDrawControls(aGUIElements);
             if (lIsReadOnly)
                 SetReadOnly(true);

@@ -565,6 +565,8 @@ namespace Galtenix.Tests
                 Assert.Equal(article.ArticleNumber + " - Article " + unique, window.Caption);
                 var core = (global::Torvoza.Galtenix.GUI.ArticleCoreWindow)__Usual.ToObject(window.GetPaneClient(1));
                 Assert.Equal("Article " + unique, core.GetArticleName());
+                // its name box is in its pane's view
+                Assert.InRange(Beside(core.Form, Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME")).Bottom, 0, core.Form.ClientSize.Height);
                 core.SetArticleName("Renamed " + unique);
                 Assert.True(window.Save());
                 var q = new SQLQuery(project.Connection, "SELECT name FROM article WHERE article_id=?", new __Array(new __Usual[] { article.ID }));

@@ -33,6 +33,8 @@ namespace Torvoza.Galtenix.GUI
         public ArticleCoreWindow(params __Usual[] a) : base(new __Usual[] { a != null && a.Length > 0 ? a[0] : __Usual._NIL })
         {
             oProject = a != null && a.Length > 1 ? __Usual.ToObject(a[1]) as Project : null;
+            // the canvas of the article window's pane (130 high) the rows are placed in, from its bottom (y up)
+            this.Form.ClientSize = new System.Drawing.Size(600, 130);
             oNumberLabel = new FixedText(new __Usual[] { this, 101, new Point(new __Usual[] { 10, 110 }), new Dimension(new __Usual[] { 110, 20 }), Torvoza.Galtenix.Language.Language.GetLang("LANG_ARTICLE_NO") });
             oNumberSLE = new SingleLineEdit(new __Usual[] { this, 102, new Point(new __Usual[] { 125, 110 }), new Dimension(new __Usual[] { 150, 20 }) });
             oNumberSLE.ReadOnly = true;

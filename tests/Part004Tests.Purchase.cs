@@ -14,7 +14,8 @@ namespace Galtenix.Tests
         /// <summary>
         /// C14: in the shown purchase module, the new tender's page (made in the tree) adds the articles of rooms (its
         /// article list's add command opens the dialog of the equipment still to buy; the row ticked and OK) as tender
-        /// articles named as the articles, lists them and opens one by a double click; next (1091) there shows the next row's.
+        /// articles named as the articles, lists them and opens one by a double click (a click through the X server hits its
+        /// flag page's Save); next (1091) there shows the next row's.
         /// </summary>
         [Fact]
         public void PurchaseModuleAddsArticlesOfRoomsToTheChosenTender()
@@ -29,10 +30,16 @@ namespace Galtenix.Tests
             int nNext = Insert(project, "INSERT INTO article (article_func_no, name, price, level_id) VALUES (?, ?, 10, ?) RETURNING article_id AS id", unique + "b", "Next " + unique, nLevel);
             int nSubLevel = Insert(project, "INSERT INTO article_func_structure (name, no) VALUES (?, '954') RETURNING level_id AS id", "Level " + unique);
             Insert(project, "INSERT INTO article_room_quantity (article_id, room_id, quantity) VALUES (?, ?, 2) RETURNING quantity_id AS id", nNext, room.ID);
+            Exec(project, "INSERT INTO purchase_flag (flag_no, name, flag_position, placement) VALUES (?,'Flag',1,'tender_article')", "TA" + unique);
+            Exec(project, "INSERT INTO purchase_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", "TA" + unique);
+            Exec(project, "INSERT INTO purchase_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1','1','Element',1)", "TA" + unique);
+            Exec(project, "INSERT INTO purchase_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Field','C',1),(?,'1','1','2','Field 2','C',2)", "TA" + unique, "TA" + unique);
+            appData.InvalidateTenderWindowCache();
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
                 window.OnOpen();
+                window.Show();
                 window.OpenPurchaseWindow();
                 var view = (global::PurchaseViewWindow)window.GetModule("PURCHASE");
                 // The group is made at the tree's root (1141), its tender in it (1139); the articles' level is put in the group (1145).
@@ -73,6 +80,15 @@ namespace Galtenix.Tests
                 var opened = window.Form.MdiChildren.Select(FromSurface).OfType<global::TenderArticleViewWindow>().Single();
                 Func<DBItem> shown = () => (DBItem)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(opened, "oTabWindow")), "Item"));
                 Assert.Equal(listed.TenderArticle.ID, shown().ID);
+                // Its flag page (placement tender_article): Save, clicked through the X server where it shows, is hit, not the field rows.
+                window.Form.Bounds = SWF.Screen.PrimaryScreen.WorkingArea;
+                var flagPage = ((Vulcan.VO.Window)TabPage(opened, "DynTab_TA" + unique)).Form;
+                ((SWF.TabControl)flagPage.Parent.Parent).SelectedTab = (SWF.TabPage)flagPage.Parent;
+                var save = AllControls(flagPage).OfType<SWF.Button>().Single();
+                bool lHit = false;
+                save.Click += (s, e) => lHit = true;
+                ClickMouse(save);
+                Assert.True(lHit);
                 // Next (1091, as its accelerator sends it) shows the next row's tender article; the list selects that row's occurrence.
                 opened.MenuCommand(new Vulcan.VO.MenuCommandEvent { ItemID = 1091 });
                 Assert.Equal(("Next " + unique, "Next " + unique), (((TenderArticle)shown()).Name, Assert.IsType<TenderOccurrenceAccumulated>(page.GetSelectedDBRecord()).TenderArticle.Name));
@@ -112,6 +128,8 @@ namespace Galtenix.Tests
                 Exec(project, "DELETE FROM article_func_structure WHERE level_id IN (?, ?)", nLevel, nSubLevel);
                 Exec(project, "DELETE FROM room WHERE id=?", room.ID);
                 Exec(project, "DELETE FROM room_function_structure WHERE id=?", room.Level);
+                foreach (string k in new[] { "flag", "group", "group_element", "field" })
+                    Exec(project, "DELETE FROM purchase_" + k + " WHERE flag_no=?", "TA" + unique);
             }
         }
 

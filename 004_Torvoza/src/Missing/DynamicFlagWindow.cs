@@ -208,6 +208,8 @@ public class DynamicFlagWindow : TabDialogPage
         nButtonX += 90;
         PushButton oButton = new PushButton(new __Usual[] { this, 300 + nButtonX / 90, new Point(new __Usual[] { nButtonX - 80, 10 }), new Dimension(new __Usual[] { 80, 24 }), oLabel.Caption });
         oButton.HyperLabel = oLabel;
+        // the bottom row stays at the page's bottom as the page is resized (a page is drawn while its new tab page is small)
+        oButton.Surface.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
         Functions.AAdd(aButtons, oButton);
         if (lDefault)
             this.Form.AcceptButton = (System.Windows.Forms.IButtonControl)oButton.Surface;

@@ -72,22 +72,26 @@ namespace Galtenix.Tests
         private static void PressReturn(SWF.Control control, bool lCtrl)
         {
             Assert.True(control.Focus());
-            IntPtr display = XOpenDisplay(IntPtr.Zero);
-            Assert.NotEqual(IntPtr.Zero, display);
-            byte nCtrl = XKeysymToKeycode(display, (IntPtr)0xffe3), nReturn = XKeysymToKeycode(display, (IntPtr)0xff0d);
-            var aKeys = lCtrl ? new[] { Tuple.Create(nCtrl, 2), Tuple.Create(nReturn, 2), Tuple.Create(nReturn, 3), Tuple.Create(nCtrl, 3) } : new[] { Tuple.Create(nReturn, 2), Tuple.Create(nReturn, 3) };
-            foreach (var key in aKeys)
-            {
-                var e = new XKeyEvent { type = key.Item2, display = display, window = control.Handle, keycode = key.Item1, same_screen = 1 };
-                XSendEvent(display, control.Handle, false, IntPtr.Zero, ref e);
-            }
-            XCloseDisplay(display);
+            SendKeys(control, lCtrl ? new[] { Tuple.Create(0xffe3, 2), Tuple.Create(0xff0d, 2), Tuple.Create(0xff0d, 3), Tuple.Create(0xffe3, 3) } : new[] { Tuple.Create(0xff0d, 2), Tuple.Create(0xff0d, 3) });
             // the keys handled, Ctrl is released again
             for (int i = 0; i < 10 || (SWF.Control.ModifierKeys != SWF.Keys.None && i < 100); i++)
             {
                 System.Threading.Thread.Sleep(20);
                 SWF.Application.DoEvents();
             }
+        }
+
+        /// <summary>The presses (2) and releases (3) of the keys (keysyms) handed to control's window by the X server (XSendEvent).</summary>
+        private static void SendKeys(SWF.Control control, System.Collections.Generic.IEnumerable<Tuple<int, int>> aKeys)
+        {
+            IntPtr display = XOpenDisplay(IntPtr.Zero);
+            Assert.NotEqual(IntPtr.Zero, display);
+            foreach (var key in aKeys)
+            {
+                var e = new XKeyEvent { type = key.Item2, display = display, window = control.Handle, keycode = XKeysymToKeycode(display, (IntPtr)key.Item1), same_screen = 1 };
+                XSendEvent(display, control.Handle, false, IntPtr.Zero, ref e);
+            }
+            XCloseDisplay(display);
         }
 
         /// <summary>
@@ -99,10 +103,7 @@ namespace Galtenix.Tests
         /// to the X focus, which an earlier test's closed window could leave nowhere), waited for until the program sees it.</summary>
         private static void PressShift(SWF.Control control, bool lDown)
         {
-            IntPtr display = XOpenDisplay(IntPtr.Zero);
-            var e = new XKeyEvent { type = lDown ? 2 : 3, display = display, window = control.Handle, keycode = XKeysymToKeycode(display, (IntPtr)0xffe1), same_screen = 1 };
-            XSendEvent(display, control.Handle, false, IntPtr.Zero, ref e);
-            XCloseDisplay(display);
+            SendKeys(control, new[] { Tuple.Create(0xffe1, lDown ? 2 : 3) });
             for (int i = 0; i < 500 && SWF.Control.ModifierKeys != (lDown ? SWF.Keys.Shift : SWF.Keys.None); i++)
             {
                 System.Threading.Thread.Sleep(20);
@@ -147,20 +148,11 @@ namespace Galtenix.Tests
 
         /// <summary>
         /// cText (digits, '.', small letters) typed into the focused control as the user types over what it shows: End, a
-        /// BackSpace for each character, then the text, each key sent to its window through the X server as PressReturn sends it.
+        /// BackSpace for each character, then the text (SendKeys).
         /// </summary>
         private static void TypeText(SWF.Control control, string cText)
         {
-            IntPtr display = XOpenDisplay(IntPtr.Zero);
-            foreach (int nKeysym in new[] { 0xff57 }.Concat(Enumerable.Repeat(0xff08, control.Text.Length)).Concat(cText.Select(c => (int)c)))
-            {
-                foreach (int nType in new[] { 2, 3 })
-                {
-                    var e = new XKeyEvent { type = nType, display = display, window = control.Handle, keycode = XKeysymToKeycode(display, (IntPtr)nKeysym), same_screen = 1 };
-                    XSendEvent(display, control.Handle, false, IntPtr.Zero, ref e);
-                }
-            }
-            XCloseDisplay(display);
+            SendKeys(control, new[] { 0xff57 }.Concat(Enumerable.Repeat(0xff08, control.Text.Length)).Concat(cText.Select(c => (int)c)).SelectMany(k => new[] { Tuple.Create(k, 2), Tuple.Create(k, 3) }));
             for (int i = 0; i < 10; i++)
             {
                 System.Threading.Thread.Sleep(20);

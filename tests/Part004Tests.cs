@@ -1948,11 +1948,8 @@ namespace Galtenix.Tests
             var window = ProjectWindowBehindTheLogin(appData, project);
             try
             {
-                // A model with the four spaces in the model store of the preferences; the configuration they name (reading the
-                // function number from the space's Name, as the README makes it) reads the space's name from its LongName.
-                var oConfiguration = IfcConfiguration.GetConfiguration(project.Connection, cConfig);
-                oConfiguration.AddAttribute(new IfcConfigurationAttribute("Name", "CORE", "LongName", false, "String", "IfcSpace"));
-                Assert.True(oConfiguration.Save(project.Connection));
+                // A model with the four spaces in the model store of the preferences; the README's configuration reads a space's
+                // function number from its Name and its name from its LongName.
                 ModelStore(cStore, cIfc);
 
                 window.OnOpen();
@@ -2140,6 +2137,10 @@ namespace Galtenix.Tests
                     AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
                 });
                 Assert.Equal(5, Count(project, "SELECT count(*) AS n FROM room WHERE level=?", level.ID));
+                // the room is named by the space's long name, and the model's spaces keep their long names
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM room WHERE level=? AND name=?", level.ID, "Elsewhere"));
+                var oLong = project.EDM.Query.SelectInstances("IfcSpace", "LongName", "", 0, 0, "", "", "", 0);
+                Assert.Equal(new[] { "Archive", "Elsewhere", "Lab space", "Office", "Store" }, Enumerable.Range(0, oLong.NumberOfRows).Select(i => oLong.CellText(i, 0)).OrderBy(x => x));
 
                 // the article module opened on the open connection: its tree's 1210 switches its IFC data view on
                 window.OpenArticleViewWindow();

@@ -30,6 +30,15 @@ namespace Galtenix.Tests
             exec("INSERT INTO rfp_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", new object[] { cFlag });
             exec("INSERT INTO rfp_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,'1','1','Element',1)", new object[] { cFlag });
             exec("INSERT INTO rfp_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1','Field','C',1)", new object[] { cFlag });
+            // A flag of 35 text fields in two groups, longer than its page.
+            exec("INSERT INTO rfp_flag (flag_no, name, flag_position) VALUES (?,?,2)", new object[] { "L" + cFlag, "Long flag" });
+            foreach (string g in new[] { "1", "2" })
+            {
+                exec("INSERT INTO rfp_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,?,'Group',?,1)", new object[] { "L" + cFlag, g, int.Parse(g) });
+                exec("INSERT INTO rfp_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position) VALUES (?,?,'1','Element',1)", new object[] { "L" + cFlag, g });
+            }
+            for (int n = 1; n <= 35; n++)
+                exec("INSERT INTO rfp_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,?,'1',?,?,'C',?)", new object[] { "L" + cFlag, n <= 18 ? "1" : "2", n.ToString(), "Long " + n, n });
             // A second and a third element, the two of the view type made below.
             foreach (string n in new[] { "2", "3" })
             {
@@ -70,6 +79,15 @@ namespace Galtenix.Tests
                 save.PerformClick();
                 var q = new SQLQuery(project.Connection, "SELECT text_data FROM rfp_data_room WHERE room=? AND flag_no=?", new __Array(new __Usual[] { room.ID, cFlag }));
                 Assert.Equal("room value " + unique, q.FieldGetStringByName("text_data"));
+                q.Close();
+                // Issue 88: the sheet at 900x650 (in a larger project window), the long flag's page is scrolled by its scroll bar
+                // to its last field, which is typed into and saved by the save button, clicked.
+                window.Form.Bounds = new System.Drawing.Rectangle(0, 0, 1200, 900);
+                rds.Form.Size = new System.Drawing.Size(900, 650);
+                TypeIntoFlagPagesEnd(tabs.GetFlagPage("L" + cFlag).Form, "Long 35", "long35");
+                ClickMouse(save);
+                q = new SQLQuery(project.Connection, "SELECT text_data FROM rfp_data_room WHERE room=? AND flag_no=?", new __Array(new __Usual[] { room.ID, "L" + cFlag }));
+                Assert.Equal("long35", q.FieldGetStringByName("text_data"));
                 q.Close();
                 // Yesterday picked in its tool bar's date picker shows the requirements of that day: none yet.
                 rds.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.OfType<System.Windows.Forms.ToolStripControlHost>()).Select(h => h.Control).OfType<System.Windows.Forms.DateTimePicker>().Single().Value = DateTime.Today.AddDays(-1);
@@ -148,13 +166,29 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 foreach (string cTable in new[] { "rfp_data_room", "rfp_field", "rfp_group_element", "rfp_group", "rfp_flag", "rfp_view" })
-                    exec("DELETE FROM " + cTable + " WHERE flag_no=?", new object[] { cFlag });
+                    exec("DELETE FROM " + cTable + " WHERE flag_no IN (?,?)", new object[] { cFlag, "L" + cFlag });
                 exec("DELETE FROM rfp_view_type WHERE type=?", new object[] { "View " + unique });
                 exec("DELETE FROM room WHERE id=?", new object[] { room.ID });
                 if (room2 != null)
                     exec("DELETE FROM room WHERE id=?", new object[] { room2.ID });
                 exec("DELETE FROM room_function_structure WHERE id=?", new object[] { level.ID });
             }
+        }
+
+        /// <summary>
+        /// A flag page's tab clicked, its scroll bar dragged to its end, its field cLabel clicked (it gets the focus) and
+        /// cText typed into it, through the X server.
+        /// </summary>
+        private static void TypeIntoFlagPagesEnd(System.Windows.Forms.Form page, string cLabel, string cText)
+        {
+            var tabs = (System.Windows.Forms.TabControl)page.Parent.Parent;
+            var tab = tabs.GetTabRect(tabs.TabPages.IndexOf((System.Windows.Forms.TabPage)page.Parent));
+            DragMouse(tabs.PointToScreen(new System.Drawing.Point(tab.Left + tab.Width / 2, tab.Top + tab.Height / 2)));
+            DragMouse(page.PointToScreen(new System.Drawing.Point(page.ClientSize.Width - 8, 25)), page.PointToScreen(new System.Drawing.Point(page.ClientSize.Width - 8, page.ClientSize.Height - 20)));
+            var field = Beside(page, cLabel);
+            ClickMouse(field);
+            Assert.True(field.Focused);
+            TypeText(field, cText);
         }
 
         /// <summary>

@@ -1020,6 +1020,15 @@ namespace Galtenix.Tests
             Exec(project, "INSERT INTO tdb_group_element (flag_no, group_no, group_element_no, group_element_label) VALUES (?,'1','1','Element')", "C" + number);
             Exec(project, "INSERT INTO tdb_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1',?,'C',1)", "C" + number, "Colour " + number);
             Exec(project, "INSERT INTO tdb_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','2',?,'N',2)", "C" + number, "Interval " + number);
+            // A component flag of 35 text fields in two groups, longer than its page.
+            Exec(project, "INSERT INTO tdb_flag (flag_no, name, flag_position, placement) VALUES (?,'Parts',10,'component')", "P" + number);
+            foreach (string cGroup in new[] { "1", "2" })
+            {
+                Exec(project, "INSERT INTO tdb_group (flag_no, group_no, group_label) VALUES (?,?,'Group')", "P" + number, cGroup);
+                Exec(project, "INSERT INTO tdb_group_element (flag_no, group_no, group_element_no, group_element_label) VALUES (?,?,'1','Element')", "P" + number, cGroup);
+            }
+            for (int nField = 1; nField <= 35; nField++)
+                Exec(project, "INSERT INTO tdb_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,?,'1',?,?,'C',?)", "P" + number, nField <= 18 ? "1" : "2", nField.ToString(), "Part " + nField + " " + number, nField);
             try
             {
                 window.OnOpen();
@@ -1324,6 +1333,13 @@ namespace Galtenix.Tests
                 DragMouse(at(aComps[0]));
                 Beside(((Vulcan.VO.Window)TabPage((Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3)), "SPEC")).Form, "Airflow " + number).Text = "90 l/s";
                 AllControls(((Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3))).Form).OfType<SWF.Button>().Single(b => b.Text == lang("LANG_SAVE")).PerformClick();
+                // Issue 88: in the TIDA window at 900x650 the component's long flag page, its tab clicked, is scrolled by dragging
+                // its scroll bar to the end: its last field, clicked and typed into, is saved by the window's Save, clicked.
+                view.Form.Size = new System.Drawing.Size(900, 650);
+                var compWin = (Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3));
+                TypeIntoFlagPagesEnd(((Vulcan.VO.Window)TabPage(compWin, "DynTab_P" + number)).Form, "Part 35 " + number, "part35");
+                ClickMouse(AllControls(compWin.Form).OfType<SWF.Button>().Single(b => b.Text == lang("LANG_SAVE")));
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tdb_data_component WHERE component_id=? AND flag_no=? AND text_data='part35'", aComps[0].ID, "P" + number));
                 string[] aNumbers = aComps.Select(c => rowOf(c).Text).ToArray();
                 Assert.Equal(aNumbers.OrderBy(n => n), searched("Common", "Interval " + number, "LANG_SEARCH_EQUALS", "6"));
                 Assert.Equal(new[] { aNumbers[0] }, searched(lang("LANG_TECHNICAL_DATA"), "Airflow " + number, "LANG_SEARCH_CONTAINS", "90"));
@@ -1342,7 +1358,7 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 foreach (string cTable in new[] { "tdb_data_system", "tdb_data_component", "tdb_field", "tdb_group_element", "tdb_group", "tdb_flag" })
-                    Exec(project, "DELETE FROM " + cTable + " WHERE flag_no IN (?, ?)", number, "C" + number);
+                    Exec(project, "DELETE FROM " + cTable + " WHERE flag_no IN (?, ?, ?)", number, "C" + number, "P" + number);
                 Exec(project, "UPDATE tdb_system SET classification_id = ? WHERE classification_id = ?", classificationId, classificationId2);
                 Exec(project, "DELETE FROM tdb_maintenance_system WHERE system_id IN (SELECT id FROM tdb_system WHERE classification_id = ?)", classificationId);
                 Exec(project, "DELETE FROM tdb_maintenance WHERE maintenance_routine = ?", "Routine " + number);

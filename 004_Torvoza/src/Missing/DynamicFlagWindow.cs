@@ -162,7 +162,7 @@ public class GUIElementCollection
 /// <summary>
 /// The tab page of one flag of a dynamic window: DrawControls draws the flag's groups (the group's
 /// label as heading) with one input per shown field (check box, number, date, text by the field's
-/// type); a check box enables the fields it disables-by. (oOwner, oProject, oFlag)
+/// type); a check box enables the fields it disables-by; the page scrolls to the rows it cannot show. (oOwner, oProject, oFlag)
 /// </summary>
 [StructLayout(LayoutKind.Auto, CharSet = CharSet.Auto)]
 public class DynamicFlagWindow : TabDialogPage
@@ -208,19 +208,51 @@ public class DynamicFlagWindow : TabDialogPage
         nButtonX += 90;
         PushButton oButton = new PushButton(new __Usual[] { this, 300 + nButtonX / 90, new Point(new __Usual[] { nButtonX - 80, 10 }), new Dimension(new __Usual[] { 80, 24 }), oLabel.Caption });
         oButton.HyperLabel = oLabel;
-        // the bottom row stays at the page's bottom as the page is resized (a page is drawn while its new tab page is small)
-        oButton.Surface.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
         Functions.AAdd(aButtons, oButton);
+        _EnableScrolling();
         if (lDefault)
             this.Form.AcceptButton = (System.Windows.Forms.IButtonControl)oButton.Surface;
         return oButton;
     }
 
     protected int nButtonX;
+    /// <summary>Height of the rows DrawControls drew, from the canvas's top (0 before).</summary>
+    protected int nRowsHeight;
+
+    /// <summary>The page scrolls to the rows DrawControls drew and the bottom row of buttons under them (as RoomCoreDialog).</summary>
+    protected virtual void _EnableScrolling()
+    {
+        if (nRowsHeight > 0)
+            new ScrollBarHelper(this, new Dimension(100, nRowsHeight + (Functions.ALen(aButtons) > 0 ? 34 : 0))).EnableScrollBars(ScrollBarHelperStyle.Vertical);
+        _PlaceButtons();
+    }
+
+    /// <summary>
+    /// The bottom row stands at the page's bottom, or under the rows where they reach below it, as the page is resized
+    /// (a page is drawn while its new tab page is small). Placed here: Mono's bottom anchor loses its place in a page
+    /// resized while scrolled.
+    /// </summary>
+    protected virtual void _PlaceButtons()
+    {
+        System.Windows.Forms.Form oForm = this.Form;
+        int nTop = oForm.AutoScrollPosition.Y + Math.Max(oForm.ClientSize.Height, oForm.AutoScrollMinSize.Height) - 34;
+        foreach (__Usual u in aButtons)
+            ((PushButton)__Usual.ToObject(u)).Surface.Top = nTop;
+    }
+
+    [ClipperCallingConvention(new string[] { "oResizeEvent" })]
+    public override __Usual Resize(params __Usual[] a)
+    {
+        __Usual uResult = base.Resize(a);
+        _PlaceButtons();
+        return uResult;
+    }
 
     [ClipperCallingConvention(new string[] { })]
     public override void DrawControls(params __Usual[] a)
     {
+        // drawn from the unscrolled canvas's top (a page may be drawn again)
+        this.Form.AutoScrollPosition = new System.Drawing.Point(0, 0);
         __Array aAll = new __Array();
         int nTop = (int)Functions.IVarGet(this.CanvasArea, "Height") - 10;
         var oByFieldNo = new System.Collections.Generic.Dictionary<string, GUIElement>();
@@ -256,6 +288,8 @@ public class DynamicFlagWindow : TabDialogPage
             BoundingBox oBox = oDrawer.Draw(this, new Point(new __Usual[] { 10, nTop }));
             nTop -= (int)oBox.Height + 10;
         }
+        nRowsHeight = (int)Functions.IVarGet(this.CanvasArea, "Height") - nTop;
+        _EnableScrolling();
         // A check box's children are the fields it disables-by.
         foreach (GUIElement oGE in oByFieldNo.Values)
             foreach (string cNo in oGE.FieldCache.DisabledBy ?? new string[0])

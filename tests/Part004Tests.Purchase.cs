@@ -112,6 +112,11 @@ namespace Galtenix.Tests
                 AssignTenderGroup(window, "ArticleLevel" + nSubLevel, view.TreeWindow.GetSelectedLevelItem().StrId);
                 Assert.True(view.TreeWindow.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(main.StrId)));
                 Assert.Equal(new[] { "96.2 Sub " + unique, "1" }, new[] { statistics()[0], statistics()[3] });
+                // C14: the tender chosen by a click on its node, after its group's (the module brought up from the shell's menu), shows its occurrence page at once, its rows in view.
+                window.OpenPurchaseWindow();
+                ClickTreeNode(view.TreeWindow, "TenderGroup" + nGroup);
+                ClickTreeNode(view.TreeWindow, "Tender" + nTender);
+                Assert.Equal(new[] { "Article " + unique, "Next " + unique }, ShownRows(view.TabWindow.OccurrenceSplitWindow, ((global::TenderOccurrenceSplitWindow)view.TabWindow.OccurrenceSplitWindow).ArticleWin, 1));
             }
             finally
             {
@@ -131,6 +136,27 @@ namespace Galtenix.Tests
                 foreach (string k in new[] { "flag", "group", "group_element", "field" })
                     Exec(project, "DELETE FROM purchase_" + k + " WHERE flag_no=?", "TA" + unique);
             }
+        }
+
+        /// <summary>The node of strId clicked through the X server (scrolled into view); the tree selects it.</summary>
+        private static void ClickTreeNode(global::AbstractLevelItemTreeWindow tree, string strId)
+        {
+            var node = ((SWF.TreeView)tree.TreeView.Surface).Nodes.Find(VulcanRTFuncs.Functions.String2Symbol(strId).ToString(), true).Single();
+            node.EnsureVisible();
+            DragMouse(node.TreeView.PointToScreen(new System.Drawing.Point(node.Bounds.Left + 5, node.Bounds.Top + node.Bounds.Height / 2)));
+            Assert.Equal(strId, tree.GetSelectedLevelItem().StrId);
+        }
+
+        /// <summary>C14: page shows (its window shown) with list in view (a click through the X server in its middle reaches it); the texts of list's column nColumn.</summary>
+        private static string[] ShownRows(Vulcan.VO.Window page, Torvoza.Galtenix.Classes.ListWindowCommon list, int nColumn)
+        {
+            var rows = (SWF.ListView)list.ListView.Surface;
+            bool lHit = false;
+            foreach (var c in new[] { rows }.Concat(AllControls(rows)))
+                c.MouseDown += (s, e) => lHit = true;
+            ClickMouse(rows);
+            Assert.True(page.Form.Visible && lHit, page.Form.Visible + " " + lHit);
+            return rows.Items.Cast<SWF.ListViewItem>().Select(r => r.SubItems[nColumn].Text).ToArray();
         }
 
         /// <summary>The list window's context menu as it opens (MenuInit), its item nAID chosen.</summary>
@@ -308,9 +334,11 @@ namespace Galtenix.Tests
                 sheet.Range["K6", "K7"].Value = new object[,] { { 8.5 }, { 9 } };
                 book.Save();
                 WhenSupplierAsked("Supplier " + unique);
+                window.Form.Bounds = SWF.Screen.PrimaryScreen.WorkingArea;
+                window.OpenPurchaseWindow();
                 ChooseFromTreeMenu(tree, "Tender" + nTender, 1158);
                 var offers = view.TabWindow.OfferedArticleWindow;
-                Assert.Empty(offers.Items);
+                Assert.Empty(ShownRows(offers, offers, 0));
                 VulcanVOGUIClasses.Functions.DialogAnswer = 6;
                 Assert.NotEqual(IntPtr.Zero, offers.ListView.Surface.Handle);
                 typeof(SWF.Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(offers.ListView.Surface,

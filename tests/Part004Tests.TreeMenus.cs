@@ -266,6 +266,8 @@ namespace Galtenix.Tests
             try
             {
                 window.OnOpen();
+                window.Show();
+                window.Form.Bounds = SWF.Screen.PrimaryScreen.WorkingArea;
                 window.OpenPurchaseWindow();
                 var tree = ((global::PurchaseViewWindow)window.GetModule("PURCHASE")).TreeWindow;
                 AnswerNextDialog("81", "Group " + unique);
@@ -277,6 +279,9 @@ namespace Galtenix.Tests
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_tender_structure WHERE parent=? AND type='S'", nGroup));
                 ChooseFromTreeMenu(tree, group.StrId, 1139);
                 var tender = Assert.IsType<Tender>(tree.GetSelectedLevelItem());
+                // C14: the tender made shows its occurrence page at once, its (empty) article list in view.
+                var tabs = ((global::PurchaseViewWindow)window.GetModule("PURCHASE")).TabWindow;
+                Assert.Empty(ShownRows(tabs.OccurrenceSplitWindow, ((global::TenderOccurrenceSplitWindow)tabs.OccurrenceSplitWindow).ArticleWin, 0));
                 ChooseFromTreeMenu(tree, group.StrId, 1139);
                 var second = tree.GetSelectedLevelItem();
                 ChooseFromTreeMenu(tree, group.StrId, 1139);

@@ -935,11 +935,12 @@ namespace Vulcan.VO
     public class TabControl : Control
     {
         private readonly List<KeyValuePair<string, __Usual>> _pages = new List<KeyValuePair<string, __Usual>>();
+        private bool _lKeeping;
         [ClipperCallingConvention(new string[] { "oOwner", "xID", "oPoint", "oDimension", "kStyle" })]
         public TabControl(params __Usual[] a) : base(a)
         {
-            Tabs.Selecting += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null && !(bool)w.TabSelectionChanging(new ControlNotifyEvent { Control = this })) e.Cancel = true; };
-            Tabs.SelectedIndexChanged += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null) w.TabSelect(new ControlNotifyEvent { Control = this }); };
+            Tabs.Selecting += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null && !_lKeeping && !(bool)w.TabSelectionChanging(new ControlNotifyEvent { Control = this })) e.Cancel = true; };
+            Tabs.SelectedIndexChanged += (s, e) => { Window w = __Usual.ToObject(Owner) as Window; if (w != null && !_lKeeping) w.TabSelect(new ControlNotifyEvent { Control = this }); };
         }
         protected override SWF.Control CreateSurface() { return new SWF.TabControl(); }
         internal SWF.TabControl Tabs { get { return (SWF.TabControl)__Surface; } }
@@ -953,8 +954,12 @@ namespace Vulcan.VO
             int i = Math.Max(0, Math.Min(_pages.Count, (int)nPos - 1));
             SWF.TabPage tp = new SWF.TabPage((string)cCaption ?? "") { Name = (string)symTabName };
             Window w = __Usual.ToObject(oPage) as Window;
+            SWF.TabPage oSelected = Tabs.SelectedTab;
             // the tab first: a page shown in a tab of no tab control gets its child windows made as windows of the screen (Mono)
             Tabs.TabPages.Insert(i, tp);
+            // As in VO the selected page stays selected (no selection events): Mono keeps the selected number, which a tab
+            // inserted at or before it makes name the new page, hidden, and a SelectTab of it then changed nothing.
+            if (oSelected != null && Tabs.SelectedTab != oSelected) { _lKeeping = true; try { Tabs.SelectedTab = oSelected; } finally { _lKeeping = false; } }
             if (w != null) { w.Form.TopLevel = false; w.Form.FormBorderStyle = SWF.FormBorderStyle.None; w.Form.Dock = SWF.DockStyle.Fill; tp.Controls.Add(w.Form); w.Form.Show(); }
             _pages.Insert(i, new KeyValuePair<string, __Usual>(((string)symTabName ?? "").ToUpperInvariant(), oPage));
             return true;

@@ -535,7 +535,8 @@ namespace Galtenix.Tests
         }
         /// <summary>
         /// C11: the article window ArticleManager opens (ArticleWindow) shows an article of project 1, in a new root
-        /// level ArticleManager adds (no parent), (caption, core pane) and saves a name changed in its core pane to the database.
+        /// level ArticleManager adds (no parent), (caption, core pane) and saves a name changed in its core pane to the database; a name typed there is asked
+        /// about when the window is closed.
         /// </summary>
         [Fact]
         public void ArticleWindowShowsAndSavesAnArticle()
@@ -572,6 +573,28 @@ namespace Galtenix.Tests
                 var q = new SQLQuery(project.Connection, "SELECT name FROM article WHERE article_id=?", new __Array(new __Usual[] { article.ID }));
                 Assert.Equal("Renamed " + unique, q.FieldGetStringByName("name"));
                 q.Close();
+                // A name typed into the name box, then the window closed by its close box: asked to save, Yes stores the name;
+                // in the window opened again, No leaves it.
+                shell.Show();
+                foreach (string cAnswer in new[] { "Yes", "No" })
+                {
+                    window.Show();
+                    var name = Beside(((global::Torvoza.Galtenix.GUI.ArticleCoreWindow)__Usual.ToObject(window.GetPaneClient(1))).Form, Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME"));
+                    ClickMouse(name);
+                    TypeText(name, cAnswer.ToLower() + " " + unique);
+                    string cAsked = null;
+                    VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                    AnswerModal(() => window.Form.Close(), f =>
+                    {
+                        cAsked = (string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f);
+                        AllControls(f).OfType<SWF.Button>().Single(b => b.Text.Replace("&", "") == cAnswer).PerformClick();
+                    });
+                    VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+                    Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE_CHANGES"), cAsked);
+                    Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article WHERE article_id=? AND name=?", article.ID, "yes " + unique));
+                    window = new global::ArticleWindow(shell, new __Usual(project));
+                    Assert.True(window.Load(article, false, true));
+                }
                 // Its NS 3420 page (ArticleNS3420TabPage, the preference on): a code and text saved with the article, whose
                 // name becomes the text's first line as the user agrees.
                 var page = AllControls(window.Form).OfType<SWF.TabPage>().Single(t => t.Text == "NS 3420");

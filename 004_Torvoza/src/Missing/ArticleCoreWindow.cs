@@ -96,6 +96,14 @@ namespace Torvoza.Galtenix.GUI
             oInfoText.Show();
         }
 
+        /// <summary>A name typed in is reported to the article window's Edited (filling it is not: its Load clears that after FillData).</summary>
+        [ClipperCallingConvention(new string[] { "oControlEvent" })]
+        public override __Usual EditChange(params __Usual[] a)
+        {
+            VulcanRTFuncs.Functions.Send(Owner, new __Symbol("EDITED"));
+            return base.EditChange(a);
+        }
+
         public virtual string GetArticleName()
         {
             return oNameSLE.TextValue;

@@ -152,15 +152,6 @@ public class ArticleWindow : Torvoza.Galtenix.ProjectLibrary.DynamicTabWindow
 		this.Notify(new Vulcan.__Symbol("EDITED"));
 	}
 
-	/// <summary>An edit reported (#EDITED: Edited, the core pane's name box) marks the window edited, so closing asks to save it.</summary>
-	[Vulcan.Internal.ClipperCallingConvention(new string[] { "sEvent" })]
-	public override Vulcan.__Usual Notify(params Vulcan.__Usual[] _Ccp)
-	{
-		if (_Ccp != null && _Ccp.Length > 0 && _Ccp[0] == new Vulcan.__Symbol("EDITED"))
-			this.lEdited = true;
-		return base.Notify(_Ccp);
-	}
-
 	public virtual void EditOverwrittenData()
 	{
 		// Unsaved edits must be resolved first, because the window reloads before and after the

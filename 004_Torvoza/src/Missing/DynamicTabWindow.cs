@@ -467,6 +467,15 @@ namespace Torvoza.Galtenix.ProjectLibrary
             lEdited = true;
         }
 
+        /// <summary>An edit notified (#EDITED, as ArticleWindow.Edited sends it) marks the window edited.</summary>
+        [ClipperCallingConvention(new string[] { "kNotification", "uDescription" })]
+        public override __Usual Notify(params __Usual[] a)
+        {
+            if (a.Length > 0 && a[0] == new __Symbol("EDITED"))
+                lEdited = true;
+            return base.Notify(a);
+        }
+
         /// <summary>Closing with unsaved edits asks first; Cancel keeps the window open.</summary>
         [ClipperCallingConvention(new string[] { "oEvent" })]
         public override __Usual QueryClose(params __Usual[] a)

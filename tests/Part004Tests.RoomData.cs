@@ -13,7 +13,7 @@ namespace Galtenix.Tests
         /// <summary>
         /// C6 room data sheet: from the project window's room module, the room list's "room data sheet" command on the
         /// selected room opens its RFP window (with its equipment page, whose requirement definitions hold WPF colours
-        /// and dash styles); a value typed into a field of the sheet is saved into rfp_data_room; a day picked in its date
+        /// and dash styles); a value typed into a field of the sheet is saved into rfp_data_room (also by Yes to the question its close box asks); a day picked in its date
         /// picker shows that day's requirements. Its view options list the project's view types (one renamed in the view
         /// filter window keeps its elements), and the field chooser of
         /// its "copy part of RFP from" shows only the fields of the view type chosen there; its one pair of previous/next steps through the list.
@@ -89,6 +89,15 @@ namespace Galtenix.Tests
                 q = new SQLQuery(project.Connection, "SELECT text_data FROM rfp_data_room WHERE room=? AND flag_no=?", new __Array(new __Usual[] { room.ID, "L" + cFlag }));
                 Assert.Equal("long35", q.FieldGetStringByName("text_data"));
                 q.Close();
+                // A value typed there, the sheet closed by its close box: asked to save, Yes stores it; the sheet opened again.
+                var long34 = Beside(tabs.GetFlagPage("L" + cFlag).Form, "Long 34");
+                ClickMouse(long34);
+                TypeText(long34, "long34");
+                AnswerModal(() => rds.Form.Close(), f => AllControls(f).OfType<System.Windows.Forms.Button>().Single(b => b.Text.Replace("&", "") == "Yes").PerformClick());
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM rfp_data_room WHERE room=? AND flag_no=? AND text_data=?", room.ID, "L" + cFlag, "long34"));
+                list.EditRFP();
+                rds = window.Form.MdiChildren.Select(FromSurface).OfType<global::RFPWindow>().Single();
+                tabs = (global::Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog)__Usual.ToObject(rds.GetPaneClient(1));
                 // Yesterday picked in its tool bar's date picker shows the requirements of that day: none yet.
                 rds.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.OfType<System.Windows.Forms.ToolStripControlHost>()).Select(h => h.Control).OfType<System.Windows.Forms.DateTimePicker>().Single().Value = DateTime.Today.AddDays(-1);
                 Assert.True(VulcanRTFuncs.Functions.Empty(((global::GUIElement)__Usual.ToObject(tabs.GetFlagPage(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value));

@@ -37,6 +37,36 @@ public class TabDialogPage : ChildAppWindow
         return true;
     }
 
+    /// <summary>A value typed (EditChange), a check box ticked (ButtonClick) or a date picked tells the owner (#EDITED: DynamicTabDialog.Edited);
+    /// filling the page does too, so the tab window's Load clears its edited flag after it.</summary>
+    [ClipperCallingConvention(new string[] { "oControlEvent" })]
+    public override __Usual EditChange(params __Usual[] a)
+    {
+        _Edited();
+        return base.EditChange(a);
+    }
+
+    [ClipperCallingConvention(new string[] { "oControlEvent" })]
+    public override __Usual ButtonClick(params __Usual[] a)
+    {
+        if (a.Length > 0 && __Usual.ToObject(a[0]) is ControlEvent oEvent && __Usual.ToObject(oEvent.Control) is CheckBox)
+            _Edited();
+        return base.ButtonClick(a);
+    }
+
+    [ClipperCallingConvention(new string[] { "oDateTimeSelectionEvent" })]
+    public override __Usual DateTimeSelectionChanged(params __Usual[] a)
+    {
+        _Edited();
+        return base.DateTimeSelectionChanged(a);
+    }
+
+    protected virtual void _Edited()
+    {
+        if (VulcanRTFuncs.Functions.IsMethod(Owner, "EDITED"))
+            VulcanRTFuncs.Functions.Send(Owner, new __Symbol("EDITED"));
+    }
+
     /// <summary>Set by the kinds once DrawControls has drawn the page; loading waits for it.</summary>
     protected bool lControlsDrawn;
     protected FieldDataManager oFieldDataManager;

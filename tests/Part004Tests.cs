@@ -621,6 +621,7 @@ namespace Galtenix.Tests
         /// the log button (1224) opens the level's log listing each with its old and new value, a picture file added on the element's picture panel
         /// (its pictures button, the panel's Add and its file dialog) is shown on the panel again, a note typed on its note panel is saved, and the delete button removes the element with the level's data.
         /// The page opened again loads the level with its note (on no other element); the project's own page (the tree's top item) saves a note too.
+        /// A note typed on an element's panel through the X server is asked about when the page is closed (Yes stores it); a note shown is no edit.
         /// </summary>
         [Fact]
         public void FunctionProgramElementIsSavedAndRemoved()
@@ -663,9 +664,10 @@ namespace Galtenix.Tests
                 };
                 // The element's note panel (the note button), its text typed and saved.
                 Func<global::FunctionProgramElementFlatWindow, System.Collections.Generic.List<System.Windows.Forms.TextBox>> notes = w => AllControls(w.Form).OfType<System.Windows.Forms.TextBox>().Where(t => t.Multiline).ToList();
+                System.Action showNote = () => page.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.Cast<System.Windows.Forms.ToolStripItem>()).Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SHOW_OR_HIDE") + " " + Torvoza.Galtenix.Language.Language.GetLang("LANG_NOTE").ToLower()).PerformClick();
                 Action<global::FunctionProgramElementFlatWindow> writeNote = w =>
                 {
-                    page.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.Cast<System.Windows.Forms.ToolStripItem>()).Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SHOW_OR_HIDE") + " " + Torvoza.Galtenix.Language.Language.GetLang("LANG_NOTE").ToLower()).PerformClick();
+                    showNote();
                     notes(w).Single().Text = "Note " + unique;
                     button("LANG_SAVE").PerformClick();
                 };
@@ -723,13 +725,33 @@ namespace Galtenix.Tests
                 page.Form.Close();
                 page = new global::FunctionProgramTopWindow(((global::RoomViewWindow)window.GetModule("ROOMVIEW")).TabWindow, project);
                 Assert.True(page.Load(level, true));
-                Assert.DoesNotContain(notes(addElement("Other " + unique)), t => t.Text == "Note " + unique);
+                var other = addElement("Other " + unique);
+                Assert.DoesNotContain(notes(other), t => t.Text == "Note " + unique);
+                // A note typed on its note panel through the X server, the page then closed by its close box: asked, Yes stores the note.
+                showNote();
+                page.Show();
+                var note = notes(other).Single();
+                Assert.True(note.Focus());
+                TypeText(note, "typed " + unique);
+                string cAsked = null;
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                AnswerModal(() => page.Form.Close(), f =>
+                {
+                    cAsked = (string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f);
+                    AllControls(f).OfType<System.Windows.Forms.Button>().Single(b => b.Text.Replace("&", "") == "Yes").PerformClick();
+                });
+                VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+                Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE_CHANGES"), cAsked);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM function_program_function_structure_element_note WHERE level_id=? AND note=?", level.ID, "typed " + unique));
                 // The project's own function program (the room tree's top item, as RoomManager makes it) keeps a note too.
-                page.Form.Close();
                 page = new global::FunctionProgramTopWindow(((global::RoomViewWindow)window.GetModule("ROOMVIEW")).TabWindow, project);
                 Assert.True(page.Load(new RoomLevelTopItem(0, "", project), true));
                 writeNote(addElement("Element " + unique));
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM function_program_project_element_note WHERE flag_no=? AND note=?", cFlag, "Note " + unique));
+                // Another element opened, its empty note shown (over the one shown before): no edit.
+                addElement("Other " + unique);
+                showNote();
+                Assert.False(page.HasChanged);
             }
             finally
             {

@@ -382,7 +382,10 @@ public class FunctionProgramElementFlatWindow : FlatFlagWindow
             }
             _ShowSubWin(oNoteWin, 2);
 
+            // The note filled from the level is no edit (the page's EditChange notifies #EDITED).
+            bool lWasEdited = lEdited;
             oNoteWin.LoadFromItem(oGELItem);
+            lEdited = lWasEdited;
         }
         else
         {

@@ -30,6 +30,8 @@ public class FlatFlagWindow : ChildAppWindow
     /// <summary>Height of all stacked panels together.</summary>
     protected int nHeight;
     protected bool lIsReadOnly;
+    /// <summary>A stacked panel told of an edit (#EDITED, as YellowNoteTabPage's note does) since the item was loaded or saved.</summary>
+    protected bool lEdited;
 
     [ClipperCallingConvention(new string[] { "oOwner", "oProject" })]
     public FlatFlagWindow(params __Usual[] a) : base(new __Usual[] { a != null && a.Length > 0 ? a[0] : __Usual._NIL })
@@ -119,6 +121,7 @@ public class FlatFlagWindow : ChildAppWindow
         this.Form.AutoScrollPosition = new System.Drawing.Point(0, 0);
         foreach (FlatFlagSubWindow oSub in _FlagSubWindows())
             oSub.LoadValues(oFieldDataManager);
+        lEdited = false;
         return true;
     }
 
@@ -259,13 +262,24 @@ public class FlatFlagWindow : ChildAppWindow
         return false;
     }
 
-    /// <summary>Whether any shown value differs from the manager's (or is new and not empty).</summary>
+    /// <summary>An edit notified by a stacked panel (#EDITED) marks the window edited.</summary>
+    [ClipperCallingConvention(new string[] { "kNotification", "uDescription" })]
+    public override __Usual Notify(params __Usual[] a)
+    {
+        if (a.Length > 0 && a[0] == new __Symbol("EDITED"))
+            lEdited = true;
+        return base.Notify(a);
+    }
+
+    /// <summary>Whether a stacked panel was edited or any shown value differs from the manager's (or is new and not empty).</summary>
     public virtual bool HasChanged
     {
         get
         {
             if (oFieldDataManager == null || oItem == null || lIsReadOnly)
                 return false;
+            if (lEdited)
+                return true;
             foreach (FlatFlagSubWindow oSub in _FlagSubWindows())
                 if (oSub.HasChanged(oFieldDataManager))
                     return true;
@@ -285,6 +299,8 @@ public class FlatFlagWindow : ChildAppWindow
         foreach (__Usual u in aSubWindows)
             if (__Usual.ToObject(u) is TabDialogPage oPage && !(oPage is FlatFlagSubWindow))
                 lOk = oPage.Save() && lOk;
+        if (lOk)
+            lEdited = false;
         return lOk;
     }
 

@@ -9,9 +9,10 @@ runner=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2
 set +e
 # Mono's graphics library (libgdiplus/cairo) can crash natively now and then ("double free"), and Mono's crash
 # handler can then hang: a run that ends, or is stopped after 10 minutes, without its results is run once more.
+# The timeout stops Mono itself (under xvfb-run): a hung Mono left behind would keep its database connections.
 for try in 1 2; do
   rm -f tests/bin/results.xml
-  timeout -k 10 600 xvfb-run -a mono "$runner" tests/bin/Galtenix.Tests.dll -noappdomain -xml tests/bin/results.xml "$@"
+  xvfb-run -a timeout -k 10 600 mono "$runner" tests/bin/Galtenix.Tests.dll -noappdomain -xml tests/bin/results.xml "$@"
   rc=$?
   [ -f tests/bin/results.xml ] && break
 done

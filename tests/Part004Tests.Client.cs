@@ -64,6 +64,23 @@ namespace Galtenix.Tests
             try { fnRun(); } finally { timer.Stop(); timer.Dispose(); }
         }
 
+        /// <summary>While fnRun runs, the message box it shows is answered by its button cAnswer; returns the box's text (null: none shown).</summary>
+        private static string AnswerMessageBox(System.Action fnRun, string cAnswer)
+        {
+            string cAsked = null;
+            VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+            try
+            {
+                AnswerModal(fnRun, f =>
+                {
+                    cAsked = (string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f);
+                    AllControls(f).OfType<SWF.Button>().Single(b => b.Text.Replace("&", "") == cAnswer).PerformClick();
+                });
+            }
+            finally { VulcanVOGUIClasses.Functions.SuppressDialogs = true; }
+            return cAsked;
+        }
+
         /// <summary>
         /// Return typed into control as the user types it, with Ctrl held when lCtrl: the control gets the keyboard focus
         /// and the X server hands the program the key presses and releases (XSendEvent to the control's window), which
@@ -544,15 +561,8 @@ namespace Galtenix.Tests
                 // A typed value brings the save question on close: Cancel keeps the window, No drops the value, Yes stores it.
                 foreach (string cAnswer in new[] { "Cancel", "No", "Yes" })
                 {
-                    string cAsked = null;
                     fnField(finishes).Value = cAnswer + " " + unique;
-                    VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                    AnswerModal(() => finishes.Form.Close(), f =>
-                    {
-                        cAsked = (string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f);
-                        AllControls(f).OfType<SWF.Button>().Single(b => b.Text.Replace("&", "") == cAnswer).PerformClick();
-                    });
-                    VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+                    string cAsked = AnswerMessageBox(() => finishes.Form.Close(), cAnswer);
                     Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE_CHANGES"), cAsked);
                     Assert.Equal(cAnswer == "Cancel", finishes.Form.Visible);
                     if (cAnswer != "Cancel")

@@ -152,15 +152,8 @@ namespace Galtenix.Tests
                 list.ListView.SelectItem(1);
                 var marked = list.GetSelectedRoom();
                 // The delete asks one whole question naming the room (Yes).
-                string cAsked = null;
-                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
-                AnswerModal(() => menu.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1050).Caption).PerformClick(), f =>
-                {
-                    cAsked = (string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f);
-                    AllControls(f).OfType<System.Windows.Forms.Button>().Single(b => b.Text.Replace("&", "") == "Yes").PerformClick();
-                });
-                VulcanVOGUIClasses.Functions.SuppressDialogs = true;
+                string cAsked = AnswerMessageBox(() => menu.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1050).Caption).PerformClick(), "Yes");
                 Assert.Matches(@"^[^?]+ " + System.Text.RegularExpressions.Regex.Escape(marked.RoomFunctionNumber + " - " + marked.Name) + @"\?$", cAsked);
                 Assert.True(marked.IsMarked);
                 Assert.Equal(1, (int)list.Items.Length);
@@ -189,14 +182,9 @@ namespace Galtenix.Tests
                 list.ListView.SelectItem(1);
                 var deleted = list.GetSelectedRoom();
                 list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
-                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
                 PressShift(rows, true);
-                try { AnswerModal(() => menu.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1050).Caption).PerformClick(), f =>
-                {
-                    cAsked = (string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f);
-                    AllControls(f).OfType<System.Windows.Forms.Button>().Single(b => b.Text.Replace("&", "") == "Yes").PerformClick();
-                }); }
-                finally { PressShift(rows, false); VulcanVOGUIClasses.Functions.SuppressDialogs = true; }
+                try { cAsked = AnswerMessageBox(() => menu.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1050).Caption).PerformClick(), "Yes"); }
+                finally { PressShift(rows, false); }
                 Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_CONFIRM_DELETE_ROOM"), cAsked);
                 Assert.EndsWith("?", cAsked);
                 Assert.True(deleted.IsDeleted);

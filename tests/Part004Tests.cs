@@ -582,15 +582,7 @@ namespace Galtenix.Tests
                     var name = Beside(((global::Torvoza.Galtenix.GUI.ArticleCoreWindow)__Usual.ToObject(window.GetPaneClient(1))).Form, Torvoza.Galtenix.Language.Language.GetLang("LANG_NAME"));
                     ClickMouse(name);
                     TypeText(name, cAnswer.ToLower() + " " + unique);
-                    string cAsked = null;
-                    VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                    AnswerModal(() => window.Form.Close(), f =>
-                    {
-                        cAsked = (string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f);
-                        AllControls(f).OfType<SWF.Button>().Single(b => b.Text.Replace("&", "") == cAnswer).PerformClick();
-                    });
-                    VulcanVOGUIClasses.Functions.SuppressDialogs = true;
-                    Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE_CHANGES"), cAsked);
+                    Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE_CHANGES"), AnswerMessageBox(() => window.Form.Close(), cAnswer));
                     Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article WHERE article_id=? AND name=?", article.ID, "yes " + unique));
                     window = new global::ArticleWindow(shell, new __Usual(project));
                     Assert.True(window.Load(article, false, true));
@@ -733,15 +725,7 @@ namespace Galtenix.Tests
                 var note = notes(other).Single();
                 Assert.True(note.Focus());
                 TypeText(note, "typed " + unique);
-                string cAsked = null;
-                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
-                AnswerModal(() => page.Form.Close(), f =>
-                {
-                    cAsked = (string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f);
-                    AllControls(f).OfType<System.Windows.Forms.Button>().Single(b => b.Text.Replace("&", "") == "Yes").PerformClick();
-                });
-                VulcanVOGUIClasses.Functions.SuppressDialogs = true;
-                Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE_CHANGES"), cAsked);
+                Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE_CHANGES"), AnswerMessageBox(() => page.Form.Close(), "Yes"));
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM function_program_function_structure_element_note WHERE level_id=? AND note=?", level.ID, "typed " + unique));
                 // The project's own function program (the room tree's top item, as RoomManager makes it) keeps a note too.
                 page = new global::FunctionProgramTopWindow(((global::RoomViewWindow)window.GetModule("ROOMVIEW")).TabWindow, project);

@@ -426,9 +426,8 @@ namespace Vulcan.VO
                 {
                     m.Owner = this;
                     SWF.MenuStrip ms = m.ToMenuStrip();
-                    // VO calls MenuInit before a menu of the menu bar opens
-                    foreach (SWF.ToolStripMenuItem top in ms.Items.OfType<SWF.ToolStripMenuItem>())
-                        top.DropDownOpening += (s, e) => MenuInit(new Event());
+                    // VO calls MenuInit with the window's menu as the user enters the menu bar, before an item is chosen
+                    ms.MenuActivate += (s, e) => MenuInit(new MenuInitEvent { Menu = new __Usual(m) });
                     oForm.MainMenuStrip = ms;
                     oForm.Controls.Add(ms);
                 }

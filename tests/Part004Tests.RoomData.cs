@@ -80,7 +80,7 @@ namespace Galtenix.Tests
                 var q = new SQLQuery(project.Connection, "SELECT text_data FROM rfp_data_room WHERE room=? AND flag_no=?", new __Array(new __Usual[] { room.ID, cFlag }));
                 Assert.Equal("room value " + unique, q.FieldGetStringByName("text_data"));
                 q.Close();
-                // Issue 88: the sheet at 900x650 (in a larger project window), the long flag's page is scrolled by its scroll bar
+                // The sheet at 900x650 (in a larger project window), the long flag's page is scrolled by its scroll bar
                 // to its last field, which is typed into and saved by the save button, clicked.
                 window.Form.Bounds = new System.Drawing.Rectangle(0, 0, 1200, 900);
                 rds.Form.Size = new System.Drawing.Size(900, 650);

@@ -1362,7 +1362,7 @@ namespace Galtenix.Tests
                 DragMouse(at(aComps[0]));
                 Beside(((Vulcan.VO.Window)TabPage((Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3)), "SPEC")).Form, "Airflow " + number).Text = "90 l/s";
                 AllControls(((Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3))).Form).OfType<SWF.Button>().Single(b => b.Text == lang("LANG_SAVE")).PerformClick();
-                // Issue 88: in the TIDA window at 900x650 the component's long flag page, its tab clicked, is scrolled by dragging
+                // In the TIDA window at 900x650 the component's long flag page, its tab clicked, is scrolled by dragging
                 // its scroll bar to the end: its last field, clicked and typed into, is saved by the window's Save, clicked.
                 view.Form.Size = new System.Drawing.Size(900, 650);
                 var compWin = (Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3));

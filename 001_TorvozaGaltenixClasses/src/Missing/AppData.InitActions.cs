@@ -70,7 +70,7 @@ namespace Torvoza.Galtenix.Classes
             // the standard room module (StandardRoomToolBar, StandardRoomWindow)
             new object[] { 1065, 2, 2, "AddStandardRoom", "LANG_ADD" },
             new object[] { 1043, 2, 2, "Delete", "LANG_DELETE" },
-            // the room side (issue 34): the function program page's tool bar (FunctionProgramTopWindow: the add button
+            // the room side: the function program page's tool bar (FunctionProgramTopWindow: the add button
             // opens its field drop-down, log, save, print drop-down); the templates' requirements in a new window (enabled
             // with 1027) and copy template (StandardRoomWindow, the room list); the room list's create standard for all
             // kinds (offered while a kind is missing), purchase summary (also AdditionOrderOIRWin), a room to an existing

@@ -3,7 +3,7 @@ using Torvoza.Galtenix.Classes;
 using Language = Torvoza.Galtenix.Language.Language;
 
 /// <summary>
-/// The occurrences in rooms of an offered article in an agreement (issue #9; the sibling of
+/// The occurrences in rooms of an offered article in an agreement (the sibling of
 /// TenderOIRWin and OrderOIRWin): one row per room the agreed article occurs in, with the
 /// quantity and option agreed. AgreementArticleSplitWindow sets the Agreement before it loads,
 /// AgreementChooseOIRWin lists the occurrences still to include instead.

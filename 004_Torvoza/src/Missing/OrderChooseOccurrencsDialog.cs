@@ -4,7 +4,7 @@ using Torvoza.Galtenix.Classes;
 using Language = Torvoza.Galtenix.Language.Language;
 
 /// <summary>
-/// The agreement's occurrences an order can still take (issue #9; the sibling of
+/// The agreement's occurrences an order can still take (the sibling of
 /// AgreementChooseOccurrencesDialog and TenderChooseOccurrencsDialog): the accumulated
 /// occurrences per offered article (Order.OccurrencesToInclude) with check boxes above, the room
 /// occurrences of the selected one below, OK and Cancel at the bottom. OK includes the ticked

@@ -4,7 +4,7 @@ using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.PurchaseArticleOccurrenceChooser;
 
 /// <summary>
-/// An order's occurrences (issue #9; the sibling of AgreementArticleSplitWindow): the accumulated
+/// An order's occurrences (the sibling of AgreementArticleSplitWindow): the accumulated
 /// occurrences per offered article (OrderAOWin) above, the rooms of the selected one (OrderOIRWin)
 /// below. Load gives the room list the order before the lists load, as
 /// AdditionOrderArticleSplitWindow does for an addition order.

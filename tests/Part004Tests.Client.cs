@@ -270,6 +270,24 @@ namespace Galtenix.Tests
             w.Form.Controls.OfType<SWF.ToolStrip>().Where(t => !(t is SWF.MenuStrip)).SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.Text == ((Vulcan.VO.Menu)__Usual.ToObject(w.Menu)).HyperLabel(nAID).Caption).PerformClick();
         }
 
+        /// <summary>
+        /// The menu bar item of w's menu's action nAID (it shows the action's caption) clicked through the X server where the user
+        /// sees it (DragMouse); an item of a sub menu: the sub menu's item on the bar first, then the item in the drop-down it shows.
+        /// </summary>
+        private static void ClickMenuBarItem(Vulcan.VO.Window w, int nAID)
+        {
+            var menu = (Vulcan.VO.Menu)__Usual.ToObject(w.Menu);
+            var item = ((System.Collections.Generic.Dictionary<int, SWF.ToolStripMenuItem>)typeof(Vulcan.VO.Menu).GetField("_items", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(menu))[nAID];
+            Assert.Equal(menu.HyperLabel(nAID).Caption, item.Text);
+            // a window behind another is brought forward first, by a click on its caption
+            if (w.Form.IsMdiChild && w.Form.MdiParent.ActiveMdiChild != w.Form)
+                DragMouse(w.Form.Parent.PointToScreen(new System.Drawing.Point(w.Form.Left + w.Form.Width / 2, w.Form.Top + 8)));
+            Func<SWF.ToolStripItem, System.Drawing.Point> fnAt = i => i.Owner.PointToScreen(new System.Drawing.Point(i.Bounds.Left + 8, i.Bounds.Top + i.Bounds.Height / 2));
+            if (item.Owner is SWF.ToolStripDropDown)
+                DragMouse(fnAt(((SWF.ToolStripDropDown)item.Owner).OwnerItem));
+            DragMouse(fnAt(item));
+        }
+
         /// <summary>The standard room module's equipment button opens list type cList's quantity window (its drop-down's item where the project has several).</summary>
         private static void OpenTemplateEquipmentList(global::StandardRoomWindow module, string cList)
         {

@@ -2293,38 +2293,52 @@ namespace Galtenix.Tests
                 System.Windows.Forms.Application.DoEvents();
                 Assert.False(window.StandardRoomWindowIsActive);
 
-                // Copy template (1377, the module's menu) of the template with its equipment row, a requirement and a finish
-                // (typed into its data sheet and finishes, opened by the module's buttons 1027 and 1166, each saved with its save
+                // Copy template (1377, the module's menu bar) of the template with its equipment row, a requirement and a finish
+                // (typed into its data sheet and finishes, opened by the menu bar's 1027 and 1166, each saved with its save
                 // button 1053): the copy has them in the template tables, no room rows, and a number of its own.
                 window.OpenStandardRoomWindow();
                 module = Assert.IsType<global::StandardRoomWindow>(window.GetModule("STANDARDROOM"));
                 module.Search(unique);
                 list = (global::StandardRoomSelectorWindow)__Usual.ToObject(module.GetPaneClient(3));
-                list.ListView.SelectItem(1);
+                // The project window made as large as the screen, the module shows whole; its menu bar lists its actions on two rows.
+                window.Form.Bounds = SWF.Screen.PrimaryScreen.WorkingArea;
+                var bar = module.Form.Controls.OfType<SWF.MenuStrip>().Single().Items.Cast<SWF.ToolStripItem>();
+                // With no template selected, clicked into, it disables the items that need one (MenuInit): 1027 opens nothing.
+                ClickMenuBarItem(module, 1027);
+                Assert.Equal(new[] { true, true, false, false, false, true, true, false }, bar.Select(i => i.Enabled));
+                Assert.Same(module.Form, window.Form.ActiveMdiChild);
+                // a template chosen as the user chooses it: a click on its row (its number)
+                Action<string> fnSelect = cNo =>
+                {
+                    var row = ((SWF.ListView)list.ListView.Surface).Items.Cast<SWF.ListViewItem>().Single(r => r.Text == cNo);
+                    DragMouse(row.ListView.PointToScreen(new System.Drawing.Point(row.Bounds.Left + 5, row.Bounds.Top + row.Bounds.Height / 2)));
+                };
+                fnSelect("S" + unique);
                 // reopened, the template's detail page shows the saved description value
                 Assert.Equal("Field value " + unique, fnField(module).Text);
-                ClickToolBarItem(module, 1027);
+                ClickMenuBarItem(module, 1027);
                 var rds = (global::RoomDynamicTabWindow)FromSurface(window.Form.ActiveMdiChild);
                 ((global::GUIElement)__Usual.ToObject(((global::Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog)__Usual.ToObject(rds.GetPaneClient(1))).GetFlagPage(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value = "Value " + unique;
                 ClickToolBarItem(rds, 1053);
-                ClickToolBarItem(module, 1166);
+                ClickMenuBarItem(module, 1166);
                 var finishes = (global::SurfaceTreatmentWindow)FromSurface(window.Form.ActiveMdiChild);
                 ((global::GUIElement)__Usual.ToObject(((global::FlatFlagWindow)__Usual.ToObject(finishes.GetPaneClient(2)))._GetSubWinForFlag(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value = "Value " + unique;
                 ClickToolBarItem(finishes, 1053);
-                var menu = (global::_Menu)__Usual.ToObject(module.Menu);
-                module.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
-                menu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == menu.HyperLabel(1377).Caption).PerformClick();
+                ClickMenuBarItem(module, 1377);
                 int nCopy = list.Items.Cast<__Usual>().Select(u => ((StandardRoom)__Usual.ToObject(u)).ID).Single(n => n != room.ID);
                 // the copy's row shows the number the database gives a template saved without one (no prefix set): its id
                 Assert.Equal(new[] { "S" + unique, nCopy.ToString() }, ((SWF.ListView)list.ListView.Surface).Items.Cast<SWF.ListViewItem>().Select(i => i.Text).OrderByDescending(c => c));
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_std_room_quantity WHERE room_id=? AND article_id=? AND quantity=3", nCopy, article.ID));
                 Assert.Equal(2, Count(project, "SELECT (SELECT count(*) FROM rfp_data_std_room WHERE room=? AND text_data=?) + (SELECT count(*) FROM room_surface_treatment_data_std_room WHERE room=? AND text_data=?) AS n", nCopy, "Value " + unique, nCopy, "Value " + unique));
                 Assert.Equal(0, Count(project, "SELECT (SELECT count(*) FROM article_room_quantity WHERE room_id=?) + (SELECT count(*) FROM room_equipment_type WHERE room_id=?) + (SELECT count(*) FROM rfp_data_room WHERE room=?) + (SELECT count(*) FROM room_surface_treatment_data_room WHERE room=?) AS n", nCopy, nCopy, nCopy, nCopy));
-                // A template added (1065) takes the requirement from the first through its data sheet's "copy part of RFP from"
-                // (the field ticked, the template chosen, overwriting confirmed): its own requirement rows have it.
-                module.AddStandardRoom();
+                // A template added (1065, made in standard_room) takes the requirement from the first through its data sheet's
+                // "copy part of RFP from" (the field ticked, the template chosen, overwriting confirmed), the data sheet opened
+                // by 1095 in a window of its own: its own requirement rows have it.
+                ClickMenuBarItem(module, 1065);
                 int nAdded = ((StandardRoom)list.GetSelectedDBRecord()).ID;
-                ClickToolBarItem(module, 1027);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM standard_room WHERE id=?", nAdded));
+                ClickMenuBarItem(module, 1095);
+                Assert.NotSame(rds, rds = (global::RoomDynamicTabWindow)FromSurface(window.Form.ActiveMdiChild));
                 rds.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_COPY") + "...").PerformClick();
                 // its copy drop-down tells the whole RFP's copies apart: 1131 from another template, 1211 from a room
                 Assert.Equal(new[] { "LANG_COPY_RFP_FROM", "LANG_COPY_PART_OF_RFP_FROM", "LANG_COPY_RFP_FROM_ROOM" }.Select(Torvoza.Galtenix.Language.Language.GetLang),
@@ -2344,6 +2358,24 @@ namespace Galtenix.Tests
                 });
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM rfp_data_std_room WHERE room=? AND text_data=?", nAdded, "Value " + unique));
+                // The first template's logs (the Log sub menu): its own (made), its data sheet's and its finishes' (the values)
+                fnSelect("S" + unique);
+                var menu = (global::_Menu)__Usual.ToObject(module.Menu);
+                var aLogs = new[] { "SHOWROOMLOGWINDOW", "SHOWRFPLOGWINDOW", "SHOWROOMSURFACETREATMENTLOGWINDOW" }.Select(c => Enumerable.Range(2049, global::Library.Functions.MenuIDCounter - 2048).Single(n => menu.HyperLabel(n) != null && menu.HyperLabel(n).NameSym == c));
+                Assert.Equal(new[] { "LANG_STANDARD_ROOM", "LANG_RFP", "LANG_ROOM_SURFACE_TREATMENT" }.Select(Torvoza.Galtenix.Language.Language.GetLang).Zip(new[] { "", "Value " + unique, "Value " + unique }, (c, v) => c + ": " + v), aLogs.Select(n =>
+                {
+                    ClickMenuBarItem(module, n);
+                    return string.Join(" | ", ((global::LogViewWindowItem)FromSurface(window.Form.ActiveMdiChild)).Items.Cast<__Usual>().Select(u => (LogRecordNew)__Usual.ToObject(u)).Select(r => r.LogName + ": " + r.NewValue));
+                }).ToList());
+                // Reports (1090) runs the report (the client's start sets a culture with a country, AppControl.SetLanguage)
+                var oCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+                try { ClickMenuBarItem(module, 1090); } finally { System.Threading.Thread.CurrentThread.CurrentCulture = oCulture; }
+                // Delete (1043) asks, and the added template answered Yes is gone; the program stays open.
+                fnSelect(nAdded.ToString());
+                Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_DELETE_SELECTED_ITEMS"), AnswerMessageBox(() => ClickMenuBarItem(module, 1043), "Yes"));
+                Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM standard_room WHERE id=?", nAdded));
+                Assert.True(module.Form.Visible && window.Form.Visible);
             }
             finally
             {

@@ -1016,7 +1016,9 @@ namespace Vulcan.VO
                 Menu sub = (Menu)o;
                 // The item opens the sub menu itself, so it shows the items the sub menu has when it opens.
                 mi.DropDown = sub.oDrop;
+                // Its items are the menu's too: enabled, and their labels (HyperLabel) given, through it, as in VO.
                 foreach (var kv in sub._items) _items[kv.Key] = kv.Value;
+                foreach (var kv in sub._labels) _labels[kv.Key] = kv.Value;
                 // As in VO, the sub menu's items command the window of the menu it is in, and that
                 // window prepares the sub menu (MenuInit with the sub menu) before it opens.
                 sub._parent = this;
@@ -1072,7 +1074,7 @@ namespace Vulcan.VO
         public virtual unsafe void* Handle() { return oDrop.Handle.ToPointer(); }
         internal SWF.MenuStrip ToMenuStrip()
         {
-            SWF.MenuStrip ms = new SWF.MenuStrip();
+            SWF.MenuStrip ms = new MenuBar();
             foreach (SWF.ToolStripItem x in oDrop.Items.Cast<SWF.ToolStripItem>().ToArray()) ms.Items.Add(x);
             return ms;
         }
@@ -1083,6 +1085,24 @@ namespace Vulcan.VO
         private void __Init() { Window w = OwnerWindow; if (w != null) w.MenuInit(new MenuInitEvent { Menu = new __Usual(this) }); }
         /// <summary>The window the menu belongs to: its owner, else (a sub menu) that of the menu it is in.</summary>
         public Window OwnerWindow { get { return __Usual.ToObject(Owner) as Window ?? (_parent == null ? null : _parent.OwnerWindow); } }
+    }
+
+    /// <summary>
+    /// A window's menu bar: as Windows prepares the menu (WM_INITMENU) at each press on the bar, each press raises
+    /// MenuActivate (once); Mono raises it only as the bar becomes active, and a press on a disabled item leaves it so.
+    /// Items that do not fit its width go on to a further row, as in Windows (Mono's would hide them).
+    /// </summary>
+    internal class MenuBar : SWF.MenuStrip
+    {
+        private bool lPressed;
+        public MenuBar() { LayoutStyle = SWF.ToolStripLayoutStyle.Flow; }
+        protected override void OnMouseDown(SWF.MouseEventArgs e)
+        {
+            OnMenuActivate(EventArgs.Empty);
+            lPressed = true;
+            try { base.OnMouseDown(e); } finally { lPressed = false; }
+        }
+        protected override void OnMenuActivate(EventArgs e) { if (!lPressed) base.OnMenuActivate(e); }
     }
 
     public class ContextMenu : Menu

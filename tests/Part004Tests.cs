@@ -2303,6 +2303,7 @@ namespace Galtenix.Tests
                 // The project window made as large as the screen, the module shows whole; its menu bar lists its actions on two rows.
                 window.Form.Bounds = SWF.Screen.PrimaryScreen.WorkingArea;
                 var bar = module.Form.Controls.OfType<SWF.MenuStrip>().Single().Items.Cast<SWF.ToolStripItem>();
+                Assert.Equal(new[] { "LANG_ADD", "LANG_DELETE", "LANG_OPEN_RDS_WINDOW", "LANG_OPEN_RDS_IN_NEW_WINDOW", "LANG_ROOM_SURFACE_TREATMENT", "LANG_COPY_TEMPLATE", "LANG_REPORTS", "LANG_LOG" }.Select(Torvoza.Galtenix.Language.Language.GetLang), bar.Select(i => i.Text));
                 // With no template selected, clicked into, it disables the items that need one (MenuInit): 1027 opens nothing.
                 ClickMenuBarItem(module, 1027);
                 Assert.Equal(new[] { true, true, false, false, false, true, true, false }, bar.Select(i => i.Enabled));

@@ -82,7 +82,7 @@ namespace Torvoza.Galtenix.Classes
             new object[] { 1224, 3, 2, "ShowFunctionProgramLogWindow", "LANG_LOG" },
             new object[] { 1225, 2, 2, "Save", "LANG_SAVE" },
             new object[] { 1226, 3, 2, "PrintReport", "LANG_REPORTS" },
-            new object[] { 1095, 3, 2, "EditRFPNewWindow", "LANG_OPEN_RDS_WINDOW" },
+            new object[] { 1095, 3, 2, "EditRFPNewWindow", "LANG_OPEN_RDS_IN_NEW_WINDOW" },
             new object[] { 1377, 2, 2, "CopyRoomTemplate", "LANG_COPY_TEMPLATE" },
             new object[] { 1119, 2, 2, "CreateStandardAll", "LANG_CREATE_STANDARD" },
             new object[] { 1238, 3, 4, "OpenPurchaseSummaryOccurrenceWindow", "LANG_PURCHASE" },

@@ -6,7 +6,7 @@ using Lang = Torvoza.Galtenix.Language.Language;
 
 /// <summary>
 /// The menu of the standard room window (StandardRoomWindow): add (1065), delete (1043), edit
-/// requirements (1027), copy (1095), surface treatments (1166), copy template (1377), print (1090)
+/// requirements (1027), the requirements in a new window (1095), surface treatments (1166), copy template (1377), print (1090)
 /// and the log sub menu (room, requirement and surface treatment logs of the selected template).
 /// StandardRoomWindow.MenuInit enables the items that need a selected template; the tool bar
 /// (StandardRoomToolBar) registers its buttons here. (oProject, nPermissionGroup)

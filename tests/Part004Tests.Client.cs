@@ -270,6 +270,14 @@ namespace Galtenix.Tests
             w.Form.Controls.OfType<SWF.ToolStrip>().Where(t => !(t is SWF.MenuStrip)).SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.Text == ((Vulcan.VO.Menu)__Usual.ToObject(w.Menu)).HyperLabel(nAID).Caption).PerformClick();
         }
 
+        /// <summary>The menu bar item of the window's action nAID (its menu's caption) clicked through the X server where the user sees it.</summary>
+        private static void ClickMenuBarItem(Vulcan.VO.Window w, int nAID)
+        {
+            var bar = w.Form.Controls.OfType<SWF.MenuStrip>().Single();
+            var item = bar.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == ((Vulcan.VO.Menu)__Usual.ToObject(w.Menu)).HyperLabel(nAID).Caption);
+            DragMouse(bar.PointToScreen(new System.Drawing.Point(item.Bounds.X + item.Bounds.Width / 2, item.Bounds.Y + item.Bounds.Height / 2)));
+        }
+
         /// <summary>The standard room module's equipment button opens list type cList's quantity window (its drop-down's item where the project has several).</summary>
         private static void OpenTemplateEquipmentList(global::StandardRoomWindow module, string cList)
         {
@@ -469,7 +477,12 @@ namespace Galtenix.Tests
                 list.ListView.SelectItem(1);
                 fnChooseStandard(eqTemplate);
                 fnItem(oListType.Name, 1).PerformClick();
-                ChooseFromListMenu(eqList, 1126);
+                // the list's menu bar: its rooms (1126), grayed with no template chosen, open nothing; the template chosen, they open
+                eqRows.Cast<SWF.ListViewItem>().Single(i => i.Text == "X" + unique).Selected = false;
+                ClickMenuBarItem(eqList, 1126);
+                Assert.IsNotType<global::DependentEquipmentListWindow>(FromSurface(window.Form.ActiveMdiChild));
+                eqRows.Cast<SWF.ListViewItem>().Single(i => i.Text == "X" + unique).Selected = true;
+                ClickMenuBarItem(eqList, 1126);
                 var eqDependents = (global::DependentEquipmentListWindow)FromSurface(window.Form.ActiveMdiChild);
                 Assert.EndsWith("X" + unique + " - Renamed " + unique, eqDependents.Caption);
                 Assert.Equal(other.ID, ((Room)__Usual.ToObject(eqDependents.Items.Cast<__Usual>().Single())).ID);

@@ -428,6 +428,8 @@ namespace Vulcan.VO
                     SWF.MenuStrip ms = m.ToMenuStrip();
                     // VO calls MenuInit with the window's menu as the user enters the menu bar, before an item is chosen
                     ms.MenuActivate += (s, e) => MenuInit(new MenuInitEvent { Menu = new __Usual(m) });
+                    // and a click on a grayed item leaves the menu bar, as in VO (Mono stays in it, and would not raise MenuActivate again)
+                    ms.MouseUp += (s, e) => { if (ms.GetItemAt(e.Location)?.Enabled == false) typeof(SWF.MenuStrip).GetProperty("MenuDroppedDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.SetValue(ms, false); };
                     oForm.MainMenuStrip = ms;
                     oForm.Controls.Add(ms);
                 }

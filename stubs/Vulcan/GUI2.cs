@@ -1072,7 +1072,8 @@ namespace Vulcan.VO
         public virtual unsafe void* Handle() { return oDrop.Handle.ToPointer(); }
         internal SWF.MenuStrip ToMenuStrip()
         {
-            SWF.MenuStrip ms = new SWF.MenuStrip();
+            // as VO's menu bar, the items wrap onto a further row where the window is too narrow (WinForms would hide them)
+            SWF.MenuStrip ms = new SWF.MenuStrip { LayoutStyle = SWF.ToolStripLayoutStyle.Flow };
             foreach (SWF.ToolStripItem x in oDrop.Items.Cast<SWF.ToolStripItem>().ToArray()) ms.Items.Add(x);
             return ms;
         }

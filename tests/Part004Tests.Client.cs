@@ -271,21 +271,39 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// The menu bar item of w's menu's action nAID (it shows the action's caption) clicked through the X server where the user
-        /// sees it (DragMouse); an item of a sub menu: the sub menu's item on the bar first, then the item in the drop-down it shows.
+        /// The menu bar item of w's menu's action nAID (it shows the action's caption; oSub: of that sub menu of the bar) clicked
+        /// through the X server where the user sees it (DragMouse); an item of a sub menu: the sub menu's item on the bar first,
+        /// then the item in the drop-down it shows. What the program throws on the click (which would end it) is thrown here.
         /// </summary>
-        private static void ClickMenuBarItem(Vulcan.VO.Window w, int nAID)
+        private static void ClickMenuBarItem(Vulcan.VO.Window w, int nAID, Vulcan.VO.Menu oSub = null)
         {
-            var menu = (Vulcan.VO.Menu)__Usual.ToObject(w.Menu);
+            var menu = oSub ?? (Vulcan.VO.Menu)__Usual.ToObject(w.Menu);
             var item = ((System.Collections.Generic.Dictionary<int, SWF.ToolStripMenuItem>)typeof(Vulcan.VO.Menu).GetField("_items", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(menu))[nAID];
             Assert.Equal(menu.HyperLabel(nAID).Caption, item.Text);
-            // a window behind another is brought forward first, by a click on its caption
-            if (w.Form.IsMdiChild && w.Form.MdiParent.ActiveMdiChild != w.Form)
-                DragMouse(w.Form.Parent.PointToScreen(new System.Drawing.Point(w.Form.Left + w.Form.Width / 2, w.Form.Top + 8)));
-            Func<SWF.ToolStripItem, System.Drawing.Point> fnAt = i => i.Owner.PointToScreen(new System.Drawing.Point(i.Bounds.Left + 8, i.Bounds.Top + i.Bounds.Height / 2));
-            if (item.Owner is SWF.ToolStripDropDown)
-                DragMouse(fnAt(((SWF.ToolStripDropDown)item.Owner).OwnerItem));
-            DragMouse(fnAt(item));
+            Exception oThrown = null;
+            System.Threading.ThreadExceptionEventHandler fnThrown = (s, e) => oThrown = oThrown ?? e.Exception;
+            SWF.Application.ThreadException += fnThrown;
+            try
+            {
+                // what a window just opened or closed changed under the pointer is handled first: Mono hands it to the bar late, as
+                // the pointer's old place, and the click then chose the item there
+                for (int n = 0; n < 10; n++)
+                {
+                    System.Threading.Thread.Sleep(20);
+                    SWF.Application.DoEvents();
+                }
+                // a window behind another is brought forward first, by a click on its caption
+                if (w.Form.IsMdiChild && w.Form.MdiParent.ActiveMdiChild != w.Form)
+                    DragMouse(w.Form.Parent.PointToScreen(new System.Drawing.Point(w.Form.Left + w.Form.Width / 2, w.Form.Top + 8)));
+                foreach (var i in item.Owner is SWF.ToolStripDropDown ? new[] { ((SWF.ToolStripDropDown)item.Owner).OwnerItem, item } : new[] { item })
+                {
+                    Assert.True(i.Visible, i.Text + " is not shown");
+                    DragMouse(i.Owner.PointToScreen(new System.Drawing.Point(i.Bounds.Left + 8, i.Bounds.Top + i.Bounds.Height / 2)));
+                }
+            }
+            finally { SWF.Application.ThreadException -= fnThrown; }
+            if (oThrown != null)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(oThrown).Throw();
         }
 
         /// <summary>The standard room module's equipment button opens list type cList's quantity window (its drop-down's item where the project has several).</summary>
@@ -487,7 +505,12 @@ namespace Galtenix.Tests
                 list.ListView.SelectItem(1);
                 fnChooseStandard(eqTemplate);
                 fnItem(oListType.Name, 1).PerformClick();
-                ChooseFromListMenu(eqList, 1126);
+                // the list's menu bar: its rooms (1126), grayed with no template chosen, open nothing; the template chosen, they open
+                eqRows.Cast<SWF.ListViewItem>().Single(i => i.Text == "X" + unique).Selected = false;
+                ClickMenuBarItem(eqList, 1126);
+                Assert.IsNotType<global::DependentEquipmentListWindow>(FromSurface(window.Form.ActiveMdiChild));
+                eqRows.Cast<SWF.ListViewItem>().Single(i => i.Text == "X" + unique).Selected = true;
+                ClickMenuBarItem(eqList, 1126);
                 var eqDependents = (global::DependentEquipmentListWindow)FromSurface(window.Form.ActiveMdiChild);
                 Assert.EndsWith("X" + unique + " - Renamed " + unique, eqDependents.Caption);
                 Assert.Equal(other.ID, ((Room)__Usual.ToObject(eqDependents.Items.Cast<__Usual>().Single())).ID);

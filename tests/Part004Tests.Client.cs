@@ -270,6 +270,39 @@ namespace Galtenix.Tests
             w.Form.Controls.OfType<SWF.ToolStrip>().Where(t => !(t is SWF.MenuStrip)).SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.Text == ((Vulcan.VO.Menu)__Usual.ToObject(w.Menu)).HyperLabel(nAID).Caption).PerformClick();
         }
 
+        /// <summary>
+        /// The menu bar item of the window's action nAID (its caption in the window's menu; in oSub, a sub menu of it, whose
+        /// bar item is clicked first) clicked through the X server where the user sees it. What the program throws on the
+        /// click (which would end it) is thrown here.
+        /// </summary>
+        private static void ClickMenuBarItem(Vulcan.VO.Window w, int nAID, Vulcan.VO.Menu oSub = null)
+        {
+            var ms = w.Form.Controls.OfType<SWF.MenuStrip>().Single();
+            var oMenu = oSub ?? (Vulcan.VO.Menu)__Usual.ToObject(w.Menu);
+            var item = (oSub == null ? ms.Items : oSub.Items).Cast<SWF.ToolStripItem>().Single(i => i.Text == oMenu.HyperLabel(nAID).Caption);
+            Exception oThrown = null;
+            System.Threading.ThreadExceptionEventHandler fnThrown = (s, e) => oThrown = oThrown ?? e.Exception;
+            SWF.Application.ThreadException += fnThrown;
+            try
+            {
+                // what a window just opened or closed changed under the pointer is handled first: Mono hands it to the bar late, as
+                // the pointer's old place, and the click then chose the item there
+                for (int n = 0; n < 10; n++)
+                {
+                    System.Threading.Thread.Sleep(20);
+                    SWF.Application.DoEvents();
+                }
+                foreach (var i in oSub == null ? new[] { item } : new[] { ms.Items.OfType<SWF.ToolStripMenuItem>().Single(b => b.DropDownItems == oSub.Items), item })
+                {
+                    Assert.True(i.Visible, i.Text + " is not shown");
+                    DragMouse(i.Owner.PointToScreen(new System.Drawing.Point(i.Bounds.X + i.Bounds.Width / 2, i.Bounds.Y + i.Bounds.Height / 2)));
+                }
+            }
+            finally { SWF.Application.ThreadException -= fnThrown; }
+            if (oThrown != null)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(oThrown).Throw();
+        }
+
         /// <summary>The standard room module's equipment button opens list type cList's quantity window (its drop-down's item where the project has several).</summary>
         private static void OpenTemplateEquipmentList(global::StandardRoomWindow module, string cList)
         {

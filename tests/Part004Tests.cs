@@ -1533,17 +1533,19 @@ namespace Galtenix.Tests
         /// <summary>
         /// C11 article tree and search (C10 occurrences): the articles module (ArticleViewWindow, opened as ProjectWindow
         /// opens it): its tree's menu makes a new level (1054; number and name asked), saved, whose first article the
-        /// tool bar's new-article button makes (1066; the list's menu, as the module's MenuInit rules, offers it only for a
-        /// selected article, and then makes the next), and renames it (1063); its IFC import (1311) of a model file makes an article of each
-        /// element type in it, none of a type relation; it
+        /// tool bar's new-article button makes (1066; the module's menu bar, each item clicked through the X server, as its MenuInit
+        /// rules, offers it only for a selected article, and then makes the next, which its Delete (1067, asked) deletes), and renames
+        /// it (1063); its IFC import (1311, the bar's IFC sub menu) of a model file makes an article of each element type in it, none
+        /// of a type relation; the bar's Reports (1226) run; it
         /// lists the articles of the level selected in its tree, not those of another level; the selected
         /// article's occurrences pane lists the room it is planned in (its name and quantity), whose menu opens the room's equipment list (1076); a quick search lists the matching articles under a
         /// temporary SEARCH node, which goes when a level is selected again. The level's articles have numbers under
-        /// its number; the list's menu opens an article (1069), adds it to a chosen room (its "Add: list type" item) and
-        /// makes a child article (1373) with its parent's and its child number; its rename in the article window that opens is listed in the article log that window's tool bar
-        /// opens (C23), and that tool bar's overwritten values (1378) run their command. The list's sub articles (1146) window
+        /// its number; the menu bar opens an article (1069) and its standard room occurrences (1130), adds it to a chosen room (its "Add: list type" item) and
+        /// makes a child article (1373) with its parent's and its child number; a specification value saved in the article window that opens is listed in the article log
+        /// that window's tool bar opens (C23), that tool bar's overwritten values (1378) run their command, and its rename is in the log of the bar's Log (1056). The bar's sub articles (1146) window
         /// lists a sub-article added (1077) and saved (1262) there with its number, name and quantity; the child article's
-        /// copies it from that article (1098, the chooser offering the articles with sub-articles). The tool bar's find (1292) on
+        /// copies it from that article (1098, the chooser offering the articles with sub-articles). A child made a parent again (1392) is
+        /// numbered under its level. The tool bar's find (1292) on
         /// an article specification field lists the article given that value; an article combined (1097) into another leaves the list. A level's menu offers IFC data (1210), IFC export
         /// (1310) and View filter, whose view type (article_view) leaves the pages and fields not in it out of the level's article windows.
         /// </summary>
@@ -1598,10 +1600,14 @@ namespace Galtenix.Tests
             Exec(project, "INSERT INTO article_view (type, flag_no, group_no, group_element_no) VALUES (?,?,'1','1')", cView, cFlag);
             appData.InvalidateArticleWindowCache();
             var window = ProjectWindowBehindTheLogin(appData, project);
+            // the client's start sets a culture of a country (AppControl.SetLanguage), which the report's address names
+            var oCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
             try
             {
                 window.OnOpen();
                 window.Show();
+                window.Form.Bounds = SWF.Screen.PrimaryScreen.WorkingArea;
                 window.OpenArticleViewWindow();
                 var view = (global::ArticleViewWindow)window.GetModule("ARTICLEVIEW");
                 var levels = (global::ArticleLevelTreeWindow)__Usual.ToObject(view.GetPaneClient(1));
@@ -1611,16 +1617,24 @@ namespace Galtenix.Tests
                 ChooseFromTreeMenu(levels, "ArtcleRootItem", 1054);
                 var level = Assert.IsType<ArticleLevel>(levels.GetSelectedLevelItem());
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_func_structure WHERE level_id=? AND no='9' AND name=? AND parent IS NULL", level.ID, "New " + unique));
-                // the empty level's first article: the list's menu (nothing selected) leaves 1066 disabled; the tool bar's button makes it
-                var menu = (global::ArticleMenu)list.ListView.ContextMenu;
-                list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                // the empty level's first article: the menu bar's New article (nothing selected), clicked, stays disabled (its
+                // MenuInit); the tool bar's button makes it. The windows the commands open are closed before the next click on
+                // the module's menu bar (they open over it).
+                var menu = (global::ArticleMenu)__Usual.ToObject(view.Menu);
+                System.Action fnCloseOthers = () => { foreach (SWF.Form f in window.Form.MdiChildren.Where(f => f != view.Form)) f.Close(); };
+                ClickMenuBarItem(view, 1066);
                 Assert.False(menu.IsEnabled(1066));
                 ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(view.ToolBar)).Surface).Items.OfType<SWF.ToolStripSplitButton>().First().PerformButtonClick();
                 Assert.Equal("9.1 - ", ((global::ArticleWindow)FromSurface(window.Form.ActiveMdiChild)).Caption);
+                fnCloseOthers();
                 list.ChangeSelectionTo((Article)__Usual.ToObject(list.Items[0]));
-                ChooseFromListMenu(list, 1066);
+                ClickMenuBarItem(view, 1066);
                 Assert.Equal("9.2 - ", ((global::ArticleWindow)FromSurface(window.Form.ActiveMdiChild)).Caption);
+                fnCloseOthers();
                 Assert.Equal(2, Count(project, "SELECT count(*) AS n FROM article WHERE level_id=?", level.ID));
+                // Delete (1067) asks, Yes deletes the selected (new) article
+                Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_DELETE_SELECTED_ITEMS"), AnswerMessageBox(() => ClickMenuBarItem(view, 1067), "Yes"));
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article WHERE level_id=?", level.ID));
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 RenameInTree(levels, level.StrId, 1063, "Renamed " + unique);
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_func_structure WHERE level_id=? AND name=?", level.ID, "Renamed " + unique));
@@ -1631,10 +1645,7 @@ namespace Galtenix.Tests
                 System.IO.File.WriteAllText(cIfcFile, "ISO-10303-21;\nHEADER;\nFILE_SCHEMA(('IFC2X3'));\nENDSEC;\nDATA;\n#1=IFCOWNERHISTORY($,$,$,.ADDED.,$,$,$,1217620436);\n" +
                     "#30=IFCFURNITURETYPE('2Tb4Cd5Ef6Gh7Ij8Kl9Mn0',#1,'Table type',$,$,$,$,$,$,.NOTDEFINED.);\n#31=IFCFURNISHINGELEMENT('5aB2cD3eF4gH5iJ6kL7mN8',#1,'Table',$,$,$,$,$);\n" +
                     "#32=IFCRELDEFINESBYTYPE('0Hq1Ab2Cd3Ef4Gh5Ij6K32',#1,$,$,(#31),#30);\nENDSEC;\nEND-ISO-10303-21;\n");
-                list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu.IfcMenu) });
-                var import = menu.IfcMenu.Items.Cast<SWF.ToolStripItem>().Single(i => i.Text == menu.IfcMenu.HyperLabel(1311).Caption);
-                Assert.True(import.Enabled);
-                AnswerModal(() => import.PerformClick(), f =>
+                AnswerModal(() => ClickMenuBarItem(view, 1311, menu.IfcMenu), f =>
                 {
                     var name = AllControls(f).OfType<SWF.ComboBox>().Single(c => c.DropDownStyle == SWF.ComboBoxStyle.DropDown);
                     name.Text = System.IO.Path.GetDirectoryName(cIfcFile);
@@ -1646,13 +1657,14 @@ namespace Galtenix.Tests
                 System.IO.File.Delete(cIfcFile);
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article WHERE level_id=? AND name=? AND bim_id=?", level.ID, "Table type", "2Tb4Cd5Ef6Gh7Ij8Kl9Mn0"));
                 Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM article WHERE level_id=? AND (name=? OR bim_id=?)", level.ID, "0Hq1Ab2Cd3Ef4Gh5Ij6K32", "0Hq1Ab2Cd3Ef4Gh5Ij6K32"));
-                // a level made and deleted again (1064): the tree selects the item beside it (here its parent), as Win32's does, and the list's menu opens
+                // a level made and deleted again (1064): the tree selects the item beside it (here its parent), as Win32's does, and
+                // the menu bar works there (its Reports, 1226, clicked, runs the articles report)
                 AnswerNextDialog("8", "Gone " + unique);
                 ChooseFromTreeMenu(levels, "ArtcleRootItem", 1054);
                 var gone = levels.GetSelectedLevelItem();
                 ChooseFromTreeMenu(levels, gone.StrId, 1064);
                 Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM article_func_structure WHERE level_id=?", gone.ID));
-                list.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
+                ClickMenuBarItem(view, 1226);
                 Assert.Equal("ArtcleRootItem", levels.GetSelectedLevelItem().StrId);
                 Assert.True(tree.SelectItem(VulcanRTFuncs.Functions.String2Symbol("ArticleLevel" + nLevel)));
                 Assert.Equal(new[] { "Chair " + unique, "Table " + unique }, Names(list));
@@ -1677,6 +1689,7 @@ namespace Galtenix.Tests
                 occurrences.ListView.SelectItem(1);
                 ChooseFromListMenu(occurrences, 1076);
                 Assert.Equal("List " + unique + " - " + room.RoomFunctionNumber + " - Room " + unique, window.Form.ActiveMdiChild.Text);
+                fnCloseOthers();
                 view.Search("chair " + unique);
                 Assert.Equal(new[] { "Chair " + unique }, Names(list));
                 Assert.False(tree.GetItemAttributes(new __Symbol("SEARCH")).IsNil);
@@ -1686,28 +1699,27 @@ namespace Galtenix.Tests
                 Assert.True(tree.SelectItem(VulcanRTFuncs.Functions.String2Symbol("ArticleLevel" + nLevel)));
                 Assert.Equal("1.1 1.2", ((Article)__Usual.ToObject(list.Items[0])).ArticleNumber + " " + ((Article)__Usual.ToObject(list.Items[1])).ArticleNumber);
                 list.ChangeSelectionTo(aArticles[0]);
-                ChooseFromListMenu(list, 1069);
+                ClickMenuBarItem(view, 1069);
                 var tableWindow = (global::ArticleWindow)FromSurface(window.Form.ActiveMdiChild);
                 Assert.Equal("1.1 - Table " + unique, tableWindow.Caption);
                 var tablePages = (global::Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog)__Usual.ToObject(tableWindow.GetPaneClient(2));
                 Assert.Null(tablePages.GetFlagPage(cFlag2));
                 Assert.Equal(1, (int)tablePages.GetFlagPage(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true).Length);
-                // its "Add: <list type>" item adds the article to the room chosen
+                // its standard room occurrences (1130) open; its "Add: <list type>" item adds the article to the room chosen
+                fnCloseOthers();
+                ClickMenuBarItem(view, 1130);
+                Assert.Equal("Standard occurrences, Article: 1.1", window.Form.ActiveMdiChild.Text);
+                fnCloseOthers();
                 int nAdd = menu.EquipmentTypeItems.Cast<__Usual>().Select(u => (int)((__Array)__Usual.ToObject(u)).__GetElement(0)).Single(n => menu.HyperLabel(n).Caption.EndsWith(": List " + unique));
-                AnswerModal(() => ChooseFromListMenu(list, nAdd), r => ChooseInChooser(r, room.Name));
+                AnswerModal(() => ClickMenuBarItem(view, nAdd), r => ChooseInChooser(r, room.Name));
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_room_quantity WHERE room_id=? AND article_id=? AND equipment_list_type_id=?", room.ID, aArticles[0].ID, nListType));
                 list.ChangeSelectionTo(aArticles[1]);
-                ChooseFromListMenu(list, 1373);
+                ClickMenuBarItem(view, 1373);
                 var article = (global::ArticleWindow)FromSurface(window.Form.ActiveMdiChild);
                 Assert.Equal("1.2.1 - Chair " + unique, article.Caption);
                 ((global::Torvoza.Galtenix.GUI.ArticleCoreWindow)__Usual.ToObject(article.GetPaneClient(1))).SetArticleName("Stool " + unique);
                 Assert.True(article.Save());
-                ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(article.ToolBar)).Surface).Items.OfType<SWF.ToolStripButton>()
-                    .Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG")).PerformClick();
-                var log = (global::LogViewWindowItem)FromSurface(window.Form.ActiveMdiChild);
-                var rename = (LogRecordNew)__Usual.ToObject(log.Items[0]);
-                Assert.Equal("update - name: Chair " + unique + " > Stool " + unique, rename.What + ": " + rename.OldValue + " > " + rename.NewValue);
-                // A specification value typed there and saved is listed under its field.
+                // A specification value typed there and saved is listed under its field in the log its tool bar opens.
                 ((global::GUIElement)__Usual.ToObject(((global::Torvoza.Galtenix.ProjectLibrary.DynamicTabDialog)__Usual.ToObject(article.GetPaneClient(2))).GetFlagPage(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value = "Red";
                 Assert.True(article.Save());
                 ClickToolBarItem(article, 1056);
@@ -1719,8 +1731,14 @@ namespace Galtenix.Tests
                 // in a WPF dialog (a WPF message box when there are none), so under Mono the command stops at PresentationFramework
                 Assert.True(overwritten.Enabled);
                 Assert.Contains("PresentationFramework", Assert.Throws<System.IO.FileNotFoundException>(() => overwritten.PerformClick()).Message);
+                // the module's Log (1056) of the child, selected, lists its rename
+                fnCloseOthers();
+                ClickMenuBarItem(view, 1056);
+                var rename = (LogRecordNew)__Usual.ToObject(((global::LogViewWindowItem)FromSurface(window.Form.ActiveMdiChild)).Items[1]);
+                Assert.Equal("update - name: Chair " + unique + " > Stool " + unique, rename.What + ": " + rename.OldValue + " > " + rename.NewValue);
+                fnCloseOthers();
                 list.ChangeSelectionTo(aArticles[0]);
-                ChooseFromListMenu(list, 1146);
+                ClickMenuBarItem(view, 1146);
                 var subArticles = (global::SubArticleQuantityWindow)FromSurface(window.Form.ActiveMdiChild);
                 AnswerModal(() => ClickToolBarItem(subArticles, 1077), f => ChooseInChooser(f, aArticles[1].Name));
                 ClickToolBarItem(subArticles, 1262);
@@ -1728,19 +1746,22 @@ namespace Galtenix.Tests
                 Assert.Equal("1.2 Chair " + unique + " 1", subRow[0].Text + " " + subRow[1].Text + " " + subRow[2].Text);
                 // The child's sub articles window copies them (its tool bar's copy drop-down, 1098) from the article chosen
                 // among those that have sub-articles.
+                fnCloseOthers();
                 list.ChangeSelectionTo(Enumerable.Range(0, (int)list.Items.Count).Select(i => (Article)__Usual.ToObject(list.Items.__GetElement(i))).Single(x => x.Name == "Stool " + unique));
-                ChooseFromListMenu(list, 1146);
+                ClickMenuBarItem(view, 1146);
                 var childSubArticles = (global::SubArticleQuantityWindow)FromSurface(window.Form.ActiveMdiChild);
                 childSubArticles.Form.Controls.OfType<SWF.ToolStrip>().SelectMany(t => t.Items.Cast<SWF.ToolStripItem>()).Single(i => i.Text.EndsWith("...")).PerformClick();
                 AnswerModal(() => DropDownItems(childSubArticles).Single(i => i.Text == ((Vulcan.VO.Menu)__Usual.ToObject(childSubArticles.Menu)).HyperLabel(1098).Caption).PerformClick(), f => ChooseInChooser(f, "Table " + unique));
                 subRow = AllControls(childSubArticles.Form).OfType<SWF.ListView>().Single().Items[0].SubItems;
                 Assert.Equal("1.2 Chair " + unique + " 1", subRow[0].Text + " " + subRow[1].Text + " " + subRow[2].Text);
                 // Stool's own child (1373); Stool made a parent again (1392) takes its level's next number, and its child's number follows it
+                fnCloseOthers();
                 list.ChangeSelectionTo(Enumerable.Range(0, (int)list.Items.Count).Select(i => (Article)__Usual.ToObject(list.Items.__GetElement(i))).Single(x => x.Name == "Stool " + unique));
-                ChooseFromListMenu(list, 1373);
+                ClickMenuBarItem(view, 1373);
                 Assert.Equal("1.2.1.1 - Stool " + unique, ((global::ArticleWindow)FromSurface(window.Form.ActiveMdiChild)).Caption);
+                fnCloseOthers();
                 list.ChangeSelectionTo(Enumerable.Range(0, (int)list.Items.Count).Select(i => (Article)__Usual.ToObject(list.Items.__GetElement(i))).Single(x => x.ArticleNumber == "1.2.1"));
-                ChooseFromListMenu(list, 1392);
+                ClickMenuBarItem(view, 1392);
                 Assert.Equal(new[] { "1.3", "1.3.1" }, Enumerable.Range(0, (int)list.Items.Count).Select(i => (Article)__Usual.ToObject(list.Items.__GetElement(i))).Where(x => x.Name == "Stool " + unique).Select(x => x.ArticleNumber).OrderBy(n => n, StringComparer.Ordinal));
                 // C11: the tool bar's find (1292): the article specification's Colour containing Red lists the article given it.
                 SearchAdvancedFor(() => ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(view.ToolBar)).Surface).Items.OfType<SWF.ToolStripSplitButton>()
@@ -1749,11 +1770,12 @@ namespace Galtenix.Tests
                 // C11: the other level's article combined (1097) into the Chair chosen leaves the level's list.
                 Assert.True(tree.SelectItem(VulcanRTFuncs.Functions.String2Symbol("ArticleLevel" + nOther)));
                 list.ChangeSelectionTo(aArticles[2]);
-                AnswerModal(() => ChooseFromListMenu(list, 1097), f => ChooseInChooser(f, "Chair " + unique));
+                AnswerModal(() => ClickMenuBarItem(view, 1097), f => ChooseInChooser(f, "Chair " + unique));
                 Assert.Empty(Names(list));
             }
             finally
             {
+                System.Threading.Thread.CurrentThread.CurrentCulture = oCulture;
                 window.Close();
                 window.Form.Close();
                 VulcanVOGUIClasses.Functions.SuppressDialogs = false;

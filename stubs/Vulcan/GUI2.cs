@@ -1070,11 +1070,23 @@ namespace Vulcan.VO
         public virtual bool IsChecked(__Usual nItemID) { var mi = Item(nItemID); return mi != null && mi.Checked; }
         public virtual void ClearMenu() { oDrop.Items.Clear(); _items.Clear(); }
         public virtual unsafe void* Handle() { return oDrop.Handle.ToPointer(); }
+        /// <summary>The window's menu bar; as a Win32 menu bar, it wraps the items that do not fit its width into more rows.</summary>
         internal SWF.MenuStrip ToMenuStrip()
         {
-            SWF.MenuStrip ms = new SWF.MenuStrip();
+            SWF.MenuStrip ms = new MenuBar { LayoutStyle = SWF.ToolStripLayoutStyle.Flow };
             foreach (SWF.ToolStripItem x in oDrop.Items.Cast<SWF.ToolStripItem>().ToArray()) ms.Items.Add(x);
             return ms;
+        }
+        /// <summary>
+        /// Mono's menu bar stays entered after a click on a disabled item (no MenuDeactivate) and then fires no MenuActivate
+        /// as the next click enters it, where VO's window gets its MenuInit again: a press on the bar still entered fires it.
+        /// </summary>
+        private class MenuBar : SWF.MenuStrip
+        {
+            private bool lEntered;
+            protected override void OnMenuActivate(EventArgs e) { lEntered = true; base.OnMenuActivate(e); }
+            protected override void OnMenuDeactivate(EventArgs e) { lEntered = false; base.OnMenuDeactivate(e); }
+            protected override void OnMouseDown(SWF.MouseEventArgs e) { if (lEntered) OnMenuActivate(e); base.OnMouseDown(e); }
         }
         /// <summary>The tool bar that goes with the menu (VO shows it on the window the menu is set to).</summary>
         public virtual ToolBar ToolBar { get; set; }

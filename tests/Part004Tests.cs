@@ -1544,8 +1544,8 @@ namespace Galtenix.Tests
         /// makes a child article (1373) with its parent's and its child number; a specification value saved in the article window that opens is listed in the article log
         /// that window's tool bar opens (C23), that tool bar's overwritten values (1378) run their command, and its rename is in the log of the bar's Log (1056). The bar's sub articles (1146) window
         /// lists a sub-article added (1077) and saved (1262) there with its number, name and quantity; the child article's
-        /// copies it from that article (1098, the chooser offering the articles with sub-articles). A child made a parent again (1392) is
-        /// numbered under its level. The tool bar's find (1292) on
+        /// copies it from that article (1098, the chooser offering the articles with sub-articles). A child made a parent again (1392) and a child of
+        /// the article chosen (1391) is numbered under its level, then under that article. The tool bar's find (1292) on
         /// an article specification field lists the article given that value; an article combined (1097) into another leaves the list. A level's menu offers IFC data (1210), IFC export
         /// (1310) and View filter, whose view type (article_view) leaves the pages and fields not in it out of the level's article windows.
         /// </summary>
@@ -1754,7 +1754,8 @@ namespace Galtenix.Tests
                 AnswerModal(() => DropDownItems(childSubArticles).Single(i => i.Text == ((Vulcan.VO.Menu)__Usual.ToObject(childSubArticles.Menu)).HyperLabel(1098).Caption).PerformClick(), f => ChooseInChooser(f, "Table " + unique));
                 subRow = AllControls(childSubArticles.Form).OfType<SWF.ListView>().Single().Items[0].SubItems;
                 Assert.Equal("1.2 Chair " + unique + " 1", subRow[0].Text + " " + subRow[1].Text + " " + subRow[2].Text);
-                // Stool's own child (1373); Stool made a parent again (1392) takes its level's next number, and its child's number follows it
+                // Stool's own child (1373); Stool made a parent again (1392) takes its level's next number, and its child's number
+                // follows it; made a child of the Chair chosen (1391) again, it is numbered under the Chair again
                 fnCloseOthers();
                 list.ChangeSelectionTo(Enumerable.Range(0, (int)list.Items.Count).Select(i => (Article)__Usual.ToObject(list.Items.__GetElement(i))).Single(x => x.Name == "Stool " + unique));
                 ClickMenuBarItem(view, 1373);
@@ -1763,6 +1764,9 @@ namespace Galtenix.Tests
                 list.ChangeSelectionTo(Enumerable.Range(0, (int)list.Items.Count).Select(i => (Article)__Usual.ToObject(list.Items.__GetElement(i))).Single(x => x.ArticleNumber == "1.2.1"));
                 ClickMenuBarItem(view, 1392);
                 Assert.Equal(new[] { "1.3", "1.3.1" }, Enumerable.Range(0, (int)list.Items.Count).Select(i => (Article)__Usual.ToObject(list.Items.__GetElement(i))).Where(x => x.Name == "Stool " + unique).Select(x => x.ArticleNumber).OrderBy(n => n, StringComparer.Ordinal));
+                list.ChangeSelectionTo(Enumerable.Range(0, (int)list.Items.Count).Select(i => (Article)__Usual.ToObject(list.Items.__GetElement(i))).Single(x => x.ArticleNumber == "1.3"));
+                AnswerModal(() => ClickMenuBarItem(view, 1391), f => ChooseInChooser(f, "Chair " + unique));
+                Assert.Equal(new[] { "1.2.1", "1.2.1.1" }, Enumerable.Range(0, (int)list.Items.Count).Select(i => (Article)__Usual.ToObject(list.Items.__GetElement(i))).Where(x => x.Name == "Stool " + unique).Select(x => x.ArticleNumber).OrderBy(n => n, StringComparer.Ordinal));
                 // C11: the tool bar's find (1292): the article specification's Colour containing Red lists the article given it.
                 SearchAdvancedFor(() => ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(view.ToolBar)).Surface).Items.OfType<SWF.ToolStripSplitButton>()
                     .Single(b => b.Text == ((Vulcan.VO.Menu)__Usual.ToObject(view.Menu)).HyperLabel(1292).Caption).PerformButtonClick(), Torvoza.Galtenix.Language.Language.GetLang("LANG_CHOOSE_ARTICLE_SPESIFICATION"), "Colour", "LANG_SEARCH_CONTAINS", "Red");

@@ -400,8 +400,7 @@ public class ArticleViewWindow : AbstractViewWindow
 			Article oArticle = (Article) __Usual.ToObject(aArticles.__GetElement(checked(i - 1)));
 			if (oArticle.ID == oChoosenArticle.ID)
 			{
-				System.Windows.MessageBox.Show(string.Format(Torvoza.Galtenix.Language.Language.GetLang("LANG_ARTICLE_CAN_NOT_BE_A_PARENT_OF_ITSELF"), (object) oArticle.ArticleNumber), Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), System.Windows.MessageBoxButton.OK,
-					System.Windows.MessageBoxImage.Hand);
+				ShowError(string.Format(Torvoza.Galtenix.Language.Language.GetLang("LANG_ARTICLE_CAN_NOT_BE_A_PARENT_OF_ITSELF"), (object) oArticle.ArticleNumber));
 				return;
 			}
 		}
@@ -413,9 +412,8 @@ public class ArticleViewWindow : AbstractViewWindow
 			Article oArticle = (Article) __Usual.ToObject(aArticles.__GetElement(checked(i - 1)));
 			if (oArticle.IsDescendant(oChoosenArticle))
 			{
-				System.Windows.MessageBox.Show(string.Format(Torvoza.Galtenix.Language.Language.GetLang("LANG_A_CHILD_OR_DESCENDANT_ARTICLE_CAN_NOT_BE_A_PARENT_ARTICLE"), (object) oChoosenArticle.ArticleNumber,
-					(object) oArticle.ArticleNumber), Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), System.Windows.MessageBoxButton.OK,
-					System.Windows.MessageBoxImage.Hand);
+				ShowError(string.Format(Torvoza.Galtenix.Language.Language.GetLang("LANG_A_CHILD_OR_DESCENDANT_ARTICLE_CAN_NOT_BE_A_PARENT_ARTICLE"), (object) oChoosenArticle.ArticleNumber,
+					(object) oArticle.ArticleNumber));
 				return;
 			}
 		}
@@ -437,6 +435,12 @@ public class ArticleViewWindow : AbstractViewWindow
 			oArticle.Save();
 		}
 		this.RefreshListView();
+		// The refusals' WPF message boxes are in a local function: Mono compiles a method whole and has no WPF, so WPF
+		// named in the method itself stopped it before it ran.
+		void ShowError(string cText)
+		{
+			System.Windows.MessageBox.Show(cText, Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR"), System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Hand);
+		}
 	}
 
 	/// <summary>

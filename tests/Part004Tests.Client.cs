@@ -64,7 +64,10 @@ namespace Galtenix.Tests
             try { fnRun(); } finally { timer.Stop(); timer.Dispose(); }
         }
 
-        /// <summary>While fnRun runs, the message box it shows is answered by its button cAnswer; returns the box's text (null: none shown).</summary>
+        /// <summary>
+        /// While fnRun runs, the message box it shows is answered by its button cAnswer (the boxes after it answer DialogAnswer, as the
+        /// tests' other boxes); returns the box's text (null: none shown).
+        /// </summary>
         private static string AnswerMessageBox(System.Action fnRun, string cAnswer)
         {
             string cAsked = null;
@@ -74,6 +77,7 @@ namespace Galtenix.Tests
                 AnswerModal(fnRun, f =>
                 {
                     cAsked = (string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f);
+                    VulcanVOGUIClasses.Functions.SuppressDialogs = true;
                     AllControls(f).OfType<SWF.Button>().Single(b => b.Text.Replace("&", "") == cAnswer).PerformClick();
                 });
             }
@@ -617,7 +621,8 @@ namespace Galtenix.Tests
         /// its dialog (named, its article chosen, OK), the Excel import (1143) saves the rows of a sheet (its supplier and
         /// registration number as text), open (1149) gives
         /// the item the room that plans its article (the dialog's room button); a search lists the item by its name. The item loads again
-        /// (ExistingArticle.LoadFromDB) with its room.
+        /// (ExistingArticle.LoadFromDB) with its room. Its model typed into through the X server and the dialog closed by its close
+        /// box: asked, Yes stores it; untouched, nothing asks.
         /// </summary>
         [Fact]
         public void ExistingItemAssignedToARoomLoadsAgain()
@@ -676,6 +681,25 @@ namespace Galtenix.Tests
                 var item = new ExistingArticle(new __Usual(project), nId);
                 Assert.True(item.LoadFromDB());
                 Assert.Equal(room.ID, item.Room.ID);
+                // Open (1149) again, its model typed into through the X server, the dialog closed by its close box: asked, Yes stores
+                // it; opened again and closed untouched, nothing asks.
+                foreach (string cModel in new[] { "m2", null })
+                {
+                    string cAsked = "";
+                    AnswerModal(() => ChooseFromListMenu(view, 1149), f =>
+                    {
+                        aDialogs.Add(f);
+                        var model = Beside(f, Torvoza.Galtenix.Language.Language.GetLang("LANG_MODEL"));
+                        if (cModel != null)
+                        {
+                            ClickMouse(model);
+                            TypeText(model, cModel);
+                        }
+                        cAsked = AnswerMessageBox(() => f.Close(), "Yes");
+                    });
+                    Assert.Equal(cModel == null ? null : Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE_CHANGES"), cAsked);
+                }
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_existing_equipment WHERE id=? AND article_model='m2'", nId));
             }
             finally
             {

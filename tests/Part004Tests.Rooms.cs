@@ -28,6 +28,8 @@ namespace Galtenix.Tests
         /// rooms, the first selected and the second pressed with Ctrl, dragged with the mouse onto a second level in the
         /// tree and let go there are moved to it (the question answered "move"): the list keeps the third and the tree
         /// counts the levels' rooms again. The third, deleted by 1050 with Shift held (XTest) after the whole delete question (Yes), leaves the list.
+        /// A name typed on the core page through the X server, then another room's row clicked or the Rooms window closed, is asked
+        /// about: No keeps the old name, Yes stores it; untouched or saved, nothing asks.
         /// </summary>
         [Fact]
         public void RoomListAddsRenamesCopiesAndMarksARoom()
@@ -122,6 +124,32 @@ namespace Galtenix.Tests
                 Assert.Equal(12.5, (double)copy.GetSqm("Sqm " + unique));
                 Assert.Equal("Field value " + unique, copy.GetRoomDescription("Field 2 " + unique));
                 Assert.Equal(level.FullNo + ".1 - Renamed " + unique + ", Described " + unique, room.Label);
+                // A name typed on the copy's core page through the X server, the first room's row clicked:
+                // asked to save; No keeps the old name, Yes stores the typed one (its description cleared; the name added to the
+                // room names); clicked back, nothing asks.
+                var rows = (System.Windows.Forms.ListView)list.ListView.Surface;
+                Action<int> clickRow = n => DragMouse(rows.PointToScreen(new System.Drawing.Point(rows.Items[n].Bounds.Left + 10, rows.Items[n].Bounds.Top + 5)));
+                Func<string> nameStored = () => new Room(copy.ID, project).Name;
+                // cLabel's box on the core page (its tab clicked) typed into
+                Action<string, string> typeInto = (cLabel, cText) =>
+                {
+                    var tabs = AllControls(list.TabWindow.Form).OfType<System.Windows.Forms.TabControl>().Single(t => t.Visible);
+                    var tab = tabs.GetTabRect(0);
+                    DragMouse(tabs.PointToScreen(new System.Drawing.Point(tab.Left + tab.Width / 2, tab.Top + tab.Height / 2)));
+                    var box = Beside(core.Form, Torvoza.Galtenix.Language.Language.GetLang(cLabel) + ":");
+                    Assert.True(box.Focus());
+                    TypeText(box, cText);
+                };
+                clickRow(1);
+                typeInto("LANG_ROOMNAME", "dropped " + unique);
+                Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE_CHANGES"), AnswerMessageBox(() => clickRow(0), "No"));
+                Assert.Equal("Renamed " + unique, nameStored());
+                clickRow(1);
+                typeInto("LANG_ROOMNAME", "typed " + unique);
+                typeInto("LANG_ROOM_DESCRIPTION", "");
+                Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE_CHANGES"), AnswerMessageBox(() => clickRow(0), "Yes"));
+                Assert.Equal("typed " + unique, nameStored());
+                Assert.Null(AnswerMessageBox(() => clickRow(1), "Yes"));
                 // With both rooms selected the rebuilt menu offers no copy.
                 list.ListView.SelectItem(1);
                 list.ListView.SelectItem(2);
@@ -170,7 +198,6 @@ namespace Galtenix.Tests
                 list.ListView.SelectItem(1);
                 list.ListView.SelectItem(2, false);
                 list.ListView.SelectItem(3, false);
-                var rows = (System.Windows.Forms.ListView)list.ListView.Surface;
                 var from = rows.PointToScreen(new System.Drawing.Point(rows.Items[1].Bounds.Left + 10, rows.Items[1].Bounds.Top + 5));
                 AnswerModal(() => DragMouse(rows, from, new System.Drawing.Point(from.X - 20, from.Y + 20), LevelNodeOnScreen(module, level2)),
                     f => AllControls(f).OfType<System.Windows.Forms.Button>().Single(b => b.Text.StartsWith(Torvoza.Galtenix.Language.Language.GetLang("LANG_MOVE") + " - ")).PerformClick());
@@ -189,6 +216,33 @@ namespace Galtenix.Tests
                 Assert.EndsWith("?", cAsked);
                 Assert.True(deleted.IsDeleted);
                 Assert.Equal(0, rows.Items.Count);
+                // The Rooms window closed with a name typed on the copy (listed in the second level, its row clicked): asked; No keeps its
+                // name. Opened again, the copy's core page opened (1041), the same typed and the window closed: Yes stores it (OK to the
+                // new name).
+                VulcanVOGUIClasses.Functions.DialogAnswer = 1;
+                System.Action clickCopy = () =>
+                {
+                    Assert.True(list.Load(level2, true));
+                    clickRow(rows.Items.Cast<System.Windows.Forms.ListViewItem>().ToList().FindIndex(r => r.SubItems.Cast<System.Windows.Forms.ListViewItem.ListViewSubItem>().Any(c => c.Text == "typed " + unique)));
+                };
+                System.Action<string> closeTyped = cAnswer =>
+                {
+                    typeInto("LANG_ROOMNAME", "closed " + unique);
+                    typeInto("LANG_ROOM_DESCRIPTION", "");
+                    Assert.Equal(Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE_CHANGES"), AnswerMessageBox(() => module.Form.Close(), cAnswer));
+                };
+                clickCopy();
+                closeTyped("No");
+                Assert.Equal("typed " + unique, nameStored());
+                window.OpenRoomViewWindow();
+                module = Assert.IsType<global::RoomViewWindow>(window.GetModule("ROOMVIEW"));
+                list = module.RoomListWindow;
+                rows = (System.Windows.Forms.ListView)list.ListView.Surface;
+                clickCopy();
+                ChooseFromListMenu(list, 1041);
+                core = (global::RoomCoreDialog)TabPage(list.TabWindow, "DETAIL");
+                closeTyped("Yes");
+                Assert.Equal("closed " + unique, nameStored());
             }
             finally
             {

@@ -1027,6 +1027,8 @@ namespace Galtenix.Tests
         /// Ctrl and a click) show the field they share; a value typed there and saved (Save pressed with the mouse) is stored on
         /// both, and two components' shared number saved twice is stored on both as a number. The advanced search (1292) on
         /// that flag's number, and on technical data (a SPEC field typed on a component), lists the components that match.
+        /// A value typed through the X server on a flag page (of one component or of two selected), then another row clicked or the
+        /// window closed, is asked about: No drops it, Yes stores it; a page untouched or saved asks nothing.
         /// </summary>
         [Fact]
         public void TdbViewWindowQuickSearchListsTheSystem()
@@ -1328,7 +1330,8 @@ namespace Galtenix.Tests
                 Assert.Equal(2, Count(project, "SELECT count(*) AS n FROM tdb_data_system WHERE system_id IN (?, ?) AND flag_no=? AND text_data='Blue'", system.ID, system2.ID, "C" + number));
                 foreach (TdbSystem oSys in new[] { system, system2 })
                 {
-                    DragMouse(at(oSys));
+                    // saved: shown alone, nothing asks
+                    Assert.Null(AnswerMessageBox(() => DragMouse(at(oSys)), "Yes"));
                     Assert.Equal("Blue", field((Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3)), "Colour").Text);
                 }
                 // Likewise the system's two components (listed with it, 1237): their shared number typed and saved twice is stored
@@ -1350,6 +1353,16 @@ namespace Galtenix.Tests
                     DragMouse(at(oComp));
                     Assert.Equal("6", field((Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3)), "Interval").Text);
                 }
+                // Both selected again (Ctrl and a click on one), then that one clicked: untouched, nothing asks; a colour typed there
+                // (its tab clicked), asked: Yes stores it on both.
+                for (int n = 0; n < 2; n++)
+                {
+                    DragMouse(swfList, at(aComps[n]));
+                    if (n == 1)
+                        TypeIntoFlagPagesEnd(((Vulcan.VO.Window)TabPage(several, "DynTab_C" + number)).Form, "Colour " + number, "grey");
+                    Assert.Equal(n == 0 ? null : lang("LANG_SAVE_CHANGES"), AnswerMessageBox(() => DragMouse(at(aComps[n])), "Yes"));
+                }
+                Assert.Equal(2, Count(project, "SELECT count(*) AS n FROM tdb_data_component WHERE component_id IN (?, ?) AND flag_no=? AND text_data='grey'", aComps[0].ID, aComps[1].ID, "C" + number));
                 // The advanced search (the menu's find, 1292): its row's entry chosen (a flag, or technical data: the
                 // SPEC flags), the field picked in the tree that opens, operator and value given, lists the components that
                 // match: the shared Interval = 6 both; technical data's Airflow, typed on the first one's SPEC page, that one.
@@ -1362,6 +1375,15 @@ namespace Galtenix.Tests
                 DragMouse(at(aComps[0]));
                 Beside(((Vulcan.VO.Window)TabPage((Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3)), "SPEC")).Form, "Airflow " + number).Text = "90 l/s";
                 AllControls(((Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3))).Form).OfType<SWF.Button>().Single(b => b.Text == lang("LANG_SAVE")).PerformClick();
+                // A value typed on the component's shared flag's page (its tab clicked), the other component's row clicked: asked; No drops it,
+                // Yes stores it; clicked back, nothing asks.
+                foreach (string cAnswer in new[] { "No", "Yes" })
+                {
+                    TypeIntoFlagPagesEnd(((Vulcan.VO.Window)TabPage((Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3)), "DynTab_C" + number)).Form, "Colour " + number, "green");
+                    Assert.Equal(lang("LANG_SAVE_CHANGES"), AnswerMessageBox(() => DragMouse(at(aComps[1])), cAnswer));
+                    Assert.Equal(cAnswer == "Yes" ? 1 : 0, Count(project, "SELECT count(*) AS n FROM tdb_data_component WHERE component_id=? AND flag_no=? AND text_data='green'", aComps[0].ID, "C" + number));
+                    Assert.Null(AnswerMessageBox(() => DragMouse(at(aComps[0])), "Yes"));
+                }
                 // Issue 88: in the TIDA window at 900x650 the component's long flag page, its tab clicked, is scrolled by dragging
                 // its scroll bar to the end: its last field, clicked and typed into, is saved by the window's Save, clicked.
                 view.Form.Size = new System.Drawing.Size(900, 650);
@@ -1372,6 +1394,10 @@ namespace Galtenix.Tests
                 string[] aNumbers = aComps.Select(c => rowOf(c).Text).ToArray();
                 Assert.Equal(aNumbers.OrderBy(n => n), searched("Common", "Interval " + number, "LANG_SEARCH_EQUALS", "6"));
                 Assert.Equal(new[] { aNumbers[0] }, searched(lang("LANG_TECHNICAL_DATA"), "Airflow " + number, "LANG_SEARCH_CONTAINS", "90"));
+                // A value typed on the component found (shown) on its shared flag's page, the TIDA window closed: asked, Yes stores it.
+                TypeIntoFlagPagesEnd(((Vulcan.VO.Window)TabPage((Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3)), "DynTab_C" + number)).Form, "Colour " + number, "red");
+                Assert.Equal(lang("LANG_SAVE_CHANGES"), AnswerMessageBox(() => view.Form.Close(), "Yes"));
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM tdb_data_component WHERE component_id=? AND flag_no=? AND text_data='red'", aComps[0].ID, "C" + number));
                 // The room module: the room's TIDA page (its tab window opened by the list's 1041) lists the system.
                 window.OpenRoomViewWindow();
                 var rooms = Assert.IsType<global::RoomViewWindow>(window.GetModule("ROOMVIEW")).RoomListWindow;

@@ -42,6 +42,8 @@ public class RoomYellowNoteWindow : YellowLabelWindow
 	{
 		if (VulcanRTFuncs.Functions.Empty(new Vulcan.__Usual(oRoom)))
 		{
+			// No room shown: its note is not kept (a room shown again reads its note again).
+			this.oRoom = null;
 			oMLE.TextValue = "";
 			return false;
 		}

@@ -69,7 +69,7 @@ namespace Torvoza.Galtenix
             return oItem != null;
         }
 
-        /// <summary>Saves each page that can save, tab pages and detail dialogs alike (a page answering Save with false stops it).</summary>
+        /// <summary>Saves each page that can save, tab pages and detail dialogs alike (a page answering Save with false stops it); then nothing is edited.</summary>
         [ClipperCallingConvention(new string[] { })]
         public virtual bool Save(params __Usual[] a)
         {
@@ -79,7 +79,59 @@ namespace Torvoza.Galtenix
                 if (Functions.IsMethod(__Usual.ToObject(uPage), "SAVE") && !(bool)Functions.Send(uPage, new __Symbol("SAVE")))
                     return false;
             }
+            lEdited = false;
             return true;
+        }
+
+        /// <summary>A flag page told of an edit (TabDialogPage: #EDITED); the kinds clear it once Load has filled their pages.</summary>
+        protected bool lEdited;
+
+        [ClipperCallingConvention(new string[] { })]
+        public virtual void Edited(params __Usual[] a)
+        {
+            lEdited = true;
+        }
+
+        /// <summary>Unsaved edits: a page told of one, or a page of the tab control shown has changed (HasChanged); lClear drops them.</summary>
+        protected virtual bool _HasChanged(bool lClear)
+        {
+            bool lChanged = lEdited;
+            for (int i = 1; i <= oTabControl.TabCount; i++)
+            {
+                object oPage = __Usual.ToObject(oTabControl.GetTabPage(i));
+                if (oPage != null && Functions.IsAccess(oPage, "HASCHANGED") && (bool)Functions.IVarGet(oPage, "HASCHANGED"))
+                {
+                    lChanged = true;
+                    if (lClear && Functions.IsAssign(oPage, "HASCHANGED"))
+                        Functions.IVarPut(oPage, "HASCHANGED", false);
+                }
+            }
+            if (lClear)
+                lEdited = false;
+            return lChanged;
+        }
+
+        /// <summary>Unsaved edits: asks whether to save them (Yes saves, No drops them, Cancel gives false).</summary>
+        public virtual bool _QuerySave()
+        {
+            if (!_HasChanged(false))
+                return true;
+            int nAnswer = (int)new TextBox(new __Usual[] { new __Usual(this), Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE"), Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE_CHANGES"), 3 + 32 }).Show();
+            if (nAnswer == 6)
+                return Save();
+            if (nAnswer == 7)
+            {
+                _HasChanged(true);
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>Closing (or leaving the item shown, as the callers ask) with unsaved edits asks first; Cancel answers false.</summary>
+        [ClipperCallingConvention(new string[] { "oEvent" })]
+        public override __Usual QueryClose(params __Usual[] a)
+        {
+            return _QuerySave();
         }
 
         /// <summary>Saves the pages and the item itself.</summary>

@@ -45,6 +45,13 @@ public partial class RoomViewWindow : SplitWindowWithIfcPane
         oRootLevel = oTreeWindow.TopLevelItem;
     }
 
+    /// <summary>Closing asks the panes and the room list (its room tab window asks about unsaved edits; Cancel keeps the module open).</summary>
+    [ClipperCallingConvention(new string[] { "oEvent" })]
+    public override __Usual QueryClose(params __Usual[] a)
+    {
+        return (bool)base.QueryClose(a) && (bool)oRoomListWindow.QueryClose(a);
+    }
+
     public virtual Project Project
     {
         get { return oProject; }

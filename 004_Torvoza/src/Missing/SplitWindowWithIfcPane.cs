@@ -51,6 +51,19 @@ public class SplitWindowWithIfcPane : FixedSplitWindow
             NotifyIfcConnect();
     }
 
+    /// <summary>The module closes when the windows in its panes agree (a tab window asks about its unsaved edits first).</summary>
+    [ClipperCallingConvention(new string[] { "oEvent" })]
+    public override __Usual QueryClose(params __Usual[] a)
+    {
+        for (int i = 1; i <= (int)Layout.Width * (int)Layout.Height; i++)
+        {
+            Window oPane = __Usual.ToObject(GetPaneClient(i)) as Window;
+            if (oPane != null && !(bool)oPane.QueryClose(a))
+                return false;
+        }
+        return base.QueryClose(a);
+    }
+
     /// <summary>Whether the project is connected to an IFC model.</summary>
     protected virtual bool IfcConnected
     {

@@ -43,8 +43,9 @@ public class TdbMultipleElementsTabWindow : TdbTabWindow
             oPage.GUIElementCollection.LoadFromDynamicFieldData(new __Array());
             oPage.GUIElementCollection.MultipleEditMode = true;
         }
-        // the heading names the selected items by number
+        // the heading names the selected items by number; the pages' fill is no edit
         oHeading.TextValue = cNumbers;
+        lEdited = false;
     }
 
     /// <summary>The selected items.</summary>
@@ -75,6 +76,14 @@ public class TdbMultipleElementsTabWindow : TdbTabWindow
             if (!oManager.Save() || !oItem.Save())
                 return false;
         }
+        lEdited = false;
         return true;
+    }
+
+    /// <summary>Saves as SaveAll does (the question about unsaved edits saves through Save).</summary>
+    [ClipperCallingConvention(new string[] { })]
+    public override bool Save(params __Usual[] a)
+    {
+        return SaveAll();
     }
 }

@@ -38,6 +38,8 @@ namespace Torvoza.Galtenix
                 else if (oPage is TdbChooseComponentListWin)
                     ((TdbChooseComponentListWin)oPage).Load(oItem, false);
             }
+            // the pages' fill told of edits (#EDITED): none yet
+            lEdited = false;
         }
     }
 }

@@ -723,8 +723,9 @@ namespace Galtenix.Tests
                 Assert.True(item.LoadFromDB());
                 Assert.Equal(room.ID, item.Room.ID);
                 // Open (1149) again, its model typed into through the X server, the dialog closed by its close box: asked, Yes stores
-                // it; opened again and closed untouched, nothing asks.
-                foreach (string cModel in new[] { "m2", null })
+                // it; opened again and closed untouched, nothing asks; typed into and ended by its Cancel, clicked: nothing asks, the
+                // model is dropped.
+                foreach (string cModel in new[] { "m2", null, "m3" })
                 {
                     string cAsked = "";
                     AnswerModal(() => ChooseFromListMenu(view, 1149), f =>
@@ -736,9 +737,16 @@ namespace Galtenix.Tests
                             ClickMouse(model);
                             TypeText(model, cModel);
                         }
-                        cAsked = AnswerMessageBox(() => f.Close(), "Yes");
+                        if (cModel != "m3")
+                            cAsked = AnswerMessageBox(() => f.Close(), "Yes");
+                        else
+                        {
+                            // a question would be answered by DialogAnswer, which keeps the dialog open: then it is closed (No)
+                            ClickMouse(f.Controls.OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_CANCEL")));
+                            cAsked = f.Visible ? AnswerMessageBox(() => f.Close(), "No") : null;
+                        }
                     });
-                    Assert.Equal(cModel == null ? null : Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE_CHANGES"), cAsked);
+                    Assert.Equal(cModel == "m2" ? Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE_CHANGES") : null, cAsked);
                 }
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_existing_equipment WHERE id=? AND article_model='m2'", nId));
             }

@@ -215,7 +215,7 @@ namespace Vulcan.VO
             // lays out and makes X windows on the finalizer thread; an exception there ends in Application.Exit, which
             // closes the open windows and ends the modal dialog then shown, unanswered
             GC.SuppressFinalize(oForm);
-            oForm.FormClosing += (s, e) => { if (e.CloseReason == SWF.CloseReason.UserClosing && !(bool)QueryClose(new Event())) e.Cancel = true; };
+            oForm.FormClosing += (s, e) => { if (e.CloseReason == SWF.CloseReason.UserClosing && !__lEnding && !(bool)QueryClose(new Event())) e.Cancel = true; };
             oForm.FormClosed += (s, e) => Close(new Event());
             // VO calls Destroy when a window goes: closed, or disposed (Mono disposes a closing shell's MDI children before their FormClosed)
             oForm.FormClosed += (s, e) => __Destroy(oForm);
@@ -326,6 +326,8 @@ namespace Vulcan.VO
 
         // VO event methods: the WinForms events of the window and its controls call them.
         public virtual __Usual QueryClose(params __Usual[] a) { return true; }
+        /// <summary>Set while EndDialog closes the window, which asks no QueryClose.</summary>
+        internal bool __lEnding;
         public virtual __Usual Resize(params __Usual[] a) { return __Usual._NIL; }
         public virtual __Usual MenuCommand(params __Usual[] a)
         {
@@ -538,7 +540,9 @@ namespace Vulcan.VO
         public virtual __Usual EndDialog(params __Usual[] a)
         {
             Result = a != null && a.Length > 0 && !a[0].IsNil ? a[0] : (__Usual)0;
-            oForm.Close();
+            // as in VO, ending the dialog closes it without asking QueryClose (only the user's close does)
+            __lEnding = true;
+            try { oForm.Close(); } finally { __lEnding = false; }
             return Result;
         }
     }

@@ -105,8 +105,8 @@ public class StandardRoomTabWindow : DbItemTabWindow
         return true;
     }
 
-    /// <summary>Asks whether to save unsaved edits: Yes saves, No drops them, Cancel (false) keeps the room.</summary>
-    public virtual bool _QuerySave()
+    /// <summary>Asks whether to save unsaved edits: Yes saves, No drops them, Cancel (false) keeps the room (also on closing, DbItemTabWindow.QueryClose).</summary>
+    public override bool _QuerySave()
     {
         if (!HasChanged)
             return true;
@@ -119,12 +119,6 @@ public class StandardRoomTabWindow : DbItemTabWindow
             return true;
         }
         return false;
-    }
-
-    [ClipperCallingConvention(new string[] { "oEvent" })]
-    public override __Usual QueryClose(params __Usual[] a)
-    {
-        return _QuerySave();
     }
 
     /// <summary>Notifications of the pages go on to the standard room window (#ROOMCORECHANGED refreshes its list).</summary>

@@ -62,7 +62,7 @@ namespace Torvoza.Galtenix.Classes {
 			// grouped by the query.
 			nQuantity = Functions.FromDBToInt(oQuery.FieldGetByName("quantity"));
 
-			nIndividualCount = Functions.FromDBToInt(oQuery.FieldGetByName("consignation_count"));
+			nIndividualCount = Functions.FromDBToInt(oQuery.FieldGetByName("individual_count"));
 			nEquipmentOrdered = Functions.FromDBToInt(oQuery.FieldGetByName("order_count"));
 			nEquipmentConsignation = Functions.FromDBToInt(oQuery.FieldGetByName("received_count"));
 

@@ -158,6 +158,7 @@ namespace Torvoza.Galtenix.Classes {
 
 				if (!oOccQuery.Success) {
 					oOccQuery.Close();
+					oQuery.Close();
 					return aOccurrences_;
 				}
 
@@ -220,6 +221,9 @@ namespace Torvoza.Galtenix.Classes {
 
 					oQuery.Skip(1);
 				}
+
+				oQuery.Close();
+				oOccQuery.Close();
 
 				aOccurrences = aOccurrences_;
 				
@@ -721,6 +725,8 @@ namespace Torvoza.Galtenix.Classes {
 					VulcanRTFuncs.Functions.AAdd(aOccurrences_, oO);
 					oQuery.Skip(1);
 				}
+
+				oQuery.Close();
 
 				aOccurrences = aOccurrences_;
 				

@@ -78,6 +78,11 @@ namespace Torvoza.Galtenix.Classes
             
             bool lReturn = true;
             
+            // A record deleted before it was ever saved has no row, so there is nothing to write.
+            if (lNew && lDeleted)
+            {
+                return true;
+            }
             // A new row takes its id from the sequence first, so nID is known before the insert.
             if (lNew)
             {
@@ -114,15 +119,16 @@ namespace Torvoza.Galtenix.Classes
                                     false, 
                                     true}));
                 
-                // The flags are cleared before the insert's Success is checked, so a failed insert
-                // still leaves the record marked as saved.
-                this.lNew = false;
-                this.lHasChanged = false;
+                // The flags are cleared only when the insert succeeded.
+                if (tmpoQuery.Success)
+                {
+                    this.lNew = false;
+                    this.lHasChanged = false;
+                }
             }
             else
             {
-                // A deleted record that was never saved would have come through the lNew branch
-                // instead.
+                // A deleted record that was never saved has already returned above.
                 if (lDeleted)
                 {
                     tmpoQuery = new SQLQuery(this.oProject.Connection, "DELETE FROM agreement_occurrence WHERE occurrence_id=?", new Vulcan.__Array(new Vulcan.__Usual[] {

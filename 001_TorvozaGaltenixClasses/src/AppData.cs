@@ -257,13 +257,13 @@ namespace Torvoza.Galtenix.Classes
         {
             SQLQuery oQuery;
             // This counts rows for the signed-in user on the project's own connection, not the
-            // AppData connection. A failed query is treated as unrestricted access and returns
-            // false.
+            // AppData connection. A failed query is treated as limited access and returns
+            // true.
             oQuery = new SQLQuery(oProject.Connection, "SELECT count(*) AS count FROM tendergroup_user_map WHERE username = ?", new Vulcan.__Array(new Vulcan.__Usual[] { oUser.UserName }), false);
             if (!oQuery.Success)
             {
                 oQuery.Close();
-                return false;
+                return true;
             }
             int nCount;
             // count(*) always yields exactly one row, so the field is read without checking EOF.
@@ -525,7 +525,7 @@ namespace Torvoza.Galtenix.Classes
         {
             get
             {
-                return !cReportServerName.ToLower().StartsWith("http://") ? "http://" + cReportServerName : cReportServerName;
+                return !cReportServerName.ToLower().StartsWith("http://") && !cReportServerName.ToLower().StartsWith("https://") ? "http://" + cReportServerName : cReportServerName;
             }
             set
             {

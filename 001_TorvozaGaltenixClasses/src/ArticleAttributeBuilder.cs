@@ -295,9 +295,9 @@ namespace Torvoza.Galtenix.Classes {
             AAdd(aParams, this.oFieldCache.GroupNo);
             AAdd(aParams, this.oFieldCache.GroupElementNo);
             AAdd(aParams, this.oFieldCache.FieldNo);
-            // InStr is true when the operator is contained in "ILIKE", so both LIKE and ILIKE take
+            // InStr is true when "LIKE" is contained in the operator, so both LIKE and ILIKE take
             // the pattern path.
-            if (InStr("ILIKE", cOperator)) {
+            if (InStr("LIKE", cOperator)) {
                 cValue = AsString(uValue);
                 cValue = AllTrim(cValue);
                 // A user's * wildcard becomes the SQL %, and the trimmed text is wrapped so it

@@ -59,9 +59,9 @@ namespace Torvoza.Galtenix.Classes
                 // responsibility is mapped to it. The id is placed straight into the SQL text.
                 if (!VulcanRTFuncs.Functions.Empty(Vulcan.__Usual.op_Implicit((object)oListType)))
                 {
-                    // No space comes before this AND, so any preceding text must end in
-                    // whitespace; the ORDER BY below likewise relies on the trailing space.
-                    result += "AND ((SELECT count(*) from equipment_list_type_responsibility_map " + "WHERE equipment_list_type_id = " + VulcanRTFuncs.Functions.AsString(oListType.Id) + ") " + "= 0 OR (a.responsibility IN " + "(SELECT responsibility from equipment_list_type_responsibility_map " + "WHERE equipment_list_type_id = " + VulcanRTFuncs.Functions.AsString(oListType.Id) + "))) ";
+                    // A space comes before this AND, so it is separated from any preceding
+                    // text; the ORDER BY below relies on the trailing space.
+                    result += " AND ((SELECT count(*) from equipment_list_type_responsibility_map " + "WHERE equipment_list_type_id = " + VulcanRTFuncs.Functions.AsString(oListType.Id) + ") " + "= 0 OR (a.responsibility IN " + "(SELECT responsibility from equipment_list_type_responsibility_map " + "WHERE equipment_list_type_id = " + VulcanRTFuncs.Functions.AsString(oListType.Id) + "))) ";
                 }
                 result += "ORDER BY article_func_no";
                 Return = result;

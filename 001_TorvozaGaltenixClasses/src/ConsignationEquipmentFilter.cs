@@ -143,8 +143,8 @@ namespace Torvoza.Galtenix.Classes
 			// Status parameters are appended after the filter parameters, matching the order of
 			// the placeholders in cWhere.
 			this.aParams = oF.GetParams();
-			// cWhere is appended to, not reset, so calling Build twice repeats the conditions.
-			this.cWhere += oF.GetWhereCondition();
+			// cWhere is reset here, so calling Build twice does not repeat the conditions.
+			this.cWhere = oF.GetWhereCondition();
 			nLen = (int) VulcanRTFuncs.Functions.ALen(this.aIncludeStatus);
 			for ( nI = 1; nI <= nLen; nI++ )
 			{

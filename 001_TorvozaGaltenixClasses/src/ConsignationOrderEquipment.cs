@@ -382,7 +382,7 @@ namespace Torvoza.Galtenix.Classes
 		/// <summary>
 		/// The setter never changes lReceived itself; it only schedules the next Save. Setting true
 		/// on an unreceived record marks an insert; setting false on a received record marks a
-		/// delete. Setting the current value does nothing.
+		/// delete. Setting the current value cancels any pending insert or delete.
 		/// </summary>
 		public virtual Boolean Received
 		{
@@ -390,6 +390,8 @@ namespace Torvoza.Galtenix.Classes
 			{
 				if (value == lReceived)
 				{
+					lNew = (Boolean) false;
+					lDeleted = (Boolean) false;
 				}
 				else if (value)
 				{

@@ -49,7 +49,10 @@ namespace Torvoza.Galtenix.Classes
 				}
 			}
 			aParams = global::Library.Functions.ArrayMerge(aParams, oDbF.GetParams(  ));
-			aWhere = global::Library.Functions.ArrayMerge(aWhere, new __Array(new __Usual[] { oDbF.GetWhereClauseOR(  ) }));
+			if (!Empty(oDbF.aWhere))
+			{
+				aWhere = global::Library.Functions.ArrayMerge(aWhere, new __Array(new __Usual[] { oDbF.GetWhereClauseOR(  ) }));
+			}
 		}
 		
 		public virtual void AddDateFilter(String cFieldName, __VODate cValue, String cOp)

@@ -277,6 +277,7 @@ namespace Torvoza.Galtenix.Classes
 
             oMS = new System.IO.MemoryStream(aImageData.Length);
             oMS.Write(aImageData, 0, aImageData.Length);
+            oMS.Position = 0;
             oBitmap = null;
             oReturnBitmap = null;
 

@@ -403,7 +403,7 @@ namespace Torvoza.Galtenix.Classes
         public virtual QueryInfo GetSaveQueryInfo()
         {
             QueryInfo qInfo;
-            if (this.lNew)
+            if (this.lNew && !this.lDeleted)
             {
                 qInfo = GetSaveInsert();
             }
@@ -425,6 +425,7 @@ namespace Torvoza.Galtenix.Classes
             if (oQueryInfo.Type == QueryInfo.DELETE)
             {
                 this.lNew = true;
+                this.lDeleted = false;
             }
             else if (oQueryInfo.Type == QueryInfo.INSERT)
             {

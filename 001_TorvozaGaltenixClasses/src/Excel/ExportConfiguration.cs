@@ -619,8 +619,11 @@ public class ExportConfiguration : DBItem
             oCopy.PathToSelectedTemplateFile = this.PathToSelectedTemplateFile;
             oCopy.SkipWritingColumnHeaders = this.SkipWritingColumnHeaders;
         }
-        oCopy.IncludedColumns = new string[IncludedColumns.Length];
-        System.Array.Copy(this.IncludedColumns, oCopy.IncludedColumns, this.IncludedColumns.Length);
+        if (this.IncludedColumns != null)
+        {
+            oCopy.IncludedColumns = new string[IncludedColumns.Length];
+            System.Array.Copy(this.IncludedColumns, oCopy.IncludedColumns, this.IncludedColumns.Length);
+        }
         // Setting lNew makes Save insert the copy as a new row, and clearing lHasChanged discards
         // the changes the setters above raised.
         oCopy.lNew = true;

@@ -397,6 +397,15 @@ namespace Torvoza.Galtenix.Classes
 			}
 		}
 
+		/// <summary>
+		/// Runs the query that copies the spec rows of nCopySpecFromIdAtSave to this record.
+		/// </summary>
+		private SQLQuery CopySpecRows()
+		{
+			return new SQLQuery(oProject.Connection, "INSERT INTO existing_article_data(existing_article_id, field_no, group_element_no, group_no, flag_no, text_data, numeric_data, logical_data) " +
+				"SELECT ?, field_no, group_element_no, group_no, flag_no, text_data, numeric_data, logical_data FROM existing_article_data WHERE existing_article_id = ?", new __Array(new __Usual[] { nID, nCopySpecFromIdAtSave }), false);
+		}
+
 		public override bool Save()
 		{
 			bool lReturn;
@@ -429,6 +438,10 @@ namespace Torvoza.Galtenix.Classes
 									new __Array(new __Usual[] { false, false, true, true, true, true, true, true, true, true, false, false, true, false, true, true, false, true, true, true, true, true, true, true, true, true }));
 
 				lSuccess = oQuery.Success;
+				if (lSuccess)
+				{
+					lNew = false;
+				}
 
 				// Spec rows are copied only when this record came from Copy and its insert
 				// succeeded; the copy query's own result then decides the return value, so a
@@ -440,12 +453,14 @@ namespace Torvoza.Galtenix.Classes
 					// and only the last query is closed below.
 					oQuery.Close();
 
-					oQuery = new SQLQuery(oProject.Connection, "INSERT INTO existing_article_data(existing_article_id, field_no, group_element_no, group_no, flag_no, text_data, numeric_data, logical_data) " +
-						"SELECT ?, field_no, group_element_no, group_no, flag_no, text_data, numeric_data, logical_data FROM existing_article_data WHERE existing_article_id = ?", new __Array(new __Usual[] { nID, nCopySpecFromIdAtSave }), false);
+					oQuery = CopySpecRows();
 
-					// Cleared so that a later save of the same object never copies the spec rows a
-					// second time.
-					nCopySpecFromIdAtSave = 0;
+					// Cleared once the copy succeeds so that a later save of the same object never
+					// copies the spec rows a second time.
+					if (oQuery.Success)
+					{
+						nCopySpecFromIdAtSave = 0;
+					}
 				}
 			}
 			else if (lDeleted)
@@ -457,6 +472,17 @@ namespace Torvoza.Galtenix.Classes
 				oQuery = new SQLQuery(oProject.Connection, "UPDATE article_existing_equipment SET status=?, article_model=?, current_room=?, current_building=?, article_name=?, article_code=?, manufacture=?, supplier=?, price=?, value=?, barcode=?, transfer_cost=?, purcase_date=?, registration_no=?, upgrade_cost=?, comment=?, room_id=?, article_id=?, quantity_id=?, current_level_1=?, current_level_2=?, current_level_3=?, different_spec=?, different_spec_comment=? WHERE id=?",
 									new __Array(new __Usual[] { cStatus, cModel, cCurrentRoom, cCurrentBuilding, cName, cCode, cManufacture, cSupplier, nPrice, nValue, nBarcode, nTransfercost, dPurchaseDate, cRegistrationNo, nUpgradeCost, cComment, nRoom, nArticle, nQuantityID, cLevel1, cLevel2, cLevel3, lDifferentSpec, cDifferentSpecComment, nID }),
 									new __Array(new __Usual[] { true, true, true, true, true, true, true, true, false, false, true, false, true, true, false, true, true, true, true, true, true, true, true, true, false }));
+
+				// A spec copy that failed at the first save is tried again here.
+				if (nCopySpecFromIdAtSave != 0 && oQuery.Success)
+				{
+					oQuery.Close();
+					oQuery = CopySpecRows();
+					if (oQuery.Success)
+					{
+						nCopySpecFromIdAtSave = 0;
+					}
+				}
 			}
 
 			// For a new record this reads the last query run, which is the spec copy when one was
@@ -464,8 +490,8 @@ namespace Torvoza.Galtenix.Classes
 			lSuccess = oQuery.Success;
 			oQuery.Close();
 
-			// Flags are reset only on success, so a failed save keeps the object new or changed
-			// and a retry repeats the same statement.
+			// Flags are reset only on success, so a failed save keeps the object changed (and new
+			// when the insert failed) and a retry saves it again.
 			if (lSuccess)
 			{
 				lNew = false;

@@ -284,16 +284,11 @@ namespace Torvoza.Galtenix.Classes
                 // The enum array is cloned so that editing the copy's values does not change the
                 // source's array.
                 this.aDataEnum = Functions.AClone(fieldCache.DataEnum);
-                // Copies the first three entries into a new array, so the copy does not share the
+                // Copies all entries into a new array, so the copy does not share the
                 // source's DisabledBy array.
                 if (fieldCache.DisabledBy != null && fieldCache.DisabledBy.Length > 0)
                 {
-                    this.aDisabledBy = new string[]
-                    {
-                        fieldCache.DisabledBy[0],
-                        fieldCache.DisabledBy[1],
-                        fieldCache.DisabledBy[2]
-                    };
+                    this.aDisabledBy = (string[])fieldCache.DisabledBy.Clone();
                 }
                 this.nGuiNum = fieldCache.GuiNum;
                 this.lGuiLogic = fieldCache.GuiLogic;
@@ -1181,7 +1176,7 @@ namespace Torvoza.Galtenix.Classes
                     // integer. An element with no fields starts at 10. For example, existing
                     // numbers 10, 11 and 14 give "15". Because of the cast, field_no values must
                     // be numeric text.
-                    query = new SQLQuery(oProject.Connection, "SELECT COALESCE(MAX(field_no)::integer+1,10)::text AS field_no FROM " + oManager.FieldRelation + " WHERE flag_no=? AND group_no=? AND group_element_no=?", new __Array(new __Usual[]
+                    query = new SQLQuery(oProject.Connection, "SELECT COALESCE(MAX(field_no::integer)+1,10)::text AS field_no FROM " + oManager.FieldRelation + " WHERE flag_no=? AND group_no=? AND group_element_no=?", new __Array(new __Usual[]
                     {
                         cOldFlagNo,
                         cOldGroupNo,

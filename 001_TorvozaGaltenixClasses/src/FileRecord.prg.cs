@@ -134,7 +134,7 @@ namespace Torvoza.Galtenix.Classes
 			}
 
 			// The service returns the new file id, and it is stored in nID even when it is zero or
-			// negative, so a failed upload leaves this record without a usable id.
+			// negative; ReplaceFile puts the record's old id back when the upload fails.
 			nID = oFileServiceManager.UploadFile(cFilename, this);
 
 			if (lProgress)
@@ -599,8 +599,10 @@ namespace Torvoza.Galtenix.Classes
 				DebugOutput("No cached version", cTempfile);
 			}
 
+			var nPreviousID = nID;
 			if (!_UploadFile(cFilename, lProgress))
 			{
+				nID = nPreviousID;
 				return false;
 			}
 

@@ -47,9 +47,7 @@ namespace Torvoza.Galtenix.Classes
 				if (value != cNote) {
 					cNote = value;
 					lHasChanged = true;
-					if (VulcanRTFuncs.Functions.Empty(cNote)) {
-						lDeleted = true;
-					}
+					lDeleted = VulcanRTFuncs.Functions.Empty(cNote);
 				}
 			}
 		}
@@ -80,6 +78,7 @@ namespace Torvoza.Galtenix.Classes
 				}
 				oQuery.Close();
 				lNew = false;
+				lDeleted = false;
 			} else if (lDeleted) {
 				SQLQuery oQuery = new SQLQuery(oProject.Connection, "DELETE FROM " + cNoteTable + " WHERE id = ?", new Vulcan.__Array(new Vulcan.__Usual[] { nID }), false);
 				if (!oQuery.Success) {

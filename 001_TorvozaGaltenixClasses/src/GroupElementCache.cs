@@ -335,7 +335,7 @@ namespace Torvoza.Galtenix.Classes {
         		// On a clash, takes the group's highest element number plus one, or 10 if the
         		// group has none. This assumes every group_element_no in the group is numeric
         		// text.
-        		sqlGEC= new SQLQuery(oProject.Connection, "SELECT COALESCE(MAX(group_element_no)::integer+1,10)::text AS group_element_no FROM " + oManager.GroupElementRelation + " WHERE flag_no=? AND group_no=?", new __Array(new __Usual[] {cNewFlagNo, cNewGroupNo}), false);
+        		sqlGEC= new SQLQuery(oProject.Connection, "SELECT COALESCE(MAX(group_element_no::integer)+1,10)::text AS group_element_no FROM " + oManager.GroupElementRelation + " WHERE flag_no=? AND group_no=?", new __Array(new __Usual[] {cNewFlagNo, cNewGroupNo}), false);
         		bool br59 = false;
         		br59 = !(sqlGEC.Success);
         		if (br59) {

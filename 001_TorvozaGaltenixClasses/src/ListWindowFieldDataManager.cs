@@ -39,6 +39,7 @@ namespace Torvoza.Galtenix.Classes
                     str = string.Concat(new object[]
 					{
 						VulcanRTFuncs.Functions.AsString(oQuery.FieldGetByName(this.cItemIdAttribute)),
+						":",
 						dynamicFieldData.FlagNo,
 						dynamicFieldData.GroupNo,
 						dynamicFieldData.GroupElementNo,
@@ -76,8 +77,8 @@ namespace Torvoza.Galtenix.Classes
 			{
 				// cFieldId must already be the flag, group, element and field numbers joined with
 				// no separator, as in Build. For example, item 12 with field id "1234" looks up
-				// "121234".
-				string str = VulcanRTFuncs.Functions.AsString(oForItem.ID) + cFieldId;
+				// "12:1234".
+				string str = VulcanRTFuncs.Functions.AsString(oForItem.ID) + ":" + cFieldId;
 				uint num = this.oHash.FindValue((uint)VulcanRTFuncs.Functions.String2Symbol(str));
 				if (num != 0u)
 				{
@@ -103,7 +104,7 @@ namespace Torvoza.Galtenix.Classes
 		/// </summary>
 		public virtual Vulcan.__Usual GetUsingId(string cFieldId, int nId)
 		{
-			string str = VulcanRTFuncs.Functions.AsString(nId) + cFieldId;
+			string str = VulcanRTFuncs.Functions.AsString(nId) + ":" + cFieldId;
 			uint num = this.oHash.FindValue((uint)VulcanRTFuncs.Functions.String2Symbol(str));
 			Vulcan.__Usual result;
 			if (num != 0u)
@@ -120,7 +121,7 @@ namespace Torvoza.Galtenix.Classes
 
 		public virtual bool HasValue(string cFieldId, DBItem oForItem)
 		{
-			string str = VulcanRTFuncs.Functions.AsString(oForItem.ID) + cFieldId;
+			string str = VulcanRTFuncs.Functions.AsString(oForItem.ID) + ":" + cFieldId;
 			uint num = this.oHash.FindValue((uint)VulcanRTFuncs.Functions.String2Symbol(str));
 			bool result;
 			if (num != 0u)

@@ -25,7 +25,7 @@ namespace Torvoza.Galtenix.Classes
 
 			foreach (var o_manager in Logs)
 			{
-				l_sub_managers_are_limitable = l_sub_managers_are_limitable && o_manager.LimitToObject(oLimitToObject, oRestriction, lRestrictionAdded);
+				l_sub_managers_are_limitable = o_manager.LimitToObject(oLimitToObject, oRestriction, lRestrictionAdded) && l_sub_managers_are_limitable;
 			}
 
 			return l_sub_managers_are_limitable;

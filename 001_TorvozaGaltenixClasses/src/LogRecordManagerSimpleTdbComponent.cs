@@ -71,16 +71,17 @@ namespace Torvoza.Galtenix.Classes
 				this.cLogName,
 				"' as log_name, log.id as log_id, log.time "
 			});
-            // A LEFT JOIN keeps log rows whose component is gone or belongs to another project.
+            // A LEFT JOIN keeps log rows whose component is gone.
             // Their item_no falls back to 'id:' plus the logged id.
             cFrom = "FROM tdb_component_log log " +
                     "LEFT JOIN tdb_component c ON (log.component_id = c.id " +
                     "AND c.project_id = ?) ";
 			aParams = new Vulcan.__Array(new Vulcan.__Usual[0]);
 			VulcanRTFuncs.Functions.AAdd(aParams, this.oProject.Number);
-            // This first part covers components with no standard component, plus log rows with no
-            // matching component.
-            Where = " WHERE (c.standard_component_id IS NULL OR c.id IS NULL) ";
+            // This first part covers components with no standard component, plus log rows whose
+            // component no longer exists.
+            Where = " WHERE ((c.id IS NOT NULL AND c.standard_component_id IS NULL) OR " +
+                    "(c.id IS NULL AND NOT EXISTS (SELECT * FROM tdb_component oc WHERE oc.id = log.component_id))) ";
 			if (!VulcanRTFuncs.Functions.Empty(oRestriction.WherePart))
 			{
 				Where += " AND " + oRestriction.WherePart;

@@ -409,6 +409,7 @@ namespace Torvoza.Galtenix.Classes
 						Functions.AAdd(aOcc, oArt);
 						oSQL.Skip(1);
 					}
+					oSQL.Close();
 					___AccessReturn = aOcc;
 				}
 				return ___AccessReturn;

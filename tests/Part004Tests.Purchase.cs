@@ -698,7 +698,7 @@ namespace Galtenix.Tests
                 }
                 finally { SWF.Application.Idle -= onLog; VulcanVOGUIClasses.Functions.SuppressDialogs = true; }
                 Assert.Null(cLog);
-                Assert.Equal(new[] { "953.1.A2 8.5", "953.2.A2 9" }, offerPage.Items.Cast<__Usual>().Select(u => (OfferedArticle)__Usual.ToObject(u)).Where(o => o.AlternativeToId != 0)
+                Assert.Equal(new[] { "953.1.A1 8.5", "953.2.A1 9" }, offerPage.Items.Cast<__Usual>().Select(u => (OfferedArticle)__Usual.ToObject(u)).Where(o => o.AlternativeToId != 0)
                     .Select(o => o.TenderArticleNumber + " " + ((double)o.Price).ToString(System.Globalization.CultureInfo.InvariantCulture)).OrderBy(c => c));
                 // C21: a template's equipment (the standard room module's list, 1077, saved 1262) of the offered article is one row
                 // in the template equipment export with the article's type field, not one per offered article.

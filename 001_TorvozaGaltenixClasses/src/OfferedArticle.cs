@@ -152,8 +152,8 @@ namespace Torvoza.Galtenix.Classes {
 				// but it stays stored.
 				return oAlternative;
 			}
-			// Example: prefix "A" and a count of 2 give "A3".
-			oAlternative.AlternativeToNo = cPrefix + VoFunctions.AsString(oQuery.FieldGet(1) + (__Usual)1);
+			// Example: prefix "A" and a count of 2 give "A2".
+			oAlternative.AlternativeToNo = cPrefix + VoFunctions.AsString(oQuery.FieldGet(1));
 			oQuery.Close();
 			// Setting AlternativeToNo marked the copy as changed. Because it is no longer new,
 			// this second Save takes the update branch and writes the number.

@@ -99,7 +99,7 @@ namespace Torvoza.Galtenix.Classes {
 				oQuery = new SQLQuery(oProject.Connection, "INSERT INTO price_correction (id, offered_article_id, comment, value, currency) VALUES (?,?,?,?,?)",
 					new __Array { nID, oOfferedArticle.ID, cComment, nValue, cCurrency },
 					new __Array { false, false, true, false, false });
-        lNew = false;
+        lNew = !oQuery.Success;
       } else if (lDeleted) {
         oQuery = new SQLQuery(oProject.Connection, "DELETE FROM price_correction WHERE id = ?", new __Array { nID }, false);
       } else if (lHasChanged) {

@@ -225,7 +225,12 @@ namespace Torvoza.Galtenix.Classes
 
         public virtual __Array GetAllSuppliers(string cFilter)
         {
-            return global::Library.Functions.ToVoArray(BuildSuppliers(cFilter).ToArray());
+            ArrayList oList = BuildSuppliers(cFilter);
+            if (oList == null)
+            {
+                return new __Array(new __Usual[0]);
+            }
+            return global::Library.Functions.ToVoArray(oList.ToArray());
         }
 
         public virtual AppData AppData => oAppData;
@@ -240,6 +245,10 @@ namespace Torvoza.Galtenix.Classes
             if (oSuppliers == null)
             {
                 oSuppliers = BuildSuppliers("");
+                if (oSuppliers == null)
+                {
+                    return null;
+                }
             }
             for (int i = 0; i <= oSuppliers.Count - 1; i++)
             {

@@ -167,9 +167,9 @@ namespace Torvoza.Galtenix.Classes
 				}
 			}
 			cReceivedQuantity = __Quantity2String(oQuery.FieldGetByName("received_quantity"));
-			// Equal order and consignation counts give 10, even when both are zero; otherwise any
+			// Equal non-zero order and consignation counts give 10; otherwise any
 			// consignation at all gives 11.
-			if (FromDBToInt(oQuery.FieldGetByName("order_count")) == FromDBToInt(oQuery.FieldGetByName("consignation_count")))
+			if (FromDBToInt(oQuery.FieldGetByName("order_count")) > 0 && FromDBToInt(oQuery.FieldGetByName("order_count")) == FromDBToInt(oQuery.FieldGetByName("consignation_count")))
 			{
 				nStatus = 10;
 			}

@@ -326,6 +326,11 @@ namespace Torvoza.Galtenix.Classes
 			SQLQuery oSQLQuery = new SQLQuery(this.oProject.Connection, "INSERT INTO room_name_description (name, description) VALUES (?,?)",
 				new Vulcan.__Array( new __Usual[] {cRoomName, cDescription}), false );
 
+			if ( !oSQLQuery.Success )
+			{
+				oSQLQuery.Close();
+				return;
+			}
 			oSQLQuery.Close(); 
 
 			// Add the new description to the internal structure
@@ -368,6 +373,11 @@ namespace Torvoza.Galtenix.Classes
 			// Write the new room name to the database
 			SQLQuery oSQLQuery = new SQLQuery(this.oProject.Connection, "INSERT INTO room_name VALUES (?)",
 				new Vulcan.__Array( new __Usual[] {cRoomName}), false );
+			if ( !oSQLQuery.Success )
+			{
+				oSQLQuery.Close();
+				return;
+			}
 			oSQLQuery.Close(); 
 			// Add the new room name to the internal structure
 			int iStartPos = 0;

@@ -35,14 +35,14 @@ namespace Torvoza.Galtenix.Classes
         }
 
         /// <summary>
-        /// Picks the write for this value's state. A new value is inserted even if it is also
-        /// marked deleted, because the insert check comes first. Only values that already exist get
-        /// a delete, and all other values get an update.
+        /// Picks the write for this value's state. A new value is inserted unless it is also
+        /// marked deleted, which gets the delete (no row to remove) as the base class gives it.
+        /// Values marked deleted get a delete, and all other values get an update.
         /// </summary>
         public override QueryInfo GetSaveQueryInfo()
         {
             QueryInfo aSaveInfo = null;
-            if (this.lNew)
+            if (this.lNew && !this.lDeleted)
             {
                 aSaveInfo = this.GetSaveInsert();
             }

@@ -20,6 +20,7 @@ namespace Torvoza.Galtenix.Classes
 			String cRet;
 			String cVal = "";
 			String cPart = "";
+			String cDone = "";
 			__Usual xTemp;
 
 			cPart = cQueryPart;
@@ -71,10 +72,15 @@ namespace Torvoza.Galtenix.Classes
 						cVal = "'" + cVal + "'";
 					}
 				}
-				cPart = StrTran(cPart, "?", cVal, 1, 1);
+				Int32 nPos = cPart.IndexOf('?');
+				if (nPos >= 0)
+				{
+					cDone += cPart.Substring(0, nPos) + cVal;
+					cPart = cPart.Substring(nPos + 1);
+				}
 			}
 
-			cRet = cPart;
+			cRet = cDone + cPart;
 
 			return cRet;
 		}

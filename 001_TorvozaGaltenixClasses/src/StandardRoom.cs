@@ -813,7 +813,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 // The UPDATE never writes equipment_list_type_id, so changing that property on an
                 // existing template is not saved.
-                oQuery = new SQLQuery(oProject.Connection, "UPDATE standard_room SET name=?, description=?, programmed_sqm=?, template_type=?, room_func_no=?, room_note=? WHERE id=?", new __Array(new object[] { cName, cDescription, nProgrammedSqm, cTemplateType, cRoomFunctionNumber, cNote, nID }), new __Array(new object[] { true, true, false, true, false, true, false }));
+                oQuery = new SQLQuery(oProject.Connection, "UPDATE standard_room SET name=?, description=?, programmed_sqm=?, template_type=?, room_func_no=?, room_note=? WHERE id=?", new __Array(new object[] { cName, cDescription, nProgrammedSqm, cTemplateType, cRoomFunctionNumber, cNote, nID }), new __Array(new object[] { true, true, false, true, true, true, false }));
                 if (!oQuery.Success)
                 {
                     oQuery.Close();

@@ -51,6 +51,7 @@ namespace Torvoza.Galtenix.Classes {
 			cName = VulcanRTFuncs.Functions.StrTran(cName, "/", "_");
 			cName = VulcanRTFuncs.Functions.StrTran(cName, ":", "_");
 			cName = VulcanRTFuncs.Functions.StrTran(cName, "?", "_");
+			cName = VulcanRTFuncs.Functions.StrTran(cName, "*", "_");
 			cName = VulcanRTFuncs.Functions.StrTran(cName, "\"", "_");
 			cName = VulcanRTFuncs.Functions.StrTran(cName, "<", "_");
 			cName = VulcanRTFuncs.Functions.StrTran(cName, ">", "_");

@@ -382,14 +382,17 @@ namespace Torvoza.Galtenix.Classes
 			if ( !RTFunctions.Empty(oParent) )
 				oParent.AppendChild( oNew );
 
-			// This iterates aComponents directly and not the Components property, so components
-			// not yet loaded into the cache are not copied.
-			for ( i = 1; i <= RTFunctions.ALen(aComponents); i++ )
+			// This iterates the Components property, so components not yet loaded into the cache
+			// are read before they are copied.
+			__Array aSourceComponents = Components;
+			// The new system has no components yet: its list is made (empty) for AddComponent.
+			oNew.ClearComponents();
+			for ( i = 1; i <= RTFunctions.ALen(aSourceComponents); i++ )
 			{
-				oComponent = (TdbComponent)__Usual.ToObject(RTFunctions.__InternalSend(aComponents[(int) i - 1], "Copy", new __Usual[0]));
+				oComponent = (TdbComponent)__Usual.ToObject(RTFunctions.__InternalSend(aSourceComponents[(int) i - 1], "Copy", new __Usual[0]));
 				// The run number is carried over, so each copied component keeps its numbering
 				// under the new system.
-				oComponent.RunNo = (string)RTFunctions.IVarGet(__Usual.ToObject(aComponents[(int) i - 1]), "RunNo");
+				oComponent.RunNo = (string)RTFunctions.IVarGet(__Usual.ToObject(aSourceComponents[(int) i - 1]), "RunNo");
 				oNew.AddComponent(oComponent);
 				oComponent.Save();
 			}

@@ -350,6 +350,7 @@ namespace Torvoza.Galtenix.Classes {
                     global::VulcanRTFuncs.Functions.AAdd(aArticles, oArticle);
                     oQuery.Skip(1);
                 }
+                oQuery.Close();
                 this._LoadEvaluationMatrixValues(aArticles);
                 result = aArticles;
                 return result;

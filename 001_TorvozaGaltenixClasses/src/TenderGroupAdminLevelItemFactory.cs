@@ -38,7 +38,7 @@ namespace Torvoza.Galtenix.Classes
                 // The first placeholder takes the project number and the second the user name. The
                 // LEFT JOIN keeps every group, and include is true only when a mapping row exists
                 // for this user or for no user.
-                return "SELECT s.level_id as id, coalesce(parent, -1) as parent, no, name, tender_demands, tender_structure_level_depth(s.level_id) AS depth, ? AS projectno, \ttendergroup_no(s.level_id) AS full_no, type, CASE WHEN username IS NULL THEN FALSE ELSE TRUE END as include FROM article_tender_structure s LEFT JOIN tendergroup_user_map m ON (m.level_id=s.level_id AND (username IS NULL OR username = ?)) WHERE (type = 'T' OR type = 'M') ORDER BY depth, parent, no";
+                return "SELECT s.level_id as id, coalesce(parent, -1) as parent, no, name, tender_demands, tender_structure_level_depth(s.level_id) AS depth, ? AS projectno, \ttendergroup_no(s.level_id) AS full_no, type, CASE WHEN m.level_id IS NULL THEN FALSE ELSE TRUE END as include FROM article_tender_structure s LEFT JOIN tendergroup_user_map m ON (m.level_id=s.level_id AND (username IS NULL OR username = ?)) WHERE (type = 'T' OR type = 'M') ORDER BY depth, parent, no";
             }
         }
 	}

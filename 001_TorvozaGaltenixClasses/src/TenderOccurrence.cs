@@ -82,7 +82,7 @@ namespace Torvoza.Galtenix.Classes
 			}
 
 			// Quantity, option quantity and owner are written only when something changed; the
-			// flag is cleared afterwards so a second Save does nothing.
+			// flag is cleared after a successful update so a second Save does nothing.
 			if (lHasChanged)
 			{
 				oQuery = new SQLQuery( oProject.Connection
@@ -94,10 +94,15 @@ namespace Torvoza.Galtenix.Classes
 					new Vulcan.__Array(new Vulcan.__Usual[] { false, false, true, false })
 				);
 
+				if (!oQuery.Success)
+				{
+					return false;
+				}
+
 				lHasChanged = false;
 			}
 
-			// The update's success is not checked, so this path always reports true.
+			// Reached when nothing changed or the update succeeded.
 			return true;
 		}
 

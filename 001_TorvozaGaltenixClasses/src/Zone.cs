@@ -243,7 +243,7 @@ namespace Torvoza.Galtenix.Classes
                 // Before deleting, counts rooms in other projects that are still assigned to this
                 // zone. If there are any, the delete is refused, lDeleted is reset to false and an
                 // error is shown, so the zone stays in the tree and in the database.
-                SQLQuery oQuery = new SQLQuery(this.oProject.Connection, "SELECT count(*) FROM room_function_structure f JOIN room r ON (f.id=r.level) JOIN rooms_in_zone(?,?) ON (r.id=rooms_in_zone) WHERE f.project_id <> ?", new __Array(new __Usual[] { this.oParent.Name, this.cName, oProject.Number }), false);
+                SQLQuery oQuery = new SQLQuery(this.oProject.Connection, "SELECT count(*) FROM room_function_structure f JOIN room r ON (f.id=r.level) JOIN rooms_in_zone(?,?) ON (r.id=rooms_in_zone) WHERE f.project_id <> ?", new __Array(new __Usual[] { this.oParent.Name, this.cPKEY, oProject.Number }), false);
                 if ((oQuery.Success && ((cSQLSelect)oQuery).FieldGet(1) > 0))
                 {
                     global::Library.Functions.ErrorMsgBox("", Language.Language.GetLang("LANG_ZONE_HAS_ROOMS_IN_OTHER_PROJECTS"), null);
@@ -252,7 +252,7 @@ namespace Torvoza.Galtenix.Classes
                 }
                 // The zone is addressed by type and name. That works because a zone is keyed by
                 // the pair (zone_type, name) and not by an id.
-                oQuery = new SQLQuery(oProject.Connection, "DELETE FROM zone WHERE zone_type=? AND name=?", new __Array(new __Usual[] { this.oParent.Name, this.cName }), false);
+                oQuery = new SQLQuery(oProject.Connection, "DELETE FROM zone WHERE zone_type=? AND name=?", new __Array(new __Usual[] { this.oParent.Name, this.cPKEY }), false);
                 if ((!(oQuery.Success)))
                 {
                     ((cSQLSelect)oQuery).Close();
@@ -738,9 +738,9 @@ namespace Torvoza.Galtenix.Classes
             }
             else if (lDeleted)
             {
-                // The delete goes by the current name, so a rename that has not been saved yet
-                // makes this miss the stored row.
-                oQuery = new SQLQuery(oProject.Connection, "DELETE FROM zone_type WHERE name = ?", new __Array(new __Usual[] { cName }), false);
+                // The delete goes by the stored name, so a rename that has not been saved yet
+                // still matches the stored row.
+                oQuery = new SQLQuery(oProject.Connection, "DELETE FROM zone_type WHERE name = ?", new __Array(new __Usual[] { cPKEY }), false);
                 if ((!(oQuery.Success)))
                 {
                     ((cSQLSelect)oQuery).Close();

@@ -184,16 +184,18 @@ namespace Torvoza.Galtenix.AddOns.ArchiCAD
                 Arguments = addOnRegistrationCommand
             };
 
-            var success = true;
+            var success = installedVersions.Count > 0;
             try {
-                var process = Process.Start(shellProcess);
-                // Blocks until the elevated shell finishes, so ExitCode reflects the whole chained
-                // command.
-                process.WaitForExit();
+                if (success) {
+                    var process = Process.Start(shellProcess);
+                    // Blocks until the elevated shell finishes, so ExitCode reflects the whole chained
+                    // command.
+                    process.WaitForExit();
 
-                if (process.ExitCode != 0) {
-                    addOnStatus = $"Exited with code {process.ExitCode}. Installation failed";
-                    success = false;
+                    if (process.ExitCode != 0) {
+                        addOnStatus = $"Exited with code {process.ExitCode}. Installation failed";
+                        success = false;
+                    }
                 }
             } catch (Win32Exception e) {
                 // 1223 is the Win32 cancelled code, raised when the user declines the elevation
@@ -264,13 +266,13 @@ namespace Torvoza.Galtenix.AddOns.ArchiCAD
             }
 
             // One forced DEL per add-on file, joined with && so deletion stops at the first
-            // failure. Aggregate without a seed is safe only because the list is non-empty here,
-            // assuming each instance has files.
-            string commandLine = "/C " +
-                                 validInstances.SelectMany(inst => inst.AddOnFiles.Select(f => Path.Combine(inst.Path, f.FileName)))
-                                    .Select(path => $@"DEL /F ""{path}""")
-                                    .Aggregate((previous, next) =>
-                                        previous + " && " + next);
+            // failure. Without any file there is nothing to delete, as with no valid instances.
+            var deleteCommands = validInstances.SelectMany(inst => inst.AddOnFiles.Select(f => Path.Combine(inst.Path, f.FileName)))
+                                    .Select(path => $@"DEL /F ""{path}""").ToList();
+            if (!deleteCommands.Any()) {
+                return true;
+            }
+            string commandLine = "/C " + string.Join(" && ", deleteCommands);
             var dryRun = new ProcessStartInfo {
                 FileName = @"cmd.exe",
                 UseShellExecute = true,
@@ -359,6 +361,10 @@ namespace Torvoza.Galtenix.AddOns.ArchiCAD
             // already gets the Framework64 root from the registry.
             if (force64Bit && Environment.Is64BitOperatingSystem && !Environment.Is64BitProcess) {
                 installRoot += "64";
+            }
+            // A 64-bit process needs the 32-bit root for a 32-bit instance.
+            else if (!force64Bit && Environment.Is64BitProcess && installRoot.EndsWith("64")) {
+                installRoot = installRoot.Substring(0, installRoot.Length - 2);
             }
             return Path.Combine(installRoot, frameworkVersionNo);
         }

@@ -11,8 +11,8 @@ namespace Torvoza.Galtenix.AddOns.ArchiCAD.installer_parts.registry {
 
         public Maybe<string> GetAddOnFolderPath(string acInstanceName) {
             var acProductVersionInfoKey = productKey.OpenSubKey(acInstanceName);
-            var addOnManagerKey = acProductVersionInfoKey.OpenSubKey("Add-On Manager");
-            // The ?. gives null when there is no "Add-On Manager" subkey, and null maps to
+            var addOnManagerKey = acProductVersionInfoKey?.OpenSubKey("Add-On Manager");
+            // The ?. gives null when there is no instance or "Add-On Manager" subkey, and null maps to
             // Missing.
             var acInstanceAddOnPath = (String)addOnManagerKey?.GetValue("Actual Path");
 

@@ -12,6 +12,9 @@ namespace Torvoza.Galtenix.AddOns.ArchiCAD.installer_parts.registry {
 
         public Maybe<string> GetHomeFolderPath(string acInstanceName) {
             var productVersionKey = productKey.OpenSubKey(acInstanceName);
+            if (productVersionKey == null) {
+                return Maybe<string>.Missing();
+            }
             // An empty name reads the key's default value, taken here as the executable path; its
             // directory is the home folder.
             var executionPath = (String)productVersionKey.GetValue(string.Empty);

@@ -34,6 +34,12 @@ namespace Torvoza.Galtenix.Addins.Classes
             return StringId.Equals(other.StringId);
         }
 
+        public override bool Equals(object obj)
+        {
+            var other = obj as IExternalAttributeDefinition;
+            return other != null && Equals(other);
+        }
+
         public override string ToString()
         {
             return String.Format("{0}. StrId: '{1}', GroupLabel '{2}' Label: '{3}'",

@@ -71,7 +71,7 @@ namespace Torvoza.Galtenix.Addins.Classes
         {
             // Union drops duplicates, so an item present both here and in a subgroup is listed
             // once.
-            get { return this.Instances.Union(this.subGroups.SelectMany(subGroup => subGroup.Instances)); }
+            get { return this.Instances.Union(this.subGroups.SelectMany(subGroup => subGroup.AllInstances)); }
         }
 
         /// <summary>

@@ -93,9 +93,9 @@ namespace Torvoza.Galtenix.Addins.Classes
                     direction = AttributeConfigurationElementDirection.ToExternalApplication;
                 }
 
-                // Values flowing into the database are skipped unless the caller allows updating
-                // it.
-                if (direction == AttributeConfigurationElementDirection.ToGaltenix && !updateGaltenix)
+                // Values flowing into an existing database item are skipped unless the caller
+                // allows updating it.
+                if (direction == AttributeConfigurationElementDirection.ToGaltenix && !updateGaltenix && !newGaltenixItem)
                     continue;
 
                 if (direction == AttributeConfigurationElementDirection.ToGaltenix)

@@ -233,7 +233,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.ViewModel
 
         public bool SplitOccurrences
         {
-            get { return UpdateGaltenix; }
+            get { return splitOccurrences && UpdateGaltenix; }
             set
             {
                 splitOccurrences = value;
@@ -400,7 +400,7 @@ namespace Torvoza.Galtenix.Addins.OccurrenceSync.ViewModel
                     return Enumerable.Empty<IMatchedGroupOfInstances<TExternalInstance, IArticleOccurrence>>();
                 }
                 return MatchResult.MatchedGroupsOfInstances
-                    .Where((matchedOccurrence) => !Options.ResolveConflictsRandomly || !matchedOccurrence.IsAmbiguous)
+                    .Where((matchedOccurrence) => Options.ResolveConflictsRandomly || !matchedOccurrence.IsAmbiguous)
                     .Where((matchedOccurrence) => matchedOccurrence.GaltenixItem != null)
                     .Where((matchedOccurrence) => matchedOccurrence.InstancesSurplus > 0 || matchedOccurrence.InstancesShortage > 0);
             }

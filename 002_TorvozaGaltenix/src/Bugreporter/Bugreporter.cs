@@ -95,7 +95,7 @@ namespace Torvoza.Galtenix.Bugreporter
         {
             // Cuts the message to 200 characters, then joins lines into one, since a summary must
             // be a single line.
-            return (innerException.Message.Length > 200 ? innerException.Message.Substring(0, 200) : innerException.Message).Replace(System.Environment.NewLine, " ");
+            return (innerException.Message.Length > 200 ? innerException.Message.Substring(0, 200) : innerException.Message).Replace(System.Environment.NewLine, " ").Replace("\n", " ").Replace("\r", " ");
         }
 
         private static string DetermineEnvironment(string extraEnvironmentInfo)

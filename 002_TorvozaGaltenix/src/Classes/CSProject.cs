@@ -210,12 +210,12 @@ namespace Torvoza.Galtenix.Classes
         public string ReadRegistryProjectPreference(string key)
         {
             // A missing key reads as an empty string.
-            return (string)Microsoft.Win32.Registry.GetValue(this.FullProjectRegistryKey, key, string.Empty) ?? string.Empty;
+            return (string)Microsoft.Win32.Registry.GetValue(Microsoft.Win32.Registry.CurrentUser.Name + "\\" + this.FullProjectRegistryKey, key, string.Empty) ?? string.Empty;
         }
 
         public void WriteRegistryProjectPreference(string key, string value)
         {
-            Microsoft.Win32.Registry.SetValue(FullProjectRegistryKey, key, value);
+            Microsoft.Win32.Registry.SetValue(Microsoft.Win32.Registry.CurrentUser.Name + "\\" + FullProjectRegistryKey, key, value);
         }
     }
 }

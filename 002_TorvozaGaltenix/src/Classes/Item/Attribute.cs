@@ -195,8 +195,8 @@ namespace Torvoza.Galtenix.Classes.Item
                 switch (Definition.AttributeType.UnitType)
                 {
                     case AttributeUnitType.Date:
-                        // Throws if stringVal is null or not a parseable date.
-                        return string.Format("{0:d}", DateTime.Parse(stringVal));
+                        // Throws if stringVal is not a parseable date; an unset date formats as empty.
+                        return string.IsNullOrEmpty(stringVal) ? string.Empty : string.Format("{0:d}", DateTime.Parse(stringVal));
                     case AttributeUnitType.Text:
                     case AttributeUnitType.DateTime:
                         return stringVal ?? string.Empty;

@@ -1063,9 +1063,15 @@ namespace Torvoza.Galtenix.Library
                 var firstCellName = ColumnAddressFromNumber(fromCol) + row;
                 var lastCellName = ColumnAddressFromNumber(toCol) + row;
 
-                // Range.Value returns a one-based 2-D array, which is why the copy reads data[1, i
-                // + 1].
-                object[,] data = (object[,]) this.worksheet.Range[firstCellName, lastCellName].Value;
+                // For more than one cell, Range.Value returns a one-based 2-D array, which is why
+                // the copy reads data[1, i + 1]. A single cell returns the value itself.
+                object rangeValue = this.worksheet.Range[firstCellName, lastCellName].Value;
+                if (!(rangeValue is object[,]))
+                {
+                    return new object[] { rangeValue };
+                }
+
+                object[,] data = (object[,]) rangeValue;
                 dataArray = new object[data.GetLength(1)];
 
                 for (int i = 0; i < dataArray.Length; i++)

@@ -67,9 +67,11 @@ namespace Torvoza.Galtenix.View
         /// </summary>
         public static T Show<T>(string title, List<T> items, string displaymemberpath ) where T : class 
         {
-            // Uses the private constructor and sets the properties afterwards, so they must be set
-            // before ShowDialog for the bindings to pick them up.
+            // Uses the private constructor and sets the properties afterwards, so DataContext is
+            // reassigned before ShowDialog for the bindings to pick them up.
             var selector = new SelectorDialog { Items = items.Cast<object>().ToList(), DisplayMemberPath = displaymemberpath, Title = title };
+            selector.DataContext = null;
+            selector.DataContext = selector;
             selector.ShowDialog();
 
             return selector.DialogResult == true ? (T)selector.SelectedItem : null;

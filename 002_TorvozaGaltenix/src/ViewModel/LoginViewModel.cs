@@ -138,8 +138,21 @@ namespace Torvoza.Galtenix.ViewModel
                 if (projects == null)
                     return;
 
-                // Exactly one project skips the chooser. With zero projects the code goes on to
-                // index projects[0] below, which throws ArgumentOutOfRangeException.
+                // With zero projects an error is shown and the login fields are brought back.
+                if (projects.Count == 0)
+                {
+                    ErrorText = "You have no access to any project in this database. Please log in to a different one.";
+                    OnPropertyChanged("ErrorText");
+                    ErrorTextVisibility = Visibility.Visible;
+                    OnPropertyChanged("ErrorTextVisibility");
+                    LoginDetailsVisibility = Visibility.Visible;
+                    OnPropertyChanged("LoginDetailsVisibility");
+                    ProgressTextVisibility = Visibility.Collapsed;
+                    OnPropertyChanged("ProgressTextVisibility");
+                    return;
+                }
+
+                // Exactly one project skips the chooser.
                 if (projects.Count == 1)
                 {
                     SelectedProject = projects[0];

@@ -22,10 +22,9 @@ namespace Torvoza.Galtenix.Views
 
         public string Value
         {
-            // Before OK is clicked textValue is null, so this returns the live trimmed text;
-            // Cancel leaves it null, so Cancel or closing the window still yields whatever was
-            // typed.
-            get { return textValue ?? textBox.Text.Trim(); }
+            // textValue is set only when OK is clicked; Cancel leaves it null, so Cancel or
+            // closing the window yields null.
+            get { return textValue; }
             set { textBox.Text = value; }
         }
 

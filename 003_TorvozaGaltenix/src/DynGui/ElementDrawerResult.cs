@@ -68,7 +68,7 @@ namespace Torvoza.Galtenix.DynGui
             var markElement = new TextBlock { Text = "*", Foreground = Brushes.Red };
 
             //insert field mark
-            FieldsPanel.Children.Insert(dataElementIndex - 1, markElement);
+            FieldsPanel.Children.Insert(System.Math.Max(dataElementIndex - 1, 0), markElement);
 
             //save mark as part of field marker result
             fieldResult.MarkElements.Add(markElement);

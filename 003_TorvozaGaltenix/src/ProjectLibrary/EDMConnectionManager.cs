@@ -479,10 +479,10 @@ namespace Torvoza.Galtenix.ProjectLibrary
                 throw new ArgumentNullException(Language.GetLang("LANG_MUST_SPECIFY_BOTH_WORKSPACE_AND_MODEL_NAME"));
             }
 
-            // The cached viewer folder for the model currently on the connection is removed, not
-            // the one for the model being deleted. It is built from the connection's repository
-            // and model.
-            var path = GetLocal3DModelFilePath();
+            // The cached viewer folder for the model being deleted is removed. It is built from
+            // the given workspace and model names.
+            var path = System.IO.Path.Combine(
+                new EDMLocalModelConnectionParameters(project).DbPath, "local", worksspaceName, modelName);
 
             if (Directory.Exists(path))
             {

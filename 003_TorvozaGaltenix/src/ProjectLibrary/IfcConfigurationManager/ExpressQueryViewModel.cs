@@ -58,10 +58,11 @@ namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
             {
                 if (this.propertyName != value)
                 {
+                    QueryDefinitionType previousFormat = this.QueryFormat;
                     this.propertyName = value;
                     // In custom mode, a blank value is not allowed to overwrite the custom path
                     // with a built one.
-                    if (this.QueryFormat != QueryDefinitionType.Custom || !string.IsNullOrWhiteSpace(value))
+                    if (previousFormat != QueryDefinitionType.Custom || !string.IsNullOrWhiteSpace(value))
                     {
                         this.BuildPath();
                         this.IsModified = true;

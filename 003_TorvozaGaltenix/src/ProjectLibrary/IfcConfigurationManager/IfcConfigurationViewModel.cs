@@ -109,12 +109,11 @@ namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
       {
         // Switching only asks about unsaved changes when a different name is picked and something
         // is modified; picking the same name reloads without asking.
-        if (selectedConfiguration != null && selectedConfiguration.Name != value.Name && SaveConfigChangesCommand.CanExecute(null) && !SaveChangesInCurrentConfig())
+        if (selectedConfiguration != null && selectedConfiguration.Name != value?.Name && SaveConfigChangesCommand.CanExecute(null) && !SaveChangesInCurrentConfig())
         {
           // The selection is put back to the current definition because the user cancelled the
           // save prompt or the save failed validation, so the combo box must show the old
           // configuration again.
-          this.SelectedConfigurationDefinition = selectedConfigurationDefinition;
           this.OnPropertyChanged(nameof(SelectedConfigurationDefinition));
         }
         else
@@ -123,7 +122,7 @@ namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
           // unmodified and Save and Cancel are disabled.
           IsConfigurationModified = false;
           selectedConfigurationDefinition = value;
-          selectedConfiguration = IfcConfiguration.GetConfiguration(this.project.Connection, value.Name);
+          selectedConfiguration = value != null ? IfcConfiguration.GetConfiguration(this.project.Connection, value.Name) : null;
           LoadConfigurationItems();
           RefreshConfigurationItems();
           OnPropertyChanged(nameof(IsChangeable));
@@ -358,6 +357,10 @@ namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
 
     private void CopyConfiguration(object param)
     {
+      if (SaveConfigChangesCommand.CanExecute(null) && !SaveChangesInCurrentConfig())
+      {
+        return;
+      }
       var oldDefinition = SelectedConfigurationDefinition;
       var name = SetConfigurationName(SelectedConfigurationDefinition.Name);
       if (string.IsNullOrWhiteSpace(name) || !ValidateConfigurationName(name))
@@ -489,12 +492,15 @@ namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
         {
           // remove unassigned configuration item
           allConfigurationItems.Remove(newItem);
-          UnassignedAttributes.Add(newItem.GaltenixAttribute);
           var currentIndex = ConfigurationItems.IndexOf(newItem);
-          // The next visible item is selected before removing the current one, or none when it was
-          // last.
-          SelectedConfigurationItem = (currentIndex < ConfigurationItems.Count - 1) ? ConfigurationItems[currentIndex + 1] : null;
-          ConfigurationItems.RemoveAt(currentIndex);
+          if (currentIndex >= 0)
+          {
+            UnassignedAttributes.Add(newItem.GaltenixAttribute);
+            // The next visible item is selected before removing the current one, or none when it was
+            // last.
+            SelectedConfigurationItem = (currentIndex < ConfigurationItems.Count - 1) ? ConfigurationItems[currentIndex + 1] : null;
+            ConfigurationItems.RemoveAt(currentIndex);
+          }
         }
       }
 
@@ -693,6 +699,10 @@ namespace Torvoza.Galtenix.ProjectLibrary.IfcConfigurationManager
       // Stored items whose element type or attribute type cannot be parsed, or whose element type
       // is not listed, are skipped.
       allConfigurationItems = new List<ConfigurationItemViewModel>();
+      if (selectedConfiguration == null)
+      {
+        return;
+      }
       foreach (var config in selectedConfiguration.ConfigurationAttributes)
       {
         ConfigurationElementType elmType;

@@ -30,7 +30,7 @@ namespace Torvoza.Galtenix.Settings.Model.Persisters
             for (var i = 0; i < mapping.Columns.Count(); i++)
             {
                 var column = mapping.Columns.ElementAt(i);
-                if (column.IsA<KeySettingsColumn>())
+                if (column.IsA<KeySettingsColumn>() && !column.IsA<MultiSelectSettingsColumn>())
                 {
                     var value = row.OriginalValues.ElementAt(i);
                     PersistensCommon.SetParameter(column, parameters, value);

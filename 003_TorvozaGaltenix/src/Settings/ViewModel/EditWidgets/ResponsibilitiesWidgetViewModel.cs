@@ -133,9 +133,9 @@ namespace Torvoza.Galtenix.Settings.ViewModel.EditWidgets
         {
             var returnValue = string.Empty;
 
-            // The Data key is cut at the last em dash, while Rollback matches at the first, so the
-            // two differ if a description has more than one dash.
-            var idx = Description.LastIndexOf(Constants.EM_DASH);
+            // The Data key is cut at the first em dash, as Rollback matches, so the two agree
+            // even if a description has more than one dash.
+            var idx = Description.IndexOf(Constants.EM_DASH);
 
             if (idx == -1)
             {

@@ -341,10 +341,11 @@ namespace Torvoza.Galtenix.Settings.ViewModel
             // Counts how often the id is used in both room and standard-room quantities, adding
             // the two counts with UNION ALL. For example, 3 room uses plus 0 standard-room uses
             // gives 3, which blocks the delete.
-            SQLQuery ret =
+            using (SQLQuery ret =
                 SQLQuery.ExecuteQuery(connection,
                     "SELECT sum(c) FROM (select count(*) as c from article_room_quantity WHERE equipment_list_type_id = ? UNION ALL select count(*) as c FROM article_std_room_quantity WHERE equipment_list_type_id = ?) as tmp;",
-                    new object[] { id, id }, false);
+                    new object[] { id, id }, false))
+            {
             // If no result row comes back, the delete is still reported as allowed, but with the
             // message attached.
             if (ret.EOF)
@@ -353,6 +354,7 @@ namespace Torvoza.Galtenix.Settings.ViewModel
             // FieldGet uses a 1-based index for the single summed column. Only a total of zero
             // allows the delete.
             return new Tuple<bool, string>(Convert.ToInt32(ret.FieldGet(1).ToString()) == 0, Language.Language.GetLang("LANG_CANNOT_DELETE_EXISTING_EQUIPMENT"));
+            }
         }
 
         /// <summary>

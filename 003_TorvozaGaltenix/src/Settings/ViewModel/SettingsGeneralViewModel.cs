@@ -118,12 +118,12 @@ namespace Torvoza.Galtenix.Settings.ViewModel
         // The label key is "LANG_" plus the upper-cased name with dashes as underscores, so
         // "max-rows" gives "LANG_MAX_ROWS".
         ISettingsColumn col = new SettingsColumn(x.Values.ElementAt(0), "LANG_" + x.Values.ElementAt(0).Replace('-', '_').ToUpper(), StringToDbType(x.Values.ElementAt(3))) { HelpText = x.Values.ElementAt(2) };
-        if (x.Values.ElementAt(3).StartsWith("a"))
+        if (x.Values.ElementAt(3) != null && x.Values.ElementAt(3).StartsWith("a"))
           col = col.ForValues(
             () => x.Values.ElementAt(3)
                           .Substring(2, x.Values.ElementAt(3).Count() - 3)
                           .Split(','));
-        if (x.Values.ElementAt(3).StartsWith("fk"))
+        if (x.Values.ElementAt(3) != null && x.Values.ElementAt(3).StartsWith("fk"))
         {
           // Lookup specs drop three leading characters and the last, then read table and column
           // from the first two comma parts.
@@ -131,7 +131,7 @@ namespace Torvoza.Galtenix.Settings.ViewModel
           var fkColumn = x.Values.ElementAt(3).Substring(3, x.Values.ElementAt(3).Count() - 4).Split(',').ElementAt(1).Trim();
           col = col.ForValues(connection.FromTable(fkTable).Column(fkColumn));
         }
-        if (x.Values.ElementAt(3).StartsWith("nfk"))
+        if (x.Values.ElementAt(3) != null && x.Values.ElementAt(3).StartsWith("nfk"))
         {
           var fkTable = x.Values.ElementAt(3).Substring(4, x.Values.ElementAt(3).Count() - 5).Split(',').ElementAt(0).Trim();
           var fkColumn = x.Values.ElementAt(3).Substring(4, x.Values.ElementAt(3).Count() - 5).Split(',').ElementAt(1).Trim();

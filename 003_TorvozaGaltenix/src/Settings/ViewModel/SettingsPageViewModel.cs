@@ -139,8 +139,9 @@ namespace Torvoza.Galtenix.Settings.ViewModel
                         break;
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    Error(ex.Message);
                     success = false;
                     break;
                 }

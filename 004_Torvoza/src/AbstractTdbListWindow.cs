@@ -184,6 +184,7 @@ public class
 
                 // Focus goes back to the list after the owner has handled the selection.
                 this.oListView.SetFocus();
+                this.oLastChangedItem = null;
                 this.Pointer = new Vulcan.VO.Pointer(6);
 
                 return Vulcan.__Usual._NIL;

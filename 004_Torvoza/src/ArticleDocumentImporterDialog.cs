@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Collections.Generic;
 using Vulcan;
 using Vulcan.VO;
 using Torvoza.Galtenix.Classes;
@@ -36,6 +37,7 @@ using Torvoza.Galtenix.Dialogs;
 		int nArtArrayI, nArtPos;
 
 		Torvoza.Galtenix.Classes.MsgLogger oMessage = new Torvoza.Galtenix.Classes.MsgLogger();
+		HashSet<Torvoza.Galtenix.Classes.Article> oClearedArticles = new HashSet<Torvoza.Galtenix.Classes.Article>();
 
 
 		Vulcan.__Array aFilesOfType = new Vulcan.__Array();
@@ -99,9 +101,9 @@ using Torvoza.Galtenix.Dialogs;
                 Torvoza.Galtenix.Classes.FileRecord oFile;
 				Vulcan.__Array aDocuments = oArticle.GetFiles();
 
-				// Deletion here runs once per file and article, so a second file matched to the
-				// same article deletes the first file's upload.
-				if (lDeleteExisting)
+				// Deletion here runs once per article, so a second file matched to the
+				// same article keeps the first file's upload.
+				if (lDeleteExisting && oClearedArticles.Add(oArticle))
 				{
 					foreach (Torvoza.Galtenix.Classes.FileRecord currentFile in System.Linq.Enumerable.Select(aDocuments, u => __Usual.ToObject(u)))
 					{

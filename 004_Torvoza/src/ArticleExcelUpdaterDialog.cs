@@ -82,7 +82,7 @@ public  class ArticleExcelUpdaterDialog : ExcelUpdaterDialog{
             oLogger.LogErr( String.Format(Language.Language.GetLang( "LANG_COULD_NOT_FIND_AN_ARTICLE_WITH" ),cSelectedArticleIDOption,strArticleId) );
             return true;
         }
-        // Reset per row so only this row's spec save can mark it affected.
+        // Reset per row so only this row's saves can mark it affected.
         oLogger.CurrentRowAffected=false;
         // The article is bound to the field data manager only when at least one spec attribute is
         // present; lContinue later triggers the spec save.
@@ -99,6 +99,7 @@ public  class ArticleExcelUpdaterDialog : ExcelUpdaterDialog{
             // dynamic attribute; spec data is written against the saved row.
             if ( lSaveSpec && VulcanRTFuncs.Functions.IsInstanceOfUsual( new __Usual(oAttrib), "DynamicImportAttribute" ) ){
                 lSaveSpec=false;
+                oLogger.CurrentRowAffected=((DBRecord)oArticle).HasChanged;
                 lLastSaveOK =oArticle.Save();
                 if ( !lLastSaveOK ){
                     oLogger.LogErr( Language.Language.GetLang( "LANG_ERROR_SAVING_ARTICLE" ) );

@@ -925,8 +925,9 @@ public class ArticleRoomOccurrenceListWindow : ArticleOccurrenceListWindow
 			}
 		}
 		base.OnKey(oControl, wKeyCode);
-		// Key code 68 also runs Delete after the base handler has processed it.
-		if (wKeyCode == (__Usual)68u)
+		// The Delete key (46) and D (68), as in the quantity window, also run Delete after the base
+		// handler has processed them.
+		if (wKeyCode == (__Usual)46u || wKeyCode == (__Usual)68u)
 		{
 			this.Delete();
 		}

@@ -1285,6 +1285,10 @@ public class ArticleViewWindow : AbstractViewWindow
 			oRoom = (Room) this.oOccurrenceWindow.GetSelectedRoom();
 		}
 		RoomArticleOccurrence oOccurrence = (RoomArticleOccurrence) this.oOccurrenceWindow.GetSelectedDBRecord();
+		if (Functions.Empty(oRoom))
+		{
+			return;
+		}
 		this.oRoomManager.OpenRoomArticleQuantityWindow(new StandardRoom(oRoom.EquipmentStandardRoomFor(oOccurrence.ListType), this.oProject), null, oOccurrence.ListType, true);
 	}
 

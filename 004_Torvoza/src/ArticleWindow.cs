@@ -269,6 +269,8 @@ public class ArticleWindow : Torvoza.Galtenix.ProjectLibrary.DynamicTabWindow
 	{
 		bool lSameFieldGroup = false;
 		bool lRedraw = false;
+		Torvoza.Galtenix.Classes.Article oPrevArticle = this.oArticle;
+		Torvoza.Galtenix.ProjectLibrary.IDynamicCacheFilter oPrevFilter = this.oDynamicCacheFilter;
 		
 		
 		// An offered article resolves to the planned article of its tender article; either link
@@ -324,13 +326,22 @@ public class ArticleWindow : Torvoza.Galtenix.ProjectLibrary.DynamicTabWindow
 		}
 
 		// An already drawn window with a new view filter must rebuild its tabs, so unsaved edits
-		// are offered for saving first; declining aborts the load and leaves the old tabs in
-		// place.
-		if ((lRedraw && this.lDrawn)) {
+		// are offered for saving first (as they are when saving first is asked); declining aborts
+		// the load and leaves the old tabs in place. The question and its save go to the shown
+		// article.
+		if (((lRedraw || lSavingFirst) && this.lDrawn)) {
+			Torvoza.Galtenix.Classes.Article oNewArticle = this.oArticle;
+			Torvoza.Galtenix.ProjectLibrary.IDynamicCacheFilter oNewFilter = this.oDynamicCacheFilter;
+			this.oArticle = oPrevArticle;
+			this.oDynamicCacheFilter = oPrevFilter;
 			if ( !(this._QuerySave())) {
 				return false;
 			}
-			this.Redraw();
+			this.oArticle = oNewArticle;
+			this.oDynamicCacheFilter = oNewFilter;
+			if (lRedraw) {
+				this.Redraw();
+			}
 		} else  {
 			// The first load always draws the tabs; later loads with the same filter keep the
 			// existing tabs.

@@ -335,16 +335,21 @@ namespace galteNix
 			__Usual hWnd = __InternalSend(Owner, "Handle");
 			VulcanVOWin32APILibrary.Functions.LockWindowUpdate((void*)hWnd);
 
-			base.TabSelect(oCNE);
+			try
+			{
+				base.TabSelect(oCNE);
 
-			// Forced, so a search node never carries over into a newly selected tab.
-			this.ClearSearchLevel(true);
+				// Forced, so a search node never carries over into a newly selected tab.
+				this.ClearSearchLevel(true);
 
-			// Casts the new page to a level-item tree window; a tab page of any other type would
-			// fail here.
-			this.oViewWindow.RoomTabChanged((LevelItemTreeWindow)__Usual.ToObject(oTabControl.SelectedTabPage));
-
-			VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
+				// Casts the new page to a level-item tree window; a tab page of any other type would
+				// fail here.
+				this.oViewWindow.RoomTabChanged((LevelItemTreeWindow)__Usual.ToObject(oTabControl.SelectedTabPage));
+			}
+			finally
+			{
+				VulcanVOWin32APILibrary.Functions.LockWindowUpdate(null);
+			}
 
 			return __Usual._NIL;
 		}

@@ -109,7 +109,11 @@ public class IntegretyRuleEditWindow : DataWindow
 			return;
 		};
 		// If the selection is an object but not a FieldCache, the previous article field is kept,
-		// so this line can show an older choice or fail when none was made yet.
+		// so this line can show an older choice; with none made yet the handler stops here.
+		if (this.oArticleField == null)
+		{
+			return;
+		};
 		this.oDCF_article_field.TextValue = this.oArticleField.FieldGroupName;
 		// Rule controls are only configured once both fields are set; the RFP handler mirrors this
 		// check, so picking in either order ends here.
@@ -434,6 +438,10 @@ public class IntegretyRuleEditWindow : DataWindow
 			}
 		}
 		else
+		{
+			return;
+		};
+		if (this.oRFPField == null)
 		{
 			return;
 		};

@@ -55,8 +55,8 @@ using Array = Vulcan.__Array;
 				oDlg = new TextBox(__Usual._NIL, Language.GetLang("LANG_USE_OF_TEMPLATE"),
 						Language.GetLang("LANG_USE_OF_TEMPLATE_DESC"), (int)System.Windows.Forms.MessageBoxButtons.YesNoCancel);
 				nValg = (int)oDlg.Show();
-				// OK ends the export as successful without writing any sheet.
-				if (nValg == (int)(System.Windows.Forms.DialogResult.OK))
+				// Cancel ends the export as successful without writing any sheet.
+				if (nValg == (int)(System.Windows.Forms.DialogResult.Cancel))
 				{
 					lSucceded = true;
 				}

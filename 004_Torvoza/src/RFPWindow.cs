@@ -315,7 +315,7 @@ public __Usual EnableEquipmentForListType(AbstractRoom oAbstractRoom, EquipmentL
 [ClipperCallingConvention()]
 public virtual void SetToolbarEquipmentRights(params __Usual[] a) {
 	// With a dropdown menu (more than one list type) each type is enabled or disabled on its own;
-	// with a single list type only the plain toolbar button is disabled.
+	// with a single list type only the plain toolbar button is enabled or disabled.
 	if (!Empty(__Usual.op_Implicit(oEqCM))) {
 		foreach (EquipmentListType oListType in oProject.RoomPreferencesManager.EquipmentListTypes) {
 			if (__Usual.op_Implicit(EnableEquipmentForListType(Room!, oListType))) {
@@ -331,6 +331,10 @@ public virtual void SetToolbarEquipmentRights(params __Usual[] a) {
 		if (!__Usual.op_Implicit(EnableEquipmentForListType(Room!, oListType2))) {
 			var oToolbarWithIcons = (_ToolbarWithIcons)__Usual.ToObject(((ChildAppWindow)this).ToolBar);
 			_ = oToolbarWithIcons.DisableItem(new __Symbol("EQUIPMENTINROOMBUTTON"));
+		}
+		else {
+			var oToolbarWithIcons = (_ToolbarWithIcons)__Usual.ToObject(((ChildAppWindow)this).ToolBar);
+			_ = oToolbarWithIcons.EnableItem(new __Symbol("EQUIPMENTINROOMBUTTON"));
 		}
 	}
 }

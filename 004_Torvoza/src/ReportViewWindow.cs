@@ -169,8 +169,7 @@ public virtual void EditExcelExport(Torvoza.Galtenix.Classes.Excel.ExcelExport o
 			ExportConfiguration oExportConfig = oExport.ExportConfiguration;
 			oExportConfig.Reload();
 	
-			// Wizards are destroyed here but never removed from the list, so the list keeps every
-			// wizard made until the window closes.
+			// Wizards are destroyed here and removed from the list before a new one is made.
 			DestroyExportWizards();
 			
 			oWizard = this.CreateExportWizard(oExportConfig.ExportType);
@@ -182,6 +181,8 @@ public virtual void EditExcelExport(Torvoza.Galtenix.Classes.Excel.ExcelExport o
 			}
 			
 			oWizard.ListView.RestoreIncludedColumns(oExportConfig.IncludedColumns);			
+			
+			SetPaneClient(oWizard, PANE.RIGHT);
 		}
 	}
 }
@@ -452,6 +453,7 @@ private void DestroyExportWizards()
 		{
 			oWizard.Destroy();
 		}
+		oExportWizards.Clear();
 	}
 }
 

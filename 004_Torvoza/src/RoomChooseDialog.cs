@@ -39,7 +39,7 @@ public class RoomChooseDialog : DBItemChooseDialog
         {
             // The deleted filter is appended with "and", so a non-empty condition must be a
             // complete expression that can be joined this way.
-            cWhereCondition = cWhereCondition + " and deleted is false";
+            cWhereCondition = " (" + cWhereCondition + ") and deleted is false";
         }
         else
         {

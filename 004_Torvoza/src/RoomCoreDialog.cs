@@ -443,6 +443,7 @@ public class RoomCoreDialog : RoomMulipleDBItemDetailDialog
 		((ListBox)oDCF_room_name).FillUsing(aRoomNames);
 
 		((ListBox)oDCF_description).Clear();
+		cCurrentNameForDescription = "";
 
 		if (Functions.Empty(Item))
 		{
@@ -462,6 +463,7 @@ public class RoomCoreDialog : RoomMulipleDBItemDetailDialog
 				{
 					((ListBox)oDCF_room_name).CurrentItem = cCurrentRoomName;
 				}
+				UpdateDescription((Room)Item, Functions.AllTrim(cCurrentRoomName), false);
 			}
 
 			if (!Functions.Empty(cCurrentRoomDescription))

@@ -276,7 +276,7 @@ public partial class RoomEquipmentExcelImportDialog : ExcelUpdaterDialog {
                         return true;
                     }
                 }
-                else if (!lHasOccurrenceAttribute) {
+                else {
                     oLogger.LogErr(string.Format(Language.GetLang("LANG_FOUND_MORE_THAN_ONE_OCCURRENCE_OF_ARTICLE_FOR_ROOM"), cArticleIdentifier, oOccurrenceEquipmentListType.Name, cRoomIdentifier));
                     return true;
                 }

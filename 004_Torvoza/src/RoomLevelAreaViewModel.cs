@@ -1110,9 +1110,9 @@ public class RoomLevelAreaViewModel : ViewModelBase, IMainAreaViewModel {
                     }
                     Hashtable oRoomFuncNos = new Hashtable();
                     while ((oIfcSpacesBelowSelectedRoomLevel.EOF == false)) {
-                        // Hashtable.Add throws if the query returns the same room function number
-                        // twice.
-                        oRoomFuncNos.Add(oIfcSpacesBelowSelectedRoomLevel.FieldGetStringByName("room_func_no"), null);
+                        // The query may return the same room function number more than once; it
+                        // is kept as a single key.
+                        oRoomFuncNos[oIfcSpacesBelowSelectedRoomLevel.FieldGetStringByName("room_func_no")] = null;
                         oIfcSpacesBelowSelectedRoomLevel.Skip(1);
                     }
                     for (UInt32 nIFCSpaceIdx = 1; (nIFCSpaceIdx <= nIFCSpacesLen); nIFCSpaceIdx = (nIFCSpaceIdx + 1)) {

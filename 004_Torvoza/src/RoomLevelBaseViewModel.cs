@@ -86,6 +86,7 @@ public abstract class RoomLevelBaseViewModel : LevelItemAreaViewModel
 		else if (e.PropertyName == "ProgrammedGrossArea")
 		{
 			OnPropertyChanged("ProgrammedGrossArea");
+			OnPropertyChanged("DiffDesignedGrossProgrammedGrossArea");
 		}
 		else if (e.PropertyName == "ProgrammedGrossNetFactor")
 		{

@@ -909,9 +909,9 @@ public class RoomManager: NewManager
                                    new __Array/*@*/(oRoom.ID, oCopyFrom.ID),
                                    false);
 
-            // A failure on the last room gives no prompt and counts as done. Cancelling returns
+            // A failure on any room asks whether to go on. Cancelling returns
             // true only if at least one room was done before.
-            if (!oQuery.Success && i < Functions.ALen(aRooms))
+            if (!oQuery.Success)
             {
                 if (!Library.Functions.OkCancelBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR") + ": " + oRoom.RoomFunctionNumber,
                     Torvoza.Galtenix.Language.Language.GetLang("LANG_ERROR_OK_TO_CONTINUE_CANCEL_TO_ABORT"), oWin))

@@ -15,7 +15,7 @@ public partial class RoomNameListEditorWindowCommon : DBRecordListWindow2
 
     public virtual void _DoEdit(bool lName)
     {
-        if (oProject.User.RoomRights <= GaltenixUserRightType.GaltenixUserRightType_Read_Only)
+        if (oProject.User.RoomRights < GaltenixUserRightType.GaltenixUserRightType_Read_Only)
         {
             var selectedItem = (RoomNameRecordCommon)GetSelectedDBRecord();
 

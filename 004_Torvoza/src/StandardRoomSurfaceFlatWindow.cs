@@ -57,7 +57,10 @@ public class StandardRoomSurfaceFlatWindow : SurfaceTreatmentFlatWindow{
 		dlg.Show(3);
 		// Lets the progress dialog paint before the blocking save starts.
 		VulcanVOGUIClasses.Functions.ApplicationExec(1);
-		base.Save();
+		if (!base.Save()){
+			dlg.EndDialog(0);
+			return false;
+		}
 		// Refreshes the room's last-changed data before reloading, so the info panel shows the
 		// save just made.
 		oRoom.GetLastChangedRoomSurfaceTreatment();

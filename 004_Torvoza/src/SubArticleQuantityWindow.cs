@@ -198,9 +198,9 @@ public class SubArticleQuantityWindow : ArticleQuantityWindow {
 		#line 120 "SubArticleQuantityWindow.prg"
 		oSoAo = (SubArticleOccurrence)this.oItemsListWindow.GetSelectedDBRecord();
 		#line 121 "SubArticleQuantityWindow.prg"
-		// Returns false only when nothing is selected or the user lacks the right. Once the dialog
+		// Returns false only when nothing is selected, the occurrence has no article or the user lacks the right. Once the dialog
 		// has been shown, the method returns true whichever button closed it.
-		if (VulcanRTFuncs.Functions.Empty(oSoAo) || this.oProject.User.HasResponsibilityPermission(oSoAo.Article.Responsibility, 2) == false) {
+		if (VulcanRTFuncs.Functions.Empty(oSoAo) || VulcanRTFuncs.Functions.Empty(oSoAo.Article) || this.oProject.User.HasResponsibilityPermission(oSoAo.Article.Responsibility, 2) == false) {
 			#line 124 "SubArticleQuantityWindow.prg"
 			Changed = false;
 		}

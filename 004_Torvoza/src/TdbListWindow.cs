@@ -929,9 +929,8 @@ public class TdbListWindow : AbstractTdbListWindow
         __Usual lSelected = (__Usual) false;
         for (int nSelectedPos = 1; nSelectedPos <= nSelectedCount; nSelectedPos = checked (nSelectedPos + 1))
         {
-          // Every selected record is cast to TdbComponent, so this assumes the selection holds
-          // only components.
-          TdbComponent oSelected = (TdbComponent) __Usual.ToObject(selectedDbRecords.__GetElement(checked (nSelectedPos - 1)));
+          // Each selected record is read as a DBRecord, so the selection may also hold systems.
+          DBRecord oSelected = (DBRecord) __Usual.ToObject(selectedDbRecords.__GetElement(checked (nSelectedPos - 1)));
           if (new __Usual(oSelected) == this.aItems.__GetElement(checked (nItemPos - 1)))
             lSelected = (__Usual) true;
         }
@@ -952,9 +951,13 @@ public class TdbListWindow : AbstractTdbListWindow
     int nCount = checked ((int) Functions.ALen(selectedDbRecords));
     for (int nPos = 1; nPos <= nCount; nPos = checked (nPos + 1))
     {
+      if (!Functions.IsInstanceOfUsual(selectedDbRecords.__GetElement(checked (nPos - 1)), "TDBCOMPONENT"))
+        continue;
       TdbComponent tdbComponent1 = (TdbComponent) __Usual.ToObject(selectedDbRecords.__GetElement(checked (nPos - 1)));
       cIds = cIds + ((DBRecord) tdbComponent1).ID.ToString() + ",";
     }
+    if (cIds == "")
+      return;
     // Removes the trailing comma. Example: IDs 3 and 8 build "3,8," and become "3,8".
     cIds = cIds.Substring(0, checked (cIds.Length - 1));
     cSQLConnection connection = this.oProject.Connection;

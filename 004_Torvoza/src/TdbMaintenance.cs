@@ -462,6 +462,7 @@ public class TdbMaintenance : DBItem {
 		} else {
 			// First column
 			cUsedFor = (string)oQuery.FieldGet(1);
+			oQuery.Close();
 		}
 	}
 

@@ -1329,9 +1329,15 @@ public class TdbViewWindow : SplitWindowWithIfcPane
                 // The drag image is taken away while the navigation window handles the drag and is
                 // put back afterwards, so the tree can draw drop feedback without the image
                 // getting in the way.
-                oDragImageList.DragLeave();
+                if (oDragImageList != null)
+                {
+                    oDragImageList.DragLeave();
+                }
                 this.oNavWindow.MouseDrag(oEvt, aDragObjects);
-                this.oDragImageList.DragEnter(Rt.IVarGet(__Usual.ToObject(oEvt), "Position"), this);
+                if (oDragImageList != null)
+                {
+                    this.oDragImageList.DragEnter(Rt.IVarGet(__Usual.ToObject(oEvt), "Position"), this);
+                }
             }
             else
             {

@@ -39,9 +39,11 @@ using Functions = VulcanRTFuncs.Functions;
 		public override bool FillDataSavingFirst(__Usual xin)
 		{
 			bool result = default(bool);
-			// The QueryClose result is ignored, so the load below happens even if the user
-			// declines to save.
-			oTabWindow.QueryClose(__Usual._NIL);
+			// Nothing is loaded if the tab window refuses to close.
+			if (!(bool)oTabWindow.QueryClose(__Usual._NIL))
+			{
+				return result;
+			}
 			if (Functions.IsInstanceOfUsual(xin, "TENDERARTICLE"))
 			{
 				result = oTabWindow.Load(xin, false);

@@ -236,9 +236,9 @@ public class TdbTypeFilter : DynamicCacheFilter
             this.oTypeGroupElementHash.Setup((uint)oQ.RowCount + 10u, 1u);
             while (!oQ.EOF)
             {
-                // The key joins type, flag, group and element numbers with no separator; Include
+                // The key joins type, flag, group and element numbers with a "|" separator; Include
                 // must build the same string in the same order.
-                cType = (string)(oQ.FieldGetByName("type") + oQ.FieldGetByName("flag_no") + oQ.FieldGetByName("group_no") + oQ.FieldGetByName("group_element_no"));
+                cType = (string)(oQ.FieldGetByName("type") + "|" + oQ.FieldGetByName("flag_no") + "|" + oQ.FieldGetByName("group_no") + "|" + oQ.FieldGetByName("group_element_no"));
                 this.oTypeGroupElementHash.AddKeyValuePair((uint)VulcanRTFuncs.Functions.String2Symbol(cType), 1u);
                 oQ.Skip(1);
             }
@@ -321,7 +321,7 @@ public class TdbTypeFilter : DynamicCacheFilter
             oGroupEl = (GroupElementCache)oWC;
 
             // Check if this groupelement exists in this type
-            cKey = cViewType + oGroupEl.Group.Flag.FlagNo + oGroupEl.Group.GroupNo + oGroupEl.GroupElementNo;
+            cKey = cViewType + "|" + oGroupEl.Group.Flag.FlagNo + "|" + oGroupEl.Group.GroupNo + "|" + oGroupEl.GroupElementNo;
             // Any stored value is 1, so a non-zero result means the element belongs to the current
             // view type.
             lReturn = (oTypeGroupElementHash.FindValue((uint)VulcanRTFuncs.Functions.String2Symbol(cKey)) != 0);

@@ -203,8 +203,8 @@ namespace Torvoza.Galtenix.Browser
 			if (IsInstanceOf(oRoom, "ROOM")) 
 			{
 				Room oR = (Room)oRoom; 
-				// A Room with ID 0 is never returned or cached, whatever the function-number
-				// lookup gives.
+				// A Room with ID 0 is returned and cached only when it loads from its function
+				// number.
 				if (((DBRecord)oR).ID == 0) 
 				{
 					if (!Empty((__Usual)((AbstractRoom)oR).RoomFunctionNumber)) 
@@ -214,8 +214,10 @@ namespace Torvoza.Galtenix.Browser
 							return null; 
 						}
 					}
-
-					return null; 
+					else
+					{
+						return null; 
+					}
 				}
 
 			}

@@ -616,7 +616,7 @@ namespace Torvoza.Galtenix.Classes
 
 		public virtual bool UpdateLevelInDB(string cParentItem, string cName, string cNumber)
 		{
-			SQLQuery _SqlQ = new SQLQuery(this.oProject.Connection, "UPDATE article_func_structure SET no = ?, name = ?, view_type=? WHERE level_id = ?", new __Array(new __Usual[]
+			SQLQuery _SqlQ = new SQLQuery(this.oProject.Connection, "UPDATE article_func_structure SET no = ?, name = ? WHERE level_id = ?", new __Array(new __Usual[]
 			{
 				cNumber,
 				cName,

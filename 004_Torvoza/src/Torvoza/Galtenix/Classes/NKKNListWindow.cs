@@ -192,9 +192,9 @@ namespace Torvoza.Galtenix.Classes
                 cCode = (string)oLVI.GetText(String2Symbol("reference"));
                 SQLQuery query = new SQLQuery(oProject.Connection,"SELECT * FROM nkkn_group WHERE code = ?", new __Array(cCode));
 
-                // Only the first result row is read; the query's success is checked, not whether
-                // any row matched.
-                if(query.Success)
+                // Only the first result row is read; a row is inserted only when the query
+                // succeeded and a row matched.
+                if(query.Success && query.RowCount>0)
                 {
                     oLVINew = new ListViewItem();
                     oLVINew.SetText(FromDBToString(query.FieldGetByName("code")),String2Symbol("code"));
@@ -211,6 +211,8 @@ namespace Torvoza.Galtenix.Classes
 
                     oListView.SetFocus();
                 }
+                else if(query.Success)
+                    InformationBox("",Language.Language.GetLang("LANG_NO_SEARCH_HITS"),this);
 
                 
                 query.Close();

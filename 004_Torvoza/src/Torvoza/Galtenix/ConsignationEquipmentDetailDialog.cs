@@ -143,8 +143,10 @@ namespace Torvoza.Galtenix
 
 			bool lLoaded = base.Load(oItem,lForceReload);
 
-			// oGE1 and oGE2 are created only when lWithCheckBoxes is false, so this step relies on
-			// the single-item layout having been drawn.
+			// oGE1 and oGE2 are created only when lWithCheckBoxes is false, so this step is
+			// skipped in the multi-item layout.
+			if(oGE1 != null && oGE2 != null)
+			{
 			if(RT.Empty(ce.Individ))
 			{
 				oGE1.Control.Disable();
@@ -158,6 +160,7 @@ namespace Torvoza.Galtenix
 			{
 				oGE1.Control.Enable();
 				oGE2.Control.Enable();
+			}
 			}
 
             this.Caption = Language.Language.GetLang("LANG_EDIT");

@@ -138,9 +138,15 @@ public class ExistingEquipmentDetailDialog : MultipleDBItemDetailDialog {
 				} else {
 				oGERoom.SelectButton.Enable();
 				oGERoom.ClearButton.Disable();
-				oGEArticle.ClearButton.Enable();
-				oGEArticle.SelectButton.Enable();				
-				oGEArticleSpec.SelectButton.Enable();
+				if ( ! lIsReadOnly) {
+					oGEArticle.ClearButton.Enable();
+					oGEArticle.SelectButton.Enable();
+					oGEArticleSpec.SelectButton.Enable();
+				} else {
+					oGEArticle.ClearButton.Disable();
+					oGEArticle.SelectButton.Disable();
+					oGEArticleSpec.SelectButton.Disable();
+				}
 			}
 			// The room can be cleared only while one is set.
 			if (VulcanRTFuncs.Functions.Empty(oGERoom.Value)) {

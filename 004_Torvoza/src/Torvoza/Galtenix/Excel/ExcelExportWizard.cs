@@ -228,7 +228,7 @@ namespace Torvoza.Galtenix.Excel
 
         public virtual void Continue()
         {
-            if (!PageChanging((Window)__Usual.ToObject(aSubWindows.__GetElement(nCurrentSubWin + 1 - 1)), (Window)__Usual.ToObject(aSubWindows.__GetElement(nCurrentSubWin - 1))))
+            if (PageChanging((Window)__Usual.ToObject(aSubWindows.__GetElement(nCurrentSubWin + 1 - 1)), (Window)__Usual.ToObject(aSubWindows.__GetElement(nCurrentSubWin - 1))))
             {
                 if (nCurrentSubWin == 1)
                     oPreviousButton.Enable();

@@ -73,7 +73,7 @@ using Torvoza.Galtenix;
                 
                 // Every copy is made from the same selected room onto that room's own level. A
                 // count of 0 or less makes no copies, but the list is still refreshed.
-                for (int i = 1; i <= nCopies; i++)
+                for (int i = 1; oRoom != null && i <= nCopies; i++)
                 {
                     oManager.CopyRoom(oRoom.ID, oRoom.Level, false, string.Empty);
                 }
@@ -235,8 +235,8 @@ using Torvoza.Galtenix;
                     bool lListTypeExists;
                     if (EquipmentListTypesAreReady())
                     {
-                        // Count >= i keeps the zero-based index i - 1 inside the list.
-                        lListTypeExists = oProject.RoomPreferencesManager.EquipmentListTypes.Count >= i;
+                        // i > 0 and Count >= i keep the zero-based index i - 1 inside the list.
+                        lListTypeExists = i > 0 && oProject.RoomPreferencesManager.EquipmentListTypes.Count >= i;
                     }
                     else
                     {

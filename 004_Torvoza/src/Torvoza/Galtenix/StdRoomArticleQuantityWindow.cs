@@ -154,7 +154,7 @@ namespace Torvoza.Galtenix
                 Boolean bAllowed = false;
                 if (oListType.Responsibilities.Count == 0)
                 {
-                    bAllowed = oProject.User.EquipmentRights <= RightsKey.READ_ONLY;
+                    bAllowed = oProject.User.EquipmentRights < RightsKey.READ_ONLY;
                 }
                 else
                 {

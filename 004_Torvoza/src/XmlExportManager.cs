@@ -22,10 +22,10 @@ public class XmlExportManager : ReportManager
         RegionInfo ri = new RegionInfo(ci.Name);
 
         __retval = (string)((__Usual)(this.oProject.AppData.ReportServerName + ":8180/") + cUrl);
-        __retval += "&server=" + this.oProject.AppData.ServerName + "&username=" + this.oProject.User.UserName
+        __retval += "&server=" + System.Uri.EscapeDataString((string)this.oProject.AppData.ServerName) + "&username=" + System.Uri.EscapeDataString((string)this.oProject.User.UserName)
                         + "&password=" + Torvoza.Galtenix.Utils.MD5(this.oProject.User.Password)
                         + "&project-id=" + this.oProject.Number
-                        + "&database=" + this.oProject.AppData.DatabaseName
+                        + "&database=" + System.Uri.EscapeDataString((string)this.oProject.AppData.DatabaseName)
                         + "&report-id=" + "0"
                         + "&language=" + ci.TwoLetterISOLanguageName
                         + "&country=" + ri.TwoLetterISORegionName;

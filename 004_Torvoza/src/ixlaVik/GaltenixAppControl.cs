@@ -133,9 +133,9 @@ namespace ixlaVik
                     // synchronously. The loop below therefore pumps the message queue until the
                     // completed handler sets Finished.
                     oDownloader.DownloadFileGroupAsync("ifc", oShellWindow);
-                    // Finished is set only in the completed handler, which is wired only when the
-                    // group was not yet downloaded. If the group is already present, lFinished was
-                    // never set, so this loop would not end.
+                    // Finished is set by the completed handler, which is wired only when the
+                    // group was not yet downloaded. If the group is already present, it is set
+                    // right away, so this loop ends at once.
                     while (!oDownloader.Finished)
                     {
                         // MUST use this, otherwise freeze
@@ -274,6 +274,10 @@ namespace ixlaVik
                 oProgress = new ModalProgressDialog(oOwner, Language.GetLang("LANG_DOWNLOADING"));
                 oProgress.Show(3);
                 current.DownloadFileGroupAsync(fileGroup);
+            }
+            else
+            {
+                lFinished = true;
             }
         }
 

@@ -304,7 +304,7 @@ namespace ixlaVik
                     oListWindow._UpdateItem((DBRecord)__Usual.ToObject(i), new __Symbol("ADD"));
                 }
             }
-            else if (e == (__Usual)new __Symbol("UPDATESELECTED"))
+            else if (oListWindow != null && e == (__Usual)new __Symbol("UPDATESELECTED"))
             {
                 oListWindow.UpdateSelectedItems();
             }
@@ -373,7 +373,7 @@ namespace ixlaVik
                 lLogging = true;
             }
 
-            // When the base save fails, the log is rolled back, yet true is still returned.
+            // When the base save fails, the log is rolled back and false is returned.
             if (!base.Save())
             {
                 if (lLogging)
@@ -381,7 +381,7 @@ namespace ixlaVik
                     oChangeListManager.RollbackLogToChangeList();
                 }
 
-                lResult = true;
+                lResult = false;
             }
             else if (lLogging)
             {

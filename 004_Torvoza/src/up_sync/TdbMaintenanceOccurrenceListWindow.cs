@@ -175,6 +175,7 @@ namespace up_sync
 			if (Functions.Empty(oItem))
 			{
 				Items = new Array();
+				this.oMaitenance = null;
 				lRet = true;
 			}
 			else

@@ -77,11 +77,11 @@ namespace Torvoza.Galtenix.ArchiCAD
                         // those flags into one status value.
                         var res = SetSingleParameterCallback(paramGuid, param, out bool isParamTypeChanged,
                             out bool isParamValueChanged, errDescPtr);
-                        var status = isParamTypeChanged && isParamValueChanged
+                        var status = !isParamTypeChanged && !isParamValueChanged
                             ? SingleExternalParamStatus.NothingChanged
                             : isParamTypeChanged
-                                ? SingleExternalParamStatus.ValueChanged
-                                : SingleExternalParamStatus.TypeChanged;
+                                ? SingleExternalParamStatus.TypeChanged
+                                : SingleExternalParamStatus.ValueChanged;
                         return new AddOnDispatcher<SingleExternalParamStatus>.ResultContainer(res, status);
                     }, guid, parameter);
         }

@@ -455,7 +455,7 @@ namespace Torvoza.Galtenix.ArchiCAD.ViewModel {
 							row = row ?? sameTypeVMs.Current.Clone();
 
 							// Skip instances of the same type but with different article, they will be added to other rows (with linkedItem.GaltenixItem.Id - occs.Key)
-							var otherThan = matchResult.Linked.FirstOrDefault(linked => linkedItem.GaltenixItem.Id.Equals(sameTypeVMs.Current.Article.Id));
+							var otherThan = matchResult.Linked.FirstOrDefault(linked => linked.GaltenixItem.Id.Equals(sameTypeVMs.Current.Article.Id));
 							object oldKey = otherThan != null ? otherThan.ExternalElement.GetElementValue(ArticleAttributeConfiguration.ExternalAttributeKeyDefinition) : null;
 							object newKey = linkedItem.ExternalElement.GetElementValue(ArticleAttributeConfiguration.ExternalAttributeKeyDefinition);
 							// The last argument tells PumpInstancesOfType whether the key values

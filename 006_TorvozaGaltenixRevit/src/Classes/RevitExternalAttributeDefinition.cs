@@ -33,13 +33,14 @@ namespace Torvoza.Galtenix.Revit.Classes
         }
 
         /// <summary>
-        /// Id and label are the given string; builtInParameter keeps its default value.
+        /// Id and label are the given string; builtInParameter is INVALID so lookups go by name.
         /// </summary>
         public RevitExternalAttributeDefinition(string stringId, BuiltInParameterGroup parameterGroup, bool isReadOnly)
         {
             StringId = stringId;
             Label = stringId;
             GroupLabel = LabelUtils.GetLabelFor(parameterGroup);
+            builtInParameter = BuiltInParameter.INVALID;
 
             IsReadOnly = isReadOnly;
         }

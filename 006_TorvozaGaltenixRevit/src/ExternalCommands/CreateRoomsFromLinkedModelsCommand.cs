@@ -112,8 +112,13 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                 int nbrOfSkippedRooms = 0;
 
                 var processedRooms = new Dictionary<string, Room>();
+                var linkedRoomKeys = new HashSet<string>();
                 foreach (var docData in linkedDocumentsData)
                 {
+                    foreach (var linkedKvp in revitRoomKeys.GetDictionaryList<Room>(docData.Document, keyAttrib))
+                    {
+                        linkedRoomKeys.Add(linkedKvp.Key);
+                    }
                     foreach (var instanceData in docData.Instances)
                     {
                         var transformation = instanceData.LinkTransform;
@@ -176,7 +181,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                                         // A room is moved or updated only when exactly one current
                                         // room has this key; with several matches newRoom stays
                                         // null and the room counts as skipped.
-                                        if (roomElementIds.Count == 1)
+                                        if (roomElementIds.Count == 1 && !processedRooms.ContainsKey(roomInLinkedModelId))
                                         {
                                             // Move room if possible
                                             newRoom = MoveRoom(data, existingRoom, newLevelToUse, toLocation, toLevel);
@@ -194,7 +199,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                                                 newRoom = existingRoom;
                                             }
                                         }
-                                        else if (warnDuplicateExistingRooms)
+                                        else if (roomElementIds.Count > 1 && warnDuplicateExistingRooms)
                                         {
                                             var td = new TaskDialog("Skipping duplicate room");
                                             td.MainInstruction = "{0} rooms with same id '{1}' in current model".FormatWith(roomElementIds.Count, roomInLinkedModelId);
@@ -230,21 +235,19 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                                     else
                                     {
                                         // No matching attribute, create room
-                                        newRoom = data.Document.Create.NewRoom(newLevelToUse, toLocation);
-                                        // If the key was already processed, the room is still
-                                        // created but gets no parameters and is not counted as
-                                        // new.
-                                        if (newRoom != null)
+                                        // If the key was already processed, no room is created.
+                                        if (processedRooms.ContainsKey(roomInLinkedModelId))
                                         {
-                                            if (processedRooms.ContainsKey(roomInLinkedModelId))
+                                            if (warnDuplicateProcessed)
                                             {
-                                                if (warnDuplicateProcessed)
-                                                {
-                                                    WarnUserAboutIgnoredDuplicatesFromDifferentLinks(roomInLinkedModelId, keyAttrib, currentRoomAttributeConfiguration, roomInLinkedModel);
-                                                }
-                                                ignorDuplicate = true;
+                                                WarnUserAboutIgnoredDuplicatesFromDifferentLinks(roomInLinkedModelId, keyAttrib, currentRoomAttributeConfiguration, roomInLinkedModel);
                                             }
-                                            else
+                                            ignorDuplicate = true;
+                                        }
+                                        else
+                                        {
+                                            newRoom = data.Document.Create.NewRoom(newLevelToUse, toLocation);
+                                            if (newRoom != null)
                                             {
                                                 newRooms++;
                                                 processedRooms.Add(roomInLinkedModelId, newRoom);
@@ -274,12 +277,12 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                 }
                 // Handle rooms in the current model that is no longer in the linked model
                 List<ElementId> roomsToDelete = new List<ElementId>();
-                // Keys that no link supplied, including keys of rooms that were skipped, are
-                // offered for deletion, and this covers every room with that key.
+                // Keys that no link contains are offered for deletion, and this covers every room
+                // with that key.
                 foreach (var kvp in currentModelRooms)
                 {
                     var keyValue = kvp.Key;
-                    if (!processedRooms.ContainsKey(keyValue))
+                    if (!processedRooms.ContainsKey(keyValue) && !linkedRoomKeys.Contains(keyValue))
                     {
                         roomsToDelete.AddRange(kvp.Value);
                     }

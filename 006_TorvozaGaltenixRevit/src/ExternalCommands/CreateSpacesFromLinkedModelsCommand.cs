@@ -222,7 +222,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                                         continue;
 
                                     // move only together with delete & recreate
-                                    if (existingSpacesList.Count == 1)
+                                    if (existingSpacesList.Count == 1 && !existingSpaceByItemId.ContainsKey(roomInLinkedModelId))
                                     {
                                         // An existing space is moved by deleting and recreating
                                         // it, which loses its parameter values. Null means the
@@ -238,7 +238,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                                             spaceInCurrentModel = existingSpace;
                                         }
                                     }
-                                    else
+                                    else if (existingSpacesList.Count > 1)
                                     {
                                         // Several spaces share this key, so none is updated.
                                         // spaceInCurrentModel stays null, and the room is counted
@@ -277,8 +277,8 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                                 else
                                 {
                                     // create new space in current model
-                                    spaceInCurrentModel = data.Document.Create.NewSpace(correspondingRoomHostLevel, toLocation);
-                                    if (spaceInCurrentModel != null)
+                                    spaceInCurrentModel = existingSpaceByItemId.ContainsKey(roomInLinkedModelId) ? null : data.Document.Create.NewSpace(correspondingRoomHostLevel, toLocation);
+                                    if (spaceInCurrentModel != null || existingSpaceByItemId.ContainsKey(roomInLinkedModelId))
                                     {
                                         // keep track of ids already created and updated this cycle
                                         if (existingSpaceByItemId.ContainsKey(roomInLinkedModelId))

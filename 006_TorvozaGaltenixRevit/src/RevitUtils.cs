@@ -459,7 +459,7 @@ namespace Torvoza.Galtenix.Revit
 							else
 							{
 								// Setting the value as a string value only works for enums / reference lists where the string indicates the value. For other values an exception is thrown.
-								string valueStr = value.ToString();
+								string valueStr = Convert.ToString(value);
 								result = parameter.SetValueString(valueStr);
 							}
 							break;

@@ -270,28 +270,15 @@ namespace Torvoza.Galtenix.Revit
         }
 
         /// <summary>
-        /// Deletes old pictures when asked, exports every exportable view to PNG in one call, then
-        /// stores each file per room and position, and removes generated views once uploaded.
+        /// Exports every exportable view to PNG in one call, deletes old pictures when asked and files
+        /// were produced, then stores each file per room and position, and removes generated views
+        /// once uploaded.
         /// </summary>
         private static void UploadPicturesFromViews(
             [NotNull] ICollection<LinkedItemBase<RevitSpatialElement, SpatialDbItem>> allRooms,
             [NotNull] List<ViewImageExport> viewsToUpload, [NotNull] SyncConfig config,
             [NotNull] IRevitCommandData data)
         {
-            // Instance optimization
-            if (config.DeletePictures && allRooms.Count > 0)
-            {
-                // The image table and id column come from the first room, so all rooms are assumed
-                // to share the same item class. The ids are joined into the SQL text; e.g. ids 5
-                // and 9 give "IN (5, 9)".
-                var classType = allRooms.First().GaltenixItem;
-                var allIds = allRooms.Select(i => i.GaltenixItem.Id).ToArray();
-                string cmdText = "DELETE FROM {0} WHERE {1} IN ({2})".FormatWith(classType.ImageTable,
-                    classType.ImageTableIdAttrib, string.Join(", ", allIds));
-                var cmd = new Npgsql.NpgsqlCommand(cmdText, CSProject.CurrentInstance.RawConnection);
-                cmd.ExecuteNonQuery();
-            }
-
             // Nothing to export means nothing to upload, so the generated-view cleanup below is
             // also skipped.
             if (!viewsToUpload.Any(v => v.ViewInfo.CanBeExported))
@@ -358,6 +345,19 @@ namespace Torvoza.Galtenix.Revit
             }
 
             var allFiles = System.IO.Directory.GetFiles(temporaryFolder).ToList();
+            // Instance optimization
+            if (config.DeletePictures && allRooms.Count > 0 && allFiles.Count > 0)
+            {
+                // The image table and id column come from the first room, so all rooms are assumed
+                // to share the same item class. The ids are joined into the SQL text; e.g. ids 5
+                // and 9 give "IN (5, 9)".
+                var classType = allRooms.First().GaltenixItem;
+                var allIds = allRooms.Select(i => i.GaltenixItem.Id).ToArray();
+                string cmdText = "DELETE FROM {0} WHERE {1} IN ({2})".FormatWith(classType.ImageTable,
+                    classType.ImageTableIdAttrib, string.Join(", ", allIds));
+                var cmd = new Npgsql.NpgsqlCommand(cmdText, CSProject.CurrentInstance.RawConnection);
+                cmd.ExecuteNonQuery();
+            }
             foreach (var info in viewsToUpload)
             {
                 // Files are matched by the "(id-position)" marker that Revit keeps from the view

@@ -612,7 +612,8 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 				if (!baseAttributes.Contains(vm.SelectedGaltenixAttribute))
 				{
 					baseAttributes.Add(vm.SelectedGaltenixAttribute);
-					items = builder.GetItemsByCondition("to_be_drawn", "=", true, baseAttributes);
+					items = builder.GetItemsByCondition("to_be_drawn", "=", true, baseAttributes)
+						.Where(a => this.articles.Any(o => o.Id == a.Id)).ToList();
 				}
 
 				// SetShowProgress resets ProgressValue to 0, so the loop counts 1..items.Count.

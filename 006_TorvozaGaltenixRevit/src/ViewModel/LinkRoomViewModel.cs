@@ -338,12 +338,13 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 // values read from model elements without a location, so an item whose key already
                 // sits on an unplaced schedule entry is caught before a second element gets the
                 // same key.
-                if (unplacedRevitRooms.ContainsKey(extId))
+                var unplaced = SelectedGaltenixItem is StandardRoom ? unplacedRevitStandardRooms : unplacedRevitRooms;
+                if (unplaced.ContainsKey(extId))
                 {
                     // unplaced element with same id exist in schedule
                     var roomArc = el is Space ? "space" : "room";
                     var dialog = new TaskDialog("Unplaced {0} exists in the schedule".FormatWith(roomArc));
-                    var unplacedElement = (SpatialElement) data.Document.GetElement(new ElementId(unplacedRevitRooms[extId]));
+                    var unplacedElement = (SpatialElement) data.Document.GetElement(new ElementId(unplaced[extId]));
                     dialog.MainInstruction = $"{System.Globalization.CultureInfo.CurrentCulture.TextInfo.ToTitleCase(roomArc)} '{unplacedElement.Name}' (id {extId}) exists in the schedule, but is not placed.";
                     dialog.AddCommandLink(TaskDialogCommandLinkId.CommandLink1, "Replace the existing {0} with the new".FormatWith(roomArc));
                     dialog.AddCommandLink(TaskDialogCommandLinkId.CommandLink2, "Keep the existing {0}".FormatWith(roomArc),
@@ -485,6 +486,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
             if (revitElement == null)
             {
                 currentRevitElementId = null;
+                currentLinkedRoom = null;
+                CurrentLinkInformation = string.Empty;
+                OnPropertyChanged("CurrentLinkInformation");
+                UnlinkCommand.RaiseCanExecuteChanged();
                 DialogTitle = "No room selected";
                 ProgressText = "Select a room, space or area to link";
                 SelectedObjectType = SelectedObjectTypes.None;

@@ -77,15 +77,13 @@ namespace Torvoza.Galtenix.Revit.ViewModel
         }
 
         /// <summary>
-        /// Returns without touching the registry or project preferences, and without closing, when
-        /// no document is open.
+        /// Leaves the model settings untouched when no document is open; the registry and project
+        /// preferences are still written and the window closes.
         /// </summary>
         public void Save(Document doc)
         {
-            if (doc == null)
+            if (doc != null)
             {
-                return;
-            }
             RevitExternalProjectInformationAttributeManager manager = new RevitExternalProjectInformationAttributeManager(new RevitIdelingCommandData(doc));
             var transaction = RevitUtils.InitializeTransaction(doc);
             transaction.Start("Set galteNix preferences");
@@ -105,6 +103,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel
                 }
             }
             RevitUtils.CommitWithChecks(transaction, doc);
+            }
             Registry.WriteInt(Key.ExportImageSize, ImageSize);
             Registry.WriteBoolean(Key.RoomBoudingBoxExport, UseBoundingBoxRoomExport);
             // Project-wide preferences are written only by admins with an open project; other

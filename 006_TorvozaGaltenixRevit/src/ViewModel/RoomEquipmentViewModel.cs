@@ -417,6 +417,7 @@ namespace Torvoza.Galtenix.Revit.ViewModel {
                                 CommonButtons = TaskDialogCommonButtons.Close,
                                 MainIcon = TaskDialogIcon.TaskDialogIconWarning
                             }.Show();
+                            transaction.RollBack();
                             return;
                         }
                         if (RevitUtils.CommitWithChecks(transaction, data.Document) != TransactionStatus.Committed) {

@@ -55,10 +55,13 @@ namespace Torvoza.Galtenix.Revit.ViewModel
         {
             var viewModel = new AttributeConfigurationSelectionViewModel(commandData, new AttributeConfigurationSelectionViewModel.Options { ShowRoomAttributeConfigs = true });
             DialogService.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, viewModel);
-            // Reads SelectedConfiguration unconditionally; if the dialog closes with nothing
-            // selected this dereference throws, unlike the null-checked path in the options view
+            // If the dialog closes with nothing selected, the current configuration is kept, like
+            // the null-checked path in the options view
             // model.
-            RoomAttributeConfiguration = viewModel.RoomAttributeConfigs.SelectedConfiguration.Configuration;
+            var selectedRoom = viewModel.RoomAttributeConfigs.SelectedConfiguration;
+            if (selectedRoom == null)
+                return;
+            RoomAttributeConfiguration = selectedRoom.Configuration;
             // The name is a computed property with no setter notification of its own, so the
             // change must be raised here by name.
             OnPropertyChanged("RoomAttributeConfigurationName");
@@ -70,9 +73,12 @@ namespace Torvoza.Galtenix.Revit.ViewModel
         {
             var viewModel = new AttributeConfigurationSelectionViewModel(commandData, new AttributeConfigurationSelectionViewModel.Options { ShowSpaceAttributeConfigs = true });
             DialogService.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, viewModel);
-            // Same unconditional read as the room path; a cancelled dialog with no selection
-            // throws here.
-            SpaceAttributeConfiguration = viewModel.SpaceAttributeConfigs.SelectedConfiguration.Configuration;
+            // Same as the room path; a cancelled dialog with no selection
+            // keeps the current configuration.
+            var selectedSpace = viewModel.SpaceAttributeConfigs.SelectedConfiguration;
+            if (selectedSpace == null)
+                return;
+            SpaceAttributeConfiguration = selectedSpace.Configuration;
             OnPropertyChanged("SpaceAttributeConfigurationName");
             RefreshMatches();
         }

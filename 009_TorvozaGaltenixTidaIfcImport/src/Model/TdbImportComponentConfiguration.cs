@@ -222,6 +222,9 @@ namespace Torvoza.Galtenix.Tida.IfcImport.Model
             // is filled only from this object's collections.
             copy.ifcClassesLoaded = true;
             copy.attributeConfigurationsLoaded = true;
+            copy.ifcClasses = new ObservableCollection<string>();
+            copy.instanceAttributes = new ObservableCollection<TdbImportComponentAttributeConfiguration>();
+            copy.typeAttributes = new ObservableCollection<TdbImportComponentAttributeConfiguration>();
             if (this.originalConfiguration != null)
             {
                 // Clones of clones still point at the first configuration, so every copy compares
@@ -247,6 +250,9 @@ namespace Torvoza.Galtenix.Tida.IfcImport.Model
                 copiedConfig.ComponentConfiguration = copy;
                 copy.TypeAttributes.Add(copiedConfig);
             }
+            copy.ifcClasses.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(copy.IfcClasses_CollectionChanged);
+            copy.instanceAttributes.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(copy.Attributes_CollectionChanged);
+            copy.typeAttributes.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(copy.Attributes_CollectionChanged);
             return copy;
         }
 

@@ -12,12 +12,12 @@ namespace Torvoza.Galtenix.Tida.IfcImport.ViewModel
         public ComponentViewModel Component
         {
             get { return component; }
-            // Setting the component refreshes the properties at once; a null value throws on
-            // reading its Label before BuildProperties can check for null.
+            // Setting the component refreshes the properties at once; a null value clears the
+            // label and leaves BuildProperties to handle the missing component.
             set
             {
                 component = value;
-                this.PropertiesInfo = this.component.Label;
+                this.PropertiesInfo = this.component?.Label;
 
                 this.UpdateProperties();
             }

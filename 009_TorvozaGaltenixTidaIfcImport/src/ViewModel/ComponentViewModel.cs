@@ -750,7 +750,7 @@ namespace Torvoza.Galtenix.Tida.IfcImport.ViewModel
             {
                 // As with slabs, the config decides whether the PredefinedType comes from the
                 // covering instance or from its type.
-                switch (this.GetTypeOrInstanceBasedOnConfig(ifcType, ifcInstance, "PredefinedType", importConfiguration, logger) == ifcInstance ? ((IfcCovering)ifcInstance).PredefinedType : ((IfcCoveringType)ifcType).PredefinedType)
+                switch (ifcType == null || this.GetTypeOrInstanceBasedOnConfig(ifcType, ifcInstance, "PredefinedType", importConfiguration, logger) == ifcInstance ? ((IfcCovering)ifcInstance).PredefinedType : ((IfcCoveringType)ifcType).PredefinedType)
                 {
                     case IfcCoveringTypeEnum.CEILING:
                         return new ClassificationSuggestion(new string[] { "EB", "LD", "LH" });
@@ -1298,7 +1298,7 @@ namespace Torvoza.Galtenix.Tida.IfcImport.ViewModel
             {
                 var slabTyp = this.GetTypeOrInstanceBasedOnConfig(ifcType, ifcInstance, "PredefinedType", importConfiguration, logger);
 
-                switch (slabTyp == ifcInstance ? ((IfcSlab)ifcInstance).PredefinedType : ((IfcSlabType)ifcType).PredefinedType)
+                switch (slabTyp == ifcInstance || ifcType == null ? ((IfcSlab)ifcInstance).PredefinedType : ((IfcSlabType)ifcType).PredefinedType)
                 {
                     case IfcSlabTypeEnum.FLOOR:
                         res.SystemClassificationSuggestion = "251";
@@ -1413,7 +1413,7 @@ namespace Torvoza.Galtenix.Tida.IfcImport.ViewModel
                 {
                     res.SystemClassificationSuggestion = "275"; // Skap
                 }
-                else if (typ.HasPropertySet("Pset_FurnitureTypeChair") || typ.HasPropertySet(" Pset_FurnitureTypeDesk") || typ.HasPropertySet("Pset_FurnitureTypeTable"))
+                else if (typ.HasPropertySet("Pset_FurnitureTypeChair") || typ.HasPropertySet("Pset_FurnitureTypeDesk") || typ.HasPropertySet("Pset_FurnitureTypeTable"))
                 {
                     res.SystemClassificationSuggestion = "276";
                 }

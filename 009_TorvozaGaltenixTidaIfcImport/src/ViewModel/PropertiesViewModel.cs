@@ -74,9 +74,9 @@ namespace Torvoza.Galtenix.Tida.IfcImport.ViewModel
         public void SetCurrentConfiguration(TdbImportConfiguration configuration)
         {
             this.importConfiguration = configuration;
-            // The built list is discarded here, so raising Properties shows the previous list
-            // rather than one for the new configuration.
-            this.BuildProperties();
+            // The list is rebuilt, grouped and sorted for the new configuration before Properties
+            // is raised.
+            this.UpdateProperties();
             this.OnPropertyChanged("Properties");
         }
 

@@ -74,8 +74,8 @@ namespace Torvoza.Galtenix.Tida.IfcImport.ViewModel
                 if (values != null)
                 {
                     var sb = new StringBuilder();
-                    // The values list holds only the added values, not the one passed to the
-                    // constructor. Each entry is followed by ", ", including the last one.
+                    // The values list holds the value passed to the constructor followed by the
+                    // added values. Each entry is followed by ", ", including the last one.
                     values.ForEach(val => sb.AppendFormat("{0}, ", val));
                     return sb.ToString();
                 }
@@ -101,7 +101,7 @@ namespace Torvoza.Galtenix.Tida.IfcImport.ViewModel
             }
             if (values == null)
             {
-                values = new System.Collections.Generic.List<object>();
+                values = new System.Collections.Generic.List<object> { value };
             }
 
             if (!values.Contains(newValue))

@@ -44,6 +44,10 @@ namespace Torvoza.Galtenix.Tida.IfcImport.ViewModel {
 		private IEnumerable<string> selectedGuids;
 		private HashSet<string> viewerSelectionBasket;
 		private bool getInstanceProperties;
+		private BackgroundWorker buildWorker;
+		private bool buildPending;
+		private TdbImportConfiguration pendingBuildConfig;
+		private IfcObjectStore pendingBuildStore;
 
 		#endregion
 
@@ -237,6 +241,13 @@ namespace Torvoza.Galtenix.Tida.IfcImport.ViewModel {
 		/// A null configuration only clears the list.
 		/// </summary>
 		public void BuildComponentList(TdbImportConfiguration config, IfcObjectStore objectStore) {
+			if (this.buildWorker != null) {
+				this.buildPending = true;
+				this.pendingBuildConfig = config;
+				this.pendingBuildStore = objectStore;
+				return;
+			}
+
 			if (config == null) {
 				this.systemlistViewModel.ClearImportSystems();
 
@@ -250,6 +261,12 @@ namespace Torvoza.Galtenix.Tida.IfcImport.ViewModel {
 			// shown only after the build has finished, because they read the warning text the
 			// builder collected.
 			worker.RunWorkerCompleted += (sender, args) => {
+				this.buildWorker = null;
+				if (this.buildPending) {
+					this.buildPending = false;
+					this.BuildComponentList(this.pendingBuildConfig, this.pendingBuildStore);
+				}
+
 				if (args != null && args.Error != null) {
 					throw args.Error;
 				}
@@ -266,6 +283,7 @@ namespace Torvoza.Galtenix.Tida.IfcImport.ViewModel {
 			worker.DoWork += (a, c) => {
 				this.DoBuildComponentList(builder, config, objectStore, Dispatcher.CurrentDispatcher);
 			};
+			this.buildWorker = worker;
 			worker.RunWorkerAsync();
 		}
 

@@ -154,7 +154,7 @@ namespace Torvoza.Galtenix.Graph.Model
             Document.WriteTo(writer);
             writer.Close();
 
-            byte[] data = Image.GetBuffer();
+            byte[] data = Image.ToArray();
 
             NpgsqlCommand command = new NpgsqlCommand("UPDATE diagram SET data=:data, image=:image WHERE id=:id", oProject.Connection.Connection);
             command.Parameters.AddWithValue("id", nID);

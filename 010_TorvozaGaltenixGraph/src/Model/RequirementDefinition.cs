@@ -21,8 +21,8 @@ namespace Torvoza.Galtenix.Graph.Model {
 		private double _strokeThickness;
 
 		/// <summary>
-		/// Setters on this type do not set lHasChanged, so edits made through them alone leave Save
-		/// returning early for existing rows.
+		/// Setters on this type set lHasChanged through DBRecord.OnPropertyChanged, so edits made
+		/// through them are written by Save for existing rows.
 		/// </summary>
 		private bool _canInvert = true;
 		private Color _inverseStrokeColor;

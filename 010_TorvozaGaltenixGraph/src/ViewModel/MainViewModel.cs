@@ -1950,6 +1950,11 @@ namespace Torvoza.Galtenix.Graph.ViewModel
                 e.CancelDrag();
                 return;
             }
+            if (!(e.Origin is RoomLevelNode || e.Origin is RoomNode) || !(e.Destination is RoomLevelNode || e.Destination is RoomNode))
+            {
+                e.CancelDrag();
+                return;
+            }
             Requirement requirement = ((RequirementLink)e.Link).Requirement;
             RequirementDefinition definition = requirement.Definition;
             // A drag that ends on the same endpoints is allowed before the duplicate checks run;
@@ -2277,7 +2282,7 @@ namespace Torvoza.Galtenix.Graph.ViewModel
                         newRoom = CreateRoom((RoomLevel)_editorContext.CurrentObject, node);
                         newRoom.ProgrammedSqmAsDouble = (double)node.Area;
                     }
-                    if (newRoom != null)
+                    if (newRoom != null && !newRoom.IsNew)
                     {
                         node.Room = newRoom;
                         _treeViewVM.SetUsedInCurrentDiagram(newRoom, true);

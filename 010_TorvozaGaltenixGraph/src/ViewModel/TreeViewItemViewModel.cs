@@ -239,6 +239,8 @@ namespace Torvoza.Galtenix.Graph.ViewModel {
         /// Deslects all items in the subtree.
         /// </summary>
         public void DeselectItemsInSubTree() {
+            if (this == DummyChild)
+                return;
             IsSelected = false;
             if(ContainsChildren()) {
                 foreach(TreeViewItemViewModel child in _children) {
@@ -261,6 +263,8 @@ namespace Torvoza.Galtenix.Graph.ViewModel {
         /// Resets general properties of the whole TreeViewItem if the context changes.
         /// </summary>
         public void ResetPropertiesOnContextChange() {
+            if (this == DummyChild)
+                return;
             // Fields are written directly instead of through the setters, so clearing the used
             // flag does not start the propagation to the subtree and parents. The recursion resets
             // every node itself, and notifications are raised only for values that actually
@@ -339,6 +343,8 @@ namespace Torvoza.Galtenix.Graph.ViewModel {
         /// </summary>
         /// <param name="canBeUsed">Value to set for the item and its subtree.</param>
         protected void SetCanBeUsedInCurrentDiagramForSubTree(bool canBeUsed) {
+            if (this == DummyChild)
+                return;
             // The setter raises only on a change, but the walk always continues, since a child can
             // hold a different value than its parent.
             IsCanBeUsedInCurrentDiagram = canBeUsed;

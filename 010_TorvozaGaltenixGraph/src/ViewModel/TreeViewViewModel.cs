@@ -377,6 +377,10 @@ namespace Torvoza.Galtenix.Graph.ViewModel
         public void RemoveRoomItem(Room room)
         {
             RoomItemViewModel item = FindRoomItem(room);
+            if (item == null)
+            {
+                return;
+            }
             RemoveTreeViewItem(item);
         }
 

@@ -29,7 +29,9 @@ namespace ModelStoreUpload
             string currentParam = null;
             foreach (string arg in args)
             {
-                string[] parts = splitter.Split(arg, 3);
+                string[] parts = currentParam != null && !arg.StartsWith("-") && !arg.StartsWith("/")
+                    ? new[] { arg }
+                    : splitter.Split(arg, 3);
 
                 switch (parts.Length)
                 {

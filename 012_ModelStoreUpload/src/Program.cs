@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 using Torvoza.Galtenix;
 using Torvoza.Galtenix.Classes;
 using Torvoza.Galtenix.Classes.Item;
@@ -121,7 +122,14 @@ namespace ModelStoreUpload
                 // Subscribed before the conversion starts so that its completion is reported.
                 remoteWorker.ConversionFinished += RemoteWorkerOnConversionFinished;
                 remoteWorker.GenerateWireFrame = clsViewerWrapper.WireFrame.GenerateFullData; 
+                conversionDone.Reset();
                 remoteWorker.Generate3DModelAsync(true);
+                conversionDone.WaitOne();
+                if (!conversionStatus)
+                {
+                    PrintError("3D convertion failed");
+                    return 1;
+                }
                 Console.WriteLine("Done generating 3D");
                 return 0;
             }
@@ -134,9 +142,14 @@ namespace ModelStoreUpload
             }
         }
 
+        private static readonly ManualResetEvent conversionDone = new ManualResetEvent(false);
+        private static volatile bool conversionStatus;
+
         private static void RemoteWorkerOnConversionFinished(bool status)
         {
             Console.WriteLine("3D convertion finished");
+            conversionStatus = status;
+            conversionDone.Set();
         }
 
 

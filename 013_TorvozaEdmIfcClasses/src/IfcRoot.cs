@@ -79,7 +79,7 @@ namespace Torvoza.Edm.IfcClasses
 					// bare property name. A duplicate name there makes Add throw.
 					if (groupName == GetType().Name.ToUpper())
 					{
-						properties.Add(key, new ExProperty(row["Value_"], (string)row["UnitType"], (string)row["UnitName"], (string)row["UnitPrefix"]));
+						properties.Add(key, new ExProperty(row["Value_"], row["UnitType"] as string, row["UnitName"] as string, row["UnitPrefix"] as string));
 					}
 					else
 					{
@@ -87,7 +87,7 @@ namespace Torvoza.Edm.IfcClasses
 						// the first row for a given key is kept.
 						string chKey = string.Format("{0}.{1}", groupName, key);
 						if (!properties.ContainsKey(chKey))
-							properties.Add(chKey, new ExProperty(row["Value_"], (string)row["UnitType"], (string)row["UnitName"], (string)row["UnitPrefix"]));
+							properties.Add(chKey, new ExProperty(row["Value_"], row["UnitType"] as string, row["UnitName"] as string, row["UnitPrefix"] as string));
 					}
 				}
 

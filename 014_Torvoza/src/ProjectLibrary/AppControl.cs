@@ -96,7 +96,7 @@ namespace ProjectLibrary
             cDefaultLang = oAppData.cDBLang;
             // If the database language is not in aLangs, the user is told, and the system language
             // is applied at the end.
-            if (GetLang(cDefaultLang) == null)
+            if (!VulcanRTFuncs.Functions.Empty((__Usual)cDefaultLang) && GetLang(cDefaultLang) == null)
             {
                 cMessage = Library.Functions.StringMerge(Language.GetLang("LANG_UNSUPPORTED_LANGUAGE"), (__Usual)cDefaultLang);
                 new InfoBox(__Usual._NIL, Language.GetLang("LANG_LANGUAGE"), cMessage).Show();

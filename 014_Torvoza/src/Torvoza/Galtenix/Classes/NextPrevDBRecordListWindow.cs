@@ -146,10 +146,11 @@ namespace Torvoza.Galtenix.Classes
 			Vulcan.__Usual oEvent = args != null && args.Length > 0 ? args[0] : default(Vulcan.__Usual);
 
 			// The base class handles the command first; the container then handles navigation ids.
-			// A null container throws here.
+			// Without a container, only the base class handles the command.
 			base.MenuCommand( oEvent );
 			
-			oContainer.MenuCommand(oEvent);
+			if( !Functions.Empty( oContainer ) )
+				oContainer.MenuCommand(oEvent);
 
 			return Vulcan.__Usual._NIL;
 		}	// MenuCommand

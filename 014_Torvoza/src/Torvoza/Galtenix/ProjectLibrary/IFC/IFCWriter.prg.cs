@@ -435,7 +435,10 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
                         cType=(String)aOriginalData[i-1, 2];
 				        __Usual val=aOriginalData[i-1, 1];
 				        if (val==(__Usual)"INDETERMINATE")
+				        {
 					        val=(__Usual)"";
+					        aOrigValues[i-1]=val;
+				        }
 				        GUIElement e=null;
 				        if (cType=="xpxINTEGER")
                         {

@@ -79,11 +79,17 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
             // ensure the classification is corrent set
             classificationTypeForHangarFiles = !VulcanRTFuncs.Functions.Empty(oProject.TdbClassificationTypeName) ? oProject.TdbClassificationTypeName : "TFM";
             EDMIConnection mainConnection = this.oProject.EDM;
-            mainConnection.AddSessionOption("tdb-classification-code", classificationTypeForHangarFiles, true);
+            if (mainConnection != null)
+            {
+                mainConnection.AddSessionOption("tdb-classification-code", classificationTypeForHangarFiles, true);
+            }
             // go
             var ret = _DoIfcSync(aComponents, this.oProject.EDM, oProgress, lSyncProject);
             // clean up
-            mainConnection.ClearSessionOptions();
+            if (mainConnection != null)
+            {
+                mainConnection.ClearSessionOptions();
+            }
             return ret;
         }
 

@@ -22,6 +22,10 @@ namespace Torvoza.Galtenix.Classes
 
     public override bool Save() {
       SQLQuery oQuery;
+      // A new occurrence deleted before it was saved has no row, so nothing is written.
+      if (lNew && lDeleted) {
+        return true;
+      }
       if (lNew) {
         // The occurrence id comes from the sequence before the INSERT, so the row carries it
         // explicitly.
@@ -46,8 +50,10 @@ namespace Torvoza.Galtenix.Classes
 					new __Array { nID, nOrderId, nAgreementId, oa.TenderId, nQuantity, nRoomId, oa.ID, cOwner },
 					new __Array { false, false, false, false, false, false, false, true });
 
-        lNew = false;
-				lHasChanged = false;
+        if (oQuery.Success) {
+          lNew = false;
+          lHasChanged = false;
+        }
 
       } else if (lDeleted) {
         // This removes only this single occurrence. Other occurrences of the same article in the

@@ -102,6 +102,7 @@ namespace Torvoza.Galtenix.Classes
 						return false;
 					}
 					this.lNew = false;
+					this.lDeleted = false;
 					oQuery.Close();
 				}
 			}

@@ -66,7 +66,7 @@ namespace Torvoza.Galtenix.Classes {
 			cName = Language.GetLang("LANG_TIDA_NEW_FOLDER");
 			// Checks whether the default name already exists under the parent and fetches the
 			// largest digit suffix after it.
-			cUnknownName = "SELECT max(case when name = ? then 1 else 0 end) as name_exists, max(substring(name FROM ?)) as name_no FROM tdb_file_folder sub WHERE sub.parent_folder";
+			cUnknownName = "SELECT max(case when name = ? then 1 else 0 end) as name_exists, COALESCE(max(NULLIF(substring(name FROM ?), '')::numeric)::text, '') as name_no FROM tdb_file_folder sub WHERE sub.parent_folder";
 			if(VulcanRTFuncs.Functions.Empty(oFolder.ID) == false) {
 				cUnknownName += "=?";
 			} else {
@@ -81,8 +81,8 @@ namespace Torvoza.Galtenix.Classes {
 			} else {
 				global::Library.Functions.DebugOutput(oQuery.FieldGetByName("name_exists"));
 				if(global::Library.Functions.FromDBToInt(oQuery.FieldGetByName("name_exists")) == 1) {
-					// The largest suffix is compared as text, so "9" sorts above "10"; e.g. with
-					// "9" the new name gets 10 even when 10 already exists.
+					// The largest suffix is compared as a number, so with "9" and "10" the new
+					// name gets 11.
 					cOrderBy = (string)oQuery.FieldGetByName("name_no");
 					global::Library.Functions.DebugOutput( cOrderBy );
 					// The bare name exists but has no numbered copy, so the first copy gets 1.

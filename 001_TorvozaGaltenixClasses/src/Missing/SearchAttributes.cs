@@ -93,7 +93,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 return cDataAttribute + " " + cOperator;
             }
-            if (VulcanRTFuncs.Functions.InStr("ILIKE", cOperator))
+            if (VulcanRTFuncs.Functions.InStr("LIKE", cOperator))
             {
                 string cValue = VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.AsString(uValue));
                 cValue = cValue.Replace("*", "%");
@@ -137,7 +137,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 cExpression = "COALESCE(" + cAttribute + ", " + oOperatorClass.DefaultCoalesceVal + ")";
             }
-            if (VulcanRTFuncs.Functions.InStr("ILIKE", cOperator))
+            if (VulcanRTFuncs.Functions.InStr("LIKE", cOperator))
             {
                 string cValue = VulcanRTFuncs.Functions.AllTrim(VulcanRTFuncs.Functions.AsString(uValue)).Replace("*", "%");
                 VulcanRTFuncs.Functions.AAdd(aParams, cValue.Length != 0 ? "%" + cValue + "%" : cValue);

@@ -52,6 +52,17 @@ namespace Galtenix.Tests
             var q = new SQLQuery(project.Connection, "SELECT text_data FROM rfp_data_room WHERE room=? AND flag_no=?", new __Array(new __Usual[] { copy.ID, oFlag.FlagNo }));
             Assert.Equal("Need " + unique, q.EOF ? null : q.FieldGetStringByName("text_data"));
             q.Close();
+            // The requirement deleted and saved stays deleted at the next save; a new one deleted before its save is not written.
+            Func<long> needRows = () => { var c = new SQLQuery(project.Connection, "SELECT count(*) FROM rfp_data_room WHERE room=? AND flag_no=?", new __Array(new __Usual[] { room.ID, oFlag.FlagNo })); long n = (long)c.FieldGet(1); c.Close(); return n; };
+            need.Delete();
+            Assert.True(need.Save());
+            Assert.True(need.Save());
+            Assert.Equal(0L, needRows());
+            DynamicFieldData unsaved = new RFPFieldDataManager(project) { Item = room }.Create(oField);
+            unsaved.Value = "Unsaved " + unique;
+            unsaved.Delete();
+            Assert.True(unsaved.Save());
+            Assert.Equal(0L, needRows());
 
             loaded.Mark("expired by test");
             Assert.True(loaded.IsMarked);

@@ -70,6 +70,26 @@ namespace Galtenix.Tests
         }
 
         [Fact]
+        public void FunctionProgramNoteEmptiedAndTypedAgainIsKept()
+        {
+            // C7: a level's element note saved, then emptied and typed again before the next save, is kept with the new text.
+            Project project = OpenProject("1");
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
+            Assert.True(level.Save(), "level");
+            GroupElementCache oGE = new FlagCache(null, "Flag", "F" + unique, true, 1, "").NewGroup().NewGroupElement();
+            FunctionProgramElementNote note = level.NewFunctionProgramElementNote(oGE);
+            note.Note = "First " + unique;
+            Assert.True(note.Save(), "insert");
+            note.Note = "";
+            note.Note = "Second " + unique;
+            Assert.True(note.Save(), "update");
+            var q = new SQLQuery(project.Connection, "SELECT note FROM function_program_function_structure_element_note WHERE level_id=?", new __Array(new __Usual[] { level.ID }));
+            Assert.Equal("Second " + unique, q.EOF ? null : q.FieldGetStringByName("note"));
+            q.Close();
+        }
+
+        [Fact]
         public void RoomMeasurementIsStoredAndZeroRemovesIt()
         {
             // C4 room measurements: the first value inserts the row, a change updates it, zero

@@ -142,6 +142,11 @@ namespace Galtenix.Tests
             Assert.Equal(1, q.RowCount);
             Assert.Equal(3, (int)q.FieldGet(1));
             q.Close();
+
+            // The room's purchase summary (1238) shows the equipment as planned (99): nothing is ordered or delivered.
+            __Array summary = room.PurhcaseSummaryOccurrence();
+            Assert.Equal(1, (int)summary.Count);
+            Assert.Equal(99, ((PurchaseSummaryOccurrence)__Usual.ToObject(summary.__GetElement(0))).StatusIndex);
         }
 
         [Fact]
@@ -274,6 +279,42 @@ namespace Galtenix.Tests
             Assert.Equal(1, q.RowCount);
             Assert.Equal("Spec " + unique, q.FieldGetStringByName("text_data"));
             q.Close();
+        }
+
+        [Fact]
+        public void TidaSystemCopiedWithItsComponentsAndTheComponentLogKeptToTheProject()
+        {
+            // C19: a system copied (the TIDA list's copy) gets a copy of each of its components, which it reads
+            // from the database for the copy; the project's component log lists its own component, none of another project.
+            Project project = OpenProject("1");
+            string number = "C" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var q = new SQLQuery(project.Connection, "INSERT INTO tdb_system_classification (name, system_number) VALUES (?, ?) RETURNING id", new __Array(new __Usual[] { "Class " + number, number }));
+            int classificationId = (int)q.FieldGet(1);
+            q.Close();
+            new SQLQuery(project.Connection, "INSERT INTO tdb_component_classification (classification, name) VALUES (?, ?)", new __Array(new __Usual[] { number, "Pumps" })).Close();
+            TdbSystem system = ((Classes::TdbManager)project.TdbManager).CreateNewSystem("Heating " + number, null, classificationId);
+            q = new SQLQuery(project.Connection, "INSERT INTO tdb_component (project_id, system, classification, name) VALUES (1, ?, ?, ?) RETURNING component_number", new __Array(new __Usual[] { system.ID, number, "Pump " + number }));
+            string componentNumber = q.FieldGetStringByName("component_number");
+            q.Close();
+            q = new SQLQuery(project.Connection, "INSERT INTO tdb_component (project_id, classification, name) VALUES (-1, ?, ?) RETURNING id", new __Array(new __Usual[] { number, "Other " + number }));
+            int otherId = (int)q.FieldGet(1);
+            q.Close();
+
+            var copy = (TdbSystem)system.Copy();
+            q = new SQLQuery(project.Connection, "SELECT name FROM tdb_component WHERE system=?", new __Array(new __Usual[] { copy.ID }));
+            Assert.Equal(1, q.RowCount);
+            Assert.Equal("Pump " + number, q.FieldGetStringByName("name"));
+            q.Close();
+
+            var manager = new LogRecordManagerSimpleTdbComponent(new __Usual(project));
+            __Array part = (__Array)manager.GetLogQuery(new SearchViewWindowResult(0, project)).__GetElement(0);
+            q = new SQLQuery(project.Connection, (string)part.__GetElement(0) + " " + (string)part.__GetElement(1) + " " + (string)part.__GetElement(2), part.__GetElement(3));
+            Assert.True(q.Success);
+            var items = new System.Collections.Generic.List<string>();
+            for (; !q.EOF; q.Skip()) items.Add(q.FieldGetStringByName("item_no"));
+            q.Close();
+            Assert.Contains(componentNumber, items);
+            Assert.DoesNotContain("id:" + otherId, items);
         }
 
         [Fact]

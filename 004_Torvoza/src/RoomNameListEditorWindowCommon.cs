@@ -324,9 +324,9 @@ public partial class RoomNameListEditorWindowCommon : DBRecordListWindow2
 
         base.MenuInit(oMenuInitEvent);
 
-        // Add and Edit are switched on or off by selection count only for read-only users; for
-        // other rights the menu is left as the base class sets it.
-        if ((oProject.User.RoomRights == GaltenixUserRightType.GaltenixUserRightType_Read_Only) &&
+        // Add and Edit are switched on or off by selection count only for writers, whose rights
+        // the menu's items do not reach; for other rights the menu is left as the base class sets it.
+        if ((oProject.User.RoomRights == RightsKey.WRITE) &&
                !VulcanRTFuncs.Functions.Empty(oMenuInitEvent) &&
                !VulcanRTFuncs.Functions.Empty(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(oMenuInitEvent), "Menu")))
         {

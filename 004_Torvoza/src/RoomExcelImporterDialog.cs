@@ -533,6 +533,7 @@ using Vulcan.Internal;
 			if ( lDynamicDataAttributesExist && Functions.IsInstanceOfUsual(__Usual.op_Implicit((object) oAttr), "DYNAMICIMPORTATTRIBUTE") )
 			{
 				lDynamicDataAttributesExist = false;
+				this.oLogger.CurrentRowAffected = oRoom.HasChanged;
 
 				if ( ! oRoom.Save() )
 				{

@@ -270,6 +270,7 @@ namespace ixlaVik
                 if (lLockKnown && currentAttribute is TDOs.DynamicImportAttribute)
                 {
                     lLockKnown = false;
+                    oLogger.CurrentRowAffected = oStdRoom.HasChanged;
                     if (oStdRoom.Save() == false)
                     {
                         oLogger.LogErr(Language.GetLang("LANG_ERROR_SAVING_ROOM"));

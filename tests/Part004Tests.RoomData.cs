@@ -203,7 +203,8 @@ namespace Galtenix.Tests
         /// <summary>
         /// C24: a document added on a room's "pictures and documents" page (the room list's tab window, upload with its
         /// progress dialog, so this thread has the WinForms synchronization context) is replaced through the file
-        /// service: it downloads, and ReplaceFile gives revision 2.
+        /// service: it downloads, and ReplaceFile gives revision 2. The article document import replaces an article's
+        /// documents with all the folder's files named for it.
         /// </summary>
         [Fact]
         public void RoomDocumentAddedOnItsPageIsReplacedAsRevisionTwo()
@@ -256,12 +257,29 @@ namespace Galtenix.Tests
                     AllControls(import.Form).OfType<System.Windows.Forms.Button>().Single(b => b.Text == "...").PerformClick();
                     AllControls(import.Form).OfType<System.Windows.Forms.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_START")).PerformClick();
                     Assert.Equal(1u, VulcanRTFuncs.Functions.ALen(room.Images));
+                    // The article document import, its article's documents deleted first, keeps both files the folder has for
+                    // the article (named by its number before the split character) in place of the one it had.
+                    int nArticle = Insert(project, "INSERT INTO article (article_func_no, name) VALUES (?, ?) RETURNING article_id AS id", "D" + unique, "Doc " + unique);
+                    Assert.True(new Article(nArticle, project).NewFile().UploadFile(cCopy, false));
+                    string cDocs = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(service.Folder, "docs")).FullName;
+                    foreach (string cPart in new[] { "a", "b" })
+                        System.IO.File.WriteAllText(System.IO.Path.Combine(cDocs, "D" + unique + "_" + cPart + ".txt"), cPart);
+                    var docs = new global::ArticleDocumentImporterDialog(window, project);
+                    docs.Form.Show();
+                    WhenDialogOpens(form => PickFolder(form, cDocs));
+                    AllControls(docs.Form).OfType<System.Windows.Forms.Button>().Single(b => b.Text == "...").PerformClick();
+                    Beside(docs.Form, Torvoza.Galtenix.Language.Language.GetLang("LANG_SPLIT_CHAR")).Text = "_";
+                    ((System.Windows.Forms.CheckBox)Beside(docs.Form, Torvoza.Galtenix.Language.Language.GetLang("LANG_DELETE_EXISTING_DOCUMENTS"))).Checked = true;
+                    AllControls(docs.Form).OfType<System.Windows.Forms.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_START")).PerformClick();
+                    Assert.Equal(new[] { "D" + unique + "_a.txt", "D" + unique + "_b.txt" }, new Article(nArticle, project).GetFiles().Cast<__Usual>()
+                        .Select(u => ((FileRecord)__Usual.ToObject(u)).Name).OrderBy(n => n));
                 }
                 finally
                 {
                     window.Close();
                     window.Form.Close();
                     VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                    new SQLQuery(project.Connection, "DELETE FROM article WHERE article_func_no=?", new __Array(new __Usual[] { "D" + unique })).Close();
                     new SQLQuery(project.Connection, "DELETE FROM room WHERE id=?", new __Array(new __Usual[] { room.ID })).Close();
                     new SQLQuery(project.Connection, "DELETE FROM room_function_structure WHERE id=?", new __Array(new __Usual[] { level.ID })).Close();
                 }

@@ -156,8 +156,8 @@ namespace Galtenix.Tests
         /// C4 (room names and descriptions): the room module's tool bar opens the room name editor: a name added in its
         /// name list (menu Add) and listed again (refresh, 1271) counts its room, which the room pane lists as the name is
         /// chosen; a description added to the name and renamed there (Edit) is renamed in the rooms having the name and
-        /// the old description, not in a room of another name; the name renamed there (Edit) is its room's name; the room pane's
-        /// menu gives the room another name added there, chosen in its dialog.
+        /// the old description, not in a room of another name; the name renamed there (Edit) is its room's name, and a
+        /// read-only user's Edit asks nothing; the room pane's menu gives the room another name added there, chosen in its dialog.
         /// </summary>
         [Fact]
         public void RoomNameEditorListsANamesRoomsAndRenamesThem()
@@ -214,6 +214,19 @@ namespace Galtenix.Tests
                 AnswerNextDialog("Renamed " + unique);
                 fnChoose(names, Torvoza.Galtenix.Language.Language.GetLang("LANG_EDIT"));
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM room WHERE id=? AND name=?", named.ID, "Renamed " + unique));
+                // A user with read-only room rights is not asked for a new name: Edit renames nothing.
+                bool lAsked = false;
+                int nRights = project.User.RoomRights;
+                EventHandler onAsk = (s, e) =>
+                {
+                    foreach (SWF.Form f in SWF.Application.OpenForms)
+                        if (f.Modal && f.Visible) { lAsked = true; f.Close(); return; }
+                };
+                project.User.RoomRights = 3;
+                SWF.Application.Idle += onAsk;
+                try { fnChoose(names, Torvoza.Galtenix.Language.Language.GetLang("LANG_EDIT")); }
+                finally { SWF.Application.Idle -= onAsk; project.User.RoomRights = nRights; }
+                Assert.False(lAsked);
                 // The room pane's menu gives the chosen room another listed name (SelectRoomNameDialog).
                 AnswerNextDialog("Other " + unique);
                 fnChoose(names, Torvoza.Galtenix.Language.Language.GetLang("LANG_ADD"));

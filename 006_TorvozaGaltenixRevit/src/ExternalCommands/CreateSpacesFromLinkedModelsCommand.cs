@@ -140,12 +140,17 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                 int skipped = 0;
                 // dictionary of all space's id that is monitored
                 var existingSpaceByItemId = new Dictionary<string, Space>();
+                var linkedRoomKeys = new HashSet<string>();
                 // existingSpaceByItemId collects the keys handled in this run across all links and
                 // instances. The first room with a given key wins. Later rooms with the same key,
                 // from other links or other instances of the same link, are skipped.
                 foreach (
                     var linkedModelData in linkedModelsData)
                 {
+                    foreach (var linkedKvp in keys.GetDictionaryList<Room>(linkedModelData.Document, roomKeyAttr))
+                    {
+                        linkedRoomKeys.Add(linkedKvp.Key);
+                    }
                     foreach (var instance in linkedModelData.Instances)
                     {
                         var linkTransform = instance.LinkTransform;
@@ -216,8 +221,7 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
                                 {
                                     var existingSpacesList = (existingSpacesDictionary[roomInLinkedModelId]);
                                     var existingSpace = data.Document.GetElement(existingSpacesList[0]) as Space;
-                                    // The loop continues here without recording the key. Spaces
-                                    // under that key are then offered for deletion at the end.
+                                    // The loop continues here without recording the key.
                                     if (existingSpace == null)
                                         continue;
 
@@ -325,13 +329,13 @@ namespace Torvoza.Galtenix.Revit.ExternalCommands
 
                 // remove all spaces with an id processed through this import
                 var spacesNotCausedByImport = new List<ElementId>();
-                // Candidates for deletion are only existing spaces whose key matched no placed
-                // room in this run. Spaces with an empty key are never offered, assuming they are
-                // absent from the dictionary.
+                // Candidates for deletion are only existing spaces whose key no room in the links
+                // has. Spaces with an empty key are never offered, assuming they are absent from
+                // the dictionary.
                 foreach (var spaceFromDctionary in existingSpacesDictionary)
                 {
                     var roomlinkId = spaceFromDctionary.Key;
-                    if (!existingSpaceByItemId.ContainsKey(roomlinkId))
+                    if (!existingSpaceByItemId.ContainsKey(roomlinkId) && !linkedRoomKeys.Contains(roomlinkId))
                         spacesNotCausedByImport.AddRange(spaceFromDctionary.Value);
                 }
 

@@ -1047,10 +1047,11 @@ namespace Torvoza.Galtenix.Tida.IfcImport.ViewModel
             }
 
             // Type is returned only when every requested property is configured as a type
-            // attribute; any instance-level entry sends the lookup to the instance.
+            // attribute; any instance-level entry, or a missing type, sends the lookup to the
+            // instance.
             if (configurations.All(a => a.Type == TdbImportComponentAttributeConfiguration.ConfigurationAttributeType.Type))
             {
-                return ifcType;
+                return ifcType ?? (IfcObjectDefinition)ifcInstance;
             }
 
             return ifcInstance;

@@ -132,6 +132,12 @@ namespace Torvoza.Galtenix.ArchiCAD.Classes
         {
             return StringId.Equals(other.StringId);
         }
+
+        public override bool Equals(object obj)
+        {
+            var other = obj as IExternalAttributeDefinition;
+            return other != null && Equals(other);
+        }
     }
 
     /// <summary>
@@ -179,6 +185,12 @@ namespace Torvoza.Galtenix.ArchiCAD.Classes
         public bool Equals(IExternalAttributeDefinition other)
         {
             return StringId.Equals(other.StringId);
+        }
+
+        public override bool Equals(object obj)
+        {
+            var other = obj as IExternalAttributeDefinition;
+            return other != null && Equals(other);
         }
     }
 }

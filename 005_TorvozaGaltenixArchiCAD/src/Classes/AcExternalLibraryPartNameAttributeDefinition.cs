@@ -52,5 +52,11 @@ namespace Torvoza.Galtenix.ArchiCAD.Classes
         {
             return StringId.Equals(other.StringId);
         }
+
+        public override bool Equals(object obj)
+        {
+            var other = obj as IExternalAttributeDefinition;
+            return other != null && Equals(other);
+        }
     }
 }

@@ -1126,7 +1126,14 @@ namespace Torvoza.Galtenix.Library
                 this.worksheet = (Excel._Worksheet) this.excelApp.ActiveSheet;
                 var firstCellName = ColumnAddressFromNumber(fromCol) + fromRow;
                 var lastCellName = ColumnAddressFromNumber(toCol) + toRow;
-                data = (object[,]) this.worksheet.Range[firstCellName, lastCellName].Value;
+                object rangeValue = this.worksheet.Range[firstCellName, lastCellName].Value;
+                data = rangeValue as object[,];
+                if (data == null)
+                {
+                    // A single cell returns the value itself; it is given back as a one-based 1x1 array.
+                    data = (object[,]) Array.CreateInstance(typeof(object), new[] { 1, 1 }, new[] { 1, 1 });
+                    data[1, 1] = rangeValue;
+                }
             }
             catch (Exception ex)
             {

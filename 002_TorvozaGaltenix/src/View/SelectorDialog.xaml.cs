@@ -14,6 +14,8 @@ namespace Torvoza.Galtenix.View
         {
             Items = items;
             DisplayMemberPath = displaymemberpath;
+            DataContext = null;
+            DataContext = this;
         }
 
         private SelectorDialog()

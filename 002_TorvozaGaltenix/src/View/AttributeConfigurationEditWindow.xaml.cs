@@ -27,8 +27,7 @@ namespace Torvoza.Galtenix.View
 
         private void CreateNewOrCopied( bool copyFromSelected )
         {
-            // Cancel still returns the typed text through Value, so only an empty or
-            // whitespace-only name stops creation.
+            // Cancel leaves Value null, so only OK with a non-empty name creates one.
             var utiw = new UserTextInputWindow
                            {
                                Label = "Name:",  Title = "Choose name", Owner = this, ShowInTaskbar = false, WindowStartupLocation = WindowStartupLocation.CenterOwner

@@ -72,6 +72,15 @@ namespace Galtenix.Tests
                 login.PerformLogin(null);
                 Assert.True(completed);
                 Assert.StartsWith("tests ", (string)Scalar(admin, "SELECT client FROM user_log WHERE username = :u AND project_id = :p", name.Clone(), new NpgsqlParameter("p", mine)));
+
+                // Mapped to no project any more (its project now the administrator's), the user is told so at login.
+                Scalar(admin, "UPDATE user_project_map SET username = :a WHERE username = :u AND project_id = :p", name.Clone(),
+                    new NpgsqlParameter("a", TestDb.Username), new NpgsqlParameter("p", mine));
+                Scalar(admin, "DELETE FROM user_project_map WHERE username = :u", name.Clone());
+                var none = new Torvoza.Galtenix.ViewModel.LoginViewModel("tests") { Username = user, Password = "secret1", SelectedServer = TestDb.Host + ":" + TestDb.Port, SelectedDatabase = TestDb.Database };
+                none.PerformLogin(null);
+                Assert.Contains("no access to any project", none.ErrorText);
+                Assert.Null(none.SelectedProject);
             }
             finally
             {
@@ -236,9 +245,11 @@ namespace Galtenix.Tests
 
             object[] header = excel.ReadOneRow(dataRow - 1, 1, 2);
             Assert.Equal(new object[] { "No", "Name" }, header);
+            Assert.Equal(new object[] { "Name" }, excel.ReadOneRow(dataRow - 1, 2, 2));   // one cell
             object[,] data = excel.ReadMultipleRows(1, dataRow, 2, dataRow + 1);
             Assert.Equal("001", data[1, 1]);   // text format keeps the leading zeros
             Assert.Equal("Room B", data[2, 2]);
+            Assert.Equal("Room B", excel.ReadMultipleRows(2, dataRow + 1, 2, dataRow + 1)[1, 1]);
             Assert.Equal(dataRow + 1, excel.GetUsedRows());
             Assert.Equal(2, excel.GetUsedCols());
         }

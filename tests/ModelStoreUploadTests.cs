@@ -14,12 +14,13 @@ namespace Galtenix.Tests
         public void ArgumentsTakeSeparateAndJoinedValues()
         {
             // M1: the upload reads its switches through Arguments.
-            var args = new Arguments(new[] { "--username", "anna", "--password=secret", "/server:localhost", "--verbose" });
+            var args = new Arguments(new[] { "--username", "anna", "--password=secret", "/server:localhost", "--files", @"C:\m\*.ifc", "--verbose" });
             Assert.Equal("anna", args["username"]);
             Assert.Equal("secret", args["PASSWORD"]);
             Assert.Equal("localhost", args["server"]);
             Assert.Equal("true", args["verbose"]);
-            Assert.Null(args["files"]);
+            Assert.Equal(@"C:\m\*.ifc", args["files"]);   // a separate value holding ':'
+            Assert.Null(args["database"]);
         }
 
         [Fact]

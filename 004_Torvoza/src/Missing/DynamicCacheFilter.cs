@@ -20,8 +20,8 @@ namespace Torvoza.Galtenix.Classes
         protected string cUserViewType = "";
         protected DBItem oItem;
         protected __Array aFlags;
-        // Keys view type + flag no + group no + group element no (as TdbTypeFilter keys them),
-        // and the flag and flag + group prefixes of each.
+        // Keys view type, flag no, group no and group element no joined by a separator, and the
+        // flag and flag + group prefixes of each.
         protected HashSet<string> oIncluded;
 
         public DynamicCacheFilter()
@@ -94,7 +94,7 @@ namespace Torvoza.Galtenix.Classes
             {
                 string cFlag = global::Library.Functions.FromDBToString(oQ.FieldGetByName("flag_no"));
                 string cGroup = global::Library.Functions.FromDBToString(oQ.FieldGetByName("group_no"));
-                oIncluded.Add(cViewType + cFlag + cGroup + global::Library.Functions.FromDBToString(oQ.FieldGetByName("group_element_no")));
+                oIncluded.Add(cViewType + "\u0001" + cFlag + "\u0001" + cGroup + "\u0001" + global::Library.Functions.FromDBToString(oQ.FieldGetByName("group_element_no")));
                 oIncluded.Add(cViewType + "\u0001" + cFlag + "\u0001" + cGroup);
                 oIncluded.Add(cViewType + "\u0001" + cFlag);
                 oQ.Skip(1);
@@ -111,7 +111,7 @@ namespace Torvoza.Galtenix.Classes
             if (oWC is GroupElementCache)
             {
                 GroupElementCache oGec = (GroupElementCache)oWC;
-                return oIncluded.Contains(cViewType + oGec.Group.Flag.FlagNo + oGec.Group.GroupNo + oGec.GroupElementNo);
+                return oIncluded.Contains(cViewType + "\u0001" + oGec.Group.Flag.FlagNo + "\u0001" + oGec.Group.GroupNo + "\u0001" + oGec.GroupElementNo);
             }
             if (oWC is GroupCache)
                 return oIncluded.Contains(cViewType + "\u0001" + ((GroupCache)oWC).Flag.FlagNo + "\u0001" + ((GroupCache)oWC).GroupNo);

@@ -155,6 +155,10 @@ public class ExistingEquipmentDetailDialog : MultipleDBItemDetailDialog {
 				oGERoom.SelectButton.Enable();
 				oGERoom.ClearButton.Enable();	
 			}
+			if (lIsReadOnly) {
+				oGERoom.SelectButton.Disable();
+				oGERoom.ClearButton.Disable();
+			}
 		}
 		// The article is reloaded so the permission checks below use its current responsibility.
 		if (oArticle != null) {

@@ -390,7 +390,7 @@ namespace ixlaVik
             }
             else
             {
-                if (oItem != null)
+                if (oItem != null && oListWindow != null)
                 {
                     oListWindow.UpdateSelectedItems();
                 }

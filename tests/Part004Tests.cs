@@ -2338,6 +2338,16 @@ namespace Galtenix.Tests
                 OpenTemplateEquipmentList(module, "List " + unique);
                 var quantities = (GalteNix.AbstractRoomArticleQuantityWindow)FromSurface(window.Form.ActiveMdiChild);
                 var qlist = (global::OccurrenceListWindow)__Usual.ToObject(quantities.GetPaneClient(2));
+                // Its save button needs edit rights on a list type without responsibilities: shown for full rights (1),
+                // hidden when the template is shown again to a read-only user (3).
+                Func<bool> fnSaveShown = () => AllControls(quantities.Form).OfType<SWF.Button>().Single(b => b.Text == "\u25BE").Visible;
+                Assert.True(fnSaveShown());
+                project.User.EquipmentRights = 3;
+                quantities.FillDataSavingFirst(new __Usual(listed));
+                Assert.False(fnSaveShown());
+                project.User.EquipmentRights = 1;
+                quantities.FillDataSavingFirst(new __Usual(listed));
+                Assert.True(fnSaveShown());
                 AnswerModal(() => ChooseFromListMenu(qlist, 1077), f => ChooseInChooser(f, article.Name));
                 ClickToolBarItem(quantities, 1262);
                 qlist.ListView.SelectItem(1);

@@ -388,8 +388,9 @@ namespace Torvoza.Galtenix.ProjectLibrary.IFC
 						        // Comparison is on the string form, and only attributes whose
 						        // value changed are written. For the other objects, an untouched
 						        // field still overwrites any value that differs from the first
-						        // object's value.
-						        if (aOriginalData[i-1, 1] != VulcanRTFuncs.Functions.AsString(aValues[i-1]))
+						        // object's value. An unset attribute (INDETERMINATE) counts as the
+						        // empty value shown for it.
+						        if (aOriginalData[i-1, 1] != VulcanRTFuncs.Functions.AsString(aValues[i-1]) && (aOriginalData[i-1, 1] != (__Usual)"INDETERMINATE" || VulcanRTFuncs.Functions.AsString(aValues[i-1]) != ""))
                                 {
 							        Functions.DebugOutput((__Usual)"EditIfcObjects() Object: "+VulcanRTFuncs.Functions.AsString((__Usual)oIfcRoot.ID)+" Updating value of " + aOrigNames[i-1] + " Old:'"+aOriginalData[i-1, 1] +"' New: '"+VulcanRTFuncs.Functions.AsString(aValues[i-1])+"'");
 							        SetAttributeValue(oIfcRoot.ID,(string) aOrigNames[i-1],aValues[i-1]);

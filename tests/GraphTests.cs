@@ -55,6 +55,8 @@ namespace Galtenix.Tests
             Assert.True(query.Success && !query.EOF);
             var loaded = new Diagram(query.FieldGetIntByName("id"), project);
             loaded.Load(query);
+            // The image is stored as the bytes written, not the stream's whole buffer.
+            Assert.Equal(new byte[] { 1, 2, 3 }, query.FieldGetBinaryByName("image"));
             query.Close();
             Assert.Equal(diagram.Name, loaded.Name);
             Assert.Equal(150, loaded.Scale);

@@ -7,7 +7,7 @@ using Torvoza.Galtenix.Library;
     {
         public virtual void AddRoomToZone(Vulcan.__Array aRooms, Zone oZone)
         {
-            RoomItemListWindow.bt oQueryHolder = new RoomItemListWindow.bt();
+            RoomItemListWindow.RoomQueryHolder oQueryHolder = new RoomItemListWindow.RoomQueryHolder();
             string cIdList = "";
             string cMessage = "";
             string cRoomList = "";
@@ -41,7 +41,7 @@ using Torvoza.Galtenix.Library;
             // The id list is built from a clone because aRooms is shrunk inside the loop below
             // while cIdList must still name every chosen room.
             Vulcan.__Array array = VulcanRTFuncs.Functions.AClone(aRooms);
-            cIdList = string.Concat(" (", Library.Functions.Array2String2(VulcanRTFuncs.Functions.AEvalA(array, (Vulcan.Codeblock)new RoomItemListWindow.ap())), ")");
+            cIdList = string.Concat(" (", Library.Functions.Array2String2(VulcanRTFuncs.Functions.AEvalA(array, (Vulcan.Codeblock)new RoomItemListWindow.RoomIdBlock())), ")");
 
             oQueryHolder.oQuery = new SQLQuery(this.oProject.Connection,
                 string.Concat("SELECT r.id, room_func_no, r.name, zone FROM room r JOIN zone_room_map m ON (r.id=m.room) WHERE r.id IN ", cIdList, " AND zone_type=?"),
@@ -66,7 +66,7 @@ using Torvoza.Galtenix.Library;
                     // Locates the room of the current query row in aRooms so it can be removed;
                     // rooms already in a zone of this type are moved by the UPDATE below instead
                     // of being added again.
-                    uint nPos = VulcanRTFuncs.Functions.AScan(new Vulcan.__Usual[] { (Vulcan.__Usual)aRooms, (Vulcan.__Usual)(Vulcan.Codeblock)new RoomItemListWindow.aq(oQueryHolder) });
+                    uint nPos = VulcanRTFuncs.Functions.AScan(new Vulcan.__Usual[] { (Vulcan.__Usual)aRooms, (Vulcan.__Usual)(Vulcan.Codeblock)new RoomItemListWindow.QueryRowRoomBlock(oQueryHolder) });
                     VulcanRTFuncs.Functions.ADel(aRooms, nPos);
                     // Shrinking by one after ADel drops the trailing NIL left by the deletion, so
                     // later ALen and the AddRoom loop see only rooms still to be added.
@@ -257,16 +257,16 @@ using Torvoza.Galtenix.Library;
             return Vulcan.__Usual._NIL;
         }
 
-        // The holder of the query AddRoomToZone's room search block reads, and its two blocks (the
-        // decompiler's closure classes): ap gives a room's id, aq finds the room of the query's row.
-        internal sealed class bt
+        // The holder of the query AddRoomToZone's room search block reads, and its two blocks:
+        // RoomIdBlock gives a room's id, QueryRowRoomBlock finds the room of the query's row.
+        internal sealed class RoomQueryHolder
         {
             public SQLQuery oQuery;
         }
 
-        internal sealed class ap : Vulcan.Codeblock
+        internal sealed class RoomIdBlock : Vulcan.Codeblock
         {
-            internal ap() : base(1)
+            internal RoomIdBlock() : base(1)
             {
             }
 
@@ -276,11 +276,11 @@ using Torvoza.Galtenix.Library;
             }
         }
 
-        internal sealed class aq : Vulcan.Codeblock
+        internal sealed class QueryRowRoomBlock : Vulcan.Codeblock
         {
-            private readonly bt oHolder;
+            private readonly RoomQueryHolder oHolder;
 
-            internal aq(bt oHolder) : base(1)
+            internal QueryRowRoomBlock(RoomQueryHolder oHolder) : base(1)
             {
                 this.oHolder = oHolder;
             }

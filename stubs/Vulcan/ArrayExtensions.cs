@@ -4,7 +4,7 @@ using System;
 
 namespace Vulcan
 {
-    public static class VulcanExtensions2
+    public static class VulcanArrayExtensions
     {
         /// <summary>Like AEvalA with a code block: each element is replaced by f's result; returns the array.</summary>
         public static __Array AEvalA(this __Array a, Func<__Usual, __Usual> f)

@@ -24,7 +24,7 @@ namespace Galtenix.Tests
     {
     }
 
-    /// <summary>C24: documents through the file service stand-in (bin/FileService.exe), started per test.</summary>
+    /// <summary>Documents through the file service stand-in (bin/FileService.exe), started per test.</summary>
     [Collection("FileService")]
     public class FileServiceTests
     {

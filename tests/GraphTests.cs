@@ -12,7 +12,7 @@ using SQLQuery = Classes::SQLQuery;
 namespace Galtenix.Tests
 {
     /// <summary>
-    /// C29 (010): diagrams of a function (room level) kept in table diagram. The diagram editor
+    /// Diagrams of a function (room level) kept in table diagram. The diagram editor
     /// itself (MainViewModel, the MindFusion control, requirement definitions with WPF colours)
     /// needs WPF, which Mono lacks; what runs here is the diagram record and its XML document.
     /// </summary>

@@ -72,7 +72,7 @@ namespace Galtenix.Tests
         [Fact]
         public void FunctionProgramNoteEmptiedAndTypedAgainIsKept()
         {
-            // C7: a level's element note saved, then emptied and typed again before the next save, is kept with the new text.
+            // A level's element note saved, then emptied and typed again before the next save, is kept with the new text.
             Project project = OpenProject("1");
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
             var level = new RoomLevel(0, "Level " + unique, project, new Random().Next(1000, 999999).ToString(), 0);
@@ -92,7 +92,7 @@ namespace Galtenix.Tests
         [Fact]
         public void RoomMeasurementIsStoredAndZeroRemovesIt()
         {
-            // C4 room measurements: the first value inserts the row, a change updates it, zero
+            // Room measurements: the first value inserts the row, a change updates it, zero
             // deletes it (no row holds a zero).
             Project project = OpenProject("1");
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -117,7 +117,7 @@ namespace Galtenix.Tests
         [Fact]
         public void EquipmentIsAddedToARoomList()
         {
-            // C10: a room gets its own (unique) equipment list of a list type, and an article
+            // A room gets its own (unique) equipment list of a list type, and an article
             // occurrence with a quantity is saved into it.
             Project project = OpenProject("1");
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -152,7 +152,7 @@ namespace Galtenix.Tests
         [Fact]
         public void ImportedRoomIsInsertedWithItsQueuedData()
         {
-            // C20 room import: the importer's room queues its measurement and zone and writes
+            // Room import: the importer's room queues its measurement and zone and writes
             // them in one batch after the room row; empty values are not stored.
             Project project = OpenProject("1");
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -187,7 +187,7 @@ namespace Galtenix.Tests
         [Fact]
         public void RoomHistoryLogShowsTheExpiry()
         {
-            // C23: the room history log limited to one room gives its log_room rows as records;
+            // The room history log limited to one room gives its log_room rows as records;
             // marking the room expired is logged with the reason.
             Project project = OpenProject("1");
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -224,7 +224,7 @@ namespace Galtenix.Tests
             [Fact]
         public void TemplateEquipmentBecomesTheRoomsOwn()
         {
-            // C8: a room derived from a template's equipment list (type 3) made unique (type 1)
+            // A room derived from a template's equipment list (type 3) made unique (type 1)
             // gets the template's equipment as its own rows.
             Project project = OpenProject("1");
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -260,7 +260,7 @@ namespace Galtenix.Tests
         [Fact]
         public void ArticleCopiedWithItsSpecification()
         {
-            // C11: a new article (the database gives it an id) is copied: the copy is a new
+            // A new article (the database gives it an id) is copied: the copy is a new
             // article with the original's name marked as a copy and its specification rows.
             Project project = OpenProject("1");
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -284,7 +284,7 @@ namespace Galtenix.Tests
         [Fact]
         public void TidaSystemCopiedWithItsComponentsAndTheComponentLogKeptToTheProject()
         {
-            // C19: a system copied (the TIDA list's copy) gets a copy of each of its components, which it reads
+            // A system copied (the TIDA list's copy) gets a copy of each of its components, which it reads
             // from the database for the copy; the project's component log lists its own component, none of another project.
             Project project = OpenProject("1");
             string number = "C" + Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -320,7 +320,7 @@ namespace Galtenix.Tests
         [Fact]
         public void TenderOfferAgreementOrderChainLocksAndKeepsTheOrderStatus()
         {
-            // C14-C16: a tender under a tender group gets a supplier's offer; the agreement with
+            // A tender under a tender group gets a supplier's offer; the agreement with
             // that supplier locks the tender, the order under it locks the agreement, and the
             // order's consignation status is stored and read back.
             Project project = OpenProject("1");

@@ -42,7 +42,7 @@ namespace Galtenix.Tests
         [Fact]
         public void LoginListsTheUsersProjectsAndLogsTheChosenOne()
         {
-            // C1: a user made for the test logs in through the login view model, is offered the
+            // A user made for the test logs in through the login view model, is offered the
             // projects mapped to them (not one mapped only to someone else), chooses one, and the
             // login is written to user_log.
             CSProject admin = OpenProject();
@@ -114,7 +114,7 @@ namespace Galtenix.Tests
         [Fact]
         public void ItemGroupsAndItemsLoadAndSaveThroughBuilders()
         {
-            // C11: a new item group saved through its builder, an item in it loaded through the
+            // A new item group saved through its builder, an item in it loaded through the
             // article builder, the group renamed and saved.
             CSProject project = OpenProject();
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -191,7 +191,7 @@ namespace Galtenix.Tests
         [Fact]
         public void OccurrenceInRoomWithoutListCreatesTheRoomsOwnList()
         {
-            // C10: an article put in a room whose list of that type is not created yet: the room
+            // An article put in a room whose list of that type is not created yet: the room
             // gets its own (unique) list first, then the occurrence is saved.
             CSProject setup = OpenProject();
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);

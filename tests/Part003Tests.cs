@@ -13,7 +13,7 @@ using SQLQuery = Classes::SQLQuery;
 namespace Galtenix.Tests
 {
     /// <summary>
-    /// 003 settings dialog (C26): lookup tables edited on a settings page and written through the
+    /// 003 settings dialog: lookup tables edited on a settings page and written through the
     /// persisters its row states pick.
     /// </summary>
     [Collection("EDM store")] // the IFC configuration test sets EDMI_STANDIN_HOME, which is process-wide

@@ -342,7 +342,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C8 from the shown project window: a template added in the standard room module gets a requirement and a finish
+        /// From the shown project window: a template added in the standard room module gets a requirement and a finish
         /// (its data sheet and surface treatment window) and equipment (its equipment list's new quantity, an article with a
         /// sub-article, which the list shows with its sub-articles; its print's "more options" opens the template equipment
         /// report's option dialog); the room list's
@@ -523,7 +523,7 @@ namespace Galtenix.Tests
                 ChooseFromListMenu(eqList, 1138);
                 Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM standard_room WHERE id=?", eqTemplate.ID));
                 Assert.Empty(eqRows);
-                // C10: the first template's equipment window's "copy equipment from room" (1212, its tool bar's copy drop-down)
+                // The first template's equipment window's "copy equipment from room" (1212, its tool bar's copy drop-down)
                 // makes the template's list the one the room chosen shows.
                 Assert.True(other.CreateUniqueEquipment(oListType));
                 var parts = (RoomArticleOccurrence)other.CreateOccurrence(part, other, oListType);
@@ -551,10 +551,10 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C9: a room's finishes, changed in the surface treatment window that the shown room list's "Open..." drop-down
+        /// A room's finishes, changed in the surface treatment window that the shown room list's "Open..." drop-down
         /// opens (1166, EditRoomSurfaceTreatment) and saved with its tool bar, are shown again when the window opens anew; a
         /// day picked in its tool bar's date picker shows the finishes of that day; its Next shows the list's next room.
-        /// C20: the File menu's finishes import finds the room by its function number (a finish's header: its label).
+        /// The File menu's finishes import finds the room by its function number (a finish's header: its label).
         /// </summary>
         [Fact]
         public void RoomFinishesAreSavedAndShownAgain()
@@ -658,7 +658,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C12 from the shown project window, through the existing equipment module's menu: add (1148) makes an item in
+        /// From the shown project window, through the existing equipment module's menu: add (1148) makes an item in
         /// its dialog (named, its article chosen, OK), the Excel import (1143) saves the rows of a sheet (its supplier and
         /// registration number as text), open (1149) gives
         /// the item the room that plans its article (the dialog's room button); a search lists the item by its name. The item loads again
@@ -766,7 +766,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C2: the language chosen in the user's preferences, which the shell's File menu opens (AppControl.EditAppPrefs,
+        /// The language chosen in the user's preferences, which the shell's File menu opens (AppControl.EditAppPrefs,
         /// AppPrefsDialog, its languages as the control's constructor lists them before its WPF login), becomes the culture.
         /// Closing the project window asks first unless "Confirm on exit" is unticked; the closed window stores the preferences.
         /// </summary>
@@ -819,7 +819,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C13: the room's requirements are typed into its data sheet; the shell's File menu opens the rule list; a rule made
+        /// The room's requirements are typed into its data sheet; the shell's File menu opens the rule list; a rule made
         /// in the rule edit window its menu's New opens (the two
         /// fields double clicked in its field pickers, operator, severity, OK) is listed with its requirement and article fields, and
         /// later child windows keep working: running it from the list (Return on its row, its run dialog answered "underprogrammed") opens the run window over all rooms,
@@ -868,7 +868,7 @@ namespace Galtenix.Tests
                 ((global::GUIElement)__Usual.ToObject(sheet.GetFlagPage(cRfpYesNo).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value = true;
                 AllControls(sheet.Form).OfType<SWF.Button>().Single(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SAVE")).PerformClick();
                 rds.Form.Close();
-                // C21: the room export (as the export wizard's Generate runs it) writes the yes/no requirement as yes/no, not as text.
+                // The room export (as the export wizard's Generate runs it) writes the yes/no requirement as yes/no, not as text.
                 Assert.Contains("Room " + unique + "|True", Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Room2Excel,
                     x => new Torvoza.Galtenix.Excel.RoomExcelExporter(project, x, project.RFPWindowCache), "room_name", "f" + cRfpYesNo + "111"));
                 ShellMenuItem(window, "LANG_RULE").PerformClick();
@@ -951,7 +951,7 @@ namespace Galtenix.Tests
                 var quantities = window.Form.MdiChildren.Select(FromSurface).OfType<global::RoomArticleQuantityWindow>().Single();
                 AnswerModal(() => ClickToolBarItem(quantities, 1077), f => ChooseInChooser(f, "Article " + unique));
                 ClickToolBarItem(quantities, 1262);
-                // C21: the room equipment export writes the article's field (it is in no tender) beside the room.
+                // The room equipment export writes the article's field (it is in no tender) beside the room.
                 Assert.Contains("Room " + unique + "|2", Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.RoomEquipment2Excel,
                     x => new Torvoza.Galtenix.Excel.RoomEquipmentExcelExporter(project, x, project.ArticleInstanceWindowCache), "room_name", "a" + cArticleFlag + "111"));
                 Room bare = NewRoom(project, unique + "b");

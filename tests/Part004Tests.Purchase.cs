@@ -12,7 +12,7 @@ namespace Galtenix.Tests
     public partial class Part004Tests
     {
         /// <summary>
-        /// C14: in the shown purchase module, the new tender's page (made in the tree) adds the articles of rooms (its
+        /// In the shown purchase module, the new tender's page (made in the tree) adds the articles of rooms (its
         /// article list's add command opens the dialog of the equipment still to buy; the row ticked and OK) as tender
         /// articles named as the articles, lists them and opens one by a double click (a click through the X server hits its
         /// flag page's Save); next (1091) there shows the next row's.
@@ -112,7 +112,7 @@ namespace Galtenix.Tests
                 AssignTenderGroup(window, "ArticleLevel" + nSubLevel, view.TreeWindow.GetSelectedLevelItem().StrId);
                 Assert.True(view.TreeWindow.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol(main.StrId)));
                 Assert.Equal(new[] { "96.2 Sub " + unique, "1" }, new[] { statistics()[0], statistics()[3] });
-                // C14: the tender chosen by a click on its node, after its group's (the module brought up from the shell's menu), shows its occurrence page at once, its rows in view.
+                // The tender chosen by a click on its node, after its group's (the module brought up from the shell's menu), shows its occurrence page at once, its rows in view.
                 window.OpenPurchaseWindow();
                 ClickTreeNode(view.TreeWindow, "TenderGroup" + nGroup);
                 ClickTreeNode(view.TreeWindow, "Tender" + nTender);
@@ -147,7 +147,7 @@ namespace Galtenix.Tests
             Assert.Equal(strId, tree.GetSelectedLevelItem().StrId);
         }
 
-        /// <summary>C14: page shows (its window shown) with list in view (a click through the X server in its middle reaches it); the texts of list's column nColumn.</summary>
+        /// <summary>Page shows (its window shown) with list in view (a click through the X server in its middle reaches it); the texts of list's column nColumn.</summary>
         private static string[] ShownRows(Vulcan.VO.Window page, Torvoza.Galtenix.Classes.ListWindowCommon list, int nColumn)
         {
             var rows = (SWF.ListView)list.ListView.Surface;
@@ -216,15 +216,15 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C14–C17, offer to consignment in the shown purchase module: in a tender group made at the tree's root, the tender page lists its articles (the chosen
-        /// one's room below: C23, a field of its occurrence edited in the room's equipment list, 1076, is listed in the row's
+        /// Offer to consignment in the shown purchase module: in a tender group made at the tree's root, the tender page lists its articles (the chosen
+        /// one's room below: a field of its occurrence edited in the room's equipment list, 1076, is listed in the row's
         /// log, 1142) and exports them for the suppliers (1265); the supplier's file, priced, dropped on the page
         /// of the offer (made in the tree) fills it, the row opened (1398) gets a price correction from its list's menu
         /// (the row's corrected price), a row's tender article (1402) opens its evaluation page; the
         /// agreement page's add (1204) takes the offered articles' tendered occurrences (its individuals page, turned to, lists
         /// them), the order page's add (1205)
         /// orders them, its individuals page makes one individual per ordered piece; the locked order's consignment
-        /// page (the shell's consignment module) sets an article's equipment received through its status menu, edits its comment and (C17) its quantity received (3001; its menu offers 3002/3003 too), and its bar's Edit gives all the order's equipment a comment.
+        /// page (the shell's consignment module) sets an article's equipment received through its status menu, edits its comment and its quantity received (3001; its menu offers 3002/3003 too), and its bar's Edit gives all the order's equipment a comment.
         /// The agreement's and the order's 1283, the order row's double click and the addition order's 1151 show the
         /// offered article's specification; the individuals delivered, the room's equipment list shows the row received.
         /// The orders deleted (1140) take their occurrences and consignment with them; the agreement deleted, one made again adds its occurrences (1204).
@@ -255,7 +255,7 @@ namespace Galtenix.Tests
             Exec(project, "INSERT INTO article_group (flag_no, group_no, group_label, pos_row, pos_column) VALUES (?,'1','Group',1,1)", cSpecFlag);
             Exec(project, "INSERT INTO article_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position, element_type) VALUES (?,'1','1','Element',1,'I')", cSpecFlag);
             Exec(project, "INSERT INTO article_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','1','1',?,'C',1)", cSpecFlag, "Colour " + unique);
-            // and an article type field beside it (C21)
+            // and an article type field beside it
             Exec(project, "INSERT INTO article_group_element (flag_no, group_no, group_element_no, group_element_label, group_element_position, element_type) VALUES (?,'1','2','Kind',2,'T')", cSpecFlag);
             Exec(project, "INSERT INTO article_field (flag_no, group_no, group_element_no, field_no, field_label, type, field_position) VALUES (?,'1','2','1','Kind','C',1)", cSpecFlag);
             appData.InvalidateArticleWindowCache();
@@ -274,7 +274,7 @@ namespace Galtenix.Tests
                 ChooseFromTreeMenu(tree, "PurchaseItem", 1141);
                 var group = Assert.IsType<TenderGroup>(tree.GetSelectedLevelItem());
                 nGroup = group.ID;
-                // C18: the group's supplier page adds (1296) the supplier ticked in its dialog, whose empty fields show no text.
+                // The group's supplier page adds (1296) the supplier ticked in its dialog, whose empty fields show no text.
                 string[] aDialogRow = null;
                 WhenDialogOpens(form =>
                 {
@@ -297,7 +297,7 @@ namespace Galtenix.Tests
                 tenderPage.ListView.SelectItem(2);
                 Assert.Equal(2, (int)VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(tenderPage.Items[1]), "Quantity"));
                 Assert.Equal(room.ID, ((DBRecord)__Usual.ToObject(VulcanRTFuncs.Functions.IVarGet(__Usual.ToObject(Assert.Single(tenderSplit.OccurrenceWin.Items)), "Room"))).ID);
-                // C23: the tendered occurrence's field typed in its room's equipment list (the rooms list's 1076, its question to
+                // The tendered occurrence's field typed in its room's equipment list (the rooms list's 1076, its question to
                 // make the room's list answered Yes; the row's edit 1079, saved 1262) is listed in its log (the rooms list's 1142):
                 // date, user, the log, the field, the new value.
                 var roomsList = tenderSplit.OccurrenceWin;
@@ -318,7 +318,7 @@ namespace Galtenix.Tests
                 var specLog = AllControls(window.Form.MdiChildren.Last(f => f.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG"))).OfType<SWF.ListView>().Single().Items.Cast<SWF.ListViewItem>().Single();
                 Assert.Equal(new[] { TestDb.Username, Torvoza.Galtenix.Language.Language.GetLang("LANG_OCCURRENCE_SPECIFICATION"), "Colour " + unique, "Blue" }, new[] { 1, 2, 3, 5 }.Select(c => specLog.SubItems[c].Text));
                 Assert.NotEqual("", specLog.Text.Trim());
-                // C21: the room equipment export (as the wizard's Generate runs it) writes the occurrence field typed.
+                // The room equipment export (as the wizard's Generate runs it) writes the occurrence field typed.
                 Assert.Contains("Room " + unique + "|Blue", Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.RoomEquipment2Excel,
                     x => new Torvoza.Galtenix.Excel.RoomEquipmentExcelExporter(project, x, project.ArticleInstanceWindowCache), "room_name", "aod" + cSpecFlag + "111"));
                 // The export asks for a template (No: a new workbook), which the Excel stand-in saves in the temp folder.
@@ -424,7 +424,7 @@ namespace Galtenix.Tests
                 pages.SelectedTab = pages.TabPages["OCCURRENCES"];
                 agreementPage.ListView.SelectItem(1);
                 ShowsSpecification(() => ChooseFromListMenu(agreementPage, 1283), ((AgreementOccurrenceAccumulated)agreementPage.GetSelectedDBRecord()).OfferedArticle);
-                // C21: an export as the export wizard's Generate runs its exporter, the chosen columns included (the wizard's
+                // An export as the export wizard's Generate runs its exporter, the chosen columns included (the wizard's
                 // WPF column page cannot open here); its sheet's rows (read through its Excel wrapper), the chosen columns' cells.
                 // The agreements' export has the agreement's row, the tenders' export the tender's (locked by the agreement),
                 // the offers' export the offer's, each under the group made at the root.
@@ -449,7 +449,7 @@ namespace Galtenix.Tests
                     x => new Torvoza.Galtenix.Excel.OrderExcelExporter(project, x, project.TenderWindowCache), "sa1name", "order_no", "order_name"));
                 ShowsSpecification(() => ChooseFromListMenu(orderPage, 1283), ordered);
                 ShowsSpecification(() => doubleClick(orderPage.ListView.Surface), ordered);
-                // C14: the tender's sent page lists the supplier of the offer by its name, its empty e-mail and sent date with no text.
+                // The tender's sent page lists the supplier of the offer by its name, its empty e-mail and sent date with no text.
                 Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Tender" + nTender)));
                 Assert.Equal(new[] { "Supplier " + unique, "", "" }, ((SWF.ListView)view.TabWindow.AnnouncementWindow.SentToWin.ListView.Surface).Items[0].SubItems.Cast<SWF.ListViewItem.ListViewSubItem>().Select(c => c.Text).Take(3));
                 // The sent list's menu adds the supplier ticked in its dialog (1296), sets its sent date (1405) and deletes it (1138).
@@ -487,7 +487,7 @@ namespace Galtenix.Tests
                     var first = AllControls(window.Form.MdiChildren.Last(f => f.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG"))).OfType<SWF.ListView>().Single().Items[0];
                     Assert.Equal(new[] { Torvoza.Galtenix.Language.Language.GetLang(logged.Item2), logged.Item3 }, new[] { first.SubItems[2].Text, first.SubItems[3].Text });
                 }
-                // C14: the offer's contact person, chosen on its page from the supplier's contacts, is saved by the tab window's
+                // The offer's contact person, chosen on its page from the supplier's contacts, is saved by the tab window's
                 // Save (which its pages' Save buttons send).
                 int nContact = Insert(project, "INSERT INTO supplier_contact (supplier_id, first_name, last_name) VALUES (?, 'Ann', ?) RETURNING id", nSupplier, "Contact " + unique);
                 Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Offer" + nTender + "Supplier" + nSupplier)));
@@ -602,7 +602,7 @@ namespace Galtenix.Tests
                     AllControls(f).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick();
                 });
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM consignation_equipment WHERE status=? AND comment=?", "Delivered " + unique, "Comment " + unique));
-                // C17: its menu offers the quantity received (3001), print labels (3003) and remove from the consignment (3002); the
+                // Its menu offers the quantity received (3001), print labels (3003) and remove from the consignment (3002); the
                 // quantity typed in 3001's dialog, OK, is stored and listed.
                 equipment.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(menu) });
                 var aCaptions = new[] { "LANG_CHANGE_CONSIGNATION_QUANTITY", "LANG_PRINT_LABELS", "LANG_REMOVE_FROM_CONSIGNATION" }.Select(Torvoza.Galtenix.Language.Language.GetLang).ToArray();
@@ -677,7 +677,7 @@ namespace Galtenix.Tests
                 WhenDialogOpensTickAll();
                 ChooseFromListMenu(agreementPage, 1204);
                 Assert.Equal(2, agreementPage.Items.Count);
-                // C15: the supplier's file dropped on the offer's page again gives each offered article an alternative (the
+                // The supplier's file dropped on the offer's page again gives each offered article an alternative (the
                 // supplier has its primary), numbered after the article's number, at the file's price; no row fails (no log shown)
                 // and no error box is shown (boxes open here; the import's question is answered Yes).
                 Assert.True(tree.TreeView.SelectItem(VulcanRTFuncs.Functions.String2Symbol("Offer" + nTender + "Supplier" + nSupplier)));
@@ -700,7 +700,7 @@ namespace Galtenix.Tests
                 Assert.Null(cLog);
                 Assert.Equal(new[] { "953.1.A1 8.5", "953.2.A1 9" }, offerPage.Items.Cast<__Usual>().Select(u => (OfferedArticle)__Usual.ToObject(u)).Where(o => o.AlternativeToId != 0)
                     .Select(o => o.TenderArticleNumber + " " + ((double)o.Price).ToString(System.Globalization.CultureInfo.InvariantCulture)).OrderBy(c => c));
-                // C21: a template's equipment (the standard room module's list, 1077, saved 1262) of the offered article is one row
+                // A template's equipment (the standard room module's list, 1077, saved 1262) of the offered article is one row
                 // in the template equipment export with the article's type field, not one per offered article.
                 Assert.True(new StandardRoom(0, project) { RoomFunctionNumber = "S" + unique, Name = "Template " + unique }.Save());
                 window.OpenStandardRoomWindow();

@@ -11,7 +11,7 @@ namespace Galtenix.Tests
     public partial class Part004Tests
     {
         /// <summary>
-        /// C6 room data sheet: from the project window's room module, the room list's "room data sheet" command on the
+        /// Room data sheet: from the project window's room module, the room list's "room data sheet" command on the
         /// selected room opens its RFP window (with its equipment page, whose requirement definitions hold WPF colours
         /// and dash styles); a value typed into a field of the sheet is saved into rfp_data_room (also by Yes to the question its close box asks); a day picked in its date
         /// picker shows that day's requirements. Its view options list the project's view types (one renamed in the view
@@ -101,7 +101,7 @@ namespace Galtenix.Tests
                 // Yesterday picked in its tool bar's date picker shows the requirements of that day: none yet.
                 rds.Form.Controls.OfType<System.Windows.Forms.ToolStrip>().SelectMany(t => t.Items.OfType<System.Windows.Forms.ToolStripControlHost>()).Select(h => h.Control).OfType<System.Windows.Forms.DateTimePicker>().Single().Value = DateTime.Today.AddDays(-1);
                 Assert.True(VulcanRTFuncs.Functions.Empty(((global::GUIElement)__Usual.ToObject(tabs.GetFlagPage(cFlag).GUIElementCollection.GetGUIElementsFlatNoFixedText(true)[0])).Value));
-                // C6 view filters: the view options' administrator item opens the view types' admin window: New makes a
+                // View filters: the view options' administrator item opens the view types' admin window: New makes a
                 // type, two elements ticked in its tree are saved. The view options list it; chosen, the window shows
                 // only its elements. The copy drop-down's "copy part of RFP from" opens the field chooser, whose view
                 // filter, the view type chosen, lists only its fields.
@@ -201,7 +201,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C24: a document added on a room's "pictures and documents" page (the room list's tab window, upload with its
+        /// A document added on a room's "pictures and documents" page (the room list's tab window, upload with its
         /// progress dialog, so this thread has the WinForms synchronization context) is replaced through the file
         /// service: it downloads, and ReplaceFile gives revision 2. The article document import replaces an article's
         /// documents with all the folder's files named for it.
@@ -246,7 +246,7 @@ namespace Galtenix.Tests
                     Assert.Equal(2, file.revision);
                     file.Delete();
                     Assert.True(file.Save());
-                    // C24: the room image import (as the File menu makes it) takes a picture named by the room's number from the
+                    // The room image import (as the File menu makes it) takes a picture named by the room's number from the
                     // folder chosen with its folder button, on Start.
                     string cPictures = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(service.Folder, "pictures")).FullName;
                     using (var bitmap = new System.Drawing.Bitmap(8, 8))
@@ -287,14 +287,14 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C10: the room equipment import dialog (RoomEquipmentExcelImportDialog over the shown project window) adds the
+        /// The room equipment import dialog (RoomEquipmentExcelImportDialog over the shown project window) adds the
         /// sheet's article to the room on the equipment list type the row names; the room's equipment page (the room
         /// list's tab window) lists it; its context menu's 1387 opens the quantity window (its list shows each row's
         /// quantity, with its "sub articles" ticked also a row's sub-article), whose tool bar adds an article
         /// (1077) the page then lists on that list type, copies the list to a room (1213), deletes a row (1078), copies
         /// the list back (1098) and opens the log (1082); its list's context menu splits, moves, deletes all, undeletes,
         /// saves and edits, switches the row to the article's child (its "switch article" sub menu) and registers new
-        /// existing equipment on it, which its "assign to existing" (C12: the select dialog, searched) gives another row;
+        /// existing equipment on it, which its "assign to existing" (the select dialog, searched) gives another row;
         /// the room's data sheet lists the imported article on its equipment page;
         /// Ctrl+Enter on a row opens its article.
         /// </summary>

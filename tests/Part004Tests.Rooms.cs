@@ -11,7 +11,7 @@ namespace Galtenix.Tests
     public partial class Part004Tests
     {
         /// <summary>
-        /// C4 from the shown project window's room module: the room list (given the test's level as the module's tab
+        /// From the shown project window's room module: the room list (given the test's level as the module's tab
         /// window gives it; the shown module cannot load a level's pages, whose area page is WPF) adds a room through
         /// its AddRoom command, which is selected and shown on the room tab window's detail page (its status line with the
         /// time the room was made, its placement line its level); a new name typed there
@@ -258,7 +258,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C5: with a zone type and a zone in the database, the room module still opens from the shown project window,
+        /// With a zone type and a zone in the database, the room module still opens from the shown project window,
         /// and its zone tree shows the type with its zone; a zone type and two zones made in the zone tree, the type then
         /// renamed (an empty name keeps the old one), are listed again when the module opens again; the type is then
         /// deleted with its zones.

@@ -123,7 +123,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C5: the room tree's context menu (the room module's RoomLevelTreeWindow, here owned by the project window:
+        /// The room tree's context menu (the room module's RoomLevelTreeWindow, here owned by the project window:
         /// selecting a level in the room module loads its WPF area page, which Mono lacks) makes the first level of an
         /// empty project under its top item and one under that level (number and name asked in the level's properties
         /// dialog), each node showing its full number; renames and renumbers the level, which has a room, in the tree (its
@@ -250,7 +250,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C14, C23: in the purchase module opened from the project window, the purchase tree's context menu makes a tender
+        /// In the purchase module opened from the project window, the purchase tree's context menu makes a tender
         /// group under the project's item, a subgroup and three tenders in the group (numbered from it), shows the group's
         /// and the tender's log with its making, and deletes the second tender; the next tender gets a number no tender of
         /// the group has.
@@ -279,7 +279,7 @@ namespace Galtenix.Tests
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_tender_structure WHERE parent=? AND type='S'", nGroup));
                 ChooseFromTreeMenu(tree, group.StrId, 1139);
                 var tender = Assert.IsType<Tender>(tree.GetSelectedLevelItem());
-                // C14: the tender made shows its occurrence page at once, its (empty) article list in view.
+                // The tender made shows its occurrence page at once, its (empty) article list in view.
                 var tabs = ((global::PurchaseViewWindow)window.GetModule("PURCHASE")).TabWindow;
                 Assert.Empty(ShownRows(tabs.OccurrenceSplitWindow, ((global::TenderOccurrenceSplitWindow)tabs.OccurrenceSplitWindow).ArticleWin, 0));
                 ChooseFromTreeMenu(tree, group.StrId, 1139);
@@ -311,7 +311,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C19: in the TIDA module opened from the project window, the folder tree's context menu makes a folder under
+        /// In the TIDA module opened from the project window, the folder tree's context menu makes a folder under
         /// the tree's top item and one in that folder, renames that one in the tree (1282) and deletes it (1281); the
         /// folder's file is downloaded into the chosen directory (1344), and not again over a changed copy when the overwrite
         /// question is answered No.

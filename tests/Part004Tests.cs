@@ -102,7 +102,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C4: a room saved "using change list" (ChangeListManager, as RoomTabWindow.Save does it) is undone by a
+        /// A room saved "using change list" (ChangeListManager, as RoomTabWindow.Save does it) is undone by a
         /// rollback, kept by a commit, and the commit leaves the trigger's log row of the change; a cancelled
         /// question starts nothing.
         /// </summary>
@@ -153,7 +153,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C4 (room names and descriptions): the room module's tool bar opens the room name editor: a name added in its
+        /// The room module's tool bar opens the room name editor: a name added in its
         /// name list (menu Add) and listed again (refresh, 1271) counts its room, which the room pane lists as the name is
         /// chosen; a description added to the name and renamed there (Edit) is renamed in the rooms having the name and
         /// the old description, not in a room of another name; the name renamed there (Edit) is its room's name, and a
@@ -264,7 +264,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C8/C23: the log of a room template (RoomManager opens it with ENUM_LOG_VIEW_TYPE_STANDARD_ROOM) lists the
+        /// The log of a room template (RoomManager opens it with ENUM_LOG_VIEW_TYPE_STANDARD_ROOM) lists the
         /// rename its trigger logged, old and new name, and nothing of another template.
         /// </summary>
         [Fact]
@@ -305,7 +305,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C12/C23: the log of one existing equipment (ExistingArticleManager.ShowLog's window) lists the change of
+        /// The log of one existing equipment (ExistingArticleManager.ShowLog's window) lists the change of
         /// its comment that the table's trigger logged, with the old and new value, and no rows of other equipment.
         /// </summary>
         [Fact]
@@ -332,7 +332,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C22: an Excel export saved from the report window (NewExcelExportViewModel's OK, as
+        /// An Excel export saved from the report window (NewExcelExportViewModel's OK, as
         /// ReportViewWindow.EditExcelExport runs it) is stored with its export type's name, which
         /// the report tree selects saved exports by; the shell's report window then lists it, and an other export of the
         /// room module (made as the settings dialog's export page saves it) under its level, which shows its export page;
@@ -465,7 +465,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C19: a maintenance routine connected to a TIDA system (TdbMaintenanceConnection saves the link
+        /// A maintenance routine connected to a TIDA system (TdbMaintenanceConnection saves the link
         /// by the item's kind) lists the system among its occurrences; removing the connection unlinks it.
         /// </summary>
         [Fact]
@@ -506,7 +506,7 @@ namespace Galtenix.Tests
     
 
         /// <summary>
-        /// C3: the purchase module window (ProjectWindow.OpenPurchaseWindow) shows each tender of the project under its
+        /// The purchase module window (ProjectWindow.OpenPurchaseWindow) shows each tender of the project under its
         /// tender group, and no tender of another project.
         /// </summary>
         [Fact]
@@ -547,7 +547,7 @@ namespace Galtenix.Tests
             return nId;
         }
         /// <summary>
-        /// C11: the article window ArticleManager opens (ArticleWindow) shows an article of project 1, in a new root
+        /// The article window ArticleManager opens (ArticleWindow) shows an article of project 1, in a new root
         /// level ArticleManager adds (no parent), (caption, core pane) and saves a name changed in its core pane to the database; a name typed there is asked
         /// about when the window is closed.
         /// </summary>
@@ -619,7 +619,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C7 from the shown project window's room module: a room level's function program page (FunctionProgramTopWindow,
+        /// From the shown project window's room module: a room level's function program page (FunctionProgramTopWindow,
         /// made and loaded as the room tab window's level layout makes it; the shown module cannot load a level's pages,
         /// whose area page is WPF) adds a field through its tool bar's add drop-down (1223, its sub menu built as it opens
         /// with the elements the level has no data for), values typed into it are saved by the save button (1225) into function_program_data_function_structure,
@@ -762,7 +762,7 @@ namespace Galtenix.Tests
             }
         }
         /// <summary>
-        /// C4 mark expired: RoomManager.MarkRooms asks first (No leaves the room as it is), Yes marks the room
+        /// Mark expired: RoomManager.MarkRooms asks first (No leaves the room as it is), Yes marks the room
         /// deleted in the database; a room already marked is not asked about again.
         /// </summary>
         [Fact]
@@ -887,7 +887,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C20 room Excel import: an .xlsx written with 002's Excel helper (header: the project's level name, room
+        /// Room Excel import: an .xlsx written with 002's Excel helper (header: the project's level name, room
         /// name, room count) is read by RoomExcelImporterDialog (as the project window's File menu makes it) as the
         /// user's Start runs it (columns matched by their headers); each row makes its count of rooms on the level the
         /// row names, a level the project does not have made first, in one committed transaction; opened from the shell's File
@@ -971,7 +971,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C15: the dialog an offer adds tender articles from (OfferChooseOccurrencesDialog, as the offer's article
+        /// The dialog an offer adds tender articles from (OfferChooseOccurrencesDialog, as the offer's article
         /// list opens it) lists the tender's articles the supplier has not offered yet, ticked; OK gives the ticked ones,
         /// and an article unticked is left out.
         /// </summary>
@@ -1023,7 +1023,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C19: in the TIDA module opened from the project window, the system tree's menu makes a classification under
+        /// In the TIDA module opened from the project window, the system tree's menu makes a classification under
         /// the tree's top item (1217: its number and name asked) and a system in it (1240), its node showing its number; the
         /// classification renamed in the tree (1235) takes the new name; the
         /// quick search finds the system: the list shows it, and its menu's go to system (1229) selects it in the tree, where two
@@ -1149,7 +1149,7 @@ namespace Galtenix.Tests
                 list.ListView.SelectItem(2);
                 var compTab = (Vulcan.VO.Window)__Usual.ToObject(view.GetPaneClient(3));
                 Assert.Equal(((SWF.ListView)list.ListView.Surface).Items[1].SubItems[1].Text, Beside(((global::TdbComponentDetailWindow)TabPage(compTab, "DETAIL")).Form, lang("LANG_NAME")).Text);
-                // C23: a component's log (its tab window's Log button) lists its making; made a standard (1288), also its
+                // A component's log (its tab window's Log button) lists its making; made a standard (1288), also its
                 // standard component's making.
                 Func<string[][]> logRows = () =>
                 {
@@ -1175,7 +1175,7 @@ namespace Galtenix.Tests
                 WhenDialogOpens(form => AllControls(form).OfType<SWF.Button>().First(b => b.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_OK")).PerformClick());
                 ChooseFromListMenu(list, 1288);
                 Assert.Equal(2, logRows().Count(r => r[3] == " "));
-                // C21: the TIDA export, run as the export wizard's Generate runs it (its WPF column page cannot open here),
+                // The TIDA export, run as the export wizard's Generate runs it (its WPF column page cannot open here),
                 // writes the system's row with its number (the classification's row has the same name and no project).
                 Assert.Contains(number + ".1|Ventilation " + number + "|" + project.Number, Part014Tests.ExportRows(project, Classes::Torvoza.Galtenix.Classes.Excel.ExportType.Tida2Excel,
                     x => new Torvoza.Galtenix.Excel.TidaExcelExporter(project, x), "tfm_no", "item_name", "project_id"));
@@ -1317,7 +1317,7 @@ namespace Galtenix.Tests
                 Assert.Null(cAsked);
                 // It reached the tree (the drop allowed over the node).
                 Assert.Equal(SWF.Cursors.Default, SWF.Cursor.Current);
-                // C19: a second system added to that classification (1240) and both listed (1236), one row clicked and the
+                // A second system added to that classification (1240) and both listed (1236), one row clicked and the
                 // other pressed with Ctrl: the tab window of several items names both and shows the field they share, empty; a
                 // value typed there and saved (Save pressed with the mouse) is stored on both, and each shown alone again shows it.
                 ChooseFromTreeMenu(tree, "TdbSystemClassification" + classificationId2, 1240);
@@ -1441,13 +1441,13 @@ namespace Galtenix.Tests
 
 
         /// <summary>
-        /// C6 zone requirements: a zone type and its zone made in the zone tree (1338), the zone selected in the shown
+        /// Zone requirements: a zone type and its zone made in the zone tree (1338), the zone selected in the shown
         /// project window's room module: its RFP page (RfpZoneDataTopWindow's RfpZoneDataWindow) shows only the RFP group
         /// elements its zone type has in rfp_zone_view (RfpZoneAdminWindow's rows), and a value typed there is saved
-        /// (the page's save button) into rfp_data_zone under the zone type and zone names, and listed in the page's Log (1040, C23). Zone and type renamed (1340),
+        /// (the page's save button) into rfp_data_zone under the zone type and zone names, and listed in the page's Log (1040). Zone and type renamed (1340),
         /// the zone, selected in the module opened again, still shows the value (its Log the change before, no empty one), also after another zone shown on the page
         /// is deleted there (1339). A room added to the zone (its room list's menu) shows the zone's value, read-only, in
-        /// its data sheet; added to another zone of that type, it is asked about (No) and stays. C5: the zone type's page sums the room's programmed area into the zone's row.
+        /// its data sheet; added to another zone of that type, it is asked about (No) and stays. The zone type's page sums the room's programmed area into the zone's row.
         /// </summary>
         [Fact]
         public void ZoneRequirementsShowTheZoneTypesElementsAndSave()
@@ -1501,7 +1501,7 @@ namespace Galtenix.Tests
                 Assert.Equal("1", q.FieldGetStringByName("group_element_no"));
                 Assert.Equal("zone value " + unique, q.FieldGetStringByName("text_data"));
                 q.Close();
-                // C23: the page's Log (1040) lists the value saved first (newest first; the log is by zone type and zone name, so
+                // The page's Log (1040) lists the value saved first (newest first; the log is by zone type and zone name, so
                 // also a deleted zone's of that name): date, user, the log, the field, the new value.
                 ClickToolBarItem(page, 1040);
                 var logged = AllControls(window.Form.MdiChildren.Last(f => f.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_LOG"))).OfType<SWF.ListView>().Single().Items[0];
@@ -1531,7 +1531,7 @@ namespace Galtenix.Tests
                 Assert.Equal(new[] { "zone value " + unique, "" }, fields.Select(g => VulcanRTFuncs.Functions.AsString(g.Value)));
                 Assert.Equal(new[] { false, true }, fields.Select(g => g.Enabled));
                 rds.Form.Close();
-                // C5: the zone type's page (its view model, as the module's zone type page loads it; the page is WPF) sums the
+                // The zone type's page (its view model, as the module's zone type page loads it; the page is WPF) sums the
                 // zone's rooms: the room's programmed area, its level's gross/net factor not set, also as the programmed gross area.
                 room.ProgrammedSqm = 20;
                 Assert.True(room.Save());
@@ -1570,7 +1570,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C11 article tree and search (C10 occurrences): the articles module (ArticleViewWindow, opened as ProjectWindow
+        /// Article tree and search (and occurrences): the articles module (ArticleViewWindow, opened as ProjectWindow
         /// opens it): its tree's menu makes a new level (1054; number and name asked), saved, whose first article the
         /// tool bar's new-article button makes (1066; the module's menu bar, each item clicked through the X server, as its MenuInit
         /// rules, offers it only for a selected article, and then makes the next, which its Delete (1067, asked) deletes), and renames
@@ -1581,7 +1581,7 @@ namespace Galtenix.Tests
         /// temporary SEARCH node, which goes when a level is selected again. The level's articles have numbers under
         /// its number; the menu bar opens an article (1069) and its standard room occurrences (1130), adds it to a chosen room (its "Add: list type" item) and
         /// makes a child article (1373) with its parent's and its child number; a specification value saved in the article window that opens is listed in the article log
-        /// that window's tool bar opens (C23), that tool bar's overwritten values (1378) run their command, and its rename is in the log of the bar's Log (1056). The bar's sub articles (1146) window
+        /// that window's tool bar opens, that tool bar's overwritten values (1378) run their command, and its rename is in the log of the bar's Log (1056). The bar's sub articles (1146) window
         /// lists a sub-article added (1077) and saved (1262) there with its number, name and quantity; the child article's
         /// copies it from that article (1098, the chooser offering the articles with sub-articles). A child made a parent again (1392) and a child of
         /// the article chosen (1391) is numbered under its level, then under that article. The tool bar's find (1292) on
@@ -1677,7 +1677,7 @@ namespace Galtenix.Tests
                 VulcanVOGUIClasses.Functions.DialogAnswer = 1;
                 RenameInTree(levels, level.StrId, 1063, "Renamed " + unique);
                 Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM article_func_structure WHERE level_id=? AND name=?", level.ID, "Renamed " + unique));
-                // C25: the list's IFC import (1311, its IFC sub menu; the level has no sub levels) of a model file with a typed element (in the
+                // The list's IFC import (1311, its IFC sub menu; the level has no sub levels) of a model file with a typed element (in the
                 // file dialog its folder typed in and opened, then its name) makes an article of the element type (its name, its GlobalId the BIM
                 // id) and none of the type relation
                 string cIfcFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "types-" + unique + ".ifc");
@@ -1707,7 +1707,7 @@ namespace Galtenix.Tests
                 Assert.Equal("ArtcleRootItem", levels.GetSelectedLevelItem().StrId);
                 Assert.True(tree.SelectItem(VulcanRTFuncs.Functions.String2Symbol("ArticleLevel" + nLevel)));
                 Assert.Equal(new[] { "Chair " + unique, "Table " + unique }, Names(list));
-                // C11: the level's menu, as it opens, offers IFC data, IFC export and View filter; the view type picked in the View
+                // The level's menu, as it opens, offers IFC data, IFC export and View filter; the view type picked in the View
                 // filter dialog (OK) is the level's, and its article windows (1069 below) leave out the Size field and the second flag's page.
                 var levelMenu = TreeMenu(levels, "ArticleLevel" + nLevel);
                 levelMenu.ShowAsPopup();
@@ -1806,11 +1806,11 @@ namespace Galtenix.Tests
                 list.ChangeSelectionTo(Enumerable.Range(0, (int)list.Items.Count).Select(i => (Article)__Usual.ToObject(list.Items.__GetElement(i))).Single(x => x.ArticleNumber == "1.3"));
                 AnswerModal(() => ClickMenuBarItem(view, 1391), f => ChooseInChooser(f, "Chair " + unique));
                 Assert.Equal(new[] { "1.2.1", "1.2.1.1" }, Enumerable.Range(0, (int)list.Items.Count).Select(i => (Article)__Usual.ToObject(list.Items.__GetElement(i))).Where(x => x.Name == "Stool " + unique).Select(x => x.ArticleNumber).OrderBy(n => n, StringComparer.Ordinal));
-                // C11: the tool bar's find (1292): the article specification's Colour containing Red lists the article given it.
+                // The tool bar's find (1292): the article specification's Colour containing Red lists the article given it.
                 SearchAdvancedFor(() => ((SWF.ToolStrip)((Vulcan.VO.ToolBar)__Usual.ToObject(view.ToolBar)).Surface).Items.OfType<SWF.ToolStripSplitButton>()
                     .Single(b => b.Text == ((Vulcan.VO.Menu)__Usual.ToObject(view.Menu)).HyperLabel(1292).Caption).PerformButtonClick(), Torvoza.Galtenix.Language.Language.GetLang("LANG_CHOOSE_ARTICLE_SPESIFICATION"), "Colour", "LANG_SEARCH_CONTAINS", "Red");
                 Assert.Equal(new[] { "Stool " + unique }, Names(list));
-                // C11: the other level's article combined (1097) into the Chair chosen leaves the level's list.
+                // The other level's article combined (1097) into the Chair chosen leaves the level's list.
                 Assert.True(tree.SelectItem(VulcanRTFuncs.Functions.String2Symbol("ArticleLevel" + nOther)));
                 list.ChangeSelectionTo(aArticles[2]);
                 AnswerModal(() => ClickMenuBarItem(view, 1097), f => ChooseInChooser(f, "Chair " + unique));
@@ -1846,7 +1846,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C20 room updater: RoomExcelUpdaterDialog does not start without its mandatory function number column; with
+        /// Room updater: RoomExcelUpdaterDialog does not start without its mandatory function number column; with
         /// the columns chosen it finds the room of each row by its function number and renames it; a row whose number no
         /// room has is logged and skipped, and the run is still committed; a drawing number column is written as text.
         /// </summary>
@@ -1899,7 +1899,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C3 (and C1's end): behind the login — project 1 of the test database and its user as AppControl.Login
+        /// Behind the login — project 1 of the test database and its user as AppControl.Login
         /// leaves them — the client's managers and its project window: opening the room view from the project window
         /// (as its welcome menu does) shows the room module once, listing the rooms of a selected level.
         /// </summary>
@@ -1928,7 +1928,7 @@ namespace Galtenix.Tests
                 Assert.True((bool)articles.QueryClose());
                 window.OpenArticleViewWindow();
                 Assert.NotSame(articles, window.GetModule("ARTICLEVIEW"));
-                // The existing equipment of the project opens as a module of its own (C12).
+                // The existing equipment of the project opens as a module of its own.
                 window.OpenExistingEquipmentView();
                 Assert.IsType<Torvoza.Galtenix.ExistingEquipmentView>(window.GetModule("EXISTINGEQUIPMENT"));
                 view.RoomListWindow.Search(unique);
@@ -1945,7 +1945,7 @@ namespace Galtenix.Tests
     
 
         /// <summary>
-        /// C27, the client's side: once the project window is open it hosts the pipe service the plug-ins call
+        /// The client's side: once the project window is open it hosts the pipe service the plug-ins call
         /// (RoomWindowManager at their address); a room that is not in the open project is refused with the message
         /// for the plug-in and this client's process id; a standard room opens its data sheet.
         /// </summary>
@@ -2167,7 +2167,7 @@ namespace Galtenix.Tests
                 oBuilding = (global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)__Usual.ToObject(((global::Torvoza.Galtenix.Classes.IfcSpatialStructureElementContainer)__Usual.ToObject(tree.IfcProjects[0])).Children.Cast<__Usual>().Single());
                 Assert.Equal(new[] { "Plan " + cNo }, below(node(oBuilding.StrId)));
 
-                // C25: the article tree's IFC export (1310) of a level made there (1054), the file named in its dialog: the temporary
+                // The article tree's IFC export (1310) of a level made there (1054), the file named in its dialog: the temporary
                 // model's local database is refused, so the error is shown and the model store's model stays byte for byte as it was
                 window.OpenArticleViewWindow();
                 var artTree = (global::ArticleLevelTreeWindow)__Usual.ToObject(((global::ArticleViewWindow)window.GetModule("ARTICLEVIEW")).GetPaneClient(1));
@@ -2206,7 +2206,7 @@ namespace Galtenix.Tests
                 Assert.Equal(new[] { "No valid EDM license." }, aShown);
                 Assert.Equal(aBefore, modelFiles());
 
-                // C25: the list's IFC sync (1306) of the room without a space, its options' "create new spaces" ticked, gives it its space
+                // The list's IFC sync (1306) of the room without a space, its options' "create new spaces" ticked, gives it its space
                 // in the model; the tree's "rooms only in model" lists the one space no room carries, whose "IFC create room" (1313, the
                 // level chosen in the tree dialog) makes it a room of the level
                 list = module.RoomListWindow;
@@ -2285,7 +2285,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C8 (C3's standard room entry): the project window opens the standard room module once; its list finds the
+        /// The project window opens the standard room module once; its list finds the
         /// test's standard room by the quick search (its row shows number and name), choosing it shows it in the tab window, its equipment row's edit (1079)
         /// changes the quantity, a template description field shows on its detail page, a value typed there is saved as the
         /// module closes (Yes) and shows when it is opened again, and closing the module tells the project window it is gone
@@ -2469,7 +2469,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C13 rule edit: in the integrity rule window (IntegretyRuleEditWindow, IntegrityRuleListWindow's Add) the
+        /// Rule edit: in the integrity rule window (IntegretyRuleEditWindow, IntegrityRuleListWindow's Add) the
         /// room requirement field and the equipment field are chosen in the two field trees, then operator and
         /// severity; OK stores the rule in rfp_article_constraint.
         /// </summary>
@@ -2529,7 +2529,7 @@ namespace Galtenix.Tests
 
 
         /// <summary>
-        /// C4 search: a room search the user saves (type "Room", shared as the admin answers yes) is among the room
+        /// Search: a room search the user saves (type "Room", shared as the admin answers yes) is among the room
         /// manager's saved searches, which the room list's find drop-down lists.
         /// </summary>
         [Fact]
@@ -2560,7 +2560,7 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
-        /// C18: the project window opens the supplier module; the quick search lists the test's supplier, choosing it
+        /// The project window opens the supplier module; the quick search lists the test's supplier, choosing it
         /// shows it on the detail page and its tender group on the tender group page, a name typed there is saved to the
         /// database by the page's Save (the list row too), the list's Add (1296) makes a supplier that is saved and found
         /// by search, its tender group page relates a chosen group once (chosen again, not twice), and closing the module

@@ -10,7 +10,7 @@ using SQLQuery = Classes::SQLQuery;
 namespace Galtenix.Tests
 {
     /// <summary>
-    /// C30 (009): TIDA import configurations kept in tdb_ifc_import_configuration. The system and
+    /// TIDA import configurations kept in tdb_ifc_import_configuration. The system and
     /// component builder's path cannot run under Mono: SystemViewModel and ComponentViewModel
     /// override WPF-typed members (HorizontalAlignment, ImageSource, Brush), see notes/p0910.md.
     /// </summary>

@@ -16,7 +16,7 @@ namespace Galtenix.Tests
         [Fact]
         public void IdleCommandSelectsZoneThroughRegisteredCallback()
         {
-            // A1: callbacks registered, a SelectZone command queued, run once on idle, then the queue is empty.
+            // Callbacks registered, a SelectZone command queued, run once on idle, then the queue is empty.
             using (var addOn = ArchiCADAddOn.SampleModel())
             {
                 IGaltenixHandler handler = new GaltenixHandler();
@@ -39,8 +39,8 @@ namespace Galtenix.Tests
         [Fact]
         public void DefaultObjectConfigurationLinksItemsByLibraryPartAgainstDatabase()
         {
-            // A2 (and of A3 the part Mono runs; the zone sync itself needs the BStr callbacks): the default
-            // Objects <-> Items configuration, built from the project's item attributes in the test
+            // The part of the zone sync that Mono runs (the sync itself needs the BStr callbacks): the
+            // default Objects <-> Items configuration, built from the project's item attributes in the test
             // database and the objects' parameters, keys bim_id to the library part name.
             Program.LogIn(Environment.GetEnvironmentVariable("GALTENIX_TEST_DB") ?? Program.DefaultDb);
             var manager = new AcExternalArticleAttributeManager(new[] { new ACExternalAttributeDefinition(new ExternalParameter { Id = "__OBJECT_INFO__" }) });
@@ -56,7 +56,7 @@ namespace Galtenix.Tests
         [Fact]
         public void InstallerFindsAddOnFolderAndChecksInstalledFile()
         {
-            // A4: an ArchiCAD 64-bit instance registered with its Add-On folder; the add-on file counts
+            // An ArchiCAD 64-bit instance registered with its Add-On folder; the add-on file counts
             // as installed once present there, and as up to date only while it equals the source.
             string folder = Path.Combine(Path.GetTempPath(), "acaddons-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);

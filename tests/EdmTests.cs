@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Galtenix.Tests
 {
-    /// <summary>L1: typed IFC classes (013) over the EDM model store (stand-in reading an IFC file).</summary>
+    /// <summary>Typed IFC classes (013) over the EDM model store (stand-in reading an IFC file).</summary>
     [Collection("EDM store")] // EDMI_STANDIN_HOME is process-wide
     public class EdmTests : IDisposable
     {
@@ -64,7 +64,7 @@ END-ISO-10303-21;
         }
 
         [Fact]
-        public void L1_LoadsInstancesValuesReferencesAndAggregates()
+        public void LoadsInstancesValuesReferencesAndAggregates()
         {
             var objectStore = IfcObjectStore.GetInstance(query);
 

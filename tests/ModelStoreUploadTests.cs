@@ -13,7 +13,7 @@ namespace Galtenix.Tests
         [Fact]
         public void ArgumentsTakeSeparateAndJoinedValues()
         {
-            // M1: the upload reads its switches through Arguments.
+            // The upload reads its switches through Arguments.
             var args = new Arguments(new[] { "--username", "anna", "--password=secret", "/server:localhost", "--files", @"C:\m\*.ifc", "--verbose" });
             Assert.Equal("anna", args["username"]);
             Assert.Equal("secret", args["PASSWORD"]);
@@ -24,7 +24,7 @@ namespace Galtenix.Tests
         }
 
         [Fact]
-        public void M1_UploadsIfcFilesAsSegmentsOfTheModelStoreModel()
+        public void UploadsIfcFilesAsSegmentsOfTheModelStoreModel()
         {
             string store = Path.Combine(Path.GetTempPath(), "modelstoreupload-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(store, "Workspace", "Model"));

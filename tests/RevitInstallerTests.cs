@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Galtenix.Tests
 {
-    /// <summary>R1: the installer writes and removes the Revit add-in manifest.</summary>
+    /// <summary>The installer writes and removes the Revit add-in manifest.</summary>
     public class RevitInstallerTests : IDisposable
     {
         private readonly string root = Path.Combine(Path.GetTempPath(), "revitaddins-" + Guid.NewGuid().ToString("N"));
@@ -36,7 +36,7 @@ namespace Galtenix.Tests
         }
 
         [Fact]
-        public void R1_InstallWritesManifestAndUninstallRemovesIt()
+        public void InstallWritesManifestAndUninstallRemovesIt()
         {
             var manifest = Path.Combine(root, "2019", "galtenix.addin");
 

@@ -48,7 +48,7 @@ namespace Galtenix.Tests
         }
 
         [Fact]
-        public void R4_RoomsMatchByNumberAndSyncWritesDatabaseNameToModel()
+        public void RoomsMatchByNumberAndSyncWritesDatabaseNameToModel()
         {
             CSProject project = OpenProject();
             string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
@@ -129,7 +129,7 @@ namespace Galtenix.Tests
         }
 
         [Fact]
-        public void R5_ImportCreatesLevelInDatabaseAndStopsWhenCancelled()
+        public void ImportCreatesLevelInDatabaseAndStopsWhenCancelled()
         {
             // Under Mono the import stops before a room: 002's WriteKeyData (each room's key) holds
             // System.Windows.MessageBox. The user cancels after the level step: the level stays.
@@ -171,7 +171,7 @@ namespace Galtenix.Tests
         }
 
         [Fact]
-        public void R5_ImportPreviewGroupsModelRoomsByTheLevelTheirNumbersName()
+        public void ImportPreviewGroupsModelRoomsByTheLevelTheirNumbersName()
         {
             // The import dialog's preview: with the first function level read as "number-name" from
             // the room number, rooms 81-A1 and 81-A2 go on a new level 81 and room 82-B1 on a new level 82.
@@ -201,7 +201,7 @@ namespace Galtenix.Tests
         }
 
         [Fact]
-        public void R6_ItemsLinkFamilyTypesByGaltenixIdAndSyncWritesItemNameToType()
+        public void ItemsLinkFamilyTypesByGaltenixIdAndSyncWritesItemNameToType()
         {
             // Items <-> families with the default item configuration: a family type whose "galteNix Id"
             // type parameter holds a database item's id is linked to it and gets the item's number
@@ -258,7 +258,7 @@ namespace Galtenix.Tests
         }
 
         [Fact]
-        public void R6_UpdateRevitPlacesTheInstancesARoomOccurrencePlans()
+        public void UpdateRevitPlacesTheInstancesARoomOccurrencePlans()
         {
             // The item list's "Update Revit" run (model quantity, add, delete): a galteNix room plans 2
             // chairs, the linked model room has none; the occurrence sync places 2 chair instances in the
@@ -340,7 +340,7 @@ namespace Galtenix.Tests
         }
 
         [Fact]
-        public void R7_OpenRdsButtonIsEnabledOnlyWithRoomSelected()
+        public void OpenRdsButtonIsEnabledOnlyWithRoomSelected()
         {
             // The ribbon's availability class: the data sheet can be opened for a selected room or
             // space, not for other elements or an empty selection.
@@ -358,7 +358,7 @@ namespace Galtenix.Tests
         }
 
         [Fact]
-        public void R8_OptionsShowProjectAreaUnitAndBoundaryToleranceAndNewConfigurationsAreKept()
+        public void OptionsShowProjectAreaUnitAndBoundaryToleranceAndNewConfigurationsAreKept()
         {
             // The options window shows the project's area unit ("SF" in any case: square feet; empty or
             // other: square meters) and the room boundary tolerance stored with a dot. Preferences are

@@ -598,36 +598,31 @@ namespace Torvoza.Galtenix.Classes
                 bool flag = Functions.Empty((__Usual)label);
                 if (flag)
                 {
-                    bool flag2 = this.Type == "l";
-                    if (flag2)
+                    if (this.Type == "l")
                     {
                         postfix = Torvoza.Galtenix.Language.Language.GetLang("LANG_YESNO");
                     }
                     else
                     {
-                        bool flag3 = this.Type == "N";
-                        if (flag3)
+                        if (this.Type == "N")
                         {
                             postfix = Torvoza.Galtenix.Language.Language.GetLang("LANG_FIELDTYPES_N");
                         }
                         else
                         {
-                            bool flag4 = this.Type == "C" || this.Type == "D";
-                            if (flag4)
+                            if (this.Type == "C" || this.Type == "D")
                             {
                                 postfix = Torvoza.Galtenix.Language.Language.GetLang("LANG_FIELDTYPES_C");
                             }
                             else
                             {
-                                bool flag5 = this.Type == "R";
-                                if (flag5)
+                                if (this.Type == "R")
                                 {
                                     postfix = Torvoza.Galtenix.Language.Language.GetLang("LANG_FIELDTYPES_R");
                                 }
                                 else
                                 {
-                                    bool flag6 = this.Type != "P";
-                                    if (flag6)
+                                    if (this.Type != "P")
                                     {
                                         result = label;
                                         return result;
@@ -717,42 +712,36 @@ namespace Torvoza.Galtenix.Classes
                 {
                     empty += group.Label + " - ";
                 }
-                bool flag2 = !Functions.Empty((__Usual)groupElementCache.Label);
-                if (flag2)
+                if (!Functions.Empty((__Usual)groupElementCache.Label))
                 {
                     empty += groupElementCache.Label + " - ";
                 }
-                bool flag3 = !Functions.Empty((__Usual)this.cLabel);
-                if (flag3)
+                if (!Functions.Empty((__Usual)this.cLabel))
                 {
                     empty += this.cLabel + " - ";
                 }
                 else
                 {
-                    bool flag4 = this.Type == "N";
-                    if (flag4)
+                    if (this.Type == "N")
                     {
                         empty = empty + "(" + Torvoza.Galtenix.Language.Language.GetLang("LANG_FIELDTYPES_N") + ") - ";
                     }
                     else
                     {
-                        bool flag5 = this.Type == "P";
-                        if (flag5)
+                        if (this.Type == "P")
                         {
                             empty = empty + "(" + Torvoza.Galtenix.Language.Language.GetLang("LANG_FIELDTYPES_P") + ") - ";
                         }
                     }
                 }
-                bool flag6 = Functions.__StringEquals(this.Type, "l");
-                if (flag6)
+                if (Functions.__StringEquals(this.Type, "l"))
                 {
                     empty = empty + "(" + Torvoza.Galtenix.Language.Language.GetLang("LANG_YESNO") + ") - ";
                 }
                 // Strings shorter than three characters are returned as they are. Otherwise the
                 // last two characters are cut, which removes the separator left after the final
                 // part.
-                bool flag7 = Functions.Len((__Usual)empty) < 3u;
-                if (flag7)
+                if (Functions.Len((__Usual)empty) < 3u)
                 {
                     result = empty;
                 }
@@ -947,29 +936,25 @@ namespace Torvoza.Galtenix.Classes
                 }
                 else
                 {
-                    bool flag2 = this.nGuiNum == 2.0;
-                    if (flag2)
+                    if (this.nGuiNum == 2.0)
                     {
                         result = Torvoza.Galtenix.Language.Language.GetLang("LANG_RADIOGROUP_STYLE2");
                     }
                     else
                     {
-                        bool flag3 = this.nGuiNum == 3.0;
-                        if (flag3)
+                        if (this.nGuiNum == 3.0)
                         {
                             result = Torvoza.Galtenix.Language.Language.GetLang("LANG_RADIOGROUP_STYLE3");
                         }
                         else
                         {
-                            bool flag4 = this.nGuiNum == 4.0;
-                            if (flag4)
+                            if (this.nGuiNum == 4.0)
                             {
                                 result = Torvoza.Galtenix.Language.Language.GetLang("LANG_RADIOGROUP_STYLE4_COMBOBOX");
                             }
                             else
                             {
-                                bool flag5 = this.nGuiNum == 6.0;
-                                if (flag5)
+                                if (this.nGuiNum == 6.0)
                                 {
                                     result = Torvoza.Galtenix.Language.Language.GetLang("LANG_RADIOGROUP_STYLE4_COMBOBOX2");
                                 }
@@ -995,36 +980,31 @@ namespace Torvoza.Galtenix.Classes
                 }
                 else
                 {
-                    bool flag2 = value == Torvoza.Galtenix.Language.Language.GetLang("LANG_RADIOGROUP_STYLE1");
-                    if (flag2)
+                    if (value == Torvoza.Galtenix.Language.Language.GetLang("LANG_RADIOGROUP_STYLE1"))
                     {
                         this.GuiNum = 1.0;
                     }
                     else
                     {
-                        bool flag3 = value == Torvoza.Galtenix.Language.Language.GetLang("LANG_RADIOGROUP_STYLE2");
-                        if (flag3)
+                        if (value == Torvoza.Galtenix.Language.Language.GetLang("LANG_RADIOGROUP_STYLE2"))
                         {
                             this.GuiNum = 2.0;
                         }
                         else
                         {
-                            bool flag4 = value == Torvoza.Galtenix.Language.Language.GetLang("LANG_RADIOGROUP_STYLE3");
-                            if (flag4)
+                            if (value == Torvoza.Galtenix.Language.Language.GetLang("LANG_RADIOGROUP_STYLE3"))
                             {
                                 this.GuiNum = 3.0;
                             }
                             else
                             {
-                                bool flag5 = value == Torvoza.Galtenix.Language.Language.GetLang("LANG_RADIOGROUP_STYLE4_COMBOBOX");
-                                if (flag5)
+                                if (value == Torvoza.Galtenix.Language.Language.GetLang("LANG_RADIOGROUP_STYLE4_COMBOBOX"))
                                 {
                                     this.GuiNum = 4.0;
                                 }
                                 else
                                 {
-                                    bool flag6 = value == Torvoza.Galtenix.Language.Language.GetLang("LANG_RADIOGROUP_STYLE4_COMBOBOX2");
-                                    if (flag6)
+                                    if (value == Torvoza.Galtenix.Language.Language.GetLang("LANG_RADIOGROUP_STYLE4_COMBOBOX2"))
                                     {
                                         this.GuiNum = 6.0;
                                     }
@@ -1052,14 +1032,12 @@ namespace Torvoza.Galtenix.Classes
                 if (flag)
                 {
                     this.lHasChanged = true;
-                    bool flag2 = !this.lNew && Functions.Empty((__Usual)this.cOldType);
-                    if (flag2)
+                    if (!this.lNew && Functions.Empty((__Usual)this.cOldType))
                     {
                         this.cOldType = this.cType;
                     }
                     this.cType = value;
-                    bool flag3 = this.cType == "d";
-                    if (flag3)
+                    if (this.cType == "d")
                     {
                         this.IsGui = true;
                     }

@@ -71,9 +71,7 @@ namespace Torvoza.Galtenix.Classes {
         /// doubled if this element already has any.
         /// </summary>
         public override void CopyFrom(WindowCacheObject oCache, DynamicCacheManager oManager) {
-        	bool br13 = false;
-        	br13 = !(oCache is GroupElementCache);
-        	if (br13) {
+        	if (!(oCache is GroupElementCache)) {
         		global::Library.Functions.DebugOutput(new __Usual[] {(__Usual) "ERROR: Empty cache - unable to copy from"});
         	} else {
         		GroupElementCache oGEC = null;
@@ -102,9 +100,7 @@ namespace Torvoza.Galtenix.Classes {
         		// refer to a calculate field that comes later in the array.
         		for (uIndex= 1; uIndex <= uFC;uIndex += 1){
         			oField= (FieldCache) __Usual.ToObject(aF.__GetElement((int) uIndex - 1));
-        			bool br71 = false;
-        			br71 = !VulcanRTFuncs.Functions.Empty((__Usual) oField.CalculateField);
-        			if (br71) {
+        			if (!VulcanRTFuncs.Functions.Empty((__Usual) oField.CalculateField)) {
         				FieldCache oCalculateField = null;
         				oCalculateField= null;
         				uint uIndex2 = 0;
@@ -113,9 +109,7 @@ namespace Torvoza.Galtenix.Classes {
         				for (uIndex2= 1; uIndex2 <= uFC;uIndex2 += 1){
         					FieldCache oTempField = null;
         					oTempField= (FieldCache) __Usual.ToObject(aF.__GetElement((int) uIndex2 - 1));
-        					bool br77 = false;
-        					br77 = (oTempField.FieldNo==oField.CalculateField);
-        					if (br77)
+        					if (oTempField.FieldNo==oField.CalculateField)
         					{
         						oCalculateField = oTempField;
         					}
@@ -123,9 +117,7 @@ namespace Torvoza.Galtenix.Classes {
         						continue;
         					break;
         				};
-        				bool br82 = false;
-        				br82 = (oCalculateField != null);
-        				if (br82) {
+        				if (oCalculateField != null) {
         					FieldCache oFTemp1 = null;
         					FieldCache oFTemp2 = null;
         					oFTemp1 = dctFCache[oField];
@@ -142,9 +134,7 @@ namespace Torvoza.Galtenix.Classes {
         		return cReturn;
         	}
         	set {
-        		bool br25 = false;
-        		br25 = !global::Library.Functions.StrEquals(value, cHelpText);
-        		if (br25) {
+        		if (!global::Library.Functions.StrEquals(value, cHelpText)) {
         			cHelpText = value;
         			lHasChanged = true;
         		}
@@ -176,26 +166,18 @@ namespace Torvoza.Galtenix.Classes {
         		oEleGroup = this.Group;
         		FlagCache oEleFlag = null;
         		oEleFlag = oEleGroup.Flag;
-        		bool br16 = false;
-        		br16 = !VulcanRTFuncs.Functions.Empty((__Usual) oEleFlag.Name);
-        		if (br16) {
+        		if (!VulcanRTFuncs.Functions.Empty((__Usual) oEleFlag.Name)) {
         			cReturn += oEleFlag.Name + " / ";
         		}
-        		bool br21 = false;
-        		br21 = !VulcanRTFuncs.Functions.Empty((__Usual) oEleGroup.Label);
-        		if (br21) {
+        		if (!VulcanRTFuncs.Functions.Empty((__Usual) oEleGroup.Label)) {
         			cReturn += oEleGroup.Label + " / ";
         		}
-        		bool br26 = false;
-        		br26 = !VulcanRTFuncs.Functions.Empty((__Usual) Label);
-        		if (br26) {
+        		if (!VulcanRTFuncs.Functions.Empty((__Usual) Label)) {
         			cReturn += Label + " / ";
         		}
-        		bool br31 = false;
         		// Three characters are always a full " / " plus at least one character, so
         		// anything shorter can only be empty.
-        		br31 = (cReturn.Length<3);
-        		if (br31) {
+        		if (cReturn.Length<3) {
         			return cReturn;
         		} else {
         			// Keeps the first Length-2 characters. This drops the slash and leaves one
@@ -207,9 +189,7 @@ namespace Torvoza.Galtenix.Classes {
         }
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[0])]
         public override void SortChildren(params Vulcan.__Usual[] args) {
-        	bool br8 = false;
-        	br8 = lMustSort;
-        	if (br8) {
+        	if (lMustSort) {
         		base.SortCacheObjectsArray(aFields);
         		lMustSort = false;
         	}
@@ -276,9 +256,7 @@ namespace Torvoza.Galtenix.Classes {
         		return n_owner_alignmentReturn;
         	}
         	set {
-        		bool br32 = false;
-        		br32 = (value!=nOwnerAlignment);
-        		if (br32) {
+        		if (value!=nOwnerAlignment) {
         			lHasChanged = true;
         			nOwnerAlignment = value;
         		}
@@ -296,9 +274,7 @@ namespace Torvoza.Galtenix.Classes {
         public override void RemoveChild(WindowCacheObject oChild) {
         	uint uPos = 0;
         	uPos= VulcanRTFuncs.Functions.AScan(new __Usual[] {(__Usual) aFields, new __Usual(oChild)});
-        	bool br13 = false;
-        	br13 = uPos != 0;
-        	if (br13) {
+        	if (uPos != 0) {
         		VulcanRTFuncs.Functions.ADel(aFields, uPos);
         		VulcanRTFuncs.Functions.ASize(aFields, VulcanRTFuncs.Functions.ALen(aFields)-1);
         	}
@@ -320,25 +296,19 @@ namespace Torvoza.Galtenix.Classes {
         	// Checks whether the current element number already exists in the target group. If it
         	// does not, the number is kept as it is.
         	sqlGEC= new SQLQuery(oProject.Connection, "SELECT * FROM " + oManager.GroupElementRelation + " WHERE flag_no=? AND group_no=? AND group_element_no=?", new __Array(new __Usual[] {cNewFlagNo, cNewGroupNo, cGroupElementNo}), false);
-        	bool br35 = false;
-        	br35 = !(sqlGEC.Success);
-        	if (br35) {
+        	if (!(sqlGEC.Success)) {
         		sqlGEC.Close();
         		return;
         	} else {
         		nCountGEs= sqlGEC.RowCount;
         	}
         	sqlGEC.Close();
-        	bool br50 = false;
-        	br50 = (nCountGEs>0);
-        	if (br50) {
+        	if (nCountGEs>0) {
         		// On a clash, takes the group's highest element number plus one, or 10 if the
         		// group has none. This assumes every group_element_no in the group is numeric
         		// text.
         		sqlGEC= new SQLQuery(oProject.Connection, "SELECT COALESCE(MAX(group_element_no::integer)+1,10)::text AS group_element_no FROM " + oManager.GroupElementRelation + " WHERE flag_no=? AND group_no=?", new __Array(new __Usual[] {cNewFlagNo, cNewGroupNo}), false);
-        		bool br59 = false;
-        		br59 = !(sqlGEC.Success);
-        		if (br59) {
+        		if (!(sqlGEC.Success)) {
         			sqlGEC.Close();
         			return;
         		}
@@ -353,9 +323,7 @@ namespace Torvoza.Galtenix.Classes {
         	cOldGePK= oGroupCache.GroupNo;
         	cOldFieldPK= cGroupElementNo;
         	sqlGEC= new SQLQuery(oProject.Connection, "UPDATE " + oManager.GroupElementRelation + " SET flag_no=?, group_no=?, group_element_no=? WHERE flag_no=? AND group_no=? AND group_element_no=?", new __Array(new __Usual[] {cNewFlagNo, cNewGroupNo, cNewGENoTemp, cOldGeNo, cOldGePK, cOldFieldPK}), false);
-        	bool br94 = false;
-        	br94 = !(sqlGEC.Success);
-        	if (br94) {
+        	if (!(sqlGEC.Success)) {
         		sqlGEC.Close();
         		return;
         	} else {
@@ -379,9 +347,7 @@ namespace Torvoza.Galtenix.Classes {
         		return cReturn;
         	}
         	set {
-        		bool br26 = false;
-        		br26 = !global::Library.Functions.StrEquals(value, cTemplate);
-        		if (br26) {
+        		if (!global::Library.Functions.StrEquals(value, cTemplate)) {
         			cTemplate = value;
         			lHasChanged = true;
         		}

@@ -42,9 +42,7 @@ namespace Torvoza.Galtenix.Classes {
         				for (uIndex4= 1;uIndex4 <= VulcanRTFuncs.Functions.ALen(oGroupElement.Fields);uIndex4 += 1){
         					FieldCache oField = null;
         					oField= (FieldCache) __Usual.ToObject(oGroupElement.Fields.__GetElement((int) uIndex4 - 1));
-        					bool br51 = false;
-        					br51 = oField.GUID==cGUID;
-        					if (br51)
+        					if (oField.GUID==cGUID)
         					{
         						return oField;
         					}
@@ -93,9 +91,7 @@ namespace Torvoza.Galtenix.Classes {
         	FlagCache oReturn = null;
         	uint uIndex = 0;
         	uIndex= VulcanRTFuncs.Functions.AScan(new __Usual[] {(__Usual) aFlags, (__Usual) (Vulcan.Codeblock) new PropertyEqualsBlock("FlagNo", cFlagNo)});
-        	bool br13 = false;
-        	br13 = (uIndex!=0);
-        	if (br13) {
+        	if (uIndex!=0) {
         		oReturn= (FlagCache) __Usual.ToObject(aFlags.__GetElement((int) uIndex - 1));
         	} else {
         		oReturn= null;
@@ -110,16 +106,12 @@ namespace Torvoza.Galtenix.Classes {
         	FieldCache oReturn = null;
         	GroupElementCache oGroupElementCache = null;
         	oGroupElementCache= GetGroupElement(FlagNo, GroupNo, GroupElementNo);
-        	bool br12 = false;
-        	br12 = (oGroupElementCache == null);
-        	if (br12) {
+        	if (oGroupElementCache == null) {
         		return oReturn;
         	}
         	uint uIndex = 0;
         	uIndex= VulcanRTFuncs.Functions.AScan(new __Usual[] {(__Usual) oGroupElementCache.aFields, (__Usual) (Vulcan.Codeblock) new PropertyEqualsBlock("FieldNo", FieldNo)});
-        	bool br22 = false;
-        	br22 = (uIndex!=0);
-        	if (br22) {
+        	if (uIndex!=0) {
         		oReturn= (FieldCache) __Usual.ToObject(oGroupElementCache.aFields.__GetElement((int) uIndex - 1));
         	} else {
         		oReturn= null;
@@ -139,9 +131,7 @@ namespace Torvoza.Galtenix.Classes {
         	for (uIndex= 1; uIndex <= uMax;uIndex += 1){
         		FlagCache oFCTemp = null;
         		oFCTemp= (FlagCache) __Usual.ToObject(aFlags.__GetElement((int) uIndex - 1));
-        		bool br13 = false;
-        		br13 = oFCTemp.Placement==cPlacement;
-        		if (br13) {
+        		if (oFCTemp.Placement==cPlacement) {
         			VulcanRTFuncs.Functions.AAdd(aFlagsToAdd, oFCTemp);
         		}
         	};
@@ -156,9 +146,7 @@ namespace Torvoza.Galtenix.Classes {
         	uIndex= VulcanRTFuncs.Functions.AScan(
         		new __Usual[] {(__Usual) aFlags, (__Usual) (Vulcan.Codeblock) new PropertyEqualsBlock("FlagNo", cFlagNo)}
         	);
-        	bool br13 = false;
-        	br13 = uIndex != 0;
-        	if (br13) {
+        	if (uIndex != 0) {
         		oFlagCache= (FlagCache) __Usual.ToObject(aFlags.__GetElement((int) uIndex - 1));
         	} else {
         		oGroupReturn= null;
@@ -168,9 +156,7 @@ namespace Torvoza.Galtenix.Classes {
         	uIndex= VulcanRTFuncs.Functions.AScan(
         		new __Usual[] {(__Usual) aGroups, (__Usual) (Vulcan.Codeblock) new PropertyEqualsBlock("GroupNo", cGroupNo)}
         	);
-        	bool br43 = false;
-        	br43 = uIndex!=0;
-        	if (br43) {
+        	if (uIndex!=0) {
         		oGroupReturn= (GroupCache) __Usual.ToObject(aGroups.__GetElement((int) uIndex - 1));
         	} else {
         		oGroupReturn= null;
@@ -185,18 +171,14 @@ namespace Torvoza.Galtenix.Classes {
         	GroupElementCache oReturn = null;
         	GroupCache oGroupCache = null;
         	oGroupCache= GetGroup(FlagNo, GroupNo);
-        	bool br12 = false;
-        	br12 = (oGroupCache == null);
-        	if (br12) {
+        	if (oGroupCache == null) {
         		return oReturn;
         	}
         	uint uIndex = 0;
         	uIndex= VulcanRTFuncs.Functions.AScan(
         		new __Usual[] {(__Usual) oGroupCache.Elements, (__Usual) (Vulcan.Codeblock) new PropertyEqualsBlock("GroupElementNo", GroupElementNo)}
         	);
-        	bool br25 = false;
-        	br25 = uIndex!=0;
-        	if (br25) {
+        	if (uIndex!=0) {
         		oReturn= (GroupElementCache) __Usual.ToObject(oGroupCache.aElements.__GetElement((int) uIndex - 1));
         	} else {
         		oReturn= null;
@@ -248,9 +230,7 @@ namespace Torvoza.Galtenix.Classes {
         }
         [Vulcan.Internal.ClipperCallingConventionAttribute(new string[0])]
         public override void SortChildren(params Vulcan.__Usual[] args) {
-        	bool br11 = false;
-        	br11 = lMustSort;
-        	if (br11) {
+        	if (lMustSort) {
         		base.SortCacheObjectsArray(aFlags);
         		lMustSort = false;
         	}

@@ -135,12 +135,12 @@ using Torvoza.Galtenix.Library;
         /// </summary>
         public virtual Vulcan.__Array _DoGetSelectedRooms(bool lOnlyWithoutSpace)
         {
-            Vulcan.__Array array1 = this.GetSelectedDBRecords(new Vulcan.__Usual[0]);
-            uint nCount = VulcanRTFuncs.Functions.ALen(array1);
+            Vulcan.__Array aSelected = this.GetSelectedDBRecords(new Vulcan.__Usual[0]);
+            uint nCount = VulcanRTFuncs.Functions.ALen(aSelected);
             Vulcan.__Array aResult = new Vulcan.__Array(new Vulcan.__Usual[0]);
             for (uint index = 1u; index <= nCount; index = checked(index + 1u))
             {
-                DBRecord dbRecord = (DBRecord)(object)Vulcan.__Usual.ToObject(array1.__GetElement(checked((int)index - 1)));
+                DBRecord dbRecord = (DBRecord)(object)Vulcan.__Usual.ToObject(aSelected.__GetElement(checked((int)index - 1)));
                 if (VulcanRTFuncs.Functions.IsInstanceOfUsual(Vulcan.__Usual.op_Implicit((object)dbRecord), "ROOM"))
                 {
                     Room room = (Room)(object)dbRecord;
@@ -161,11 +161,11 @@ using Torvoza.Galtenix.Library;
         public virtual void DeleteRoom(params Vulcan.__Usual[] args)
         {
             Vulcan.__Array selectedRooms = this.GetSelectedRooms(new Vulcan.__Usual[0]);
-            uint num1 = VulcanRTFuncs.Functions.ALen(selectedRooms);
+            uint nCount = VulcanRTFuncs.Functions.ALen(selectedRooms);
             // An empty selection returns before the user is asked anything.
-            if (num1 == 0u || !Library.Functions.YesNoWarningBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_DELETE_ROOM"), Torvoza.Galtenix.Language.Language.GetLang("LANG_CONFIRM_DELETE_ROOM"), (Vulcan.VO.Window)this))
+            if (nCount == 0u || !Library.Functions.YesNoWarningBox(Torvoza.Galtenix.Language.Language.GetLang("LANG_DELETE_ROOM"), Torvoza.Galtenix.Language.Language.GetLang("LANG_CONFIRM_DELETE_ROOM"), (Vulcan.VO.Window)this))
                 return;
-            for (uint index = 1u; index <= num1; index = checked(index + 1u))
+            for (uint index = 1u; index <= nCount; index = checked(index + 1u))
             {
                 Room room = (Room)(object)Vulcan.__Usual.ToObject(selectedRooms.__GetElement(checked((int)index - 1)));
                 room.Delete();
@@ -196,24 +196,24 @@ using Torvoza.Galtenix.Library;
                 return;
 
             Torvoza.Galtenix.ProjectLibrary.IFC.IFCRoomWriter ifcRoomWriter = new Torvoza.Galtenix.ProjectLibrary.IFC.IFCRoomWriter(this.oProject);
-            Vulcan.__Array array1 = this.GetSelectedDBRecords(new Vulcan.__Usual[0]);
-            uint num = VulcanRTFuncs.Functions.ALen(array1);
+            Vulcan.__Array aSelected = this.GetSelectedDBRecords(new Vulcan.__Usual[0]);
+            uint nCount = VulcanRTFuncs.Functions.ALen(aSelected);
             ProgressBarDialog progressBarDialog = new ProgressBarDialog(new Vulcan.__Usual[] { Vulcan.__Usual.op_Implicit((object)this) });
             // The range covers every selected record; records that are not IFC spaces still
             // advance the bar, so it can reach the end.
-            progressBarDialog.Range = new Vulcan.VO.Range(new Vulcan.__Usual[] { (Vulcan.__Usual)0, (Vulcan.__Usual)num });
+            progressBarDialog.Range = new Vulcan.VO.Range(new Vulcan.__Usual[] { (Vulcan.__Usual)0, (Vulcan.__Usual)nCount });
             ((Vulcan.VO.DialogWindow)progressBarDialog).Show(new Vulcan.__Usual[] { (Vulcan.__Usual)3 });
             // Lets the progress dialog paint before the loop blocks the message queue.
             VulcanVOGUIClasses.Functions.ApplicationExec(new Vulcan.__Usual[] { (Vulcan.__Usual)1 });
 
-            for (uint index = 1u; index <= num; index = checked(index + 1u))
+            for (uint index = 1u; index <= nCount; index = checked(index + 1u))
             {
-                if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(array1.__GetElement(checked((int)index - 1)), "IFCSPACE"))
+                if (!VulcanRTFuncs.Functions.IsInstanceOfUsual(aSelected.__GetElement(checked((int)index - 1)), "IFCSPACE"))
                 {
                     progressBarDialog.AdvanceAndProgress("");
                     continue;
                 }
-                IfcSpace ifcSpace = (IfcSpace)(object)Vulcan.__Usual.ToObject(array1.__GetElement(checked((int)index - 1)));
+                IfcSpace ifcSpace = (IfcSpace)(object)Vulcan.__Usual.ToObject(aSelected.__GetElement(checked((int)index - 1)));
                 Room room = Room.Create(roomLevel);
                 // A room that could not be created stops the whole run; spaces after it are left
                 // unlinked.

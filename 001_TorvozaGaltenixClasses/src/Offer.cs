@@ -287,7 +287,7 @@ namespace Torvoza.Galtenix.Classes
 		[ClipperCallingConvention(new string[] { })]
 		public override __Array GetFiles(params __Usual[] args)
 		{
-			var ___GetFilesReturn = default(__Array);
+			var aResult = default(__Array);
 			SQLQuery oSQL;
 			__Array aFiles;
 			OfferFile oFile;
@@ -299,7 +299,7 @@ namespace Torvoza.Galtenix.Classes
 			if (!(oSQL.Success))
 			{
 				oSQL.Close();
-				___GetFilesReturn = null;
+				aResult = null;
 			}
 			else
 			{
@@ -313,15 +313,15 @@ namespace Torvoza.Galtenix.Classes
 					oSQL.Skip(1);
 				}
 				oSQL.Close();
-				___GetFilesReturn = aFiles;
+				aResult = aFiles;
 			}
-			return ___GetFilesReturn;
+			return aResult;
 		}
 		public override __Array Occurrences
 		{
 			get
 			{
-				var ___AccessReturn = default(__Array);
+				var aResult = default(__Array);
 				SQLQuery oSQL;
 				OfferedArticle oOA;
 				TenderArticle oArt;
@@ -344,7 +344,7 @@ namespace Torvoza.Galtenix.Classes
 				if (!(oSQL.Success))
 				{
 					oSQL.Close();
-					___AccessReturn = aOAs;
+					aResult = aOAs;
 				}
 				else
 				{
@@ -376,16 +376,16 @@ namespace Torvoza.Galtenix.Classes
 						oSQL.Skip(1);
 					}
 					oSQL.Close();
-					___AccessReturn = aOAs;
+					aResult = aOAs;
 				}
-				return ___AccessReturn;
+				return aResult;
 			}
 		}
 		public virtual __Array OccurrencesToOffer
 		{
 			get
 			{
-				var ___AccessReturn = default(__Array);
+				var aResult = default(__Array);
 				SQLQuery oSQL;
 				TenderArticle oArt;
 				var aOcc = new __Array();
@@ -398,7 +398,7 @@ namespace Torvoza.Galtenix.Classes
 				if (!(oSQL.Success))
 				{
 					oSQL.Close();
-					___AccessReturn = aOcc;
+					aResult = aOcc;
 				}
 				else
 				{
@@ -410,9 +410,9 @@ namespace Torvoza.Galtenix.Classes
 						oSQL.Skip(1);
 					}
 					oSQL.Close();
-					___AccessReturn = aOcc;
+					aResult = aOcc;
 				}
-				return ___AccessReturn;
+				return aResult;
 			}
 		}
 		public virtual string OfferApprovedComment
@@ -636,7 +636,6 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				var ___AccessReturn = default(__VOFloat);
 				SQLQuery oSQL;
 				__VOFloat nSum;
 				// Alternative articles (alternative_to set) are excluded. For example, occurrences
@@ -651,8 +650,7 @@ namespace Torvoza.Galtenix.Classes
 					nSum = LibFunctions.FromDBToFloat(oSQL.FieldGet(1));
 				}
 				oSQL.Close();
-				___AccessReturn = nSum;
-				return ___AccessReturn;
+				return nSum;
 			}
 		}
 		public override int TreeImageIndex

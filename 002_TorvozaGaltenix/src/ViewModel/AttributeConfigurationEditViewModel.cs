@@ -558,8 +558,11 @@ namespace Torvoza.Galtenix.ViewModel
             return;
 
          var confWithoutSelected = AttributeConfigurations.Where(a => a != null && a != conf );
-         // Another configuration is selected before the remove; if none remains, FirstOrDefault
-         // gives null and the setter throws.
+         // Another configuration is selected before the remove; if none remains, the prebuilt
+         // configuration (first of all configurations) is listed and selected, as the builder
+         // offers it when no other configuration is default.
+         if (!confWithoutSelected.Any())
+            AttributeConfigurations.Add(configurationBuilder.AllConfigurations(externalAttributeManager).First());
          SelectedAttributeConfiguration = confWithoutSelected.FirstOrDefault();
 
          this.AttributeConfigurations.Remove(conf);

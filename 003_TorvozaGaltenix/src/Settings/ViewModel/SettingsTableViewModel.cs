@@ -79,11 +79,11 @@ namespace Torvoza.Galtenix.Settings.ViewModel
                     // Clearing the selection to null raises no event, so the page keeps its last
                     // selected row.
                     SelectionChanged(selection.Row);
+                }
 
-                    if (Position != null)
-                    {
-                        Position.Refresh();
-                    }
+                if (Position != null)
+                {
+                    Position.Refresh();
                 }
             }
         }

@@ -373,10 +373,6 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 				return;
 			}
 
-			// An inactive family symbol is activated before NewFamilyInstance uses it.
-			if(!symbol.IsActive)
-				symbol.Activate();
-
 			var roomInModel = doc.GetElement(roomUniqueId) as SpatialElement;
 
 			if (roomInModel == null)
@@ -393,6 +389,10 @@ namespace Torvoza.Galtenix.Revit.ViewModel
 				TaskDialog.Show("Unable to start transaction", "Unable to start a transaction in Revit for adding family instances to the room.");
 				return;
 			}
+
+			// An inactive family symbol is activated before NewFamilyInstance uses it.
+			if(!symbol.IsActive)
+				symbol.Activate();
 
 			var level = (Level)data.Document.GetElement(roomInModel.LevelId);
 			var pointOfInsertion = CalculateInsertingPoint(roomInModel);

@@ -59,9 +59,7 @@ public class ExistingArticleTabWindowWrapper : ResizableDialog
 	[Vulcan.Internal.ClipperCallingConvention(new string[] { })]
 	public virtual bool Save(params Vulcan.__Usual[] a)
 	{
-		// SaveAll is used here so callers outside the dialog save every tab, not just the current
-		// one.
-		bool result = ((DbItemTabWindow)oWin).SaveAll();
+		bool result = ((DbItemTabWindow)oWin).Save();
 		return result;
 	}
 }

@@ -375,8 +375,8 @@ namespace ixlaVik
 
             lReturnValue = (base.AfterImport());
 
-            // The sequence is set even if earlier steps failed, because the whole expression is
-            // evaluated. Any failure still makes the result false.
+            // The sequence is set only when both steps succeeded; a false result rolls the import
+            // back with its new rooms, so none of their ids is left in use.
             return lReturnValue && lOk && SetCurrentId("room_id_seq");
         }
 

@@ -836,7 +836,7 @@ namespace Torvoza.Galtenix.Classes
 		{
 			get
 			{
-				return lToBeDrawn;
+				return lHasIFCData;
 			}
 			
 			set

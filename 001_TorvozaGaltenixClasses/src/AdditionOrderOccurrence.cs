@@ -62,7 +62,9 @@ namespace Torvoza.Galtenix.Classes
       } else if (lHasChanged) {
         // only changes in this table are changes in quantity etc
         oQuery = new SQLQuery(oProject.Connection, "UPDATE addition_order_occurrence SET room_id=?, quantity=?, owner=? WHERE occurrence_id=?", new __Array { nRoomId, nQuantity, cOwner, nID }, new __Array { false, false, true, false });
-        lHasChanged = false;
+        if (oQuery.Success) {
+          lHasChanged = false;
+        }
       } else {
         return true;
       }

@@ -195,9 +195,10 @@ namespace Torvoza.Galtenix.Classes
                     })
                 );
 
-                // The change flag is cleared before the result is checked, so a failed update is
-                // not retried on the next Save.
-                this.lHasChanged = false;
+                // The change flag is cleared only when the update succeeded, so a failed update is
+                // tried again on the next Save.
+                if (qDummy.Success)
+                    this.lHasChanged = false;
 
                 bool lSuccess = qDummy.Success;
 

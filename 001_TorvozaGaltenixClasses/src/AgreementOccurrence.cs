@@ -151,7 +151,11 @@ namespace Torvoza.Galtenix.Classes
                                             true, 
                                             false, 
                                             false}));
-                        this.lHasChanged = false;
+                        // The flag is cleared only when the update succeeded.
+                        if (tmpoQuery.Success)
+                        {
+                            this.lHasChanged = false;
+                        }
                     }
                     else
                     {

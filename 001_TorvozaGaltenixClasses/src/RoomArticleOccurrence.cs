@@ -504,6 +504,13 @@ namespace Torvoza.Galtenix.Classes {
                         @"UPDATE occurrence SET article_id=? WHERE occurrence_id = ? ",
                         new __Array(new __Usual[]{Article.ID, this.nOccurrenceID}), false
                     );
+                    if (!oSQLSelect.Success)
+                    {
+                        oSQLSelect.Close();
+                        return false;
+                    }
+                    oSQLSelect.Close();
+                    this.lHasChanged = false;
                 }
 
                 // With no field data manager the save counts as successful; when occurrence data
@@ -609,13 +616,14 @@ namespace Torvoza.Galtenix.Classes {
                     }
                     oSQLSelect.Close();
                 }
-                // The result of the field data save is not checked here, so this path reports
-                // success whatever that save returns.
+                // A failed field data save fails the save and leaves the flags set.
                 if ((lSaveOccurrenceData	&& 
                     !lDeleted && 
                     !Empty(OccurrenceFieldDataManager))) {
 
-                    this.OccurrenceFieldDataManager.SaveOptimized();
+                    n = this.OccurrenceFieldDataManager.SaveOptimized();
+                    if (!(n == SaveResult.NO_CHANGES || n == SaveResult.SAVE_SUCCESS))
+                        return false;
                 }
                 // Flags are reset only after every write above has succeeded; a failed statement
                 // returns early and leaves them set so the save can be tried again.

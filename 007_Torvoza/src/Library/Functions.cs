@@ -341,8 +341,13 @@ namespace Library
                 Vulcan.__Array aReAdd = new Vulcan.__Array();
                 // The collected list puts descendants before their ancestor, and the last entry is
                 // oMoveItem itself, so the loop below stops one short to leave the moved item for
-                // the explicit delete and re-add.
-                TreeViewItem_AsArray(oMoveItem, aItems);
+                // the explicit delete and re-add. Only its own subtree is collected, not its
+                // following siblings.
+                if (oMoveItem.FirstChild != Vulcan.__Usual._NIL)
+                {
+                    TreeViewItem_AsArray((Vulcan.VO.TreeViewItem)Vulcan.__Usual.ToObject(oMoveItem.FirstChild), aItems);
+                }
+                VulcanRTFuncs.Functions.AAdd(aItems, new Vulcan.__Usual(oMoveItem));
                 int acount = (int)VulcanRTFuncs.Functions.ALen(aItems);
                 int i;
                 for (i = 1; i <= acount - 1; i++)

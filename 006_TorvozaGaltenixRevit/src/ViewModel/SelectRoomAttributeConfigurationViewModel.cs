@@ -38,8 +38,9 @@ namespace Torvoza.Galtenix.Revit.ViewModel
         {
             var viewModel = new AttributeConfigurationSelectionViewModel(commandData, new AttributeConfigurationSelectionViewModel.Options { ShowRoomAttributeConfigs = true });
             DialogService.CommonDialogService.ShowDialog<AttributeConfigurationSelectionWindow>(OwnerViewModel, viewModel);
-            // No null check on SelectedConfiguration, so a dialog closed without a selection
-            // throws here.
+            // A dialog closed without a selection keeps the configuration chosen before.
+            if (viewModel.RoomAttributeConfigs.SelectedConfiguration == null)
+                return;
             RoomAttributeConfiguration = viewModel.RoomAttributeConfigs.SelectedConfiguration.Configuration;
             // Raised by name because the name is derived from RoomAttributeConfiguration and has
             // no notification of its own.

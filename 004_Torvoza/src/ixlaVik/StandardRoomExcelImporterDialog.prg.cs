@@ -213,9 +213,9 @@ namespace ixlaVik
 
                 if (Empty(cCode2) == false || lImport == false)
                 {
-                    // Checks every code loaded from the database, not only the lookup key. This
-                    // way a new room cannot reuse an existing code, even when rooms are matched by
-                    // name.
+                    // Checks every code loaded from the database or made by this import, not only
+                    // the lookup key. This way a new room cannot reuse an existing code, even when
+                    // rooms are matched by name.
                     if (lIsNewRoom)
                     {
                         if (IsStandardRoomExists(cCode2))
@@ -332,6 +332,21 @@ namespace ixlaVik
                     // The id moves forward only for a new room that saved. This keeps nCurrentId
                     // one past the last id used, and that value is written back by SetCurrentId.
                     ++nCurrentId;
+
+                    // The new room is filed in the lookup maps as LoadRoomMaps files it, so a later row
+                    // with the same key updates it instead of making another. It is read back, since
+                    // the import object neither holds a code the database filled in nor saves updates.
+                    oStdRoom = new TDOs.StandardRoom(oStdRoom.ID, oProject);
+                    cCode = cSelectedRoomIDOption == OPTION_ROOM_NAME ? oStdRoom.Name : oStdRoom.RoomFunctionNumber;
+                    if (!oAllRoomsByKey.ContainsKey(cCode))
+                    {
+                        oAllRoomsByKey.Add(cCode, oStdRoom);
+                    }
+
+                    if (!oAllRoomsByCode.ContainsKey(oStdRoom.RoomFunctionNumber))
+                    {
+                        oAllRoomsByCode.Add(oStdRoom.RoomFunctionNumber, oStdRoom);
+                    }
                 }
                 else
                 {

@@ -117,7 +117,7 @@ namespace ixlaVik
 
             // Import-and-update: a row with no key but with a room name becomes a new room. A row
             // whose key is in oDuplicateRooms is refused. A known key updates its room, and an
-            // unknown key creates a new room.
+            // unknown key creates a new room if the row has a room name.
             if (cSelectedImportOption == OPTION_IMPORT_AND_UPDATE)
             {
                 if (Empty(cCode))
@@ -151,6 +151,12 @@ namespace ixlaVik
                     }
                     else
                     {
+                        // Cannot insert without a roomname
+                        if (Empty(cRoomName))
+                        {
+                            return true;
+                        }
+
                         oStdRoom = new TDOs.ImportStandardRoom(nCurrentId, oProject);
                         lIsNewRoom = true;
                     }

@@ -971,6 +971,46 @@ namespace Galtenix.Tests
         }
 
         /// <summary>
+        /// Standard room import (StandardRoomExcelImporterDialog, as the project window's File menu makes it), left at
+        /// import-and-update by code: two rows with the same new code make one standard room, and a row with a new code
+        /// but no name makes none.
+        /// </summary>
+        [Fact]
+        public void StandardRoomExcelImportMakesOneRoomPerNewCode()
+        {
+            AppData appData;
+            Project project = OpenProject("1", out appData);
+            string unique = Guid.NewGuid().ToString("N").Substring(0, 8);
+            string cFile = WriteExcelFile(new[,] { { Torvoza.Galtenix.Language.Language.GetLang("LANG_CODE"), Torvoza.Galtenix.Language.Language.GetLang("LANG_STANDARDROOMNAME") } },
+                new object[,] { { "S" + unique, "Office " + unique }, { "S" + unique, "Lab " + unique }, { "N" + unique, "" } });
+            var window = ProjectWindowBehindTheLogin(appData, project);
+            try
+            {
+                window.OnOpen();
+                window.Show();
+                bool lImported = false;
+                AnswerModal(() => ShellMenuItem(window, "LANG_IMPORT_OR_UPDATE_STANDARD_ROOMS_FROM_EXCEL").PerformClick(), f =>
+                {
+                    var dialog = (ixlaVik.StandardRoomExcelImporterDialog)FromSurface(f);
+                    lImported = dialog.LoadFile(cFile) && dialog.DoActions();
+                    f.Close();
+                });
+                Assert.True(lImported);
+                Assert.Equal(1, Count(project, "SELECT count(*) AS n FROM standard_room WHERE room_func_no=?", "S" + unique));
+                Assert.Equal(0, Count(project, "SELECT count(*) AS n FROM standard_room WHERE room_func_no=?", "N" + unique));
+            }
+            finally
+            {
+                window.Close();
+                window.Form.Close();
+                VulcanVOGUIClasses.Functions.SuppressDialogs = false;
+                Exec(project, "DELETE FROM standard_room WHERE room_func_no IN (?, ?)", "S" + unique, "N" + unique);
+                Exec(project, "DELETE FROM room_name WHERE name IN (?, ?)", "Office " + unique, "Lab " + unique);
+                System.IO.File.Delete(cFile);
+            }
+        }
+
+        /// <summary>
         /// The dialog an offer adds tender articles from (OfferChooseOccurrencesDialog, as the offer's article
         /// list opens it) lists the tender's articles the supplier has not offered yet, ticked; OK gives the ticked ones,
         /// and an article unticked is left out.

@@ -386,9 +386,9 @@ namespace GalteNix
 					oMenu.DisableItem(1080);
 					oMenu.DisableItem(1077);
 					oMenu.DisableItem(1355);
-					oMenu.DisableItem(1078);
+					oMenu.DisableItem(1069);
 					oMenu.DisableItem(1081);
-					oMenu.DisableItem(1080);
+					oMenu.DisableItem(1097);
 					oMenu.DisableItem(1381);
 					oMenu.DisableItem(1111);
 					if (Functions.IsInstanceOf(oAbstractRoom, "ROOM"))

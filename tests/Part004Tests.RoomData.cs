@@ -312,7 +312,7 @@ namespace Galtenix.Tests
             int nArticle = Insert(project, "INSERT INTO article (article_func_no, name, level_id) VALUES (?, ?, ?) RETURNING article_id AS id", "A" + unique, "Lamp " + unique,
                 Insert(project, "INSERT INTO article_func_structure (name, no) VALUES (?, '1') RETURNING level_id AS id", "Level " + unique));
             int nListType = Insert(project, "INSERT INTO equipment_list_type (name, position) VALUES (?, 1) RETURNING id", "List " + unique);
-            var added = new Article(0, project) { Name = "Chair " + unique };
+            var added = new Article(0, project) { Name = "Chair " + unique, Responsibility = "R" + unique };
             Assert.True(added.Save());
             var child = new Article(0, project) { Name = "Child " + unique, ParentArticle = new Article(nArticle, project) };
             Assert.True(child.Save());
@@ -395,6 +395,18 @@ namespace Galtenix.Tests
                 Assert.Contains(qlv.Items.Cast<System.Windows.Forms.ListViewItem>(), r => r.SubItems[1].Text == "Chair " + unique && r.SubItems[nQuantityColumn].Text == "6"
                     && r.SubItems.Cast<System.Windows.Forms.ListViewItem.ListViewSubItem>().Any(c => c.Text == Torvoza.Galtenix.Language.Language.GetLang("LANG_SUB_ARTICLE_FOR") + " A" + unique));
                 subArticles.Checked = false;
+                // The lamp's row clicked, then the chair's, whose responsibility the user may only read (3, as the login reads
+                // it): the list's menu opened on the chair leaves its article (1069) and 1097 disabled.
+                project.User.UserResponsibilityGroups = new[] { Tuple.Create("R" + unique, "Responsibility " + unique, 3) };
+                foreach (string cName in new[] { "Lamp ", "Chair " })
+                {
+                    var r = qlv.Items.Cast<System.Windows.Forms.ListViewItem>().First(i => i.SubItems[1].Text == cName + unique);
+                    DragMouse(qlv.PointToScreen(new System.Drawing.Point(r.Bounds.Left + 5, r.Bounds.Top + r.Bounds.Height / 2)));
+                    var rmenu = (global::_Menu)qlist.ListView.ContextMenu;
+                    qlist.MenuInit(new Vulcan.VO.MenuInitEvent { Menu = new __Usual(rmenu) });
+                    Assert.Equal(new[] { cName == "Lamp ", cName == "Lamp " }, new[] { rmenu.IsEnabled(1069), rmenu.IsEnabled(1097) });
+                }
+                project.User.UserResponsibilityGroups = null;
                 System.Action select = () => qlist.SelectDbRecord(Enumerable.Range(0, (int)qlist.Items.Count).Select(i => (ArticleOccurrence)__Usual.ToObject(qlist.Items.__GetElement(i))).First(o => o.Article.ID == nArticle));
                 select();
                 ChooseFromListMenu(qlist, 1381);
